@@ -1,0 +1,95 @@
+using System;
+using System.Data;
+using System.Web;
+using System.Web.Configuration;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using System.Data.SqlClient;
+
+public partial class Teachers_DeleteMessages : System.Web.UI.Page
+{
+	protected void Page_Load(object sender, EventArgs e)
+	{
+		string IDList = Request.Params["IDList"];
+		string DestURL = Request.Params["ReturnURL"];
+		string sent = Request.QueryString["sent"];
+
+		if (!string.IsNullOrEmpty(IDList))
+		{	
+			string[] val = IDList.Split(',');
+			for (int i=0; i<val.Length; i++){
+				if (sent == "0")
+					DelMessagee(int.Parse(val[i]));
+				else
+					DelSentMessage(int.Parse(val[i]));
+			}
+		}
+		if (!IsLocalUrl(DestURL))
+			DestURL = "~/";
+		Response.Redirect(DestURL);
+	}
+
+	private bool IsLocalUrl(string url)
+	{
+		if (string.IsNullOrEmpty(url))
+			return false;
+		Uri absolute;
+		if (Uri.TryCreate(url, UriKind.Absolute, out absolute))
+			return (absolute.Scheme == Uri.UriSchemeHttp || absolute.Scheme == Uri.UriSchemeHttps)
+				&& string.Equals(absolute.Host, Request.Url.Host, StringComparison.OrdinalIgnoreCase);
+		if (url.StartsWith("//") || url.StartsWith("/\\") || url.StartsWith("\\"))
+			return false;
+		int colon = url.IndexOf(':');
+		int delim = url.IndexOfAny(new char[] { '/', '?', '#' });
+		return colon < 0 || (delim >= 0 && delim < colon);
+	}
+
+	private void DelMessagee(int ID)
+	{
+		string connectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+		// define Connection
+		SqlConnection objConnection = new SqlConnection(connectionString);
+		try
+		{
+			// defining Command
+			SqlCommand objSelect = new SqlCommand("DeleteMessages", objConnection);
+			objSelect.CommandType = CommandType.StoredProcedure;
+			objSelect.Parameters.AddWithValue("@MessageID", ID);
+
+			// Open
+			objConnection.Open();
+
+			// Performing Delete
+			objSelect.ExecuteNonQuery();
+		}
+		catch
+		{ }
+		objConnection.Close();
+	}
+
+	private void DelSentMessage(int ID)
+	{
+		string connectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+		// define Connection
+		SqlConnection objConnection = new SqlConnection(connectionString);
+		try
+		{
+			// defining Command
+			SqlCommand objSelect = new SqlCommand("DeleteSentMessage", objConnection);
+			objSelect.CommandType = CommandType.StoredProcedure;
+			objSelect.Parameters.AddWithValue("@MessageID", ID);
+
+			// Open
+			objConnection.Open();
+
+			// Performing Delete
+			objSelect.ExecuteNonQuery();
+		}
+		catch
+		{ }
+		objConnection.Close();
+	}
+}

@@ -1,0 +1,112 @@
+using System;
+using System.Data;
+using System.Web;
+using System.Web.Configuration;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Data.SqlClient;
+
+public partial class Teachers_Message : System.Web.UI.Page
+{
+     protected void Page_Load(object sender, EventArgs e)
+    {
+        int readedMsgID = int.Parse(Request.QueryString["ID"]);
+        int msgType = int.Parse(Request.QueryString["TypeID"]);
+        ViewState["Typ"] = msgType;
+
+
+        ViewState["MessageID"] = readedMsgID;
+        ViewState["sent"] = Request.QueryString["sent"];
+
+        if (Page.IsPostBack)
+            return;
+        ViewState["ReplyCode"] = "";
+        GetMsgInfo(readedMsgID, msgType);
+
+        if (ViewState["sent"] != null && ViewState["sent"].ToString() == "0")
+            SetReadedMsg(readedMsgID);
+
+    }
+    protected void GetMsgInfo(int msgID, int msgType)
+    {
+        string sqlConStr = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        SqlConnection oConn = new SqlConnection(sqlConStr);
+        SqlCommand cmd1 = new SqlCommand("SelectOneTchrMessage", oConn);
+        cmd1.CommandType = CommandType.StoredProcedure;
+        cmd1.Parameters.AddWithValue("@MessageID", msgID);
+        cmd1.Parameters.AddWithValue("@MessageType", msgType);
+        if (ViewState["sent"] != null)
+            cmd1.Parameters.AddWithValue("@Sent", ViewState["sent"]);
+        else
+            cmd1.Parameters.AddWithValue("@Sent", 0);
+
+        try
+        {
+            oConn.Open();
+            SqlDataReader dr = cmd1.ExecuteReader();
+            if (dr.Read())
+            {
+                lblSubject.Text = dr["MessageSubject"].ToString();
+                ViewState["MessageBody"] = dr["MessageBody"].ToString().Replace(Environment.NewLine, "<br />");
+                lblDate.Text = DateTimeFunctions.PersianDate(Convert.ToDateTime(dr["MessageDate"]));
+                ViewState["SenderCode"] = dr["SenderCode"];
+                ViewState["SenderNCode"] = dr["SenderNCode"];
+                ViewState["Attachment"] = dr["Attachment"].ToString();
+
+                if (ViewState["sent"] == null || ViewState["sent"].ToString() == "0")
+                {
+                    lblSender.Text = "از: " + dr["SenderFName"].ToString() + " " + dr["SenderLName"].ToString();
+                    lblSender2.Text = dr["SenderFName"].ToString() + " " + dr["SenderLName"].ToString();
+                }
+                else
+                {
+                    lblSender.Text = "به: " + dr["FName"].ToString() + " " + dr["LName"].ToString();
+                    lblSender2.Text = dr["FName"].ToString() + " " + dr["LName"].ToString();
+                }
+
+                if (ViewState["Typ"].ToString() == "2")
+                {
+                    ViewState["ReplyCode"] = ViewState["SenderNCode"];
+                }
+
+                if (ViewState["Typ"].ToString() == "4")
+                {
+                    ViewState["ReplyCode"] = ViewState["SenderCode"];
+                }
+            }
+
+            dr.Close();
+        }
+        catch
+        {
+        }
+        finally
+        {
+            oConn.Close();
+        }
+
+    }
+    protected void SetReadedMsg(int msgID)
+    {
+        string sqlConStr = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        SqlConnection oConn = new SqlConnection(sqlConStr);
+        SqlCommand cmd1 = new SqlCommand("MessagesAsRead", oConn);
+        cmd1.CommandType = CommandType.StoredProcedure;
+        cmd1.Parameters.AddWithValue("@MessageID", msgID);
+        try
+        {
+            oConn.Open();
+            cmd1.ExecuteNonQuery();
+        }
+        catch
+        {
+        }
+        finally
+        {
+            oConn.Close();
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+public partial class Admin_SendAlert : System.Web.UI.Page
+{
+    users usr = new users();
+
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        if (Session["username"] == null)
+        {
+            // After signing in, the user returns to the admin home page, not to this page.
+            Response.Redirect("~/Login.aspx?Req=~/Admin/Default.aspx");
+            return;
+        }
+
+        // The value passed as UserID is the session's level, not a user id; if LevelID is missing
+        // while username is set, this line throws.
+        int UserID = Convert.ToInt32(Session["LevelID"].ToString());
+        if (!usr.UserAccessPage(UserID, 303))
+        {
+            Response.Redirect("~/Admin/AccessDenied.aspx");
+            return;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+public partial class CImage
+{
+    protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+}

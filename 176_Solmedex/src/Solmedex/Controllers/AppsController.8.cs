@@ -1,0 +1,206 @@
+using BotDetect.Web.Mvc;
+using System;
+using System.Web;
+using System.Web.Mvc;
+using System.Configuration;
+using System.Net.Mail;
+using System.Web.Security;
+
+using System.Data;
+using System.Data.SqlClient;
+using System.Web.Configuration;
+using Newtonsoft.Json;
+using QuameTia;
+using Solmedex.COMMON;
+using System.Drawing.Imaging;
+using System.Net.NetworkInformation;
+using RaltaNia;
+using System.Security.Cryptography;
+using ClosedXML.Excel;
+using BigBlueButtonApi;
+
+namespace Solmedex.Controllers
+{
+    public partial class AppsController : Controller
+    {
+
+       public ActionResult Payir()
+        {
+            ViewBag.SpanColor = "color-danger";
+            ViewBag.CardColor = "card-danger";
+            ViewBag.Icon = "fa-close";
+            long BranchRef = 0;
+            long CustomerRef = 0;
+            long CompanyRef = 0;
+            long GatewayRef = 0;
+            long? DepartmentRef = null;
+            long? TermRef = null;
+            decimal MoneyMony = 0;
+            string Result = "";
+            try
+            { 
+                if (!string.IsNullOrEmpty(Request.Form["transId"]))
+                {
+                    if (!string.IsNullOrEmpty(Request.QueryString["OrderID"]))
+                    {
+                        string OrderID = Request.QueryString["OrderID"];
+                        SqlConnection Sqlcon;
+                        Sqlcon = new SqlConnection(WebConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
+
+                        try
+                        {
+                            SqlCommand CmdorderID;
+                            SqlDataReader dtr;
+                            CmdorderID = new SqlCommand("Portal_SelectOnlinePayment", Sqlcon)
+                            {
+                                CommandType = CommandType.StoredProcedure
+                            };
+
+                            CmdorderID.Parameters.AddWithValue("@OnlinePayment_ID", OrderID);
+                            Sqlcon.Open();
+                            dtr = CmdorderID.ExecuteReader();
+                            if (dtr.Read())
+                            {
+                                if ((dtr["OnlinePayment_Department_Ref"] != DBNull.Value))
+                                {
+
+
+                                    DepartmentRef = Convert.ToInt64(dtr["OnlinePayment_Department_Ref"]);
+                                }
+
+                                if ((dtr["OnlinePayment_Term_Ref"] != DBNull.Value))
+                                {
+
+
+                                    TermRef = Convert.ToInt64(dtr["OnlinePayment_Term_Ref"]);
+                                }
+
+
+                                BranchRef = Convert.ToInt64(dtr["OnlinePayment_Branch_Ref"]);
+                                CustomerRef = Convert.ToInt64(dtr["OnlinePayment_Customer_Ref"]);
+                                CompanyRef = Convert.ToInt64(dtr["Branch_Company_Ref"]);
+                                GatewayRef = Convert.ToInt64(dtr["OnlinePayment_Gateway_Ref"]);
+                                DateTime MonyDate = Convert.ToDateTime(dtr["OnlinePayment_Date"]);
+                                MoneyMony = Convert.ToDecimal(dtr["OnlinePayment_Price"]);
+                                string us = Convert.ToString(dtr["OnlinePayment_Token"]);
+
+                                dtr.Close();
+
+                                string MonyUnit = MyWebSite.GetCompanyMoneyUnit(CompanyRef);
+                            }
+                            else
+                            {
+                                ViewBag.Message = "اطلاعات این سفارش ناقص می باشد";
+                                ViewBag.SpanColor = "color-danger";
+                                ViewBag.CardColor = "card-danger";
+                                ViewBag.Icon = "fa-close";
+                                return View("~/Views/Apps/Callback.cshtml");
+                            }
+                            Sqlcon.Close();
+                        }
+                        catch (SqlException ex)
+                        {
+                            ViewBag.Message = "خطاي پايگاه داده: " + ex.Message;
+                            ViewBag.SpanColor = "color-danger";
+                            ViewBag.CardColor = "card-danger";
+                            ViewBag.Icon = "fa-close";
+                            return View("~/Views/Apps/Callback.cshtml");
+                        }
+                        catch (Exception ex)
+                        {
+
+                            ViewBag.Message = "خطا: " + ex.Message;
+                            ViewBag.SpanColor = "color-danger";
+                            ViewBag.CardColor = "card-danger";
+                            ViewBag.Icon = "fa-close";
+                            return View("~/Views/Apps/Callback.cshtml");
+                        }
+                        string GatewayPgwOrderID = "";
+
+                        var _configuration = ConfigurationManager.AppSettings["PgwPay"];
+                        foreach (var item in Payment.GetGatewayProp(GatewayRef).Split('%'))
+                        {
+                            if (item.IndexOf("Payir_API") >= 0)
+                            {
+                                GatewayPgwOrderID = item.Substring(item.LastIndexOf('=') + 1);
+                            }
+                        }
+                        var PayirGateway = new Payment_payir();
+                        Payir_Parameters Res = JsonConvert.DeserializeObject<Payir_Parameters>(PayirGateway.verify(GatewayPgwOrderID,Request.Form["transId"].ToString()));
+                        if(Res.status==1)
+                        {
+                            var RecivedOrder = Request.Form["transId"].ToString();
+                            if (Payment.UpdateOnlinePayment(Convert.ToInt64(OrderID), true, RecivedOrder))
+                            {
+                                ViewBag.OrderID = OrderID;
+                                ViewBag.BankRef = RecivedOrder;
+                                if (Payment.InsertCachAndCredit(CompanyRef, BranchRef, DepartmentRef, TermRef, CustomerRef, RecivedOrder, MoneyMony, GatewayRef, Convert.ToInt64(OrderID)) > 0)
+                                {
+                                    Result = "پرداخت شما با موفقیت انجام شد و مبلغ " + MoneyMony.ToString("N0") + " " + MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد. شماره پیگیری:" + RecivedOrder;
+                                    ViewBag.SpanColor = "color-success";
+                                    ViewBag.CardColor = "card-success";
+                                    ViewBag.Icon = "fa-check";
+                                    ViewBag.Message = Result;
+                                }
+                                else
+                                {
+                                    ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
+                                    ViewBag.SpanColor = "color-danger";
+                                    ViewBag.CardColor = "card-danger";
+                                    ViewBag.Icon = "fa-close";
+                                }
+
+                            }
+                            else
+                            {
+                                ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
+                                ViewBag.SpanColor = "color-danger";
+                                ViewBag.CardColor = "card-danger";
+                                ViewBag.Icon = "fa-close";
+                            }
+
+                        }
+                        else
+                        {
+
+                            ViewBag.Message = @"کدخطا : "+ Res.errorCode + @"<br />پیغام خطا : "+ Res.errorMessage;
+                            ViewBag.SpanColor = "color-danger";
+                            ViewBag.CardColor = "card-danger";
+                            ViewBag.Icon = "fa-close";
+
+                        }
+
+
+                    }
+                    else
+                    {
+
+                        ViewBag.Message = "اطلاعات پرداخت شما ناقص است به همین علت پرداخت انجام نشد";
+                        ViewBag.SpanColor = "color-danger";
+                        ViewBag.CardColor = "card-danger";
+                        ViewBag.Icon = "fa-close";
+                    }
+                }
+                else
+                {
+                    ViewBag.Message = "اطلاعات پرداخت شما ناقص است به همین علت پرداخت انجام نشد";
+                    ViewBag.SpanColor = "color-danger";
+                    ViewBag.CardColor = "card-danger";
+                    ViewBag.Icon = "fa-close";
+                }
+            }
+            catch (Exception)
+            {
+                ViewBag.Message = "متاسفانه پرداخت ناموفق بوده است.";
+                ViewBag.SpanColor = "color-danger";
+                ViewBag.CardColor = "card-danger";
+                ViewBag.Icon = "fa-close";
+            }
+
+            return View("~/Views/Apps/Callback.cshtml");
+        }
+
+
+
+    }
+}

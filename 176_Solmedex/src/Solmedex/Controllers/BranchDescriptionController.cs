@@ -1,0 +1,85 @@
+namespace Solmedex.Controllers
+{
+    using QuameTia;
+    using System;
+    using System.Collections.Generic;
+    using System.Web;
+    using System.Web.Mvc;
+
+    public class BranchDescriptionController : Controller
+    {
+        [Authorize(Roles="Branch")]
+        public ActionResult Index()
+        {
+            List<Pub_Description> list = new List<Pub_Description>();
+            try
+            {
+                long num = 0L;
+                if (base.Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    {
+                        num = long.Parse(cookie["BranchID"]);
+                    }
+                }
+                list = Pub_Description.SelectAllPub_Description(num);
+            }
+            catch (Exception exception)
+            {
+                base.TempData["Error"] = exception.Message;
+            }
+            return base.View("~/Views/Branch/Description/Index.cshtml", list);
+        }
+
+        [Authorize(Roles="Branch")]
+        public RedirectResult Register(string Description_ID = "0", string Description_Text = "")
+        {
+            try
+            {
+                long num = 0L;
+                if (base.Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    {
+                        num = long.Parse(cookie["BranchID"]);
+                    }
+                }
+                Pub_Description description = new Pub_Description();
+                description.Description_ID = int.Parse(Description_ID);
+                description.Description_Text = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Description_Text));
+                description.Description_Branch_Ref = num;
+                if (Description_ID != "0")
+                {
+                    Pub_Description.UpdatePub_Description(description);
+                }
+                else
+                {
+                    Pub_Description.InsertPub_Description(ref description);
+                }
+                base.TempData["Message"] = "اطلاعات ثبت شد.";
+            }
+            catch (Exception exception)
+            {
+                base.TempData["Error"] = exception.Message;
+            }
+            return base.Redirect("/Branch/Description");
+        }
+
+        [Authorize(Roles="Branch")]
+        public RedirectResult Delete(long ID = 0L)
+        {
+            try
+            {
+                Pub_Description.DeletePub_Description(ID);
+                base.TempData["Message"] = "اطلاعات حذف شد.";
+            }
+            catch (Exception exception)
+            {
+                base.TempData["Error"] = exception.Message;
+            }
+            return base.Redirect("/Branch/Description");
+        }
+    }
+}

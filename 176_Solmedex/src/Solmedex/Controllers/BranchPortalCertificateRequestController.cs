@@ -1,0 +1,405 @@
+using QuameTia;
+using RaltaNia;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.Mvc;
+
+namespace Solmedex.Controllers
+{
+    public class BranchPortalCertificateRequestController : Controller
+    {
+        int pageSize = 10;
+        //------------------------------------
+        private bool IsInFilesFolder(string physicalPath)
+        {
+            string baseDir = Path.GetFullPath(Server.MapPath("/Files/")).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            return Path.GetFullPath(physicalPath).StartsWith(baseDir, StringComparison.OrdinalIgnoreCase);
+        }
+        //------------------------------------
+        [Authorize(Roles = "Branch")]
+        public ActionResult Index(int PageIndex = 1, string CertificateID = "0")
+        {
+            BranchPaymentModel mdl = new BranchPaymentModel();
+            ViewBag.PageIndex = PageIndex;
+            ViewBag.CertificateID = CertificateID;
+            try
+            {
+                long BranchID = 0, CompanyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie coo = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(coo["CompanyID"])) CompanyID = long.Parse(coo["CompanyID"]);
+                    if (!string.IsNullOrEmpty(coo["BranchID"])) BranchID = long.Parse(coo["BranchID"]);
+                }
+                mdl.ReportList = QuameTia.Pub_Report.SelectAllPub_Report(CompanyID, BranchID, TimeTick: true);
+                mdl.PaymentTypeList = QuameTia.Pub_PaymentType.SelectAllPub_PaymentType(OwnedAccountOnly: false, Company_Ref: CompanyID);
+                mdl.AccountList = QuameTia.Csh_Account.SelectUser_Accounts(CompanyID, BranchID, User.Identity.Name);
+            }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+            }
+            return View("~/Views/BranchPortal/CertificateRequest/Index.cshtml", mdl);
+        }
+        //------------------------------------
+        [Authorize(Roles = "Branch")]
+        public ActionResult Data(int PageIndex = 1, string CertificateID = "0")
+        {
+            CertificateRequestModel mdl = new CertificateRequestModel();
+            ViewBag.CertificateID = CertificateID;
+            ViewBag.CertificateRequestID = 0;
+            ViewBag.PageCount = 0;
+            ViewBag.PageIndex = 0;
+            try
+            {
+                long BranchID = 0, CompanyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie coo = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(coo["CompanyID"])) CompanyID = long.Parse(coo["CompanyID"]);
+                    if (!string.IsNullOrEmpty(coo["BranchID"])) BranchID = long.Parse(coo["BranchID"]);
+                }
+                long? Certificate_ID = null;
+                if(CertificateID!="0") Certificate_ID = long.Parse(CertificateID);
+                mdl.CertificateList = QuameTia.Edu_Certificate.SelectAllEdu_Certificate(CompanyID, BranchID);
+                int PageIndex_ = PageIndex;
+                int PageCount = QuameTia.GlobalFunctions.GetPageCount(QuameTia.Edu_CertificateRequest.SelectAllEdu_CertificateRequestCount(CompanyID, BranchID, Certificate_ID), pageSize);
+                if (PageIndex_ > PageCount) PageIndex_ = PageCount;
+                if (PageIndex_ <= 0) PageIndex_ = 1;
+                mdl.RequestList = QuameTia.Edu_CertificateRequest.SelectAllEdu_CertificateRequest(PageIndex_, pageSize, CompanyID, BranchID, CertificateID: Certificate_ID);
+                ViewBag.PageCount = PageCount;
+                ViewBag.PageIndex = PageIndex_;
+                ViewBag.CertificateRequestID = mdl.RequestList.Count > 0 ? mdl.RequestList.First().CertificateRequest_ID : 0;
+            }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+            }
+            return View("~/Views/BranchPortal/CertificateRequest/Data.cshtml", mdl);
+        }
+        //------------------------------------
+        [Authorize(Roles = "Branch")]
+        public RedirectResult Delete(long ID = 0, string returnUrl = "")
+        {
+            try
+            {
+                QuameTia.Edu_CertificateRequest.DeleteEdu_CertificateRequest(ID);
+                TempData["Message"] = "اطلاعات حذف شد.";
+            }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+            }
+            return Redirect(returnUrl);
+        }
+        //------------------------------------
+        [Authorize(Roles = "Branch")]
+        public RedirectResult Register(
+            string CertificateRequest_ID = "0",
+            string CertificateRequest_Status = "0",
+            string returnUrl = "")
+        {
+            try
+            {
+                var Solmedex = new Edu_CertificateRequest()
+                {
+                    CertificateRequest_ID = long.Parse(CertificateRequest_ID),
+                    CertificateRequest_Status = byte.Parse(CertificateRequest_Status)
+                };
+                QuameTia.Edu_CertificateRequest.UpdateEdu_CertificateRequest(Solmedex);
+                TempData["Message"] = "اطلاعات ویرایش شد.";
+            }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+            }
+            return Redirect(returnUrl);
+        }
+        //------------------------------------
+        //------------------------------------
+        // پرداخت
+        //------------------------------------
+        [Authorize(Roles = "Branch")]
+        public PartialViewResult Payment(long ID = 0)
+        {
+            List<CashPaymentCredit> PaymentList = new List<CashPaymentCredit>();
+            ViewBag.StudentCredit = 0;
+            ViewBag.Remain = "0";
+            ViewBag.CertificateRequestID = ID;
+            try
+            {
+                long UserID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie coo = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(coo["UserID"])) UserID = long.Parse(coo["UserID"]);
+                }
+                QuameTia.Edu_CertificateRequest Certificate = QuameTia.Edu_CertificateRequest.SelectEdu_CertificateRequest(ID);
+                PaymentList = QuameTia.CashPaymentCredit.SelectAllCashPaymentCredit(
+                    Payment_CertificateRequest_Ref:ID, Payment_User_Ref:UserID);
+                ViewBag.StudentCredit = QuameTia.Csh_Credit.fncGetCustomerCredit(Certificate.CertificateRequest_Student_Ref, Certificate.CertificateRequest_Branch_Ref);
+                ViewBag.Remain = QuameTia.GlobalFunctions.GetStringMoney(QuameTia.Edu_CertificateRequest.fncGetRemainCertificateRequest(ID));
+            }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+            }
+            return PartialView("~/Views/BranchPortal/CertificateRequest/Payment.cshtml", PaymentList);
+        }
+        //------------------------------------
+        [Authorize(Roles = "Branch")]
+        public RedirectResult PaymentRegister(
+            string Payment_ID = "0",
+            string Payment_CertificateRequest_Ref = "0",
+            string Payment_Price = "0",
+            string Payment_Date = "",
+            string Payment_Kind = "0",
+            string Cash_Number = "",
+            string Cash_PaymentType_Ref = "0",
+            string Cash_ChequeDate = "",
+            string Cash_Account_Ref = "0",
+            string Cash_BankName = "",
+            string Cash_BranchName = "",
+            string Cash_ChequeNumber = "",
+            string Cash_RefferenceNumber = "",
+            string Cash_Description = "",
+            string Cash_Term_Ref = "0",
+            string Cash_Department_Ref = "0",
+            string OldPicture = "",
+            HttpPostedFileBase Cash_Picture = null,
+            string returnUrl = "")
+        {
+            int credit = -1;
+
+            try
+            {
+                long BranchID = 0, CompanyID = 0, YearID = 0, UserID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie coo = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(coo["CompanyID"])) CompanyID = long.Parse(coo["CompanyID"]);
+                    if (!string.IsNullOrEmpty(coo["BranchID"])) BranchID = long.Parse(coo["BranchID"]);
+                    if (!string.IsNullOrEmpty(coo["YearID"])) YearID = long.Parse(coo["YearID"]);
+                    if (!string.IsNullOrEmpty(coo["UserID"])) UserID = long.Parse(coo["UserID"]);
+                }
+                var Certificate = QuameTia.Edu_CertificateRequest.SelectEdu_CertificateRequest(long.Parse(Payment_CertificateRequest_Ref));
+                CashPaymentCredit Solmedex = new CashPaymentCredit();
+                if (Payment_ID != "0") Solmedex = QuameTia.CashPaymentCredit.SelectCashPaymentCredit(long.Parse(Payment_ID));
+                string ChargePlaceType = "ACCTYPE_CERTIFICATE";
+                if (Payment_Kind == "0") ChargePlaceType = "ACCTYPE_RETCERTIFICATE";
+                QuameTia.ChargePlaces ChargePlaces = QuameTia.ChargePlaces.SelectChargePlaces(CompanyID, BranchID, ChargePlaceType);
+                if (Cash_PaymentType_Ref != "0")
+                {
+                    if (string.IsNullOrEmpty(Cash_Number)) Solmedex.Cash_Number = QuameTia.Csh_Cash.SelectCsh_CashMaxNumber(BranchID, YearID) + 1;
+                    else
+                    {
+                        if (QuameTia.Csh_Cash.ExistsCashNumber(Solmedex.Cash_ID ?? 0, long.Parse(Cash_Number), BranchID, YearID))
+                        {
+                            TempData["Error"] = "شماره سند قبلاً استفاده شده است";
+                            return Redirect(returnUrl);
+                        }
+                        else Solmedex.Cash_Number = long.Parse(Cash_Number);
+                    }
+                    QuameTia.Pub_PaymentType PaymentType = QuameTia.Pub_PaymentType.SelectPub_PaymentType(long.Parse(Cash_PaymentType_Ref));
+                    Solmedex.Cash_Branch_Ref = BranchID;
+                    Solmedex.Cash_Account_Ref = long.Parse(Cash_Account_Ref);
+                    Solmedex.Cash_Archive = true;
+                    Solmedex.Cash_BankName = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_BankName));
+                    Solmedex.Cash_BranchName = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_BranchName));
+                    Solmedex.Cash_RefferenceNumber = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_RefferenceNumber));
+                    Solmedex.Cash_ChequeNumber = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_ChequeNumber));
+                    QuameTia.Csh_Cash.CheckCashChequeNumber(Solmedex.Cash_ID ?? 0, BranchID, Solmedex.Cash_ChequeNumber);
+                    Solmedex.Cash_Cancel = false;
+                    if (!string.IsNullOrEmpty(Cash_ChequeDate)) Solmedex.Cash_ChequeDate = GlobalFunctions.ConvertPersianDate(Cash_ChequeDate);
+                    Solmedex.Cash_Date = GlobalFunctions.ConvertPersianDate(Payment_Date);
+                    Solmedex.Cash_Description = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_Description));
+                    Solmedex.Cash_Barat = "";
+                    Solmedex.Cash_For = "";
+                    Solmedex.Cash_Kind = System.Convert.ToByte(Payment_Kind);
+                    Solmedex.Cash_PaymentType_Ref = Convert.ToInt64(Cash_PaymentType_Ref);
+                    Solmedex.Cash_PayTo = "";
+                    Solmedex.Cash_Price = decimal.Parse(Payment_Price);
+                    Solmedex.Cash_Type = PaymentType.PaymentType_Type;
+                    Solmedex.Cash_User_Ref = UserID;
+                    Solmedex.Cash_Wage = 0;
+                    Solmedex.Payment_CertificateRequest_Ref = Convert.ToInt64(Payment_CertificateRequest_Ref);
+                    Solmedex.Payment_IsReturn = false;
+                    Solmedex.Payment_IsDue = false;
+                    if (Cash_Department_Ref == "0") Solmedex.Cash_Department_Ref = null;
+                    else Solmedex.Cash_Department_Ref = Convert.ToInt64(Cash_Department_Ref);
+                    if (Cash_Term_Ref == "0") Solmedex.Cash_Term_Ref = null;
+                    else Solmedex.Cash_Term_Ref = Convert.ToInt64(Cash_Term_Ref);
+                    //چک کردن وجود فایل در پوشه
+                    if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(Solmedex.Cash_Picture))
+                    {
+                        string CurrentPicturePath = Server.MapPath("/Files/" + Solmedex.Cash_Picture);
+                        if (IsInFilesFolder(CurrentPicturePath) && System.IO.File.Exists(CurrentPicturePath))
+                        {
+                            System.IO.File.Delete(CurrentPicturePath);
+                        }
+                    }
+                    Solmedex.Cash_Picture = OldPicture;
+                    if (Cash_Picture != null)
+                    {
+                        Pub_Branch oBranch = Pub_Branch.SelectPub_Branch(BranchID);
+                        if (Cash_Picture.ContentLength > oBranch.Branch_MaxUploadSize * 1048576)
+                        {
+                            TempData["Error"] = "حجم فایل " + Cash_Picture.FileName + " از " + oBranch.Branch_MaxUploadSize.ToString() + " مگابایت بیشتر است";
+                            return Redirect(returnUrl);
+                        }
+                        string PicturePath_dir = DateTime.Now.Year.ToString() + @"/" + DateTime.Now.Month.ToString("00") + @"/" + DateTime.Now.Day.ToString("00");
+                        string PicturePath = "/Files/" + PicturePath_dir;
+                        if (!System.IO.Directory.Exists(Server.MapPath(PicturePath)))
+                        {
+                            System.IO.Directory.CreateDirectory(Server.MapPath(PicturePath));
+                        }
+                        string FileName = "Cash" +
+                            System.DateTime.Now.Hour.ToString("00") +
+                            System.DateTime.Now.Minute.ToString("00") +
+                            System.DateTime.Now.Second.ToString("00") +
+                            System.DateTime.Now.Millisecond.ToString("000") +
+                            Path.GetExtension(Cash_Picture.FileName);
+                        Cash_Picture.SaveAs(Server.MapPath(PicturePath + @"/" + FileName));
+                        Solmedex.Cash_Picture = PicturePath_dir + @"/" + FileName;
+                        //حذف فایل قبلی
+                        string OldPicturePath = Server.MapPath("/Files/" + OldPicture);
+                        if (IsInFilesFolder(OldPicturePath) && System.IO.File.Exists(OldPicturePath))
+                        {
+                            System.IO.File.Delete(OldPicturePath);
+                        }
+                    }
+                    if (Payment_ID == "0")
+                    {
+                        //شماره قبض
+                        string MaxDocNumber = QuameTia.Csh_Cash.SelectCsh_CashMaxDocNumber(Convert.ToByte(Payment_Kind), YearID, long.Parse(Cash_Account_Ref));
+                        if (!string.IsNullOrEmpty(MaxDocNumber))
+                        {
+                            MaxDocNumber = Regex.Replace(MaxDocNumber, @"\d+", m => (Decimal.Parse(m.Value) + Decimal.One).ToString("F0"));
+                        }
+                        else MaxDocNumber = "1";
+                        Solmedex.Cash_DocNumber = MaxDocNumber;
+                        Solmedex.Cash_RegDate = DateTime.Now;
+                        Solmedex.Cash_Customer_Ref = Certificate.CertificateRequest_Student_Ref;
+                        Solmedex.Cash_ChargePlace_Ref = ChargePlaces.ChargePlace_ID;
+                        Solmedex.Cash_Year_Ref = YearID;
+                        Solmedex.Cash_Coll = 0;
+                        Solmedex.Cash_Moin = 0;
+                        Solmedex.Cash_Joz1 = 0;
+                        Solmedex.Cash_Joz2 = 0;
+                        Solmedex.Cash_Joz3 = 0;
+                        Solmedex.Cash_Joz4 = 0;
+                        Solmedex.Cash_Joz5 = 0;
+                        Solmedex.Cash_PayTo_Coll = 0;
+                        Solmedex.Cash_PayTo_Moin = 0;
+                        Solmedex.Cash_PayTo_Joz1 = 0;
+                        Solmedex.Cash_PayTo_Joz2 = 0;
+                        Solmedex.Cash_PayTo_Joz3 = 0;
+                        Solmedex.Cash_PayTo_Joz4 = 0;
+                        Solmedex.Cash_PayTo_Joz5 = 0;
+                        QuameTia.CashPaymentCredit.InsertCashPaymentCertificateRequest(ref Solmedex);
+                    }
+                    else
+                    {
+                        if (QuameTia.Acc_CashRel.ExistsAcc_CashRel(null, Solmedex.Cash_ID))
+                        {
+                            TempData["Error"] = "امکان ویرایش به دلیل صدور سند حسابداری وجود ندارد";
+                            return Redirect(returnUrl);
+                        }
+                        QuameTia.CashPaymentCredit.UpdateCashPayment(Solmedex);
+                    }
+                }
+                else
+                {
+                    if (Payment_Kind == "1")
+                    {
+                        if (QuameTia.Csh_Credit.fncGetCustomerCredit(Certificate.CertificateRequest_Student_Ref, BranchID) <
+                            (decimal.Parse(Payment_Price) - Solmedex.Payment_Price))
+                        {
+                            TempData["Error"] = "اعتبار کافی نیست";
+                            return Redirect(returnUrl);
+                        }
+                    }
+                    Solmedex.Credit_Branch_Ref = BranchID;
+                    Solmedex.Credit_Customer_Ref = Certificate.CertificateRequest_Student_Ref;
+                    Solmedex.Credit_Price = decimal.Parse(Payment_Price);
+                    if (Payment_Kind == "1") Solmedex.Credit_Price *= credit;
+                    Solmedex.Credit_Date = GlobalFunctions.ConvertPersianDate(Payment_Date);
+                    if (Cash_Department_Ref == "0") Solmedex.Credit_Department_Ref = null;
+                    else Solmedex.Credit_Department_Ref = Convert.ToInt64(Cash_Department_Ref);
+                    if (Cash_Term_Ref == "0") Solmedex.Credit_Term_Ref = null;
+                    else Solmedex.Credit_Term_Ref = Convert.ToInt64(Cash_Term_Ref);
+                    Solmedex.Credit_Year_Ref = YearID;
+                    Solmedex.Credit_ChargePlace_Ref = ChargePlaces.ChargePlace_ID;
+                    Solmedex.Credit_User_Ref = UserID;
+                    Solmedex.Credit_Description = Cash_Description;
+                    Solmedex.Payment_CertificateRequest_Ref = Convert.ToInt64(Payment_CertificateRequest_Ref);
+                    Solmedex.Payment_IsReturn = false;
+                    Solmedex.Payment_IsDue = false;
+                    if (Payment_ID == "0")
+                    {
+                        QuameTia.CashPaymentCredit.InsertCreditPaymentCertificateRequest(ref Solmedex);
+                    }
+                    else
+                    {
+                        if (QuameTia.Acc_CreditRel.ExistsAcc_CreditRel(Solmedex.Credit_ID.Value))
+                        {
+                            TempData["Error"] = "امکان ویرایش به دلیل صدور سند حسابداری وجود ندارد";
+                            return Redirect(returnUrl);
+                        }
+                        QuameTia.CashPaymentCredit.UpdateCreditPayment(Solmedex);
+                    }
+                }
+                TempData["Message"] = "سند مالی ثبت شد.";
+            }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+            }
+            return Redirect(returnUrl);
+        }
+        //------------------------------------
+        [Authorize(Roles = "Branch")]
+        public RedirectResult PaymentDelete(long ID = 0, string returnUrl = "")
+        {
+            try
+            {
+                var Payment = QuameTia.CashPaymentCredit.SelectCashPaymentCredit(ID,
+                    Payment_Cash_Ref: null,Payment_Credit_Ref : null);
+                if (Payment.Credit_ID != null)
+                {
+                    if (QuameTia.Acc_CreditRel.ExistsAcc_CreditRel(Payment.Credit_ID.Value))
+                    {
+                        TempData["Error"] = "امکان حذف به دلیل صدور سند حسابداری وجود ندارد";
+                        return Redirect(returnUrl);
+                    }
+                }
+                else
+                {
+                    if (QuameTia.Acc_CashRel.ExistsAcc_CashRel(null, Payment.Cash_ID))
+                    {
+                        TempData["Error"] = "امکان حذف به دلیل صدور سند حسابداری وجود ندارد";
+                        return Redirect(returnUrl);
+                    }
+                }
+                string PaymentPicturePath = Server.MapPath("/Files/" + Payment.Cash_Picture);
+                if (IsInFilesFolder(PaymentPicturePath) && System.IO.File.Exists(PaymentPicturePath))
+                {
+                    System.IO.File.Delete(PaymentPicturePath);
+                }
+                if (QuameTia.Csh_Payment.DeleteCsh_Payment(ID) > 0)
+                {
+                    TempData["Message"] = "اطلاعات حذف شد.";
+                }
+            }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+            }
+            return Redirect(returnUrl);
+        }
+    }
+}

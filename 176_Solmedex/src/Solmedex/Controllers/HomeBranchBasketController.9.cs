@@ -1,0 +1,152 @@
+using Microsoft.CSharp.RuntimeBinder;
+using QuameTia;
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Web.Mvc;
+
+namespace Solmedex.Controllers
+{
+    public partial class HomeBranchBasketController : Controller
+    {
+        //سداد
+        public ActionResult Melli(long BranchID = 0)
+        {
+            TempData["BranchID"] = BranchID;
+            base.ViewBag.SpanColor = "color-danger";
+            base.ViewBag.CardColor = "card-danger";
+            base.ViewBag.Icon = "fa-close";
+            try
+            {
+                long branchCompany_Company_Ref = Pub_Branch.SelectPub_Branch(BranchID).Branch_Company_Ref;
+                long cmpID = branchCompany_Company_Ref;
+                MyWebSite.GetCompanyMoneyUnit(cmpID);
+                if (base.Request.Params["token"] != null && base.Request.Params["ResCode"] != null && base.Request.Params["OrderId"] != null)
+                {
+                    PurchaseResult purchaseResult = new PurchaseResult();
+                    purchaseResult.OrderId = base.Request.Params["OrderId"];
+                    purchaseResult.ResCode = base.Request.Params["ResCode"];
+                    purchaseResult.Token = base.Request.Params["token"];
+                    byte[] bytes = Encoding.UTF8.GetBytes(purchaseResult.Token);
+                    long num = long.Parse(purchaseResult.OrderId);
+                    Csh_OnlinePayment orderInfo = Csh_OnlinePayment.Portal_SelectOnlinePayment(num);
+                    List<Csh_OnlinePaymentDtl> paymendtails = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(num);
+                    string message = "";
+                    string[] array = Payment.GetGatewayProp(orderInfo.OnlinePayment_Gateway_Ref).Split(new char[]
+                    {
+                        '%'
+                    });
+                    MelliPaymentRequest melliPaymentRequest = new MelliPaymentRequest();
+                    foreach (string text in array)
+                    {
+                        if (text.IndexOf("MerchantID") >= 0)
+                        {
+                            melliPaymentRequest.MerchantId = text.Substring(text.LastIndexOf('=') + 1);
+                        }
+                        if (text.IndexOf("TerminalID") >= 0)
+                        {
+                            melliPaymentRequest.TerminalId = text.Substring(text.LastIndexOf('=') + 1);
+                        }
+                        if (text.IndexOf("MerchantKey") >= 0)
+                        {
+                            melliPaymentRequest.MerchantKey = text.Substring(text.IndexOf('=') + 1);
+                        }
+                    }
+                    SymmetricAlgorithm algorithm = SymmetricAlgorithm.Create("TripleDes");
+                    algorithm.Mode = CipherMode.ECB;
+                    algorithm.Padding = PaddingMode.PKCS7;
+                    string signData = Convert.ToBase64String(algorithm.CreateEncryptor(Convert.FromBase64String(melliPaymentRequest.MerchantKey), new byte[8]).TransformFinalBlock(bytes, 0, bytes.Length));
+                    MelliBeforeVerify melliBeforeVerify = new MelliBeforeVerify();
+
+                    melliBeforeVerify.Token = purchaseResult.Token;
+                    melliBeforeVerify.SignData = signData;
+                    string url = string.Format("{0}/api/v0/Advice/Verify", MelliPayment.SadadSite);
+                    string value = Newtonsoft.Json.JsonConvert.SerializeObject(melliBeforeVerify);
+                    HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+                    httpWebRequest.ContentType = "application/json; charset=utf-8";
+                    httpWebRequest.Method = "POST";
+                    using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+                    {
+                        streamWriter.Write(value);
+                        streamWriter.Flush();
+                    }
+                    using (StreamReader streamReader = new StreamReader(((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream()))
+                    {
+                        VerifyResultData verifyResultData = Newtonsoft.Json.JsonConvert.DeserializeObject<VerifyResultData>(streamReader.ReadToEnd());
+                        if (verifyResultData != null)
+                        {
+                            if (verifyResultData.ResCode == "0")
+                            {
+                                if (Payment.UpdateOnlinePayment(num, true, verifyResultData.RetrivalRefNo))
+                                {
+                                    base.ViewBag.OrderID = num.ToString();
+                                    base.ViewBag.ReferenceID = verifyResultData.RetrivalRefNo;
+                                    long fisrtDebtEntryRef = Payment.InsertCachAndCredit(branchCompany_Company_Ref, BranchID, orderInfo.OnlinePayment_Department_Ref, orderInfo.OnlinePayment_Term_Ref, orderInfo.OnlinePayment_Customer_Ref, verifyResultData.RetrivalRefNo, orderInfo.OnlinePayment_Price, orderInfo.OnlinePayment_Gateway_Ref, new long?(num));
+                                    if (fisrtDebtEntryRef > 0L)
+                                    {
+                                        message = string.Concat(new string[]
+                                        {
+                                            "پرداخت شما با موفقیت انجام شد و مبلغ ",
+                                            QuameTia.GlobalFunctions.GetStringMoney(orderInfo.OnlinePayment_Price),
+                                            " ",
+                                            MyWebSite.MoneyUnitText,
+                                            " به اعتبار شما افزوده شد<br />شماره پیگیری:",
+                                            verifyResultData.RetrivalRefNo,
+                                            "<br />"
+                                        });
+                                        UpdateData(paymendtails, orderInfo.OnlinePayment_Price, ref message, branchCompany_Company_Ref, BranchID, orderInfo.OnlinePayment_Customer_Ref);
+                                        base.ViewBag.Message = message;
+                                        return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                                    }
+                                    base.ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
+                                    base.ViewBag.SpanColor = "color-danger";
+                                    base.ViewBag.CardColor = "card-danger";
+                                    base.ViewBag.Icon = "fa-close";
+                                    return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                                }
+                                else
+                                {
+                                    base.ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
+                                    base.ViewBag.SpanColor = "color-danger";
+                                    base.ViewBag.CardColor = "card-danger";
+                                    base.ViewBag.Icon = "fa-close";
+                                    return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                                }
+                            }
+                            else
+                            {
+                                base.ViewBag.Message = verifyResultData.Description;
+                                base.ViewBag.SpanColor = "color-danger";
+                                base.ViewBag.CardColor = "card-danger";
+                                base.ViewBag.Icon = "fa-close";
+                                return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    base.ViewBag.Message = "خطایی رخ داده است و عملیات برگشت وجه رخ خواهد داد";
+                    base.ViewBag.SpanColor = "color-danger";
+                    base.ViewBag.CardColor = "card-danger";
+                    base.ViewBag.Icon = "fa-close";
+                }
+            }
+            catch (SqlException)
+            {
+                base.TempData["Error"] = "Database Error";
+            }
+            catch(Exception ex)
+            {
+                base.TempData["Error"] = ex.Message;
+            }
+            return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+        }
+    }
+}
