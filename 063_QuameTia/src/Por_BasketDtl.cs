@@ -3,7 +3,6 @@ using System.Web;
 using System.Data.SqlClient;
 using System.Configuration;
 using System.Data;
-using Cartable;
 
 namespace QuameTia
 {

@@ -10,7 +10,7 @@ public class BranchAdminSms : IJob
     /// Runs once per branch per day. Every failure is swallowed, so a failed run leaves no trace
     /// and is not retried.
     /// </summary>
-    public void Execute(IJobExecutionContext context)
+    public System.Threading.Tasks.Task Execute(IJobExecutionContext context)
     {
         try
         {
@@ -72,5 +72,6 @@ public class BranchAdminSms : IJob
             catch { }
         }
         catch { }
+        return System.Threading.Tasks.Task.CompletedTask;
     }
 }

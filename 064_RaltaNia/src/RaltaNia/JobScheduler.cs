@@ -14,8 +14,8 @@ namespace RaltaNia
         {
             try
             {
-                IScheduler scheduler = StdSchedulerFactory.GetDefaultScheduler();
-                scheduler.Start();
+                IScheduler scheduler = StdSchedulerFactory.GetDefaultScheduler().GetAwaiter().GetResult();
+                scheduler.Start().GetAwaiter().GetResult();
                 foreach (Pub_Company company in Pub_Company.SelectAllPub_Company())
                 {
                     foreach (Pub_Branch branch in Pub_Branch.SelectAllPub_Branch(1, 0x7fffffff, company.Company_ID))
@@ -31,7 +31,7 @@ namespace RaltaNia
                             // without Shutdown hits duplicate names and throws.
                             IJobDetail jobDetail = JobBuilder.Create<BranchAdminSms>().WithIdentity("BranchAdminSms" + branch.Branch_ID, "BranchAdminSms").UsingJobData("BranchID", branch.Branch_ID).Build();
                             ITrigger trigger = TriggerBuilder.Create().WithIdentity("BranchAdminSmsTrigger" + branch.Branch_ID, "BranchAdminSms").WithDailyTimeIntervalSchedule(s => s.WithIntervalInHours(24).OnEveryDay().StartingDailyAt(TimeOfDay.HourAndMinuteOfDay(hour, minute))).Build();
-                            scheduler.ScheduleJob(jobDetail, trigger);
+                            scheduler.ScheduleJob(jobDetail, trigger).GetAwaiter().GetResult();
                         }
                     }
                 }
@@ -43,11 +43,11 @@ namespace RaltaNia
 
         public static void Shutdown()
         {
-            IScheduler scheduler = StdSchedulerFactory.GetDefaultScheduler();
+            IScheduler scheduler = StdSchedulerFactory.GetDefaultScheduler().GetAwaiter().GetResult();
             // Clear removes every stored job and trigger first, so a later Start can register the
             // names again.
-            scheduler.Clear();
-            scheduler.Shutdown();
+            scheduler.Clear().GetAwaiter().GetResult();
+            scheduler.Shutdown().GetAwaiter().GetResult();
         }
     }
 }

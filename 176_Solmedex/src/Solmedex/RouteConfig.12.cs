@@ -3,7 +3,7 @@ using System.Web.Routing;
 
 namespace Solmedex
 {
-    public class RouteConfig
+    public partial class RouteConfig
     {
         /// <summary>
         /// Registers every public branch route. Routes are tried in the order they are added and
