@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Solmedex.Classes;
 using QuameTia;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Mvc;
@@ -11,7 +10,6 @@ using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using static Solmedex.Classes.SourceLists;
 
 namespace Solmedex.Controllers
 {

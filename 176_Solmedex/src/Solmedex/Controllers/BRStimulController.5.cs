@@ -37,7 +37,7 @@ namespace Solmedex.Controllers
             DateTime? EndDate = null;
             if (form["EndDate"] != "")
                 EndDate = GlobalFunctions.ConvertPersianDateTime(form["EndDate"], 23, 59, 59, 996);
-            DataTable ListFinancialStatus = FinancialStatus.SelectAllFinancialStatusDT(branchID, Customer_ID, Department_ID, Term_ID, BeginDate, EndDate);
+            DataTable ListFinancialStatus = QuameTia.FinancialStatus.SelectAllFinancialStatusDT(branchID, Customer_ID, Department_ID, Term_ID, BeginDate, EndDate);
             report.RegData("SelectAllFinancialStatus", ListFinancialStatus);
             DataTable Pub_Customer = QuameTia.Pub_Customer.SelectPub_CustomerDT(string.Empty, null, Customer_ID);
             report.RegData("SelectPub_Customer", Pub_Customer);
@@ -82,7 +82,7 @@ namespace Solmedex.Controllers
             DateTime? EndDate = null;
             if (form["EndDate"] != "")
                 EndDate = GlobalFunctions.ConvertPersianDateTime(form["EndDate"], 23, 59, 59, 996);
-            DataTable ListFinancialStatus = FinancialStatus.SelectAllFinancialStatusSummaryDT(branchID, Department_ID, Term_ID, CustomerGroup_ID, BeginDate, EndDate, byte.Parse(form["Status"]));
+            DataTable ListFinancialStatus = QuameTia.FinancialStatus.SelectAllFinancialStatusSummaryDT(branchID, Department_ID, Term_ID, CustomerGroup_ID, BeginDate, EndDate, byte.Parse(form["Status"]));
             report.RegData("SelectAllFinancialStatusSummary", ListFinancialStatus);
             DataTable Pub_Branch = QuameTia.Pub_Branch.SelectPub_BranchDT(branchID);
             report.RegData("SelectPub_Branch", Pub_Branch);

@@ -151,7 +151,7 @@ namespace Solmedex.Controllers
 
             int Number = 0;
 
-            var Registration_Student_List = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, Int32.MaxValue, ref Number, CompanyId, BranchId, Department_Id, Term_Ref, CourseGroup_Ref, Course_Ref, Class_Ref, ClassType_Ref, Student_Ref, Teacher_Ref,
+            var Registration_Student_List = QuameTia.RegistrationFinancial.SelectAllRegistrationFinancialReport(1, Int32.MaxValue, ref Number, CompanyId, BranchId, Department_Id, Term_Ref, CourseGroup_Ref, Course_Ref, Class_Ref, ClassType_Ref, Student_Ref, Teacher_Ref,
                         Class_Sex, Customer_Sex, RegistrationStartDate, RegistrationEndDate, Marketing_Ref, 0, FromWeb);
 
             DataTable ClassPricesTable = new DataTable("ClassPrices");
@@ -414,7 +414,7 @@ namespace Solmedex.Controllers
 
             int Number = 0;
 
-            var Registration_Student_List = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, Int32.MaxValue, ref Number, CompanyId, BranchId, Department_Id, Term_Ref, CourseGroup_Ref, Course_Ref, Class_Ref, ClassType_Ref, Student_Ref, Teacher_Ref,
+            var Registration_Student_List = QuameTia.RegistrationFinancial.SelectAllRegistrationFinancialReport(1, Int32.MaxValue, ref Number, CompanyId, BranchId, Department_Id, Term_Ref, CourseGroup_Ref, Course_Ref, Class_Ref, ClassType_Ref, Student_Ref, Teacher_Ref,
                         Class_Sex, Customer_Sex, RegistrationStartDate, RegistrationEndDate, Marketing_Ref, byte.Parse(FormValues["Status"]), FromWeb);
 
             DataTable ClassPricesTable = new DataTable("StudentPrices");

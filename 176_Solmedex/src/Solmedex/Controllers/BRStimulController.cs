@@ -12,7 +12,7 @@ using System.Web.Mvc;
 
 namespace Solmedex.Controllers
 {
-    public class BRStimulController : Controller
+    public partial class BRStimulController : Controller
     {
         [Authorize(Roles = "Branch")]
         public ActionResult StudentList(string CustomerGroup_ID = "", string CustomerBranchRel_Reagent_Ref = "", string CustomerBranchRel_Visitor_Ref = "", string CustomerBranchRel_Organization_Ref = "", string CustomerBranchRel_Code = "", string CustomerBranchRel_MarketingType_Ref = "", string Customer_FName = "", string Customer_LName = "", string Customer_BirthDayFrom = "", string Customer_BirthDayTo = "", string Customer_Sex = ""

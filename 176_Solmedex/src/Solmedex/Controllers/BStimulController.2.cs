@@ -1,10 +1,6 @@
-using BigBlueButton;
 using ClosedXML.Excel;
-using IranKish;
 using Newtonsoft.Json;
 using QuameTia;
-using RaltaNia.Utilities;
-using SolmedexLibrary;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Dictionary;
 using Stimulsoft.Report.Mvc;

@@ -1,11 +1,5 @@
-using BigBlueButton.API;
-using IdGenerator;
-using Kavenegar;
-using Kavenegar.Models.Enums;
-using Solmedex.App_Start;
 using QuameTia;
 using RaltaNia;
-using Spisoft.Utilities;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Components;
 using Stimulsoft.Report.Dictionary;
@@ -94,7 +88,7 @@ namespace Solmedex.Controllers
                 IsCanceledSession = false;
             }
 
-            DataTable dt1 = Attendance.SelectAllAttendanceDT(ID, SessionClassesID, SessionBeginNo, SessionEndNo);
+            DataTable dt1 = QuameTia.Attendance.SelectAllAttendanceDT(ID, SessionClassesID, SessionBeginNo, SessionEndNo);
             if (Language == "fa")
                 dt1 = GlobalFunctions.ReverseSort(dt1);
             report.RegData("SelectAllAttendance", dt1);
@@ -107,7 +101,7 @@ namespace Solmedex.Controllers
 
             report.RegData("SelectAllClassSessions", dt2);
 
-            List<Registration> Reg = Registration.SelectAllRegistration(1, int.MaxValue, UserID, ID, true, IsCanceledSession, false);
+            List<Registration> Reg = QuameTia.Registration.SelectAllRegistration(1, int.MaxValue, UserID, ID, true, IsCanceledSession, false);
             if (Language == "fa")
             {
                 Reg.Sort(delegate (Registration r1, Registration r2)
@@ -316,7 +310,7 @@ namespace Solmedex.Controllers
                 ExamScoreDS = GlobalFunctions.ReverseSort(ExamScoreDS);
             report.RegData("SelectAllEdu_ExamScore", ExamScoreDS);
 
-            DataTable RegistrationDS = Registration.SelectAllRegistrationDT(1, int.MaxValue, UserID, long.Parse(ClassID), true, false, false);
+            DataTable RegistrationDS = QuameTia.Registration.SelectAllRegistrationDT(1, int.MaxValue, UserID, long.Parse(ClassID), true, false, false);
             report.RegData("SelectAllRegistration", RegistrationDS);
 
             DataTable ClassesDS = Classes.SelectClassesDT(long.Parse(ClassID));

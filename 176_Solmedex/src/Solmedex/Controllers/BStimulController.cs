@@ -12,7 +12,7 @@ using QuameTia;
 
 namespace Solmedex.Controllers
 {
-    public class BStimulController : Controller
+    public partial class BStimulController : Controller
     {
         #region Student
 

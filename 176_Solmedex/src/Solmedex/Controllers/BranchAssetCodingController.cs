@@ -6,6 +6,7 @@ using System.Web;
 using System.Web.Mvc;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

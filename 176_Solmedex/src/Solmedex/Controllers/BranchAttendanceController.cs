@@ -19,6 +19,7 @@ using Stimulsoft.Report.Components;
 using Stimulsoft.Base;
 using Stimulsoft.Base.Helpers;
 using Stimulsoft.Report.Mvc;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

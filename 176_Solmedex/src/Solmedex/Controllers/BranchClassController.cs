@@ -10,6 +10,7 @@ using BigBlueButtonApi;
 using QuameTia;
 using RaltaNia;
 using ClosedXML.Excel;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

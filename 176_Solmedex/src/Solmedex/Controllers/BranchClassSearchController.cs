@@ -5,6 +5,7 @@ using System.Web;
 using System.Web.Mvc;
 using QuameTia;
 using Newtonsoft.Json;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

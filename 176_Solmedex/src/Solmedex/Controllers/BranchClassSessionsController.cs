@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.Serialization.Json;
 using System.Web.Mvc;
 using QuameTia;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

@@ -8,6 +8,7 @@ using System.Web.Security;
 using QuameTia;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Mvc;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

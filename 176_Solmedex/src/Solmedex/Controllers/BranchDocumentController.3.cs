@@ -14,6 +14,7 @@ using Stimulsoft.Report.Export;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using BotDetect.Web.Mvc;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

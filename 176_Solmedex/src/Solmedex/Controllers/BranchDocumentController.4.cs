@@ -1,5 +1,4 @@
 using QuameTia;
-using QuameTia.CustomModels;
 using System;
 using System.Linq;
 using System.Web;

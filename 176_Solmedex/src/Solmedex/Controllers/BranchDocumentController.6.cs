@@ -116,7 +116,7 @@ namespace Solmedex.Controllers
                     long MaxSizeInMG = 0;
                     if (Request.Cookies["Solmedex"] != null)
                     {
-                        var Cookie = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                        var Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                         if (!string.IsNullOrEmpty(Cookie["BranchID"]))
                             MaxSizeInMG = long.Parse(Cookie["BranchID"]);
                     }
@@ -223,7 +223,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0, BranchID = 0, YearID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    var Cookie = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    var Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(Cookie["CompanyID"]))
                         CompanyID = long.Parse(Cookie["CompanyID"]);
                     if (!string.IsNullOrEmpty(Cookie["BranchID"]))
@@ -341,7 +341,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0, BranchID = 0, YearID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    var Cookie = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    var Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(Cookie["CompanyID"]))
                         CompanyID = long.Parse(Cookie["CompanyID"]);
                     if (!string.IsNullOrEmpty(Cookie["BranchID"]))
@@ -424,7 +424,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    var Cookie = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    var Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(Cookie["CompanyID"]))
                         CompanyID = long.Parse(Cookie["CompanyID"]);
                 }
@@ -473,7 +473,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0, BranchID = 0, YearID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    var Cookie = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    var Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(Cookie["CompanyID"]))
                         CompanyID = long.Parse(Cookie["CompanyID"]);
                     if (!string.IsNullOrEmpty(Cookie["BranchID"]))
@@ -590,7 +590,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0, BranchID = 0, YearID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    var Cookie = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    var Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(Cookie["CompanyID"]))
                         CompanyID = long.Parse(Cookie["CompanyID"]);
                     if (!string.IsNullOrEmpty(Cookie["BranchID"]))

@@ -8,15 +8,12 @@ using QuameTia;
 using BotDetect.Web.Mvc;
 using System.Web.Script.Serialization;
 using Newtonsoft.Json.Linq;
-using CaptchaCFIR.Models;
 using System.ServiceModel;
-using Web.ZarinPal;
 using System.Transactions;
 using System.Data.SqlClient;
 using RaltaNia;
-using static RaltaNia.JobManager;
-using Web.ZarinPal.PaymentGatewaySRV;
 using Stimulsoft.Report.Mvc;
+using Solmedex.Models.Branch;
 
 
 namespace Solmedex.Controllers

@@ -13,6 +13,7 @@ using ClosedXML.Excel;
 using System.Data;
 using Newtonsoft.Json;
 using RaltaNia;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

@@ -9,6 +9,7 @@ using System.IO;
 using System.Web.UI.WebControls;
 using System.Web.Security;
 using System.Web.UI;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {
@@ -27,7 +28,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                         CompanyID = long.Parse(cookie["CompanyID"]);
@@ -62,7 +63,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                         CompanyID = long.Parse(cookie["CompanyID"]);
@@ -98,7 +99,7 @@ namespace Solmedex.Controllers
                 long BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         BranchID = long.Parse(cookie["BranchID"]);
@@ -132,7 +133,7 @@ namespace Solmedex.Controllers
                 long BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         BranchID = long.Parse(cookie["BranchID"]);
@@ -209,7 +210,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         BranchID = long.Parse(cookie["BranchID"]);
@@ -294,7 +295,7 @@ namespace Solmedex.Controllers
                 long UserID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
 
                     long CompanyID = 0;
                     long BranchID = 0;
@@ -426,7 +427,7 @@ namespace Solmedex.Controllers
                
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         BranchID = long.Parse(cookie["BranchID"]);
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
@@ -491,7 +492,7 @@ namespace Solmedex.Controllers
                 long UserID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["UserID"]))
                         UserID = long.Parse(cookie["UserID"]);
                 }
@@ -520,7 +521,7 @@ namespace Solmedex.Controllers
                     long UserID = 0;
                     if (Request.Cookies["Solmedex"] != null)
                     {
-                        System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                        System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
 
                         if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                             CompanyID = long.Parse(cookie["CompanyID"]);
@@ -771,7 +772,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                         CompanyID = long.Parse(cookie["CompanyID"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
@@ -798,7 +799,7 @@ namespace Solmedex.Controllers
                 long BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         BranchID = long.Parse(cookie["BranchID"]);
@@ -905,7 +906,7 @@ namespace Solmedex.Controllers
                 long BranchID= 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         BranchID = long.Parse(cookie["BranchID"]);
                 }
@@ -962,7 +963,7 @@ namespace Solmedex.Controllers
                 long UserID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                         CompanyID = long.Parse(cookie["CompanyID"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
@@ -1021,7 +1022,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                         CompanyID = long.Parse(cookie["CompanyID"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
@@ -1048,7 +1049,7 @@ namespace Solmedex.Controllers
                 long BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         BranchID = long.Parse(cookie["BranchID"]);
@@ -1124,7 +1125,7 @@ namespace Solmedex.Controllers
                 long BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         BranchID = long.Parse(cookie["BranchID"]);
                 }
@@ -1165,7 +1166,7 @@ namespace Solmedex.Controllers
                 long UserID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                         CompanyID = long.Parse(cookie["CompanyID"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
@@ -1334,7 +1335,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         BranchID = long.Parse(cookie["BranchID"]);
@@ -1368,7 +1369,7 @@ namespace Solmedex.Controllers
               
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         long.Parse(cookie["BranchID"]);
@@ -1446,7 +1447,7 @@ namespace Solmedex.Controllers
 
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                         CompanyID = long.Parse(cookie["CompanyID"]);
@@ -1627,7 +1628,7 @@ namespace Solmedex.Controllers
                 long BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         BranchID = long.Parse(cookie["BranchID"]);
                 }
@@ -1667,7 +1668,7 @@ namespace Solmedex.Controllers
                 long UserID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    System.Web.HttpCookie cookie = Solmedex.CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt((System.Web.HttpCookie)Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                         CompanyID = long.Parse(cookie["CompanyID"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))

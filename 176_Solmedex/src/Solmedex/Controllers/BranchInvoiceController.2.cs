@@ -10,6 +10,7 @@ using Stimulsoft.Report.Dictionary;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

@@ -13,6 +13,7 @@ using Stimulsoft.Report.Mvc;
 using Stimulsoft.Report.Export;
 using System.Text.RegularExpressions;
 using RaltaNia;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

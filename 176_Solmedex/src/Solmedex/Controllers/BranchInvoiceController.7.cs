@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Web.Mvc;
 using QuameTia;
 using System.Runtime.Serialization.Json;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

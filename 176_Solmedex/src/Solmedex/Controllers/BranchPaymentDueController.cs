@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Mvc;
 using QuameTia;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

@@ -323,7 +323,7 @@ namespace Solmedex.Controllers
                 column.Add("Decrease", "کسورات");
                 column.Add("PersonelPaymentsDtl_Value", "بدون تاثیر");
 
-                memory = QuameTia.DataTableToExcel.Convert(dt, column);
+                memory = DataTableToExcel.Convert(dt, column);
             }
             catch
             {

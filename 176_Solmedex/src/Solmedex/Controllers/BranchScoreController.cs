@@ -7,6 +7,7 @@ using System.Text;
 using System.Web;
 using System.Web.Mvc;
 using QuameTia;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

@@ -1,4 +1,3 @@
-using Solmedex.CustomControllers;
 using QuameTia;
 using System;
 using System.Web.Mvc;

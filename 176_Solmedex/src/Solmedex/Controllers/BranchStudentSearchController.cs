@@ -12,6 +12,7 @@ using Stimulsoft.Base.Drawing;
 using Stimulsoft.Report.Mvc;
 
 using BigBlueButtonApi;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

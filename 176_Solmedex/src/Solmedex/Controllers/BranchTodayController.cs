@@ -1,4 +1,3 @@
-using Solmedex.Utility;
 using QuameTia;
 using System;
 using System.Collections.Generic;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using QuameTia;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

@@ -9,6 +9,7 @@ using Stimulsoft.Report;
 using System.Data;
 using System.Runtime.Serialization.Json;
 using System.Text;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {
