@@ -18,6 +18,7 @@ namespace QuameTia
         public string File_Path { get; set; }
         public string File_MimeType { get; set; }
         public string File_Description { get; set; }
+        public System.Web.HttpPostedFileBase File_FormFile { get; set; }
 
         /// <summary>
         /// Returns ExecuteNonQuery's rows-affected count, which is -1 when the procedure suppresses

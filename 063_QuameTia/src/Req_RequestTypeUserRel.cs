@@ -64,6 +64,20 @@ namespace QuameTia
             relation.RequestTypeUserRel_ID = Convert.ToInt64(objPara.Value);
             connection.Close();
         }
+        public static void UpdateReq_RequestTypeUserRel(Req_RequestTypeUserRel relation)
+        {
+            SqlConnection sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
+            SqlCommand sqlCmd = new SqlCommand("UpdateReq_RequestTypeUserRel", sqlCon);
+            sqlCmd.CommandType = CommandType.StoredProcedure;
+            sqlCmd.Parameters.AddWithValue("@RequestTypeUserRel_ID", relation.RequestTypeUserRel_ID);
+            sqlCmd.Parameters.AddWithValue("@RequestTypeUserRel_Branch_Ref", relation.RequestTypeUserRel_Branch_Ref);
+            sqlCmd.Parameters.AddWithValue("@RequestTypeUserRel_RequestType_Ref", relation.RequestTypeUserRel_RequestType_Ref);
+            sqlCmd.Parameters.AddWithValue("@RequestTypeUserRel_User_Ref", relation.RequestTypeUserRel_User_Ref);
+            sqlCon.Open();
+            sqlCmd.ExecuteNonQuery();
+            sqlCon.Close();
+        }
+
         /// <summary>
         /// Lists the links for one user in one branch; RequestType_Name comes from the procedure's
         /// result set, not from a column of the link itself.

@@ -53,6 +53,20 @@ namespace QuameTia
             sqlCon.Close();
         }
 
+        public static void UpdatePub_UserAccountRel(UserAccounts userAccount)
+        {
+            SqlConnection sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
+            SqlCommand sqlCmd = new SqlCommand("UpdatePub_UserAccountRel", sqlCon);
+            sqlCmd.CommandType = CommandType.StoredProcedure;
+            sqlCmd.Parameters.AddWithValue("@UserAccountRel_ID", userAccount.UserAccountRel_ID);
+            sqlCmd.Parameters.AddWithValue("@UserAccountRel_User_Ref", userAccount.UserAccountRel_User_Ref);
+            sqlCmd.Parameters.AddWithValue("@UserAccountRel_Account_Ref", userAccount.UserAccountRel_Account_Ref);
+            sqlCmd.Parameters.AddWithValue("@UserAccountRel_Branch_Ref", userAccount.UserAccountRel_Branch_Ref);
+            sqlCon.Open();
+            sqlCmd.ExecuteNonQuery();
+            sqlCon.Close();
+        }
+
         /// <summary>
         /// Each null filter is left out of the call, so the procedure needs defaults for all three;
         /// all null lists every link.

@@ -47,6 +47,20 @@ namespace QuameTia
             sqlCon.Close();
         }
 
+        public static void UpdatePub_UserDepartmentRel(UserDepartments userDepartment)
+        {
+            SqlConnection sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
+            SqlCommand sqlCmd = new SqlCommand("UpdatePub_UserDepartmentRel", sqlCon);
+            sqlCmd.CommandType = CommandType.StoredProcedure;
+            sqlCmd.Parameters.AddWithValue("@UserDepartmentRel_ID", userDepartment.UserDepartmentRel_ID);
+            sqlCmd.Parameters.AddWithValue("@UserDepartmentRel_User_Ref", userDepartment.UserDepartmentRel_User_Ref);
+            sqlCmd.Parameters.AddWithValue("@UserDepartmentRel_Department_Ref", userDepartment.UserDepartmentRel_Department_Ref);
+            sqlCmd.Parameters.AddWithValue("@UserDepartmentRel_Branch_Ref", userDepartment.UserDepartmentRel_Branch_Ref);
+            sqlCon.Open();
+            sqlCmd.ExecuteNonQuery();
+            sqlCon.Close();
+        }
+
         /// <summary>
         /// Both user and branch are required, so only departments linked in that one branch are
         /// listed.

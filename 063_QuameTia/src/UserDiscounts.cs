@@ -45,6 +45,20 @@ namespace QuameTia
             sqlCon.Close();
         }
 
+        public static void UpdatePub_UserDiscountRel(UserDiscounts userDiscount)
+        {
+            SqlConnection sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
+            SqlCommand sqlCmd = new SqlCommand("UpdatePub_UserDiscountRel", sqlCon);
+            sqlCmd.CommandType = CommandType.StoredProcedure;
+            sqlCmd.Parameters.AddWithValue("@UserDiscountRel_ID", userDiscount.UserDiscountRel_ID);
+            sqlCmd.Parameters.AddWithValue("@UserDiscountRel_User_Ref", userDiscount.UserDiscountRel_User_Ref);
+            sqlCmd.Parameters.AddWithValue("@UserDiscountRel_DiscountType_Ref", userDiscount.UserDiscountRel_DiscountType_Ref);
+            sqlCmd.Parameters.AddWithValue("@UserDiscountRel_Branch_Ref", userDiscount.UserDiscountRel_Branch_Ref);
+            sqlCon.Open();
+            sqlCmd.ExecuteNonQuery();
+            sqlCon.Close();
+        }
+
         /// <summary>
         /// Lists the discount types linked to the user in the given branch; an empty list when
         /// none.

@@ -234,7 +234,7 @@ namespace Solmedex.Controllers
 
         private void SortCoding(long? parentId, List<Acc_Coding> codingList, ref List<Acc_Coding> dtCoding)
         {
-            foreach (var item in codingList.AsEnumerable().Where(x => x.Coding_Parent == parentId).OrderBy(x => x.Coding_Parent).ToList())
+            foreach (var item in codingList.AsEnumerable().Where(x => x.Coding_Coding_Ref == parentId).OrderBy(x => x.Coding_Coding_Ref).ToList())
             {
                 dtCoding.Add(item);
                 SortCoding(item.Coding_ID, codingList, ref dtCoding);

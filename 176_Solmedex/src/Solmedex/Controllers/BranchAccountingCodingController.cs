@@ -457,7 +457,7 @@ namespace Solmedex.Controllers
 
                 int YearNo = Pub_Year.SelectPub_Year(YearID).Year_No;
 
-                if (Acc_Tafsily.ExistsTafsilyCode(CompanyID, long.Parse(Tafsily_ID), long.Parse(Tafsily_Code), BranchID))
+                if (QuameTia.Acc_Tafsily.ExistsTafsilyCode(CompanyID, long.Parse(Tafsily_ID), long.Parse(Tafsily_Code), BranchID))
                 {
                     TempData["Error"] = "کد تکراری می باشد";
 

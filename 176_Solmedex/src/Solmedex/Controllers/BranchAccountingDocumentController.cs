@@ -31,7 +31,7 @@ namespace Solmedex.Controllers
                         cmpID = long.Parse(authCookie["CompanyID"]);
                     }
                 }
-                model = Pub_Report.SelectAllPub_Report(cmpID, report_des: true);
+                model = Pub_Report.SelectAllPub_Report(cmpID, Report_ForBranch: true);
             }
             catch (Exception ex)
             {
@@ -543,7 +543,7 @@ namespace Solmedex.Controllers
                 Acc_Coding data = new Acc_Coding();
                 if (Code != "0")
                 {
-                    data = Acc_Coding.SelectAcc_Coding(cmpID,branchID,code:long.Parse(Code),level:year.Year_No);
+                    data = Acc_Coding.SelectAcc_Coding(cmpID,branchID,Coding_Code:long.Parse(Code),Year_No:year.Year_No);
                 }
                 long? codingID = null;
                 if (Code != "0")

@@ -469,14 +469,14 @@ namespace Solmedex.Controllers
 
                 int total = 0;
                 ListDocument = DocumentReport.SelectAllDocumentReport(pageIndex, pSize, ref total, companyID, yearID, "3"
-                    , branchID: userID
-                    , departmentID: DepartmentID
-                    , termID: TermID
-                    , customerID: CustomerID
-                    , dateFrom: dateFrom
-                    , dateTo: dateTo
-                    , numberFrom: NumberFrom
-                    , numberTo: NumberTo);
+                    , Document_Branch_Ref: userID
+                    , Document_Department_Ref: DepartmentID
+                    , Document_Term_Ref: TermID
+                    , Document_Customer_Ref: CustomerID
+                    , Document_DateFrom: dateFrom
+                    , Document_DateTo: dateTo
+                    , Document_NumberFrom: NumberFrom
+                    , Document_NumberTo: NumberTo);
 
                 int pageCount = GlobalFunctions.GetPageCount(total, pSize);
                 // A page past the end is clamped to the last page and fetched again. When there
@@ -485,14 +485,14 @@ namespace Solmedex.Controllers
                 {
                     pageIndex = pageCount;
                     ListDocument = DocumentReport.SelectAllDocumentReport(pageIndex, pSize, ref total, companyID, yearID, "3"
-                        , branchID: userID
-                        , departmentID: DepartmentID
-                        , termID: TermID
-                        , customerID: CustomerID
-                        , dateFrom: dateFrom
-                        , dateTo: dateTo
-                        , numberFrom: NumberFrom
-                        , numberTo: NumberTo);
+                        , Document_Branch_Ref: userID
+                        , Document_Department_Ref: DepartmentID
+                        , Document_Term_Ref: TermID
+                        , Document_Customer_Ref: CustomerID
+                        , Document_DateFrom: dateFrom
+                        , Document_DateTo: dateTo
+                        , Document_NumberFrom: NumberFrom
+                        , Document_NumberTo: NumberTo);
                 }
 
                 ViewBag.PageCount = pageCount;

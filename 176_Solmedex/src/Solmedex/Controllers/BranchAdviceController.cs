@@ -48,7 +48,7 @@ namespace Solmedex.Controllers
                 //تعیین فیلدهای ضروری فرم ثبت مشاوران
                 Model.RequiredFieldList = Pub_RequiredField.SelectAllPub_RequiredField(CompanyID, 3);
 
-                Model.FieldList = Sms_Field.SelectAllSms_Field(contactTypeId: 30);
+                Model.FieldList = Sms_Field.SelectAllSms_Field(30);
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
             return View("~/Views/Branch/Advice/Index.cshtml", Model);
@@ -493,7 +493,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(AuthenticationCookie["BranchID"])) { BranchID = long.Parse(AuthenticationCookie["BranchID"]); }
                     if (!string.IsNullOrEmpty(AuthenticationCookie["UserID"])) { UserID = long.Parse(AuthenticationCookie["UserID"]); }
                 }
-                var SenderUserID = Pub_User.SelectPub_User(userID: UserID).User_UserID;
+                var SenderUserID = Pub_User.SelectPub_User(UserID).User_UserID;
                 string Res = "";
                 long[] Files = Messages.InsertMessageFiles(Request.Files, Server, CompanyID, ref Res);
                 if (!string.IsNullOrEmpty(Res)) TempData["Error"] = Res;

@@ -163,12 +163,12 @@ namespace Solmedex.Controllers
                 }
 
                 int count = 0;
-                data = QuameTia.Registration.SelectAllFinalScoreReport(pageIndex, pageSize, out count, CompanyID, BranchID, departmentId, termId, courseGroupId, courseId, classId, classTypeId, studentId, teacherId, examId, condition);
+                data = QuameTia.Registration.SelectAllFinalScoreReport(pageIndex, pageSize, ref count, CompanyID, BranchID, departmentId, termId, courseGroupId, courseId, classId, classTypeId, studentId, teacherId, examId, condition);
                 int pageCount = GlobalFunctions.GetPageCount(count, pageSize);
                 if (pageIndex > pageCount && pageCount > 0)
                 {
                     pageIndex = pageCount;
-                    data = QuameTia.Registration.SelectAllFinalScoreReport(pageIndex, pageSize, out count, CompanyID, BranchID, departmentId, termId, courseGroupId, courseId, classId, classTypeId, studentId, teacherId, examId, condition);
+                    data = QuameTia.Registration.SelectAllFinalScoreReport(pageIndex, pageSize, ref count, CompanyID, BranchID, departmentId, termId, courseGroupId, courseId, classId, classTypeId, studentId, teacherId, examId, condition);
                 }
 
                 ViewBag.PageCount = pageCount;
@@ -360,7 +360,7 @@ namespace Solmedex.Controllers
                     CertificateNumber = Regex.Replace(EduMaxNumber, @"\d+", m => (decimal.Parse(m.Value) + 1).ToString("F0"));
                 }
                 int count = 0;
-                foreach (var item in QuameTia.Registration.SelectAllFinalScoreReport(1, int.MaxValue, out count, CompanyID, BranchID, departmentId, termId, courseGroupId, courseId, classId, classTypeId, studentId, teacherId, examId, condition))
+                foreach (var item in QuameTia.Registration.SelectAllFinalScoreReport(1, int.MaxValue, ref count, CompanyID, BranchID, departmentId, termId, courseGroupId, courseId, classId, classTypeId, studentId, teacherId, examId, condition))
                 {
                     Edu_CertificateIssue input = new Edu_CertificateIssue();
                     input.CertificateIssue_Branch_Ref = BranchID;

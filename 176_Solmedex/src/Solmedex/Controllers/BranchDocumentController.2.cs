@@ -109,23 +109,23 @@ namespace Solmedex.Controllers
                         // for the last page. For example, with Count 45 and pageSize 20,
                         // GetPageCount gives 3, so a request for page 5 shows page 3. When nothing
                         // matches, pgCnt is 0 and no retry happens.
-                        Model.CashDocumentList = CashDocument.SelectAllCashDocument(pgIndx, pageSize, out Count, BranchID, DepID, TerID, AccID, PayTypeID, CusID, null, true, null, UserID, KeyWord);
+                        Model.CashDocumentList = CashDocument.SelectAllCashDocument(pgIndx, pageSize, ref Count, BranchID, DepID, TerID, AccID, PayTypeID, CusID, null, true, null, UserID, KeyWord);
                         pgCnt = GlobalFunctions.GetPageCount(Count, pageSize);
                         if (pgIndx > pgCnt && pgCnt > 0)
                         {
                             pgIndx = pgCnt;
-                            Model.CashDocumentList = CashDocument.SelectAllCashDocument(pgIndx, pageSize, out Count, BranchID, DepID, TerID, AccID, PayTypeID, CusID, null, true, null, UserID, KeyWord);
+                            Model.CashDocumentList = CashDocument.SelectAllCashDocument(pgIndx, pageSize, ref Count, BranchID, DepID, TerID, AccID, PayTypeID, CusID, null, true, null, UserID, KeyWord);
                         }
                         break;
                     case "1":
                         // This call takes CusID before PayTypeID, which is the reverse of the
                         // order used in the other cases.
-                        Model.CashDocumentList = CashDocument.SelectAllCashDocumentPrice(pgIndx, pageSize, out Count, BranchID, DepID, TerID, AccID, CusID, PayTypeID, null, true, UserID, KeyWord);
+                        Model.CashDocumentList = CashDocument.SelectAllCashDocumentPrice(pgIndx, pageSize, ref Count, BranchID, DepID, TerID, AccID, CusID, PayTypeID, null, true, UserID, KeyWord);
                         pgCnt = GlobalFunctions.GetPageCount(Count, pageSize);
                         if (pgIndx > pgCnt && pgCnt > 0)
                         {
                             pgIndx = pgCnt;
-                            Model.CashDocumentList = CashDocument.SelectAllCashDocumentPrice(pgIndx, pageSize, out Count, BranchID, DepID, TerID, AccID, CusID, PayTypeID, null, true, UserID, KeyWord);
+                            Model.CashDocumentList = CashDocument.SelectAllCashDocumentPrice(pgIndx, pageSize, ref Count, BranchID, DepID, TerID, AccID, CusID, PayTypeID, null, true, UserID, KeyWord);
                         }
                         // Only the priced report loads totals, using the same filters without
                         // paging.
@@ -133,12 +133,12 @@ namespace Solmedex.Controllers
                         break;
                     case "3":
                         // Same as report "2", except for the fixed kind argument of 5.
-                        Model.CashDocumentList = CashDocument.SelectAllCashDocument(pgIndx, pageSize, out Count, BranchID, DepID, TerID, AccID, PayTypeID, CusID, null, true, 5, UserID, KeyWord);
+                        Model.CashDocumentList = CashDocument.SelectAllCashDocument(pgIndx, pageSize, ref Count, BranchID, DepID, TerID, AccID, PayTypeID, CusID, null, true, 5, UserID, KeyWord);
                         pgCnt = GlobalFunctions.GetPageCount(Count, pageSize);
                         if (pgIndx > pgCnt && pgCnt > 0)
                         {
                             pgIndx = pgCnt;
-                            Model.CashDocumentList = CashDocument.SelectAllCashDocument(pgIndx, pageSize, out Count, BranchID, DepID, TerID, AccID, PayTypeID, CusID, null, true, 5, UserID, KeyWord);
+                            Model.CashDocumentList = CashDocument.SelectAllCashDocument(pgIndx, pageSize, ref Count, BranchID, DepID, TerID, AccID, PayTypeID, CusID, null, true, 5, UserID, KeyWord);
                         }
                         break;
                     default:

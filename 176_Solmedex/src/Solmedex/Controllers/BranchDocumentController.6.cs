@@ -243,8 +243,8 @@ namespace Solmedex.Controllers
 
                 var Error = false;
                 var CashNumber = GetCashNumber(string.IsNullOrEmpty(Cash_Number) ? 0 : long.Parse(Cash_Number), 0, BranchID, YearID, out Error);
-                var DocNumber = GetCashDocNumber(Cash_DocNumber, 0, 1, YearID, long.Parse(Cash_Account_Ref), out Error);
-                if (Error)
+                var DocNumber = GetCashDocNumber(Cash_DocNumber, 0, 1, YearID, long.Parse(Cash_Account_Ref), out bool DocError);
+                if (Error || DocError)
                     return Redirect("/Branch/Result");
                 
                 var Cash_Picture_Name = "";
@@ -357,8 +357,8 @@ namespace Solmedex.Controllers
 
                 var Error = false;
                 var CashNumber = GetCashNumber(string.IsNullOrEmpty(Cash_Number) ? 0 : long.Parse(Cash_Number), 0, BranchID, YearID, out Error);
-                var DocNumber = GetCashDocNumber(Cash_DocNumber, 0, 1, YearID, long.Parse(Cash_Account_Ref), out Error);
-                if (Error)
+                var DocNumber = GetCashDocNumber(Cash_DocNumber, 0, 1, YearID, long.Parse(Cash_Account_Ref), out bool DocError);
+                if (Error || DocError)
                     return Redirect("/Branch/Result");
 
                 var PaymentType = QuameTia.Pub_PaymentType.SelectAllPub_PaymentType(CompanyID, false).Where(x => x.PaymentType_Type == 3).First();
@@ -490,8 +490,8 @@ namespace Solmedex.Controllers
 
                 var Error = false;
                 var CashNumber = GetCashNumber(string.IsNullOrEmpty(Cash_Number) ? 0 : long.Parse(Cash_Number), 0, BranchID, YearID, out Error);
-                var DocNumber = GetCashDocNumber(Cash_DocNumber, 0, 1, YearID, long.Parse(Cash_Account_Ref), out Error);
-                if (Error)
+                var DocNumber = GetCashDocNumber(Cash_DocNumber, 0, 1, YearID, long.Parse(Cash_Account_Ref), out bool DocError);
+                if (Error || DocError)
                     return Redirect("/Branch/Result");
 
                 var Cash_Picture_Name = "";
@@ -611,8 +611,8 @@ namespace Solmedex.Controllers
 
                 var Error = false;
                 var CashNumber = GetCashNumber(string.IsNullOrEmpty(Cash_Number) ? 0 : long.Parse(Cash_Number), 0, BranchID, YearID, out Error);
-                var DocNumber = GetCashDocNumber(Cash_DocNumber, 0, 0, YearID, long.Parse(Cash_Account_Ref), out Error);
-                if (Error)
+                var DocNumber = GetCashDocNumber(Cash_DocNumber, 0, 0, YearID, long.Parse(Cash_Account_Ref), out bool DocError);
+                if (Error || DocError)
                     return Redirect("/Branch/Result");
                 
                 var Cash_Picture_Name = "";

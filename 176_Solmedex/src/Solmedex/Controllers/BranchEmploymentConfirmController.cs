@@ -59,18 +59,18 @@ namespace Solmedex.Controllers
                 }
                 int rowsCount = 0;
                 list = BranchCustomer.SelectAllBranchCustomer(PageIndex, pageSize,
-                     out rowsCount, CompanyID: CompanyID, BranchID: BranchID, FullName: PersianKeyword,
-                        EmploymentConfirm: true,
-                        CustomerState: "2",
+                     ref rowsCount, CompanyID, BranchID, PersianKeyword,
+                        true,
+                        "2",
                         CustomerGroup_ID: CustomerGroup_ID, OrderColumn: OrderColumn);
                 var PageCount = GlobalFunctions.GetPageCount(rowsCount, pageSize);
                 if (PageIndex > PageCount && PageCount > 0)
                 {
                     PageIndex = PageCount;
                     list = BranchCustomer.SelectAllBranchCustomer(PageIndex, pageSize,
-                     out rowsCount, CompanyID: CompanyID, BranchID: BranchID, FullName: PersianKeyword,
-                        EmploymentConfirm: true,
-                        CustomerState: "2",
+                     ref rowsCount, CompanyID, BranchID, PersianKeyword,
+                        true,
+                        "2",
                         CustomerGroup_ID: CustomerGroup_ID, OrderColumn: OrderColumn);
                 }
                 ViewBag.PageCount = PageCount;

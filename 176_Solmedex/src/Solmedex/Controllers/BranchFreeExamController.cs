@@ -1458,7 +1458,7 @@ namespace Solmedex.Controllers
 
                 if (!string.IsNullOrEmpty(Customer_NCode))
                 {
-                    List<BranchCustomer> Customer = BranchCustomer.SelectBranchCustomerByNCode(Customer_NCode, CompanyID, BranchID);
+                    List<BranchCustomer> Customer = QuameTia.BranchCustomer.SelectBranchCustomerByNCode(Customer_NCode, CompanyID, BranchID);
                     BranchCustomer BranchCustomer = new BranchCustomer();
                     if (Customer.Count > 0)
                     {

@@ -334,7 +334,7 @@ namespace Solmedex.Controllers
 
                 objModel.ReportList = Pub_Report.SelectAllPub_Report(Company_ID, Branch_ID, null, true);
 
-                var customerRecord = Pub_Customer.SelectPub_Customer(Customer_Ref: objModel.Order.Order_Customer_Ref);
+                var customerRecord = Pub_Customer.SelectPub_Customer(string.Empty, Customer_ID: objModel.Order.Order_Customer_Ref);
                 ViewBag.CustomerName = customerRecord.Customer_FName + " " + customerRecord.Customer_LName;
             }
             catch (Exception ex)
@@ -437,7 +437,7 @@ namespace Solmedex.Controllers
 
                 objModel.OrderDetailList = OrderDetails.SelectAllOrderDetails(ID);
 
-                var CustomerRecord = Pub_Customer.SelectPub_Customer(Customer_Ref: objModel.Order.Order_Customer_Ref);
+                var CustomerRecord = Pub_Customer.SelectPub_Customer(string.Empty, Customer_ID: objModel.Order.Order_Customer_Ref);
                 ViewBag.CustomerName = CustomerRecord.Customer_FName + " " + CustomerRecord.Customer_LName;
 
                 var BranchRecord = Pub_Branch.SelectPub_Branch(Branch_ID);

@@ -66,9 +66,9 @@ namespace Solmedex.Controllers
                 }
 
                 model.ReportList = Pub_Report.SelectAllPub_Report(CompanyID, BranchID, null, true);
-                model.ScoreList = Edu_Score.SelectAllEdu_Score(ExamID: long.Parse(ExamID), ClassID: long.Parse(ClassID));
+                model.ScoreList = Edu_Score.SelectAllEdu_Score(Score_Exam_Ref: long.Parse(ExamID), Registration_Class_Ref: long.Parse(ClassID));
                 model.ExamScoreList = Edu_ExamScore.SelectAllEdu_ExamScore(long.Parse(ExamID));
-                model.RegistrationList = Registration.SelectAllRegistration(ClassID: long.Parse(ClassID), Registration_Type: true, Registration_Status: false);
+                model.RegistrationList = Registration.SelectAllRegistration(1, int.MaxValue, Registration_Class_Ref: long.Parse(ClassID), Registration_Ok: true, Registration_Canceled: false);
             }
             catch (Exception ex)
             {
@@ -168,10 +168,10 @@ namespace Solmedex.Controllers
                 }
 
                 Edu_Exam Exam = Edu_Exam.SelectEdu_Exam(long.Parse(ExamID));
-                List<Edu_Score> ScoreList = Edu_Score.SelectAllEdu_Score(ExamID: long.Parse(ExamID), ClassID: long.Parse(ClassID));
+                List<Edu_Score> ScoreList = Edu_Score.SelectAllEdu_Score(Score_Exam_Ref: long.Parse(ExamID), Registration_Class_Ref: long.Parse(ClassID));
                 List<Edu_ExamScore> ExamScoreList = Edu_ExamScore.SelectAllEdu_ExamScore(long.Parse(ExamID));
 
-                foreach (var Registration in Registration.SelectAllRegistration(ClassID: long.Parse(ClassID), Registration_Type: true, Registration_Status: false))
+                foreach (var Registration in Registration.SelectAllRegistration(1, int.MaxValue, Registration_Class_Ref: long.Parse(ClassID), Registration_Ok: true, Registration_Canceled: false))
                 {
                     string Message = Sms_Field.ReplaceFields(15, Sms_Text, Registration);
                     Message = Sms_Field.ReplaceFields(15, Message, Exam);
@@ -245,10 +245,10 @@ namespace Solmedex.Controllers
                 }
 
                 Edu_Exam Exam = Edu_Exam.SelectEdu_Exam(long.Parse(ExamID));
-                List<Edu_Score> ScoreList = Edu_Score.SelectAllEdu_Score(ExamID: long.Parse(ExamID), ClassID: long.Parse(ClassID));
+                List<Edu_Score> ScoreList = Edu_Score.SelectAllEdu_Score(Score_Exam_Ref: long.Parse(ExamID), Registration_Class_Ref: long.Parse(ClassID));
                 List<Edu_ExamScore> ExamScoreList = Edu_ExamScore.SelectAllEdu_ExamScore(long.Parse(ExamID));
 
-                foreach (var Registration in Registration.SelectAllRegistration(ClassID: long.Parse(ClassID), Registration_Type: true, Registration_Status: false))
+                foreach (var Registration in Registration.SelectAllRegistration(1, int.MaxValue, Registration_Class_Ref: long.Parse(ClassID), Registration_Ok: true, Registration_Canceled: false))
                 {
                     if (Registration.Student_UserID != Guid.Empty)
                     {

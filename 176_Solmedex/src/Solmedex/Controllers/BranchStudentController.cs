@@ -92,14 +92,14 @@ namespace Solmedex.Controllers
                 if (intPageIndex <= 0)
                     intPageIndex = 1;
                 int intRowCount = 0;
-                model.CustomerList = BranchCustomer.SelectAllBranchCustomer(intPageIndex, intPageSize, out intRowCount, companyId, branchId, strKeyword,
+                model.CustomerList = BranchCustomer.SelectAllBranchCustomer(intPageIndex, intPageSize, ref intRowCount, companyId, branchId, strKeyword,
                     true, "1", null, null, null, blnActive, intEducationID, intMarketingTypeID, intMarriageType, intSex, OrderColumn);
 
                 var intPageCount = GlobalFunctions.GetPageCount(intRowCount, intPageSize);
                 if (intPageIndex > intPageCount && intPageCount > 0)
                 {
                     intPageIndex = intPageCount;
-                    model.CustomerList = BranchCustomer.SelectAllBranchCustomer(intPageIndex, intPageSize, out intRowCount, companyId, branchId, strKeyword,
+                    model.CustomerList = BranchCustomer.SelectAllBranchCustomer(intPageIndex, intPageSize, ref intRowCount, companyId, branchId, strKeyword,
                         true, "1", null, null, null, blnActive, intEducationID, intMarketingTypeID, intMarriageType, intSex, OrderColumn);
                 }
                 ViewBag.PageCount = intPageCount;
@@ -744,7 +744,7 @@ namespace Solmedex.Controllers
                         branchId = long.Parse(cookie["BranchID"]);
                 }
                 int intRowCount = 0;
-                model.CustomerList = BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, out intRowCount, companyId, branchId, "",
+                model.CustomerList = BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref intRowCount, companyId, branchId, "",
                     true, "1", null, null, null, null, null, null, null, null, string.Empty, Customer_RFID);
 
                 model.MarketingTypeList = Pub_MarketingType.SelectAllPub_MarketingType(companyId, branchId);
@@ -889,7 +889,7 @@ namespace Solmedex.Controllers
                 if (Sex != "0")
                     intSex = byte.Parse(Sex);
                 int intRowCount = 0;
-                var table = GlobalFunctions.ConvertToDataTable(BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, out intRowCount, companyId,
+                var table = GlobalFunctions.ConvertToDataTable(BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref intRowCount, companyId,
                     branchId, strKeyword, true, "1", null, null, null, blnActive, intEducationID, intMarketingTypeID, intMarriageType, intSex),
                     "Students");
                 table.Columns.Add("Birthday", Type.GetType("System.String"));

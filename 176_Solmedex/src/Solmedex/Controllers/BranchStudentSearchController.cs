@@ -37,7 +37,7 @@ namespace Solmedex.Controllers
                 }
 
                 objectBranchSearch.CustomerList = BranchCustomer.SelectBranchCustomer(ID, BranchID, 1);
-                objectBranchSearch.ReportList = Pub_Report.SelectAllPub_Report(CompanyID, BranchID, null, Report_ShowInSearchPage: true);
+                objectBranchSearch.ReportList = Pub_Report.SelectAllPub_Report(CompanyID, BranchID, null, Report_ForBranch: true);
             }
             catch (Exception ex)
             {
@@ -67,7 +67,7 @@ namespace Solmedex.Controllers
                 }
 
                 RegistrationList = Registration.SelectAllRegistration(1, int.MaxValue,
-                    User_ID: UserID, Customer_ID: ID, User_Type_Branch: true, Registration_Branch: BranchID);
+                    User_ID: UserID, Registration_Student_Ref: ID, Registration_Ok: true, Class_Branch_Ref: BranchID);
 
                 ViewBag.RegistrationID = RegistrationList.Count > 0 ? RegistrationList.First().Registration_ID : 0;
             }
@@ -87,7 +87,7 @@ namespace Solmedex.Controllers
 
             try
             {
-                CashPaymentCreditList = CashPaymentCredit.SelectAllCashPaymentCredit(CashPaymentCredit_ID_Registration: ID);
+                CashPaymentCreditList = CashPaymentCredit.SelectAllCashPaymentCredit(Payment_Registration_Ref: ID);
             }
             catch (Exception ex)
             {
@@ -105,7 +105,7 @@ namespace Solmedex.Controllers
 
             try
             {
-                AttendanceList = QuameTia.Attendance.SelectAllAttendance(Edu_Registration.SelectEdu_Registration(ID).Registration_Class_Ref, Attendance_ID_Registration: ID);
+                AttendanceList = QuameTia.Attendance.SelectAllAttendance(Edu_Registration.SelectEdu_Registration(ID).Registration_Class_Ref, Attendance_Registration_Ref: ID);
             }
             catch (Exception ex)
             {
@@ -128,7 +128,7 @@ namespace Solmedex.Controllers
             {
                 if (!string.IsNullOrEmpty(ExamID) && !string.IsNullOrEmpty(RegistrationID))
                     ScoreList = QuameTia.Scores.SelectAllScores(
-                        Scores_ID_Exam: long.Parse(ExamID), Scores_ID_Registration: long.Parse(RegistrationID), CheckStartTime: true);
+                        Score_Exam_Ref: long.Parse(ExamID), Score_Registration_Ref: long.Parse(RegistrationID), ExamScore_ShowTranscript: true);
             }
             catch (Exception ex)
             {
@@ -156,7 +156,7 @@ namespace Solmedex.Controllers
                 }
 
                 WaitingLis = WaitingList.SelectAllWaitingList(1, int.MaxValue,
-                    IZero_IDCustomer: ID, IRegistration_IDBranch: BranchID);
+                    "", WaitingList_Student_Ref: ID, WaitingList_Branch_Ref: BranchID);
             }
             catch (Exception ex)
             {
@@ -230,8 +230,8 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(_Cookie["BranchID"])) BranchID = long.Parse(_Cookie["BranchID"]);
                 }
 
-                DocumentsList = Documents.SelectAllDocuments(1, int.MaxValue, BranchID, ignore_archive: true,
-                     Document_ID_Customer: ID, Document_Type: 3);
+                DocumentsList = Documents.SelectAllDocuments(1, int.MaxValue, BranchID, Document_Ok: true,
+                     Document_Customer_Ref: ID, Document_DocumentKind_Ref: 3);
                 foreach (var Documents in DocumentsList)
                 {
                     var Documents2 = Documents.SelectDocumentPrices(Documents.Document_ID);
@@ -265,7 +265,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(_Cookie["BranchID"])) BranchID = long.Parse(_Cookie["BranchID"]);
                 }
 
-                CreditsList = Credits.SelectAllCredits(1, int.MaxValue, Credits_ID_Branch: BranchID, Credits_ID_Customer: ID);
+                CreditsList = Credits.SelectAllCredits(1, int.MaxValue, Credit_Branch_Ref: BranchID, Credit_Customer_Ref: ID);
             }
             catch (Exception ex)
             {
@@ -318,7 +318,7 @@ namespace Solmedex.Controllers
                 ViewBag.Total = GlobalFunctions.GetStringMoney(CustomerDebtDemand.Result);
 
                 var _WaitingList = WaitingList.SelectAllWaitingList(1, int.MaxValue,
-                    IZero_IDCustomer: ID, ICancelRegistration: false, IRegistration_IDBranch: BranchID);
+                    "", WaitingList_Student_Ref: ID, WaitingList_Canceled: false, WaitingList_Branch_Ref: BranchID);
 
                 ViewBag.WaitingList = _WaitingList.Sum(x => x.WaitingList_FinalSalary).ToString("N0");
             }

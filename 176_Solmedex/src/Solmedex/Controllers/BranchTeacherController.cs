@@ -38,7 +38,7 @@ namespace Solmedex.Controllers
 
                     if (Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(branchRel.CustomerBranchRel_Customer_Ref).Where(x => x.CustomerBranchRel_Kind == (byte)Kind.Akhz).ToList().Count == 0)
                     {
-                        Pub_Customer cus = Pub_Customer.SelectPub_Customer(customerNCode: string.Empty, companyId: null, customerId: branchRel.CustomerBranchRel_Customer_Ref, customerUserId: null);
+                        Pub_Customer cus = Pub_Customer.SelectPub_Customer(string.Empty, null, branchRel.CustomerBranchRel_Customer_Ref, null);
                         if (Roles.IsUserInRole(cus.Customer_NCode, "Teacher"))
                         {
                             Roles.RemoveUserFromRole(cus.Customer_NCode, "Teacher");
@@ -241,10 +241,10 @@ namespace Solmedex.Controllers
                 customer.EducationList = Pub_Education.SelectAllPub_Education(companyId);
                 customer.JobList = Pub_Job.SelectAllPub_Job(companyId);
                 customer.ReligionList = Pub_Religion.SelectAllPub_Religion(companyId);
-                customer.AttachmentTypeList = Pub_AttachmentType.SelectAllPub_AttachmentType(companyId, isSystem: null, isTeacher: true, isClass: null, isCertificate: null);
+                customer.AttachmentTypeList = Pub_AttachmentType.SelectAllPub_AttachmentType(companyId, null, true, null, null);
                 customer.OrgLevelList = Pub_OrgLevel.SelectAllPub_OrgLevel(companyId);
-                customer.PhoneTypeList = Pub_PhoneType.SelectAllPub_PhoneType(companyId, isTeacher: true);
-                customer.FieldList = Sms_Field.SelectAllSms_Field(fieldGroupId: 3);
+                customer.PhoneTypeList = Pub_PhoneType.SelectAllPub_PhoneType(companyId, true);
+                customer.FieldList = Sms_Field.SelectAllSms_Field(3);
                 customer.GradeList = Pub_Grade.SelectAllPub_Grade(companyId);
                 customer.RequiredFieldList = Pub_RequiredField.SelectAllPub_RequiredField(companyId, (byte)RequiredForm.Model);
                 customer.ReportList = Pub_Report.SelectAllPub_Report(companyId, branchId, null, true);

@@ -42,9 +42,9 @@ namespace Solmedex.Controllers
 
                 Count = 0;
                 model.CustomerList = QuameTia.BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref Count, CompanyID, BranchID,
-                                                                                      customerType: "2",
-                                                                                      recordsStatus: (byte)3,
-                                                                                      isTeacher: true);
+                                                                                      CustomerBranchRel_Kind: "2",
+                                                                                      OrgLevel_Type: (byte)3,
+                                                                                      CustomerBranchRel_Ok: true);
                 model.ReportList = QuameTia.Pub_Report.SelectAllPub_Report(CompanyID, BranchID);
 
                 //تنظیمات تاریخ پرداخت
@@ -215,14 +215,14 @@ namespace Solmedex.Controllers
 
                 Count = 0;
                 foreach (QuameTia.BranchCustomer item in QuameTia.BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref Count, CompanyID, BranchID,
-                                                                                                            customerType: "2",
-                                                                                                            recordsStatus: (byte)3,
-                                                                                                            isTeacher: true))
+                                                                                                            CustomerBranchRel_Kind: "2",
+                                                                                                            OrgLevel_Type: (byte)3,
+                                                                                                            CustomerBranchRel_Ok: true))
                 {
                     if (QuameTia.ClassSessionsReport.SelectAllClassSessionsReportCount(CompanyID, BranchID,
-                                                                                        customer_Ref : item.Customer_ID,
-                                                                                        beginDate: filterClassSessions_BeginDate,
-                                                                                        endDate: filterClassSessions_EndDate) > 0)
+                                                                                        Class_Teacher_Ref: item.Customer_ID,
+                                                                                        ClassSessions_DateFrom: filterClassSessions_BeginDate,
+                                                                                        ClassSessions_DateTo: filterClassSessions_EndDate) > 0)
                     {
                         //حق الزحمه معلم در برنامه اساتید
                         long PersonelPremiumDtl_Ref1 = CreatePersonelPremiumDtl(CompanyID, BranchID,
