@@ -27,6 +27,8 @@ namespace ASP
         {
             // Code that runs on application startup
             Application["online_users"] = 0;
+            Solmedex.RouteConfig.RegisterRoutes(RouteTable.Routes);
+            RaltaNia.JobScheduler.Start();
         }
 
         /// <summary>

@@ -1,0 +1,1 @@
+<%@ Application Inherits="ASP.global_asax" Language="C#" %>
