@@ -3,6 +3,7 @@ using System.Linq;
 using System.Web;
 using System.Security.Cryptography;
 using System.Web.Security;
+using ProxyService.Code;
 
 namespace QuameTia
 {

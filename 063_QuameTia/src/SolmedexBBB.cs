@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using BigBlueButtonApi.Responses;
 using BigBlueButtonApi;
-using BigBlueButtonApi.Helpers;
 
 /// <summary>
 /// Thin wrapper over a BigBlueButton client; each call maps a non-SUCCESS return code to false or
