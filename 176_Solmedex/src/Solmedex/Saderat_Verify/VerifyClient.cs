@@ -1,0 +1,26 @@
+namespace Solmedex.Saderat_Verify
+{
+    using System.ServiceModel;
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [ServiceContract(ConfigurationName = "Saderat_Verify.IVerify")]
+    public interface IVerify
+    {
+        [OperationContract(Action = "http://tempuri.org/IVerify/KicccPaymentsVerification", ReplyAction = "http://tempuri.org/IVerify/KicccPaymentsVerificationResponse")]
+        long KicccPaymentsVerification(string token, string merchantId, string referenceNumber, string sha1Key);
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class VerifyClient : ClientBase<IVerify>, IVerify
+    {
+        public VerifyClient() :
+                base(Solmedex.ServiceEndpoint.Binding("Saderat_Verify_Url"), Solmedex.ServiceEndpoint.Address("Saderat_Verify_Url"))
+        {
+        }
+
+        public long KicccPaymentsVerification(string token, string merchantId, string referenceNumber, string sha1Key)
+        {
+            return base.Channel.KicccPaymentsVerification(token, merchantId, referenceNumber, sha1Key);
+        }
+    }
+}
