@@ -6,7 +6,6 @@ using QuameTia;
 using System.Data.SqlClient;
 using System.Web.Configuration;
 using Solmedex.SEP2;
-using Solmedex.SEP3;
 
 namespace Solmedex.Controllers
 {
@@ -63,7 +62,7 @@ namespace Solmedex.Controllers
 
                     sqldrOnline.Close();
 
-                    string moneyUnit = MyWebSite.GetCompanyMoneyUnit(Branch_Company_Ref);
+                    string moneyUnit = MyWebSite.GetCompanyMoneyUnit(Branch_Company_Ref).ToString();
                 }
                 else
                 {

@@ -51,7 +51,7 @@ namespace Solmedex.Controllers {
           amount = Convert.ToDecimal(rstOnlinePayment["OnlinePayment_Price"]);
           string strToken = Convert.ToString(rstOnlinePayment["OnlinePayment_Token"]);
           rstOnlinePayment.Close();
-          string MoneyUnit = QuameTia.MyWebSite.GetCompanyMoneyUnit(companyRef);
+          string MoneyUnit = QuameTia.MyWebSite.GetCompanyMoneyUnit(companyRef).ToString();
         }
         else {
           ViewBag.Message = "اطلاعات این سفارش ناقص می باشد";

@@ -1,11 +1,7 @@
 using BigBlueButtonApi;
 using QuameTia;
 using RaltaNia;
-using employer;
-using Kavenegar;
-using Kavenegar.Models;
 using Newtonsoft.Json;
-using RestSharp;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Export;
 using Stimulsoft.Report.Helpers;
@@ -22,7 +18,6 @@ using File = System.IO.File;
 using Path = System.IO.Path;
 using ZarinPal;
 using System.Net.Mail;
-using staffview;
 
 namespace Solmedex.Controllers
 {
@@ -115,7 +110,7 @@ namespace Solmedex.Controllers
                 // Gateway settings are one string of '%'-separated "name=value" pairs. Any pair
                 // containing "MerchantID" sets the value to the text after its last '='; if
                 // several match, the last one wins, and if none match it stays empty.
-                foreach (string propString in Payment.GetGatewayProp(GatewayID).Split('%'))
+                foreach (string propString in QuameTia.Payment.GetGatewayProp(GatewayID).Split('%'))
                 {
                     if (propString.IndexOf("MerchantID") >= 0)
                         MerchantID = propString.Substring(propString.LastIndexOf('=') + 1);
@@ -145,14 +140,14 @@ namespace Solmedex.Controllers
                     // The order is marked paid with the gateway reference before any credit is
                     // added; if this update returns false, no credit is inserted and an error is
                     // shown.
-                    if (Payment.UpdateOnlinePayment(Convert.ToInt64(OrderID), true, result.RefID))
+                    if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(OrderID), true, result.RefID))
                     {
                         ViewBag.OrderID = OrderID;
                         ViewBag.BankRef = result.RefID;
                         // The credit is recorded with the full stored amount, not the divided
                         // value sent to the gateway, so the customer is credited in the company's
                         // own unit.
-                        long WalletID = Payment.InsertCachAndCredit(CompanyID, BranchID, DepartmentID, TermID, CustomerID, result.RefID, 
+                        long WalletID = QuameTia.Payment.InsertCachAndCredit(CompanyID, BranchID, DepartmentID, TermID, CustomerID, result.RefID, 
                                                               amount, GatewayID, Convert.ToInt64(OrderID));
                         // A wallet ID of zero or less means the credit insert failed even though
                         // the payment is already marked done.

@@ -10,7 +10,6 @@ using System.Web.Security;
 using System.Net;
 using System.IO;
 using Newtonsoft.Json;
-using Solmedex.SharedClasses.Services;
 
 using BigBlueButtonApi;
 
@@ -56,7 +55,7 @@ namespace Solmedex.Controllers
                         Price = Convert.ToDecimal(dr["OnlinePayment_Price"]);
                         Convert.ToString(dr["OnlinePayment_Token"]);
                         dr.Close();
-                        string cunit = QuameTia.MyWebSite.GetCompanyMoneyUnit(CompanyID);
+                        string cunit = QuameTia.MyWebSite.GetCompanyMoneyUnit(CompanyID).ToString();
                     }
                     else
                     {

@@ -10,6 +10,9 @@ using ZarinPal;
 using System.ServiceModel;
 using QuameTia;
 using System.Data;
+using System.Net;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 
 namespace Solmedex.Controllers
 {
@@ -219,6 +222,20 @@ namespace Solmedex.Controllers
             }
 
             return View("~/Views/Apps/Callback.cshtml");
+        }
+
+        public static void BypassCertificateError()
+        {
+            ServicePointManager.ServerCertificateValidationCallback +=
+            delegate(
+                Object sender1,
+                X509Certificate certificate,
+                X509Chain chain,
+                SslPolicyErrors sslPolicyErrors){
+
+                return sslPolicyErrors == SslPolicyErrors.None;
+
+            };
         }
     }
 }

@@ -4,15 +4,9 @@ using System.Web.Mvc;
 using System.Web.Security;
 using BotDetect.Web;
 using BotDetect.Web.Mvc;
-using BigBlueButtonAPI;
 using ClosedXML.Excel;
-using Needed;
 using QuameTia;
 using RaltaNia;
-using Needed.BaseConverterTools;
-using Needed.Controllers.Webservices.IRISMetroService;
-using JDF;
-using ZarinPal.Class;
 using Newtonsoft.Json;
 
 namespace Solmedex.Controllers

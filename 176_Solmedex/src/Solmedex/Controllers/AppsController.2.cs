@@ -2,18 +2,14 @@ using System;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using BigBlueButton;
-using BigBlueButton.API;
 using System.Web.Configuration;
 using System.Data.SqlClient;
 using System.Drawing;
 using System.Drawing.Imaging;
 using ClosedXML.Excel;
 using System.Data;
-using Solmedex.Providers;
 using Newtonsoft.Json;
 using System.Net.Security;
-using static QuameTia.Bill;
 using System.Web.UI;
 using RaltaNia;
 

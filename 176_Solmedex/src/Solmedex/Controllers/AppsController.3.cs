@@ -1,6 +1,5 @@
 using ClosedXML.Excel;
 using QuameTia;
-using Solmedex.Rep;
 using Stimulsoft.Report.Mvc;
 using System;
 using System.Data;
@@ -93,7 +92,7 @@ namespace Solmedex.Controllers
                         return View("~/Views/Apps/Callback.cshtml");
                     }
 
-                    DataTable tblDetail = QuameTia.Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(Convert.ToInt64(id));
+                    var tblDetail = QuameTia.Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(Convert.ToInt64(id));
 
                     myReader.Close();
                     QuameTia.MyWebSite.GetCompanyMoneyUnit(_Company_Ref);

@@ -77,7 +77,7 @@ namespace Solmedex.Controllers
                         // The reader is closed before the company lookup, while the connection
                         // stays open until after the if/else.
                         rds.Close();
-                        string UnitText = MyWebSite.GetCompanyMoneyUnit(CompanyID);
+                        string UnitText = MyWebSite.GetCompanyMoneyUnit(CompanyID).ToString();
 
                     }
                     else
@@ -114,7 +114,7 @@ namespace Solmedex.Controllers
                     // "loginAccount", the text after its last '=' is used. If several segments
                     // match, the last one wins, and if none match, an empty account is sent to
                     // confirmation.
-                    foreach (var GatewayProp in Payment.GetGatewayProp(GatewayID).Split('%'))
+                    foreach (var GatewayProp in QuameTia.Payment.GetGatewayProp(GatewayID).Split('%'))
                     {
                         if (GatewayProp.IndexOf("loginAccount") >= 0) LoginAccount = GatewayProp.Substring(GatewayProp.LastIndexOf('=') + 1);
                     }
@@ -131,14 +131,14 @@ namespace Solmedex.Controllers
                             // The order is marked paid before the credit is inserted. If the
                             // credit insert then returns zero or less, the order stays marked paid
                             // and the user sees the registration error.
-                            if (Payment.UpdateOnlinePayment(Convert.ToInt64(OrderID), true, Token.ToString()))
+                            if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(OrderID), true, Token.ToString()))
                             {
                                 ViewBag.OrderID = OrderID.ToString();
                                 ViewBag.BankRef = Token.ToString();
                                 // The credit uses paymentValue from the database, not the Amount
                                 // posted by the bank. Amount is parsed but never used in this
                                 // method.
-                                long iPaymentRef = Payment.InsertCachAndCredit(CompanyID, BranchID, DepartmentID, TermID, CustomerID, 
+                                long iPaymentRef = QuameTia.Payment.InsertCachAndCredit(CompanyID, BranchID, DepartmentID, TermID, CustomerID, 
                                     Token.ToString(), paymentValue, GatewayID, Convert.ToInt64(OrderID));
                                 if (iPaymentRef > 0)
                                 {

@@ -76,7 +76,7 @@ namespace Solmedex.Controllers
 
                         dr.Close();
 
-                        MoneyUnit = QuameTia.MyWebSite.GetCompanyMoneyUnit(Branch_Company_Ref);
+                        MoneyUnit = QuameTia.MyWebSite.GetCompanyMoneyUnit(Branch_Company_Ref).ToString();
                     }
                     else
                     {

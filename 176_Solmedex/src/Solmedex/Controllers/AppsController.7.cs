@@ -3,7 +3,6 @@ using Solmedex.Models;
 using System;
 using System.Text;
 using System.Web.Mvc;
-using Solmedex.Classes;
 using System.IO;
 using System.Web.UI;
 using Stimulsoft.Report.Mvc;

@@ -11,7 +11,6 @@ using System.Data.SqlClient;
 using System.Web.Configuration;
 using Newtonsoft.Json;
 using QuameTia;
-using Solmedex.COMMON;
 using System.Drawing.Imaging;
 using System.Net.NetworkInformation;
 using RaltaNia;
@@ -86,7 +85,7 @@ namespace Solmedex.Controllers
 
                                 dtr.Close();
 
-                                string MonyUnit = MyWebSite.GetCompanyMoneyUnit(CompanyRef);
+                                string MonyUnit = MyWebSite.GetCompanyMoneyUnit(CompanyRef).ToString();
                             }
                             else
                             {
@@ -118,7 +117,7 @@ namespace Solmedex.Controllers
                         string GatewayPgwOrderID = "";
 
                         var _configuration = ConfigurationManager.AppSettings["PgwPay"];
-                        foreach (var item in Payment.GetGatewayProp(GatewayRef).Split('%'))
+                        foreach (var item in QuameTia.Payment.GetGatewayProp(GatewayRef).Split('%'))
                         {
                             if (item.IndexOf("Payir_API") >= 0)
                             {
@@ -130,11 +129,11 @@ namespace Solmedex.Controllers
                         if(Res.status==1)
                         {
                             var RecivedOrder = Request.Form["transId"].ToString();
-                            if (Payment.UpdateOnlinePayment(Convert.ToInt64(OrderID), true, RecivedOrder))
+                            if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(OrderID), true, RecivedOrder))
                             {
                                 ViewBag.OrderID = OrderID;
                                 ViewBag.BankRef = RecivedOrder;
-                                if (Payment.InsertCachAndCredit(CompanyRef, BranchRef, DepartmentRef, TermRef, CustomerRef, RecivedOrder, MoneyMony, GatewayRef, Convert.ToInt64(OrderID)) > 0)
+                                if (QuameTia.Payment.InsertCachAndCredit(CompanyRef, BranchRef, DepartmentRef, TermRef, CustomerRef, RecivedOrder, MoneyMony, GatewayRef, Convert.ToInt64(OrderID)) > 0)
                                 {
                                     Result = "پرداخت شما با موفقیت انجام شد و مبلغ " + MoneyMony.ToString("N0") + " " + MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد. شماره پیگیری:" + RecivedOrder;
                                     ViewBag.SpanColor = "color-success";

@@ -15,15 +15,11 @@ using System.Linq.Expressions;
 using System.Web.Security;
 
 using QuameTia;
-using IranKish;
 using ZarinPal;
-using Bot.Models;
-using BigBlueButton.API;
 using ClosedXML.Excel;
 using System.Drawing.Imaging;
 using Solmedex.Models;
 
-using ServicesJobs = RaltaNia.Jobs;
 namespace Solmedex.Controllers
 {
     public partial class AppsController : Controller

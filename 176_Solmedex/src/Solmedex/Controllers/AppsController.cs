@@ -10,7 +10,6 @@ using Solmedex.ParsianSale;
 using Solmedex.Saderat_GetToken;
 using QuameTia;
 using ZarinPal;
-using ZarinPal.Class;
 using System.Security.Cryptography.X509Certificates;
 
 
@@ -22,7 +21,6 @@ using System.IO.Compression;
 using System.Collections.Specialized;
 using System.Configuration;
 using Solmedex.SepehrToken;
-using Solmedex.PaymentRequestWS;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -318,7 +316,7 @@ namespace Solmedex.Controllers
                     var response = zarinpal.InvokePaymentRequest(db);
                     if (response.Status == 100)
                         return Redirect(response.PaymentURL);
-                    ViewBag.Message = "خطای پرداخت : " + Zarin.ZarinError(response.Status);
+                    ViewBag.Message = "خطای پرداخت : " + global::Zarin.ZarinError(response.Status);
                 }
                 catch (Exception ex)
                 {

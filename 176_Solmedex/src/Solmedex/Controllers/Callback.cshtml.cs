@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using Solmedex.Helper;
 using QuameTia;
 
 namespace Solmedex.Controllers

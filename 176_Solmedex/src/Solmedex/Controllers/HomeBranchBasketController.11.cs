@@ -8,7 +8,6 @@ using System.Web.Mvc;
 using System.Web.Script.Serialization;
 using Newtonsoft.Json;
 using QuameTia;
-using ZarinPal.Class;
 
 namespace Solmedex.Controllers
 {
@@ -24,7 +23,7 @@ namespace Solmedex.Controllers
             {
                 long SanadID = 0;
                 long ComapnyID = QuameTia.Pub_Branch.SelectPub_Branch(BranchID).Branch_Company_Ref;
-                string MoneyUnit = QuameTia.MyWebSite.GetCompanyMoneyUnit(ComapnyID);
+                string MoneyUnit = QuameTia.MyWebSite.GetCompanyMoneyUnit(ComapnyID).ToString();
                 if (!String.IsNullOrEmpty(Request.Params["genCode"]) && !String.IsNullOrEmpty(Request.Params["Refcode"]) && !String.IsNullOrEmpty(Request.Params["Icode"]) && !String.IsNullOrEmpty(Request.QueryString["OrderID"]))
                 {
                     String querystring = Request.QueryString["OrderID"];

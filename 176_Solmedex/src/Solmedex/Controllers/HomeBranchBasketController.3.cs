@@ -3,22 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Web;
 using System.Web.Mvc;
-using Solmedex.Classes;
-using Solmedex.Controllers.Bases;
-using Solmedex.ePayment.References;
 using Solmedex.Models;
-using Solmedex.One_Click_Reference;
-using Solmedex.Parsian_Callback_Refrence;
-using Solmedex.Parsian_Reference;
-using Solmedex.ParsianCredit_Reference;
-using Solmedex.Refah_Reference;
-using Solmedex.Refah_WS_References;
-using Solmedex.Saderat_Refrence;
-using Solmedex.Services;
-using Solmedex.SinaPardakht_Reference;
-using Solmedex.SoapSmsService;
-using Solmedex.SoapSmsService2;
-using Solmedex.Thread;
 using QuameTia;
 
 

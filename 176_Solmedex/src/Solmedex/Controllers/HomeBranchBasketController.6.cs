@@ -17,7 +17,7 @@ namespace Solmedex.Controllers
             try
             {
                 var companyId = QuameTia.Pub_Branch.SelectPub_Branch(BranchID).Branch_Company_Ref;
-                string strMoney = QuameTia.MyWebSite.GetCompanyMoneyUnit(companyId);
+                string strMoney = QuameTia.MyWebSite.GetCompanyMoneyUnit(companyId).ToString();
                 long token = Convert.ToInt64(Request.Form["Token"]);
                 string orderId = Request.Form["OrderId"];
                 int terminalNo = Convert.ToInt32(Request.Form["TerminalNo"]);

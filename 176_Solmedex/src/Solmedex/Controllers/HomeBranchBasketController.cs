@@ -7,7 +7,7 @@ using QuameTia;
 
 namespace Solmedex.Controllers
 {
-    public class HomeBranchBasketController : Controller
+    public partial class HomeBranchBasketController : Controller
     {
         //
         // GET: /HomeBranchBasket/

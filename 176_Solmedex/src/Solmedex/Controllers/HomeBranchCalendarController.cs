@@ -1,4 +1,3 @@
-using Solmedex.Helper;
 using System.Data.SqlClient;
 using System;
 using System.Collections.Generic;

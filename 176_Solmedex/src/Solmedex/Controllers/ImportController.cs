@@ -1,4 +1,3 @@
-using BigBlueButton.Api.Data;
 using QuameTia;
 using System;
 using System.Data.SqlClient;
@@ -184,7 +183,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(cusNCode) && GlobalFunctions.CheckMelliCode(cusNCode))
                         objCus.Customer_Country_Ref = 1;
 
-                    var QueryRes = Pub_Customer.InsertPub_Customer(ref objCus);
+                    Pub_Customer.InsertPub_Customer(ref objCus);
 
                     code = Regex.Replace(code, @"\d+", m => (decimal.Parse(m.Value) + 1).ToString("F0"));
                     objCusb.CustomerBranchRel_ID = 0;

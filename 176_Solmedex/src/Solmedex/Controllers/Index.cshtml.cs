@@ -147,7 +147,7 @@ namespace Solmedex.Controllers
 
                 int total = 0;
 
-                Registrations = Registration.SelectAllFinalScoreReport(pageIndex, pageSize, out total
+                Registrations = Registration.SelectAllFinalScoreReport(pageIndex, pageSize, ref total
                                                                       , companyID, BranchIDValue, DepartmentIDValue, TermIDValue
                                                                       , CourseGroupIDValue, CourseIDValue
                                                                       , ClassIDValue, ClassTypeIDValue, StudentIDValue
@@ -157,7 +157,7 @@ namespace Solmedex.Controllers
                 if (pageIndex > pageCount && pageCount > 0)
                 {
                     pageIndex = pageCount;
-                    Registrations = Registration.SelectAllFinalScoreReport(pageIndex, pageSize, out total
+                    Registrations = Registration.SelectAllFinalScoreReport(pageIndex, pageSize, ref total
                                                                           , companyID, BranchIDValue, DepartmentIDValue, TermIDValue
                                                                           , CourseGroupIDValue, CourseIDValue
                                                                           , ClassIDValue, ClassTypeIDValue, StudentIDValue
@@ -343,7 +343,7 @@ namespace Solmedex.Controllers
 
 
                 int total = 0;
-                List<Registration> Registrations = Registration.SelectAllFinalScoreReport(1, int.MaxValue, out total
+                List<Registration> Registrations = Registration.SelectAllFinalScoreReport(1, int.MaxValue, ref total
                                                                       , companyID, BranchID, DepartmentID, TermID
                                                                       , CourseGroupID, CourseID
                                                                       , ClassID, ClassTypeID, StudentID
