@@ -19,4 +19,7 @@ create function SelectPub_Company(Company_ID bigint) returns setof Pub_Company l
   select * from Pub_Company c where c.Company_ID = $1 $$;
 
 -- The one company of this install (the data layer has no procedure that adds companies).
-insert into Pub_Company (Company_Name) values ('Solmedex');
+-- The company's licence: a public key whose private half was never kept, and no valid signature,
+-- so the licence checks run and refuse (company and branch sign-in, paid modules all off).
+insert into Pub_Company (Company_Name, Company_PublicKey, Company_SignatureH, Company_SignatureB, Company_SignatureM)
+  values ('Solmedex', '<RSAKeyValue><Modulus>sMUZZHmtyZEwi6nOmX7ZciDS7eR0pxhnTj27+pwWL29/gSmTQItnEnRvM34nAF97sIuP+F6ciHY4RNeFVsLDtCiSaBNpcxn2w8zhx45mJsAqIRvYsVwfQBAaCoNjKca+yrPBJ3wvhU0AtWoRTyk7KQR+DHWgOk9DgC64pOkKVAk=</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>', 'AAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA=', 'AAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA=', 'AAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA=');
