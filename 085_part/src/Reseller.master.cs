@@ -15,6 +15,9 @@ public partial class Reseller_MasterPage : System.Web.UI.MasterPage
     public string CenterName = "";
     public string StudentName = "";
     public string Brand = "شرکت نمونه - سامانه جامع مدیریت آموزشگاه <a href=\"http://www.vendor.example\" target=\"_blank\">SampleIMS</a>";
+    private Students std;
+    private Reseller reseller;
+    private users usr;
 
     public Reseller_MasterPage()
     {

@@ -14,7 +14,8 @@ namespace FENRERA
     [DebuggerStepThroughAttribute()]
     public class EShopServiceSoapClient : System.ServiceModel.ClientBase<EShopServiceSoap>, EShopServiceSoap
     {
-        public EShopServiceSoapClient()
+        public EShopServiceSoapClient() :
+                base(ServiceEndpoint.Binding("FENRERA.EShopService"), ServiceEndpoint.Address("FENRERA.EShopService"))
         {
         }
 

@@ -1,0 +1,4 @@
+public partial class Reseller_MasterPage
+{
+    protected global::System.Web.UI.WebControls.Label lblSchoolName;
+}

@@ -1,0 +1,6 @@
+public partial class Guest_Guest
+{
+    protected global::System.Web.UI.WebControls.Image Logo;
+    protected global::System.Web.UI.WebControls.Label lblSchoolName;
+    protected global::System.Web.UI.WebControls.Label lblStudent;
+}
