@@ -8,6 +8,8 @@ namespace QuameTia
 {
     public class Acc_Document
     {
+        /// <summary>Document_Type: 0 a temporary voucher.</summary>
+        public enum TypeEnum { Temporary = 0 }
         /// <summary>
         /// Returns the count from ExecuteNonQuery, which is the number of rows the procedure
         /// reports as affected, so callers should not treat any particular value as proof the

@@ -21,6 +21,8 @@ namespace QuameTia
     /// </summary>
     public class Pub_CustomerBranchRel
     {
+        /// <summary>CustomerBranchRel_Kind of a student.</summary>
+        public const byte Student = 1;
         #region Fields
         private Int64 _CustomerBranchRel_ID;
         private Int64 _CustomerBranchRel_Customer_Ref;

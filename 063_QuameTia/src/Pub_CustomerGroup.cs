@@ -20,6 +20,8 @@ namespace QuameTia
     /// </summary>
     public class Pub_CustomerGroup
     {
+        /// <summary>CustomerGroup_Kind of the branch's student group.</summary>
+        public const byte Student = 1;
         #region Fields
         private Int64 _CustomerGroup_ID;
         private Int64 _CustomerGroup_Company_Ref;

@@ -4,6 +4,8 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 
+namespace QuameTia
+{
 /// <summary>
 /// Summary description for Pub_EmploymentConfirm
 /// </summary>
@@ -163,4 +165,5 @@ public class Pub_EmploymentConfirm
         cmd.ExecuteNonQuery();
         cnn.Close();
     }
+}
 }

@@ -4,6 +4,8 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 
+namespace QuameTia
+{
 /// <summary>
 /// Summary description for Pub_EmploymentTrend
 /// </summary>
@@ -150,4 +152,5 @@ public class Pub_EmploymentTrend
 
         return reval;
     }
+}
 }
