@@ -1,1 +1,1 @@
-<%@ Application Inherits="ASP.global_asax" Language="C#" %>
+<%@ Application Inherits="ASP.global_asax" ClassName="SolmedexApplication" Language="C#" %>
