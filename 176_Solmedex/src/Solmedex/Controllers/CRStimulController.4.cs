@@ -88,7 +88,7 @@ namespace Solmedex.Controllers
             }
 
 
-           DataTable dt = CourseFinancial.SelectAllCourseFinancialReportDT(1, int.MaxValue, 
+           DataTable dt = QuameTia.CourseFinancial.SelectAllCourseFinancialReportDT(1, int.MaxValue, 
                 CompanyID, Class_Branch_Ref, Class_Department_Ref,
                 Class_Term_Ref, Course_CourseGroup_Ref,
                 Class_Course_Ref,

@@ -129,7 +129,7 @@ namespace Solmedex.Controllers
             #region Registration Student Financial Report
 
             int RecordCount = 0;
-            var list = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, ref RecordCount, companyId,
+            var list = QuameTia.RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, ref RecordCount, companyId,
                 Class_Branch_Ref, Class_Department_Ref, Class_Term_Ref, Course_CourseGroup_Ref, Class_Course_Ref, Registration_Class_Ref,
                 Class_ClassType_Ref, Registration_Student_Ref, Class_Teacher_Ref, ClassSex, Customer_Sex, Registration_RegDateFrom, Registration_RegDateTo,
                 CustomerBranchRel_MarketingType_Ref, byte.Parse(values["Status"]), Registration_FromWeb);

@@ -76,7 +76,7 @@ namespace Solmedex.Controllers
                 PaymentDue_Status = byte.Parse(values["PaymentDue_Status"]);
             #endregion
 
-            System.Data.DataTable dt = QuameTia.PaymentDue.SelectAllPaymentDueReportDT(PageIndex: 1, PageSize: Int32.MaxValue, Pub_Company_Ref: CompanyID, Class_Branch_Ref: Class_Branch_Ref, Class_Department_Ref: Class_Department_Ref, Class_Term_Ref: Class_Term_Ref, Course_CourseGroup_Ref: Course_CourseGroup_Ref, Class_Course_Ref: Class_Course_Ref, Registration_Class_Ref: Registration_Class_Ref, Registration_Student_Ref: Registration_Student_Ref, PaymentDue_DateFrom: PaymentDue_DateFrom, PaymentDue_DateTo: PaymentDue_DateTo, PaymentDue_Status: PaymentDue_Status);
+            System.Data.DataTable dt = QuameTia.PaymentDue.SelectAllPaymentDueReportDT(PageNo: 1, RowCount: Int32.MaxValue, Branch_Company_Ref: CompanyID, Class_Branch_Ref: Class_Branch_Ref, Class_Department_Ref: Class_Department_Ref, Class_Term_Ref: Class_Term_Ref, Course_CourseGroup_Ref: Course_CourseGroup_Ref, Class_Course_Ref: Class_Course_Ref, Registration_Class_Ref: Registration_Class_Ref, Registration_Student_Ref: Registration_Student_Ref, PaymentDue_DateFrom: PaymentDue_DateFrom, PaymentDue_DateTo: PaymentDue_DateTo, PaymentDue_Status: PaymentDue_Status);
             #endregion
 
             #region Company 
@@ -187,7 +187,7 @@ namespace Solmedex.Controllers
                 Registration_HasHonestyDoc = values["Registration_HasHonestyDoc"] == "True";
             #endregion
 
-            System.Data.DataTable dt = QuameTia.HonestyReport.SelectAllHonestyReportDT(PageIndex: 1, PageSize: Int32.MaxValue, Pub_Company_Ref: CompanyID, Class_Branch_Ref: Class_Branch_Ref, Class_Department_Ref: Class_Department_Ref, Class_Term_Ref: Class_Term_Ref, Class_Course_Ref: Class_Course_Ref, Course_CourseGroup_Ref: Course_CourseGroup_Ref, Registration_Class_Ref: Registration_Class_Ref, Registration_Student_Ref: Registration_Student_Ref, HonestyDoc_DateFrom: HonestyDoc_DateFrom, HonestyDoc_DateTo: HonestyDoc_DateTo, HonestyDoc_PriceFrom: HonestyDoc_PriceFrom, HonestyDoc_PriceTo: HonestyDoc_PriceTo, HonestyDoc_ReturnDateFrom: HonestyDoc_ReturnDateFrom, HonestyDoc_ReturnDateTo: HonestyDoc_ReturnDateTo, HonestyDoc_Status: iHonestyDoc_Status, Registration_HasHonestyDoc: Registration_HasHonestyDoc);
+            System.Data.DataTable dt = QuameTia.HonestyReport.SelectAllHonestyReportDT(PageNo: 1, RowCount: Int32.MaxValue, Branch_Company_Ref: CompanyID, Class_Branch_Ref: Class_Branch_Ref, Class_Department_Ref: Class_Department_Ref, Class_Term_Ref: Class_Term_Ref, Class_Course_Ref: Class_Course_Ref, Course_CourseGroup_Ref: Course_CourseGroup_Ref, Registration_Class_Ref: Registration_Class_Ref, Registration_Student_Ref: Registration_Student_Ref, HonestyDoc_DateFrom: HonestyDoc_DateFrom, HonestyDoc_DateTo: HonestyDoc_DateTo, HonestyDoc_PriceFrom: HonestyDoc_PriceFrom, HonestyDoc_PriceTo: HonestyDoc_PriceTo, HonestyDoc_ReturnDateFrom: HonestyDoc_ReturnDateFrom, HonestyDoc_ReturnDateTo: HonestyDoc_ReturnDateTo, HonestyDoc_Status: iHonestyDoc_Status, Registration_HasHonestyDoc: Registration_HasHonestyDoc);
             #endregion
 
             #region Company 
@@ -344,9 +344,9 @@ namespace Solmedex.Controllers
             #endregion
 
             System.Data.DataTable dt = QuameTia.AccountingReport.SelectAllAccountingBookDT(
-                PageIndex: 1,
-                PageSize: Int32.MaxValue,
-                Pub_Year_Ref: YearID,
+                PageNo: 1,
+                RowCount: Int32.MaxValue,
+                Document_Year_Ref: YearID,
                 Document_Branch_Ref: Document_Branch_Ref,
                 Class_Department_Ref: Class_Department_Ref,
                 Class_Term_Ref: Class_Term_Ref,
@@ -359,8 +359,8 @@ namespace Solmedex.Controllers
                 Document_NumberTo: Document_NumberTo,
                 Document_DateFrom: Document_DateFrom,
                 Document_DateTo: Document_DateTo,
-                Code_CollFrom: Code_CollFrom,
-                Code_CollTo: Code_CollTo,
+                Coding_CollFrom: Code_CollFrom,
+                Coding_CollTo: Code_CollTo,
                 Coding_MoinFrom: Coding_MoinFrom,
                 Coding_MoinTo: Coding_MoinTo,
                 Coding_Joz1From: Coding_Joz1From,

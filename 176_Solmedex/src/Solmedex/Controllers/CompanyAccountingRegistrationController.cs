@@ -1,4 +1,3 @@
-using BizinLib;
 using Solmedex.Models;
 using QuameTia;
 using System;
@@ -8,7 +7,6 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Web;
 using System.Web.Mvc;
-using ZarinpalNETPayment.Library;
 
 namespace Solmedex.Controllers
 {

@@ -1,7 +1,6 @@
 using ClosedXML.Excel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using Solmedex.Code;
 using QuameTia;
 using System;
 using System.Collections.Generic;
@@ -12,6 +11,7 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.UI.WebControls;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

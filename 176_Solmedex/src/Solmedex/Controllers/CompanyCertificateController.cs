@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.Mvc;
 using System.IO;
 using QuameTia;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {
@@ -66,9 +67,9 @@ namespace Solmedex.Controllers
                     obj.Certificate_Picture = tmpDate + '/' + FileName;
                     string OldPicturePath = Path.GetFullPath(Server.MapPath("/Files/" + OldPicture));
                     string FilesRoot = Path.GetFullPath(Server.MapPath("/Files/"));
-                    if (OldPicturePath.StartsWith(FilesRoot, StringComparison.OrdinalIgnoreCase) && File.Exists(OldPicturePath))
+                    if (OldPicturePath.StartsWith(FilesRoot, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(OldPicturePath))
                     {
-                        File.Delete(OldPicturePath);
+                        System.IO.File.Delete(OldPicturePath);
                     }
                 }
                 if (Certificate_ID != "0")

@@ -7,6 +7,7 @@ using System.IO;
 using System.Text;
 using System.Runtime.Serialization.Json;
 using QuameTia;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

@@ -128,7 +128,7 @@ namespace Solmedex.Controllers
                         companyID = long.Parse(ck["CompanyID"]);
                     }
                 }
-                List = Pub_Department.SelectAllPub_Department(companyID, searchArchive: false);
+                List = Pub_Department.SelectAllPub_Department(companyID, Department_Archive: false);
                 //-----------------------------------------
             }
             catch (Exception ex)
@@ -155,7 +155,7 @@ namespace Solmedex.Controllers
                         companyID = long.Parse(ck["CompanyID"]);
                     }
                 }
-                List = Pub_Department.SelectAllPub_Department(companyID, searchArchive: false);
+                List = Pub_Department.SelectAllPub_Department(companyID, Department_Archive: false);
                 //-----------------------------------------
             }
             catch (Exception ex)

@@ -1,7 +1,5 @@
-using BigBlueButtonAPI;
 using ClosedXML.Excel;
 using Newtonsoft.Json;
-using OfficeOpenXml;
 using System;
 using System.Collections.Generic;
 using System.Linq;

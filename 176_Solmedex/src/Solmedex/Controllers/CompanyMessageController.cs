@@ -145,10 +145,10 @@ namespace Solmedex.Controllers
                     ViewBag.Subject = "پاسخ: " + msg.Message_Subject;
                     ViewBag.Recipients = msg.Message_UserID.ToString();
 
-                    Pub_User User = Pub_User.SelectPub_User(UserID: null, UserGUID: msg.Message_UserID);
+                    Pub_User User = Pub_User.SelectPub_User(User_ID: null, User_UserID: msg.Message_UserID);
                     if (User.User_ID == 0)
                     {
-                        Pub_Customer Customer = Pub_Customer.SelectPub_Customer(CompanyID: CompanyID, CustomerGUID: msg.Message_UserID);
+                        Pub_Customer Customer = Pub_Customer.SelectPub_Customer(string.Empty, Customer_Company_Ref: CompanyID, Customer_UserID: msg.Message_UserID);
                         if (Customer.Customer_ID != 0)
                             ViewBag.RecipientName = Customer.Customer_FName + " " + Customer.Customer_LName;
                     }
@@ -169,7 +169,7 @@ namespace Solmedex.Controllers
             List<Registration> RegistrationList = new List<Registration>();
             try
             {
-                RegistrationList = Registration.SelectAllRegistration(OrgLevel_ID: ID, IsTrain: true, IsDelete: false);
+                RegistrationList = Registration.SelectAllRegistration(1, int.MaxValue, Registration_Class_Ref: ID, Registration_Ok: true, Registration_Canceled: false);
             }
             catch (Exception ex)
             {

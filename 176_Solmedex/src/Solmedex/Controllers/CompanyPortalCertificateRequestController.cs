@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

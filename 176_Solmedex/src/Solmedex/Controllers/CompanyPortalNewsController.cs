@@ -50,7 +50,7 @@ namespace Solmedex.Controllers
                 long para = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie myCookie = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(myCookie["CompanyID"]))
                     {
                         para = Convert.ToInt64(myCookie["CompanyID"]);
@@ -179,7 +179,7 @@ namespace Solmedex.Controllers
                     long para = 0;
                     if (Request.Cookies["Solmedex"] != null)
                     {
-                        HttpCookie myCookie = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                        HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                         if (!string.IsNullOrEmpty(myCookie["CompanyID"]))
                         {
                             para = Convert.ToInt64(myCookie["CompanyID"]);

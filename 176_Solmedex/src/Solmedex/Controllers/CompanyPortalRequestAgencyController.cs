@@ -6,9 +6,7 @@ using System.Web.Security;
 using System.Collections.Generic;
 using Stimulsoft.Report;
 using QuameTia;
-using JDF;
 using Newtonsoft.Json;
-using FAS.Security.Simples;
 using System.Web.Mvc;
 
 namespace Solmedex.Controllers

@@ -7,9 +7,7 @@ using System.Collections.Generic;
 using Stimulsoft.Report;
 using QuameTia;
 using System.IO;
-using JDF;
 using Newtonsoft.Json;
-using FAS.Security.Simples;
 using System.Web.Mvc;
 
 namespace Solmedex.Controllers

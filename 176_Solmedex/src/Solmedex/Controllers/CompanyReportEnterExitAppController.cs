@@ -12,7 +12,6 @@ using System.IO;
 using Newtonsoft.Json;
 using Stimulsoft.Report;
 using System.Collections.Specialized;
-using FAS.Security.Simples;
 using System.Web.Mvc;
 
 namespace Solmedex.Controllers

@@ -125,7 +125,7 @@ namespace Solmedex.Controllers
                     PageIND = 1;
                 }
                 int Count = 0;
-                Selection = Registration.SelectAllFinalScoreReport(PageIND, pageSize, out Count, CompanyID, Class_Branch_RefInt, Class_Department_RefInt, Class_Term_RefInt,
+                Selection = Registration.SelectAllFinalScoreReport(PageIND, pageSize, ref Count, CompanyID, Class_Branch_RefInt, Class_Department_RefInt, Class_Term_RefInt,
                 Course_CourseGroup_RefInt, Class_Course_RefInt,
                 Registration_Class_RefInt, Class_ClassType_RefInt, Registration_Student_RefInt, Class_Teacher_RefInt, Registration_Exam_RefInt, Registration_ConditionChar);
                 // Count is the total number of matching rows across all pages, returned through
@@ -137,7 +137,7 @@ namespace Solmedex.Controllers
                 if (PageIND > PageCount && PageCount > 0)
                 {
                     PageIND = PageCount;
-                    Selection = Registration.SelectAllFinalScoreReport(PageIND, pageSize, out Count, CompanyID, Class_Branch_RefInt, Class_Department_RefInt, Class_Term_RefInt,
+                    Selection = Registration.SelectAllFinalScoreReport(PageIND, pageSize, ref Count, CompanyID, Class_Branch_RefInt, Class_Department_RefInt, Class_Term_RefInt,
                 Course_CourseGroup_RefInt, Class_Course_RefInt,
                 Registration_Class_RefInt, Class_ClassType_RefInt, Registration_Student_RefInt, Class_Teacher_RefInt, Registration_Exam_RefInt, Registration_ConditionChar);
 

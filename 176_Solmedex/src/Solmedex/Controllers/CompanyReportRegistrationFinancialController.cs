@@ -120,13 +120,13 @@ namespace Solmedex.Controllers
                 // PageIndex 0 or below is treated as page 1.
                 var pad = PageIndex; if (pad <= 0) pad = 1;
                 int TotalRows = 0;
-                model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pad, pageSize, out TotalRows, CompanyID, Class_Branch_RefL, Class_Department_RefL, Class_Term_RefL, Course_CourseGroup_RefL, Class_Course_RefL, Registration_Class_RefL, Class_ClassType_RefL, Registration_Student_RefL, Class_Teacher_RefL, Class_SexL,
+                model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pad, pageSize, ref TotalRows, CompanyID, Class_Branch_RefL, Class_Department_RefL, Class_Term_RefL, Course_CourseGroup_RefL, Class_Course_RefL, Registration_Class_RefL, Class_ClassType_RefL, Registration_Student_RefL, Class_Teacher_RefL, Class_SexL,
                     Customer_SexL, Registration_RegDateFromL, Registration_RegDateToL, CustomerBranchRel_MarketingType_RefL, byte.Parse(Status), Registration_FromWebL);
                 int pageCount = GlobalFunctions.GetPageCount(TotalRows, pageSize);
                 // A requested page past the end is clamped to the last page and queried again, so
                 // the view never shows an empty page while rows exist. When pageCount is 0 the
                 // page stays as asked and the empty list is kept.
-                if ((pad > pageCount) && pageCount > 0) { pad = pageCount; model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pad, pageSize, out TotalRows, CompanyID, Class_Branch_RefL, Class_Department_RefL, Class_Term_RefL, Course_CourseGroup_RefL, Class_Course_RefL, Registration_Class_RefL, Class_ClassType_RefL, Registration_Student_RefL, Class_Teacher_RefL, Class_SexL, Customer_SexL, Registration_RegDateFromL, Registration_RegDateToL, CustomerBranchRel_MarketingType_RefL, byte.Parse(Status), Registration_FromWebL); }
+                if ((pad > pageCount) && pageCount > 0) { pad = pageCount; model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pad, pageSize, ref TotalRows, CompanyID, Class_Branch_RefL, Class_Department_RefL, Class_Term_RefL, Course_CourseGroup_RefL, Class_Course_RefL, Registration_Class_RefL, Class_ClassType_RefL, Registration_Student_RefL, Class_Teacher_RefL, Class_SexL, Customer_SexL, Registration_RegDateFromL, Registration_RegDateToL, CustomerBranchRel_MarketingType_RefL, byte.Parse(Status), Registration_FromWebL); }
                 ViewBag.PageCount = pageCount;
                 ViewBag.PageIndex = pad;
                 // The view needs the payment types as well to lay out one amount column per type.
@@ -232,7 +232,7 @@ namespace Solmedex.Controllers
                 // The export asks for page 1 with int.MaxValue rows, so every matching row comes
                 // back in one list. Payment-type rows are needed here too, so the list is not
                 // narrowed before grouping.
-                var resultList = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, out TotalRows, CompanyID, Class_Branch_RefL, Class_Department_RefL, Class_Term_RefL, Course_CourseGroup_RefL, Class_Course_RefL, Registration_Class_RefL, Class_ClassType_RefL, Registration_Student_RefL, Class_Teacher_RefL, Class_SexL, Customer_SexL, Registration_RegDateFromL, Registration_RegDateToL, CustomerBranchRel_MarketingType_RefL, byte.Parse(Status), Registration_FromWebL);
+                var resultList = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, ref TotalRows, CompanyID, Class_Branch_RefL, Class_Department_RefL, Class_Term_RefL, Course_CourseGroup_RefL, Class_Course_RefL, Registration_Class_RefL, Class_ClassType_RefL, Registration_Student_RefL, Class_Teacher_RefL, Class_SexL, Customer_SexL, Registration_RegDateFromL, Registration_RegDateToL, CustomerBranchRel_MarketingType_RefL, byte.Parse(Status), Registration_FromWebL);
 
                 // Only rows with Cash_PaymentType_Ref 0 become spreadsheet rows. Rows carrying a
                 // real payment type are not exported as rows; their DetailedPrice is folded into

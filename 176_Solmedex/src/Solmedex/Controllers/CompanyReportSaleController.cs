@@ -176,7 +176,7 @@ namespace Solmedex.Controllers
                     if (_PageIndex <= 0) _PageIndex = 1;
                     int count = 0;
                     documents = DocumentReport.SelectAllDocumentReport(
-                        _PageIndex, pageSize, out count
+                        _PageIndex, pageSize, ref count
 						, CompanyID
 						, YearID
 						, Document_DocumentKind_Ref
@@ -206,7 +206,7 @@ namespace Solmedex.Controllers
                     {
                         _PageIndex = pageCount;
                         documents = DocumentReport.SelectAllDocumentReport(
-							_PageIndex, pageSize, out count
+							_PageIndex, pageSize, ref count
 							, CompanyID
 							, YearID
 						, Document_DocumentKind_Ref
@@ -239,7 +239,7 @@ namespace Solmedex.Controllers
                     // The details report takes no outstanding-balance filter, so Invoice_Remain
                     // only affects the general report.
                     documents = DocumentDetailsReport.SelectAllDocumentDetailsReport(
-                        _PageIndex, pageSize, out count
+                        _PageIndex, pageSize, ref count
 						, CompanyID
 						, YearID
 						, Document_DocumentKind_Ref
@@ -263,7 +263,7 @@ namespace Solmedex.Controllers
                     {
                         _PageIndex = pageCount;
                         documents = DocumentDetailsReport.SelectAllDocumentDetailsReport(
-							_PageIndex, pageSize, out count
+							_PageIndex, pageSize, ref count
 							, CompanyID
 							, YearID
 						, Document_DocumentKind_Ref

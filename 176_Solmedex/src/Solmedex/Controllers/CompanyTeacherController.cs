@@ -89,13 +89,13 @@ namespace Solmedex.Controllers
                 if (pageIndex <= 0)
                     pageIndex = 1;
                 int itemsCount = 0;
-                list = Customer.SelectAllCustomer(pageIndex, pageSize, ref itemsCount, CompanyID: CompanyID, Keyword: keyword, Active: active, MarriageType: marriageType, Sex: sex, IsTeacher: true, OrderColumn: OrderColumn);
+                list = Customer.SelectAllCustomer(pageIndex, pageSize, ref itemsCount, Customer_Company_Ref: CompanyID, Keyword: keyword, Customer_Active: active, Customer_MarriageType: marriageType, Customer_Sex: sex, Customer_IsTeacher: true, OrderColumn: OrderColumn);
 
                 int pageCount = GlobalFunctions.GetPageCount(itemsCount, pageSize);
                 if (pageIndex > pageCount && pageCount > 0)
                 {
                     pageIndex = pageCount;
-                    list = Customer.SelectAllCustomer(pageIndex, pageSize, ref itemsCount, CompanyID: CompanyID, Keyword: keyword, Active: active, MarriageType: marriageType, Sex: sex, IsTeacher: true, OrderColumn: OrderColumn);
+                    list = Customer.SelectAllCustomer(pageIndex, pageSize, ref itemsCount, Customer_Company_Ref: CompanyID, Keyword: keyword, Customer_Active: active, Customer_MarriageType: marriageType, Customer_Sex: sex, Customer_IsTeacher: true, OrderColumn: OrderColumn);
                 }
                 ViewBag.PageCount = pageCount;
                 ViewBag.PageIndex = pageIndex;
@@ -492,7 +492,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                         companyId = long.Parse(cookie["CompanyID"]);
                 }
-                list = CourseTeacher.SelectAllCourseTeacher(CompanyID: companyId, CustomerID: ID);
+                list = CourseTeacher.SelectAllCourseTeacher(Company_ID: companyId, Customer_ID: ID);
                 ViewBag.CourseTeacherRelID = list.Count > 0 ? list.First().CourseTeacherRel_ID : 0;
             }
             catch (Exception ex)
@@ -776,7 +776,7 @@ namespace Solmedex.Controllers
                         CompanyID = long.Parse(cookie["CompanyID"]);
                 }
                 int itemsCount = 0;
-                list = Customer.SelectAllCustomer(1, int.MaxValue, ref itemsCount, CompanyID: CompanyID, Keyword: "", IsTeacher: true, OrderColumn: null, RFID: Customer_RFID);
+                list = Customer.SelectAllCustomer(1, int.MaxValue, ref itemsCount, Customer_Company_Ref: CompanyID, Keyword: "", Customer_IsTeacher: true, OrderColumn: null, Customer_RFID: Customer_RFID);
 
                 ViewBag.CustomerID = list.Count > 0 ? list.First().Customer_ID : 0;
             }

@@ -33,7 +33,7 @@ namespace Solmedex.Controllers
                     }
                 }
                 var totalCount = 0;
-                result = BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref totalCount, companyId, customerGroupType: "2", personType: 3, groupByCustomerId: true).GroupBy(x => x.Customer_ID).Select(y => y.First()).ToList();
+                result = BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref totalCount, companyId, CustomerBranchRel_Kind: "2", OrgLevel_Type: 3, IncludeOrgLevelType: false).GroupBy(x => x.Customer_ID).Select(y => y.First()).ToList();
                 var branch = Pub_Branch.SelectPub_Branch(Pub_Branch.SelectPub_BranchDefault(companyId).Branch_ID);
                 var startDay = branch.Branch_PersonelPaymentStartDay;
                 var startDate = DateTime.Now.Day < startDay ? DateTime.Now.AddMonths(-1) : DateTime.Now;
@@ -119,7 +119,7 @@ namespace Solmedex.Controllers
                 personelPremium.PersonelPremium_Branch_Ref = branchId;
                 personelPremium.PersonelPremium_Date = startDate;
                 personelPremium.PersonelPremium_Name = PersonelPremium_Name;
-                personelPremium.PersonelPremium_PremiumType_Ref = Pay_PremiumType.SelectPay_PremiumType(companyId: companyId, typeCode: PremiumType_TypeCode).PremiumType_ID;
+                personelPremium.PersonelPremium_PremiumType_Ref = Pay_PremiumType.SelectPay_PremiumType(PremiumType_TypeCode: PremiumType_TypeCode, PremiumType_Company_Ref: companyId).PremiumType_ID;
                 personelPremium.PersonelPremium_Type = (byte)PersonelPremiumType.Systematic;
                 Pay_PersonelPremium.InsertPay_PersonelPremium(ref personelPremium);
             }
@@ -176,22 +176,16 @@ namespace Solmedex.Controllers
                 var personelPremiumDtl_Date = GlobalFunctions.ConvertPersianDate(PersonelPremiumDtl_Date);
                 var branchId = Pub_Branch.SelectPub_BranchDefault(companyId).Branch_ID;
                 var totalCount = 0;
-                foreach (var customer in BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref totalCount, companyId, branchId, customerGroupType: "2", personType: 3, groupByCustomerId: true))
+                foreach (var customer in BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref totalCount, companyId, branchId, CustomerBranchRel_Kind: "2", OrgLevel_Type: 3, IncludeOrgLevelType: false))
                 {
                     var count = ClassSessionsReport.SelectAllClassSessionsReportCount(
-                        companyId: companyId,
-                        branchId: null,
-                        confirmType: null,
-                        state: null,
-                        class_Term_Ref: null,
-                        class_Department_Ref: null,
-                        personelCustomer_Ref: null,
-                        supervisorCustomer_Ref: null,
-                        classCustomer_Ref: customer.Customer_ID,
-                        customerGroup_Ref: null,
-                        classSessions_IsActive: null,
-                        classSessions_BeginDate: classSessions_BeginDate,
-                        classSessions_EndDate: classSessions_EndDate);
+                        Branch_Company_Ref: companyId,
+                        Class_Branch_Ref: null,
+                        Class_Term_Ref: null,
+                        Class_Department_Ref: null,
+                        Class_Teacher_Ref: customer.Customer_ID,
+                        ClassSessions_DateFrom: classSessions_BeginDate,
+                        ClassSessions_DateTo: classSessions_EndDate);
                     if (count > 0)
                     {
                         var id1 = CreatePersonelPremiumDtl(companyId, branchId, 11, PersonelPremium_Name, customer.Customer_ID, personelPremiumDtl_Date, 0, 0, 0);

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web.Mvc;
 using QuameTia;
 using Stimulsoft.Report;
-using Solmedex.Classes;
 
 namespace Solmedex.Controllers
 {

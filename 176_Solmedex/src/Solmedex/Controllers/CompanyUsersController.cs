@@ -7,6 +7,7 @@ using System.Web.Security;
 using System.Runtime.Serialization.Json;
 using System.IO;
 using System.Text;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {
@@ -272,7 +273,7 @@ namespace Solmedex.Controllers
 
                         UserBranches.InsertPub_UserBranchRel(ref _RecordAccess);
                         //---- Insert All Department
-                        foreach (var itemDepartment in Pub_Department.SelectAllPub_Department(Company_Ref: Company_ID, Branch_Ref: _RecordAccess.UserBranchRel_Branch_Ref))
+                        foreach (var itemDepartment in Pub_Department.SelectAllPub_Department(Department_Company_Ref: Company_ID, Department_Branch_Ref: _RecordAccess.UserBranchRel_Branch_Ref))
                         {
                             var _RecordDepsrtment = new UserDepartments();
                             _RecordDepsrtment.UserDepartmentRel_Department_Ref = itemDepartment.Department_ID;
@@ -281,7 +282,7 @@ namespace Solmedex.Controllers
                             UserDepartments.InsertPub_UserDepartmentRel(ref _RecordDepsrtment);
                         }
                         //---- Insert All Accounts
-                        foreach (var itemAccount in Csh_Account.SelectAllCsh_Account(Company_Ref: Company_ID, Branch_Ref: _RecordAccess.UserBranchRel_Branch_Ref, IsLast: false))
+                        foreach (var itemAccount in Csh_Account.SelectAllCsh_Account(Account_Company_Ref: Company_ID, Account_Branch_Ref: _RecordAccess.UserBranchRel_Branch_Ref, Account_Archive: false))
                         {
                             var _AccountRel = new UserAccounts();
                             _AccountRel.UserAccountRel_Account_Ref = itemAccount.Account_ID;
@@ -290,7 +291,7 @@ namespace Solmedex.Controllers
                             UserAccounts.InsertPub_UserAccountRel(ref _AccountRel);
                         }
                         //---- Insert All Discounts
-                        foreach (var itemDiscount in Pub_DiscountType.SelectAllPub_DiscountType(Company_Ref: Company_ID, Branch_Ref: _RecordAccess.UserBranchRel_Branch_Ref, IsActive: true))
+                        foreach (var itemDiscount in Pub_DiscountType.SelectAllPub_DiscountType(DiscountType_Company_Ref: Company_ID, DiscountType_Branch_Ref: _RecordAccess.UserBranchRel_Branch_Ref, DiscountType_Active: true))
                         {
                             var _DiscountRel = new UserDiscounts();
 
@@ -301,7 +302,7 @@ namespace Solmedex.Controllers
                             UserDiscounts.InsertPub_UserDiscountRel(ref _DiscountRel);
                         }
                         //---- Insert All RequestType
-                        foreach (var itemRequestType in Req_RequestType.SelectAllReq_RequestType(Company_Ref: Company_ID))
+                        foreach (var itemRequestType in Req_RequestType.SelectAllReq_RequestType(RequestType_Company_Ref: Company_ID))
                         {
                             var _RequestTypeRel = new Req_RequestTypeUserRel();
 
