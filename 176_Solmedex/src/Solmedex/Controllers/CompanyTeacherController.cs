@@ -824,7 +824,7 @@ namespace Solmedex.Controllers
             List<CustomerBranchRelation> list = new List<CustomerBranchRelation>();
             try
             {
-                list = CustomerBranchRelation.SelectAllCustomerBranchRelation(CustomerID: ID, Kind: (byte)CustomerBranchRelationKind.Teacher);
+                list = CustomerBranchRelation.SelectAllCustomerBranchRelation(CustomerBranchRel_Customer_Ref: ID, CustomerBranchRel_Kind: (byte)CustomerBranchRelationKind.Teacher);
             }
             catch (Exception ex)
             {
