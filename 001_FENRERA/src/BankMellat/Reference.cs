@@ -24,7 +24,7 @@ namespace BankMellat
     public partial class PaymentGatewayClient : ClientBase<IPaymentGateway>, IPaymentGateway
     {
         public PaymentGatewayClient() :
-                base(ServiceEndpoint.Binding("BankMellat.PaymentGateway"), ServiceEndpoint.Address("BankMellat.PaymentGateway"))
+                base(Solmedex.ServiceEndpoint.Binding("BankMellat.PaymentGateway"), Solmedex.ServiceEndpoint.Address("BankMellat.PaymentGateway"))
         {
         }
 

@@ -15,7 +15,7 @@ namespace FENRERA
     public class EShopServiceSoapClient : System.ServiceModel.ClientBase<EShopServiceSoap>, EShopServiceSoap
     {
         public EShopServiceSoapClient() :
-                base(ServiceEndpoint.Binding("FENRERA.EShopService"), ServiceEndpoint.Address("FENRERA.EShopService"))
+                base(Solmedex.ServiceEndpoint.Binding("FENRERA.EShopService"), Solmedex.ServiceEndpoint.Address("FENRERA.EShopService"))
         {
         }
 

@@ -23,7 +23,7 @@ namespace Tejarat_GetToken
     public partial class TokensClient : ClientBase<ITokens>, ITokens
     {
         public TokensClient() :
-                base(ServiceEndpoint.Binding("Tejarat_GetToken.Tokens"), ServiceEndpoint.Address("Tejarat_GetToken.Tokens"))
+                base(Solmedex.ServiceEndpoint.Binding("Tejarat_GetToken.Tokens"), Solmedex.ServiceEndpoint.Address("Tejarat_GetToken.Tokens"))
         {
         }
 

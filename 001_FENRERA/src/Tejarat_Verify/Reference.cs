@@ -16,7 +16,7 @@ namespace Tejarat_Verify
     public partial class VerifyClient : ClientBase<IVerify>, IVerify
     {
         public VerifyClient() :
-                base(ServiceEndpoint.Binding("Tejarat_Verify.Verify"), ServiceEndpoint.Address("Tejarat_Verify.Verify"))
+                base(Solmedex.ServiceEndpoint.Binding("Tejarat_Verify.Verify"), Solmedex.ServiceEndpoint.Address("Tejarat_Verify.Verify"))
         {
         }
 

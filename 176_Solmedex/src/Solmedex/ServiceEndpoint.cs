@@ -5,7 +5,7 @@ namespace Solmedex
 
     // Where the bank web-service proxies below send their calls: the address in the Web.config appSettings key
     // each one names (a run here points them at this machine).
-    internal static class ServiceEndpoint
+    public static class ServiceEndpoint
     {
         public static EndpointAddress Address(string key)
         {
