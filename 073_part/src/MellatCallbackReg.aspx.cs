@@ -76,7 +76,7 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
                 if (Mellat2Active == "1")
                 {
                     // در سال های بعدی برای هر دانش آموز فقط از یک سفارش استفاده می شود که مشخصات آن در جدول اینترنتی ذخیره می شود
-                    ViewState["PayOrderId"] = std.GetGalvodexOrderID(Convert.ToInt64(SaleOrderId));
+                    ViewState["PayOrderId"] = std.GetKhcaiOrderID(Convert.ToInt64(SaleOrderId));
                 }
                 else
                 {
@@ -428,7 +428,7 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
             return false;
         if (!long.TryParse(Convert.ToString(ViewState["PayOrderId"]), out payOrder))
             return false;
-        object expected = (Mellat2Active == "1") ? (object)std.GetGalvodexOrderID(saleOrder) : (object)saleOrder;
+        object expected = (Mellat2Active == "1") ? (object)std.GetKhcaiOrderID(saleOrder) : (object)saleOrder;
         return Convert.ToInt64(expected) == payOrder;
     }
 

@@ -5,8 +5,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using ISTS.Classes;
-using ISTS.BLL;
 
 public partial class Admin_SendMessageToStudents : System.Web.UI.Page
 {
@@ -24,7 +22,7 @@ public partial class Admin_SendMessageToStudents : System.Web.UI.Page
             return;
         }
         //بررسی وضعیت مجوز دسترسی به صفحه
-        ISTS.BLL.users u = new ISTS.BLL.users();
+        users u = new users();
         int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
         if (u.UserAccessPage(LevelID, 304) == false)
         {

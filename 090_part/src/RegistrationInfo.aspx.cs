@@ -10,9 +10,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Text;
-using Employees;
-using std;
-using FM;
 
 public partial class Reseller_RegistrationInfo : System.Web.UI.Page
 {

@@ -746,7 +746,7 @@ public partial class Students_EPaymentWait : System.Web.UI.Page
                     string retUrl = System.Web.Configuration.WebConfigurationManager.AppSettings["callbackPageWait"];
                     string pgwPage = System.Web.Configuration.WebConfigurationManager.AppSettings["pgwPage"];
                     fenrera.PinPaymentRequest(System.Web.Configuration.WebConfigurationManager.AppSettings["loginAccount"],
-                                                          iAmount, PayOrderId, retUrl, out refnumber, out status);
+                                                          iAmount, PayOrderId, retUrl, ref refnumber, ref status);
 
                     if (status == 0)
                     {

@@ -411,7 +411,7 @@ public partial class Students_CompleteExamReg : System.Web.UI.Page
                         string callbackPage = WebConfigurationManager.AppSettings["callbackPage"];
                         string pgwPage = WebConfigurationManager.AppSettings["pgwPage"];
 
-                        fenrera.PinPaymentRequest(WebConfigurationManager.AppSettings["loginAccount"], price, PayOrderId, callbackPage, out authority, out pgwStatus);
+                        fenrera.PinPaymentRequest(WebConfigurationManager.AppSettings["loginAccount"], price, PayOrderId, callbackPage, ref authority, ref pgwStatus);
 
 
                         if (pgwStatus == (byte)FENRERASolmedex.PgwStatus.pgwSuccessful)

@@ -15,13 +15,9 @@ using System.IO;
 using System.Security.Cryptography;
 using BankMellat;
 using Tejarat_GetToken;
-using ShahkarService;
-using Sep;
 using System.Text;
 using Newtonsoft.Json;
-using NusoapNetLibrary;
 using PaymentModel;
-using Permissions;
 using System.Net;
 using System.Data.Sql;
 
@@ -736,7 +732,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
             }
 
             string ErrMsg = "";
-            if (std.isStudentExists(txtNCode.Text.Trim(), txtEmail.Text, Convert.ToBoolean(ViewState["Email"]), ref ErrMsg))
+            if (std.isStudentExists(txtNCode.Text.Trim(), txtEmail.Text, Convert.ToBoolean(ViewState["Email"]), out ErrMsg))
             {
                 lblErr3.Text = "شما با این کدملی قبلا در سامانه ثبت نام نموده اید. چناچه می خواهید دوره ای را رزرو نمائید باید با اطلاعات کاربری وارد سامانه شوید";
                 if (Convert.ToBoolean(ViewState["Email"]))
@@ -830,7 +826,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
             return;
         }
         string ErrMsg = "";
-        if (std.isStudentExists(txtNCode.Text.Trim(), txtEmail.Text.Trim(), Convert.ToBoolean(ViewState["Email"]),ref ErrMsg))
+        if (std.isStudentExists(txtNCode.Text.Trim(), txtEmail.Text.Trim(), Convert.ToBoolean(ViewState["Email"]),out ErrMsg))
         {
             lblmessage.Text = "تشکیل پرونده شما قبلا در سامانه انجام شده است. لطفا جهت ثبت نام، با اطلاعات کاربری وارد سامانه شوید";
             errBox2.Attributes["class"] = "alert alert-danger";
