@@ -13,7 +13,7 @@ using System.Web.Configuration;
 /// Settings page for one school at a time: the exam registration date window and the list of terms
 /// opened for it. Every load and action uses the school currently selected in ddlSchool.
 /// </summary>
-public class Admin_regsettings : System.Web.UI.Page
+public class Admin_ExamRegSettings : System.Web.UI.Page
 {
     protected UpdateProgress UpdateProgress1;
     protected DropDownList ddlSchool;
