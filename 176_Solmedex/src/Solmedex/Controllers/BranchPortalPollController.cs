@@ -1,15 +1,12 @@
 using BigBlueButtonApi;
 using ClosedXML.Excel;
-using Jobs;
 using Newtonsoft.Json;
-using QuameTia.Tools;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Export;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
-using System.Tools;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;

@@ -51,7 +51,7 @@ namespace Solmedex.Controllers
                 long BranchID = 0, CompanyID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cook = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    HttpCookie cook = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cook["CompanyID"])) { CompanyID = long.Parse(cook["CompanyID"]); }
                     if (!string.IsNullOrEmpty(cook["BranchID"])) { BranchID = long.Parse(cook["BranchID"]); }
                 }
@@ -116,7 +116,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cook = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    HttpCookie cook = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cook["CompanyID"])) { CompanyID = long.Parse(cook["CompanyID"]); }
                     if (!string.IsNullOrEmpty(cook["BranchID"])) { long BranchID = long.Parse(cook["BranchID"]); }
                 }
@@ -144,7 +144,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0, BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cook = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    HttpCookie cook = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cook["CompanyID"])) { CompanyID = long.Parse(cook["CompanyID"]); }
                     if (!string.IsNullOrEmpty(cook["BranchID"])) { BranchID = long.Parse(cook["BranchID"]); }
                 }
@@ -233,7 +233,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0, BranchID = 0, SenderUserID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cook = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    HttpCookie cook = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cook["CompanyID"])) { CompanyID = long.Parse(cook["CompanyID"]); }
                     if (!string.IsNullOrEmpty(cook["BranchID"])) { BranchID = long.Parse(cook["BranchID"]); }
                     if (!string.IsNullOrEmpty(cook["UserID"])) { SenderUserID = long.Parse(cook["UserID"]); }
@@ -310,7 +310,7 @@ namespace Solmedex.Controllers
                 long CompanyID = 0, BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cook = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    HttpCookie cook = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cook["CompanyID"])) { CompanyID = long.Parse(cook["CompanyID"]); }
                     if (!string.IsNullOrEmpty(cook["BranchID"])) { BranchID = long.Parse(cook["BranchID"]); }
                 }

@@ -1,4 +1,3 @@
-using DataTableToXCEL;
 using QuameTia;
 using System;
 using System.Collections.Generic;

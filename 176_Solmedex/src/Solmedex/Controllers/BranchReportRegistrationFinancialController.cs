@@ -5,7 +5,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Data;
 using static QuameTia.GlobalFunctions;
-using Solmedex.Controllers.Extentions;
 using System.Dynamic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

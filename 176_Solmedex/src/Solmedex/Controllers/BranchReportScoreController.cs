@@ -1,6 +1,4 @@
 using QuameTia;
-using QuameTia.CRUD;
-using QuameTia.Enums;
 using RaltaNia;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Mvc;

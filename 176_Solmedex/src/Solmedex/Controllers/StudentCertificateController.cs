@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
 using ClosedXML.Excel;
-using ExtensionMethods;
 using QuameTia;
-using Returns;
-using Compare;
-using Parameters;
 using System.Transactions;
-using IdentitySample.Models;
 using System.Web.Configuration;
 using System.Web.Security;
 using System.Data.SqlClient;
@@ -20,7 +15,6 @@ using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Net.Security;
-using Microsoft.AspNet.Identity.Owin;
 
 namespace Solmedex.Controllers
 {

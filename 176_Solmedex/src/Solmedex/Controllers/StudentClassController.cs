@@ -3,16 +3,9 @@ using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
 using ClosedXML.Excel;
-using ExtensionMethods;
 using QuameTia;
-using IdentitySample.Models;
 using BigBlueButtonApi;
-using Microsoft.AspNet.Identity.Owin;
 using System.Web.Configuration;
-using OfficeOpenXml;
-using ExcelImport;
-using Parameters;
-using Microsoft.AspNet.Identity;
 
 namespace Solmedex.Controllers
 {

@@ -2,7 +2,6 @@ using BigBlueButtonApi.Responses;
 using BotDetect.Web.Mvc;
 using ClosedXML.Excel;
 using Newtonsoft.Json;
-using Solmedex.Classes;
 using Solmedex.Models;
 using QuameTia;
 using Stimulsoft.Report.Mvc;

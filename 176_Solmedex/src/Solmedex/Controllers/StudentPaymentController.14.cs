@@ -11,14 +11,10 @@ using QuameTia;
 
 using ZarinPal.Library;
 
-using MelliPayment = MelliPayment_WS.MelliPayment;
-using PurchaseResult = MelliPayment_WS.PurchaseResult;
-using BankReturnedCode = MelliPayment_WS.BankReturnedCode;
 
 using Newtonsoft.Json;
 
 
-using MelliPayment.MelliPayment_WS.Shaparak;
 using Newtonsoft.Json.Linq;
 
 namespace Solmedex.Controllers

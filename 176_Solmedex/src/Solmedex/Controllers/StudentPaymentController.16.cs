@@ -34,7 +34,7 @@ namespace Solmedex.Controllers
 
                 if (Request.Cookies["SolmedexPortal"] != null)
                 {
-                    HttpCookie aCookie = QuameTia.CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    HttpCookie aCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
                     if (!string.IsNullOrEmpty(aCookie["Customer_ID"]))
                         customerId = long.Parse(aCookie["Customer_ID"]);
                     if (!string.IsNullOrEmpty(aCookie["Branch_ID"]))

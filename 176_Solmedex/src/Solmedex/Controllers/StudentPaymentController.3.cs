@@ -17,7 +17,7 @@ using Newtonsoft.Json;
 
 namespace Solmedex.Controllers
 {
-    public class StudentPaymentController : Controller
+    public partial class StudentPaymentController : Controller
     {
         #region پرداخت آنلاین
         [Authorize(Roles = "Student")]

@@ -4,10 +4,6 @@ using System.Web;
 using System.Web.Mvc;
 
 using QuameTia;
-using Solmedex.Enums;
-using Solmedex.IranKish_Token;
-using Solmedex.IranKish_Request;
-using Solmedex.IranKish_Verify;
 
 namespace Solmedex.Controllers
 {
@@ -29,7 +25,7 @@ namespace Solmedex.Controllers
                 ///کاربر
                 if (Request.Cookies["SolmedexPortal"] != null)
                 {
-                    HttpCookie cookie1 = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    HttpCookie cookie1 = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
                     if (!string.IsNullOrEmpty(cookie1["Customer_ID"]))
                     {
                         customerID = Int64.Parse(cookie1["Customer_ID"]);

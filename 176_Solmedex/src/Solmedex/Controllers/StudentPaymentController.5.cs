@@ -3,11 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using Solmedex.ZarinPalService;
 using System.Web.Security;
 using System.Data.SqlClient;
 using RaltaNia;
-using Solmedex.Bpm_Service;
 using ZarinPal;
 
 namespace Solmedex.Controllers
@@ -30,7 +28,7 @@ namespace Solmedex.Controllers
                     //خوانده در کوکی
                     if (Request.Cookies["SolmedexPortal"] != null)
                     {
-                        HttpCookie myCookie = Solmedex.CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                        HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
                         if (!string.IsNullOrEmpty(myCookie["Customer_ID"]))
                         {
                             _MyID = long.Parse(myCookie["Customer_ID"]);

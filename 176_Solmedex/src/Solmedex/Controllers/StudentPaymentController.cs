@@ -13,7 +13,7 @@ using System.Net.Mail;
 
 namespace Solmedex.Controllers
 {
-    public class StudentPaymentController : Controller
+    public partial class StudentPaymentController : Controller
     {
         [System.Web.Mvc.Authorize(Roles = "Student")]
         public ActionResult Index(string ID = "", string typ = "")

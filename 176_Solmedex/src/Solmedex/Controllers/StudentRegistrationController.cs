@@ -1,5 +1,3 @@
-using ServiceProvider;
-using Solmedex.Factory;
 using QuameTia;
 using RaltaNia;
 using Stimulsoft.Report;

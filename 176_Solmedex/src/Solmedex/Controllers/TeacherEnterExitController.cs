@@ -8,7 +8,6 @@ using System.Web.Mvc;
 using System.Web.Configuration;
 using QuameTia;
 using Stimulsoft.Report;
-using QuameTiaEntity;
 using Stimulsoft.Report.Mvc;
 using System.ServiceModel;
 using System.Web.Security;
