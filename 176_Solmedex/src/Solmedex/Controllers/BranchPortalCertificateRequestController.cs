@@ -35,8 +35,8 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(coo["CompanyID"])) CompanyID = long.Parse(coo["CompanyID"]);
                     if (!string.IsNullOrEmpty(coo["BranchID"])) BranchID = long.Parse(coo["BranchID"]);
                 }
-                mdl.ReportList = QuameTia.Pub_Report.SelectAllPub_Report(CompanyID, BranchID, TimeTick: true);
-                mdl.PaymentTypeList = QuameTia.Pub_PaymentType.SelectAllPub_PaymentType(OwnedAccountOnly: false, Company_Ref: CompanyID);
+                mdl.ReportList = QuameTia.Pub_Report.SelectAllPub_Report(CompanyID, BranchID, Report_ForBranch: true);
+                mdl.PaymentTypeList = QuameTia.Pub_PaymentType.SelectAllPub_PaymentType(PaymentType_Archive: false, PaymentType_Company_Ref: CompanyID);
                 mdl.AccountList = QuameTia.Csh_Account.SelectUser_Accounts(CompanyID, BranchID, User.Identity.Name);
             }
             catch (Exception ex)
@@ -70,7 +70,7 @@ namespace Solmedex.Controllers
                 int PageCount = QuameTia.GlobalFunctions.GetPageCount(QuameTia.Edu_CertificateRequest.SelectAllEdu_CertificateRequestCount(CompanyID, BranchID, Certificate_ID), pageSize);
                 if (PageIndex_ > PageCount) PageIndex_ = PageCount;
                 if (PageIndex_ <= 0) PageIndex_ = 1;
-                mdl.RequestList = QuameTia.Edu_CertificateRequest.SelectAllEdu_CertificateRequest(PageIndex_, pageSize, CompanyID, BranchID, CertificateID: Certificate_ID);
+                mdl.RequestList = QuameTia.Edu_CertificateRequest.SelectAllEdu_CertificateRequest(PageIndex_, pageSize, CompanyID, BranchID, CertificateRequest_Certificate_Ref: Certificate_ID);
                 ViewBag.PageCount = PageCount;
                 ViewBag.PageIndex = PageIndex_;
                 ViewBag.CertificateRequestID = mdl.RequestList.Count > 0 ? mdl.RequestList.First().CertificateRequest_ID : 0;
@@ -140,7 +140,7 @@ namespace Solmedex.Controllers
                 }
                 QuameTia.Edu_CertificateRequest Certificate = QuameTia.Edu_CertificateRequest.SelectEdu_CertificateRequest(ID);
                 PaymentList = QuameTia.CashPaymentCredit.SelectAllCashPaymentCredit(
-                    Payment_CertificateRequest_Ref:ID, Payment_User_Ref:UserID);
+                    Payment_CertificateRequest_Ref:ID, User_ID:UserID);
                 ViewBag.StudentCredit = QuameTia.Csh_Credit.fncGetCustomerCredit(Certificate.CertificateRequest_Student_Ref, Certificate.CertificateRequest_Branch_Ref);
                 ViewBag.Remain = QuameTia.GlobalFunctions.GetStringMoney(QuameTia.Edu_CertificateRequest.fncGetRemainCertificateRequest(ID));
             }
@@ -368,7 +368,7 @@ namespace Solmedex.Controllers
             try
             {
                 var Payment = QuameTia.CashPaymentCredit.SelectCashPaymentCredit(ID,
-                    Payment_Cash_Ref: null,Payment_Credit_Ref : null);
+                    Cash_ID: null,Credit_ID : null);
                 if (Payment.Credit_ID != null)
                 {
                     if (QuameTia.Acc_CreditRel.ExistsAcc_CreditRel(Payment.Credit_ID.Value))

@@ -50,18 +50,18 @@ namespace Solmedex.Controllers
                 }
 
                 int pageIndex = PageIndex;
-                int pageCount = QuameTia.GlobalFunctions.GetPageCount(pageCount: QuameTia.Por_Employment.SelectAllPor_EmploymentCount(Company_Ref: Company_ID, Branch_Ref: Branch_ID, Type: byte.Parse(Type)), pageSize: pageSize);
+                int pageCount = QuameTia.GlobalFunctions.GetPageCount(pageCount: QuameTia.Por_Employment.SelectAllPor_EmploymentCount(Employment_Company_Ref: Company_ID, Employment_Branch_Ref: Branch_ID, Employment_Type: byte.Parse(Type)), pageSize: pageSize);
 
                 if (pageIndex > pageCount) pageIndex = pageCount;
                 if (pageIndex <= 0) pageIndex = 1;
 
-                dt = QuameTia.Por_Employment.SelectAllPor_Employment(PageIndex: pageIndex, PageSize: pageSize, Company_Ref: Company_ID, Branch_Ref: Branch_ID, Type: byte.Parse(Type));
+                dt = QuameTia.Por_Employment.SelectAllPor_Employment(PageNo: pageIndex, RowCount: pageSize, Employment_Company_Ref: Company_ID, Employment_Branch_Ref: Branch_ID, Employment_Type: byte.Parse(Type));
 
                 ViewBag.PageCount = pageCount;
                 ViewBag.PageIndex = pageIndex;
                 ViewBag.EmploymentID = dt.Count > 0 ? dt.First().Employment_ID : 0;
                 ViewBag.RootPath = System.Web.Configuration.WebConfigurationManager.AppSettings["RootPath"];
-                ViewBag.ExistsTrend = QuameTia.Pub_EmploymentTrend.SelectAllPub_EmploymentTrend(Company_ID, false).Count > 0;
+                ViewBag.ExistsTrend = Pub_EmploymentTrend.SelectAllPub_EmploymentTrend(Company_ID, false).Count > 0;
             }
             catch (Exception ex)
             {
@@ -140,7 +140,7 @@ namespace Solmedex.Controllers
                 }
                 ViewBag.UserID = User_ID;
 
-                dt = Pub_EmploymentConfirm.SelectAllPub_EmploymentConfirm(Employment_Ref: ID);
+                dt = Pub_EmploymentConfirm.SelectAllPub_EmploymentConfirm(EmploymentConfirm_Employment_Ref: ID);
 
                 long lastConfirmTrendOrder = 0;
 
@@ -151,7 +151,7 @@ namespace Solmedex.Controllers
                     lastConfirmTrendOrder = item.EmploymentTrend_Order;
                 }
 
-                var alltrend = QuameTia.Pub_EmploymentTrend.SelectAllPub_EmploymentTrend(Company_ID, false);
+                var alltrend = Pub_EmploymentTrend.SelectAllPub_EmploymentTrend(Company_ID, false);
                 if (alltrend.Count > 0)
                 {
                     var waiting = alltrend.Where(x => x.EmploymentTrend_Order > lastConfirmTrendOrder);
@@ -197,7 +197,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(http["UserID"])) User_ID = long.Parse(http["UserID"]);
                 }
 
-                Pub_EmploymentConfirm item = QuameTia.Pub_EmploymentConfirm.SelectPub_EmploymentConfirm(long.Parse(EmploymentConfirm_ID));
+                Pub_EmploymentConfirm item = Pub_EmploymentConfirm.SelectPub_EmploymentConfirm(long.Parse(EmploymentConfirm_ID));
                 item.EmploymentConfirm_Employment_Ref = long.Parse(EmploymentConfirm_Employment_Ref);
                 item.EmploymentConfirm_EmploymentTrend_Ref = long.Parse(EmploymentConfirm_EmploymentTrend_Ref);
                 item.EmploymentConfirm_Date = DateTime.Now;
@@ -206,11 +206,11 @@ namespace Solmedex.Controllers
 
                 if (EmploymentConfirm_ID == "0")
                 {
-                    QuameTia.Pub_EmploymentConfirm.InsertPub_EmploymentConfirm(ref item);
+                    Pub_EmploymentConfirm.InsertPub_EmploymentConfirm(ref item);
                 }
                 else
                 {
-                    QuameTia.Pub_EmploymentConfirm.UpdatePub_EmploymentConfirm(item);
+                    Pub_EmploymentConfirm.UpdatePub_EmploymentConfirm(item);
                 }
 
                 TempData["Message"] = "تائید ثبت شد.";
@@ -228,7 +228,7 @@ namespace Solmedex.Controllers
         {
             try
             {
-                QuameTia.Pub_EmploymentConfirm.DeletePub_EmploymentConfirm(ID);
+                Pub_EmploymentConfirm.DeletePub_EmploymentConfirm(ID);
                 TempData["Message"] = "تائید حذف شد.";
             }
             catch (Exception ex)
@@ -259,7 +259,7 @@ namespace Solmedex.Controllers
                     return Redirect("/Branch/Portal/Employment/Confirm/Data/" + ID);
                 }
 
-                if (QuameTia.Pub_Customer.ExistsCustomerNCode(Company_Ref: Company_ID, NCode: employment.Employment_NCode, CustomerID: 0))
+                if (QuameTia.Pub_Customer.ExistsCustomerNCode(Customer_Company_Ref: Company_ID, Customer_NCode: employment.Employment_NCode, Customer_ID: 0))
                 {
                     TempData["Error"] = "کد ملی قبلاً استفاده شده است.";
                     return Redirect("/Branch/Portal/Employment/Confirm/Data/" + ID);
@@ -338,7 +338,7 @@ namespace Solmedex.Controllers
 
                 long CustomerGroup_ID = QuameTia.Pub_CustomerGroup.SelectAllPub_CustomerGroup(Company_ID, Branch_ID, null).Where(x => x.CustomerGroup_Kind == 2).First().CustomerGroup_ID;
 
-                string code = QuameTia.Pub_CustomerBranchRel.SelectCustomerMaxCode(Branch_ID: Branch_ID, Kind: 2);
+                string code = QuameTia.Pub_CustomerBranchRel.SelectCustomerMaxCode(CustomerBranchRel_Branch_Ref: Branch_ID, CustomerBranchRel_Kind: 2);
                 if (!string.IsNullOrEmpty(code))
                     code = Regex.Replace(code, @"\d+", m => (decimal.Parse(m.Value) + 1).ToString("F0"));
 

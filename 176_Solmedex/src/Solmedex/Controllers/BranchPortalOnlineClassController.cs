@@ -2,6 +2,7 @@ using BigBlueButtonApi;
 using BigBlueButtonApi.Responses;
 using Microsoft.CSharp.RuntimeBinder;
 using QuameTia;
+using ProxyService.Code;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,7 +54,7 @@ namespace Solmedex.Controllers
                     }
                 }
 
-                List = Edu_OnlineClass.SelectAllEdu_OnlineClass(ClassID: ID);
+                List = Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: ID);
 
                 ViewBag.OnlineClass_ID = List.Count > 0 ? List.First().OnlineClass_ID : 0;
             }
@@ -125,7 +126,7 @@ namespace Solmedex.Controllers
 
             try
             {
-                List = ClassSessions.SelectAllClassSessions(ClassID: ID);
+                List = ClassSessions.SelectAllClassSessions(ClassSessions_Class_Ref: ID);
             }
             catch (Exception ex)
             {
@@ -156,9 +157,8 @@ namespace Solmedex.Controllers
                     Canceled_Mode = false;
                 }
 
-                List = Registration.SelectAllRegistration(RowNumber: 1, RowCount: int.MaxValue, Class_Ref: ID, Active: true, Registration_Canceled: Canceled_Mode, Buy_requst_Detail_Ref: null, Registration_Branch_Ref: null, Registration_Company_Ref: null,
-                                                          Registration_Converted: null, Registration_Date_Max: null, Registration_DateReal_Max: null, Registration_Salary_Max: null, Registration_Salary_Min: null, Registration_Session: null,
-                                                          Registration_Student_Ref: null, Registration_Teacher_Ref: null, SearchParam: null, startDate: null, endDate: null);
+                List = Registration.SelectAllRegistration(PageNo: 1, RowCount: int.MaxValue, Registration_Class_Ref: ID, Registration_Ok: true, Registration_Canceled: Canceled_Mode, Class_Branch_Ref: null,
+                                                          Registration_Student_Ref: null, Teacher_ID: null, Registration_BeginRegDate: null, Registration_EndRegDate: null);
             }
             catch (Exception ex)
             {
@@ -178,8 +178,8 @@ namespace Solmedex.Controllers
 
             try
             {
-                Result.SkyClassRoomUserList = SkyClassRoomUsers.SelectAllSkyClassRoomUsers(ClassRef: ID);
-                Result.AdobeConnectClassRoomUserList = AdobeConnectClassRoomUsers.SelectAllAdobeConnectClassRoomUsers(ClassRef: ID);
+                Result.SkyClassRoomUserList = SkyClassRoomUsers.SelectAllSkyClassRoomUsers(OnlineClass_ID: ID);
+                Result.AdobeConnectClassRoomUserList = AdobeConnectClassRoomUsers.SelectAllAdobeConnectClassRoomUsers(OnlineClass_ID: ID);
 
                 ViewBag.ClassType = Edu_OnlineClass.SelectEdu_OnlineClass(ID).OnlineClass_Type;
             }
@@ -287,7 +287,7 @@ namespace Solmedex.Controllers
 
                             if (string.IsNullOrEmpty(Error))
                             {
-                                if (!Edu_OnlineClassUser.ExistsOnlineClassUser(OnlineClass_ID: OnlineClass.OnlineClass_ID, OnlineClassUser_SkyUser_Ref: SkyUser.SkyUser_ID))
+                                if (!Edu_OnlineClassUser.ExistsOnlineClassUser(OnlineClassUser_OnlineClass_Ref: OnlineClass.OnlineClass_ID, OnlineClassUser_SkyUser_Ref: SkyUser.SkyUser_ID))
                                 {
                                     SkyRoom.Sky_RoomUser roomUser = new SkyRoom.Sky_RoomUser();
                                     roomUser.user_id = SkyUser.SkyUser_User_ID;
@@ -312,7 +312,7 @@ namespace Solmedex.Controllers
                             SolmedexAC ac = OnlineClassFunctions.LoginToACServerAsAdmin(Branch, ref Error);
                             if (string.IsNullOrEmpty(Error))
                             {
-                                Pub_AdobeConnectUser ACUser = Pub_AdobeConnectUser.SelectPub_AdobeConnectUser(AdobeConnectUser_CustomerRef: Customer.Customer_ID);
+                                Pub_AdobeConnectUser ACUser = Pub_AdobeConnectUser.SelectPub_AdobeConnectUser(Customer_ID: Customer.Customer_ID);
                                 if (ACUser.AdobeConnectUser_ID == 0)
                                 {
 
@@ -352,7 +352,7 @@ namespace Solmedex.Controllers
 
                                 if (string.IsNullOrEmpty(Error))
                                 {
-                                    if (!Edu_OnlineClassUser.ExistsOnlineClassUser(OnlineClass_ID: OnlineClass.OnlineClass_ID, OnlineClassUser_AdobeConnectUser_Ref: ACUser.AdobeConnectUser_ID))
+                                    if (!Edu_OnlineClassUser.ExistsOnlineClassUser(OnlineClassUser_OnlineClass_Ref: OnlineClass.OnlineClass_ID, OnlineClassUser_AdobeConnectUser_Ref: ACUser.AdobeConnectUser_ID))
                                     {
                                         if (ac.AddUserToRoom(OnlineClass.OnlineClass_AdobeConnect_ID, ACUser.AdobeConnectUser_UserID, false, ref Error))
                                         {
@@ -495,7 +495,7 @@ namespace Solmedex.Controllers
                             
                             if (string.IsNullOrEmpty(Error))
                             {
-                                if (!Edu_OnlineClassUser.ExistsOnlineClassUser(OnlineClass_ID: OnlineClass.OnlineClass_ID, OnlineClassUser_SkyUser_Ref: SkyUser.SkyUser_ID))
+                                if (!Edu_OnlineClassUser.ExistsOnlineClassUser(OnlineClassUser_OnlineClass_Ref: OnlineClass.OnlineClass_ID, OnlineClassUser_SkyUser_Ref: SkyUser.SkyUser_ID))
                                 {
                                     SkyRoom.Sky_RoomUser roomUser = new SkyRoom.Sky_RoomUser();
                                     roomUser.user_id = SkyUser.SkyUser_User_ID;
@@ -520,7 +520,7 @@ namespace Solmedex.Controllers
                             SolmedexAC ac = OnlineClassFunctions.LoginToACServerAsAdmin(Branch, ref Error);
                             if (string.IsNullOrEmpty(Error))
                             {
-                                Pub_AdobeConnectUser ACUser = Pub_AdobeConnectUser.SelectPub_AdobeConnectUser(AdobeConnectUser_CustomerRef: long.Parse(item));
+                                Pub_AdobeConnectUser ACUser = Pub_AdobeConnectUser.SelectPub_AdobeConnectUser(Customer_ID: long.Parse(item));
                                 if (ACUser.AdobeConnectUser_ID == 0)
                                 {
 
@@ -560,7 +560,7 @@ namespace Solmedex.Controllers
 
                                 if (string.IsNullOrEmpty(Error))
                                 {
-                                    if (!Edu_OnlineClassUser.ExistsOnlineClassUser(OnlineClass_ID: OnlineClass.OnlineClass_ID, OnlineClassUser_AdobeConnectUser_Ref: ACUser.AdobeConnectUser_ID))
+                                    if (!Edu_OnlineClassUser.ExistsOnlineClassUser(OnlineClassUser_OnlineClass_Ref: OnlineClass.OnlineClass_ID, OnlineClassUser_AdobeConnectUser_Ref: ACUser.AdobeConnectUser_ID))
                                     {
                                         if (ac.AddUserToRoom(OnlineClass.OnlineClass_AdobeConnect_ID, ACUser.AdobeConnectUser_UserID, true, ref Error))
                                         {

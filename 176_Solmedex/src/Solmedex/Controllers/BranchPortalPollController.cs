@@ -330,7 +330,7 @@ namespace Solmedex.Controllers
 
             try
             {
-                List = QuameTia.Por_PollQuestionOption.SelectAllPor_PollQuestionOption(questionID: ID);
+                List = QuameTia.Por_PollQuestionOption.SelectAllPor_PollQuestionOption(PollQuestionOption_PollQuestion_Ref: ID);
                 ViewBag.ForBranch = QuameTia.Por_Poll.SelectPor_Poll(QuameTia.Por_PollQuestion.SelectPor_PollQuestion(ID).PollQuestion_Poll_Ref).Poll_Branch_Ref.HasValue;
             }
             catch (Exception ex)
@@ -369,27 +369,27 @@ namespace Solmedex.Controllers
 
                 int pageIndex = Int32.Parse(PageIndex);
                 // pageSize =1.. زیرا از نوع فرم پاسخ برای زمینه های متنی نمایش داده می شود
-                int pageCount = QuameTia.GlobalFunctions.GetPageCount(QuameTia.Por_PollAnswer.SelectAllPor_PollAnswerCount(pollID: ID, branchID: BranchID), 1);
+                int pageCount = QuameTia.GlobalFunctions.GetPageCount(QuameTia.Por_PollAnswer.SelectAllPor_PollAnswerCount(PollAnswer_Poll_Ref: ID, PollAnswer_Branch_Ref: BranchID), 1);
                 if (pageIndex > pageCount)
                     pageIndex = pageCount;
                 if (pageIndex <= 0)
                     pageIndex = 1;
 
                 // pageSize =1.. زیرا از نوع فرم پاسخ برای زمینه های متنی نمایش داده می شود
-                model.PollAnswerList = QuameTia.Por_PollAnswer.SelectAllPor_PollAnswer(pageIndex, 1, pollID: ID, branchID: BranchID);
+                model.PollAnswerList = QuameTia.Por_PollAnswer.SelectAllPor_PollAnswer(pageIndex, 1, PollAnswer_Poll_Ref: ID, PollAnswer_Branch_Ref: BranchID);
                 ViewBag.PageCount = pageCount;
                 ViewBag.PageIndex = pageIndex;
 
                 model.PollData = QuameTia.Por_Poll.SelectPor_Poll(ID);
                 model.PollQuestionList = QuameTia.Por_PollQuestion.SelectAllPor_PollQuestion(ID);
-                model.PollQuestionOptionList = QuameTia.Por_PollQuestionOption.SelectAllPor_PollQuestionOption(pollID: ID);
+                model.PollQuestionOptionList = QuameTia.Por_PollQuestionOption.SelectAllPor_PollQuestionOption(PollQuestion_Poll_Ref: ID);
 
                 string answerIDs = "";
                 foreach (QuameTia.Por_PollAnswer itemAns in model.PollAnswerList)
                 {
                     answerIDs += itemAns.PollAnswer_ID + ",";
                 }
-                model.PollAnswerQuestionList = QuameTia.Por_PollAnswerQuestion.SelectAllPor_PollAnswerQuestion(answerIDList: answerIDs.TrimEnd(','));
+                model.PollAnswerQuestionList = QuameTia.Por_PollAnswerQuestion.SelectAllPor_PollAnswerQuestion(PollAnswerIDList: answerIDs.TrimEnd(','));
             }
             catch (Exception ex)
             {
@@ -416,8 +416,8 @@ namespace Solmedex.Controllers
 
                 model.PollData = QuameTia.Por_Poll.SelectPor_Poll(ID);
                 model.PollQuestionList = QuameTia.Por_PollQuestion.SelectAllPor_PollQuestion(ID);
-                model.PollQuestionOptionList = QuameTia.Por_PollQuestionOption.SelectAllPor_PollQuestionOption(pollID: ID, active: true, branchID: BranchID);
-                model.TotalAnswers = QuameTia.Por_PollAnswer.SelectAllPor_PollAnswerCount(pollID: ID, branchID: BranchID);
+                model.PollQuestionOptionList = QuameTia.Por_PollQuestionOption.SelectAllPor_PollQuestionOption(PollQuestion_Poll_Ref: ID, PollQuestionOption_Active: true, Branch_ID: BranchID);
+                model.TotalAnswers = QuameTia.Por_PollAnswer.SelectAllPor_PollAnswerCount(PollAnswer_Poll_Ref: ID, PollAnswer_Branch_Ref: BranchID);
             }
             catch (Exception ex)
             {
@@ -447,7 +447,7 @@ namespace Solmedex.Controllers
                         BranchID = Int64.Parse(myCookies["BranchID"]);
                 }
 
-                PollList = QuameTia.Por_Poll.SelectAllPor_Poll(pageIndex: 1, pageSize: Int32.MaxValue, companyID: CompanyID, branchID: BranchID, isPublic: false, forAdvice: false, active: true);
+                PollList = QuameTia.Por_Poll.SelectAllPor_Poll(PageNo: 1, RowCount: Int32.MaxValue, Poll_Company_Ref: CompanyID, Poll_Branch_Ref: BranchID, Poll_IsPublic: false, Poll_ForAdvice: false, Poll_Active: true);
             }
             catch (Exception ex)
             {
@@ -516,7 +516,7 @@ namespace Solmedex.Controllers
             List<QuameTia.Por_ClassPollRel> List = new List<QuameTia.Por_ClassPollRel>();
             try
             {
-                List = QuameTia.Por_ClassPollRel.SelectAllPor_ClassPollRel(ClassID: ID);
+                List = QuameTia.Por_ClassPollRel.SelectAllPor_ClassPollRel(ClassPollRel_Class_Ref: ID);
             }
             catch (Exception ex)
             {
@@ -610,27 +610,27 @@ namespace Solmedex.Controllers
                 QuameTia.Por_ClassPollRel classPollRel = QuameTia.Por_ClassPollRel.SelectPor_ClassPollRel(ID);
                 int pageIndex = Int32.Parse(PageIndex);
                 // pageSize =1.. زیرا از نوع فرم پاسخ برای زمینه های متنی نمایش داده می شود
-                int pageCount = QuameTia.GlobalFunctions.GetPageCount(QuameTia.Por_PollAnswer.SelectAllPor_PollAnswerCount(classPollRelID: ID, branchID: BranchID), 1);
+                int pageCount = QuameTia.GlobalFunctions.GetPageCount(QuameTia.Por_PollAnswer.SelectAllPor_PollAnswerCount(PollAnswer_ClassPollRel_Ref: ID, PollAnswer_Branch_Ref: BranchID), 1);
                 if (pageIndex > pageCount)
                     pageIndex = pageCount;
                 if (pageIndex <= 0)
                     pageIndex = 1;
 
                 // pageSize =1.. زیرا از نوع فرم پاسخ برای زمینه های متنی نمایش داده می شود
-                model.PollAnswerList = QuameTia.Por_PollAnswer.SelectAllPor_PollAnswer(pageIndex, 1, classPollRelID: ID, branchID: BranchID);
+                model.PollAnswerList = QuameTia.Por_PollAnswer.SelectAllPor_PollAnswer(pageIndex, 1, PollAnswer_ClassPollRel_Ref: ID, PollAnswer_Branch_Ref: BranchID);
                 ViewBag.PageCount = pageCount;
                 ViewBag.PageIndex = pageIndex;
 
                 model.PollData = QuameTia.Por_Poll.SelectPor_Poll(classPollRel.ClassPollRel_Poll_Ref);
                 model.PollQuestionList = QuameTia.Por_PollQuestion.SelectAllPor_PollQuestion(model.PollData.Poll_ID);
-                model.PollQuestionOptionList = QuameTia.Por_PollQuestionOption.SelectAllPor_PollQuestionOption(pollID: model.PollData.Poll_ID);
+                model.PollQuestionOptionList = QuameTia.Por_PollQuestionOption.SelectAllPor_PollQuestionOption(PollQuestion_Poll_Ref: model.PollData.Poll_ID);
 
                 string answerIDs = "";
                 foreach (QuameTia.Por_PollAnswer itemAns in model.PollAnswerList)
                 {
                     answerIDs += itemAns.PollAnswer_ID + ",";
                 }
-                model.PollAnswerQuestionList = QuameTia.Por_PollAnswerQuestion.SelectAllPor_PollAnswerQuestion(answerIDList: answerIDs.TrimEnd(','));
+                model.PollAnswerQuestionList = QuameTia.Por_PollAnswerQuestion.SelectAllPor_PollAnswerQuestion(PollAnswerIDList: answerIDs.TrimEnd(','));
             }
             catch (Exception ex)
             {
@@ -658,8 +658,8 @@ namespace Solmedex.Controllers
                 QuameTia.Por_ClassPollRel classPollRel = QuameTia.Por_ClassPollRel.SelectPor_ClassPollRel(ID);
                 model.PollData = QuameTia.Por_Poll.SelectPor_Poll(classPollRel.ClassPollRel_Poll_Ref);
                 model.PollQuestionList = QuameTia.Por_PollQuestion.SelectAllPor_PollQuestion(model.PollData.Poll_ID);
-                model.PollQuestionOptionList = QuameTia.Por_PollQuestionOption.SelectAllPor_PollQuestionOption(pollID: model.PollData.Poll_ID, classPollRelID: ID, active: false, branchID: BranchID);
-                model.TotalAnswers = QuameTia.Por_PollAnswer.SelectAllPor_PollAnswerCount(classPollRelID: ID, branchID: BranchID);
+                model.PollQuestionOptionList = QuameTia.Por_PollQuestionOption.SelectAllPor_PollQuestionOption(PollQuestion_Poll_Ref: model.PollData.Poll_ID, ClassPollRel_ID: ID, PollQuestionOption_Active: false, Branch_ID: BranchID);
+                model.TotalAnswers = QuameTia.Por_PollAnswer.SelectAllPor_PollAnswerCount(PollAnswer_ClassPollRel_Ref: ID, PollAnswer_Branch_Ref: BranchID);
             }
             catch (Exception ex)
             {

@@ -239,7 +239,7 @@ namespace Solmedex.Controllers
                     { BranchID = long.Parse(cookie["BranchID"]); }
                 }
                 if (Por_RegistrationTerm.ExistsRegistrationTerm(
-                    Branch_Ref: BranchID, Term_Ref: long.Parse(RegistrationTerm_Term_Ref)))
+                    RegistrationTerm_Branch_Ref: BranchID, RegistrationTerm_Term_Ref: long.Parse(RegistrationTerm_Term_Ref)))
                 { TempData["Error"] = "قبلاً افزوده شده است"; }
                 else
                 {

@@ -98,7 +98,7 @@ namespace Solmedex.Controllers
                     { System.IO.File.Delete(OldPicturePath); }
                 }
                 if (Slider_ID != "0")
-                { Por_Slider.UpdatePor_Slider(Entity: Entity); }
+                { Por_Slider.UpdatePor_Slider(slider: Entity); }
                 else
                 {
                     long CompanyID = 0;

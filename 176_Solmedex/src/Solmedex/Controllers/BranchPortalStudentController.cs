@@ -49,12 +49,12 @@ namespace Solmedex.Controllers
 
                 PageIndex = PageIndex <= 0 ? 1 : PageIndex;
                 var RowCount = 0;
-                Gets = QuameTia.BranchCustomer.SelectAllBranchCustomer(PageIndex, pageSize, out RowCount, Branch_Ref: Branch_Ref, Customer_NCode: "", preventDebtor: false, Wait: true, Company_Ref: Company_Ref);
+                Gets = QuameTia.BranchCustomer.SelectAllBranchCustomer(PageIndex, pageSize, ref RowCount, CustomerBranchRel_Branch_Ref: Branch_Ref, Keyword: "", CustomerBranchRel_Ok: false, Customer_Company_Ref: Company_Ref);
                 var PageCount = QuameTia.GlobalFunctions.GetPageCount(RowCount, pageSize);
                 if (PageIndex > PageCount && PageCount > 0)
                 {
                     PageIndex = PageCount;
-                    Gets = QuameTia.BranchCustomer.SelectAllBranchCustomer(PageIndex, pageSize, out RowCount, Branch_Ref: Branch_Ref, Customer_NCode: "", preventDebtor: false, Wait: true, Company_Ref: Company_Ref);
+                    Gets = QuameTia.BranchCustomer.SelectAllBranchCustomer(PageIndex, pageSize, ref RowCount, CustomerBranchRel_Branch_Ref: Branch_Ref, Keyword: "", CustomerBranchRel_Ok: false, Customer_Company_Ref: Company_Ref);
                 }
 
                 ViewBag.PageCount = PageCount;

@@ -90,7 +90,7 @@ namespace Solmedex.Controllers
 
                 int RecordCount = 0;
 
-                AttachmentReportList = QuameTia.AttachmentReport.SelectAllAttachmentReport(PageIndex, pageSize, out RecordCount, BranchID, CustomerCustomerGroups_CustomerGroup_Ref, AttachmentType_Ref, Customer_RegDateFrom_DT, Customer_RegDateTo_DT);
+                AttachmentReportList = QuameTia.AttachmentReport.SelectAllAttachmentReport(PageIndex, pageSize, ref RecordCount, BranchID, CustomerCustomerGroups_CustomerGroup_Ref, AttachmentType_Ref, Customer_RegDateFrom_DT, Customer_RegDateTo_DT);
 
                 int PageCount = GlobalFunctions.GetPageCount(RecordCount, pageSize);
 
@@ -103,7 +103,7 @@ namespace Solmedex.Controllers
                     // the end and returned an empty list. Example: 45 records at 20 per page give
                     // 3 pages, so a request for page 7 is served as page 3. When nothing matches,
                     // PageCount is 0 and the index is left unchanged.
-                    AttachmentReportList = QuameTia.AttachmentReport.SelectAllAttachmentReport(PageIndex, pageSize, out RecordCount, BranchID, CustomerCustomerGroups_CustomerGroup_Ref, AttachmentType_Ref, Customer_RegDateFrom_DT, Customer_RegDateTo_DT);
+                    AttachmentReportList = QuameTia.AttachmentReport.SelectAllAttachmentReport(PageIndex, pageSize, ref RecordCount, BranchID, CustomerCustomerGroups_CustomerGroup_Ref, AttachmentType_Ref, Customer_RegDateFrom_DT, Customer_RegDateTo_DT);
                 }
 
                 ViewBag.PageCount = PageCount;
@@ -218,7 +218,7 @@ namespace Solmedex.Controllers
 
                 // Page 1 with int.MaxValue as the page size loads every matching row in one list.
                 // Every customer that matches the filters gets a text, not only the page shown.
-                List<AttachmentReport> AttachmentReportList = QuameTia.AttachmentReport.SelectAllAttachmentReport(1, int.MaxValue, out RecordCount, BranchID, CustomerCustomerGroups_CustomerGroup_Ref, AttachmentType_Ref, Customer_RegDateFrom_DT, Customer_RegDateTo_DT);
+                List<AttachmentReport> AttachmentReportList = QuameTia.AttachmentReport.SelectAllAttachmentReport(1, int.MaxValue, ref RecordCount, BranchID, CustomerCustomerGroups_CustomerGroup_Ref, AttachmentType_Ref, Customer_RegDateFrom_DT, Customer_RegDateTo_DT);
 
                 foreach (AttachmentReport ar in AttachmentReportList)
                 {
@@ -323,7 +323,7 @@ namespace Solmedex.Controllers
 
                 int RecordCount = 0;
 
-                List<AttachmentReport> AttachmentReportList = QuameTia.AttachmentReport.SelectAllAttachmentReport(1, int.MaxValue, out RecordCount, BranchID, CustomerCustomerGroups_CustomerGroup_Ref, AttachmentType_Ref, Customer_RegDateFrom_DT, Customer_RegDateTo_DT);
+                List<AttachmentReport> AttachmentReportList = QuameTia.AttachmentReport.SelectAllAttachmentReport(1, int.MaxValue, ref RecordCount, BranchID, CustomerCustomerGroups_CustomerGroup_Ref, AttachmentType_Ref, Customer_RegDateFrom_DT, Customer_RegDateTo_DT);
 
                 foreach (AttachmentReport ar in AttachmentReportList)
                 {

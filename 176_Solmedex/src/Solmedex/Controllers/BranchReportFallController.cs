@@ -190,7 +190,7 @@ namespace Solmedex.Controllers
                 // BranchID is passed twice because each filter set carries its own branch slot,
                 // and both are pinned to the branch from the cookie. Filters left at "0" go in as
                 // null, which the query takes as no restriction for that field.
-                RegistrationList = Registration.SelectAllFallReport(PageIndex_, pageSize, out RowCount, CompanyID, BranchID, Cls_Department_Ref1, Cls_Term_Ref1, _Course_CourseGroup_Ref1, Cls_Course_Ref1, Reg_Class_Ref1, _Class_ClassType_Ref1, Cls_Teacher_Ref1, BranchID, Cls_Department_Ref2, Cls_Term_Ref2, _Course_CourseGroup_Ref2, Cls_Course_Ref2, Reg_Class_Ref2, _Class_ClassType_Ref2, Cls_Teacher_Ref2);
+                RegistrationList = Registration.SelectAllFallReport(PageIndex_, pageSize, ref RowCount, CompanyID, BranchID, Cls_Department_Ref1, Cls_Term_Ref1, _Course_CourseGroup_Ref1, Cls_Course_Ref1, Reg_Class_Ref1, _Class_ClassType_Ref1, Cls_Teacher_Ref1, BranchID, Cls_Department_Ref2, Cls_Term_Ref2, _Course_CourseGroup_Ref2, Cls_Course_Ref2, Reg_Class_Ref2, _Class_ClassType_Ref2, Cls_Teacher_Ref2);
 
                 int PageCount_ = GlobalFunctions.GetPageCount(RowCount, pageSize);
                 // A page index past the end, for example after the filters narrowed the result, is
@@ -201,7 +201,7 @@ namespace Solmedex.Controllers
                     PageIndex_ = PageCount_;
                     // This must repeat the first call with the same arguments, changing only the
                     // page index, or the page shown would not match RowCount and PageCount_.
-                    RegistrationList = Registration.SelectAllFallReport(PageIndex_, pageSize, out RowCount, CompanyID, BranchID, Cls_Department_Ref1, Cls_Term_Ref1, _Course_CourseGroup_Ref1, Cls_Course_Ref1, Reg_Class_Ref1, _Class_ClassType_Ref1, Cls_Teacher_Ref1, BranchID, Cls_Department_Ref2, Cls_Term_Ref2, _Course_CourseGroup_Ref2, Cls_Course_Ref2, Reg_Class_Ref2, _Class_ClassType_Ref2, Cls_Teacher_Ref2);
+                    RegistrationList = Registration.SelectAllFallReport(PageIndex_, pageSize, ref RowCount, CompanyID, BranchID, Cls_Department_Ref1, Cls_Term_Ref1, _Course_CourseGroup_Ref1, Cls_Course_Ref1, Reg_Class_Ref1, _Class_ClassType_Ref1, Cls_Teacher_Ref1, BranchID, Cls_Department_Ref2, Cls_Term_Ref2, _Course_CourseGroup_Ref2, Cls_Course_Ref2, Reg_Class_Ref2, _Class_ClassType_Ref2, Cls_Teacher_Ref2);
                 }
 
                 ViewBag.PageCount = PageCount_;
@@ -401,7 +401,7 @@ namespace Solmedex.Controllers
                 int RowCount = 0;
                 // Page 1 with int.MaxValue as page size fetches every matching row in one page, so
                 // the whole filtered report is messaged, not just the visible page.
-                var RegistrationList = Registration.SelectAllFallReport(1, int.MaxValue, out RowCount, CompanyID, BranchID, Cls_Department_Ref1, Cls_Term_Ref1, _Course_CourseGroup_Ref1, Cls_Course_Ref1, Reg_Class_Ref1, _Class_ClassType_Ref1, Cls_Teacher_Ref1, BranchID, Cls_Department_Ref2, Cls_Term_Ref2, _Course_CourseGroup_Ref2, Cls_Course_Ref2, Reg_Class_Ref2, _Class_ClassType_Ref2, Cls_Teacher_Ref2);
+                var RegistrationList = Registration.SelectAllFallReport(1, int.MaxValue, ref RowCount, CompanyID, BranchID, Cls_Department_Ref1, Cls_Term_Ref1, _Course_CourseGroup_Ref1, Cls_Course_Ref1, Reg_Class_Ref1, _Class_ClassType_Ref1, Cls_Teacher_Ref1, BranchID, Cls_Department_Ref2, Cls_Term_Ref2, _Course_CourseGroup_Ref2, Cls_Course_Ref2, Reg_Class_Ref2, _Class_ClassType_Ref2, Cls_Teacher_Ref2);
 
                 foreach (var registration in RegistrationList)
                 {
@@ -582,7 +582,7 @@ namespace Solmedex.Controllers
                 int RowCount = 0;
                 // As in Sms, every matching row is fetched in one page so all filtered students
                 // are messaged.
-                var RegistrationList = Registration.SelectAllFallReport(1, int.MaxValue, out RowCount, CompanyID, BranchID, Cls_Department_Ref1, Cls_Term_Ref1, _Course_CourseGroup_Ref1, Cls_Course_Ref1, Reg_Class_Ref1, _Class_ClassType_Ref1, Cls_Teacher_Ref1, BranchID, Cls_Department_Ref2, Cls_Term_Ref2, _Course_CourseGroup_Ref2, Cls_Course_Ref2, Reg_Class_Ref2, _Class_ClassType_Ref2, Cls_Teacher_Ref2);
+                var RegistrationList = Registration.SelectAllFallReport(1, int.MaxValue, ref RowCount, CompanyID, BranchID, Cls_Department_Ref1, Cls_Term_Ref1, _Course_CourseGroup_Ref1, Cls_Course_Ref1, Reg_Class_Ref1, _Class_ClassType_Ref1, Cls_Teacher_Ref1, BranchID, Cls_Department_Ref2, Cls_Term_Ref2, _Course_CourseGroup_Ref2, Cls_Course_Ref2, Reg_Class_Ref2, _Class_ClassType_Ref2, Cls_Teacher_Ref2);
 
                 foreach (var registration in RegistrationList)
                 {

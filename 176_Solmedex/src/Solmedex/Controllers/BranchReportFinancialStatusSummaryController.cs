@@ -76,7 +76,7 @@ namespace Solmedex.Controllers
                 int rowCount = 0;
                 // Status is parsed as a byte, so a value outside 0–255 or a non-number throws and
                 // ends up in TempData["Error"], leaving the empty model.
-                model = FinancialStatus.SelectAllFinancialStatusSummary(pageIndex, pageSize, out rowCount, BranchID, Department_Ref, Term_Ref, CustomerGroup_Ref, BeginDateTime, EndDateTime, byte.Parse(Status));
+                model = FinancialStatus.SelectAllFinancialStatusSummary(pageIndex, pageSize, ref rowCount, BranchID, Department_Ref, Term_Ref, CustomerGroup_Ref, BeginDateTime, EndDateTime, byte.Parse(Status));
                 int pageCount = GlobalFunctions.GetPageCount(rowCount, pageSize);
                 // Clamps a too-large page index to the last page and re-queries, so a filter
                 // change that shrinks the result never shows an empty page. When rowCount is zero,
@@ -84,7 +84,7 @@ namespace Solmedex.Controllers
                 if (pageIndex > pageCount && pageCount > 0)
                 {
                     pageIndex = pageCount;
-                    model = FinancialStatus.SelectAllFinancialStatusSummary(pageIndex, pageSize, out rowCount, BranchID, Department_Ref, Term_Ref, CustomerGroup_Ref, BeginDateTime, EndDateTime, byte.Parse(Status));
+                    model = FinancialStatus.SelectAllFinancialStatusSummary(pageIndex, pageSize, ref rowCount, BranchID, Department_Ref, Term_Ref, CustomerGroup_Ref, BeginDateTime, EndDateTime, byte.Parse(Status));
                 }
                 ViewBag.PageCount = pageCount;
                 ViewBag.PageIndex = pageIndex;
@@ -160,7 +160,7 @@ namespace Solmedex.Controllers
                 int rowCount = 0;
                 // Asks for page 1 with int.MaxValue rows, which fetches every matching row in one
                 // list so every filtered customer gets a message, not just one screen's worth.
-                foreach (FinancialStatus model in FinancialStatus.SelectAllFinancialStatusSummary(1, int.MaxValue, out rowCount, BranchID, Department_Ref, Term_Ref, CustomerGroup_Ref, BeginDateTime, EndDateTime, byte.Parse(Status)))
+                foreach (FinancialStatus model in FinancialStatus.SelectAllFinancialStatusSummary(1, int.MaxValue, ref rowCount, BranchID, Department_Ref, Term_Ref, CustomerGroup_Ref, BeginDateTime, EndDateTime, byte.Parse(Status)))
                 {
                     // The common template fields are filled first, then the three balance
                     // placeholders. Debt and credit use N0 (no decimals, grouped digits); the
@@ -237,7 +237,7 @@ namespace Solmedex.Controllers
                 if (EndDate != "") { EndDateTime = GlobalFunctions.ConvertPersianDateTime(EndDate, 23, 59, 59, 996); }
 
                 int rowCount = 0;
-                foreach (FinancialStatus model in FinancialStatus.SelectAllFinancialStatusSummary(1, int.MaxValue, out rowCount, BranchID, Department_Ref, Term_Ref, CustomerGroup_Ref, BeginDateTime, EndDateTime, byte.Parse(Status)))
+                foreach (FinancialStatus model in FinancialStatus.SelectAllFinancialStatusSummary(1, int.MaxValue, ref rowCount, BranchID, Department_Ref, Term_Ref, CustomerGroup_Ref, BeginDateTime, EndDateTime, byte.Parse(Status)))
                 {
                     // Customers without a linked user account cannot receive an internal message,
                     // so they are skipped rather than failing the whole batch.

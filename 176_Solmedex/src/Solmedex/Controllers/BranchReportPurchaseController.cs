@@ -191,23 +191,23 @@ namespace Solmedex.Controllers
                     // DataCount is the total number of matching rows, not the size of this page.
                     // The page count comes from it.
                     ResultList = DocumentReport.SelectAllDocumentReport(
-                 PageIndexLocal, pageSize, out DataCount,
+                 PageIndexLocal, pageSize, ref DataCount,
                  CompanyID, YearID,
                  "9",
-                 SelectBranchID: BranchID,
-                 SelectDepartment: SelectDepartmentID,
-                 SelectTerm: SelectTermID,
-                 SelectLabel: null,
-                 SelectStorage: SelectStorageID,
-                 SelectStuffGroup: SelectStuffGroupID,
-                 SelectStuff: SelectStuffID,
-                 SelectCustomer: SelectCustomerID,
-                 SelectDateFrom: SelectDateFrom,
-                 SelectDateTo: SelectDateTo,
-                 SelectNumberFrom: SelectNumberFrom,
-                 SelectNumberTo: SelectNumberTo,
-                 SelectDescription: SelectDescription,
-                 InvoiceRemain: SelectInvoiceRemain
+                 Document_Branch_Ref: BranchID,
+                 Document_Department_Ref: SelectDepartmentID,
+                 Document_Term_Ref: SelectTermID,
+                 Class_Course_Ref: null,
+                 Document_Storage_Ref: SelectStorageID,
+                 Stuff_StuffGroup_Ref: SelectStuffGroupID,
+                 DocumentDtl_Stuff_Ref: SelectStuffID,
+                 Document_Customer_Ref: SelectCustomerID,
+                 Document_DateFrom: SelectDateFrom,
+                 Document_DateTo: SelectDateTo,
+                 Document_NumberFrom: SelectNumberFrom,
+                 Document_NumberTo: SelectNumberTo,
+                 Document_Description: SelectDescription,
+                 Invoice_Remain: SelectInvoiceRemain
                  );
 
                     int PageCounts = GlobalFunctions.GetPageCount(DataCount, pageSize);
@@ -225,23 +225,23 @@ namespace Solmedex.Controllers
                             PageIndexLocal = PageCounts;
 
                             ResultList = DocumentReport.SelectAllDocumentReport(
-                            PageIndexLocal, pageSize, out DataCount,
+                            PageIndexLocal, pageSize, ref DataCount,
                             CompanyID, YearID,
                             "9",
-                            SelectBranchID: BranchID,
-                            SelectDepartment: SelectDepartmentID,
-                            SelectTerm: SelectTermID,
-                            SelectLabel: null,
-                            SelectStorage: SelectStorageID,
-                            SelectStuffGroup: SelectStuffGroupID,
-                            SelectStuff: SelectStuffID,
-                            SelectCustomer: SelectCustomerID,
-                            SelectDateFrom: SelectDateFrom,
-                            SelectDateTo: SelectDateTo,
-                            SelectNumberFrom: SelectNumberFrom,
-                            SelectNumberTo: SelectNumberTo,
-                            SelectDescription: SelectDescription,
-                            InvoiceRemain: SelectInvoiceRemain
+                            Document_Branch_Ref: BranchID,
+                            Document_Department_Ref: SelectDepartmentID,
+                            Document_Term_Ref: SelectTermID,
+                            Class_Course_Ref: null,
+                            Document_Storage_Ref: SelectStorageID,
+                            Stuff_StuffGroup_Ref: SelectStuffGroupID,
+                            DocumentDtl_Stuff_Ref: SelectStuffID,
+                            Document_Customer_Ref: SelectCustomerID,
+                            Document_DateFrom: SelectDateFrom,
+                            Document_DateTo: SelectDateTo,
+                            Document_NumberFrom: SelectNumberFrom,
+                            Document_NumberTo: SelectNumberTo,
+                            Document_Description: SelectDescription,
+                            Invoice_Remain: SelectInvoiceRemain
                             );
                         }
                     }
@@ -267,22 +267,22 @@ namespace Solmedex.Controllers
                     int DataCount = 0;
 
                     ResultList = DocumentDetailsReport.SelectAllDocumentDetailsReport(
-                 PageIndexLocal, pageSize, out DataCount,
+                 PageIndexLocal, pageSize, ref DataCount,
                  CompanyID, YearID,
                  "9",
-                 SelectBranchID: BranchID,
-                 SelectDepartment: SelectDepartmentID,
-                 SelectTerm: SelectTermID,
-                 SelectLabel: null,
-                 SelectStorage: SelectStorageID,
-                 SelectStuffGroup: SelectStuffGroupID,
-                 SelectStuff: SelectStuffID,
-                 SelectCustomer: SelectCustomerID,
-                 SelectDateFrom: SelectDateFrom,
-                 SelectDateTo: SelectDateTo,
-                 SelectNumberFrom: SelectNumberFrom,
-                 SelectNumberTo: SelectNumberTo,
-                 SelectDescription: SelectDescription
+                 Document_Branch_Ref: BranchID,
+                 Document_Department_Ref: SelectDepartmentID,
+                 Document_Term_Ref: SelectTermID,
+                 Class_Course_Ref: null,
+                 Document_Storage_Ref: SelectStorageID,
+                 Stuff_StuffGroup_Ref: SelectStuffGroupID,
+                 DocumentDtl_Stuff_Ref: SelectStuffID,
+                 Document_Customer_Ref: SelectCustomerID,
+                 Document_DateFrom: SelectDateFrom,
+                 Document_DateTo: SelectDateTo,
+                 Document_NumberFrom: SelectNumberFrom,
+                 Document_NumberTo: SelectNumberTo,
+                 Document_Description: SelectDescription
                  );
 
                     int PageCounts = GlobalFunctions.GetPageCount(DataCount, pageSize);
@@ -296,22 +296,22 @@ namespace Solmedex.Controllers
                             PageIndexLocal = PageCounts;
 
                             ResultList = DocumentDetailsReport.SelectAllDocumentDetailsReport(
-                            PageIndexLocal, pageSize, out DataCount,
+                            PageIndexLocal, pageSize, ref DataCount,
                             CompanyID, YearID,
                             "9",
-                            SelectBranchID: BranchID,
-                            SelectDepartment: SelectDepartmentID,
-                            SelectTerm: SelectTermID,
-                            SelectLabel: null,
-                            SelectStorage: SelectStorageID,
-                            SelectStuffGroup: SelectStuffGroupID,
-                            SelectStuff: SelectStuffID,
-                            SelectCustomer: SelectCustomerID,
-                            SelectDateFrom: SelectDateFrom,
-                            SelectDateTo: SelectDateTo,
-                            SelectNumberFrom: SelectNumberFrom,
-                            SelectNumberTo: SelectNumberTo,
-                            SelectDescription: SelectDescription
+                            Document_Branch_Ref: BranchID,
+                            Document_Department_Ref: SelectDepartmentID,
+                            Document_Term_Ref: SelectTermID,
+                            Class_Course_Ref: null,
+                            Document_Storage_Ref: SelectStorageID,
+                            Stuff_StuffGroup_Ref: SelectStuffGroupID,
+                            DocumentDtl_Stuff_Ref: SelectStuffID,
+                            Document_Customer_Ref: SelectCustomerID,
+                            Document_DateFrom: SelectDateFrom,
+                            Document_DateTo: SelectDateTo,
+                            Document_NumberFrom: SelectNumberFrom,
+                            Document_NumberTo: SelectNumberTo,
+                            Document_Description: SelectDescription
                             );
                         }
                     }
@@ -468,20 +468,20 @@ namespace Solmedex.Controllers
                     1, int.MaxValue,
                     CompanyID, YearID,
                     "9",
-                    SelectBranchID: BranchID,
-                    SelectDepartment: SelectDepartmentID,
-                    SelectTerm: SelectTermID,
-                    SelectLabel: null,
-                    SelectStorage: SelectStorageID,
-                    SelectStuffGroup: SelectStuffGroupID,
-                    SelectStuff: SelectStuffID,
-                    SelectCustomer: SelectCustomerID,
-                    SelectDateFrom: SelectDateFrom,
-                    SelectDateTo: SelectDateTo,
-                    SelectNumberFrom: SelectNumberFrom,
-                    SelectNumberTo: SelectNumberTo,
-                    SelectDescription: SelectDescription,
-                    InvoiceRemain: SelectInvoiceRemain
+                    Document_Branch_Ref: BranchID,
+                    Document_Department_Ref: SelectDepartmentID,
+                    Document_Term_Ref: SelectTermID,
+                    Class_Course_Ref: null,
+                    Document_Storage_Ref: SelectStorageID,
+                    Stuff_StuffGroup_Ref: SelectStuffGroupID,
+                    DocumentDtl_Stuff_Ref: SelectStuffID,
+                    Document_Customer_Ref: SelectCustomerID,
+                    Document_DateFrom: SelectDateFrom,
+                    Document_DateTo: SelectDateTo,
+                    Document_NumberFrom: SelectNumberFrom,
+                    Document_NumberTo: SelectNumberTo,
+                    Document_Description: SelectDescription,
+                    Invoice_Remain: SelectInvoiceRemain
                     );
 
                     // The table name is set before conversion, since the converter receives the
@@ -533,19 +533,19 @@ namespace Solmedex.Controllers
                     1, int.MaxValue,
                     CompanyID, YearID,
                     "9",
-                    SelectBranchID: BranchID,
-                    SelectDepartment: SelectDepartmentID,
-                    SelectTerm: SelectTermID,
-                    SelectLabel: null,
-                    SelectStorage: SelectStorageID,
-                    SelectStuffGroup: SelectStuffGroupID,
-                    SelectStuff: SelectStuffID,
-                    SelectCustomer: SelectCustomerID,
-                    SelectDateFrom: SelectDateFrom,
-                    SelectDateTo: SelectDateTo,
-                    SelectNumberFrom: SelectNumberFrom,
-                    SelectNumberTo: SelectNumberTo,
-                    SelectDescription: SelectDescription
+                    Document_Branch_Ref: BranchID,
+                    Document_Department_Ref: SelectDepartmentID,
+                    Document_Term_Ref: SelectTermID,
+                    Class_Course_Ref: null,
+                    Document_Storage_Ref: SelectStorageID,
+                    Stuff_StuffGroup_Ref: SelectStuffGroupID,
+                    DocumentDtl_Stuff_Ref: SelectStuffID,
+                    Document_Customer_Ref: SelectCustomerID,
+                    Document_DateFrom: SelectDateFrom,
+                    Document_DateTo: SelectDateTo,
+                    Document_NumberFrom: SelectNumberFrom,
+                    Document_NumberTo: SelectNumberTo,
+                    Document_Description: SelectDescription
                     );
 
                     // The line-item export uses the same table name as the summary export.

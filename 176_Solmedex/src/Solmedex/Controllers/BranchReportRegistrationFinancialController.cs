@@ -173,7 +173,7 @@ namespace Solmedex.Controllers
                 }
 
                 var RowCount = 0;
-                model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pageIndex, pageSize, out RowCount,
+                model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pageIndex, pageSize, ref RowCount,
                     companyId, UserID, department_Ref, term_Ref, courseGroup_Ref, course_Ref, class_Ref, classType_Ref, student_Ref,
                     teacher_Ref, class_Sex, customer_Sex, regFromDate, regToDate, marketingType_ref, byte.Parse(Status), fromWeb);
                 // For example, 23 rows at 10 per page gives 3 pages. RowCount comes from the first
@@ -186,7 +186,7 @@ namespace Solmedex.Controllers
                 if (pageIndex > PageCount && PageCount > 0)
                 {
                     pageIndex = PageCount;
-                    model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pageIndex, pageSize, out RowCount,
+                    model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pageIndex, pageSize, ref RowCount,
                         companyId, UserID, department_Ref, term_Ref, courseGroup_Ref, course_Ref, class_Ref, classType_Ref, student_Ref, teacher_Ref,
                         class_Sex, customer_Sex, regFromDate, regToDate, marketingType_ref, byte.Parse(Status), fromWeb);
                 }
@@ -356,7 +356,7 @@ namespace Solmedex.Controllers
                 }
                 var RowCount = 0;
                 // Page 1 with int.MaxValue as the size fetches every matching row in one call.
-                var registrations = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, out RowCount,
+                var registrations = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, ref RowCount,
                     companyId, branchId, department_Ref, term_Ref, courseGroup_Ref, course_Ref, class_Ref, classType_Ref, student_Ref,
                     teacher_Ref, class_Sex, customer_Sex, regFromDate, regToDate, marketingType_ref, byte.Parse(Status), fromWeb);
 
@@ -507,7 +507,7 @@ namespace Solmedex.Controllers
                     fromWeb = Registration_FromWeb == "true";
                 }
                 var RowCount = 0;
-                var registrations = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, out RowCount,
+                var registrations = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, ref RowCount,
                     companyId, branchId, department_Ref, term_Ref, courseGroup_Ref, course_Ref, class_Ref, classType_Ref, student_Ref,
                     teacher_Ref, class_Sex, customer_Sex, regFromDate, regToDate, marketingType_ref, byte.Parse(Status), fromWeb);
 
@@ -639,7 +639,7 @@ namespace Solmedex.Controllers
                     fromWeb = Registration_FromWeb == "true";
                 }
                 var RowCount = 0;
-                var registrations = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, out RowCount,
+                var registrations = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, ref RowCount,
                     companyId, UserID, department_Ref, term_Ref, courseGroup_Ref, course_Ref, class_Ref, classType_Ref, student_Ref,
                     teacher_Ref, class_Sex, customer_Sex, regFromDate, regToDate, marketingType_ref, byte.Parse(Status), fromWeb);
                 // Rows with payment type 0 are taken as the base row of each registration, giving

@@ -141,7 +141,7 @@ namespace Solmedex.Controllers
                     pageIndex = 1;
 
                 int registerCount = 0;
-                model.WaitingListList = WaitingListFinancial.SelectAllWaitingListFinancialReport(pageIndex, pageSize, out registerCount, companyId, userId,
+                model.WaitingListList = WaitingListFinancial.SelectAllWaitingListFinancialReport(pageIndex, pageSize, ref registerCount, companyId, userId,
                     WaitingList_Department_ID, WaitingList_Term_ID, Course_CourseGroup_ID, WaitingList_Course_ID,
                     WaitingList_ClassType_ID,
                     WaitingList_Student_ID,
@@ -159,7 +159,7 @@ namespace Solmedex.Controllers
                 if (pageIndex > count && count > 0)
                 {
                     pageIndex = count;
-                    model.WaitingListList = WaitingListFinancial.SelectAllWaitingListFinancialReport(pageIndex, pageSize, out registerCount, companyId, userId,
+                    model.WaitingListList = WaitingListFinancial.SelectAllWaitingListFinancialReport(pageIndex, pageSize, ref registerCount, companyId, userId,
                     WaitingList_Department_ID, WaitingList_Term_ID, Course_CourseGroup_ID, WaitingList_Course_ID,
                     WaitingList_ClassType_ID,
                     WaitingList_Student_ID,
@@ -321,7 +321,7 @@ namespace Solmedex.Controllers
                 int registerCount = 0;
                 // Sending uses page 1 of size int.MaxValue so that all matching rows are covered,
                 // not just the page shown on screen.
-                List<QuameTia.WaitingListFinancial> waitingList = WaitingListFinancial.SelectAllWaitingListFinancialReport(1, int.MaxValue, out registerCount, companyId, userId,
+                List<QuameTia.WaitingListFinancial> waitingList = WaitingListFinancial.SelectAllWaitingListFinancialReport(1, int.MaxValue, ref registerCount, companyId, userId,
                    WaitingList_Department_ID, WaitingList_Term_ID, Course_CourseGroup_ID, WaitingList_Course_ID,
                    WaitingList_ClassType_ID,
                    WaitingList_Student_ID,
@@ -471,7 +471,7 @@ namespace Solmedex.Controllers
                 }
                 int registerCount = 0;
 
-                List<QuameTia.WaitingListFinancial> waitingList = WaitingListFinancial.SelectAllWaitingListFinancialReport(1, int.MaxValue, out registerCount, companyId, branchId,
+                List<QuameTia.WaitingListFinancial> waitingList = WaitingListFinancial.SelectAllWaitingListFinancialReport(1, int.MaxValue, ref registerCount, companyId, branchId,
                    WaitingList_Department_ID, WaitingList_Term_ID, Course_CourseGroup_ID, WaitingList_Course_ID,
                    WaitingList_ClassType_ID,
                    WaitingList_Student_ID,
@@ -599,7 +599,7 @@ namespace Solmedex.Controllers
                 }
 
                 int registerCount = 0;
-                List<QuameTia.WaitingListFinancial> waitingList = WaitingListFinancial.SelectAllWaitingListFinancialReport(1, int.MaxValue, out registerCount, companyId, userId,
+                List<QuameTia.WaitingListFinancial> waitingList = WaitingListFinancial.SelectAllWaitingListFinancialReport(1, int.MaxValue, ref registerCount, companyId, userId,
                    WaitingList_Department_ID, WaitingList_Term_ID, Course_CourseGroup_ID, WaitingList_Course_ID,
                    WaitingList_ClassType_ID,
                    WaitingList_Student_ID,

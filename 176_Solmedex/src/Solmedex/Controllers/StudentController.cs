@@ -45,8 +45,8 @@ namespace Solmedex.Controllers
                 }
                 data.Data = BranchCustomer.SelectBranchCustomer(Customer_ID, Branch_ID, 1).FirstOrDefault();
                 data.DebtDemand = CustomerDebtDemand.SelectCustomerDebtDemand(Customer_ID, Branch_ID);
-                ViewBag.RegistrationCount = Registration.SelectAllRegistrationCount(Customer_ID: Customer_ID, Branch_ID: Branch_ID);
-                ViewBag.WaitingCount = WaitingList.SelectAllWaitingListCount("", Customer_ID: Customer_ID, Branch_ID: Branch_ID);
+                ViewBag.RegistrationCount = Registration.SelectAllRegistrationCount(Registration_Student_Ref: Customer_ID, Class_Branch_Ref: Branch_ID);
+                ViewBag.WaitingCount = WaitingList.SelectAllWaitingListCount("", WaitingList_Student_Ref: Customer_ID, WaitingList_Branch_Ref: Branch_ID);
                 ViewBag.MoneyUnit = Pub_Company.SelectPub_Company(Company_ID).Company_MoneyUnit == 0 ? "ريال" : "تومان";
 
 

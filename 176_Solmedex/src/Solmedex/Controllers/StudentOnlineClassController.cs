@@ -4,6 +4,7 @@ using ClosedXML.Excel;
 using Newtonsoft.Json;
 using Solmedex.Models;
 using QuameTia;
+using ProxyService.Code;
 using Stimulsoft.Report.Mvc;
 using System;
 using System.Collections.Generic;

@@ -49,7 +49,7 @@ namespace Solmedex.Controllers
                     }
                 }
 
-                string Money_Unit = QuameTia.MyWebSite.GetCompanyMoneyUnit(CompanyID);
+                string Money_Unit = QuameTia.MyWebSite.GetCompanyMoneyUnit(CompanyID).ToString();
 
                 double total_cost = 0;
                 string StrTotalCost = string.Empty;

@@ -33,7 +33,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(cookie["Company_ID"]))
                         Company_ID = Int64.Parse(cookie["Company_ID"]);
                 }
-                string CompanyMoneyUnit = QuameTia.MyWebSite.GetCompanyMoneyUnit(Company_ID);
+                string CompanyMoneyUnit = QuameTia.MyWebSite.GetCompanyMoneyUnit(Company_ID).ToString();
 
                 long Token = System.Convert.ToInt64(Request.Form["Token"]);
                 string OrderId = Request.Form["OrderId"];

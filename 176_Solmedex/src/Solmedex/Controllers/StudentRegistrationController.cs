@@ -583,7 +583,7 @@ namespace Solmedex.Controllers
                         string error = "";
                         if (cls.Class_Online > 0)
                         {
-                            RaltaNia.OnlineClassFunctions.SynchClass(cls, ref error);
+                            QuameTia.OnlineClassFunctions.SynchClass(cls, ref error);
                         }
                         if (!string.IsNullOrEmpty(error))
                         {

@@ -45,10 +45,10 @@ namespace Solmedex.Controllers
                 if (DepartmentID != "0") { Department = long.Parse(DepartmentID); }
 
                 ListData = RegistrationStudent.Portal_SelectAllStudentRegistration(
-                    Customer: Customer_ID,
-                    Branch: Branch_ID,
-                    Department: Department,
-                    Term: Term);
+                    Customer_ID: Customer_ID,
+                    Branch_ID: Branch_ID,
+                    Department_ID: Department,
+                    Term_ID: Term);
             }
             catch (Exception ex)
             {
@@ -65,11 +65,11 @@ namespace Solmedex.Controllers
             StudentFinalScoreModel Data = new StudentFinalScoreModel();
             try
             {
-                Data.Data = RegistrationStudent.Portal_SelectStudentRegistration(RegistrationID: ID);
+                Data.Data = RegistrationStudent.Portal_SelectStudentRegistration(Registration_ID: ID);
                 Data.ScoreList = ScoresStudent.Portal_SelectAllScores(
-                    ExamID: Data.Data.Registration_Exam_Ref,
-                    ScoreType: null,
-                    RegistrationID: ID);
+                    Score_Exam_Ref: Data.Data.Registration_Exam_Ref,
+                    Score_ExamScore_Ref: null,
+                    Score_Registration_Ref: ID);
             }
             catch (Exception ex)
             {
@@ -88,7 +88,7 @@ namespace Solmedex.Controllers
             ViewBag.ExamID = 0;
             try
             {
-                Data.Data = RegistrationStudent.Portal_SelectStudentRegistration(RegistrationID: ID);
+                Data.Data = RegistrationStudent.Portal_SelectStudentRegistration(Registration_ID: ID);
                 Data.ExamList = Edu_Exam.Portal_SelectAllOtherExam(RegistrationID: ID, ExamID: Data.Data.Registration_Exam_Ref.HasValue ? Data.Data.Registration_Exam_Ref.Value : 0);
                 ViewBag.ExamID = Data.ExamList.Count > 0 ? Data.ExamList.First().Exam_ID : 0;
             }
@@ -111,9 +111,9 @@ namespace Solmedex.Controllers
             try
             {
                 ListData = ScoresStudent.Portal_SelectAllScores(
-                    ExamID: long.Parse(ExamID),
-                    ScoreType: null,
-                    RegistrationID: ID);
+                    Score_Exam_Ref: long.Parse(ExamID),
+                    Score_ExamScore_Ref: null,
+                    Score_Registration_Ref: ID);
 
                 ViewBag.PassStatus = Students.GetExamStatus(ID, long.Parse(ExamID));
             }
@@ -157,10 +157,10 @@ namespace Solmedex.Controllers
                 #endregion
 
                 #region Settings
-                var lstSettings = Por_RegSetting.SelectAllPor_RegSetting(Branch: Branch_ID);
+                var lstSettings = Por_RegSetting.SelectAllPor_RegSetting(RegSetting_Branch_Ref: Branch_ID);
                 if (lstSettings.Count > 0 && lstSettings.First().RegSetting_PreventDebtorReportCard)
                 {
-                    var regPrice = RegistrationPrices.SelectRegistrationPrices(Registration: ID);
+                    var regPrice = RegistrationPrices.SelectRegistrationPrices(Registration_ID: ID);
                     if (regPrice.Registration_Remain > 0)
                     {
                         TempData["Error"] = "به علت عدم تسویه شهریه امکان مشاهده کارنامه وجود ندارد";
@@ -170,14 +170,14 @@ namespace Solmedex.Controllers
                 #endregion
 
                 #region Data
-                Data.Data = RegistrationStudent.Portal_SelectStudentRegistration(RegistrationID: ID);
-                Data.Student = BranchCustomer.SelectBranchCustomer(Customer: Customer_ID, Branch: Branch_ID, Status: 1).First();
-                Data.Branch = Pub_Branch.SelectPub_Branch(Branch: Branch_ID);
-                Data.Exam = Edu_Exam.SelectEdu_Exam(Exam: long.Parse(ExamID));
+                Data.Data = RegistrationStudent.Portal_SelectStudentRegistration(Registration_ID: ID);
+                Data.Student = BranchCustomer.SelectBranchCustomer(Customer_ID: Customer_ID, Branch_ID: Branch_ID, CustomerBranchRel_Kind: 1).First();
+                Data.Branch = Pub_Branch.SelectPub_Branch(Branch_ID: Branch_ID);
+                Data.Exam = Edu_Exam.SelectEdu_Exam(Exam_ID: long.Parse(ExamID));
                 Data.ScoreList = ScoresStudent.Portal_SelectAllScores(
-                    ExamID: long.Parse(ExamID),
-                    ScoreType: null,
-                    RegistrationID: ID);
+                    Score_Exam_Ref: long.Parse(ExamID),
+                    Score_ExamScore_Ref: null,
+                    Score_Registration_Ref: ID);
 
                 foreach (var score in Data.ScoreList)
                 {

@@ -40,8 +40,8 @@ namespace Solmedex.Controllers {
                 if (DepartmentID != "0")
                     _DepartmentID = long.Parse(DepartmentID);
 
-                _List = WaitingList.SelectAllWaitingList(startRowIndex: 1, maximumRows: int.MaxValue, strFind: "",
-                    Term: _TermID, Customer_ID: _Customer_ID, Department_ID: _DepartmentID, Branch_ID: _Branch_ID);
+                _List = WaitingList.SelectAllWaitingList(PageNo: 1, RowCount: int.MaxValue, Keyword: "",
+                    WaitingList_Term_Ref: _TermID, WaitingList_Student_Ref: _Customer_ID, WaitingList_Department_Ref: _DepartmentID, WaitingList_Branch_Ref: _Branch_ID);
             }
             catch (Exception ex) {
                 TempData["Error"] = ex.Message;
@@ -68,7 +68,7 @@ namespace Solmedex.Controllers {
                 }
                 ViewBag.CompanyID = _Company_ID;
                 _List = Por_WaitingTerm.SelectAllPor_WaitingTerm((long)_Branch_ID);
-                List<Por_WaitSetting> SettingList = Por_WaitSetting.SelectAllPor_WaitSetting(Branch_ID: _Branch_ID);
+                List<Por_WaitSetting> SettingList = Por_WaitSetting.SelectAllPor_WaitSetting(WaitSetting_Branch_Ref: _Branch_ID);
                 if (SettingList.Count > 0) {
                     Por_WaitSetting Setting = SettingList.First();
                     if (Setting.WaitSetting_BeginDate > DateTime.Now || Setting.WaitSetting_EndDate < DateTime.Now) {
@@ -124,7 +124,7 @@ namespace Solmedex.Controllers {
                     if (!string.IsNullOrEmpty(myAuth["Company_ID"]))
                         _Company_ID = long.Parse(myAuth["Company_ID"]);
                 }
-                _Items.CourseList = BasketWaiting.Portal_SelectBasketWaiting(Branch_ID: _Branch_ID, Customer_ID: _Customer_ID);
+                _Items.CourseList = BasketWaiting.Portal_SelectBasketWaiting(Branch_ID: _Branch_ID, Basket_Customer_Ref: _Customer_ID);
                 foreach (var Basket in _Items.CourseList)
                     _Items.StuffList = _Items.StuffList.Concat(CourseStuff.SelectAllCourseStuffWithPublic(Basket.BasketDtl_ItemID, _Company_ID, _Branch_ID)).ToList();
                 ViewBag.Count = _Items.CourseList.Count;
@@ -199,7 +199,7 @@ namespace Solmedex.Controllers {
                     if (!string.IsNullOrEmpty(myAuth["Company_ID"]))
                         _Company_ID = long.Parse(myAuth["Company_ID"]);
                 }
-                List<BasketWaiting> BasketList = BasketWaiting.Portal_SelectBasketWaiting(Branch_ID: _Branch_ID, Customer_ID: _Customer_ID);
+                List<BasketWaiting> BasketList = BasketWaiting.Portal_SelectBasketWaiting(Branch_ID: _Branch_ID, Basket_Customer_Ref: _Customer_ID);
                 if (BasketList.Count == 0) {
                     TempData["Error"] = "درسی انتخاب نشده است";
                     return Redirect("/Student/Waiting/New");
@@ -207,7 +207,7 @@ namespace Solmedex.Controllers {
                 Pub_Branch Branch = Pub_Branch.SelectPub_Branch(_Branch_ID);
                 if (Branch.Branch_CheckWaitingListDebt) {
                     bool HasDebt = false;
-                    foreach (WaitingList item in WaitingList.SelectAllWaitingList(Customer_ID: _Customer_ID, Branch_ID: _Branch_ID, _Remain: true)) {
+                    foreach (WaitingList item in WaitingList.SelectAllWaitingList(1, int.MaxValue, "", WaitingList_Student_Ref: _Customer_ID, WaitingList_Branch_Ref: _Branch_ID)) {
                         if (item.WaitingList_Remain > 0) {
                             HasDebt = true;
                             break;

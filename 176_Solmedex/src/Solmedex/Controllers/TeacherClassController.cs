@@ -67,7 +67,7 @@ namespace Solmedex.Controllers
                     Status_ID = Byte.Parse(Status);
                 }
 
-                Data = Classes.SelectAllClasses(1, Int32.MaxValue, out Count, Company_ID, null, Branch_ID, Department_ID, OptionalDate, null, null, null, Customer_ID, null, null, null, null, Status_ID);
+                Data = Classes.SelectAllClasses(1, Int32.MaxValue, ref Count, Company_ID, null, Branch_ID, Department_ID, OptionalDate, null, null, null, Customer_ID, null, null, null, null, Status_ID);
             }
             catch (Exception ex)
             {

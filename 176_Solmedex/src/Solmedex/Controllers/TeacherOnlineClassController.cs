@@ -1,4 +1,5 @@
 using QuameTia;
+using ProxyService.Code;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -102,7 +103,7 @@ namespace Solmedex.Controllers
                         if (OnlineClassInfo.OnlineClass_ID > 0)
                         {
                             ViewBag.ErrorURL = OnlineClassInfo.OnlineClass_Url;
-                            URL = SR.GetLoginUrl(OnlineClassInfo.OnlineClass_SkyRoom_ID, SkyUser.SkyUser_User_ID, 300, out HttpMessage);
+                            URL = SR.GetLoginUrl(OnlineClassInfo.OnlineClass_SkyRoom_ID, SkyUser.SkyUser_User_ID, 300, ref HttpMessage);
                             if (HttpMessage == "" && URL != "")
                                 ViewBag.ClassURL = URL;
                             else
@@ -131,14 +132,14 @@ namespace Solmedex.Controllers
                         string URL = "#";
                         if (OnlineClassInfo.OnlineClass_ID > 0)
                         {
-                            SolmedexAC SAC = OnlineClassFunctions.LoginToACServerAsAdmin(BrInfo, out HttpMessage);
+                            SolmedexAC SAC = OnlineClassFunctions.LoginToACServerAsAdmin(BrInfo, ref HttpMessage);
                             if (SAC.IsLogedin())
                             {
                                 ViewBag.ErrorURL = OnlineClassInfo.OnlineClass_Url;
-                                SAC = OnlineClassFunctions.LoginToACServerAsUser(BrInfo, ACUserInfo.AdobeConnectUser_Username, ACUserInfo.AdobeConnectUser_Password, out HttpMessage);
+                                SAC = OnlineClassFunctions.LoginToACServerAsUser(BrInfo, ACUserInfo.AdobeConnectUser_Username, ACUserInfo.AdobeConnectUser_Password, ref HttpMessage);
                                 if (string.IsNullOrEmpty(HttpMessage))
                                 {
-                                    URL = SAC.GetMeetingUrl(OnlineClassInfo.OnlineClass_AdobeConnect_ID, out HttpMessage);
+                                    URL = SAC.GetMeetingUrl(OnlineClassInfo.OnlineClass_AdobeConnect_ID, ref HttpMessage);
                                 }
                                 if (string.IsNullOrEmpty(HttpMessage) && !string.IsNullOrEmpty(URL))
                                     ViewBag.ClassURL = URL;
@@ -192,7 +193,7 @@ namespace Solmedex.Controllers
                                 string cls = Request.Url.GetLeftPart(System.UriPartial.Authority);
                                 if (!SBBB.CreateMeeting(OnlineClassInfo.OnlineClass_BigBlueButton_ID.ToString(),
                                             OnlineClassInfo.OnlineClass_Name, studentPassword, teacherPassword
-                                            , cls, out HttpMessage))
+                                            , cls, ref HttpMessage))
                                 {
                                     if (string.IsNullOrEmpty(HttpMessage))
                                         HttpMessage = "خطا در ایجاد اتاق";
@@ -258,7 +259,7 @@ namespace Solmedex.Controllers
                 }
                 Pub_Branch BrInfo = Pub_Branch.SelectPub_Branch(Branch_ID);
                 string msg = "";
-                SolmedexAC SAC = OnlineClassFunctions.LoginToACServerAsAdmin(BrInfo, out msg);
+                SolmedexAC SAC = OnlineClassFunctions.LoginToACServerAsAdmin(BrInfo, ref msg);
                 string SerURL = BrInfo.Branch_AC_ServiceURL;
                 if (SerURL.EndsWith("/"))
                     SerURL = SerURL.TrimEnd('/');

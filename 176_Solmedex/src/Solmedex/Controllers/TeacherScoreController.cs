@@ -36,9 +36,9 @@ namespace Solmedex.Controllers
             var model = new BranchScoreDataModel();
             try
             {
-                model.ScoreList = Edu_Score.SelectAllEdu_Score(Exam_Ref: long.Parse(ExamID), Class_Ref: long.Parse(ClassID));
+                model.ScoreList = Edu_Score.SelectAllEdu_Score(Score_Exam_Ref: long.Parse(ExamID), Registration_Class_Ref: long.Parse(ClassID));
                 model.ExamScoreList = Edu_ExamScore.SelectAllEdu_ExamScore(long.Parse(ExamID));
-                model.RegistrationList = Registration.SelectAllRegistration(from: 1, EduClasses_Class_Ref: long.Parse(ClassID), Registration_IsConfirm: true, isFilterByDate: false);
+                model.RegistrationList = Registration.SelectAllRegistration(1, int.MaxValue, Registration_Class_Ref: long.Parse(ClassID), Registration_Ok: true, Registration_Canceled: false);
             }
             catch (Exception e)
             {
