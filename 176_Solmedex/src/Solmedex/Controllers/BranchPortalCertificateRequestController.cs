@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Mvc;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

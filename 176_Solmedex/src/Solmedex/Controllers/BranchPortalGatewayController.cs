@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
+using Solmedex.Models.Branch;
 using QuameTia;
 
 namespace Solmedex.Controllers

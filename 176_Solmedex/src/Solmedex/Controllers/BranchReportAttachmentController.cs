@@ -286,7 +286,7 @@ namespace Solmedex.Controllers
 
                 // Uploaded files are stored once, and the same file ids are attached to every
                 // message sent below.
-                nMessageFileIDs = Messages.InsertMessageFiles(Request.Files, Server, CompanyID, out OutputMessage);
+                nMessageFileIDs = Messages.InsertMessageFiles(Request.Files, Server, CompanyID, ref OutputMessage);
 
                 // A file problem is recorded but does not stop the sending. The messages still go
                 // out with whatever file ids were returned.

@@ -218,7 +218,7 @@ namespace Solmedex.Controllers
                 // Uploaded attachments are stored once before the loop, and the same file ids are
                 // attached to every customer's message. A file error is only recorded; sending
                 // still goes ahead.
-                long[] listFileID = Messages.InsertMessageFiles(Request.Files, Server, CompanyID, out fileError);
+                long[] listFileID = Messages.InsertMessageFiles(Request.Files, Server, CompanyID, ref fileError);
                 if (!string.IsNullOrEmpty(fileError))
                 {
                     TempData["Error"] = fileError;

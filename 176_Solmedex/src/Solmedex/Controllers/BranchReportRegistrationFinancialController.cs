@@ -431,7 +431,7 @@ namespace Solmedex.Controllers
                 // Uploaded files are stored once, and the resulting ids are attached to every
                 // message sent below. An upload error is only recorded in TempData; sending still
                 // goes ahead with whatever files were stored.
-                var fileIds = Messages.InsertMessageFiles(Request.Files, Server, companyId, out errorMessage);
+                var fileIds = Messages.InsertMessageFiles(Request.Files, Server, companyId, ref errorMessage);
                 if (!string.IsNullOrEmpty(errorMessage))
                 {
                     TempData["Error"] = errorMessage;

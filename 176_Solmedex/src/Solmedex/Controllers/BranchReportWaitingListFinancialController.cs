@@ -406,7 +406,7 @@ namespace Solmedex.Controllers
                 string err = "";
                 // Attachments are saved once and their ids shared by every message sent below. An
                 // upload error is only recorded, and sending goes on.
-                long[] attachmentIds = Messages.InsertMessageFiles(Request.Files, Server, companyId, out err);
+                long[] attachmentIds = Messages.InsertMessageFiles(Request.Files, Server, companyId, ref err);
                 if (!string.IsNullOrEmpty(err))
                     TempData["Error"] = err;
                 long? WaitingList_Department_ID = null;

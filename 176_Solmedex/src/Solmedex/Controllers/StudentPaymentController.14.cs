@@ -9,7 +9,6 @@ using System.Security.Cryptography;
 
 using QuameTia;
 
-using ZarinPal.Library;
 
 
 using Newtonsoft.Json;

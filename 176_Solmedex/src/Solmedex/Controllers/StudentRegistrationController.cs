@@ -8,6 +8,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Web;
 using System.Web.Mvc;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {

@@ -89,7 +89,7 @@ namespace Solmedex.Controllers
             try
             {
                 Data.Data = RegistrationStudent.Portal_SelectStudentRegistration(Registration_ID: ID);
-                Data.ExamList = Edu_Exam.Portal_SelectAllOtherExam(RegistrationID: ID, ExamID: Data.Data.Registration_Exam_Ref.HasValue ? Data.Data.Registration_Exam_Ref.Value : 0);
+                Data.ExamList = Edu_Exam.Portal_SelectAllOtherExam(Registration_ID: ID, Exam_ID: Data.Data.Registration_Exam_Ref.HasValue ? Data.Data.Registration_Exam_Ref.Value : 0);
                 ViewBag.ExamID = Data.ExamList.Count > 0 ? Data.ExamList.First().Exam_ID : 0;
             }
             catch (Exception ex)

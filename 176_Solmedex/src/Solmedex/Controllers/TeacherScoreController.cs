@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web.Mvc;
+using Solmedex.Models.Branch;
 using System.Data.Sql;
 using System.IO;
 using System.Runtime.Serialization.Json;
