@@ -5,7 +5,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Data;
 using static QuameTia.GlobalFunctions;
-using Solmedex.Controllers.Extentions;
 using System.Dynamic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -174,7 +173,7 @@ namespace Solmedex.Controllers
                 }
 
                 var RowCount = 0;
-                model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pageIndex, pageSize, out RowCount,
+                model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pageIndex, pageSize, ref RowCount,
                     companyId, UserID, department_Ref, term_Ref, courseGroup_Ref, course_Ref, class_Ref, classType_Ref, student_Ref,
                     teacher_Ref, class_Sex, customer_Sex, regFromDate, regToDate, marketingType_ref, byte.Parse(Status), fromWeb);
                 // For example, 23 rows at 10 per page gives 3 pages. RowCount comes from the first
@@ -187,7 +186,7 @@ namespace Solmedex.Controllers
                 if (pageIndex > PageCount && PageCount > 0)
                 {
                     pageIndex = PageCount;
-                    model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pageIndex, pageSize, out RowCount,
+                    model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pageIndex, pageSize, ref RowCount,
                         companyId, UserID, department_Ref, term_Ref, courseGroup_Ref, course_Ref, class_Ref, classType_Ref, student_Ref, teacher_Ref,
                         class_Sex, customer_Sex, regFromDate, regToDate, marketingType_ref, byte.Parse(Status), fromWeb);
                 }
@@ -357,7 +356,7 @@ namespace Solmedex.Controllers
                 }
                 var RowCount = 0;
                 // Page 1 with int.MaxValue as the size fetches every matching row in one call.
-                var registrations = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, out RowCount,
+                var registrations = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, ref RowCount,
                     companyId, branchId, department_Ref, term_Ref, courseGroup_Ref, course_Ref, class_Ref, classType_Ref, student_Ref,
                     teacher_Ref, class_Sex, customer_Sex, regFromDate, regToDate, marketingType_ref, byte.Parse(Status), fromWeb);
 
@@ -432,7 +431,7 @@ namespace Solmedex.Controllers
                 // Uploaded files are stored once, and the resulting ids are attached to every
                 // message sent below. An upload error is only recorded in TempData; sending still
                 // goes ahead with whatever files were stored.
-                var fileIds = Messages.InsertMessageFiles(Request.Files, Server, companyId, out errorMessage);
+                var fileIds = Messages.InsertMessageFiles(Request.Files, Server, companyId, ref errorMessage);
                 if (!string.IsNullOrEmpty(errorMessage))
                 {
                     TempData["Error"] = errorMessage;
@@ -508,7 +507,7 @@ namespace Solmedex.Controllers
                     fromWeb = Registration_FromWeb == "true";
                 }
                 var RowCount = 0;
-                var registrations = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, out RowCount,
+                var registrations = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, ref RowCount,
                     companyId, branchId, department_Ref, term_Ref, courseGroup_Ref, course_Ref, class_Ref, classType_Ref, student_Ref,
                     teacher_Ref, class_Sex, customer_Sex, regFromDate, regToDate, marketingType_ref, byte.Parse(Status), fromWeb);
 
@@ -640,7 +639,7 @@ namespace Solmedex.Controllers
                     fromWeb = Registration_FromWeb == "true";
                 }
                 var RowCount = 0;
-                var registrations = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, out RowCount,
+                var registrations = RegistrationFinancial.SelectAllRegistrationFinancialReport(1, int.MaxValue, ref RowCount,
                     companyId, UserID, department_Ref, term_Ref, courseGroup_Ref, course_Ref, class_Ref, classType_Ref, student_Ref,
                     teacher_Ref, class_Sex, customer_Sex, regFromDate, regToDate, marketingType_ref, byte.Parse(Status), fromWeb);
                 // Rows with payment type 0 are taken as the base row of each registration, giving
