@@ -7,7 +7,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
-public partial class Students_ChangePassword : System.Web.UI.Page
+public partial class Teachers_ChangePassword : System.Web.UI.Page
 {
     private Teachers tchr = new Teachers();
     protected void Page_Load(object sender, EventArgs e)

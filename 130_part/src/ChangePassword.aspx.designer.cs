@@ -1,4 +1,4 @@
-public partial class Students_ChangePassword
+public partial class Teachers_ChangePassword
 {
     protected System.Web.UI.UpdateProgress UpdateProgress1;
     protected System.Web.UI.WebControls.TextBox TextBox1;

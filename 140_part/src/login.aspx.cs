@@ -9,7 +9,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using System.Web.SessionState;
-public class Login : System.Web.UI.Page, IRequiresSessionState
+public class Students_Login : System.Web.UI.Page, IRequiresSessionState
 {
     protected HtmlLink skin_color;
     protected Literal StdFailureText;

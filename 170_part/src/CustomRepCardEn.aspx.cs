@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
-using ComCodes;
 using System.Web.Configuration;
 
 public partial class Students_CustomRepCardEn : System.Web.UI.Page

@@ -11,7 +11,6 @@ using System.Web.Configuration;
 using System.Data.SqlClient;
 using System.Security.Cryptography;
 
-using Pelrolor.OblevexMember;
 
 public partial class Admin_ConfirmMessages : System.Web.UI.Page
 {
