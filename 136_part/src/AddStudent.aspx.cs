@@ -108,7 +108,7 @@ public partial class Reseller_AddStudent : System.Web.UI.Page
     protected void btnRegister_Click(object sender, EventArgs e)
     {
         string StdUserID = "";
-        if (std.isStudentExists(txtNCode.Text, txtEmail.Text, Convert.ToBoolean(ViewState["Email"]), ref StdUserID))
+        if (std.isStudentExists(txtNCode.Text, txtEmail.Text, Convert.ToBoolean(ViewState["Email"]), out StdUserID))
         {
             errBoxStdExist.Visible = true;
             return;

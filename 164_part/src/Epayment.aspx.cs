@@ -95,7 +95,7 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
                 lblMinSalary.Text = mdate.numberToMoney(msalary.ToString(),true);
                 int RegPercent = 0;
                 int WaitPercent = 0;
-                myweb.GetForcePaymentPercent(this.ViewState["SchoolID"].ToString(),Convert.ToInt32(this.ViewState["FinalSalary"].ToString()),out RegPercent,out WaitPercent);
+                myweb.GetForcePaymentPercent(this.ViewState["SchoolID"].ToString(),Convert.ToInt32(this.ViewState["FinalSalary"].ToString()),ref RegPercent,ref WaitPercent);
                 this.ViewState["RegPercent"] =RegPercent ;
                 this.ViewState["WaitPercent"] = WaitPercent;
             }
@@ -510,7 +510,7 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
                                     Amount,
                                     this.PayOrderId,
                                     serverSignatureBack,
-                                    out Authority, out Status);
+                                    ref Authority, ref Status);
                     if (Status == 0)
                     {
                         Session["authority"] = Authority.ToString();
