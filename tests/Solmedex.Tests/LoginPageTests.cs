@@ -1,4 +1,5 @@
 using System.Net.Http;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Solmedex.Tests
@@ -9,12 +10,12 @@ namespace Solmedex.Tests
         public const string Site = "http://127.0.0.1:8080";
 
         [Fact]
-        public void LoginPageShowsTheSignInForm()
+        public async Task LoginPageShowsTheSignInForm()
         {
             using (var client = new HttpClient())
             {
-                HttpResponseMessage response = client.GetAsync(Site + "/Home/Login").Result;
-                string html = response.Content.ReadAsStringAsync().Result;
+                HttpResponseMessage response = await client.GetAsync(Site + "/Home/Login");
+                string html = await response.Content.ReadAsStringAsync();
                 Assert.True(response.IsSuccessStatusCode, html);
                 Assert.Contains("<form", html);
                 Assert.Contains("name=\"UserName\"", html);
