@@ -106,7 +106,8 @@ runtests() {
     xunit=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
     local out=$RUN/tests.xml
     set +e
-    mono "$xunit" tests/Solmedex.Tests/bin/Debug/net48/Solmedex.Tests.dll -noshadow -xml "$out"
+    # The sign-in tests host the site in process (ApplicationHost); its domain finds them through MONO_PATH.
+    MONO_PATH="$ROOT/tests/Solmedex.Tests/bin/Debug/net48" mono "$xunit" tests/Solmedex.Tests/bin/Debug/net48/Solmedex.Tests.dll -noshadow -xml "$out"
     local rc=$?
     set -e
     python3 - "$out" <<'EOF'
