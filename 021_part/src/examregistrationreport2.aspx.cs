@@ -6,12 +6,8 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using StudentBLL;
-using TeacherBLL;
 using System.Data.SqlClient;
 using System.Web.Configuration;
-using UserBLL;
-using CommonBLL;
 
 
 public partial class Admin_ExamRegistrationReport2 : System.Web.UI.Page

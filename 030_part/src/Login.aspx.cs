@@ -9,7 +9,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 
-public partial class Login : System.Web.UI.Page
+public partial class Teachers_Login : System.Web.UI.Page
 {
     public string req = string.Empty;
     Students std = new Students();

@@ -1,4 +1,4 @@
-public partial class Login
+public partial class Teachers_Login
 {
     protected global::System.Web.UI.HtmlControls.HtmlLink skin_color;
     protected global::System.Web.UI.WebControls.Literal StdFailureText;
