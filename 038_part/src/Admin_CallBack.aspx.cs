@@ -33,7 +33,7 @@ public partial class Admin_CallBack : System.Web.UI.Page
                 byte resultCode = 0;
                 try
                 {
-                    fenreraService.PinPaymentEnquiry(WebConfigurationManager.AppSettings["loginAccount"], au, out resultCode);
+                    fenreraService.PinPaymentEnquiry(WebConfigurationManager.AppSettings["loginAccount"], au, ref resultCode);
                 }
                 catch (SqlException exp)
                 {

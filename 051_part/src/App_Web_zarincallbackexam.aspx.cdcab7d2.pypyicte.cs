@@ -166,7 +166,7 @@ public class Students_ZarinCallbackExam : global::System.Web.UI.Page, System.Web
                 // division, so any remainder is dropped. For example, 125005 becomes 12500. The
                 // full stored Amount is still what gets written as @Cost.
                 int amount = totalAmount / 10;
-                int status = gateway.PaymentVerification(MerchantID, Request.QueryString["Authority"].ToString(), amount, ref refId);
+                int status = gateway.PaymentVerification(MerchantID, Request.QueryString["Authority"].ToString(), amount, out refId);
                 // Only status 100 is handled as a verified payment. Every other code is turned
                 // into text by ZarinError.
                 if (status == 100) {

@@ -1,0 +1,4 @@
+public partial class Admin_SendMessageToStudent
+{
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl pnlAll;
+}
