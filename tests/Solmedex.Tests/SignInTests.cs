@@ -43,6 +43,18 @@ namespace Solmedex.Tests
                 return name;
             }
 
+            /// <summary>The signed-in user posts the change-password form; tells its error, its message and whether the new password now signs in.</summary>
+            public string ChangePassword(string name, string oldPassword, string newPassword, string confirm)
+            {
+                var context = new HttpContext(new HttpRequest("", "http://127.0.0.1:8080/Home/ChangePassword", ""), new HttpResponse(new StringWriter()));
+                context.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity(name), Roles.GetRolesForUser(name));
+                HttpContext.Current = context;
+                var controller = new HomeController();
+                controller.ControllerContext = new ControllerContext(new HttpContextWrapper(context), new RouteData(), controller);
+                controller.ChangePassword(oldPassword, newPassword, confirm);
+                return controller.TempData["Error"] + "|" + controller.TempData["Message"] + "|" + Membership.ValidateUser(name, newPassword);
+            }
+
             /// <summary>Posts the sign-in form; tells where it went, its error and the cookies it set.</summary>
             public string SignIn(string name, string password, bool wrongCaptcha)
             {
@@ -93,6 +105,15 @@ namespace Solmedex.Tests
         {
             string name = Host.NewUser("Company", "pass1234");
             Assert.Equal(LoginView + "||", Host.SignIn(name, "pass1234", false));
+        }
+
+        [Fact]
+        public void ChangePasswordChecksTheConfirmationAndTheCurrentPassword()
+        {
+            string name = Host.NewUser("Student", "pass1234");
+            Assert.Equal("تائید رمز نامعتبر||False", Host.ChangePassword(name, "pass1234", "new12345", "other123"));
+            Assert.Equal("رمز فعلی اشتباه وارد شده است||False", Host.ChangePassword(name, "wrong", "new12345", "new12345"));
+            Assert.Equal("|رمز عبور تغییر کرد|True", Host.ChangePassword(name, "pass1234", "new12345", "new12345"));
         }
     }
 }
