@@ -14,7 +14,8 @@ namespace FENRERA
     [DebuggerStepThroughAttribute()]
     public class EShopServiceSoapClient : System.ServiceModel.ClientBase<EShopServiceSoap>, EShopServiceSoap
     {
-        public EShopServiceSoapClient()
+        public EShopServiceSoapClient() :
+                base(Solmedex.ServiceEndpoint.Binding("FENRERA.EShopService"), Solmedex.ServiceEndpoint.Address("FENRERA.EShopService"))
         {
         }
 

@@ -1,5 +1,3 @@
-using ServiceProvider;
-using Solmedex.Factory;
 using QuameTia;
 using RaltaNia;
 using Stimulsoft.Report;
@@ -10,6 +8,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Web;
 using System.Web.Mvc;
+using Solmedex.Models.Branch;
 
 namespace Solmedex.Controllers
 {
@@ -585,7 +584,7 @@ namespace Solmedex.Controllers
                         string error = "";
                         if (cls.Class_Online > 0)
                         {
-                            RaltaNia.OnlineClassFunctions.SynchClass(cls, ref error);
+                            QuameTia.OnlineClassFunctions.SynchClass(cls, ref error);
                         }
                         if (!string.IsNullOrEmpty(error))
                         {
