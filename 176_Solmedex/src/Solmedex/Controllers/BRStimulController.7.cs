@@ -52,7 +52,7 @@ namespace Solmedex.Controllers
             if (form["WaitingList_Referral"] != "") _Referral = byte.Parse(form["WaitingList_Referral"]);
 
             var count_ = 0;
-            var WaitingListFinancialAllRecords = QuameTia.WaitingListFinancial.SelectAllWaitingListFinancialReport(1, int.MaxValue, out count_
+            var WaitingListFinancialAllRecords = QuameTia.WaitingListFinancial.SelectAllWaitingListFinancialReport(1, int.MaxValue, ref count_
                                                            , CompanyID
                                                            , BranchID
                                                            , department_Ref
