@@ -129,7 +129,7 @@ namespace Solmedex.Controllers
                 Course_CourseGroup_RefInt, Class_Course_RefInt,
                 Registration_Class_RefInt, Class_ClassType_RefInt, Registration_Student_RefInt, Class_Teacher_RefInt, Registration_Exam_RefInt, Registration_ConditionChar);
                 // Count is the total number of matching rows across all pages, returned through
-                // the out parameter.
+                // the ref parameter.
                 int PageCount = GlobalFunctions.GetPageCount(Count, pageSize);
                 // A page past the end is clamped to the last page and queried again. For example,
                 // if GetPageCount gives 3 and page 5 was asked for, page 3 is loaded. When

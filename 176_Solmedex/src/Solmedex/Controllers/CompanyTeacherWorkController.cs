@@ -176,7 +176,7 @@ namespace Solmedex.Controllers
                 var personelPremiumDtl_Date = GlobalFunctions.ConvertPersianDate(PersonelPremiumDtl_Date);
                 var branchId = Pub_Branch.SelectPub_BranchDefault(companyId).Branch_ID;
                 var totalCount = 0;
-                foreach (var customer in BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref totalCount, companyId, branchId, CustomerBranchRel_Kind: "2", OrgLevel_Type: 3))
+                foreach (var customer in BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref totalCount, companyId, branchId, CustomerBranchRel_Kind: "2", OrgLevel_Type: 3).GroupBy(x => x.Customer_ID).Select(y => y.First()))
                 {
                     var count = ClassSessionsReport.SelectAllClassSessionsReportCount(
                         Branch_Company_Ref: companyId,
