@@ -39,7 +39,7 @@ namespace Solmedex.Controllers
             {
                 model.ScoreList = Edu_Score.SelectAllEdu_Score(Score_Exam_Ref: long.Parse(ExamID), Registration_Class_Ref: long.Parse(ClassID));
                 model.ExamScoreList = Edu_ExamScore.SelectAllEdu_ExamScore(long.Parse(ExamID));
-                model.RegistrationList = Registration.SelectAllRegistration(1, int.MaxValue, Registration_Class_Ref: long.Parse(ClassID), Registration_Ok: true, Registration_Canceled: false);
+                model.RegistrationList = Registration.SelectAllRegistration(1, int.MaxValue, Registration_Class_Ref: long.Parse(ClassID), Registration_Ok: true);
             }
             catch (Exception e)
             {
