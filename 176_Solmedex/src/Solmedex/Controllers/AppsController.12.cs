@@ -4,8 +4,6 @@ using RaltaNia;
 using Newtonsoft.Json;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Export;
-using Stimulsoft.Report.Helpers;
-using Stimulsoft.Report.Web;
 using System;
 using System.Data;
 using System.Data.SqlClient;

@@ -17,7 +17,6 @@ using System.Security.Authentication;
 using System.ServiceModel;
 using System.Web.UI.WebControls;
 using System.Net;
-using Stimulsoft.Report.Viewer;
 
 namespace Solmedex.Controllers
 {

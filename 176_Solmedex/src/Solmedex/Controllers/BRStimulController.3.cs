@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Web;
 using System.Web.Mvc;
-using Stimulsoft.Base;
 using Stimulsoft.Report;
 using System.Collections.Specialized;
 using Stimulsoft.Report.Mvc;

@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
 using QuameTia;
-using Stimulsoft.Base;
 using Stimulsoft.Report;
 using System.Web.Security;
 using System.Web.SessionState;
 using System.Data;
-using Stimulsoft.Base.Drawing;
-using Stimulsoft.Controls;
 using Stimulsoft.Report.Mvc;
-using Stimulsoft.Report.Dashboard;
-using Stimulsoft.Report.Web;
 
 namespace Solmedex.Controllers
 {

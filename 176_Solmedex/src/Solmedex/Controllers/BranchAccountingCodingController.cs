@@ -11,7 +11,6 @@ using Stimulsoft.Report;
 using Stimulsoft.Report.Mvc;
 using System.Web.Security;
 using Stimulsoft.Report.Export;
-using Stimulsoft.Report.Components.TextFormats;
 using System.Net;
 using System.Web.UI;
 using System.Web.UI.WebControls;

@@ -16,8 +16,6 @@ using Microsoft.CSharp;
 using System.CodeDom.Compiler;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Components;
-using Stimulsoft.Base;
-using Stimulsoft.Base.Helpers;
 using Stimulsoft.Report.Mvc;
 using Solmedex.Models.Branch;
 

@@ -7,7 +7,6 @@ using Stimulsoft.Report;
 using System.Data;
 using System.Collections.Specialized;
 using System.Text;
-using Stimulsoft.Base;
 
 namespace Solmedex.Controllers
 {

@@ -8,7 +8,6 @@ using static QuameTia.GlobalFunctions;
 using System.Dynamic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Stimulsoft.Base;
 using System.IO;
 using System.Collections.Specialized;
 using ClosedXML.Excel;

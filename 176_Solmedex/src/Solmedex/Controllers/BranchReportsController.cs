@@ -5,11 +5,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Web.Mvc;
 using System.Xml.Serialization;
-using Stimulsoft.Base.Serializing;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Components;
 using System.Dynamic;
-using Stimulsoft.Report.Design;
 using Stimulsoft.Report.Dictionary;
 
 namespace Solmedex.Controllers

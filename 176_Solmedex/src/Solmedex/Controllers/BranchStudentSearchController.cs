@@ -8,7 +8,6 @@ using System.Data.OleDb;
 
 using ZarinPal;
 using Stimulsoft.Report;
-using Stimulsoft.Base.Drawing;
 using Stimulsoft.Report.Mvc;
 
 using BigBlueButtonApi;

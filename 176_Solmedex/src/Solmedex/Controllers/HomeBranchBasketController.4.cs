@@ -6,7 +6,6 @@ namespace Solmedex.Controllers
     using Solmedex.SEP2;
     using Stimulsoft.Report;
     using Stimulsoft.Report.Dictionary;
-    using Stimulsoft.Report.Web;
     using System;
     using System.Collections.Generic;
     using System.Data.SqlClient;

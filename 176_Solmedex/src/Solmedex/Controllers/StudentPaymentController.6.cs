@@ -5,7 +5,6 @@ using System.Web.Mvc;
 using System.Xml.Serialization;
 using Newtonsoft.Json.Linq;
 using System.Resources;
-using Stimulsoft.Base;
 using System.Net.Mail;
 using System.Net.Sockets;
 using ZarinPal;
