@@ -2,12 +2,12 @@
 # Builds and runs Solmedex under Mono: PostgreSQL, the SQL Server stand-in (stubs/SqlServer),
 # fastcgi-mono-server4 and nginx, all on 127.0.0.1. The site answers at http://127.0.0.1:8080/.
 #   ./run.sh start   build, start everything, leave it running
-#   ./run.sh test    build, start, run the tests, stop what it started
+#   ./run.sh test    build, start, run the tests, stop what it started (more words go to xunit, e.g. -class X)
 #   ./run.sh stop    stop everything
 set -e
 cd "$(dirname "$0")"
 ROOT=$PWD
-RUN=/tmp/solmedex-run
+RUN=${SOLMEDEX_RUN:-/tmp/solmedex-run}
 PGBIN=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -1)
 PGPORT=55432
 export MONO_IOMAP=all
@@ -129,6 +129,7 @@ case "${1:-}" in
         build
         trap stop EXIT
         start
-        runtests ;;
+        shift
+        runtests "$@" ;;
     *) echo "usage: $0 start|test|stop" >&2; exit 2 ;;
 esac
