@@ -1,0 +1,14 @@
+-- BasketItem (QuameTia.BasketItem).
+create function Portal_SelectAllBasketItems(Basket_GuestID uuid = null, Basket_Customer_Ref bigint = null, Branch_ID bigint = null, Ok boolean = null)
+returns setof Por_BasketDtl_View language sql as $$
+  select * from Por_BasketDtl_View v
+  where ($3 is null or v.Branch_ID = $3)
+  order by v.BasketDtl_ID $$;
+
+create function SelectBasketDepartmentTerm(Basket_GuestID uuid = null, Basket_Customer_Ref bigint = null, BasketDtl_TableName text = null,
+  Branch_ID bigint = null, Ok boolean = null)
+returns setof Por_BasketDtl_View language sql as $$
+  select * from Por_BasketDtl_View v
+  where ($3 is null or $3 = '' or v.BasketDtl_TableName like '%' || $3 || '%')
+    and ($4 is null or v.Branch_ID = $4)
+  order by v.BasketDtl_ID $$;

@@ -1,0 +1,373 @@
+-- CashPaymentCredit (QuameTia.CashPaymentCredit).
+create function InsertCashPaymentPersonelPayment(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
+  Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null, Cash_Customer_Ref bigint = null,
+  Cash_Account_Ref bigint = null, Cash_PaymentType_Ref bigint = null, Cash_ChargePlace_Ref bigint = null,
+  Cash_Cash_Ref bigint = null, Cash_Number bigint = null, Cash_DocNumber text = null, Cash_RegDate timestamp = null,
+  Cash_Date timestamp = null, Cash_ChequeDate timestamp = null, Cash_Price numeric = null, Cash_Kind tinyint = null,
+  Cash_Type tinyint = null, Cash_Cancel boolean = null, Cash_Archive boolean = null, Cash_BankName text = null,
+  Cash_BranchName text = null, Cash_PayTo text = null, Cash_For text = null, Cash_Description text = null,
+  Cash_Barat text = null, Cash_ChequeNumber text = null, Cash_RefferenceNumber text = null, Cash_Picture text = null,
+  Cash_Wage integer = null, Cash_Coll bigint = null, Cash_Moin bigint = null, Cash_Joz1 bigint = null,
+  Cash_Joz2 bigint = null, Cash_Joz3 bigint = null, Cash_Joz4 bigint = null, Cash_Joz5 bigint = null,
+  Cash_PayTo_Coll bigint = null, Cash_PayTo_Moin bigint = null, Cash_PayTo_Joz1 bigint = null,
+  Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
+  Cash_PayTo_Joz5 bigint = null, Payment_PersonelPayment_Ref bigint = null, Payment_IsReturn boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
+    Cash_Account_Ref, Cash_PaymentType_Ref, Cash_ChargePlace_Ref, Cash_Cash_Ref, Cash_Number, Cash_DocNumber,
+    Cash_RegDate, Cash_Date, Cash_ChequeDate, Cash_Price, Cash_Kind, Cash_Type, Cash_Cancel, Cash_Archive,
+    Cash_BankName, Cash_BranchName, Cash_PayTo, Cash_For, Cash_Description, Cash_Barat, Cash_ChequeNumber,
+    Cash_RefferenceNumber, Cash_Picture, Cash_Wage, Cash_Coll, Cash_Moin, Cash_Joz1, Cash_Joz2, Cash_Joz3, Cash_Joz4,
+    Cash_Joz5, Cash_PayTo_Coll, Cash_PayTo_Moin, Cash_PayTo_Joz1, Cash_PayTo_Joz2, Cash_PayTo_Joz3, Cash_PayTo_Joz4,
+    Cash_PayTo_Joz5)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
+    $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
+  returning Cash_ID $$;
+
+create function InsertCashPaymentPersonelPremiumDtl(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
+  Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null, Cash_Customer_Ref bigint = null,
+  Cash_Account_Ref bigint = null, Cash_PaymentType_Ref bigint = null, Cash_ChargePlace_Ref bigint = null,
+  Cash_Cash_Ref bigint = null, Cash_Number bigint = null, Cash_DocNumber text = null, Cash_RegDate timestamp = null,
+  Cash_Date timestamp = null, Cash_ChequeDate timestamp = null, Cash_Price numeric = null, Cash_Kind tinyint = null,
+  Cash_Type tinyint = null, Cash_Cancel boolean = null, Cash_Archive boolean = null, Cash_BankName text = null,
+  Cash_BranchName text = null, Cash_PayTo text = null, Cash_For text = null, Cash_Description text = null,
+  Cash_Barat text = null, Cash_ChequeNumber text = null, Cash_RefferenceNumber text = null, Cash_Picture text = null,
+  Cash_Wage integer = null, Cash_Coll bigint = null, Cash_Moin bigint = null, Cash_Joz1 bigint = null,
+  Cash_Joz2 bigint = null, Cash_Joz3 bigint = null, Cash_Joz4 bigint = null, Cash_Joz5 bigint = null,
+  Cash_PayTo_Coll bigint = null, Cash_PayTo_Moin bigint = null, Cash_PayTo_Joz1 bigint = null,
+  Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
+  Cash_PayTo_Joz5 bigint = null, Payment_PersonelPremium_Ref bigint = null, Payment_IsReturn boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
+    Cash_Account_Ref, Cash_PaymentType_Ref, Cash_ChargePlace_Ref, Cash_Cash_Ref, Cash_Number, Cash_DocNumber,
+    Cash_RegDate, Cash_Date, Cash_ChequeDate, Cash_Price, Cash_Kind, Cash_Type, Cash_Cancel, Cash_Archive,
+    Cash_BankName, Cash_BranchName, Cash_PayTo, Cash_For, Cash_Description, Cash_Barat, Cash_ChequeNumber,
+    Cash_RefferenceNumber, Cash_Picture, Cash_Wage, Cash_Coll, Cash_Moin, Cash_Joz1, Cash_Joz2, Cash_Joz3, Cash_Joz4,
+    Cash_Joz5, Cash_PayTo_Coll, Cash_PayTo_Moin, Cash_PayTo_Joz1, Cash_PayTo_Joz2, Cash_PayTo_Joz3, Cash_PayTo_Joz4,
+    Cash_PayTo_Joz5)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
+    $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
+  returning Cash_ID $$;
+
+create function InsertCashPaymentDocument(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
+  Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null, Cash_Customer_Ref bigint = null,
+  Cash_Account_Ref bigint = null, Cash_PaymentType_Ref bigint = null, Cash_ChargePlace_Ref bigint = null,
+  Cash_Cash_Ref bigint = null, Cash_Number bigint = null, Cash_DocNumber text = null, Cash_RegDate timestamp = null,
+  Cash_Date timestamp = null, Cash_ChequeDate timestamp = null, Cash_Price numeric = null, Cash_Kind tinyint = null,
+  Cash_Type tinyint = null, Cash_Cancel boolean = null, Cash_Archive boolean = null, Cash_BankName text = null,
+  Cash_BranchName text = null, Cash_PayTo text = null, Cash_For text = null, Cash_Description text = null,
+  Cash_Barat text = null, Cash_ChequeNumber text = null, Cash_RefferenceNumber text = null, Cash_Picture text = null,
+  Cash_Wage integer = null, Cash_Coll bigint = null, Cash_Moin bigint = null, Cash_Joz1 bigint = null,
+  Cash_Joz2 bigint = null, Cash_Joz3 bigint = null, Cash_Joz4 bigint = null, Cash_Joz5 bigint = null,
+  Cash_PayTo_Coll bigint = null, Cash_PayTo_Moin bigint = null, Cash_PayTo_Joz1 bigint = null,
+  Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
+  Cash_PayTo_Joz5 bigint = null, Payment_Document_Ref bigint = null, Payment_IsReturn boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
+    Cash_Account_Ref, Cash_PaymentType_Ref, Cash_ChargePlace_Ref, Cash_Cash_Ref, Cash_Number, Cash_DocNumber,
+    Cash_RegDate, Cash_Date, Cash_ChequeDate, Cash_Price, Cash_Kind, Cash_Type, Cash_Cancel, Cash_Archive,
+    Cash_BankName, Cash_BranchName, Cash_PayTo, Cash_For, Cash_Description, Cash_Barat, Cash_ChequeNumber,
+    Cash_RefferenceNumber, Cash_Picture, Cash_Wage, Cash_Coll, Cash_Moin, Cash_Joz1, Cash_Joz2, Cash_Joz3, Cash_Joz4,
+    Cash_Joz5, Cash_PayTo_Coll, Cash_PayTo_Moin, Cash_PayTo_Joz1, Cash_PayTo_Joz2, Cash_PayTo_Joz3, Cash_PayTo_Joz4,
+    Cash_PayTo_Joz5)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
+    $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
+  returning Cash_ID $$;
+
+create function InsertCashPaymentWaitingList(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
+  Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null, Cash_Customer_Ref bigint = null,
+  Cash_Account_Ref bigint = null, Cash_PaymentType_Ref bigint = null, Cash_ChargePlace_Ref bigint = null,
+  Cash_Cash_Ref bigint = null, Cash_Number bigint = null, Cash_DocNumber text = null, Cash_RegDate timestamp = null,
+  Cash_Date timestamp = null, Cash_ChequeDate timestamp = null, Cash_Price numeric = null, Cash_Kind tinyint = null,
+  Cash_Type tinyint = null, Cash_Cancel boolean = null, Cash_Archive boolean = null, Cash_BankName text = null,
+  Cash_BranchName text = null, Cash_PayTo text = null, Cash_For text = null, Cash_Description text = null,
+  Cash_Barat text = null, Cash_ChequeNumber text = null, Cash_RefferenceNumber text = null, Cash_Picture text = null,
+  Cash_Wage integer = null, Cash_Coll bigint = null, Cash_Moin bigint = null, Cash_Joz1 bigint = null,
+  Cash_Joz2 bigint = null, Cash_Joz3 bigint = null, Cash_Joz4 bigint = null, Cash_Joz5 bigint = null,
+  Cash_PayTo_Coll bigint = null, Cash_PayTo_Moin bigint = null, Cash_PayTo_Joz1 bigint = null,
+  Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
+  Cash_PayTo_Joz5 bigint = null, Payment_WaitingList_Ref bigint = null, Payment_IsReturn boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
+    Cash_Account_Ref, Cash_PaymentType_Ref, Cash_ChargePlace_Ref, Cash_Cash_Ref, Cash_Number, Cash_DocNumber,
+    Cash_RegDate, Cash_Date, Cash_ChequeDate, Cash_Price, Cash_Kind, Cash_Type, Cash_Cancel, Cash_Archive,
+    Cash_BankName, Cash_BranchName, Cash_PayTo, Cash_For, Cash_Description, Cash_Barat, Cash_ChequeNumber,
+    Cash_RefferenceNumber, Cash_Picture, Cash_Wage, Cash_Coll, Cash_Moin, Cash_Joz1, Cash_Joz2, Cash_Joz3, Cash_Joz4,
+    Cash_Joz5, Cash_PayTo_Coll, Cash_PayTo_Moin, Cash_PayTo_Joz1, Cash_PayTo_Joz2, Cash_PayTo_Joz3, Cash_PayTo_Joz4,
+    Cash_PayTo_Joz5)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
+    $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
+  returning Cash_ID $$;
+
+create function InsertCashPaymentExamRegistration(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
+  Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null, Cash_Customer_Ref bigint = null,
+  Cash_Account_Ref bigint = null, Cash_PaymentType_Ref bigint = null, Cash_ChargePlace_Ref bigint = null,
+  Cash_Cash_Ref bigint = null, Cash_Number bigint = null, Cash_DocNumber text = null, Cash_RegDate timestamp = null,
+  Cash_Date timestamp = null, Cash_ChequeDate timestamp = null, Cash_Price numeric = null, Cash_Kind tinyint = null,
+  Cash_Type tinyint = null, Cash_Cancel boolean = null, Cash_Archive boolean = null, Cash_BankName text = null,
+  Cash_BranchName text = null, Cash_PayTo text = null, Cash_For text = null, Cash_Description text = null,
+  Cash_Barat text = null, Cash_ChequeNumber text = null, Cash_RefferenceNumber text = null, Cash_Picture text = null,
+  Cash_Wage integer = null, Cash_Coll bigint = null, Cash_Moin bigint = null, Cash_Joz1 bigint = null,
+  Cash_Joz2 bigint = null, Cash_Joz3 bigint = null, Cash_Joz4 bigint = null, Cash_Joz5 bigint = null,
+  Cash_PayTo_Coll bigint = null, Cash_PayTo_Moin bigint = null, Cash_PayTo_Joz1 bigint = null,
+  Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
+  Cash_PayTo_Joz5 bigint = null, Payment_ExamRegistration_Ref bigint = null, Payment_IsReturn boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
+    Cash_Account_Ref, Cash_PaymentType_Ref, Cash_ChargePlace_Ref, Cash_Cash_Ref, Cash_Number, Cash_DocNumber,
+    Cash_RegDate, Cash_Date, Cash_ChequeDate, Cash_Price, Cash_Kind, Cash_Type, Cash_Cancel, Cash_Archive,
+    Cash_BankName, Cash_BranchName, Cash_PayTo, Cash_For, Cash_Description, Cash_Barat, Cash_ChequeNumber,
+    Cash_RefferenceNumber, Cash_Picture, Cash_Wage, Cash_Coll, Cash_Moin, Cash_Joz1, Cash_Joz2, Cash_Joz3, Cash_Joz4,
+    Cash_Joz5, Cash_PayTo_Coll, Cash_PayTo_Moin, Cash_PayTo_Joz1, Cash_PayTo_Joz2, Cash_PayTo_Joz3, Cash_PayTo_Joz4,
+    Cash_PayTo_Joz5)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
+    $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
+  returning Cash_ID $$;
+
+create function InsertCashPaymentCertificateRequest(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
+  Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null, Cash_Customer_Ref bigint = null,
+  Cash_Account_Ref bigint = null, Cash_PaymentType_Ref bigint = null, Cash_ChargePlace_Ref bigint = null,
+  Cash_Cash_Ref bigint = null, Cash_Number bigint = null, Cash_DocNumber text = null, Cash_RegDate timestamp = null,
+  Cash_Date timestamp = null, Cash_ChequeDate timestamp = null, Cash_Price numeric = null, Cash_Kind tinyint = null,
+  Cash_Type tinyint = null, Cash_Cancel boolean = null, Cash_Archive boolean = null, Cash_BankName text = null,
+  Cash_BranchName text = null, Cash_PayTo text = null, Cash_For text = null, Cash_Description text = null,
+  Cash_Barat text = null, Cash_ChequeNumber text = null, Cash_RefferenceNumber text = null, Cash_Picture text = null,
+  Cash_Wage integer = null, Cash_Coll bigint = null, Cash_Moin bigint = null, Cash_Joz1 bigint = null,
+  Cash_Joz2 bigint = null, Cash_Joz3 bigint = null, Cash_Joz4 bigint = null, Cash_Joz5 bigint = null,
+  Cash_PayTo_Coll bigint = null, Cash_PayTo_Moin bigint = null, Cash_PayTo_Joz1 bigint = null,
+  Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
+  Cash_PayTo_Joz5 bigint = null, Payment_CertificateRequest_Ref bigint = null, Payment_IsReturn boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
+    Cash_Account_Ref, Cash_PaymentType_Ref, Cash_ChargePlace_Ref, Cash_Cash_Ref, Cash_Number, Cash_DocNumber,
+    Cash_RegDate, Cash_Date, Cash_ChequeDate, Cash_Price, Cash_Kind, Cash_Type, Cash_Cancel, Cash_Archive,
+    Cash_BankName, Cash_BranchName, Cash_PayTo, Cash_For, Cash_Description, Cash_Barat, Cash_ChequeNumber,
+    Cash_RefferenceNumber, Cash_Picture, Cash_Wage, Cash_Coll, Cash_Moin, Cash_Joz1, Cash_Joz2, Cash_Joz3, Cash_Joz4,
+    Cash_Joz5, Cash_PayTo_Coll, Cash_PayTo_Moin, Cash_PayTo_Joz1, Cash_PayTo_Joz2, Cash_PayTo_Joz3, Cash_PayTo_Joz4,
+    Cash_PayTo_Joz5)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
+    $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
+  returning Cash_ID $$;
+
+create function InsertCashPaymentRegistration(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
+  Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null, Cash_Customer_Ref bigint = null,
+  Cash_Account_Ref bigint = null, Cash_PaymentType_Ref bigint = null, Cash_ChargePlace_Ref bigint = null,
+  Cash_Cash_Ref bigint = null, Cash_Number bigint = null, Cash_DocNumber text = null, Cash_RegDate timestamp = null,
+  Cash_Date timestamp = null, Cash_ChequeDate timestamp = null, Cash_Price numeric = null, Cash_Kind tinyint = null,
+  Cash_Type tinyint = null, Cash_Cancel boolean = null, Cash_Archive boolean = null, Cash_BankName text = null,
+  Cash_BranchName text = null, Cash_PayTo text = null, Cash_For text = null, Cash_Description text = null,
+  Cash_Barat text = null, Cash_ChequeNumber text = null, Cash_RefferenceNumber text = null, Cash_Picture text = null,
+  Cash_Wage integer = null, Cash_Coll bigint = null, Cash_Moin bigint = null, Cash_Joz1 bigint = null,
+  Cash_Joz2 bigint = null, Cash_Joz3 bigint = null, Cash_Joz4 bigint = null, Cash_Joz5 bigint = null,
+  Cash_PayTo_Coll bigint = null, Cash_PayTo_Moin bigint = null, Cash_PayTo_Joz1 bigint = null,
+  Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
+  Cash_PayTo_Joz5 bigint = null, Payment_Registration_Ref bigint = null, Payment_IsReturn boolean = null,
+  Payment_IsDue boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
+    Cash_Account_Ref, Cash_PaymentType_Ref, Cash_ChargePlace_Ref, Cash_Cash_Ref, Cash_Number, Cash_DocNumber,
+    Cash_RegDate, Cash_Date, Cash_ChequeDate, Cash_Price, Cash_Kind, Cash_Type, Cash_Cancel, Cash_Archive,
+    Cash_BankName, Cash_BranchName, Cash_PayTo, Cash_For, Cash_Description, Cash_Barat, Cash_ChequeNumber,
+    Cash_RefferenceNumber, Cash_Picture, Cash_Wage, Cash_Coll, Cash_Moin, Cash_Joz1, Cash_Joz2, Cash_Joz3, Cash_Joz4,
+    Cash_Joz5, Cash_PayTo_Coll, Cash_PayTo_Moin, Cash_PayTo_Joz1, Cash_PayTo_Joz2, Cash_PayTo_Joz3, Cash_PayTo_Joz4,
+    Cash_PayTo_Joz5)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
+    $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
+  returning Cash_ID $$;
+
+create function InsertCreditPaymentPersonelPayment(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
+  Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
+  Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null, Credit_ChargePlace_Ref bigint = null,
+  Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
+  Payment_PersonelPayment_Ref bigint = null, Payment_IsReturn boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
+  returning Credit_ID $$;
+
+create function InsertCreditPaymentPersonelPremiumDtl(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
+  Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
+  Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null, Credit_ChargePlace_Ref bigint = null,
+  Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
+  Payment_PersonelPremium_Ref bigint = null, Payment_IsReturn boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
+  returning Credit_ID $$;
+
+create function InsertCreditPaymentDocument(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
+  Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
+  Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null, Credit_ChargePlace_Ref bigint = null,
+  Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
+  Payment_Document_Ref bigint = null, Payment_IsReturn boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
+  returning Credit_ID $$;
+
+create function InsertCreditPaymentWaitingList(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
+  Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
+  Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null, Credit_ChargePlace_Ref bigint = null,
+  Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
+  Payment_WaitingList_Ref bigint = null, Payment_IsReturn boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
+  returning Credit_ID $$;
+
+create function InsertCreditPaymentExamRegistration(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
+  Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
+  Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null, Credit_ChargePlace_Ref bigint = null,
+  Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
+  Payment_ExamRegistration_Ref bigint = null, Payment_IsReturn boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
+  returning Credit_ID $$;
+
+create function InsertCreditPaymentCertificateRequest(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
+  Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
+  Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null, Credit_ChargePlace_Ref bigint = null,
+  Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
+  Payment_CertificateRequest_Ref bigint = null, Payment_IsReturn boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
+  returning Credit_ID $$;
+
+create function InsertCreditPaymentRegistration(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
+  Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
+  Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null, Credit_ChargePlace_Ref bigint = null,
+  Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
+  Payment_Registration_Ref bigint = null, Payment_IsReturn boolean = null, Payment_IsDue boolean = null)
+returns bigint language sql as $$
+  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
+  returning Credit_ID $$;
+
+create function UpdateCashPayment(Cash_ID bigint = null, Cash_Branch_Ref bigint = null, Cash_Account_Ref bigint = null,
+  Cash_PaymentType_Ref bigint = null, Cash_Cash_Ref bigint = null, Cash_Department_Ref bigint = null,
+  Cash_Term_Ref bigint = null, Cash_ChargePlace_Ref bigint = null, Cash_Number bigint = null,
+  Cash_DocNumber text = null, Cash_RegDate timestamp = null, Cash_Date timestamp = null,
+  Cash_ChequeDate timestamp = null, Cash_Price numeric = null, Cash_Kind tinyint = null, Cash_Type tinyint = null,
+  Cash_Cancel boolean = null, Cash_Archive boolean = null, Cash_BankName text = null, Cash_BranchName text = null,
+  Cash_PayTo text = null, Cash_For text = null, Cash_Description text = null, Cash_Barat text = null,
+  Cash_ChequeNumber text = null, Cash_RefferenceNumber text = null, Cash_Picture text = null,
+  Cash_Wage integer = null, Cash_Coll bigint = null, Cash_Moin bigint = null, Cash_Joz1 bigint = null,
+  Cash_Joz2 bigint = null, Cash_Joz3 bigint = null, Cash_Joz4 bigint = null, Cash_Joz5 bigint = null,
+  Cash_PayTo_Coll bigint = null, Cash_PayTo_Moin bigint = null, Cash_PayTo_Joz1 bigint = null,
+  Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
+  Cash_PayTo_Joz5 bigint = null)
+returns void language sql as $$
+  update Csh_Cash set Cash_Branch_Ref = $2, Cash_Account_Ref = $3, Cash_PaymentType_Ref = $4, Cash_Cash_Ref = $5,
+    Cash_Department_Ref = $6, Cash_Term_Ref = $7, Cash_ChargePlace_Ref = $8, Cash_Number = $9, Cash_DocNumber = $10,
+    Cash_RegDate = $11, Cash_Date = $12, Cash_ChequeDate = $13, Cash_Price = $14, Cash_Kind = $15, Cash_Type = $16,
+    Cash_Cancel = $17, Cash_Archive = $18, Cash_BankName = $19, Cash_BranchName = $20, Cash_PayTo = $21,
+    Cash_For = $22, Cash_Description = $23, Cash_Barat = $24, Cash_ChequeNumber = $25, Cash_RefferenceNumber = $26,
+    Cash_Picture = $27, Cash_Wage = $28, Cash_Coll = $29, Cash_Moin = $30, Cash_Joz1 = $31, Cash_Joz2 = $32,
+    Cash_Joz3 = $33, Cash_Joz4 = $34, Cash_Joz5 = $35, Cash_PayTo_Coll = $36, Cash_PayTo_Moin = $37,
+    Cash_PayTo_Joz1 = $38, Cash_PayTo_Joz2 = $39, Cash_PayTo_Joz3 = $40, Cash_PayTo_Joz4 = $41,
+    Cash_PayTo_Joz5 = $42
+  where Cash_ID = $1 $$;
+
+create function UpdateCreditPayment(Credit_ID bigint = null, Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null,
+  Credit_Department_Ref bigint = null, Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null,
+  Credit_ChargePlace_Ref bigint = null, Credit_Cash_Ref bigint = null, Credit_Date timestamp = null,
+  Credit_Price numeric = null, Credit_Credit_Ref bigint = null, Credit_Description text = null)
+returns void language sql as $$
+  update Csh_Credit set Credit_Branch_Ref = $2, Credit_Customer_Ref = $3, Credit_Department_Ref = $4, Credit_Term_Ref = $5,
+    Credit_User_Ref = $6, Credit_ChargePlace_Ref = $7, Credit_Cash_Ref = $8, Credit_Date = $9, Credit_Price = $10,
+    Credit_Credit_Ref = $11, Credit_Description = $12
+  where Credit_ID = $1 $$;
+
+create function SelectCashPaymentCredit(Payment_ID bigint = null, Cash_ID bigint = null, Credit_ID bigint = null)
+returns setof Csh_Cash_View language sql as $$
+  select * from Csh_Cash_View v
+  where ($2 is null or v.Cash_ID = $2)
+  order by v.Cash_ID $$;
+
+create function SelectAllCashPaymentCredit(Payment_Cash_Ref bigint = null, Payment_Registration_Ref bigint = null, Payment_WaitingList_Ref bigint = null,
+  Payment_CertificateRequest_Ref bigint = null, Payment_Document_Ref bigint = null,
+  Payment_PersonelPayment_Ref bigint = null, Payment_ExamRegistration_Ref bigint = null,
+  Payment_PaymentDue_Ref bigint = null, Payment_Customer_Ref bigint = null, Payment_Branch_Ref bigint = null,
+  Payment_IsDue boolean = null, Payment_IsReturn boolean = null, Payment_Kind tinyint = null,
+  Cash_OnlinePayment_Ref bigint = null, User_ID bigint = null)
+returns setof Csh_Cash_View language sql as $$
+  select * from Csh_Cash_View v
+  where ($14 is null or v.Cash_OnlinePayment_Ref = $14)
+    and ($15 is null or v.User_ID = $15)
+  order by v.Cash_ID $$;
+
+create function SelectAllCashPaymentCreditReportCount(Branch_Company_Ref bigint = null, Payment_Branch_Ref bigint = null, Cash_Department_Ref bigint = null,
+  Cash_Term_Ref bigint = null, Course_CourseGroup_Ref bigint = null, Class_Course_Ref bigint = null,
+  Registration_Class_Ref bigint = null, Class_ClassType_Ref bigint = null, Payment_Customer_Ref bigint = null,
+  CustomerBranchRel_CustomerGroup_Ref bigint = null, Cash_ChargePlace_Ref text = null,
+  Cash_Account_Ref bigint = null, Cash_PaymentType_Ref text = null, Cash_User_Ref bigint = null,
+  Cash_NumberFrom bigint = null, Cash_NumberTo bigint = null, Cash_DocNumberFrom text = null,
+  Cash_DocNumberTo text = null, Cash_RegDateFrom timestamp = null, Cash_RegDateTo timestamp = null,
+  CashDtl_DateFrom timestamp = null, CashDtl_DateTo timestamp = null, Payment_DateFrom timestamp = null,
+  Payment_DateTo timestamp = null, Payment_PriceFrom numeric = null, Payment_PriceTo numeric = null,
+  Cash_ChequeDateFrom timestamp = null, Cash_ChequeDateTo timestamp = null, Payment_Kind tinyint = null,
+  Is_Charge boolean = null, Cash_Cancel boolean = null, CashDtl_WorkBook_Ref bigint = null,
+  Class_Closed boolean = null, Keyword text = null, Include_Transfer boolean = null)
+returns integer language sql as $$
+  select count(*)::integer from Csh_Cash_View v
+  where ($1 is null or v.Branch_Company_Ref = $1)
+    and ($3 is null or v.Cash_Department_Ref = $3)
+    and ($4 is null or v.Cash_Term_Ref = $4)
+    and ($11 is null or v.Cash_ChargePlace_Ref = $11)
+    and ($12 is null or v.Cash_Account_Ref = $12)
+    and ($13 is null or v.Cash_PaymentType_Ref = $13)
+    and ($14 is null or v.Cash_User_Ref = $14)
+    and ($15 is null or v.Cash_Number >= $15)
+    and ($16 is null or v.Cash_Number <= $16)
+    and ($17 is null or v.Cash_DocNumber >= $17)
+    and ($18 is null or v.Cash_DocNumber <= $18)
+    and ($19 is null or v.Cash_RegDate >= $19)
+    and ($20 is null or v.Cash_RegDate <= $20)
+    and ($27 is null or v.Cash_ChequeDate >= $27)
+    and ($28 is null or v.Cash_ChequeDate <= $28)
+    and ($31 is null or v.Cash_Cancel = $31)
+    and ($34 is null or $34 = '' or concat_ws(' ', v.Cash_DocNumber, v.Cash_BankName, v.Cash_BranchName, v.Cash_PayTo, v.Cash_For, v.Cash_Description) like '%' || $34 || '%') $$;
+
+create function SelectAllCashPaymentCreditReport(Branch_Company_Ref bigint = null, Payment_Branch_Ref bigint = null, Cash_Department_Ref bigint = null,
+  Cash_Term_Ref bigint = null, Course_CourseGroup_Ref bigint = null, Class_Course_Ref bigint = null,
+  Registration_Class_Ref bigint = null, Class_ClassType_Ref bigint = null, Payment_Customer_Ref bigint = null,
+  CustomerBranchRel_CustomerGroup_Ref bigint = null, Cash_ChargePlace_Ref text = null,
+  Cash_Account_Ref bigint = null, Cash_PaymentType_Ref text = null, Cash_User_Ref bigint = null,
+  Cash_NumberFrom bigint = null, Cash_NumberTo bigint = null, Cash_DocNumberFrom text = null,
+  Cash_DocNumberTo text = null, Cash_RegDateFrom timestamp = null, Cash_RegDateTo timestamp = null,
+  CashDtl_DateFrom timestamp = null, CashDtl_DateTo timestamp = null, Payment_DateFrom timestamp = null,
+  Payment_DateTo timestamp = null, Payment_PriceFrom numeric = null, Payment_PriceTo numeric = null,
+  Cash_ChequeDateFrom timestamp = null, Cash_ChequeDateTo timestamp = null, Payment_Kind tinyint = null,
+  Is_Charge boolean = null, Cash_Cancel boolean = null, CashDtl_WorkBook_Ref bigint = null,
+  Class_Closed boolean = null, Keyword text = null, Include_Transfer boolean = null, PageNo integer = null,
+  RowCount integer = null)
+returns setof Csh_Cash_View language sql as $$
+  select * from Csh_Cash_View v
+  where ($1 is null or v.Branch_Company_Ref = $1)
+    and ($3 is null or v.Cash_Department_Ref = $3)
+    and ($4 is null or v.Cash_Term_Ref = $4)
+    and ($11 is null or v.Cash_ChargePlace_Ref = $11)
+    and ($12 is null or v.Cash_Account_Ref = $12)
+    and ($13 is null or v.Cash_PaymentType_Ref = $13)
+    and ($14 is null or v.Cash_User_Ref = $14)
+    and ($15 is null or v.Cash_Number >= $15)
+    and ($16 is null or v.Cash_Number <= $16)
+    and ($17 is null or v.Cash_DocNumber >= $17)
+    and ($18 is null or v.Cash_DocNumber <= $18)
+    and ($19 is null or v.Cash_RegDate >= $19)
+    and ($20 is null or v.Cash_RegDate <= $20)
+    and ($27 is null or v.Cash_ChequeDate >= $27)
+    and ($28 is null or v.Cash_ChequeDate <= $28)
+    and ($31 is null or v.Cash_Cancel = $31)
+    and ($34 is null or $34 = '' or concat_ws(' ', v.Cash_DocNumber, v.Cash_BankName, v.Cash_BranchName, v.Cash_PayTo, v.Cash_For, v.Cash_Description) like '%' || $34 || '%')
+  order by v.Cash_ID
+  offset greatest(coalesce($36, 1) - 1, 0) * coalesce($37, 2147483647) limit $37 $$;

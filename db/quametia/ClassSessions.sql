@@ -1,0 +1,34 @@
+-- ClassSessions (QuameTia.ClassSessions).
+create function SelectAllClassSessions(ClassSessions_Class_Ref bigint = null, ClassSessions_ID bigint = null, ClassSessions_BeginNo integer = null,
+  ClassSessions_EndNo integer = null)
+returns setof Edu_ClassSessions_View language sql as $$
+  select * from Edu_ClassSessions_View v
+  where ($1 is null or v.ClassSessions_Class_Ref = $1)
+    and ($2 is null or v.ClassSessions_ID = $2)
+    and ($3 is null or v.ClassSessions_No >= $3)
+    and ($4 is null or v.ClassSessions_No <= $4)
+  order by v.ClassSessions_ID $$;
+
+create function SelectAllTeacherClassSessionsHeld(ClassSessions_Class_Ref bigint = null, ClassSessionTeacherRel_Teacher_Ref bigint = null,
+  ClassSessions_BeginDate timestamp = null, ClassSessions_EndDate timestamp = null)
+returns setof Edu_ClassSessions_View language sql as $$
+  select * from Edu_ClassSessions_View v
+  where ($1 is null or v.ClassSessions_Class_Ref = $1)
+    and ($3 is null or v.ClassSessions_Date >= $3)
+    and ($4 is null or v.ClassSessions_Date <= $4)
+  order by v.ClassSessions_ID $$;
+
+create function Portal_SelectAllClassSessionsWithEduContent(ClassSessions_Class_Ref bigint = null)
+returns setof Edu_ClassSessions_View language sql as $$
+  select * from Edu_ClassSessions_View v
+  where ($1 is null or v.ClassSessions_Class_Ref = $1)
+  order by v.ClassSessions_ID $$;
+
+create function SelectAllTeacherClassSessionsNoStatus(ClassSessions_Class_Ref bigint = null, ClassSessionTeacherRel_Teacher_Ref bigint = null,
+  ClassSessions_BeginDate timestamp = null, ClassSessions_EndDate timestamp = null)
+returns setof Edu_ClassSessions_View language sql as $$
+  select * from Edu_ClassSessions_View v
+  where ($1 is null or v.ClassSessions_Class_Ref = $1)
+    and ($3 is null or v.ClassSessions_Date >= $3)
+    and ($4 is null or v.ClassSessions_Date <= $4)
+  order by v.ClassSessions_ID $$;

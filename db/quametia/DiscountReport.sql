@@ -1,0 +1,33 @@
+-- DiscountReport (QuameTia.DiscountReport).
+create function SelectAllDiscountReportCount(Branch_Company_Ref bigint = null, Class_Branch_Ref bigint = null, Class_Department_Ref bigint = null,
+  Class_Term_Ref bigint = null, Course_CourseGroup_Ref bigint = null, Class_Course_Ref bigint = null,
+  Registration_Class_Ref bigint = null, Class_ClassType_Ref bigint = null, Registration_Student_Ref bigint = null,
+  RegistrationDiscount_DiscountType_Ref bigint = null, DiscountType_Type integer = null)
+returns integer language sql as $$
+  select count(*)::integer from Edu_Class_View v
+  where ($1 is null or v.Branch_Company_Ref = $1)
+    and ($2 is null or v.Class_Branch_Ref = $2)
+    and ($3 is null or v.Class_Department_Ref = $3)
+    and ($4 is null or v.Class_Term_Ref = $4)
+    and ($5 is null or v.Course_CourseGroup_Ref = $5)
+    and ($6 is null or v.Class_Course_Ref = $6)
+    and ($8 is null or v.Class_ClassType_Ref = $8) $$;
+
+create function SelectAllDiscountReport(Branch_Company_Ref bigint = null, Class_Branch_Ref bigint = null, Class_Department_Ref bigint = null,
+  Class_Term_Ref bigint = null, Course_CourseGroup_Ref bigint = null, Class_Course_Ref bigint = null,
+  Registration_Class_Ref bigint = null, Class_ClassType_Ref bigint = null, Registration_Student_Ref bigint = null,
+  RegistrationDiscount_DiscountType_Ref bigint = null, DiscountType_Type integer = null, PageNo integer = null,
+  RowCount integer = null)
+returns setof Edu_Registration_View language sql as $$
+  select * from Edu_Registration_View v
+  where ($1 is null or v.Branch_Company_Ref = $1)
+    and ($2 is null or v.Class_Branch_Ref = $2)
+    and ($3 is null or v.Class_Department_Ref = $3)
+    and ($4 is null or v.Class_Term_Ref = $4)
+    and ($5 is null or v.Course_CourseGroup_Ref = $5)
+    and ($6 is null or v.Class_Course_Ref = $6)
+    and ($7 is null or v.Registration_Class_Ref = $7)
+    and ($8 is null or v.Class_ClassType_Ref = $8)
+    and ($9 is null or v.Registration_Student_Ref = $9)
+  order by v.Registration_ID
+  offset greatest(coalesce($12, 1) - 1, 0) * coalesce($13, 2147483647) limit $13 $$;

@@ -1,0 +1,50 @@
+-- Pub_CustomerBranchRel (QuameTia.Pub_CustomerBranchRel).
+create view Pub_CustomerBranchRel_View as
+  select t.*, j1.CustomerGroup_Name, j2.Branch_Name, j2.Branch_LName
+  from Pub_CustomerBranchRel t
+  left join Pub_CustomerGroup j1 on j1.CustomerGroup_ID = t.CustomerBranchRel_CustomerGroup_Ref
+  left join Pub_Branch j2 on j2.Branch_ID = t.CustomerBranchRel_Branch_Ref;
+
+create function DeletePub_CustomerBranchRel(CustomerBranchRel_ID bigint = null)
+returns void language sql as $$
+  delete from Pub_CustomerBranchRel where CustomerBranchRel_ID = $1 $$;
+
+create function UpdatePub_CustomerBranchRel(CustomerBranchRel_ID bigint = null, CustomerBranchRel_CustomerGroup_Ref bigint = null,
+  CustomerBranchRel_Reagent_Ref bigint = null, CustomerBranchRel_Visitor_Ref bigint = null,
+  CustomerBranchRel_MarketingType_Ref bigint = null, CustomerBranchRel_Organization_Ref bigint = null,
+  CustomerBranchRel_Kind tinyint = null, CustomerBranchRel_Code text = null, CustomerBranchRel_AccCode bigint = null)
+returns void language sql as $$
+  update Pub_CustomerBranchRel set CustomerBranchRel_CustomerGroup_Ref = $2, CustomerBranchRel_Reagent_Ref = $3, CustomerBranchRel_Visitor_Ref = $4,
+    CustomerBranchRel_MarketingType_Ref = $5, CustomerBranchRel_Organization_Ref = $6, CustomerBranchRel_Kind = $7,
+    CustomerBranchRel_Code = $8, CustomerBranchRel_AccCode = $9
+  where CustomerBranchRel_ID = $1 $$;
+
+create function UpdatePub_CustomerBranchRel_Ok(CustomerBranchRel_ID bigint = null, CustomerBranchRel_Ok boolean = null)
+returns void language sql as $$
+  update Pub_CustomerBranchRel set CustomerBranchRel_Ok = $2
+  where CustomerBranchRel_ID = $1 $$;
+
+create function UpdatePub_CustomerBranchRel_AccCode(CustomerBranchRel_ID bigint = null, CustomerBranchRel_Customer_Ref bigint = null,
+  CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_AccCode bigint = null)
+returns void language sql as $$
+  update Pub_CustomerBranchRel set CustomerBranchRel_Customer_Ref = $2, CustomerBranchRel_Branch_Ref = $3, CustomerBranchRel_AccCode = $4
+  where CustomerBranchRel_ID = $1 $$;
+
+create function SelectAllPub_CustomerBranchRel(CustomerBranchRel_Customer_Ref bigint = null)
+returns setof Pub_CustomerBranchRel_View language sql as $$
+  select * from Pub_CustomerBranchRel_View v
+  where ($1 is null or v.CustomerBranchRel_Customer_Ref = $1)
+  order by v.CustomerBranchRel_ID $$;
+
+create function SelectPub_CustomerBranchRel(CustomerBranchRel_ID bigint = null)
+returns setof Pub_CustomerBranchRel_View language sql as $$
+  select * from Pub_CustomerBranchRel_View v
+  where ($1 is null or v.CustomerBranchRel_ID = $1)
+  order by v.CustomerBranchRel_ID $$;
+
+create function SelectCustomerMaxCode(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Kind tinyint = null)
+returns setof Pub_CustomerBranchRel_View language sql as $$
+  select * from Pub_CustomerBranchRel_View v
+  where ($1 is null or v.CustomerBranchRel_Branch_Ref = $1)
+    and ($2 is null or v.CustomerBranchRel_Kind = $2)
+  order by v.CustomerBranchRel_ID $$;

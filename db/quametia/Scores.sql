@@ -1,0 +1,55 @@
+-- Scores (QuameTia.Scores).
+create function SelectAllScores(Score_Exam_Ref bigint = null, Score_ExamScore_Ref bigint = null, Score_Registration_Ref bigint = null,
+  Registration_Class_Ref bigint = null, Registration_Student_Ref bigint = null, Class_Term_Ref bigint = null,
+  ExamScore_FinalScore boolean = null, Teacher_ID bigint = null, Department_ID bigint = null,
+  Class_ClassType_Ref bigint = null, Class_Course_Ref bigint = null, CourseGroup_ID bigint = null,
+  Class_Branch_Ref bigint = null, Registration_BeginRegDate timestamp = null,
+  Registration_EndRegDate timestamp = null, ExamScore_ShowTranscript boolean = null)
+returns setof Edu_Registration_View language sql as $$
+  select * from Edu_Registration_View v
+  where ($4 is null or v.Registration_Class_Ref = $4)
+    and ($5 is null or v.Registration_Student_Ref = $5)
+    and ($6 is null or v.Class_Term_Ref = $6)
+    and ($7 is null or v.ExamScore_FinalScore = $7)
+    and ($9 is null or v.Department_ID = $9)
+    and ($10 is null or v.Class_ClassType_Ref = $10)
+    and ($11 is null or v.Class_Course_Ref = $11)
+    and ($12 is null or v.CourseGroup_ID = $12)
+    and ($13 is null or v.Class_Branch_Ref = $13)
+    and ($14 is null or v.Registration_RegDate >= $14)
+    and ($15 is null or v.Registration_RegDate <= $15)
+    and ($16 is null or v.ExamScore_ShowTranscript = $16)
+  order by v.Registration_ID $$;
+
+create function SelectAllScoresReportCount(Branch_Company_Ref bigint = null, Class_Branch_Ref bigint = null, Class_Department_Ref bigint = null,
+  Class_Term_Ref bigint = null, Course_CourseGroup_Ref bigint = null, Class_Course_Ref bigint = null,
+  Registration_Class_Ref bigint = null, Class_ClassType_Ref bigint = null, Registration_Student_Ref bigint = null,
+  Class_Teacher_Ref bigint = null, Score_Exam_Ref bigint = null, Score_ExamScore_Ref bigint = null)
+returns integer language sql as $$
+  select count(*)::integer from Edu_Class_View v
+  where ($1 is null or v.Branch_Company_Ref = $1)
+    and ($2 is null or v.Class_Branch_Ref = $2)
+    and ($3 is null or v.Class_Department_Ref = $3)
+    and ($4 is null or v.Class_Term_Ref = $4)
+    and ($5 is null or v.Course_CourseGroup_Ref = $5)
+    and ($6 is null or v.Class_Course_Ref = $6)
+    and ($8 is null or v.Class_ClassType_Ref = $8) $$;
+
+create function SelectAllScoresReport(Branch_Company_Ref bigint = null, Class_Branch_Ref bigint = null, Class_Department_Ref bigint = null,
+  Class_Term_Ref bigint = null, Course_CourseGroup_Ref bigint = null, Class_Course_Ref bigint = null,
+  Registration_Class_Ref bigint = null, Class_ClassType_Ref bigint = null, Registration_Student_Ref bigint = null,
+  Class_Teacher_Ref bigint = null, Score_Exam_Ref bigint = null, Score_ExamScore_Ref bigint = null,
+  PageNo integer = null, RowCount integer = null)
+returns setof Edu_Registration_View language sql as $$
+  select * from Edu_Registration_View v
+  where ($1 is null or v.Branch_Company_Ref = $1)
+    and ($2 is null or v.Class_Branch_Ref = $2)
+    and ($3 is null or v.Class_Department_Ref = $3)
+    and ($4 is null or v.Class_Term_Ref = $4)
+    and ($5 is null or v.Course_CourseGroup_Ref = $5)
+    and ($6 is null or v.Class_Course_Ref = $6)
+    and ($7 is null or v.Registration_Class_Ref = $7)
+    and ($8 is null or v.Class_ClassType_Ref = $8)
+    and ($9 is null or v.Registration_Student_Ref = $9)
+  order by v.Registration_ID
+  offset greatest(coalesce($13, 1) - 1, 0) * coalesce($14, 2147483647) limit $14 $$;
