@@ -11,7 +11,7 @@ returns integer language sql as $$
     and ($4 is null or v.Cash_Term_Ref = $4)
     and ($5 is null or v.Cash_Account_Ref = $5)
     and ($6 is null or v.Cash_Customer_Ref = $6)
-    and ($7 is null or v.Cash_PaymentType_Ref = $7)
+    and ($7 is null or $7 = '' or v.Cash_PaymentType_Ref::text = $7)
     and ($10 is null or v.Cash_Number >= $10)
     and ($11 is null or v.Cash_Number <= $11) $$;
 
@@ -27,7 +27,7 @@ returns setof Csh_Cash_View language sql as $$
     and ($4 is null or v.Cash_Term_Ref = $4)
     and ($5 is null or v.Cash_Account_Ref = $5)
     and ($6 is null or v.Cash_Customer_Ref = $6)
-    and ($7 is null or v.Cash_PaymentType_Ref = $7)
+    and ($7 is null or $7 = '' or v.Cash_PaymentType_Ref::text = $7)
     and ($10 is null or v.Cash_Number >= $10)
     and ($11 is null or v.Cash_Number <= $11)
   order by v.Cash_ID

@@ -148,8 +148,8 @@ returns integer language sql as $$
     and ($8 is null or v.Customer_Country_Ref = $8)
     and ($9 is null or v.Customer_Religion_Ref = $9)
     and ($10 is null or v.Customer_Diploma_Ref = $10)
-    and ($11 is null or $11 = '' or v.Customer_BirthDay like '%' || $11 || '%')
-    and ($12 is null or $12 = '' or v.Customer_MarriageDate like '%' || $12 || '%')
+    and ($11 is null or $11 = '' or v.Customer_BirthDay::text = $11)
+    and ($12 is null or $12 = '' or v.Customer_MarriageDate::text = $12)
     and ($13 is null or v.Customer_Active = $13) $$;
 
 create function SelectAllTeacherReport(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Kind tinyint = null, CustomerGroup_ID bigint = null,
@@ -166,8 +166,8 @@ returns setof Pub_Customer_View language sql as $$
     and ($8 is null or v.Customer_Country_Ref = $8)
     and ($9 is null or v.Customer_Religion_Ref = $9)
     and ($10 is null or v.Customer_Diploma_Ref = $10)
-    and ($11 is null or $11 = '' or v.Customer_BirthDay like '%' || $11 || '%')
-    and ($12 is null or $12 = '' or v.Customer_MarriageDate like '%' || $12 || '%')
+    and ($11 is null or $11 = '' or v.Customer_BirthDay::text = $11)
+    and ($12 is null or $12 = '' or v.Customer_MarriageDate::text = $12)
     and ($13 is null or v.Customer_Active = $13)
   order by v.Customer_ID
   offset greatest(coalesce($17, 1) - 1, 0) * coalesce($18, 2147483647) limit $18 $$;

@@ -12,8 +12,8 @@ returns integer language sql as $$
     and ($4 is null or v.Document_Branch_Ref = $4)
     and ($12 is null or v.Document_Date >= $12)
     and ($13 is null or v.Document_Date <= $13)
-    and ($14 is null or v.Document_Number >= $14)
-    and ($15 is null or v.Document_Number <= $15) $$;
+    and ($14 is null or v.Document_Number >= $14::integer)
+    and ($15 is null or v.Document_Number <= $15::integer) $$;
 
 create function SelectAllDocumentDetailsReport(Branch_Company_Ref bigint = null, Document_Year_Ref bigint = null, Document_DocumentKind_Ref text = null,
   Document_Branch_Ref bigint = null, Document_Department_Ref bigint = null, Document_Term_Ref bigint = null,
@@ -28,7 +28,7 @@ returns setof Acc_Document_View language sql as $$
     and ($4 is null or v.Document_Branch_Ref = $4)
     and ($12 is null or v.Document_Date >= $12)
     and ($13 is null or v.Document_Date <= $13)
-    and ($14 is null or v.Document_Number >= $14)
-    and ($15 is null or v.Document_Number <= $15)
+    and ($14 is null or v.Document_Number >= $14::integer)
+    and ($15 is null or v.Document_Number <= $15::integer)
   order by v.Document_ID
   offset greatest(coalesce($17, 1) - 1, 0) * coalesce($18, 2147483647) limit $18 $$;

@@ -4,7 +4,10 @@ create table Edu_Score (
   Score_ExamScore_Ref bigint, Score_Score float8);
 
 create view Edu_Score_View as
-  select t.*, j1.Registration_Class_Ref, j1.Registration_Student_Ref, j2.Class_Term_Ref, j3.ExamScore_FinalScore
+  select t.*, j1.Registration_Class_Ref, j1.Registration_Student_Ref, j2.Class_Term_Ref, j3.ExamScore_Name,
+         j3.ExamScore_LName, j3.ExamScore_TopOfScore, j3.ExamScore_Order, j3.ExamScore_FinalScore,
+         null::integer as ScoreAnalyze_Star, null::integer as RankInClass, null::float8 as MaxScore,
+         null::float8 as MinScore, null::text as ScoreAnalyze_FaText, null::text as ScoreAnalyze_EnText
   from Edu_Score t
   left join Edu_Registration j1 on j1.Registration_ID = t.Score_Registration_Ref
   left join Edu_Class j2 on j2.Class_ID = j1.Registration_Class_Ref

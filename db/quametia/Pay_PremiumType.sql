@@ -8,6 +8,15 @@ create table Pay_PremiumType (
   PremiumType_Joz1 bigint, PremiumType_Joz2 bigint, PremiumType_Joz3 bigint, PremiumType_Joz4 bigint,
   PremiumType_IsTafsily boolean);
 
+create view Pay_PremiumType_View as
+  select t.*, null::integer as EmployPremium_TimeType, null::boolean as EmployPremium_Type,
+         null::boolean as EmployPremium_IsImpost, null::boolean as EmployPremium_IsAssure,
+         null::boolean as EmployPremium_IsSanavat, null::boolean as EmployPremium_IsHandsel,
+         null::bigint as EmployPremium_ID, null::bigint as EmployPremium_EmployType_Ref,
+         null::bigint as EmployPremium_PremiumType_Ref, null::text as EmployPremium_Formula,
+         null::text as EmployPremium_FormulaDes
+  from Pay_PremiumType t;
+
 create function DeletePay_PremiumType(PremiumType_ID bigint = null)
 returns void language sql as $$
   delete from Pay_PremiumType where PremiumType_ID = $1 $$;
@@ -47,8 +56,8 @@ returns void language sql as $$
 
 create function SelectAllPay_PremiumType(PremiumType_Company_Ref bigint = null, PremiumType_Kind integer = null, PremiumType_IsPay boolean = null,
   PremiumType_Operation integer = null)
-returns setof Pay_PremiumType language sql as $$
-  select * from Pay_PremiumType v
+returns setof Pay_PremiumType_View language sql as $$
+  select * from Pay_PremiumType_View v
   where ($1 is null or v.PremiumType_Company_Ref = $1)
     and ($2 is null or v.PremiumType_Kind = $2)
     and ($3 is null or v.PremiumType_IsPay = $3)
@@ -56,8 +65,8 @@ returns setof Pay_PremiumType language sql as $$
   order by v.PremiumType_ID $$;
 
 create function SelectPay_PremiumType(PremiumType_ID bigint = null, PremiumType_TypeCode bigint = null, PremiumType_Company_Ref bigint = null)
-returns setof Pay_PremiumType language sql as $$
-  select * from Pay_PremiumType v
+returns setof Pay_PremiumType_View language sql as $$
+  select * from Pay_PremiumType_View v
   where ($1 is null or v.PremiumType_ID = $1)
     and ($2 is null or v.PremiumType_TypeCode = $2)
     and ($3 is null or v.PremiumType_Company_Ref = $3)

@@ -5,6 +5,12 @@ create table Pay_Statement (
   Statement_AssureType integer, Statement_AssureName text, Statement_Assure_Ref bigint, Statement_Number integer,
   Statement_FromDate timestamp, Statement_ToDate timestamp, Statement_Des text);
 
+create view Pay_Statement_View as
+  select t.*, j1.EmployType_Name, j2.Assure_Name
+  from Pay_Statement t
+  left join Pay_EmployType j1 on j1.EmployType_ID = t.Statement_EmployType_Ref
+  left join Pay_Assure j2 on j2.Assure_ID = t.Statement_Assure_Ref;
+
 create function DeletePay_Statement(Statement_ID bigint = null)
 returns void language sql as $$
   delete from Pay_Statement where Statement_ID = $1 $$;
@@ -31,8 +37,8 @@ returns void language sql as $$
   where Statement_ID = $1 $$;
 
 create function SelectPay_StatementMaxNumber(Statement_Branch_Ref bigint = null)
-returns setof Pay_Statement language sql as $$
-  select * from Pay_Statement v
+returns setof Pay_Statement_View language sql as $$
+  select * from Pay_Statement_View v
   where ($1 is null or v.Statement_Branch_Ref = $1)
   order by v.Statement_ID $$;
 

@@ -6,8 +6,8 @@ returns setof Csh_Gateway_View language sql as $$
   order by v.Gateway_ID $$;
 
 create function SelectCurrentYear(Year_Company_Ref bigint = null)
-returns setof Pub_Year language sql as $$
-  select * from Pub_Year v
+returns setof Pub_Year_View language sql as $$
+  select * from Pub_Year_View v
   where ($1 is null or v.Year_Company_Ref = $1)
   order by v.Year_ID $$;
 

@@ -35,7 +35,7 @@ returns setof Por_PollQuestionOption_View language sql as $$
   select * from Por_PollQuestionOption_View v
   where ($1 is null or v.PollQuestionOption_PollQuestion_Ref = $1)
     and ($2 is null or v.PollQuestion_Poll_Ref = $2)
-    and ($4 is null or v.PollQuestionOption_Count = $4)
+    and ($4 is null or v.PollQuestionOption_Count = $4::int)
     and ($5 is null or v.Branch_ID = $5)
     and ($6 is null or v.PollQuestionOption_Active = $6)
   order by v.PollQuestionOption_ID $$;

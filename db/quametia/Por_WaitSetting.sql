@@ -4,3 +4,34 @@ create table Por_WaitSetting (
   WaitSetting_BeginDate timestamp, WaitSetting_EndDate timestamp, WaitSetting_ManualPayment boolean,
   WaitSetting_FileUpload boolean, WaitSetting_SendPicture boolean, WaitSetting_PreventDebtor boolean,
   WaitSetting_StudentOK boolean, WaitSetting_GuestOK boolean, WaitSetting_TaxStuff boolean);
+
+create function DeletePor_WaitSetting(WaitSetting_ID bigint = null)
+returns void language sql as $$
+  delete from Por_WaitSetting where WaitSetting_ID = $1 $$;
+
+create function InsertPor_WaitSetting(WaitSetting_Branch_Ref bigint = null, WaitSetting_BeginDate timestamp = null, WaitSetting_EndDate timestamp = null,
+  WaitSetting_ManualPayment boolean = null, WaitSetting_FileUpload boolean = null,
+  WaitSetting_SendPicture boolean = null, WaitSetting_PreventDebtor boolean = null,
+  WaitSetting_StudentOK boolean = null, WaitSetting_GuestOK boolean = null, WaitSetting_TaxStuff boolean = null)
+returns bigint language sql as $$
+  insert into Por_WaitSetting (WaitSetting_Branch_Ref, WaitSetting_BeginDate, WaitSetting_EndDate, WaitSetting_ManualPayment,
+    WaitSetting_FileUpload, WaitSetting_SendPicture, WaitSetting_PreventDebtor, WaitSetting_StudentOK,
+    WaitSetting_GuestOK, WaitSetting_TaxStuff)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10)
+  returning WaitSetting_ID $$;
+
+create function UpdatePor_WaitSetting(WaitSetting_ID bigint = null, WaitSetting_BeginDate timestamp = null, WaitSetting_EndDate timestamp = null,
+  WaitSetting_ManualPayment boolean = null, WaitSetting_FileUpload boolean = null,
+  WaitSetting_SendPicture boolean = null, WaitSetting_PreventDebtor boolean = null,
+  WaitSetting_StudentOK boolean = null, WaitSetting_GuestOK boolean = null, WaitSetting_TaxStuff boolean = null)
+returns void language sql as $$
+  update Por_WaitSetting set WaitSetting_BeginDate = $2, WaitSetting_EndDate = $3, WaitSetting_ManualPayment = $4,
+    WaitSetting_FileUpload = $5, WaitSetting_SendPicture = $6, WaitSetting_PreventDebtor = $7,
+    WaitSetting_StudentOK = $8, WaitSetting_GuestOK = $9, WaitSetting_TaxStuff = $10
+  where WaitSetting_ID = $1 $$;
+
+create function SelectAllPor_WaitSetting(WaitSetting_Branch_Ref bigint = null)
+returns setof Por_WaitSetting language sql as $$
+  select * from Por_WaitSetting v
+  where ($1 is null or v.WaitSetting_Branch_Ref = $1)
+  order by v.WaitSetting_ID $$;

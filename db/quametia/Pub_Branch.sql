@@ -1,9 +1,13 @@
 -- Pub_Branch (QuameTia.Pub_Branch).
 create view Pub_Branch_View as
-  select t.*, j1.City_Name, j2.Company_ID
+  select t.*, j1.Customer_ID, j2.City_Name, j3.Company_ID, null::integer as RowNumber, null::numeric as Status_Debt,
+         null::numeric as Status_Demand, null::numeric as Status_Remain, null::timestamp as Status_Date,
+         null::bigint as Status_Number, null::bigint as Status_Customer_Ref, null::text as Status_Title,
+         null::text as Status_Description, null::numeric as Status_Fee, null::integer as Status_Count
   from Pub_Branch t
-  left join Pub_City j1 on j1.City_ID = t.Branch_City_Ref
-  left join Pub_Company j2 on j2.Company_ID = t.Branch_Company_Ref;
+  left join Pub_Customer j1 on j1.Customer_ID = t.Branch_Customer_Ref
+  left join Pub_City j2 on j2.City_ID = t.Branch_City_Ref
+  left join Pub_Company j3 on j3.Company_ID = t.Branch_Company_Ref;
 
 create function DeletePub_Branch(Branch_ID bigint = null)
 returns void language sql as $$

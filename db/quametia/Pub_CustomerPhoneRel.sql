@@ -8,3 +8,13 @@ create view Pub_CustomerPhoneRel_View as
   select t.*, j1.PhoneType_Name
   from Pub_CustomerPhoneRel t
   left join Pub_PhoneType j1 on j1.PhoneType_ID = t.CustomerPhoneRel_PhoneType_Ref;
+
+create function DeletePub_CustomerPhoneRel(CustomerPhoneRel_ID bigint = null)
+returns void language sql as $$
+  delete from Pub_CustomerPhoneRel where CustomerPhoneRel_ID = $1 $$;
+
+create function SelectPub_CustomerPhoneRel(CustomerPhoneRel_ID bigint = null)
+returns setof Pub_CustomerPhoneRel_View language sql as $$
+  select * from Pub_CustomerPhoneRel_View v
+  where ($1 is null or v.CustomerPhoneRel_ID = $1)
+  order by v.CustomerPhoneRel_ID $$;

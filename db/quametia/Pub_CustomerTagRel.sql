@@ -7,3 +7,7 @@ create view Pub_CustomerTagRel_View as
   select t.*, j1.Tag_Branch_Ref, j1.Tag_Name
   from Pub_CustomerTagRel t
   left join Pub_Tag j1 on j1.Tag_ID = t.CustomerTagRel_Tag_Ref;
+
+create function DeletePub_CustomerTagRel(CustomerTagRel_ID bigint = null)
+returns void language sql as $$
+  delete from Pub_CustomerTagRel where CustomerTagRel_ID = $1 $$;

@@ -7,3 +7,22 @@ create view Pub_UserBranchRel_View as
   select t.*, j1.Branch_Code, j1.Branch_Name, j1.Branch_LName
   from Pub_UserBranchRel t
   left join Pub_Branch j1 on j1.Branch_ID = t.UserBranchRel_Branch_Ref;
+
+create function DeletePub_UserBranchRel(UserBranchRel_ID bigint = null, UserBranchRel_Branch_Ref bigint = null, UserBranchRel_User_Ref bigint = null)
+returns void language sql as $$
+  delete from Pub_UserBranchRel where UserBranchRel_ID = $1 and UserBranchRel_Branch_Ref = $2 and UserBranchRel_User_Ref = $3 $$;
+
+create function UpdatePub_UserBranchRel(UserBranchRel_ID bigint = null, UserBranchRel_User_Ref bigint = null, UserBranchRel_Branch_Ref bigint = null,
+  UserBranchRel_Access_Ref bigint = null, UserBranchRel_Permission text = null)
+returns void language sql as $$
+  update Pub_UserBranchRel set UserBranchRel_User_Ref = $2, UserBranchRel_Branch_Ref = $3, UserBranchRel_Access_Ref = $4,
+    UserBranchRel_Permission = $5
+  where UserBranchRel_ID = $1 $$;
+
+create function SelectPub_UserBranchRel(UserBranchRel_ID bigint = null, UserBranchRel_User_Ref bigint = null, UserBranchRel_Branch_Ref bigint = null)
+returns setof Pub_UserBranchRel_View language sql as $$
+  select * from Pub_UserBranchRel_View v
+  where ($1 is null or v.UserBranchRel_ID = $1)
+    and ($2 is null or v.UserBranchRel_User_Ref = $2)
+    and ($3 is null or v.UserBranchRel_Branch_Ref = $3)
+  order by v.UserBranchRel_ID $$;

@@ -7,3 +7,7 @@ create view Pub_UserDepartmentRel_View as
   select t.*, j1.Department_Name, j1.Department_AccCode
   from Pub_UserDepartmentRel t
   left join Pub_Department j1 on j1.Department_ID = t.UserDepartmentRel_Department_Ref;
+
+create function DeletePub_UserDepartmentRel(UserDepartmentRel_ID bigint = null)
+returns void language sql as $$
+  delete from Pub_UserDepartmentRel where UserDepartmentRel_ID = $1 $$;

@@ -7,3 +7,8 @@ create view Pub_UserDiscountRel_View as
   select t.*, j1.DiscountType_Name, j1.DiscountType_Code
   from Pub_UserDiscountRel t
   left join Pub_DiscountType j1 on j1.DiscountType_ID = t.UserDiscountRel_DiscountType_Ref;
+
+create function DeletePub_UserDiscountRel(UserDiscountRel_ID bigint = null, UserDiscountRel_DiscountType_Ref bigint = null,
+  UserDiscountRel_Branch_Ref bigint = null)
+returns void language sql as $$
+  delete from Pub_UserDiscountRel where UserDiscountRel_ID = $1 and UserDiscountRel_DiscountType_Ref = $2 and UserDiscountRel_Branch_Ref = $3 $$;

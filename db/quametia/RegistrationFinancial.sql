@@ -11,7 +11,7 @@ returns setof Edu_Registration_View language sql as $$
   where ($1 is null or v.Branch_Company_Ref = $1)
     and ($2 is null or v.Class_Branch_Ref = $2)
     and ($3 is null or v.Class_Department_Ref = $3)
-    and ($4 is null or v.Class_Term_Ref = $4)
+    and ($4 is null or $4 = '' or v.Class_Term_Ref::text = $4)
     and ($5 is null or v.Course_CourseGroup_Ref = $5)
     and ($6 is null or v.Class_Course_Ref = $6)
     and ($7 is null or v.Registration_Class_Ref = $7)

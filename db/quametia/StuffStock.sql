@@ -20,6 +20,6 @@ returns setof Str_Stuff_View language sql as $$
     and ($3 is null or v.Stuff_Branch_Ref = $3)
     and ($5 is null or v.Stuff_StuffGroup_Ref = $5)
     and ($10 is null or v.Stuff_Archive = $10)
-    and ($12 is null or v.Stuff_Stock = $12)
+    and ($12 is null or v.Stuff_Stock = $12::int)
   order by v.Stuff_ID
   offset greatest(coalesce($13, 1) - 1, 0) * coalesce($14, 2147483647) limit $14 $$;
