@@ -1,6 +1,7 @@
 // Stand-in for SQL Server over PostgreSQL: the few rewrites T-SQL text needs to run on PostgreSQL. [names] become
 // plain names (quoted when PostgreSQL reserves them), "dbo." goes, @name parameters become $n, N'..' becomes '..',
-// SELECT TOP n becomes LIMIT n, SCOPE_IDENTITY() and @@IDENTITY become lastval(), SET NOCOUNT ON/OFF goes.
+// SELECT TOP n becomes LIMIT n, SCOPE_IDENTITY() and @@IDENTITY become lastval(), SET NOCOUNT ON/OFF goes,
+// COUNT(..) becomes COUNT(..)::int (T-SQL's COUNT is an int, PostgreSQL's a bigint).
 // The text is split into statements at ';' and where a new SELECT/INSERT/UPDATE/DELETE starts without one.
 using System.Text;
 using System.Text.RegularExpressions;
@@ -43,6 +44,7 @@ static class TSql
         var cur = new StringBuilder();
         var st = new Statement();
         var tops = new List<(int depth, string limit)>();
+        var counts = new List<int>();
         int depth = 0, i = 0;
         string prev = null, first = null;
         var values = false;
@@ -66,7 +68,7 @@ static class TSql
             CloseTops();
             st.Sql = cur.ToString().Trim();
             if (st.Sql.Length > 0) result.Add(st);
-            cur.Clear(); st = new Statement(); tops.Clear();
+            cur.Clear(); st = new Statement(); tops.Clear(); counts.Clear();
             depth = 0; prev = first = null; values = false;
         }
 
@@ -145,6 +147,7 @@ static class TSql
                     i += tm.Length;
                     continue;
                 }
+                if (lw == "count" && sql.AsSpan(i).TrimStart().StartsWith("(")) counts.Add(depth);
                 cur.Append(lw == "scope_identity" ? "lastval" : word);
                 prev = lw;
                 continue;
@@ -153,6 +156,7 @@ static class TSql
             if (c == ';' && depth == 0) { Flush(); continue; }
             if (c == ')') { CloseTops(); depth--; }
             cur.Append(c);
+            if (c == ')' && counts.Count > 0 && counts[^1] == depth) { cur.Append("::int"); counts.RemoveAt(counts.Count - 1); }
             if (c == '(') depth++;
             prev = c.ToString();
         }

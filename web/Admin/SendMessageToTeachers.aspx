@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="SendMessageToTeachers.aspx.cs" Inherits="Admin_SendMessageToTeachers" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Admin_SendMessageToTeachers" %>
 
 <!DOCTYPE html>
 <html>
