@@ -1,0 +1,11 @@
+-- A class with its term, level, teacher and kind, and how many have registered in it (RegCount).
+create view ClassesView as
+  select c.ClassCode, c.SchoolID, c.SchlCode, c.TermCode, c.LevelCode, c.GroupID, c.HighGroupID, c.TeacherCode,
+    c.ClassTypeID, c.ClassTitle, c.Property, c.BeginDate, c.EndDate, c.ExamDate, c.Capacity,
+    (select count(*)::int from Registration r where r.ClassCode = c.ClassCode and r.SchoolID = c.SchoolID) as RegCount,
+    t.TermName, l.LevelName, l.LevelGrpID, te.TeacherFullName as TeacherName, ct.ClassTypeName
+  from Classes c
+  left join Terms t on t.TermCode = c.TermCode and t.SchoolID = c.SchoolID
+  left join Levels l on l.LevelID = c.LevelCode and l.SchoolID = c.SchoolID
+  left join Teachers te on te.TeacherCode = c.TeacherCode and te.SchoolID = c.SchoolID
+  left join ClassTypes ct on ct.ClassTypeID = c.ClassTypeID and ct.SchoolID = c.SchoolID;

@@ -1,0 +1,96 @@
+-- Messages with the names of sender and recipient (a student by national code, else a teacher or an administrator
+-- by code), as the message lists and pages read them; Typ is MessageType, ID the MessageID.
+create view MessagesNamed as
+  select m.*, m.MessageID as ID, m.MessageType as Typ,
+    coalesce(ss.FName, st.TeacherFName, su.FullName) as SenderFName, coalesce(ss.LName, st.TeacherLName, '') as SenderLName,
+    coalesce(ss.FName || ' ' || ss.LName, st.TeacherFullName, su.FullName) as SenderFullname,
+    coalesce(rs.FName, rt.TeacherFName, ru.FullName) as FName, coalesce(rs.LName, rt.TeacherLName, '') as LName
+  from Messages m
+  left join lateral (select FName, LName from Students where NCode = m.SenderNCode and SchoolID = m.SchoolID limit 1) ss on true
+  left join Teachers st on m.SenderNCode is null and st.TeacherCode = m.SenderCode and st.SchoolID = m.SchoolID
+  left join users su on m.SenderNCode is null and su.username = m.SenderCode
+  left join lateral (select FName, LName from Students where NCode = m.RecipientNCode and SchoolID = m.SchoolID limit 1) rs on true
+  left join Teachers rt on m.RecipientNCode is null and rt.TeacherCode = m.RecipientCode and rt.SchoolID = m.SchoolID
+  left join users ru on m.RecipientNCode is null and ru.username = m.RecipientCode;
+
+-- A person's received messages (Deleted: the deleted ones) or sent ones, of a pair (MessageType 0: any), newest
+-- first, one page (PageNo from 1, RowCount a page); the Count functions count them.
+create function SelectAllUserMessages(MessageType int, UserCode text, SchoolID uuid, PageNo int = 1, RowCount int = 15,
+  Deleted boolean = false)
+returns setof MessagesNamed language sql as $$
+  select * from MessagesNamed m where m.RecipientCode = $2 and m.SchoolID = $3 and ($1 = 0 or m.MessageType = $1)
+    and m.Deleted = coalesce($6, false) and m.Confirmed
+  order by m.MessageID desc offset (greatest(coalesce($4, 1), 1) - 1) * $5 limit $5
+$$;
+
+create function SelectAllUserMessagesCount(MessageType int, UserCode text, SchoolID uuid, Deleted boolean = false)
+returns int language sql as $$
+  select count(*)::int from Messages m where m.RecipientCode = $2 and m.SchoolID = $3 and ($1 = 0 or m.MessageType = $1)
+    and m.Deleted = coalesce($4, false) and m.Confirmed
+$$;
+
+create function SelectAllSentUserMessages(MessageType int, UserCode text, SchoolID uuid, PageNo int = 1, RowCount int = 15)
+returns setof MessagesNamed language sql as $$
+  select * from MessagesNamed m where m.SenderCode = $2 and m.SchoolID = $3 and ($1 = 0 or m.MessageType = $1)
+    and not m.SenderDeleted
+  order by m.MessageID desc offset (greatest(coalesce($4, 1), 1) - 1) * $5 limit $5
+$$;
+
+create function SelectAllSentUserMessagesCount(MessageType int, UserCode text, SchoolID uuid)
+returns int language sql as $$
+  select count(*)::int from Messages m where m.SenderCode = $2 and m.SchoolID = $3 and ($1 = 0 or m.MessageType = $1)
+    and not m.SenderDeleted
+$$;
+
+create function SelectAllTeacherMessages(MessageType int, TeacherCode text, SchoolID uuid, PageNo int = 1,
+  RowCount int = 15, Deleted boolean = false)
+returns setof MessagesNamed language sql as $$ select * from SelectAllUserMessages($1, $2, $3, $4, $5, $6) $$;
+
+create function SelectAllTeacherMessagesCount(MessageType int, TeacherCode text, SchoolID uuid, Deleted boolean = false)
+returns int language sql as $$ select SelectAllUserMessagesCount($1, $2, $3, $4) $$;
+
+create function SelectAllSentTeacherMessages(MessageType int, TeacherCode text, SchoolID uuid, PageNo int = 1, RowCount int = 15)
+returns setof MessagesNamed language sql as $$ select * from SelectAllSentUserMessages($1, $2, $3, $4, $5) $$;
+
+create function SelectAllSentTeacherMessagesCount(MessageType int, TeacherCode text, SchoolID uuid)
+returns int language sql as $$ select SelectAllSentUserMessagesCount($1, $2, $3) $$;
+
+create function SelectAllStudentMessages(MessageType int, NCode text, SchoolID uuid, PageNo int = 1, RowCount int = 15,
+  Deleted boolean = false)
+returns setof MessagesNamed language sql as $$
+  select * from MessagesNamed m where m.RecipientNCode = $2 and m.SchoolID = $3 and ($1 = 0 or m.MessageType = $1)
+    and m.Deleted = coalesce($6, false) and m.Confirmed
+  order by m.MessageID desc offset (greatest(coalesce($4, 1), 1) - 1) * $5 limit $5
+$$;
+
+create function SelectAllStudentMessagesCount(MessageType int, NCode text, SchoolID uuid, Deleted boolean = false)
+returns int language sql as $$
+  select count(*)::int from Messages m where m.RecipientNCode = $2 and m.SchoolID = $3 and ($1 = 0 or m.MessageType = $1)
+    and m.Deleted = coalesce($4, false) and m.Confirmed
+$$;
+
+create function SelectAllSentStudentMessages(MessageType int, NCode text, SchoolID uuid, PageNo int = 1, RowCount int = 15)
+returns setof MessagesNamed language sql as $$
+  select * from MessagesNamed m where m.SenderNCode = $2 and m.SchoolID = $3 and ($1 = 0 or m.MessageType = $1)
+    and not m.SenderDeleted
+  order by m.MessageID desc offset (greatest(coalesce($4, 1), 1) - 1) * $5 limit $5
+$$;
+
+create function SelectAllSentStudentMessagesCount(MessageType int, NCode text, SchoolID uuid)
+returns int language sql as $$
+  select count(*)::int from Messages m where m.SenderNCode = $2 and m.SchoolID = $3 and ($1 = 0 or m.MessageType = $1)
+    and not m.SenderDeleted
+$$;
+
+-- One message with the sender's and the recipient's names (Sent tells from which side it is opened; the row is the
+-- same).
+create function SelectOneUserMessage(MessageID int, MessageType int = 0, Sent int = 0)
+returns setof MessagesNamed language sql as $$
+  select * from MessagesNamed m where m.MessageID = $1 and ($2 = 0 or m.MessageType = $2)
+$$;
+
+create function SelectOneTchrMessage(MessageID int, MessageType int = 0, Sent int = 0)
+returns setof MessagesNamed language sql as $$ select * from SelectOneUserMessage($1, $2, $3) $$;
+
+create function SelectOneStdMessage(MessageID int, MessageType int = 0, Sent int = 0)
+returns setof MessagesNamed language sql as $$ select * from SelectOneUserMessage($1, $2, $3) $$;
