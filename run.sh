@@ -107,7 +107,7 @@ runtests() {
     local out=$RUN/tests.xml
     set +e
     # The sign-in tests host the site in process (ApplicationHost); its domain finds them through MONO_PATH.
-    MONO_PATH="$ROOT/tests/Solmedex.Tests/bin/Debug/net48" mono "$xunit" tests/Solmedex.Tests/bin/Debug/net48/Solmedex.Tests.dll -noshadow -xml "$out"
+    MONO_PATH="$ROOT/tests/Solmedex.Tests/bin/Debug/net48" mono "$xunit" tests/Solmedex.Tests/bin/Debug/net48/Solmedex.Tests.dll -noshadow -xml "$out" "$@"
     local rc=$?
     set -e
     python3 - "$out" <<'EOF'

@@ -66,7 +66,7 @@ namespace TalroVan
             {
                 zip.ExtractAll(Server.MapPath(path + "/LocalXMLs"), Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
             }
-            foreach (var file in System.IO.Directory.GetFiles(Server.MapPath("~\\SolmedexData\\XMLs" + CenterID + "\\LocalXMLs")))
+            foreach (var file in System.IO.Directory.GetFiles(Server.MapPath("~/SolmedexData/XMLs" + CenterID + "/LocalXMLs")))
             {
                 count++;
             }
@@ -83,7 +83,7 @@ namespace TalroVan
             string path = "~/SolmedexData/XMLs" + CenterID;
             string LocalXMLsZipPath = Server.MapPath(path + "/LocalXMLs/LocalXMLs.zip");
 
-            foreach (var file in System.IO.Directory.GetFiles(Server.MapPath("~\\SolmedexData\\XMLs" + CenterID + "\\LocalXMLs")))
+            foreach (var file in System.IO.Directory.GetFiles(Server.MapPath("~/SolmedexData/XMLs" + CenterID + "/LocalXMLs")))
             {
                 string TableName = System.IO.Path.GetFileNameWithoutExtension(file);
                 if ((TableName == fileName) && (TableName.ToUpper() != "LOCALXMLS"))
@@ -716,7 +716,7 @@ namespace TalroVan
 
         protected void DeleteXmls(int CenterID)
         {
-            foreach (var file in System.IO.Directory.GetFiles(Server.MapPath("~\\SolmedexData\\XMLs" + CenterID + "\\LocalXMLs")))
+            foreach (var file in System.IO.Directory.GetFiles(Server.MapPath("~/SolmedexData/XMLs" + CenterID + "/LocalXMLs")))
             {
                 try
                 {
@@ -856,8 +856,8 @@ namespace TalroVan
         {
             int count = 0;
             ZipFile zip = new ZipFile();
-            string zipName = Server.MapPath("~\\SolmedexData\\XMLs" + CenterID + "\\ResultXMLs\\ResultXMLs.zip");
-            foreach (var file in System.IO.Directory.GetFiles(Server.MapPath("~\\SolmedexData\\XMLs" + CenterID + "\\ResultXMLs")))
+            string zipName = Server.MapPath("~/SolmedexData/XMLs" + CenterID + "/ResultXMLs/ResultXMLs.zip");
+            foreach (var file in System.IO.Directory.GetFiles(Server.MapPath("~/SolmedexData/XMLs" + CenterID + "/ResultXMLs")))
             {
                 if (System.IO.Path.GetExtension(file).ToUpper() == ".XML")
                 {
@@ -872,8 +872,8 @@ namespace TalroVan
         protected void CreateWebXMLZip(int CenterID)
         {
             ZipFile Webzip = new ZipFile();
-            string zipName = Server.MapPath("~\\SolmedexData\\XMLs" + CenterID + "\\WebXMLs\\WebXMLs.zip");
-            foreach (var file in System.IO.Directory.GetFiles(Server.MapPath("~\\SolmedexData\\XMLs" + CenterID + "\\WebXMLs")))
+            string zipName = Server.MapPath("~/SolmedexData/XMLs" + CenterID + "/WebXMLs/WebXMLs.zip");
+            foreach (var file in System.IO.Directory.GetFiles(Server.MapPath("~/SolmedexData/XMLs" + CenterID + "/WebXMLs")))
                 if (System.IO.Path.GetExtension(file).ToUpper() == ".XML")
                     Webzip.AddFile(file, "");
             Webzip.Save(zipName);

@@ -300,7 +300,7 @@ class Session
                     r.GetValues(row);
                     rows.Add(row);
                 }
-                cols = Columns(r, rows, proc);
+                cols = Columns(r, rows, proc, s.Names);
             }
             if (proc?.Scalar == true && rows.Count == 1 && cols.Count == 1 && rows[0][0] is IConvertible v and not (string or DateTime or DBNull))
                 scalar = (int)Convert.ToInt64(v, CultureInfo.InvariantCulture);
@@ -317,13 +317,14 @@ class Session
         }
     }
 
-    // Column types from the PostgreSQL result (and, for int2 columns, whether PostgreSQL calls them "tinyint").
-    List<Column> Columns(NpgsqlDataReader r, List<object[]> rows, ProcInfo proc)
+    // Column types from the PostgreSQL result (and, for int2 columns, whether PostgreSQL calls them "tinyint"); names
+    // as the statement's text spells them.
+    List<Column> Columns(NpgsqlDataReader r, List<object[]> rows, ProcInfo proc, Dictionary<string, string> names)
     {
         var cols = new List<Column>();
         for (var i = 0; i < r.FieldCount; i++)
         {
-            var c = new Column { Name = r.GetName(i) };
+            var c = new Column { Name = names.TryGetValue(r.GetName(i), out var name) ? name : r.GetName(i) };
             var type = r.GetFieldType(i);
             var pgType = r.GetDataTypeName(i);
             if (type == typeof(long)) { c.Type = TdsType.IntN; c.Len = 8; }

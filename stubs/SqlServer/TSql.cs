@@ -1,18 +1,21 @@
 // Stand-in for SQL Server over PostgreSQL: the few rewrites T-SQL text needs to run on PostgreSQL. [names] become
 // plain names (quoted when PostgreSQL reserves them), "dbo." goes, @name parameters become $n, N'..' becomes '..',
 // SELECT TOP n becomes LIMIT n, SCOPE_IDENTITY() and @@IDENTITY become lastval(), SET NOCOUNT ON/OFF goes,
-// COUNT(..) becomes COUNT(..)::int (T-SQL's COUNT is an int, PostgreSQL's a bigint).
+// COUNT(..) becomes COUNT(..)::int (T-SQL's COUNT is an int, PostgreSQL's a bigint). PostgreSQL folds the names
+// of result columns to lower case; Statement.Names keeps each name as the text spelled it, to give them back so.
 // The text is split into statements at ';' and where a new SELECT/INSERT/UPDATE/DELETE starts without one.
 using System.Text;
 using System.Text.RegularExpressions;
 
 namespace SqlServerStandIn;
 
-// One PostgreSQL statement; Params[k] names the T-SQL parameter (without '@', lower case) that $k+1 stands for.
+// One PostgreSQL statement; Params[k] names the T-SQL parameter (without '@', lower case) that $k+1 stands for;
+// Names maps each name in the text, in lower case, to its first spelling there.
 class Statement
 {
     public string Sql;
     public List<string> Params = new();
+    public Dictionary<string, string> Names = new();
 }
 
 static class TSql
@@ -107,6 +110,7 @@ static class TSql
                     else name.Append(sql[i]);
                 i++;
                 if (Dbo(name.ToString())) continue;
+                st.Names.TryAdd(Lower(name.ToString()), name.ToString());
                 cur.Append(Name(name.ToString()));
                 prev = "name";
                 continue;
@@ -134,6 +138,7 @@ static class TSql
                 var lw = Lower(word);
                 if (lw == "n" && i < sql.Length && sql[i] == '\'') continue;
                 if (Dbo(word)) continue;
+                st.Names.TryAdd(lw, word);
                 if (lw == "set" && NoCount.Match(sql, start) is { Success: true } nc) { i = start + nc.Length; continue; }
                 if (depth == 0 && first != null && lw is "select" or "insert" or "update" or "delete"
                     && !Continues.Contains(prev) && !(first == "insert" && !values) && first is "select" or "insert" or "update" or "delete")
