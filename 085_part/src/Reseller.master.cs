@@ -43,9 +43,8 @@ public partial class Reseller_MasterPage : System.Web.UI.MasterPage
 
     protected void LinkButton2_Click(object sender, EventArgs e)
     {
-        // Only these two session entries are cleared, so Customer_ID still holds its value after
-        // sign-out.
-        Session["Admin"] = null;
+        // The signed-in reseller is Session["Customer_ID"]: clearing it signs out.
+        Session["Customer_ID"] = null;
         Session["SchoolID"] = null;
         Response.Redirect("~/Reseller/Login.aspx");
     }  

@@ -55,9 +55,8 @@ public partial class Admin_MasterPage : System.Web.UI.MasterPage
    
     protected void LinkButton2_Click(object sender, EventArgs e)
     {
-        // Only these two keys are cleared; other session values such as LevelID and username
-        // remain after logout.
-        Session["Admin"] = null;
+        // The signed-in administrator is Session["username"]: clearing it signs out.
+        Session["username"] = null;
         Session["SchoolID"] = null;
         Response.Redirect("~/Login.aspx");
     }

@@ -111,6 +111,7 @@ static class TSql
                 i++;
                 if (Dbo(name.ToString())) continue;
                 st.Names.TryAdd(Lower(name.ToString()), name.ToString());
+                if (cur.Length > 0 && IsWord(cur[^1])) cur.Append(' '); // Select[a] From[t]
                 cur.Append(Name(name.ToString()));
                 prev = "name";
                 continue;

@@ -13,7 +13,7 @@ namespace Solmedex.Tests
         const string Failed = "ورود ناموفق! لطفا مجدد سعی نمائید";
 
         [Fact]
-        public void AdminSignsInToTheAdminPagesWithTheRightPasswordOnly()
+        public void AdminSignsInToTheAdminPagesWithTheRightPasswordOnlyAndOut()
         {
             Guid school = WebFormsSite.NewSchool();
             string username = WebFormsSite.NewAdmin(school, "pass", 305);
@@ -30,6 +30,9 @@ namespace Solmedex.Tests
             page = site.Open("/Admin/SendMessageToTeachers.aspx?schoolid=" + school);
             Assert.Contains("id=\"pnlAll\"", page.Html);
             Assert.DoesNotContain("دسترسی", page.Html);
+
+            site.Open("/Admin/Default.aspx").Post("LinkButton2");
+            Assert.Contains("/Login.aspx", site.Open("/Admin/Default.aspx").Url);
         }
 
         [Fact]
