@@ -15,7 +15,7 @@ done
 run -d quametia -f aspnet.sql
 for d in quametia solmedex; do
   run -d $d -c "create table load_done (f text)"
-  pending=$(ls $d/*.sql 2>/dev/null || true)
+  pending=$(ls $d/*.sql $d/views/*.sql 2>/dev/null || true)
   while [ -n "$pending" ]; do
     for f in $pending; do printf 'begin;\n\\i %s\ninsert into load_done values (%s);\ncommit;\n' "$f" "'$f'"; done |
       psql -X -q -d $d >/dev/null 2>&1 || true

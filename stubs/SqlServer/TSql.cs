@@ -1,17 +1,21 @@
 // Stand-in for SQL Server over PostgreSQL: the few rewrites T-SQL text needs to run on PostgreSQL. [names] become
 // plain names (quoted when PostgreSQL reserves them), "dbo." goes, @name parameters become $n, N'..' becomes '..',
-// SELECT TOP n becomes LIMIT n, SCOPE_IDENTITY() and @@IDENTITY become lastval(), SET NOCOUNT ON/OFF goes.
+// SELECT TOP n becomes LIMIT n, SCOPE_IDENTITY() and @@IDENTITY become lastval(), SET NOCOUNT ON/OFF goes,
+// COUNT(..) becomes COUNT(..)::int (T-SQL's COUNT is an int, PostgreSQL's a bigint). PostgreSQL folds the names
+// of result columns to lower case; Statement.Names keeps each name as the text spelled it, to give them back so.
 // The text is split into statements at ';' and where a new SELECT/INSERT/UPDATE/DELETE starts without one.
 using System.Text;
 using System.Text.RegularExpressions;
 
 namespace SqlServerStandIn;
 
-// One PostgreSQL statement; Params[k] names the T-SQL parameter (without '@', lower case) that $k+1 stands for.
+// One PostgreSQL statement; Params[k] names the T-SQL parameter (without '@', lower case) that $k+1 stands for;
+// Names maps each name in the text, in lower case, to its first spelling there.
 class Statement
 {
     public string Sql;
     public List<string> Params = new();
+    public Dictionary<string, string> Names = new();
 }
 
 static class TSql
@@ -43,6 +47,7 @@ static class TSql
         var cur = new StringBuilder();
         var st = new Statement();
         var tops = new List<(int depth, string limit)>();
+        var counts = new List<int>();
         int depth = 0, i = 0;
         string prev = null, first = null;
         var values = false;
@@ -66,7 +71,7 @@ static class TSql
             CloseTops();
             st.Sql = cur.ToString().Trim();
             if (st.Sql.Length > 0) result.Add(st);
-            cur.Clear(); st = new Statement(); tops.Clear();
+            cur.Clear(); st = new Statement(); tops.Clear(); counts.Clear();
             depth = 0; prev = first = null; values = false;
         }
 
@@ -105,6 +110,8 @@ static class TSql
                     else name.Append(sql[i]);
                 i++;
                 if (Dbo(name.ToString())) continue;
+                st.Names.TryAdd(Lower(name.ToString()), name.ToString());
+                if (cur.Length > 0 && IsWord(cur[^1])) cur.Append(' '); // Select[a] From[t]
                 cur.Append(Name(name.ToString()));
                 prev = "name";
                 continue;
@@ -132,6 +139,7 @@ static class TSql
                 var lw = Lower(word);
                 if (lw == "n" && i < sql.Length && sql[i] == '\'') continue;
                 if (Dbo(word)) continue;
+                st.Names.TryAdd(lw, word);
                 if (lw == "set" && NoCount.Match(sql, start) is { Success: true } nc) { i = start + nc.Length; continue; }
                 if (depth == 0 && first != null && lw is "select" or "insert" or "update" or "delete"
                     && !Continues.Contains(prev) && !(first == "insert" && !values) && first is "select" or "insert" or "update" or "delete")
@@ -145,6 +153,7 @@ static class TSql
                     i += tm.Length;
                     continue;
                 }
+                if (lw == "count" && sql.AsSpan(i).TrimStart().StartsWith("(")) counts.Add(depth);
                 cur.Append(lw == "scope_identity" ? "lastval" : word);
                 prev = lw;
                 continue;
@@ -153,6 +162,7 @@ static class TSql
             if (c == ';' && depth == 0) { Flush(); continue; }
             if (c == ')') { CloseTops(); depth--; }
             cur.Append(c);
+            if (c == ')' && counts.Count > 0 && counts[^1] == depth) { cur.Append("::int"); counts.RemoveAt(counts.Count - 1); }
             if (c == '(') depth++;
             prev = c.ToString();
         }
