@@ -1,0 +1,10 @@
+<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_AccessLevelDtls" Title="AccessLevelDtls" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:ScriptManager ID="ScriptManager1" runat="server" />
+    <asp:Repeater ID="Repeater3" runat="server">
+        <ItemTemplate><div><asp:Literal ID="chkAll" runat="server" /><asp:Literal ID="chkSelect" runat="server" /><asp:Literal ID="hiddenItemID" runat="server" /><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+    </asp:Repeater>
+    <asp:Button ID="btnReg" runat="server" Text="ثبت" OnClick="btnReg_Click" />
+    <asp:Label ID="lblMessage" runat="server" />
+    <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+</asp:Content>

@@ -1,0 +1,13 @@
+<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_ChangeLogo" Title="ChangeLogo" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:ScriptManager ID="ScriptManager1" runat="server" />
+    <asp:DropDownList ID="ddlSchool" runat="server" />
+    <asp:FileUpload ID="FileUpload1" runat="server" />
+    <asp:Button ID="btnReg" runat="server" Text="ثبت" OnClick="btnReg_Click" />
+    <asp:Label ID="lblMessage" runat="server" />
+    <asp:Literal ID="FailureText" runat="server" />
+    <asp:Repeater ID="Repeater1" runat="server">
+        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+    </asp:Repeater>
+    <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+</asp:Content>

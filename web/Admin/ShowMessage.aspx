@@ -1,0 +1,6 @@
+<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_ShowMessage" Title="نمایش پیام" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:Label ID="lblSubject" runat="server" />
+    <asp:Label ID="lblDate" runat="server" />
+    <asp:Label ID="lblSender" runat="server" />
+</asp:Content>

@@ -1,0 +1,7 @@
+<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_StudentsInClass" Title="کلاس در زبان آموزان" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:Repeater ID="Repeater3" runat="server">
+        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+    </asp:Repeater>
+    <asp:Literal ID="FailureText" runat="server" />
+</asp:Content>

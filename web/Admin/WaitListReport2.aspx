@@ -1,0 +1,17 @@
+<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_WaitListReport2" Title="2 گزارش فهرست انتظار" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:DropDownList ID="ddlSchool" runat="server" OnSelectedIndexChanged="ddlSchool_SelectedIndexChanged" />
+    <asp:Literal ID="FailureText" runat="server" />
+    <asp:DropDownList ID="ddlHighGrp" runat="server" OnSelectedIndexChanged="ddlHighGrp_SelectedIndexChanged" />
+    <asp:DropDownList ID="ddlGroup" runat="server" />
+    <asp:DropDownList ID="ddlTerms" runat="server" />
+    <asp:DropDownList ID="ddlLevel" runat="server" />
+    <asp:DropDownList ID="ddlLevelGroup" runat="server" OnSelectedIndexChanged="ddlLevelGroup_SelectedIndexChanged" />
+    <pdc:PersianDateTextBox ID="pdBeginDate" runat="server" />
+    <pdc:PersianDateTextBox ID="pdEndDate" runat="server" />
+    <asp:Label ID="lblCount" runat="server" />
+    <asp:Repeater ID="Repeater1" runat="server" OnItemCommand="Repeater1_ItemCommand">
+        <ItemTemplate><div><asp:Literal ID="HSchoolID" runat="server" /><asp:Literal ID="hGroupID" runat="server" /><asp:Literal ID="hStdCode" runat="server" /><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+    </asp:Repeater>
+    <pg:PagingControl ID="Paging1" runat="server" />
+</asp:Content>

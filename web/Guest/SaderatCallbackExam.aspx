@@ -1,0 +1,6 @@
+<%@ Page Language="C#" MasterPageFile="~/Guest/Guest.master" Inherits="Guest_SaderatCallbackExam" Title="SaderatCallbackExam" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:Label ID="lblMessage" runat="server" />
+    <asp:Label ID="lblAuthority" runat="server" />
+    <asp:Label ID="lblResult" runat="server" />
+</asp:Content>

@@ -1,0 +1,9 @@
+<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_CallBack" Title="CallBack" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:Literal ID="FailureText" runat="server" />
+    <asp:Label ID="lblMessage" runat="server" />
+    <asp:Label ID="lblResult" runat="server" />
+    <asp:Label ID="lblAuthority" runat="server" />
+    <asp:Label ID="lblID" runat="server" />
+    <asp:HyperLink ID="HyperLink1" runat="server" Text="HyperLink1" />
+</asp:Content>

@@ -1,0 +1,10 @@
+<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_EPaymentDue" Title="EPaymentDue" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:TextBox ID="txtAmount" runat="server" />
+    <asp:DropDownList ID="ddlGetWays" runat="server" />
+    <asp:Label ID="lblmessage" runat="server" />
+    <asp:Literal ID="FailureText" runat="server" />
+    <asp:Repeater ID="Repeater5" runat="server">
+        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+    </asp:Repeater>
+</asp:Content>

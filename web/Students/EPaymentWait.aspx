@@ -1,0 +1,11 @@
+<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_EPaymentWait" Title="EPaymentWait" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:TextBox ID="txtAmount" runat="server" />
+    <asp:Label ID="lblMinSalary" runat="server" />
+    <asp:Literal ID="FailureText" runat="server" />
+    <asp:Repeater ID="Repeater1" runat="server">
+        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+    </asp:Repeater>
+    <asp:Label ID="lblmessage" runat="server" />
+    <asp:DropDownList ID="ddlGetWays" runat="server" />
+</asp:Content>

@@ -1,0 +1,45 @@
+<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_EditProfile" Title="EditProfile" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:Label ID="lblMessage" runat="server" />
+    <asp:TextBox ID="txtStdCode" runat="server" />
+    <asp:TextBox ID="txtNCode" runat="server" />
+    <asp:TextBox ID="txtFName" runat="server" />
+    <asp:TextBox ID="txtLName" runat="server" />
+    <asp:TextBox ID="txtFatherName" runat="server" />
+    <asp:TextBox ID="txtShSh" runat="server" />
+    <asp:TextBox ID="txtShSerial" runat="server" />
+    <pdc:PersianDateTextBox ID="pdBDate" runat="server" />
+    <asp:TextBox ID="txtBirthLocation" runat="server" />
+    <asp:DropDownList ID="ddlSex" runat="server" />
+    <asp:DropDownList ID="ddlMarriageType" runat="server" />
+    <asp:DropDownList ID="ddlContries" runat="server" />
+    <asp:DropDownList ID="ddlReligionType" runat="server" />
+    <asp:DropDownList ID="ddlMarketingType" runat="server" />
+    <asp:TextBox ID="txtLFName" runat="server" />
+    <asp:TextBox ID="txtLLName" runat="server" />
+    <asp:TextBox ID="txtPhone" runat="server" />
+    <asp:TextBox ID="txtMobil" runat="server" />
+    <asp:TextBox ID="txtMotherMobile" runat="server" />
+    <asp:TextBox ID="txtFatherMobile" runat="server" />
+    <asp:TextBox ID="txtEMail" runat="server" />
+    <asp:TextBox ID="txtPostalCode" runat="server" />
+    <asp:TextBox ID="txtAddress" runat="server" />
+    <asp:TextBox ID="txtUnivercity" runat="server" />
+    <asp:TextBox ID="txtYearDiploma" runat="server" />
+    <asp:TextBox ID="txtAverage" runat="server" />
+    <asp:TextBox ID="txtJob_PlaceName" runat="server" />
+    <asp:TextBox ID="txtJob_PlaceType" runat="server" />
+    <asp:TextBox ID="txtJob_Unit" runat="server" />
+    <asp:TextBox ID="txtJob_Deanery" runat="server" />
+    <asp:DropDownList ID="ddlDiploma" runat="server" />
+    <asp:DropDownList ID="ddlEducation" runat="server" />
+    <asp:DropDownList ID="ddlEducationStatus" runat="server" />
+    <asp:DropDownList ID="ddlJobs" runat="server" />
+    <asp:TextBox ID="txtJob_History" runat="server" />
+    <asp:TextBox ID="txtJob_DirectTell" runat="server" />
+    <asp:TextBox ID="txtJob_Tell" runat="server" />
+    <asp:TextBox ID="txtJob_Fax" runat="server" />
+    <asp:TextBox ID="txtJob_Email" runat="server" />
+    <asp:TextBox ID="txtJob_Address" runat="server" />
+    <asp:TextBox ID="txtDescription" runat="server" />
+</asp:Content>

@@ -1,0 +1,8 @@
+<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_Inbox2" Title="Inbox2" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:Panel ID="pnlAll" runat="server"></asp:Panel>
+    <asp:Repeater ID="rptrMessages" runat="server">
+        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+    </asp:Repeater>
+    <asp:Literal ID="FailureText" runat="server" />
+</asp:Content>

@@ -1,0 +1,7 @@
+<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_Message" Title="پیام" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:Label ID="lblSubject" runat="server" />
+    <asp:Label ID="lblDate" runat="server" />
+    <asp:Label ID="lblSender" runat="server" />
+    <asp:Label ID="lblSender2" runat="server" />
+</asp:Content>

@@ -1,0 +1,8 @@
+<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_Polls" Title="Polls" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:Label ID="lblmessage" runat="server" />
+    <asp:Panel ID="pnlMessage" runat="server"></asp:Panel>
+    <asp:Repeater ID="Repeater1" runat="server">
+        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+    </asp:Repeater>
+</asp:Content>

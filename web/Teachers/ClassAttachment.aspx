@@ -1,0 +1,7 @@
+<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="Teachers_ClassAttachment" Title="پیوست کلاس" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <asp:Literal ID="FailureText" runat="server" />
+    <asp:Repeater ID="Repeater1" runat="server" OnItemDataBound="Repeater1_ItemDataBound" OnItemCommand="Repeater1_ItemCommand">
+        <ItemTemplate><div><asp:Literal ID="Repeater2" runat="server" /><asp:Literal ID="lblClassCode" runat="server" /><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+    </asp:Repeater>
+</asp:Content>
