@@ -56,8 +56,8 @@ namespace QuameTia
            Conn.Close();
        }
        /// <summary>
-       /// Only the title and path are sent. The group reference and Download_Count on the object
-       /// are ignored, so moving a file or resetting its count needs another procedure.
+       /// The title, path and Download_Count are sent (the public GetFile raises the count). The
+       /// group reference on the object is ignored, so moving a file needs another procedure.
        /// </summary>
        public static void UpdatePor_Download(Por_Download download)
        {
@@ -66,6 +66,7 @@ namespace QuameTia
            Comm.Parameters.AddWithValue("@Download_ID", download.Download_ID);
            Comm.Parameters.AddWithValue("@Download_Title", download.Download_Title);
            Comm.Parameters.AddWithValue("@Download_Path", download.Download_Path);
+           Comm.Parameters.AddWithValue("@Download_Count", download.Download_Count);
            Conn.Open();
            Comm.ExecuteNonQuery();
            Conn.Close();

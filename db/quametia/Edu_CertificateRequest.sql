@@ -7,7 +7,9 @@ create table Edu_CertificateRequest (
 create view Edu_CertificateRequest_View as
   select t.*, j1.Branch_Name, j1.Branch_LName, j2.Company_ID, j3.Certificate_Branch_Ref, j3.Certificate_Name,
          j3.Certificate_LName, j3.Certificate_Price, j4.Customer_FName, j4.Customer_LName, j4.Customer_LFName,
-         j4.Customer_LLName, j4.Customer_NCode, null::text as CustomerBranchRel_Code
+         j4.Customer_LLName, j4.Customer_NCode,
+         (select r.CustomerBranchRel_Code from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = t.CertificateRequest_Student_Ref
+            and r.CustomerBranchRel_Branch_Ref = t.CertificateRequest_Branch_Ref limit 1) as CustomerBranchRel_Code
   from Edu_CertificateRequest t
   left join Pub_Branch j1 on j1.Branch_ID = t.CertificateRequest_Branch_Ref
   left join Pub_Company j2 on j2.Company_ID = j1.Branch_Company_Ref

@@ -29,7 +29,10 @@ returns integer language sql as $$
 create function SelectAllPor_Album(Album_Company_Ref bigint = null, Album_Branch_Ref bigint = null, Album_Active boolean = null,
   PageNo integer = null, RowCount integer = null)
 returns setof Por_Album language sql as $$
-  select * from Por_Album v
+  select v.Album_ID, v.Album_Company_Ref, v.Album_Branch_Ref, v.Album_Name, v.Album_Active, v.Album_Visit,
+    (select i.AlbumImage_Path from Por_AlbumImage i where i.AlbumImage_Album_Ref = v.Album_ID order by i.AlbumImage_ID limit 1),
+    (select count(*)::integer from Por_AlbumImage i where i.AlbumImage_Album_Ref = v.Album_ID)
+  from Por_Album v
   where ($1 is null or v.Album_Company_Ref = $1)
     and ($2 is null or v.Album_Branch_Ref = $2)
     and ($3 is null or v.Album_Active = $3)
@@ -41,3 +44,7 @@ returns setof Por_Album language sql as $$
   select * from Por_Album v
   where ($1 is null or v.Album_ID = $1)
   order by v.Album_ID $$;
+
+create function VisitPor_Album(Album_ID bigint)
+returns void language sql as $$
+  update Por_Album set Album_Visit = coalesce(Album_Visit, 0) + 1 where Album_ID = $1 $$;

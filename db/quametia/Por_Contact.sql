@@ -36,7 +36,7 @@ returns void language sql as $$
 
 create function UpdatePor_Contact_Answer(Contact_ID bigint = null, Contact_AnswerDate timestamp = null, Contact_AnswerText text = null)
 returns void language sql as $$
-  update Por_Contact set Contact_AnswerDate = $2, Contact_AnswerText = $3
+  update Por_Contact set Contact_AnswerDate = $2, Contact_AnswerText = $3, Contact_Answered = true
   where Contact_ID = $1 $$;
 
 create function SelectAllPor_ContactCount(Contact_Company_Ref bigint = null, Contact_Branch_Ref bigint = null, Contact_Type tinyint = null)

@@ -32,3 +32,7 @@ returns setof Por_Course language sql as $$
   select * from Por_Course v
   where ($1 is null or v.Course_ID = $1)
   order by v.Course_ID $$;
+
+create function VisitPor_Course(Course_ID bigint)
+returns void language sql as $$
+  update Por_Course set Course_Visitors = coalesce(Course_Visitors, 0) + 1 where Course_ID = $1 $$;

@@ -45,11 +45,11 @@ returns setof Por_CourseGroup_View language sql as $$
 create function Portal_SelectAllCompanyCourseGroup(Company_ID bigint = null)
 returns setof Por_CourseGroup_View language sql as $$
   select * from Por_CourseGroup_View v
-  where ($1 is null or v.Company_ID = $1)
+  where ($1 is null or v.Company_ID = $1) and v.CourseGroup_Active
   order by v.CourseGroup_ID $$;
 
 create function Portal_SelectAllBranchCourseGroup(Branch_ID bigint = null)
 returns setof Por_CourseGroup_View language sql as $$
   select * from Por_CourseGroup_View v
-  where ($1 is null or v.Branch_ID = $1)
+  where ($1 is null or v.Branch_ID = $1) and v.CourseGroup_Active
   order by v.CourseGroup_ID $$;

@@ -34,3 +34,7 @@ returns setof Por_CourseResource language sql as $$
   select * from Por_CourseResource v
   where ($1 is null or v.CourseResource_ID = $1)
   order by v.CourseResource_ID $$;
+
+create function VisitPor_CourseResource(CourseResource_ID bigint)
+returns void language sql as $$
+  update Por_CourseResource set CourseResource_Visit = coalesce(CourseResource_Visit, 0) + 1 where CourseResource_ID = $1 $$;

@@ -14,9 +14,9 @@ returns bigint language sql as $$
   values ($1, $2, $3, $4)
   returning Download_ID $$;
 
-create function UpdatePor_Download(Download_ID bigint = null, Download_Title text = null, Download_Path text = null)
+create function UpdatePor_Download(Download_ID bigint = null, Download_Title text = null, Download_Path text = null, Download_Count bigint = null)
 returns void language sql as $$
-  update Por_Download set Download_Title = $2, Download_Path = $3
+  update Por_Download set Download_Title = $2, Download_Path = $3, Download_Count = $4
   where Download_ID = $1 $$;
 
 create function SelectAllPor_Download(Download_DownloadGroup_Ref bigint = null)

@@ -38,5 +38,9 @@ returns setof Por_EduCalendar language sql as $$
   where ($1 is null or v.EduCalendar_Company_Ref = $1)
     and ($2 is null or v.EduCalendar_Branch_Ref = $2)
     and ($3 is null or v.EduCalendar_Active = $3)
-    and ($4 is null or v.EduCalendar_ID = $4)
-  order by v.EduCalendar_ID $$;
+    and ($4 is null or v.EduCalendar_ID <> $4)
+  order by v.EduCalendar_Date desc, v.EduCalendar_ID $$;
+
+create function VisitPor_EduCalendar(EduCalendar_ID bigint)
+returns void language sql as $$
+  update Por_EduCalendar set EduCalendar_Visit = coalesce(EduCalendar_Visit, 0) + 1 where EduCalendar_ID = $1 $$;

@@ -49,7 +49,7 @@ returns integer language sql as $$
   select count(*)::integer from Por_Employment_View v
   where ($1 is null or v.Employment_Company_Ref = $1)
     and ($2 is null or v.Employment_Branch_Ref = $2)
-    and ($3 is null or v.Employment_Type = $3) $$;
+    and ($3 is null or $3 = 0 or v.Employment_Type = $3) $$;
 
 create function SelectAllPor_Employment(Employment_Company_Ref bigint = null, Employment_Branch_Ref bigint = null, Employment_Type tinyint = null,
   PageNo integer = null, RowCount integer = null)
@@ -57,8 +57,8 @@ returns setof Por_Employment_View language sql as $$
   select * from Por_Employment_View v
   where ($1 is null or v.Employment_Company_Ref = $1)
     and ($2 is null or v.Employment_Branch_Ref = $2)
-    and ($3 is null or v.Employment_Type = $3)
-  order by v.Employment_ID
+    and ($3 is null or $3 = 0 or v.Employment_Type = $3)
+  order by v.Employment_ID desc
   offset greatest(coalesce($4, 1) - 1, 0) * coalesce($5, 2147483647) limit $5 $$;
 
 create function SelectPor_Employment(Employment_ID bigint = null)

@@ -22,9 +22,34 @@ create function InsertPor_News(News_Company_Ref bigint = null, News_Branch_Ref b
   News_Visitors integer = null, News_MetaDescription text = null, News_MetaKeyword text = null)
 returns bigint language sql as $$
   insert into Por_News (News_Company_Ref, News_Branch_Ref, News_NewsType_Ref, News_OverTitle, News_Title, News_Picture, News_Body,
-    News_Date, News_Confirmed, News_Description, News_Visitors, News_MetaDescription, News_MetaKeyword)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13)
+    News_Date, News_Confirmed, News_Description, News_Visitors, News_MetaDescription, News_MetaKeyword, News_Order)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, (select coalesce(max(n.News_Order), 0) + 1 from Por_News n
+    where n.News_Company_Ref = $1 and n.News_Branch_Ref is not distinct from $2))
   returning News_ID $$;
+
+-- Swaps the item's order with its neighbour of the same company and branch: Increase with the next higher order
+-- (the item moves up the list, which runs from the highest order), Decrease with the next lower.
+create function IncreasePor_NewsOrder(News_ID bigint)
+returns void language sql as $$
+  with a as (select * from Por_News where News_ID = $1),
+       b as (select n.* from Por_News n, a where n.News_Company_Ref = a.News_Company_Ref
+               and n.News_Branch_Ref is not distinct from a.News_Branch_Ref and n.News_Order > a.News_Order
+             order by n.News_Order limit 1)
+  update Por_News n set News_Order = case when n.News_ID = a.News_ID then b.News_Order else a.News_Order end
+  from a, b where n.News_ID in (a.News_ID, b.News_ID) $$;
+
+create function DecreasePor_NewsOrder(News_ID bigint)
+returns void language sql as $$
+  with a as (select * from Por_News where News_ID = $1),
+       b as (select n.* from Por_News n, a where n.News_Company_Ref = a.News_Company_Ref
+               and n.News_Branch_Ref is not distinct from a.News_Branch_Ref and n.News_Order < a.News_Order
+             order by n.News_Order desc limit 1)
+  update Por_News n set News_Order = case when n.News_ID = a.News_ID then b.News_Order else a.News_Order end
+  from a, b where n.News_ID in (a.News_ID, b.News_ID) $$;
+
+create function VisitPor_News(News_ID bigint)
+returns void language sql as $$
+  update Por_News set News_Visitors = coalesce(News_Visitors, 0) + 1 where News_ID = $1 $$;
 
 create function UpdatePor_News(News_ID bigint = null, News_NewsType_Ref bigint = null, News_OverTitle text = null, News_Title text = null,
   News_Picture text = null, News_Body text = null, News_Date timestamp = null, News_Confirmed boolean = null,
@@ -51,7 +76,7 @@ returns setof Por_News_View language sql as $$
     and ($2 is null or v.News_Branch_Ref = $2)
     and ($3 is null or v.News_Confirmed = $3)
     and ($4 is null or v.NewsType_ID = $4)
-  order by v.News_ID
+  order by v.News_Order desc, v.News_ID desc
   offset greatest(coalesce($5, 1) - 1, 0) * coalesce($6, 2147483647) limit $6 $$;
 
 create function SelectPor_News(News_ID bigint = null, News_Confirmed boolean = null)
@@ -68,11 +93,20 @@ returns setof Por_News_View language sql as $$
     and ($2 is null or v.Branch_ID = $2)
   order by v.News_ID $$;
 
+-- The four latest confirmed items of a type, other than the one shown.
 create function Portal_Select4LastNewsByType(Company_ID bigint = null, NewsType_ID bigint = null, News_ID bigint = null, Branch_ID bigint = null)
 returns setof Por_News_View language sql as $$
   select * from Por_News_View v
-  where ($1 is null or v.Company_ID = $1)
+  where v.News_Confirmed and ($1 is null or v.Company_ID = $1)
     and ($2 is null or v.NewsType_ID = $2)
-    and ($3 is null or v.News_ID = $3)
+    and ($3 is null or v.News_ID <> $3)
     and ($4 is null or v.Branch_ID = $4)
-  order by v.News_ID $$;
+  order by v.News_Date desc, v.News_ID desc limit 4 $$;
+
+-- Each news type with the number of confirmed items the company (and branch, when given) shows of it.
+create function Portal_GetNewsCategoryList(Company_ID bigint, Branch_ID bigint = null)
+returns table (CatCount integer, News_NewsType_Ref bigint, Color text, icon text, CatName text) language sql as $$
+  select (select count(*)::integer from Por_News n where n.News_NewsType_Ref = t.NewsType_ID and n.News_Confirmed
+            and n.News_Company_Ref = $1 and ($2 is null or n.News_Branch_Ref = $2)),
+         t.NewsType_ID, null::text, null::text, t.NewsType_Name
+  from Por_NewsType t order by t.NewsType_ID $$;

@@ -6,3 +6,6 @@ create function SelectAllPor_NewsType()
 returns setof Por_NewsType language sql as $$
   select * from Por_NewsType v
   order by v.NewsType_ID $$;
+
+-- The fixed kinds the public blog names (HomeBlogController): news, announcements, articles.
+insert into Por_NewsType (NewsType_ID, NewsType_Name) values (1, 'اخبار'), (2, 'اطلاعیه ها'), (3, 'مقالات');

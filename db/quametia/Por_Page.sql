@@ -31,7 +31,7 @@ returns setof Por_Page language sql as $$
   select * from Por_Page v
   where ($1 is null or v.Page_Company_Ref = $1)
     and ($2 is null or v.Page_Branch_Ref = $2)
-    and ($3 is null or $3 = '' or v.Page_Alias like '%' || $3 || '%')
+    and ($3 is null or $3 = '' or v.Page_Alias = $3 or v.Page_ID::text = $3)
     and ($4 is null or v.Page_ID = $4)
     and ($5 is null or v.Page_Active = $5)
   order by v.Page_ID $$;
@@ -41,3 +41,14 @@ returns setof Por_Page language sql as $$
   select * from Por_Page v
   where ($1 is null or v.Page_ID = $1)
   order by v.Page_ID $$;
+
+create function VisitPor_Page(Page_ID bigint)
+returns void language sql as $$
+  update Por_Page set Page_Visit = coalesce(Page_Visit, 0) + 1 where Page_ID = $1 $$;
+
+-- The seeded company's fixed pages, which the public site reads by alias and the company portal edits
+-- (a page the portal adds has no alias: the public CPage finds it by its ID).
+insert into Por_Page (Page_Company_Ref, Page_Title, Page_Body, Page_Active, Page_Visit, Page_IsStatic, Page_Alias)
+select 1, t, '', true, 0, true, a from (values ('AboutUS', 'درباره ما'), ('Law_Dicipline', 'قوانین انضباطی'),
+  ('Law_Register', 'قوانین ثبت نام'), ('Law_Cancel', 'قوانین انصراف'), ('Law_Discount', 'قوانین تخفیف'), ('Law_Exam', 'قوانین آزمون'),
+  ('Personnel_Employment', 'جذب پرسنل اداری'), ('Teacher_Employment', 'جذب مدرس'), ('Agency_Request', 'درخواست نمایندگی')) p(a, t);

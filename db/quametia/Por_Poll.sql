@@ -58,7 +58,7 @@ returns setof Por_Poll language sql as $$
     and ($3 is null or v.Poll_IsPublic = $3)
     and ($4 is null or v.Poll_ForAdvice = $4)
     and ($5 is null or v.Poll_Active = $5)
-  order by v.Poll_ID $$;
+  order by v.Poll_ID desc limit 1 $$;
 
 create function CanDeletePoll(Poll_ID bigint = null)
 returns text language sql as $$

@@ -31,6 +31,7 @@ create function SelectAllPor_PollAnswerQuestion(PollAnswerQuestion_PollAnswer_Re
 returns setof Por_PollAnswerQuestion_View language sql as $$
   select * from Por_PollAnswerQuestion_View v
   where ($1 is null or v.PollAnswerQuestion_PollAnswer_Ref = $1)
+    and ($2 is null or $2 = '' or v.PollAnswerQuestion_PollAnswer_Ref = any (string_to_array($2, ',')::bigint[]))
   order by v.PollAnswerQuestion_ID $$;
 
 create function SelectAllPor_PollAnswerQuestionCount(PollAnswerQuestion_PollQuestionOption_Ref bigint = null, PollAnswer_ClassPollRel_Ref bigint = null,

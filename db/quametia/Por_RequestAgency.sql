@@ -34,5 +34,17 @@ create function SelectAllPor_RequestAgency(RequestAgency_Company_Ref bigint = nu
 returns setof Por_RequestAgency_View language sql as $$
   select * from Por_RequestAgency_View v
   where ($1 is null or v.RequestAgency_Company_Ref = $1)
-  order by v.RequestAgency_ID
+  order by v.RequestAgency_ID desc
   offset greatest(coalesce($2, 1) - 1, 0) * coalesce($3, 2147483647) limit $3 $$;
+
+create function Portal_InsertRequestAgency(RequestAgency_Company_Ref bigint, RequestAgency_NCode text = null, RequestAgency_FName text = null,
+  RequestAgency_LName text = null, RequestAgency_Email text = null, RequestAgency_AgencyName text = null,
+  RequestAgency_JobPosition text = null, RequestAgency_City_Ref bigint = null, RequestAgency_Phone text = null,
+  RequestAgency_Mobile text = null, RequestAgency_Description text = null, RequestAgency_Address text = null,
+  RequestAgency_Date timestamp = null)
+returns bigint language sql as $$
+  insert into Por_RequestAgency (RequestAgency_Company_Ref, RequestAgency_NCode, RequestAgency_FName, RequestAgency_LName, RequestAgency_Email,
+    RequestAgency_AgencyName, RequestAgency_JobPosition, RequestAgency_City_Ref, RequestAgency_Phone, RequestAgency_Mobile,
+    RequestAgency_Description, RequestAgency_Address, RequestAgency_Date, RequestAgency_Read, RequestAgency_Confirmed)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, false, false)
+  returning RequestAgency_ID $$;

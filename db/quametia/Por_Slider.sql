@@ -10,9 +10,30 @@ returns void language sql as $$
 create function InsertPor_Slider(Slider_Company_Ref bigint = null, Slider_Branch_Ref bigint = null, Slider_Image text = null,
   Slider_Title text = null, Slider_Link text = null, Slider_IsVisible boolean = null)
 returns bigint language sql as $$
-  insert into Por_Slider (Slider_Company_Ref, Slider_Branch_Ref, Slider_Image, Slider_Title, Slider_Link, Slider_IsVisible)
-  values ($1, $2, $3, $4, $5, $6)
+  insert into Por_Slider (Slider_Company_Ref, Slider_Branch_Ref, Slider_Image, Slider_Title, Slider_Link, Slider_IsVisible, Slider_Sort)
+  values ($1, $2, $3, $4, $5, $6, (select coalesce(max(s.Slider_Sort), 0) + 1 from Por_Slider s
+    where s.Slider_Company_Ref = $1 and s.Slider_Branch_Ref is not distinct from $2))
   returning Slider_ID $$;
+
+-- Swaps the entry's sort with its neighbour of the same company and branch: Increase with the next higher sort
+-- (the entry moves up the list, which runs from the highest sort), Decrease with the next lower.
+create function IncreasePor_SliderOrder(Slider_ID bigint)
+returns void language sql as $$
+  with a as (select * from Por_Slider where Slider_ID = $1),
+       b as (select s.* from Por_Slider s, a where s.Slider_Company_Ref = a.Slider_Company_Ref
+               and s.Slider_Branch_Ref is not distinct from a.Slider_Branch_Ref and s.Slider_Sort > a.Slider_Sort
+             order by s.Slider_Sort limit 1)
+  update Por_Slider s set Slider_Sort = case when s.Slider_ID = a.Slider_ID then b.Slider_Sort else a.Slider_Sort end
+  from a, b where s.Slider_ID in (a.Slider_ID, b.Slider_ID) $$;
+
+create function DecreasePor_SliderOrder(Slider_ID bigint)
+returns void language sql as $$
+  with a as (select * from Por_Slider where Slider_ID = $1),
+       b as (select s.* from Por_Slider s, a where s.Slider_Company_Ref = a.Slider_Company_Ref
+               and s.Slider_Branch_Ref is not distinct from a.Slider_Branch_Ref and s.Slider_Sort < a.Slider_Sort
+             order by s.Slider_Sort desc limit 1)
+  update Por_Slider s set Slider_Sort = case when s.Slider_ID = a.Slider_ID then b.Slider_Sort else a.Slider_Sort end
+  from a, b where s.Slider_ID in (a.Slider_ID, b.Slider_ID) $$;
 
 create function UpdatePor_Slider(Slider_ID bigint = null, Slider_Image text = null, Slider_Title text = null, Slider_Link text = null,
   Slider_Sort integer = null, Slider_IsVisible boolean = null)
@@ -26,7 +47,7 @@ returns setof Por_Slider language sql as $$
   where ($1 is null or v.Slider_Company_Ref = $1)
     and ($2 is null or v.Slider_Branch_Ref = $2)
     and ($3 is null or v.Slider_IsVisible = $3)
-  order by v.Slider_ID $$;
+  order by v.Slider_Sort desc, v.Slider_ID desc $$;
 
 create function SelectPor_Slider(Slider_ID bigint = null)
 returns setof Por_Slider language sql as $$

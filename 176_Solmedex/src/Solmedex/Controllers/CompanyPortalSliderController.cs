@@ -122,6 +122,7 @@ namespace Solmedex.Controllers
 
                 if (Slider_ID != "0")
                 {
+                    Por_Slider_Item.Slider_Sort = Por_Slider.SelectPor_Slider(Por_Slider_Item.Slider_ID).Slider_Sort;
                     Por_Slider.UpdatePor_Slider(Por_Slider_Item);
                 }
                 else
