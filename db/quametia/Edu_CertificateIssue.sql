@@ -73,7 +73,7 @@ create function SelectAllEdu_CertificateIssueByNumber(Company_ID bigint = null, 
 returns setof Edu_CertificateIssue_View language sql as $$
   select * from Edu_CertificateIssue_View v
   where ($1 is null or v.Company_ID = $1)
-    and ($2 is null or $2 = '' or v.CertificateIssue_Number like '%' || $2 || '%')
+    and v.CertificateIssue_Number = $2
   order by v.CertificateIssue_ID $$;
 
 create function SelectEdu_CertificateIssue(CertificateIssue_ID bigint = null)

@@ -76,12 +76,15 @@ returns setof Edu_Course_View language sql as $$
 create function SelectAllEdu_CourseForBranch(CourseGroup_Company_Ref bigint = null, Course_Branch_Ref bigint = null, Course_Department_Ref bigint = null,
   Course_CourseGroup_Ref bigint = null)
 returns setof Edu_Course_View language sql as $$
+  -- The portal's courses that the branch gives (its own, or the company's it has access to).
   select * from Edu_Course_View v
   where ($1 is null or v.CourseGroup_Company_Ref = $1)
-    and ($2 is null or v.Course_Branch_Ref = $2)
+    and ($2 is null or v.Course_Branch_Ref = $2 or exists (select 1 from Edu_BranchCourseAccessRel a
+         where a.BranchCourseAccessRel_Course_Ref = v.Course_ID and a.BranchCourseAccessRel_Branch_Ref = $2))
     and ($3 is null or v.Course_Department_Ref = $3)
     and ($4 is null or v.Course_CourseGroup_Ref = $4)
-  order by v.Course_ID $$;
+    and v.Course_ShowPortal and not coalesce(v.Course_Archive, false)
+  order by v.Course_Order, v.Course_ID $$;
 
 create function SelectAllEdu_CourseForCompany(CourseGroup_Company_Ref bigint = null, Course_Department_Ref bigint = null, Course_CourseGroup_Ref bigint = null)
 returns setof Edu_Course_View language sql as $$
@@ -89,7 +92,8 @@ returns setof Edu_Course_View language sql as $$
   where ($1 is null or v.CourseGroup_Company_Ref = $1)
     and ($2 is null or v.Course_Department_Ref = $2)
     and ($3 is null or v.Course_CourseGroup_Ref = $3)
-  order by v.Course_ID $$;
+    and v.Course_ShowPortal and not coalesce(v.Course_Archive, false)
+  order by v.Course_Order, v.Course_ID $$;
 
 create function SelectEdu_Course(Course_ID bigint = null)
 returns setof Edu_Course_View language sql as $$

@@ -56,14 +56,16 @@ create function SelectAllEdu_CourseGroupForBranch(CourseGroup_Company_Ref bigint
 returns setof Edu_CourseGroup language sql as $$
   select * from Edu_CourseGroup v
   where ($1 is null or v.CourseGroup_Company_Ref = $1)
-    and ($2 is null or v.CourseGroup_Branch_Ref = $2)
-  order by v.CourseGroup_ID $$;
+    and ($2 is null or v.CourseGroup_Branch_Ref is null or v.CourseGroup_Branch_Ref = $2)
+    and v.CourseGroup_ShowPortal and not coalesce(v.CourseGroup_Archive, false)
+  order by v.CourseGroup_Order, v.CourseGroup_ID $$;
 
 create function SelectAllEdu_CourseGroupForCompany(CourseGroup_Company_Ref bigint = null)
 returns setof Edu_CourseGroup language sql as $$
   select * from Edu_CourseGroup v
   where ($1 is null or v.CourseGroup_Company_Ref = $1)
-  order by v.CourseGroup_ID $$;
+    and v.CourseGroup_ShowPortal and not coalesce(v.CourseGroup_Archive, false)
+  order by v.CourseGroup_Order, v.CourseGroup_ID $$;
 
 create function SelectAllEdu_CourseGroupForStudent(Student_ID bigint = null, CourseGroup_Company_Ref bigint = null, CourseGroup_Branch_Ref bigint = null,
   CourseGroup_Department_Ref bigint = null, CheckCondition boolean = null)

@@ -193,3 +193,11 @@ returns text language sql as $$
     case when exists (select 1 from Str_Order where Order_Branch_Ref = $1) then 'Str_Order' end,
     case when exists (select 1 from Acc_DocumentNumber where Document_Branch_Ref = $1) then 'Acc_DocumentNumber' end,
     case when exists (select 1 from Pub_ChargePlace where ChargePlace_Branch_Ref = $1) then 'Pub_ChargePlace' end) $$;
+
+-- The branch's registrations (in its classes), the courses it offers, its teachers and its students.
+create function Portal_BranchStatistic(Branch_ID bigint)
+returns table (RegisterCount bigint, CourseCount bigint, TeacherCount bigint, StudentCount bigint) language sql as $$
+  select (select count(*) from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref where c.Class_Branch_Ref = $1),
+    (select count(*) from Edu_BranchCourseAccessRel a where a.BranchCourseAccessRel_Branch_Ref = $1),
+    (select count(*) from Pub_CustomerBranchRel r where r.CustomerBranchRel_Branch_Ref = $1 and r.CustomerBranchRel_Kind = 2),
+    (select count(*) from Pub_CustomerBranchRel r where r.CustomerBranchRel_Branch_Ref = $1 and r.CustomerBranchRel_Kind = 1) $$;

@@ -25,3 +25,18 @@ create function Portal_SelectCustomerCompany(Customer_UserID uuid = null)
 returns setof Pub_Company language sql as $$
   select * from Pub_Company v
   order by v.Company_ID $$;
+
+-- The company the public site shows: this install's company.
+create function Portal_GetCompany()
+returns setof Pub_Company language sql as $$
+  select * from Pub_Company order by Company_ID limit 1 $$;
+
+-- The company's (or, given a branch, that branch's) branches, courses, teachers and students.
+create function Portal_CompanyStatistic(Company_ID bigint, Branch_ID bigint = null)
+returns table (BranchCount bigint, CourseCount bigint, TeacherCount bigint, StudentCount bigint) language sql as $$
+  select (select count(*) from Pub_Branch b where b.Branch_Company_Ref = $1 and ($2 is null or b.Branch_ID = $2)),
+    (select count(*) from Edu_Course_View c where c.CourseGroup_Company_Ref = $1 and ($2 is null or c.Course_Branch_Ref = $2)),
+    (select count(distinct r.CustomerBranchRel_Customer_Ref) from Pub_CustomerBranchRel r join Pub_Branch b on b.Branch_ID = r.CustomerBranchRel_Branch_Ref
+     where b.Branch_Company_Ref = $1 and ($2 is null or b.Branch_ID = $2) and r.CustomerBranchRel_Kind = 2),
+    (select count(distinct r.CustomerBranchRel_Customer_Ref) from Pub_CustomerBranchRel r join Pub_Branch b on b.Branch_ID = r.CustomerBranchRel_Branch_Ref
+     where b.Branch_Company_Ref = $1 and ($2 is null or b.Branch_ID = $2) and r.CustomerBranchRel_Kind = 1) $$;
