@@ -237,7 +237,7 @@ namespace Solmedex.Tests
         public void PagesEditedInThePortalAreTheSitesAboutUsAndItsOwnPages() => SignedIn.Run(() =>
         {
             var company = SignedIn.As("Company");
-            long about = Por_Page.SelectAllPor_Page(1, null, "AboutUS").Single().Page_ID;
+            long about = Por_Page.SelectAllPor_Page(1, null, "AboutUS").Single(p => p.Page_Branch_Ref == null).Page_ID;
             string body = Name("We teach");
             company.Post("/Company/Portal/Page/Register", "Page_ID", about.ToString(), "Page_Title", "About", "Page_Body", "<i>" + body + "</i>", "Page_Active", "on");
             Assert.Contains("<i>" + body + "</i>", Guest("/"));
@@ -405,7 +405,7 @@ namespace Solmedex.Tests
             var form = new FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("CertificateIssue_Number", "1"), new System.Collections.Generic.KeyValuePair<string, string>("SolmedexCaptchaCode", "WRONG") });
             HttpResponseMessage response = guest.PostAsync("/Home/Branch/" + branch + "/Inquiry", form).Result;
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            Assert.Contains("متن تصویر را بررسی نمایید", Guest("/Home/Branch/" + branch + "/Inquiry", guest));
+            Assert.Contains("<p class=\"error\">متن تصویر را بررسی نمایید</p>", WebUtility.HtmlDecode(response.Content.ReadAsStringAsync().Result));
         });
 
         // ---- The branch portals
