@@ -31,7 +31,7 @@ wait_port() {
 
 start() {
     stop >/dev/null 2>&1 || true
-    mkdir -p "$RUN"
+    mkdir -p "$RUN" /tmp/solmedex-mail
     chmod 755 "$RUN"
     # PostgreSQL, a fresh cluster each start, owned by the postgres user.
     rm -rf "$RUN/pg"
@@ -107,7 +107,7 @@ runtests() {
     local out=$RUN/tests.xml
     set +e
     # The sign-in tests host the site in process (ApplicationHost); its domain finds them through MONO_PATH.
-    MONO_PATH="$ROOT/tests/Solmedex.Tests/bin/Debug/net48" mono "$xunit" tests/Solmedex.Tests/bin/Debug/net48/Solmedex.Tests.dll -noshadow -appdomains required -xml "$out" "$@"
+    MONO_PATH="$ROOT/tests/Solmedex.Tests/bin/Debug/net48" mono "$xunit" tests/Solmedex.Tests/bin/Debug/net48/Solmedex.Tests.dll -noshadow -appdomains required -parallel none -xml "$out" "$@"
     local rc=$?
     set -e
     python3 - "$out" <<'EOF'
