@@ -68,6 +68,16 @@ http {
     server {
         listen 127.0.0.1:8080;
         root $ROOT/web;
+        # "/" is the MVC site's home page (routing takes "~/" before any default document, as on IIS).
+        location = / {
+            fastcgi_pass 127.0.0.1:9000;
+            include /etc/nginx/fastcgi_params;
+            fastcgi_param PATH_INFO "";
+            fastcgi_param SCRIPT_NAME /Home/Index;
+            fastcgi_param SCRIPT_FILENAME \$document_root/Home/Index;
+            fastcgi_param REQUEST_URI /Home/Index;
+            fastcgi_param DOCUMENT_URI /Home/Index;
+        }
         location / {
             fastcgi_pass 127.0.0.1:9000;
             include /etc/nginx/fastcgi_params;
