@@ -26,4 +26,6 @@ returns void language sql as $$
   where Group_ID = $1 $$;
 
 create function CanDeleteGroup(Group_ID bigint = null)
-returns text language sql as $$ select ''::text $$;
+returns text language sql as $$
+  select concat_ws(' - ', case when exists (select 1 from Acc_Group where Group_Parent_Ref = $1) then 'Acc_Group' end,
+    case when exists (select 1 from Acc_Coding where Coding_GroupMain_Ref = $1 or Coding_GroupSub_Ref = $1) then 'Acc_Coding' end) $$;

@@ -7,12 +7,20 @@ create function DeleteAcc_Tafsily(Tafsily_ID bigint = null)
 returns void language sql as $$
   delete from Acc_Tafsily where Tafsily_ID = $1 $$;
 
+-- Adds a detailed account; the rows of the chart linked to its whole group take it too, from Year_No on.
 create function InsertAcc_Tafsily(Tafsily_Company_Ref bigint = null, Tafsily_Branch_Ref bigint = null, Tafsily_TafsilyGroup_Ref bigint = null,
   Tafsily_Code bigint = null, Tafsily_Des text = null, Year_No integer = null)
 returns bigint language sql as $$
-  insert into Acc_Tafsily (Tafsily_Company_Ref, Tafsily_Branch_Ref, Tafsily_TafsilyGroup_Ref, Tafsily_Code, Tafsily_Des)
-  values ($1, $2, $3, $4, $5)
-  returning Tafsily_ID $$;
+  with t as (
+    insert into Acc_Tafsily (Tafsily_Company_Ref, Tafsily_Branch_Ref, Tafsily_TafsilyGroup_Ref, Tafsily_Code, Tafsily_Des)
+    values ($1, $2, $3, $4, $5)
+    returning Tafsily_ID),
+  r as (
+    insert into Acc_Relation (Relation_Branch_Ref, Relation_Coding_Ref, Relation_Tafsily_Ref, Relation_TafsilyGroup_Ref, Relation_Create)
+    select distinct g.Relation_Branch_Ref, g.Relation_Coding_Ref, t.Tafsily_ID, $3, $6
+    from Acc_Relation g, t
+    where g.Relation_TafsilyGroup_Ref = $3 and coalesce(g.Relation_Expire, 0) = 0)
+  select Tafsily_ID from t $$;
 
 create function SelectAcc_Tafsily(Tafsily_Company_Ref bigint = null, Tafsily_Branch_Ref bigint = null, Tafsily_ID bigint = null,
   Tafsily_Code bigint = null)
@@ -31,12 +39,12 @@ returns setof Acc_Tafsily language sql as $$
     and ($2 is null or v.Tafsily_Branch_Ref = $2)
   order by v.Tafsily_ID $$;
 
+-- The highest code in a group (0 when it has none).
 create function SelectAcc_TafsilyMaxCode(Tafsily_TafsilyGroup_Ref bigint = null, Tafsily_Branch_Ref bigint = null)
-returns setof Acc_Tafsily language sql as $$
-  select * from Acc_Tafsily v
-  where ($1 is null or v.Tafsily_TafsilyGroup_Ref = $1)
-    and ($2 is null or v.Tafsily_Branch_Ref = $2)
-  order by v.Tafsily_ID $$;
+returns bigint language sql as $$
+  select coalesce(max(v.Tafsily_Code), 0) from Acc_Tafsily v
+  where v.Tafsily_TafsilyGroup_Ref = $1
+    and ($2 is null or v.Tafsily_Branch_Ref = $2) $$;
 
 create function UpdateAcc_Tafsily(Tafsily_ID bigint = null, Tafsily_Code bigint = null, Tafsily_Des text = null)
 returns void language sql as $$
@@ -47,3 +55,21 @@ create function CanDeleteTafsily(Tafsily_ID bigint = null)
 returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Acc_DocumentDtl where DocumentDtl_Tafsily_Ref = $1) then 'Acc_DocumentDtl' end,
     case when exists (select 1 from Acc_Relation where Relation_Tafsily_Ref = $1) then 'Acc_Relation' end) $$;
+
+-- Whether another detailed account of the chart has the code.
+create function ExistsTafsilyCode(Tafsily_Company_Ref bigint = null, Tafsily_Branch_Ref bigint = null, Tafsily_ID bigint = null,
+  Tafsily_Code bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Acc_Tafsily t where t.Tafsily_Company_Ref = $1 and t.Tafsily_Branch_Ref is not distinct from $2
+                 and t.Tafsily_Code = $4 and t.Tafsily_ID <> coalesce($3, 0)) $$;
+
+-- The detailed accounts linked to a row of the chart in Year_No whose code or title holds Keyword.
+create function SearchAcc_Tafsily(Keyword text = null, Year_No integer = null, Relation_Coding_Ref bigint = null,
+  Relation_Branch_Ref bigint = null)
+returns table (Tafsily_ID bigint, Tafsily_Code bigint, Tafsily_Des text) language sql as $$
+  select t.Tafsily_ID, t.Tafsily_Code, t.Tafsily_Des
+  from Acc_Relation r join Acc_Tafsily t on t.Tafsily_ID = r.Relation_Tafsily_Ref
+  where r.Relation_Coding_Ref = $3 and ($4 is null or r.Relation_Branch_Ref = $4)
+    and coalesce(r.Relation_Create, 0) <= $2 and (coalesce(r.Relation_Expire, 0) = 0 or r.Relation_Expire > $2)
+    and (coalesce($1, '') in ('', '0') or t.Tafsily_Code::text like '%' || $1 || '%' or t.Tafsily_Des like '%' || $1 || '%')
+  order by t.Tafsily_Code $$;

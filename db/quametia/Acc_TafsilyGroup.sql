@@ -22,8 +22,8 @@ returns setof Acc_TafsilyGroup language sql as $$
 create function SelectAllAcc_TafsilyGroup(TafsilyGroup_Company_Ref bigint = null, TafsilyGroup_Branch_Ref bigint = null)
 returns setof Acc_TafsilyGroup language sql as $$
   select * from Acc_TafsilyGroup v
-  where ($1 is null or v.TafsilyGroup_Company_Ref = $1)
-    and ($2 is null or v.TafsilyGroup_Branch_Ref = $2)
+  where v.TafsilyGroup_Company_Ref = $1
+    and v.TafsilyGroup_Branch_Ref is not distinct from $2
   order by v.TafsilyGroup_ID $$;
 
 create function UpdateAcc_TafsilyGroup(TafsilyGroup_ID bigint = null, TafsilyGroup_Name text = null)
