@@ -1,0 +1,248 @@
+using System;
+using System.Linq;
+using QuameTia;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>
+    /// Company and branch accounting (chart of accounts, vouchers, balance, review, settings and the vouchers made from
+    /// cash, invoices, registrations and staff payments), assets and online exams. All users share company 1, so the
+    /// company's chart takes codes no other test uses; each user has a year (1403) and a branch of its own.
+    /// </summary>
+    public class AccountingTests
+    {
+        static long NewCode() => new Random(Guid.NewGuid().GetHashCode()).Next(10000, 99999);
+
+        static long Code(SignedIn user, long? parent, long code, string des, long? branch = null, int create = 1403)
+        {
+            var coding = new Acc_Coding { Coding_Company_Ref = user.CompanyID, Coding_Branch_Ref = branch, Coding_Coding_Ref = parent, Coding_ShowCode = code, Coding_ShowDes = des, Coding_Create = create };
+            Acc_Coding.InsertAcc_Coding(ref coding);
+            return coding.Coding_ID;
+        }
+
+        static long Voucher(SignedIn user, string date, int type = 0, long? branch = null)
+        {
+            var doc = new Acc_Document { Document_Company_Ref = user.CompanyID, Document_Branch_Ref = branch, Document_User_Ref = user.UserID, Document_Year_Ref = user.YearID, Document_Year_No = 1403, Document_Date = GlobalFunctions.ConvertPersianDate(date), Document_Des = "", Document_Type = type };
+            Acc_Document.InsertAcc_Document(ref doc);
+            return doc.Document_ID;
+        }
+
+        static long Line(long doc, long coding, decimal price, long? tafsily = null)
+        {
+            var line = new Acc_DocumentDtl { DocumentDtl_Document_Ref = doc, DocumentDtl_Coding_Ref = coding, DocumentDtl_Tafsily_Ref = tafsily, DocumentDtl_Price = price, DocumentDtl_Des = "" };
+            Acc_DocumentDtl.InsertAcc_DocumentDtl(ref line);
+            return line.DocumentDtl_ID;
+        }
+
+        [Fact]
+        public void CompanyKeepsItsChartOfAccounts() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            long code = NewCode();
+            user.Post("/Company/Accounting/Coding/Register", "Coding_ID", "0", "Coding_Coding_Ref", "0", "Coding_Code", code.ToString(), "Coding_Des", "دارایی");
+            long root = Acc_Coding.SelectAcc_Coding(user.CompanyID, null, null, code).Coding_ID;
+            string html = user.Post("/Company/Accounting/Coding/Register", "Coding_ID", "0", "Coding_Coding_Ref", root.ToString(), "Coding_Code", (code * 10 + 1).ToString(), "Coding_Des", "صندوق " + code);
+            Assert.Contains("سرفصل ثبت شد.", html);
+            var child = Acc_Coding.SelectAcc_Coding(user.CompanyID, null, null, code * 10 + 1);
+            Assert.Equal(new[] { code, code * 10 + 1 }, new[] { child.Coding_CodeColl, child.Coding_CodeMoin });
+            Assert.Equal("دارایی", child.Coding_DesColl);
+            Assert.Contains("صندوق " + code, user.Get("/Company/Accounting/Coding"));
+            html = user.Get("/Company/Accounting/Coding/Delete/" + child.Coding_ID);
+            Assert.Contains("سرفصل حذف شد.", html);
+            Assert.DoesNotContain("صندوق " + code, html);
+        });
+
+        [Fact]
+        public void CodesAreUniqueAndExpireOnceUsed() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            long code = NewCode();
+            long used = Code(user, null, code, "بانک");
+            Line(Voucher(user, "1403/02/01"), used, 100);
+            Assert.Contains("کد تکراری می باشد", user.Post("/Company/Accounting/Coding/Register", "Coding_ID", "0", "Coding_Coding_Ref", "0", "Coding_Code", code.ToString(), "Coding_Des", "x"));
+            Assert.Contains("سرفصل در اسناد سال جاری به کار رفته است", user.Get("/Company/Accounting/Coding/Delete/" + used));
+
+            long old = Code(user, null, code + 1, "قدیمی " + code, create: 1402);
+            Assert.DoesNotContain("قدیمی " + code, user.Get("/Company/Accounting/Coding/Delete/" + old));
+            Assert.Equal(1403, Acc_Coding.SelectAcc_Coding(user.CompanyID, null, old).Coding_Expire);
+            string html = user.Post("/Company/Accounting/Coding/Register", "Coding_ID", "0", "Coding_Coding_Ref", "0", "Coding_Code", (code + 1).ToString(), "Coding_Des", "قدیمی " + code);
+            Assert.Contains("/Company/Accounting/Coding/Extend/" + old, html);
+            Assert.Contains("قدیمی " + code, user.Get("/Company/Accounting/Coding/Extend/" + old));
+        });
+
+        [Fact]
+        public void BranchKeepsAChartOfItsOwn() => SignedIn.Run(() =>
+        {
+            var company = SignedIn.As("Company");
+            long code = NewCode();
+            Code(company, null, code, "کل شرکت");
+            var user = SignedIn.As("Branch");
+            string html = user.Post("/Branch/Accounting/Coding/Register", "Coding_ID", "0", "Coding_Coding_Ref", "0", "Coding_Code", code.ToString(), "Coding_Des", "کل شعبه");
+            Assert.Contains("کل شعبه", html);
+            Assert.DoesNotContain("کل شرکت", html);
+            Assert.Equal(user.BranchID, Acc_Coding.SelectAcc_Coding(user.CompanyID, user.BranchID, null, code).Coding_Branch_Ref);
+        });
+
+        [Fact]
+        public void DetailedAccountsFollowTheirGroupLinks() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long coding = Code(user, null, 1, "بدهکاران", user.BranchID);
+            user.Post("/Branch/Accounting/Tafsily/Group/Register", "TafsilyGroup_ID", "0", "TafsilyGroup_Name", "اشخاص");
+            long group = Acc_TafsilyGroup.SelectAllAcc_TafsilyGroup(user.CompanyID, user.BranchID).Single().TafsilyGroup_ID;
+            string page = "/Branch/Accounting/Tafsily/Data/" + group;
+            user.Post("/Branch/Accounting/Tafsily/Register", "Tafsily_ID", "0", "Tafsily_TafsilyGroup_Ref", group.ToString(), "Tafsily_Code", "1001", "Tafsily_Des", "علی", "returnUrl", page);
+            Assert.Contains("کد تکراری می باشد", user.Post("/Branch/Accounting/Tafsily/Register", "Tafsily_ID", "0", "Tafsily_TafsilyGroup_Ref", group.ToString(), "Tafsily_Code", "1001", "Tafsily_Des", "x", "returnUrl", page));
+            user.Post("/Branch/Accounting/Relation/Register", "Relation_Coding_Ref", coding.ToString(), "Relation_Tafsily_Ref", "0", "Relation_TafsilyGroup_Ref", group.ToString());
+            user.Post("/Branch/Accounting/Tafsily/Register", "Tafsily_ID", "0", "Tafsily_TafsilyGroup_Ref", group.ToString(), "Tafsily_Code", "1002", "Tafsily_Des", "رضا", "returnUrl", page);
+            Assert.Contains("رضا", user.Get("/Branch/Accounting/Relation/Data/" + coding));
+            Assert.NotEqual(0, Coding.SelectCoding(1, 1002, 0, 0, 0, 0, 0, user.YearID, user.CompanyID, user.BranchID).Tafsily_ID);
+
+            long link = Acc_Relation.SelectAllAcc_Relation(1403, user.CompanyID, user.BranchID, coding).First().Relation_ID;
+            user.Get("/Branch/Accounting/Relation/Delete/" + link + "?GroupDelete=True");
+            Assert.Empty(Acc_Relation.SelectAllAcc_Relation(1403, user.CompanyID, user.BranchID, coding));
+        });
+
+        [Fact]
+        public void CompanyKeepsVouchersAndTheirLines() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            long code = NewCode();
+            long cash = Code(user, null, code, "صندوق"), capital = Code(user, null, code + 1, "سرمایه");
+            user.Post("/Company/Accounting/Document/Register", "Document_ID", "0", "Document_Date", "1403/02/01", "Document_Des", "سند افتتاح", "Document_Type", "1", "returnUrl", "/Company/Accounting/Document");
+            Assert.Contains("سند افتتاح", user.Get("/Company/Accounting/Document"));
+            long doc = Acc_Document.SelectAcc_DocumentByNumber(user.YearID, 1, user.CompanyID).Document_ID;
+            string detail = "/Company/Accounting/Document/Detail/Data/" + doc;
+            user.Post("/Company/Accounting/Document/Detail/Register", "DocumentDtl_ID", "0", "DocumentDtl_Document_Ref", doc.ToString(), "Coll_Code", code.ToString(), "DocumentDtl_Des", "آورده", "DocumentDtl_Price", "5000", "returnUrl", detail);
+            user.Post("/Company/Accounting/Document/Detail/Register", "DocumentDtl_ID", "0", "DocumentDtl_Document_Ref", doc.ToString(), "Coll_Code", (code + 1).ToString(), "DocumentDtl_Des", "آورده", "DocumentDtl_Price", "-5000", "returnUrl", detail);
+            string html = user.Get(detail);
+            Assert.Contains("بدهکار: 5,000 - بستانکار: 5,000", html);
+            Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Accounting/Document/Delete/" + doc + "?returnUrl=/Company/Accounting/Document"));
+            foreach (var line in Acc_DocumentDtl.SelectAllAcc_DocumentDtl(1, 10, doc))
+                user.Get("/Company/Accounting/Document/Detail/Delete/" + line.DocumentDtl_ID + "?returnUrl=" + detail);
+            Assert.Contains("سند حذف شد.", user.Get("/Company/Accounting/Document/Delete/" + doc + "?returnUrl=/Company/Accounting/Document"));
+        });
+
+        [Fact]
+        public void VoucherLinesAreDebitWhenPositiveAndCreditWhenNegative() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long assets = Code(user, null, 1, "دارایی", user.BranchID);
+            long cash = Code(user, assets, 11, "صندوق", user.BranchID);
+            long income = Code(user, null, 6, "درآمد", user.BranchID);
+            var group = new Acc_TafsilyGroup { TafsilyGroup_Company_Ref = user.CompanyID, TafsilyGroup_Branch_Ref = user.BranchID, TafsilyGroup_Name = "صندوق ها" };
+            Acc_TafsilyGroup.InsertAcc_TafsilyGroup(ref group);
+            var box = new Acc_Tafsily { Tafsily_Company_Ref = user.CompanyID, Tafsily_Branch_Ref = user.BranchID, Tafsily_TafsilyGroup_Ref = group.TafsilyGroup_ID, Tafsily_Code = 501, Tafsily_Des = "صندوق مرکزی" };
+            Acc_Tafsily.InsertAcc_Tafsily(ref box, 1403);
+            var link = new Acc_Relation { Relation_Branch_Ref = user.BranchID, Relation_Coding_Ref = cash, Relation_Tafsily_Ref = box.Tafsily_ID, Relation_Create = 1403 };
+            Acc_Relation.InsertAcc_Relation(ref link);
+            long doc = Voucher(user, "1403/03/01", branch: user.BranchID);
+            string detail = "/Branch/Accounting/Document/Detail/Data/" + doc;
+
+            user.Post("/Branch/Accounting/Document/Detail/Register", "DocumentDtl_ID", "0", "DocumentDtl_Document_Ref", doc.ToString(), "Coll_Code", "1", "Moin_Code", "11", "Joz1_Code", "501", "DocumentDtl_Price", "1200", "returnUrl", detail);
+            user.Post("/Branch/Accounting/Document/Detail/Register", "DocumentDtl_ID", "0", "DocumentDtl_Document_Ref", doc.ToString(), "Coll_Code", "6", "DocumentDtl_Price", "-1000", "returnUrl", detail);
+            string html = user.Post("/Branch/Accounting/Document/Detail/Register", "DocumentDtl_ID", "0", "DocumentDtl_Document_Ref", doc.ToString(), "Coll_Code", "7", "DocumentDtl_Price", "-200", "returnUrl", detail);
+            Assert.Contains("سرفصل یافت نشد", html);
+            var lines = Acc_DocumentDtl.SelectAllAcc_DocumentDtl(1, 10, doc);
+            Assert.Equal(new long?[] { box.Tafsily_ID, null }, lines.Select(l => l.DocumentDtl_Tafsily_Ref));
+            Assert.Equal(new bool?[] { true, false }, lines.Select(l => l.DocumentDtl_Kind));
+            var voucher = Acc_Document.SelectAcc_Document(doc);
+            Assert.Equal(new[] { 1200m, 1000m }, new[] { voucher.Document_Debt, voucher.Document_Demand });
+            Assert.Contains("بدهکار: 1,200 - بستانکار: 1,000", html);
+
+            Assert.Contains("تاریخ در بازه تعریف شده سال مالی قرار ندارد", user.Post("/Branch/Accounting/Document/Register", "Document_ID", "0", "Document_Date", "1404/02/01", "Document_Des", "x", "Document_Type", "0", "returnUrl", "/Branch/Result"));
+        });
+
+        [Fact]
+        public void TrialBalanceSumsEachCodeWithItsSubtree() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long b = user.BranchID;
+            long assets = Code(user, null, 1, "دارایی", b), cash = Code(user, assets, 11, "صندوق", b), bank = Code(user, assets, 12, "بانک", b);
+            long capital = Code(user, null, 5, "سرمایه", b);
+            long open = Voucher(user, "1403/01/10", 1, b);
+            Line(open, cash, 700); Line(open, bank, 300); Line(open, capital, -1000);
+            long later = Voucher(user, "1403/05/10", 0, b);
+            Line(later, bank, 50); Line(later, cash, -50);
+            long cancelled = Voucher(user, "1403/05/11", 0, b);
+            Line(cancelled, cash, 999); Line(cancelled, capital, -999);
+            Acc_Document.UpdateAcc_Document_Cancel(cancelled, true);
+            long closing = Voucher(user, "1403/12/29", 3, b);
+            Line(closing, capital, 1000); Line(closing, cash, -650); Line(closing, bank, -350);
+
+            var all = Acc_Coding.SelectAllAcc_CodingBalance(user.CompanyID, 1403, user.YearID, b, null, null, false, false).ToDictionary(c => c.Coding_ID);
+            Assert.Equal(new[] { 1050m, 50m }, new[] { all[assets].Coding_Debt, all[assets].Coding_Demand });
+            Assert.Equal(new[] { 700m, 50m }, new[] { all[cash].Coding_Debt, all[cash].Coding_Demand });
+            Assert.Equal(new[] { 0m, 1000m }, new[] { all[capital].Coding_Debt, all[capital].Coding_Demand });
+            var finished = Acc_Coding.SelectAllAcc_CodingBalance(user.CompanyID, 1403, user.YearID, b, null, null, true, false).ToDictionary(c => c.Coding_ID);
+            Assert.Equal(finished[assets].Coding_Debt, finished[assets].Coding_Demand);
+            var spring = Acc_Coding.SelectAllAcc_CodingBalance(user.CompanyID, 1403, user.YearID, b, null, GlobalFunctions.ConvertPersianDate("1403/03/01"), false, false).ToDictionary(c => c.Coding_ID);
+            Assert.Equal(new[] { 1000m, 0m }, new[] { spring[assets].Coding_Debt, spring[assets].Coding_Demand });
+
+            string html = user.Get("/Branch/Accounting/Balance?BeginDate=1403/01/01&EndDate=1403/12/29");
+            Assert.Contains("1,050", html);
+            Assert.Contains("1,000", user.Get("/Branch/Accounting/Balance/Details?Coding_ID=" + capital + "&BeginDate=1403/01/01&EndDate=1403/12/29"));
+        });
+
+        [Fact]
+        public void ReviewCarriesTheBalanceForward() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            long code = NewCode();
+            long cash = Code(user, null, code, "صندوق");
+            Line(Voucher(user, "1403/01/15"), cash, 400);
+            Line(Voucher(user, "1403/02/15"), cash, -150);
+            Line(Voucher(user, "1403/03/15"), cash, 20);
+            DateTime from = GlobalFunctions.ConvertPersianDate("1403/02/01"), to = GlobalFunctions.ConvertPersianDate("1403/12/29");
+            Assert.Equal(400m, DocumentDetailReview.SelectAllDocumentDetailReviewPrevious(user.YearID, from, cash).DocumentDtl_Remain);
+            var rows = DocumentDetailReview.SelectAllDocumentDetailReviewNext(user.YearID, from, to, cash);
+            Assert.Equal(new[] { 250m, 270m }, rows.Select(r => r.DocumentDtl_Remain));
+            var sum = DocumentDetailReview.SelectAllDocumentDetailReviewNextSum(user.YearID, from, to, cash);
+            Assert.Equal(new[] { 20m, 150m, -130m }, new[] { sum.DocumentDtl_Debt, sum.DocumentDtl_Demand, sum.DocumentDtl_Remain });
+            Assert.Contains("270", user.Get("/Company/Accounting/Review?Coding_ID=" + cash + "&BeginDate=1403/02/01&EndDate=1403/12/29"));
+        });
+
+        [Fact]
+        public void VouchersAreNumberedInsertedSortedAndCopied() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long b = user.BranchID, cash = Code(user, null, 1, "صندوق", b);
+            long first = Voucher(user, "1403/05/01", branch: b), second = Voucher(user, "1403/02/01", branch: b);
+            Line(first, cash, 10); Line(first, cash, -10);
+            user.Post("/Branch/Accounting/Document/Insert", "Document_Number", "2", "Document_Date", "1403/03/01");
+            Assert.Equal(3, Acc_Document.SelectAcc_Document(second).Document_Number);
+            user.Get("/Branch/Accounting/Document/Sort?returnUrl=/Branch/Result");
+            Assert.Equal(new[] { 3, 1 }, new[] { Acc_Document.SelectAcc_Document(first).Document_Number, Acc_Document.SelectAcc_Document(second).Document_Number });
+            Assert.Contains("کپی انجام شد", user.Post("/Branch/Accounting/Document/Copy", "Document_NumberSource", "3", "Document_NumberDestination", "1"));
+            Assert.Equal(new[] { 10m, 10m }, new[] { Acc_Document.SelectAcc_Document(second).Document_Debt, Acc_Document.SelectAcc_Document(second).Document_Demand });
+            Assert.Contains("سند شماره 9 یافت نشد", user.Post("/Branch/Accounting/Document/Copy", "Document_NumberSource", "9", "Document_NumberDestination", "1"));
+        });
+
+        [Fact]
+        public void CompanyKeepsAccountGroups() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string name = "گروه " + NewCode();
+            user.Post("/Company/Accounting/Group/Register", "Group_ID", "0", "Group_Des", name, "Group_Parent_Ref", "0", "Group_Kind", "Debt");
+            long group = Acc_Group.SelectAllAcc_Group(user.CompanyID).Single(g => g.Group_Des == name).Group_ID;
+            Assert.Contains(name, user.Get("/Company/Accounting/Group"));
+            var coding = new Acc_Coding { Coding_Company_Ref = user.CompanyID, Coding_GroupMain_Ref = group, Coding_ShowCode = NewCode(), Coding_ShowDes = "x", Coding_Create = 1403 };
+            Acc_Coding.InsertAcc_Coding(ref coding);
+            Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Accounting/Group/Delete/" + group));
+            Acc_Coding.DeleteAcc_Coding(coding.Coding_ID, 1403);
+            Assert.DoesNotContain(name, user.Get("/Company/Accounting/Group/Delete/" + group));
+        });
+
+        [Fact]
+        public void SettingsAreKept() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string html = user.Post("/Branch/Accounting/Setting/Register", "Storage_Coll", "1", "Storage_Moin", "13", "CostOf_Coll", "8");
+            Assert.Contains("تنظیمات ذخیره شد", html);
+            Assert.Contains("value=\"13\"", html);
+            var setting = AccountingSetting.SelectAccountingSetting(user.CompanyID, user.BranchID);
+            Assert.Equal(new long[] { 1, 13, 8 }, new[] { setting.Storage_Coll, setting.Storage_Moin, setting.CostOf_Coll });
+        });
+    }
+}
