@@ -140,12 +140,56 @@ returns void language sql as $$
     DocumentDtl_Number = $9, DocumentDtl_Date = $10, DocumentDtl_CancelRegister = $11
   where DocumentDtl_ID = $1 $$;
 
+-- The lines of a cash record (Csh_Cash, Cash_Kind 1 a receipt, 0 a payment) in a voucher, one pair for each of its
+-- movements (Csh_CashDtl, the first made here when it has none) not yet in a voucher: the first between the account's
+-- codes (Account_*, for a payment Account_Pay_* when set) and the other side's (Cash_* for a receipt, Cash_PayTo_* for a
+-- payment), each later one from the account before it to the movement's account. Acc_CashRel records each pair.
 create function InsertAcc_DocumentDtlForCash(DocumentDtl_Document_Ref bigint = null, Cash_ID bigint = null, Year_ID bigint = null, Company_ID bigint = null,
   Branch_ID bigint = null, CashTypeInDesc boolean = null, CashForInDesc boolean = null)
-returns bigint language sql as $$
-  insert into Acc_DocumentDtlForCash (DocumentDtl_Document_Ref)
-  values ($1)
-  returning DocumentDtl_ID $$;
+returns void language plpgsql as $$
+declare
+  c Csh_Cash; m record; des text; side bigint[]; acc bigint[]; bed bigint; bes bigint;
+  a_id bigint; a_t bigint; s_id bigint; s_t bigint; p_id bigint; p_t bigint;
+begin
+  select * into c from Csh_Cash x where x.Cash_ID = $2;
+  if not exists (select 1 from Csh_CashDtl d where d.CashDtl_Cash_Ref = c.Cash_ID) then
+    insert into Csh_CashDtl (CashDtl_Row, CashDtl_Cash_Ref, CashDtl_Account_Ref, CashDtl_Customer_Ref, CashDtl_Date, CashDtl_MaxRow)
+    values (1, c.Cash_ID, c.Cash_Account_Ref, c.Cash_Customer_Ref, c.Cash_Date, true);
+  end if;
+  des := concat_ws(' - ', case when $6 then (select t.PaymentType_Name from Pub_PaymentType t where t.PaymentType_ID = c.Cash_PaymentType_Ref) end,
+                          case when $7 then c.Cash_For end);
+  side := case when c.Cash_Kind = 1 then array[c.Cash_Coll, c.Cash_Moin, c.Cash_Joz1, c.Cash_Joz2, c.Cash_Joz3, c.Cash_Joz4, c.Cash_Joz5]
+               else array[c.Cash_PayTo_Coll, c.Cash_PayTo_Moin, c.Cash_PayTo_Joz1, c.Cash_PayTo_Joz2, c.Cash_PayTo_Joz3, c.Cash_PayTo_Joz4, c.Cash_PayTo_Joz5] end;
+  for m in select d.* from Csh_CashDtl d where d.CashDtl_Cash_Ref = c.Cash_ID order by d.CashDtl_Row, d.CashDtl_ID loop
+    select case when c.Cash_Kind = 0 and coalesce(a.Account_Pay_Coll, 0) <> 0
+                then array[a.Account_Pay_Coll, a.Account_Pay_Moein, a.Account_Pay_Joz1, a.Account_Pay_Joz2, a.Account_Pay_Joz3, a.Account_Pay_Joz4, a.Account_Pay_Joz5]
+                else array[a.Account_Coll, a.Account_Moein, a.Account_Joz1, a.Account_Joz2, a.Account_Joz3, a.Account_Joz4, a.Account_Joz5] end
+      into acc from Csh_Account a where a.Account_ID = m.CashDtl_Account_Ref;
+    select f.Coding_ID, f.Tafsily_ID into a_id, a_t from SelectCoding($3, $4, $5, coalesce(acc[1], 0), coalesce(acc[2], 0), coalesce(acc[3], 0),
+      coalesce(acc[4], 0), coalesce(acc[5], 0), coalesce(acc[6], 0), coalesce(acc[7], 0)) f;
+    if not exists (select 1 from Acc_CashRel r where r.CashRel_CashDtl_Ref = m.CashDtl_ID) then
+      if a_id is null then raise exception 'سرفصل حساب یافت نشد'; end if;
+      if p_id is null then
+        select f.Coding_ID, f.Tafsily_ID into s_id, s_t from SelectCoding($3, $4, $5, coalesce(side[1], 0), coalesce(side[2], 0), coalesce(side[3], 0),
+          coalesce(side[4], 0), coalesce(side[5], 0), coalesce(side[6], 0), coalesce(side[7], 0)) f;
+        if s_id is null then raise exception 'سرفصل طرف حساب یافت نشد'; end if;
+        -- a receipt comes into the account from the other side, a payment goes out of it to the other side
+        if c.Cash_Kind = 0 then p_id := a_id; p_t := a_t; a_id := s_id; a_t := s_t; else p_id := s_id; p_t := s_t; end if;
+      end if;
+      insert into Acc_DocumentDtl (DocumentDtl_Document_Ref, DocumentDtl_Coding_Ref, DocumentDtl_Tafsily_Ref, DocumentDtl_Customer_Ref,
+        DocumentDtl_Price, DocumentDtl_Des, DocumentDtl_Number, DocumentDtl_Date, DocumentDtl_CancelRegister)
+      values ($1, a_id, a_t, c.Cash_Customer_Ref, c.Cash_Price, des, 0, m.CashDtl_Date, false) returning DocumentDtl_ID into bed;
+      insert into Acc_DocumentDtl (DocumentDtl_Document_Ref, DocumentDtl_Coding_Ref, DocumentDtl_Tafsily_Ref, DocumentDtl_Customer_Ref,
+        DocumentDtl_Price, DocumentDtl_Des, DocumentDtl_Number, DocumentDtl_Date, DocumentDtl_CancelRegister)
+      values ($1, p_id, p_t, c.Cash_Customer_Ref, -c.Cash_Price, des, 0, m.CashDtl_Date, false) returning DocumentDtl_ID into bes;
+      insert into Acc_CashRel (CashRel_CashDtl_Ref, CashRel_Bed_Ref, CashRel_Bes_Ref) values (m.CashDtl_ID, bed, bes);
+      select f.Coding_ID, f.Tafsily_ID into a_id, a_t from SelectCoding($3, $4, $5, coalesce(acc[1], 0), coalesce(acc[2], 0), coalesce(acc[3], 0),
+        coalesce(acc[4], 0), coalesce(acc[5], 0), coalesce(acc[6], 0), coalesce(acc[7], 0)) f;
+    end if;
+    -- the next movement takes the money from this one's account
+    p_id := a_id; p_t := a_t;
+  end loop;
+end $$;
 
 create function InsertAcc_DocumentDtlForPersonelPayments(DocumentDtl_Document_Ref bigint = null, PersonelPayments_ID bigint = null, Year_ID bigint = null,
   Company_ID bigint = null, Branch_ID bigint = null)

@@ -320,6 +320,7 @@ create function SelectAllCashPaymentCreditReportCount(Branch_Company_Ref bigint 
 returns integer language sql as $$
   select count(*)::integer from Csh_Cash_View v
   where ($1 is null or v.Branch_Company_Ref = $1)
+    and ($2 is null or v.Cash_Branch_Ref = $2)
     and ($3 is null or v.Cash_Department_Ref = $3)
     and ($4 is null or v.Cash_Term_Ref = $4)
     and ($11 is null or $11 = '' or v.Cash_ChargePlace_Ref::text = $11)
@@ -353,6 +354,7 @@ create function SelectAllCashPaymentCreditReport(Branch_Company_Ref bigint = nul
 returns setof Csh_Cash_View language sql as $$
   select * from Csh_Cash_View v
   where ($1 is null or v.Branch_Company_Ref = $1)
+    and ($2 is null or v.Cash_Branch_Ref = $2)
     and ($3 is null or v.Cash_Department_Ref = $3)
     and ($4 is null or v.Cash_Term_Ref = $4)
     and ($11 is null or $11 = '' or v.Cash_ChargePlace_Ref::text = $11)

@@ -244,5 +244,27 @@ namespace Solmedex.Tests
             var setting = AccountingSetting.SelectAccountingSetting(user.CompanyID, user.BranchID);
             Assert.Equal(new long[] { 1, 13, 8 }, new[] { setting.Storage_Coll, setting.Storage_Moin, setting.CostOf_Coll });
         });
+
+        [Fact]
+        public void BranchMakesVouchersOfItsCash() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long b = user.BranchID, box = Code(user, null, 1, "صندوق", b), income = Code(user, null, 6, "درآمد", b);
+            var account = new Csh_Account { Account_Company_Ref = user.CompanyID, Account_Branch_Ref = b, Account_Name = "صندوق مرکزی", Account_Coll = 1 };
+            Csh_Account.InsertCsh_Account(ref account);
+            var cash = new Csh_Cash { Cash_Branch_Ref = b, Cash_Year_Ref = user.YearID, Cash_Account_Ref = account.Account_ID, Cash_Number = 7, Cash_Kind = 1, Cash_Price = 300,
+                Cash_Date = GlobalFunctions.ConvertPersianDate("1403/04/01"), Cash_RegDate = DateTime.Now, Cash_Cancel = false, Cash_Archive = false, Cash_For = "شهریه", Cash_Coll = 6 };
+            Csh_Cash.InsertCsh_Cash(ref cash, 0);
+            Assert.Contains("شهریه", user.Get("/Branch/Accounting/Cash"));
+
+            string[] post = { "Payment_ID", "1-" + cash.Cash_ID, "RegisterType", "New", "NewDocType", "Group", "Document_Date", "1403/04/02", "Document_Des", "صندوق", "CashForInDesc", "on" };
+            Assert.Contains("سند شماره 7: سند ثبت شد", user.Post("/Branch/Accounting/Cash/Register", post));
+            var doc = Acc_Document.SelectAcc_DocumentByNumber(user.YearID, 1, user.CompanyID, b);
+            Assert.Equal(new[] { 300m, 300m }, new[] { doc.Document_Debt, doc.Document_Demand });
+            var lines = Acc_DocumentDtl.SelectAllAcc_DocumentDtl(1, 10, doc.Document_ID);
+            Assert.Equal(new[] { box, income }, lines.Select(l => l.DocumentDtl_Coding_Ref));
+            Assert.Equal("شهریه", lines[0].DocumentDtl_Des);
+            Assert.Contains("سند شماره 7: سند ثبت شده است", user.Post("/Branch/Accounting/Cash/Register", post));
+        });
     }
 }
