@@ -191,9 +191,46 @@ begin
   end loop;
 end $$;
 
+-- The lines of a staff payment (Pay_PersonelPayments) in a voucher: each premium of an increasing type (Effect 0) a
+-- debit and of a decreasing one (Effect 1) a credit on its type's codes, and what is left to pay a credit on the payable
+-- account (the Pay_PremiumAcc linked to the person); with IsTafsily or PersonelLink the person's detailed code
+-- (CustomerBranchRel_AccCode) takes the first level left empty. Acc_PersonelPaymentsRel records the first and last line.
 create function InsertAcc_DocumentDtlForPersonelPayments(DocumentDtl_Document_Ref bigint = null, PersonelPayments_ID bigint = null, Year_ID bigint = null,
   Company_ID bigint = null, Branch_ID bigint = null)
-returns bigint language sql as $$
-  insert into Acc_DocumentDtlForPersonelPayments (DocumentDtl_Document_Ref)
-  values ($1)
-  returning DocumentDtl_ID $$;
+returns void language plpgsql as $$
+declare
+  pay Pay_PersonelPayments; d record; codes bigint[]; person bigint; net numeric := 0; c_id bigint; c_t bigint; first_line bigint; line bigint;
+begin
+  select * into pay from Pay_PersonelPayments x where x.PersonelPayments_ID = $2;
+  select r.CustomerBranchRel_AccCode into person from Pub_CustomerBranchRel r
+  where r.CustomerBranchRel_Customer_Ref = pay.PersonelPayments_Customer_Ref and r.CustomerBranchRel_Branch_Ref = $5 limit 1;
+  for d in select l.PersonelPaymentsDtl_Price as price, t.* from Pay_PersonelPaymentsDtl l join Pay_PremiumType t on t.PremiumType_ID = l.PersonelPaymentsDtl_PremiumType_Ref
+           where l.PersonelPaymentsDtl_PersonelPayments_Ref = pay.PersonelPayments_ID and t.PremiumType_Effect in (0, 1) and coalesce(l.PersonelPaymentsDtl_Price, 0) <> 0
+           order by t.PremiumType_Effect, l.PersonelPaymentsDtl_ID loop
+    codes := array_remove(array[nullif(d.PremiumType_Coll, 0), nullif(d.PremiumType_Moin, 0), nullif(d.PremiumType_Joz1, 0), nullif(d.PremiumType_Joz2, 0),
+                                nullif(d.PremiumType_Joz3, 0), nullif(d.PremiumType_Joz4, 0)], null);
+    if d.PremiumType_IsTafsily then codes := codes || coalesce(person, 0); end if;
+    select f.Coding_ID, f.Tafsily_ID into c_id, c_t from SelectCoding($3, $4, $5, coalesce(codes[1], 0), coalesce(codes[2], 0), coalesce(codes[3], 0),
+      coalesce(codes[4], 0), coalesce(codes[5], 0), coalesce(codes[6], 0), coalesce(codes[7], 0)) f;
+    if c_id is null then raise exception 'سرفصل % یافت نشد', d.PremiumType_Name; end if;
+    insert into Acc_DocumentDtl (DocumentDtl_Document_Ref, DocumentDtl_Coding_Ref, DocumentDtl_Tafsily_Ref, DocumentDtl_Customer_Ref,
+      DocumentDtl_Price, DocumentDtl_Des, DocumentDtl_Number, DocumentDtl_CancelRegister)
+    values ($1, c_id, c_t, pay.PersonelPayments_Customer_Ref, case when d.PremiumType_Effect = 0 then d.price else -d.price end, d.PremiumType_Name, 0, false)
+    returning DocumentDtl_ID into line;
+    first_line := coalesce(first_line, line);
+    net := net + case when d.PremiumType_Effect = 0 then d.price else -d.price end;
+  end loop;
+  if first_line is null then raise exception 'مبلغی برای سند نیست'; end if;
+  select array_remove(array[nullif(a.PremiumAcc_Coll, 0), nullif(a.PremiumAcc_Moin, 0), nullif(a.PremiumAcc_Joz1, 0), nullif(a.PremiumAcc_Joz2, 0),
+                            nullif(a.PremiumAcc_Joz3, 0), nullif(a.PremiumAcc_Joz4, 0), coalesce(person, 0)], null) into codes
+  from Pay_PremiumAcc a where a.PremiumAcc_Company_Ref = $4 and a.PremiumAcc_PersonelLink order by a.PremiumAcc_TypeCode, a.PremiumAcc_ID limit 1;
+  select f.Coding_ID, f.Tafsily_ID into c_id, c_t from SelectCoding($3, $4, $5, coalesce(codes[1], 0), coalesce(codes[2], 0), coalesce(codes[3], 0),
+    coalesce(codes[4], 0), coalesce(codes[5], 0), coalesce(codes[6], 0), coalesce(codes[7], 0)) f;
+  if c_id is null then raise exception 'سرفصل حقوق پرداختنی یافت نشد'; end if;
+  insert into Acc_DocumentDtl (DocumentDtl_Document_Ref, DocumentDtl_Coding_Ref, DocumentDtl_Tafsily_Ref, DocumentDtl_Customer_Ref,
+    DocumentDtl_Price, DocumentDtl_Des, DocumentDtl_Number, DocumentDtl_CancelRegister)
+  values ($1, c_id, c_t, pay.PersonelPayments_Customer_Ref, -net, 'حقوق پرداختنی', 0, false)
+  returning DocumentDtl_ID into line;
+  insert into Acc_PersonelPaymentsRel (PersonelPaymentsRel_PersonelPayments_Ref, PersonelPaymentsRel_Bed_Ref, PersonelPaymentsRel_Bes_Ref)
+  values (pay.PersonelPayments_ID, first_line, line);
+end $$;

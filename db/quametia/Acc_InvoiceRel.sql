@@ -8,3 +8,8 @@ returns bigint language sql as $$
   insert into Acc_InvoiceRel (InvoiceRel_Document_Ref, InvoiceRel_Bed_Ref, InvoiceRel_Bes_Ref)
   values ($1, $2, $3)
   returning InvoiceRel_ID $$;
+
+-- Whether the invoice (Str_Document) is in a voucher.
+create function ExistsAcc_InvoiceRel(InvoiceRel_Document_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Acc_InvoiceRel r where r.InvoiceRel_Document_Ref = $1) $$;

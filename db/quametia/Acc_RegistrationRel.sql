@@ -9,3 +9,8 @@ returns bigint language sql as $$
   insert into Acc_RegistrationRel (RegistrationRel_Registration_Ref, RegistrationRel_Bed_Ref, RegistrationRel_Bes_Ref, RegistrationRel_Confirmed)
   values ($1, $2, $3, $4)
   returning RegistrationRel_ID $$;
+
+-- Whether the registration is in a voucher.
+create function ExistsAcc_RegistrationRel(RegistrationRel_Registration_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Acc_RegistrationRel r where r.RegistrationRel_Registration_Ref = $1) $$;

@@ -24,8 +24,9 @@ returns setof Acc_Document_View language sql as $$
   where ($1 is null or v.Document_ID = $1)
   order by v.Document_ID $$;
 
+-- The prices of a store document (Str_DocumentPrice, DocumentReport.sql), what is left to pay included.
 create function SelectDocumentPrices(Document_ID bigint = null)
-returns setof Acc_Document_View language sql as $$
-  select * from Acc_Document_View v
-  where ($1 is null or v.Document_ID = $1)
-  order by v.Document_ID $$;
+returns table (Document_ID bigint, Document_DetailsPrice numeric, Document_DetailsDiscount numeric, Document_DetailsTax numeric,
+  Document_DetailsReturn numeric, Document_FinalPrice numeric, Document_Paid numeric, Document_Return numeric, Document_Remain numeric)
+language sql as $$
+  select p.*, p.Document_FinalPrice - p.Document_Paid from Str_DocumentPrice p where p.Document_ID = $1 $$;

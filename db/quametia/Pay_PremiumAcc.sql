@@ -26,3 +26,7 @@ returns void language sql as $$
   update Pay_PremiumAcc set PremiumAcc_Coll = $2, PremiumAcc_Moin = $3, PremiumAcc_Joz1 = $4, PremiumAcc_Joz2 = $5, PremiumAcc_Joz3 = $6,
     PremiumAcc_Joz4 = $7, PremiumAcc_PersonelLink = $8
   where PremiumAcc_ID = $1 $$;
+
+-- The seeded company's payable account of staff payments (its codes are set on the premium accounts page).
+insert into Pay_PremiumAcc (PremiumAcc_Company_Ref, PremiumAcc_Name, PremiumAcc_Effect, PremiumAcc_TypeCode, PremiumAcc_PersonelLink)
+values (1, 'حقوق پرداختنی', false, 1, true);

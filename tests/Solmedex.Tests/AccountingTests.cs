@@ -1,4 +1,6 @@
 using System;
+using System.Configuration;
+using System.Data.SqlClient;
 using System.Linq;
 using QuameTia;
 using Xunit;
@@ -33,6 +35,19 @@ namespace Solmedex.Tests
             var line = new Acc_DocumentDtl { DocumentDtl_Document_Ref = doc, DocumentDtl_Coding_Ref = coding, DocumentDtl_Tafsily_Ref = tafsily, DocumentDtl_Price = price, DocumentDtl_Des = "" };
             Acc_DocumentDtl.InsertAcc_DocumentDtl(ref line);
             return line.DocumentDtl_ID;
+        }
+
+        /// <summary>Rows of other areas that no data-layer method inserts (values as @p0, @p1, …); the first column of the first row.</summary>
+        static long Sql(string text, params object[] values)
+        {
+            using (var con = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            {
+                var com = new SqlCommand(text, con);
+                for (int i = 0; i < values.Length; i++) com.Parameters.AddWithValue("@p" + i, values[i]);
+                con.Open();
+                object result = com.ExecuteScalar();
+                return result == null || result is DBNull ? 0 : Convert.ToInt64(result);
+            }
         }
 
         [Fact]
@@ -265,6 +280,62 @@ namespace Solmedex.Tests
             Assert.Equal(new[] { box, income }, lines.Select(l => l.DocumentDtl_Coding_Ref));
             Assert.Equal("شهریه", lines[0].DocumentDtl_Des);
             Assert.Contains("سند شماره 7: سند ثبت شده است", user.Post("/Branch/Accounting/Cash/Register", post));
+        });
+
+        [Fact]
+        public void BranchMakesVouchersOfStaffPayments() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long b = user.BranchID, wage = Code(user, null, 8, "حقوق", b), fine = Code(user, null, 7, "جرائم", b), payable = Code(user, null, 3, "پرداختنی", b);
+            var teacher = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = "Teacher" + b, Customer_IsTeacher = true, Customer_Active = true, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref teacher);
+            long statement = Sql("insert into Pay_Statement (Statement_Branch_Ref, Statement_Customer_Ref) values (@p0, @p1) returning Statement_ID", b, teacher.Customer_ID);
+            long payment = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_Statement_Ref, PersonelPayments_FromDate, PersonelPayments_ToDate) values (@p0, @p1, @p2, @p2) returning PersonelPayments_ID",
+                teacher.Customer_ID, statement, GlobalFunctions.ConvertPersianDate("1403/06/01"));
+            foreach (var premium in new[] { new { Effect = 0, Code = 8L, Price = 1000m }, new { Effect = 1, Code = 7L, Price = 150m } })
+            {
+                var type = new Pay_PremiumType { PremiumType_Company_Ref = user.CompanyID, PremiumType_Name = "نوع " + premium.Code, PremiumType_Effect = premium.Effect, PremiumType_Coll = premium.Code };
+                Pay_PremiumType.InsertPay_PremiumType(ref type);
+                Sql("insert into Pay_PersonelPaymentsDtl (PersonelPaymentsDtl_PersonelPayments_Ref, PersonelPaymentsDtl_PremiumType_Ref, PersonelPaymentsDtl_Price) values (@p0, @p1, @p2)", payment, type.PremiumType_ID, premium.Price);
+            }
+            var acc = Pay_PremiumAcc.SelectAllPay_PremiumAcc(user.CompanyID).Single(a => a.PremiumAcc_PersonelLink);
+            acc.PremiumAcc_Coll = 3;
+            acc.PremiumAcc_Moin = acc.PremiumAcc_Joz1 = acc.PremiumAcc_Joz2 = acc.PremiumAcc_Joz3 = acc.PremiumAcc_Joz4 = 0;
+            Pay_PremiumAcc.UpdatePay_PremiumAcc(acc);
+
+            string[] post = { "PersonelPayment_ID", payment.ToString(), "RegisterType", "New", "NewDocType", "Group", "Document_Date", "1403/06/31", "Document_Des", "حقوق" };
+            Assert.Contains("Reza Teacher" + b + ": سند ثبت شد", user.Post("/Branch/Accounting/PersonelPayment/Register", post));
+            var doc = Acc_Document.SelectAcc_DocumentByNumber(user.YearID, 1, user.CompanyID, b);
+            Assert.Equal(new[] { 1000m, 1000m }, new[] { doc.Document_Debt, doc.Document_Demand });
+            var lines = Acc_DocumentDtl.SelectAllAcc_DocumentDtl(1, 10, doc.Document_ID);
+            Assert.Equal(new[] { wage, fine, payable }, lines.Select(l => l.DocumentDtl_Coding_Ref));
+            Assert.Equal(new[] { 1000m, -150m, -850m }, lines.Select(l => l.DocumentDtl_Price));
+            Assert.Contains(": سند ثبت شده است", user.Post("/Branch/Accounting/PersonelPayment/Register", post));
+        });
+
+        [Fact]
+        public void CompanyKeepsThePremiumAccounts() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var acc = Pay_PremiumAcc.SelectAllPay_PremiumAcc(user.CompanyID).Single(a => a.PremiumAcc_PersonelLink);
+            string json = "[{\"PremiumAcc_ID\":" + acc.PremiumAcc_ID + ",\"PremiumAcc_Coll\":31,\"PremiumAcc_Moin\":3101,\"PremiumAcc_PersonelLink\":true}]";
+            string html = user.Post("/Company/Accounting/Premium/Register", "PremiumTypeList", "[]", "PremiumAccList", json);
+            Assert.Contains("سرفصل ها ذخیره شد", html);
+            Assert.Contains("value=\"3101\"", html);
+        });
+
+        [Fact]
+        public void InvoicesAreListedAndWantTheirSaleCodes() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long invoice = Sql("insert into Str_Document (Document_Branch_Ref, Document_Year_Ref, Document_DocumentKind_Ref, Document_Number, Document_Date, Document_Description, Document_Fare) values (@p0, @p1, 3, 41, @p2, 'فروش کتاب', 20) returning Document_ID",
+                user.BranchID, user.YearID, GlobalFunctions.ConvertPersianDate("1403/07/01"));
+            Sql("insert into Str_DocumentDtl (DocumentDtl_Document_Ref, DocumentDtl_Count, DocumentDtl_UnitPrice, DocumentDtl_Discount) values (@p0, 2, 500, 100)", invoice);
+            Assert.Equal(920m, Documents.SelectDocumentPrices(invoice).Document_FinalPrice);
+            Assert.Contains("فروش کتاب", user.Get("/Branch/Accounting/Invoice"));
+            string html = user.Post("/Branch/Accounting/Invoice/Register", "Invoice_ID", invoice.ToString(), "RegisterType", "New", "NewDocType", "Group", "Document_Date", "1403/07/02");
+            Assert.Contains("فاکتور فروش کد 41: سرفصل فروش یافت نشد.", html);
+            Assert.Equal(0, Acc_DocumentDtl.SelectAllAcc_DocumentDtlCount(Acc_Document.SelectAcc_DocumentByNumber(user.YearID, 1, user.CompanyID, user.BranchID).Document_ID));
         });
     }
 }
