@@ -31,22 +31,23 @@ create function SelectAllAst_AssetCoding(AssetCoding_Company_Ref bigint = null, 
   RowCount integer = null)
 returns setof Ast_AssetCoding_View language sql as $$
   select * from Ast_AssetCoding_View v
-  where ($1 is null or v.AssetCoding_Company_Ref = $1)
-    and ($2 is null or v.AssetCoding_Branch_Ref = $2)
+  where v.AssetCoding_Company_Ref = $1
+    and v.AssetCoding_Branch_Ref is not distinct from $2
   order by v.AssetCoding_ID
   offset greatest(coalesce($3, 1) - 1, 0) * coalesce($4, 2147483647) limit $4 $$;
 
 create function SelectAllAst_AssetCodingCount(AssetCoding_Company_Ref bigint = null, AssetCoding_Branch_Ref bigint = null)
 returns integer language sql as $$
   select count(*)::integer from Ast_AssetCoding_View v
-  where ($1 is null or v.AssetCoding_Company_Ref = $1)
-    and ($2 is null or v.AssetCoding_Branch_Ref = $2) $$;
+  where v.AssetCoding_Company_Ref = $1
+    and v.AssetCoding_Branch_Ref is not distinct from $2 $$;
 
+-- The highest code of each stuff's assets in the company (the page offers the next one).
 create function SelectAllAst_AssetCodingMaxCode(AssetCoding_Company_Ref bigint = null)
-returns setof Ast_AssetCoding_View language sql as $$
-  select * from Ast_AssetCoding_View v
-  where ($1 is null or v.AssetCoding_Company_Ref = $1)
-  order by v.AssetCoding_ID $$;
+returns table (AssetCoding_Stuff_Ref bigint, AssetCoding_Code text) language sql as $$
+  select distinct on (v.AssetCoding_Stuff_Ref) v.AssetCoding_Stuff_Ref, v.AssetCoding_Code from Ast_AssetCoding v
+  where v.AssetCoding_Company_Ref = $1
+  order by v.AssetCoding_Stuff_Ref, length(v.AssetCoding_Code) desc, v.AssetCoding_Code desc $$;
 
 create function SelectAst_AssetCoding(AssetCoding_ID bigint = null)
 returns setof Ast_AssetCoding_View language sql as $$
@@ -69,3 +70,10 @@ returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Ast_CodingImage where CodingImage_AssetCoding_Ref = $1) then 'Ast_CodingImage' end,
     case when exists (select 1 from Ast_CodingProperties where CodingProperties_AssetCoding_Ref = $1) then 'Ast_CodingProperties' end,
     case when exists (select 1 from Ast_UsePlace where UsePlace_AssetCoding_Ref = $1) then 'Ast_UsePlace' end) $$;
+
+-- Whether another asset of the stuff (in the branch, when given) has the code.
+create function ExistsAssetCodingCode(AssetCoding_Company_Ref bigint = null, AssetCoding_Branch_Ref bigint = null, AssetCoding_Stuff_Ref bigint = null,
+  AssetCoding_Code text = null, AssetCoding_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Ast_AssetCoding a where a.AssetCoding_Company_Ref = $1 and ($2 is null or a.AssetCoding_Branch_Ref = $2)
+                 and a.AssetCoding_Stuff_Ref = $3 and a.AssetCoding_Code = $4 and a.AssetCoding_ID <> coalesce($5, 0)) $$;

@@ -14,11 +14,12 @@ returns bigint language sql as $$
   values ($1, $2, $3, $4)
   returning Properties_ID $$;
 
+-- The company's properties, and a branch's own with them.
 create function SelectAllAst_Properties(Properties_Company_Ref bigint = null, Properties_Branch_Ref bigint = null)
 returns setof Ast_Properties language sql as $$
   select * from Ast_Properties v
-  where ($1 is null or v.Properties_Company_Ref = $1)
-    and ($2 is null or v.Properties_Branch_Ref = $2)
+  where v.Properties_Company_Ref = $1
+    and (v.Properties_Branch_Ref is null or v.Properties_Branch_Ref = $2)
   order by v.Properties_ID $$;
 
 create function UpdateAst_Properties(Properties_ID bigint = null, Properties_Name text = null, Properties_Type tinyint = null)

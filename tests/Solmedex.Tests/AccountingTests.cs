@@ -337,5 +337,41 @@ namespace Solmedex.Tests
             Assert.Contains("فاکتور فروش کد 41: سرفصل فروش یافت نشد.", html);
             Assert.Equal(0, Acc_DocumentDtl.SelectAllAcc_DocumentDtlCount(Acc_Document.SelectAcc_DocumentByNumber(user.YearID, 1, user.CompanyID, user.BranchID).Document_ID));
         });
+
+        [Fact]
+        public void CompanyKeepsItsAssetsAndTheirProperties() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string name = "رنگ " + NewCode();
+            user.Post("/Company/Asset/Properties/Register", "Properties_ID", "0", "Properties_Name", name, "Properties_Type", "0");
+            long property = Ast_Properties.SelectAllAst_Properties(user.CompanyID).Single(p => p.Properties_Name == name).Properties_ID;
+            long stuff = Sql("insert into Str_Stuff (Stuff_Company_Ref, Stuff_Name, Stuff_Archive, Stuff_IsAsset) values (@p0, 'میز', false, true) returning Stuff_ID", user.CompanyID);
+            string code = "M-" + NewCode();
+            string[] asset = { "AssetCoding_ID", "0", "AssetCoding_Stuff_Ref", stuff.ToString(), "AssetCoding_Code", code, "AssetCoding_Name", "میز مدیر", "AssetCoding_Price", "9000", "AssetCoding_PurchaseDate", "1403/02/01", "returnUrl", "/Company/Asset/Coding" };
+            Assert.Contains(code, user.Post("/Company/Asset/Coding/Register", asset));
+            Assert.Contains("کد قبلاً مورد استفاده قرار گرفته است", user.Post("/Company/Asset/Coding/Register", asset));
+            long id = Ast_AssetCoding.SelectAllAst_AssetCoding(1, 100, user.CompanyID).Single(a => a.AssetCoding_Code == code).AssetCoding_ID;
+            string page = "/Company/Asset/Coding/Property/Data/" + id;
+            Assert.Contains(name, user.Post("/Company/Asset/Coding/Property/Register", "CodingProperties_ID", "0", "CodingProperties_AssetCoding_Ref", id.ToString(), "CodingProperties_Properties_Ref", property.ToString(), "CodingProperties_Value", "قهوه ای", "returnUrl", page));
+            Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Asset/Properties/Delete/" + property));
+            Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Asset/Coding/Delete/" + id + "?returnUrl=/Company/Asset/Coding"));
+        });
+
+        [Fact]
+        public void BranchPlacesItsAssets() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Assert.Contains("اتاق 12", user.Post("/Branch/Asset/Placement/Register", "Placement_ID", "0", "Placement_Parent_Ref", "0", "Placement_Name", "اتاق 12"));
+            long place = Ast_Placement.SelectAllAst_Placement(user.BranchID).Single().Placement_ID;
+            var item = new Ast_AssetCoding { AssetCoding_Company_Ref = user.CompanyID, AssetCoding_Branch_Ref = user.BranchID, AssetCoding_Code = "1", AssetCoding_Name = "صندلی" };
+            Ast_AssetCoding.InsertAst_AssetCoding(ref item);
+            Assert.Contains("صندلی", user.Get("/Branch/Asset/Coding"));
+            string page = "/Branch/Asset/Coding/Place/Data/" + item.AssetCoding_ID;
+            Assert.Contains("<option value=\"" + place + "\">اتاق 12</option>", user.Get(page));
+            string html = user.Post("/Branch/Asset/Coding/Place/Register", "UsePlace_ID", "0", "UsePlace_AssetCoding_Ref", item.AssetCoding_ID.ToString(), "UsePlace_Placement_Ref", place.ToString(), "UsePlace_Date", "1403/03/01", "UsePlace_Description", "تحویل", "returnUrl", page);
+            Assert.Contains("اطلاعات ثبت شد.", html);
+            Assert.Contains("تحویل", html);
+            Assert.Contains("امکان حذف اطلاعات", user.Get("/Branch/Asset/Placement/Delete/" + place));
+        });
     }
 }
