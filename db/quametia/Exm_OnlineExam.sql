@@ -34,16 +34,17 @@ returns bigint language sql as $$
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20)
   returning OnlineExam_ID $$;
 
+-- A page of the company's (or a branch's) exams, of a department unless it is 0; TotalCount counts every page's rows.
 create function SelectAllExm_OnlineExam(OnlineExam_Company_Ref bigint = null, OnlineExam_Department_Ref bigint = null, OnlineExam_Branch_Ref bigint = null,
   OnlineExam_Archive boolean = null, Keyword text = null, PageNo integer = null, RowCount integer = null)
 returns setof Exm_OnlineExam_View language sql as $$
-  select * from Exm_OnlineExam_View v
-  where ($1 is null or v.OnlineExam_Company_Ref = $1)
-    and ($2 is null or v.OnlineExam_Department_Ref = $2)
-    and ($3 is null or v.OnlineExam_Branch_Ref = $3)
+  select v.*, (count(*) over ())::integer from Exm_OnlineExam v
+  where v.OnlineExam_Company_Ref = $1
+    and (coalesce($2, 0) = 0 or v.OnlineExam_Department_Ref = $2)
+    and v.OnlineExam_Branch_Ref is not distinct from $3
     and ($4 is null or v.OnlineExam_Archive = $4)
     and ($5 is null or $5 = '' or concat_ws(' ', v.OnlineExam_Name, v.OnlineExam_Description) like '%' || $5 || '%')
-  order by v.OnlineExam_ID
+  order by v.OnlineExam_ID desc
   offset greatest(coalesce($6, 1) - 1, 0) * coalesce($7, 2147483647) limit $7 $$;
 
 create function SelectExm_OnlineExam(OnlineExam_ID bigint = null)

@@ -373,5 +373,49 @@ namespace Solmedex.Tests
             Assert.Contains("تحویل", html);
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Branch/Asset/Placement/Delete/" + place));
         });
+
+        [Fact]
+        public void CompanyKeepsOnlineExamsTheirTimesQuestionsAndOptions() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string name = "آزمون " + NewCode();
+            user.Post("/Company/OnlineExam/Register", "OnlineExam_ID", "0", "OnlineExam_Department_Ref", "0", "OnlineExam_Name", name, "OnlineExam_QuestionShowType", "0", "OnlineExam_PassScore", "10", "returnUrl", "/Company/OnlineExam");
+            Assert.Contains(name, user.Get("/Company/OnlineExam?Keyword=" + Uri.EscapeDataString(name)));
+            int total = 0;
+            long exam = Exm_OnlineExam.SelectAllExm_OnlineExam(1, 10, ref total, user.CompanyID, 0, null, null, name).Single().OnlineExam_ID;
+            string times = "/Company/OnlineExam/Holding/Data/" + exam;
+            string html = user.Post("/Company/OnlineExam/Holding/Register", "OnlineExamHolding_ID", "0", "OnlineExamHolding_OnlineExam_Ref", exam.ToString(), "OnlineExamHolding_Date", "1403/04/10", "OnlineExamHolding_BeginTime", "09:30", "OnlineExamHolding_EndTime", "10:__", "returnUrl", times);
+            Assert.Contains("1403/04/10 09:30", html);
+            Assert.Contains("1403/04/10 10:00", html);
+            string questions = "/Company/OnlineExam/Question/Data/" + exam;
+            Assert.Contains("پایتخت ایران؟", user.Post("/Company/OnlineExam/Question/Register", "OnlineExamQuestion_ID", "0", "OnlineExamQuestion_OnlineExam_Ref", exam.ToString(), "OnlineExamQuestion_Text", "پایتخت ایران؟", "OnlineExamQuestion_Grade", "2", "returnUrl", questions));
+            long question = Exm_OnlineExamQuestion.SelectAllExm_OnlineExamQuestion(exam).Single().OnlineExamQuestion_ID;
+            string options = "/Company/OnlineExam/Question/Option/Data/" + question;
+            Assert.Contains("تهران", user.Post("/Company/OnlineExam/Question/Option/Register", "OnlineExamQuestionOption_ID", "0", "OnlineExamQuestionOption_OnlineExamQuestion_Ref", question.ToString(), "OnlineExamQuestionOption_Text", "تهران", "OnlineExamQuestionOption_IsAnswer", "on", "returnUrl", options));
+            Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/OnlineExam/Delete/" + exam + "?returnUrl=/Company/OnlineExam"));
+            Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/OnlineExam/Question/Delete/" + question + "?returnUrl=" + questions));
+        });
+
+        [Fact]
+        public void BranchReadsTheAnswersOfAnExam() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var exam = new Exm_OnlineExam { OnlineExam_Company_Ref = user.CompanyID, OnlineExam_Branch_Ref = user.BranchID, OnlineExam_Name = "آزمون شعبه" };
+            Exm_OnlineExam.InsertExm_OnlineExam(ref exam);
+            long holding = Sql("insert into Exm_OnlineExamHolding (OnlineExamHolding_OnlineExam_Ref, OnlineExamHolding_BeginDate, OnlineExamHolding_EndDate) values (@p0, @p1, @p1) returning OnlineExamHolding_ID", exam.OnlineExam_ID, DateTime.Now);
+            long question = Sql("insert into Exm_OnlineExamQuestion (OnlineExamQuestion_OnlineExam_Ref, OnlineExamQuestion_Text, OnlineExamQuestion_Grade) values (@p0, 'دو به علاوه دو؟', 1) returning OnlineExamQuestion_ID", exam.OnlineExam_ID);
+            long option = Sql("insert into Exm_OnlineExamQuestionOption (OnlineExamQuestionOption_OnlineExamQuestion_Ref, OnlineExamQuestionOption_Text, OnlineExamQuestionOption_IsAnswer) values (@p0, 'چهار', true) returning OnlineExamQuestionOption_ID", question);
+            var student = SignedIn.As("Student");
+            long take = Sql("insert into Exm_OnlineExamTake (OnlineExamTake_OnlineExamHolding_Ref, OnlineExamTake_Branch_Ref, OnlineExamTake_Customer_Ref, OnlineExamTake_RegisterDate, OnlineExamTake_Attend, OnlineExamTake_Finished) values (@p0, @p1, @p2, @p3, true, true) returning OnlineExamTake_ID",
+                holding, user.BranchID, student.CustomerID, DateTime.Now);
+            Sql("insert into Exm_TakeAnswer (TakeAnswer_OnlineExamTake_Ref, TakeAnswer_OnlineExamQuestion_Ref, TakeAnswer_OnlineExamQuestionOption_Ref) values (@p0, @p1, @p2)", take, question, option);
+
+            Assert.Contains("آزمون شعبه", user.Get("/Branch/OnlineExam/Answer"));
+            Assert.Contains("/Branch/OnlineExam/Answer/Participient/" + holding, user.Get("/Branch/OnlineExam/Answer/Holding/" + exam.OnlineExam_ID));
+            Assert.Contains("Sara " + student.UserName, user.Get("/Branch/OnlineExam/Answer/Participient/" + holding));
+            string html = user.Get("/Branch/OnlineExam/Answer/Data/" + take);
+            Assert.Contains("دو به علاوه دو؟", html);
+            Assert.Contains("چهار", html);
+        });
     }
 }
