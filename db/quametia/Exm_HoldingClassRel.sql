@@ -10,10 +10,10 @@ create view Exm_HoldingClassRel_View as
          j1.Class_Description, j1.Class_Salary, j1.Class_SessionSalary, j2.OnlineExamHolding_BeginDate,
          j2.OnlineExamHolding_EndDate, j3.OnlineExam_Name, j3.OnlineExam_Price, j4.Course_Name, j4.Course_LName,
          j5.CourseGroup_ID, j5.CourseGroup_Name, j6.Term_Name, j6.Term_LName, j7.Department_Name, j8.Branch_ID,
-         j8.Branch_Name, j8.Branch_LName, j9.ClassType_Name, null::bigint as Teacher_ID,
-         null::text as Teacher_LLName, null::text as Teacher_Code, null::text as Teacher_NCode,
-         null::text as Teacher_Picture, null::text as Teacher_FName, null::text as Teacher_LName,
-         null::text as Teacher_LFName
+         j8.Branch_Name, j8.Branch_LName, j9.ClassType_Name, j10.Customer_ID as Teacher_ID,
+         j10.Customer_LLName as Teacher_LLName, null::text as Teacher_Code, j10.Customer_NCode as Teacher_NCode,
+         j10.Customer_Picture as Teacher_Picture, j10.Customer_FName as Teacher_FName, j10.Customer_LName as Teacher_LName,
+         j10.Customer_LFName as Teacher_LFName
   from Exm_HoldingClassRel t
   left join Edu_Class j1 on j1.Class_ID = t.HoldingClassRel_Class_Ref
   left join Exm_OnlineExamHolding j2 on j2.OnlineExamHolding_ID = t.HoldingClassRel_OnlineExamHolding_Ref
@@ -23,7 +23,10 @@ create view Exm_HoldingClassRel_View as
   left join Edu_Term j6 on j6.Term_ID = j1.Class_Term_Ref
   left join Pub_Department j7 on j7.Department_ID = j1.Class_Department_Ref
   left join Pub_Branch j8 on j8.Branch_ID = j1.Class_Branch_Ref
-  left join Edu_ClassType j9 on j9.ClassType_ID = j1.Class_ClassType_Ref;
+  left join Edu_ClassType j9 on j9.ClassType_ID = j1.Class_ClassType_Ref
+  -- the class's main teacher
+  left join Pub_Customer j10 on j10.Customer_ID = (select r.ClassTeacherRel_Teacher_Ref from Edu_ClassTeacherRel r
+    where r.ClassTeacherRel_Class_Ref = t.HoldingClassRel_Class_Ref order by r.ClassTeacherRel_MainTeacher desc, r.ClassTeacherRel_ID limit 1);
 
 create function DeleteExm_HoldingClassRel(HoldingClassRel_ID bigint = null)
 returns void language sql as $$
