@@ -29,9 +29,12 @@ returns bigint language sql as $$
   insert into Edu_Course (Course_CourseGroup_Ref, Course_Branch_Ref, Course_Department_Ref, Course_Name, Course_LName, Course_Salary,
     Course_SalaryPerSession, Course_StandardCode, Course_SessionCount, Course_Archive, Course_WaitCount,
     Course_Picture, Course_Description, Course_ShowRegCount, Course_StudentShowReg, Course_StudentShowWait,
-    Course_Unit, Course_Duration, Course_ForceSalary, Course_ShowPortal, Course_LicenseNo, Course_LicenseDate)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22)
+    Course_Unit, Course_Duration, Course_ForceSalary, Course_ShowPortal, Course_LicenseNo, Course_LicenseDate, Course_Order)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22,
+    (select coalesce(max(Course_Order), 0) + 1 from Edu_Course where Course_CourseGroup_Ref = $1))
+
   returning Course_ID $$;
+
 
 create function UpdateEdu_Course(Course_ID bigint = null, Course_CourseGroup_Ref bigint = null, Course_Name text = null, Course_LName text = null,
   Course_Salary numeric = null, Course_SalaryPerSession numeric = null, Course_StandardCode text = null,
@@ -54,14 +57,17 @@ create function SelectAllEdu_Course(CourseGroup_Company_Ref bigint = null, Cours
 returns setof Edu_Course_View language sql as $$
   select * from Edu_Course_View v
   where ($1 is null or v.CourseGroup_Company_Ref = $1)
-    and ($2 is null or v.Course_Branch_Ref = $2)
+    and ($2 is null or v.Course_Branch_Ref = $2 or v.Course_Branch_Ref is null)
     and ($3 is null or v.Course_Department_Ref = $3)
     and ($4 is null or v.Course_CourseGroup_Ref = $4)
     and ($5 is null or v.Course_Archive = $5)
+    and ($6 is not true or $2 is null or v.Course_Branch_Ref = $2 or exists (select 1 from Edu_BranchCourseAccessRel a
+         where a.BranchCourseAccessRel_Course_Ref = v.Course_ID and a.BranchCourseAccessRel_Branch_Ref = $2))
     and ($7 is null or v.Course_StudentShowReg = $7)
     and ($8 is null or v.Course_StudentShowWait = $8)
     and ($9 is null or v.Course_ShowPortal = $9)
-  order by v.Course_ID $$;
+  order by v.Course_Order, v.Course_ID $$;
+
 
 create function SelectAllEdu_CourseForStudent(Student_ID bigint = null, CourseGroup_Company_Ref bigint = null, Course_Branch_Ref bigint = null,
   Course_Department_Ref bigint = null, Course_CourseGroup_Ref bigint = null, CheckCondition boolean = null)
@@ -120,3 +126,22 @@ returns text language sql as $$
     case when exists (select 1 from Exm_OnlineExamQuestion where OnlineExamQuestion_Course_Ref = $1) then 'Exm_OnlineExamQuestion' end,
     case when exists (select 1 from Exm_Question where Question_Course_Ref = $1) then 'Exm_Question' end,
     case when exists (select 1 from Por_CourseResource where CourseResource_Course_Ref = $1) then 'Por_CourseResource' end) $$;
+
+-- The course moves one place up (Increase) or down (Decrease) in its group, trading places with its neighbour.
+create function IncreaseEdu_CourseOrder(Course_ID bigint = null)
+returns void language sql as $$
+  with t as (select * from Edu_Course where Course_ID = $1),
+    n as (select o.Course_ID, o.Course_Order from Edu_Course o, t
+          where o.Course_CourseGroup_Ref = t.Course_CourseGroup_Ref and o.Course_Order < t.Course_Order
+          order by o.Course_Order desc limit 1)
+  update Edu_Course e set Course_Order = case when e.Course_ID = $1 then n.Course_Order else t.Course_Order end
+  from t, n where e.Course_ID in ($1, n.Course_ID) $$;
+
+create function DecreaseEdu_CourseOrder(Course_ID bigint = null)
+returns void language sql as $$
+  with t as (select * from Edu_Course where Course_ID = $1),
+    n as (select o.Course_ID, o.Course_Order from Edu_Course o, t
+          where o.Course_CourseGroup_Ref = t.Course_CourseGroup_Ref and o.Course_Order > t.Course_Order
+          order by o.Course_Order limit 1)
+  update Edu_Course e set Course_Order = case when e.Course_ID = $1 then n.Course_Order else t.Course_Order end
+  from t, n where e.Course_ID in ($1, n.Course_ID) $$;

@@ -18,9 +18,12 @@ create function InsertEdu_CourseGroup(CourseGroup_Company_Ref bigint = null, Cou
 returns bigint language sql as $$
   insert into Edu_CourseGroup (CourseGroup_Company_Ref, CourseGroup_Branch_Ref, CourseGroup_Department_Ref, CourseGroup_Parent_Ref,
     CourseGroup_Name, CourseGroup_LName, CourseGroup_Archive, CourseGroup_Description, CourseGroup_StudentShowReg,
-    CourseGroup_StudentShowWait, CourseGroup_ShowPortal)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11)
+    CourseGroup_StudentShowWait, CourseGroup_ShowPortal, CourseGroup_Order)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11,
+    (select coalesce(max(CourseGroup_Order), 0) + 1 from Edu_CourseGroup where CourseGroup_Company_Ref = $1))
+
   returning CourseGroup_ID $$;
+
 
 create function UpdateEdu_CourseGroup(CourseGroup_ID bigint = null, CourseGroup_Name text = null, CourseGroup_LName text = null,
   CourseGroup_Archive boolean = null, CourseGroup_Description text = null, CourseGroup_StudentShowReg boolean = null,
@@ -44,7 +47,8 @@ returns setof Edu_CourseGroup language sql as $$
     and ($6 is null or v.CourseGroup_StudentShowReg = $6)
     and ($7 is null or v.CourseGroup_StudentShowWait = $7)
     and ($8 is null or v.CourseGroup_ShowPortal = $8)
-  order by v.CourseGroup_ID $$;
+  order by v.CourseGroup_Order, v.CourseGroup_ID $$;
+
 
 create function SelectEdu_CourseGroup(CourseGroup_ID bigint = null)
 returns setof Edu_CourseGroup language sql as $$
@@ -78,3 +82,22 @@ create function CanDeleteCourseGroup(CourseGroup_ID bigint = null)
 returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Edu_Course where Course_CourseGroup_Ref = $1) then 'Edu_Course' end,
     case when exists (select 1 from Por_Course where Course_CourseGroup_Ref = $1) then 'Por_Course' end) $$;
+
+-- The group moves one place up (Increase) or down (Decrease) among its company's groups, trading places with its neighbour.
+create function IncreaseEdu_CourseGroupOrder(CourseGroup_ID bigint = null)
+returns void language sql as $$
+  with t as (select * from Edu_CourseGroup where CourseGroup_ID = $1),
+    n as (select o.CourseGroup_ID, o.CourseGroup_Order from Edu_CourseGroup o, t
+          where o.CourseGroup_Company_Ref = t.CourseGroup_Company_Ref and o.CourseGroup_Order < t.CourseGroup_Order
+          order by o.CourseGroup_Order desc limit 1)
+  update Edu_CourseGroup e set CourseGroup_Order = case when e.CourseGroup_ID = $1 then n.CourseGroup_Order else t.CourseGroup_Order end
+  from t, n where e.CourseGroup_ID in ($1, n.CourseGroup_ID) $$;
+
+create function DecreaseEdu_CourseGroupOrder(CourseGroup_ID bigint = null)
+returns void language sql as $$
+  with t as (select * from Edu_CourseGroup where CourseGroup_ID = $1),
+    n as (select o.CourseGroup_ID, o.CourseGroup_Order from Edu_CourseGroup o, t
+          where o.CourseGroup_Company_Ref = t.CourseGroup_Company_Ref and o.CourseGroup_Order > t.CourseGroup_Order
+          order by o.CourseGroup_Order limit 1)
+  update Edu_CourseGroup e set CourseGroup_Order = case when e.CourseGroup_ID = $1 then n.CourseGroup_Order else t.CourseGroup_Order end
+  from t, n where e.CourseGroup_ID in ($1, n.CourseGroup_ID) $$;

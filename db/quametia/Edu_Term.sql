@@ -21,8 +21,8 @@ create function InsertEdu_Term(Term_Company_Ref bigint = null, Term_Branch_Ref b
   Term_BeginDate timestamp = null, Term_EndDate timestamp = null)
 returns bigint language sql as $$
   insert into Edu_Term (Term_Company_Ref, Term_Branch_Ref, Term_Department_Ref, Term_Name, Term_LName, Term_IsCurrent, Term_Closed,
-    Term_BeginDate, Term_EndDate)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9)
+    Term_BeginDate, Term_EndDate, Term_Order)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, (select coalesce(max(Term_Order), 0) + 1 from Edu_Term where Term_Company_Ref = $1))
   returning Term_ID $$;
 
 create function UpdateEdu_Term(Term_ID bigint = null, Term_Name text = null, Term_LName text = null, Term_IsCurrent boolean = null,
@@ -36,7 +36,7 @@ returns setof Edu_Term_View language sql as $$
   select * from Edu_Term_View v
   where ($1 is null or v.Term_Company_Ref = $1)
     and ($2 is null or v.Term_Branch_Ref = $2)
-  order by v.Term_ID
+  order by v.Term_Order, v.Term_ID
   offset greatest(coalesce($3, 1) - 1, 0) * coalesce($4, 2147483647) limit $4 $$;
 
 create function SelectAllEdu_TermCount(Term_Company_Ref bigint = null, Term_Branch_Ref bigint = null)
@@ -69,14 +69,18 @@ returns text language sql as $$
     case when exists (select 1 from Str_Document where Document_Term_Ref = $1) then 'Str_Document' end,
     case when exists (select 1 from Str_Order where Order_Term_Ref = $1) then 'Str_Order' end) $$;
 
+-- The terms a department may use: its own, those given to it (Edu_TermDepartmentRel) and those of no department;
+-- department 0 means every department, and a branch sees the company's terms beside its own.
 create function SelectAllDepartmentTerms(Company_ID bigint = null, Department_ID bigint = null, Branch_ID bigint = null, Term_Closed boolean = null)
 returns setof Edu_Term_View language sql as $$
   select * from Edu_Term_View v
-  where ($1 is null or v.Company_ID = $1)
-    and ($2 is null or v.Department_ID = $2)
-    and ($3 is null or v.Branch_ID = $3)
+  where ($1 is null or v.Term_Company_Ref = $1)
+    and ($2 is null or $2 = 0 or v.Term_Department_Ref is null or v.Term_Department_Ref = $2
+      or exists (select 1 from Edu_TermDepartmentRel r where r.TermDepartmentRel_Term_Ref = v.Term_ID and r.TermDepartmentRel_Department_Ref = $2))
+    and ($3 is null or v.Term_Branch_Ref is null or v.Term_Branch_Ref = $3)
     and ($4 is null or v.Term_Closed = $4)
-  order by v.Term_ID $$;
+  order by v.Term_Order, v.Term_ID $$;
+
 
 create function SelectAllTeacherTerm(Customer_ID bigint = null, isOnline integer = null, Branch_ID bigint = null, Department_ID bigint = null)
 returns setof Edu_Term_View language sql as $$
@@ -85,3 +89,30 @@ returns setof Edu_Term_View language sql as $$
     and ($3 is null or v.Branch_ID = $3)
     and ($4 is null or v.Department_ID = $4)
   order by v.Term_ID $$;
+
+-- The chosen term becomes the only current one among its company's terms of the same branch (none for the company's).
+create function SetCurrentTerm(Term_ID bigint = null)
+returns void language sql as $$
+  update Edu_Term t set Term_IsCurrent = (t.Term_ID = $1)
+  from Edu_Term c
+  where c.Term_ID = $1 and t.Term_Company_Ref = c.Term_Company_Ref
+    and t.Term_Branch_Ref is not distinct from c.Term_Branch_Ref $$;
+
+-- The term moves one place up (Increase) or down (Decrease) among its company's terms, trading places with its neighbour.
+create function IncreaseEdu_TermOrder(Term_ID bigint = null)
+returns void language sql as $$
+  with t as (select * from Edu_Term where Term_ID = $1),
+    n as (select o.Term_ID, o.Term_Order from Edu_Term o, t
+          where o.Term_Company_Ref = t.Term_Company_Ref and o.Term_Order < t.Term_Order
+          order by o.Term_Order desc limit 1)
+  update Edu_Term e set Term_Order = case when e.Term_ID = $1 then n.Term_Order else t.Term_Order end
+  from t, n where e.Term_ID in ($1, n.Term_ID) $$;
+
+create function DecreaseEdu_TermOrder(Term_ID bigint = null)
+returns void language sql as $$
+  with t as (select * from Edu_Term where Term_ID = $1),
+    n as (select o.Term_ID, o.Term_Order from Edu_Term o, t
+          where o.Term_Company_Ref = t.Term_Company_Ref and o.Term_Order > t.Term_Order
+          order by o.Term_Order limit 1)
+  update Edu_Term e set Term_Order = case when e.Term_ID = $1 then n.Term_Order else t.Term_Order end
+  from t, n where e.Term_ID in ($1, n.Term_ID) $$;

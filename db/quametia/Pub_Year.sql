@@ -58,3 +58,9 @@ returns text language sql as $$
     case when exists (select 1 from Str_Document where Document_Year_Ref = $1) then 'Str_Document' end,
     case when exists (select 1 from Str_Order where Order_Year_Ref = $1) then 'Str_Order' end,
     case when exists (select 1 from Acc_DocumentNumber where Document_Year_Ref = $1) then 'Acc_DocumentNumber' end) $$;
+
+-- The chosen year becomes its company's only current year.
+create function SetCurrentYear(Year_ID bigint = null)
+returns void language sql as $$
+  update Pub_Year y set Year_IsCurrent = (y.Year_ID = $1)
+  where y.Year_Company_Ref = (select Year_Company_Ref from Pub_Year where Year_ID = $1) $$;

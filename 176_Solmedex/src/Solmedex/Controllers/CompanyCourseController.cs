@@ -257,7 +257,8 @@ namespace Solmedex.Controllers
                 {
                     archive = null;
                 }
-                model.CourseList = Edu_Course.SelectAllEdu_Course(companyID, null, department, group, null, archive, null, null, null);
+                model.CourseList = Edu_Course.SelectAllEdu_Course(companyID, null, department, group, archive, null, null, null, null);
+
                 model.PrerequisiteList = Edu_Course.SelectAllEdu_Course(companyID, null, department, null, archive, null, null, null, null);
                 ViewBag.CourseID = model.CourseList.Count > 0 ? model.CourseList.First().Course_ID : 0;
                 var courseGroup = Edu_CourseGroup.SelectEdu_CourseGroup(GroupID);

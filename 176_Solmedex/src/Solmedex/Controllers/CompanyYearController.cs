@@ -93,7 +93,7 @@ namespace Solmedex.Controllers
                 // Called only for its ownership check; it throws for a year of another company, so
                 // nothing below runs.
                 SelectCompanyYear(ID);
-                string Title = Pub_Religion.CanDeleteReligion(ID);
+                string Title = Pub_Year.CanDeleteYear(ID);
 
                 if (!string.IsNullOrEmpty(Title))
                 {
