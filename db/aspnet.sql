@@ -219,7 +219,26 @@ begin
   return 0;
 end $$;
 
+-- Deletes the user's rows from the tables TablesToDeleteFrom names (1 membership, 2 roles; 4 profile and 8 web parts
+-- have no tables here); the user itself goes once all four are asked for or nothing of it is left. NumTablesDeletedFrom
+-- (the provider's output parameter) counts the tables deleted from.
+create function aspnet_Users_DeleteUser(ApplicationName text, UserName text, TablesToDeleteFrom integer)
+returns table (NumTablesDeletedFrom integer) language plpgsql as $$
+declare uid uuid := aspnet_UserId($1, $2); n integer := 0; k integer;
+begin
+  if uid is not null then
+    if $3 & 1 <> 0 then delete from aspnet_Membership m where m.UserId = uid; get diagnostics k = row_count; n := n + sign(k); end if;
+    if $3 & 2 <> 0 then delete from aspnet_UsersInRoles ur where ur.UserId = uid; get diagnostics k = row_count; n := n + sign(k); end if;
+    if $3 & 15 = 15 or not exists (select from aspnet_Membership m where m.UserId = uid)
+      and not exists (select from aspnet_UsersInRoles ur where ur.UserId = uid) then
+      delete from aspnet_Users u where u.UserId = uid; get diagnostics k = row_count; n := n + sign(k);
+    end if;
+  end if;
+  return query select n;
+end $$;
+
 -- ---------------------------------------------------------------- roles (UserNames, RoleNames: comma lists)
+
 create function aspnet_UsersInRoles_GetRolesForUser(ApplicationName text, UserName text)
 returns table (RoleName text) language sql as $$
   select r.RoleName from aspnet_UsersInRoles ur join aspnet_Roles r on r.RoleId = ur.RoleId

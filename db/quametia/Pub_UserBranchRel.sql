@@ -8,9 +8,20 @@ create view Pub_UserBranchRel_View as
   from Pub_UserBranchRel t
   left join Pub_Branch j1 on j1.Branch_ID = t.UserBranchRel_Branch_Ref;
 
+-- The links chosen by whichever of ID, branch and user are given, with the user's departments, accounts, discounts and
+-- request types in those branches.
 create function DeletePub_UserBranchRel(UserBranchRel_ID bigint = null, UserBranchRel_Branch_Ref bigint = null, UserBranchRel_User_Ref bigint = null)
 returns void language sql as $$
-  delete from Pub_UserBranchRel where UserBranchRel_ID = $1 and UserBranchRel_Branch_Ref = $2 and UserBranchRel_User_Ref = $3 $$;
+  with d as (delete from Pub_UserBranchRel r
+             where coalesce($1, $2, $3) is not null and ($1 is null or r.UserBranchRel_ID = $1)
+               and ($2 is null or r.UserBranchRel_Branch_Ref = $2) and ($3 is null or r.UserBranchRel_User_Ref = $3)
+             returning r.UserBranchRel_User_Ref u, r.UserBranchRel_Branch_Ref b),
+    x1 as (delete from Pub_UserDepartmentRel x using d where x.UserDepartmentRel_User_Ref = d.u and x.UserDepartmentRel_Branch_Ref = d.b),
+    x2 as (delete from Pub_UserAccountRel x using d where x.UserAccountRel_User_Ref = d.u and x.UserAccountRel_Branch_Ref = d.b),
+    x3 as (delete from Pub_UserDiscountRel x using d where x.UserDiscountRel_User_Ref = d.u and x.UserDiscountRel_Branch_Ref = d.b),
+    x4 as (delete from Req_RequestTypeUserRel x using d where x.RequestTypeUserRel_User_Ref = d.u and x.RequestTypeUserRel_Branch_Ref = d.b)
+  select $$;
+
 
 create function UpdatePub_UserBranchRel(UserBranchRel_ID bigint = null, UserBranchRel_User_Ref bigint = null, UserBranchRel_Branch_Ref bigint = null,
   UserBranchRel_Access_Ref bigint = null, UserBranchRel_Permission text = null)

@@ -28,6 +28,9 @@ class Session
 
     // What pg_proc says of a function: whether it returns one scalar, nothing (void), and its result columns' type names.
     record ProcInfo(bool Scalar, bool Void, string[] Types);
+    object[] _lastRow; // the last one-row result of a procedure call, for its output parameters
+    List<Column> _lastCols;
+
 
     public Session(TcpClient client, string pg, ushort spid)
     {
@@ -198,11 +201,13 @@ class Session
             var name = nameLength == 0xFFFF ? r.U16() is var id && id == 10 ? "sp_executesql" : $"procid {id}" : r.Chars(nameLength);
             r.U16();
             var args = new List<(string Name, object Value)>();
-            while (r.More && r.Peek != 0xFF)
+            var outputs = new List<(int Ordinal, string Name)>();
+            for (var ordinal = 0; r.More && r.Peek != 0xFF; ordinal++)
             {
                 var pname = r.Chars(r.U8());
                 var flags = r.U8();
                 var value = r.Value();
+                if ((flags & 0x01) != 0) outputs.Add((ordinal, pname));
                 if ((flags & 0x02) != 0 || ((flags & 0x01) != 0 && value is DBNull)) continue; // default, or output only
                 args.Add((pname.TrimStart('@'), value));
             }
@@ -214,7 +219,7 @@ class Session
             if (proc == "sp_executesql") ok = ExecuteSql(args, w);
             else if (proc == "sp_reset_connection") { w.ReturnStatus(0); ok = true; }
             else if (proc.StartsWith("procid ")) { w.Error(50000, 16, $"RPC {proc} is not supported by the SQL Server stand-in"); ok = false; }
-            else ok = CallProcedure(proc, args, w);
+            else ok = CallProcedure(proc, args, w, outputs);
             w.DoneToken(TdsWriter.DoneProc, more | (ok ? 0 : TdsWriter.DoneError), 0, 0);
             if (!ok) return;
         }
@@ -235,9 +240,11 @@ class Session
         return true;
     }
 
-    // X(@A, @B) runs "select * from x(a => $1, b => $2)"; a scalar result is also the RETURN value.
-    bool CallProcedure(string proc, List<(string Name, object Value)> args, TdsWriter w)
+    // X(@A, @B) runs "select * from x(a => $1, b => $2)"; a scalar result is also the RETURN value, and an output
+    // parameter gets the value of the one-row result's column of its name.
+    bool CallProcedure(string proc, List<(string Name, object Value)> args, TdsWriter w, List<(int Ordinal, string Name)> outputs)
     {
+        _lastRow = null;
         if (!_procs.TryGetValue(proc, out var info) && (info = LookUp(proc)) != null) _procs[proc] = info;
         var s = new Statement
         {
@@ -245,6 +252,9 @@ class Session
         };
         if (!Execute(s, args.Select(a => a.Value).ToList(), w, TdsWriter.DoneInProc, true, info, out var scalar)) return false;
         w.ReturnStatus(scalar);
+        foreach (var o in outputs)
+            if (_lastRow != null && _lastCols.FindIndex(c => TSql.Lower(c.Name) == TSql.Lower(o.Name.TrimStart('@'))) is var i and >= 0)
+                w.ReturnValue(o.Ordinal, o.Name, _lastCols[i], _lastRow[i]);
         return true;
     }
 
@@ -306,6 +316,7 @@ class Session
                 scalar = (int)Convert.ToInt64(v, CultureInfo.InvariantCulture);
             w.ColMetadata(cols);
             foreach (var row in rows) w.Row(cols, row);
+            if (rows.Count == 1) (_lastRow, _lastCols) = (rows[0], cols);
             w.DoneToken(doneToken, status | TdsWriter.DoneCount, proc != null ? CmdDml : CmdSelect, rows.Count);
             return true;
         }

@@ -71,19 +71,32 @@ class TdsWriter
         U8(0x81); U16(cols.Count);
         foreach (var c in cols)
         {
-            I32(0); U16(0x0001); U8(c.Type);
-            switch (c.Type)
-            {
-                case TdsType.DateN: break;
-                case TdsType.TimeN: U8(c.Scale); break;
-                case TdsType.DecimalN: U8(17); U8(38); U8(c.Scale); break;
-                case TdsType.NVarChar: U16(c.Len); Bytes(Collation); break;
-                case TdsType.VarBinary: U16(c.Len); break;
-                default: U8(c.Len); break;
-            }
+            I32(0); U16(0x0001); TypeInfo(c);
             BVarChar(c.Name.Length > 128 ? c.Name[..128] : c.Name);
         }
     }
+
+    void TypeInfo(Column c)
+    {
+        U8(c.Type);
+        switch (c.Type)
+        {
+            case TdsType.DateN: break;
+            case TdsType.TimeN: U8(c.Scale); break;
+            case TdsType.DecimalN: U8(17); U8(38); U8(c.Scale); break;
+            case TdsType.NVarChar: U16(c.Len); Bytes(Collation); break;
+            case TdsType.VarBinary: U16(c.Len); break;
+            default: U8(c.Len); break;
+        }
+    }
+
+    // RETURNVALUE: an output parameter's value.
+    public void ReturnValue(int ordinal, string name, Column c, object v)
+    {
+        U8(0xAC); U16(ordinal); BVarChar(name); U8(0x01); I32(0); U16(0x0001); TypeInfo(c);
+        Value(c, v);
+    }
+
 
     public void Row(List<Column> cols, object[] row)
     {
