@@ -47,3 +47,9 @@ create function CanDeleteTafsily(Tafsily_ID bigint = null)
 returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Acc_DocumentDtl where DocumentDtl_Tafsily_Ref = $1) then 'Acc_DocumentDtl' end,
     case when exists (select 1 from Acc_Relation where Relation_Tafsily_Ref = $1) then 'Acc_Relation' end) $$;
+
+-- Whether another tafsily account of the company (of the branch, or the company's own, when a branch is given) has the code.
+create function ExistsTafsilyCode(Tafsily_Company_Ref bigint = null, Tafsily_Branch_Ref bigint = null, Tafsily_ID bigint = null, Tafsily_Code bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Acc_Tafsily t where t.Tafsily_Company_Ref = $1 and t.Tafsily_Code = $4 and t.Tafsily_ID <> coalesce($3, 0)
+                 and ($2 is null or t.Tafsily_Branch_Ref is null or t.Tafsily_Branch_Ref = $2)) $$;

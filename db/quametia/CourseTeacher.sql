@@ -7,8 +7,12 @@ returns void language sql as $$
 
 create function SelectAllCourseTeacher(Company_ID bigint = null, Branch_ID bigint = null, Customer_ID bigint = null)
 returns setof Edu_CourseTeacherRel_View language sql as $$
-  select * from Edu_CourseTeacherRel_View v
-  where ($1 is null or v.Company_ID = $1)
-    and ($2 is null or v.Branch_ID = $2)
-    and ($3 is null or v.Customer_ID = $3)
+  -- A course belongs to its group's company; a branch sees the company's links beside its own.
+  select v.* from Edu_CourseTeacherRel_View v
+  join Edu_Course c on c.Course_ID = v.CourseTeacherRel_Course_Ref
+  join Edu_CourseGroup g on g.CourseGroup_ID = c.Course_CourseGroup_Ref
+  where ($1 is null or g.CourseGroup_Company_Ref = $1)
+    and ($2 is null or v.CourseTeacherRel_Branch_Ref is null or v.CourseTeacherRel_Branch_Ref = $2)
+    and ($3 is null or v.CourseTeacherRel_Customer_Ref = $3)
   order by v.CourseTeacherRel_ID $$;
+

@@ -17,16 +17,20 @@ create function SelectAllCustomer(Customer_Company_Ref bigint = null, Keyword te
   OrderColumn text = null, Customer_RFID text = null, CustomerOrgLevelRel_OrgLevel_Ref bigint = null,
   PageNo integer = null, RowCount integer = null)
 returns setof Pub_Customer_View language sql as $$
-  select * from Pub_Customer_View v
+  -- Each row carries the number of rows found (TotalCount), as the pager reads it.
+  select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Pub_Customer_View v
   where ($1 is null or v.Customer_Company_Ref = $1)
-    and ($2 is null or $2 = '' or concat_ws(' ', v.Customer_FName, v.Customer_LName, v.Customer_LFName, v.Customer_LLName, v.Customer_Father, v.Customer_Shsh) like '%' || $2 || '%')
+    and ($2 is null or $2 = '' or concat_ws(' ', v.Customer_FName, v.Customer_LName, v.Customer_LFName, v.Customer_LLName, v.Customer_Father, v.Customer_Shsh, v.Customer_NCode) like '%' || $2 || '%')
     and ($3 is null or v.Customer_Active = $3)
     and ($4 is null or v.Customer_MarriageType = $4)
     and ($5 is null or v.Customer_Sex = $5)
     and ($6 is null or v.Customer_IsTeacher = $6)
     and ($8 is null or $8 = '' or v.Customer_RFID like '%' || $8 || '%')
+    and ($9 is null or exists (select 1 from Pub_CustomerOrgLevelRel r where r.CustomerOrgLevelRel_Customer_Ref = v.Customer_ID
+                               and r.CustomerOrgLevelRel_OrgLevel_Ref = $9))
   order by v.Customer_ID
   offset greatest(coalesce($10, 1) - 1, 0) * coalesce($11, 2147483647) limit $11 $$;
+
 
 create function CanDeleteCustomer(Customer_ID bigint = null)
 returns text language sql as $$

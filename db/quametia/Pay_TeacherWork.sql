@@ -16,3 +16,47 @@ returns bigint language sql as $$
     TeacherWork_Hour_PersonelPremiumDtl_Ref)
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9)
   returning TeacherWork_ID $$;
+
+-- A teacher's work, counted by the system: for each class the teacher teaches in the company (with the filters given)
+-- whose sessions held (status 1) in the date range are not yet in a teacher work, a Pay_TeacherWork row with those
+-- sessions, their time (the class's minutes a session) and pay by the teacher's payment type (1 hourly, 2 a session,
+-- 3 a percent of the class's registrations shared over its sessions). The three premium rows get the totals: the pay,
+-- the number of sessions (the count row's price, as Register writes it) and the time.
+create function CalculateTeacherWork(WorkPersonelPremiumDtl_ID bigint = null, CountPersonelPremiumDtl_ID bigint = null,
+  HourPersonelPremiumDtl_ID bigint = null, Company_ID bigint = null, Customer_ID bigint = null, Branch_ID bigint = null,
+  Department_ID bigint = null, Term_ID bigint = null, FromDate timestamp = null, ToDate timestamp = null)
+returns void language plpgsql as $$
+declare r record; w bigint; mins integer; pay numeric; tpay numeric := 0; tn integer := 0; tmins integer := 0;
+begin
+  for r in select c.Class_ID, t.ClassTeacherRel_Payment p, t.ClassTeacherRel_PaymentType k, coalesce(c.Class_Duration, 0) d,
+      greatest(coalesce(c.Class_SessionCount, 0), 1) sc, array_agg(s.ClassSessions_ID) ids, count(*)::integer n
+    from Edu_ClassTeacherRel t
+    join Edu_Class c on c.Class_ID = t.ClassTeacherRel_Class_Ref
+    join Pub_Branch b on b.Branch_ID = c.Class_Branch_Ref
+    join Edu_ClassSessions s on s.ClassSessions_Class_Ref = c.Class_ID and s.ClassSessions_Status = 1
+    where b.Branch_Company_Ref = $4 and t.ClassTeacherRel_Teacher_Ref = $5
+      and ($6 is null or c.Class_Branch_Ref = $6) and ($7 is null or c.Class_Department_Ref = $7) and ($8 is null or c.Class_Term_Ref = $8)
+      and ($9 is null or s.ClassSessions_Date >= $9) and ($10 is null or s.ClassSessions_Date <= $10)
+      and not exists (select 1 from Pay_TeacherWorkClassSessionRel x join Pay_TeacherWork tw on tw.TeacherWork_ID = x.TeacherWorkClassSessionRel_TeacherWork_Ref
+                      where x.TeacherWorkClassSessionRel_ClassSessions_Ref = s.ClassSessions_ID and tw.TeacherWork_Teacher_Ref = $5)
+    group by c.Class_ID, t.ClassTeacherRel_Payment, t.ClassTeacherRel_PaymentType, c.Class_Duration, c.Class_SessionCount
+  loop
+    mins := r.n * r.d;
+    pay := case r.k when 1 then coalesce(r.p, 0) * mins / 60.0
+                    when 2 then coalesce(r.p, 0) * r.n
+                    when 3 then coalesce(r.p, 0) / 100 * r.n / r.sc * (select coalesce(sum(g.Registration_Salary), 0) from Edu_Registration g
+                                                                       where g.Registration_Class_Ref = r.Class_ID and g.Registration_Canceled is not true)
+                    else 0 end;
+    insert into Pay_TeacherWork (TeacherWork_Teacher_Ref, TeacherWork_Class_Ref, TeacherWork_PersonelPremiumDtl_Ref, TeacherWork_Count_PersonelPremiumDtl_Ref,
+      TeacherWork_Hour_PersonelPremiumDtl_Ref, TeacherWork_SessionCount, TeacherWork_PayPrice, TeacherWork_Hour, TeacherWork_Minute)
+    values ($5, r.Class_ID, $1, $2, $3, r.n, round(pay), mins / 60, mins % 60) returning TeacherWork_ID into w;
+    insert into Pay_TeacherWorkClassSessionRel (TeacherWorkClassSessionRel_TeacherWork_Ref, TeacherWorkClassSessionRel_ClassSessions_Ref)
+      select w, unnest(r.ids);
+    tpay := tpay + round(pay); tn := tn + r.n; tmins := tmins + mins;
+  end loop;
+  update Pay_PersonelPremiumDtl set PersonelPremiumDtl_Price = coalesce(PersonelPremiumDtl_Price, 0) + tpay where PersonelPremiumDtl_ID = $1;
+  update Pay_PersonelPremiumDtl set PersonelPremiumDtl_Price = coalesce(PersonelPremiumDtl_Price, 0) + tn where PersonelPremiumDtl_ID = $2;
+  update Pay_PersonelPremiumDtl set PersonelPremiumDtl_Hour = (coalesce(PersonelPremiumDtl_Hour, 0) * 60 + coalesce(PersonelPremiumDtl_Minute, 0) + tmins) / 60,
+    PersonelPremiumDtl_Minute = (coalesce(PersonelPremiumDtl_Hour, 0) * 60 + coalesce(PersonelPremiumDtl_Minute, 0) + tmins) % 60
+    where PersonelPremiumDtl_ID = $3;
+end $$;

@@ -88,11 +88,13 @@ returns setof Pub_Branch_View language sql as $$
   select * from Pub_Branch_View v
   order by v.Branch_ID $$;
 
+-- The company's default branch (Branch_IsDefault), else its first.
 create function SelectPub_BranchDefault(Company_ID bigint = null)
 returns setof Pub_Branch_View language sql as $$
   select * from Pub_Branch_View v
-  where ($1 is null or v.Company_ID = $1)
-  order by v.Branch_ID $$;
+  where v.Branch_Company_Ref = $1
+  order by v.Branch_IsDefault is true desc, v.Branch_ID limit 1 $$;
+
 
 create function CanDeleteBranch(Branch_ID bigint = null)
 returns text language sql as $$

@@ -42,9 +42,17 @@ returns setof Pub_CustomerBranchRel_View language sql as $$
   where ($1 is null or v.CustomerBranchRel_ID = $1)
   order by v.CustomerBranchRel_ID $$;
 
+-- The highest code of that kind in the branch (the longer code is the higher).
 create function SelectCustomerMaxCode(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Kind tinyint = null)
-returns setof Pub_CustomerBranchRel_View language sql as $$
-  select * from Pub_CustomerBranchRel_View v
-  where ($1 is null or v.CustomerBranchRel_Branch_Ref = $1)
-    and ($2 is null or v.CustomerBranchRel_Kind = $2)
-  order by v.CustomerBranchRel_ID $$;
+returns text language sql as $$
+  select v.CustomerBranchRel_Code from Pub_CustomerBranchRel v
+  where v.CustomerBranchRel_Branch_Ref = $1 and v.CustomerBranchRel_Kind = $2 and coalesce(v.CustomerBranchRel_Code, '') <> ''
+  order by length(v.CustomerBranchRel_Code) desc, v.CustomerBranchRel_Code desc limit 1 $$;
+
+-- Whether another customer of that kind in the branch has the code.
+create function ExistsCustomerCode(CustomerBranchRel_Kind tinyint = null, CustomerBranchRel_Customer_Ref bigint = null,
+  CustomerBranchRel_Code text = null, CustomerBranchRel_Branch_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Pub_CustomerBranchRel v where v.CustomerBranchRel_Branch_Ref = $4 and v.CustomerBranchRel_Kind = $1
+                 and v.CustomerBranchRel_Code = $3 and v.CustomerBranchRel_Customer_Ref <> $2) $$;
+

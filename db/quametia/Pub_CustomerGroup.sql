@@ -18,7 +18,8 @@ returns bigint language sql as $$
 
 create function UpdatePub_CustomerGroup(CustomerGroup_ID bigint = null, CustomerGroup_Parent_Ref bigint = null, CustomerGroup_Name text = null)
 returns void language sql as $$
-  update Pub_CustomerGroup set CustomerGroup_Parent_Ref = $2, CustomerGroup_Name = $3
+  update Pub_CustomerGroup set CustomerGroup_Parent_Ref = coalesce($2, CustomerGroup_Parent_Ref), CustomerGroup_Name = $3
+
   where CustomerGroup_ID = $1 $$;
 
 create function SelectAllPub_CustomerGroup(CustomerGroup_Company_Ref bigint = null, CustomerGroup_Branch_Ref bigint = null,

@@ -81,9 +81,16 @@ returns text language sql as $$
     case when exists (select 1 from Str_DocumentDtl where DocumentDtl_Stuff_Ref = $1) then 'Str_DocumentDtl' end,
     case when exists (select 1 from Str_OrderDtl where OrderDtl_Stuff_Ref = $1) then 'Str_OrderDtl' end) $$;
 
+-- The highest stuff code of the company, or of the branch when one is given (the longer code is the higher).
 create function SelectStuffMaxCode(Stuff_Company_Ref bigint = null, Stuff_Branch_Ref bigint = null)
-returns setof Str_Stuff_View language sql as $$
-  select * from Str_Stuff_View v
-  where ($1 is null or v.Stuff_Company_Ref = $1)
-    and ($2 is null or v.Stuff_Branch_Ref = $2)
-  order by v.Stuff_ID $$;
+returns text language sql as $$
+  select v.Stuff_Code from Str_Stuff v
+  where v.Stuff_Company_Ref = $1 and ($2 is null or v.Stuff_Branch_Ref = $2) and coalesce(v.Stuff_Code, '') <> ''
+  order by length(v.Stuff_Code) desc, v.Stuff_Code desc limit 1 $$;
+
+-- Whether another stuff of the company (of the branch, or the company's own, when a branch is given) has the code.
+create function ExistsStuffCode(Stuff_Company_Ref bigint = null, Stuff_Branch_Ref bigint = null, Stuff_Code text = null, Stuff_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Str_Stuff v where v.Stuff_Company_Ref = $1 and v.Stuff_Code = $3 and v.Stuff_ID <> coalesce($4, 0)
+                 and ($2 is null or v.Stuff_Branch_Ref is null or v.Stuff_Branch_Ref = $2)) $$;
+

@@ -29,10 +29,17 @@ returns setof Str_StuffGroup language sql as $$
 
 create function CanDeleteStuffGroup(StuffGroup_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Str_Stuff where Stuff_StuffGroup_Ref = $1) then 'Str_Stuff' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Str_Stuff where Stuff_StuffGroup_Ref = $1) then 'Str_Stuff' end,
+    case when exists (select 1 from Str_StuffGroup where StuffGroup_Parent_Ref = $1) then 'Str_StuffGroup' end) $$;
 
+-- The highest group code of the company (0 when it has none).
 create function SelectStr_StuffGroupMaxCode(StuffGroup_Company_Ref bigint = null)
-returns setof Str_StuffGroup language sql as $$
-  select * from Str_StuffGroup v
-  where ($1 is null or v.StuffGroup_Company_Ref = $1)
-  order by v.StuffGroup_ID $$;
+returns integer language sql as $$
+  select coalesce(max(v.StuffGroup_Code), 0) from Str_StuffGroup v where v.StuffGroup_Company_Ref = $1 $$;
+
+-- Whether another group of the company already has the code.
+create function ExistsStuffGroupCode(StuffGroup_Company_Ref bigint = null, StuffGroup_ID bigint = null, StuffGroup_Code integer = null)
+returns boolean language sql as $$
+  select exists (select 1 from Str_StuffGroup v where v.StuffGroup_Company_Ref = $1 and v.StuffGroup_Code = $3
+                 and v.StuffGroup_ID <> coalesce($2, 0)) $$;
+
