@@ -1,0 +1,339 @@
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Web.Security;
+using QuameTia;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>The company back office, its core: one test a job over HTTP as a signed-in company user, then the rules they rest on.</summary>
+    public class CompanyCoreTests
+    {
+        /// <summary>A row the data layer has no insert for (a country), or one of another company, by SQL text.</summary>
+        static long Insert(string sql, params object[] values)
+        {
+            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            {
+                var cmd = new SqlCommand(sql, conn);
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                conn.Open();
+                return Convert.ToInt64(cmd.ExecuteScalar());
+            }
+        }
+
+        // ---------------------------------------------------------------- one test a job
+
+        [Fact]
+        public void CompanyInfoIsSavedAndAYearChosen() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            Assert.Contains("name=\"Company_Name\" value=\"Solmedex\"", user.Get("/Company/Info"));
+            string after = user.Post("/Company/Register", "Company_ID", "1", "Company_Name", "Solmedex", "Company_Manager", "Manager " + user.UserName,
+                "Company_Latitude", "0", "Company_Longitude", "0", "Company_MaxRegDiscountPercent", "0", "Company_MaxRegDiscountCount", "0");
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Contains("value=\"Manager " + user.UserName + "\"", after);
+            // The year page hands the chosen year to the Solmedex cookie and goes on to returnUrl.
+            var staff = Pub_User.SelectPub_User(user.UserID);
+            staff.User_Permission = "0";
+            Pub_User.UpdatePub_User(staff);
+            Assert.Contains(">1403<", user.Get("/Company/Default"));
+            Assert.Contains("<h1>سال</h1>", user.Post("/Company/Default", "YearID", user.YearID.ToString(), "YearName", "1403", "returnUrl", "/Company/Year"));
+        });
+
+        [Fact]
+        public void YearIsAddedMadeCurrentAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Company/Year/Register", "Year_No", "1390", "Year_BeginDate", "1390/01/01", "Year_EndDate", "1390/12/29"));
+            var year = Pub_Year.SelectAllPub_Year(1).Find(y => y.Year_No == 1390);
+            Assert.Contains("سال مالی جاری تغییر کرد", user.Get("/Company/Year/SetCurrent/" + year.Year_ID));
+            Assert.True(Pub_Year.SelectPub_Year(year.Year_ID).Year_IsCurrent);
+            Assert.False(Pub_Year.SelectPub_Year(user.YearID).Year_IsCurrent);
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Company/Year/Delete/" + year.Year_ID));
+            Assert.Equal(0, Pub_Year.SelectPub_Year(year.Year_ID).Year_ID);
+        });
+
+        [Fact]
+        public void AccessIsAddedListedAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string name = "Clerk " + user.UserName;
+            Assert.Contains(name, user.Post("/Company/Access/Register", "Access_Name", name, "Access_Permission", "0101", "Access_AttendancePrintCount", "2", "Access_RegistrationPrintCount", "3"));
+            long id = Pub_Access.SelectAllPub_Access(1).Find(a => a.Access_Name == name).Access_ID;
+            Assert.DoesNotContain(name, user.Get("/Company/Access/Delete/" + id));
+        });
+
+        [Fact]
+        public void TermIsAddedEditedAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string name = "Spring " + user.UserName;
+            user.Post("/Company/Term/Register", "Term_Name", name, "Term_BeginDate", "1403/01/01", "Term_EndDate", "1403/03/31", "returnUrl", "/Company/Term");
+            var term = Edu_Term.SelectAllDepartmentTerms(1, 0).Find(t => t.Term_Name == name);
+            Assert.Contains(name, user.Get("/Company/Term"));
+            Assert.Contains("Fall " + user.UserName, user.Post("/Company/Term/Register", "Term_ID", term.Term_ID.ToString(), "Term_Name", "Fall " + user.UserName,
+                "Term_BeginDate", "1403/07/01", "Term_EndDate", "1403/09/30", "returnUrl", "/Company/Term"));
+            Assert.Contains("ترم حذف شد.", user.Get("/Company/Term/Delete/" + term.Term_ID + "?returnUrl=/Company/Term"));
+        });
+
+        [Fact]
+        public void CourseIsAddedToAGroupListedAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var group = new Edu_CourseGroup { CourseGroup_Company_Ref = 1, CourseGroup_Name = "Group " + user.UserName };
+            Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
+            string page = "/Company/Course?GroupID=" + group.CourseGroup_ID;
+            Assert.Contains(group.CourseGroup_Name, user.Get(page));
+            string after = user.Post("/Company/Course/Register", "Course_CourseGroup_Ref", group.CourseGroup_ID.ToString(), "Course_Name", "English 1",
+                "Course_Salary", "1500", "Course_SessionCount", "12", "returnUrl", page);
+            Assert.Contains("English 1", after);
+            long course = Edu_Course.SelectAllEdu_Course(1, Course_CourseGroup_Ref: group.CourseGroup_ID)[0].Course_ID;
+            Assert.DoesNotContain("English 1", user.Get("/Company/Course/Delete/" + course + "?returnUrl=" + Uri.EscapeDataString(page)));
+        });
+
+        [Fact]
+        public void BranchIsEditedAndListed() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string after = user.Post("/Company/Branch/Register", "Branch_ID", user.BranchID.ToString(), "Branch_Name", "North " + user.UserName,
+                "Branch_Code", "12", "Branch_PersonelPaymentStartDay", "1", "returnUrl", "/Company/Branch?PageIndex=999");
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Contains("North " + user.UserName, after);   // on the last page, where the newest branches are
+        });
+
+        [Fact]
+        public void UserIsAddedWithABranchListedAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string name = "clerk" + user.UserName;
+            user.Post("/Company/Users/Register", "UserName", name, "Password", "pass1234", "User_FName", "Reza", "User_LName", "Ahmadi", "IsApproved", "on",
+                "BranchList", "[{\"UserBranchRel_Branch_Ref\":" + user.BranchID + ",\"isNew\":true}]", "returnUrl", "/Company/Users");
+            Assert.True(Roles.IsUserInRole(name, "Branch"));
+            string list = user.Get("/Company/Users?Keyword=" + name);
+            Assert.Contains(">" + name + "<", list);
+            Assert.Contains("دسترسی " + "Branch " + user.UserName, list);
+            var added = Pub_User.SelectPub_User(User_UserID: (Guid)Membership.GetUser(name).ProviderUserKey);
+            long relation = UserBranches.SelectAllUserBranches(added.User_ID)[0].UserBranchRel_ID;
+            user.Post("/Company/Users/Register", "User_ID", added.User_ID.ToString(), "UserName", name, "User_FName", "Reza", "IsApproved", "on",
+                "BranchDelete", relation.ToString(), "returnUrl", "/Company/Users");
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Company/Users/Delete/" + added.User_ID + "?returnUrl=/Company/Users"));
+            Assert.Null(Membership.GetUser(name));
+        });
+
+        [Fact]
+        public void CustomerGroupIsAddedRenamedAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string name = "Group " + user.UserName;
+            Assert.Contains(name, user.Post("/Company/Customer/Group/Register", "CustomerGroup_Name", name));
+            var group = Pub_CustomerGroup.SelectAllPub_CustomerGroup(1).Find(g => g.CustomerGroup_Name == name);
+            Assert.Contains("Renamed " + user.UserName, user.Post("/Company/Customer/Group/Register", "CustomerGroup_ID", group.CustomerGroup_ID.ToString(), "CustomerGroup_Name", "Renamed " + user.UserName));
+            Assert.Contains("گروه حذف شد.", user.Get("/Company/Customer/Group/Delete/" + group.CustomerGroup_ID));
+        });
+
+        [Fact]
+        public void StuffIsAddedToAGroupListedAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string code = (Str_StuffGroup.SelectStr_StuffGroupMaxCode(1) + 1).ToString();
+            user.Post("/Company/Stuff/Group/Register", "StuffGroup_Name", "Books " + user.UserName, "StuffGroup_Code", code);
+            var group = Str_StuffGroup.SelectAllStr_StuffGroup(1).Find(g => g.StuffGroup_Name == "Books " + user.UserName);
+            string page = "/Company/Stuff?ID=" + group.StuffGroup_ID;
+            string after = user.Post("/Company/Stuff/Register", "Stuff_StuffGroup_Ref", group.StuffGroup_ID.ToString(), "Stuff_Name", "Workbook",
+                "Stuff_Code", "S" + user.UserName, "Stuff_SaleAmount", "2500", "returnUrl", page);
+            Assert.Contains("Workbook", after);
+            long stuff = Str_Stuff.SelectAllStr_Stuff(1, Stuff_StuffGroup_Ref: group.StuffGroup_ID)[0].Stuff_ID;
+            Assert.DoesNotContain("Workbook", user.Get("/Company/Stuff/Delete/" + stuff + "?returnUrl=" + Uri.EscapeDataString(page)));
+        });
+
+        [Fact]
+        public void TeacherIsAddedPutInABranchAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string name = "T" + user.UserName;
+            string after = user.Post("/Company/Teacher/Register", "Customer_FName", "Mina", "Customer_LName", name, "Customer_Sex", "2", "Customer_MarriageType", "1",
+                "Customer_Active", "on", "Customer_Username", name, "Customer_Password", "pass1234", "returnUrl", "/Company/Teacher?Keyword=" + name);
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Contains(name, after);
+            Assert.True(Roles.IsUserInRole(name, "Teacher"));
+            long teacher = Pub_Customer.SelectPub_Customer(null, 1, Customer_UserID: (Guid)Membership.GetUser(name).ProviderUserKey).Customer_ID;
+            string page = "/Company/Teacher?Keyword=" + name;
+            after = user.Post("/Company/Teacher/Branch/Register", "CustomerBranchRel_Customer_Ref", teacher.ToString(), "CustomerBranchRel_Branch_Ref", user.BranchID.ToString(),
+                "CustomerBranchRel_CustomerGroup_Ref", "0", "CustomerBranchRel_Code", "0", "returnUrl", page);
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Contains("<td>Branch " + user.UserName + "</td>", after);
+            long relation = CustomerBranchRelation.SelectAllCustomerBranchRelation(teacher, 2)[0].CustomerBranchRel_ID;
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Company/Teacher/Branch/Delete/" + relation + "?returnUrl=" + Uri.EscapeDataString(page)));
+            after = user.Get("/Company/Teacher/Delete/" + teacher + "?returnUrl=" + Uri.EscapeDataString(page));
+            Assert.Contains("اطلاعات حذف شد.", after);
+            Assert.Null(Membership.GetUser(name));
+        });
+
+        [Fact]
+        public void TeacherWorkCountsTheSessionsHeld() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var teacher = SignedIn.As("Teacher");
+            // Teacher work is counted in the company's default branch, for its teachers (organisation level type 3).
+            var branch = new Pub_Branch { Branch_Company_Ref = 1, Branch_Name = "Main " + user.UserName, Branch_IsDefault = true, Branch_PersonelPaymentStartDay = 1 };
+            Pub_Branch.InsertPub_Branch(ref branch);
+            branch = Pub_Branch.SelectPub_BranchDefault(1);
+            var level = new Pub_OrgLevel { OrgLevel_Company_Ref = 1, OrgLevel_Name = "Teachers", OrgLevel_Type = 3 };
+            Pub_OrgLevel.InsertPub_OrgLevel(ref level);
+            var link = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = teacher.CustomerID, CustomerBranchRel_Branch_Ref = branch.Branch_ID, CustomerBranchRel_Kind = 2 };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref link);
+            var orgLevel = new Pub_CustomerOrgLevelRel { CustomerOrgLevelRel_Customer_Ref = teacher.CustomerID, CustomerOrgLevelRel_Branch_Ref = branch.Branch_ID, CustomerOrgLevelRel_OrgLevel_Ref = level.OrgLevel_ID };
+            Pub_CustomerOrgLevelRel.InsertPub_CustomerOrgLevelRel(ref orgLevel);
+            var cls = new Edu_Class { Class_Branch_Ref = branch.Branch_ID, Class_Title = "Class " + user.UserName, Class_SessionCount = 10, Class_Duration = 90 };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var rel = new Edu_ClassTeacherRel { ClassTeacherRel_Class_Ref = cls.Class_ID, ClassTeacherRel_Teacher_Ref = teacher.CustomerID, ClassTeacherRel_Payment = 1000, ClassTeacherRel_PaymentType = 2, ClassTeacherRel_MainTeacher = true };
+            Edu_ClassTeacherRel.InsertEdu_ClassTeacherRel(ref rel);
+            foreach (int status in new[] { 1, 1, 4 })
+            {
+                var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_Date = new DateTime(2024, 5, 5), ClassSessions_Status = status };
+                Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
+            }
+            string page = "/Company/TeacherWork?CustomerID=" + teacher.CustomerID + "&FromDate=1403/02/01&ToDate=1403/02/31";
+            string html = user.Get(page);
+            Assert.Contains("<td>" + cls.Class_Title + "</td>", html);
+            Assert.Contains("<td>جلسه ای</td>", html);
+            string after = user.Post("/Company/TeacherWork/RegisterAll", "ClassSessions_BeginDate", "1403/02/01", "ClassSessions_EndDate", "1403/02/31",
+                "PersonelPremium_Name", "Ordibehesht", "PersonelPremiumDtl_Date", "1403/02/31", "returnUrl", page);
+            Assert.Contains("Sara " + teacher.UserName + ": اطلاعات ثبت شد.", after);
+            // Two sessions held, at 1000 a session, are now cleared.
+            Assert.Contains("<td>2</td>\n            <td>2000</td>", after.Replace("\r", ""));
+        });
+
+        [Fact]
+        public void ModalsOpenTheirSearches() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var teacher = SignedIn.As("Teacher");
+            var link = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = teacher.CustomerID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 2, CustomerBranchRel_Ok = true };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref link);
+            Assert.Contains(teacher.UserName, user.Get("/CompanyModal/Customer?Keyword=" + teacher.UserName + "&IsTeacher=1"));
+            Assert.Contains(teacher.UserName, user.Get("/CompanyModal/BranchCustomer?Keyword=" + teacher.UserName));
+            Assert.Contains("name=\"Keyword\"", user.Get("/CompanyModal/Class"));
+            Assert.Contains("action=\"/Company/Teacher/RFID/Search\"", user.Get("/CompanyModal/RFID"));
+        });
+
+        // ---------------------------------------------------------------- rules and error paths
+
+        [Fact]
+        public void NewBranchIsRefusedForAnUnsignedCompany() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            int before = Pub_Branch.SelectAllPub_BranchCount(1);
+            string after = user.Post("/Company/Branch/Register", "Branch_Name", "Refused " + user.UserName, "returnUrl", "/Company/Branch");
+            Assert.DoesNotContain("اطلاعات ثبت شد.", after);
+            Assert.DoesNotContain("Refused " + user.UserName, after);
+            Assert.Equal(before, Pub_Branch.SelectAllPub_BranchCount(1));
+        });
+
+        [Fact]
+        public void DeletingIsRefusedWhileOtherRowsUseTheRow() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            const string refused = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: ";
+            // A year with credits in it (CanDeleteYear).
+            var credit = new Csh_Credit { Credit_Branch_Ref = user.BranchID, Credit_Year_Ref = user.YearID, Credit_Date = DateTime.Now };
+            Csh_Credit.InsertCsh_Credit(ref credit);
+            Assert.Contains(refused + "Csh_Credit", user.Get("/Company/Year/Delete/" + user.YearID));
+            // A term given to a department.
+            var term = new Edu_Term { Term_Company_Ref = 1, Term_Name = "T" + user.UserName };
+            Edu_Term.InsertEdu_Term(ref term);
+            user.Post("/Company/Term/Department/Register", "TermDepartmentRel_Term_Ref", term.Term_ID.ToString(), "TermDepartmentRel_Department_Ref", "1", "returnUrl", "/Company/Term");
+            Assert.Contains(refused + "Edu_TermDepartmentRel", user.Get("/Company/Term/Delete/" + term.Term_ID + "?returnUrl=/Company/Term"));
+            // A user with a branch, a stuff group with stuff in it.
+            Assert.Contains(refused + "Pub_UserBranchRel", user.Get("/Company/Users/Delete/" + user.UserID + "?returnUrl=/Company/Users"));
+            var group = new Str_StuffGroup { StuffGroup_Company_Ref = 1, StuffGroup_Name = "G" + user.UserName, StuffGroup_Code = 900000 + (int)user.UserID };
+            Str_StuffGroup.InsertStr_StuffGroup(ref group);
+            var stuff = new Str_Stuff { Stuff_Company_Ref = 1, Stuff_StuffGroup_Ref = group.StuffGroup_ID, Stuff_Name = "Pen", Stuff_Code = "P" + user.UserName };
+            Str_Stuff.InsertStr_Stuff(ref stuff);
+            Assert.Contains(refused + "Str_Stuff", user.Get("/Company/Stuff/Group/Delete/" + group.StuffGroup_ID));
+        });
+
+        [Fact]
+        public void CodesAndNamesTakenAreRefused() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var group = new Str_StuffGroup { StuffGroup_Company_Ref = 1, StuffGroup_Name = "G" + user.UserName, StuffGroup_Code = 800000 + (int)user.UserID };
+            Str_StuffGroup.InsertStr_StuffGroup(ref group);
+            Assert.Contains("کد تکراری است", user.Post("/Company/Stuff/Group/Register", "StuffGroup_Name", "Other", "StuffGroup_Code", group.StuffGroup_Code.ToString()));
+            var stuff = new Str_Stuff { Stuff_Company_Ref = 1, Stuff_StuffGroup_Ref = group.StuffGroup_ID, Stuff_Name = "Pen", Stuff_Code = "P" + user.UserName };
+            Str_Stuff.InsertStr_Stuff(ref stuff);
+            Assert.Contains("کد کالا تکراری است", user.Post("/Company/Stuff/Register", "Stuff_StuffGroup_Ref", group.StuffGroup_ID.ToString(), "Stuff_Name", "Other",
+                "Stuff_Code", stuff.Stuff_Code, "Stuff_SaleAmount", "1", "returnUrl", "/Company/Stuff"));
+            Assert.Contains("کاربر با نام کاربری انتخاب شده در سیستم موجود است", user.Post("/Company/Users/Register", "UserName", user.UserName, "Password", "pass1234", "returnUrl", "/Company/Users"));
+        });
+
+        [Fact]
+        public void TeacherRulesRefuseABadNationalCodeATakenCardAndASecondPlaceInABranch() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            long iran = Insert("insert into Pub_Country (Country_Name, Country_IsMain) values (@p0, @p1) returning Country_ID", "ایران", true);
+            Assert.Contains("کد ملی نامعتبر است.", user.Post("/Company/Teacher/Register", "Customer_FName", "Bad", "Customer_NCode", "1234567890",
+                "Customer_Country_Ref", iran.ToString(), "Customer_Sex", "1", "Customer_MarriageType", "1", "returnUrl", "/Company/Index"));
+            var first = SignedIn.As("Teacher");
+            var second = SignedIn.As("Teacher");
+            user.Post("/Company/Teacher/RFID/Register", "Customer_ID", first.CustomerID.ToString(), "Customer_RFID", "C" + first.UserName, "returnUrl", "/Company/Index");
+            Assert.Contains("RFID قبلاً به Sara " + first.UserName + " اختصاص داده شده است.", user.Post("/Company/Teacher/RFID/Register",
+                "Customer_ID", second.CustomerID.ToString(), "Customer_RFID", "C" + first.UserName, "returnUrl", "/Company/Index"));
+            // The teacher is in its branch already (SignedIn); a second place there, or another teacher's code, is refused.
+            Assert.Contains("اطلاعات قبلاً در این شعبه ثبت شده است.", user.Post("/Company/Teacher/Branch/Register", "CustomerBranchRel_Customer_Ref", first.CustomerID.ToString(),
+                "CustomerBranchRel_Branch_Ref", first.BranchID.ToString(), "CustomerBranchRel_Code", "7", "returnUrl", "/Company/Index"));
+            user.Post("/Company/Teacher/Branch/Register", "CustomerBranchRel_Customer_Ref", first.CustomerID.ToString(), "CustomerBranchRel_Branch_Ref", user.BranchID.ToString(),
+                "CustomerBranchRel_Code", "7", "returnUrl", "/Company/Index");
+            Assert.Contains("کد پرسنلی قبلاً استفاده شده است.", user.Post("/Company/Teacher/Branch/Register", "CustomerBranchRel_Customer_Ref", second.CustomerID.ToString(),
+                "CustomerBranchRel_Branch_Ref", user.BranchID.ToString(), "CustomerBranchRel_Code", "7", "returnUrl", "/Company/Index"));
+            Assert.Equal("8", user.Get("/Company/Teacher/Branch/NewCode/" + user.BranchID));
+        });
+
+        [Fact]
+        public void AYearOfAnotherCompanyIsNotFound() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var other = new Pub_Year { Year_Company_Ref = 2, Year_No = 1400, Year_BeginDate = new DateTime(2021, 3, 21), Year_EndDate = new DateTime(2022, 3, 20) };
+            Pub_Year.InsertPub_Year(ref other);
+            Assert.Contains("اطلاعات یافت نشد.", user.Post("/Company/Year/Register", "Year_ID", other.Year_ID.ToString(), "Year_No", "1401",
+                "Year_BeginDate", "1401/01/01", "Year_EndDate", "1401/12/29"));
+            Assert.Equal(1400, Pub_Year.SelectPub_Year(other.Year_ID).Year_No);
+            Assert.Equal("اطلاعات یافت نشد.", user.Get("/Company/Year/SetCurrent/" + other.Year_ID));
+        });
+
+        [Fact]
+        public void OrderAndCurrentMoveAmongTheCompanysTerms() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var first = new Edu_Term { Term_Company_Ref = 1, Term_Name = "A" + user.UserName };
+            var second = new Edu_Term { Term_Company_Ref = 1, Term_Name = "B" + user.UserName };
+            Edu_Term.InsertEdu_Term(ref first);
+            Edu_Term.InsertEdu_Term(ref second);
+            int before = Edu_Term.SelectEdu_Term(first.Term_ID).Term_Order;
+            user.Get("/Company/Term/IncreaseOrder/" + second.Term_ID + "?returnUrl=/Company/Term");
+            Assert.Equal(before, Edu_Term.SelectEdu_Term(second.Term_ID).Term_Order);
+            Assert.Equal(before + 1, Edu_Term.SelectEdu_Term(first.Term_ID).Term_Order);
+            user.Get("/Company/Term/DecreaseOrder/" + second.Term_ID + "?returnUrl=/Company/Term");
+            Assert.Equal(before, Edu_Term.SelectEdu_Term(first.Term_ID).Term_Order);
+            Assert.Equal("ترم جاری تغییر کرد", user.Get("/Company/Term/SetCurrent/" + first.Term_ID));
+            Assert.Equal("ترم جاری تغییر کرد", user.Get("/Company/Term/SetCurrent/" + second.Term_ID));
+            Assert.False(Edu_Term.SelectEdu_Term(first.Term_ID).Term_IsCurrent);
+            Assert.True(Edu_Term.SelectEdu_Term(second.Term_ID).Term_IsCurrent);
+        });
+
+        [Fact]
+        public void ArchivedCoursesShowOnlyWhenAskedAndACourseIsNotItsOwnPrerequisite() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var group = new Edu_CourseGroup { CourseGroup_Company_Ref = 1, CourseGroup_Name = "G" + user.UserName };
+            Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
+            var course = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Name = "Old " + user.UserName, Course_Archive = true };
+            Edu_Course.InsertEdu_Course(ref course);
+            Assert.DoesNotContain(course.Course_Name, user.Get("/Company/Course?GroupID=" + group.CourseGroup_ID));
+            Assert.Contains(course.Course_Name, user.Get("/Company/Course?GroupID=" + group.CourseGroup_ID + "&Archive=true"));
+            Assert.Contains("دوره نمیتواند پیش نیاز خودش باشد", user.Post("/Company/Course/Prerequisite/Register", "CoursePrerequisite_Course_Ref", course.Course_ID.ToString(),
+                "CoursePrerequisite_Prerequisite_Ref", course.Course_ID.ToString(), "returnUrl", "/Company/Index"));
+        });
+    }
+}
