@@ -1,6 +1,8 @@
 // Stand-in for SQL Server over PostgreSQL: one TDS connection, with its own PostgreSQL connection to the database
 // named at login. Handles PRELOGIN (no encryption), LOGIN7, SQL batches, RPC (procedures, sp_executesql),
-// transaction-manager requests and ATTENTION; results go back as COLMETADATA/ROW/DONE, errors as ERROR tokens.
+// transaction-manager requests and ATTENTION; results go back as COLMETADATA/ROW/DONE, output parameters as RETURNVALUE,
+// errors as ERROR tokens.
+
 using System.Data;
 using System.Globalization;
 using System.Net.Sockets;
