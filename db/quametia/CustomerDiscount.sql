@@ -1,8 +1,8 @@
 -- CustomerDiscount (QuameTia.CustomerDiscount).
 create function InsertPub_CustomerDiscountRel(CustomerDiscountRel_Branch_Ref bigint = null, CustomerDiscountRel_Customer_Ref bigint = null,
   CustomerDiscountRel_DiscountType_Ref bigint = null, CustomerDiscountRel_Amount float8 = null,
-  CustomerDiscountRel_Description text = null, CustomerDiscountRel_BeginDate text = null,
-  CustomerDiscountRel_EndDate text = null)
+  CustomerDiscountRel_Description text = null, CustomerDiscountRel_BeginDate timestamp = null,
+  CustomerDiscountRel_EndDate timestamp = null)
 returns bigint language sql as $$
   insert into Pub_CustomerDiscountRel (CustomerDiscountRel_Branch_Ref, CustomerDiscountRel_Customer_Ref, CustomerDiscountRel_DiscountType_Ref,
     CustomerDiscountRel_Amount, CustomerDiscountRel_Description, CustomerDiscountRel_BeginDate,
@@ -13,7 +13,7 @@ returns bigint language sql as $$
 create function UpdatePub_CustomerDiscountRel(CustomerDiscountRel_ID bigint = null, CustomerDiscountRel_Branch_Ref bigint = null,
   CustomerDiscountRel_Customer_Ref bigint = null, CustomerDiscountRel_DiscountType_Ref bigint = null,
   CustomerDiscountRel_Amount float8 = null, CustomerDiscountRel_Description text = null,
-  CustomerDiscountRel_BeginDate text = null, CustomerDiscountRel_EndDate text = null)
+  CustomerDiscountRel_BeginDate timestamp = null, CustomerDiscountRel_EndDate timestamp = null)
 returns void language sql as $$
   update Pub_CustomerDiscountRel set CustomerDiscountRel_Branch_Ref = $2, CustomerDiscountRel_Customer_Ref = $3,
     CustomerDiscountRel_DiscountType_Ref = $4, CustomerDiscountRel_Amount = $5, CustomerDiscountRel_Description = $6,

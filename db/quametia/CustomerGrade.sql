@@ -1,6 +1,6 @@
 -- CustomerGrade (QuameTia.CustomerGrade).
 create function InsertPub_CustomerGradeRel(CustomerGradeRel_Teacher_Ref bigint = null, CustomerGradeRel_Grade_Ref bigint = null,
-  CustomerGradeRel_Date text = null, CustomerGradeRel_Session boolean = null, CustomerGradeRel_Hour boolean = null,
+  CustomerGradeRel_Date timestamp = null, CustomerGradeRel_Session boolean = null, CustomerGradeRel_Hour boolean = null,
   CustomerGradeRel_Percent boolean = null)
 returns bigint language sql as $$
   insert into Pub_CustomerGradeRel (CustomerGradeRel_Teacher_Ref, CustomerGradeRel_Grade_Ref, CustomerGradeRel_Date, CustomerGradeRel_Session,
@@ -9,7 +9,7 @@ returns bigint language sql as $$
   returning CustomerGradeRel_ID $$;
 
 create function UpdatePub_CustomerGradeRel(CustomerGradeRel_ID bigint = null, CustomerGradeRel_Teacher_Ref bigint = null,
-  CustomerGradeRel_Grade_Ref bigint = null, CustomerGradeRel_Date text = null,
+  CustomerGradeRel_Grade_Ref bigint = null, CustomerGradeRel_Date timestamp = null,
   CustomerGradeRel_Session boolean = null, CustomerGradeRel_Hour boolean = null,
   CustomerGradeRel_Percent boolean = null)
 returns void language sql as $$

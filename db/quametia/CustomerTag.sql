@@ -1,11 +1,11 @@
 -- CustomerTag (QuameTia.CustomerTag).
-create function UpdatePub_CustomerTagRel(CustomerTagRel_ID bigint = null, CustomerTagRel_Tag_Ref bigint = null, CustomerTagRel_Date text = null,
+create function UpdatePub_CustomerTagRel(CustomerTagRel_ID bigint = null, CustomerTagRel_Tag_Ref bigint = null, CustomerTagRel_Date timestamp = null,
   CustomerTagRel_Description text = null)
 returns void language sql as $$
   update Pub_CustomerTagRel set CustomerTagRel_Tag_Ref = $2, CustomerTagRel_Date = $3, CustomerTagRel_Description = $4
   where CustomerTagRel_ID = $1 $$;
 
-create function InsertPub_CustomerTagRel(CustomerTagRel_Customer_Ref bigint = null, CustomerTagRel_Tag_Ref bigint = null, CustomerTagRel_Date text = null,
+create function InsertPub_CustomerTagRel(CustomerTagRel_Customer_Ref bigint = null, CustomerTagRel_Tag_Ref bigint = null, CustomerTagRel_Date timestamp = null,
   CustomerTagRel_Description text = null)
 returns bigint language sql as $$
   insert into Pub_CustomerTagRel (CustomerTagRel_Customer_Ref, CustomerTagRel_Tag_Ref, CustomerTagRel_Date, CustomerTagRel_Description)

@@ -193,7 +193,6 @@ returns text language sql as $$
     case when exists (select 1 from Str_Stuff where Stuff_Branch_Ref = $1) then 'Str_Stuff' end,
     case when exists (select 1 from Str_StuffGroup where StuffGroup_Branch_Ref = $1) then 'Str_StuffGroup' end,
     case when exists (select 1 from Str_Order where Order_Branch_Ref = $1) then 'Str_Order' end,
-    case when exists (select 1 from Acc_DocumentNumber where Document_Branch_Ref = $1) then 'Acc_DocumentNumber' end,
     case when exists (select 1 from Pub_ChargePlace where ChargePlace_Branch_Ref = $1) then 'Pub_ChargePlace' end) $$;
 
 -- The branch's registrations (in its classes), the courses it offers, its teachers and its students.

@@ -31,8 +31,7 @@ returns text language sql as $$
     case when exists (select 1 from Req_Request where Request_CompletedUser_Ref = $1) then 'Req_Request' end,
     case when exists (select 1 from Req_RequestComment where RequestComment_User_Ref = $1) then 'Req_RequestComment' end,
     case when exists (select 1 from Str_Document where Document_User_Ref = $1) then 'Str_Document' end,
-    case when exists (select 1 from Str_Order where Order_User_Ref = $1) then 'Str_Order' end,
-    case when exists (select 1 from Acc_DocumentNumber where Document_User_Ref = $1) then 'Acc_DocumentNumber' end) $$;
+    case when exists (select 1 from Str_Order where Order_User_Ref = $1) then 'Str_Order' end) $$;
 
 create function CanDeleteUserBranch(User_ID bigint = null, Branch_ID bigint = null)
 returns text language sql as $$
@@ -53,5 +52,4 @@ returns text language sql as $$
     case when exists (select 1 from Req_Request where Request_CompletedUser_Ref = $1) then 'Req_Request' end,
     case when exists (select 1 from Req_RequestComment where RequestComment_User_Ref = $1) then 'Req_RequestComment' end,
     case when exists (select 1 from Str_Document where Document_User_Ref = $1) then 'Str_Document' end,
-    case when exists (select 1 from Str_Order where Order_User_Ref = $1) then 'Str_Order' end,
-    case when exists (select 1 from Acc_DocumentNumber where Document_User_Ref = $1) then 'Acc_DocumentNumber' end) $$;
+    case when exists (select 1 from Str_Order where Order_User_Ref = $1) then 'Str_Order' end) $$;

@@ -56,8 +56,7 @@ returns text language sql as $$
     case when exists (select 1 from Csh_Cash where Cash_Year_Ref = $1) then 'Csh_Cash' end,
     case when exists (select 1 from Csh_Credit where Credit_Year_Ref = $1) then 'Csh_Credit' end,
     case when exists (select 1 from Str_Document where Document_Year_Ref = $1) then 'Str_Document' end,
-    case when exists (select 1 from Str_Order where Order_Year_Ref = $1) then 'Str_Order' end,
-    case when exists (select 1 from Acc_DocumentNumber where Document_Year_Ref = $1) then 'Acc_DocumentNumber' end) $$;
+    case when exists (select 1 from Str_Order where Order_Year_Ref = $1) then 'Str_Order' end) $$;
 
 -- The chosen year becomes its company's only current year.
 create function SetCurrentYear(Year_ID bigint = null)

@@ -107,6 +107,4 @@ returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Acc_DocumentDtl where DocumentDtl_Document_Ref = $1) then 'Acc_DocumentDtl' end,
     case when exists (select 1 from Acc_InvoiceRel where InvoiceRel_Document_Ref = $1) then 'Acc_InvoiceRel' end,
     case when exists (select 1 from Csh_Payment where Payment_Document_Ref = $1) then 'Csh_Payment' end,
-    case when exists (select 1 from Str_DocumentDtl where DocumentDtl_Document_Ref = $1) then 'Str_DocumentDtl' end,
-    case when exists (select 1 from Acc_DocumentDtlForCash where DocumentDtl_Document_Ref = $1) then 'Acc_DocumentDtlForCash' end,
-    case when exists (select 1 from Acc_DocumentDtlForPersonelPayments where DocumentDtl_Document_Ref = $1) then 'Acc_DocumentDtlForPersonelPayments' end) $$;
+    case when exists (select 1 from Str_DocumentDtl where DocumentDtl_Document_Ref = $1) then 'Str_DocumentDtl' end) $$;
