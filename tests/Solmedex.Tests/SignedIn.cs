@@ -65,7 +65,8 @@ namespace Solmedex.Tests
             Client = new HttpClient(new HttpClientHandler { CookieContainer = cookies }) { BaseAddress = new Uri(Site) };
         }
 
-        public static SignedIn As(string role)
+        /// <summary>A fresh user of the role; branchID (when not 0) puts it in that branch instead of a new one.</summary>
+        public static SignedIn As(string role, long branchID = 0)
         {
             var user = new SignedIn();
             user.UserName = role.ToLower() + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -74,7 +75,7 @@ namespace Solmedex.Tests
             Guid key = (Guid)Membership.GetUser(user.UserName).ProviderUserKey;
             user.Cookie(FormsAuthentication.GetAuthCookie(user.UserName, false));
             var branch = new Pub_Branch { Branch_Company_Ref = user.CompanyID, Branch_Name = "Branch " + user.UserName };
-            Pub_Branch.InsertPub_Branch(ref branch);
+            if (branchID == 0) Pub_Branch.InsertPub_Branch(ref branch); else branch.Branch_ID = branchID;
             user.BranchID = branch.Branch_ID;
             var modules = new HttpCookie("SolmedexM");
             foreach (string module in new[] { "Pay", "Accounting", "OnlineClass", "OnlineExam", "CallerID", "Pos", "Asset", "Report", "Portal", "Apps", "RFID", "Website" })

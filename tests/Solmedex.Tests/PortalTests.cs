@@ -1,0 +1,57 @@
+using System;
+using QuameTia;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>The student's and the teacher's portals: each job over HTTP, signed in as its role.</summary>
+    public class PortalTests
+    {
+        /// <summary>A class of the teacher's branch (term, course, two sessions, a final exam) that the student attends.</summary>
+        public class School
+        {
+            public long TermID, DepartmentID, CourseID, ClassID, RegistrationID, SessionID, ExamID, ExamScoreID;
+
+            public School(SignedIn teacher, SignedIn student)
+            {
+                var department = new Pub_Department { Department_Company_Ref = teacher.CompanyID, Department_Branch_Ref = teacher.BranchID, Department_Name = "Languages" };
+                Pub_Department.InsertPub_Department(ref department);
+                DepartmentID = department.Department_ID;
+                var term = new Edu_Term { Term_Company_Ref = teacher.CompanyID, Term_Branch_Ref = teacher.BranchID, Term_Department_Ref = DepartmentID, Term_Name = "Spring", Term_IsCurrent = true };
+                Edu_Term.InsertEdu_Term(ref term);
+                TermID = term.Term_ID;
+                var group = new Edu_CourseGroup { CourseGroup_Company_Ref = teacher.CompanyID, CourseGroup_Department_Ref = DepartmentID, CourseGroup_Name = "English" };
+                Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
+                var course = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Department_Ref = DepartmentID, Course_Name = "Starter", Course_SessionCount = 2, Course_Salary = 1000 };
+                Edu_Course.InsertEdu_Course(ref course);
+                CourseID = course.Course_ID;
+                var exam = new Edu_Exam { Exam_Company_Ref = teacher.CompanyID, Exam_Name = "Final", Exam_PassScore = 10 };
+                Edu_Exam.InsertEdu_Exam(ref exam);
+                ExamID = exam.Exam_ID;
+                var examDepartment = new Edu_ExamDepartmentRel { ExamDepartmentRel_Exam_Ref = ExamID, ExamDepartmentRel_Department_Ref = DepartmentID };
+                Edu_ExamDepartmentRel.InsertEdu_ExamDepartmentRel(ref examDepartment);
+                var examScore = new Edu_ExamScore { ExamScore_Exam_Ref = ExamID, ExamScore_Name = "Writing", ExamScore_TopOfScore = 20, ExamScore_FinalScore = true, ExamScore_ShowTranscript = true };
+                Edu_ExamScore.InsertEdu_ExamScore(ref examScore);
+                ExamScoreID = examScore.ExamScore_ID;
+                var cls = new Edu_Class { Class_Branch_Ref = teacher.BranchID, Class_Term_Ref = TermID, Class_Department_Ref = DepartmentID, Class_Course_Ref = CourseID, Class_Title = "Starter A", Class_Capacity = 10, Class_SessionCount = 2, Class_Salary = 1000, Class_BeginDate = DateTime.Today, Class_StudentShow = true };
+                Edu_Class.InsertEdu_Class(ref cls);
+                ClassID = cls.Class_ID;
+                var link = new Edu_ClassTeacherRel { ClassTeacherRel_Class_Ref = ClassID, ClassTeacherRel_Teacher_Ref = teacher.CustomerID, ClassTeacherRel_MainTeacher = true };
+                Edu_ClassTeacherRel.InsertEdu_ClassTeacherRel(ref link);
+                var time = new Edu_ClassTime { ClassTime_Class_Ref = ClassID, ClassTime_Day = 1, ClassTime_BeginTime = "10:00", ClassTime_EndTime = "11:30" };
+                Edu_ClassTime.InsertEdu_ClassTime(ref time);
+                for (int no = 1; no <= 2; no++)
+                {
+                    var session = new Edu_ClassSessions { ClassSessions_Class_Ref = ClassID, ClassSessions_No = no, ClassSessions_Date = DateTime.Today.AddDays(no - 2), ClassSessions_BeginTime = "10:00", ClassSessions_EndTime = "11:30", ClassSessions_Status = 1 };
+                    Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
+                    var sessionTeacher = new Edu_ClassSessionTeacherRel { ClassSessionTeacherRel_ClassSessions_Ref = session.ClassSessions_ID, ClassSessionTeacherRel_Teacher_Ref = teacher.CustomerID, ClassSessionTeacherRel_MainTeacher = true };
+                    Edu_ClassSessionTeacherRel.InsertEdu_ClassSessionTeacherRel(ref sessionTeacher);
+                    if (no == 1) SessionID = session.ClassSessions_ID;
+                }
+                var registration = new Edu_Registration { Registration_Class_Ref = ClassID, Registration_Student_Ref = student.CustomerID, Registration_RegDate = DateTime.Now, Registration_Salary = 1000, Registration_SessionCount = 2, Registration_Exam_Ref = ExamID, Registration_Ok = true };
+                Edu_Registration.InsertEdu_Registration(ref registration);
+                RegistrationID = registration.Registration_ID;
+            }
+        }
+    }
+}
