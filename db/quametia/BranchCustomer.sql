@@ -115,11 +115,14 @@ returns setof Pub_Customer_View language sql as $$
   order by v.Customer_ID
   offset greatest(coalesce($42, 1) - 1, 0) * coalesce($43, 2147483647) limit $43 $$;
 
+-- The customer with its relation to the branch (of the kind, when given): the relation's columns fill the view's.
 create function SelectBranchCustomer(Customer_ID bigint = null, Branch_ID bigint = null, CustomerBranchRel_Kind tinyint = null)
 returns setof Pub_Customer_View language sql as $$
-  select * from Pub_Customer_View v
-  where ($1 is null or v.Customer_ID = $1)
-  order by v.Customer_ID $$;
+  select p.* from Pub_Customer_View v
+  join Pub_CustomerBranchRel_View r on r.CustomerBranchRel_Customer_Ref = v.Customer_ID
+  cross join lateral json_populate_record(v, to_json(r)) p
+  where v.Customer_ID = $1 and r.CustomerBranchRel_Branch_Ref = $2 and ($3 is null or r.CustomerBranchRel_Kind = $3)
+  order by r.CustomerBranchRel_ID $$;
 
 create function SelectBranchCustomerByNCode(Customer_NCode text = null, Customer_Company_Ref bigint = null, CustomerBranchRel_Branch_Ref bigint = null,
   CustomerBranchRel_Kind tinyint = null)

@@ -5,7 +5,8 @@ create function SelectAllClasses(Branch_Company_Ref bigint = null, User_ID bigin
   Class_Closed boolean = null, Term_Closed boolean = null, Class_Suspend boolean = null, Class_Status tinyint = null,
   Class_Sex integer = null, PageNo integer = null, RowCount integer = null)
 returns setof Edu_Class_View language sql as $$
-  select * from Edu_Class_View v
+  -- Each row carries the filtered total (TotalCount), as the reader asks.
+  select p.* from (select v, count(*) over () as n from Edu_Class_View v
   where ($1 is null or v.Branch_Company_Ref = $1)
     and ($3 is null or v.Class_Branch_Ref = $3)
     and ($4 is null or v.Class_Department_Ref = $4)
@@ -13,13 +14,15 @@ returns setof Edu_Class_View language sql as $$
     and ($6 is null or v.Class_ClassType_Ref = $6)
     and ($7 is null or v.Class_Course_Ref = $7)
     and ($8 is null or v.CourseGroup_ID = $8)
+    and ($9 is null or exists (select 1 from Edu_ClassTeacherRel r where r.ClassTeacherRel_Class_Ref = v.Class_ID and r.ClassTeacherRel_Teacher_Ref = $9))
     and ($10 is null or $10 = '' or concat_ws(' ', v.Class_Property, v.Class_Title, v.Class_Description, v.Class_EduDescription) like '%' || $10 || '%')
     and ($11 is null or v.Class_Closed = $11)
     and ($12 is null or v.Term_Closed = $12)
     and ($13 is null or v.Class_Suspend = $13)
     and ($15 is null or v.Class_Sex = $15)
   order by v.Class_ID
-  offset greatest(coalesce($16, 1) - 1, 0) * coalesce($17, 2147483647) limit $17 $$;
+  offset greatest(coalesce($16, 1) - 1, 0) * coalesce($17, 2147483647) limit $17) x
+  cross join lateral json_populate_record(x.v, json_build_object('totalcount', x.n)) p $$;
 
 create function SelectAllClassesCount(Branch_Company_Ref bigint = null, User_ID bigint = null, Class_Department_Ref bigint = null,
   Class_Term_Ref text = null, Class_ClassType_Ref bigint = null, Class_Course_Ref bigint = null,
@@ -35,6 +38,7 @@ returns integer language sql as $$
     and ($6 is null or v.Class_Course_Ref = $6)
     and ($7 is null or v.CourseGroup_ID = $7)
     and ($8 is null or v.Class_Branch_Ref = $8)
+    and ($9 is null or exists (select 1 from Edu_ClassTeacherRel r where r.ClassTeacherRel_Class_Ref = v.Class_ID and r.ClassTeacherRel_Teacher_Ref = $9))
     and ($10 is null or $10 = '' or concat_ws(' ', v.Class_Property, v.Class_Title, v.Class_Description, v.Class_EduDescription) like '%' || $10 || '%')
     and ($11 is null or v.Class_Closed = $11)
     and ($12 is null or v.Term_Closed = $12)

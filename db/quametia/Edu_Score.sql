@@ -6,12 +6,18 @@ create table Edu_Score (
 create view Edu_Score_View as
   select t.*, j1.Registration_Class_Ref, j1.Registration_Student_Ref, j2.Class_Term_Ref, j3.ExamScore_Name,
          j3.ExamScore_LName, j3.ExamScore_TopOfScore, j3.ExamScore_Order, j3.ExamScore_FinalScore,
-         null::integer as ScoreAnalyze_Star, null::integer as RankInClass, null::float8 as MaxScore,
-         null::float8 as MinScore, null::text as ScoreAnalyze_FaText, null::text as ScoreAnalyze_EnText
+         j4.ScoreAnalyze_Star, c.RankInClass, c.MaxScore, c.MinScore, j4.ScoreAnalyze_FaText, j4.ScoreAnalyze_EnText
   from Edu_Score t
   left join Edu_Registration j1 on j1.Registration_ID = t.Score_Registration_Ref
   left join Edu_Class j2 on j2.Class_ID = j1.Registration_Class_Ref
-  left join Edu_ExamScore j3 on j3.ExamScore_ID = t.Score_ExamScore_Ref;
+  left join Edu_ExamScore j3 on j3.ExamScore_ID = t.Score_ExamScore_Ref
+  -- The analysis whose range holds the score, and the score's place among the class's in the same item.
+  left join lateral (select a.* from Edu_ScoreAnalyze a where a.ScoreAnalyze_ExamScore_Ref = t.Score_ExamScore_Ref
+    and t.Score_Score between a.ScoreAnalyze_From and a.ScoreAnalyze_To order by a.ScoreAnalyze_ID limit 1) j4 on true
+  left join lateral (select (count(*) filter (where o.Score_Score > t.Score_Score) + 1)::integer as RankInClass,
+    max(o.Score_Score) as MaxScore, min(o.Score_Score) as MinScore
+    from Edu_Score o join Edu_Registration r on r.Registration_ID = o.Score_Registration_Ref
+    where o.Score_ExamScore_Ref = t.Score_ExamScore_Ref and r.Registration_Class_Ref = j1.Registration_Class_Ref) c on true;
 
 create function InsertEdu_Score(Score_Registration_Ref bigint = null, Score_Exam_Ref bigint = null, Score_ExamScore_Ref bigint = null,
   Score_Score float8 = null)
@@ -38,3 +44,42 @@ returns setof Edu_Score_View language sql as $$
     and ($6 is null or v.Class_Term_Ref = $6)
     and ($7 is null or v.ExamScore_FinalScore = $7)
   order by v.Score_ID $$;
+
+create function DeleteEdu_Score(Class_ID bigint = null, Exam_ID bigint = null)
+returns void language sql as $$
+  delete from Edu_Score s using Edu_Registration r
+  where r.Registration_ID = s.Score_Registration_Ref and r.Registration_Class_Ref = $1 and s.Score_Exam_Ref = $2 $$;
+
+-- A calculated score from the registration's other scores in the exam: the sum (type 1) or the average (type 2) of
+-- the entered ones, or (type 3) the formula with each score's CalcParam replaced by its value.
+create function Calculate_Score(Score_ID bigint = null)
+returns void language plpgsql as $$
+declare
+  s record;
+  f text;
+  p record;
+  v float8;
+begin
+  select sc.Score_Registration_Ref, sc.Score_Exam_Ref, es.ExamScore_Type, es.ExamScore_Formula into s
+  from Edu_Score sc join Edu_ExamScore es on es.ExamScore_ID = sc.Score_ExamScore_Ref where sc.Score_ID = $1;
+  if s.ExamScore_Type in (1, 2) then
+    select case when s.ExamScore_Type = 1 then sum(o.Score_Score) else avg(o.Score_Score) end into v
+    from Edu_Score o join Edu_ExamScore e on e.ExamScore_ID = o.Score_ExamScore_Ref
+    where o.Score_Registration_Ref = s.Score_Registration_Ref and o.Score_Exam_Ref = s.Score_Exam_Ref
+      and coalesce(e.ExamScore_Type, 0) = 0;
+  elsif s.ExamScore_Type = 3 then
+    f := coalesce(s.ExamScore_Formula, '');
+    for p in select e.ExamScore_CalcParam as param, o.Score_Score as score from Edu_ExamScore e
+        left join Edu_Score o on o.Score_ExamScore_Ref = e.ExamScore_ID and o.Score_Registration_Ref = s.Score_Registration_Ref
+        where e.ExamScore_Exam_Ref = s.Score_Exam_Ref and coalesce(e.ExamScore_CalcParam, '') <> ''
+        order by length(e.ExamScore_CalcParam) desc loop
+      f := replace(f, p.param, coalesce(p.score, 0)::text);
+    end loop;
+    if f ~ '^[0-9. +*/()-]+$' then
+      execute 'select (' || f || ')::float8' into v;
+    end if;
+  else
+    return;
+  end if;
+  update Edu_Score set Score_Score = v where Edu_Score.Score_ID = $1;
+end $$;

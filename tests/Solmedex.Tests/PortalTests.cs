@@ -7,6 +7,26 @@ namespace Solmedex.Tests
     /// <summary>The student's and the teacher's portals: each job over HTTP, signed in as its role.</summary>
     public class PortalTests
     {
+        [Fact]
+        public void TeachersScoreReachesTheStudent() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, student);
+            Assert.Contains("Starter A", teacher.Get("/Teacher/Class"));
+            string page = "/Teacher/Score/" + school.ClassID + "?ExamID=" + school.ExamID;
+            Assert.Contains("Sara " + student.UserName, teacher.Get(page));
+            string scores = "[{\"Score_ID\":0,\"Score_Registration_Ref\":" + school.RegistrationID + ",\"Score_Exam_Ref\":" + school.ExamID
+                + ",\"Score_ExamScore_Ref\":" + school.ExamScoreID + ",\"Score_Score\":17,\"ExamScore_Type\":0,\"ExamScore_FinalScore\":true}]";
+            string after = teacher.Post("/Teacher/Score/Register", "ScoreList", scores, "returnUrl", page);
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Contains("value=\"17\"", after);
+            string list = student.Get("/Student/Score");
+            Assert.Contains("<td>17</td>", list);
+            Assert.Contains("قبول", list);
+            Assert.Contains("<td>17</td>", student.Get("/Student/Score/" + school.RegistrationID));
+        });
+
         /// <summary>A class of the teacher's branch (term, course, two sessions, a final exam) that the student attends.</summary>
         public class School
         {
