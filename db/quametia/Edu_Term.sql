@@ -73,9 +73,10 @@ create function SelectAllDepartmentTerms(Company_ID bigint = null, Department_ID
 returns setof Edu_Term_View language sql as $$
   select * from Edu_Term_View v
   where ($1 is null or v.Company_ID = $1)
-    and ($2 is null or v.Department_ID = $2)
-    and ($3 is null or v.Branch_ID = $3)
-    and ($4 is null or v.Term_Closed = $4)
+    and ($2 is null or $2 = 0 or v.Term_Department_Ref = $2 or exists (select 1 from Edu_TermDepartmentRel r
+         where r.TermDepartmentRel_Term_Ref = v.Term_ID and r.TermDepartmentRel_Department_Ref = $2))
+    and ($3 is null or v.Term_Branch_Ref is null or v.Term_Branch_Ref = $3)
+    and ($4 is null or coalesce(v.Term_Closed, false) = $4)
   order by v.Term_ID $$;
 
 create function SelectAllTeacherTerm(Customer_ID bigint = null, isOnline integer = null, Branch_ID bigint = null, Department_ID bigint = null)

@@ -27,6 +27,21 @@ namespace Solmedex.Tests
             Assert.Contains("<td>17</td>", student.Get("/Student/Score/" + school.RegistrationID));
         });
 
+        [Fact]
+        public void TeachersAttendanceReachesTheStudent() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, student);
+            Assert.Contains("Sara " + student.UserName, teacher.Get("/Teacher/Attendance/" + school.ClassID + "?SessionID=" + school.SessionID));
+            string list = "[{\"Attendance_ID\":0,\"Attendance_Registration_Ref\":" + school.RegistrationID + ",\"Attendance_ClassSessions_Ref\":"
+                + school.SessionID + ",\"Attendance_Status\":2,\"Attendance_Description\":\"late bus\"}]";
+            Assert.Contains("حضور و غیاب ثبت شد.", teacher.Post("/Teacher/Attendance/Register", "AttendanceList", list));
+            string seen = student.Get("/Student/Attendance/" + school.RegistrationID);
+            Assert.Contains("<td>غایب</td>", seen);
+            Assert.Contains("late bus", seen);
+        });
+
         /// <summary>A class of the teacher's branch (term, course, two sessions, a final exam) that the student attends.</summary>
         public class School
         {
