@@ -34,7 +34,7 @@ returns setof App_Attendance_View language sql as $$
   select * from App_Attendance_View v
   where ($1 is null or v.Attendance_Branch_Ref = $1)
     and ($2 is null or v.Attendance_Customer_Ref = $2)
-    and ($3 is null or v.Attendance_Date = $3)
+    and ($3 is null or v.Attendance_Date::date = $3::date)
     and ($4 is null or v.Attendance_Kind = $4)
   order by v.Attendance_ID $$;
 

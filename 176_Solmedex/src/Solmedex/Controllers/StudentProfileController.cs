@@ -189,6 +189,7 @@ namespace Solmedex.Controllers
 
 				Pub_EducationHistory data = new Pub_EducationHistory();
 				data.EducationHistory_ID = long.Parse(EducationHistory_ID);
+				data.EducationHistory_Customer_Ref = Customer_ID;
 				data.EducationHistory_Course = EducationHistory_Course;
 				data.EducationHistory_University = EducationHistory_University;
 				data.EducationHistory_Teacher = EducationHistory_Teacher;

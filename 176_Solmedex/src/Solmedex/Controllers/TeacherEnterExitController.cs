@@ -97,7 +97,7 @@ namespace Solmedex.Controllers
                         if (AttendanceList.Last().Attendance_Kind == 0)
                         {
                             this.TempData["Error"] = "شما قبلاً ورود خود را ثبت نموده اید.";
-                            return Redirect("/Branch/EnterExit");
+                            return Redirect("/Teacher/EnterExit");
                         }
                     }
                 }
@@ -108,13 +108,13 @@ namespace Solmedex.Controllers
                         if (AttendanceList.Last().Attendance_Kind == 1)
                         {
                             this.TempData["Error"] = "شما قبلاً خروج خود را ثبت نموده اید.";
-                            return Redirect("/Branch/EnterExit");
+                            return Redirect("/Teacher/EnterExit");
                         }
                     }
                     else
                     {
                         this.TempData["Error"] = "شما ابتدا باید ورود داشته باشید تا بتوانید خروج خود را ثبت نمایید";
-                        return Redirect("/Branch/EnterExit");
+                        return Redirect("/Teacher/EnterExit");
                     }
                 }
                 App_Attendance Attendance                   = new App_Attendance();

@@ -165,14 +165,16 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long iCustomerID = 0L;
                 if (Request.Cookies["SolmedexPortal"] != null)
                 {
                     var userInfo = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
-                    if (!string.IsNullOrEmpty(userInfo["Customer_ID"])) long.Parse(userInfo["Customer_ID"]);
+                    if (!string.IsNullOrEmpty(userInfo["Customer_ID"])) iCustomerID = long.Parse(userInfo["Customer_ID"]);
                 }
 
                 QuameTia.Pub_EducationHistory Data = new QuameTia.Pub_EducationHistory();
                 Data.EducationHistory_ID = long.Parse(EducationHistory_ID);
+                Data.EducationHistory_Customer_Ref = iCustomerID;
                 Data.EducationHistory_Course = EducationHistory_Course;
                 Data.EducationHistory_University = EducationHistory_University;
                 Data.EducationHistory_Teacher = EducationHistory_Teacher;
