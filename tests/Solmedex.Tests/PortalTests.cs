@@ -1,4 +1,6 @@
 using System;
+using System.Text.RegularExpressions;
+using System.Web.Security;
 using QuameTia;
 using Xunit;
 
@@ -40,6 +42,62 @@ namespace Solmedex.Tests
             string seen = student.Get("/Student/Attendance/" + school.RegistrationID);
             Assert.Contains("<td>غایب</td>", seen);
             Assert.Contains("late bus", seen);
+        });
+
+        [Fact]
+        public void MessagesGoBetweenTeacherAndStudent() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            new School(teacher, student);
+            string studentKey = Membership.GetUser(student.UserName).ProviderUserKey.ToString();
+            string teacherKey = Membership.GetUser(teacher.UserName).ProviderUserKey.ToString();
+            Assert.Contains("value=\"" + studentKey + "\"", teacher.Get("/Teacher/Message/New"));
+            string sent = teacher.Post("/Teacher/Message/Register", "Message_Subject", "Homework", "Message_Body", "Page 5", "Recipients", studentKey);
+            Assert.Contains("پیام فرستاده شد", sent);
+            Assert.Contains("Sara " + student.UserName, sent);
+            string inbox = student.Get("/Student/Message");
+            Assert.Contains("Homework", inbox);
+            string id = Regex.Match(inbox, "/Student/Message/Show/(\\d+)").Groups[1].Value;
+            Assert.Contains("Page 5", student.Get("/Student/Message/Show/" + id));
+            Assert.Contains("value=\"" + teacherKey + "\"", student.Get("/Student/Message/New?Reply=" + id));
+            student.Post("/Student/Message/Register", "Reply", id, "Recipients", teacherKey, "Message_Subject", "Done", "Message_Body", "Sent");
+            Assert.Contains("Done", teacher.Get("/Teacher/Message"));
+            Assert.Contains("گیرنده را مشخص کنید", student.Post("/Student/Message/Register", "Message_Subject", "Nobody"));
+        });
+
+        [Theory]
+        [InlineData("Teacher")]
+        [InlineData("Student")]
+        public void RequestIsMadeAndAnswered(string role) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As(a[0]);
+            var type = new Req_RequestType { RequestType_Company_Ref = user.CompanyID, RequestType_Name = "Leave " + user.UserName, RequestType_Student = true, RequestType_Personel = true };
+            Req_RequestType.InsertReq_RequestType(ref type);
+            Assert.Contains("Leave " + user.UserName, user.Get("/" + a[0] + "/Request/New"));
+            string list = user.Post("/" + a[0] + "/Request/Register", "Request_RequestType_Ref", type.RequestType_ID.ToString(), "Request_Subject", "Day off", "Request_Body", "Sunday", "Request_Priority", "1");
+            Assert.Contains("درخواست شما ثبت شد", list);
+            string id = Regex.Match(list, "/" + a[0] + "/Request/Comment/(\\d+)").Groups[1].Value;
+            string thread = user.Post("/" + a[0] + "/Request/Comment/Register", "RequestComment_Request_Ref", id, "RequestComment_Body", "Please");
+            Assert.Contains("پاسخ ثبت شد", thread);
+            Assert.Contains("<td>Please</td>", thread);
+        }, role);
+
+        [Fact]
+        public void TeacherKeepsTimesAndEntersBeforeLeaving() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            string times = teacher.Post("/Teacher/Time/Register", "TeacherTime_BeginDate", "1403/01/01", "TeacherTime_EndDate", "1403/06/31");
+            Assert.Contains("1403/06/31", times);
+            string id = Regex.Match(times, "/Teacher/Time/Details/(\\d+)").Groups[1].Value;
+            string details = teacher.Post("/Teacher/Time/Details/Register", "TeacherTimeDtl_TeacherTime_Ref", id, "TeacherTimeDtl_Day", "2", "TeacherTimeDtl_BeginTime", "08:00", "TeacherTimeDtl_EndTime", "12:00");
+            Assert.Contains("<td>08:00</td>", details);
+            Assert.DoesNotContain("<td>08:00</td>", teacher.Get("/Teacher/Time/Details/Delete/" + Regex.Match(details, "/Teacher/Time/Details/Delete/(\\d+)").Groups[1].Value + "?returnUrl=/Teacher/Time/Details/" + id));
+            Assert.Contains("شما ابتدا باید ورود داشته باشید", teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "1"));
+            Assert.Contains("ورود ثبت شد.", teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "0"));
+            string again = teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "0");
+            Assert.Contains("شما قبلاً ورود خود را ثبت نموده اید.", again);
+            Assert.Contains("ثبت خروج", again);
         });
 
         /// <summary>A class of the teacher's branch (term, course, two sessions, a final exam) that the student attends.</summary>
