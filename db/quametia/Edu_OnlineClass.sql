@@ -22,7 +22,11 @@ create view Edu_OnlineClass_View as
          null::bigint as SkyUser_User_ID, null::bigint as OnlineClassUser_SkyUser_Ref,
          null::text as SkyUser_Username, null::text as ShyUser_NickName, null::text as ShyUser_FName,
          null::text as ShyUser_LName, null::text as ShyUser_Email, null::text as SkyUser_Password,
-         null::boolean as IsHolding
+         -- Held now: one of the class's sessions is today, from a quarter hour before it begins until it ends.
+         exists (select 1 from Edu_ClassSessions s where s.ClassSessions_Class_Ref = t.OnlineClass_Class_Ref
+                 and s.ClassSessions_Date::date = current_date
+                 and s.ClassSessions_BeginTime ~ '^\d{1,2}:\d{2}$' and s.ClassSessions_EndTime ~ '^\d{1,2}:\d{2}$'
+                 and localtime between s.ClassSessions_BeginTime::time - interval '15 minutes' and s.ClassSessions_EndTime::time) as IsHolding
   from Edu_OnlineClass t;
 
 create function InsertEdu_OnlineClass(OnlineClass_Class_Ref bigint = null, OnlineClass_SkyRoom_ID bigint = null, OnlineClass_AdobeConnect_ID text = null,

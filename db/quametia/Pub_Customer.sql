@@ -62,58 +62,14 @@ returns void language sql as $$
     Customer_Sheba = $51, Customer_InsuranceNo = $52, Customer_Children = $53
   where Customer_ID = $1 $$;
 
+-- The sign-in may go when no staff user and no customer but the one leaving it holds it.
 create function CanDeleteAspnetUser(UserID uuid = null)
-returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Acc_DocumentDtl where DocumentDtl_Customer_Ref = $1) then 'Acc_DocumentDtl' end,
-    case when exists (select 1 from Adv_Contact where Contact_Customer_Ref = $1) then 'Adv_Contact' end,
-    case when exists (select 1 from Adv_Contact where Contact_Follower_Ref = $1) then 'Adv_Contact' end,
-    case when exists (select 1 from Adv_Contact where Contact_Reagent_Ref = $1) then 'Adv_Contact' end,
-    case when exists (select 1 from Adv_Contact where Contact_Visitor_Ref = $1) then 'Adv_Contact' end,
-    case when exists (select 1 from Adv_Contact where Contact_Supervisor_Ref = $1) then 'Adv_Contact' end,
-    case when exists (select 1 from App_Attendance where Attendance_Customer_Ref = $1) then 'App_Attendance' end,
-    case when exists (select 1 from Ast_UsePlace where UsePlace_Deliverer_Ref = $1) then 'Ast_UsePlace' end,
-    case when exists (select 1 from Csh_Cash where Cash_Customer_Ref = $1) then 'Csh_Cash' end,
-    case when exists (select 1 from Csh_CashDtl where CashDtl_Customer_Ref = $1) then 'Csh_CashDtl' end,
-    case when exists (select 1 from Csh_Credit where Credit_Customer_Ref = $1) then 'Csh_Credit' end,
-    case when exists (select 1 from Csh_OnlinePayment where OnlinePayment_Customer_Ref = $1) then 'Csh_OnlinePayment' end,
-    case when exists (select 1 from Csh_Payment where Payment_Customer_Ref = $1) then 'Csh_Payment' end,
-    case when exists (select 1 from Csh_PaymentDue where PaymentDue_Customer_Ref = $1) then 'Csh_PaymentDue' end,
-    case when exists (select 1 from Edu_CertificateIssue where CertificateIssue_Customer_Ref = $1) then 'Edu_CertificateIssue' end,
-    case when exists (select 1 from Edu_CertificateRequest where CertificateRequest_Student_Ref = $1) then 'Edu_CertificateRequest' end,
-    case when exists (select 1 from Edu_ClassSessionTeacherRel where ClassSessionTeacherRel_Teacher_Ref = $1) then 'Edu_ClassSessionTeacherRel' end,
-    case when exists (select 1 from Edu_ClassTeacherRel where ClassTeacherRel_Teacher_Ref = $1) then 'Edu_ClassTeacherRel' end,
-    case when exists (select 1 from Edu_CourseStudentRel where CourseStudentRel_Customer_Ref = $1) then 'Edu_CourseStudentRel' end,
-    case when exists (select 1 from Edu_CourseTeacherRel where CourseTeacherRel_Customer_Ref = $1) then 'Edu_CourseTeacherRel' end,
-    case when exists (select 1 from Edu_FreeExamDtl where FreeExamDtl_Customer_Ref = $1) then 'Edu_FreeExamDtl' end,
-    case when exists (select 1 from Edu_FreeExamDtl where FreeExamDtl_Supervisor_Ref = $1) then 'Edu_FreeExamDtl' end,
-    case when exists (select 1 from Edu_FreeExamSession where FreeExamSession_Teacher_Ref = $1) then 'Edu_FreeExamSession' end,
-    case when exists (select 1 from Edu_OrganizationClassRel where OrganizationClassRel_Organization_Ref = $1) then 'Edu_OrganizationClassRel' end,
-    case when exists (select 1 from Edu_Registration where Registration_Student_Ref = $1) then 'Edu_Registration' end,
-    case when exists (select 1 from Edu_WaitingList where WaitingList_Student_Ref = $1) then 'Edu_WaitingList' end,
-    case when exists (select 1 from Exm_OnlineExamTake where OnlineExamTake_Customer_Ref = $1) then 'Exm_OnlineExamTake' end,
-    case when exists (select 1 from Exm_Question where Question_Customer_Ref = $1) then 'Exm_Question' end,
-    case when exists (select 1 from Pay_PersonelPayments where PersonelPayments_Customer_Ref = $1) then 'Pay_PersonelPayments' end,
-    case when exists (select 1 from Pay_PersonelPremiumDtl where PersonelPremiumDtl_Customer_Ref = $1) then 'Pay_PersonelPremiumDtl' end,
-    case when exists (select 1 from Pay_Statement where Statement_Customer_Ref = $1) then 'Pay_Statement' end,
-    case when exists (select 1 from Pay_TeacherWork where TeacherWork_Teacher_Ref = $1) then 'Pay_TeacherWork' end,
-    case when exists (select 1 from Por_PollAnswer where PollAnswer_Customer_Ref = $1) then 'Por_PollAnswer' end,
-    case when exists (select 1 from Pub_AdobeConnectUser where AdobeConnectUser_Customer_Ref = $1) then 'Pub_AdobeConnectUser' end,
-    case when exists (select 1 from Pub_Attachment where Attachment_Customer_Ref = $1) then 'Pub_Attachment' end,
-    case when exists (select 1 from Pub_Branch where Branch_Customer_Ref = $1) then 'Pub_Branch' end,
-    case when exists (select 1 from Pub_CallerID where CallerID_Customer_Ref = $1) then 'Pub_CallerID' end,
-    case when exists (select 1 from Pub_CustomerBranchRel where CustomerBranchRel_Customer_Ref = $1) then 'Pub_CustomerBranchRel' end,
-    case when exists (select 1 from Pub_CustomerBranchRel where CustomerBranchRel_Reagent_Ref = $1) then 'Pub_CustomerBranchRel' end,
-    case when exists (select 1 from Pub_CustomerBranchRel where CustomerBranchRel_Visitor_Ref = $1) then 'Pub_CustomerBranchRel' end,
-    case when exists (select 1 from Pub_CustomerBranchRel where CustomerBranchRel_Organization_Ref = $1) then 'Pub_CustomerBranchRel' end,
-    case when exists (select 1 from Pub_CustomerDiscountRel where CustomerDiscountRel_Customer_Ref = $1) then 'Pub_CustomerDiscountRel' end,
-    case when exists (select 1 from Pub_CustomerGradeRel where CustomerGradeRel_Teacher_Ref = $1) then 'Pub_CustomerGradeRel' end,
-    case when exists (select 1 from Pub_CustomerOrgLevelRel where CustomerOrgLevelRel_Customer_Ref = $1) then 'Pub_CustomerOrgLevelRel' end,
-    case when exists (select 1 from Pub_CustomerPhoneRel where CustomerPhoneRel_Customer_Ref = $1) then 'Pub_CustomerPhoneRel' end,
-    case when exists (select 1 from Pub_CustomerTagRel where CustomerTagRel_Customer_Ref = $1) then 'Pub_CustomerTagRel' end,
-    case when exists (select 1 from Pub_EducationHistory where EducationHistory_Customer_Ref = $1) then 'Pub_EducationHistory' end,
-    case when exists (select 1 from Pub_SkyUser where SkyUser_Customer_Ref = $1) then 'Pub_SkyUser' end,
-    case when exists (select 1 from Pub_User where User_Customer_Ref = $1) then 'Pub_User' end,
-    case when exists (select 1 from Req_Request where Request_Customer_Ref = $1) then 'Req_Request' end,
-    case when exists (select 1 from Str_Document where Document_Customer_Ref = $1) then 'Str_Document' end,
-    case when exists (select 1 from Str_Order where Order_Customer_Ref = $1) then 'Str_Order' end,
-    case when exists (select 1 from Edu_TeacherTime where TeacherTime_Teacher_Ref = $1) then 'Edu_TeacherTime' end) $$;
+returns boolean language sql as $$
+  select (select count(*) from Pub_Customer c where c.Customer_UserID = $1) <= 1
+     and not exists (select 1 from Pub_User u where u.User_UserID = $1) $$;
+
+-- Another customer of the company holds the national code.
+create function ExistsCustomerNCode(Customer_Company_Ref bigint = null, Customer_NCode text = null, Customer_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Pub_Customer c where c.Customer_Company_Ref = $1 and c.Customer_NCode = $2
+                 and c.Customer_ID <> coalesce($3, 0)) $$;

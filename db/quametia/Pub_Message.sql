@@ -25,3 +25,9 @@ create function UpdatePub_Message(Message_ID bigint = null, Message_Company_Ref 
 returns void language sql as $$
   update Pub_Message set Message_Company_Ref = $2, Message_UserID = $3, Message_Subject = $4, Message_Date = $5, Message_Body = $6
   where Message_ID = $1 $$;
+
+-- The messages sent and received under one sign-in move to another.
+create function UpdateMessageUserId(OldUserID uuid = null, NewUserID uuid = null)
+returns void language sql as $$
+  update Pub_Message set Message_UserID = $2 where Message_UserID = $1;
+  update Pub_MessageUser set MessageUser_UserID = $2 where MessageUser_UserID = $1 $$;

@@ -100,6 +100,48 @@ namespace Solmedex.Tests
             Assert.Contains("ثبت خروج", again);
         });
 
+        [Theory]
+        [InlineData("Student")]
+        [InlineData("Teacher")]
+        public void ProfileKeepsPhonesHistoryAndDetails(string role) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As(a[0]);
+            var self = Pub_Customer.SelectPub_Customer(string.Empty, null, user.CustomerID);
+            self.Customer_NCode = user.UserName;
+            Pub_Customer.UpdatePub_Customer(self);
+            Assert.Contains("value=\"Sara\"", user.Get("/" + a[0] + "/Profile"));
+            Assert.Contains("09120000000", user.Post("/" + a[0] + "/Phone/Register", "PhoneType_ID", "2", "CustomerPhoneRel_Phone", "۰۹۱۲۰۰۰۰۰۰۰"));
+            Assert.Contains("<td>Grammar</td>", user.Post("/" + a[0] + "/History/Register", "EducationHistory_Course", "Grammar", "EducationHistory_University", "Tehran"));
+            var other = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Other", Customer_NCode = "other" + user.UserName, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref other);
+            string[] form = { "Customer_ID", user.CustomerID.ToString(), "Customer_FName", "Reza", "Customer_LName", "Karimi", "Customer_NCode", other.Customer_NCode,
+                "Customer_Sex", "1", "Customer_MarriageType", "0", "Customer_Children", "0" };
+            Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Post("/" + a[0] + "/Register", form));
+            form[7] = user.UserName;
+            string saved = user.Post("/" + a[0] + "/Register", form);
+            Assert.Contains("اطلاعات ثبت شد.", saved);
+            Assert.Contains("value=\"Reza\"", saved);
+        }, role);
+
+        [Fact]
+        public void OnlineRoomOpensThroughTheConferenceStandIn() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, student);
+            var room = new Edu_OnlineClass { OnlineClass_Class_Ref = school.ClassID, OnlineClass_BigBlueButton_ID = Guid.NewGuid(), OnlineClass_AdobeConnect_ID = "", OnlineClass_Name = "Room A",
+                OnlineClass_Title = "Room A", OnlineClass_Status = 1, OnlineClass_Type = 3, OnlineClass_CreateTime = DateTime.Now, OnlineClass_Url = "", OnlineClass_Description = "" };
+            Edu_OnlineClass.InsertEdu_OnlineClass(ref room);
+            Assert.Contains("Starter A", teacher.Get("/Teacher/OnlineClass"));
+            Assert.Contains("Room A", teacher.Get("/Teacher/OnlineClass/Room/" + school.ClassID));
+            var joined = teacher.Client.GetAsync("/Teacher/OnlineClass/GoToRoom/" + room.OnlineClass_ID).Result.RequestMessage.RequestUri.ToString();
+            Assert.Contains("/join?fullName=Sara", joined);
+            Assert.Contains("checksum=", joined);
+            Assert.Contains("Starter A", student.Get("/Student/OnlineClass"));
+            Assert.Contains("Room A", student.Get("/Student/OnlineClass/Rooms/" + school.ClassID));
+            Assert.Contains("در حال برگزاری نیست.", student.Get("/Student/OnlineClass/GoToRoom/" + room.OnlineClass_ID));
+        });
+
         /// <summary>A class of the teacher's branch (term, course, two sessions, a final exam) that the student attends.</summary>
         public class School
         {
