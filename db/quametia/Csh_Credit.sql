@@ -47,10 +47,8 @@ returns setof Csh_Credit_View language sql as $$
   where ($1 is null or v.Credit_ID = $1)
   order by v.Credit_ID $$;
 
--- The customer's credit in the branch: what was credited, less what was paid from credit (Payment_Kind 1), plus
--- what such payments returned.
+-- A customer's credit in a branch: what gateway receipts and other credits gave, less what payments from it took.
 create function fncGetCustomerCredit(Customer_ID bigint, Branch_ID bigint)
-returns numeric language sql stable as $$
-  select coalesce((select sum(c.Credit_Price) from Csh_Credit c where c.Credit_Customer_Ref = $1 and c.Credit_Branch_Ref = $2), 0)
-       - coalesce((select sum(case when p.Payment_IsReturn then -p.Payment_Price else p.Payment_Price end) from Csh_Payment p
-                   where p.Payment_Customer_Ref = $1 and p.Payment_Branch_Ref = $2 and p.Payment_Kind = 1), 0) $$;
+returns numeric language sql as $$
+  select coalesce(sum(c.Credit_Price), 0) from Csh_Credit c
+  where c.Credit_Customer_Ref = $1 and c.Credit_Branch_Ref = $2 $$;
