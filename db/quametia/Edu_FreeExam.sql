@@ -6,11 +6,16 @@ create table Edu_FreeExam (
   FreeExam_ResultTime text, FreeExam_Address text, FreeExam_Price numeric, FreeExam_SessionCount integer,
   FreeExam_SessionDuration integer);
 
+-- The exam's registrations not canceled (a function, so that this file loads before Edu_FreeExamDtl's).
+create function Edu_FreeExamRegisteredCount(FreeExam_ID bigint)
+returns integer language sql stable as $$
+  select count(*)::integer from Edu_FreeExamDtl d where d.FreeExamDtl_FreeExam_Ref = $1 and not coalesce(d.FreeExamDtl_Canceled, false) $$;
+
 create view Edu_FreeExam_View as
   select t.*, j1.Term_Name, j2.Exam_Name, j3.Branch_ID, null::uuid as Basket_GuestID, null::timestamp as Basket_Date,
          null::boolean as BasketDtl_Ok, null::bigint as Basket_ID, null::bigint as Basket_Customer_Ref,
          null::bigint as BasketDtl_ID, null::bigint as BasketDtl_ItemID, null::text as BasketDtl_TableName,
-         null::integer as RegisteredCount
+         Edu_FreeExamRegisteredCount(t.FreeExam_ID) as RegisteredCount
   from Edu_FreeExam t
   left join Edu_Term j1 on j1.Term_ID = t.FreeExam_Term_Ref
   left join Edu_Exam j2 on j2.Exam_ID = t.FreeExam_Exam_Ref

@@ -6,13 +6,20 @@ create table Edu_FreeExamDtl (
   FreeExamDtl_Description text, FreeExamDtl_Attend boolean, FreeExamDtl_AssessmentDate timestamp,
   FreeExamDtl_Referral tinyint, FreeExamDtl_Canceled boolean, FreeExamDtl_Ok boolean, FreeExamDtl_Salary numeric);
 
+-- What is left to pay of the registration's salary: less its payments (Payment_ExamRegistration_Ref), plus returns.
+create function fncGetRemainFreeExamDtl(FreeExamDtl_ID bigint)
+returns numeric language sql stable as $$
+  select coalesce((select d.FreeExamDtl_Salary from Edu_FreeExamDtl d where d.FreeExamDtl_ID = $1), 0)
+       - coalesce((select sum(case when p.Payment_IsReturn then -p.Payment_Price else p.Payment_Price end) from Csh_Payment p
+                   where p.Payment_ExamRegistration_Ref = $1), 0) $$;
+
 create view Edu_FreeExamDtl_View as
   select t.*, j1.FreeExam_Branch_Ref, j1.FreeExam_Term_Ref, j1.FreeExam_Exam_Ref, j1.FreeExam_Department_Ref,
          j1.FreeExam_Name, j1.FreeExam_Date, j1.FreeExam_Time, j1.FreeExam_Price, j2.FreeExamSession_Date,
          j2.FreeExamSession_BeginTime, j2.FreeExamSession_EndTime, j3.Term_ID, j3.Term_Name, j4.Course_Name,
          j5.CourseGroup_ID, j6.Customer_Country_Ref, j6.Customer_FName, j6.Customer_LName, j6.Customer_NCode,
          j6.Customer_UserID, j6.Customer_Picture, j7.Exam_Name, j8.Branch_Company_Ref, j8.Branch_Name,
-         j8.Branch_LName, null::boolean as FreeExamDtl_Registered, null::numeric as FreeExamDtl_Remain,
+         j8.Branch_LName, null::boolean as FreeExamDtl_Registered, fncGetRemainFreeExamDtl(t.FreeExamDtl_ID) as FreeExamDtl_Remain,
          null::boolean as Customer_IsStudent, null::text as Customer_Phone, null::text as Customer_Mobile,
          null::text as Customer_FatherPhone, null::text as Customer_MotherMobile, null::text as MarketingType_Name,
          null::text as Reagent_FName, null::text as Reagent_LName, null::text as Visitor_FName,
@@ -82,3 +89,15 @@ returns setof Edu_FreeExamDtl_View language sql as $$
   select * from Edu_FreeExamDtl_View v
   where ($1 is null or v.FreeExamDtl_ID = $1)
   order by v.FreeExamDtl_ID $$;
+
+-- The customer holds a registration (not canceled, other than the given one) in the free exam.
+create function ExistsFreeExamDtl(FreeExamDtl_FreeExam_Ref bigint = null, FreeExamDtl_Customer_Ref bigint = null, FreeExamDtl_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Edu_FreeExamDtl d where d.FreeExamDtl_FreeExam_Ref = $1 and d.FreeExamDtl_Customer_Ref = $2
+                 and d.FreeExamDtl_ID <> coalesce($3, 0) and not coalesce(d.FreeExamDtl_Canceled, false)) $$;
+
+-- The same for one of the exam's sessions.
+create function ExistsFreeExamDtlSession(FreeExamDtl_FreeExamSession_Ref bigint = null, FreeExamDtl_Customer_Ref bigint = null, FreeExamDtl_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Edu_FreeExamDtl d where d.FreeExamDtl_FreeExamSession_Ref = $1 and d.FreeExamDtl_Customer_Ref = $2
+                 and d.FreeExamDtl_ID <> coalesce($3, 0) and not coalesce(d.FreeExamDtl_Canceled, false)) $$;

@@ -5,8 +5,13 @@ create table Edu_FreeExamSession (
   FreeExamSession_Date timestamp, FreeExamSession_BeginTime text, FreeExamSession_EndTime text,
   FreeExamSession_Status tinyint, FreeExamSession_Description text);
 
+-- The session's registrations not canceled (a function, so that this file loads before Edu_FreeExamDtl's).
+create function Edu_FreeExamSessionRegisteredCount(FreeExamSession_ID bigint)
+returns integer language sql stable as $$
+  select count(*)::integer from Edu_FreeExamDtl d where d.FreeExamDtl_FreeExamSession_Ref = $1 and not coalesce(d.FreeExamDtl_Canceled, false) $$;
+
 create view Edu_FreeExamSession_View as
-  select t.*, j1.Room_Name, j1.Room_Number, j2.Customer_FName, j2.Customer_LName, null::integer as RegisteredCount
+  select t.*, j1.Room_Name, j1.Room_Number, j2.Customer_FName, j2.Customer_LName, Edu_FreeExamSessionRegisteredCount(t.FreeExamSession_ID) as RegisteredCount
   from Edu_FreeExamSession t
   left join Pub_Room j1 on j1.Room_ID = t.FreeExamSession_Room_Ref
   left join Pub_Customer j2 on j2.Customer_ID = t.FreeExamSession_Teacher_Ref;

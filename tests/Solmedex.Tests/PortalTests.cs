@@ -142,6 +142,34 @@ namespace Solmedex.Tests
             Assert.Contains("در حال برگزاری نیست.", student.Get("/Student/OnlineClass/GoToRoom/" + room.OnlineClass_ID));
         });
 
+        [Fact]
+        public void StudentRegistersForAFreeExam() => SignedIn.Run(() =>
+        {
+            var student = SignedIn.As("Student");
+            Assert.Contains("تنظیمات ثبت نام آزمون یافت نشد", student.Get("/Student/FreeExam/New"));
+            var term = new Edu_Term { Term_Company_Ref = student.CompanyID, Term_Branch_Ref = student.BranchID, Term_Name = "Summer" };
+            Edu_Term.InsertEdu_Term(ref term);
+            var setting = new Por_FreeExamSetting { FreeExamSetting_Branch_Ref = student.BranchID, FreeExamSetting_BeginDate = DateTime.Now.AddDays(-1), FreeExamSetting_EndDate = DateTime.Now.AddDays(1) };
+            Por_FreeExamSetting.InsertPor_FreeExamSetting(ref setting);
+            var examTerm = new Por_FreeExamTerm { FreeExamTerm_Branch_Ref = student.BranchID, FreeExamTerm_Term_Ref = term.Term_ID };
+            Por_FreeExamTerm.InsertPor_FreeExamTerm(ref examTerm);
+            var exam = new Edu_FreeExam { FreeExam_Branch_Ref = student.BranchID, FreeExam_Term_Ref = term.Term_ID, FreeExam_Name = "Placement", FreeExam_Capacity = 10,
+                FreeExam_Date = DateTime.Today.AddDays(7), FreeExam_Time = "09:00", FreeExam_ResultTime = "", FreeExam_Address = "Hall", FreeExam_Price = 500 };
+            Edu_FreeExam.InsertEdu_FreeExam(ref exam);
+            Assert.Contains("Placement", student.Get("/Student/FreeExam/New"));
+            string basket = student.Get("/Student/FreeExam/Basket/Register/" + exam.FreeExam_ID);
+            Assert.Contains("آزمون به سبد ثبت نام اضافه شد", basket);
+            Assert.Contains("این آزمون به سبد ثبت نام افزوده شده است", student.Get("/Student/FreeExam/Basket/Register/" + exam.FreeExam_ID));
+            var paid = student.Client.GetAsync("/Student/FreeExam/Register").Result.RequestMessage.RequestUri.PathAndQuery;
+            Assert.StartsWith("/Student/Payment/", paid);
+            Assert.EndsWith("?typ=exam", paid);
+            string mine = student.Get("/Student/FreeExam");
+            Assert.Contains("Placement", mine);
+            Assert.Contains("<td>500</td>", mine);
+            Assert.Contains("شما قبلا در این آزمون ثبت نام نموده اید", student.Get("/Student/FreeExam/Basket/Register/" + exam.FreeExam_ID));
+            Assert.DoesNotContain("Placement", student.Get("/Student/FreeExam/Basket"));
+        });
+
         /// <summary>A class of the teacher's branch (term, course, two sessions, a final exam) that the student attends.</summary>
         public class School
         {
