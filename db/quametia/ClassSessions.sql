@@ -18,11 +18,13 @@ returns setof Edu_ClassSessions_View language sql as $$
     and ($4 is null or v.ClassSessions_Date <= $4)
   order by v.ClassSessions_ID $$;
 
+-- The class's sessions that hold active content files.
 create function Portal_SelectAllClassSessionsWithEduContent(ClassSessions_Class_Ref bigint = null)
 returns setof Edu_ClassSessions_View language sql as $$
   select * from Edu_ClassSessions_View v
   where ($1 is null or v.ClassSessions_Class_Ref = $1)
-  order by v.ClassSessions_ID $$;
+    and exists (select 1 from Edu_ClassSessionFile f where f.ClassSessionFile_ClassSessions_Ref = v.ClassSessions_ID and f.ClassSessionFile_Active)
+  order by v.ClassSessions_No, v.ClassSessions_ID $$;
 
 create function SelectAllTeacherClassSessionsNoStatus(ClassSessions_Class_Ref bigint = null, ClassSessionTeacherRel_Teacher_Ref bigint = null,
   ClassSessions_BeginDate timestamp = null, ClassSessions_EndDate timestamp = null)

@@ -54,3 +54,9 @@ create function UpdateEdu_CertificateRequest(CertificateRequest_ID bigint = null
 returns void language sql as $$
   update Edu_CertificateRequest set CertificateRequest_Status = $2
   where CertificateRequest_ID = $1 $$;
+
+-- The student already asked the branch for the certificate.
+create function ExistsCertificateRequest(Branch_ID bigint = null, Customer_ID bigint = null, Certificate_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Edu_CertificateRequest r where r.CertificateRequest_Branch_Ref = $1
+                 and r.CertificateRequest_Student_Ref = $2 and r.CertificateRequest_Certificate_Ref = $3) $$;

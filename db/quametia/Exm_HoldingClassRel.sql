@@ -41,11 +41,15 @@ returns setof Exm_HoldingClassRel_View language sql as $$
   where ($1 is null or v.HoldingClassRel_OnlineExamHolding_Ref = $1)
   order by v.HoldingClassRel_ID $$;
 
+-- The online exams held (not yet ended) for the classes the student attends in the branch.
 create function SelectAllExm_HoldingClassRelForStudent(Student_ID bigint = null, Branch_ID bigint = null)
 returns setof Exm_HoldingClassRel_View language sql as $$
   select * from Exm_HoldingClassRel_View v
   where ($2 is null or v.Branch_ID = $2)
-  order by v.HoldingClassRel_ID $$;
+    and exists (select 1 from Edu_Registration r where r.Registration_Class_Ref = v.HoldingClassRel_Class_Ref
+                and r.Registration_Student_Ref = $1 and not coalesce(r.Registration_Canceled, false))
+    and (v.OnlineExamHolding_EndDate is null or v.OnlineExamHolding_EndDate >= now())
+  order by v.OnlineExamHolding_BeginDate, v.HoldingClassRel_ID $$;
 
 create function SelectExm_HoldingClassRel(HoldingClassRel_ID bigint = null)
 returns setof Exm_HoldingClassRel_View language sql as $$

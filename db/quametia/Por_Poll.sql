@@ -65,3 +65,15 @@ returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Por_ClassPollRel where ClassPollRel_Poll_Ref = $1) then 'Por_ClassPollRel' end,
     case when exists (select 1 from Por_PollAnswer where PollAnswer_Poll_Ref = $1) then 'Por_PollAnswer' end,
     case when exists (select 1 from Por_PollQuestion where PollQuestion_Poll_Ref = $1) then 'Por_PollQuestion' end) $$;
+
+-- The student answered the (public) poll.
+create function Portal_StudentVotedPoll(Customer_ID bigint = null, Poll_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Por_PollAnswer a where a.PollAnswer_Customer_Ref = $1 and a.PollAnswer_Poll_Ref = $2
+                 and a.PollAnswer_ClassPollRel_Ref is null) $$;
+
+-- The student answered the poll of the class.
+create function Portal_StudentVotedClassPoll(Customer_ID bigint = null, Poll_ID bigint = null, ClassPollRel_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Por_PollAnswer a where a.PollAnswer_Customer_Ref = $1 and a.PollAnswer_Poll_Ref = $2
+                 and a.PollAnswer_ClassPollRel_Ref = $3) $$;

@@ -32,10 +32,14 @@ create function SelectAllPor_PollQuestionOption(PollQuestionOption_PollQuestion_
   ClassPollRel_ID bigint = null, PollQuestionOption_Count boolean = null, Branch_ID bigint = null,
   PollQuestionOption_Active boolean = null)
 returns setof Por_PollQuestionOption_View language sql as $$
-  select * from Por_PollQuestionOption_View v
+  -- The count is the number of answers that chose the option (of one class's poll when ClassPollRel_ID is given).
+  select v.PollQuestionOption_ID, v.PollQuestionOption_PollQuestion_Ref, v.PollQuestionOption_Title, v.PollQuestionOption_Active,
+    (select count(*)::integer from Por_PollAnswerQuestion q join Por_PollAnswer a on a.PollAnswer_ID = q.PollAnswerQuestion_PollAnswer_Ref
+     where q.PollAnswerQuestion_PollQuestionOption_Ref = v.PollQuestionOption_ID and ($3 is null or a.PollAnswer_ClassPollRel_Ref = $3)),
+    v.PollQuestion_Poll_Ref, v.Branch_ID
+  from Por_PollQuestionOption_View v
   where ($1 is null or v.PollQuestionOption_PollQuestion_Ref = $1)
     and ($2 is null or v.PollQuestion_Poll_Ref = $2)
-    and ($4 is null or v.PollQuestionOption_Count = $4::int)
     and ($5 is null or v.Branch_ID = $5)
     and ($6 is null or v.PollQuestionOption_Active = $6)
   order by v.PollQuestionOption_ID $$;

@@ -33,4 +33,6 @@ returns setof Edu_Registration_View language sql as $$
     and ($2 is null or v.Branch_ID = $2)
     and ($3 is null or v.Department_ID = $3)
     and ($4 is null or v.Term_ID = $4)
+    and exists (select 1 from Edu_ClassSessions c join Edu_ClassSessionFile f on f.ClassSessionFile_ClassSessions_Ref = c.ClassSessions_ID
+                where c.ClassSessions_Class_Ref = v.Registration_Class_Ref and f.ClassSessionFile_Active)
   order by v.Registration_ID $$;
