@@ -5,24 +5,32 @@ create function SelectAllClasses(Branch_Company_Ref bigint = null, User_ID bigin
   Class_Closed boolean = null, Term_Closed boolean = null, Class_Suspend boolean = null, Class_Status tinyint = null,
   Class_Sex integer = null, PageNo integer = null, RowCount integer = null)
 returns setof Edu_Class_View language sql as $$
-  -- Each row carries the filtered total (TotalCount), as the reader asks.
-  select p.* from (select v, count(*) over () as n from Edu_Class_View v
+  -- A user tied to departments of the branch sees their classes only; Class_Term_Ref may list terms (1,2,3).
+  -- Class_Status: 1 no session held yet, 2 being held, 3 closed (0 or none: all). Every row carries the full count.
+  select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Edu_Class_View v
   where ($1 is null or v.Branch_Company_Ref = $1)
+    and ($2 is null or not exists (select 1 from Pub_UserDepartmentRel d where d.UserDepartmentRel_User_Ref = $2 and d.UserDepartmentRel_Branch_Ref = v.Class_Branch_Ref)
+      or exists (select 1 from Pub_UserDepartmentRel d where d.UserDepartmentRel_User_Ref = $2 and d.UserDepartmentRel_Branch_Ref = v.Class_Branch_Ref
+        and d.UserDepartmentRel_Department_Ref = v.Class_Department_Ref))
     and ($3 is null or v.Class_Branch_Ref = $3)
     and ($4 is null or v.Class_Department_Ref = $4)
-    and ($5 is null or $5 = '' or v.Class_Term_Ref::text = $5)
+    and ($5 is null or $5 = '' or v.Class_Term_Ref::text = any (string_to_array(replace($5, ' ', ''), ',')))
     and ($6 is null or v.Class_ClassType_Ref = $6)
     and ($7 is null or v.Class_Course_Ref = $7)
     and ($8 is null or v.CourseGroup_ID = $8)
     and ($9 is null or exists (select 1 from Edu_ClassTeacherRel r where r.ClassTeacherRel_Class_Ref = v.Class_ID and r.ClassTeacherRel_Teacher_Ref = $9))
-    and ($10 is null or $10 = '' or concat_ws(' ', v.Class_Property, v.Class_Title, v.Class_Description, v.Class_EduDescription) like '%' || $10 || '%')
-    and ($11 is null or v.Class_Closed = $11)
-    and ($12 is null or v.Term_Closed = $12)
-    and ($13 is null or v.Class_Suspend = $13)
+    and ($10 is null or $10 = '' or concat_ws(' ', v.Class_ID, v.Class_Property, v.Class_Title, v.Class_Description, v.Course_Name,
+      v.Teacher_FName, v.Teacher_LName) like '%' || $10 || '%')
+    and ($11 is null or coalesce(v.Class_Closed, false) = $11)
+    and ($12 is null or coalesce(v.Term_Closed, false) = $12)
+    and ($13 is null or coalesce(v.Class_Suspend, false) = $13)
+    and ($14 is null or $14 = 0
+      or $14 = 1 and not coalesce(v.Class_Closed, false) and not exists (select 1 from Edu_ClassSessions s where s.ClassSessions_Class_Ref = v.Class_ID and s.ClassSessions_Status in (1, 2))
+      or $14 = 2 and not coalesce(v.Class_Closed, false) and exists (select 1 from Edu_ClassSessions s where s.ClassSessions_Class_Ref = v.Class_ID and s.ClassSessions_Status in (1, 2))
+      or $14 = 3 and coalesce(v.Class_Closed, false))
     and ($15 is null or v.Class_Sex = $15)
-  order by v.Class_ID
-  offset greatest(coalesce($16, 1) - 1, 0) * coalesce($17, 2147483647) limit $17) x
-  cross join lateral json_populate_record(x.v, json_build_object('totalcount', x.n)) p $$;
+  order by v.Class_ID desc
+  offset greatest(coalesce($16, 1) - 1, 0) * coalesce($17, 2147483647) limit $17 $$;
 
 create function SelectAllClassesCount(Branch_Company_Ref bigint = null, User_ID bigint = null, Class_Department_Ref bigint = null,
   Class_Term_Ref text = null, Class_ClassType_Ref bigint = null, Class_Course_Ref bigint = null,

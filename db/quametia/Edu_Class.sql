@@ -9,10 +9,23 @@ create table Edu_Class (
   Class_StudentShow boolean, Class_GuestShow boolean, Class_ForceSalary numeric, Class_MinCapacity integer,
   Class_SalaryType tinyint, Class_Confirmed boolean, Class_Suspend boolean, Class_Out boolean, Class_Online tinyint);
 
--- The class's registrations not canceled (a function, so that this file loads before Edu_Registration's).
-create function Edu_ClassRegisteredCount(Class_ID bigint)
+-- The class's students (not cancelled), and its main teacher (or its first one) with the teacher's code in the branch:
+-- functions, as the tables they read load after this file.
+create function ClassRegisteredCount(Class_ID bigint)
 returns integer language sql stable as $$
   select count(*)::integer from Edu_Registration r where r.Registration_Class_Ref = $1 and not coalesce(r.Registration_Canceled, false) $$;
+
+create function ClassMainTeacher(Class_ID bigint, Branch_ID bigint)
+returns table (ClassTeacherRel_Teacher_Ref bigint, Customer_ID bigint, Customer_FName text, Customer_LName text, Customer_LFName text,
+  Customer_LLName text, Customer_NCode text, Customer_Picture text, CustomerBranchRel_Code text)
+language sql stable as $$
+  select r.ClassTeacherRel_Teacher_Ref, c.Customer_ID, c.Customer_FName, c.Customer_LName, c.Customer_LFName, c.Customer_LLName,
+    c.Customer_NCode, c.Customer_Picture, b.CustomerBranchRel_Code
+  from Edu_ClassTeacherRel r
+  join Pub_Customer c on c.Customer_ID = r.ClassTeacherRel_Teacher_Ref
+  left join Pub_CustomerBranchRel b on b.CustomerBranchRel_Customer_Ref = c.Customer_ID and b.CustomerBranchRel_Branch_Ref = $2
+  where r.ClassTeacherRel_Class_Ref = $1
+  order by coalesce(r.ClassTeacherRel_MainTeacher, false) desc, r.ClassTeacherRel_ID limit 1 $$;
 
 create view Edu_Class_View as
   select t.*, j1.Branch_ID, j1.Branch_Company_Ref, j1.Branch_Name, j1.Branch_LName, j2.Course_ID,
@@ -20,14 +33,14 @@ create view Edu_Class_View as
          j4.Customer_ID, j4.Customer_FName, j4.Customer_LName, j4.Customer_LFName, j4.Customer_LLName,
          j4.Customer_NCode, j4.Customer_Picture, j5.Term_ID, j5.Term_Name, j5.Term_LName, j5.Term_Closed,
          j6.Department_ID, j6.Department_Name, j7.ClassType_Name, j8.Company_ID,
-         null::integer as BasketDtl_SessionCount, Edu_ClassRegisteredCount(t.Class_ID) as RegisteredStudentsCount,
+         null::integer as BasketDtl_SessionCount, ClassRegisteredCount(t.Class_ID) as RegisteredStudentsCount,
          null::numeric as Class_Discount, null::numeric as BasketDtl_Salary,
          null::numeric as BasketDtl_SessionSalary, null::boolean as BasketDtl_Ok,
-         tc.Customer_ID as ClassTeacherRel_Teacher_Ref, tc.Customer_ID as Teacher_ID, null::bigint as BasketDtl_ID,
+         mt.ClassTeacherRel_Teacher_Ref, mt.Customer_ID as Teacher_ID, null::bigint as BasketDtl_ID,
          null::bigint as BasketDtl_Basket_Ref, null::bigint as BasketDtl_ItemID, null::bigint as BasketDtl_Term_Ref,
-         tc.Customer_LName as Teacher_LName, tc.Customer_LFName as Teacher_LFName, tc.Customer_LLName as Teacher_LLName,
-         null::text as Teacher_Code, tc.Customer_NCode as Teacher_NCode, tc.Customer_Picture as Teacher_Picture,
-         tc.Customer_FName as Teacher_FName, null::text as BasketDtl_TableName, null::text as CustomerBranchRel_Code,
+         mt.Customer_LName as Teacher_LName, mt.Customer_LFName as Teacher_LFName, mt.Customer_LLName as Teacher_LLName,
+         mt.CustomerBranchRel_Code as Teacher_Code, mt.Customer_NCode as Teacher_NCode, mt.Customer_Picture as Teacher_Picture,
+         mt.Customer_FName as Teacher_FName, null::text as BasketDtl_TableName, null::text as CustomerBranchRel_Code,
          null::integer as Registration_Count, null::integer as Registration_Count_FullSession,
          null::integer as Registration_Count_EverySession, null::integer as Registration_Count_MultiSession,
          null::numeric as Registration_FinalSalary, null::numeric as Registration_FinalSalary_FullSession,
@@ -76,9 +89,7 @@ create view Edu_Class_View as
   left join Pub_Department j6 on j6.Department_ID = t.Class_Department_Ref
   left join Edu_ClassType j7 on j7.ClassType_ID = t.Class_ClassType_Ref
   left join Pub_Company j8 on j8.Company_ID = j1.Branch_Company_Ref
-  -- The class's teacher: its main one, else its first.
-  left join lateral (select c.* from Edu_ClassTeacherRel r join Pub_Customer c on c.Customer_ID = r.ClassTeacherRel_Teacher_Ref
-    where r.ClassTeacherRel_Class_Ref = t.Class_ID order by r.ClassTeacherRel_MainTeacher desc nulls last, r.ClassTeacherRel_ID limit 1) tc on true;
+  left join lateral ClassMainTeacher(t.Class_ID, t.Class_Branch_Ref) mt on true;
 
 create function DeleteEdu_Class(Class_ID bigint = null)
 returns void language sql as $$
