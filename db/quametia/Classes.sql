@@ -130,18 +130,20 @@ create function Portal_SelectAllClasses(Class_Department_Ref bigint = null, Clas
   Class_Closed boolean = null, Class_Suspend boolean = null, Class_Sex integer = null, Class_Property text = null,
   PageNo integer = null, RowCount integer = null)
 returns setof Edu_Class_View language sql as $$
+  -- 0 for a department, term, class type, course or group is any.
   select * from Edu_Class_View v
-  where ($1 is null or v.Class_Department_Ref = $1)
-    and ($2 is null or v.Class_Term_Ref = $2)
-    and ($3 is null or v.Class_ClassType_Ref = $3)
-    and ($4 is null or v.Class_Course_Ref = $4)
-    and ($5 is null or v.CourseGroup_ID = $5)
+  where ($1 is null or $1 = 0 or v.Class_Department_Ref = $1)
+    and ($2 is null or $2 = 0 or v.Class_Term_Ref = $2)
+    and ($3 is null or $3 = 0 or v.Class_ClassType_Ref = $3)
+    and ($4 is null or $4 = 0 or v.Class_Course_Ref = $4)
+    and ($5 is null or $5 = 0 or v.CourseGroup_ID = $5)
     and ($6 is null or v.Class_Branch_Ref = $6)
+    and ($7 is null or exists (select 1 from Edu_ClassTeacherRel r where r.ClassTeacherRel_Class_Ref = v.Class_ID and r.ClassTeacherRel_Teacher_Ref = $7))
     and ($8 is null or v.Class_ID = $8)
     and ($9 is null or v.Class_StudentShow = $9)
     and ($10 is null or v.Class_GuestShow = $10)
-    and ($11 is null or v.Class_Closed = $11)
-    and ($12 is null or v.Class_Suspend = $12)
+    and ($11 is null or coalesce(v.Class_Closed, false) = $11)
+    and ($12 is null or coalesce(v.Class_Suspend, false) = $12)
     and ($13 is null or v.Class_Sex = $13)
     and ($14 is null or $14 = '' or v.Class_Property like '%' || $14 || '%')
   order by v.Class_ID
@@ -151,11 +153,15 @@ create function SelectAllClassesForStudent(Student_ID bigint = null, Branch_Comp
   Class_Department_Ref bigint = null, Class_Term_Ref bigint = null, Class_Course_Ref bigint = null,
   CourseGroup_ID bigint = null, CheckCondition boolean = null)
 returns setof Edu_Class_View language sql as $$
+  -- The classes shown to students, open, whose course's prerequisites the student took (and passed, when
+  -- CheckCondition); 0 for a department, term, course or group is any.
   select * from Edu_Class_View v
   where ($2 is null or v.Branch_Company_Ref = $2)
     and ($3 is null or v.Class_Branch_Ref = $3)
-    and ($4 is null or v.Class_Department_Ref = $4)
-    and ($5 is null or v.Class_Term_Ref = $5)
-    and ($6 is null or v.Class_Course_Ref = $6)
-    and ($7 is null or v.CourseGroup_ID = $7)
+    and ($4 is null or $4 = 0 or v.Class_Department_Ref = $4)
+    and ($5 is null or $5 = 0 or v.Class_Term_Ref = $5)
+    and ($6 is null or $6 = 0 or v.Class_Course_Ref = $6)
+    and ($7 is null or $7 = 0 or v.CourseGroup_ID = $7)
+    and coalesce(v.Class_StudentShow, false) and not coalesce(v.Class_Closed, false) and not coalesce(v.Class_Suspend, false)
+    and CheckRegistrationPrerequisites($1, v.Class_Course_Ref, $8)
   order by v.Class_ID $$;

@@ -17,21 +17,22 @@ create function SelectEdu_Exam(Exam_ID bigint = null)
 returns setof Edu_Exam language sql as $$
   select * from Edu_Exam where Exam_ID = $1 $$;
 
--- The exams of the company (and of the branch, or of none) that the department gives, not archived.
-create function SelectAllDepartmentExams(Company_ID bigint = null, Department_ID bigint = null, Branch_ID bigint = null)
-returns setof Edu_Exam language sql as $$
-  select * from Edu_Exam e
-  where e.Exam_Company_Ref = $1 and not coalesce(e.Exam_Archive, false)
-    and ($3 is null or e.Exam_Branch_Ref is null or e.Exam_Branch_Ref = $3)
-    and exists (select 1 from Edu_ExamDepartmentRel r where r.ExamDepartmentRel_Exam_Ref = e.Exam_ID
-                and r.ExamDepartmentRel_Department_Ref = $2
-                and ($3 is null or r.ExamDepartmentRel_Branch_Ref is null or r.ExamDepartmentRel_Branch_Ref = $3))
-  order by e.Exam_ID $$;
-
 -- The exams other than the registration's own in which it has scores.
 create function Portal_SelectAllOtherExam(Registration_ID bigint = null, Exam_ID bigint = null)
 returns table (Exam_ID bigint, Exam_Name text) language sql as $$
   select e.Exam_ID, e.Exam_Name from Edu_Exam e
   where e.Exam_ID <> coalesce($2, 0)
     and exists (select 1 from Edu_Score s where s.Score_Exam_Ref = e.Exam_ID and s.Score_Registration_Ref = $1)
+  order by e.Exam_ID $$;
+
+-- The exams a department uses (given to it by Edu_ExamDepartmentRel, for the branch or the whole company);
+-- a branch sees the company's exams beside its own.
+create function SelectAllDepartmentExams(Company_ID bigint = null, Department_ID bigint = null, Branch_ID bigint = null)
+returns setof Edu_Exam language sql as $$
+  select e.* from Edu_Exam e
+  where e.Exam_Company_Ref = $1
+    and ($3 is null or e.Exam_Branch_Ref is null or e.Exam_Branch_Ref = $3)
+    and exists (select 1 from Edu_ExamDepartmentRel r where r.ExamDepartmentRel_Exam_Ref = e.Exam_ID
+                and r.ExamDepartmentRel_Department_Ref = $2
+                and ($3 is null or r.ExamDepartmentRel_Branch_Ref is null or r.ExamDepartmentRel_Branch_Ref = $3))
   order by e.Exam_ID $$;
