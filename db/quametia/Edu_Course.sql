@@ -29,8 +29,8 @@ returns bigint language sql as $$
   insert into Edu_Course (Course_CourseGroup_Ref, Course_Branch_Ref, Course_Department_Ref, Course_Name, Course_LName, Course_Salary,
     Course_SalaryPerSession, Course_StandardCode, Course_SessionCount, Course_Archive, Course_WaitCount,
     Course_Picture, Course_Description, Course_ShowRegCount, Course_StudentShowReg, Course_StudentShowWait,
-    Course_Unit, Course_Duration, Course_ForceSalary, Course_ShowPortal, Course_LicenseNo, Course_LicenseDate)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22)
+    Course_Unit, Course_Duration, Course_ForceSalary, Course_ShowPortal, Course_LicenseNo, Course_LicenseDate, Course_Order)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, (select coalesce(max(Course_Order), 0) + 1 from Edu_Course where Course_CourseGroup_Ref = $1))
   returning Course_ID $$;
 
 create function UpdateEdu_Course(Course_ID bigint = null, Course_CourseGroup_Ref bigint = null, Course_Name text = null, Course_LName text = null,
@@ -52,16 +52,18 @@ create function SelectAllEdu_Course(CourseGroup_Company_Ref bigint = null, Cours
   Course_CourseGroup_Ref bigint = null, Course_Archive boolean = null, CheckBranchAccess boolean = null,
   Course_StudentShowReg boolean = null, Course_StudentShowWait boolean = null, Course_ShowPortal boolean = null)
 returns setof Edu_Course_View language sql as $$
+  -- A branch has its own courses and the company's (with CheckBranchAccess, only those the company opened to it).
   select * from Edu_Course_View v
   where ($1 is null or v.CourseGroup_Company_Ref = $1)
-    and ($2 is null or v.Course_Branch_Ref = $2)
-    and ($3 is null or v.Course_Department_Ref = $3)
-    and ($4 is null or v.Course_CourseGroup_Ref = $4)
-    and ($5 is null or v.Course_Archive = $5)
+    and ($2 is null or v.Course_Branch_Ref = $2 or (v.Course_Branch_Ref is null and (coalesce($6, false) = false
+      or exists (select 1 from Edu_BranchCourseAccessRel a where a.BranchCourseAccessRel_Course_Ref = v.Course_ID and a.BranchCourseAccessRel_Branch_Ref = $2))))
+    and ($3 is null or $3 = 0 or v.Course_Department_Ref = $3)
+    and ($4 is null or $4 = 0 or v.Course_CourseGroup_Ref = $4)
+    and ($5 is null or coalesce(v.Course_Archive, false) = $5)
     and ($7 is null or v.Course_StudentShowReg = $7)
     and ($8 is null or v.Course_StudentShowWait = $8)
     and ($9 is null or v.Course_ShowPortal = $9)
-  order by v.Course_ID $$;
+  order by v.Course_Order, v.Course_ID $$;
 
 create function SelectAllEdu_CourseForStudent(Student_ID bigint = null, CourseGroup_Company_Ref bigint = null, Course_Branch_Ref bigint = null,
   Course_Department_Ref bigint = null, Course_CourseGroup_Ref bigint = null, CheckCondition boolean = null)
@@ -120,3 +122,30 @@ returns text language sql as $$
     case when exists (select 1 from Exm_OnlineExamQuestion where OnlineExamQuestion_Course_Ref = $1) then 'Exm_OnlineExamQuestion' end,
     case when exists (select 1 from Exm_Question where Question_Course_Ref = $1) then 'Exm_Question' end,
     case when exists (select 1 from Por_CourseResource where CourseResource_Course_Ref = $1) then 'Por_CourseResource' end) $$;
+
+-- The course changes places with its neighbour in its group's order (Increase: the next one after it).
+create function IncreaseEdu_CourseOrder(Course_ID bigint = null)
+returns void language plpgsql as $$
+declare t Edu_Course; n Edu_Course;
+begin
+  select * into t from Edu_Course where Edu_Course.Course_ID = $1;
+  select * into n from Edu_Course x where x.Course_CourseGroup_Ref = t.Course_CourseGroup_Ref and x.Course_Order > t.Course_Order
+    order by x.Course_Order limit 1;
+  if n.Course_ID is not null then
+    update Edu_Course set Course_Order = n.Course_Order where Edu_Course.Course_ID = t.Course_ID;
+    update Edu_Course set Course_Order = t.Course_Order where Edu_Course.Course_ID = n.Course_ID;
+  end if;
+end $$;
+
+create function DecreaseEdu_CourseOrder(Course_ID bigint = null)
+returns void language plpgsql as $$
+declare t Edu_Course; n Edu_Course;
+begin
+  select * into t from Edu_Course where Edu_Course.Course_ID = $1;
+  select * into n from Edu_Course x where x.Course_CourseGroup_Ref = t.Course_CourseGroup_Ref and x.Course_Order < t.Course_Order
+    order by x.Course_Order desc limit 1;
+  if n.Course_ID is not null then
+    update Edu_Course set Course_Order = n.Course_Order where Edu_Course.Course_ID = t.Course_ID;
+    update Edu_Course set Course_Order = t.Course_Order where Edu_Course.Course_ID = n.Course_ID;
+  end if;
+end $$;

@@ -18,8 +18,8 @@ create function InsertEdu_CourseGroup(CourseGroup_Company_Ref bigint = null, Cou
 returns bigint language sql as $$
   insert into Edu_CourseGroup (CourseGroup_Company_Ref, CourseGroup_Branch_Ref, CourseGroup_Department_Ref, CourseGroup_Parent_Ref,
     CourseGroup_Name, CourseGroup_LName, CourseGroup_Archive, CourseGroup_Description, CourseGroup_StudentShowReg,
-    CourseGroup_StudentShowWait, CourseGroup_ShowPortal)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11)
+    CourseGroup_StudentShowWait, CourseGroup_ShowPortal, CourseGroup_Order)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, (select coalesce(max(CourseGroup_Order), 0) + 1 from Edu_CourseGroup where CourseGroup_Company_Ref = $1))
   returning CourseGroup_ID $$;
 
 create function UpdateEdu_CourseGroup(CourseGroup_ID bigint = null, CourseGroup_Name text = null, CourseGroup_LName text = null,
@@ -35,16 +35,17 @@ create function SelectAllEdu_CourseGroup(CourseGroup_Company_Ref bigint = null, 
   CourseGroup_StudentShowReg boolean = null, CourseGroup_StudentShowWait boolean = null,
   CourseGroup_ShowPortal boolean = null)
 returns setof Edu_CourseGroup language sql as $$
+  -- A branch has its own groups and the company's.
   select * from Edu_CourseGroup v
   where ($1 is null or v.CourseGroup_Company_Ref = $1)
-    and ($2 is null or v.CourseGroup_Branch_Ref = $2)
-    and ($3 is null or v.CourseGroup_Department_Ref = $3)
+    and ($2 is null or v.CourseGroup_Branch_Ref is null or v.CourseGroup_Branch_Ref = $2)
+    and ($3 is null or $3 = 0 or v.CourseGroup_Department_Ref = $3)
     and ($4 is null or v.CourseGroup_Parent_Ref = $4)
-    and ($5 is null or v.CourseGroup_Archive = $5)
+    and ($5 is null or coalesce(v.CourseGroup_Archive, false) = $5)
     and ($6 is null or v.CourseGroup_StudentShowReg = $6)
     and ($7 is null or v.CourseGroup_StudentShowWait = $7)
     and ($8 is null or v.CourseGroup_ShowPortal = $8)
-  order by v.CourseGroup_ID $$;
+  order by v.CourseGroup_Order, v.CourseGroup_ID $$;
 
 create function SelectEdu_CourseGroup(CourseGroup_ID bigint = null)
 returns setof Edu_CourseGroup language sql as $$
@@ -78,3 +79,30 @@ create function CanDeleteCourseGroup(CourseGroup_ID bigint = null)
 returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Edu_Course where Course_CourseGroup_Ref = $1) then 'Edu_Course' end,
     case when exists (select 1 from Por_Course where Course_CourseGroup_Ref = $1) then 'Por_Course' end) $$;
+
+-- The group changes places with its neighbour in its company's order (Increase: the next one after it).
+create function IncreaseEdu_CourseGroupOrder(CourseGroup_ID bigint = null)
+returns void language plpgsql as $$
+declare t Edu_CourseGroup; n Edu_CourseGroup;
+begin
+  select * into t from Edu_CourseGroup where Edu_CourseGroup.CourseGroup_ID = $1;
+  select * into n from Edu_CourseGroup x where x.CourseGroup_Company_Ref = t.CourseGroup_Company_Ref and x.CourseGroup_Order > t.CourseGroup_Order
+    order by x.CourseGroup_Order limit 1;
+  if n.CourseGroup_ID is not null then
+    update Edu_CourseGroup set CourseGroup_Order = n.CourseGroup_Order where Edu_CourseGroup.CourseGroup_ID = t.CourseGroup_ID;
+    update Edu_CourseGroup set CourseGroup_Order = t.CourseGroup_Order where Edu_CourseGroup.CourseGroup_ID = n.CourseGroup_ID;
+  end if;
+end $$;
+
+create function DecreaseEdu_CourseGroupOrder(CourseGroup_ID bigint = null)
+returns void language plpgsql as $$
+declare t Edu_CourseGroup; n Edu_CourseGroup;
+begin
+  select * into t from Edu_CourseGroup where Edu_CourseGroup.CourseGroup_ID = $1;
+  select * into n from Edu_CourseGroup x where x.CourseGroup_Company_Ref = t.CourseGroup_Company_Ref and x.CourseGroup_Order < t.CourseGroup_Order
+    order by x.CourseGroup_Order desc limit 1;
+  if n.CourseGroup_ID is not null then
+    update Edu_CourseGroup set CourseGroup_Order = n.CourseGroup_Order where Edu_CourseGroup.CourseGroup_ID = t.CourseGroup_ID;
+    update Edu_CourseGroup set CourseGroup_Order = t.CourseGroup_Order where Edu_CourseGroup.CourseGroup_ID = n.CourseGroup_ID;
+  end if;
+end $$;

@@ -87,3 +87,13 @@ returns setof Edu_WaitingList_View language sql as $$
   select * from Edu_WaitingList_View v
   where ($1 is null or v.WaitingList_Registration_Ref = $1)
   order by v.WaitingList_ID $$;
+
+-- The student is already on the branch's waiting list (not canceled) for the course (in the department, term and
+-- class type, when given).
+create function ExistsWaitingList(WaitingList_Student_Ref bigint = null, WaitingList_Course_Ref bigint = null, WaitingList_Branch_Ref bigint = null,
+  WaitingList_Department_Ref bigint = null, WaitingList_Term_Ref bigint = null, WaitingList_ClassType_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Edu_WaitingList w where w.WaitingList_Student_Ref = $1 and w.WaitingList_Course_Ref = $2
+                 and w.WaitingList_Branch_Ref = $3 and ($4 is null or $4 = 0 or w.WaitingList_Department_Ref = $4)
+                 and ($5 is null or $5 = 0 or w.WaitingList_Term_Ref = $5)
+                 and ($6 is null or w.WaitingList_ClassType_Ref = $6) and not coalesce(w.WaitingList_Canceled, false)) $$;

@@ -170,6 +170,49 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("Placement", student.Get("/Student/FreeExam/Basket"));
         });
 
+        [Fact]
+        public void StudentRegistersInAClassThroughTheBasket() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            Assert.Contains("تنظیمات ثبت نام یافت نشد", student.Get("/Student/Registration/New"));
+            var school = new School(teacher, SignedIn.As("Student", teacher.BranchID));
+            var setting = new Por_RegSetting { RegSetting_Branch_Ref = teacher.BranchID, RegSetting_BeginDate = DateTime.Now.AddDays(-1), RegSetting_EndDate = DateTime.Now.AddDays(1), RegSetting_CheckCourseOrder = false };
+            Por_RegSetting.InsertPor_RegSetting(ref setting);
+            var regTerm = new Por_RegistrationTerm { RegistrationTerm_Branch_Ref = teacher.BranchID, RegistrationTerm_Term_Ref = school.TermID };
+            Por_RegistrationTerm.InsertPor_RegistrationTerm(ref regTerm);
+            Assert.Contains("Starter A", student.Get("/Student/Registration/New"));
+            string basket = student.Post("/Student/Registration/Basket/Register", "ClassID", school.ClassID.ToString());
+            Assert.Contains("کلاس به سبد ثبت نام اضافه شد", basket);
+            Assert.Contains("<td>1000</td>", basket);
+            Assert.Contains("این کلاس به سبد ثبت نام افزوده شده است.", student.Post("/Student/Registration/Basket/Register", "ClassID", school.ClassID.ToString()));
+            student.Client.PostAsync("/Student/Registration/Register", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "StuffList", "" } })).Wait();
+            Assert.Contains("Starter A", student.Get("/Student/Registration"));
+            Assert.Contains("ثبت نام قبلاً انجام شده است.", student.Post("/Student/Registration/Basket/Register", "ClassID", school.ClassID.ToString()));
+            Assert.Contains("کلاسی انتخاب نشده است", student.Get("/Student/Registration/Register"));
+        });
+
+        [Fact]
+        public void StudentJoinsAWaitingList() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, SignedIn.As("Student", teacher.BranchID));
+            var setting = new Por_WaitSetting { WaitSetting_Branch_Ref = teacher.BranchID, WaitSetting_BeginDate = DateTime.Now.AddDays(-1), WaitSetting_EndDate = DateTime.Now.AddDays(1) };
+            Por_WaitSetting.InsertPor_WaitSetting(ref setting);
+            var waitTerm = new Por_WaitingTerm { WaitingTerm_Branch_Ref = teacher.BranchID, WaitingTerm_Term_Ref = school.TermID };
+            Por_WaitingTerm.InsertPor_WaitingTerm(ref waitTerm);
+            string page = student.Get("/Student/Waiting/New?DepartmentID=" + school.DepartmentID);
+            Assert.Contains("Spring", page);
+            Assert.Contains("Starter", page);
+            string[] form = { "DepartmentID", school.DepartmentID.ToString(), "TermID", school.TermID.ToString(), "CourseID", school.CourseID.ToString(), "SessionCount", "0" };
+            Assert.Contains("درس به سبد ثبت نام اضافه شد", student.Post("/Student/Waiting/Basket/Register", form));
+            Assert.Contains("این درس به سبد رزرو افزوده شده است", student.Post("/Student/Waiting/Basket/Register", form));
+            student.Client.PostAsync("/Student/Waiting/Register", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "StuffList", "" } })).Wait();
+            Assert.Contains("Starter", student.Get("/Student/Waiting"));
+            Assert.Contains("شما قبلا در این درس پیش ثبت نام نموده اید", student.Post("/Student/Waiting/Basket/Register", form));
+        });
+
         /// <summary>A class of the teacher's branch (term, course, two sessions, a final exam) that the student attends.</summary>
         public class School
         {
@@ -185,7 +228,7 @@ namespace Solmedex.Tests
                 TermID = term.Term_ID;
                 var group = new Edu_CourseGroup { CourseGroup_Company_Ref = teacher.CompanyID, CourseGroup_Department_Ref = DepartmentID, CourseGroup_Name = "English" };
                 Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
-                var course = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Department_Ref = DepartmentID, Course_Name = "Starter", Course_SessionCount = 2, Course_Salary = 1000 };
+                var course = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Branch_Ref = teacher.BranchID, Course_Department_Ref = DepartmentID, Course_Name = "Starter", Course_SessionCount = 2, Course_Salary = 1000, Course_StudentShowReg = true, Course_StudentShowWait = true };
                 Edu_Course.InsertEdu_Course(ref course);
                 CourseID = course.Course_ID;
                 var exam = new Edu_Exam { Exam_Company_Ref = teacher.CompanyID, Exam_Name = "Final", Exam_PassScore = 10 };
