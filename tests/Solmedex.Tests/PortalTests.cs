@@ -213,6 +213,80 @@ namespace Solmedex.Tests
             Assert.Contains("شما قبلا در این درس پیش ثبت نام نموده اید", student.Post("/Student/Waiting/Basket/Register", form));
         });
 
+        [Fact]
+        public void StudentAnswersAClassPollOnceAndAsksForACertificateOnce() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, student);
+            var poll = new Por_Poll { Poll_Company_Ref = teacher.CompanyID, Poll_Branch_Ref = teacher.BranchID, Poll_Title = "Feedback", Poll_Description = "", Poll_IsPublic = true, Poll_Active = true };
+            Por_Poll.InsertPor_Poll(ref poll);
+            var question = new Por_PollQuestion { PollQuestion_Poll_Ref = poll.Poll_ID, PollQuestion_Title = "Teaching?", PollQuestion_Active = true };
+            Por_PollQuestion.InsertPor_PollQuestion(ref question);
+            var option = new Por_PollQuestionOption { PollQuestionOption_PollQuestion_Ref = question.PollQuestion_ID, PollQuestionOption_Title = "Good", PollQuestionOption_Active = true };
+            Por_PollQuestionOption.InsertPor_PollQuestionOption(ref option);
+            var classPoll = new Por_ClassPollRel { ClassPollRel_Class_Ref = school.ClassID, ClassPollRel_Poll_Ref = poll.Poll_ID };
+            Por_ClassPollRel.InsertPor_ClassPollRel(ref classPoll);
+            Assert.Contains("Feedback", student.Get("/Student/Poll/List"));
+            Assert.Contains("Feedback", student.Get("/Student/Poll/Class/List"));
+            string form = student.Get("/Student/Poll/Class/" + classPoll.ClassPollRel_ID);
+            Assert.Contains("Teaching?", form);
+            Assert.Contains("Good", form);
+            string answers = "[{\"PollAnswerQuestion_PollQuestion_Ref\":" + question.PollQuestion_ID + ",\"PollAnswerQuestion_PollQuestionOption_Ref\":" + option.PollQuestionOption_ID + "}]";
+            string[] post = { "Poll_ID", poll.Poll_ID.ToString(), "ClassPollRel_ID", classPoll.ClassPollRel_ID.ToString(), "PollAnswerQuestionList", answers };
+            Assert.Contains("پاسخ ثبت شد.", student.Post("/Student/Poll/Register", post));
+            Assert.Contains("شما قبلا در این نظرسنجی شرکت کرده اید.", student.Get("/Student/Poll/Class/" + classPoll.ClassPollRel_ID));
+            Assert.Contains("شما قبلا در این نظرسنجی شرکت کرده اید.", student.Post("/Student/Poll/Register", post));
+            var certificate = new Edu_Certificate { Certificate_Company_Ref = teacher.CompanyID, Certificate_Name = "Level One", Certificate_LName = "", Certificate_Picture = "", Certificate_Description = "", Certificate_CanRequest = true };
+            Edu_Certificate.InsertEdu_Certificate(ref certificate);
+            Assert.Contains("Level One", student.Get("/Student/Certificate/List"));
+            Assert.Contains("درخواست شما ثبت شد", student.Get("/Student/Certificate/Request/" + certificate.Certificate_ID));
+            Assert.Contains("شما قبلاً برای این گواهینامه درخواست داده اید.", student.Get("/Student/Certificate/Request/" + certificate.Certificate_ID));
+        });
+
+        [Fact]
+        public void StudentTakesAnOnlineExamOnce() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, student);
+            var exam = new Exm_OnlineExam { OnlineExam_Company_Ref = teacher.CompanyID, OnlineExam_Name = "Quiz", OnlineExam_Description = "" };
+            Exm_OnlineExam.InsertExm_OnlineExam(ref exam);
+            var holding = new Exm_OnlineExamHolding { OnlineExamHolding_OnlineExam_Ref = exam.OnlineExam_ID, OnlineExamHolding_BeginDate = DateTime.Now.AddHours(-1), OnlineExamHolding_EndDate = DateTime.Now.AddHours(1), OnlineExamHolding_Description = "" };
+            Exm_OnlineExamHolding.InsertExm_OnlineExamHolding(ref holding);
+            var held = new Exm_HoldingClassRel { HoldingClassRel_OnlineExamHolding_Ref = holding.OnlineExamHolding_ID, HoldingClassRel_Class_Ref = school.ClassID };
+            Exm_HoldingClassRel.InsertExm_HoldingClassRel(ref held);
+            var question = new Exm_OnlineExamQuestion { OnlineExamQuestion_OnlineExam_Ref = exam.OnlineExam_ID, OnlineExamQuestion_Text = "Two and two?", OnlineExamQuestion_Grade = 1,
+                OnlineExamQuestion_Picture = "", OnlineExamQuestion_Video = "", OnlineExamQuestion_Audio = "", OnlineExamQuestion_AnswerText = "", OnlineExamQuestion_AnswerPic = "" };
+            Exm_OnlineExamQuestion.InsertExm_OnlineExamQuestion(ref question);
+            var option = new Exm_OnlineExamQuestionOption { OnlineExamQuestionOption_OnlineExamQuestion_Ref = question.OnlineExamQuestion_ID, OnlineExamQuestionOption_Text = "Four",
+                OnlineExamQuestionOption_Picture = "", OnlineExamQuestionOption_IsAnswer = true, OnlineExamQuestionOption_Feedback = "" };
+            Exm_OnlineExamQuestionOption.InsertExm_OnlineExamQuestionOption(ref option);
+            Assert.Contains("Quiz", student.Get("/Student/OnlineExam/List"));
+            var taken = student.Client.GetAsync("/Student/OnlineExam/Take/" + held.HoldingClassRel_ID).Result;
+            string takeID = taken.RequestMessage.RequestUri.Segments[3];
+            string page = taken.Content.ReadAsStringAsync().Result;
+            Assert.Contains("Two and two?", page);
+            Assert.Contains("Four", page);
+            string answers = "[{\"TakeAnswer_OnlineExamQuestion_Ref\":" + question.OnlineExamQuestion_ID + ",\"TakeAnswer_OnlineExamQuestionOption_Ref\":" + option.OnlineExamQuestionOption_ID + "}]";
+            Assert.Contains("پایان آزمون", student.Post("/Student/OnlineExam/Answer", "OnlineExamTake_ID", takeID, "AnswerList", answers));
+            Assert.Contains("پاسخ شما ثبت شد", student.Post("/Student/OnlineExam/Answer", "OnlineExamTake_ID", takeID, "AnswerList", answers, "Finished", "on"));
+            Assert.Contains("در این آزمون قبلاً شرکت کرده اید", student.Get("/Student/OnlineExam/" + takeID));
+        });
+
+        [Theory]
+        [InlineData("Student")]
+        [InlineData("Teacher")]
+        public void PasswordChangesOnlyWithTheOldOneAndAMatchingRepeat(string role) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As(a[0]);
+            string page = "/" + a[0] + "/ChangePassword";
+            Assert.Contains("تائید رمز نامعتبر", user.Post(page, "OldPassword", "pass1234", "NewPassword", "new12345", "ConfirmPassword", "other123"));
+            Assert.Contains("رمز فعلی اشتباه وارد شده است", user.Post(page, "OldPassword", "wrong123", "NewPassword", "new12345", "ConfirmPassword", "new12345"));
+            Assert.Contains("رمز عبور تغییر کرد", user.Post(page, "OldPassword", "pass1234", "NewPassword", "new12345", "ConfirmPassword", "new12345"));
+            Assert.True(Membership.ValidateUser(user.UserName, "new12345"));
+        }, role);
+
         /// <summary>A class of the teacher's branch (term, course, two sessions, a final exam) that the student attends.</summary>
         public class School
         {
