@@ -29,6 +29,29 @@ namespace Solmedex.Tests
             Assert.Contains("<td>17</td>", student.Get("/Student/Score/" + school.RegistrationID));
         });
 
+        [Theory]
+        [InlineData("1", "", "15")]
+        [InlineData("2", "", "7.5")]
+        [InlineData("3", "A01 * 2 + A02", "21")]
+        public void CalculatedScoreComesFromTheEnteredOnes(string type, string formula, string expected) => SignedIn.Run(a =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, student);
+            var second = new Edu_ExamScore { ExamScore_Exam_Ref = school.ExamID, ExamScore_Name = "Speaking", ExamScore_TopOfScore = 20, ExamScore_CalcParam = "A02" };
+            Edu_ExamScore.InsertEdu_ExamScore(ref second);
+            var first = Edu_ExamScore.SelectEdu_ExamScore(school.ExamScoreID);
+            first.ExamScore_FinalScore = false;
+            first.ExamScore_CalcParam = "A01";
+            Edu_ExamScore.UpdateEdu_ExamScore(first);
+            var total = new Edu_ExamScore { ExamScore_Exam_Ref = school.ExamID, ExamScore_Name = "Total", ExamScore_TopOfScore = 40, ExamScore_Type = byte.Parse(a[0]), ExamScore_Formula = a[1], ExamScore_FinalScore = true };
+            Edu_ExamScore.InsertEdu_ExamScore(ref total);
+            string item = "{{\"Score_ID\":0,\"Score_Registration_Ref\":" + school.RegistrationID + ",\"Score_Exam_Ref\":" + school.ExamID + ",\"Score_ExamScore_Ref\":{0},\"Score_Score\":{1},\"ExamScore_Type\":{2},\"ExamScore_FinalScore\":{3}}}";
+            string scores = "[" + string.Format(item, school.ExamScoreID, 6, 0, "false") + "," + string.Format(item, second.ExamScore_ID, 9, 0, "false") + "," + string.Format(item, total.ExamScore_ID, 0, a[0], "true") + "]";
+            teacher.Post("/Teacher/Score/Register", "ScoreList", scores, "returnUrl", "/Teacher/Score/" + school.ClassID);
+            Assert.Contains("<td>" + a[2] + "</td>", student.Get("/Student/Score"));
+        }, type, formula, expected);
+
         [Fact]
         public void TeachersAttendanceReachesTheStudent() => SignedIn.Run(() =>
         {
