@@ -38,12 +38,13 @@ create function SelectAllEdu_CourseGroup(CourseGroup_Company_Ref bigint = null, 
   CourseGroup_StudentShowReg boolean = null, CourseGroup_StudentShowWait boolean = null,
   CourseGroup_ShowPortal boolean = null)
 returns setof Edu_CourseGroup language sql as $$
+  -- A branch has its own groups and the company's.
   select * from Edu_CourseGroup v
   where ($1 is null or v.CourseGroup_Company_Ref = $1)
-    and ($2 is null or v.CourseGroup_Branch_Ref = $2)
-    and ($3 is null or v.CourseGroup_Department_Ref = $3)
+    and ($2 is null or v.CourseGroup_Branch_Ref is null or v.CourseGroup_Branch_Ref = $2)
+    and ($3 is null or $3 = 0 or v.CourseGroup_Department_Ref = $3)
     and ($4 is null or v.CourseGroup_Parent_Ref = $4)
-    and ($5 is null or v.CourseGroup_Archive = $5)
+    and ($5 is null or coalesce(v.CourseGroup_Archive, false) = $5)
     and ($6 is null or v.CourseGroup_StudentShowReg = $6)
     and ($7 is null or v.CourseGroup_StudentShowWait = $7)
     and ($8 is null or v.CourseGroup_ShowPortal = $8)

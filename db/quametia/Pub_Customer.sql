@@ -62,15 +62,8 @@ returns void language sql as $$
     Customer_Sheba = $51, Customer_InsuranceNo = $52, Customer_Children = $53
   where Customer_ID = $1 $$;
 
--- A member can go when no customer and no company user is left that signs in with it.
-create function CanDeleteAspnetUser(UserID uuid = null)
+-- Another customer of the company holds the national code.
+create function ExistsCustomerNCode(Customer_Company_Ref bigint = null, Customer_NCode text = null, Customer_ID bigint = null)
 returns boolean language sql as $$
-  select not exists (select 1 from Pub_Customer where Customer_UserID = $1)
-     and not exists (select 1 from Pub_User where User_UserID = $1) $$;
-
--- The name of another customer of the company that already carries the RFID card ('' when none does).
-create function ExistsCustomerRFID(Customer_Company_Ref bigint = null, Customer_RFID text = null, Customer_ID bigint = null)
-returns text language sql as $$
-  select coalesce((select concat_ws(' ', c.Customer_FName, c.Customer_LName) from Pub_Customer c
-                   where c.Customer_Company_Ref = $1 and c.Customer_RFID = $2 and c.Customer_ID <> coalesce($3, 0)
-                   order by c.Customer_ID limit 1), '') $$;
+  select exists (select 1 from Pub_Customer c where c.Customer_Company_Ref = $1 and c.Customer_NCode = $2
+                 and c.Customer_ID <> coalesce($3, 0)) $$;

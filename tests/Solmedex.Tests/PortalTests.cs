@@ -1,0 +1,360 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Web.Security;
+using QuameTia;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>The student's and the teacher's portals: each job over HTTP, signed in as its role.</summary>
+    public class PortalTests
+    {
+        [Fact]
+        public void TeachersScoreReachesTheStudent() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, student);
+            Assert.Contains("Starter A", teacher.Get("/Teacher/Class"));
+            string page = "/Teacher/Score/" + school.ClassID + "?ExamID=" + school.ExamID;
+            Assert.Contains("Sara " + student.UserName, teacher.Get(page));
+            string scores = "[{\"Score_ID\":0,\"Score_Registration_Ref\":" + school.RegistrationID + ",\"Score_Exam_Ref\":" + school.ExamID
+                + ",\"Score_ExamScore_Ref\":" + school.ExamScoreID + ",\"Score_Score\":17,\"ExamScore_Type\":0,\"ExamScore_FinalScore\":true}]";
+            string after = teacher.Post("/Teacher/Score/Register", "ScoreList", scores, "returnUrl", page);
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Contains("value=\"17\"", after);
+            string list = student.Get("/Student/Score");
+            Assert.Contains("<td>17</td>", list);
+            Assert.Contains("قبول", list);
+            Assert.Contains("<td>17</td>", student.Get("/Student/Score/" + school.RegistrationID));
+        });
+
+        [Theory]
+        [InlineData("1", "", "15")]
+        [InlineData("2", "", "7.5")]
+        [InlineData("3", "A01 * 2 + A02", "21")]
+        public void CalculatedScoreComesFromTheEnteredOnes(string type, string formula, string expected) => SignedIn.Run(a =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, student);
+            var second = new Edu_ExamScore { ExamScore_Exam_Ref = school.ExamID, ExamScore_Name = "Speaking", ExamScore_TopOfScore = 20, ExamScore_CalcParam = "A02" };
+            Edu_ExamScore.InsertEdu_ExamScore(ref second);
+            var first = Edu_ExamScore.SelectEdu_ExamScore(school.ExamScoreID);
+            first.ExamScore_FinalScore = false;
+            first.ExamScore_CalcParam = "A01";
+            Edu_ExamScore.UpdateEdu_ExamScore(first);
+            var total = new Edu_ExamScore { ExamScore_Exam_Ref = school.ExamID, ExamScore_Name = "Total", ExamScore_TopOfScore = 40, ExamScore_Type = byte.Parse(a[0]), ExamScore_Formula = a[1], ExamScore_FinalScore = true };
+            Edu_ExamScore.InsertEdu_ExamScore(ref total);
+            string item = "{{\"Score_ID\":0,\"Score_Registration_Ref\":" + school.RegistrationID + ",\"Score_Exam_Ref\":" + school.ExamID + ",\"Score_ExamScore_Ref\":{0},\"Score_Score\":{1},\"ExamScore_Type\":{2},\"ExamScore_FinalScore\":{3}}}";
+            string scores = "[" + string.Format(item, school.ExamScoreID, 6, 0, "false") + "," + string.Format(item, second.ExamScore_ID, 9, 0, "false") + "," + string.Format(item, total.ExamScore_ID, 0, a[0], "true") + "]";
+            teacher.Post("/Teacher/Score/Register", "ScoreList", scores, "returnUrl", "/Teacher/Score/" + school.ClassID);
+            Assert.Contains("<td>" + a[2] + "</td>", student.Get("/Student/Score"));
+        }, type, formula, expected);
+
+        [Fact]
+        public void TeachersAttendanceReachesTheStudent() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, student);
+            Assert.Contains("Sara " + student.UserName, teacher.Get("/Teacher/Attendance/" + school.ClassID + "?SessionID=" + school.SessionID));
+            string list = "[{\"Attendance_ID\":0,\"Attendance_Registration_Ref\":" + school.RegistrationID + ",\"Attendance_ClassSessions_Ref\":"
+                + school.SessionID + ",\"Attendance_Status\":2,\"Attendance_Description\":\"late bus\"}]";
+            Assert.Contains("حضور و غیاب ثبت شد.", teacher.Post("/Teacher/Attendance/Register", "AttendanceList", list));
+            string seen = student.Get("/Student/Attendance/" + school.RegistrationID);
+            Assert.Contains("<td>غایب</td>", seen);
+            Assert.Contains("late bus", seen);
+        });
+
+        [Fact]
+        public void MessagesGoBetweenTeacherAndStudent() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            new School(teacher, student);
+            string studentKey = Membership.GetUser(student.UserName).ProviderUserKey.ToString();
+            string teacherKey = Membership.GetUser(teacher.UserName).ProviderUserKey.ToString();
+            Assert.Contains("value=\"" + studentKey + "\"", teacher.Get("/Teacher/Message/New"));
+            string sent = teacher.Post("/Teacher/Message/Register", "Message_Subject", "Homework", "Message_Body", "Page 5", "Recipients", studentKey);
+            Assert.Contains("پیام فرستاده شد", sent);
+            Assert.Contains("Sara " + student.UserName, sent);
+            string inbox = student.Get("/Student/Message");
+            Assert.Contains("Homework", inbox);
+            string id = Regex.Match(inbox, "/Student/Message/Show/(\\d+)").Groups[1].Value;
+            Assert.Contains("Page 5", student.Get("/Student/Message/Show/" + id));
+            Assert.Contains("value=\"" + teacherKey + "\"", student.Get("/Student/Message/New?Reply=" + id));
+            student.Post("/Student/Message/Register", "Reply", id, "Recipients", teacherKey, "Message_Subject", "Done", "Message_Body", "Sent");
+            Assert.Contains("Done", teacher.Get("/Teacher/Message"));
+            Assert.Contains("گیرنده را مشخص کنید", student.Post("/Student/Message/Register", "Message_Subject", "Nobody"));
+        });
+
+        [Theory]
+        [InlineData("Teacher")]
+        [InlineData("Student")]
+        public void RequestIsMadeAndAnswered(string role) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As(a[0]);
+            var type = new Req_RequestType { RequestType_Company_Ref = user.CompanyID, RequestType_Name = "Leave " + user.UserName, RequestType_Student = true, RequestType_Personel = true };
+            Req_RequestType.InsertReq_RequestType(ref type);
+            Assert.Contains("Leave " + user.UserName, user.Get("/" + a[0] + "/Request/New"));
+            string list = user.Post("/" + a[0] + "/Request/Register", "Request_RequestType_Ref", type.RequestType_ID.ToString(), "Request_Subject", "Day off", "Request_Body", "Sunday", "Request_Priority", "1");
+            Assert.Contains("درخواست شما ثبت شد", list);
+            string id = Regex.Match(list, "/" + a[0] + "/Request/Comment/(\\d+)").Groups[1].Value;
+            string thread = user.Post("/" + a[0] + "/Request/Comment/Register", "RequestComment_Request_Ref", id, "RequestComment_Body", "Please");
+            Assert.Contains("پاسخ ثبت شد", thread);
+            Assert.Contains("<td>Please</td>", thread);
+        }, role);
+
+        [Fact]
+        public void TeacherKeepsTimesAndEntersBeforeLeaving() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            string times = teacher.Post("/Teacher/Time/Register", "TeacherTime_BeginDate", "1403/01/01", "TeacherTime_EndDate", "1403/06/31");
+            Assert.Contains("1403/06/31", times);
+            string id = Regex.Match(times, "/Teacher/Time/Details/(\\d+)").Groups[1].Value;
+            string details = teacher.Post("/Teacher/Time/Details/Register", "TeacherTimeDtl_TeacherTime_Ref", id, "TeacherTimeDtl_Day", "2", "TeacherTimeDtl_BeginTime", "08:00", "TeacherTimeDtl_EndTime", "12:00");
+            Assert.Contains("<td>08:00</td>", details);
+            Assert.DoesNotContain("<td>08:00</td>", teacher.Get("/Teacher/Time/Details/Delete/" + Regex.Match(details, "/Teacher/Time/Details/Delete/(\\d+)").Groups[1].Value + "?returnUrl=/Teacher/Time/Details/" + id));
+            Assert.Contains("شما ابتدا باید ورود داشته باشید", teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "1"));
+            Assert.Contains("ورود ثبت شد.", teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "0"));
+            string again = teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "0");
+            Assert.Contains("شما قبلاً ورود خود را ثبت نموده اید.", again);
+            Assert.Contains("ثبت خروج", again);
+        });
+
+        [Theory]
+        [InlineData("Student")]
+        [InlineData("Teacher")]
+        public void ProfileKeepsPhonesHistoryAndDetails(string role) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As(a[0]);
+            var self = Pub_Customer.SelectPub_Customer(string.Empty, null, user.CustomerID);
+            self.Customer_NCode = user.UserName;
+            Pub_Customer.UpdatePub_Customer(self);
+            Assert.Contains("value=\"Sara\"", user.Get("/" + a[0] + "/Profile"));
+            Assert.Contains("09120000000", user.Post("/" + a[0] + "/Phone/Register", "PhoneType_ID", "2", "CustomerPhoneRel_Phone", "۰۹۱۲۰۰۰۰۰۰۰"));
+            Assert.Contains("<td>Grammar</td>", user.Post("/" + a[0] + "/History/Register", "EducationHistory_Course", "Grammar", "EducationHistory_University", "Tehran"));
+            var other = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Other", Customer_NCode = "other" + user.UserName, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref other);
+            string[] form = { "Customer_ID", user.CustomerID.ToString(), "Customer_FName", "Reza", "Customer_LName", "Karimi", "Customer_NCode", other.Customer_NCode,
+                "Customer_Sex", "1", "Customer_MarriageType", "0", "Customer_Children", "0" };
+            Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Post("/" + a[0] + "/Register", form));
+            form[7] = user.UserName;
+            string saved = user.Post("/" + a[0] + "/Register", form);
+            Assert.Contains("اطلاعات ثبت شد.", saved);
+            Assert.Contains("value=\"Reza\"", saved);
+        }, role);
+
+        [Fact]
+        public void OnlineRoomOpensThroughTheConferenceStandIn() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, student);
+            var room = new Edu_OnlineClass { OnlineClass_Class_Ref = school.ClassID, OnlineClass_BigBlueButton_ID = Guid.NewGuid(), OnlineClass_AdobeConnect_ID = "", OnlineClass_Name = "Room A",
+                OnlineClass_Title = "Room A", OnlineClass_Status = 1, OnlineClass_Type = 3, OnlineClass_CreateTime = DateTime.Now, OnlineClass_Url = "", OnlineClass_Description = "" };
+            Edu_OnlineClass.InsertEdu_OnlineClass(ref room);
+            Assert.Contains("Starter A", teacher.Get("/Teacher/OnlineClass"));
+            Assert.Contains("Room A", teacher.Get("/Teacher/OnlineClass/Room/" + school.ClassID));
+            var joined = teacher.Client.GetAsync("/Teacher/OnlineClass/GoToRoom/" + room.OnlineClass_ID).Result.RequestMessage.RequestUri.ToString();
+            Assert.Contains("/join?fullName=Sara", joined);
+            Assert.Contains("checksum=", joined);
+            Assert.Contains("Starter A", student.Get("/Student/OnlineClass"));
+            Assert.Contains("Room A", student.Get("/Student/OnlineClass/Rooms/" + school.ClassID));
+            Assert.Contains("در حال برگزاری نیست.", student.Get("/Student/OnlineClass/GoToRoom/" + room.OnlineClass_ID));
+        });
+
+        [Fact]
+        public void StudentRegistersForAFreeExam() => SignedIn.Run(() =>
+        {
+            var student = SignedIn.As("Student");
+            Assert.Contains("تنظیمات ثبت نام آزمون یافت نشد", student.Get("/Student/FreeExam/New"));
+            var term = new Edu_Term { Term_Company_Ref = student.CompanyID, Term_Branch_Ref = student.BranchID, Term_Name = "Summer" };
+            Edu_Term.InsertEdu_Term(ref term);
+            var setting = new Por_FreeExamSetting { FreeExamSetting_Branch_Ref = student.BranchID, FreeExamSetting_BeginDate = DateTime.Now.AddDays(-1), FreeExamSetting_EndDate = DateTime.Now.AddDays(1) };
+            Por_FreeExamSetting.InsertPor_FreeExamSetting(ref setting);
+            var examTerm = new Por_FreeExamTerm { FreeExamTerm_Branch_Ref = student.BranchID, FreeExamTerm_Term_Ref = term.Term_ID };
+            Por_FreeExamTerm.InsertPor_FreeExamTerm(ref examTerm);
+            var exam = new Edu_FreeExam { FreeExam_Branch_Ref = student.BranchID, FreeExam_Term_Ref = term.Term_ID, FreeExam_Name = "Placement", FreeExam_Capacity = 10,
+                FreeExam_Date = DateTime.Today.AddDays(7), FreeExam_Time = "09:00", FreeExam_ResultTime = "", FreeExam_Address = "Hall", FreeExam_Price = 500 };
+            Edu_FreeExam.InsertEdu_FreeExam(ref exam);
+            Assert.Contains("Placement", student.Get("/Student/FreeExam/New"));
+            string basket = student.Get("/Student/FreeExam/Basket/Register/" + exam.FreeExam_ID);
+            Assert.Contains("آزمون به سبد ثبت نام اضافه شد", basket);
+            Assert.Contains("این آزمون به سبد ثبت نام افزوده شده است", student.Get("/Student/FreeExam/Basket/Register/" + exam.FreeExam_ID));
+            var paid = student.Client.GetAsync("/Student/FreeExam/Register").Result.RequestMessage.RequestUri.PathAndQuery;
+            Assert.StartsWith("/Student/Payment/", paid);
+            Assert.EndsWith("?typ=exam", paid);
+            string mine = student.Get("/Student/FreeExam");
+            Assert.Contains("Placement", mine);
+            Assert.Contains("<td>500</td>", mine);
+            Assert.Contains("شما قبلا در این آزمون ثبت نام نموده اید", student.Get("/Student/FreeExam/Basket/Register/" + exam.FreeExam_ID));
+            Assert.DoesNotContain("Placement", student.Get("/Student/FreeExam/Basket"));
+        });
+
+        [Fact]
+        public void StudentRegistersInAClassThroughTheBasket() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            Assert.Contains("تنظیمات ثبت نام یافت نشد", student.Get("/Student/Registration/New"));
+            var school = new School(teacher, SignedIn.As("Student", teacher.BranchID));
+            var setting = new Por_RegSetting { RegSetting_Branch_Ref = teacher.BranchID, RegSetting_BeginDate = DateTime.Now.AddDays(-1), RegSetting_EndDate = DateTime.Now.AddDays(1), RegSetting_CheckCourseOrder = false };
+            Por_RegSetting.InsertPor_RegSetting(ref setting);
+            var regTerm = new Por_RegistrationTerm { RegistrationTerm_Branch_Ref = teacher.BranchID, RegistrationTerm_Term_Ref = school.TermID };
+            Por_RegistrationTerm.InsertPor_RegistrationTerm(ref regTerm);
+            Assert.Contains("Starter A", student.Get("/Student/Registration/New"));
+            string basket = student.Post("/Student/Registration/Basket/Register", "ClassID", school.ClassID.ToString());
+            Assert.Contains("کلاس به سبد ثبت نام اضافه شد", basket);
+            Assert.Contains("<td>1000</td>", basket);
+            Assert.Contains("این کلاس به سبد ثبت نام افزوده شده است.", student.Post("/Student/Registration/Basket/Register", "ClassID", school.ClassID.ToString()));
+            student.Client.PostAsync("/Student/Registration/Register", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "StuffList", "" } })).Wait();
+            Assert.Contains("Starter A", student.Get("/Student/Registration"));
+            Assert.Contains("ثبت نام قبلاً انجام شده است.", student.Post("/Student/Registration/Basket/Register", "ClassID", school.ClassID.ToString()));
+            Assert.Contains("کلاسی انتخاب نشده است", student.Get("/Student/Registration/Register"));
+        });
+
+        [Fact]
+        public void StudentJoinsAWaitingList() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, SignedIn.As("Student", teacher.BranchID));
+            var setting = new Por_WaitSetting { WaitSetting_Branch_Ref = teacher.BranchID, WaitSetting_BeginDate = DateTime.Now.AddDays(-1), WaitSetting_EndDate = DateTime.Now.AddDays(1) };
+            Por_WaitSetting.InsertPor_WaitSetting(ref setting);
+            var waitTerm = new Por_WaitingTerm { WaitingTerm_Branch_Ref = teacher.BranchID, WaitingTerm_Term_Ref = school.TermID };
+            Por_WaitingTerm.InsertPor_WaitingTerm(ref waitTerm);
+            string page = student.Get("/Student/Waiting/New?DepartmentID=" + school.DepartmentID);
+            Assert.Contains("Spring", page);
+            Assert.Contains("Starter", page);
+            string[] form = { "DepartmentID", school.DepartmentID.ToString(), "TermID", school.TermID.ToString(), "CourseID", school.CourseID.ToString(), "SessionCount", "0" };
+            Assert.Contains("درس به سبد ثبت نام اضافه شد", student.Post("/Student/Waiting/Basket/Register", form));
+            Assert.Contains("این درس به سبد رزرو افزوده شده است", student.Post("/Student/Waiting/Basket/Register", form));
+            student.Client.PostAsync("/Student/Waiting/Register", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "StuffList", "" } })).Wait();
+            Assert.Contains("Starter", student.Get("/Student/Waiting"));
+            Assert.Contains("شما قبلا در این درس پیش ثبت نام نموده اید", student.Post("/Student/Waiting/Basket/Register", form));
+        });
+
+        [Fact]
+        public void StudentAnswersAClassPollOnceAndAsksForACertificateOnce() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, student);
+            var poll = new Por_Poll { Poll_Company_Ref = teacher.CompanyID, Poll_Branch_Ref = teacher.BranchID, Poll_Title = "Feedback", Poll_Description = "", Poll_IsPublic = true, Poll_Active = true };
+            Por_Poll.InsertPor_Poll(ref poll);
+            var question = new Por_PollQuestion { PollQuestion_Poll_Ref = poll.Poll_ID, PollQuestion_Title = "Teaching?", PollQuestion_Active = true };
+            Por_PollQuestion.InsertPor_PollQuestion(ref question);
+            var option = new Por_PollQuestionOption { PollQuestionOption_PollQuestion_Ref = question.PollQuestion_ID, PollQuestionOption_Title = "Good", PollQuestionOption_Active = true };
+            Por_PollQuestionOption.InsertPor_PollQuestionOption(ref option);
+            var classPoll = new Por_ClassPollRel { ClassPollRel_Class_Ref = school.ClassID, ClassPollRel_Poll_Ref = poll.Poll_ID };
+            Por_ClassPollRel.InsertPor_ClassPollRel(ref classPoll);
+            Assert.Contains("Feedback", student.Get("/Student/Poll/List"));
+            Assert.Contains("Feedback", student.Get("/Student/Poll/Class/List"));
+            string form = student.Get("/Student/Poll/Class/" + classPoll.ClassPollRel_ID);
+            Assert.Contains("Teaching?", form);
+            Assert.Contains("Good", form);
+            string answers = "[{\"PollAnswerQuestion_PollQuestion_Ref\":" + question.PollQuestion_ID + ",\"PollAnswerQuestion_PollQuestionOption_Ref\":" + option.PollQuestionOption_ID + "}]";
+            string[] post = { "Poll_ID", poll.Poll_ID.ToString(), "ClassPollRel_ID", classPoll.ClassPollRel_ID.ToString(), "PollAnswerQuestionList", answers };
+            Assert.Contains("پاسخ ثبت شد.", student.Post("/Student/Poll/Register", post));
+            Assert.Contains("شما قبلا در این نظرسنجی شرکت کرده اید.", student.Get("/Student/Poll/Class/" + classPoll.ClassPollRel_ID));
+            Assert.Contains("شما قبلا در این نظرسنجی شرکت کرده اید.", student.Post("/Student/Poll/Register", post));
+            var certificate = new Edu_Certificate { Certificate_Company_Ref = teacher.CompanyID, Certificate_Name = "Level One", Certificate_LName = "", Certificate_Picture = "", Certificate_Description = "", Certificate_CanRequest = true };
+            Edu_Certificate.InsertEdu_Certificate(ref certificate);
+            Assert.Contains("Level One", student.Get("/Student/Certificate/List"));
+            Assert.Contains("درخواست شما ثبت شد", student.Get("/Student/Certificate/Request/" + certificate.Certificate_ID));
+            Assert.Contains("شما قبلاً برای این گواهینامه درخواست داده اید.", student.Get("/Student/Certificate/Request/" + certificate.Certificate_ID));
+        });
+
+        [Fact]
+        public void StudentTakesAnOnlineExamOnce() => SignedIn.Run(() =>
+        {
+            var teacher = SignedIn.As("Teacher");
+            var student = SignedIn.As("Student", teacher.BranchID);
+            var school = new School(teacher, student);
+            var exam = new Exm_OnlineExam { OnlineExam_Company_Ref = teacher.CompanyID, OnlineExam_Name = "Quiz", OnlineExam_Description = "" };
+            Exm_OnlineExam.InsertExm_OnlineExam(ref exam);
+            var holding = new Exm_OnlineExamHolding { OnlineExamHolding_OnlineExam_Ref = exam.OnlineExam_ID, OnlineExamHolding_BeginDate = DateTime.Now.AddHours(-1), OnlineExamHolding_EndDate = DateTime.Now.AddHours(1), OnlineExamHolding_Description = "" };
+            Exm_OnlineExamHolding.InsertExm_OnlineExamHolding(ref holding);
+            var held = new Exm_HoldingClassRel { HoldingClassRel_OnlineExamHolding_Ref = holding.OnlineExamHolding_ID, HoldingClassRel_Class_Ref = school.ClassID };
+            Exm_HoldingClassRel.InsertExm_HoldingClassRel(ref held);
+            var question = new Exm_OnlineExamQuestion { OnlineExamQuestion_OnlineExam_Ref = exam.OnlineExam_ID, OnlineExamQuestion_Text = "Two and two?", OnlineExamQuestion_Grade = 1,
+                OnlineExamQuestion_Picture = "", OnlineExamQuestion_Video = "", OnlineExamQuestion_Audio = "", OnlineExamQuestion_AnswerText = "", OnlineExamQuestion_AnswerPic = "" };
+            Exm_OnlineExamQuestion.InsertExm_OnlineExamQuestion(ref question);
+            var option = new Exm_OnlineExamQuestionOption { OnlineExamQuestionOption_OnlineExamQuestion_Ref = question.OnlineExamQuestion_ID, OnlineExamQuestionOption_Text = "Four",
+                OnlineExamQuestionOption_Picture = "", OnlineExamQuestionOption_IsAnswer = true, OnlineExamQuestionOption_Feedback = "" };
+            Exm_OnlineExamQuestionOption.InsertExm_OnlineExamQuestionOption(ref option);
+            Assert.Contains("Quiz", student.Get("/Student/OnlineExam/List"));
+            var taken = student.Client.GetAsync("/Student/OnlineExam/Take/" + held.HoldingClassRel_ID).Result;
+            string takeID = taken.RequestMessage.RequestUri.Segments[3];
+            string page = taken.Content.ReadAsStringAsync().Result;
+            Assert.Contains("Two and two?", page);
+            Assert.Contains("Four", page);
+            string answers = "[{\"TakeAnswer_OnlineExamQuestion_Ref\":" + question.OnlineExamQuestion_ID + ",\"TakeAnswer_OnlineExamQuestionOption_Ref\":" + option.OnlineExamQuestionOption_ID + "}]";
+            Assert.Contains("پایان آزمون", student.Post("/Student/OnlineExam/Answer", "OnlineExamTake_ID", takeID, "AnswerList", answers));
+            Assert.Contains("پاسخ شما ثبت شد", student.Post("/Student/OnlineExam/Answer", "OnlineExamTake_ID", takeID, "AnswerList", answers, "Finished", "on"));
+            Assert.Contains("در این آزمون قبلاً شرکت کرده اید", student.Get("/Student/OnlineExam/" + takeID));
+        });
+
+        [Theory]
+        [InlineData("Student")]
+        [InlineData("Teacher")]
+        public void PasswordChangesOnlyWithTheOldOneAndAMatchingRepeat(string role) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As(a[0]);
+            string page = "/" + a[0] + "/ChangePassword";
+            Assert.Contains("تائید رمز نامعتبر", user.Post(page, "OldPassword", "pass1234", "NewPassword", "new12345", "ConfirmPassword", "other123"));
+            Assert.Contains("رمز فعلی اشتباه وارد شده است", user.Post(page, "OldPassword", "wrong123", "NewPassword", "new12345", "ConfirmPassword", "new12345"));
+            Assert.Contains("رمز عبور تغییر کرد", user.Post(page, "OldPassword", "pass1234", "NewPassword", "new12345", "ConfirmPassword", "new12345"));
+            Assert.True(Membership.ValidateUser(user.UserName, "new12345"));
+        }, role);
+
+        /// <summary>A class of the teacher's branch (term, course, two sessions, a final exam) that the student attends.</summary>
+        public class School
+        {
+            public long TermID, DepartmentID, CourseID, ClassID, RegistrationID, SessionID, ExamID, ExamScoreID;
+
+            public School(SignedIn teacher, SignedIn student)
+            {
+                var department = new Pub_Department { Department_Company_Ref = teacher.CompanyID, Department_Branch_Ref = teacher.BranchID, Department_Name = "Languages" };
+                Pub_Department.InsertPub_Department(ref department);
+                DepartmentID = department.Department_ID;
+                var term = new Edu_Term { Term_Company_Ref = teacher.CompanyID, Term_Branch_Ref = teacher.BranchID, Term_Department_Ref = DepartmentID, Term_Name = "Spring", Term_IsCurrent = true };
+                Edu_Term.InsertEdu_Term(ref term);
+                TermID = term.Term_ID;
+                var group = new Edu_CourseGroup { CourseGroup_Company_Ref = teacher.CompanyID, CourseGroup_Department_Ref = DepartmentID, CourseGroup_Name = "English" };
+                Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
+                var course = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Branch_Ref = teacher.BranchID, Course_Department_Ref = DepartmentID, Course_Name = "Starter", Course_SessionCount = 2, Course_Salary = 1000, Course_StudentShowReg = true, Course_StudentShowWait = true };
+                Edu_Course.InsertEdu_Course(ref course);
+                CourseID = course.Course_ID;
+                var exam = new Edu_Exam { Exam_Company_Ref = teacher.CompanyID, Exam_Name = "Final", Exam_PassScore = 10 };
+                Edu_Exam.InsertEdu_Exam(ref exam);
+                ExamID = exam.Exam_ID;
+                var examDepartment = new Edu_ExamDepartmentRel { ExamDepartmentRel_Exam_Ref = ExamID, ExamDepartmentRel_Department_Ref = DepartmentID };
+                Edu_ExamDepartmentRel.InsertEdu_ExamDepartmentRel(ref examDepartment);
+                var examScore = new Edu_ExamScore { ExamScore_Exam_Ref = ExamID, ExamScore_Name = "Writing", ExamScore_TopOfScore = 20, ExamScore_FinalScore = true, ExamScore_ShowTranscript = true };
+                Edu_ExamScore.InsertEdu_ExamScore(ref examScore);
+                ExamScoreID = examScore.ExamScore_ID;
+                var cls = new Edu_Class { Class_Branch_Ref = teacher.BranchID, Class_Term_Ref = TermID, Class_Department_Ref = DepartmentID, Class_Course_Ref = CourseID, Class_Title = "Starter A", Class_Capacity = 10, Class_SessionCount = 2, Class_Salary = 1000, Class_BeginDate = DateTime.Today, Class_StudentShow = true };
+                Edu_Class.InsertEdu_Class(ref cls);
+                ClassID = cls.Class_ID;
+                var link = new Edu_ClassTeacherRel { ClassTeacherRel_Class_Ref = ClassID, ClassTeacherRel_Teacher_Ref = teacher.CustomerID, ClassTeacherRel_MainTeacher = true };
+                Edu_ClassTeacherRel.InsertEdu_ClassTeacherRel(ref link);
+                var time = new Edu_ClassTime { ClassTime_Class_Ref = ClassID, ClassTime_Day = 1, ClassTime_BeginTime = "10:00", ClassTime_EndTime = "11:30" };
+                Edu_ClassTime.InsertEdu_ClassTime(ref time);
+                for (int no = 1; no <= 2; no++)
+                {
+                    var session = new Edu_ClassSessions { ClassSessions_Class_Ref = ClassID, ClassSessions_No = no, ClassSessions_Date = DateTime.Today.AddDays(no - 2), ClassSessions_BeginTime = "10:00", ClassSessions_EndTime = "11:30", ClassSessions_Status = 1 };
+                    Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
+                    var sessionTeacher = new Edu_ClassSessionTeacherRel { ClassSessionTeacherRel_ClassSessions_Ref = session.ClassSessions_ID, ClassSessionTeacherRel_Teacher_Ref = teacher.CustomerID, ClassSessionTeacherRel_MainTeacher = true };
+                    Edu_ClassSessionTeacherRel.InsertEdu_ClassSessionTeacherRel(ref sessionTeacher);
+                    if (no == 1) SessionID = session.ClassSessions_ID;
+                }
+                var registration = new Edu_Registration { Registration_Class_Ref = ClassID, Registration_Student_Ref = student.CustomerID, Registration_RegDate = DateTime.Now, Registration_Salary = 1000, Registration_SessionCount = 2, Registration_Exam_Ref = ExamID, Registration_Ok = true };
+                Edu_Registration.InsertEdu_Registration(ref registration);
+                RegistrationID = registration.Registration_ID;
+            }
+        }
+    }
+}
