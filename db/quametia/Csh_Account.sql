@@ -66,7 +66,7 @@ returns setof Csh_Account_View language sql as $$
   select * from Csh_Account_View v
   where ($1 is null or v.Account_Company_Ref = $1)
     and ($2 is null or v.Account_Branch_Ref = $2)
-    and ($3 is null or v.Account_Bank_Ref = $3)
+    and ($3 is null or coalesce(v.Account_Bank_Ref, 0) = $3)
     and ($5 is null or v.Account_Archive = $5)
   order by v.Account_ID $$;
 

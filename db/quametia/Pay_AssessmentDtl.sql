@@ -23,6 +23,9 @@ returns void language sql as $$
 
 create function SelectAllPay_AssessmentDtl(AssessmentDtl_Assessment_Ref bigint = null)
 returns setof Pay_AssessmentDtl language sql as $$
-  select * from Pay_AssessmentDtl v
+  select v.AssessmentDtl_ID, v.AssessmentDtl_Assessment_Ref,
+         (row_number() over (order by v.AssessmentDtl_Amount1, v.AssessmentDtl_ID))::integer, v.AssessmentDtl_Amount1,
+         v.AssessmentDtl_Amount2, v.AssessmentDtl_Cent
+  from Pay_AssessmentDtl v
   where ($1 is null or v.AssessmentDtl_Assessment_Ref = $1)
-  order by v.AssessmentDtl_ID $$;
+  order by v.AssessmentDtl_Amount1, v.AssessmentDtl_ID $$;
