@@ -83,10 +83,10 @@ returns setof Edu_CertificateIssue_View language sql as $$
   order by v.CertificateIssue_ID $$;
 
 create function SelectCertificateMaxNumber(Company_ID bigint = null)
-returns setof Edu_CertificateIssue_View language sql as $$
-  select * from Edu_CertificateIssue_View v
-  where ($1 is null or v.Company_ID = $1)
-  order by v.CertificateIssue_ID $$;
+returns text language sql as $$
+  select CertificateIssue_Number from Edu_CertificateIssue
+  where CertificateIssue_Company_Ref = $1 and CertificateIssue_Number <> ''
+  order by length(CertificateIssue_Number) desc, CertificateIssue_Number desc limit 1 $$;
 
 create function SelectAllEdu_CertificateIssueRegistration(Certificate_ID bigint = null, Branch_Company_Ref bigint = null, Class_Branch_Ref bigint = null,
   Class_Department_Ref bigint = null, Class_Term_Ref bigint = null, Course_CourseGroup_Ref bigint = null,

@@ -18,7 +18,8 @@ returns bigint language sql as $$
   insert into Edu_ExamScore (ExamScore_Exam_Ref, ExamScore_Name, ExamScore_LName, ExamScore_ShowFa, ExamScore_ShowEn, ExamScore_TopOfScore,
     ExamScore_Type, ExamScore_CalcParam, ExamScore_Formula, ExamScore_FormulaDesc, ExamScore_Order,
     ExamScore_FinalScore, ExamScore_ShowTranscript)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10,
+    coalesce(nullif($11, 0), (select coalesce(max(ExamScore_Order), 0) + 1 from Edu_ExamScore where ExamScore_Exam_Ref = $1)), $12, $13)
   returning ExamScore_ID $$;
 
 create function UpdateEdu_ExamScore(ExamScore_ID bigint = null, ExamScore_Exam_Ref bigint = null, ExamScore_Name text = null,
@@ -36,7 +37,7 @@ create function SelectAllEdu_ExamScore(ExamScore_Exam_Ref bigint = null)
 returns setof Edu_ExamScore language sql as $$
   select * from Edu_ExamScore v
   where ($1 is null or v.ExamScore_Exam_Ref = $1)
-  order by v.ExamScore_ID $$;
+  order by v.ExamScore_Order, v.ExamScore_ID $$;
 
 create function SelectEdu_ExamScore(ExamScore_ID bigint = null)
 returns setof Edu_ExamScore language sql as $$
@@ -50,3 +51,25 @@ returns text language sql as $$
     case when exists (select 1 from Edu_Registration where Registration_ExamScore_Ref = $1) then 'Edu_Registration' end,
     case when exists (select 1 from Edu_Score where Score_ExamScore_Ref = $1) then 'Edu_Score' end,
     case when exists (select 1 from Edu_ScoreAnalyze where ScoreAnalyze_ExamScore_Ref = $1) then 'Edu_ScoreAnalyze' end) $$;
+
+-- Swaps the score's place with the next one down its exam's list.
+create function IncreaseEdu_ExamScoreOrder(ExamScore_ID bigint = null)
+returns void language sql as $$
+  with cur as (select ExamScore_ID, ExamScore_Exam_Ref, ExamScore_Order from Edu_ExamScore where ExamScore_ID = $1),
+  nxt as (select s.ExamScore_ID, s.ExamScore_Order from Edu_ExamScore s, cur
+    where s.ExamScore_Exam_Ref = cur.ExamScore_Exam_Ref and s.ExamScore_Order > cur.ExamScore_Order order by s.ExamScore_Order asc limit 1)
+  update Edu_ExamScore s set ExamScore_Order = case when s.ExamScore_ID = cur.ExamScore_ID then nxt.ExamScore_Order else cur.ExamScore_Order end
+  from cur, nxt where s.ExamScore_ID in (cur.ExamScore_ID, nxt.ExamScore_ID) $$;
+
+-- Swaps the score's place with the next one up its exam's list.
+create function DecreaseEdu_ExamScoreOrder(ExamScore_ID bigint = null)
+returns void language sql as $$
+  with cur as (select ExamScore_ID, ExamScore_Exam_Ref, ExamScore_Order from Edu_ExamScore where ExamScore_ID = $1),
+  nxt as (select s.ExamScore_ID, s.ExamScore_Order from Edu_ExamScore s, cur
+    where s.ExamScore_Exam_Ref = cur.ExamScore_Exam_Ref and s.ExamScore_Order < cur.ExamScore_Order order by s.ExamScore_Order desc limit 1)
+  update Edu_ExamScore s set ExamScore_Order = case when s.ExamScore_ID = cur.ExamScore_ID then nxt.ExamScore_Order else cur.ExamScore_Order end
+  from cur, nxt where s.ExamScore_ID in (cur.ExamScore_ID, nxt.ExamScore_ID) $$;
+
+create function ExistsExamScoreCalcParam(ExamScore_CalcParam text = null, ExamScore_ID bigint = null, Exam_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Edu_ExamScore where ExamScore_Exam_Ref = $3 and ExamScore_CalcParam = $1 and ExamScore_ID <> $2) $$;

@@ -43,7 +43,12 @@ create function SelectAllFreeExamDetailsReportCount(Branch_Company_Ref bigint = 
   FreeExamDtl_DateTo timestamp = null, FreeExamDtl_ScoreFrom real = null, FreeExamDtl_ScoreTo real = null)
 returns integer language sql as $$
   select count(*)::integer from Edu_FreeExamDtl_View v
+  left join lateral (select fs.FreeExamScore_Score as Score from Edu_FreeExamScore fs
+    join Edu_ExamScore es on es.ExamScore_ID = fs.FreeExamScore_ExamScore_Ref
+    where fs.FreeExamScore_FreeExamDtl_Ref = v.FreeExamDtl_ID and es.ExamScore_FinalScore limit 1) s on true
   where ($1 is null or v.Branch_Company_Ref = $1)
+    and ($17 is null or s.Score >= $17)
+    and ($18 is null or s.Score <= $18)
     and ($2 is null or v.FreeExam_Branch_Ref = $2)
     and ($3 is null or v.FreeExam_Department_Ref = $3)
     and ($4 is null or v.FreeExam_Term_Ref = $4)
@@ -65,8 +70,14 @@ create function SelectAllFreeExamDetailsReport(Branch_Company_Ref bigint = null,
   FreeExamDtl_DateTo timestamp = null, FreeExamDtl_ScoreFrom real = null, FreeExamDtl_ScoreTo real = null,
   PageNo integer = null, RowCount integer = null)
 returns setof Edu_FreeExamDtl_View language sql as $$
-  select * from Edu_FreeExamDtl_View v
+  select (jsonb_populate_record(v, jsonb_build_object('freeexamdtl_score', s.Score))).*
+  from Edu_FreeExamDtl_View v
+  left join lateral (select fs.FreeExamScore_Score as Score from Edu_FreeExamScore fs
+    join Edu_ExamScore es on es.ExamScore_ID = fs.FreeExamScore_ExamScore_Ref
+    where fs.FreeExamScore_FreeExamDtl_Ref = v.FreeExamDtl_ID and es.ExamScore_FinalScore limit 1) s on true
   where ($1 is null or v.Branch_Company_Ref = $1)
+    and ($17 is null or s.Score >= $17)
+    and ($18 is null or s.Score <= $18)
     and ($2 is null or v.FreeExam_Branch_Ref = $2)
     and ($3 is null or v.FreeExam_Department_Ref = $3)
     and ($4 is null or v.FreeExam_Term_Ref = $4)
