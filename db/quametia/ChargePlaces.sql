@@ -82,7 +82,8 @@ returns text language sql as $$
     case when exists (select 1 from Ast_AssetCoding where AssetCoding_ChargePlace_Ref = $1) then 'Ast_AssetCoding' end,
     case when exists (select 1 from Ast_UsePlace where UsePlace_ChargePlace_Ref = $1) then 'Ast_UsePlace' end,
     case when exists (select 1 from Csh_Cash where Cash_ChargePlace_Ref = $1) then 'Csh_Cash' end,
-    case when exists (select 1 from Csh_Credit where Credit_ChargePlace_Ref = $1) then 'Csh_Credit' end) $$;
+    case when exists (select 1 from Csh_Credit where Credit_ChargePlace_Ref = $1) then 'Csh_Credit' end,
+    case when exists (select 1 from Pub_ChargePlace where ChargePlace_Parent_Ref = $1) then 'Pub_ChargePlace' end) $$;
 
 create function SelectPub_ChargePlaceMaxCode(ChargePlace_Company_Ref bigint = null, ChargePlace_Branch_Ref bigint = null)
 returns setof Pub_ChargePlace_View language sql as $$

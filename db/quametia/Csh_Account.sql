@@ -16,6 +16,7 @@ create view Csh_Account_View as
 
 create function DeleteCsh_Account(Account_ID bigint = null)
 returns void language sql as $$
+  delete from Pub_UserAccountRel where UserAccountRel_Account_Ref = $1;
   delete from Csh_Account where Account_ID = $1 $$;
 
 create function InsertCsh_Account(Account_Company_Ref bigint = null, Account_Branch_Ref bigint = null, Account_Bank_Ref bigint = null,
@@ -63,12 +64,15 @@ returns void language sql as $$
 create function SelectAllCsh_Account(Account_Company_Ref bigint = null, Account_Branch_Ref bigint = null, Account_Bank_Ref bigint = null,
   UserAccountRel_User_Ref bigint = null, Account_Archive boolean = null)
 returns setof Csh_Account_View language sql as $$
-  select * from Csh_Account_View v
-  where ($1 is null or v.Account_Company_Ref = $1)
-    and ($2 is null or v.Account_Branch_Ref = $2)
-    and ($3 is null or coalesce(v.Account_Bank_Ref, 0) = $3)
-    and ($5 is null or v.Account_Archive = $5)
-  order by v.Account_ID $$;
+  -- Bank 0 is the cash box (accounts with no bank); UserAccountRel_ID is the given user's access to the account.
+  select t.*, (select r.UserAccountRel_ID from Pub_UserAccountRel r
+               where r.UserAccountRel_Account_Ref = t.Account_ID and r.UserAccountRel_User_Ref = $4 limit 1)
+  from Csh_Account t
+  where ($1 is null or t.Account_Company_Ref = $1)
+    and ($2 is null or t.Account_Branch_Ref = $2)
+    and ($3 is null or coalesce(t.Account_Bank_Ref, 0) = $3)
+    and ($5 is null or t.Account_Archive = $5)
+  order by t.Account_ID $$;
 
 create function SelectCsh_Account(Account_ID bigint = null)
 returns setof Csh_Account_View language sql as $$
@@ -79,15 +83,21 @@ returns setof Csh_Account_View language sql as $$
 create function SelectUser_Accounts(Account_Company_Ref bigint = null, UserName text = null, UserAccountRel_Branch_Ref bigint = null,
   Account_Bank_Ref bigint = null, Account_Archive boolean = null)
 returns setof Csh_Account_View language sql as $$
-  select * from Csh_Account_View v
+  -- The accounts the signed-in user (by user name) was given in the branch.
+  select v.* from Csh_Account_View v
   where ($1 is null or v.Account_Company_Ref = $1)
-    and ($4 is null or v.Account_Bank_Ref = $4)
-    and ($5 is null or v.Account_Archive = $5)
+    and ($4 is null or coalesce(v.Account_Bank_Ref, 0) = $4)
+    and ($5 is null or coalesce(v.Account_Archive, false) = $5)
+    and exists (select 1 from Pub_UserAccountRel r
+                join Pub_User u on u.User_ID = r.UserAccountRel_User_Ref
+                join aspnet_Users a on a.UserId = u.User_UserID
+                where r.UserAccountRel_Account_Ref = v.Account_ID
+                  and ($2 is null or a.LoweredUserName = lower($2))
+                  and ($3 is null or r.UserAccountRel_Branch_Ref = $3))
   order by v.Account_ID $$;
 
 create function CanDeleteAccount(Account_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Csh_Cash where Cash_Account_Ref = $1) then 'Csh_Cash' end,
-    case when exists (select 1 from Csh_CashDtl where CashDtl_Account_Ref = $1) then 'Csh_CashDtl' end,
-    case when exists (select 1 from Csh_Gateway where Gateway_Account_Ref = $1) then 'Csh_Gateway' end,
-    case when exists (select 1 from Pub_UserAccountRel where UserAccountRel_Account_Ref = $1) then 'Pub_UserAccountRel' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Csh_Cash where Cash_Account_Ref = $1) then 'سند' end,
+    case when exists (select 1 from Csh_CashDtl where CashDtl_Account_Ref = $1) then 'ردیف سند' end,
+    case when exists (select 1 from Csh_Gateway where Gateway_Account_Ref = $1) then 'درگاه' end) $$;

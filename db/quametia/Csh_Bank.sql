@@ -33,4 +33,4 @@ returns setof Csh_Bank language sql as $$
 
 create function CanDeleteBank(Bank_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Csh_Account where Account_Bank_Ref = $1) then 'Csh_Account' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Csh_Account where Account_Bank_Ref = $1) then 'حساب' end) $$;

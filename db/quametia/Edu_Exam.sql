@@ -4,13 +4,25 @@ create table Edu_Exam (
   Exam_Name text, Exam_LName text, Exam_ShowFa boolean, Exam_ShowEn boolean, Exam_Formula text,
   Exam_FormulaDesc text, Exam_PassScore real, Exam_FailScore real, Exam_Archive boolean);
 
+-- The exams a department uses (given to it by Edu_ExamDepartmentRel, for the branch or the whole company);
+-- a branch sees the company's exams beside its own.
+create function SelectAllDepartmentExams(Company_ID bigint = null, Department_ID bigint = null, Branch_ID bigint = null)
+returns setof Edu_Exam language sql as $$
+  select e.* from Edu_Exam e
+  where e.Exam_Company_Ref = $1
+    and ($3 is null or e.Exam_Branch_Ref is null or e.Exam_Branch_Ref = $3)
+    and exists (select 1 from Edu_ExamDepartmentRel r where r.ExamDepartmentRel_Exam_Ref = e.Exam_ID
+                and r.ExamDepartmentRel_Department_Ref = $2
+                and ($3 is null or r.ExamDepartmentRel_Branch_Ref is null or r.ExamDepartmentRel_Branch_Ref = $3))
+  order by e.Exam_ID $$;
+
 create function DeleteEdu_Exam(Exam_ID bigint = null)
 returns void language sql as $$
   delete from Edu_Exam where Exam_ID = $1 $$;
 
-create function InsertEdu_Exam(Exam_Company_Ref bigint = null, Exam_Branch_Ref bigint = null, Exam_Name text = null, Exam_LName text = null,
-  Exam_ShowFa boolean = null, Exam_ShowEn boolean = null, Exam_Formula text = null, Exam_FormulaDesc text = null,
-  Exam_PassScore real = null, Exam_FailScore real = null, Exam_Archive boolean = null)
+create function InsertEdu_Exam(Exam_Company_Ref bigint = null, Exam_Branch_Ref bigint = null, Exam_Name text = null,
+  Exam_LName text = null, Exam_ShowFa boolean = null, Exam_ShowEn boolean = null, Exam_Formula text = null,
+  Exam_FormulaDesc text = null, Exam_PassScore real = null, Exam_FailScore real = null, Exam_Archive boolean = null)
 returns bigint language sql as $$
   insert into Edu_Exam (Exam_Company_Ref, Exam_Branch_Ref, Exam_Name, Exam_LName, Exam_ShowFa, Exam_ShowEn, Exam_Formula,
     Exam_FormulaDesc, Exam_PassScore, Exam_FailScore, Exam_Archive)
@@ -34,24 +46,14 @@ returns setof Edu_Exam language sql as $$
     and ($3 is null or v.Exam_Archive = $3)
   order by v.Exam_ID $$;
 
--- The exams a department gives (Edu_ExamDepartmentRel), of the company or of the branch; department 0: all.
-create function SelectAllDepartmentExams(Company_ID bigint = null, Department_ID bigint = null, Branch_ID bigint = null)
-returns setof Edu_Exam language sql as $$
-  select * from Edu_Exam v
-  where v.Exam_Company_Ref = $1
-    and (v.Exam_Branch_Ref is null or v.Exam_Branch_Ref = $3)
-    and (coalesce($2, 0) = 0 or exists (select 1 from Edu_ExamDepartmentRel r where r.ExamDepartmentRel_Exam_Ref = v.Exam_ID
-      and r.ExamDepartmentRel_Department_Ref = $2 and (r.ExamDepartmentRel_Branch_Ref is null or r.ExamDepartmentRel_Branch_Ref = $3)))
-  order by v.Exam_ID $$;
-
 create function SelectEdu_Exam(Exam_ID bigint = null)
 returns setof Edu_Exam language sql as $$
-  select * from Edu_Exam v where v.Exam_ID = $1 $$;
+  select * from Edu_Exam where Exam_ID = $1 $$;
 
 create function CanDeleteExam(Exam_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Edu_ExamScore where ExamScore_Exam_Ref = $1) then 'Edu_ExamScore' end,
-    case when exists (select 1 from Edu_ExamDepartmentRel where ExamDepartmentRel_Exam_Ref = $1) then 'Edu_ExamDepartmentRel' end,
-    case when exists (select 1 from Edu_FreeExam where FreeExam_Exam_Ref = $1) then 'Edu_FreeExam' end,
-    case when exists (select 1 from Edu_Registration where Registration_Exam_Ref = $1) then 'Edu_Registration' end,
-    case when exists (select 1 from Edu_Score where Score_Exam_Ref = $1) then 'Edu_Score' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Edu_ExamScore where ExamScore_Exam_Ref = $1) then 'ریزنمره' end,
+    case when exists (select 1 from Edu_ExamDepartmentRel where ExamDepartmentRel_Exam_Ref = $1) then 'دپارتمان' end,
+    case when exists (select 1 from Edu_FreeExam where FreeExam_Exam_Ref = $1) then 'آزمون تعیین سطح' end,
+    case when exists (select 1 from Edu_Registration where Registration_Exam_Ref = $1) then 'ثبت نام' end,
+    case when exists (select 1 from Edu_Score where Score_Exam_Ref = $1) then 'نمره' end) $$;

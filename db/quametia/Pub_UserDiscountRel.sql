@@ -11,4 +11,6 @@ create view Pub_UserDiscountRel_View as
 create function DeletePub_UserDiscountRel(UserDiscountRel_ID bigint = null, UserDiscountRel_DiscountType_Ref bigint = null,
   UserDiscountRel_Branch_Ref bigint = null)
 returns void language sql as $$
-  delete from Pub_UserDiscountRel where UserDiscountRel_ID = $1 and UserDiscountRel_DiscountType_Ref = $2 and UserDiscountRel_Branch_Ref = $3 $$;
+  delete from Pub_UserDiscountRel where ($1 is null or UserDiscountRel_ID = $1)
+    and ($2 is null or UserDiscountRel_DiscountType_Ref = $2) and ($3 is null or UserDiscountRel_Branch_Ref = $3)
+    and coalesce($1, $2) is not null $$;

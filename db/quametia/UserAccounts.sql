@@ -20,6 +20,8 @@ returns setof Pub_UserAccountRel_View language sql as $$
     and ($3 is null or v.Account_Bank_Ref = $3)
   order by v.UserAccountRel_ID $$;
 
-create function ExistsUserAccount(UserAccountRel_User_Ref bigint = null, UserAccountRel_Account_Ref bigint = null, UserAccountRel_Branch_Ref bigint = null)
+create function ExistsUserAccount(UserAccountRel_User_Ref bigint = null, UserAccountRel_Account_Ref bigint = null,
+  UserAccountRel_Branch_Ref bigint = null)
 returns boolean language sql as $$
-  select exists (select 1 from Pub_UserAccountRel where UserAccountRel_User_Ref = $1 and UserAccountRel_Account_Ref = $2 and UserAccountRel_Branch_Ref = $3) $$;
+  select exists (select 1 from Pub_UserAccountRel where UserAccountRel_User_Ref = $1 and UserAccountRel_Account_Ref = $2
+    and UserAccountRel_Branch_Ref = $3) $$;

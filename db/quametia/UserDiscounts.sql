@@ -19,6 +19,8 @@ returns setof Pub_UserDiscountRel_View language sql as $$
     and ($2 is null or v.UserDiscountRel_Branch_Ref = $2)
   order by v.UserDiscountRel_ID $$;
 
-create function ExistsUserDiscount(UserDiscountRel_User_Ref bigint = null, UserDiscountRel_DiscountType_Ref bigint = null, UserDiscountRel_Branch_Ref bigint = null)
+create function ExistsUserDiscount(UserDiscountRel_User_Ref bigint = null, UserDiscountRel_DiscountType_Ref bigint = null,
+  UserDiscountRel_Branch_Ref bigint = null)
 returns boolean language sql as $$
-  select exists (select 1 from Pub_UserDiscountRel where UserDiscountRel_User_Ref = $1 and UserDiscountRel_DiscountType_Ref = $2 and UserDiscountRel_Branch_Ref = $3) $$;
+  select exists (select 1 from Pub_UserDiscountRel where UserDiscountRel_User_Ref = $1
+    and UserDiscountRel_DiscountType_Ref = $2 and UserDiscountRel_Branch_Ref = $3) $$;
