@@ -7,16 +7,28 @@ create function SelectAllBranchCustomer(Keyword text = null, Customer_Company_Re
   Customer_Sex tinyint = null, Customer_RFID text = null, Statement_EmployType_Ref bigint = null,
   IncludeOrgLevelType boolean = null, PageNo integer = null, RowCount integer = null)
 returns setof Pub_Customer_View language sql as $$
-  select * from Pub_Customer_View v
-  where ($1 is null or $1 = '' or concat_ws(' ', v.Customer_FName, v.Customer_LName, v.Customer_LFName, v.Customer_LLName, v.Customer_Father, v.Customer_Shsh) like '%' || $1 || '%')
-    and ($2 is null or v.Customer_Company_Ref = $2)
-    and ($8 is null or v.Customer_IsCompany = $8)
-    and ($10 is null or v.Customer_Active = $10)
-    and ($11 is null or v.Customer_Education_Ref = $11)
-    and ($13 is null or v.Customer_MarriageType = $13)
-    and ($14 is null or v.Customer_Sex = $14)
-    and ($15 is null or $15 = '' or v.Customer_RFID like '%' || $15 || '%')
-  order by v.Customer_ID
+  -- The customers with their relation to a branch (any of the company's, one each, when no branch is given): the
+  -- relation's columns fill the view's, and TotalCount counts the rows of every page.
+  select p.* from (select x.*, count(*) over () as n from (
+    select distinct on (v.Customer_ID, case when $3 is null then 0 else r.CustomerBranchRel_ID end) v, r
+    from Pub_Customer_View v
+    join Pub_CustomerBranchRel_View r on r.CustomerBranchRel_Customer_Ref = v.Customer_ID
+    where ($1 is null or $1 = '' or concat_ws(' ', v.Customer_FName, v.Customer_LName, v.Customer_LFName, v.Customer_LLName, v.Customer_NCode, r.CustomerBranchRel_Code) like '%' || $1 || '%')
+      and ($2 is null or v.Customer_Company_Ref = $2)
+      and ($3 is null or r.CustomerBranchRel_Branch_Ref = $3)
+      and ($5 is null or r.CustomerBranchRel_Ok = $5)
+      and ($6 is null or $6 = '' or r.CustomerBranchRel_Kind::text = any (string_to_array($6, ',')))
+      and ($8 is null or v.Customer_IsCompany = $8)
+      and ($9 is null or r.CustomerBranchRel_CustomerGroup_Ref = $9)
+      and ($10 is null or v.Customer_Active = $10)
+      and ($11 is null or v.Customer_Education_Ref = $11)
+      and ($12 is null or r.CustomerBranchRel_MarketingType_Ref = $12)
+      and ($13 is null or v.Customer_MarriageType = $13)
+      and ($14 is null or v.Customer_Sex = $14)
+      and ($15 is null or $15 = '' or v.Customer_RFID like '%' || $15 || '%')
+    order by v.Customer_ID, case when $3 is null then 0 else r.CustomerBranchRel_ID end, r.CustomerBranchRel_ID) x) y
+  cross join lateral jsonb_populate_record(y.v, to_jsonb(y.r) || jsonb_build_object('totalcount', y.n)) p
+  order by p.Customer_ID
   offset greatest(coalesce($18, 1) - 1, 0) * coalesce($19, 2147483647) limit $19 $$;
 
 create function SelectAllBranchCustomerReportCount(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Kind tinyint = null, CustomerGroup_ID bigint = null,
