@@ -32,3 +32,9 @@ returns void language sql as $$
     EmployPremium_IsAssure = $8, EmployPremium_IsSanavat = $9, EmployPremium_IsHandsel = $10,
     EmployPremium_TimeType = $11
   where EmployPremium_ID = $1 $$;
+
+-- Whether the employment type already has the premium type (another row than the one given).
+create function ExistsEmployPremium(EmployPremium_EmployType_Ref bigint = null, EmployPremium_PremiumType_Ref bigint = null, EmployPremium_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Pay_EmployPremium where EmployPremium_EmployType_Ref = $1 and EmployPremium_PremiumType_Ref = $2
+    and EmployPremium_ID <> coalesce($3, 0)) $$;

@@ -78,3 +78,9 @@ returns text language sql as $$
     case when exists (select 1 from Pay_PersonelPaymentsDtl where PersonelPaymentsDtl_PremiumType_Ref = $1) then 'Pay_PersonelPaymentsDtl' end,
     case when exists (select 1 from Pay_PersonelPremium where PersonelPremium_PremiumType_Ref = $1) then 'Pay_PersonelPremium' end,
     case when exists (select 1 from Pay_StatementDtl where StatementDtl_PremiumType_Ref = $1) then 'Pay_StatementDtl' end) $$;
+
+-- Whether another premium type of the company already uses the calculation parameter.
+create function ExistsPremiumTypeParameter(PremiumType_Parameter text = null, Company_ID bigint = null, PremiumType_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Pay_PremiumType where PremiumType_Parameter = $1 and PremiumType_Company_Ref = $2
+    and PremiumType_ID <> coalesce($3, 0)) $$;

@@ -33,8 +33,8 @@ create function SelectAllPub_Department(Department_Company_Ref bigint = null, De
 returns setof Pub_Department_View language sql as $$
   select * from Pub_Department_View v
   where ($1 is null or v.Department_Company_Ref = $1)
-    and ($2 is null or v.Department_Branch_Ref = $2)
-    and ($4 is null or v.Department_Archive = $4)
+    and ($2 is null or v.Department_Branch_Ref is null or v.Department_Branch_Ref = $2)
+    and ($4 is null or coalesce(v.Department_Archive, false) = $4)
     and ($5 is null or v.Department_ShowPortal = $5)
   order by v.Department_ID $$;
 
