@@ -16,8 +16,9 @@ returns void language sql as $$
 create function InsertPub_EmploymentTrend(EmploymentTrend_OrgLevel_Ref bigint = null, EmploymentTrend_Title text = null,
   EmploymentTrend_Archive boolean = null)
 returns bigint language sql as $$
-  insert into Pub_EmploymentTrend (EmploymentTrend_OrgLevel_Ref, EmploymentTrend_Title, EmploymentTrend_Archive)
-  values ($1, $2, $3)
+  insert into Pub_EmploymentTrend (EmploymentTrend_OrgLevel_Ref, EmploymentTrend_Title, EmploymentTrend_Archive, EmploymentTrend_Order)
+  values ($1, $2, $3, (select coalesce(max(v.EmploymentTrend_Order), 0) + 1 from Pub_EmploymentTrend_View v
+    where v.Company_ID = (select OrgLevel_Company_Ref from Pub_OrgLevel where OrgLevel_ID = $1)))
   returning EmploymentTrend_ID $$;
 
 create function SelectAllPub_EmploymentTrend(Company_ID bigint = null, EmploymentTrend_Archive boolean = null)
@@ -25,10 +26,28 @@ returns setof Pub_EmploymentTrend_View language sql as $$
   select * from Pub_EmploymentTrend_View v
   where ($1 is null or v.Company_ID = $1)
     and ($2 is null or v.EmploymentTrend_Archive = $2)
-  order by v.EmploymentTrend_ID $$;
+  order by v.EmploymentTrend_Order, v.EmploymentTrend_ID $$;
 
 create function UpdatePub_EmploymentTrend(EmploymentTrend_ID bigint = null, EmploymentTrend_OrgLevel_Ref bigint = null, EmploymentTrend_Title text = null,
   EmploymentTrend_Archive boolean = null)
 returns void language sql as $$
   update Pub_EmploymentTrend set EmploymentTrend_OrgLevel_Ref = $2, EmploymentTrend_Title = $3, EmploymentTrend_Archive = $4
   where EmploymentTrend_ID = $1 $$;
+
+-- Swaps the step's place with the next one down its company's list.
+create function IncreasePub_EmploymentTrendOrder(EmploymentTrend_ID bigint = null)
+returns void language sql as $$
+  with cur as (select EmploymentTrend_ID, Company_ID, EmploymentTrend_Order from Pub_EmploymentTrend_View where EmploymentTrend_ID = $1),
+  nxt as (select s.EmploymentTrend_ID, s.EmploymentTrend_Order from Pub_EmploymentTrend_View s, cur
+    where s.Company_ID = cur.Company_ID and s.EmploymentTrend_Order > cur.EmploymentTrend_Order order by s.EmploymentTrend_Order asc limit 1)
+  update Pub_EmploymentTrend s set EmploymentTrend_Order = case when s.EmploymentTrend_ID = cur.EmploymentTrend_ID then nxt.EmploymentTrend_Order else cur.EmploymentTrend_Order end
+  from cur, nxt where s.EmploymentTrend_ID in (cur.EmploymentTrend_ID, nxt.EmploymentTrend_ID) $$;
+
+-- Swaps the step's place with the next one up its company's list.
+create function DecreasePub_EmploymentTrendOrder(EmploymentTrend_ID bigint = null)
+returns void language sql as $$
+  with cur as (select EmploymentTrend_ID, Company_ID, EmploymentTrend_Order from Pub_EmploymentTrend_View where EmploymentTrend_ID = $1),
+  nxt as (select s.EmploymentTrend_ID, s.EmploymentTrend_Order from Pub_EmploymentTrend_View s, cur
+    where s.Company_ID = cur.Company_ID and s.EmploymentTrend_Order < cur.EmploymentTrend_Order order by s.EmploymentTrend_Order desc limit 1)
+  update Pub_EmploymentTrend s set EmploymentTrend_Order = case when s.EmploymentTrend_ID = cur.EmploymentTrend_ID then nxt.EmploymentTrend_Order else cur.EmploymentTrend_Order end
+  from cur, nxt where s.EmploymentTrend_ID in (cur.EmploymentTrend_ID, nxt.EmploymentTrend_ID) $$;
