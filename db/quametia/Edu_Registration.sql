@@ -23,8 +23,8 @@ create view Edu_Registration_View as
          j11.ExamScore_TopOfScore, j11.ExamScore_Order, j11.ExamScore_FinalScore, j11.ExamScore_ShowTranscript,
          null::boolean as ClassPollRel_Transcript, null::boolean as ClassPollRel_Registration,
          null::boolean as Poll_ForAdvice, null::bigint as ClassPollRel_ID, null::bigint as ClassPollRel_Poll_Ref,
-         null::bigint as Teacher_ID, null::text as Teacher_NCode, null::text as Teacher_FName,
-         null::text as Teacher_LName, null::text as Teacher_LFName, null::text as Teacher_LLName,
+         tc.Customer_ID as Teacher_ID, tc.Customer_NCode as Teacher_NCode, tc.Customer_FName as Teacher_FName,
+         tc.Customer_LName as Teacher_LName, tc.Customer_LFName as Teacher_LFName, tc.Customer_LLName as Teacher_LLName,
          null::text as Poll_Title, null::text as Poll_Description, null::text as Teacher_Code,
          null::integer as Student_Count, null::integer as Canceled_Count, null::integer as Debtor_Count,
          null::numeric as Tax, null::numeric as ForceTax, null::numeric as Registration_Stuff,
@@ -38,24 +38,26 @@ create view Edu_Registration_View as
          null::bigint as RegistrationDiscount_Registration_Ref,
          null::bigint as RegistrationDiscount_DiscountType_Ref, null::bigint as DiscountType_ID,
          null::bigint as DiscountType_Branch_Ref, null::text as DiscountType_Name,
-         null::text as DiscountType_Description, null::text as DiscountType_Code, null::text as Student_LFName,
-         null::text as Student_LLName, null::text as Student_Picture, null::text as Student_Father,
-         null::text as Student_Code, null::text as Student_NCode, null::text as Student_FName,
-         null::text as Student_LName, null::text as Student_Phone, null::text as Student_Mobile,
-         null::uuid as Student_UserID, null::timestamp as HonestyDoc_ReturnDate, null::tinyint as HonestyDoc_Type,
+         null::text as DiscountType_Description, null::text as DiscountType_Code, j7.Customer_LFName as Student_LFName,
+         j7.Customer_LLName as Student_LLName, j7.Customer_Picture as Student_Picture, j7.Customer_Father as Student_Father,
+         null::text as Student_Code, j7.Customer_NCode as Student_NCode, j7.Customer_FName as Student_FName,
+         j7.Customer_LName as Student_LName, null::text as Student_Phone, null::text as Student_Mobile,
+         j7.Customer_UserID as Student_UserID, null::timestamp as HonestyDoc_ReturnDate, null::tinyint as HonestyDoc_Type,
          null::numeric as HonestyDoc_Price, null::timestamp as HonestyDoc_Date,
          null::timestamp as HonestyDoc_ChequeDate, null::boolean as Registration_HasHonestyDoc,
          null::bigint as HonestyDoc_ID, null::bigint as HonestyDoc_Registration_Ref, null::text as HonestyDoc_Bank,
          null::text as HonestyDoc_Branch, null::text as HonestyDoc_DocNumber, null::text as HonestyDoc_Description,
-         null::text as Teacher_Picture, null::integer as PaymentDue_Deferment, null::numeric as PaymentDue_Amount,
+         tc.Customer_Picture as Teacher_Picture, null::integer as PaymentDue_Deferment, null::numeric as PaymentDue_Amount,
          null::numeric as PaymentDue_Penalty, null::timestamp as PaymentDue_Date,
          null::timestamp as PaymentDue_PaymentDate, null::bigint as PaymentDue_ID,
          null::bigint as PaymentDue_Term_Ref, null::bigint as PaymentDue_Registration_Ref,
          null::bigint as PaymentDue_Customer_Ref, null::timestamp as PaymentDue_LastPaymentDate,
          null::timestamp as NextDueDate, null::numeric as Remain, null::numeric as Penalty,
          null::bigint as Transfer_Class_Ref, null::text as Student_FatherPhone, null::text as Student_MotherMobile,
-         null::uuid as Teacher_UserID, null::text as Class_Rooms, null::text as Class_Times,
-         null::text as Registration_Condition, null::integer as TotalCount, null::numeric as DetailedPrice,
+         tc.Customer_UserID as Teacher_UserID, null::text as Class_Rooms, null::text as Class_Times,
+         case when t.Registration_Score is null or j10.Exam_ID is null then null
+              when t.Registration_Score >= coalesce(j10.Exam_PassScore, 0) then 'P'
+              when t.Registration_Score < coalesce(nullif(j10.Exam_FailScore, 0), j10.Exam_PassScore) then 'F' else 'C' end as Registration_Condition, null::integer as TotalCount, null::numeric as DetailedPrice,
          null::bigint as Cash_PaymentType_Ref, null::bigint as SkyUser_ID, null::bigint as SkyUser_User_ID,
          null::integer as RankInClass, null::integer as OtherExamCount, null::integer as PollCount,
          null::boolean as HasDue, null::boolean as HasStuff, null::boolean as HasEduContent,
@@ -73,7 +75,10 @@ create view Edu_Registration_View as
   left join Pub_Branch j8 on j8.Branch_ID = j1.Class_Branch_Ref
   left join Pub_User j9 on j9.User_ID = t.Registration_User_Ref
   left join Edu_Exam j10 on j10.Exam_ID = t.Registration_Exam_Ref
-  left join Edu_ExamScore j11 on j11.ExamScore_ID = t.Registration_ExamScore_Ref;
+  left join Edu_ExamScore j11 on j11.ExamScore_ID = t.Registration_ExamScore_Ref
+  -- The class's teacher: its main one, else its first.
+  left join lateral (select c.* from Edu_ClassTeacherRel r join Pub_Customer c on c.Customer_ID = r.ClassTeacherRel_Teacher_Ref
+    where r.ClassTeacherRel_Class_Ref = t.Registration_Class_Ref order by r.ClassTeacherRel_MainTeacher desc nulls last, r.ClassTeacherRel_ID limit 1) tc on true;
 
 create function InsertEdu_Registration(Registration_Class_Ref bigint = null, Registration_Student_Ref bigint = null,
   Registration_RegDate timestamp = null, Registration_Salary numeric = null,
@@ -138,8 +143,14 @@ returns void language sql as $$
   update Edu_Registration set Registration_PrintCount = $2
   where Registration_ID = $1 $$;
 
+-- P, F or C (see the view's Registration_Condition); no row while the registration has no final score.
 create function SelectRegistrationCondition(Registration_ID bigint = null)
-returns setof Edu_Registration_View language sql as $$
-  select * from Edu_Registration_View v
-  where ($1 is null or v.Registration_ID = $1)
-  order by v.Registration_ID $$;
+returns table (Registration_Condition text) language sql as $$
+  select v.Registration_Condition from Edu_Registration_View v
+  where v.Registration_ID = $1 and v.Registration_Condition is not null $$;
+
+-- The registration's final score is the score (of a final-score item) the teacher or the branch saved.
+create function UpdateEdu_Registration_Score(Registration_ID bigint = null, Score_ID bigint = null)
+returns void language sql as $$
+  update Edu_Registration set Registration_Score = s.Score_Score, Registration_ExamScore_Ref = s.Score_ExamScore_Ref
+  from Edu_Score s where s.Score_ID = $2 and Edu_Registration.Registration_ID = $1 $$;

@@ -10,6 +10,9 @@ create view Pub_MessageRecipient_View as
 
 create function SelectAllPub_MessageRecipient(MessageRecipient_Message_Ref bigint = null)
 returns setof Pub_MessageRecipient_View language sql as $$
-  select * from Pub_MessageRecipient_View v
-  where ($1 is null or v.MessageRecipient_Message_Ref = $1)
-  order by v.MessageRecipient_ID $$;
+  -- The message's recipients are its Pub_MessageUser rows.
+  select m.MessageUser_ID, m.MessageUser_Message_Ref, m.MessageUser_UserID, m.RecipientUser_FName, m.RecipientUser_LName,
+         m.RecipientCustomer_FName, m.RecipientCustomer_LName
+  from Pub_MessageUser_View m
+  where m.MessageUser_Message_Ref = $1
+  order by m.MessageUser_ID $$;

@@ -6,12 +6,18 @@ create table Pub_MessageUser (
 
 create view Pub_MessageUser_View as
   select t.*, j1.Message_Company_Ref, j1.Message_UserID, j1.Message_Subject, j1.Message_Date, j1.Message_Body,
-         null::integer as Message_FileCount, null::text as SenderUser_FName, null::text as SenderUser_LName,
-         null::text as SenderCustomer_FName, null::text as SenderCustomer_LName, null::text as RecipientUser_FName,
-         null::text as RecipientUser_LName, null::text as RecipientCustomer_FName,
-         null::text as RecipientCustomer_LName
+         (select count(*) from Pub_MessageAttachment a where a.MessageAttachment_Messgae_Ref = t.MessageUser_Message_Ref)::integer as Message_FileCount,
+         su.User_FName as SenderUser_FName, su.User_LName as SenderUser_LName,
+         sc.Customer_FName as SenderCustomer_FName, sc.Customer_LName as SenderCustomer_LName, ru.User_FName as RecipientUser_FName,
+         ru.User_LName as RecipientUser_LName, rc.Customer_FName as RecipientCustomer_FName,
+         rc.Customer_LName as RecipientCustomer_LName
   from Pub_MessageUser t
-  left join Pub_Message j1 on j1.Message_ID = t.MessageUser_Message_Ref;
+  left join Pub_Message j1 on j1.Message_ID = t.MessageUser_Message_Ref
+  -- The sender (Message_UserID) and the recipient (MessageUser_UserID): a staff user or a customer.
+  left join lateral (select u.* from Pub_User u where u.User_UserID = j1.Message_UserID limit 1) su on true
+  left join lateral (select c.* from Pub_Customer c where c.Customer_UserID = j1.Message_UserID limit 1) sc on true
+  left join lateral (select u.* from Pub_User u where u.User_UserID = t.MessageUser_UserID limit 1) ru on true
+  left join lateral (select c.* from Pub_Customer c where c.Customer_UserID = t.MessageUser_UserID limit 1) rc on true;
 
 create function DeletePub_MessageUser(MessageUser_ID bigint = null)
 returns void language sql as $$
@@ -31,20 +37,22 @@ create function SelectAllPub_MessageUser(MessageUser_UserID uuid = null, Message
   RowCount integer = null)
 returns setof Pub_MessageUser_View language sql as $$
   select * from Pub_MessageUser_View v
-  where ($1 is null or v.MessageUser_UserID = $1)
-    and ($2 is null or v.MessageUser_Folder = $2)
+  -- The inbox (folder 1) holds what the user received, the sent items (folder 2) what the user sent.
+  where ($1 is null or case when $2 = 2 then v.Message_UserID = $1 else v.MessageUser_UserID = $1 end)
+    and ($2 is null or $2 = 2 or v.MessageUser_Folder = $2)
     and ($3 is null or v.MessageUser_Company_Ref = $3)
     and ($4 is null or v.MessageUser_Branch_Ref = $4)
     and ($5 is null or v.MessageUser_IsRead = $5)
-  order by v.MessageUser_ID
+  order by v.Message_Date desc, v.MessageUser_ID desc
   offset greatest(coalesce($6, 1) - 1, 0) * coalesce($7, 2147483647) limit $7 $$;
 
 create function SelectAllPub_MessageUserCount(MessageUser_UserID uuid = null, MessageUser_Folder tinyint = null, MessageUser_Company_Ref bigint = null,
   MessageUser_Branch_Ref bigint = null, MessageUser_IsRead boolean = null)
 returns integer language sql as $$
   select count(*)::integer from Pub_MessageUser_View v
-  where ($1 is null or v.MessageUser_UserID = $1)
-    and ($2 is null or v.MessageUser_Folder = $2)
+  -- The inbox (folder 1) holds what the user received, the sent items (folder 2) what the user sent.
+  where ($1 is null or case when $2 = 2 then v.Message_UserID = $1 else v.MessageUser_UserID = $1 end)
+    and ($2 is null or $2 = 2 or v.MessageUser_Folder = $2)
     and ($3 is null or v.MessageUser_Company_Ref = $3)
     and ($4 is null or v.MessageUser_Branch_Ref = $4)
     and ($5 is null or v.MessageUser_IsRead = $5) $$;
