@@ -9,6 +9,7 @@ create table Exm_Question (
 
 create function DeleteExm_Question(Question_ID bigint = null)
 returns void language sql as $$
+  delete from Exm_QuestionOption where QuestionOption_Question_Ref = $1;
   delete from Exm_Question where Question_ID = $1 $$;
 
 create function InsertExm_Question(Question_QuestionCategory_Ref bigint = null, Question_Branch_Ref bigint = null, Question_Course_Ref bigint = null,
@@ -21,8 +22,8 @@ returns bigint language sql as $$
   insert into Exm_Question (Question_QuestionCategory_Ref, Question_Branch_Ref, Question_Course_Ref, Question_Customer_Ref, Question_Type,
     Question_Hardness, Question_Text, Question_Picture, Question_Video, Question_Audio, Question_Grade,
     Question_Penalty, Question_NeedTime, Question_AnswerText, Question_AnswerPic, Question_IsLTR, Question_Confirmed,
-    Question_Archive)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18)
+    Question_Archive, Question_CreateDate)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, now())
   returning Question_ID $$;
 
 create function SelectAllExm_Question(Question_QuestionCategory_Ref bigint = null, Question_Branch_Ref bigint = null, Question_Archive boolean = null)
@@ -49,11 +50,10 @@ returns void language sql as $$
   update Exm_Question set Question_QuestionCategory_Ref = $2, Question_Course_Ref = $3, Question_Customer_Ref = $4, Question_Type = $5,
     Question_Hardness = $6, Question_Text = $7, Question_Picture = $8, Question_Video = $9, Question_Audio = $10,
     Question_Grade = $11, Question_Penalty = $12, Question_NeedTime = $13, Question_AnswerText = $14,
-    Question_AnswerPic = $15, Question_IsLTR = $16, Question_Confirmed = $17, Question_Archive = $18
+    Question_AnswerPic = $15, Question_IsLTR = $16, Question_Confirmed = $17, Question_Archive = $18, Question_ModifyDate = now()
   where Question_ID = $1 $$;
 
 create function CanDeleteQuestion(Question_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Exm_OnlineExamQuestion where OnlineExamQuestion_Question_Ref = $1) then 'Exm_OnlineExamQuestion' end,
-    case when exists (select 1 from Exm_QuestionOption where QuestionOption_Question_Ref = $1) then 'Exm_QuestionOption' end,
-    case when exists (select 1 from Por_QuestionOption where QuestionOption_Question_Ref = $1) then 'Por_QuestionOption' end) $$;
+  -- Its own options go with it; an online exam that uses it keeps it.
+  select concat_ws(' - ', case when exists (select 1 from Exm_OnlineExamQuestion where OnlineExamQuestion_Question_Ref = $1) then 'آزمون آنلاین' end) $$;
