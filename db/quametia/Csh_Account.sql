@@ -83,10 +83,10 @@ returns setof Csh_Account_View language sql as $$
 create function SelectUser_Accounts(Account_Company_Ref bigint = null, UserName text = null, UserAccountRel_Branch_Ref bigint = null,
   Account_Bank_Ref bigint = null, Account_Archive boolean = null)
 returns setof Csh_Account_View language sql as $$
-  -- The accounts the signed-in user (by user name) was given in the branch.
+  -- The accounts the signed-in user (by user name) was given in the branch; bank 0 is the cash box, -1 any bank.
   select v.* from Csh_Account_View v
   where ($1 is null or v.Account_Company_Ref = $1)
-    and ($4 is null or coalesce(v.Account_Bank_Ref, 0) = $4)
+    and ($4 is null or coalesce(v.Account_Bank_Ref, 0) = $4 or ($4 = -1 and v.Account_Bank_Ref is not null))
     and ($5 is null or coalesce(v.Account_Archive, false) = $5)
     and exists (select 1 from Pub_UserAccountRel r
                 join Pub_User u on u.User_ID = r.UserAccountRel_User_Ref

@@ -34,7 +34,7 @@ create function SelectAllEdu_Certificate(Certificate_Company_Ref bigint = null, 
 returns setof Edu_Certificate_View language sql as $$
   select * from Edu_Certificate_View v
   where ($1 is null or v.Certificate_Company_Ref = $1)
-    and ($2 is null or v.Certificate_Branch_Ref = $2)
+    and ($2 is null or v.Certificate_Branch_Ref is null or v.Certificate_Branch_Ref = $2)
     and ($3 is null or v.Certificate_CanRequest = $3)
   order by v.Certificate_ID $$;
 

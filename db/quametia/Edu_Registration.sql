@@ -154,3 +154,18 @@ create function UpdateEdu_Registration_Score(Registration_ID bigint = null, Scor
 returns void language sql as $$
   update Edu_Registration set Registration_Score = s.Score_Score, Registration_ExamScore_Ref = s.Score_ExamScore_Ref
   from Edu_Score s where s.Score_ID = $2 and Edu_Registration.Registration_ID = $1 $$;
+
+-- The student already holds a registration (not canceled) in the class.
+create function ExistsRegistration(Registration_Class_Ref bigint = null, Registration_Student_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Edu_Registration r where r.Registration_Class_Ref = $1 and r.Registration_Student_Ref = $2
+                 and not coalesce(r.Registration_Canceled, false)) $$;
+
+-- Every prerequisite of the course was taken by the customer (a registration not canceled in a class of it) and, when
+-- CheckCondition, passed (its final score reached the exam's pass score).
+create function CheckRegistrationPrerequisites(Customer_ID bigint = null, Course_ID bigint = null, CheckCondition boolean = null)
+returns boolean language sql as $$
+  select not exists (select 1 from Edu_CoursePrerequisite p where p.CoursePrerequisite_Course_Ref = $2
+    and not exists (select 1 from Edu_Registration_View r where r.Registration_Student_Ref = $1
+                    and r.Class_Course_Ref = p.CoursePrerequisite_Prerequisite_Ref and not coalesce(r.Registration_Canceled, false)
+                    and (not coalesce($3, false) or r.Registration_Condition = 'P'))) $$;

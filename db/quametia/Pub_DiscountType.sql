@@ -40,11 +40,11 @@ create function SelectAllPub_DiscountType(DiscountType_Company_Ref bigint = null
   UserDiscountRel_User_Ref bigint = null, DiscountType_Active boolean = null)
 returns setof Pub_DiscountType_View language sql as $$
   -- UserDiscountRel_ID is the given user's access to the discount type.
-  select (jsonb_populate_record(v, jsonb_build_object('userdiscountrel_id',
+  select j.* from Pub_DiscountType_View v
+  cross join lateral jsonb_populate_record(v, jsonb_build_object('userdiscountrel_id',
     (select r.UserDiscountRel_ID from Pub_UserDiscountRel r
      where r.UserDiscountRel_DiscountType_Ref = v.DiscountType_ID and r.UserDiscountRel_User_Ref = $3
-       and ($2 is null or r.UserDiscountRel_Branch_Ref = $2) limit 1)))).*
-  from Pub_DiscountType_View v
+       and ($2 is null or r.UserDiscountRel_Branch_Ref = $2) limit 1))) j
   where ($1 is null or v.DiscountType_Company_Ref = $1)
     and ($2 is null or v.DiscountType_Branch_Ref = $2)
     and ($4 is null or v.DiscountType_Active = $4)

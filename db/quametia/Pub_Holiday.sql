@@ -23,5 +23,5 @@ create function SelectAllPub_Holiday(Holiday_Company_Ref bigint = null, Holiday_
 returns setof Pub_Holiday language sql as $$
   select * from Pub_Holiday v
   where ($1 is null or v.Holiday_Company_Ref = $1)
-    and ($2 is null or v.Holiday_Branch_Ref = $2)
-  order by v.Holiday_ID $$;
+    and ($2 is null or v.Holiday_Branch_Ref is null or v.Holiday_Branch_Ref = $2)
+  order by v.Holiday_Date, v.Holiday_ID $$;

@@ -18,3 +18,9 @@ returns setof Pub_UserDepartmentRel_View language sql as $$
   where ($1 is null or v.UserDepartmentRel_User_Ref = $1)
     and ($2 is null or v.UserDepartmentRel_Branch_Ref = $2)
   order by v.UserDepartmentRel_ID $$;
+
+create function ExistsUserDepartment(UserDepartmentRel_User_Ref bigint = null, UserDepartmentRel_Department_Ref bigint = null,
+  UserDepartmentRel_Branch_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Pub_UserDepartmentRel where UserDepartmentRel_User_Ref = $1
+    and UserDepartmentRel_Department_Ref = $2 and UserDepartmentRel_Branch_Ref = $3) $$;
