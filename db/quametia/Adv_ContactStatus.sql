@@ -43,4 +43,4 @@ returns setof Adv_ContactStatus language sql as $$
 
 create function CanDeleteContactStatus(ContactStatus_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Adv_Follow where Follow_ContactStatus_Ref = $1) then 'Adv_Follow' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Adv_Follow where Follow_ContactStatus_Ref = $1) then 'پیگیری' end) $$;

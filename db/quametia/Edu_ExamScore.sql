@@ -47,10 +47,10 @@ returns setof Edu_ExamScore language sql as $$
 
 create function CanDeleteExamScore(ExamScore_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Edu_FreeExamScore where FreeExamScore_ExamScore_Ref = $1) then 'Edu_FreeExamScore' end,
-    case when exists (select 1 from Edu_Registration where Registration_ExamScore_Ref = $1) then 'Edu_Registration' end,
-    case when exists (select 1 from Edu_Score where Score_ExamScore_Ref = $1) then 'Edu_Score' end,
-    case when exists (select 1 from Edu_ScoreAnalyze where ScoreAnalyze_ExamScore_Ref = $1) then 'Edu_ScoreAnalyze' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Edu_FreeExamScore where FreeExamScore_ExamScore_Ref = $1) then 'نمره آزمون تعیین سطح' end,
+    case when exists (select 1 from Edu_Registration where Registration_ExamScore_Ref = $1) then 'ثبت نام' end,
+    case when exists (select 1 from Edu_Score where Score_ExamScore_Ref = $1) then 'نمره' end,
+    case when exists (select 1 from Edu_ScoreAnalyze where ScoreAnalyze_ExamScore_Ref = $1) then 'تحلیل نمره' end) $$;
 
 -- Swaps the score's place with the next one down its exam's list.
 create function IncreaseEdu_ExamScoreOrder(ExamScore_ID bigint = null)

@@ -26,5 +26,5 @@ returns setof Pay_Assessment language sql as $$
 
 create function CanDeleteAssessment(Assessment_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pay_AssessmentDtl where AssessmentDtl_Assessment_Ref = $1) then 'Pay_AssessmentDtl' end,
-    case when exists (select 1 from Pay_PersonelPayments where PersonelPayments_Assessment_Ref = $1) then 'Pay_PersonelPayments' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pay_AssessmentDtl where AssessmentDtl_Assessment_Ref = $1) then 'ردیف جدول' end,
+    case when exists (select 1 from Pay_PersonelPayments where PersonelPayments_Assessment_Ref = $1) then 'حقوق پرسنل' end) $$;

@@ -26,4 +26,4 @@ returns setof Pay_Assure language sql as $$
 
 create function CanDeleteAssure(Assure_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pay_Statement where Statement_Assure_Ref = $1) then 'Pay_Statement' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pay_Statement where Statement_Assure_Ref = $1) then 'حکم' end) $$;

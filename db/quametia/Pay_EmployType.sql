@@ -33,5 +33,5 @@ returns setof Pay_EmployType language sql as $$
 
 create function CanDeleteEmployType(EmployType_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pay_EmployPremium where EmployPremium_EmployType_Ref = $1) then 'Pay_EmployPremium' end,
-    case when exists (select 1 from Pay_Statement where Statement_EmployType_Ref = $1) then 'Pay_Statement' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pay_EmployPremium where EmployPremium_EmployType_Ref = $1) then 'عامل حقوقی نوع استخدام' end,
+    case when exists (select 1 from Pay_Statement where Statement_EmployType_Ref = $1) then 'حکم' end) $$;

@@ -74,10 +74,10 @@ returns setof Pay_PremiumType_View language sql as $$
 
 create function CanDeletePremiumType(PremiumType_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pay_EmployPremium where EmployPremium_PremiumType_Ref = $1) then 'Pay_EmployPremium' end,
-    case when exists (select 1 from Pay_PersonelPaymentsDtl where PersonelPaymentsDtl_PremiumType_Ref = $1) then 'Pay_PersonelPaymentsDtl' end,
-    case when exists (select 1 from Pay_PersonelPremium where PersonelPremium_PremiumType_Ref = $1) then 'Pay_PersonelPremium' end,
-    case when exists (select 1 from Pay_StatementDtl where StatementDtl_PremiumType_Ref = $1) then 'Pay_StatementDtl' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pay_EmployPremium where EmployPremium_PremiumType_Ref = $1) then 'عامل حقوقی نوع استخدام' end,
+    case when exists (select 1 from Pay_PersonelPaymentsDtl where PersonelPaymentsDtl_PremiumType_Ref = $1) then 'ردیف حقوق' end,
+    case when exists (select 1 from Pay_PersonelPremium where PersonelPremium_PremiumType_Ref = $1) then 'عامل حقوقی پرسنل' end,
+    case when exists (select 1 from Pay_StatementDtl where StatementDtl_PremiumType_Ref = $1) then 'ردیف حکم' end) $$;
 
 -- Whether another premium type of the company already uses the calculation parameter.
 create function ExistsPremiumTypeParameter(PremiumType_Parameter text = null, Company_ID bigint = null, PremiumType_ID bigint = null)

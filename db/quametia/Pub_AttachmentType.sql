@@ -41,4 +41,4 @@ returns setof Pub_AttachmentType language sql as $$
 
 create function CanDeleteAttachmentType(AttachmentType_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pub_Attachment where Attachment_AttachmentType_Ref = $1) then 'Pub_Attachment' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pub_Attachment where Attachment_AttachmentType_Ref = $1) then 'پیوست' end) $$;

@@ -26,5 +26,5 @@ returns setof Pub_Diploma language sql as $$
 
 create function CanDeleteDiploma(Diploma_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Por_Employment where Employment_Diploma_Ref = $1) then 'Por_Employment' end,
-    case when exists (select 1 from Pub_Customer where Customer_Diploma_Ref = $1) then 'Pub_Customer' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Por_Employment where Employment_Diploma_Ref = $1) then 'استخدام' end,
+    case when exists (select 1 from Pub_Customer where Customer_Diploma_Ref = $1) then 'اشخاص' end) $$;

@@ -26,4 +26,4 @@ returns setof Pub_Education language sql as $$
 
 create function CanDeleteEducation(Education_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pub_Customer where Customer_Education_Ref = $1) then 'Pub_Customer' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pub_Customer where Customer_Education_Ref = $1) then 'اشخاص' end) $$;

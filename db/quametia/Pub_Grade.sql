@@ -28,5 +28,5 @@ returns setof Pub_Grade language sql as $$
 
 create function CanDeleteGrade(Grade_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pub_CustomerGradeRel where CustomerGradeRel_Grade_Ref = $1) then 'Pub_CustomerGradeRel' end,
-    case when exists (select 1 from Pub_GradeClassTypeRel where GradeClassTypeRel_Grade_Ref = $1) then 'Pub_GradeClassTypeRel' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pub_CustomerGradeRel where CustomerGradeRel_Grade_Ref = $1) then 'رتبه اشخاص' end,
+    case when exists (select 1 from Pub_GradeClassTypeRel where GradeClassTypeRel_Grade_Ref = $1) then 'مبلغ نوع کلاس' end) $$;

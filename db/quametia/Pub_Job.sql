@@ -25,4 +25,4 @@ returns setof Pub_Job language sql as $$
 
 create function CanDeleteJob(Job_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pub_Customer where Customer_Job_Ref = $1) then 'Pub_Customer' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pub_Customer where Customer_Job_Ref = $1) then 'اشخاص' end) $$;

@@ -27,5 +27,5 @@ returns setof Pub_MarketingType language sql as $$
 
 create function CanDeleteMarketingType(MarketingType_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Adv_Contact where Contact_MarketingType_Ref = $1) then 'Adv_Contact' end,
-    case when exists (select 1 from Pub_CustomerBranchRel where CustomerBranchRel_MarketingType_Ref = $1) then 'Pub_CustomerBranchRel' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Adv_Contact where Contact_MarketingType_Ref = $1) then 'تماس' end,
+    case when exists (select 1 from Pub_CustomerBranchRel where CustomerBranchRel_MarketingType_Ref = $1) then 'اشخاص شعبه' end) $$;

@@ -33,4 +33,4 @@ returns setof Pub_OrgChart language sql as $$
 
 create function CanDeleteOrgChart(OrgChart_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pub_OrgJob where OrgJob_OrgChart_Ref = $1) then 'Pub_OrgJob' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pub_OrgJob where OrgJob_OrgChart_Ref = $1) then 'شغل' end) $$;

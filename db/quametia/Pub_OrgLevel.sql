@@ -26,6 +26,6 @@ returns setof Pub_OrgLevel language sql as $$
 
 create function CanDeleteOrgLevel(OrgLevel_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pub_CustomerOrgLevelRel where CustomerOrgLevelRel_OrgLevel_Ref = $1) then 'Pub_CustomerOrgLevelRel' end,
-    case when exists (select 1 from Pub_EmploymentTrend where EmploymentTrend_OrgLevel_Ref = $1) then 'Pub_EmploymentTrend' end,
-    case when exists (select 1 from Pub_OrgJob where OrgJob_OrgLevel_Ref = $1) then 'Pub_OrgJob' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pub_CustomerOrgLevelRel where CustomerOrgLevelRel_OrgLevel_Ref = $1) then 'سطح سازمانی اشخاص' end,
+    case when exists (select 1 from Pub_EmploymentTrend where EmploymentTrend_OrgLevel_Ref = $1) then 'روند استخدام' end,
+    case when exists (select 1 from Pub_OrgJob where OrgJob_OrgLevel_Ref = $1) then 'شغل' end) $$;

@@ -49,4 +49,4 @@ returns setof Pub_PaymentType_View language sql as $$
 
 create function CanDeletePaymentType(PaymentType_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Csh_Cash where Cash_PaymentType_Ref = $1) then 'Csh_Cash' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Csh_Cash where Cash_PaymentType_Ref = $1) then 'سند' end) $$;

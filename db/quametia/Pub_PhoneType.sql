@@ -26,4 +26,4 @@ returns setof Pub_PhoneType language sql as $$
 
 create function CanDeletePhoneType(PhoneType_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pub_CustomerPhoneRel where CustomerPhoneRel_PhoneType_Ref = $1) then 'Pub_CustomerPhoneRel' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pub_CustomerPhoneRel where CustomerPhoneRel_PhoneType_Ref = $1) then 'تلفن اشخاص' end) $$;

@@ -25,4 +25,4 @@ returns setof Pub_Religion language sql as $$
 
 create function CanDeleteReligion(Religion_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pub_Customer where Customer_Religion_Ref = $1) then 'Pub_Customer' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pub_Customer where Customer_Religion_Ref = $1) then 'اشخاص' end) $$;

@@ -37,6 +37,6 @@ returns void language sql as $$
 
 create function CanDeleteRequestType(RequestType_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Req_RequestTypeUserRel where RequestTypeUserRel_RequestType_Ref = $1) then 'Req_RequestTypeUserRel' end,
-    case when exists (select 1 from Req_Request where Request_RequestType_Ref = $1) then 'Req_Request' end,
-    case when exists (select 1 from Req_RequestRefer where RequestRefer_RequestType_Ref = $1) then 'Req_RequestRefer' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Req_RequestTypeUserRel where RequestTypeUserRel_RequestType_Ref = $1) then 'کاربران نوع درخواست' end,
+    case when exists (select 1 from Req_Request where Request_RequestType_Ref = $1) then 'درخواست' end,
+    case when exists (select 1 from Req_RequestRefer where RequestRefer_RequestType_Ref = $1) then 'ارجاع درخواست' end) $$;
