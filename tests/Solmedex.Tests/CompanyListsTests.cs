@@ -41,7 +41,7 @@ namespace Solmedex.Tests
             bool edits = user.Get(page_).Contains("name=\"" + idField + "\"");
             string html = user.Post(page_ + "/Register", new[] { idField, "0", a[1], name }.Concat(a.Skip(2)).ToArray());
             Assert.DoesNotContain("class=\"error\"", html);
-            string id = System.Text.RegularExpressions.Regex.Match(html.Substring(html.IndexOf(name)), page_ + "/Delete/(\\d+)").Groups[1].Value;
+            string id = System.Text.RegularExpressions.Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), page_ + "/Delete/(\\d+)").Groups[1].Value;
             if (edits)
             {
                 html = user.Post(page_ + "/Register", new[] { idField, id, a[1], name + "x" }.Concat(a.Skip(2)).ToArray());
