@@ -53,9 +53,14 @@ returns setof Pub_DiscountType_View language sql as $$
 create function SelectUser_Discounts(UserName text = null, DiscountType_Company_Ref bigint = null, UserDiscountRel_Branch_Ref bigint = null,
   DiscountType_Active boolean = null)
 returns setof Pub_DiscountType_View language sql as $$
+  -- The discount types the user (by user name) may give in the branch.
   select * from Pub_DiscountType_View v
   where ($2 is null or v.DiscountType_Company_Ref = $2)
     and ($4 is null or v.DiscountType_Active = $4)
+    and exists (select 1 from Pub_UserDiscountRel r join Pub_User u on u.User_ID = r.UserDiscountRel_User_Ref
+                join aspnet_Users a on a.UserId = u.User_UserID
+                where r.UserDiscountRel_DiscountType_Ref = v.DiscountType_ID and a.LoweredUserName = lower($1)
+                  and ($3 is null or r.UserDiscountRel_Branch_Ref = $3))
   order by v.DiscountType_ID $$;
 
 create function SelectPub_DiscountType(DiscountType_ID bigint = null)
