@@ -1,4 +1,7 @@
 -- BranchCustomer (QuameTia.BranchCustomer).
+-- A row per customer in a branch (Pub_CustomerBranchRel) of the company, with the relation, branch, group, reagent,
+-- visitor and marketing type, and the number of rows found (TotalCount). Kind is a comma list of kinds; OrgLevel_Type
+-- keeps (IncludeOrgLevelType) or drops the customers with an organisation level of that type in the branch.
 create function SelectAllBranchCustomer(Keyword text = null, Customer_Company_Ref bigint = null, CustomerBranchRel_Branch_Ref bigint = null,
   OrderColumn text = null, CustomerBranchRel_Ok boolean = null, CustomerBranchRel_Kind text = null,
   OrgLevel_Type tinyint = null, Customer_IsCompany boolean = null, CustomerGroup_ID bigint = null,
@@ -7,28 +10,42 @@ create function SelectAllBranchCustomer(Keyword text = null, Customer_Company_Re
   Customer_Sex tinyint = null, Customer_RFID text = null, Statement_EmployType_Ref bigint = null,
   IncludeOrgLevelType boolean = null, PageNo integer = null, RowCount integer = null)
 returns setof Pub_Customer_View language sql as $$
-  -- The customers with their relation to a branch (any of the company's, one each, when no branch is given): the
-  -- relation's columns fill the view's, and TotalCount counts the rows of every page.
-  select p.* from (select x.*, count(*) over () as n from (
-    select distinct on (v.Customer_ID, case when $3 is null then 0 else r.CustomerBranchRel_ID end) v, r
-    from Pub_Customer_View v
-    join Pub_CustomerBranchRel_View r on r.CustomerBranchRel_Customer_Ref = v.Customer_ID
-    where ($1 is null or $1 = '' or concat_ws(' ', v.Customer_FName, v.Customer_LName, v.Customer_LFName, v.Customer_LLName, v.Customer_NCode, r.CustomerBranchRel_Code) like '%' || $1 || '%')
-      and ($2 is null or v.Customer_Company_Ref = $2)
-      and ($3 is null or r.CustomerBranchRel_Branch_Ref = $3)
-      and ($5 is null or r.CustomerBranchRel_Ok = $5)
-      and ($6 is null or $6 = '' or r.CustomerBranchRel_Kind::text = any (string_to_array($6, ',')))
-      and ($8 is null or v.Customer_IsCompany = $8)
-      and ($9 is null or r.CustomerBranchRel_CustomerGroup_Ref = $9)
-      and ($10 is null or v.Customer_Active = $10)
-      and ($11 is null or v.Customer_Education_Ref = $11)
-      and ($12 is null or r.CustomerBranchRel_MarketingType_Ref = $12)
-      and ($13 is null or v.Customer_MarriageType = $13)
-      and ($14 is null or v.Customer_Sex = $14)
-      and ($15 is null or $15 = '' or v.Customer_RFID like '%' || $15 || '%')
-    order by v.Customer_ID, case when $3 is null then 0 else r.CustomerBranchRel_ID end, r.CustomerBranchRel_ID) x) y
-  cross join lateral jsonb_populate_record(y.v, to_jsonb(y.r) || jsonb_build_object('totalcount', y.n)) p
-  order by p.Customer_ID
+  select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over (),
+    'customerbranchrel_id', r.CustomerBranchRel_ID, 'customerbranchrel_customer_ref', r.CustomerBranchRel_Customer_Ref,
+    'customerbranchrel_branch_ref', r.CustomerBranchRel_Branch_Ref, 'customerbranchrel_customergroup_ref', r.CustomerBranchRel_CustomerGroup_Ref,
+    'customerbranchrel_reagent_ref', r.CustomerBranchRel_Reagent_Ref, 'customerbranchrel_visitor_ref', r.CustomerBranchRel_Visitor_Ref,
+    'customerbranchrel_marketingtype_ref', r.CustomerBranchRel_MarketingType_Ref, 'customerbranchrel_organization_ref', r.CustomerBranchRel_Organization_Ref,
+    'customerbranchrel_kind', r.CustomerBranchRel_Kind, 'customerbranchrel_acccode', r.CustomerBranchRel_AccCode,
+    'customerbranchrel_code', r.CustomerBranchRel_Code, 'customerbranchrel_ok', r.CustomerBranchRel_Ok,
+    'customerbranchrel_fromweb', r.CustomerBranchRel_FromWeb, 'branch_name', b.Branch_Name, 'branch_lname', b.Branch_LName,
+    'customergroup_id', g.CustomerGroup_ID, 'customergroup_name', g.CustomerGroup_Name, 'customergroup_parent_ref', g.CustomerGroup_Parent_Ref,
+    'reagent_fname', rg.Customer_FName, 'reagent_lname', rg.Customer_LName, 'visitor_fname', vs.Customer_FName,
+    'visitor_lname', vs.Customer_LName, 'marketingtype_name', m.MarketingType_Name))).*
+  from Pub_CustomerBranchRel r
+  join Pub_Customer_View v on v.Customer_ID = r.CustomerBranchRel_Customer_Ref
+  join Pub_Branch b on b.Branch_ID = r.CustomerBranchRel_Branch_Ref
+  left join Pub_CustomerGroup g on g.CustomerGroup_ID = r.CustomerBranchRel_CustomerGroup_Ref
+  left join Pub_Customer rg on rg.Customer_ID = r.CustomerBranchRel_Reagent_Ref
+  left join Pub_Customer vs on vs.Customer_ID = r.CustomerBranchRel_Visitor_Ref
+  left join Pub_MarketingType m on m.MarketingType_ID = r.CustomerBranchRel_MarketingType_Ref
+  where ($1 is null or $1 = '' or concat_ws(' ', v.Customer_FName, v.Customer_LName, v.Customer_LFName, v.Customer_LLName, v.Customer_Father,
+           v.Customer_Shsh, v.Customer_NCode, r.CustomerBranchRel_Code) like '%' || $1 || '%')
+    and b.Branch_Company_Ref = $2
+    and ($3 is null or r.CustomerBranchRel_Branch_Ref = $3)
+    and ($5 is null or r.CustomerBranchRel_Ok = $5)
+    and ($6 is null or $6 = '' or r.CustomerBranchRel_Kind::text = any (string_to_array(replace($6, ' ', ''), ',')))
+    and ($7 is null or (coalesce($17, true) = exists (select 1 from Pub_CustomerOrgLevelRel o join Pub_OrgLevel l on l.OrgLevel_ID = o.CustomerOrgLevelRel_OrgLevel_Ref
+           where o.CustomerOrgLevelRel_Customer_Ref = r.CustomerBranchRel_Customer_Ref and o.CustomerOrgLevelRel_Branch_Ref = r.CustomerBranchRel_Branch_Ref
+             and l.OrgLevel_Type = $7)))
+    and ($8 is null or v.Customer_IsCompany = $8)
+    and ($9 is null or r.CustomerBranchRel_CustomerGroup_Ref = $9)
+    and ($10 is null or v.Customer_Active = $10)
+    and ($11 is null or v.Customer_Education_Ref = $11)
+    and ($12 is null or r.CustomerBranchRel_MarketingType_Ref = $12)
+    and ($13 is null or v.Customer_MarriageType = $13)
+    and ($14 is null or v.Customer_Sex = $14)
+    and ($15 is null or $15 = '' or v.Customer_RFID = $15)
+  order by v.Customer_ID desc, r.CustomerBranchRel_ID
   offset greatest(coalesce($18, 1) - 1, 0) * coalesce($19, 2147483647) limit $19 $$;
 
 create function SelectAllBranchCustomerReportCount(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Kind tinyint = null, CustomerGroup_ID bigint = null,
@@ -201,5 +218,22 @@ returns setof Pub_Customer_View language sql as $$
   select * from Pub_Customer_View v
   order by v.Customer_ID $$;
 
+-- What keeps a customer in the branch: its classes (as teacher), registrations and cash there.
 create function CanDeleteBranchCustomer(CustomerBranchRel_ID bigint = null)
-returns text language sql as $$ select ''::text $$;
+returns text language sql as $$
+  select concat_ws(' - ',
+    case when exists (select 1 from Edu_ClassTeacherRel t join Edu_Class c on c.Class_ID = t.ClassTeacherRel_Class_Ref
+                      where t.ClassTeacherRel_Teacher_Ref = r.CustomerBranchRel_Customer_Ref and c.Class_Branch_Ref = r.CustomerBranchRel_Branch_Ref) then 'Edu_ClassTeacherRel' end,
+    case when exists (select 1 from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref
+                      where g.Registration_Student_Ref = r.CustomerBranchRel_Customer_Ref and c.Class_Branch_Ref = r.CustomerBranchRel_Branch_Ref) then 'Edu_Registration' end,
+    case when exists (select 1 from Csh_Cash h where h.Cash_Customer_Ref = r.CustomerBranchRel_Customer_Ref
+                      and h.Cash_Branch_Ref = r.CustomerBranchRel_Branch_Ref) then 'Csh_Cash' end)
+  from Pub_CustomerBranchRel r where r.CustomerBranchRel_ID = $1 $$;
+
+-- Whether the customer is in the branch already (as that kind, when one is given).
+create function ExistsBranchCustomer(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Customer_Ref bigint = null,
+  CustomerBranchRel_Kind tinyint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Branch_Ref = $1 and r.CustomerBranchRel_Customer_Ref = $2
+                 and ($3 is null or r.CustomerBranchRel_Kind = $3)) $$;
+
