@@ -4,27 +4,6 @@ create table Edu_Exam (
   Exam_Name text, Exam_LName text, Exam_ShowFa boolean, Exam_ShowEn boolean, Exam_Formula text,
   Exam_FormulaDesc text, Exam_PassScore real, Exam_FailScore real, Exam_Archive boolean);
 
-create function InsertEdu_Exam(Exam_Company_Ref bigint = null, Exam_Branch_Ref bigint = null, Exam_Name text = null,
-  Exam_LName text = null, Exam_ShowFa boolean = null, Exam_ShowEn boolean = null, Exam_Formula text = null,
-  Exam_FormulaDesc text = null, Exam_PassScore real = null, Exam_FailScore real = null, Exam_Archive boolean = null)
-returns bigint language sql as $$
-  insert into Edu_Exam (Exam_Company_Ref, Exam_Branch_Ref, Exam_Name, Exam_LName, Exam_ShowFa, Exam_ShowEn, Exam_Formula,
-    Exam_FormulaDesc, Exam_PassScore, Exam_FailScore, Exam_Archive)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11)
-  returning Exam_ID $$;
-
-create function SelectEdu_Exam(Exam_ID bigint = null)
-returns setof Edu_Exam language sql as $$
-  select * from Edu_Exam where Exam_ID = $1 $$;
-
--- The exams other than the registration's own in which it has scores.
-create function Portal_SelectAllOtherExam(Registration_ID bigint = null, Exam_ID bigint = null)
-returns table (Exam_ID bigint, Exam_Name text) language sql as $$
-  select e.Exam_ID, e.Exam_Name from Edu_Exam e
-  where e.Exam_ID <> coalesce($2, 0)
-    and exists (select 1 from Edu_Score s where s.Score_Exam_Ref = e.Exam_ID and s.Score_Registration_Ref = $1)
-  order by e.Exam_ID $$;
-
 -- The exams a department uses (given to it by Edu_ExamDepartmentRel, for the branch or the whole company);
 -- a branch sees the company's exams beside its own.
 create function SelectAllDepartmentExams(Company_ID bigint = null, Department_ID bigint = null, Branch_ID bigint = null)
@@ -36,3 +15,45 @@ returns setof Edu_Exam language sql as $$
                 and r.ExamDepartmentRel_Department_Ref = $2
                 and ($3 is null or r.ExamDepartmentRel_Branch_Ref is null or r.ExamDepartmentRel_Branch_Ref = $3))
   order by e.Exam_ID $$;
+
+create function DeleteEdu_Exam(Exam_ID bigint = null)
+returns void language sql as $$
+  delete from Edu_Exam where Exam_ID = $1 $$;
+
+create function InsertEdu_Exam(Exam_Company_Ref bigint = null, Exam_Branch_Ref bigint = null, Exam_Name text = null,
+  Exam_LName text = null, Exam_ShowFa boolean = null, Exam_ShowEn boolean = null, Exam_Formula text = null,
+  Exam_FormulaDesc text = null, Exam_PassScore real = null, Exam_FailScore real = null, Exam_Archive boolean = null)
+returns bigint language sql as $$
+  insert into Edu_Exam (Exam_Company_Ref, Exam_Branch_Ref, Exam_Name, Exam_LName, Exam_ShowFa, Exam_ShowEn, Exam_Formula,
+    Exam_FormulaDesc, Exam_PassScore, Exam_FailScore, Exam_Archive)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11)
+  returning Exam_ID $$;
+
+create function UpdateEdu_Exam(Exam_ID bigint = null, Exam_Name text = null, Exam_LName text = null, Exam_ShowFa boolean = null,
+  Exam_ShowEn boolean = null, Exam_Formula text = null, Exam_FormulaDesc text = null, Exam_PassScore real = null,
+  Exam_FailScore real = null, Exam_Archive boolean = null)
+returns void language sql as $$
+  update Edu_Exam set Exam_Name = $2, Exam_LName = $3, Exam_ShowFa = $4, Exam_ShowEn = $5, Exam_Formula = $6,
+    Exam_FormulaDesc = $7, Exam_PassScore = $8, Exam_FailScore = $9, Exam_Archive = $10
+  where Exam_ID = $1 $$;
+
+-- The company's own exams; with a branch, the company's exams and that branch's.
+create function SelectAllEdu_Exam(Exam_Company_Ref bigint = null, Exam_Branch_Ref bigint = null, Exam_Archive boolean = null)
+returns setof Edu_Exam language sql as $$
+  select * from Edu_Exam v
+  where v.Exam_Company_Ref = $1
+    and (v.Exam_Branch_Ref is null or v.Exam_Branch_Ref = $2)
+    and ($3 is null or v.Exam_Archive = $3)
+  order by v.Exam_ID $$;
+
+create function SelectEdu_Exam(Exam_ID bigint = null)
+returns setof Edu_Exam language sql as $$
+  select * from Edu_Exam where Exam_ID = $1 $$;
+
+create function CanDeleteExam(Exam_ID bigint = null)
+returns text language sql as $$
+  select concat_ws(' - ', case when exists (select 1 from Edu_ExamScore where ExamScore_Exam_Ref = $1) then 'ریزنمره' end,
+    case when exists (select 1 from Edu_ExamDepartmentRel where ExamDepartmentRel_Exam_Ref = $1) then 'دپارتمان' end,
+    case when exists (select 1 from Edu_FreeExam where FreeExam_Exam_Ref = $1) then 'آزمون تعیین سطح' end,
+    case when exists (select 1 from Edu_Registration where Registration_Exam_Ref = $1) then 'ثبت نام' end,
+    case when exists (select 1 from Edu_Score where Score_Exam_Ref = $1) then 'نمره' end) $$;
