@@ -1,5 +1,6 @@
 #!/bin/bash
-# Builds and runs Solmedex under Mono: PostgreSQL, the SQL Server stand-in (stubs/SqlServer),
+# Builds and runs Solmedex under Mono: PostgreSQL, the SQL Server stand-in (stubs/SqlServer), the bank gateways
+# stand-in (stubs/BankGateway, port 8090),
 # fastcgi-mono-server4 and nginx, all on 127.0.0.1. The site answers at http://127.0.0.1:8080/.
 #   ./run.sh start   build, start everything, leave it running
 #   ./run.sh test    build, start, run the tests, stop what it started (more words go to xunit, e.g. -class X)
@@ -17,6 +18,9 @@ build() {
     dotnet build tests/Solmedex.Tests/Solmedex.Tests.csproj -nologo -v q
     if [ -f stubs/SqlServer/SqlServer.csproj ]; then
         dotnet build stubs/SqlServer/SqlServer.csproj -nologo -v q -o "$RUN/sqlserver"
+    fi
+    if [ -f stubs/BankGateway/BankGateway.csproj ]; then
+        dotnet build stubs/BankGateway/BankGateway.csproj -nologo -v q -o "$RUN/bankgateway"
     fi
 }
 
@@ -47,6 +51,12 @@ start() {
             nohup dotnet "$RUN/sqlserver/SqlServer.dll" > "$RUN/sqlserver.log" 2>&1 &
         echo $! > "$RUN/sqlserver.pid"
         wait_port 1433
+    fi
+    # The banks' gateways stand-in on 127.0.0.1:8090.
+    if [ -f "$RUN/bankgateway/BankGateway.dll" ]; then
+        nohup dotnet "$RUN/bankgateway/BankGateway.dll" 8090 > "$RUN/bankgateway.log" 2>&1 &
+        echo $! > "$RUN/bankgateway.pid"
+        wait_port 8090
     fi
     # The site: fastcgi-mono-server4 behind nginx.
     nohup fastcgi-mono-server4 /applications=/:"$ROOT/web" /socket=tcp:127.0.0.1:9000 \
@@ -91,7 +101,7 @@ EOF
 
 stop() {
     [ -f "$RUN/nginx.pid" ] && nginx -c "$RUN/nginx.conf" -s stop 2>/dev/null || true
-    for p in fastcgi sqlserver; do
+    for p in fastcgi sqlserver bankgateway; do
         [ -f "$RUN/$p.pid" ] && kill "$(cat "$RUN/$p.pid")" 2>/dev/null || true
         rm -f "$RUN/$p.pid"
     done

@@ -4,7 +4,8 @@ using System.Web;
 
 /// <summary>
 /// Sends the browser on to a bank gateway page: Post() replaces the response with a form of the
-/// added keys as hidden fields, which submits itself to Url when the page loads, and ends the response.
+/// added keys as hidden fields, which submits itself to Url when the page loads, and ends the response (what the
+/// action writes after it is not sent).
 /// </summary>
 public class DataPost
 {
@@ -31,6 +32,9 @@ public class DataPost
         HttpResponse response = HttpContext.Current.Response;
         response.Clear();
         response.Write(html.ToString());
-        response.End();
+        // End() aborts the thread, which Mono's server does not survive; this sends the form and drops what follows.
+        response.Flush();
+        response.SuppressContent = true;
+        HttpContext.Current.ApplicationInstance.CompleteRequest();
     }
 }

@@ -13,8 +13,8 @@ public class Payment_payir
 {
     //According to api.pay.ir
     //Methodname => Send and Verify
-    private string GatewaySend = "https://pay.ir/payment/send";
-    private string GatewayResult = "https://pay.ir/payment/verify";
+    private string GatewaySend = System.Configuration.ConfigurationManager.AppSettings["PayirSite"] + "/payment/send";
+    private string GatewayResult = System.Configuration.ConfigurationManager.AppSettings["PayirSite"] + "/payment/verify";
 
     /// <summary>
     /// Every argument is sent as a string. Amount is not checked or converted here, so the caller

@@ -191,3 +191,11 @@ returns setof Pub_Customer_View language sql as $$
 
 create function CanDeleteBranchCustomer(CustomerBranchRel_ID bigint = null)
 returns text language sql as $$ select ''::text $$;
+
+-- Whether the customer is already the branch's (as a student or teacher, when the kind is given).
+create function ExistsBranchCustomer(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Customer_Ref bigint = null,
+  CustomerBranchRel_Kind tinyint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Pub_CustomerBranchRel r
+    where r.CustomerBranchRel_Branch_Ref = $1 and r.CustomerBranchRel_Customer_Ref = $2
+      and ($3 is null or r.CustomerBranchRel_Kind = $3)) $$;

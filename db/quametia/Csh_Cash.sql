@@ -128,16 +128,18 @@ returns text language sql as $$
     case when exists (select 1 from Csh_Credit where Credit_Cash_Ref = $1) then 'Csh_Credit' end,
     case when exists (select 1 from Csh_Payment where Payment_Cash_Ref = $1) then 'Csh_Payment' end) $$;
 
+-- The branch's highest cash number in the year (its first column; the caller adds one).
 create function SelectCsh_CashMaxNumber(Branch_ID bigint = null, Year_ID bigint = null)
-returns setof Csh_Cash_View language sql as $$
-  select * from Csh_Cash_View v
-  where ($1 is null or v.Branch_ID = $1)
-    and ($2 is null or v.Year_ID = $2)
-  order by v.Cash_ID $$;
+returns bigint language sql as $$
+  select coalesce(max(c.Cash_Number), 0) from Csh_Cash c
+  where ($1 is null or c.Cash_Branch_Ref = $1)
+    and ($2 is null or c.Cash_Year_Ref = $2) $$;
 
+-- The latest document number of that kind in the year and account (its first column; the caller counts on).
 create function SelectCsh_CashMaxDocNumber(Kind tinyint = null, Year_ID bigint = null, Account_ID bigint = null)
-returns setof Csh_Cash_View language sql as $$
-  select * from Csh_Cash_View v
-  where ($2 is null or v.Year_ID = $2)
-    and ($3 is null or v.Account_ID = $3)
-  order by v.Cash_ID $$;
+returns text language sql as $$
+  select c.Cash_DocNumber from Csh_Cash c
+  where ($1 is null or c.Cash_Kind = $1)
+    and ($2 is null or c.Cash_Year_Ref = $2)
+    and ($3 is null or c.Cash_Account_Ref = $3)
+  order by c.Cash_ID desc limit 1 $$;

@@ -46,3 +46,9 @@ returns setof Csh_Credit_View language sql as $$
   select * from Csh_Credit_View v
   where ($1 is null or v.Credit_ID = $1)
   order by v.Credit_ID $$;
+
+-- A customer's credit in a branch: what gateway receipts and other credits gave, less what payments from it took.
+create function fncGetCustomerCredit(Customer_ID bigint, Branch_ID bigint)
+returns numeric language sql as $$
+  select coalesce(sum(c.Credit_Price), 0) from Csh_Credit c
+  where c.Credit_Customer_Ref = $1 and c.Credit_Branch_Ref = $2 $$;

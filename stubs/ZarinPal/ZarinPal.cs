@@ -1,13 +1,17 @@
-// Stand-in for the ZarinPal .NET client, which is not served here: no gateway is reached. A payment
-// request and a verification answer "unpaid" (Status -22, an unsuccessful transaction) unless a
-// test sets Status (100 is paid), PaymentURL and RefID itself.
+// Stand-in for the ZarinPal .NET client, which is not served here. It makes the gateway's REST calls at the address
+// the appSettings key "ZarinPalSite" names, where the banks' gateway stand-in (stubs/BankGateway) answers: a
+// payment request gets an authority and the payment page's URL; a verification answers "unpaid" (Status -21) unless
+// a test has set the payment paid through that stand-in (then Status 100 and a RefID).
+using System.Configuration;
+using System.Net;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
 namespace ZarinPal
 {
     public class ZarinPal
     {
-        public static int Status = -22;
-        public static string PaymentURL = "";
-        public static string RefID = "";
+        static string Site => ConfigurationManager.AppSettings["ZarinPalSite"];
 
         public static ZarinPal Get()
         {
@@ -20,12 +24,24 @@ namespace ZarinPal
 
         public PaymentResponse InvokePaymentRequest(PaymentRequest request)
         {
-            return new PaymentResponse { Status = Status, PaymentURL = PaymentURL };
+            JObject answer = Call("/pg/rest/WebGate/PaymentRequest.json", request);
+            return new PaymentResponse { Status = (int)answer["Status"], PaymentURL = Site + "/pg/StartPay/" + (string)answer["Authority"] };
         }
 
         public VerificationResponse InvokePaymentVerification(PaymentVerification verification)
         {
-            return new VerificationResponse { Status = Status, RefID = RefID };
+            JObject answer = Call("/pg/rest/WebGate/PaymentVerification.json", verification);
+            return new VerificationResponse { Status = (int)answer["Status"], RefID = (string)answer["RefID"] };
+        }
+
+        static JObject Call(string path, object body)
+        {
+            using (var client = new WebClient())
+            {
+                client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                client.Encoding = System.Text.Encoding.UTF8;
+                return JObject.Parse(client.UploadString(Site + path, JsonConvert.SerializeObject(body)));
+            }
         }
     }
 

@@ -511,6 +511,11 @@ namespace Solmedex
                defaults: new { controller = "StudentPayment", action = "Melli", id = UrlParameter.Optional }
             );
             routes.MapRoute(
+                name: "StudentPaymentMelliIdentity",
+                url: "Student/Payment/MelliIdentity/{id}",
+               defaults: new { controller = "StudentPayment", action = "MelliIdentity", id = UrlParameter.Optional }
+            );
+            routes.MapRoute(
                 name: "StudentPaymentMellat",
                 url: "Student/Payment/Mellat/{id}",
                defaults: new { controller = "StudentPayment", action = "Mellat", id = UrlParameter.Optional }

@@ -94,7 +94,7 @@ namespace Solmedex.Controllers
                         Password = s.Substring(s.LastIndexOf('=') + 1);
                 }
                 string resNum = Request.Params["genCode"];
-                HttpWebResponse response = (HttpWebResponse)WebRequest.Create("https://payment.iau.ac.ir/acc/rest/payid/track2/" + Username + "/" + Password + "/" + resNum).GetResponse();
+                HttpWebResponse response = (HttpWebResponse)WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/acc/rest/payid/track2/" + Username + "/" + Password + "/" + resNum).GetResponse();
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     var responseString = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("utf-8")).ReadToEnd();

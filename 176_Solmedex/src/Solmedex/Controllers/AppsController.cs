@@ -379,7 +379,7 @@ namespace Solmedex.Controllers
                             if (result.ResCode == "0")
                             {
                                 QuameTia.Payment.UpdateOnlinePayment_Token(OnlinePaymentID, result.Token);
-                                Response.Redirect($"{MelliPayment.SadadSite}/Purchase/Index?token={result.Token}", true);
+                                return Redirect($"{MelliPayment.SadadSite}/Purchase/Index?token={result.Token}");
                             }
                             else
                             {
@@ -452,7 +452,7 @@ namespace Solmedex.Controllers
                             if (result.ResCode == "0")
                             {
                                 QuameTia.Payment.UpdateOnlinePayment_Token(OnlinePaymentID, result.Token);
-                                Response.Redirect($"{MelliPayment.SadadSite}/Purchase/Index?token={result.Token}", true);
+                                return Redirect($"{MelliPayment.SadadSite}/Purchase/Index?token={result.Token}");
                             }
                             else
                             {
@@ -493,7 +493,7 @@ namespace Solmedex.Controllers
 
                     if (response.status == 1)
                     {
-                        Response.Redirect(gate + response.transId, true);
+                        return Redirect(gate + response.transId);
                     }
                     else
                     {
@@ -635,11 +635,11 @@ namespace Solmedex.Controllers
                     _NameValueCollection.Add("instanceid", InstanceID); //Vahed Code
                     _NameValueCollection.Add("ownerid", customer.Customer_NCode);
                     _NameValueCollection.Add("calculationBox", "{rows:[{\"amount\":" + Price + ",\"code\":\"" + CalculateBoxCode + "\"}]}");
-                    byte[] _Response = _WebClient.UploadValues("https://payment.iau.ac.ir/acc/rest/payid/gen", _NameValueCollection);
+                    byte[] _Response = _WebClient.UploadValues(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/acc/rest/payid/gen", _NameValueCollection);
                     string status = System.Text.Encoding.Default.GetString(_Response).Split('/')[0];
                     string UrlReturn = UrlBank + "/Apps/Azad?OrderID=" + OnlinePaymentID;
                     string UrlReturnBase64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(UrlReturn));
-                    return Redirect("https://payment.iau.ac.ir/#/pay/" + status + "/" + Price + "/" + UrlReturnBase64);
+                    return Redirect(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/#/pay/" + status + "/" + Price + "/" + UrlReturnBase64);
                 }
                 catch (Exception)
                 {

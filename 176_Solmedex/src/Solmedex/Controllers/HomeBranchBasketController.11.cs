@@ -44,7 +44,7 @@ namespace Solmedex.Controllers
                         }
                     }
                     String Icode = Request.Params["genCode"];
-                    var httpWebRequest = (HttpWebRequest)WebRequest.Create("https://payment.iau.ac.ir/acc/rest/payid/track2/" + Username + "/" + Password + "/" + Icode);
+                    var httpWebRequest = (HttpWebRequest)WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/acc/rest/payid/track2/" + Username + "/" + Password + "/" + Icode);
                     var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     if (httpResponse.StatusCode == HttpStatusCode.OK)
                     {

@@ -1290,12 +1290,12 @@ namespace Solmedex.Controllers
                         addresses.Add("calculationBox", "{rows:[{\"amount\":" + UsePrice + ",\"code\":\"" + CalculateBoxCode + "\"}]}");
                         addresses.Add("serial", customer.Customer_FName + " " + customer.Customer_LName);
 
-                        byte[] responseArray = wc.UploadValues("https://payment.iau.ac.ir/acc/rest/payid/gen", addresses);
+                        byte[] responseArray = wc.UploadValues(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/acc/rest/payid/gen", addresses);
                         string Token = System.Text.Encoding.Default.GetString(responseArray).Split('/')[0];
                         string RetUrl2 = CallBackUrl + "/Home/Branch/" + BranchID + "/Basket/Azad?OrderID=" + _OrderID.ToString();
                         string RetUrl3 = Convert.ToBase64String(Encoding.UTF8.GetBytes(RetUrl2));
 
-                        return Redirect("https://payment.iau.ac.ir/#/pay/" + Token + "/" + UsePrice + "/" + RetUrl3);
+                        return Redirect(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/#/pay/" + Token + "/" + UsePrice + "/" + RetUrl3);
                     }
                     catch (Exception)
                     {

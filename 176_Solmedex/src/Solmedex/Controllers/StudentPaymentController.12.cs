@@ -59,7 +59,7 @@ namespace Solmedex.Controllers
 
                     string genCode = Request.Params["genCode"];
 
-                    HttpWebResponse webresponse = (HttpWebResponse)WebRequest.Create("https://payment.iau.ac.ir/acc/rest/payid/track2/" + MyUserName + "/" + MyPassword + "/" + genCode).GetResponse();
+                    HttpWebResponse webresponse = (HttpWebResponse)WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/acc/rest/payid/track2/" + MyUserName + "/" + MyPassword + "/" + genCode).GetResponse();
                     if (webresponse.StatusCode == HttpStatusCode.OK)
                     {
                         string strResult = new StreamReader(webresponse.GetResponseStream(), Encoding.GetEncoding("utf-8")).ReadToEnd(); webresponse.Close();

@@ -785,13 +785,13 @@ namespace Solmedex.Controllers
                         val.Add("calculationBox", "{rows:[{\"amount\":" + usAmount + ",\"code\":\"" + BoxCode + "\"}]}");
                         val.Add("serial", Customer.Customer_FName + " " + Customer.Customer_LName + " " + PayType);
 
-                        byte[] response = wc.UploadValues("https://payment.university.example/acc/rest/payid/gen", val);
+                        byte[] response = wc.UploadValues(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/acc/rest/payid/gen", val);
                         string payId = Encoding.Default.GetString(response).Split('/')[0];
 
                         string azadReturnUrl = _CallBackUrl + "/Student/Payment/Azad?OrderID=" + OnlinePaymentID.ToString();
                         var encodedUrl = Convert.ToBase64String(Encoding.UTF8.GetBytes(azadReturnUrl));
 
-                        return Redirect("https://payment.university.example/#/pay/" + payId + "/" + usAmount + "/" + encodedUrl);
+                        return Redirect(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/#/pay/" + payId + "/" + usAmount + "/" + encodedUrl);
                     }
                     catch (Exception ex)
                     {
