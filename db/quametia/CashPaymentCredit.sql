@@ -208,49 +208,81 @@ returns bigint language sql as $$
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
   returning Credit_ID $$;
 
+-- A payment from the customer's credit: the credit it takes (Credit_Price, less than 0) and the payment row for the item.
 create function InsertCreditPaymentWaitingList(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
   Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
   Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null, Credit_ChargePlace_Ref bigint = null,
   Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
   Payment_WaitingList_Ref bigint = null, Payment_IsReturn boolean = null)
 returns bigint language sql as $$
-  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
-    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
-  returning Credit_ID $$;
+  with c as (
+    insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+      Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description, Credit_Number)
+    values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12,
+      (select coalesce(max(x.Credit_Number), 0) + 1 from Csh_Credit x where x.Credit_Branch_Ref = $1 and x.Credit_Year_Ref = $10))
+    returning Credit_ID),
+  p as (
+    insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_WaitingList_Ref, Payment_Date, Payment_Price,
+      Payment_IsReturn)
+    select $1, $2, c.Credit_ID, $13, $4, abs($5), $14 from c)
+  select Credit_ID from c $$;
 
+-- A payment from the customer's credit: the credit it takes (Credit_Price, less than 0) and the payment row for the item.
 create function InsertCreditPaymentExamRegistration(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
   Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
   Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null, Credit_ChargePlace_Ref bigint = null,
   Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
   Payment_ExamRegistration_Ref bigint = null, Payment_IsReturn boolean = null)
 returns bigint language sql as $$
-  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
-    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
-  returning Credit_ID $$;
+  with c as (
+    insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+      Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description, Credit_Number)
+    values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12,
+      (select coalesce(max(x.Credit_Number), 0) + 1 from Csh_Credit x where x.Credit_Branch_Ref = $1 and x.Credit_Year_Ref = $10))
+    returning Credit_ID),
+  p as (
+    insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_ExamRegistration_Ref, Payment_Date, Payment_Price,
+      Payment_IsReturn)
+    select $1, $2, c.Credit_ID, $13, $4, abs($5), $14 from c)
+  select Credit_ID from c $$;
 
+-- A payment from the customer's credit: the credit it takes (Credit_Price, less than 0) and the payment row for the item.
 create function InsertCreditPaymentCertificateRequest(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
   Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
   Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null, Credit_ChargePlace_Ref bigint = null,
   Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
   Payment_CertificateRequest_Ref bigint = null, Payment_IsReturn boolean = null)
 returns bigint language sql as $$
-  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
-    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
-  returning Credit_ID $$;
+  with c as (
+    insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+      Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description, Credit_Number)
+    values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12,
+      (select coalesce(max(x.Credit_Number), 0) + 1 from Csh_Credit x where x.Credit_Branch_Ref = $1 and x.Credit_Year_Ref = $10))
+    returning Credit_ID),
+  p as (
+    insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_CertificateRequest_Ref, Payment_Date, Payment_Price,
+      Payment_IsReturn)
+    select $1, $2, c.Credit_ID, $13, $4, abs($5), $14 from c)
+  select Credit_ID from c $$;
 
+-- A payment from the customer's credit: the credit it takes (Credit_Price, less than 0) and the payment row for the item.
 create function InsertCreditPaymentRegistration(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
   Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
   Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null, Credit_ChargePlace_Ref bigint = null,
   Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
   Payment_Registration_Ref bigint = null, Payment_IsReturn boolean = null, Payment_IsDue boolean = null)
 returns bigint language sql as $$
-  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
-    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
-  returning Credit_ID $$;
+  with c as (
+    insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+      Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description, Credit_Number)
+    values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12,
+      (select coalesce(max(x.Credit_Number), 0) + 1 from Csh_Credit x where x.Credit_Branch_Ref = $1 and x.Credit_Year_Ref = $10))
+    returning Credit_ID),
+  p as (
+    insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_Registration_Ref, Payment_Date, Payment_Price,
+      Payment_IsReturn, Payment_IsDue)
+    select $1, $2, c.Credit_ID, $13, $4, abs($5), $14, $15 from c)
+  select Credit_ID from c $$;
 
 create function UpdateCashPayment(Cash_ID bigint = null, Cash_Branch_Ref bigint = null, Cash_Account_Ref bigint = null,
   Cash_PaymentType_Ref bigint = null, Cash_Cash_Ref bigint = null, Cash_Department_Ref bigint = null,
@@ -293,17 +325,47 @@ returns setof Csh_Cash_View language sql as $$
   where ($2 is null or v.Cash_ID = $2)
   order by v.Cash_ID $$;
 
+-- A payment (Csh_Payment) with the cash receipt or the credit it was paid from, and their names.
+create view CashPaymentCredit_View as
+  select p.*, c.*, r.*, pt.PaymentType_Name, pt.PaymentType_Type, a.Account_Name, cp.ChargePlace_Name, cu.Customer_FName,
+         cu.Customer_LName, cu.Customer_LFName, cu.Customer_LLName, cu.Customer_NCode, cu.Customer_Picture, d.Department_Name,
+         tm.Term_Name, u.User_FName as User_Fname, u.User_LName, null::bigint as CashDtl_WorkBook_Ref,
+         null::bigint as UserAccountRel_ID, null::bigint as UserDepartmentRel_ID, null::bigint as Payment_PersonelPayment_Ref,
+         null::bigint as Payment_PersonelPremiumDtl_Ref
+  from Csh_Payment p
+  left join Csh_Cash c on c.Cash_ID = p.Payment_Cash_Ref
+  left join Csh_Credit r on r.Credit_ID = p.Payment_Credit_Ref
+  left join Pub_PaymentType pt on pt.PaymentType_ID = c.Cash_PaymentType_Ref
+  left join Csh_Account a on a.Account_ID = c.Cash_Account_Ref
+  left join Pub_ChargePlace cp on cp.ChargePlace_ID = coalesce(c.Cash_ChargePlace_Ref, r.Credit_ChargePlace_Ref)
+  left join Pub_Customer cu on cu.Customer_ID = p.Payment_Customer_Ref
+  left join Pub_Department d on d.Department_ID = coalesce(c.Cash_Department_Ref, r.Credit_Department_Ref)
+  left join Edu_Term tm on tm.Term_ID = coalesce(c.Cash_Term_Ref, r.Credit_Term_Ref)
+  left join Pub_User u on u.User_ID = coalesce(c.Cash_User_Ref, r.Credit_User_Ref);
+
 create function SelectAllCashPaymentCredit(Payment_Cash_Ref bigint = null, Payment_Registration_Ref bigint = null, Payment_WaitingList_Ref bigint = null,
   Payment_CertificateRequest_Ref bigint = null, Payment_Document_Ref bigint = null,
   Payment_PersonelPayment_Ref bigint = null, Payment_ExamRegistration_Ref bigint = null,
   Payment_PaymentDue_Ref bigint = null, Payment_Customer_Ref bigint = null, Payment_Branch_Ref bigint = null,
   Payment_IsDue boolean = null, Payment_IsReturn boolean = null, Payment_Kind tinyint = null,
   Cash_OnlinePayment_Ref bigint = null, User_ID bigint = null)
-returns setof Csh_Cash_View language sql as $$
-  select * from Csh_Cash_View v
-  where ($14 is null or v.Cash_OnlinePayment_Ref = $14)
-    and ($15 is null or v.User_ID = $15)
-  order by v.Cash_ID $$;
+returns setof CashPaymentCredit_View language sql as $$
+  select * from CashPaymentCredit_View v
+  where ($1 is null or v.Payment_Cash_Ref = $1)
+    and ($2 is null or v.Payment_Registration_Ref = $2)
+    and ($3 is null or v.Payment_WaitingList_Ref = $3)
+    and ($4 is null or v.Payment_CertificateRequest_Ref = $4)
+    and ($5 is null or v.Payment_Document_Ref = $5)
+    and ($7 is null or v.Payment_ExamRegistration_Ref = $7)
+    and ($8 is null or v.Payment_PaymentDue_Ref = $8)
+    and ($9 is null or v.Payment_Customer_Ref = $9)
+    and ($10 is null or v.Payment_Branch_Ref = $10)
+    and ($11 is null or v.Payment_IsDue = $11)
+    and ($12 is null or v.Payment_IsReturn = $12)
+    and ($13 is null or v.Payment_Kind = $13)
+    and ($14 is null or v.Cash_OnlinePayment_Ref = $14)
+    and ($15 is null or v.Cash_User_Ref = $15 or v.Credit_User_Ref = $15)
+  order by v.Payment_Date, v.Payment_ID $$;
 
 create function SelectAllCashPaymentCreditReportCount(Branch_Company_Ref bigint = null, Payment_Branch_Ref bigint = null, Cash_Department_Ref bigint = null,
   Cash_Term_Ref bigint = null, Course_CourseGroup_Ref bigint = null, Class_Course_Ref bigint = null,

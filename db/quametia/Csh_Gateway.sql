@@ -37,11 +37,13 @@ returns setof Csh_Gateway_View language sql as $$
   where ($1 is null or v.Gateway_Branch_Ref = $1)
   order by v.Gateway_ID $$;
 
+-- The branch's active gateways, for the department (0: any) or for all departments.
 create function Portal_SelectAllBranchGateway(Branch_ID bigint = null, Department_ID bigint = null)
 returns setof Csh_Gateway_View language sql as $$
   select * from Csh_Gateway_View v
   where ($1 is null or v.Branch_ID = $1)
-    and ($2 is null or v.Department_ID = $2)
+    and ($2 is null or $2 = 0 or v.Department_ID is null or v.Department_ID = $2)
+    and coalesce(v.Gateway_Active, false)
   order by v.Gateway_ID $$;
 
 create function CanDeleteGateway(Gateway_ID bigint = null)

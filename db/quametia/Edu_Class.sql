@@ -9,13 +9,20 @@ create table Edu_Class (
   Class_StudentShow boolean, Class_GuestShow boolean, Class_ForceSalary numeric, Class_MinCapacity integer,
   Class_SalaryType tinyint, Class_Confirmed boolean, Class_Suspend boolean, Class_Out boolean, Class_Online tinyint);
 
+-- How many students a class holds: its confirmed registrations that are not cancelled.
+create function ClassRegisteredCount(Class_ID bigint)
+returns integer language sql stable as $$
+  select count(*)::integer from Edu_Registration r where r.Registration_Class_Ref = $1
+    and coalesce(r.Registration_Ok, false) and not coalesce(r.Registration_Canceled, false) $$;
+
 create view Edu_Class_View as
   select t.*, j1.Branch_ID, j1.Branch_Company_Ref, j1.Branch_Name, j1.Branch_LName, j2.Course_ID,
          j2.Course_CourseGroup_Ref, j2.Course_Name, j2.Course_LName, j3.CourseGroup_ID, j3.CourseGroup_Name,
          j4.Customer_ID, j4.Customer_FName, j4.Customer_LName, j4.Customer_LFName, j4.Customer_LLName,
          j4.Customer_NCode, j4.Customer_Picture, j5.Term_ID, j5.Term_Name, j5.Term_LName, j5.Term_Closed,
          j6.Department_ID, j6.Department_Name, j7.ClassType_Name, j8.Company_ID,
-         null::integer as BasketDtl_SessionCount, null::integer as RegisteredStudentsCount,
+         null::integer as BasketDtl_SessionCount,
+         ClassRegisteredCount(t.Class_ID) as RegisteredStudentsCount,
          null::numeric as Class_Discount, null::numeric as BasketDtl_Salary,
          null::numeric as BasketDtl_SessionSalary, null::boolean as BasketDtl_Ok,
          null::bigint as ClassTeacherRel_Teacher_Ref, null::bigint as Teacher_ID, null::bigint as BasketDtl_ID,

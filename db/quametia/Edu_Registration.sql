@@ -10,6 +10,30 @@ create table Edu_Registration (
   Registration_OrgSalary numeric, Registration_Unit real, Registration_Ok boolean, Registration_FromWeb boolean,
   Registration_PrintCount integer);
 
+-- A registration's prices: its salary less its discounts, the taxes on that, the stuff sold with it (its final
+-- salary; a cancelled one's is its cancel wage); what was paid for it and given back (its Csh_Payment rows).
+create function RegistrationPrice(Registration_ID bigint)
+returns table (Price_Discount numeric, Price_Tax numeric, Price_ForceTax numeric, Price_Stuff numeric, Price_Final numeric,
+  Price_Paid numeric, Price_Return numeric)
+language sql stable as $$
+  select b.Discount, b.Tax, b.ForceTax, b.Stuff,
+         case when coalesce(r.Registration_Canceled, false) then coalesce(r.Registration_CancelWage, 0)
+           else coalesce(r.Registration_Salary, 0) - b.Discount + b.Tax + b.ForceTax + b.Stuff end,
+         b.Paid, b.Returned
+  from Edu_Registration r,
+    lateral (select d.Discount, round((coalesce(r.Registration_Salary, 0) - d.Discount) * coalesce(r.Registration_Tax, 0) / 100) as Tax,
+        round((coalesce(r.Registration_Salary, 0) - d.Discount) * coalesce(r.Registration_ForceTax, 0) / 100) as ForceTax,
+        (select coalesce(sum(y.DocumentDtl_Count * y.DocumentDtl_UnitPrice - coalesce(y.DocumentDtl_Discount, 0)), 0)
+           from Str_Document z join Str_DocumentDtl y on y.DocumentDtl_Document_Ref = z.Document_ID
+           where z.Document_Registration_Ref = r.Registration_ID and not coalesce(z.Document_Cancel, false)) as Stuff,
+        (select coalesce(sum(q.Payment_Price), 0) from Csh_Payment q
+           where q.Payment_Registration_Ref = r.Registration_ID and not coalesce(q.Payment_IsReturn, false)) as Paid,
+        (select coalesce(sum(q.Payment_Price), 0) from Csh_Payment q
+           where q.Payment_Registration_Ref = r.Registration_ID and q.Payment_IsReturn) as Returned
+      from (select coalesce(sum(x.RegistrationDiscount_Value), 0) as Discount from Edu_RegistrationDiscount x
+            where x.RegistrationDiscount_Registration_Ref = r.Registration_ID) d) b
+  where r.Registration_ID = $1 $$;
+
 create view Edu_Registration_View as
   select t.*, j1.Class_ID, j1.Class_Branch_Ref, j1.Class_Term_Ref, j1.Class_Department_Ref, j1.Class_Course_Ref,
          j1.Class_ClassType_Ref, j1.Class_Property, j1.Class_Title, j1.Class_BeginDate, j1.Class_MidTermDate,
@@ -27,11 +51,11 @@ create view Edu_Registration_View as
          null::text as Teacher_LName, null::text as Teacher_LFName, null::text as Teacher_LLName,
          null::text as Poll_Title, null::text as Poll_Description, null::text as Teacher_Code,
          null::integer as Student_Count, null::integer as Canceled_Count, null::integer as Debtor_Count,
-         null::numeric as Tax, null::numeric as ForceTax, null::numeric as Registration_Stuff,
-         null::numeric as Registration_Discount, null::numeric as Registration_FinalSalary,
-         null::numeric as Registration_Paid, null::numeric as Registration_Remain,
-         null::numeric as Registration_Return, null::numeric as Registration, null::numeric as CancelRegistration,
-         null::numeric as CancelWage, null::numeric as FreeExam, null::numeric as Sale, null::numeric as Purchase,
+         pr.Price_Tax as Tax, pr.Price_ForceTax as ForceTax, pr.Price_Stuff as Registration_Stuff,
+         pr.Price_Discount as Registration_Discount, pr.Price_Final as Registration_FinalSalary,
+         pr.Price_Paid as Registration_Paid, pr.Price_Final - pr.Price_Paid + pr.Price_Return as Registration_Remain,
+         pr.Price_Return as Registration_Return, null::numeric as Registration, null::numeric as CancelRegistration,
+         coalesce(t.Registration_CancelWage, 0) as CancelWage, null::numeric as FreeExam, null::numeric as Sale, null::numeric as Purchase,
          null::numeric as Paid, null::numeric as Return, null::numeric as Credit, null::numeric as CreditTransfer,
          null::numeric as Result, null::integer as DiscountType_Type, null::numeric as RegistrationDiscount_Value,
          null::real as DiscountType_Amount, null::bigint as RegistrationDiscount_ID,
@@ -73,6 +97,7 @@ create view Edu_Registration_View as
   left join Pub_Branch j8 on j8.Branch_ID = j1.Class_Branch_Ref
   left join Pub_User j9 on j9.User_ID = t.Registration_User_Ref
   left join Edu_Exam j10 on j10.Exam_ID = t.Registration_Exam_Ref
+  left join lateral RegistrationPrice(t.Registration_ID) pr on true
   left join Edu_ExamScore j11 on j11.ExamScore_ID = t.Registration_ExamScore_Ref;
 
 create function InsertEdu_Registration(Registration_Class_Ref bigint = null, Registration_Student_Ref bigint = null,

@@ -273,8 +273,9 @@ static class Gateway
                     : R(P(name + "Result", Paid(pay) ? pay.Amount : -80));
                 break;
             case "verifyTransaction":
+                // The site's client (rpc) reads the first part; the older site's (document) reads "result".
                 pay = Find(op.Elements().FirstOrDefault()?.Value);
-                answer = R(P("result", Paid(pay) ? pay.Amount : -1));
+                answer = R(P(name + "Result", Paid(pay) ? pay.Amount : -1), P("result", Paid(pay) ? pay.Amount : -1));
                 break;
             case "GetToken":
                 pay = Start("sepehr", A("InvoiceId"), A("Amount"), A("CallbackUrl"), A("TerminalId"));

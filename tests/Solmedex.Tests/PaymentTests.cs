@@ -18,7 +18,6 @@ namespace Solmedex.Tests
     public class PaymentTests
     {
         const string Bank = "http://127.0.0.1:8090";
-        public static string Trace = "";
 
         /// <summary>A branch gateway of that type (1 Mellat … 12 Sepehr) with the properties its code reads.</summary>
         static long Gateway(long branchId, int type)
@@ -36,7 +35,7 @@ namespace Solmedex.Tests
             {
                 null, "TerminalID=1%Username=user%Password=pass", "MerchantID=10", "loginAccount=acc", "MerchantID=10%SHA1=key", "MerchantID=zarin",
                 "TerminalCode=1%MerchantCode=2%PrivateKey=" + new RSACryptoServiceProvider(1024).ToXmlString(true), "MerchantID=10%SHA1=key",
-                "MerchantID=10%TerminalID=1%MerchantKey=" + key, "Payir_API=test", "MerchantID=10%TerminalID=1%TerminalKey=" + key + "%PaymentIdentity=5",
+                "MerchantID=10%TerminalID=1%MerchantKey=" + key, "Payir_API=test", "MerchantID=10%TerminalID=1%TerminalKey=" + key + "%MerchantKey=" + key + "%PaymentIdentity=5",
                 "Username=user%Password=pass%UnitCode=1%CalculateBoxCode=2", "MerchantID=10%TerminalID=1",
             }[type].Split('%');
             foreach (string prop in props)
@@ -58,7 +57,6 @@ namespace Solmedex.Tests
             {
                 string html = response.Content.ReadAsStringAsync().Result;
                 Uri at = response.RequestMessage.RequestUri;
-                Trace += "\n" + at + " " + (int)response.StatusCode;
                 Assert.True(response.StatusCode == HttpStatusCode.OK, at + ": " + (int)response.StatusCode + "\n" + html);
                 Match form = Regex.Match(html, "<form[^>]*>(.*?)</form>", RegexOptions.Singleline);
                 if (at.Port != 8090 && !html.Contains(".submit()") || !form.Success || hop > 8)
@@ -72,6 +70,23 @@ namespace Solmedex.Tests
             }
         }
 
+        const string Done = "پرداخت شما با موفقیت انجام شد";
+
+        /// <summary>
+        /// A payment run twice from its start to the bank's callback: unpaid, the callback shows its failure and the
+        /// customer's credit stays; paid (set by the test at the bank's page), the callback records it.
+        /// </summary>
+        static void PaysOnlyWhenPaid(HttpClient client, Func<HttpResponseMessage> start, Func<decimal> credit, decimal paid)
+        {
+            decimal before = credit();
+            string failed = Through(client, start(), false);
+            Assert.True(failed.Contains("<h1>نتیجه پرداخت</h1>") && !failed.Contains(Done), failed.Substring(Math.Max(0, failed.IndexOf("</nav>"))));
+            Assert.Equal(before, credit());
+            string done = Through(client, start(), true);
+            Assert.True(done.Contains(Done), done.Substring(Math.Max(0, done.IndexOf("</nav>"))));
+            Assert.Equal(before + paid, credit());
+        }
+
         [Theory]
         [InlineData("1", "Mellat"), InlineData("2", "Saman"), InlineData("3", "Parsian"), InlineData("4", "Saderat"), InlineData("5", "Zarin"), InlineData("6", "Pasargad")]
         [InlineData("7", "Tejarat"), InlineData("8", "Melli"), InlineData("9", "Payir"), InlineData("10", "MelliIdentity"), InlineData("11", "Azad"), InlineData("12", "Sepehr")]
@@ -79,13 +94,64 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Student");
             long gateway = Gateway(user.BranchID, int.Parse(a[0]));
-            string[] form = { "ID", "0", "typ", "credit", "Amount", "50000", "ForceSalary", "0", "UserAmount", "50000", "GatewayID", gateway.ToString(), "returnUrl", "/Student/Payment/Credit/Increase" };
-            string failed = Through(user.Client, user.Client.PostAsync("/Student/Payment/Gateway", Form(form)).Result, false);
-            Assert.True(failed.Contains("<h1>نتیجه پرداخت</h1>") && !failed.Contains("پرداخت شما با موفقیت انجام شد"), Trace + failed.Substring(Math.Max(0, failed.IndexOf("</nav>"))));
-            Assert.Equal(0, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
-            string done = Through(user.Client, user.Client.PostAsync("/Student/Payment/Gateway", Form(form)).Result, true);
-            Assert.True(done.Contains("پرداخت شما با موفقیت انجام شد"), done.Substring(Math.Max(0, done.IndexOf("</nav>"))));
-            Assert.Equal(50000, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
+            PaysOnlyWhenPaid(user.Client, () => user.Client.PostAsync("/Student/Payment/Gateway", Form("ID", "0", "typ", "credit", "Amount", "50000", "ForceSalary", "0",
+                "UserAmount", "50000", "GatewayID", gateway.ToString(), "returnUrl", "/Student/Payment/Credit/Increase")).Result,
+                () => Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID), 50000);
+        }, type, bank);
+
+        [Theory]
+        [InlineData("1", "Mellat"), InlineData("2", "Saman"), InlineData("3", "Parsian"), InlineData("4", "Saderat"), InlineData("5", "Zarin"), InlineData("6", "Pasargad")]
+        [InlineData("7", "Tejarat"), InlineData("8", "Melli"), InlineData("9", "Payir"), InlineData("10", "MelliIdentity"), InlineData("11", "Azad"), InlineData("12", "Sepehr")]
+        public void AppPaysAnOrderThroughEachGateway(string type, string bank) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Student");
+            long gateway = Gateway(user.BranchID, int.Parse(a[0]));
+            PaysOnlyWhenPaid(user.Client, () => user.Client.GetAsync("/Apps/Payment?OrderID=" + Payment.InsertOnlinePayment(user.BranchID, user.CustomerID, gateway, 30000)).Result,
+                () => Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID), 30000);
+        }, type, bank);
+
+        /// <summary>A class of the branch (its term, department and course) of that fee, least first payment and capacity.</summary>
+        static long Class(long branchId, decimal salary, decimal force, int capacity)
+        {
+            var term = new Edu_Term { Term_Branch_Ref = branchId, Term_Name = "بهار" };
+            Edu_Term.InsertEdu_Term(ref term);
+            var department = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = branchId, Department_Name = "زبان" };
+            Pub_Department.InsertPub_Department(ref department);
+            var course = new Edu_Course { Course_Branch_Ref = branchId, Course_Department_Ref = department.Department_ID, Course_Name = "انگلیسی", Course_LName = "English", Course_Salary = salary };
+            Edu_Course.InsertEdu_Course(ref course);
+            var cls = new Edu_Class { Class_Branch_Ref = branchId, Class_Term_Ref = term.Term_ID, Class_Department_Ref = department.Department_ID, Class_Course_Ref = course.Course_ID,
+                Class_Title = "A1", Class_Capacity = capacity, Class_SessionCount = 10, Class_Salary = salary, Class_ForceSalary = force, Class_BeginDate = DateTime.Now, Class_EndDate = DateTime.Now.AddMonths(2) };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = 1, CustomerGroup_Branch_Ref = branchId, CustomerGroup_Name = "زبان آموزان", CustomerGroup_Kind = Pub_CustomerGroup.Student };
+            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
+            return cls.Class_ID;
+        }
+
+        /// <summary>A guest of the public site: no sign-in, only the cookies the site leaves (the basket's SolmedexGuest).</summary>
+        static HttpClient Guest() => new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(SignedIn.Site) };
+
+        /// <summary>The guest puts the class in the basket and registers with a new national code, paying through the gateway.</summary>
+        static HttpResponseMessage RegisterBasket(HttpClient guest, long branchId, long classId, long gateway, string amount)
+        {
+            Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync("/Home/Branch/" + branchId + "/Basket/Registration/" + classId).Result);
+            string code = new Random().Next(100000000, 999999999).ToString() + "0";
+            return guest.PostAsync("/Home/Branch/" + branchId + "/Basket/Register", Form("Customer_FName", "سارا", "Customer_LName", "رضایی", "Customer_Sex", "1",
+                "Customer_NCode", code, "Customer_Email", code + "@localhost", "Customer_Pass", "pass1234", "Customer_Phone", "", "Customer_Country_Ref", "0",
+                "Customer_Mobile", "", "Customer_Address", "", "Amount", amount, "ForceSalary", amount, "UserAmount", amount, "GatewayID", gateway.ToString())).Result;
+        }
+
+        [Theory]
+        [InlineData("1", "Mellat"), InlineData("2", "Saman"), InlineData("3", "Parsian"), InlineData("4", "Saderat"), InlineData("5", "Zarin"), InlineData("6", "Pasargad")]
+        [InlineData("7", "Tejarat"), InlineData("8", "Melli"), InlineData("9", "Payir"), InlineData("10", "MelliIdentity"), InlineData("11", "Azad"), InlineData("12", "Sepehr")]
+        public void GuestRegistersFromTheBasketThroughEachGateway(string type, string bank) => SignedIn.Run(a =>
+        {
+            var branch = new Pub_Branch { Branch_Company_Ref = 1, Branch_Name = "شعبه " + a[1] };
+            Pub_Branch.InsertPub_Branch(ref branch);
+            long gateway = Gateway(branch.Branch_ID, int.Parse(a[0]));
+            long classId = Class(branch.Branch_ID, 400000, 400000, 10);
+            HttpClient guest = Guest();
+            // A paid registration is confirmed: the class counts it.
+            PaysOnlyWhenPaid(guest, () => RegisterBasket(guest, branch.Branch_ID, classId, gateway, "400000"), () => Classes.SelectClasses(classId).RegisteredStudentsCount, 1);
         }, type, bank);
 
         static FormUrlEncodedContent Form(params string[] fields)

@@ -148,10 +148,10 @@ namespace Solmedex.Controllers
                     // customer.
                     if (QuameTia.Payment.InsertCachAndCredit(companyId, branchid, oligarchy, gradeId, customerid, saleReferenceId, paymentPrice, gatewayid, Convert.ToInt64(saleOrderId)) > 0)
                     {
-                        // A non-empty reply from the settle step replaces the success text. The
+                        // A settle error replaces the success text ("0" is the bank's success code). The
                         // page still shows the success styling.
                         message = SettleRequest(terminalId, userName, password, saleOrderId, saleReferenceId);
-                        if (string.IsNullOrEmpty(message))
+                        if (string.IsNullOrEmpty(message) || message == "0")
                         {
                             // N0 prints the amount with no decimals and with group separators from
                             // the current culture, so 1250000 becomes "1,250,000" under an
