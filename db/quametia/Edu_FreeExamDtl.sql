@@ -6,13 +6,19 @@ create table Edu_FreeExamDtl (
   FreeExamDtl_Description text, FreeExamDtl_Attend boolean, FreeExamDtl_AssessmentDate timestamp,
   FreeExamDtl_Referral tinyint, FreeExamDtl_Canceled boolean, FreeExamDtl_Ok boolean, FreeExamDtl_Salary numeric);
 
+-- What was paid for an exam registration, less what was given back (its Csh_Payment rows).
+create function FreeExamDtlPaid(FreeExamDtl_ID bigint)
+returns numeric language sql stable as $$
+  select coalesce(sum(case when coalesce(q.Payment_IsReturn, false) then -q.Payment_Price else q.Payment_Price end), 0)
+  from Csh_Payment q where q.Payment_ExamRegistration_Ref = $1 $$;
+
 create view Edu_FreeExamDtl_View as
   select t.*, j1.FreeExam_Branch_Ref, j1.FreeExam_Term_Ref, j1.FreeExam_Exam_Ref, j1.FreeExam_Department_Ref,
          j1.FreeExam_Name, j1.FreeExam_Date, j1.FreeExam_Time, j1.FreeExam_Price, j2.FreeExamSession_Date,
          j2.FreeExamSession_BeginTime, j2.FreeExamSession_EndTime, j3.Term_ID, j3.Term_Name, j4.Course_Name,
          j5.CourseGroup_ID, j6.Customer_Country_Ref, j6.Customer_FName, j6.Customer_LName, j6.Customer_NCode,
          j6.Customer_UserID, j6.Customer_Picture, j7.Exam_Name, j8.Branch_Company_Ref, j8.Branch_Name,
-         j8.Branch_LName, null::boolean as FreeExamDtl_Registered, null::numeric as FreeExamDtl_Remain,
+         j8.Branch_LName, null::boolean as FreeExamDtl_Registered, coalesce(t.FreeExamDtl_Salary, 0) - FreeExamDtlPaid(t.FreeExamDtl_ID) as FreeExamDtl_Remain,
          null::boolean as Customer_IsStudent, null::text as Customer_Phone, null::text as Customer_Mobile,
          null::text as Customer_FatherPhone, null::text as Customer_MotherMobile, null::text as MarketingType_Name,
          null::text as Reagent_FName, null::text as Reagent_LName, null::text as Visitor_FName,

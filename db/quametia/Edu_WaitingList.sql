@@ -8,17 +8,39 @@ create table Edu_WaitingList (
   WaitingList_Date timestamp, WaitingList_Referral tinyint, WaitingList_Canceled boolean,
   WaitingList_CancelWage numeric, WaitingList_Ok boolean);
 
+-- A pre-registration's prices: its salary less its discounts, with the stuff sold with it (its final salary; a
+-- cancelled one's is its cancel wage); what was paid for it and given back (its Csh_Payment rows).
+create function WaitingListPrice(WaitingList_ID bigint)
+returns table (Price_Discount numeric, Price_Stuff numeric, Price_Final numeric, Price_Paid numeric, Price_Return numeric)
+language sql stable as $$
+  select b.Discount, b.Stuff,
+         case when coalesce(w.WaitingList_Canceled, false) then coalesce(w.WaitingList_CancelWage, 0)
+           else coalesce(w.WaitingList_Salary, 0) - b.Discount + b.Stuff end,
+         b.Paid, b.Returned
+  from Edu_WaitingList w,
+    lateral (select (select coalesce(sum(x.WaitingListDiscount_Value), 0) from Edu_WaitingListDiscount x
+                     where x.WaitingListDiscount_WaitingList_Ref = w.WaitingList_ID) as Discount,
+        (select coalesce(sum(y.DocumentDtl_Count * y.DocumentDtl_UnitPrice - coalesce(y.DocumentDtl_Discount, 0)), 0)
+           from Str_Document z join Str_DocumentDtl y on y.DocumentDtl_Document_Ref = z.Document_ID
+           where z.Document_WaitingList_Ref = w.WaitingList_ID and not coalesce(z.Document_Cancel, false)) as Stuff,
+        (select coalesce(sum(q.Payment_Price), 0) from Csh_Payment q
+           where q.Payment_WaitingList_Ref = w.WaitingList_ID and not coalesce(q.Payment_IsReturn, false)) as Paid,
+        (select coalesce(sum(q.Payment_Price), 0) from Csh_Payment q
+           where q.Payment_WaitingList_Ref = w.WaitingList_ID and q.Payment_IsReturn) as Returned) b
+  where w.WaitingList_ID = $1 $$;
+
 create view Edu_WaitingList_View as
   select t.*, j1.Course_ID, j1.Course_CourseGroup_Ref, j1.Course_Name, j1.Course_LName, j1.Course_SessionCount,
          j2.CourseGroup_ID, j2.CourseGroup_Department_Ref, j2.CourseGroup_Name, j3.Customer_Country_Ref,
          j3.Customer_FName, j3.Customer_LName, j3.Customer_NCode, j3.Customer_UserID, j3.Customer_Picture,
          j4.Term_Name, j4.Term_LName, j5.ClassType_Name, j6.Department_Name, j7.Branch_Company_Ref, j7.Branch_Name,
-         j7.Branch_LName, j9.User_ID, null::numeric as WaitingList_Discount, null::numeric as WaitingList_Remain,
-         null::numeric as WaitingList_FinalSalary, null::numeric as WaitingList_Stuff,
+         j7.Branch_LName, j9.User_ID, pr.Price_Discount as WaitingList_Discount,
+         pr.Price_Final - pr.Price_Paid + pr.Price_Return as WaitingList_Remain,
+         pr.Price_Final as WaitingList_FinalSalary, pr.Price_Stuff as WaitingList_Stuff,
          null::boolean as Customer_IsStudent, null::text as Customer_Phone, null::text as Customer_Mobile,
          null::text as Reagent_FName, null::text as Reagent_LName, null::text as Visitor_FName,
-         null::text as Visitor_LName, null::text as MarketingType_Name, null::numeric as WaitingList_Paid,
-         null::numeric as WaitingList_Return, null::integer as RegisteredCount, null::numeric as DetailedPrice,
+         null::text as Visitor_LName, null::text as MarketingType_Name, pr.Price_Paid as WaitingList_Paid,
+         pr.Price_Return as WaitingList_Return, null::integer as RegisteredCount, null::numeric as DetailedPrice,
          null::bigint as Cash_PaymentType_Ref, null::bigint as WaitingList_MarketingType_Ref,
          null::bigint as WaitingList_Reagent_Ref, null::bigint as WaitingList_Visitor_Ref, null::text as Searchable,
          null::integer as TotalCount
@@ -31,7 +53,8 @@ create view Edu_WaitingList_View as
   left join Pub_Department j6 on j6.Department_ID = t.WaitingList_Department_Ref
   left join Pub_Branch j7 on j7.Branch_ID = t.WaitingList_Branch_Ref
   left join Edu_Registration j8 on j8.Registration_ID = t.WaitingList_Registration_Ref
-  left join Pub_User j9 on j9.User_ID = j8.Registration_User_Ref;
+  left join Pub_User j9 on j9.User_ID = j8.Registration_User_Ref
+  left join lateral WaitingListPrice(t.WaitingList_ID) pr on true;
 
 create function DeleteEdu_WaitingList(WaitingList_ID bigint = null)
 returns void language sql as $$

@@ -130,10 +130,11 @@ namespace Solmedex.Tests
         /// <summary>A guest of the public site: no sign-in, only the cookies the site leaves (the basket's SolmedexGuest).</summary>
         static HttpClient Guest() => new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(SignedIn.Site) };
 
-        /// <summary>The guest puts the class in the basket and registers with a new national code, paying through the gateway.</summary>
+        /// <summary>The guest puts the class (if any) in the basket and registers with a new national code, paying through the gateway.</summary>
         static HttpResponseMessage RegisterBasket(HttpClient guest, long branchId, long classId, long gateway, string amount)
         {
-            Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync("/Home/Branch/" + branchId + "/Basket/Registration/" + classId).Result);
+            if (classId > 0)
+                Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync("/Home/Branch/" + branchId + "/Basket/Registration/" + classId).Result);
             string code = new Random().Next(100000000, 999999999).ToString() + "0";
             return guest.PostAsync("/Home/Branch/" + branchId + "/Basket/Register", Form("Customer_FName", "سارا", "Customer_LName", "رضایی", "Customer_Sex", "1",
                 "Customer_NCode", code, "Customer_Email", code + "@localhost", "Customer_Pass", "pass1234", "Customer_Phone", "", "Customer_Country_Ref", "0",
@@ -153,6 +154,106 @@ namespace Solmedex.Tests
             // A paid registration is confirmed: the class counts it.
             PaysOnlyWhenPaid(guest, () => RegisterBasket(guest, branch.Branch_ID, classId, gateway, "400000"), () => Classes.SelectClasses(classId).RegisteredStudentsCount, 1);
         }, type, bank);
+
+        /// <summary>The student's registration in the class (confirmed), at the class's fee.</summary>
+        static long Registered(SignedIn user, long classId, decimal salary)
+        {
+            var registration = new Edu_Registration { Registration_Class_Ref = classId, Registration_Student_Ref = user.CustomerID, Registration_RegDate = DateTime.Now,
+                Registration_Salary = salary, Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            return registration.Registration_ID;
+        }
+
+        [Fact]
+        public void StudentSeesTheCreditAndTheReceiptAGatewayGave() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Student");
+            long gateway = Gateway(user.BranchID, 2);
+            Assert.True(Payment.InsertCachAndCredit(1, user.BranchID, null, null, user.CustomerID, "R-7701", 60000, gateway, null) > 0);
+            Assert.Contains("اعتبار شما: 60000", user.Get("/Student/Credit"));
+            Assert.Contains("R-7701", user.Get("/Student/Payment/List"));
+            Assert.Contains("درگاه 2", user.Get("/Student/Payment/Credit/Increase"));
+        });
+
+        [Fact]
+        public void StudentPaysAClassFromCreditWithinItsLimits() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Student");
+            long classId = Class(user.BranchID, 300000, 100000, 10);
+            long registration = Registered(user, classId, 300000);
+            long gateway = Gateway(user.BranchID, 1);
+            Payment.InsertCachAndCredit(1, user.BranchID, null, null, user.CustomerID, "R-1", 200000, gateway, null);
+            Assert.Contains("انگلیسی", user.Get("/Student/Payment/Class"));
+            Assert.Contains("مانده: 300000", user.Get("/Student/Payment/Class?ID=" + registration));
+            string back = "/Student/Payment/" + registration + "?typ=reg";
+            Assert.Contains("پرداخت شهریه ثبت نام", user.Get(back));
+            Func<string, string, string> pay = (amount, userAmount) => user.Post("/Student/Payment/Credit", "ID", registration.ToString(), "typ", "reg",
+                "Amount", amount, "ForceSalary", "100000", "UserAmount", userAmount, "returnUrl", back);
+            Assert.Contains("مبلغ 0 می باشد", pay("0", "100000"));
+            Assert.Contains("مبلغ وارد شده بیشتر از اعتبار شماست!", pay("300000", "250000"));
+            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", pay("300000", "50000"));
+            string done = pay("300000", "200000");
+            Assert.Contains("پرداخت مبلغ 100,000 برای ثبت نام کد کلاس: " + classId, done);
+            Assert.Contains("card-success", done);
+            Assert.Contains("مانده: 100000", user.Get("/Student/Payment/Class?ID=" + registration));
+            Assert.Equal(0, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
+        });
+
+        [Fact]
+        public void StudentPaysADueFromCredit() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Student");
+            long classId = Class(user.BranchID, 300000, 0, 10);
+            long registration = Registered(user, classId, 300000);
+            var due = new Csh_PaymentDue { PaymentDue_Registration_Ref = registration, PaymentDue_Customer_Ref = user.CustomerID, PaymentDue_Date = DateTime.Now.AddDays(10), PaymentDue_Amount = 120000 };
+            Csh_PaymentDue.InsertCsh_PaymentDue(ref due);
+            long gateway = Gateway(user.BranchID, 1);
+            Payment.InsertCachAndCredit(1, user.BranchID, null, null, user.CustomerID, "R-2", 150000, gateway, null);
+            Assert.Contains("انگلیسی", user.Get("/Student/PaymentDue"));
+            Assert.Contains("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", user.Get("/Student/PaymentDue?ID=" + registration));
+            Assert.Contains("پرداخت اقساط", user.Get("/Student/Payment/" + due.PaymentDue_ID + "?typ=due"));
+            string done = user.Post("/Student/Payment/Credit", "ID", due.PaymentDue_ID.ToString(), "typ", "due", "Amount", "120000", "ForceSalary", "120000",
+                "UserAmount", "120000", "returnUrl", "/Student/PaymentDue");
+            Assert.Contains("پرداخت مبلغ 120,000 برای قسط کلاس کد: " + classId, done);
+            Assert.Equal(180000, RegistrationPrices.SelectRegistrationPrices(registration).Registration_Remain);
+        });
+
+        [Fact]
+        public void GatewayPaymentNeedsAnAmountAGatewayAndRoomInTheClass() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Student");
+            long gateway = Gateway(user.BranchID, 1);
+            long full = Registered(user, Class(user.BranchID, 300000, 0, 0), 300000);
+            Edu_Registration.UpdateEdu_Registration_Ok(full, false);
+            Func<string, string, string, string> start = (id, userAmount, gatewayId) => user.Post("/Student/Payment/Gateway", "ID", id, "typ", "reg", "Amount", "300000",
+                "ForceSalary", "100000", "UserAmount", userAmount, "GatewayID", gatewayId, "returnUrl", "/Student/Payment/Result");
+            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", start(full.ToString(), "50000", gateway.ToString()));
+            Assert.Contains("لطفا درگاه بانکی را انتخاب نمایید", start(full.ToString(), "100000", "0"));
+            Assert.Contains("تکمیل شده است و ثبت نام جدید قابل انجام نیست", start(full.ToString(), "100000", gateway.ToString()));
+        });
+
+        [Fact]
+        public void GuestFillsAndEmptiesTheBasket() => SignedIn.Run(() =>
+        {
+            var branch = new Pub_Branch { Branch_Company_Ref = 1, Branch_Name = "شعبه سبد" };
+            Pub_Branch.InsertPub_Branch(ref branch);
+            string basket = "/Home/Branch/" + branch.Branch_ID + "/Basket";
+            long classId = Class(branch.Branch_ID, 400000, 200000, 10), full = Class(branch.Branch_ID, 400000, 0, 0);
+            var cls = Classes.SelectClasses(classId);
+            HttpClient guest = Guest();
+            Assert.Contains("سبد ثبت نام شما خالی می باشد", Through(guest, RegisterBasket(guest, branch.Branch_ID, 0, 0, "0"), false));
+            Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync(basket + "/Registration/" + classId).Result);
+            Assert.Contains("این کلاس به سبد شما افزوده شده است", guest.GetStringAsync(basket + "/Registration/" + classId).Result);
+            Assert.Contains("کلاس یافت نشد.", guest.GetStringAsync(basket + "/Registration/999999").Result);
+            Assert.Contains("ظرفیت کلاس تکمیل شده است", guest.GetStringAsync(basket + "/Registration/" + full).Result);
+            Assert.Contains("درس به سبد شما افزوده شد", guest.GetStringAsync(basket + "/Waiting?CourseID=" + cls.Class_Course_Ref + "&TermID=" + cls.Class_Term_Ref + "&DepartmentID=" + cls.Class_Department_Ref).Result);
+            string items = WebUtility.HtmlDecode(guest.GetStringAsync(basket).Result);
+            Assert.Contains("<td>ثبت نام</td>", items);
+            Assert.Contains("<td>پیش ثبت نام</td>", items);
+            Assert.Contains("name=\"ForceSalary\" value=\"200000", items);
+            string delete = Regex.Match(items, "href=\"([^\"]*/Basket/Delete/[0-9]+)\"").Groups[1].Value;
+            Assert.DoesNotContain("<td>ثبت نام</td>", WebUtility.HtmlDecode(guest.GetStringAsync(delete).Result));
+        });
 
         static FormUrlEncodedContent Form(params string[] fields)
         {
