@@ -1,5 +1,5 @@
 // Stand-in for the banks' payment gateways, which can't be had here (Mellat, Saman, Parsian, Saderat and Tejarat
-// (Kiccc), Pasargad, Sepehr, Melli (Sadad), Pay.ir, ZarinPal, Azad, and the older site's Fenrera). It listens on
+// (Kiccc), Pasargad, Sepehr, Melli (Sadad), Pay.ir, ZarinPal, Azad, and the older site's Fenrera and Mellat relay). It listens on
 // 127.0.0.1 (port: first argument, else 8090) and answers, under any path, each gateway call the code makes, in
 // that gateway's form: the SOAP services by the operation's element name (its answer in the namespaces the call
 // used), the REST calls by their path's end, and the payment page the browser is sent to. That page shows the order
@@ -120,6 +120,18 @@ static class Gateway
             return (Json, Paid(pay)
                 ? JsonSerializer.Serialize(new { Succeed = true, ResCode = "0", Description = "تراکنش موفق", Amount = pay.Amount.ToString(), RetrivalRefNo = pay.Ref, SystemTraceNo = pay.Ref, OrderId = pay.Order })
                 : JsonSerializer.Serialize(new { Succeed = false, ResCode = "-1", Description = "تراکنش ناموفق است" }), null);
+        }
+        // The older site's Mellat relay: JSON in and out, the bank's action named in it.
+        if (body.Contains("\"BankParameter\""))
+        {
+            if (JsonValue(body, "Action") == "bpPayRequest")
+            {
+                var pay = Start("mellat", JsonValue(body, "OrderID"), JsonValue(body, "Amount"), JsonValue(body, "CallBackUrl"));
+                return (Json, JsonSerializer.Serialize(new { OrderID = pay.Id, RefID = pay.Token, SaleRefrenceID = 0, Messages = "" }), null);
+            }
+            var paid = Find(JsonValue(body, "SaleRefrenceID")) ?? FindOrder("mellat", JsonValue(body, "OrderID"));
+            return (Json, Paid(paid) ? JsonSerializer.Serialize(new { OrderID = paid.Id, RefID = paid.Token, SaleRefrenceID = long.Parse(paid.Ref), Messages = "تراکنش موفق" })
+                : JsonSerializer.Serialize(new { OrderID = 0, RefID = "", SaleRefrenceID = 0, Messages = "تراکنش ناموفق" }), null);
         }
         // Pay.ir: form fields in, JSON out.
         if (p.EndsWith("/payment/send"))
@@ -307,11 +319,17 @@ static class Gateway
         return new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "s", Soap), new XElement(Soap + "Body", answer)).ToString(SaveOptions.DisableFormatting);
     }
 
-    static string JsonValue(string json, string name)
+    // A property's value, at the top or else the first one found inside.
+    static string JsonValue(string json, string name) => JsonValue(JsonDocument.Parse(json).RootElement, name);
+
+    static string JsonValue(JsonElement element, string name)
     {
-        foreach (var property in JsonDocument.Parse(json).RootElement.EnumerateObject())
-            if (property.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
+        foreach (var property in element.EnumerateObject())
+            if (property.Name.Equals(name, StringComparison.OrdinalIgnoreCase) && property.Value.ValueKind != JsonValueKind.Object)
                 return property.Value.ValueKind == JsonValueKind.String ? property.Value.GetString() : property.Value.ToString();
+        foreach (var property in element.EnumerateObject())
+            if (property.Value.ValueKind == JsonValueKind.Object && JsonValue(property.Value, name) is string value)
+                return value;
         return null;
     }
 }
