@@ -35,6 +35,5 @@ public class DataPost
         // End() aborts the thread, which Mono's server does not survive; this sends the form and drops what follows.
         response.Flush();
         response.SuppressContent = true;
-        HttpContext.Current.ApplicationInstance.CompleteRequest();
     }
 }
