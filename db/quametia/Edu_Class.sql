@@ -9,12 +9,14 @@ create table Edu_Class (
   Class_StudentShow boolean, Class_GuestShow boolean, Class_ForceSalary numeric, Class_MinCapacity integer,
   Class_SalaryType tinyint, Class_Confirmed boolean, Class_Suspend boolean, Class_Out boolean, Class_Online tinyint);
 
--- The class's students (not cancelled), and its main teacher (or its first one) with the teacher's code in the branch:
--- functions, as the tables they read load after this file.
+-- How many students a class holds: its confirmed registrations that are not cancelled.
 create function ClassRegisteredCount(Class_ID bigint)
 returns integer language sql stable as $$
-  select count(*)::integer from Edu_Registration r where r.Registration_Class_Ref = $1 and not coalesce(r.Registration_Canceled, false) $$;
+  select count(*)::integer from Edu_Registration r where r.Registration_Class_Ref = $1
+    and coalesce(r.Registration_Ok, false) and not coalesce(r.Registration_Canceled, false) $$;
 
+-- The class's main teacher (or its first one) with the teacher's code in the branch (a function, as the tables it
+-- reads load after this file).
 create function ClassMainTeacher(Class_ID bigint, Branch_ID bigint)
 returns table (ClassTeacherRel_Teacher_Ref bigint, Customer_ID bigint, Customer_FName text, Customer_LName text, Customer_LFName text,
   Customer_LLName text, Customer_NCode text, Customer_Picture text, CustomerBranchRel_Code text)

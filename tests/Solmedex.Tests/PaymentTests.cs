@@ -1,0 +1,265 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text.RegularExpressions;
+using QuameTia;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>
+    /// Online payment: a student pays (credit, a class, a due) from credit or through a bank gateway, a guest fills a
+    /// basket and pays, and each bank's callback records the payment. The banks' gateways are the stand-in
+    /// stubs/BankGateway (127.0.0.1:8090): a payment is unpaid unless the test calls its control URL.
+    /// </summary>
+    public class PaymentTests
+    {
+        const string Bank = "http://127.0.0.1:8090";
+
+        /// <summary>A branch gateway of that type (1 Mellat … 12 Sepehr) with the properties its code reads.</summary>
+        static long Gateway(long branchId, int type)
+        {
+            var year = new Pub_Year { Year_Company_Ref = 1, Year_No = 1403, Year_BeginDate = DateTime.Now.AddMonths(-1), Year_EndDate = DateTime.Now.AddMonths(11), Year_IsCurrent = true };
+            Pub_Year.InsertPub_Year(ref year);
+            var kind = new Pub_PaymentType { PaymentType_Company_Ref = 1, PaymentType_Name = "اینترنتی", PaymentType_EPayment = true };
+            Pub_PaymentType.InsertPub_PaymentType(ref kind);
+            var account = new Csh_Account { Account_Company_Ref = 1, Account_Branch_Ref = branchId, Account_Name = "حساب درگاه", Account_Number = "1", Account_Description = "" };
+            Csh_Account.InsertCsh_Account(ref account);
+            var gateway = new Csh_Gateway { Gateway_Branch_Ref = branchId, Gateway_GatewayType_Ref = type, Gateway_Name = "درگاه " + type, Gateway_Account_Ref = account.Account_ID, Gateway_Active = true };
+            Csh_Gateway.InsertCsh_Gateway(ref gateway);
+            string key = Convert.ToBase64String(TripleDES.Create().Key);
+            string[] props = new[]
+            {
+                null, "TerminalID=1%Username=user%Password=pass", "MerchantID=10", "loginAccount=acc", "MerchantID=10%SHA1=key", "MerchantID=zarin",
+                "TerminalCode=1%MerchantCode=2%PrivateKey=" + new RSACryptoServiceProvider(1024).ToXmlString(true), "MerchantID=10%SHA1=key",
+                "MerchantID=10%TerminalID=1%MerchantKey=" + key, "Payir_API=test", "MerchantID=10%TerminalID=1%TerminalKey=" + key + "%MerchantKey=" + key + "%PaymentIdentity=5",
+                "Username=user%Password=pass%UnitCode=1%CalculateBoxCode=2", "MerchantID=10%TerminalID=1",
+            }[type].Split('%');
+            foreach (string prop in props)
+            {
+                var detail = new Csh_GatewayDtl { GatewayDtl_Gateway_Ref = gateway.Gateway_ID, GatewayDtl_Name = prop.Substring(0, prop.IndexOf('=')), GatewayDtl_FaName = "", GatewayDtl_Value = prop.Substring(prop.IndexOf('=') + 1) };
+                Csh_GatewayDtl.InsertCsh_GatewayDtl(ref detail);
+            }
+            return gateway.Gateway_ID;
+        }
+
+        /// <summary>
+        /// Goes where a browser goes from a payment's start: the forms that post themselves to the gateway and back, the
+        /// gateway's page (where, for a paid payment, the test first tells the stand-in the payment is paid) and its
+        /// redirects, to the site's page at the end. That page's HTML, decoded.
+        /// </summary>
+        static string Through(HttpClient client, HttpResponseMessage response, bool paid)
+        {
+            for (int hop = 0; ; hop++)
+            {
+                string html = response.Content.ReadAsStringAsync().Result;
+                Uri at = response.RequestMessage.RequestUri;
+                Assert.True(response.StatusCode == HttpStatusCode.OK, at + ": " + (int)response.StatusCode + "\n" + html);
+                Match form = Regex.Match(html, "<form[^>]*>(.*?)</form>", RegexOptions.Singleline);
+                if (at.Port != 8090 && !html.Contains(".submit()") || !form.Success || hop > 8)
+                    return WebUtility.HtmlDecode(html);
+                string action = WebUtility.HtmlDecode(Regex.Match(form.Value, "action=\"([^\"]*)\"").Groups[1].Value);
+                if (paid && action.Contains("/bank/return/"))
+                    Assert.StartsWith("paid", client.GetStringAsync(Bank + "/bank/control/paid").Result);
+                var fields = Regex.Matches(form.Groups[1].Value, "<input[^>]*name=\"([^\"]*)\"[^>]*value=\"([^\"]*)\"").Cast<Match>()
+                    .Select(m => new KeyValuePair<string, string>(m.Groups[1].Value, m.Groups[1].Value == "hash" ? at.Fragment : WebUtility.HtmlDecode(m.Groups[2].Value)));
+                response = client.PostAsync(new Uri(at, action), new FormUrlEncodedContent(fields)).Result;
+            }
+        }
+
+        const string Done = "پرداخت شما با موفقیت انجام شد";
+
+        /// <summary>
+        /// A payment run twice from its start to the bank's callback: unpaid, the callback shows its failure and the
+        /// customer's credit stays; paid (set by the test at the bank's page), the callback records it.
+        /// </summary>
+        static void PaysOnlyWhenPaid(HttpClient client, Func<HttpResponseMessage> start, Func<decimal> credit, decimal paid)
+        {
+            decimal before = credit();
+            string failed = Through(client, start(), false);
+            Assert.True(failed.Contains("<h1>نتیجه پرداخت</h1>") && !failed.Contains(Done), failed.Substring(Math.Max(0, failed.IndexOf("</nav>"))));
+            Assert.Equal(before, credit());
+            string done = Through(client, start(), true);
+            Assert.True(done.Contains(Done), done.Substring(Math.Max(0, done.IndexOf("</nav>"))));
+            Assert.Equal(before + paid, credit());
+        }
+
+        [Theory]
+        [InlineData("1", "Mellat"), InlineData("2", "Saman"), InlineData("3", "Parsian"), InlineData("4", "Saderat"), InlineData("5", "Zarin"), InlineData("6", "Pasargad")]
+        [InlineData("7", "Tejarat"), InlineData("8", "Melli"), InlineData("9", "Payir"), InlineData("10", "MelliIdentity"), InlineData("11", "Azad"), InlineData("12", "Sepehr")]
+        public void StudentRaisesCreditThroughEachGateway(string type, string bank) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Student");
+            long gateway = Gateway(user.BranchID, int.Parse(a[0]));
+            PaysOnlyWhenPaid(user.Client, () => user.Client.PostAsync("/Student/Payment/Gateway", Form("ID", "0", "typ", "credit", "Amount", "50000", "ForceSalary", "0",
+                "UserAmount", "50000", "GatewayID", gateway.ToString(), "returnUrl", "/Student/Payment/Credit/Increase")).Result,
+                () => Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID), 50000);
+        }, type, bank);
+
+        [Theory]
+        [InlineData("1", "Mellat"), InlineData("2", "Saman"), InlineData("3", "Parsian"), InlineData("4", "Saderat"), InlineData("5", "Zarin"), InlineData("6", "Pasargad")]
+        [InlineData("7", "Tejarat"), InlineData("8", "Melli"), InlineData("9", "Payir"), InlineData("10", "MelliIdentity"), InlineData("11", "Azad"), InlineData("12", "Sepehr")]
+        public void AppPaysAnOrderThroughEachGateway(string type, string bank) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Student");
+            long gateway = Gateway(user.BranchID, int.Parse(a[0]));
+            PaysOnlyWhenPaid(user.Client, () => user.Client.GetAsync("/Apps/Payment?OrderID=" + Payment.InsertOnlinePayment(user.BranchID, user.CustomerID, gateway, 30000)).Result,
+                () => Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID), 30000);
+        }, type, bank);
+
+        /// <summary>A class of the branch (its term, department and course) of that fee, least first payment and capacity.</summary>
+        static long Class(long branchId, decimal salary, decimal force, int capacity)
+        {
+            var term = new Edu_Term { Term_Branch_Ref = branchId, Term_Name = "بهار" };
+            Edu_Term.InsertEdu_Term(ref term);
+            var department = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = branchId, Department_Name = "زبان" };
+            Pub_Department.InsertPub_Department(ref department);
+            var course = new Edu_Course { Course_Branch_Ref = branchId, Course_Department_Ref = department.Department_ID, Course_Name = "انگلیسی", Course_LName = "English", Course_Salary = salary };
+            Edu_Course.InsertEdu_Course(ref course);
+            var cls = new Edu_Class { Class_Branch_Ref = branchId, Class_Term_Ref = term.Term_ID, Class_Department_Ref = department.Department_ID, Class_Course_Ref = course.Course_ID,
+                Class_Title = "A1", Class_Capacity = capacity, Class_SessionCount = 10, Class_Salary = salary, Class_ForceSalary = force, Class_BeginDate = DateTime.Now, Class_EndDate = DateTime.Now.AddMonths(2) };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = 1, CustomerGroup_Branch_Ref = branchId, CustomerGroup_Name = "زبان آموزان", CustomerGroup_Kind = Pub_CustomerGroup.Student };
+            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
+            return cls.Class_ID;
+        }
+
+        /// <summary>A guest of the public site: no sign-in, only the cookies the site leaves (the basket's SolmedexGuest).</summary>
+        static HttpClient Guest() => new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(SignedIn.Site) };
+
+        /// <summary>The guest puts the class (if any) in the basket and registers with a new national code, paying through the gateway.</summary>
+        static HttpResponseMessage RegisterBasket(HttpClient guest, long branchId, long classId, long gateway, string amount)
+        {
+            if (classId > 0)
+                Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync("/Home/Branch/" + branchId + "/Basket/Registration/" + classId).Result);
+            string code = new Random().Next(100000000, 999999999).ToString() + "0";
+            return guest.PostAsync("/Home/Branch/" + branchId + "/Basket/Register", Form("Customer_FName", "سارا", "Customer_LName", "رضایی", "Customer_Sex", "1",
+                "Customer_NCode", code, "Customer_Email", code + "@localhost", "Customer_Pass", "pass1234", "Customer_Phone", "", "Customer_Country_Ref", "0",
+                "Customer_Mobile", "", "Customer_Address", "", "Amount", amount, "ForceSalary", amount, "UserAmount", amount, "GatewayID", gateway.ToString())).Result;
+        }
+
+        [Theory]
+        [InlineData("1", "Mellat"), InlineData("2", "Saman"), InlineData("3", "Parsian"), InlineData("4", "Saderat"), InlineData("5", "Zarin"), InlineData("6", "Pasargad")]
+        [InlineData("7", "Tejarat"), InlineData("8", "Melli"), InlineData("9", "Payir"), InlineData("10", "MelliIdentity"), InlineData("11", "Azad"), InlineData("12", "Sepehr")]
+        public void GuestRegistersFromTheBasketThroughEachGateway(string type, string bank) => SignedIn.Run(a =>
+        {
+            var branch = new Pub_Branch { Branch_Company_Ref = 1, Branch_Name = "شعبه " + a[1] };
+            Pub_Branch.InsertPub_Branch(ref branch);
+            long gateway = Gateway(branch.Branch_ID, int.Parse(a[0]));
+            long classId = Class(branch.Branch_ID, 400000, 400000, 10);
+            HttpClient guest = Guest();
+            // A paid registration is confirmed: the class counts it.
+            PaysOnlyWhenPaid(guest, () => RegisterBasket(guest, branch.Branch_ID, classId, gateway, "400000"), () => Classes.SelectClasses(classId).RegisteredStudentsCount, 1);
+        }, type, bank);
+
+        /// <summary>The student's registration in the class (confirmed), at the class's fee.</summary>
+        static long Registered(SignedIn user, long classId, decimal salary)
+        {
+            var registration = new Edu_Registration { Registration_Class_Ref = classId, Registration_Student_Ref = user.CustomerID, Registration_RegDate = DateTime.Now,
+                Registration_Salary = salary, Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            return registration.Registration_ID;
+        }
+
+        [Fact]
+        public void StudentSeesTheCreditAndTheReceiptAGatewayGave() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Student");
+            long gateway = Gateway(user.BranchID, 2);
+            Assert.True(Payment.InsertCachAndCredit(1, user.BranchID, null, null, user.CustomerID, "R-7701", 60000, gateway, null) > 0);
+            Assert.Contains("اعتبار شما: 60000", user.Get("/Student/Credit"));
+            Assert.Contains("R-7701", user.Get("/Student/Payment/List"));
+            Assert.Contains("درگاه 2", user.Get("/Student/Payment/Credit/Increase"));
+        });
+
+        [Fact]
+        public void StudentPaysAClassFromCreditWithinItsLimits() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Student");
+            long classId = Class(user.BranchID, 300000, 100000, 10);
+            long registration = Registered(user, classId, 300000);
+            long gateway = Gateway(user.BranchID, 1);
+            Payment.InsertCachAndCredit(1, user.BranchID, null, null, user.CustomerID, "R-1", 200000, gateway, null);
+            Assert.Contains("انگلیسی", user.Get("/Student/Payment/Class"));
+            Assert.Contains("مانده: 300000", user.Get("/Student/Payment/Class?ID=" + registration));
+            string back = "/Student/Payment/" + registration + "?typ=reg";
+            Assert.Contains("پرداخت شهریه ثبت نام", user.Get(back));
+            Func<string, string, string> pay = (amount, userAmount) => user.Post("/Student/Payment/Credit", "ID", registration.ToString(), "typ", "reg",
+                "Amount", amount, "ForceSalary", "100000", "UserAmount", userAmount, "returnUrl", back);
+            Assert.Contains("مبلغ 0 می باشد", pay("0", "100000"));
+            Assert.Contains("مبلغ وارد شده بیشتر از اعتبار شماست!", pay("300000", "250000"));
+            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", pay("300000", "50000"));
+            string done = pay("300000", "200000");
+            Assert.Contains("پرداخت مبلغ 100,000 برای ثبت نام کد کلاس: " + classId, done);
+            Assert.Contains("card-success", done);
+            Assert.Contains("مانده: 100000", user.Get("/Student/Payment/Class?ID=" + registration));
+            Assert.Equal(0, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
+        });
+
+        [Fact]
+        public void StudentPaysADueFromCredit() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Student");
+            long classId = Class(user.BranchID, 300000, 0, 10);
+            long registration = Registered(user, classId, 300000);
+            var due = new Csh_PaymentDue { PaymentDue_Registration_Ref = registration, PaymentDue_Customer_Ref = user.CustomerID, PaymentDue_Date = DateTime.Now.AddDays(10), PaymentDue_Amount = 120000 };
+            Csh_PaymentDue.InsertCsh_PaymentDue(ref due);
+            long gateway = Gateway(user.BranchID, 1);
+            Payment.InsertCachAndCredit(1, user.BranchID, null, null, user.CustomerID, "R-2", 150000, gateway, null);
+            Assert.Contains("انگلیسی", user.Get("/Student/PaymentDue"));
+            Assert.Contains("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", user.Get("/Student/PaymentDue?ID=" + registration));
+            Assert.Contains("پرداخت اقساط", user.Get("/Student/Payment/" + due.PaymentDue_ID + "?typ=due"));
+            string done = user.Post("/Student/Payment/Credit", "ID", due.PaymentDue_ID.ToString(), "typ", "due", "Amount", "120000", "ForceSalary", "120000",
+                "UserAmount", "120000", "returnUrl", "/Student/PaymentDue");
+            Assert.Contains("پرداخت مبلغ 120,000 برای قسط کلاس کد: " + classId, done);
+            Assert.Equal(180000, RegistrationPrices.SelectRegistrationPrices(registration).Registration_Remain);
+        });
+
+        [Fact]
+        public void GatewayPaymentNeedsAnAmountAGatewayAndRoomInTheClass() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Student");
+            long gateway = Gateway(user.BranchID, 1);
+            long full = Registered(user, Class(user.BranchID, 300000, 0, 0), 300000);
+            Edu_Registration.UpdateEdu_Registration_Ok(full, false);
+            Func<string, string, string, string> start = (id, userAmount, gatewayId) => user.Post("/Student/Payment/Gateway", "ID", id, "typ", "reg", "Amount", "300000",
+                "ForceSalary", "100000", "UserAmount", userAmount, "GatewayID", gatewayId, "returnUrl", "/Student/Payment/Result");
+            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", start(full.ToString(), "50000", gateway.ToString()));
+            Assert.Contains("لطفا درگاه بانکی را انتخاب نمایید", start(full.ToString(), "100000", "0"));
+            Assert.Contains("تکمیل شده است و ثبت نام جدید قابل انجام نیست", start(full.ToString(), "100000", gateway.ToString()));
+        });
+
+        [Fact]
+        public void GuestFillsAndEmptiesTheBasket() => SignedIn.Run(() =>
+        {
+            var branch = new Pub_Branch { Branch_Company_Ref = 1, Branch_Name = "شعبه سبد" };
+            Pub_Branch.InsertPub_Branch(ref branch);
+            string basket = "/Home/Branch/" + branch.Branch_ID + "/Basket";
+            long classId = Class(branch.Branch_ID, 400000, 200000, 10), full = Class(branch.Branch_ID, 400000, 0, 0);
+            var cls = Classes.SelectClasses(classId);
+            HttpClient guest = Guest();
+            Assert.Contains("سبد ثبت نام شما خالی می باشد", Through(guest, RegisterBasket(guest, branch.Branch_ID, 0, 0, "0"), false));
+            Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync(basket + "/Registration/" + classId).Result);
+            Assert.Contains("این کلاس به سبد شما افزوده شده است", guest.GetStringAsync(basket + "/Registration/" + classId).Result);
+            Assert.Contains("کلاس یافت نشد.", guest.GetStringAsync(basket + "/Registration/999999").Result);
+            Assert.Contains("ظرفیت کلاس تکمیل شده است", guest.GetStringAsync(basket + "/Registration/" + full).Result);
+            Assert.Contains("درس به سبد شما افزوده شد", guest.GetStringAsync(basket + "/Waiting?CourseID=" + cls.Class_Course_Ref + "&TermID=" + cls.Class_Term_Ref + "&DepartmentID=" + cls.Class_Department_Ref).Result);
+            string items = WebUtility.HtmlDecode(guest.GetStringAsync(basket).Result);
+            Assert.Contains("<td>ثبت نام</td>", items);
+            Assert.Contains("<td>پیش ثبت نام</td>", items);
+            Assert.Contains("name=\"ForceSalary\" value=\"200000", items);
+            string delete = Regex.Match(items, "href=\"([^\"]*/Basket/Delete/[0-9]+)\"").Groups[1].Value;
+            Assert.DoesNotContain("<td>ثبت نام</td>", WebUtility.HtmlDecode(guest.GetStringAsync(delete).Result));
+        });
+
+        static FormUrlEncodedContent Form(params string[] fields)
+        {
+            var values = new List<KeyValuePair<string, string>>();
+            for (int i = 0; i + 1 < fields.Length; i += 2) values.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+            return new FormUrlEncodedContent(values);
+        }
+    }
+}
