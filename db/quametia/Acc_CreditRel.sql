@@ -8,3 +8,8 @@ returns bigint language sql as $$
   insert into Acc_CreditRel (CreditRel_Credit_Ref, CreditRel_Bed_Ref, CreditRel_Bes_Ref)
   values ($1, $2, $3)
   returning CreditRel_ID $$;
+
+-- The credit already has its accounting entries.
+create function ExistsAcc_CreditRel(CreditRel_Credit_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Acc_CreditRel r where r.CreditRel_Credit_Ref = $1) $$;

@@ -143,3 +143,21 @@ returns text language sql as $$
     and ($2 is null or c.Cash_Year_Ref = $2)
     and ($3 is null or c.Cash_Account_Ref = $3)
   order by c.Cash_ID desc limit 1 $$;
+
+-- Another document of the branch and year holds the number.
+create function ExistsCashNumber(Cash_ID bigint = null, Cash_Number bigint = null, Branch_ID bigint = null, Year_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Csh_Cash c where c.Cash_Number = $2 and c.Cash_Branch_Ref = $3
+                 and c.Cash_Year_Ref = $4 and c.Cash_ID <> coalesce($1, 0)) $$;
+
+-- Another document of that kind, year and account holds the document number.
+create function ExistsCashDocNumber(Cash_ID bigint = null, Cash_DocNumber text = null, Kind tinyint = null, Year_ID bigint = null, Account_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Csh_Cash c where c.Cash_DocNumber = $2 and c.Cash_Kind = $3
+                 and c.Cash_Year_Ref = $4 and c.Cash_Account_Ref = $5 and c.Cash_ID <> coalesce($1, 0)) $$;
+
+-- Another document of the branch holds the cheque number.
+create function CheckCashChequeNumber(Cash_ID bigint = null, Cash_Branch_Ref bigint = null, Cash_ChequeNumber text = null)
+returns boolean language sql as $$
+  select exists (select 1 from Csh_Cash c where c.Cash_ChequeNumber = $3 and c.Cash_Branch_Ref = $2
+                 and c.Cash_ID <> coalesce($1, 0)) $$;

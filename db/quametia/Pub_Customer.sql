@@ -67,3 +67,16 @@ create function ExistsCustomerNCode(Customer_Company_Ref bigint = null, Customer
 returns boolean language sql as $$
   select exists (select 1 from Pub_Customer c where c.Customer_Company_Ref = $1 and c.Customer_NCode = $2
                  and c.Customer_ID <> coalesce($3, 0)) $$;
+
+-- The sign-in account is no one's any more: no customer and no company user holds it.
+create function CanDeleteAspnetUser(UserID uuid = null)
+returns boolean language sql as $$
+  select not exists (select 1 from Pub_Customer c where c.Customer_UserID = $1)
+     and not exists (select 1 from Pub_User u where u.User_UserID = $1) $$;
+
+-- The name of another customer of the company that holds the RFID ('' when none does).
+create function ExistsCustomerRFID(Customer_Company_Ref bigint = null, Customer_RFID text = null, Customer_ID bigint = null)
+returns text language sql as $$
+  select coalesce((select concat_ws(' ', c.Customer_FName, c.Customer_LName) from Pub_Customer c
+                   where c.Customer_Company_Ref = $1 and c.Customer_RFID = $2 and c.Customer_ID <> coalesce($3, 0)
+                   limit 1), '') $$;

@@ -17,3 +17,7 @@ returns setof Str_DocumentDtl language sql as $$
 
 create function CanDeleteStr_DocumentDtl(DocumentDtl_ID bigint = null)
 returns text language sql as $$ select ''::text $$;
+
+create function DeleteStr_DocumentDtl(DocumentDtl_ID bigint = null, Year_ID bigint = null)
+returns void language sql as $$
+  delete from Str_DocumentDtl where DocumentDtl_ID = $1 $$;
