@@ -11,3 +11,6 @@ returns table (ItemID int, Enable boolean) language sql as $$
     and (SelectUserAccessPermissions.ItemID = 0 or d.ItemID = SelectUserAccessPermissions.ItemID)
   order by d.ItemID
 $$;
+
+create function DeleteAllAccessLevelDtls(LevelID int)
+returns void language sql as $$ delete from AccessLevelDtls d where d.LevelID = $1 $$;

@@ -10,3 +10,15 @@ language sql as $$
   from Branches b join Schools s on s.SchoolID = b.SchoolID
   where b.username = $1 order by s.SchoolName
 $$;
+
+create function insertBranches(username text, SchoolID uuid)
+returns void language sql as $$ insert into Branches (username, SchoolID) values ($1, $2) $$;
+
+-- A row when the administrator already works in the school; none when not.
+create function ExistsBranches(username text, SchoolID uuid)
+returns table (BranchID int) language sql as $$
+  select b.BranchID from Branches b where b.username = $1 and b.SchoolID = $2
+$$;
+
+create function DeleteBranch(BranchID int)
+returns void language sql as $$ delete from Branches b where b.BranchID = $1 $$;

@@ -29,3 +29,20 @@ returns table (TableKey1 text) language sql as $$
   select e.TableKey1 from EPayments e where e.SchoolID = $1 and e.TableName = $2 and e.ReferenceBank = $3
   order by e.OrderID desc limit 1
 $$;
+
+-- The order's student (NCode), school, amount and gateway; RegisterCode is the key of the row paid (a registration,
+-- a waiting-list row, an instalment or an exam's student code), DueRegCode an instalment's registration.
+create function GetStdInfoByOrderID(OrderID int)
+returns table (NCode text, SchoolID uuid, RegisterCode text, Amount int, GetID int, DueRegCode int) language sql as $$
+  select coalesce(sr.NCode, sw.NCode, sd.NCode, sp.NCode), e.SchoolID, e.TableKey1, e.Amount, e.GetID, d.RegisterCode
+  from EPayments e
+  left join Registration r on e.TableName = 'Registration' and r.RegisterCode::text = e.TableKey1 and r.SchoolID = e.SchoolID
+  left join Students sr on sr.StdCode = r.StdCode and sr.GroupID = r.GroupID and sr.SchoolID = r.SchoolID
+  left join WaitList w on e.TableName = 'WaitList' and w.WaitID::text = e.TableKey1 and w.SchoolID = e.SchoolID
+  left join Students sw on sw.StdCode = w.StdCode and sw.GroupID = w.GroupID and sw.SchoolID = w.SchoolID
+  left join PaymentDueDates d on e.TableName = 'paymentDueDates' and d.paymentDueDatesID::text = e.TableKey1 and d.SchoolID = e.SchoolID
+  left join Students sd on sd.StdCode = d.StdCode and sd.GroupID = d.GroupID and sd.SchoolID = d.SchoolID
+  left join lateral (select p.NCode from PExamStudents p where e.TableName = 'PExamStudents' and p.StdCode = e.TableKey1
+    and p.SchoolID = e.SchoolID limit 1) sp on true
+  where e.OrderID = $1
+$$;

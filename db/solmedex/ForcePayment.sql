@@ -9,3 +9,21 @@ returns table (RegPerc int, WaitPerc int) language sql as $$
   where f.SchoolID = $1 and $2 between coalesce(f.MinSalary, 0) and coalesce(f.MaxSalary, 2147483647)
   order by f.ID limit 1
 $$;
+
+-- A new band; its ID comes back.
+create function InsertForcePayment(SchoolID uuid, MinSalary int, MaxSalary int, RegPerc int, WaitPerc int)
+returns int language sql as $$
+  insert into ForcePayment (SchoolID, MinSalary, MaxSalary, RegPerc, WaitPerc) values ($1, $2, $3, $4, $5) returning ID
+$$;
+
+create function UpdateForcePayment(ID int, MinSalary int, MaxSalary int, RegPerc int, WaitPerc int)
+returns void language sql as $$
+  update ForcePayment f set MinSalary = $2, MaxSalary = $3, RegPerc = $4, WaitPerc = $5 where f.ID = $1
+$$;
+
+-- ID 0: every band (the school's when given); else that band.
+create function SelectForcePayment(ID int = 0, SchoolID uuid = null)
+returns setof ForcePayment language sql as $$
+  select * from ForcePayment f where (coalesce($1, 0) = 0 or f.ID = $1) and ($2 is null or f.SchoolID = $2)
+  order by f.MinSalary
+$$;

@@ -11,3 +11,17 @@ returns table (ItemID int, Enable boolean) language sql as $$
     and (SelectAllGuestItems.ItemID = 0 or d.ItemID = SelectAllGuestItems.ItemID)
   order by d.ItemID
 $$;
+
+-- The guest items (1 the waiting list, 2 registration) with their state for the school (open with no row).
+create function SelectAllGuestAccessDtlsView(SchoolID uuid)
+returns table (ItemID int, ItemName text, Enable boolean) language sql as $$
+  select i.ItemID, i.ItemName, coalesce((select d.Enable from GuestAccessDtls d where d.SchoolID = $1 and d.ItemID = i.ItemID
+    order by d.ID desc limit 1), true)
+  from (values (1, 'فهرست انتظار'), (2, 'ثبت نام')) i (ItemID, ItemName) order by i.ItemID
+$$;
+
+create function DeleteAllGuestAccessDtls(SchoolID uuid)
+returns void language sql as $$ delete from GuestAccessDtls d where d.SchoolID = $1 $$;
+
+create function InsertGuestAccessDtls(SchoolID uuid, ItemID int, Enable boolean)
+returns void language sql as $$ insert into GuestAccessDtls (SchoolID, ItemID, Enable) values ($1, $2, $3) $$;

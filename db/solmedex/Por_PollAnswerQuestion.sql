@@ -11,3 +11,29 @@ returns bigint language sql as $$
     PollAnswerQuestion_QuestionOption_Ref, PollAnswerQuestion_Text)
   values ($1, $2, $3, $4) returning PollAnswerQuestion_ID
 $$;
+
+-- A question's options with how many of the class's answers chose each (Votes).
+create function SelectAllQuestionOptionVote(PollClassAssign_ID bigint, Question_ID bigint)
+returns table (QuestionOption_ID bigint, QuestionOption_Text text, Votes int) language sql as $$
+  select o.QuestionOption_ID, o.QuestionOption_Text,
+    (select count(*)::int from Por_PollAnswerQuestion q join Por_PollAnswer a on a.PollAnswer_ID = q.PollAnswerQuestion_PollAnswer_Ref
+     where a.PollAnswer_PollClassAssign_Ref = $1 and q.PollAnswerQuestion_QuestionOption_Ref = o.QuestionOption_ID)
+  from Por_QuestionOption o where o.QuestionOption_Question_Ref = $2 order by o.QuestionOption_ID
+$$;
+
+-- The options one student (NCode) chose for the question.
+create function SelectAllStudentQuestionOptionVote(PollClassAssign_ID bigint, Question_ID bigint, NCode text)
+returns table (QuestionOption_ID bigint, QuestionOption_Text text) language sql as $$
+  select o.QuestionOption_ID, o.QuestionOption_Text from Por_PollAnswerQuestion q
+  join Por_PollAnswer a on a.PollAnswer_ID = q.PollAnswerQuestion_PollAnswer_Ref
+  join Por_QuestionOption o on o.QuestionOption_ID = q.PollAnswerQuestion_QuestionOption_Ref
+  where a.PollAnswer_PollClassAssign_Ref = $1 and q.PollAnswerQuestion_Question_Ref = $2 and a.PollAnswer_NCode = $3
+$$;
+
+-- What one student wrote for the question.
+create function SelectAllStudentQuestionOptionText(PollClassAssign_ID bigint, Question_ID bigint, NCode text)
+returns table (PollAnswerQuestion_Text text) language sql as $$
+  select q.PollAnswerQuestion_Text from Por_PollAnswerQuestion q
+  join Por_PollAnswer a on a.PollAnswer_ID = q.PollAnswerQuestion_PollAnswer_Ref
+  where a.PollAnswer_PollClassAssign_Ref = $1 and q.PollAnswerQuestion_Question_Ref = $2 and a.PollAnswer_NCode = $3
+$$;

@@ -18,3 +18,61 @@ create function HasRegInTerm(TermCode int, NCode text, SchoolID uuid)
 returns table (HasReg boolean) language sql as $$
   select exists (select 1 from RegisterReportView r where r.TermCode = $1 and r.NCode = $2 and r.SchoolID = $3)
 $$;
+
+-- The students registered in the class (NCode given and not empty: that student only).
+create function GetStudentsInClass(SchoolID uuid, ClassCode int, NCode text = null)
+returns table (RegisterCode int, StdCode text, GroupID int, NCode text, FName text, LName text, Mobil text, Email text)
+language sql as $$
+  select r.RegisterCode, r.StdCode, r.GroupID, r.NCode, r.FName, r.LName, r.Mobil, r.Email from RegisterReportView r
+  where r.SchoolID = $1 and r.ClassCode = $2 and (coalesce($3, '') = '' or r.NCode = $3) order by r.LName, r.FName
+$$;
+
+create function IsStudentRegistered(ClassCode int, SchoolID uuid, NCode text)
+returns table (RegisterCode int) language sql as $$
+  select r.RegisterCode from RegisterReportView r where r.ClassCode = $1 and r.SchoolID = $2 and r.NCode = $3
+$$;
+
+-- The registrations the statistics page counts: of the school (the empty id: any), the filters (0 or empty: any) and
+-- registration dates (a date after today, as the page sends for an empty box: none).
+create function RegisterStatisticRows(SchoolID uuid, HighGroupID int, GroupID int, TermCode int, TeacherCode text,
+  ClassTypeID int, FromDate timestamp, ToDate timestamp)
+returns table (SchoolID uuid, HighGroupID int, GroupID int, RegisterCode int) language sql as $$
+  select r.SchoolID, c.HighGroupID, r.GroupID, r.RegisterCode from RegisterReportView r
+  join Classes c on c.ClassCode = r.ClassCode and c.SchoolID = r.SchoolID
+  where ($1 is null or $1 = '00000000-0000-0000-0000-000000000000' or r.SchoolID = $1)
+    and (coalesce($2, 0) = 0 or c.HighGroupID = $2) and (coalesce($3, 0) = 0 or r.GroupID = $3)
+    and (coalesce($4, 0) = 0 or r.TermCode = $4) and (coalesce($5, '') in ('', '0') or r.TeacherCode = $5)
+    and (coalesce($6, 0) = 0 or c.ClassTypeID = $6)
+    and ($7 is null or $7 > current_date or r.RegisterDate >= $7)
+    and ($8 is null or $8 > current_date or r.RegisterDate < $8 + interval '1 day')
+$$;
+
+-- Registrations by school (the administrator's schools).
+create function SchoolRegisterCount(username text, SchoolID uuid, HighGroupID int = 0, GroupID int = 0, TermCode int = 0,
+  TeacherCode text = null, ClassTypeID int = 0, FromDate timestamp = null, ToDate timestamp = null)
+returns table (SchoolID uuid, SchoolName text, RegCount int) language sql as $$
+  select s.SchoolID, s.SchoolName, (select count(*)::int from RegisterStatisticRows(s.SchoolID, $3, $4, $5, $6, $7, $8, $9))
+  from Branches b join Schools s on s.SchoolID = b.SchoolID
+  where b.username = $1 and ($2 is null or $2 = '00000000-0000-0000-0000-000000000000' or s.SchoolID = $2)
+  order by s.SchoolName
+$$;
+
+-- Registrations of the school by high group (ID).
+create function HighGroupRegisterCount(SchoolID uuid, HighGroupID int = 0, GroupID int = 0, TermCode int = 0,
+  TeacherCode text = null, ClassTypeID int = 0, FromDate timestamp = null, ToDate timestamp = null)
+returns table (ID int, SchoolID uuid, HighGroupName text, RegCount int) language sql as $$
+  select h.HighGroupID, h.SchoolID, h.HighGroupName, count(x.RegisterCode)::int from HighGroups h
+  left join RegisterStatisticRows($1, $2, $3, $4, $5, $6, $7, $8) x on x.HighGroupID = h.HighGroupID
+  where h.SchoolID = $1 and (coalesce($2, 0) = 0 or h.HighGroupID = $2)
+  group by h.HighGroupID, h.SchoolID, h.HighGroupName order by h.HighGroupID
+$$;
+
+-- Registrations of the school's high group by group (ID).
+create function GroupRegisterCount(SchoolID uuid, HighGroupID int = 0, GroupID int = 0, TermCode int = 0,
+  TeacherCode text = null, ClassTypeID int = 0, FromDate timestamp = null, ToDate timestamp = null)
+returns table (ID int, GroupName text, RegCount int) language sql as $$
+  select g.GroupID, g.GroupName, count(x.RegisterCode)::int from Groups g
+  left join RegisterStatisticRows($1, $2, $3, $4, $5, $6, $7, $8) x on x.GroupID = g.GroupID
+  where g.SchoolID = $1 and (coalesce($2, 0) = 0 or g.HighGroupID = $2) and (coalesce($3, 0) = 0 or g.GroupID = $3)
+  group by g.GroupID, g.GroupName order by g.GroupID
+$$;

@@ -10,3 +10,10 @@ create function GetAccountIDForGetway(SchoolID uuid, GetID int)
 returns table (Account_Ref int) language sql as $$
   select g.Account_Ref from SchoolGetways g where g.ID = $2 and g.SchoolID = $1
 $$;
+
+-- The school's gateways for a payment: All, every one; else those of the level group or of none.
+create function GetSchoolGetways("all" boolean, SchoolID uuid, LevelGrpID int = 0)
+returns table (GetID int, GetwayName text) language sql as $$
+  select s.ID, g.GetwayName from SchoolGetways s join Getways g on g.GetwayID = s.GetwayID
+  where s.SchoolID = $2 and ($1 or coalesce(s.LevelGrpID, 0) in (0, coalesce($3, 0))) order by s.ID
+$$;

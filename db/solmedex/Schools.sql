@@ -9,3 +9,6 @@ create function GetSchoolsList()
 returns table (SchoolID uuid, SchoolName text) language sql as $$
   select SchoolID, SchoolName from Schools order by SchoolName
 $$;
+
+create function UpdateSchoolLogo(SchoolID uuid, Logo text)
+returns void language sql as $$ update Schools s set Logo = $2 where s.SchoolID = $1 $$;

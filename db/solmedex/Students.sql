@@ -61,3 +61,15 @@ create function SelectStudentByEmail(EMail text)
 returns table (StdCode text, FName text, LName text, NCode text, Password text, SchoolID uuid) language sql as $$
   select s.StdCode, s.FName, s.LName, s.NCode, s.Password, s.SchoolID from Students s where s.EMail = $1 limit 1
 $$;
+
+-- The student's own profile edit (by national code).
+create function UpdateStudent(NCode text, SchoolID uuid, FName text, LName text, FatherName text = null, ShSh text = null,
+  ShSerial text = null, BirthDay timestamp = null, BirthLocation text = null, SexState int = null,
+  MarriageStatusCode int = null, CountryCode int = null, ReligionCode int = null, MarketingType_Ref int = null,
+  LFName text = null, LLName text = null, Phone text = null)
+returns void language sql as $$
+  update Students s set FName = $3, LName = $4, FatherName = $5, ShSh = $6, ShSerial = $7, BirthDay = $8,
+    BirthLocation = $9, SexState = $10, MarriageStatusCode = $11, CountryCode = $12, ReligionCode = $13,
+    MarketingType_Ref = $14, LFName = $15, LLName = $16, Phone = $17
+  where s.NCode = $1 and s.SchoolID = $2
+$$;

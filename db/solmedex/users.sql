@@ -29,3 +29,20 @@ create function SelectUserByEmail(EMail text)
 returns table (username text, FullName text) language sql as $$
   select u.username, u.FullName from users u where u.E_mail = SelectUserByEmail.EMail limit 1
 $$;
+
+-- A new administrator (CreateUser); its school among its branches.
+create function insert_users(username text, LevelID int, FullName text, SchoolID uuid, password text, salt text,
+  E_mail text, reg_date text)
+returns void language sql as $$
+  insert into users (username, LevelCode, FullName, SchoolID, password, salt, E_mail, reg_date)
+  values ($1, $2, $3, $4, $5, $6, $7, $8);
+  insert into Branches (username, SchoolID) values ($1, $4)
+$$;
+
+-- The school's administrators (the teachers' message to the managers: username, FullName).
+create function GetManagers(SchoolID uuid)
+returns table (username text, FullName text, E_mail text) language sql as $$
+  select u.username, u.FullName, u.E_mail from users u where u.SchoolID = $1
+  union select u.username, u.FullName, u.E_mail from users u join Managers m on m.username = u.username where m.SchoolID = $1
+  order by 2
+$$;
