@@ -29,3 +29,9 @@ returns table (TableKey1 text) language sql as $$
   select e.TableKey1 from EPayments e where e.SchoolID = $1 and e.TableName = $2 and e.ReferenceBank = $3
   order by e.OrderID desc limit 1
 $$;
+
+-- The bank callbacks: the order's student (NCode), school, paid row (RegisterCode), amount and gateway.
+create function GetStdInfoByOrderID(OrderID int)
+returns table (NCode text, SchoolID uuid, RegisterCode text, Amount int, GetID int) language sql as $$
+  select e.NCode, e.SchoolID, e.RegisterCode, e.Amount, e.GetID from EPaymentsView e where e.OrderID = $1
+$$;

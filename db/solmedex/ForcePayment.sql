@@ -9,3 +9,9 @@ returns table (RegPerc int, WaitPerc int) language sql as $$
   where f.SchoolID = $1 and $2 between coalesce(f.MinSalary, 0) and coalesce(f.MaxSalary, 2147483647)
   order by f.ID limit 1
 $$;
+
+create function SelectAllForcePayment(SchoolID uuid)
+returns setof ForcePayment language sql as $$ select * from ForcePayment f where f.SchoolID = $1 order by f.MinSalary, f.ID $$;
+
+create function DeleteForcePayment(ID int)
+returns void language sql as $$ delete from ForcePayment f where f.ID = $1 $$;

@@ -10,3 +10,11 @@ returns bigint language sql as $$
     PollAnswer_NCode, PollAnswer_Date)
   values ($1, $2, $3, $4, $5) returning PollAnswer_ID
 $$;
+
+-- Every answer to a poll given to a class (their answered questions with them), for Admin_PollReport.
+create function DeletePollAnswers(PollAnswer_PollClassAssign_Ref bigint)
+returns void language sql as $$
+  delete from Por_PollAnswerQuestion q using Por_PollAnswer a
+  where q.PollAnswerQuestion_PollAnswer_Ref = a.PollAnswer_ID and a.PollAnswer_PollClassAssign_Ref = $1;
+  delete from Por_PollAnswer a where a.PollAnswer_PollClassAssign_Ref = $1
+$$;

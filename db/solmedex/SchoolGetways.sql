@@ -10,3 +10,12 @@ create function GetAccountIDForGetway(SchoolID uuid, GetID int)
 returns table (Account_Ref int) language sql as $$
   select g.Account_Ref from SchoolGetways g where g.ID = $2 and g.SchoolID = $1
 $$;
+
+-- One school gateway, for its edit page (Admin_EditSchoolGetway).
+create function GetSchoolGetway(GetID int)
+returns setof SchoolGetways language sql as $$ select * from SchoolGetways g where g.ID = $1 $$;
+
+create function UpdateSchoolGetway(GetID int, SchoolID uuid, GetwayID int, Account_Ref int, LevelGrpID int = null)
+returns void language sql as $$
+  update SchoolGetways g set SchoolID = $2, GetwayID = $3, Account_Ref = $4, LevelGrpID = $5 where g.ID = $1
+$$;

@@ -11,3 +11,24 @@ returns table (ItemID int, Enable boolean) language sql as $$
     and (SelectAllStudentViewItems.ItemID = 0 or d.ItemID = SelectAllStudentViewItems.ItemID)
   order by d.ItemID
 $$;
+
+-- The student items (the students' master's menu) with the school's setting of each (Enable null: none kept), for
+-- the page that sets them (Admin_StudentAccessDtls).
+create function SelectAllStudentAccessDtlsView(SchoolID uuid)
+returns table (ItemID int, ItemName text, Enable boolean) language sql as $$
+  select i.ItemID, i.ItemName, d.Enable
+  from (values (8, 'کلاس ها'), (9, 'حضور و غیاب'), (10, 'نمرات'), (11, 'لیست انتظار'), (12, 'ثبت نام'), (13, 'شهریه'),
+    (14, 'اقساط'), (15, 'پرداخت های اینترنتی'), (16, 'پیام ها'), (17, 'ارسال پیام'), (19, 'پیام به استاد'),
+    (23, 'خلاصه وضعیت'), (24, 'تغییر رمز'), (25, 'کارنامه'), (27, 'ویرایش مشخصات'), (28, 'رزرو'),
+    (29, 'ثبت نام آزمون'), (30, 'گواهینامه ها')) i(ItemID, ItemName)
+  left join StudentAccessDtls d on d.ItemID = i.ItemID and d.SchoolID = $1
+  order by i.ItemID
+$$;
+
+create function DeleteAllStudentAccessDtls(SchoolID uuid)
+returns void language sql as $$ delete from StudentAccessDtls d where d.SchoolID = $1 $$;
+
+create function InsertStudentAccessDtls(SchoolID uuid, ItemID int, Enable boolean)
+returns int language sql as $$
+  insert into StudentAccessDtls (SchoolID, ItemID, Enable) values ($1, $2, $3) returning ID
+$$;

@@ -61,3 +61,12 @@ create function SelectStudentByEmail(EMail text)
 returns table (StdCode text, FName text, LName text, NCode text, Password text, SchoolID uuid) language sql as $$
   select s.StdCode, s.FName, s.LName, s.NCode, s.Password, s.SchoolID from Students s where s.EMail = $1 limit 1
 $$;
+
+-- The school's students whose name, surname or national code holds the text (Admin_SendMsgToStudent).
+create function SearchStudents(SchoolID uuid, SearchText text)
+returns setof Students language sql as $$
+  select * from Students s where s.SchoolID = $1
+    and (s.FName || ' ' || s.LName ilike '%' || $2 || '%' or s.NCode ilike '%' || $2 || '%'
+      or translate(s.FName || ' ' || s.LName, 'ی', 'ي') ilike '%' || $2 || '%')
+  order by s.LName, s.FName
+$$;

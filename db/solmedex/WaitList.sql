@@ -14,3 +14,12 @@ create function OK_WaitList(WaitID int, SchoolID uuid)
 returns void language sql as $$
   update WaitList w set isOK = true, ConfirmPayment = true where w.WaitID = $1 and w.SchoolID = $2
 $$;
+
+-- A bank confirmed the waiting list's prepayment (the Wait callbacks): the payment is written on the row.
+create function SetConfirmPaymentWait(WaitID int, SchoolID uuid, ReferenceBank text, ConfirmPayment boolean,
+  PaymentTypeCode int, DocNumber text, Description text, PaymentAmount int, Account_Ref int = null)
+returns void language sql as $$
+  update WaitList w set ReferenceBank = $3, ConfirmPayment = $4, PaymentTypeCode = $5, DocNumber = $6,
+    Description = $7, PaymentAmount = $8, FromWeb = true
+  where w.WaitID = $1 and w.SchoolID = $2
+$$;

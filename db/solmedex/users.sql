@@ -29,3 +29,24 @@ create function SelectUserByEmail(EMail text)
 returns table (username text, FullName text) language sql as $$
   select u.username, u.FullName from users u where u.E_mail = SelectUserByEmail.EMail limit 1
 $$;
+
+-- The administrators working in a school (Admin_UsersList), with their access level's name.
+create function SelectAllUsers(SchoolID uuid)
+returns table (username text, FullName text, E_mail text, SchoolID uuid, LevelCode int, LevelName text) language sql as $$
+  select u.username, u.FullName, u.E_mail, b.SchoolID, u.LevelCode, l.LevelName
+  from Branches b join users u on u.username = b.username left join AccessLevels l on l.LevelID = u.LevelCode
+  where b.SchoolID = $1 order by u.username
+$$;
+
+create function DeleteUser(username text)
+returns void language sql as $$
+  delete from Branches b where b.username = $1;
+  delete from users u where u.username = $1
+$$;
+
+-- The school's administrators, for a teacher's message to them (Teachers_SendMessageToUsers).
+create function GetManagers(SchoolID uuid)
+returns table (username text, FullName text) language sql as $$
+  select u.username, u.FullName from Branches b join users u on u.username = b.username
+  where b.SchoolID = $1 order by u.FullName
+$$;

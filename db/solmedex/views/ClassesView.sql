@@ -9,3 +9,18 @@ create view ClassesView as
   left join Levels l on l.LevelID = c.LevelCode and l.SchoolID = c.SchoolID
   left join Teachers te on te.TeacherCode = c.TeacherCode and te.SchoolID = c.SchoolID
   left join ClassTypes ct on ct.ClassTypeID = c.ClassTypeID and ct.SchoolID = c.SchoolID;
+
+-- A teacher's classes in a term (ClassCode 0 or none: all of them), for the teachers' class pages.
+create function GetTeacherClasses(TeacherCode text, SchoolID uuid, TermCode int = 0, ClassCode int = 0)
+returns setof ClassesView language sql as $$
+  select * from ClassesView c where c.TeacherCode = $1 and c.SchoolID = $2
+    and (coalesce($3, 0) = 0 or c.TermCode = $3) and (coalesce($4, 0) = 0 or c.ClassCode = $4)
+  order by c.ClassCode
+$$;
+
+-- The classes of a term and level (LevelCode 0: every level) to pick for the attendance report.
+create function SelectAllClassesForAttend(SchoolID uuid, TermCode int, LevelCode int = 0)
+returns setof ClassesView language sql as $$
+  select * from ClassesView c where c.SchoolID = $1 and c.TermCode = $2 and (coalesce($3, 0) = 0 or c.LevelCode = $3)
+  order by c.ClassCode
+$$;

@@ -94,3 +94,29 @@ returns setof MessagesNamed language sql as $$ select * from SelectOneUserMessag
 
 create function SelectOneStdMessage(MessageID int, MessageType int = 0, Sent int = 0)
 returns setof MessagesNamed language sql as $$ select * from SelectOneUserMessage($1, $2, $3) $$;
+
+-- A teacher's received messages from the administrators (MessageType 4), not deleted, newest first, one page
+-- (Teachers_UsersMessages); the Count function counts them.
+create function SelectALLTchrMessagesUserView(PageNo int, RowCount int, TeacherCode text, SchoolID uuid)
+returns setof MessagesNamed language sql as $$
+  select * from MessagesNamed m where m.RecipientCode = $3 and m.SchoolID = $4 and m.MessageType = 4
+    and m.SenderNCode is null and not m.Deleted and m.Confirmed
+  order by m.MessageID desc offset (greatest(coalesce($1, 1), 1) - 1) * $2 limit $2
+$$;
+
+create function SelectALLTchrMessagesUserCount(TeacherCode text, SchoolID uuid)
+returns int language sql as $$
+  select count(*)::int from SelectALLTchrMessagesUserView(1, 2147483647, $1, $2)
+$$;
+
+-- An administrator's received messages from students (MessageType 3), not deleted, newest first, one page
+-- (Admin_StudentsMessages); the Count function counts them.
+create function SelectALLUserMessagesStdView(PageNo int, RowCount int, username text)
+returns setof MessagesNamed language sql as $$
+  select * from MessagesNamed m where m.RecipientCode = $3 and m.MessageType = 3 and m.SenderNCode is not null
+    and not m.Deleted
+  order by m.MessageID desc offset (greatest(coalesce($1, 1), 1) - 1) * $2 limit $2
+$$;
+
+create function SelectALLUserMessagesStdCount(username text)
+returns int language sql as $$ select count(*)::int from SelectALLUserMessagesStdView(1, 2147483647, $1) $$;
