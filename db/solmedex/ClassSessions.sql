@@ -10,3 +10,8 @@ returns table (SessionID int, SessionNumber int, SessionDate timestamp, DayID in
   select s.SessionID, s.SessionNumber, s.SessionDate, ((extract(dow from s.SessionDate)::int + 1) % 7) + 1
   from ClassSessions s where s.SchoolID = $1 and s.ClassCode = $2 and s.SessionID = $3
 $$;
+
+create function GetClassSessions(SchoolID uuid, ClassCode int)
+returns setof ClassSessions language sql as $$
+  select * from ClassSessions s where s.SchoolID = $1 and s.ClassCode = $2 order by s.SessionNumber, s.SessionDate
+$$;

@@ -27,3 +27,8 @@ returns setof ForcePayment language sql as $$
   select * from ForcePayment f where (coalesce($1, 0) = 0 or f.ID = $1) and ($2 is null or f.SchoolID = $2)
   order by f.MinSalary
 $$;
+create function SelectAllForcePayment(SchoolID uuid)
+returns setof ForcePayment language sql as $$ select * from ForcePayment f where f.SchoolID = $1 order by f.MinSalary, f.ID $$;
+
+create function DeleteForcePayment(ID int)
+returns void language sql as $$ delete from ForcePayment f where f.ID = $1 $$;

@@ -6,19 +6,31 @@ create table PExamStudents (
   Sent int, WebID uuid,
   primary key (StdCode, PlacementExamCode, SchoolID));
 
--- The bank confirmed an exam fee: the registration (by WebID) is paid.
-create function SetExamPayment(WebID uuid, Cost int, PaymentTypeCode int, DocNumber text, ReferenceBank text,
-  ConfirmPayment boolean, Description text = null)
+create function Insert_PExamStudents(StdCode text, SchoolID uuid, SchlCode text, PlacementExamCode int, FName text,
+  LName text, NCode text, RegisterDate timestamp, Sent int, Phone text, Tel text, Cost int, GroupID int,
+  PaymentTypeCode int, DocNumber text, WebID uuid, Account_Ref int = null, Customer_Ref int = null,
+  ExamSession_Ref int = null, isOK boolean = false)
 returns void language sql as $$
-  update PExamStudents p set Cost = $2, PaymentTypeCode = $3, DocNumber = $4, isOK = coalesce($6, false)
-  where p.WebID = $1
+  insert into PExamStudents (StdCode, SchoolID, SchlCode, PlacementExamCode, FName, LName, NCode, RegisterDate, Sent,
+    Phone, Tel, Cost, GroupID, PaymentTypeCode, DocNumber, WebID, Account_Ref, Customer_Ref, ExamSession_Ref, isOK)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, coalesce($20, false))
 $$;
 
--- The student's placement-exam registrations, with the exam.
-create function SelectAllPExamStudents(NCode text, SchoolID uuid)
-returns table (PlacementExamCode int, ExamName text, ExamDate timestamp, RegisterDate timestamp, Cost int,
-  DocNumber text, isOK boolean) language sql as $$
-  select p.PlacementExamCode, e.ExamName, e.ExamDate, p.RegisterDate, p.Cost, p.DocNumber, p.isOK
-  from PExamStudents p left join PlacementExams e on e.PlacementExamCode = p.PlacementExamCode and e.SchoolID = p.SchoolID
-  where p.NCode = $1 and p.SchoolID = $2 order by p.RegisterDate desc
+-- A row when the national code has registered for the exam in that session (the guest's and the student's pages).
+create function IsExistsPExamStudents(PlacementExamCode int, NCode text, SchoolID uuid, ExamSession_Ref int)
+returns table (StdCode text) language sql as $$
+  select p.StdCode from PExamStudents p
+  where p.PlacementExamCode = $1 and p.NCode = $2 and p.SchoolID = $3 and p.ExamSession_Ref = $4
+$$;
+
+create function IsExistsPExamStudents2(PlacementExamCode int, NCode text, SchoolID uuid, ExamSession_Ref int)
+returns table (StdCode text) language sql as $$ select * from IsExistsPExamStudents($1, $2, $3, $4) $$;
+
+-- A bank confirmed the exam fee (the Exam callbacks): the payment is written on the registration (StdCode, or WebID).
+create function SetExamPayment(Cost int, PaymentTypeCode int, DocNumber text, ReferenceBank text, ConfirmPayment boolean,
+  Description text = null, PaymentDate timestamp = null, Account_Ref int = null, StdCode text = null, SchoolID uuid = null,
+  WebID uuid = null)
+returns void language sql as $$
+  update PExamStudents p set Cost = $1, PaymentTypeCode = $2, DocNumber = $3, isOK = $5, Account_Ref = $8
+  where case when $11 is null then p.StdCode = $9 and p.SchoolID = $10 else p.WebID = $11 end
 $$;

@@ -24,3 +24,11 @@ create function SelectClassPollStudentsListCount(PollClassAssign_ID bigint)
 returns table (TotalRecords int) language sql as $$
   select count(*)::int from Por_PollAnswer a where a.PollAnswer_PollClassAssign_Ref = $1
 $$;
+
+-- Every answer to a poll given to a class (their answered questions with them), for Admin_PollReport.
+create function DeletePollAnswers(PollAnswer_PollClassAssign_Ref bigint)
+returns void language sql as $$
+  delete from Por_PollAnswerQuestion q using Por_PollAnswer a
+  where q.PollAnswerQuestion_PollAnswer_Ref = a.PollAnswer_ID and a.PollAnswer_PollClassAssign_Ref = $1;
+  delete from Por_PollAnswer a where a.PollAnswer_PollClassAssign_Ref = $1
+$$;

@@ -19,14 +19,6 @@ returns table (HasReg boolean) language sql as $$
   select exists (select 1 from RegisterReportView r where r.TermCode = $1 and r.NCode = $2 and r.SchoolID = $3)
 $$;
 
--- The students registered in the class (NCode given and not empty: that student only).
-create function GetStudentsInClass(SchoolID uuid, ClassCode int, NCode text = null)
-returns table (RegisterCode int, StdCode text, GroupID int, NCode text, FName text, LName text, Mobil text, Email text)
-language sql as $$
-  select r.RegisterCode, r.StdCode, r.GroupID, r.NCode, r.FName, r.LName, r.Mobil, r.Email from RegisterReportView r
-  where r.SchoolID = $1 and r.ClassCode = $2 and (coalesce($3, '') = '' or r.NCode = $3) order by r.LName, r.FName
-$$;
-
 create function IsStudentRegistered(ClassCode int, SchoolID uuid, NCode text)
 returns table (RegisterCode int) language sql as $$
   select r.RegisterCode from RegisterReportView r where r.ClassCode = $1 and r.SchoolID = $2 and r.NCode = $3

@@ -17,3 +17,12 @@ returns table (GetID int, GetwayName text) language sql as $$
   select s.ID, g.GetwayName from SchoolGetways s join Getways g on g.GetwayID = s.GetwayID
   where s.SchoolID = $2 and ($1 or coalesce(s.LevelGrpID, 0) in (0, coalesce($3, 0))) order by s.ID
 $$;
+
+-- One school gateway, for its edit page (Admin_EditSchoolGetway).
+create function GetSchoolGetway(GetID int)
+returns setof SchoolGetways language sql as $$ select * from SchoolGetways g where g.ID = $1 $$;
+
+create function UpdateSchoolGetway(GetID int, SchoolID uuid, GetwayID int, Account_Ref int, LevelGrpID int = null)
+returns void language sql as $$
+  update SchoolGetways g set SchoolID = $2, GetwayID = $3, Account_Ref = $4, LevelGrpID = $5 where g.ID = $1
+$$;

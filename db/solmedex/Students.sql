@@ -73,3 +73,12 @@ returns void language sql as $$
     MarketingType_Ref = $14, LFName = $15, LLName = $16, Phone = $17
   where s.NCode = $1 and s.SchoolID = $2
 $$;
+
+-- The school's students whose name, surname or national code holds the text (Admin_SendMsgToStudent).
+create function SearchStudents(SchoolID uuid, SearchText text)
+returns setof Students language sql as $$
+  select * from Students s where s.SchoolID = $1
+    and (s.FName || ' ' || s.LName ilike '%' || $2 || '%' or s.NCode ilike '%' || $2 || '%'
+      or translate(s.FName || ' ' || s.LName, 'ی', 'ي') ilike '%' || $2 || '%')
+  order by s.LName, s.FName
+$$;

@@ -13,14 +13,6 @@ create view ClassesView as
 create function SelectClass(ClassCode int, SchoolID uuid)
 returns setof ClassesView language sql as $$ select * from ClassesView c where c.ClassCode = $1 and c.SchoolID = $2 $$;
 
--- The teacher's classes in the term (ClassCode 0: all; else that one).
-create function GetTeacherClasses(TeacherCode text, SchoolID uuid, TermCode int, ClassCode int = 0)
-returns setof ClassesView language sql as $$
-  select * from ClassesView c where c.TeacherCode = $1 and c.SchoolID = $2 and c.TermCode = $3
-    and (coalesce($4, 0) = 0 or c.ClassCode = $4)
-  order by c.ClassCode
-$$;
-
 -- The school's classes of a term, of a teacher (empty or 0: any) and a class (0: any), one page (PageNo from 1).
 create function SelectAllClasses(PageNo int, RowCount int, SchoolID uuid, TeacherCode text = null, TermCode int = 0,
   ClassCode int = 0)
@@ -73,3 +65,18 @@ $$;
 -- One class for a guest's registration (as a one-row page).
 create function GetOneClassForRegisteration(PageNo int, RowCount int, ClassCode int, SchoolID uuid)
 returns setof ClassesView language sql as $$ select * from ClassesView c where c.ClassCode = $3 and c.SchoolID = $4 $$;
+
+-- A teacher's classes in a term (ClassCode 0 or none: all of them), for the teachers' class pages.
+create function GetTeacherClasses(TeacherCode text, SchoolID uuid, TermCode int = 0, ClassCode int = 0)
+returns setof ClassesView language sql as $$
+  select * from ClassesView c where c.TeacherCode = $1 and c.SchoolID = $2
+    and (coalesce($3, 0) = 0 or c.TermCode = $3) and (coalesce($4, 0) = 0 or c.ClassCode = $4)
+  order by c.ClassCode
+$$;
+
+-- The classes of a term and level (LevelCode 0: every level) to pick for the attendance report.
+create function SelectAllClassesForAttend(SchoolID uuid, TermCode int, LevelCode int = 0)
+returns setof ClassesView language sql as $$
+  select * from ClassesView c where c.SchoolID = $1 and c.TermCode = $2 and (coalesce($3, 0) = 0 or c.LevelCode = $3)
+  order by c.ClassCode
+$$;
