@@ -34,3 +34,12 @@ returns void language sql as $$
   update PExamStudents p set Cost = $1, PaymentTypeCode = $2, DocNumber = $3, isOK = $5, Account_Ref = $8
   where case when $11 is null then p.StdCode = $9 and p.SchoolID = $10 else p.WebID = $11 end
 $$;
+
+-- The student's placement-exam registrations, with the exam.
+create function SelectAllPExamStudents(NCode text, SchoolID uuid)
+returns table (PlacementExamCode int, ExamName text, ExamDate timestamp, RegisterDate timestamp, Cost int,
+  DocNumber text, isOK boolean) language sql as $$
+  select p.PlacementExamCode, e.ExamName, e.ExamDate, p.RegisterDate, p.Cost, p.DocNumber, p.isOK
+  from PExamStudents p left join PlacementExams e on e.PlacementExamCode = p.PlacementExamCode and e.SchoolID = p.SchoolID
+  where p.NCode = $1 and p.SchoolID = $2 order by p.RegisterDate desc
+$$;

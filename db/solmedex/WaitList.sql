@@ -15,6 +15,30 @@ returns void language sql as $$
   update WaitList w set isOK = true, ConfirmPayment = true where w.WaitID = $1 and w.SchoolID = $2
 $$;
 
+create function insert_WaitList(WaitID int, SchoolID uuid, SchlCode text, TermCode int, StdCode text, LevelCode int,
+  RegisterDate timestamp, Sent int, GroupID int, Description text = null, PaymentTypeCode int = null,
+  PaymentAmount int = 0, DocNumber text = null, FromWeb boolean = true, ReferenceBank text = null,
+  ConfirmPayment boolean = false, WebID uuid = null)
+returns void language sql as $$
+  insert into WaitList (WaitID, SchoolID, SchlCode, TermCode, StdCode, LevelCode, RegisterDate, Sent, GroupID,
+    Description, PaymentTypeCode, PaymentAmount, DocNumber, FromWeb, ReferenceBank, ConfirmPayment, WebID)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, coalesce($16, false), $17)
+$$;
+
+-- A student's waiting-list rows (WebID given: that row only), with the level's fee (Salary).
+create function GetStudentWaitList(NCode text, SchoolID uuid, WebID uuid = null)
+returns table (WaitID int, WebID uuid, TermName text, LevelName text, LevelGrpName text, RegisterDate timestamp,
+  Salary int, PaymentAmount int, ReferenceBank text, ConfirmPayment boolean, Registered boolean) language sql as $$
+  select w.WaitID, w.WebID, w.TermName, w.LevelName, w.LevelGrpName, w.RegisterDate, l.Salary, w.PaymentAmount,
+    w.ReferenceBank, w.ConfirmPayment, w.Registered
+  from WaitListView w left join Levels l on l.LevelID = w.LevelCode and l.SchoolID = w.SchoolID
+  where w.NCode = $1 and w.SchoolID = $2 and ($3 is null or w.WebID = $3) order by w.WaitID desc
+$$;
+
+-- The bank's reference for the row's payment, before the bank confirms it.
+create function SetWaitRefBank(WebID uuid, ReferenceBank text)
+returns void language sql as $$ update WaitList w set ReferenceBank = $2 where w.WebID = $1 $$;
+
 -- The bank confirmed the prepayment (the Wait callbacks): the payment is written on the row (by WaitID, or by the
 -- bank reference SetWaitRefBank kept).
 create function SetConfirmPaymentWait(ReferenceBank text, ConfirmPayment boolean, PaymentTypeCode int, DocNumber text,

@@ -16,6 +16,6 @@
     <asp:Label ID="lblMessage" runat="server" />
     <asp:Literal ID="FailureText" runat="server" />
     <asp:Repeater ID="Repeater1" runat="server" OnItemDataBound="Repeater1_ItemDataBound">
-        <ItemTemplate><div><asp:Literal ID="hID" runat="server" /><asp:Literal ID="hSchoolID" runat="server" /><asp:Literal ID="hSchoolID2" runat="server" /><asp:Literal ID="rptrGoups" runat="server" /><asp:Literal ID="rptrHGoups" runat="server" /><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <ItemTemplate><div><asp:Literal ID="hID" runat="server" /><asp:Literal ID="hSchoolID" runat="server" /><asp:Literal ID="hSchoolID2" runat="server" /><asp:Literal ID="rptrGoups" runat="server" /><asp:Literal ID="rptrHGoups" runat="server" /><%# string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.ComponentModel.PropertyDescriptor>(System.ComponentModel.TypeDescriptor.GetProperties(Container.DataItem)), p => p.GetValue(Container.DataItem))) %></div></ItemTemplate>
     </asp:Repeater>
 </asp:Content>

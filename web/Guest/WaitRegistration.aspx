@@ -25,7 +25,7 @@
     <asp:DropDownList ID="ddlGetWays" runat="server" />
     <asp:Literal ID="FailureText" runat="server" />
     <asp:Repeater ID="rptrFileTypes" runat="server">
-        <ItemTemplate><div><asp:Literal ID="BarButton1" runat="server" /><asp:Literal ID="BarButton2" runat="server" /><asp:Literal ID="BarButton3" runat="server" /><asp:Literal ID="BarButton4" runat="server" /><asp:Literal ID="BarButton5" runat="server" /><asp:Literal ID="FileUpload1" runat="server" /><asp:Literal ID="HeaderContainer" runat="server" /><asp:Literal ID="Image1" runat="server" /><asp:Literal ID="Required" runat="server" /><asp:Literal ID="hFileTypeID" runat="server" /><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <ItemTemplate><div><asp:Literal ID="BarButton1" runat="server" /><asp:Literal ID="BarButton2" runat="server" /><asp:Literal ID="BarButton3" runat="server" /><asp:Literal ID="BarButton4" runat="server" /><asp:Literal ID="BarButton5" runat="server" /><asp:Literal ID="FileUpload1" runat="server" /><asp:Literal ID="HeaderContainer" runat="server" /><asp:Literal ID="Image1" runat="server" /><asp:Literal ID="Required" runat="server" /><asp:Literal ID="hFileTypeID" runat="server" /><%# string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.ComponentModel.PropertyDescriptor>(System.ComponentModel.TypeDescriptor.GetProperties(Container.DataItem)), p => p.GetValue(Container.DataItem))) %></div></ItemTemplate>
     </asp:Repeater>
     <asp:Label ID="lbltxtNCode" runat="server" />
     <asp:TextBox ID="txtNCode" runat="server" />

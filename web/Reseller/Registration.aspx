@@ -10,7 +10,7 @@
     <asp:Literal ID="FailureText" runat="server" />
     <div id="errBox" runat="server"></div>
     <asp:Repeater ID="Repeater1" runat="server" OnItemCommand="Repeater1_ItemCommand">
-        <ItemTemplate><div><asp:Literal ID="Repeater2" runat="server" /><asp:Literal ID="lblClassCode" runat="server" /><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <ItemTemplate><div><asp:Literal ID="Repeater2" runat="server" /><asp:Literal ID="lblClassCode" runat="server" /><%# string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.ComponentModel.PropertyDescriptor>(System.ComponentModel.TypeDescriptor.GetProperties(Container.DataItem)), p => p.GetValue(Container.DataItem))) %></div></ItemTemplate>
     </asp:Repeater>
     <pg:PagingControl ID="Paging1" runat="server" />
     <asp:Label ID="lblMessage" runat="server" />

@@ -4,7 +4,7 @@
     <asp:Label ID="lblMinSalary" runat="server" />
     <asp:Literal ID="FailureText" runat="server" />
     <asp:Repeater ID="Repeater1" runat="server">
-        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <ItemTemplate><div><%# string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.ComponentModel.PropertyDescriptor>(System.ComponentModel.TypeDescriptor.GetProperties(Container.DataItem)), p => p.GetValue(Container.DataItem))) %></div></ItemTemplate>
     </asp:Repeater>
     <asp:Label ID="lblmessage" runat="server" />
     <asp:DropDownList ID="ddlGetWays" runat="server" />

@@ -3,6 +3,6 @@
     <asp:Label ID="lblmessage" runat="server" />
     <asp:Panel ID="pnlMessage" runat="server"></asp:Panel>
     <asp:Repeater ID="Repeater1" runat="server">
-        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <ItemTemplate><div><%# string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.ComponentModel.PropertyDescriptor>(System.ComponentModel.TypeDescriptor.GetProperties(Container.DataItem)), p => p.GetValue(Container.DataItem))) %></div></ItemTemplate>
     </asp:Repeater>
 </asp:Content>

@@ -4,7 +4,7 @@
     <asp:Image ID="Logo" runat="server" />
     <asp:Image ID="imgStatus" runat="server" />
     <asp:Repeater ID="Repeater2" runat="server">
-        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <ItemTemplate><div><%# string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.ComponentModel.PropertyDescriptor>(System.ComponentModel.TypeDescriptor.GetProperties(Container.DataItem)), p => p.GetValue(Container.DataItem))) %></div></ItemTemplate>
     </asp:Repeater>
     <asp:Literal ID="FailureText" runat="server" />
     <asp:Chart ID="Chart1" runat="server" />
