@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>
+    /// The older site's pages of parts 066-128 (the waiting list, reservations, registration settings, the students'
+    /// summary and scores, the teachers' classes and attendance, the resellers' reports, the admin's lists), each
+    /// opened and posted over HTTP as its user, through WebFormsSite.
+    /// </summary>
+    public class WebForms066To128Tests
+    {
+        /// <summary>
+        /// A school with a current term (7, open for registration), high group 1, level group 3, level 5 (fee
+        /// 1,000,000) and class 11 of that level in the term (taught by the teacher, when given).
+        /// </summary>
+        static Guid School(string teacher = null)
+        {
+            Guid school = WebFormsSite.NewSchool();
+            WebFormsSite.Exec(
+                "insert into Terms (TermCode, SchoolID, TermName, IsCurrent) values (7, @s, 'پاییز', true);" +
+                "insert into OpenTerms (SchoolID, TermCode, RegORExam) values (@s, 7, 0);" +
+                "insert into HighGroups (HighGroupID, SchoolID, HighGroupName) values (1, @s, 'زبان');" +
+                "insert into LevelGroups (LevelGrpID, SchoolID, LevelGrpName, HighGroupID) values (3, @s, 'انگلیسی', 1);" +
+                "insert into Levels (LevelID, SchoolID, LevelName, LevelGrpID, Salary) values (5, @s, 'سطح یک', 3, 1000000);" +
+                "insert into Classes (ClassCode, SchoolID, TermCode, LevelCode, GroupID, HighGroupID, TeacherCode, ClassTitle, Capacity) " +
+                "values (11, @s, 7, 5, 1, 1, @t, 'کلاس صبح', 20)", ("@s", school), ("@t", teacher ?? ""));
+            return school;
+        }
+
+        /// <summary>A student of the school in high group 1, signed in; gives the national code.</summary>
+        static string Student(WebFormsSite site, Guid school)
+        {
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            WebFormsSite.Exec("update Students set HighGroupID = 1 where NCode = @n", ("@n", ncode));
+            site.SignInStudentAs(ncode, "pass");
+            return ncode;
+        }
+
+        /// <summary>The student's registration 21 in class 11 (fee 1,000,000).</summary>
+        static void Register(Guid school, string ncode) =>
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode, TermCode, RegisterDate, FinalSalary, isOK) " +
+                "select 21, SchoolID, StdCode, GroupID, 11, 7, now(), 1000000, true from Students where NCode = @n", ("@n", ncode));
+
+        static int Count(string sql, params (string, object)[] parameters) => Convert.ToInt32(WebFormsSite.Scalar(sql, parameters));
+
+        [Fact]
+        public void StudentJoinsTheWaitingListSeesTheRowAndDropsIt()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            Student(site, school);
+
+            var page = site.Open("/Students/WaitList.aspx").Post("btnReg");
+            Assert.Equal("پیش ثبت نام شما بطور موقت انجام شد و منتظر تایید است", page.Text("lblMessage"));
+            Assert.Equal(1, Count("select count(*) from WaitList where SchoolID = @s and TermCode = 7 and LevelCode = 5 and GroupID = 1", ("@s", school)));
+            Assert.Contains("سطح یک", page.Html);
+
+            page = page.Post("ctl01_lnkPay_0");
+            Assert.Contains("امکان پرداخت این پیش ثبت نام وجود ندارد", page.Html);
+
+            page.Post("ctl01_lnkDel_0");
+            Assert.Equal(0, Count("select count(*) from WaitList where SchoolID = @s", ("@s", school)));
+        }
+
+        [Fact]
+        public void StudentReservesTheLevelOfTheLink()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            Student(site, school);
+
+            var page = site.Open("/Students/Reserve.aspx?tcode=7&lgp=3&lid=5");
+            Assert.Equal("سطح یک", page.Text("lblLevelName"));
+            page = page.Post("btnReg");
+            Assert.Equal("پیش ثبت نام شما بطور موقت انجام شد و منتظر تایید است", page.Text("lblMessage"));
+            Assert.Equal(1, Count("select count(*) from WaitList where SchoolID = @s and LevelCode = 5", ("@s", school)));
+        }
+
+        [Fact]
+        public void StudentSummaryShowsRegistrationsPaymentsAndWaitingList()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            string ncode = Student(site, school);
+            Register(school, ncode);
+            WebFormsSite.Exec("insert into Payments (PaymentCode, SchoolID, StdCode, GroupID, RegisterCode, PaymentAmount, PaymentDate, ConfirmPayment, FromWeb) " +
+                "select 31, SchoolID, StdCode, GroupID, 21, 250000, now(), true, true from Students where NCode = @n", ("@n", ncode));
+            site.Open("/Students/WaitList.aspx").Post("btnReg");
+
+            var page = site.Open("/Students/Summery.aspx");
+            Assert.Contains("کلاس صبح", page.Html);
+            Assert.Contains("250000", page.Html);
+            Assert.Contains("750000", page.Html);
+            Assert.DoesNotContain("خطا", page.Html);
+        }
+    }
+}
