@@ -95,5 +95,41 @@ namespace Solmedex.Tests
             Assert.Contains("750000", page.Html);
             Assert.DoesNotContain("خطا", page.Html);
         }
+    
+        [Theory]
+        [InlineData("/Admin/RegSettings.aspx", 4, "SchoolRegSettings", 0)]
+        [InlineData("/Admin/ExamRegSettings.aspx", 5, "SchoolExamRegSettings", 1)]
+        public void AdminSavesTheRegistrationDatesAndOpensAndClosesATerm(string path, int item, string settings, int regOrExam)
+        {
+            Guid school = School();
+            WebFormsSite.Exec("delete from OpenTerms where SchoolID = @s", ("@s", school));
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, item);
+
+            var page = site.Open(path).Post("btnReg", new Dictionary<string, string> { ["pdBeginDate"] = "1403/01/01", ["pdEndDate"] = "1403/12/29" });
+            Assert.Equal("ذخیره شد", page.Text("lblMessage"));
+            Assert.Equal(new DateTime(2024, 3, 20), (DateTime)WebFormsSite.Scalar("select BeginDate from " + settings + " where SchoolID = @s", ("@s", school)));
+
+            page = page.Post("btnAddTerm");
+            Assert.Equal(1, Count("select count(*) from OpenTerms where SchoolID = @s and TermCode = 7 and RegORExam = @r", ("@s", school), ("@r", regOrExam)));
+            Assert.Contains("پاییز", page.Html);
+
+            page.Post("ctl00_lnkDel_0");
+            Assert.Equal(0, Count("select count(*) from OpenTerms where SchoolID = @s", ("@s", school)));
+        }
+
+        [Fact]
+        public void AdminAsksForAFileTypeWithTheRegistration()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 4);
+
+            var page = site.Open("/Admin/RegSettings.aspx").Post("ctl00_lnkRequired_0");
+            Assert.Equal(1, Count("select count(*) from SchoolFileTypes where SchoolID = @s and FileTypeID = 1", ("@s", school)));
+            Assert.Contains("کارت ملی لازم", page.Html);
+            page.Post("ctl00_lnkRequired_0");
+            Assert.Equal(0, Count("select count(*) from SchoolFileTypes where SchoolID = @s", ("@s", school)));
+        }
     }
 }

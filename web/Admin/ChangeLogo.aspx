@@ -1,6 +1,5 @@
 <%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_ChangeLogo" Title="ChangeLogo" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-    <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <asp:DropDownList ID="ddlSchool" runat="server" />
     <asp:FileUpload ID="FileUpload1" runat="server" />
     <asp:Button ID="btnReg" runat="server" Text="ثبت" OnClick="btnReg_Click" />

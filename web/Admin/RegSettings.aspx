@@ -1,7 +1,6 @@
 <%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_RegSettings" Title="ثبت تنظیمات" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-    <asp:ScriptManager ID="ScriptManager1" runat="server" />
-    <asp:DropDownList ID="ddlSchool" runat="server" OnSelectedIndexChanged="ddlSchool_SelectedIndexChanged" />
+    <asp:DropDownList ID="ddlSchool" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlSchool_SelectedIndexChanged" />
     <pdc:PersianDateTextBox ID="pdBeginDate" runat="server" />
     <pdc:PersianDateTextBox ID="pdEndDate" runat="server" />
     <asp:CheckBox ID="chkPreReq" runat="server" Text="chkPreReq" />
@@ -19,13 +18,13 @@
     <asp:Label ID="lblMessage" runat="server" />
     <asp:Literal ID="FailureText" runat="server" />
     <asp:DropDownList ID="ddlTerms" runat="server" />
-    <asp:Button ID="btnAddTerm" runat="server" Text="AddTerm" OnClick="btnAddTerm_Click" />
+    <asp:Button ID="btnAddTerm" runat="server" Text="افزودن ترم" OnClick="btnAddTerm_Click" />
     <asp:Repeater ID="Repeater1" runat="server" OnItemCommand="Repeater1_ItemCommand">
-        <ItemTemplate><div><%# string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.ComponentModel.PropertyDescriptor>(System.ComponentModel.TypeDescriptor.GetProperties(Container.DataItem)), p => p.GetValue(Container.DataItem))) %></div></ItemTemplate>
+        <ItemTemplate><div><%# Eval("TermName") %> <asp:LinkButton ID="lnkDel" runat="server" CommandName="delete" CommandArgument='<%# Eval("ID") %>' Text="حذف" /></div></ItemTemplate>
     </asp:Repeater>
     <asp:Literal ID="Literal1" runat="server" />
     <asp:Repeater ID="rptrFileTypes" runat="server" OnItemCommand="rptrFileTypes_ItemCommand">
-        <ItemTemplate><div><%# string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.ComponentModel.PropertyDescriptor>(System.ComponentModel.TypeDescriptor.GetProperties(Container.DataItem)), p => p.GetValue(Container.DataItem))) %></div></ItemTemplate>
+        <ItemTemplate><div><%# Eval("FileTypeName") %> <%# (bool)Eval("Required") ? "لازم" : "" %> <asp:LinkButton ID="lnkRequired" runat="server" CommandName="Required" CommandArgument='<%# Eval("FileTypeID") %>' Text="لازم / نه" /></div></ItemTemplate>
     </asp:Repeater>
     <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 </asp:Content>

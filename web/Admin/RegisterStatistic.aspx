@@ -1,6 +1,5 @@
 <%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_RegisterStatistic" Title="RegisterStatistic" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-    <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <asp:Label ID="Label21" runat="server" />
     <div id="errBox2" runat="server"></div>
     <asp:DropDownList ID="ddlSchool" runat="server" OnSelectedIndexChanged="ddlSchool_SelectedIndexChanged" />
