@@ -131,5 +131,77 @@ namespace Solmedex.Tests
             page.Post("ctl00_lnkRequired_0");
             Assert.Equal(0, Count("select count(*) from SchoolFileTypes where SchoolID = @s", ("@s", school)));
         }
+    
+        [Fact]
+        public void AdminClosesAGuestPageAndAGuestField()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 9);
+
+            var page = site.Open("/Admin/GuestAccessDtls.aspx");
+            // Unticked boxes are not sent: drop the first page's box and the phone field's.
+            page.Html = System.Text.RegularExpressions.Regex.Replace(page.Html, "<input[^>]*(Repeater3_ctl01_chkSelect|chkTel)[^>]*>", "");
+            page = page.Post("btnReg");
+            Assert.Equal("تغییرات با موفقیت ذخیره شد", page.Text("lblMessage"));
+            Assert.False((bool)WebFormsSite.Scalar("select Enable from GuestAccessDtls where SchoolID = @s and ItemID = 1", ("@s", school)));
+            Assert.True((bool)WebFormsSite.Scalar("select Enable from GuestAccessDtls where SchoolID = @s and ItemID = 2", ("@s", school)));
+            Assert.False((bool)WebFormsSite.Scalar("select Tel from GuestFields where SchoolID = @s", ("@s", school)));
+            Assert.True((bool)WebFormsSite.Scalar("select Mobil from GuestFields where SchoolID = @s", ("@s", school)));
+        }
+
+        [Fact]
+        public void AdminTurnsADiscountKindOff()
+        {
+            Guid school = School();
+            WebFormsSite.Exec("insert into DiscountTypes (DiscountTypeCode, SchoolID, DiscountName) values (1, @s, 'خانوادگی')", ("@s", school));
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 4);
+
+            var page = site.Open("/Admin/Discounts.aspx");
+            Assert.Contains("خانوادگی", page.Html);
+            page = page.Post("ctl00_lnkActivate_0");
+            Assert.Contains("غیر فعال", page.Html);
+            Assert.False((bool)WebFormsSite.Scalar("select Active from DiscountTypes where SchoolID = @s", ("@s", school)));
+        }
+
+        [Fact]
+        public void AdminDeletesAnUnusedAccessLevelOnly()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 1);
+            int level = Convert.ToInt32(WebFormsSite.Scalar("insert into AccessLevels (LevelName, SchoolID) values ('منشی', @s); select SCOPE_IDENTITY()", ("@s", school)));
+            WebFormsSite.Exec("insert into AccessLevelDtls (LevelID, ItemID, Enable) values (@l, 1, 1)", ("@l", level));
+
+            var page = site.Open("/Admin/AccessLevels.aspx");
+            Assert.Contains("منشی", page.Html);
+            page = page.Post("ctl00_lnkDel_0");
+            Assert.Contains("این سطح دسترسی به کاربر یا کاربرانی اختصاص داده شده است", page.Html);
+
+            page.Post("ctl01_lnkDel_1");
+            Assert.Equal(0, Count("select count(*) from AccessLevels where LevelID = @l", ("@l", level)));
+            Assert.Equal(0, Count("select count(*) from AccessLevelDtls where LevelID = @l", ("@l", level)));
+        }
+
+        [Fact]
+        public void AdminGivesAUserASchoolToManageOnceAndTakesABranchAway()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            string admin = site.SignInAdmin(school, 2);
+
+            var page = site.Open("/Admin/Branches.aspx?username=" + admin);
+            Assert.Contains(admin, page.Html);
+            page = page.Post("btnSave2");
+            Assert.Equal(1, Count("select count(*) from Managers where username = @u and SchoolID = @s", ("@u", admin), ("@s", school)));
+            page = page.Post("btnSave2");
+            Assert.Contains("این آموزشگاه/شعبه قبلا اضافه شده است", page.Html);
+
+            page = page.Post("rptrManagers_ctl00_lnkDel_0");
+            Assert.Equal(0, Count("select count(*) from Managers where username = @u", ("@u", admin)));
+            page.Post("rptrBranches_ctl00_lnkDel_0");
+            Assert.Equal(0, Count("select count(*) from Branches where username = @u", ("@u", admin)));
+        }
     }
 }

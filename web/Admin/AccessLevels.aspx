@@ -1,7 +1,10 @@
-<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_AccessLevels" Title="AccessLevels" %>
+<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_AccessLevels" Title="سطوح دسترسی" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Literal ID="FailureText" runat="server" />
+    <table>
     <asp:Repeater ID="rptr" runat="server" OnItemCommand="rptr_ItemCommand">
-        <ItemTemplate><div><%# string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.ComponentModel.PropertyDescriptor>(System.ComponentModel.TypeDescriptor.GetProperties(Container.DataItem)), p => p.GetValue(Container.DataItem))) %></div></ItemTemplate>
+        <ItemTemplate><tr><td><%# Eval("LevelName") %></td><td><%# Eval("SchoolName") %></td>
+            <td><asp:LinkButton ID="lnkDel" runat="server" CommandName="delLevel" CommandArgument='<%# Eval("LevelID") %>' Text="حذف" /></td></tr></ItemTemplate>
     </asp:Repeater>
+    </table>
 </asp:Content>
