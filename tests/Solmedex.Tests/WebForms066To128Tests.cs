@@ -203,5 +203,38 @@ namespace Solmedex.Tests
             page.Post("rptrBranches_ctl00_lnkDel_0");
             Assert.Equal(0, Count("select count(*) from Branches where username = @u", ("@u", admin)));
         }
+    
+        [Fact]
+        public void AdminAddsAUserWhosePasswordsMatch()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            string admin = site.SignInAdmin(school, 2);
+            var user = new Dictionary<string, string> { ["txtFullName"] = "علی", ["txtEmail"] = "a@example.com", ["txtUserName"] = "new" + admin, ["txtPass"] = "p1", ["txtConfirmPass"] = "p2" };
+
+            var page = site.Open("/Admin/CreateUser.aspx").Post("btnSave", user);
+            Assert.Equal("رمز و تکرار آن همخوانی ندارد", page.Text("lblMessage"));
+            user["txtConfirmPass"] = "p1";
+            page = page.Post("btnSave", user);
+            Assert.Equal("کاربر با موفقیت افزوده شد", page.Text("lblMessage"));
+            Assert.Equal("علی", WebFormsSite.Scalar("select FullName from users where username = @u and SchoolID = @s", ("@u", "new" + admin), ("@s", school)));
+            Assert.Contains("/Admin/Default.aspx", new WebFormsSite().SignInAdminAs("new" + admin, "p1").Url);
+        }
+
+        [Fact]
+        public void AdminAddsAndEditsAForcedPaymentBand()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 405);
+
+            var page = site.Open("/Admin/ManageForcePayment.aspx").Post("btnSave", new Dictionary<string, string> { ["txtMinSalary"] = "0", ["txtMaxSalary"] = "5000000", ["txtRegPerc"] = "30", ["txtWaitPerc"] = "10" });
+            Assert.Equal("بازه با موفقیت افزوده شد", page.Text("lblMessage"));
+            int id = Count("select ID from ForcePayment where SchoolID = @s and RegPerc = 30", ("@s", school));
+
+            page = site.Open("/Admin/ManageForcePayment.aspx?id=" + id).Post("btnSave", new Dictionary<string, string> { ["txtWaitPerc"] = "20" });
+            Assert.Equal("بازه با موفقیت ذخیره شد", page.Text("lblMessage"));
+            Assert.Equal(20, Count("select WaitPerc from ForcePayment where ID = @i", ("@i", id)));
+        }
     }
 }
