@@ -9,7 +9,7 @@ create function Reseller_StudentsProfileReport(PageNo int, RowCount int, Agency_
 returns setof StudentsProfile language sql as $$
   select * from StudentsProfile s where s.Agency_Ref = $3 and s.SchoolID = $4
     and (coalesce($5, '') = '' or s.FName || ' ' || s.LName like '%' || $5 || '%' or s.NCode = $5)
-    and (coalesce($6, 0) = 0 or s.HighGroupID = $6) and (coalesce($7, 0) = 0 or s.GroupID = $7)
+    and (coalesce($6, 0) in (-1, 0) or s.HighGroupID = $6) and (coalesce($7, 0) in (-1, 0) or s.GroupID = $7)
   order by s.LName, s.FName offset (greatest(coalesce($1, 1), 1) - 1) * $2 limit $2
 $$;
 
@@ -19,7 +19,7 @@ returns table (TotalRecords int) language sql as $$
   select count(*)::int from Reseller_StudentsProfileReport(1, 2147483647, $1, $2, $3, $4, $5)
 $$;
 
--- The registrations of the reseller's students, by the filters (0 or empty: any) and registration dates (a date after
+-- The registrations of the reseller's students, by the filters (0, -1 or empty: any) and registration dates (a date after
 -- today, as the page sends for an empty box: none), one page.
 create function Reseller_RegisterReport(PageNo int, RowCount int, Agency_Ref int, SchoolID uuid, HighGroupID int = 0,
   GroupID int = 0, TermCode int = 0, TeacherCode text = null, ClassTypeID int = 0, LevelGrpID int = 0, LevelCode int = 0,
@@ -28,10 +28,10 @@ returns setof RegisterReportView language sql as $$
   select r.* from RegisterReportView r
   join Students s on s.StdCode = r.StdCode and s.GroupID = r.GroupID and s.SchoolID = r.SchoolID
   join Classes c on c.ClassCode = r.ClassCode and c.SchoolID = r.SchoolID
-  where s.Agency_Ref = $3 and r.SchoolID = $4 and (coalesce($5, 0) = 0 or c.HighGroupID = $5)
-    and (coalesce($6, 0) = 0 or r.GroupID = $6) and (coalesce($7, 0) = 0 or r.TermCode = $7)
-    and (coalesce($8, '') in ('', '0') or r.TeacherCode = $8) and (coalesce($9, 0) = 0 or c.ClassTypeID = $9)
-    and (coalesce($10, 0) = 0 or r.LevelGrpID = $10) and (coalesce($11, 0) = 0 or r.LevelCode = $11)
+  where s.Agency_Ref = $3 and r.SchoolID = $4 and (coalesce($5, 0) in (-1, 0) or c.HighGroupID = $5)
+    and (coalesce($6, 0) in (-1, 0) or r.GroupID = $6) and (coalesce($7, 0) in (-1, 0) or r.TermCode = $7)
+    and (coalesce($8, '') in ('', '0', '-1') or r.TeacherCode = $8) and (coalesce($9, 0) in (-1, 0) or c.ClassTypeID = $9)
+    and (coalesce($10, 0) in (-1, 0) or r.LevelGrpID = $10) and (coalesce($11, 0) in (-1, 0) or r.LevelCode = $11)
     and (coalesce($12, '') = '' or r.FName like '%' || $12 || '%') and (coalesce($13, '') = '' or r.LName like '%' || $13 || '%')
     and ($14 is null or $14 > current_date or r.RegisterDate >= $14)
     and ($15 is null or $15 > current_date or r.RegisterDate < $15 + interval '1 day')

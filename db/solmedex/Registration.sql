@@ -24,7 +24,7 @@ returns table (RegisterCode int) language sql as $$
   select r.RegisterCode from RegisterReportView r where r.ClassCode = $1 and r.SchoolID = $2 and r.NCode = $3
 $$;
 
--- The registrations the statistics page counts: of the school (the empty id: any), the filters (0 or empty: any) and
+-- The registrations the statistics page counts: of the school (the empty id: any), the filters (0, -1 or empty: any) and
 -- registration dates (a date after today, as the page sends for an empty box: none).
 create function RegisterStatisticRows(SchoolID uuid, HighGroupID int, GroupID int, TermCode int, TeacherCode text,
   ClassTypeID int, FromDate timestamp, ToDate timestamp)
@@ -32,9 +32,9 @@ returns table (SchoolID uuid, HighGroupID int, GroupID int, RegisterCode int) la
   select r.SchoolID, c.HighGroupID, r.GroupID, r.RegisterCode from RegisterReportView r
   join Classes c on c.ClassCode = r.ClassCode and c.SchoolID = r.SchoolID
   where ($1 is null or $1 = '00000000-0000-0000-0000-000000000000' or r.SchoolID = $1)
-    and (coalesce($2, 0) = 0 or c.HighGroupID = $2) and (coalesce($3, 0) = 0 or r.GroupID = $3)
-    and (coalesce($4, 0) = 0 or r.TermCode = $4) and (coalesce($5, '') in ('', '0') or r.TeacherCode = $5)
-    and (coalesce($6, 0) = 0 or c.ClassTypeID = $6)
+    and (coalesce($2, 0) in (-1, 0) or c.HighGroupID = $2) and (coalesce($3, 0) in (-1, 0) or r.GroupID = $3)
+    and (coalesce($4, 0) in (-1, 0) or r.TermCode = $4) and (coalesce($5, '') in ('', '0', '-1') or r.TeacherCode = $5)
+    and (coalesce($6, 0) in (-1, 0) or c.ClassTypeID = $6)
     and ($7 is null or $7 > current_date or r.RegisterDate >= $7)
     and ($8 is null or $8 > current_date or r.RegisterDate < $8 + interval '1 day')
 $$;
@@ -55,7 +55,7 @@ create function HighGroupRegisterCount(SchoolID uuid, HighGroupID int = 0, Group
 returns table (ID int, SchoolID uuid, HighGroupName text, RegCount int) language sql as $$
   select h.HighGroupID, h.SchoolID, h.HighGroupName, count(x.RegisterCode)::int from HighGroups h
   left join RegisterStatisticRows($1, $2, $3, $4, $5, $6, $7, $8) x on x.HighGroupID = h.HighGroupID
-  where h.SchoolID = $1 and (coalesce($2, 0) = 0 or h.HighGroupID = $2)
+  where h.SchoolID = $1 and (coalesce($2, 0) in (-1, 0) or h.HighGroupID = $2)
   group by h.HighGroupID, h.SchoolID, h.HighGroupName order by h.HighGroupID
 $$;
 
@@ -65,6 +65,6 @@ create function GroupRegisterCount(SchoolID uuid, HighGroupID int = 0, GroupID i
 returns table (ID int, GroupName text, RegCount int) language sql as $$
   select g.GroupID, g.GroupName, count(x.RegisterCode)::int from Groups g
   left join RegisterStatisticRows($1, $2, $3, $4, $5, $6, $7, $8) x on x.GroupID = g.GroupID
-  where g.SchoolID = $1 and (coalesce($2, 0) = 0 or g.HighGroupID = $2) and (coalesce($3, 0) = 0 or g.GroupID = $3)
+  where g.SchoolID = $1 and (coalesce($2, 0) in (-1, 0) or g.HighGroupID = $2) and (coalesce($3, 0) in (-1, 0) or g.GroupID = $3)
   group by g.GroupID, g.GroupName order by g.GroupID
 $$;

@@ -236,5 +236,19 @@ namespace Solmedex.Tests
             Assert.Equal("بازه با موفقیت ذخیره شد", page.Text("lblMessage"));
             Assert.Equal(20, Count("select WaitPerc from ForcePayment where ID = @i", ("@i", id)));
         }
+    
+        [Fact]
+        public void AdminCountsRegistrationsBySchoolHighGroupAndGroup()
+        {
+            Guid school = School();
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            Register(school, ncode);
+            WebFormsSite.Exec("insert into Groups (GroupID, SchoolID, GroupName, HighGroupID) values (1, @s, 'بزرگسال', 1)", ("@s", school));
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 104);
+
+            var page = site.Open("/Admin/RegisterStatistic.aspx").Post("btnReg");
+            Assert.Matches(": 1\\s+زبان: 1\\s+بزرگسال: 1", System.Text.RegularExpressions.Regex.Replace(page.Html, "<[^>]+>", " "));
+        }
     }
 }

@@ -13,29 +13,29 @@ create view ClassesView as
 create function SelectClass(ClassCode int, SchoolID uuid)
 returns setof ClassesView language sql as $$ select * from ClassesView c where c.ClassCode = $1 and c.SchoolID = $2 $$;
 
--- The school's classes of a term, of a teacher (empty or 0: any) and a class (0: any), one page (PageNo from 1).
+-- The school's classes of a term, of a teacher (empty, 0 or -1: any) and a class (0: any), one page (PageNo from 1).
 create function SelectAllClasses(PageNo int, RowCount int, SchoolID uuid, TeacherCode text = null, TermCode int = 0,
   ClassCode int = 0)
 returns setof ClassesView language sql as $$
-  select * from ClassesView c where c.SchoolID = $3 and (coalesce($4, '') in ('', '0') or c.TeacherCode = $4)
-    and (coalesce($5, 0) = 0 or c.TermCode = $5) and (coalesce($6, 0) = 0 or c.ClassCode = $6)
+  select * from ClassesView c where c.SchoolID = $3 and (coalesce($4, '') in ('', '0', '-1') or c.TeacherCode = $4)
+    and (coalesce($5, 0) in (-1, 0) or c.TermCode = $5) and (coalesce($6, 0) in (-1, 0) or c.ClassCode = $6)
   order by c.ClassCode offset (greatest(coalesce($1, 1), 1) - 1) * $2 limit $2
 $$;
 
 create function SelectAllClassesCount(SchoolID uuid, TeacherCode text = null, TermCode int = 0, ClassCode int = 0)
 returns table (TotalRecords int) language sql as $$
-  select count(*)::int from Classes c where c.SchoolID = $1 and (coalesce($2, '') in ('', '0') or c.TeacherCode = $2)
-    and (coalesce($3, 0) = 0 or c.TermCode = $3) and (coalesce($4, 0) = 0 or c.ClassCode = $4)
+  select count(*)::int from Classes c where c.SchoolID = $1 and (coalesce($2, '') in ('', '0', '-1') or c.TeacherCode = $2)
+    and (coalesce($3, 0) in (-1, 0) or c.TermCode = $3) and (coalesce($4, 0) in (-1, 0) or c.ClassCode = $4)
 $$;
 
--- The admin's class report: the classes of the filters (0 or empty: any), one page.
+-- The admin's class report: the classes of the filters (0, -1 or empty: any), one page.
 create function ClassesReport(PageNo int, RowCount int, username text, SchoolID uuid, HighGroupID int = 0,
   GroupID int = 0, TermCode int = 0, TeacherCode text = null, ClassTypeID int = 0, LevelGrpID int = 0, LevelCode int = 0)
 returns setof ClassesView language sql as $$
-  select * from ClassesView c where c.SchoolID = $4 and (coalesce($5, 0) = 0 or c.HighGroupID = $5)
-    and (coalesce($6, 0) = 0 or c.GroupID = $6) and (coalesce($7, 0) = 0 or c.TermCode = $7)
-    and (coalesce($8, '') in ('', '0') or c.TeacherCode = $8) and (coalesce($9, 0) = 0 or c.ClassTypeID = $9)
-    and (coalesce($10, 0) = 0 or c.LevelGrpID = $10) and (coalesce($11, 0) = 0 or c.LevelCode = $11)
+  select * from ClassesView c where c.SchoolID = $4 and (coalesce($5, 0) in (-1, 0) or c.HighGroupID = $5)
+    and (coalesce($6, 0) in (-1, 0) or c.GroupID = $6) and (coalesce($7, 0) in (-1, 0) or c.TermCode = $7)
+    and (coalesce($8, '') in ('', '0', '-1') or c.TeacherCode = $8) and (coalesce($9, 0) in (-1, 0) or c.ClassTypeID = $9)
+    and (coalesce($10, 0) in (-1, 0) or c.LevelGrpID = $10) and (coalesce($11, 0) in (-1, 0) or c.LevelCode = $11)
   order by c.ClassCode offset (greatest(coalesce($1, 1), 1) - 1) * $2 limit $2
 $$;
 
@@ -50,8 +50,8 @@ $$;
 create function GetClassesForRegisterationReseller(PageNo int, RowCount int, TermCode int, SchoolID uuid, LevelID int = 0,
   ClassType text = null, SepSex int = 0, GroupID int = 0)
 returns setof ClassesView language sql as $$
-  select * from ClassesView c where c.TermCode = $3 and c.SchoolID = $4 and (coalesce($5, 0) = 0 or c.LevelCode = $5)
-    and (coalesce($6, '') = '' or c.ClassTypeID::text = $6) and (coalesce($8, 0) = 0 or c.GroupID = $8)
+  select * from ClassesView c where c.TermCode = $3 and c.SchoolID = $4 and (coalesce($5, 0) in (-1, 0) or c.LevelCode = $5)
+    and (coalesce($6, '') = '' or c.ClassTypeID::text = $6) and (coalesce($8, 0) in (-1, 0) or c.GroupID = $8)
     and (c.Capacity is null or c.RegCount < c.Capacity)
   order by c.ClassCode offset (greatest(coalesce($1, 1), 1) - 1) * $2 limit $2
 $$;
