@@ -250,5 +250,25 @@ namespace Solmedex.Tests
             var page = site.Open("/Admin/RegisterStatistic.aspx").Post("btnReg");
             Assert.Matches(": 1\\s+زبان: 1\\s+بزرگسال: 1", System.Text.RegularExpressions.Regex.Replace(page.Html, "<[^>]+>", " "));
         }
+    
+        [Fact]
+        public void AdminPicksAnOpenPollSetsItsClassFlagsAndCannotDropAnAnsweredOne()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 1);
+            long poll = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_QuestionGroup (QuestionGroup_SchoolID, QuestionGroup_Name, QuestionGroup_IsOpen) values (@s, 'نظرسنجی پایان ترم', 1); select SCOPE_IDENTITY()", ("@s", school)));
+            long assign = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_PollClassAssign (PollClassAssign_Poll_Ref, PollClassAssign_Class_Ref, PollClassAssign_SchoolID) values (@p, 11, @s); select SCOPE_IDENTITY()", ("@p", poll), ("@s", school)));
+
+            Assert.Contains("نظرسنجی پایان ترم", site.Open("/Admin/SelectPoll.aspx?sid=" + school).Html);
+
+            site.Open("/Admin/RegClassPoll.aspx?action=reg&frcReg=true&frcRC=false&cid=11&sid=" + school + "&id=" + assign);
+            Assert.True((bool)WebFormsSite.Scalar("select PollClassAssign_ForceRegister from Por_PollClassAssign where PollClassAssign_ID = @a", ("@a", assign)));
+
+            WebFormsSite.Exec("insert into Por_PollAnswer (PollAnswer_PollClassAssign_Ref, PollAnswer_SchoolID, PollAnswer_NCode) values (@a, @s, '1')", ("@a", assign), ("@s", school));
+            var page = site.Open("/Admin/RegClassPoll.aspx?action=del&cid=11&sid=" + school + "&id=" + assign);
+            Assert.Contains("به این نظرسنجی پاسخ داده شده است و امکان حذف وجود ندارد", page.Html);
+            Assert.Equal(1, Count("select count(*) from Por_PollClassAssign where PollClassAssign_ID = @a", ("@a", assign)));
+        }
     }
 }
