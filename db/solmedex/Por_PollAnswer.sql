@@ -13,8 +13,10 @@ $$;
 
 -- The students who answered the class's poll, one page (PageNo from 1).
 create function SelectClassPollStudentsList(PollClassAssign_ID bigint, PageNo int = 1, RowCount int = 1)
-returns table (PollAnswer_ID bigint, NCode text, FName text, LName text, PollAnswer_Date timestamp) language sql as $$
-  select a.PollAnswer_ID, a.PollAnswer_NCode, s.FName, s.LName, a.PollAnswer_Date from Por_PollAnswer a
+returns table (PollAnswer_ID bigint, PollAnswer_QustionGroup_Ref bigint, NCode text, FName text, LName text,
+  PollAnswer_Date timestamp) language sql as $$
+  select a.PollAnswer_ID, a.PollAnswer_QustionGroup_Ref, a.PollAnswer_NCode, s.FName, s.LName, a.PollAnswer_Date
+  from Por_PollAnswer a
   left join lateral (select FName, LName from Students where NCode = a.PollAnswer_NCode and SchoolID = a.PollAnswer_SchoolID limit 1) s on true
   where a.PollAnswer_PollClassAssign_Ref = $1
   order by a.PollAnswer_ID offset (greatest(coalesce($2, 1), 1) - 1) * $3 limit $3

@@ -270,5 +270,36 @@ namespace Solmedex.Tests
             Assert.Contains("به این نظرسنجی پاسخ داده شده است و امکان حذف وجود ندارد", page.Html);
             Assert.Equal(1, Count("select count(*) from Por_PollClassAssign where PollClassAssign_ID = @a", ("@a", assign)));
         }
+    
+        [Fact]
+        public void AdminFindsThePollsClassAndReadsItsVotesAndEachStudentsAnswers()
+        {
+            Guid school = School();
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            long poll = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_QuestionGroup (QuestionGroup_SchoolID, QuestionGroup_Name, QuestionGroup_IsOpen) values (@s, 'نظرسنجی پایان ترم', 1); select SCOPE_IDENTITY()", ("@s", school)));
+            long assign = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_PollClassAssign (PollClassAssign_Poll_Ref, PollClassAssign_Class_Ref, PollClassAssign_SchoolID) values (@p, 11, @s); select SCOPE_IDENTITY()", ("@p", poll), ("@s", school)));
+            long choice = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_Question (Question_QuestionGroup_Ref, Question_QuestionType, Question_Text) values (@p, 1, 'کیفیت تدریس'); select SCOPE_IDENTITY()", ("@p", poll)));
+            long text = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_Question (Question_QuestionGroup_Ref, Question_QuestionType, Question_Text) values (@p, 3, 'پیشنهاد'); select SCOPE_IDENTITY()", ("@p", poll)));
+            long option = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_QuestionOption (QuestionOption_Question_Ref, QuestionOption_Text) values (@q, 'عالی'); select SCOPE_IDENTITY()", ("@q", choice)));
+            WebFormsSite.Exec("insert into Por_QuestionOption (QuestionOption_Question_Ref, QuestionOption_Text) values (@q, 'ضعیف')", ("@q", choice));
+            long answer = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_PollAnswer (PollAnswer_QustionGroup_Ref, PollAnswer_PollClassAssign_Ref, PollAnswer_SchoolID, PollAnswer_NCode, PollAnswer_Date) values (@p, @a, @s, @n, now()); select SCOPE_IDENTITY()", ("@p", poll), ("@a", assign), ("@s", school), ("@n", ncode)));
+            WebFormsSite.Exec("insert into Por_PollAnswerQuestion (PollAnswerQuestion_PollAnswer_Ref, PollAnswerQuestion_Question_Ref, PollAnswerQuestion_QuestionOption_Ref) values (@x, @q, @o)", ("@x", answer), ("@q", choice), ("@o", option));
+            WebFormsSite.Exec("insert into Por_PollAnswerQuestion (PollAnswerQuestion_PollAnswer_Ref, PollAnswerQuestion_Question_Ref, PollAnswerQuestion_Text) values (@x, @q, 'کلاس بیشتر')", ("@x", answer), ("@q", text));
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 502, 503);
+
+            var page = site.Open("/Admin/PollClasses.aspx").Post("btnReg", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
+            Assert.Equal("1", page.Text("lblCount"));
+            Assert.Contains("cid=11", page.Html);
+
+            string votes = System.Text.RegularExpressions.Regex.Replace(site.Open("/Admin/PollResult.aspx?ID=" + assign).Html, "\\s+", " ");
+            Assert.Contains("عالی: 1", votes);
+            Assert.Contains("ضعیف: 0", votes);
+
+            string answers = System.Text.RegularExpressions.Regex.Replace(System.Text.RegularExpressions.Regex.Replace(site.Open("/Admin/PollResultStudents.aspx?ID=" + assign).Html, "<[^>]+>", " "), "\\s+", " ");
+            Assert.Contains(ncode, answers);
+            Assert.Contains("کیفیت تدریس: عالی", answers);
+            Assert.Contains("پیشنهاد: کلاس بیشتر", answers);
+        }
     }
 }
