@@ -301,5 +301,37 @@ namespace Solmedex.Tests
             Assert.Contains("کیفیت تدریس: عالی", answers);
             Assert.Contains("پیشنهاد: کلاس بیشتر", answers);
         }
+    
+        [Fact]
+        public void AdminMessagePaneListsTheTermsAndTeachersBehindItsAccessItem()
+        {
+            Guid school = School();
+            WebFormsSite.NewTeacher(school, "pass");
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 304);
+
+            var page = site.Open("/Admin/SendMessageToStudents.aspx?schoolid=" + school);
+            Assert.Contains("<option selected=\"selected\" value=\"7\">پاییز</option>", page.Html);
+            Assert.Contains("علی استاد", page.Html);
+
+            var other = new WebFormsSite();
+            other.SignInAdmin(school, 305);
+            Assert.Contains("شما دسترسی به این امکان را ندارید", other.Open("/Admin/SendMessageToStudents.aspx?schoolid=" + school).Html);
+        }
+
+        [Fact]
+        public void AdminClearsTheSchoolLogoAndSeesTheSettings()
+        {
+            Guid school = School();
+            WebFormsSite.Exec("update Schools set Logo = 'Images/old.png' where SchoolID = @s", ("@s", school));
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 6, 11);
+
+            var page = site.Open("/Admin/ChangeLogo.aspx").Post("btnReg");
+            Assert.Equal("ذخیره شد", page.Text("lblMessage"));
+            Assert.Equal("", WebFormsSite.Scalar("select Logo from Schools where SchoolID = @s", ("@s", school)));
+
+            Assert.Contains("value=\"Solmedex\"", site.Open("/Admin/Settings.aspx").Html);
+        }
     }
 }

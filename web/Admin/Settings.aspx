@@ -16,6 +16,7 @@
     <asp:TextBox ID="txtEmailName" runat="server" />
     <asp:TextBox ID="txtEmailPort" runat="server" />
     <asp:CheckBox ID="chkNeedConfirmMessages" runat="server" Text="chkNeedConfirmMessages" />
+    <asp:Button ID="btnReg" runat="server" Text="ذخیره" OnClick="btnReg_Click" />
     <asp:Label ID="lblMessage" runat="server" />
     <asp:FileUpload ID="FileUpload1" runat="server" />
 </asp:Content>
