@@ -333,5 +333,26 @@ namespace Solmedex.Tests
 
             Assert.Contains("value=\"Solmedex\"", site.Open("/Admin/Settings.aspx").Html);
         }
+    
+        [Fact]
+        public void AdminWritesToTheStudentsOfAClassStepByStep()
+        {
+            Guid school = School();
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            Register(school, ncode);
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 304);
+
+            var page = site.Open("/Admin/SendMsgToStudents.aspx").Post("StartNextButton");
+            Assert.Contains("کلاس صبح", page.Html);
+            page = page.Post("ctl00_lnkSelect_0");
+            Assert.Contains("دانش " + ncode, page.Html);
+            page = page.Post("StepNextButton");
+            Assert.Contains("دانش آموزی انتخاب نشده است", page.Html);
+            page = page.Post("StepNextButton", new Dictionary<string, string> { ["ctl01_chkSelect_0"] = "on" });
+            page = page.Post("FinishButton", new Dictionary<string, string> { ["txtSubject"] = "جلسه", ["txtBody"] = "فردا کلاس نیست" });
+            Assert.Equal("نعداد 1 پیام با موفقیت ارسال شد", page.Text("lblmessage"));
+            Assert.Equal("فردا کلاس نیست", WebFormsSite.Scalar("select MessageBody from Messages where SchoolID = @s and RecipientNCode = @n and MessageType = 3", ("@s", school), ("@n", ncode)));
+        }
     }
 }
