@@ -15,19 +15,20 @@ returns table (RegisterCode int, StdCode text, GroupID int, NCode text, FName te
   where r.SchoolID = $1 and r.ClassCode = $2 order by r.LName, r.FName
 $$;
 
+-- Deferment as the page's box sends it (empty: none).
 create function Insert_PresentAbsent(SchoolID uuid, ClassCode int, SessionID int, SchlCode text, RegisterCode int,
   SessionNo int, PresentAbsent int, GroupID int, Sent int, StdCode text, WebID uuid, PACode int, Description text = null,
-  Deferment int = 0)
+  Deferment text = null)
 returns void language sql as $$
   insert into PresentAbsent (PACode, SchoolID, ClassCode, SessionID, SchlCode, RegisterCode, SessionNo, PresentAbsent,
     GroupID, Sent, StdCode, WebID, Description, Deferment)
-  values ($12, $1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $13, $14)
+  values ($12, $1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $13, nullif($14, '')::int)
 $$;
 
 create function Update_PresentAbsent(SchoolID uuid, PACode int, PresentAbsent int, Sent int, Description text = null,
-  Deferment int = 0)
+  Deferment text = null)
 returns void language sql as $$
-  update PresentAbsent p set PresentAbsent = $3, Sent = $4, Description = $5, Deferment = $6
+  update PresentAbsent p set PresentAbsent = $3, Sent = $4, Description = $5, Deferment = nullif($6, '')::int
   where p.SchoolID = $1 and p.PACode = $2
 $$;
 

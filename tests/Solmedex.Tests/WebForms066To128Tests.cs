@@ -354,5 +354,44 @@ namespace Solmedex.Tests
             Assert.Equal("نعداد 1 پیام با موفقیت ارسال شد", page.Text("lblmessage"));
             Assert.Equal("فردا کلاس نیست", WebFormsSite.Scalar("select MessageBody from Messages where SchoolID = @s and RecipientNCode = @n and MessageType = 3", ("@s", school), ("@n", ncode)));
         }
+    
+        [Fact]
+        public void TeacherSeesTheTermsClassesWithTheirTimesAndGoesToTheScores()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            string teacher = site.SignInTeacher(school);
+            School(teacher);
+            WebFormsSite.Exec("insert into ClassTimes (ClassCode, SchoolID, DayID, DayName, TimeName, RoomName) values (11, @s, 1, 'شنبه', '10-12', 'اتاق 2')", ("@s", school));
+
+            var page = site.Open("/Teachers/TeacherClasses.aspx");
+            Assert.Contains("کلاس صبح", page.Html);
+            Assert.Contains("شنبه 10-12 اتاق 2", page.Html);
+            Assert.EndsWith("/Teachers/StudentsScores.aspx?ClassCode=11&TermCode=7", page.Post("ctl00_lnkScores_0").Url);
+
+            Assert.Contains("کلاس صبح - سطح یک - پاییز", site.Open("/Teachers/TeacherClassInTerm.aspx?TermCode=7").Html);
+        }
+
+        [Fact]
+        public void TeacherMarksAStudentAbsentWithANoteThenPresent()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            string teacher = site.SignInTeacher(school);
+            School(teacher);
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            Register(school, ncode);
+            WebFormsSite.Exec("insert into ClassSessions (SessionID, SchoolID, ClassCode, SessionNumber, SessionDate) values (41, @s, 11, 3, '2026-12-12')", ("@s", school));
+
+            var page = site.Open("/Teachers/StudentsAttend.aspx?ClassCode=11&TermCode=7&SessionID=41");
+            Assert.Contains("جلسه شماره: 3", page.Html);
+            page = page.Post("btnReg", new Dictionary<string, string> { ["ctl01_ddlPresentAbsent_0"] = "2", ["ctl01_txtDescription_0"] = "بیمار" });
+            Assert.Equal("حضور و غیاب با موفقیت ذخیره شد", page.Text("lblMessage"));
+            Assert.Equal(2, Count("select PresentAbsent from PresentAbsent where SchoolID = @s and RegisterCode = 21 and SessionID = 41 and SessionNo = 3 and Description = 'بیمار'", ("@s", school)));
+
+            page.Post("btnReg", new Dictionary<string, string> { ["ctl01_ddlPresentAbsent_0"] = "1" });
+            Assert.Equal(1, Count("select PresentAbsent from PresentAbsent where SchoolID = @s and RegisterCode = 21", ("@s", school)));
+            Assert.Equal(1, Count("select count(*) from PresentAbsent where SchoolID = @s", ("@s", school)));
+        }
     }
 }

@@ -1,7 +1,7 @@
 <%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="Teachers_TeacherClassInTerm" Title="ترم در کلاس استاد" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Repeater ID="Repeater1" runat="server">
-        <ItemTemplate><div><%# string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.ComponentModel.PropertyDescriptor>(System.ComponentModel.TypeDescriptor.GetProperties(Container.DataItem)), p => p.GetValue(Container.DataItem))) %></div></ItemTemplate>
+        <ItemTemplate><div><%# Eval("ClassTitle") %> - <%# Eval("LevelName") %> - <%# Eval("TermName") %></div></ItemTemplate>
     </asp:Repeater>
     <asp:Literal ID="FailureText" runat="server" />
 </asp:Content>
