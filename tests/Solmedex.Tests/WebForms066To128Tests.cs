@@ -13,9 +13,9 @@ namespace Solmedex.Tests
     {
         /// <summary>
         /// A school with a current term (7, open for registration), high group 1, level group 3, level 5 (fee
-        /// 1,000,000) and class 11 of that level in the term (taught by the teacher, when given).
+        /// 1,000,000) and class 11 of that level in the term.
         /// </summary>
-        static Guid School(string teacher = null)
+        static Guid School()
         {
             Guid school = WebFormsSite.NewSchool();
             WebFormsSite.Exec(
@@ -24,8 +24,8 @@ namespace Solmedex.Tests
                 "insert into HighGroups (HighGroupID, SchoolID, HighGroupName) values (1, @s, 'زبان');" +
                 "insert into LevelGroups (LevelGrpID, SchoolID, LevelGrpName, HighGroupID) values (3, @s, 'انگلیسی', 1);" +
                 "insert into Levels (LevelID, SchoolID, LevelName, LevelGrpID, Salary) values (5, @s, 'سطح یک', 3, 1000000);" +
-                "insert into Classes (ClassCode, SchoolID, TermCode, LevelCode, GroupID, HighGroupID, TeacherCode, ClassTitle, Capacity) " +
-                "values (11, @s, 7, 5, 1, 1, @t, 'کلاس صبح', 20)", ("@s", school), ("@t", teacher ?? ""));
+                "insert into Classes (ClassCode, SchoolID, TermCode, LevelCode, GroupID, HighGroupID, ClassTitle, Capacity) " +
+                "values (11, @s, 7, 5, 1, 1, 'کلاس صبح', 20)", ("@s", school));
             return school;
         }
 
@@ -358,10 +358,10 @@ namespace Solmedex.Tests
         [Fact]
         public void TeacherSeesTheTermsClassesWithTheirTimesAndGoesToTheScores()
         {
-            Guid school = WebFormsSite.NewSchool();
+            Guid school = School();
             var site = new WebFormsSite();
             string teacher = site.SignInTeacher(school);
-            School(teacher);
+            WebFormsSite.Exec("update Classes set TeacherCode = @t where SchoolID = @s", ("@t", teacher), ("@s", school));
             WebFormsSite.Exec("insert into ClassTimes (ClassCode, SchoolID, DayID, DayName, TimeName, RoomName) values (11, @s, 1, 'شنبه', '10-12', 'اتاق 2')", ("@s", school));
 
             var page = site.Open("/Teachers/TeacherClasses.aspx");
@@ -375,10 +375,10 @@ namespace Solmedex.Tests
         [Fact]
         public void TeacherMarksAStudentAbsentWithANoteThenPresent()
         {
-            Guid school = WebFormsSite.NewSchool();
+            Guid school = School();
             var site = new WebFormsSite();
             string teacher = site.SignInTeacher(school);
-            School(teacher);
+            WebFormsSite.Exec("update Classes set TeacherCode = @t where SchoolID = @s", ("@t", teacher), ("@s", school));
             string ncode = WebFormsSite.NewStudent(school, "pass");
             Register(school, ncode);
             WebFormsSite.Exec("insert into ClassSessions (SessionID, SchoolID, ClassCode, SessionNumber, SessionDate) values (41, @s, 11, 3, '2026-12-12')", ("@s", school));
