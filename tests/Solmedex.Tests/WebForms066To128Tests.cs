@@ -393,5 +393,38 @@ namespace Solmedex.Tests
             Assert.Equal(1, Count("select PresentAbsent from PresentAbsent where SchoolID = @s and RegisterCode = 21", ("@s", school)));
             Assert.Equal(1, Count("select count(*) from PresentAbsent where SchoolID = @s", ("@s", school)));
         }
+    
+        [Fact]
+        public void TeacherWritesToTheSchoolsManagers()
+        {
+            Guid school = School();
+            string admin = WebFormsSite.NewAdmin(school, "pass", 1);
+            var site = new WebFormsSite();
+            string teacher = site.SignInTeacher(school);
+
+            var page = site.Open("/Teachers/SendMsgToUsers.aspx").Post("StartNextButton");
+            page = page.Post("StepNextButton");
+            Assert.Contains("گیرنده ای انتخاب نشده است", page.Html);
+            page = page.Post("StepNextButton", new Dictionary<string, string> { ["ctl01_chkSelect_0"] = "on" });
+            page = page.Post("FinishButton", new Dictionary<string, string> { ["txtSubject"] = "درخواست", ["txtBody"] = "کلاس جبرانی" });
+            Assert.Equal("نعداد 1 پیام با موفقیت ارسال شد", page.Text("lblmessage"));
+            Assert.Equal("کلاس جبرانی", WebFormsSite.Scalar("select MessageBody from Messages where SenderCode = @t and RecipientCode = @u and MessageType = 4", ("@t", teacher), ("@u", admin)));
+        }
+
+        [Fact]
+        public void AClassAttachmentIsSavedFromTheAttachmentForm()
+        {
+            Guid school = School();
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                var form = new System.Net.Http.MultipartFormDataContent();
+                foreach (var field in new Dictionary<string, string> { ["sid"] = school.ToString(), ["cid"] = "11", ["id"] = "0", ["title"] = "جزوه", ["desc"] = "فصل یک", ["active"] = "true", ["canDownload"] = "true" })
+                    form.Add(new System.Net.Http.StringContent(field.Value), field.Key);
+                form.Add(new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes("%PDF-1.4")), "fileUpload", "note.pdf");
+                var response = client.PostAsync(WebFormsSite.Root + "/Teachers/RegAttachment.aspx?id=0&action=reg", form).Result;
+                Assert.Contains("DataAttachment.aspx?cid=11", response.RequestMessage.RequestUri.ToString());
+            }
+            Assert.Equal("application/pdf", WebFormsSite.Scalar("select ClassAttachment_MimeType from ClassAttachment where ClassAttachment_SchoolID = @s and ClassAttachment_ClassCode = 11 and ClassAttachment_Title = 'جزوه'", ("@s", school)));
+        }
     }
 }
