@@ -109,8 +109,8 @@ public partial class Reseller_Login : System.Web.UI.Page
                                 "با سلام و احترام<br />" +
                                 "نمایندگی محترم " + dr["Customer_Name"].ToString() + " اطلاعات کاربری و رمز شما:<br />" +
                                 "<ul>" +
-                                "<li>نام کاربری: " + dr["Username"].ToString() + "</li>"+
-                                "<li>رمز ورود: " + dr["Password"].ToString() + "</li>" +
+                                "<li>نام کاربری: " + dr["Customer_Username"].ToString() + "</li>"+
+                                "<li>رمز ورود: " + dr["Customer_Password"].ToString() + "</li>" +
                                 "</ul><br />" +
                                 " با تشکر<br /><a href=\"" + WebSite + "\"" + " target=\"_blank\" style=\"text-decoration : none;\">" + CenterName + "</div>";
 

@@ -426,5 +426,86 @@ namespace Solmedex.Tests
             }
             Assert.Equal("application/pdf", WebFormsSite.Scalar("select ClassAttachment_MimeType from ClassAttachment where ClassAttachment_SchoolID = @s and ClassAttachment_ClassCode = 11 and ClassAttachment_Title = 'جزوه'", ("@s", school)));
         }
+    
+        /// <summary>A reseller (customer kind 4, password "pass") of the school's group 1, signed in at ~/Reseller/Login.aspx; its ID.</summary>
+        static int Reseller(WebFormsSite site, Guid school)
+        {
+            string username = "res" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int id = Convert.ToInt32(WebFormsSite.Scalar("insert into Grp_Customer (SchoolID, Customer_Kind, Customer_Name, Customer_Username, Customer_Password, Customer_Email) " +
+                "values (@s, 4, 'نمایندگی شرق', @u, 'pass', @e); select SCOPE_IDENTITY()", ("@s", school), ("@u", username), ("@e", username + "@example.com")));
+            WebFormsSite.Exec("insert into Groups (GroupID, SchoolID, GroupName, HighGroupID) values (1, @s, 'بزرگسال', 1);" +
+                "insert into Grp_OrganizationGropusRel (OrganizationGropusRel_Customer_Ref, OrganizationGropusRel_Group_Ref, SchoolID) values (@c, 1, @s)", ("@s", school), ("@c", id));
+            Assert.Contains("ورود ناموفق! لطفا مجدد سعی نمائید", site.Open("/Reseller/Login.aspx").Post("btnStdLogin", new Dictionary<string, string> { ["txtNCode"] = username, ["txtPassword"] = "wrong" }).Html);
+            var page = site.Open("/Reseller/Login.aspx").Post("btnStdLogin", new Dictionary<string, string> { ["txtNCode"] = username, ["txtPassword"] = "pass" });
+            Assert.EndsWith("/Reseller/Default.aspx", page.Url);
+            return id;
+        }
+
+        /// <summary>A student of the reseller, registered (21) in class 11; gives the national code.</summary>
+        static string ResellersStudent(Guid school, int reseller)
+        {
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            WebFormsSite.Exec("update Students set Agency_Ref = @r, HighGroupID = 1, Mobil = '09120000000' where NCode = @n", ("@r", reseller), ("@n", ncode));
+            Register(school, ncode);
+            WebFormsSite.Exec("update Registration set SchlCode = '12' where SchoolID = @s", ("@s", school));
+            return ncode;
+        }
+
+        [Fact]
+        public void ResellerCountsFindsItsStudentsAndRegistrationsAndDropsOne()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            int reseller = Reseller(site, school);
+            string ncode = ResellersStudent(school, reseller);
+            WebFormsSite.NewStudent(school, "pass");
+
+            Assert.Contains("دانش آموزان: 1 - ثبت نام ها: 1", site.Open("/Reseller/Default.aspx").Html);
+
+            var page = site.Open("/Reseller/StudentReport.aspx").Post("btnReg");
+            Assert.Contains(ncode, page.Html);
+            Assert.Equal("1", page.Text("lblCount"));
+
+            page = site.Open("/Reseller/RegisterReport.aspx").Post("btnReg");
+            Assert.Contains("کلاس صبح - سطح یک - پاییز - 1000000", page.Html);
+            page.Post("ctl00_lnkDel_0");
+            Assert.Equal(0, Count("select count(*) from Registration where SchoolID = @s", ("@s", school)));
+        }
+
+        [Fact]
+        public void ResellerPicksAClassForItsStudentOnlyOnce()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            int reseller = Reseller(site, school);
+            string ncode = ResellersStudent(school, reseller);
+
+            var page = site.Open("/Reseller/Registration.aspx?NCode=" + ncode);
+            Assert.Contains("کلاس صبح", page.Html);
+            Assert.Contains("قبلاً ثبت نام انجام شده است", page.Post("ctl00_lnkSelect_0").Html);
+
+            WebFormsSite.Exec("delete from Registration where SchoolID = @s", ("@s", school));
+            Assert.Contains("/Reseller/RegSteps.aspx?NCode=" + ncode + "&ClassCode=11", site.Open("/Reseller/Registration.aspx?NCode=" + ncode).Post("ctl00_lnkSelect_0").Url);
+        }
+
+        [Fact]
+        public void ResellerRecordsAPaymentOfTheRegistrationAndDeletesIt()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            int reseller = Reseller(site, school);
+            ResellersStudent(school, reseller);
+            WebFormsSite.Exec("insert into PaymentTypes (PeymentTypeCode, SchoolID, PaymentTypeName) values (1, @s, 'نقدی')", ("@s", school));
+
+            var page = site.Open("/Reseller/RegistrationInfo.aspx?RegCode=21");
+            Assert.Contains("مانده: 1000000", page.Html);
+            Assert.Contains("لطفا مبلغ پرداختی را وارد نمائید", page.Post("btnReg", new Dictionary<string, string> { ["txtPayment"] = "0" }).Html);
+            page = page.Post("btnReg", new Dictionary<string, string> { ["txtPayment"] = "300000", ["txtDocNumber"] = "77" });
+            Assert.Equal("پرداخت ثبت شد", page.Text("lblMessage"));
+            Assert.Equal(300000, Count("select PaymentAmount from Payments where SchoolID = @s and RegisterCode = 21 and DocNumber = '77' and PeymentTypeCode = 1", ("@s", school)));
+
+            page.Post("ctl00_lnkDel_0");
+            Assert.Equal(0, Count("select count(*) from Payments where SchoolID = @s", ("@s", school)));
+        }
     }
 }
