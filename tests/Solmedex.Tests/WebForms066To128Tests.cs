@@ -507,5 +507,29 @@ namespace Solmedex.Tests
             page.Post("ctl00_lnkDel_0");
             Assert.Equal(0, Count("select count(*) from Payments where SchoolID = @s", ("@s", school)));
         }
+    
+        /// <summary>Exam 1 ("پایان ترم") of the school with Reading (18 of 20) and Writing (15 of 20) for registration 21.</summary>
+        static void Scores(Guid school) => WebFormsSite.Exec(
+            "insert into Exams (ExamCode, SchoolID, ExamName) values (1, @s, 'پایان ترم');" +
+            "insert into ExamScores (ScoreCode, SchoolID, ExamCode, ScoreName, MaxScore, Ordering) values (1, @s, 1, 'Reading', 20, 1), (2, @s, 1, 'Writing', 20, 2);" +
+            "insert into Scores (ScoreCode, SchoolID, RegisterCode, ExamCode, ScoreTypeCode, Score) values (1, @s, 21, 1, 1, 18), (2, @s, 21, 1, 2, 15)", ("@s", school));
+
+        [Theory]
+        [InlineData(null)]
+        [InlineData("/Students/PrintCardEn.aspx?ECode=1&clsCode=21&st=P")]
+        public void StudentSeesAClassesScoresWithTheChartTable(string card)
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            string ncode = Student(site, school);
+            Register(school, ncode);
+            Scores(school);
+
+            var page = card == null ? site.Open("/Students/Scores.aspx").Post("ctl00_lnkScores_0") : site.Open(card);
+            Assert.Contains("<td>Reading</td><td>18</td><td>20</td>", page.Html);
+            string chart = System.Text.RegularExpressions.Regex.Match(page.Html, "<table id=\"[^\"]*Chart1\">.*?</table>", System.Text.RegularExpressions.RegexOptions.Singleline).Value;
+            Assert.Contains("<th>Series1</th><th>Series2</th>", chart);
+            Assert.Contains("<tr><td>Writing</td><td>15</td><td>20</td></tr>", chart);
+        }
     }
 }

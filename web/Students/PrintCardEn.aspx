@@ -1,12 +1,17 @@
-<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_PrintCardEn" Title="چاپ کارت انگلیسی" %>
+<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_PrintCardEn" Title="Report Card" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-    <asp:Image ID="Image1" runat="server" />
     <asp:Image ID="Logo" runat="server" />
-    <asp:Image ID="imgStatus" runat="server" />
-    <asp:Repeater ID="Repeater2" runat="server">
-        <ItemTemplate><div><%# string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.ComponentModel.PropertyDescriptor>(System.ComponentModel.TypeDescriptor.GetProperties(Container.DataItem)), p => p.GetValue(Container.DataItem))) %></div></ItemTemplate>
-    </asp:Repeater>
+    <h3><%= CenterName %> - <%= SchoolName %></h3>
+    <asp:Image ID="Image1" runat="server" />
+    <p>Name: <%= FullName %> | Term: <%= TermName %> | Level: <%= LevelName %> | Teacher: <%= TeacherName %></p>
     <asp:Literal ID="FailureText" runat="server" />
-    <asp:Chart ID="Chart1" runat="server" />
-    <asp:Label ID="lblStatus" runat="server" />
+    <table>
+    <asp:Repeater ID="Repeater2" runat="server">
+        <ItemTemplate><tr><td><%# Eval("ScoreEnName") %></td><td><%# Eval("Score") %></td><td><%# Eval("MaxScore") %></td></tr></ItemTemplate>
+    </asp:Repeater>
+    </table>
+    <asp:Chart ID="Chart1" runat="server">
+        <Series><asp:Series Name="Series1" /><asp:Series Name="Series2" /></Series>
+    </asp:Chart>
+    <asp:Image ID="imgStatus" runat="server" /> <asp:Label ID="lblStatus" runat="server" />
 </asp:Content>
