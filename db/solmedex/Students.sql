@@ -62,15 +62,27 @@ returns table (StdCode text, FName text, LName text, NCode text, Password text, 
   select s.StdCode, s.FName, s.LName, s.NCode, s.Password, s.SchoolID from Students s where s.EMail = $1 limit 1
 $$;
 
--- The student's own profile edit (by national code).
+-- The student's own profile edit (by national code); the choices and numbers as the page's boxes send them (empty:
+-- none).
 create function UpdateStudent(NCode text, SchoolID uuid, FName text, LName text, FatherName text = null, ShSh text = null,
-  ShSerial text = null, BirthDay timestamp = null, BirthLocation text = null, SexState int = null,
-  MarriageStatusCode int = null, CountryCode int = null, ReligionCode int = null, MarketingType_Ref int = null,
-  LFName text = null, LLName text = null, Phone text = null)
+  ShSerial text = null, BirthDay timestamp = null, BirthLocation text = null, SexState text = null,
+  MarriageStatusCode text = null, CountryCode text = null, ReligionCode text = null, MarketingType_Ref text = null,
+  LFName text = null, LLName text = null, Phone text = null, Mobil text = null, MotherMobile text = null,
+  FatherMobile text = null, EMail text = null, PostalCode text = null, Address text = null, Univercity text = null,
+  YearDiploma text = null, Average text = null, Job_PlaceName text = null, Job_PlaceType text = null, Job_Unit text = null,
+  Job_Deanery text = null, Diploma_Ref text = null, Education_Ref text = null, Status_Education text = null,
+  JobID text = null, Job_History text = null, Job_DirectTell text = null, Job_Tell text = null, Job_Fax text = null,
+  Job_Email text = null, Job_Address text = null, Description text = null)
 returns void language sql as $$
   update Students s set FName = $3, LName = $4, FatherName = $5, ShSh = $6, ShSerial = $7, BirthDay = $8,
-    BirthLocation = $9, SexState = $10, MarriageStatusCode = $11, CountryCode = $12, ReligionCode = $13,
-    MarketingType_Ref = $14, LFName = $15, LLName = $16, Phone = $17
+    BirthLocation = $9, SexState = nullif($10, '')::int, MarriageStatusCode = nullif($11, '')::int,
+    CountryCode = nullif($12, '')::int, ReligionCode = nullif($13, '')::int, MarketingType_Ref = nullif($14, '')::int,
+    LFName = $15, LLName = $16, Phone = $17, Mobil = $18, MotherMobile = $19, FatherMobile = $20, EMail = $21,
+    PostalCode = $22, Address = $23, Univercity = $24, YearDiploma = $25, Average = nullif($26, '')::numeric,
+    Job_PlaceName = $27, Job_PlaceType = $28, Job_Unit = $29, Job_Deanery = $30, Diploma_Ref = nullif($31, '')::int,
+    Education_Ref = nullif($32, '')::int, Status_Education = nullif($33, '')::int, JobID = nullif($34, '')::int,
+    Job_History = $35, Job_DirectTell = $36, Job_Tell = $37, Job_Fax = $38, Job_Email = $39, Job_Address = $40,
+    Description = $41
   where s.NCode = $1 and s.SchoolID = $2
 $$;
 

@@ -36,8 +36,10 @@ returns table (WaitID int, WebID uuid, TermName text, LevelName text, LevelGrpNa
 $$;
 
 -- The bank's reference for the row's payment, before the bank confirms it.
-create function SetWaitRefBank(WebID uuid, ReferenceBank text)
-returns void language sql as $$ update WaitList w set ReferenceBank = $2 where w.WebID = $1 $$;
+create function SetWaitRefBank(WebID uuid, ReferenceBank text, ConfirmPayment boolean = null)
+returns void language sql as $$
+  update WaitList w set ReferenceBank = $2, ConfirmPayment = coalesce($3, w.ConfirmPayment) where w.WebID = $1
+$$;
 
 -- The bank confirmed the prepayment (the Wait callbacks): the payment is written on the row (by WaitID, or by the
 -- bank reference SetWaitRefBank kept).

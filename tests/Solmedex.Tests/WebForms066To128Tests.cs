@@ -531,5 +531,20 @@ namespace Solmedex.Tests
             Assert.Contains("<th>Series1</th><th>Series2</th>", chart);
             Assert.Contains("<tr><td>Writing</td><td>15</td><td>20</td></tr>", chart);
         }
+    
+        [Fact]
+        public void StudentEditsTheProfileAndNamesAreRequired()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            string ncode = Student(site, school);
+            WebFormsSite.Exec("update Students set BirthDay = '2000-01-01' where NCode = @n; insert into Countries (CountryCode, SchoolID, CountryName) values (1, @s, 'ایران')", ("@n", ncode), ("@s", school));
+
+            var page = site.Open("/Students/EditProfile.aspx");
+            Assert.Equal("خطا:نام و نام خانوادگی خالی می باشد", page.Post("btnSave", new Dictionary<string, string> { ["txtLName"] = "" }).Text("lblMessage"));
+            page = page.Post("btnSave", new Dictionary<string, string> { ["txtLName"] = "نو", ["txtMobil"] = "09350000000", ["txtAverage"] = "17.5", ["ddlContries"] = "1" });
+            Assert.Equal("اطلاعات با موفقیت ذخیره شد", page.Text("lblMessage"));
+            Assert.Equal("09350000000", WebFormsSite.Scalar("select Mobil from Students where NCode = @n and LName = 'نو' and CountryCode = 1 and Average = 17.5", ("@n", ncode)));
+        }
     }
 }
