@@ -546,5 +546,25 @@ namespace Solmedex.Tests
             Assert.Equal("اطلاعات با موفقیت ذخیره شد", page.Text("lblMessage"));
             Assert.Equal("09350000000", WebFormsSite.Scalar("select Mobil from Students where NCode = @n and LName = 'نو' and CountryCode = 1 and Average = 17.5", ("@n", ncode)));
         }
+    
+        [Fact]
+        public void StudentSeesCertificatesAndPlacementExams()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            string ncode = Student(site, school);
+            Register(school, ncode);
+            WebFormsSite.Exec("update Registration set CertificateCount = 1 where SchoolID = @s;" +
+                "insert into Certificate (SchoolID, Certificate_FName) values (@s, 'گواهی پایان دوره');" +
+                "insert into CertificateRegRel (CertificateRegRel_Certificate_Ref, RegisterCode, SchoolID, CertificateRegRel_Number) select Certificate_ID, 21, @s, 'C-501' from Certificate where SchoolID = @s;" +
+                "insert into PlacementExams (PlacementExamCode, SchoolID, TermCode, ExamName, ExamDate, ExamCost) values (3, @s, 7, 'تعیین سطح زمستان', '2026-12-20', 500000);" +
+                "insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode, RegisterDate, Cost, isOK) values ('x', 3, @s, @n, now(), 500000, true)", ("@s", school), ("@n", ncode));
+
+            string certificates = site.Open("/Students/Certificates.aspx").Html;
+            Assert.Contains("پاییز - سطح یک", certificates);
+            Assert.Contains("C-501", certificates);
+            Assert.Contains("گواهی پایان دوره", certificates);
+            Assert.Contains("تعیین سطح زمستان", site.Open("/Students/StudentExams.aspx").Html);
+        }
     }
 }
