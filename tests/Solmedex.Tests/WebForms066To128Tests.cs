@@ -566,5 +566,22 @@ namespace Solmedex.Tests
             Assert.Contains("گواهی پایان دوره", certificates);
             Assert.Contains("تعیین سطح زمستان", site.Open("/Students/StudentExams.aspx").Html);
         }
+    
+        [Fact]
+        public void StudentSeesARegistrationsInstalmentsAndPaymentsButCannotPayOnline()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            string ncode = Student(site, school);
+            Register(school, ncode);
+            WebFormsSite.Exec("insert into Payments (PaymentCode, SchoolID, StdCode, GroupID, RegisterCode, PaymentAmount, PaymentDate, ConfirmPayment, FromWeb) select 31, SchoolID, StdCode, GroupID, 21, 250000, now(), true, true from Students where NCode = @n;" +
+                "insert into PaymentDueDates (paymentDueDatesID, SchoolID, RegisterCode, StdCode, GroupID, amount, dueDate) select 51, SchoolID, 21, StdCode, GroupID, 375000, '2027-01-10' from Students where NCode = @n", ("@n", ncode));
+
+            var page = site.Open("/Students/StudentDue.aspx").Post("ctl00_lnkPays_0");
+            Assert.Contains("375000", page.Html);
+            Assert.Contains("250000", page.Html);
+            Assert.Equal("750,000", page.Text("lblRemain"));
+            Assert.Contains("امکان پرداخت این قسط وجود ندارد", page.Post("ctl00_lnkPay_0").Html);
+        }
     }
 }
