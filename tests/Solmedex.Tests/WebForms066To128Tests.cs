@@ -583,5 +583,40 @@ namespace Solmedex.Tests
             Assert.Equal("750,000", page.Text("lblRemain"));
             Assert.Contains("امکان پرداخت این قسط وجود ندارد", page.Post("ctl00_lnkPay_0").Html);
         }
+    
+        [Fact]
+        public void StudentReadsAMessageFromTheInboxAndDeletesIt()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            string ncode = Student(site, school);
+            int message = Convert.ToInt32(WebFormsSite.Scalar("insert into Messages (SchoolID, MessageSubject, MessageBody, MessageDate, SenderCode, RecipientNCode, MessageType) " +
+                "values (@s, 'کلاس فردا', 'کلاس فردا برگزار نمی شود', now(), 'admin1', @n, 3); select SCOPE_IDENTITY()", ("@s", school), ("@n", ncode)));
+
+            var inbox = site.Open("/Students/Inbox2.aspx");
+            Assert.Contains("Message.aspx?ID=" + message + "&amp;TypeID=3", inbox.Html);
+            var page = site.Open("/Students/Message.aspx?ID=" + message + "&TypeID=3");
+            Assert.Equal("کلاس فردا", page.Text("lblSubject"));
+            Assert.Contains("کلاس فردا برگزار نمی شود", page.Html);
+
+            inbox.Post("ctl00_lnkDel_0");
+            Assert.True((bool)WebFormsSite.Scalar("select Deleted from Messages where MessageID = @m", ("@m", message)));
+        }
+
+        [Fact]
+        public void StudentSeesTheClassPollsAndThoseNeededToRegister()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            string ncode = Student(site, school);
+            Register(school, ncode);
+            long poll = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_QuestionGroup (QuestionGroup_SchoolID, QuestionGroup_Name, QuestionGroup_IsOpen) values (@s, 'نظرسنجی پایان ترم', 1); select SCOPE_IDENTITY()", ("@s", school)));
+            long assign = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_PollClassAssign (PollClassAssign_Poll_Ref, PollClassAssign_Class_Ref, PollClassAssign_SchoolID) values (@p, 11, @s); select SCOPE_IDENTITY()", ("@p", poll), ("@s", school)));
+
+            Assert.Contains("Poll.aspx?ID=" + assign + "'>نظرسنجی پایان ترم", site.Open("/Students/Polls.aspx").Html);
+            var page = site.Open("/Students/Polls.aspx?freg=1");
+            Assert.Contains("جهت ثبت نام قعطی در کلاس ها و دوره های جدید می بایست در نظرسنجی های زیر شرکت نمایید", page.Html);
+            Assert.DoesNotContain("Poll.aspx?ID=", page.Html);
+        }
     }
 }

@@ -1,7 +1,7 @@
 <%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_Message" Title="پیام" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-    <asp:Label ID="lblSubject" runat="server" />
-    <asp:Label ID="lblDate" runat="server" />
-    <asp:Label ID="lblSender" runat="server" />
-    <asp:Label ID="lblSender2" runat="server" />
+    <h3><asp:Label ID="lblSubject" runat="server" /></h3>
+    <p><asp:Label ID="lblDate" runat="server" /> <asp:Label ID="lblSender" runat="server" /></p>
+    <div><%= ViewState["MessageBody"] %></div>
+    <p><asp:Label ID="lblSender2" runat="server" /></p>
 </asp:Content>

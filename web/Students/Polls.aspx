@@ -1,8 +1,7 @@
-<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_Polls" Title="Polls" %>
+<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_Polls" Title="نظرسنجی ها" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-    <asp:Label ID="lblmessage" runat="server" />
-    <asp:Panel ID="pnlMessage" runat="server"></asp:Panel>
+    <asp:Panel ID="pnlMessage" runat="server"><asp:Label ID="lblmessage" runat="server" /></asp:Panel>
     <asp:Repeater ID="Repeater1" runat="server">
-        <ItemTemplate><div><%# string.Join(" | ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.ComponentModel.PropertyDescriptor>(System.ComponentModel.TypeDescriptor.GetProperties(Container.DataItem)), p => p.GetValue(Container.DataItem))) %></div></ItemTemplate>
+        <ItemTemplate><div><a href='Poll.aspx?ID=<%# Eval("PollClassAssign_ID") %>'><%# Eval("QuestionGroup_Name") %></a> <%# Eval("IsAnswered").Equals(true) ? "پاسخ داده شده" : "" %></div></ItemTemplate>
     </asp:Repeater>
 </asp:Content>

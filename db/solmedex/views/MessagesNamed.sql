@@ -13,7 +13,7 @@ create view MessagesNamed as
   left join Teachers rt on m.RecipientNCode is null and rt.TeacherCode = m.RecipientCode and rt.SchoolID = m.SchoolID
   left join users ru on m.RecipientNCode is null and ru.username = m.RecipientCode;
 
--- A person's received messages (Deleted: the deleted ones) or sent ones, of a pair (MessageType 0: any), newest
+-- A person's received messages (Deleted: the deleted ones) or sent ones, of a pair (MessageType 0 or none: any), newest
 -- first, one page (PageNo from 1, RowCount a page); the Count functions count them.
 create function SelectAllUserMessages(MessageType int, UserCode text, SchoolID uuid, PageNo int = 1, RowCount int = 15,
   Deleted boolean = false)
@@ -55,17 +55,18 @@ returns setof MessagesNamed language sql as $$ select * from SelectAllSentUserMe
 create function SelectAllSentTeacherMessagesCount(MessageType int, TeacherCode text, SchoolID uuid)
 returns int language sql as $$ select SelectAllSentUserMessagesCount($1, $2, $3) $$;
 
-create function SelectAllStudentMessages(MessageType int, NCode text, SchoolID uuid, PageNo int = 1, RowCount int = 15,
-  Deleted boolean = false)
+create function SelectAllStudentMessages(MessageType int = 0, NCode text = null, SchoolID uuid = null, PageNo int = 1,
+  RowCount int = 15, Deleted boolean = false)
 returns setof MessagesNamed language sql as $$
-  select * from MessagesNamed m where m.RecipientNCode = $2 and m.SchoolID = $3 and ($1 = 0 or m.MessageType = $1)
+  select * from MessagesNamed m where m.RecipientNCode = $2 and m.SchoolID = $3 and (coalesce($1, 0) = 0 or m.MessageType = $1)
     and m.Deleted = coalesce($6, false) and m.Confirmed
   order by m.MessageID desc offset (greatest(coalesce($4, 1), 1) - 1) * $5 limit $5
 $$;
 
-create function SelectAllStudentMessagesCount(MessageType int, NCode text, SchoolID uuid, Deleted boolean = false)
+create function SelectAllStudentMessagesCount(MessageType int = 0, NCode text = null, SchoolID uuid = null,
+  Deleted boolean = false)
 returns int language sql as $$
-  select count(*)::int from Messages m where m.RecipientNCode = $2 and m.SchoolID = $3 and ($1 = 0 or m.MessageType = $1)
+  select count(*)::int from Messages m where m.RecipientNCode = $2 and m.SchoolID = $3 and (coalesce($1, 0) = 0 or m.MessageType = $1)
     and m.Deleted = coalesce($4, false) and m.Confirmed
 $$;
 
