@@ -38,10 +38,14 @@ namespace Solmedex.Tests
             return ncode;
         }
 
-        /// <summary>The student's registration 21 in class 11 (fee 1,000,000).</summary>
-        static void Register(Guid school, string ncode) =>
+        /// <summary>The student's registration in class 11 (fee 1,000,000); its code, as a web registration's, unique.</summary>
+        static int Register(Guid school, string ncode)
+        {
+            int code = Convert.ToInt32(WebFormsSite.Scalar("select LastID from GetLastTableID('WRegistration')"));
             WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode, TermCode, RegisterDate, FinalSalary, isOK) " +
-                "select 21, SchoolID, StdCode, GroupID, 11, 7, now(), 1000000, true from Students where NCode = @n", ("@n", ncode));
+                "select @r, SchoolID, StdCode, GroupID, 11, 7, now(), 1000000, true from Students where NCode = @n", ("@r", code), ("@n", ncode));
+            return code;
+        }
 
         static int Count(string sql, params (string, object)[] parameters) => Convert.ToInt32(WebFormsSite.Scalar(sql, parameters));
 
@@ -84,9 +88,9 @@ namespace Solmedex.Tests
             Guid school = School();
             var site = new WebFormsSite();
             string ncode = Student(site, school);
-            Register(school, ncode);
+            int registration = Register(school, ncode);
             WebFormsSite.Exec("insert into Payments (PaymentCode, SchoolID, StdCode, GroupID, RegisterCode, PaymentAmount, PaymentDate, ConfirmPayment, FromWeb) " +
-                "select 31, SchoolID, StdCode, GroupID, 21, 250000, now(), true, true from Students where NCode = @n", ("@n", ncode));
+                "select 31, SchoolID, StdCode, GroupID, @r, 250000, now(), true, true from Students where NCode = @n", ("@n", ncode), ("@r", registration));
             site.Open("/Students/WaitList.aspx").Post("btnReg");
 
             var page = site.Open("/Students/Summery.aspx");
@@ -242,7 +246,7 @@ namespace Solmedex.Tests
         {
             Guid school = School();
             string ncode = WebFormsSite.NewStudent(school, "pass");
-            Register(school, ncode);
+            int registration = Register(school, ncode);
             WebFormsSite.Exec("insert into Groups (GroupID, SchoolID, GroupName, HighGroupID) values (1, @s, 'بزرگسال', 1)", ("@s", school));
             var site = new WebFormsSite();
             site.SignInAdmin(school, 104);
@@ -339,7 +343,7 @@ namespace Solmedex.Tests
         {
             Guid school = School();
             string ncode = WebFormsSite.NewStudent(school, "pass");
-            Register(school, ncode);
+            int registration = Register(school, ncode);
             var site = new WebFormsSite();
             site.SignInAdmin(school, 304);
 
@@ -380,17 +384,17 @@ namespace Solmedex.Tests
             string teacher = site.SignInTeacher(school);
             WebFormsSite.Exec("update Classes set TeacherCode = @t where SchoolID = @s", ("@t", teacher), ("@s", school));
             string ncode = WebFormsSite.NewStudent(school, "pass");
-            Register(school, ncode);
+            int registration = Register(school, ncode);
             WebFormsSite.Exec("insert into ClassSessions (SessionID, SchoolID, ClassCode, SessionNumber, SessionDate) values (41, @s, 11, 3, '2026-12-12')", ("@s", school));
 
             var page = site.Open("/Teachers/StudentsAttend.aspx?ClassCode=11&TermCode=7&SessionID=41");
             Assert.Contains("جلسه شماره: 3", page.Html);
             page = page.Post("btnReg", new Dictionary<string, string> { ["ctl01_ddlPresentAbsent_0"] = "2", ["ctl01_txtDescription_0"] = "بیمار" });
             Assert.Equal("حضور و غیاب با موفقیت ذخیره شد", page.Text("lblMessage"));
-            Assert.Equal(2, Count("select PresentAbsent from PresentAbsent where SchoolID = @s and RegisterCode = 21 and SessionID = 41 and SessionNo = 3 and Description = 'بیمار'", ("@s", school)));
+            Assert.Equal(2, Count("select PresentAbsent from PresentAbsent where SchoolID = @s and RegisterCode = @r and SessionID = 41 and SessionNo = 3 and Description = 'بیمار'", ("@s", school), ("@r", registration)));
 
             page.Post("btnReg", new Dictionary<string, string> { ["ctl01_ddlPresentAbsent_0"] = "1" });
-            Assert.Equal(1, Count("select PresentAbsent from PresentAbsent where SchoolID = @s and RegisterCode = 21", ("@s", school)));
+            Assert.Equal(1, Count("select PresentAbsent from PresentAbsent where SchoolID = @s and RegisterCode = @r", ("@s", school), ("@r", registration)));
             Assert.Equal(1, Count("select count(*) from PresentAbsent where SchoolID = @s", ("@s", school)));
         }
     
@@ -441,12 +445,12 @@ namespace Solmedex.Tests
             return id;
         }
 
-        /// <summary>A student of the reseller, registered (21) in class 11; gives the national code.</summary>
+        /// <summary>A student of the reseller, registered in class 11; gives the national code.</summary>
         static string ResellersStudent(Guid school, int reseller)
         {
             string ncode = WebFormsSite.NewStudent(school, "pass");
             WebFormsSite.Exec("update Students set Agency_Ref = @r, HighGroupID = 1, Mobil = '09120000000' where NCode = @n", ("@r", reseller), ("@n", ncode));
-            Register(school, ncode);
+            int registration = Register(school, ncode);
             WebFormsSite.Exec("update Registration set SchlCode = '12' where SchoolID = @s", ("@s", school));
             return ncode;
         }
@@ -497,35 +501,35 @@ namespace Solmedex.Tests
             ResellersStudent(school, reseller);
             WebFormsSite.Exec("insert into PaymentTypes (PeymentTypeCode, SchoolID, PaymentTypeName) values (1, @s, 'نقدی')", ("@s", school));
 
-            var page = site.Open("/Reseller/RegistrationInfo.aspx?RegCode=21");
+            var page = site.Open("/Reseller/RegistrationInfo.aspx?RegCode=" + Count("select RegisterCode from Registration where SchoolID = @s", ("@s", school)));
             Assert.Contains("مانده: 1000000", page.Html);
             Assert.Contains("لطفا مبلغ پرداختی را وارد نمائید", page.Post("btnReg", new Dictionary<string, string> { ["txtPayment"] = "0" }).Html);
             page = page.Post("btnReg", new Dictionary<string, string> { ["txtPayment"] = "300000", ["txtDocNumber"] = "77" });
             Assert.Equal("پرداخت ثبت شد", page.Text("lblMessage"));
-            Assert.Equal(300000, Count("select PaymentAmount from Payments where SchoolID = @s and RegisterCode = 21 and DocNumber = '77' and PeymentTypeCode = 1", ("@s", school)));
+            Assert.Equal(300000, Count("select PaymentAmount from Payments where SchoolID = @s and DocNumber = '77' and PeymentTypeCode = 1", ("@s", school)));
 
             page.Post("ctl00_lnkDel_0");
             Assert.Equal(0, Count("select count(*) from Payments where SchoolID = @s", ("@s", school)));
         }
     
-        /// <summary>Exam 1 ("پایان ترم") of the school with Reading (18 of 20) and Writing (15 of 20) for registration 21.</summary>
-        static void Scores(Guid school) => WebFormsSite.Exec(
+        /// <summary>Exam 1 ("پایان ترم") of the school with Reading (18 of 20) and Writing (15 of 20) for the registration.</summary>
+        static void Scores(Guid school, int registration) => WebFormsSite.Exec(
             "insert into Exams (ExamCode, SchoolID, ExamName) values (1, @s, 'پایان ترم');" +
             "insert into ExamScores (ScoreCode, SchoolID, ExamCode, ScoreName, MaxScore, Ordering) values (1, @s, 1, 'Reading', 20, 1), (2, @s, 1, 'Writing', 20, 2);" +
-            "insert into Scores (ScoreCode, SchoolID, RegisterCode, ExamCode, ScoreTypeCode, Score) values (1, @s, 21, 1, 1, 18), (2, @s, 21, 1, 2, 15)", ("@s", school));
+            "insert into Scores (ScoreCode, SchoolID, RegisterCode, ExamCode, ScoreTypeCode, Score) values (1, @s, @r, 1, 1, 18), (2, @s, @r, 1, 2, 15)", ("@s", school), ("@r", registration));
 
         [Theory]
         [InlineData(null)]
-        [InlineData("/Students/PrintCardEn.aspx?ECode=1&clsCode=21&st=P")]
+        [InlineData("/Students/PrintCardEn.aspx?ECode=1&st=P&clsCode=")]
         public void StudentSeesAClassesScoresWithTheChartTable(string card)
         {
             Guid school = School();
             var site = new WebFormsSite();
             string ncode = Student(site, school);
-            Register(school, ncode);
-            Scores(school);
+            int registration = Register(school, ncode);
+            Scores(school, registration);
 
-            var page = card == null ? site.Open("/Students/Scores.aspx").Post("ctl00_lnkScores_0") : site.Open(card);
+            var page = card == null ? site.Open("/Students/Scores.aspx").Post("ctl00_lnkScores_0") : site.Open(card + registration);
             Assert.Contains("<td>Reading</td><td>18</td><td>20</td>", page.Html);
             string chart = System.Text.RegularExpressions.Regex.Match(page.Html, "<table id=\"[^\"]*Chart1\">.*?</table>", System.Text.RegularExpressions.RegexOptions.Singleline).Value;
             Assert.Contains("<th>Series1</th><th>Series2</th>", chart);
@@ -553,12 +557,12 @@ namespace Solmedex.Tests
             Guid school = School();
             var site = new WebFormsSite();
             string ncode = Student(site, school);
-            Register(school, ncode);
+            int registration = Register(school, ncode);
             WebFormsSite.Exec("update Registration set CertificateCount = 1 where SchoolID = @s;" +
                 "insert into Certificate (SchoolID, Certificate_FName) values (@s, 'گواهی پایان دوره');" +
-                "insert into CertificateRegRel (CertificateRegRel_Certificate_Ref, RegisterCode, SchoolID, CertificateRegRel_Number) select Certificate_ID, 21, @s, 'C-501' from Certificate where SchoolID = @s;" +
+                "insert into CertificateRegRel (CertificateRegRel_Certificate_Ref, RegisterCode, SchoolID, CertificateRegRel_Number) select Certificate_ID, @r, @s, 'C-501' from Certificate where SchoolID = @s;" +
                 "insert into PlacementExams (PlacementExamCode, SchoolID, TermCode, ExamName, ExamDate, ExamCost) values (3, @s, 7, 'تعیین سطح زمستان', '2026-12-20', 500000);" +
-                "insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode, RegisterDate, Cost, isOK) values ('x', 3, @s, @n, now(), 500000, true)", ("@s", school), ("@n", ncode));
+                "insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode, RegisterDate, Cost, isOK) values ('x', 3, @s, @n, now(), 500000, true)", ("@s", school), ("@n", ncode), ("@r", registration));
 
             string certificates = site.Open("/Students/Certificates.aspx").Html;
             Assert.Contains("پاییز - سطح یک", certificates);
@@ -573,9 +577,9 @@ namespace Solmedex.Tests
             Guid school = School();
             var site = new WebFormsSite();
             string ncode = Student(site, school);
-            Register(school, ncode);
-            WebFormsSite.Exec("insert into Payments (PaymentCode, SchoolID, StdCode, GroupID, RegisterCode, PaymentAmount, PaymentDate, ConfirmPayment, FromWeb) select 31, SchoolID, StdCode, GroupID, 21, 250000, now(), true, true from Students where NCode = @n;" +
-                "insert into PaymentDueDates (paymentDueDatesID, SchoolID, RegisterCode, StdCode, GroupID, amount, dueDate) select 51, SchoolID, 21, StdCode, GroupID, 375000, '2027-01-10' from Students where NCode = @n", ("@n", ncode));
+            int registration = Register(school, ncode);
+            WebFormsSite.Exec("insert into Payments (PaymentCode, SchoolID, StdCode, GroupID, RegisterCode, PaymentAmount, PaymentDate, ConfirmPayment, FromWeb) select 31, SchoolID, StdCode, GroupID, @r, 250000, now(), true, true from Students where NCode = @n;" +
+                "insert into PaymentDueDates (paymentDueDatesID, SchoolID, RegisterCode, StdCode, GroupID, amount, dueDate) select 51, SchoolID, @r, StdCode, GroupID, 375000, '2027-01-10' from Students where NCode = @n", ("@n", ncode), ("@r", registration));
 
             var page = site.Open("/Students/StudentDue.aspx").Post("ctl00_lnkPays_0");
             Assert.Contains("375000", page.Html);
@@ -609,7 +613,7 @@ namespace Solmedex.Tests
             Guid school = School();
             var site = new WebFormsSite();
             string ncode = Student(site, school);
-            Register(school, ncode);
+            int registration = Register(school, ncode);
             long poll = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_QuestionGroup (QuestionGroup_SchoolID, QuestionGroup_Name, QuestionGroup_IsOpen) values (@s, 'نظرسنجی پایان ترم', 1); select SCOPE_IDENTITY()", ("@s", school)));
             long assign = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_PollClassAssign (PollClassAssign_Poll_Ref, PollClassAssign_Class_Ref, PollClassAssign_SchoolID) values (@p, 11, @s); select SCOPE_IDENTITY()", ("@p", poll), ("@s", school)));
 
