@@ -622,5 +622,48 @@ namespace Solmedex.Tests
             Assert.Contains("جهت ثبت نام قعطی در کلاس ها و دوره های جدید می بایست در نظرسنجی های زیر شرکت نمایید", page.Html);
             Assert.DoesNotContain("Poll.aspx?ID=", page.Html);
         }
+    
+        [Fact]
+        public void StudentSeesTheWaitingListInvoiceAndThePaymentFormChecksTheAmount()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            Student(site, school);
+            site.Open("/Students/WaitList.aspx").Post("btnReg");
+            int wait = Count("select WaitID from WaitList where SchoolID = @s", ("@s", school));
+            string webId = WebFormsSite.Scalar("select WebID from WaitList where SchoolID = @s", ("@s", school)).ToString();
+
+            string invoice = System.Text.RegularExpressions.Regex.Replace(site.Open("/Students/WaitInvoice.aspx?ID=" + wait).Html, "\\s+", " ");
+            Assert.Contains("ترم: پاییز | سطح: سطح یک", invoice);
+            Assert.Contains("شهریه: 1,000,000", invoice);
+
+            var page = site.Open("/Students/EPaymentWait.aspx?WebID=" + webId);
+            Assert.Contains("value=\"1000000\"", page.Html);
+            Assert.Equal("مبلغ وارد شده بیشتر از شهریه دوره می باشد", page.Post("Button1", new Dictionary<string, string> { ["txtAmount"] = "2000000" }).Text("lblmessage"));
+            Assert.Equal("لطفا مبلغ را وارد نمائید", page.Post("Button1", new Dictionary<string, string> { ["txtAmount"] = "0" }).Text("lblmessage"));
+        }
+
+        [Fact]
+        public void StudentPicksAPlacementExamOnlyWhileRegistrationIsOpenAndCannotPayOnline()
+        {
+            Guid school = School();
+            WebFormsSite.Exec("insert into OpenTerms (SchoolID, TermCode, RegORExam) values (@s, 7, 1);" +
+                "insert into PlacementExams (PlacementExamCode, SchoolID, TermCode, ExamName, ExamDate, ExamCost, Capacity) values (3, @s, 7, 'تعیین سطح زمستان', now() + interval '5 day', 500000, 10);" +
+                "insert into SchoolExamRegSettings (SchoolID, BeginDate, EndDate) values (@s, now() + interval '2 day', now() + interval '9 day')", ("@s", school));
+            var site = new WebFormsSite();
+            Student(site, school);
+
+            Assert.Contains("ثبت نام آزمونها در حال حاضر غیر فعال می باشد", site.Open("/Students/PlacementRegister.aspx").Html);
+
+            WebFormsSite.Exec("update SchoolExamRegSettings set BeginDate = now() - interval '2 day' where SchoolID = @s", ("@s", school));
+            var page = site.Open("/Students/PlacementRegister.aspx");
+            Assert.Contains("تعیین سطح زمستان", page.Html);
+            Assert.Contains("درحال ثبت نام", page.Html);
+            Assert.EndsWith("/Students/RegPlacementExam.aspx?ID=3&TCode=7", page.Post("ctl00_lnkSelect_0").Url);
+
+            page = site.Open("/Students/CompleteExamReg.aspx?ExamCode=3&TCode=7&StdCode=x");
+            Assert.Contains("value=\"500,000\"", page.Html);
+            Assert.Equal("پرداخت آنلاین هزینه آزمون فعال نمی باشد", page.Post("Button1").Text("lblmessage"));
+        }
     }
 }
