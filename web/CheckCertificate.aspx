@@ -6,7 +6,7 @@
     <asp:TextBox ID="txtCaptcha" runat="server" />
     <msc:CaptchaControl ID="Captcha1" runat="server" />
     <asp:ImageButton ID="ImageButton1" runat="server" />
-    <asp:Button ID="btnFindCert" runat="server" Text="FindCert" OnClick="btnFindCert_Click" />
+    <asp:Button ID="btnFindCert" runat="server" Text="جستجو" OnClick="btnFindCert_Click" />
     <asp:Literal ID="lblMessage" runat="server" />
     <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 </asp:Content>

@@ -665,5 +665,76 @@ namespace Solmedex.Tests
             Assert.Contains("value=\"500,000\"", page.Html);
             Assert.Equal("پرداخت آنلاین هزینه آزمون فعال نمی باشد", page.Post("Button1").Text("lblmessage"));
         }
+    
+        /// <summary>A guest of the school, as the site's start page makes one.</summary>
+        static WebFormsSite Guest(Guid school)
+        {
+            var site = new WebFormsSite();
+            Assert.EndsWith("/Guest/Default.aspx", site.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() }).Url);
+            return site;
+        }
+
+        [Fact]
+        public void GuestSeesOnlyTheOpenPagesAndTheNotices()
+        {
+            Guid school = School();
+            WebFormsSite.Exec("insert into GuestAccessDtls (SchoolID, ItemID, Enable) values (@s, 1, false)", ("@s", school));
+            var site = Guest(school);
+
+            var page = site.Open("/Guest/Default.aspx");
+            Assert.DoesNotContain("WaitRegistration.aspx\">لیست انتظار", page.Html);
+            Assert.Contains("id=\"ctl00_ContentPlaceHolder1_btnReg\"", page.Html);
+
+            string notice = site.Open("/Guest/Notify.aspx?st=0&wait=1").Html;
+            Assert.Contains("تشکیل پرونده شما با موفقیت انجام شد", notice);
+            Assert.Contains("پیش ثبت نام شما در دوره انتخابی به علت بروز خطا انجام نشد", notice);
+        }
+
+        [Theory]
+        [InlineData("/Students/MellatCallBackWait.aspx")]
+        [InlineData("/Students/TejaratCallBack.aspx")]
+        [InlineData("/Students/TejaratCallBackDue.aspx")]
+        [InlineData("/Guest/MellatCallBackWait.aspx")]
+        [InlineData("/Guest/MellatCallbackReg.aspx")]
+        public void ABankCallbackOfAnUnknownOrderSaysItIsIncomplete(string callback)
+        {
+            Guid school = School();
+            var site = callback.StartsWith("/Guest") ? Guest(school) : new WebFormsSite();
+            if (!callback.StartsWith("/Guest")) Student(site, school);
+            Assert.Contains("اطلاعات این سفارش ناقص می باشد", site.Open(callback + "?OrderID=999999999").Html);
+        }
+
+        [Fact]
+        public void AFailedFenreraPaymentIsNotRecorded()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            Student(site, school);
+            Assert.Contains("Failure!!!", site.Open("/Students/CallBackWait.aspx?rs=1&au=5").Html);
+        }
+
+        [Fact]
+        public void AnyoneChecksACertificateByNationalCodeOrNumber()
+        {
+            Guid school = School();
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            int registration = Register(school, ncode);
+            WebFormsSite.Exec("update Registration set CertificateCount = 1, TotalScore = 18.5 where RegisterCode = @r and SchoolID = @s;" +
+                "insert into Certificate (SchoolID, Certificate_FName) values (@s, 'گواهی پایان دوره');" +
+                "insert into CertificateRegRel (CertificateRegRel_Certificate_Ref, RegisterCode, SchoolID, CertificateRegRel_Number) select Certificate_ID, @r, @s, @c from Certificate where SchoolID = @s",
+                ("@r", registration), ("@s", school), ("@c", "C-" + ncode));
+            var site = new WebFormsSite();
+
+            foreach (string query in new[] { "ncode=" + ncode, "certcode=C-" + ncode })
+            {
+                string result = site.Open("/CheckCertificateResult.aspx?" + query).Html;
+                Assert.Contains("پاییز - سطح یک - نمره: 18.5", result);
+                Assert.Contains("گواهی پایان دوره - شماره: C-" + ncode, result);
+            }
+
+            var page = site.Open("/CheckCertificate.aspx");
+            Assert.Contains("لطفا کد ملی یا شماره گواهینامه را وارد نمایید", page.Post("btnFindCert").Html);
+            Assert.Contains("متن تصویر اشتباه است", page.Post("btnFindCert", new Dictionary<string, string> { ["txtCertificate"] = ncode, ["txtCaptcha"] = "wrong" }).Html);
+        }
     }
 }

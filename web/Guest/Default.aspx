@@ -9,8 +9,8 @@
     <asp:Label ID="lblTel2" runat="server" />
     <asp:Label ID="lblFax" runat="server" />
     <asp:Label ID="lblEmail" runat="server" />
-    <asp:HyperLink ID="lblWebSite" runat="server" Text="lWebSite" />
+    <asp:HyperLink ID="lblWebSite" runat="server" />
     <asp:Label ID="lblAddress" runat="server" />
-    <a id="btnWait" runat="server"></a>
-    <a id="btnReg" runat="server"></a>
+    <a id="btnWait" runat="server" href="WaitRegistration.aspx">لیست انتظار</a>
+    <a id="btnReg" runat="server" href="Default.aspx">ثبت نام</a>
 </asp:Content>
