@@ -736,5 +736,36 @@ namespace Solmedex.Tests
             Assert.Contains("لطفا کد ملی یا شماره گواهینامه را وارد نمایید", page.Post("btnFindCert").Html);
             Assert.Contains("متن تصویر اشتباه است", page.Post("btnFindCert", new Dictionary<string, string> { ["txtCertificate"] = ncode, ["txtCaptcha"] = "wrong" }).Html);
         }
+    
+        [Fact]
+        public void GuestJoinsTheWaitingListThroughTheStepsWithAValidNationalCode()
+        {
+            Guid school = School();
+            WebFormsSite.Exec("insert into Groups (GroupID, SchoolID, GroupName, HighGroupID) values (1, @s, 'بزرگسال', 1);" +
+                "insert into SchoolRegSettings (SchoolID, BeginDate, EndDate) values (@s, now() - interval '1 day', now() + interval '9 day')", ("@s", school));
+            var random = new Random();
+            int[] digits = new int[10];
+            digits[0] = random.Next(1, 10);
+            for (int i = 1; i < 9; i++) digits[i] = random.Next(10);
+            int sum = 0;
+            for (int i = 0; i < 9; i++) sum += digits[i] * (10 - i);
+            digits[9] = sum % 11 < 2 ? sum % 11 : 11 - sum % 11;
+            string ncode = string.Concat(digits);
+            var person = new Dictionary<string, string> { ["txtNCode"] = "1234567890", ["txtFName"] = "رضا", ["txtLName"] = "مهمان", ["txtFatherName"] = "علی", ["txtShsh"] = "12",
+                ["txtBLocation"] = "تهران", ["txtLFName"] = "Reza", ["txtLLName"] = "Guest", ["txtEmail"] = ncode + "@example.com", ["txtTel"] = "02100000000", ["txtMobil"] = "09120000000", ["txtAddress"] = "تهران" };
+            var site = Guest(school);
+
+            var page = site.Open("/Guest/WaitRegistration.aspx").Post("StartNextButton");
+            Assert.Contains("شرایط را بپذیرید", page.Post("StepNextButton").Html);
+            page = page.Post("StepNextButton", new Dictionary<string, string> { ["chkAccept"] = "on" });
+            Assert.Equal("کد ملی وارد شده معتبر نمی باشد", page.Post("StepNextButton", person).Text("lblErr3"));
+            person["txtNCode"] = ncode;
+            page = page.Post("StepNextButton", person).Post("StepNextButton");
+            Assert.Equal("1,000,000", page.Text("lblSalary2"));
+            page = page.Post("FinishButton");
+            Assert.Contains("/Guest/Notify.aspx?st=0&wait=0", page.Url);
+            Assert.Contains("پیش ثبت نام شما در دوره انتخابی با موفقیت انجام شد", page.Html);
+            Assert.Equal(1, Count("select count(*) from WaitList w join Students s on s.StdCode = w.StdCode and s.SchoolID = w.SchoolID where s.NCode = @n and w.LevelCode = 5 and w.TermCode = 7", ("@n", ncode)));
+        }
     }
 }
