@@ -27,3 +27,6 @@ returns setof Pub_PhoneType language sql as $$
 create function CanDeletePhoneType(PhoneType_ID bigint = null)
 returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Pub_CustomerPhoneRel where CustomerPhoneRel_PhoneType_Ref = $1) then 'تلفن اشخاص' end) $$;
+
+-- The two kinds the code names by ID (1 phone, 2 mobile: the caller ID's new numbers, the printouts' fields).
+insert into Pub_PhoneType (PhoneType_Company_Ref, PhoneType_Name) values (1, 'تلفن'), (1, 'موبایل');

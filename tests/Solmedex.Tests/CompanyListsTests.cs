@@ -214,7 +214,7 @@ namespace Solmedex.Tests
                 user.Post("/Company/Certificate/Student/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(), "Customer_ID", student.Customer_ID.ToString(), "returnUrl", page);
             var issued = Edu_CertificateIssue.SelectAllEdu_CertificateIssue(student.Customer_ID, 1);
             Assert.Equal(2, issued.Count);
-            Assert.Equal(long.Parse(issued[0].CertificateIssue_Number) + 1, long.Parse(issued[1].CertificateIssue_Number));
+            Assert.Equal(System.Text.RegularExpressions.Regex.Replace(issued[0].CertificateIssue_Number, @"\d+", m => (decimal.Parse(m.Value) + 1).ToString("F0")), issued[1].CertificateIssue_Number);
             user.Post("/Company/Certificate/Student/Deliver", "CertificateIssue_ID", issued[0].CertificateIssue_ID.ToString(), "CertificateIssue_DeliveryDate", "1403/02/01",
                 "CertificateIssue_Number", issued[0].CertificateIssue_Number, "CertificateIssue_Description", "تحویل شد", "returnUrl", page);
             Assert.Contains("تحویل شد", user.Get("/Company/Certificate/Student/Data/" + student.Customer_ID));
