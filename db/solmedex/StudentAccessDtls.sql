@@ -12,11 +12,11 @@ returns table (ItemID int, Enable boolean) language sql as $$
   order by d.ItemID
 $$;
 
--- The student items (the students' master's menu) with the school's setting of each (Enable null: none kept), for
--- the page that sets them (Admin_StudentAccessDtls).
+-- The student items (the students' master's menu) with the school's setting of each (an item with no row is open),
+-- for the page that sets them (Admin_StudentAccessDtls).
 create function SelectAllStudentAccessDtlsView(SchoolID uuid)
 returns table (ItemID int, ItemName text, Enable boolean) language sql as $$
-  select i.ItemID, i.ItemName, d.Enable
+  select i.ItemID, i.ItemName, coalesce(d.Enable, true) as Enable
   from (values (8, 'کلاس ها'), (9, 'حضور و غیاب'), (10, 'نمرات'), (11, 'لیست انتظار'), (12, 'ثبت نام'), (13, 'شهریه'),
     (14, 'اقساط'), (15, 'پرداخت های اینترنتی'), (16, 'پیام ها'), (17, 'ارسال پیام'), (19, 'پیام به استاد'),
     (23, 'خلاصه وضعیت'), (24, 'تغییر رمز'), (25, 'کارنامه'), (27, 'ویرایش مشخصات'), (28, 'رزرو'),

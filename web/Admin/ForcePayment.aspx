@@ -1,8 +1,12 @@
 <%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_ForcePayment" Title="پرداخت اجباری" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-    <asp:DropDownList ID="ddlSchool" runat="server" OnSelectedIndexChanged="ddlSchool_SelectedIndexChanged" />
+    <asp:DropDownList ID="ddlSchool" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlSchool_SelectedIndexChanged" />
     <asp:Literal ID="FailureText" runat="server" />
+    <table id="force">
     <asp:Repeater ID="rptr" runat="server" OnItemCommand="rptr_ItemCommand">
-        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <HeaderTemplate><tr><th>از شهریه</th><th>تا شهریه</th><th>درصد ثبت نام</th><th>درصد انتظار</th><th></th></tr></HeaderTemplate>
+        <ItemTemplate><tr><td><%# Eval("MinSalary") %></td><td><%# Eval("MaxSalary") %></td><td><%# Eval("RegPerc") %></td><td><%# Eval("WaitPerc") %></td>
+            <td><asp:LinkButton ID="lnkDel" runat="server" CommandName="del" CommandArgument='<%# Eval("ID") %>' Text="حذف" /></td></tr></ItemTemplate>
     </asp:Repeater>
+    </table>
 </asp:Content>

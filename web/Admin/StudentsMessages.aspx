@@ -1,8 +1,11 @@
 <%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_StudentsMessages" Title="پیام ها زبان آموزان" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Repeater ID="rptr" runat="server" OnItemCommand="rptr_ItemCommand">
-        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <HeaderTemplate><table id="messages"><tr><th>فرستنده</th><th>موضوع</th><th>تاریخ</th><th></th></tr></HeaderTemplate>
+        <ItemTemplate><tr><td><%# Eval("SenderFullname") %></td><td><%# Eval("MessageSubject") %></td><td><%# Eval("MessageDate") %></td>
+            <td><asp:LinkButton ID="lnkDel" runat="server" CommandName="delMsg" CommandArgument='<%# Eval("MessageID") %>' Text="حذف" /></td></tr></ItemTemplate>
+        <FooterTemplate></table></FooterTemplate>
     </asp:Repeater>
-    <pg:PagingControl ID="Paging1" runat="server" />
+    <pg:PagingControl ID="Paging1" runat="server" OnClick="Paging_Click" />
     <asp:Literal ID="FailureText" runat="server" />
 </asp:Content>

@@ -1,8 +1,12 @@
 <%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_UsersList" Title="فهرست کاربران" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-    <asp:DropDownList ID="ddlSchool" runat="server" OnSelectedIndexChanged="ddlSchool_SelectedIndexChanged" />
+    <asp:DropDownList ID="ddlSchool" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlSchool_SelectedIndexChanged" />
     <asp:Literal ID="FailureText" runat="server" />
+    <table id="users">
     <asp:Repeater ID="rptr" runat="server" OnItemCommand="rptr_ItemCommand">
-        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <HeaderTemplate><tr><th>نام کاربری</th><th>نام</th><th>سطح دسترسی</th><th></th></tr></HeaderTemplate>
+        <ItemTemplate><tr><td><%# Eval("username") %></td><td><%# Eval("FullName") %></td><td><%# Eval("LevelName") %></td>
+            <td><asp:LinkButton ID="lnkDel" runat="server" CommandName="deluser" CommandArgument='<%# Eval("username") %>' Text="حذف" /></td></tr></ItemTemplate>
     </asp:Repeater>
+    </table>
 </asp:Content>
