@@ -10,3 +10,11 @@ language sql as $$
   from Branches b join Schools s on s.SchoolID = b.SchoolID
   where b.username = $1 order by s.SchoolName
 $$;
+
+-- Whether a report's school choice takes the school: that school, or (Guid.Empty: "the branches you may open") any
+-- of the administrator's schools.
+create function UserSchool(username text, SchoolID uuid, RowSchoolID uuid)
+returns boolean language sql as $$
+  select $3 = $2 or ($2 = '00000000-0000-0000-0000-000000000000'
+    and exists (select 1 from Branches b where b.username = $1 and b.SchoolID = $3))
+$$;

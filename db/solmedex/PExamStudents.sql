@@ -33,3 +33,23 @@ returns void language sql as $$
   update PExamStudents p set Cost = $3, PaymentTypeCode = $4, DocNumber = $5, isOK = $7, Account_Ref = $10
   where p.StdCode = $1 and p.SchoolID = $2
 $$;
+
+-- The exam registrations report (Admin_ExamRegistrationReport2): the school's (or the administrator's schools')
+-- registrations made between the dates, of the term's exam sessions (TermCode 0: any), confirmed or not (isOK), one
+-- page (PageNo from 1); the Count function counts them.
+create function ExamRegistrationReport(PageNo int, RowCount int, username text, SchoolID uuid, TermCode int = 0,
+  isOK boolean = null, FromDate timestamp = null, ToDate timestamp = null)
+returns table (StdCode text, SchoolID uuid, PlacementExamCode int, NCode text, FName text, LName text,
+  RegisterDate timestamp, Phone text, Tel text, Cost int, isOK boolean, ExamSession_Ref int, ExamSession_Date timestamp)
+language sql as $$
+  select p.StdCode, p.SchoolID, p.PlacementExamCode, p.NCode, p.FName, p.LName, p.RegisterDate, p.Phone, p.Tel,
+    p.Cost, p.isOK, p.ExamSession_Ref, x.ExamSession_Date
+  from PExamStudents p left join ExamSession x on x.ExamSession_ID = p.ExamSession_Ref and x.SchoolID = p.SchoolID
+  where UserSchool($3, $4, p.SchoolID) and (coalesce($5, 0) <= 0 or x.TermCode = $5)
+    and ($6 is null or p.isOK = $6) and p.RegisterDate between $7 and $8
+  order by p.RegisterDate desc, p.StdCode offset (greatest(coalesce($1, 1), 1) - 1) * $2 limit $2
+$$;
+
+create function ExamRegistrationReportCount(username text, SchoolID uuid, TermCode int = 0, isOK boolean = null,
+  FromDate timestamp = null, ToDate timestamp = null)
+returns int language sql as $$ select count(*)::int from ExamRegistrationReport(1, 2147483647, $1, $2, $3, $4, $5, $6) $$;

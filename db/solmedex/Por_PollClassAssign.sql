@@ -75,3 +75,28 @@ returns int language sql as $$
   select case when exists (select 1 from Por_PollAnswer p where p.PollAnswer_PollClassAssign_Ref = $3
     and p.PollAnswer_NCode = $1 and p.PollAnswer_SchoolID = $2) then 1 else 0 end
 $$;
+
+-- The polls given to the classes the filters pick (0 or -1: any), of the school (or of the administrator's schools),
+-- with how many have answered (AnswerCount), one page (PageNo from 1), for Admin_PollReport; the Count function counts
+-- them.
+create function ClassesPollReport(PageNo int, RowCount int, username text, SchoolID uuid, HighGroupID int = 0,
+  GroupID int = 0, TermCode int = 0, TeacherCode text = '0', ClassTypeID int = 0, LevelGrpID int = 0, LevelCode int = 0)
+returns table (PollClassAssign_ID bigint, QuestionGroup_Name text, ClassCode int, ClassTitle text, TermName text,
+  LevelName text, TeacherName text, AnswerCount int) language sql as $$
+  select a.PollClassAssign_ID, q.QuestionGroup_Name, c.ClassCode, c.ClassTitle, c.TermName, c.LevelName, c.TeacherName,
+    (select count(*)::int from Por_PollAnswer p where p.PollAnswer_PollClassAssign_Ref = a.PollClassAssign_ID)
+  from Por_PollClassAssign a
+  join ClassesView c on c.ClassCode = a.PollClassAssign_Class_Ref and c.SchoolID = a.PollClassAssign_SchoolID
+  left join Por_QuestionGroup q on q.QuestionGroup_ID = a.PollClassAssign_Poll_Ref
+  where UserSchool($3, $4, c.SchoolID) and (coalesce($5, 0) <= 0 or c.HighGroupID = $5)
+    and (coalesce($6, 0) <= 0 or c.GroupID = $6) and (coalesce($7, 0) <= 0 or c.TermCode = $7)
+    and (coalesce($8, '0') in ('0', '-1', '') or c.TeacherCode = $8) and (coalesce($9, 0) <= 0 or c.ClassTypeID = $9)
+    and (coalesce($10, 0) <= 0 or c.LevelGrpID = $10) and (coalesce($11, 0) <= 0 or c.LevelCode = $11)
+  order by a.PollClassAssign_ID desc offset (greatest(coalesce($1, 1), 1) - 1) * $2 limit $2
+$$;
+
+create function ClassesPollReportCount(username text, SchoolID uuid, HighGroupID int = 0, GroupID int = 0,
+  TermCode int = 0, TeacherCode text = '0', ClassTypeID int = 0, LevelGrpID int = 0, LevelCode int = 0)
+returns int language sql as $$
+  select count(*)::int from ClassesPollReport(1, 2147483647, $1, $2, $3, $4, $5, $6, $7, $8, $9)
+$$;
