@@ -1,13 +1,16 @@
 <%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_ExamRegistrationReport2" Title="2 گزارش ثبت نام آزمون" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-    <asp:DropDownList ID="ddlSchool" runat="server" OnSelectedIndexChanged="ddlSchool_SelectedIndexChanged" />
+    <asp:DropDownList ID="ddlSchool" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlSchool_SelectedIndexChanged" />
     <asp:Literal ID="FailureText" runat="server" />
     <asp:DropDownList ID="ddlTerms" runat="server" />
     <pdc:PersianDateTextBox ID="pdBeginDate" runat="server" />
     <pdc:PersianDateTextBox ID="pdEndDate" runat="server" />
+    <asp:Button ID="btnReg" runat="server" Text="نمایش" OnClick="btnReg_Click" />
     <asp:Label ID="lblCount" runat="server" />
     <asp:Repeater ID="Repeater1" runat="server" OnItemCommand="Repeater1_ItemCommand">
-        <ItemTemplate><div><asp:Literal ID="HSchoolID" runat="server" /><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <HeaderTemplate><table id="registrations"><tr><th>کد ملی</th><th>نام</th><th>تاریخ</th><th>هزینه</th></tr></HeaderTemplate>
+        <ItemTemplate><tr><td><%# Eval("NCode") %></td><td><%# Eval("FName") %> <%# Eval("LName") %></td><td><%# Eval("RegisterDate") %></td><td><%# Eval("Cost") %></td></tr></ItemTemplate>
+        <FooterTemplate></table></FooterTemplate>
     </asp:Repeater>
-    <pg:PagingControl ID="Paging1" runat="server" />
+    <pg:PagingControl ID="Paging1" runat="server" OnClick="Paging_Click" />
 </asp:Content>
