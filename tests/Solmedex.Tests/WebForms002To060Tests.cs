@@ -105,10 +105,121 @@ namespace Solmedex.Tests
             var page = site.Open("/Admin/SendMsgToStudent.aspx?typ=1").Post("btnSearch", new Dictionary<string, string> { ["txtSearch"] = ncode })
                 .Post("StartNextButton");
             Assert.Contains(ncode, page.Text("students"));
-            page = page.Post("StepNextButton", new Dictionary<string, string> { ["chkSelect"] = "on" })
+            page = page.Post("StepNextButton", new Dictionary<string, string> { ["chkSelect_0"] = "on" })
                 .Post("FinishButton", new Dictionary<string, string> { ["txtSubject"] = "اطلاعیه", ["txtBody"] = "کلاس تعطیل است" });
             Assert.Contains("1 پیام با موفقیت ارسال شد", page.Text("errBox2"));
             Assert.Equal("اطلاعیه", Scalar("select MessageSubject from Messages where RecipientNCode = @n and MessageType = 3", school, ("@n", ncode)));
+        }
+    
+
+        // A term, a level, a class (71) with its times, a session and a registered student (0099887766) of the school.
+        static void SchoolWithAClass(Guid school, string teacher = null)
+        {
+            foreach (string sql in new[] {
+                "insert into HighGroups values (1, @s, 'زبان')",
+                "insert into Groups (GroupID, SchoolID, GroupName, HighGroupID) values (1, @s, 'بزرگسال', 1)",
+                "insert into Terms (TermCode, SchoolID, TermName) values (3, @s, 'پاییز')",
+                "insert into LevelGroups (LevelGrpID, SchoolID, LevelGrpName, HighGroupID) values (1, @s, 'انگلیسی', 1)",
+                "insert into Levels (LevelID, SchoolID, LevelName, LevelGrpID) values (1, @s, 'مقدماتی', 1)",
+                "insert into Classes (ClassCode, SchoolID, TermCode, LevelCode, GroupID, HighGroupID, TeacherCode, ClassTitle) values (71, @s, 3, 1, 1, 1, @t, 'مکالمه')",
+                "insert into ClassTimes (ClassCode, SchoolID, DayID, DayName, TimeName, RoomName) values (71, @s, 1, 'شنبه', '10-12', 'اتاق 2')",
+                "insert into ClassSessions (SessionID, SchoolID, ClassCode, SessionNumber, SessionDate, DayName) values (9, @s, 71, 1, '2024-03-20', 'شنبه')",
+                "insert into Students (StdCode, GroupID, SchoolID, NCode, FName, LName, HighGroupID) values ('-77', 1, @s, '0099887766', 'مریم', 'یگانه', 1)",
+                "insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode, TermCode) values (-9, @s, '-77', 1, 71, 3)" })
+                WebFormsSite.Exec(sql, ("@s", school), ("@t", teacher ?? ""));
+        }
+
+        [Fact]
+        public void TeacherSeesTheClassTimesAndSessionsAndGoesToAttendance()
+        {
+            var site = new WebFormsSite();
+            Guid school = WebFormsSite.NewSchool();
+            SchoolWithAClass(school, site.SignInTeacher(school));
+            Assert.Contains("شنبه 10-12", site.Open("/Teachers/ClassAttachment.aspx?ClassCode=71&TermCode=3").Text("classes"));
+            var page = site.Open("/Teachers/ClassSessions.aspx?ClassCode=71&TermCode=3");
+            Assert.Contains("مکالمه", page.Text("classes"));
+            Assert.EndsWith("/Teachers/StudentsAttend.aspx?ClassCode=71&TermCode=3&SessionID=9", page.Post("lnkAttend_0").Url);
+        }
+
+        [Fact]
+        public void TeacherSeesTheSchoolsManagersAndAdminTheStudentsOfAClass()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            SchoolWithAClass(school);
+            var admin = new WebFormsSite();
+            string username = admin.SignInAdmin(school, 2);
+            Assert.Contains("0099887766", admin.Open("/Admin/StudentsInClass.aspx?schoolid=" + school + "&ClassCode=71").Text("students"));
+            var teacher = new WebFormsSite();
+            teacher.SignInTeacher(school);
+            Assert.Contains(username, teacher.Open("/Teachers/SendMessageToUsers.aspx").Text("managers"));
+        }
+
+        [Fact]
+        public void AttendanceReportShowsTheChosenClassAbsences()
+        {
+            var site = new WebFormsSite();
+            Guid school = WebFormsSite.NewSchool();
+            SchoolWithAClass(school);
+            WebFormsSite.Exec("insert into PresentAbsent (PACode, SchoolID, ClassCode, SessionID, RegisterCode, PresentAbsent) values (5, @s, 71, 9, -9, 2)", ("@s", school));
+            site.SignInAdmin(school, 105);
+            var page = site.Open("/Admin/AttendanceReport.aspx").Post("ddlTerms");
+            Assert.Contains("مکالمه", page.Text("classes"));
+            page = page.Post("btnReg", new Dictionary<string, string> { ["rbClass_0"] = "rbClass", ["chkAbsents"] = "on", ["pdBeginDate"] = "1403/01/01", ["pdEndDate"] = "1403/01/02" });
+            Assert.Equal("1", page.Text("lblCount"));
+            Assert.Contains("0099887766", page.Text("attendance"));
+        }
+
+        [Theory]
+        [InlineData("/Admin/StudentsReport.aspx", "students", "txtSearch", "یگانه")]
+        [InlineData("/Admin/PaymentsReport.aspx", "payments", "pdBeginDate", "1403/01/01")]
+        [InlineData("/Admin/ExamRegistrationReport2.aspx", "registrations", "pdBeginDate", "1403/01/01")]
+        [InlineData("/Admin/WaitListReport2.aspx", "waits", "pdBeginDate", "1403/01/01")]
+        [InlineData("/Admin/PollReport.aspx", "polls", "pdBeginDate", "")]
+        public void ReportsCountAndListTheSchoolsRows(string path, string table, string field, string value)
+        {
+            var site = new WebFormsSite();
+            Guid school = WebFormsSite.NewSchool();
+            SchoolWithAClass(school);
+            foreach (string sql in new[] {
+                "insert into Payments (PaymentCode, SchoolID, PaymentAmount, PaymentDate, GroupID, StdCode, TermCode, RegisterCode) values (1, @s, 350000, '2024-03-20', 1, '-77', 3, -9)",
+                "insert into WaitList (WaitID, SchoolID, TermCode, StdCode, LevelCode, RegisterDate, GroupID, PaymentAmount) values (-4, @s, 3, '-77', 1, '2024-03-20', 1, 90000)",
+                "insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode, RegisterDate, Cost) values ('-3', 1, @s, '0099887766', '2024-03-20', 0)",
+                "insert into Por_QuestionGroup (QuestionGroup_SchoolID, QuestionGroup_Name) values (@s, 'رضایت')",
+                "insert into Por_PollClassAssign (PollClassAssign_Poll_Ref, PollClassAssign_Class_Ref, PollClassAssign_SchoolID) select max(QuestionGroup_ID), 71, @s from Por_QuestionGroup" })
+                WebFormsSite.Exec(sql, ("@s", school));
+            site.SignInAdmin(school, 101, 102, 407, 402, 503);
+            var page = site.Open(path).Post("btnReg", new Dictionary<string, string> { [field] = value, ["pdEndDate"] = "1403/01/02" });
+            Assert.Equal("1", page.Text("lblCount"));
+            Assert.Contains(table == "polls" ? "رضایت" : "0099887766", page.Text(table));
+        }
+
+        [Fact]
+        public void AdminDeletesTheAnswersToAClassPoll()
+        {
+            var site = new WebFormsSite();
+            Guid school = WebFormsSite.NewSchool();
+            SchoolWithAClass(school);
+            object assign = WebFormsSite.Scalar("insert into Por_PollClassAssign (PollClassAssign_Poll_Ref, PollClassAssign_Class_Ref, PollClassAssign_SchoolID) values (1, 71, @s); select SCOPE_IDENTITY()", ("@s", school));
+            WebFormsSite.Exec("insert into Por_PollAnswer (PollAnswer_PollClassAssign_Ref, PollAnswer_SchoolID) values (@a, @s)", ("@a", Convert.ToInt64(assign)), ("@s", school));
+            site.SignInAdmin(school, 503);
+            site.Open("/Admin/PollReport.aspx").Post("btnReg").Post("lnkDel_0");
+            Assert.Equal(0, Convert.ToInt32(Scalar("select count(*) from Por_PollAnswer where PollAnswer_SchoolID = @s", school)));
+        }
+
+        [Fact]
+        public void AdminChangesASchoolGatewaysKindAndAccount()
+        {
+            var site = new WebFormsSite();
+            Guid school = WebFormsSite.NewSchool();
+            WebFormsSite.Exec("insert into Getways values (1, 'ملت'), (2, 'سامان') on conflict do nothing");
+            int first = Convert.ToInt32(WebFormsSite.Scalar("insert into BankAccounts (SchoolID, Account_Number) values (@s, '1111'); select SCOPE_IDENTITY()", ("@s", school)));
+            int second = Convert.ToInt32(WebFormsSite.Scalar("insert into BankAccounts (SchoolID, Account_Number) values (@s, '2222'); select SCOPE_IDENTITY()", ("@s", school)));
+            int id = Convert.ToInt32(WebFormsSite.Scalar("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref, LevelGrpID) values (@s, 1, @a, 0); select SCOPE_IDENTITY()", ("@s", school), ("@a", first)));
+            site.SignInAdmin(school, 4);
+            var page = site.Open("/Admin/EditSchoolGetway.aspx?id=" + id)
+                .Post("btnReg", new Dictionary<string, string> { ["ddlGetways"] = "2", ["ddlBankAccounts"] = second.ToString() });
+            Assert.Equal("درگاه با موفقیت اصلاح شد", page.Text("lblMessage"));
+            Assert.Equal(second, Convert.ToInt32(Scalar("select Account_Ref from SchoolGetways where ID = @i and GetwayID = 2", school, ("@i", id))));
         }
     }
 }
