@@ -221,5 +221,95 @@ namespace Solmedex.Tests
             Assert.Equal("درگاه با موفقیت اصلاح شد", page.Text("lblMessage"));
             Assert.Equal(second, Convert.ToInt32(Scalar("select Account_Ref from SchoolGetways where ID = @i and GetwayID = 2", school, ("@i", id))));
         }
+    
+
+        [Theory]
+        [InlineData("/Guest/SaderatCallbackReg.aspx?paymentId={0}&referenceId=77&resultCode=100", "Registration", "تراکنش مورد نظر یافت نشد")]
+        [InlineData("/Guest/SaderatCallbackExam.aspx?paymentId={0}&referenceId=77&resultCode=100", "PExamStudents", "تراکنش مورد نظر یافت نشد")]
+        [InlineData("/Guest/SamanCallbackWait.aspx?RefNum=77&ResNum={0}&State=OK", "WaitList", "خريد شما تاييد نگرييد")]
+        [InlineData("/Guest/SamanCallbackExam.aspx?RefNum=77&ResNum={0}&State=OK", "PExamStudents", "خريد شما تاييد نگرييد")]
+        [InlineData("/Guest/ZarinCallBackWait.aspx?Authority=A1&OrderID={0}&Status=OK", "WaitList", "هيچ نوع عمليات مالي براي اين تراكنش يافت نشد")]
+        [InlineData("/Guest/TejaratCallBackExam.aspx?OrderID=999999&InvoiceNumber=999999&referenceId=77&resultCode=100&token=t", "PExamStudents", "اطلاعات این سفارش ناقص می باشد")]
+        [InlineData("/Students/SamanCallbackWait.aspx?RefNum=77&ResNum={0}&State=OK", "WaitList", "خريد شما تاييد نگرييد")]
+        [InlineData("/Students/ZarinCallback.aspx?Authority=A1&OrderID={0}&Status=OK", "Registration", "هيچ نوع عمليات مالي براي اين تراكنش يافت نشد")]
+        [InlineData("/Students/ZarinCallbackExam.aspx?Authority=A1&OrderID={0}&Status=OK", "PExamStudents", "هيچ نوع عمليات مالي براي اين تراكنش يافت نشد")]
+        [InlineData("/Students/MelliCallbackWait.aspx?OrderId=999999&ResCode=0&token=abc", "WaitList", "اطلاعات این سفارش ناقص می باشد")]
+        [InlineData("/Students/CallBack.aspx?au=abc&rs=OK", "Registration", "Failure!!!")]
+        public void BankCallbacksRefuseAnUnpaidOrUnknownOrder(string path, string table, string refusal)
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            if (path.StartsWith("/Students/")) site.SignInStudentAs(ncode, "pass");
+            else site.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
+            WebFormsSite.Exec("insert into Getways values (2, 'سامان') on conflict do nothing");
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID) select -5, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into WaitList (WaitID, SchoolID, StdCode, GroupID) select -5, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode) values ('-5', 1, @s, @n)", ("@s", school), ("@n", ncode));
+            object gateway = WebFormsSite.Scalar("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref) values (@s, 2, 0); select SCOPE_IDENTITY()", ("@s", school));
+            object order = WebFormsSite.Scalar("insert into EPayments (SchoolID, TableName, TableKey1, TableKey2, Amount, PayDate, GetID) values (@s, @t, '-5', '', 125000, @d, @g); select SCOPE_IDENTITY()",
+                ("@s", school), ("@t", table), ("@d", DateTime.Today), ("@g", Convert.ToInt32(gateway)));
+            var page = site.Open(string.Format(path, order));
+            Assert.Contains(refusal, page.Html);
+            Assert.Equal(false, Scalar("select Confirmed from EPayments where OrderID = @o", school, ("@o", Convert.ToInt32(order))));
+        }
+
+        [Theory]
+        [InlineData("/Students/RegisterExamSession.aspx")]
+        [InlineData("/Guest/RegisterExamSession.aspx")]
+        public void ExamSessionPagesShowTheSessionAndRefuseAWrongCaptcha(string path)
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            if (path.StartsWith("/Students/")) site.SignInStudent(school);
+            else site.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
+            object id = WebFormsSite.Scalar("insert into ExamSession (SchoolID, ExamSession_PlacementExams_Ref, ExamSession_Capacity, ExamCost, TermCode, GroupID) values (@s, 1, 20, 0, 3, 1); select SCOPE_IDENTITY()", ("@s", school));
+            var page = site.Open(path + "?ID=" + id);
+            Assert.Contains("20", page.Text("session"));
+            page = page.Post("btnReg", new Dictionary<string, string> { ["txtCaptcha"] = "WRONG", ["txtNCode"] = "0012345678" });
+            Assert.Equal("متن تصویر اشتباه است", page.Text("lblMessage"));
+        }
+    
+
+        [Fact]
+        public void AdminAndTeacherWriteEachOtherAndReadAndDeleteIt()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var admin = new WebFormsSite();
+            string username = admin.SignInAdmin(school, 301);
+            var teacher = new WebFormsSite();
+            string code = teacher.SignInTeacher(school);
+
+            Assert.Contains("تعداد 1 پیام با موفقیت ارسال شد", admin.Open("/Admin/SendReplyMessage.aspx?schoolid=" + school + "&typ=4&Recipients=" + code + "&Subject=جلسه&Message=فردا").Html);
+            Assert.Contains("تعداد 1 پیام با موفقیت ارسال شد", teacher.Open("/Teachers/SendReplyMessage.aspx?typ=4&Recipients=" + username + "&Subject=پاسخ&Message=باشه").Html);
+            int toTeacher = Convert.ToInt32(Scalar("select MessageID from Messages where SchoolID = @s and RecipientCode = @c", school, ("@c", code)));
+            int toAdmin = Convert.ToInt32(Scalar("select MessageID from Messages where SchoolID = @s and RecipientCode = @u", school, ("@u", username)));
+
+            Assert.Contains("جلسه", teacher.Open("/Teachers/Inbox2.aspx?typ=4").Text("messages"));
+            var page = teacher.Open("/Teachers/Message.aspx?ID=" + toTeacher + "&TypeID=4&sent=0");
+            Assert.Equal("فردا", page.Text("body"));
+            Assert.Equal(true, Scalar("select Readed from Messages where MessageID = @i", school, ("@i", toTeacher)));
+            teacher.Open("/Teachers/DeleteMessages.aspx?sent=0&IDList=" + toTeacher + "&ReturnURL=/Teachers/Inbox2.aspx");
+            Assert.Equal(true, Scalar("select Deleted from Messages where MessageID = @i", school, ("@i", toTeacher)));
+
+            Assert.Contains("پاسخ", admin.Open("/Admin/Inbox2.aspx?schoolid=" + school + "&typ=4").Text("messages"));
+            Assert.Equal("باشه", admin.Open("/Admin/Message.aspx?ID=" + toAdmin + "&TypeID=4&sent=0").Text("body"));
+            admin.Open("/Admin/Inbox2.aspx?schoolid=" + school + "&typ=4").Post("lnkDel_0");
+            Assert.Equal(true, Scalar("select Deleted from Messages where MessageID = @i", school, ("@i", toAdmin)));
+        }
+
+        [Fact]
+        public void AdminAndTeacherWriteToAStudentByNationalCode()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            var admin = new WebFormsSite();
+            admin.SignInAdmin(school, 301);
+            var teacher = new WebFormsSite();
+            teacher.SignInTeacher(school);
+            admin.Open("/Admin/SendReplyMessage.aspx?schoolid=" + school + "&typ=3&Recipients=" + ncode + "&Subject=a&Message=b");
+            teacher.Open("/Teachers/SendReplyMessage.aspx?typ=2&Recipients=" + ncode + "&Subject=c&Message=d");
+            Assert.Equal(2, Convert.ToInt32(Scalar("select count(*) from Messages m join Students s on s.StdCode = m.RecipientCode and s.NCode = m.RecipientNCode where m.SchoolID = @s and m.MessageType in (2, 3)", school)));
+        }
     }
 }

@@ -4,4 +4,5 @@
     <asp:Label ID="lblDate" runat="server" />
     <asp:Label ID="lblSender" runat="server" />
     <asp:Label ID="lblSender2" runat="server" />
+    <div id="body"><%= ViewState["MessageBody"] %></div>
 </asp:Content>
