@@ -1,9 +1,10 @@
-<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="Teachers_ViewMessage" Title="ViewMessage" %>
+<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="Teachers_ViewMessage" Title="مشاهده پیام" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Literal ID="FailureText" runat="server" />
     <asp:Label ID="lblSubject" runat="server" />
     <asp:Label ID="lblSender" runat="server" />
     <asp:Label ID="lblDate" runat="server" />
+    <div id="body"><%= ViewState["MessageBody"] %></div>
     <asp:Label ID="lblmessage" runat="server" />
     <div id="errBox2" runat="server"></div>
     <asp:TextBox ID="txtSubject" runat="server" />
