@@ -2,6 +2,8 @@
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Label ID="lblQuestion" runat="server" />
     <asp:Repeater ID="rptrQuestionOption" runat="server">
-        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <HeaderTemplate><table id="options"><tr><th>گزینه</th></tr></HeaderTemplate>
+        <ItemTemplate><tr><td><%# Eval("QuestionOption_Text") %></td></tr></ItemTemplate>
+        <FooterTemplate></table></FooterTemplate>
     </asp:Repeater>
 </asp:Content>
