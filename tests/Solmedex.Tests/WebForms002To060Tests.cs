@@ -311,5 +311,81 @@ namespace Solmedex.Tests
             teacher.Open("/Teachers/SendReplyMessage.aspx?typ=2&Recipients=" + ncode + "&Subject=c&Message=d");
             Assert.Equal(2, Convert.ToInt32(Scalar("select count(*) from Messages m join Students s on s.StdCode = m.RecipientCode and s.NCode = m.RecipientNCode where m.SchoolID = @s and m.MessageType in (2, 3)", school)));
         }
+    
+
+        [Fact]
+        public void AdminSendsAMessageToAChosenTeacher()
+        {
+            var site = new WebFormsSite();
+            Guid school = WebFormsSite.NewSchool();
+            site.SignInAdmin(school, 305);
+            string code = WebFormsSite.NewTeacher(school, "pass");
+            var page = site.Open("/Admin/SendMsgToTeachers.aspx").Post("StartNextButton");
+            Assert.Contains(code, page.Text("teachers"));
+            page = page.Post("StepNextButton", new Dictionary<string, string> { ["chkSelect_0"] = "on" })
+                .Post("FinishButton", new Dictionary<string, string> { ["txtSubject"] = "جلسه", ["txtBody"] = "فردا" });
+            Assert.Contains("1 پیام با موفقیت ارسال شد", page.Text("errBox2"));
+            Assert.Equal("جلسه", Scalar("select MessageSubject from Messages where SchoolID = @s and RecipientCode = @c and MessageType = 4", school, ("@c", code)));
+        }
+
+        [Fact]
+        public void StudentSeesItsTeachersAndTheTeacherRepliesToItsMessage()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var teacher = new WebFormsSite();
+            string code = teacher.SignInTeacher(school);
+            var student = new WebFormsSite();
+            string ncode = student.SignInStudent(school);
+            WebFormsSite.Exec("insert into Classes (ClassCode, SchoolID, TeacherCode) values (71, @s, @t)", ("@s", school), ("@t", code));
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode) select -9, @s, StdCode, GroupID, 71 from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            Assert.Contains("علی استاد " + code, student.Open("/Students/SendMessageToTeachers.aspx").Text("teachers"));
+
+            object id = WebFormsSite.Scalar("insert into Messages (SchoolID, MessageSubject, MessageBody, MessageDate, SenderNCode, RecipientCode, MessageType) values (@s, 'سوال', 'تمرین سه؟', @d, @n, @t, 2); select SCOPE_IDENTITY()",
+                ("@s", school), ("@d", DateTime.Now), ("@n", ncode), ("@t", code));
+            var page = teacher.Open("/Teachers/ViewMessage.aspx?ID=" + id + "&Typ=2");
+            Assert.Equal("تمرین سه؟", page.Text("body"));
+            Assert.Equal("پیام با موفقیت ارسال شد", page.Post("btnSend", new Dictionary<string, string> { ["txtBody"] = "صفحه ده" }).Text("lblmessage"));
+            Assert.Equal("صفحه ده", Scalar("select MessageBody from Messages where SchoolID = @s and SenderCode = @t and RecipientNCode = @n", school, ("@t", code), ("@n", ncode)));
+        }
+
+        [Fact]
+        public void StudentSeesItsFeesAndPaymentsButNoPayButtonWithoutActivation()
+        {
+            var site = new WebFormsSite();
+            Guid school = WebFormsSite.NewSchool();
+            string ncode = site.SignInStudent(school);
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode, FinalSalary) select -9, @s, StdCode, GroupID, 71, 500000 from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into Payments (PaymentCode, SchoolID, PaymentAmount, PaymentDate, GroupID, StdCode, RegisterCode, DocNumber) select 1, @s, 200000, @d, GroupID, StdCode, -9, 'D-55' from Students where NCode = @n",
+                ("@s", school), ("@d", DateTime.Now), ("@n", ncode));
+            var page = site.Open("/Students/StudentSalary.aspx");
+            Assert.Contains("300000", page.Text("registrations"));
+            page = page.Post("lnkPays_0");
+            Assert.Equal("300,000", page.Text("lblRemain"));
+            Assert.Contains("D-55", page.Text("payments"));
+            Assert.DoesNotContain("Button1", page.Html);
+        }
+
+        [Fact]
+        public void AttachmentsOptionsPollsAndTheCenterShowWhatTheDatabaseHolds()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            WebFormsSite.Exec("update Schools set Manager = 'دکتر رضایی' where SchoolID = @s", ("@s", school));
+            WebFormsSite.Exec("insert into ClassAttachment (ClassAttachment_ClassCode, ClassAttachment_SchoolID, ClassAttachment_Path, ClassAttachment_Title) values (71, @s, 'Files/a.pdf', 'جزوه')", ("@s", school));
+            object poll = WebFormsSite.Scalar("insert into Por_QuestionGroup (QuestionGroup_SchoolID, QuestionGroup_Name, QuestionGroup_IsOpen) values (@s, 'رضایت', 1); select SCOPE_IDENTITY()", ("@s", school));
+            object question = WebFormsSite.Scalar("insert into Por_Question (Question_QuestionGroup_Ref, Question_QuestionType, Question_Text) values (@g, 1, 'کیفیت؟'); select SCOPE_IDENTITY()", ("@g", Convert.ToInt64(poll)));
+            WebFormsSite.Exec("insert into Por_QuestionOption (QuestionOption_Question_Ref, QuestionOption_Text) values (@q, 'خوب')", ("@q", Convert.ToInt64(question)));
+            var admin = new WebFormsSite();
+            admin.SignInAdmin(school, 2);
+            Assert.Contains("رضایت", admin.Open("/Admin/Polls/DataPolls.aspx?sid=" + school).Text("polls"));
+            var page = admin.Open("/Admin/QuestionOption.aspx?id=" + question);
+            Assert.Equal("کیفیت؟", page.Text("lblQuestion"));
+            Assert.Contains("خوب", page.Text("options"));
+            var teacher = new WebFormsSite();
+            teacher.SignInTeacher(school);
+            Assert.Contains("جزوه", teacher.Open("/Teachers/DataAttachment.aspx?cid=71&sid=" + school).Text("attachments"));
+            var student = new WebFormsSite();
+            student.SignInStudent(school);
+            Assert.Equal("دکتر رضایی", student.Open("/Students/CenterInfo.aspx").Text("lblManager"));
+        }
     }
 }
