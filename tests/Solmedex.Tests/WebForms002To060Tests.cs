@@ -387,5 +387,50 @@ namespace Solmedex.Tests
             student.SignInStudent(school);
             Assert.Equal("دکتر رضایی", student.Open("/Students/CenterInfo.aspx").Text("lblManager"));
         }
+    
+
+        [Theory]
+        [InlineData("admin", "/Admin/SendAlert.aspx", "صدور اخطار")]
+        [InlineData("admin", "/About.aspx", "http://127.0.0.1:8080/")]
+        [InlineData("admin", "/Upload.aspx", "No File Uploaded")]
+        [InlineData("teacher", "/Teachers/SendMessageToStudents.aspx", "ddlTerms")]
+        [InlineData("teacher", "/Teachers/Salary.aspx", "شهریه")]
+        [InlineData("guest", "/Guest/PrintWaitReg.aspx", "Logo")]
+        [InlineData("guest", "/Guest/FinalExamRegister.aspx", "ثبت آزمون نهایی")]
+        [InlineData("guest", "/Reseller/AccessDenied.aspx", "عدم دسترسی")]
+        public void PagesWithNothingToListOpenForTheirUser(string role, string path, string shown)
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            if (role == "admin") site.SignInAdmin(school, 303);
+            else if (role == "teacher") site.SignInTeacher(school);
+            else site.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
+            var page = site.Open(path);
+            Assert.EndsWith(path, page.Url);
+            Assert.Contains(shown, page.Html);
+        }
+
+        [Theory]
+        [InlineData("/Admin/UsersList.aspx")]
+        [InlineData("/Admin/StudentAccessDtls.aspx")]
+        [InlineData("/Admin/EditSchoolGetway.aspx?id=1")]
+        [InlineData("/Admin/OnlinePaymentsReport.aspx")]
+        [InlineData("/Admin/AttendanceReport.aspx")]
+        [InlineData("/Admin/ForcePayment.aspx")]
+        public void AdminPagesSendAnAdminWithoutTheirItemToAccessDenied(string path)
+        {
+            var site = new WebFormsSite();
+            site.SignInAdmin(WebFormsSite.NewSchool(), 305);
+            Assert.Contains("/Admin/AccessDenied.aspx", site.Open(path).Url);
+        }
+
+        [Fact]
+        public void InboxRefusesAnAdminWithoutTheMessagesItem()
+        {
+            var site = new WebFormsSite();
+            Guid school = WebFormsSite.NewSchool();
+            site.SignInAdmin(school, 305);
+            Assert.Contains("شما دسترسی به مشاهده پیام ها را ندارید", site.Open("/Admin/Inbox2.aspx?schoolid=" + school).Html);
+        }
     }
 }

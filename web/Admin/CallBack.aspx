@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_CallBack" Title="CallBack" %>
+<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_CallBack" Title="نتیجه پرداخت" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Literal ID="FailureText" runat="server" />
     <asp:Label ID="lblMessage" runat="server" />

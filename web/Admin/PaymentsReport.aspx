@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_PaymentsReport" Title="PaymentsReport" %>
+<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_PaymentsReport" Title="گزارش پرداخت ها" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:DropDownList ID="ddlSchool" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlSchool_SelectedIndexChanged" />
     <asp:Literal ID="FailureText" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Guest/Guest.master" Inherits="Guest_SaderatCallbackExam" Title="SaderatCallbackExam" %>
+<%@ Page Language="C#" MasterPageFile="~/Guest/Guest.master" Inherits="Guest_SaderatCallbackExam" Title="نتیجه پرداخت" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Label ID="lblMessage" runat="server" />
     <asp:Label ID="lblAuthority" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Guest/Guest.master" Inherits="Guest_ZarinCallBackWait" Title="ZarinCallBackWait" %>
+<%@ Page Language="C#" MasterPageFile="~/Guest/Guest.master" Inherits="Guest_ZarinCallBackWait" Title="نتیجه پرداخت" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Literal ID="FailureText" runat="server" />
     <asp:Label ID="lblMessage" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_CenterInfo" Title="CenterInfo" %>
+<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_CenterInfo" Title="اطلاعات آموزشگاه" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Literal ID="FailureText" runat="server" />
     <asp:Label ID="lblSchoolName1" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_ZarinCallback" Title="ZarinCallback" %>
+<%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_ZarinCallback" Title="نتیجه پرداخت" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Label ID="lblMessage" runat="server" />
     <asp:Label ID="lblAuthority" runat="server" />
