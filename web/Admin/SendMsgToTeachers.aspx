@@ -10,8 +10,9 @@
         </asp:PlaceHolder></HeaderTemplate>
         <WizardSteps>
             <asp:WizardStep ID="WizardStep0" runat="server">
-                <asp:TextBox ID="txtSearch" runat="server" />
                 <asp:DropDownList ID="ddlSchool" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlSchool_SelectedIndexChanged" />
+                <asp:TextBox ID="txtSearch" runat="server" />
+                <asp:Button ID="btnSearch" runat="server" Text="جستجو" OnClick="btnSearch_Click" />
             </asp:WizardStep>
             <asp:WizardStep ID="WizardStep1" runat="server">
                 <table id="teachers">
