@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Solmedex.Tests
@@ -48,6 +49,16 @@ namespace Solmedex.Tests
         }
 
         static int Count(string sql, params (string, object)[] parameters) => Convert.ToInt32(WebFormsSite.Scalar(sql, parameters));
+
+        /// <summary>An open poll ("نظرسنجی پایان ترم") of the school, given to class 11: the poll's and the assignment's IDs.</summary>
+        static (long, long) Poll(Guid school)
+        {
+            long poll = Id("insert into Por_QuestionGroup (QuestionGroup_SchoolID, QuestionGroup_Name, QuestionGroup_IsOpen) values (@s, 'نظرسنجی پایان ترم', 1)", ("@s", school));
+            return (poll, Id("insert into Por_PollClassAssign (PollClassAssign_Poll_Ref, PollClassAssign_Class_Ref, PollClassAssign_SchoolID) values (@p, 11, @s)", ("@p", poll), ("@s", school)));
+        }
+
+        /// <summary>Inserts the row; its new ID.</summary>
+        static long Id(string insert, params (string, object)[] parameters) => Convert.ToInt64(WebFormsSite.Scalar(insert + "; select SCOPE_IDENTITY()", parameters));
 
         [Fact]
         public void StudentJoinsTheWaitingListSeesTheRowAndDropsIt()
@@ -145,7 +156,7 @@ namespace Solmedex.Tests
 
             var page = site.Open("/Admin/GuestAccessDtls.aspx");
             // Unticked boxes are not sent: drop the first page's box and the phone field's.
-            page.Html = System.Text.RegularExpressions.Regex.Replace(page.Html, "<input[^>]*(Repeater3_ctl01_chkSelect|chkTel)[^>]*>", "");
+            page.Html = Regex.Replace(page.Html, "<input[^>]*(Repeater3_ctl01_chkSelect|chkTel)[^>]*>", "");
             page = page.Post("btnReg");
             Assert.Equal("تغییرات با موفقیت ذخیره شد", page.Text("lblMessage"));
             Assert.False((bool)WebFormsSite.Scalar("select Enable from GuestAccessDtls where SchoolID = @s and ItemID = 1", ("@s", school)));
@@ -175,7 +186,7 @@ namespace Solmedex.Tests
             Guid school = School();
             var site = new WebFormsSite();
             site.SignInAdmin(school, 1);
-            int level = Convert.ToInt32(WebFormsSite.Scalar("insert into AccessLevels (LevelName, SchoolID) values ('منشی', @s); select SCOPE_IDENTITY()", ("@s", school)));
+            long level = Id("insert into AccessLevels (LevelName, SchoolID) values ('منشی', @s)", ("@s", school));
             WebFormsSite.Exec("insert into AccessLevelDtls (LevelID, ItemID, Enable) values (@l, 1, 1)", ("@l", level));
 
             var page = site.Open("/Admin/AccessLevels.aspx");
@@ -252,7 +263,7 @@ namespace Solmedex.Tests
             site.SignInAdmin(school, 104);
 
             var page = site.Open("/Admin/RegisterStatistic.aspx").Post("btnReg");
-            Assert.Matches(": 1\\s+زبان: 1\\s+بزرگسال: 1", System.Text.RegularExpressions.Regex.Replace(page.Html, "<[^>]+>", " "));
+            Assert.Matches(": 1\\s+زبان: 1\\s+بزرگسال: 1", Regex.Replace(page.Html, "<[^>]+>", " "));
         }
     
         [Fact]
@@ -261,8 +272,7 @@ namespace Solmedex.Tests
             Guid school = School();
             var site = new WebFormsSite();
             site.SignInAdmin(school, 1);
-            long poll = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_QuestionGroup (QuestionGroup_SchoolID, QuestionGroup_Name, QuestionGroup_IsOpen) values (@s, 'نظرسنجی پایان ترم', 1); select SCOPE_IDENTITY()", ("@s", school)));
-            long assign = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_PollClassAssign (PollClassAssign_Poll_Ref, PollClassAssign_Class_Ref, PollClassAssign_SchoolID) values (@p, 11, @s); select SCOPE_IDENTITY()", ("@p", poll), ("@s", school)));
+            var (poll, assign) = Poll(school);
 
             Assert.Contains("نظرسنجی پایان ترم", site.Open("/Admin/SelectPoll.aspx?sid=" + school).Html);
 
@@ -280,13 +290,12 @@ namespace Solmedex.Tests
         {
             Guid school = School();
             string ncode = WebFormsSite.NewStudent(school, "pass");
-            long poll = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_QuestionGroup (QuestionGroup_SchoolID, QuestionGroup_Name, QuestionGroup_IsOpen) values (@s, 'نظرسنجی پایان ترم', 1); select SCOPE_IDENTITY()", ("@s", school)));
-            long assign = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_PollClassAssign (PollClassAssign_Poll_Ref, PollClassAssign_Class_Ref, PollClassAssign_SchoolID) values (@p, 11, @s); select SCOPE_IDENTITY()", ("@p", poll), ("@s", school)));
-            long choice = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_Question (Question_QuestionGroup_Ref, Question_QuestionType, Question_Text) values (@p, 1, 'کیفیت تدریس'); select SCOPE_IDENTITY()", ("@p", poll)));
-            long text = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_Question (Question_QuestionGroup_Ref, Question_QuestionType, Question_Text) values (@p, 3, 'پیشنهاد'); select SCOPE_IDENTITY()", ("@p", poll)));
-            long option = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_QuestionOption (QuestionOption_Question_Ref, QuestionOption_Text) values (@q, 'عالی'); select SCOPE_IDENTITY()", ("@q", choice)));
+            var (poll, assign) = Poll(school);
+            long choice = Id("insert into Por_Question (Question_QuestionGroup_Ref, Question_QuestionType, Question_Text) values (@p, 1, 'کیفیت تدریس')", ("@p", poll));
+            long text = Id("insert into Por_Question (Question_QuestionGroup_Ref, Question_QuestionType, Question_Text) values (@p, 3, 'پیشنهاد')", ("@p", poll));
+            long option = Id("insert into Por_QuestionOption (QuestionOption_Question_Ref, QuestionOption_Text) values (@q, 'عالی')", ("@q", choice));
             WebFormsSite.Exec("insert into Por_QuestionOption (QuestionOption_Question_Ref, QuestionOption_Text) values (@q, 'ضعیف')", ("@q", choice));
-            long answer = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_PollAnswer (PollAnswer_QustionGroup_Ref, PollAnswer_PollClassAssign_Ref, PollAnswer_SchoolID, PollAnswer_NCode, PollAnswer_Date) values (@p, @a, @s, @n, now()); select SCOPE_IDENTITY()", ("@p", poll), ("@a", assign), ("@s", school), ("@n", ncode)));
+            long answer = Id("insert into Por_PollAnswer (PollAnswer_QustionGroup_Ref, PollAnswer_PollClassAssign_Ref, PollAnswer_SchoolID, PollAnswer_NCode, PollAnswer_Date) values (@p, @a, @s, @n, now())", ("@p", poll), ("@a", assign), ("@s", school), ("@n", ncode));
             WebFormsSite.Exec("insert into Por_PollAnswerQuestion (PollAnswerQuestion_PollAnswer_Ref, PollAnswerQuestion_Question_Ref, PollAnswerQuestion_QuestionOption_Ref) values (@x, @q, @o)", ("@x", answer), ("@q", choice), ("@o", option));
             WebFormsSite.Exec("insert into Por_PollAnswerQuestion (PollAnswerQuestion_PollAnswer_Ref, PollAnswerQuestion_Question_Ref, PollAnswerQuestion_Text) values (@x, @q, 'کلاس بیشتر')", ("@x", answer), ("@q", text));
             var site = new WebFormsSite();
@@ -296,11 +305,11 @@ namespace Solmedex.Tests
             Assert.Equal("1", page.Text("lblCount"));
             Assert.Contains("cid=11", page.Html);
 
-            string votes = System.Text.RegularExpressions.Regex.Replace(site.Open("/Admin/PollResult.aspx?ID=" + assign).Html, "\\s+", " ");
+            string votes = Regex.Replace(site.Open("/Admin/PollResult.aspx?ID=" + assign).Html, "\\s+", " ");
             Assert.Contains("عالی: 1", votes);
             Assert.Contains("ضعیف: 0", votes);
 
-            string answers = System.Text.RegularExpressions.Regex.Replace(System.Text.RegularExpressions.Regex.Replace(site.Open("/Admin/PollResultStudents.aspx?ID=" + assign).Html, "<[^>]+>", " "), "\\s+", " ");
+            string answers = Regex.Replace(Regex.Replace(site.Open("/Admin/PollResultStudents.aspx?ID=" + assign).Html, "<[^>]+>", " "), "\\s+", " ");
             Assert.Contains(ncode, answers);
             Assert.Contains("کیفیت تدریس: عالی", answers);
             Assert.Contains("پیشنهاد: کلاس بیشتر", answers);
@@ -531,7 +540,7 @@ namespace Solmedex.Tests
 
             var page = card == null ? site.Open("/Students/Scores.aspx").Post("ctl00_lnkScores_0") : site.Open(card + registration);
             Assert.Contains("<td>Reading</td><td>18</td><td>20</td>", page.Html);
-            string chart = System.Text.RegularExpressions.Regex.Match(page.Html, "<table id=\"[^\"]*Chart1\">.*?</table>", System.Text.RegularExpressions.RegexOptions.Singleline).Value;
+            string chart = Regex.Match(page.Html, "<table id=\"[^\"]*Chart1\">.*?</table>", RegexOptions.Singleline).Value;
             Assert.Contains("<th>Series1</th><th>Series2</th>", chart);
             Assert.Contains("<tr><td>Writing</td><td>15</td><td>20</td></tr>", chart);
         }
@@ -614,8 +623,7 @@ namespace Solmedex.Tests
             var site = new WebFormsSite();
             string ncode = Student(site, school);
             int registration = Register(school, ncode);
-            long poll = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_QuestionGroup (QuestionGroup_SchoolID, QuestionGroup_Name, QuestionGroup_IsOpen) values (@s, 'نظرسنجی پایان ترم', 1); select SCOPE_IDENTITY()", ("@s", school)));
-            long assign = Convert.ToInt64(WebFormsSite.Scalar("insert into Por_PollClassAssign (PollClassAssign_Poll_Ref, PollClassAssign_Class_Ref, PollClassAssign_SchoolID) values (@p, 11, @s); select SCOPE_IDENTITY()", ("@p", poll), ("@s", school)));
+            var (poll, assign) = Poll(school);
 
             Assert.Contains("Poll.aspx?ID=" + assign + "'>نظرسنجی پایان ترم", site.Open("/Students/Polls.aspx").Html);
             var page = site.Open("/Students/Polls.aspx?freg=1");
@@ -633,7 +641,7 @@ namespace Solmedex.Tests
             int wait = Count("select WaitID from WaitList where SchoolID = @s", ("@s", school));
             string webId = WebFormsSite.Scalar("select WebID from WaitList where SchoolID = @s", ("@s", school)).ToString();
 
-            string invoice = System.Text.RegularExpressions.Regex.Replace(site.Open("/Students/WaitInvoice.aspx?ID=" + wait).Html, "\\s+", " ");
+            string invoice = Regex.Replace(site.Open("/Students/WaitInvoice.aspx?ID=" + wait).Html, "\\s+", " ");
             Assert.Contains("ترم: پاییز | سطح: سطح یک", invoice);
             Assert.Contains("شهریه: 1,000,000", invoice);
 
