@@ -775,5 +775,33 @@ namespace Solmedex.Tests
             Assert.Contains("پیش ثبت نام شما در دوره انتخابی با موفقیت انجام شد", page.Html);
             Assert.Equal(1, Count("select count(*) from WaitList w join Students s on s.StdCode = w.StdCode and s.SchoolID = w.SchoolID where s.NCode = @n and w.LevelCode = 5 and w.TermCode = 7", ("@n", ncode)));
         }
+    
+        [Fact]
+        public void TheMellatCallbackConfirmsTheWaitingListPrepaymentOnlyOnceTheBankSaysPaid()
+        {
+            Guid school = School();
+            var site = new WebFormsSite();
+            Student(site, school);
+            site.Open("/Students/WaitList.aspx").Post("btnReg");
+            string wait = WebFormsSite.Scalar("select WaitID from WaitList where SchoolID = @s", ("@s", school)).ToString();
+            long gateway = Id("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref) values (@s, 1, 0)", ("@s", school));
+            WebFormsSite.Exec("insert into GetwayProps (GetID, PropName, PropValue) values (@g, 'TerminalID', '1'), (@g, 'Username', 'u'), (@g, 'Password', 'p');" +
+                "insert into PaymentTypes (PeymentTypeCode, SchoolID, PaymentTypeName, EPayment) values (9, @s, 'اینترنتی', true)", ("@g", gateway), ("@s", school));
+            string order = WebFormsSite.Scalar("select Insert_EPayments(@s, 'WaitList', @w, '', 300000, now(), null, 'پرداخت', @g)", ("@s", school), ("@w", wait), ("@g", gateway)).ToString();
+            using (var bank = new System.Net.Http.HttpClient())
+            {
+                string start = "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><bpPayRequest xmlns=\"http://interfaces.core.sw.bps.com/\">" +
+                    "<orderId>" + order + "</orderId><amount>300000</amount><callBackUrl>x</callBackUrl></bpPayRequest></soap:Body></soap:Envelope>";
+                bank.PostAsync("http://127.0.0.1:8090/bank/mellat", new System.Net.Http.StringContent(start, System.Text.Encoding.UTF8, "text/xml")).Wait();
+                string callback = "/Students/MellatCallBackWait.aspx?ResCode=0&RefId=x&OrderID=" + order + "&SaleOrderId=" + order + "&SaleReferenceId=123456";
+
+                Assert.DoesNotContain("پرداخت شما با موفقيت انجام شد", site.Open(callback).Html);
+                Assert.False((bool)WebFormsSite.Scalar("select ConfirmPayment from WaitList where SchoolID = @s", ("@s", school)));
+
+                bank.GetStringAsync("http://127.0.0.1:8090/bank/control/paid").Wait();
+                Assert.Contains("پرداخت شما با موفقيت انجام شد", site.Open(callback).Html);
+            }
+            Assert.Equal(300000, Count("select PaymentAmount from WaitList where SchoolID = @s and ConfirmPayment and isOK and ReferenceBank = '123456'", ("@s", school)));
+        }
     }
 }
