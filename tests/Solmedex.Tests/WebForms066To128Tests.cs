@@ -792,13 +792,14 @@ namespace Solmedex.Tests
             {
                 string start = "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><bpPayRequest xmlns=\"http://interfaces.core.sw.bps.com/\">" +
                     "<orderId>" + order + "</orderId><amount>300000</amount><callBackUrl>x</callBackUrl></bpPayRequest></soap:Body></soap:Envelope>";
-                bank.PostAsync("http://127.0.0.1:8090/bank/mellat", new System.Net.Http.StringContent(start, System.Text.Encoding.UTF8, "text/xml")).Wait();
+                string answer = bank.PostAsync("http://127.0.0.1:8090/bank/mellat", new System.Net.Http.StringContent(start, System.Text.Encoding.UTF8, "text/xml")).Result.Content.ReadAsStringAsync().Result;
+                string token = Regex.Match(answer, "<return>0,(\\w+)</return>").Groups[1].Value;
                 string callback = "/Students/MellatCallBackWait.aspx?ResCode=0&RefId=x&OrderID=" + order + "&SaleOrderId=" + order + "&SaleReferenceId=123456";
 
                 Assert.DoesNotContain("پرداخت شما با موفقيت انجام شد", site.Open(callback).Html);
                 Assert.False((bool)WebFormsSite.Scalar("select ConfirmPayment from WaitList where SchoolID = @s", ("@s", school)));
 
-                bank.GetStringAsync("http://127.0.0.1:8090/bank/control/paid").Wait();
+                bank.GetStringAsync("http://127.0.0.1:8090/bank/control/paid?token=" + token).Wait();
                 Assert.Contains("پرداخت شما با موفقيت انجام شد", site.Open(callback).Html);
             }
             Assert.Equal(300000, Count("select PaymentAmount from WaitList where SchoolID = @s and ConfirmPayment and isOK and ReferenceBank = '123456'", ("@s", school)));
