@@ -699,26 +699,18 @@ namespace Solmedex.Tests
         }
 
         [Theory]
-        [InlineData("/Students/MellatCallBackWait.aspx")]
-        [InlineData("/Students/TejaratCallBack.aspx")]
-        [InlineData("/Students/TejaratCallBackDue.aspx")]
-        [InlineData("/Guest/MellatCallBackWait.aspx")]
-        [InlineData("/Guest/MellatCallbackReg.aspx")]
-        public void ABankCallbackOfAnUnknownOrderSaysItIsIncomplete(string callback)
+        [InlineData("/Students/MellatCallBackWait.aspx?OrderID=999999999", "اطلاعات این سفارش ناقص می باشد")]
+        [InlineData("/Students/TejaratCallBack.aspx?OrderID=999999999", "اطلاعات این سفارش ناقص می باشد")]
+        [InlineData("/Students/TejaratCallBackDue.aspx?OrderID=999999999", "اطلاعات این سفارش ناقص می باشد")]
+        [InlineData("/Guest/MellatCallBackWait.aspx?OrderID=999999999", "اطلاعات این سفارش ناقص می باشد")]
+        [InlineData("/Guest/MellatCallbackReg.aspx?OrderID=999999999", "اطلاعات این سفارش ناقص می باشد")]
+        [InlineData("/Students/CallBackWait.aspx?rs=1&au=5", "Failure!!!")]
+        public void ABankCallbackRefusesAnUnknownOrderOrAFailedPayment(string callback, string refusal)
         {
             Guid school = School();
             var site = callback.StartsWith("/Guest") ? Guest(school) : new WebFormsSite();
             if (!callback.StartsWith("/Guest")) Student(site, school);
-            Assert.Contains("اطلاعات این سفارش ناقص می باشد", site.Open(callback + "?OrderID=999999999").Html);
-        }
-
-        [Fact]
-        public void AFailedFenreraPaymentIsNotRecorded()
-        {
-            Guid school = School();
-            var site = new WebFormsSite();
-            Student(site, school);
-            Assert.Contains("Failure!!!", site.Open("/Students/CallBackWait.aspx?rs=1&au=5").Html);
+            Assert.Contains(refusal, site.Open(callback).Html);
         }
 
         [Fact]
@@ -787,7 +779,7 @@ namespace Solmedex.Tests
             long gateway = Id("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref) values (@s, 1, 0)", ("@s", school));
             WebFormsSite.Exec("insert into GetwayProps (GetID, PropName, PropValue) values (@g, 'TerminalID', '1'), (@g, 'Username', 'u'), (@g, 'Password', 'p');" +
                 "insert into PaymentTypes (PeymentTypeCode, SchoolID, PaymentTypeName, EPayment) values (9, @s, 'اینترنتی', true)", ("@g", gateway), ("@s", school));
-            string order = WebFormsSite.Scalar("select Insert_EPayments(@s, 'WaitList', @w, '', 300000, now(), null, 'پرداخت', @g)", ("@s", school), ("@w", wait), ("@g", gateway)).ToString();
+            string order = WebFormsSite.Scalar("select Insert_EPayments(@s, 'WaitList', @w, '', 300000, @d, null, 'پرداخت', @g)", ("@s", school), ("@w", wait), ("@d", DateTime.Now), ("@g", gateway)).ToString();
             using (var bank = new System.Net.Http.HttpClient())
             {
                 string start = "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><bpPayRequest xmlns=\"http://interfaces.core.sw.bps.com/\">" +
