@@ -11,3 +11,17 @@ returns table (ItemID int, Enable boolean) language sql as $$
     and (SelectUserAccessPermissions.ItemID = 0 or d.ItemID = SelectUserAccessPermissions.ItemID)
   order by d.ItemID
 $$;
+
+-- Admin_AccessLevelDtls: the level's items (ItemID, Enable), to tick on or off.
+create function SelectAllAccessLevelDtlsView(LevelID int)
+returns setof AccessLevelDtls language sql as $$
+  select * from AccessLevelDtls d where d.LevelID = $1 order by d.ItemID
+$$;
+
+create function DeleteAllAccessLevelDtls(LevelID int)
+returns void language sql as $$ delete from AccessLevelDtls d where d.LevelID = $1 $$;
+
+create function InsertAccessLevelDtls(LevelID int, ItemID int, Enable boolean)
+returns int language sql as $$
+  insert into AccessLevelDtls (LevelID, ItemID, Enable) values ($1, $2, $3) returning ID
+$$;

@@ -7,3 +7,6 @@ create function GetGetwayProp(GetID int)
 returns table (ID int, PropName text, PropValue text) language sql as $$
   select p.ID, p.PropName, p.PropValue from GetwayProps p where p.GetID = $1 order by p.ID
 $$;
+
+create function SavePropValue(PropID int, PropValue text)
+returns void language sql as $$ update GetwayProps p set PropValue = $2 where p.ID = $1 $$;

@@ -38,3 +38,7 @@ create function MessagesAsRead(MessageID int)
 returns void language sql as $$ update Messages m set Readed = true where m.MessageID = $1 $$;
 
 -- The message lists and the one-message functions return MessagesNamed rows: they are in views/MessagesNamed.sql.
+
+-- An administrator lets a waiting message through (Admin_ConfirmMessages).
+create function ConfirmMessages(MessageID int)
+returns void language sql as $$ update Messages m set Confirmed = true where m.MessageID = $1 $$;

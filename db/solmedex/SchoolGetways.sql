@@ -10,3 +10,32 @@ create function GetAccountIDForGetway(SchoolID uuid, GetID int)
 returns table (Account_Ref int) language sql as $$
   select g.Account_Ref from SchoolGetways g where g.ID = $2 and g.SchoolID = $1
 $$;
+
+-- Admin_SchoolGetways: the school's gateways, with the kind's name, the account and the level group served (All 1:
+-- every row; else only those of no level group).
+create function Admin_GetSchoolGetways(SchoolID uuid, "all" int = 1)
+returns table (ID int, SchoolID uuid, GetwayID int, GetwayName text, Account_Ref int, Account_Number text,
+  LevelGrpID int, LevelGrpName text) language sql as $$
+  select g.ID, g.SchoolID, g.GetwayID, t.GetwayName, g.Account_Ref, a.Account_Number, g.LevelGrpID, l.LevelGrpName
+  from SchoolGetways g left join Getways t on t.GetwayID = g.GetwayID
+    left join BankAccounts a on a.Account_ID = g.Account_Ref
+    left join LevelGroups l on l.LevelGrpID = g.LevelGrpID and l.SchoolID = g.SchoolID
+  where g.SchoolID = $1 and ($2 = 1 or coalesce(g.LevelGrpID, 0) = 0)
+  order by g.ID
+$$;
+
+create function InsertSchoolGetway(SchoolID uuid, GetwayID int, Account_Ref int, LevelGrpID int = 0)
+returns int language sql as $$
+  insert into SchoolGetways (SchoolID, GetwayID, Account_Ref, LevelGrpID) values ($1, $2, $3, $4) returning ID
+$$;
+
+create function DeleteSchoolGetway(GetID int)
+returns void language sql as $$ delete from SchoolGetways g where g.ID = $1 $$;
+
+-- Admin_GetwayProps' heading: the gateway's school and kind.
+create function SelectGetwayInfo(GetID int)
+returns table (ID int, SchoolID uuid, SchoolName text, GetwayID int, GetwayName text) language sql as $$
+  select g.ID, g.SchoolID, s.SchoolName, g.GetwayID, t.GetwayName
+  from SchoolGetways g left join Schools s on s.SchoolID = g.SchoolID left join Getways t on t.GetwayID = g.GetwayID
+  where g.ID = $1
+$$;

@@ -61,3 +61,13 @@ create function SelectStudentByEmail(EMail text)
 returns table (StdCode text, FName text, LName text, NCode text, Password text, SchoolID uuid) language sql as $$
   select s.StdCode, s.FName, s.LName, s.NCode, s.Password, s.SchoolID from Students s where s.EMail = $1 limit 1
 $$;
+
+-- Admin_SearchStudent: the school's students whose first and last names hold FName and LName (the page sends them
+-- with Arabic ye and kaf; the names are matched in either spelling).
+create function SearchStudents2(SchoolID uuid, FName text = '', LName text = '')
+returns setof Students language sql as $$
+  select * from Students s
+  where s.SchoolID = $1 and translate(coalesce(s.FName, ''), 'یک', 'يك') like '%' || translate(coalesce($2, ''), 'یک', 'يك') || '%'
+    and translate(coalesce(s.LName, ''), 'یک', 'يك') like '%' || translate(coalesce($3, ''), 'یک', 'يك') || '%'
+  order by s.LName, s.FName
+$$;

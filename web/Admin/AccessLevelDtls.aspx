@@ -1,10 +1,10 @@
-<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_AccessLevelDtls" Title="AccessLevelDtls" %>
+<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_AccessLevelDtls" Title="جزئیات سطح دسترسی" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-    <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <asp:Repeater ID="Repeater3" runat="server">
-        <ItemTemplate><div><asp:Literal ID="chkAll" runat="server" /><asp:Literal ID="chkSelect" runat="server" /><asp:Literal ID="hiddenItemID" runat="server" /><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <HeaderTemplate><table><tr><th><asp:CheckBox ID="chkAll" runat="server" AutoPostBack="true" OnCheckedChanged="chkAll_CheckedChanged" Text="همه" /></th><th>مورد</th></tr></HeaderTemplate>
+        <ItemTemplate><tr><td><asp:CheckBox ID="chkSelect" runat="server" Checked='<%# GetEnable(Eval("Enable")) %>' /><asp:HiddenField ID="hiddenItemID" runat="server" Value='<%# Eval("ItemID") %>' /></td><td><%# Eval("ItemID") %></td></tr></ItemTemplate>
+        <FooterTemplate></table></FooterTemplate>
     </asp:Repeater>
     <asp:Button ID="btnReg" runat="server" Text="ثبت" OnClick="btnReg_Click" />
     <asp:Label ID="lblMessage" runat="server" />
-    <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 </asp:Content>

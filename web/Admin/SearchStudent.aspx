@@ -2,6 +2,8 @@
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Literal ID="FailureText" runat="server" />
     <asp:Repeater ID="Repeater3" runat="server">
-        <ItemTemplate><div><%# string.Join(" | ", ((System.Data.DataRowView)Container.DataItem).Row.ItemArray) %></div></ItemTemplate>
+        <HeaderTemplate><table><tr><th>کد</th><th>کد ملی</th><th>نام</th><th>نام خانوادگی</th><th>موبایل</th></tr></HeaderTemplate>
+        <ItemTemplate><tr><td><%# Eval("StdCode") %></td><td><%# Eval("NCode") %></td><td><%# Eval("FName") %></td><td><%# Eval("LName") %></td><td><%# Eval("Mobil") %></td></tr></ItemTemplate>
+        <FooterTemplate></table></FooterTemplate>
     </asp:Repeater>
 </asp:Content>

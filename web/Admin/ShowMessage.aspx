@@ -1,6 +1,7 @@
 <%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_ShowMessage" Title="نمایش پیام" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-    <asp:Label ID="lblSubject" runat="server" />
-    <asp:Label ID="lblDate" runat="server" />
+    عنوان: <asp:Label ID="lblSubject" runat="server" />
+    تاریخ: <asp:Label ID="lblDate" runat="server" />
     <asp:Label ID="lblSender" runat="server" />
+    <div id="MessageBody"><%= ViewState["MessageBody"] %></div>
 </asp:Content>

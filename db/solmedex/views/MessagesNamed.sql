@@ -94,3 +94,23 @@ returns setof MessagesNamed language sql as $$ select * from SelectOneUserMessag
 
 create function SelectOneStdMessage(MessageID int, MessageType int = 0, Sent int = 0)
 returns setof MessagesNamed language sql as $$ select * from SelectOneUserMessage($1, $2, $3) $$;
+
+-- Admin_ConfirmMessages: the messages of a school (the empty Guid: every school) that are (Confirmed) let through or
+-- waiting, and (Deleted) deleted by their recipient or not, newest first, one page; the Count function counts them.
+create function SelectAllMessageForConfirm(PageNo int, RowCount int, SchoolID uuid, Confirmed boolean = false,
+  Deleted boolean = false)
+returns setof MessagesNamed language sql as $$
+  select * from MessagesNamed m
+  where ($3 = '00000000-0000-0000-0000-000000000000' or m.SchoolID = $3) and m.Confirmed = $4 and m.Deleted = $5
+  order by m.MessageID desc offset (greatest(coalesce($1, 1), 1) - 1) * $2 limit $2
+$$;
+
+create function SelectAllMessageForConfirmCount(SchoolID uuid, Confirmed boolean = false, Deleted boolean = false)
+returns int language sql as $$
+  select count(*)::int from Messages m
+  where ($1 = '00000000-0000-0000-0000-000000000000' or m.SchoolID = $1) and m.Confirmed = $2 and m.Deleted = $3
+$$;
+
+-- Admin_ShowMessage: one message, confirmed or not.
+create function SelectOneMessageForConfirm(MessageID int)
+returns setof MessagesNamed language sql as $$ select * from MessagesNamed m where m.MessageID = $1 $$;

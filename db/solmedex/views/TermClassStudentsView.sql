@@ -5,3 +5,11 @@ create view TermClassStudentsView as
   from Registration r
   join Students s on s.StdCode = r.StdCode and s.GroupID = r.GroupID and s.SchoolID = r.SchoolID
   left join Classes c on c.ClassCode = r.ClassCode and c.SchoolID = r.SchoolID;
+
+-- The students registered in a class of the school (NCode, when not empty: that student only).
+create function GetStudentsInClass(SchoolID uuid, ClassCode int, NCode text = '')
+returns setof TermClassStudentsView language sql as $$
+  select * from TermClassStudentsView v
+  where v.SchoolID = $1 and v.ClassCode = $2 and (coalesce($3, '') = '' or v.NCode = $3)
+  order by v.LName, v.FName
+$$;

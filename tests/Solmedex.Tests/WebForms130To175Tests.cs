@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>The older site's pages of parts 130 to 175, over HTTP against the site that ./run.sh test starts.</summary>
+    public class WebForms130To175Tests
+    {
+        static object Value(string sql, params (string, object)[] p) => WebFormsSite.Scalar(sql, p);
+
+
+        static readonly Random Rnd = new Random();
+
+        // A term and a class of the school (taught by the teacher, if given) with the student registered in it
+        // (fee 500000, nothing paid): the class code; the registration code is the class code + 1.
+        static int Register(Guid school, string ncode, string teacher = null)
+        {
+            int code;
+            lock (Rnd) code = Rnd.Next(100000, 900000) * 2;
+            WebFormsSite.Exec("insert into Terms (TermCode, SchoolID, TermName, IsCurrent) values (@c, @s, N'ترم پاییز', 1)", ("@c", code), ("@s", school));
+            WebFormsSite.Exec("insert into Classes (ClassCode, SchoolID, TermCode, TeacherCode, ClassTitle, Capacity) values (@c, @s, @c, @t, N'کلاس صبح', 10)", ("@c", code), ("@s", school), ("@t", teacher));
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode, TermCode, FinalSalary, MinSalary, isOK) " +
+                "select @r, @s, StdCode, GroupID, @c, @c, 500000, 100000, 0 from Students where NCode = @n", ("@r", code + 1), ("@s", school), ("@c", code), ("@n", ncode));
+            return code;
+        }
+
+        // The full id of the first control of that ID in a list (Mono numbers them: ..._Repeater1_ctl01_lnkDel_0).
+        static string Id(WebFormsSite.Page page, string id) => Regex.Match(page.Html, @"id=""(\w*_" + id + @"(?:_\d+)?)""").Groups[1].Value;
+
+        [Fact]
+        public void AdminAddsAndRenamesAnAccessLevelAndTicksItsItems()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 1);
+
+            var page = site.Open("/Admin/ManageAccessLevels.aspx").Post("btnSave", new Dictionary<string, string> { ["txtlevelName"] = "منشی", ["ddlSchool"] = school.ToString() });
+            Assert.Equal("با موفقیت افزوده شد", page.Text("lblMessage"));
+            int level = Convert.ToInt32(Value("select LevelID from AccessLevels where SchoolID = @s and LevelName = N'منشی'", ("@s", school)));
+
+            page = site.Open("/Admin/ManageAccessLevels.aspx?ID=" + level).Post("btnSave", new Dictionary<string, string> { ["txtlevelName"] = "حسابدار" });
+            Assert.Equal("با موفقیت ذخیره شد", page.Text("lblMessage"));
+            Assert.Equal("حسابدار", Value("select LevelName from AccessLevels where LevelID = @l", ("@l", level)));
+
+            WebFormsSite.Exec("insert into AccessLevelDtls (LevelID, ItemID, Enable) values (@l, 6, 0)", ("@l", level));
+            page = site.Open("/Admin/AccessLevelDtls.aspx?ID=" + level);
+            page = page.Post("btnReg", new Dictionary<string, string> { [Id(page, "chkSelect")] = "on" });
+            Assert.Equal("جزئیات سطح دسترسی با موفقیت ذخیره شد", page.Text("lblMessage"));
+            Assert.Equal(true, Value("select Enable from AccessLevelDtls where LevelID = @l and ItemID = 6", ("@l", level)));
+        }
+
+        [Fact]
+        public void AdminWithoutTheItemIsSentToAccessDenied()
+        {
+            var site = new WebFormsSite();
+            site.SignInAdmin(WebFormsSite.NewSchool(), 4);
+            Assert.Contains("/Admin/AccessDenied.aspx", site.Open("/Admin/ManageAccessLevels.aspx").Url);
+        }
+
+        [Fact]
+        public void AdminSavesAboutUsShownOnTheFirstPageAndTheSchoolsTerms()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 14, 10);
+            string text = "درباره آموزشگاه " + Guid.NewGuid();
+
+            var page = site.Open("/Admin/AboutUs.aspx").Post("btnSave", new Dictionary<string, string> { ["editor1"] = text });
+            Assert.Equal("با موفقیت ذخیره شد", page.Text("lblMessage"));
+            Assert.Contains(text, site.Open("/Default.aspx").Html);
+
+            page = site.Open("/Admin/SchoolTerms.aspx").Post("btnSave", new Dictionary<string, string> { ["editor1"] = "قوانین " + text });
+            Assert.Equal("با موفقیت ذخیره شد", page.Text("lblMessage"));
+            Assert.Equal("قوانین " + text, Value("select TermsText from SchoolTerms where SchoolID = @s", ("@s", school)));
+        }
+
+        [Fact]
+        public void AdminReadsAndDeletesAContactMessage()
+        {
+            var site = new WebFormsSite();
+            site.SignInAdmin(WebFormsSite.NewSchool(), 406);
+            string title = "پرسش " + Guid.NewGuid();
+            WebFormsSite.Exec("insert into Contact (Name, Email, Title, Body, MessageDate) values (N'مریم', 'm@example.com', @t, N'سلام', @d)", ("@t", title), ("@d", DateTime.Now));
+
+            var page = site.Open("/Admin/ContactUS.aspx");
+            Assert.Contains(title, page.Html);
+            page.Post(Id(page, "lnkDel"));
+            Assert.Equal(0, Convert.ToInt32(Value("select count(*) from Contact where Title = @t", ("@t", title))));
+        }
+
+        [Fact]
+        public void AdminAddsASchoolGatewayAndSetsItsProperties()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            int kind = new Random().Next(1000, 1000000);
+            WebFormsSite.Exec("insert into Getways (GetwayID, GetwayName) values (@g, N'درگاه آزمون')", ("@g", kind));
+            int account = Convert.ToInt32(Value("insert into BankAccounts (SchoolID, Account_Number) values (@s, '1234-5678'); select SCOPE_IDENTITY()", ("@s", school)));
+            var site = new WebFormsSite();
+            site.SignInAdmin(school, 4);
+
+            var page = site.Open("/Admin/SchoolGetways.aspx").Post("btnReg", new Dictionary<string, string> { ["ddlGetways"] = kind.ToString(), ["ddlBankAccounts"] = account.ToString() });
+            Assert.Contains("1234-5678", page.Html);
+            int getId = Convert.ToInt32(Value("select ID from SchoolGetways where SchoolID = @s and GetwayID = @g and Account_Ref = @a", ("@s", school), ("@g", kind), ("@a", account)));
+
+            WebFormsSite.Exec("insert into GetwayProps (GetID, PropName, PropValue) values (@g, 'TerminalId', '')", ("@g", getId));
+            page = site.Open("/Admin/GetwayProps.aspx?ID=" + getId);
+            Assert.Contains("درگاه آزمون", page.Html);
+            page = page.Post("btnReg", new Dictionary<string, string> { [Id(page, "TextBox1")] = "778899" });
+            Assert.Equal("ذخیره سازی انجام شد", page.Text("lblMessage"));
+            Assert.Equal("778899", Value("select PropValue from GetwayProps where GetID = @g", ("@g", getId)));
+
+            page = site.Open("/Admin/SchoolGetways.aspx");
+            page.Post(Id(page, "lnkDel"));
+            Assert.Equal(0, Convert.ToInt32(Value("select count(*) from SchoolGetways where ID = @g", ("@g", getId))));
+        }
+    
+        [Fact]
+        public void AdminConfirmsAWaitingMessageAndOpensIt()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            site.SignInAdmin(school);
+            string subject = "پیام " + Guid.NewGuid();
+            int id = Convert.ToInt32(Value("insert into Messages (SchoolID, MessageSubject, MessageBody, MessageDate, SenderCode, RecipientCode, MessageType, Confirmed) " +
+                "values (@s, @t, N'متن پیام', @d, 'T1', 'admin', 4, 0); select SCOPE_IDENTITY()", ("@s", school), ("@t", subject), ("@d", DateTime.Now)));
+
+            var page = site.Open("/Admin/ConfirmMessages.aspx").Post("btnReg", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
+            Assert.Contains(subject, page.Html);
+            page.Post(Id(page, "lnkConfirm"));
+            Assert.Equal(true, Value("select Confirmed from Messages where MessageID = @m", ("@m", id)));
+
+            page = site.Open("/Admin/ShowMessage.aspx?ID=" + id + "&TypeID=4");
+            Assert.Equal(subject, page.Text("lblSubject"));
+            Assert.Contains("متن پیام", page.Html);
+        }
+
+        [Fact]
+        public void AdminFindsAStudentByName()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            var site = new WebFormsSite();
+            site.SignInAdmin(school);
+            var page = site.Open("/Admin/SearchStudent.aspx?schoolid=" + school + "&fname=" + Uri.EscapeDataString("سارا") + "&lname=" + Uri.EscapeDataString("دانش"));
+            Assert.Contains(ncode, page.Html);
+        }
+
+        [Fact]
+        public void TeacherSeesTheStudentsOfTheClass()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            var site = new WebFormsSite();
+            string teacher = site.SignInTeacher(school);
+            int classCode = Register(school, ncode, teacher);
+            Assert.Contains(ncode, site.Open("/Teachers/StudentsInClass.aspx?ClassCode=" + classCode).Html);
+        }
+
+        [Fact]
+        public void StudentSeesTheClassesAttendanceAndRemainingFeeButCannotPay()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            string ncode = site.SignInStudent(school);
+            int classCode = Register(school, ncode);
+            WebFormsSite.Exec("insert into ClassSessions (SessionID, SchoolID, ClassCode, SessionNumber, DayName) values (@c, @s, @c, 1, N'شنبه')", ("@c", classCode), ("@s", school));
+            WebFormsSite.Exec("insert into PresentAbsent (PACode, SchoolID, ClassCode, SessionID, RegisterCode, PresentAbsent, Description) values (@c, @s, @c, @c, @r, 1, N'دیر آمد')", ("@c", classCode), ("@s", school), ("@r", classCode + 1));
+
+            var page = site.Open("/Students/StudentClasses.aspx");
+            Assert.Contains("کلاس صبح", page.Html);
+
+            page = site.Open("/Students/Attend.aspx");
+            page = page.Post(Id(page, "lnkAttend"));
+            Assert.Contains("دیر آمد", page.Html);
+
+            page = site.Open("/Students/RegistrationInfo.aspx?RegCode=" + (classCode + 1));
+            Assert.Contains("500,000", page.Html);
+            Assert.DoesNotContain("btnReg", page.Html);
+
+            page = site.Open("/Students/StudentClasses.aspx");
+            page.Post(Id(page, "lnkDel"));
+            Assert.Equal(0, Convert.ToInt32(Value("select count(*) from Registration where SchoolID = @s", ("@s", school))));
+        }
+    }
+}
