@@ -75,3 +75,15 @@ returns int language sql as $$
   select case when exists (select 1 from Por_PollAnswer p where p.PollAnswer_PollClassAssign_Ref = $3
     and p.PollAnswer_NCode = $1 and p.PollAnswer_SchoolID = $2) then 1 else 0 end
 $$;
+
+-- Admin_ClassPoll: the polls assigned to a class, with the poll's name.
+create function SelectAllClassPolls(ClassCode int, SchoolID uuid)
+returns table (PollClassAssign_ID bigint, PollClassAssign_Poll_Ref bigint, PollClassAssign_Class_Ref int,
+  PollClassAssign_SchoolID uuid, PollClassAssign_ForceRegister boolean, PollClassAssign_ForceReportCard boolean,
+  QuestionGroup_Name text) language sql as $$
+  select a.PollClassAssign_ID, a.PollClassAssign_Poll_Ref, a.PollClassAssign_Class_Ref, a.PollClassAssign_SchoolID,
+    a.PollClassAssign_ForceRegister, a.PollClassAssign_ForceReportCard, g.QuestionGroup_Name
+  from Por_PollClassAssign a left join Por_QuestionGroup g on g.QuestionGroup_ID = a.PollClassAssign_Poll_Ref
+  where a.PollClassAssign_Class_Ref = $1 and a.PollClassAssign_SchoolID = $2
+  order by a.PollClassAssign_ID
+$$;

@@ -26,8 +26,9 @@ namespace Solmedex.Tests
             return code;
         }
 
-        // The full id of the first control of that ID in a list (Mono numbers them: ..._Repeater1_ctl01_lnkDel_0).
-        static string Id(WebFormsSite.Page page, string id) => Regex.Match(page.Html, @"id=""(\w*_" + id + @"(?:_\d+)?)""").Groups[1].Value;
+        // The full id of the first input or link of that ID in a list (Mono numbers them: ..._Repeater1_ctl01_lnkDel_0).
+        static string Id(WebFormsSite.Page page, string id) =>
+            Regex.Match(page.Html, @"<(?:input|select|textarea|a)\b[^>]*\bid=""(\w*_" + id + @"(?:_\d+)*)""").Groups[1].Value;
 
         [Fact]
         public void AdminAddsAndRenamesAnAccessLevelAndTicksItsItems()
@@ -182,6 +183,56 @@ namespace Solmedex.Tests
             page = site.Open("/Students/StudentClasses.aspx");
             page.Post(Id(page, "lnkDel"));
             Assert.Equal(0, Convert.ToInt32(Value("select count(*) from Registration where SchoolID = @s", ("@s", school))));
+        }
+    
+        [Theory]
+        [InlineData("Teachers")]
+        [InlineData("Students")]
+        public void PasswordChangesOnlyWhenBothEntriesMatch(string folder)
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            string code = folder == "Teachers" ? site.SignInTeacher(school) : site.SignInStudent(school);
+            string sql = folder == "Teachers" ? "select Password from Teachers where TeacherCode = @c" : "select Password from Students where NCode = @c";
+
+            var page = site.Open("/" + folder + "/ChangePassword.aspx").Post("Button3", new Dictionary<string, string> { ["TextBox1"] = "new1", ["TextBox2"] = "new2" });
+            Assert.Contains("رمز و تکرار آن همخوانی ندارد", page.Html);
+            Assert.Equal("pass", Value(sql, ("@c", code)));
+
+            page = site.Open("/" + folder + "/ChangePassword.aspx").Post("Button3", new Dictionary<string, string> { ["TextBox1"] = "new1", ["TextBox2"] = "new1" });
+            Assert.Contains("تغییر رمز با موفقیت انجام شد", page.Html);
+            Assert.Equal("new1", Value(sql, ("@c", code)));
+        }
+    
+        [Fact]
+        public void AdminBuildsAPollForAClassAndTheStudentAnswersItOnce()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var student = new WebFormsSite();
+            string ncode = student.SignInStudent(school);
+            int classCode = Register(school, ncode);
+            var admin = new WebFormsSite();
+            admin.SignInAdmin(school);
+            string name = "نظرسنجی " + Guid.NewGuid();
+
+            admin.Open("/Admin/RegPoll.aspx?id=0&action=reg&io=true&ispub=false&schlid=" + school + "&txt=" + Uri.EscapeDataString(name));
+            long poll = Convert.ToInt64(Value("select QuestionGroup_ID from Por_QuestionGroup where QuestionGroup_Name = @n", ("@n", name)));
+            admin.Open("/Admin/RegQuestion.aspx?id=0&action=reg&typ=1&pid=" + poll + "&txt=" + Uri.EscapeDataString("کلاس خوب بود؟"));
+            long question = Convert.ToInt64(Value("select Question_ID from Por_Question where Question_QuestionGroup_Ref = @p", ("@p", poll)));
+            admin.Open("/Admin/RegQuestionOption.aspx?qoid=0&action=reg&qid=" + question + "&txt=" + Uri.EscapeDataString("بله"));
+            long option = Convert.ToInt64(Value("select QuestionOption_ID from Por_QuestionOption where QuestionOption_Question_Ref = @q", ("@q", question)));
+            Assert.Equal("نظرسنجی به 1 تخصیص داده شد", admin.Open("/Admin/AssignPoll.aspx?frcReg=true&sid=" + school + "&pid=" + poll + "&clsList=" + classCode).Text("msg"));
+            Assert.Contains(name, admin.Open("/Admin/ClassPoll.aspx?cid=" + classCode + "&sid=" + school).Html);
+            Assert.Equal("این نظرسنجی استفاده شده است", admin.Open("/Admin/RegPoll.aspx?action=del&id=" + poll + "&schlid=" + school).Text("msg"));
+
+            long assign = Convert.ToInt64(Value("select PollClassAssign_ID from Por_PollClassAssign where PollClassAssign_Poll_Ref = @p", ("@p", poll)));
+            var page = student.Open("/Students/Poll.aspx?ID=" + assign);
+            Assert.Contains("کلاس خوب بود؟", page.Html);
+            page = page.Post("btnReg", new Dictionary<string, string> { [Id(page, "rbOptionList")] = option.ToString() });
+            Assert.Equal("پاسخ شما به سوالات نظرسنجی با موفقیت ذخیره شد", page.Text("lblMessage"));
+            Assert.Equal(option, Convert.ToInt64(Value("select PollAnswerQuestion_QuestionOption_Ref from Por_PollAnswerQuestion where PollAnswerQuestion_Question_Ref = @q", ("@q", question))));
+            Assert.Equal("شما قبلا در این نظرسنجی شرکت نموده اید", student.Open("/Students/Poll.aspx?ID=" + assign).Text("lblMessage"));
+            Assert.Equal("این سوال در نظرسنجی ها استفاده شده است", admin.Open("/Admin/RegQuestion.aspx?action=del&id=" + question + "&pid=" + poll).Text("msg"));
         }
     }
 }

@@ -1,4 +1,4 @@
 <%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Inherits="Admin_RegPoll" Title="ثبت نظرسنجی" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-
+    <div id="msg"><%= msg %></div>
 </asp:Content>

@@ -1,12 +1,12 @@
-<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="Teachers_ChangePassword" Title="ChangePassword" %>
+<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="Teachers_ChangePassword" Title="تغییر رمز" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
-    <asp:TextBox ID="TextBox1" runat="server" />
-    <asp:TextBox ID="TextBox2" runat="server" />
-    <asp:Button ID="Button3" runat="server" Text="Button3" OnClick="Button3_Click" />
+    <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate>
+    رمز جدید: <asp:TextBox ID="TextBox1" runat="server" TextMode="Password" /><asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="TextBox1" Text="*" />
+    تکرار رمز: <asp:TextBox ID="TextBox2" runat="server" TextMode="Password" /><asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="TextBox2" Text="*" />
+    <asp:Button ID="Button3" runat="server" Text="تغییر رمز" OnClick="Button3_Click" />
+    <asp:ValidationSummary ID="ValidationSummary1" runat="server" />
     <asp:Literal ID="FailureText" runat="server" />
     <asp:Literal ID="Literal1" runat="server" />
-    <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-    <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="TextBox1" />
-    <asp:RequiredFieldValidator ID="RequiredFieldValidator2" runat="server" ControlToValidate="TextBox1" />
+    </ContentTemplate></asp:UpdatePanel>
 </asp:Content>

@@ -9,3 +9,6 @@ create view ClassesView as
   left join Levels l on l.LevelID = c.LevelCode and l.SchoolID = c.SchoolID
   left join Teachers te on te.TeacherCode = c.TeacherCode and te.SchoolID = c.SchoolID
   left join ClassTypes ct on ct.ClassTypeID = c.ClassTypeID and ct.SchoolID = c.SchoolID;
+
+create function SelectClass(ClassCode int, SchoolID uuid)
+returns setof ClassesView language sql as $$ select * from ClassesView c where c.ClassCode = $1 and c.SchoolID = $2 $$;
