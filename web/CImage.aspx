@@ -1,4 +1,1 @@
-<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="CImage" Title="CImage" %>
-<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-
-</asp:Content>
+<%@ Page Language="C#" Inherits="CImage" %>

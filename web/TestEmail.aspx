@@ -1,8 +1,8 @@
-<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="TestEmail" Title="TestEmail" %>
+<%@ Page Language="C#" MasterPageFile="~/MasterPage.master" Inherits="TestEmail" Title="آزمون ایمیل" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-    <asp:TextBox ID="txtEmail" runat="server" />
-    <asp:Button ID="Button2" runat="server" Text="Button2" OnClick="Button2_Click" />
-    <asp:Button ID="Button3" runat="server" Text="Button3" OnClick="Button3_Click" />
-    <asp:Button ID="Button4" runat="server" Text="Button4" OnClick="Button4_Click" />
-    <asp:Button ID="Button5" runat="server" Text="Button5" OnClick="Button5_Click" />
+    ایمیل: <asp:TextBox ID="txtEmail" runat="server" />
+    <asp:Button ID="Button2" runat="server" Text="اطلاعات کاربری" OnClick="Button2_Click" />
+    <asp:Button ID="Button3" runat="server" Text="لیست انتظار" OnClick="Button3_Click" />
+    <asp:Button ID="Button4" runat="server" Text="ثبت نام" OnClick="Button4_Click" />
+    <asp:Button ID="Button5" runat="server" Text="ثبت نام (مدیر)" OnClick="Button5_Click" />
 </asp:Content>

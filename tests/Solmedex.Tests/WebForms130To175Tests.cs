@@ -234,5 +234,53 @@ namespace Solmedex.Tests
             Assert.Equal("شما قبلا در این نظرسنجی شرکت نموده اید", student.Open("/Students/Poll.aspx?ID=" + assign).Text("lblMessage"));
             Assert.Equal("این سوال در نظرسنجی ها استفاده شده است", admin.Open("/Admin/RegQuestion.aspx?action=del&id=" + question + "&pid=" + poll).Text("msg"));
         }
+    
+        [Fact]
+        public void TeacherAndAdminSendMessagesThroughTheListEndpointsAndTheAdminDeletesOne()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var admin = new WebFormsSite();
+            string username = admin.SignInAdmin(school);
+            var teacher = new WebFormsSite();
+            string code = teacher.SignInTeacher(school);
+            string subject = "جلسه " + Guid.NewGuid();
+
+            Assert.Contains("تعداد 1 پیام با موفقیت ارسال شد", teacher.Open("/Teachers/SendMessageToUsers2.aspx?Recipients=" + username + "&Subject=" + Uri.EscapeDataString(subject) + "&Message=x").Html);
+            Assert.Contains("تعداد 1 پیام با موفقیت ارسال شد", admin.Open("/Admin/SendMessageToTeachers2.aspx?SchoolID=" + school + "&Recipients=" + code + "&Subject=" + Uri.EscapeDataString(subject) + "&Message=x").Html);
+            Assert.Equal(2, Convert.ToInt32(Value("select count(*) from Messages where MessageSubject = @t and MessageType = 4", ("@t", subject))));
+            Assert.Contains("لطفا مجدد وارد سامانه شوید", new WebFormsSite().Open("/Admin/SendMessageToTeachers2.aspx?Recipients=x").Html);
+
+            int id = Convert.ToInt32(Value("select MessageID from Messages where MessageSubject = @t and RecipientCode = @u", ("@t", subject), ("@u", username)));
+            var page = admin.Open("/Admin/DeleteMessages.aspx?sent=0&IDList=" + id + "&ReturnURL=" + Uri.EscapeDataString("/Admin/Default.aspx"));
+            Assert.EndsWith("/Admin/Default.aspx", page.Url);
+            Assert.Equal(true, Value("select Deleted from Messages where MessageID = @m", ("@m", id)));
+        }
+
+        [Fact]
+        public void TheClassesOfATermShowToTheAdminAndToTheStudentsMessagePage()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var student = new WebFormsSite();
+            string ncode = student.SignInStudent(school);
+            int classCode = Register(school, ncode);
+            var admin = new WebFormsSite();
+            admin.SignInAdmin(school);
+            Assert.Contains("ترم پاییز", admin.Open("/Admin/ClassInTerm.aspx?teachercode=&schoolid=" + school + "&termcode=" + classCode).Html);
+            Assert.Contains("<td>" + classCode + "</td>", student.Open("/Students/SendMessageToStudents.aspx").Html);
+        }
+
+        [Fact]
+        public void GuestSeesTheRegistrationResultAndTheCaptchaImageIsDrawn()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var guest = new WebFormsSite();
+            guest.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
+            var page = guest.Open("/Guest/RegNotify.aspx?st=0&reg=1");
+            Assert.Contains("تشکیل پرونده شما با موفقیت انجام شد", page.Html);
+            Assert.Contains("ثبت نام شما در دوره و کلاس انتخابی به علت بروز خطا انجام نشد", page.Html);
+            Assert.Contains("متن تصویر اشتباه است", guest.Open("/Default.aspx").Post("btnSendContact", new Dictionary<string, string> {
+                ["txtName"] = "مریم", ["txtEmail"] = "m@example.com", ["txtPhone"] = "021", ["txtTitle"] = "سلام", ["txtBody"] = "متن", ["txtCaptcha"] = "WRONG" }).Html);
+            Assert.Equal(System.Net.HttpStatusCode.OK, guest.Open("/CImage.aspx").Status);
+        }
     }
 }
