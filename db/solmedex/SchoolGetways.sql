@@ -39,3 +39,12 @@ returns table (ID int, SchoolID uuid, SchoolName text, GetwayID int, GetwayName 
   from SchoolGetways g left join Schools s on s.SchoolID = g.SchoolID left join Getways t on t.GetwayID = g.GetwayID
   where g.ID = $1
 $$;
+
+-- The students' payment pages: the school's gateways to choose from (GetID, GetwayName): every one when All, else
+-- those serving the level group and those serving every group.
+create function GetSchoolGetways("all" boolean, SchoolID uuid, LevelGrpID int = null)
+returns table (GetID int, GetwayID int, GetwayName text) language sql as $$
+  select g.ID, g.GetwayID, t.GetwayName from SchoolGetways g left join Getways t on t.GetwayID = g.GetwayID
+  where g.SchoolID = $2 and ($1 or coalesce(g.LevelGrpID, 0) in (0, coalesce($3, 0)))
+  order by g.ID
+$$;

@@ -282,5 +282,31 @@ namespace Solmedex.Tests
                 ["txtName"] = "مریم", ["txtEmail"] = "m@example.com", ["txtPhone"] = "021", ["txtTitle"] = "سلام", ["txtBody"] = "متن", ["txtCaptcha"] = "WRONG" }).Html);
             Assert.Equal(System.Net.HttpStatusCode.OK, guest.Open("/CImage.aspx").Status);
         }
+    
+        [Fact]
+        public void StudentsOnlinePaymentsWaitForTheActivationCode()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            string ncode = site.SignInStudent(school);
+            int classCode = Register(school, ncode);
+            int kind = new Random().Next(1000, 1000000);
+            WebFormsSite.Exec("insert into Getways (GetwayID, GetwayName) values (@g, N'درگاه ملت')", ("@g", kind));
+            WebFormsSite.Exec("insert into SchoolGetways (SchoolID, GetwayID, LevelGrpID) values (@s, @g, 0)", ("@s", school), ("@g", kind));
+            WebFormsSite.Exec("insert into PaymentDueDates (paymentDueDatesID, SchoolID, RegisterCode, amount, dueDate) values (@c, @s, @r, 200000, @d)", ("@c", classCode), ("@s", school), ("@r", classCode + 1), ("@d", DateTime.Now));
+
+            var page = site.Open("/Students/EPayment.aspx?Reg=" + (classCode + 1));
+            Assert.Contains("درگاه ملت", page.Html);
+            page = page.Post("Button1");
+            Assert.Equal(System.Net.HttpStatusCode.OK, page.Status);
+            Assert.Contains("/Students/EPayment.aspx", page.Url);
+
+            page = site.Open("/Students/EPaymentDue.aspx?DueID=" + classCode + "&Amount=200000");
+            Assert.Contains("درگاه ملت", page.Html);
+            page = page.Post("Button1");
+            Assert.Equal(System.Net.HttpStatusCode.OK, page.Status);
+            Assert.Contains("/Students/EPaymentDue.aspx", page.Url);
+            Assert.Equal(0, Convert.ToInt32(Value("select count(*) from EPayments where SchoolID = @s", ("@s", school))));
+        }
     }
 }
