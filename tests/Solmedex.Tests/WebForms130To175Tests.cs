@@ -308,5 +308,29 @@ namespace Solmedex.Tests
             Assert.Contains("/Students/EPaymentDue.aspx", page.Url);
             Assert.Equal(0, Convert.ToInt32(Value("select count(*) from EPayments where SchoolID = @s", ("@s", school))));
         }
+    
+        [Fact]
+        public void TeacherEntersScoresWithinTheirMaximumAndTheStudentSeesTheReportCard()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var student = new WebFormsSite();
+            string ncode = student.SignInStudent(school);
+            var teacher = new WebFormsSite();
+            int classCode = Register(school, ncode, teacher.SignInTeacher(school));
+            WebFormsSite.Exec("insert into Exams (ExamCode, SchoolID, ExamName) values (1, @s, N'پایان ترم')", ("@s", school));
+            WebFormsSite.Exec("insert into ExamScores (ScoreCode, SchoolID, ExamCode, ScoreName, SumInField, Ordering, MaxScore) values (7, @s, 1, 'Speaking', 0, 1, 20)", ("@s", school));
+
+            var page = teacher.Open("/Teachers/StudentsScores.aspx?ClassCode=" + classCode + "&TermCode=" + classCode);
+            Assert.Contains("ابتدا دکمه ویرایش نمرات را بزنید", page.Post("btnReg").Html);
+            page = page.Post("btnEdit");
+            Assert.Contains("سقف نمرات را رعایت نکرده اید", page.Post("btnReg", new Dictionary<string, string> { [Id(page, "txtScore")] = "25" }).Html);
+            page = page.Post("btnReg", new Dictionary<string, string> { [Id(page, "txtScore")] = "18" });
+            Assert.Equal("نمرات با موفقیت ذخیره شد", page.Text("lblMessage"));
+            Assert.Equal(18m, Value("select Score from Scores where SchoolID = @s and RegisterCode = @r and ScoreTypeCode = 7", ("@s", school), ("@r", classCode + 1)));
+
+            page = student.Open("/Students/CustomRepCardEn.aspx?ECode=1&clsCode=" + (classCode + 1));
+            Assert.Contains("Speaking", page.Html);
+            Assert.Contains("ترم پاییز", page.Html);
+        }
     }
 }

@@ -12,3 +12,12 @@ create view ClassesView as
 
 create function SelectClass(ClassCode int, SchoolID uuid)
 returns setof ClassesView language sql as $$ select * from ClassesView c where c.ClassCode = $1 and c.SchoolID = $2 $$;
+
+-- A teacher's classes in a term (TermCode 0: every term; ClassCode 0: every class).
+create function GetTeacherClasses(TeacherCode text, SchoolID uuid, TermCode int = 0, ClassCode int = 0)
+returns setof ClassesView language sql as $$
+  select * from ClassesView c
+  where c.TeacherCode = $1 and c.SchoolID = $2 and (coalesce($3, 0) = 0 or c.TermCode = $3)
+    and (coalesce($4, 0) = 0 or c.ClassCode = $4)
+  order by c.ClassCode desc
+$$;

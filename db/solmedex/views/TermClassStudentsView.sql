@@ -13,3 +13,11 @@ returns setof TermClassStudentsView language sql as $$
   where v.SchoolID = $1 and v.ClassCode = $2 and (coalesce($3, '') = '' or v.NCode = $3)
   order by v.LName, v.FName
 $$;
+
+-- Teachers_StudentsScores: the students of the class, a row each for the score sheet.
+create function GetStudentsInClassForScores(SchoolID uuid, ClassCode int, NCode text = '')
+returns setof TermClassStudentsView language sql as $$
+  select * from TermClassStudentsView v
+  where v.SchoolID = $1 and v.ClassCode = $2 and (coalesce($3, '') = '' or v.NCode = $3)
+  order by v.LName, v.FName
+$$;
