@@ -332,5 +332,37 @@ namespace Solmedex.Tests
             Assert.Contains("Speaking", page.Html);
             Assert.Contains("ترم پاییز", page.Html);
         }
+    
+        [Fact]
+        public void StudentPrintsTheRegistrationInvoiceWithTheClassTimesAndPayments()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            string ncode = site.SignInStudent(school);
+            int classCode = Register(school, ncode);
+            WebFormsSite.Exec("insert into ClassTimes (ClassCode, SchoolID, DayID, DayName, TimeName, RoomName) values (@c, @s, 1, N'شنبه', '10-12', N'اتاق ۳')", ("@c", classCode), ("@s", school));
+            WebFormsSite.Exec("insert into Payments (PaymentCode, SchoolID, RegisterCode, PaymentAmount, DocNumber, ConfirmPayment) values (@c, @s, @r, 150000, 'D-77', 1)", ("@c", classCode), ("@s", school), ("@r", classCode + 1));
+
+            var page = site.Open("/Students/RegInvoice.aspx?ID=" + (classCode + 1));
+            Assert.Equal("{10-12}", page.Text("lbl1"));
+            Assert.Equal("{اتاق ۳}", page.Text("lbl01"));
+            Assert.Contains("D-77", page.Html);
+            Assert.Equal("350000", page.Text("Remain"));
+        }
+
+        [Fact]
+        public void GuestSeesAPlacementExamsSessionsAndPicksOne()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            WebFormsSite.Exec("insert into PlacementExams (PlacementExamCode, SchoolID, TermCode, GroupID, ExamName, ExamCost) values (5, @s, 9, 1, N'تعیین سطح زبان', 300000)", ("@s", school));
+            int session = Convert.ToInt32(Value("insert into ExamSession (ExamSession_SchoolID, ExamSession_PlacementExams_Ref, ExamSession_Time, ExamSession_Capacity) values (@s, 5, '9-11', 20); select SCOPE_IDENTITY()", ("@s", school)));
+            var guest = new WebFormsSite();
+            guest.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
+
+            var page = guest.Open("/Guest/RegPlacementExamWithSession.aspx?ID=5&TCode=9");
+            Assert.Contains("تعیین سطح زبان", page.Html);
+            Assert.Contains("9-11", page.Html);
+            Assert.Contains("/Guest/RegisterExamSession.aspx?ID=" + session, page.Post(Id(page, "lnkSelect")).Url);
+        }
     }
 }

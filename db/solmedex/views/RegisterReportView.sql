@@ -20,3 +20,21 @@ create view RegisterReportView as
   left join (select RegisterCode, SchoolID, sum(PaymentAmount)::int as StdPayment from Payments
              where ConfirmPayment or not coalesce(FromWeb, false) group by RegisterCode, SchoolID) p
     on p.RegisterCode = r.RegisterCode and p.SchoolID = r.SchoolID;
+
+-- Students_RegInvoice: the registration's invoice (its student, class, fee, discount, stuff, what is paid and left;
+-- no tax is kept here, so TakTax and Tax are 0), a row for each of its payments (one row when it has none).
+create function Grp_P0038(SchoolID uuid, RegisterCode int)
+returns table (FName text, LName text, FatherName text, GroupName text, TermName text, TeacherFName text,
+  TeacherLName text, BeginDate timestamp, EndDate timestamp, ExamDate timestamp, NodeName text,
+  RegisterDate timestamp, Salary int, ClassCode int, Discount int, TakTax int, Tax int, SumStuffs int,
+  SumPayment int, Remain int, PaymentCode int, PaymentAmount int, PaymentDate timestamp, DocNumber text)
+language sql as $$
+  select v.FName, v.LName, v.FatherName, g.GroupName, v.TermName, v.TeacherFName, v.TeacherLName, v.BeginDate,
+    v.EndDate, v.ExamDate, v.LevelName, v.RegisterDate, v.FinalSalary, v.ClassCode, v.Discount, 0, 0, v.StuffPrice,
+    v.StdPayment, v.Remain, p.PaymentCode, p.PaymentAmount, p.PaymentDate, p.DocNumber
+  from RegisterReportView v
+  left join Groups g on g.GroupID = v.GroupID and g.SchoolID = v.SchoolID
+  left join Payments p on p.RegisterCode = v.RegisterCode and p.SchoolID = v.SchoolID
+  where v.SchoolID = $1 and v.RegisterCode = $2
+  order by p.PaymentDate
+$$;
