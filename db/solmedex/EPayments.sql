@@ -29,3 +29,16 @@ returns table (TableKey1 text) language sql as $$
   select e.TableKey1 from EPayments e where e.SchoolID = $1 and e.TableName = $2 and e.ReferenceBank = $3
   order by e.OrderID desc limit 1
 $$;
+
+-- The callback pages: the order's school, what it pays for (RegisterCode: TableKey1, the registration's or the
+-- waiting-list row's code), its student's national code, amount and gateway.
+create function GetStdInfoByOrderID(OrderID int)
+returns table (NCode text, SchoolID uuid, TableName text, RegisterCode int, Amount int, GetID int) language sql as $$
+  select s.NCode, e.SchoolID, e.TableName, e.TableKey1::int, e.Amount, e.GetID
+  from EPayments e
+  left join Registration r on e.TableName = 'Registration' and r.RegisterCode = e.TableKey1::int and r.SchoolID = e.SchoolID
+  left join WaitList w on e.TableName = 'WaitList' and w.WaitID = e.TableKey1::int and w.SchoolID = e.SchoolID
+  left join Students s on s.StdCode = coalesce(r.StdCode, w.StdCode) and s.GroupID = coalesce(r.GroupID, w.GroupID)
+    and s.SchoolID = e.SchoolID
+  where e.OrderID = $1
+$$;

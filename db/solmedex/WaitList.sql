@@ -14,3 +14,13 @@ create function OK_WaitList(WaitID int, SchoolID uuid)
 returns void language sql as $$
   update WaitList w set isOK = true, ConfirmPayment = true where w.WaitID = $1 and w.SchoolID = $2
 $$;
+
+-- A waiting-list prepayment paid online: the row takes the payment and the bank's reference and is confirmed.
+create function SetConfirmPaymentWait(WaitID int, SchoolID uuid, ReferenceBank text, ConfirmPayment boolean = true,
+  PaymentTypeCode int = null, DocNumber text = null, Description text = null, PaymentAmount int = null,
+  Account_Ref int = null)
+returns void language sql as $$
+  update WaitList w set ReferenceBank = $3, ConfirmPayment = coalesce($4, true), PaymentTypeCode = $5, DocNumber = $6,
+    Description = coalesce($7, w.Description), PaymentAmount = $8, FromWeb = true, Sent = 3
+  where w.WaitID = $1 and w.SchoolID = $2
+$$;

@@ -364,5 +364,22 @@ namespace Solmedex.Tests
             Assert.Contains("9-11", page.Html);
             Assert.Contains("/Guest/RegisterExamSession.aspx?ID=" + session, page.Post(Id(page, "lnkSelect")).Url);
         }
+    
+        [Fact]
+        public void PasargadCallbackLeavesAnUnpaidWaitingListOrderUnconfirmed()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            WebFormsSite.Exec("insert into WaitList (WaitID, SchoolID, StdCode, GroupID) select 31, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            int getId = Convert.ToInt32(Value("insert into SchoolGetways (SchoolID, GetwayID) values (@s, 7); select SCOPE_IDENTITY()", ("@s", school)));
+            int order = Convert.ToInt32(Value("insert into EPayments (SchoolID, TableName, TableKey1, Amount, GetID) values (@s, 'WaitList', '31', 100000, @g); select SCOPE_IDENTITY()", ("@s", school), ("@g", getId)));
+            var guest = new WebFormsSite();
+            guest.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
+
+            Assert.Equal("اطلاعات این سفارش ناقص می باشد", guest.Open("/Guest/PasargadCallBackWait.aspx?iN=" + (order + 100000) + "&iD=x&tref=x").Text("lblMessage"));
+            Assert.Equal("تراکنش انجام نشد", guest.Open("/Guest/PasargadCallBackWait.aspx?iN=" + order + "&iD=x&tref=none").Text("lblMessage"));
+            Assert.Equal(false, Value("select ConfirmPayment from WaitList where WaitID = 31 and SchoolID = @s", ("@s", school)));
+            Assert.Equal(false, Value("select Confirmed from EPayments where OrderID = @o", ("@o", order)));
+        }
     }
 }
