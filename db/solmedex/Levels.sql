@@ -34,3 +34,12 @@ returns setof Levels language sql as $$
     and exists (select 1 from Classes c where c.SchoolID = $1 and c.TermCode = $5 and c.LevelCode = l.LevelID
       and (coalesce($6, 0) = 0 or c.GroupID is null or c.GroupID = $6))
 $$;
+
+-- The level after SortCode in the high group (Students_Registration's prerequisite check): LevelID, LevelGrpID.
+create function GetNextLevelGrpID_LevelID(SchoolID uuid, SortCode int, HighGroupID int)
+returns table (LevelID int, LevelGrpID int) language sql as $$
+  select l.LevelID, l.LevelGrpID from Levels l
+  join LevelGroups g on g.LevelGrpID = l.LevelGrpID and g.SchoolID = l.SchoolID
+  where l.SchoolID = $1 and g.HighGroupID = $3 and l.SortCode > coalesce($2, 0) and not l.Archive
+  order by l.SortCode limit 1
+$$;

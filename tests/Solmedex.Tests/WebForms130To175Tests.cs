@@ -27,8 +27,8 @@ namespace Solmedex.Tests
         }
 
         // The full id of the first input or link of that ID in a list (Mono numbers them: ..._Repeater1_ctl01_lnkDel_0).
-        static string Id(WebFormsSite.Page page, string id) =>
-            Regex.Match(page.Html, @"<(?:input|select|textarea|a)\b[^>]*\bid=""(\w*_" + id + @"(?:_\d+)*)""").Groups[1].Value;
+        static string Id(WebFormsSite.Page page, string id, int n = 0) =>
+            Regex.Matches(page.Html, @"<(?:input|select|textarea|a)\b[^>]*\bid=""(\w*_" + id + @"(?:_\d+)*)""")[n].Groups[1].Value;
 
         [Fact]
         public void AdminAddsAndRenamesAnAccessLevelAndTicksItsItems()
@@ -380,6 +380,35 @@ namespace Solmedex.Tests
             Assert.Equal("تراکنش انجام نشد", guest.Open("/Guest/PasargadCallBackWait.aspx?iN=" + order + "&iD=x&tref=none").Text("lblMessage"));
             Assert.Equal(false, Value("select ConfirmPayment from WaitList where WaitID = 31 and SchoolID = @s", ("@s", school)));
             Assert.Equal(false, Value("select Confirmed from EPayments where OrderID = @o", ("@o", order)));
+        }
+    
+        [Fact]
+        public void StudentPicksAClassToRegisterInWhileRegistrationIsOpen()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            string ncode = site.SignInStudent(school);
+            int code;
+            lock (Rnd) code = Rnd.Next(100000, 900000) * 10;
+            WebFormsSite.Exec("update Students set HighGroupID = 1 where NCode = @n", ("@n", ncode));
+            WebFormsSite.Exec("insert into Terms (TermCode, SchoolID, TermName, IsCurrent) values (@c, @s, N'ترم بهار', 1)", ("@c", code), ("@s", school));
+            WebFormsSite.Exec("insert into OpenTerms (SchoolID, TermCode, RegORExam) values (@s, @c, 0)", ("@c", code), ("@s", school));
+            WebFormsSite.Exec("insert into LevelGroups (LevelGrpID, SchoolID, LevelGrpName, HighGroupID) values (@c, @s, N'انگلیسی', 1)", ("@c", code), ("@s", school));
+            WebFormsSite.Exec("insert into Levels (LevelID, SchoolID, LevelName, LevelGrpID, SortCode) values (@c, @s, N'سطح یک', @c, 1)", ("@c", code), ("@s", school));
+            foreach (var (cls, capacity) in new[] { (code, 10), (code + 1, 0), (code + 2, 10) })
+                WebFormsSite.Exec("insert into Classes (ClassCode, SchoolID, TermCode, LevelCode, ClassTitle, Capacity) values (@k, @s, @c, @c, @t, @n)",
+                    ("@k", cls), ("@s", school), ("@c", code), ("@t", "کلاس " + cls), ("@n", capacity));
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode, TermCode) select @c, @s, StdCode, GroupID, @c, @c from Students where NCode = @n", ("@c", code), ("@s", school), ("@n", ncode));
+
+            Assert.Contains("ثبت نام اینترنتی در حال حاضر غیر فعال می باشد", site.Open("/Students/Registration.aspx").Html);
+
+            WebFormsSite.Exec("insert into RegSettings (SchoolID, BeginDate, EndDate) values (@s, @b, @e)", ("@s", school), ("@b", DateTime.Today.AddDays(-1)), ("@e", DateTime.Today.AddDays(1)));
+            var page = site.Open("/Students/Registration.aspx");
+            Assert.Equal("ترم بهار", page.Text("lblCurrTerm"));
+            Assert.Contains("کلاس " + (code + 2), page.Html);
+            Assert.Equal("شما قبلا در این کلاس ثبت نام نموده اید", page.Post(Id(page, "lnkSelect", 0)).Text("lblMessage"));
+            Assert.Equal("ظرفیت کلاس تکمیل شده است", page.Post(Id(page, "lnkSelect", 1)).Text("lblMessage"));
+            Assert.Contains("/Students/RegSteps.aspx?ID=" + (code + 2), page.Post(Id(page, "lnkSelect", 2)).Url);
         }
     }
 }

@@ -21,3 +21,23 @@ returns setof ClassesView language sql as $$
     and (coalesce($4, 0) = 0 or c.ClassCode = $4)
   order by c.ClassCode desc
 $$;
+
+-- Students_Registration: the term's classes of a level open to the student (SepSex: only the classes of the
+-- student's kind, ClassType; CheckProperty 1: only those of the property ClassProperty), one page; Count counts them.
+create function GetClassesForRegisterationCount(TermCode int, SchoolID uuid, LevelID int, ClassType text = '',
+  SepSex boolean = false, ClassProperty text = '', CheckProperty int = 0)
+returns int language sql as $$
+  select count(*)::int from ClassesView c
+  where c.TermCode = $1 and c.SchoolID = $2 and c.LevelCode = $3 and (not coalesce($5, false) or c.ClassTypeName = $4)
+    and (coalesce($7, 0) = 0 or c.Property = $6)
+$$;
+
+create function GetClassesForRegisteration(PageNo int, RowCount int, TermCode int, SchoolID uuid, LevelID int,
+  ClassType text = '', SepSex boolean = false, ClassProperty text = '', CheckProperty int = 0)
+returns setof ClassesView language sql as $$
+  select * from ClassesView c
+  where c.TermCode = $3 and c.SchoolID = $4 and c.LevelCode = $5 and (not coalesce($7, false) or c.ClassTypeName = $6)
+    and (coalesce($9, 0) = 0 or c.Property = $8)
+  order by c.ClassCode
+  offset (greatest(coalesce($1, 1), 1) - 1) * $2 limit $2
+$$;

@@ -38,3 +38,22 @@ language sql as $$
   where v.SchoolID = $1 and v.RegisterCode = $2
   order by p.PaymentDate
 $$;
+
+-- A registration with its level's SortCode and the exam its scores are of (ExamCode, 0 when none).
+create view RegisterLevelView as
+  select v.*, l.SortCode,
+    coalesce((select max(s.ExamCode) from Scores s where s.RegisterCode = v.RegisterCode and s.SchoolID = v.SchoolID), 0) as ExamCode
+  from RegisterReportView v left join Levels l on l.LevelID = v.LevelCode and l.SchoolID = v.SchoolID;
+
+-- The student's latest registration (Students_Registration's pass and prerequisite checks).
+create function GetLastStudentRegisteration(NCode text, SchoolID uuid)
+returns setof RegisterLevelView language sql as $$
+  select * from RegisterLevelView v where v.NCode = $1 and v.SchoolID = $2
+  order by v.RegisterDate desc nulls last, v.RegisterCode desc limit 1
+$$;
+
+-- A row when the student is registered in the class.
+create function IsStudentRegistered(ClassCode int, SchoolID uuid, NCode text)
+returns table (RegisterCode int) language sql as $$
+  select v.RegisterCode from RegisterReportView v where v.ClassCode = $1 and v.SchoolID = $2 and v.NCode = $3
+$$;
