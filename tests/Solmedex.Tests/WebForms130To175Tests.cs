@@ -365,23 +365,50 @@ namespace Solmedex.Tests
             Assert.Contains("/Guest/RegisterExamSession.aspx?ID=" + session, page.Post(Id(page, "lnkSelect")).Url);
         }
     
-        [Fact]
-        public void PasargadCallbackLeavesAnUnpaidWaitingListOrderUnconfirmed()
+        // A waiting-list prepayment order of a school's Pasargad gateway (GetwayID 7, with a merchant signing key) for a
+        // guest's waiting row 31: the order number.
+        static int PasargadOrder(Guid school)
         {
-            Guid school = WebFormsSite.NewSchool();
             string ncode = WebFormsSite.NewStudent(school, "pass");
             WebFormsSite.Exec("insert into WaitList (WaitID, SchoolID, StdCode, GroupID) select 31, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into PaymentTypes (PeymentTypeCode, SchoolID, PaymentTypeName, EPayment) values (4, @s, N'اینترنتی', 1)", ("@s", school));
             int getId = Convert.ToInt32(Value("insert into SchoolGetways (SchoolID, GetwayID) values (@s, 7); select SCOPE_IDENTITY()", ("@s", school)));
-            int order = Convert.ToInt32(Value("insert into EPayments (SchoolID, TableName, TableKey1, Amount, GetID) values (@s, 'WaitList', '31', 100000, @g); select SCOPE_IDENTITY()", ("@s", school), ("@g", getId)));
+            string key;
+            using (var rsa = new System.Security.Cryptography.RSACryptoServiceProvider(1024)) key = rsa.ToXmlString(true);
+            foreach (var (name, value) in new[] { ("TerminalCode", "11"), ("MerchantCode", "22"), ("PrivateKey", key) })
+                WebFormsSite.Exec("insert into GetwayProps (GetID, PropName, PropValue) values (@g, @n, @v)", ("@g", getId), ("@n", name), ("@v", value));
+            return Convert.ToInt32(Value("insert into EPayments (SchoolID, TableName, TableKey1, Amount, GetID) values (@s, 'WaitList', '31', 100000, @g); select SCOPE_IDENTITY()", ("@s", school), ("@g", getId)));
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PasargadCallbackConfirmsAWaitingListOrderOnlyWhenTheBankPaidIt(bool paid)
+        {
+            Guid school = WebFormsSite.NewSchool();
+            int order = PasargadOrder(school);
             var guest = new WebFormsSite();
             guest.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
-
             Assert.Equal("اطلاعات این سفارش ناقص می باشد", guest.Open("/Guest/PasargadCallBackWait.aspx?iN=" + (order + 100000) + "&iD=x&tref=x").Text("lblMessage"));
-            Assert.Equal("تراکنش انجام نشد", guest.Open("/Guest/PasargadCallBackWait.aspx?iN=" + order + "&iD=x&tref=none").Text("lblMessage"));
-            Assert.Equal(false, Value("select ConfirmPayment from WaitList where WaitID = 31 and SchoolID = @s", ("@s", school)));
-            Assert.Equal(false, Value("select Confirmed from EPayments where OrderID = @o", ("@o", order)));
+
+            const string Bank = "http://127.0.0.1:8090";
+            using (var bank = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { AllowAutoRedirect = false }))
+            {
+                var form = new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string> { ["invoiceNumber"] = order.ToString(), ["amount"] = "100000",
+                    ["invoiceDate"] = "1405/01/01", ["redirectAddress"] = WebFormsSite.Root + "/Guest/PasargadCallBackWait.aspx" });
+                string gateway = bank.PostAsync(Bank + "/bank/pepSite", form).Result.Content.ReadAsStringAsync().Result;
+                if (paid) bank.GetAsync(Bank + "/bank/control/paid").Result.Dispose();
+                var back = bank.PostAsync(Bank + Regex.Match(gateway, @"action=""(/bank/return/\d+)""").Groups[1].Value, new System.Net.Http.StringContent("")).Result.Headers.Location;
+                var page = guest.Open(back.PathAndQuery);
+                if (paid)
+                    Assert.StartsWith("پرداخت شما با موفقيت انجام شد", page.Text("lblResult"));
+                else
+                    Assert.Equal("تراکنش انجام نشد", page.Text("lblMessage"));
+            }
+            Assert.Equal(paid, Value("select ConfirmPayment and isOK from WaitList where WaitID = 31 and SchoolID = @s", ("@s", school)));
+            Assert.Equal(paid, Value("select Confirmed from EPayments where OrderID = @o", ("@o", order)));
         }
-    
+
         [Fact]
         public void StudentPicksAClassToRegisterInWhileRegistrationIsOpen()
         {
