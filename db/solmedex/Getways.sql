@@ -2,4 +2,4 @@
 create table Getways (GetwayID int primary key, GetwayName text);
 
 create function SelectAllGetwaysType()
-returns setof Getways language sql as $$ select * from Getways order by GetwayID $$;
+returns setof Getways language sql as $$ select * from Getways g order by g.GetwayID $$;

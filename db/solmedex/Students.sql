@@ -69,5 +69,13 @@ returns setof Students language sql as $$
   select * from Students s
   where s.SchoolID = $1 and translate(coalesce(s.FName, ''), 'یک', 'يك') like '%' || translate(coalesce($2, ''), 'یک', 'يك') || '%'
     and translate(coalesce(s.LName, ''), 'یک', 'يك') like '%' || translate(coalesce($3, ''), 'یک', 'يك') || '%'
+$$;
+
+-- The school's students whose name, surname or national code holds the text (Admin_SendMsgToStudent).
+create function SearchStudents(SchoolID uuid, SearchText text)
+returns setof Students language sql as $$
+  select * from Students s where s.SchoolID = $1
+    and (s.FName || ' ' || s.LName ilike '%' || $2 || '%' or s.NCode ilike '%' || $2 || '%'
+      or translate(s.FName || ' ' || s.LName, 'ی', 'ي') ilike '%' || $2 || '%')
   order by s.LName, s.FName
 $$;

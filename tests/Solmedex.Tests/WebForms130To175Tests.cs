@@ -355,7 +355,7 @@ namespace Solmedex.Tests
         {
             Guid school = WebFormsSite.NewSchool();
             WebFormsSite.Exec("insert into PlacementExams (PlacementExamCode, SchoolID, TermCode, GroupID, ExamName, ExamCost) values (5, @s, 9, 1, N'تعیین سطح زبان', 300000)", ("@s", school));
-            int session = Convert.ToInt32(Value("insert into ExamSession (ExamSession_SchoolID, ExamSession_PlacementExams_Ref, ExamSession_Time, ExamSession_Capacity) values (@s, 5, '9-11', 20); select SCOPE_IDENTITY()", ("@s", school)));
+            int session = Convert.ToInt32(Value("insert into ExamSession (SchoolID, ExamSession_PlacementExams_Ref, ExamSession_Time, ExamSession_Capacity) values (@s, 5, '9-11', 20); select SCOPE_IDENTITY()", ("@s", school)));
             var guest = new WebFormsSite();
             guest.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
 

@@ -13,15 +13,6 @@ create view ClassesView as
 create function SelectClass(ClassCode int, SchoolID uuid)
 returns setof ClassesView language sql as $$ select * from ClassesView c where c.ClassCode = $1 and c.SchoolID = $2 $$;
 
--- A teacher's classes in a term (TermCode 0: every term; ClassCode 0: every class).
-create function GetTeacherClasses(TeacherCode text, SchoolID uuid, TermCode int = 0, ClassCode int = 0)
-returns setof ClassesView language sql as $$
-  select * from ClassesView c
-  where c.TeacherCode = $1 and c.SchoolID = $2 and (coalesce($3, 0) = 0 or c.TermCode = $3)
-    and (coalesce($4, 0) = 0 or c.ClassCode = $4)
-  order by c.ClassCode desc
-$$;
-
 -- Students_Registration: the term's classes of a level open to the student (SepSex: only the classes of the
 -- student's kind, ClassType; CheckProperty 1: only those of the property ClassProperty), one page; Count counts them.
 create function GetClassesForRegisterationCount(TermCode int, SchoolID uuid, LevelID int, ClassType text = '',
@@ -40,4 +31,19 @@ returns setof ClassesView language sql as $$
     and (coalesce($9, 0) = 0 or c.Property = $8)
   order by c.ClassCode
   offset (greatest(coalesce($1, 1), 1) - 1) * $2 limit $2
+$$;
+
+-- A teacher's classes in a term (ClassCode 0 or none: all of them), for the teachers' class pages.
+create function GetTeacherClasses(TeacherCode text, SchoolID uuid, TermCode int = 0, ClassCode int = 0)
+returns setof ClassesView language sql as $$
+  select * from ClassesView c where c.TeacherCode = $1 and c.SchoolID = $2
+    and (coalesce($3, 0) = 0 or c.TermCode = $3) and (coalesce($4, 0) = 0 or c.ClassCode = $4)
+  order by c.ClassCode
+$$;
+
+-- The classes of a term and level (LevelCode 0: every level) to pick for the attendance report.
+create function SelectAllClassesForAttend(SchoolID uuid, TermCode int, LevelCode int = 0)
+returns setof ClassesView language sql as $$
+  select * from ClassesView c where c.SchoolID = $1 and c.TermCode = $2 and (coalesce($3, 0) = 0 or c.LevelCode = $3)
+  order by c.ClassCode
 $$;
