@@ -52,12 +52,37 @@ namespace Solmedex.Tests
             Assert.Equal(true, Value("select Enable from AccessLevelDtls where LevelID = @l and ItemID = 6", ("@l", level)));
         }
 
-        [Fact]
-        public void AdminWithoutTheItemIsSentToAccessDenied()
+        [Theory]
+        [InlineData("/Admin/ManageAccessLevels.aspx")]
+        [InlineData("/Admin/AccessLevelDtls.aspx")]
+        [InlineData("/Admin/ContactUS.aspx")]
+        [InlineData("/Admin/SchoolGetways.aspx")]
+        [InlineData("/Admin/GetwayProps.aspx")]
+        [InlineData("/Admin/AboutUs.aspx")]
+        [InlineData("/Admin/SchoolTerms.aspx")]
+        public void AdminWithoutThePagesItemIsSentToAccessDenied(string path)
         {
             var site = new WebFormsSite();
-            site.SignInAdmin(WebFormsSite.NewSchool(), 4);
-            Assert.Contains("/Admin/AccessDenied.aspx", site.Open("/Admin/ManageAccessLevels.aspx").Url);
+            site.SignInAdmin(WebFormsSite.NewSchool(), 305);
+            Assert.Contains("/Admin/AccessDenied.aspx", site.Open(path).Url);
+        }
+
+        [Fact]
+        public void StudentsAndTeachersPagesTheSchoolClosedAreRefused()
+        {
+            Guid school = WebFormsSite.NewSchool();
+            WebFormsSite.Exec("insert into StudentAccessDtls (SchoolID, ItemID, Enable) values (@s, 9, 0), (@s, 17, 0)", ("@s", school));
+            WebFormsSite.Exec("insert into TeacherAccessDtls (SchoolID, ItemID, Enable) values (@s, 4, 0)", ("@s", school));
+            var student = new WebFormsSite();
+            student.SignInStudent(school);
+            Assert.Contains("/Students/AccessDenied.aspx", student.Open("/Students/Attend.aspx").Url);
+            Assert.Contains("شما دسترسی به این امکان را ندارید", student.Open("/Students/SendMessageToStudents.aspx").Html);
+            var teacher = new WebFormsSite();
+            teacher.SignInTeacher(school);
+            Assert.Contains("/Teachers/AccessDenied.aspx", teacher.Open("/Teachers/StudentsScores.aspx").Url);
+            var admin = new WebFormsSite();
+            admin.SignInAdmin(school);
+            Assert.Contains("شما دسترسی به این امکان را ندارید", admin.Open("/Admin/SendMessageToTeachers.aspx").Html);
         }
 
         [Fact]
