@@ -15,3 +15,14 @@ language sql as $$
     (select count(*)::int from PExamStudents p where p.ExamSession_Ref = x.ExamSession_ID and p.SchoolID = x.SchoolID)
   from ExamSession x where x.ExamSession_ID = $1 and x.SchoolID = $2
 $$;
+
+-- Guest_RegPlacementExamWithSession: the exam's sessions, with how many have registered in each (RegCount).
+create function SelectAllExamSession(SchoolID uuid, PlacementExamCode int)
+returns table (ExamSession_ID int, ExamSession_PlacementExams_Ref int, ExamSession_Date timestamp,
+  ExamSession_Time text, ExamSession_Capacity int, RegCount int) language sql as $$
+  select x.ExamSession_ID, x.ExamSession_PlacementExams_Ref, x.ExamSession_Date, x.ExamSession_Time,
+    x.ExamSession_Capacity,
+    (select count(*)::int from PExamStudents p where p.ExamSession_Ref = x.ExamSession_ID and p.SchoolID = x.SchoolID)
+  from ExamSession x where x.SchoolID = $1 and x.ExamSession_PlacementExams_Ref = $2
+  order by x.ExamSession_Date, x.ExamSession_ID
+$$;

@@ -1,5 +1,8 @@
--- A school's exams (the scores' ExamCode: midterm, final, ...).
+-- A school's exams (the scores' ExamCode: midterm, final, ...; ExamScores holds each exam's kinds of score).
 create table Exams (ExamCode int not null, SchoolID uuid not null, ExamName text, primary key (ExamCode, SchoolID));
+
+create function GetExams(SchoolID uuid)
+returns setof Exams language sql as $$ select * from Exams e where e.SchoolID = $1 order by e.ExamCode $$;
 
 -- The exams the registration has scores in.
 create function GetStudentExams2(RegisterCode int, SchoolID uuid)

@@ -1,11 +1,12 @@
--- Which of the student's fields a school's guest registration asks for (Admin GuestAccessDtls).
+-- Which of the optional fields a school's guest (and reseller) registration form asks for (Admin_GuestAccessDtls
+-- saves them through SaveGuestFields); a school with no row asks for all of them.
 create table GuestFields (
-  SchoolID uuid primary key, Shsh boolean not null default true, LFName boolean not null default true,
+  SchoolID uuid primary key, ShSh boolean not null default true, LFName boolean not null default true,
   LLName boolean not null default true, FatherName boolean not null default true, BLocation boolean not null default true,
   Email boolean not null default true, Tel boolean not null default true, Mobil boolean not null default true,
   Address boolean not null default true);
 
--- The school's row (all fields asked for until saved).
+-- The school's row (all fields asked for until saved: a school with no row asks for all of them).
 create function SelectGuestFields(SchoolID uuid)
 returns setof GuestFields language sql as $$
   select * from GuestFields g where g.SchoolID = $1

@@ -19,11 +19,6 @@ returns table (HasReg boolean) language sql as $$
   select exists (select 1 from RegisterReportView r where r.TermCode = $1 and r.NCode = $2 and r.SchoolID = $3)
 $$;
 
-create function IsStudentRegistered(ClassCode int, SchoolID uuid, NCode text)
-returns table (RegisterCode int) language sql as $$
-  select r.RegisterCode from RegisterReportView r where r.ClassCode = $1 and r.SchoolID = $2 and r.NCode = $3
-$$;
-
 -- The registrations the statistics page counts: of the school (the empty id: any), the filters (0, -1 or empty: any) and
 -- registration dates (a date after today, as the page sends for an empty box: none).
 create function RegisterStatisticRows(SchoolID uuid, HighGroupID int, GroupID int, TermCode int, TeacherCode text,

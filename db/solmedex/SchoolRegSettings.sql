@@ -1,5 +1,6 @@
--- A school's web registration settings (Admin RegSettings): the open dates, the checks registration makes, and the
--- least part of the fee (percent) paid on registering (RegPercent) or joining the waiting list (WaitPercent).
+-- A school's web registration settings (Admin_RegSettings saves them through SaveRegSettings; the students'
+-- registration and payment pages read them): the open dates, the checks registration makes, and the least part of
+-- the fee (percent) paid on registering (RegPercent) or joining the waiting list (WaitPercent).
 create table SchoolRegSettings (
   SchoolID uuid primary key, BeginDate timestamp, EndDate timestamp, CheckPrerequisite boolean not null default false,
   CheckPassed boolean not null default false, SepSex boolean not null default false, RegPercent int not null default 0,

@@ -1,5 +1,13 @@
--- A school's registration terms and conditions (TermsText), shown before registering when TermsCondition is on.
-create table SchoolTerms (SchoolID uuid primary key, TermsCondition boolean not null default false, TermsText text);
+-- A school's terms and conditions of registration (TermsText), edited at Admin_SchoolTerms.
+create table SchoolTerms (SchoolID uuid primary key, TermsText text);
 
 create function SelectSchoolTerms(SchoolID uuid)
-returns setof SchoolTerms language sql as $$ select * from SchoolTerms s where s.SchoolID = $1 $$;
+returns table (SchoolID uuid, TermsText text) language sql as $$
+  select t.SchoolID, t.TermsText from SchoolTerms t where t.SchoolID = $1
+$$;
+
+create function SaveSchoolTerms(SchoolID uuid, TermsText text)
+returns void language sql as $$
+  insert into SchoolTerms (SchoolID, TermsText) values ($1, $2)
+  on conflict (SchoolID) do update set TermsText = excluded.TermsText
+$$;

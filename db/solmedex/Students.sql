@@ -86,6 +86,15 @@ returns void language sql as $$
   where s.NCode = $1 and s.SchoolID = $2
 $$;
 
+-- Admin_SearchStudent: the school's students whose first and last names hold FName and LName (the page sends them
+-- with Arabic ye and kaf; the names are matched in either spelling).
+create function SearchStudents2(SchoolID uuid, FName text = '', LName text = '')
+returns setof Students language sql as $$
+  select * from Students s
+  where s.SchoolID = $1 and translate(coalesce(s.FName, ''), 'یک', 'يك') like '%' || translate(coalesce($2, ''), 'یک', 'يك') || '%'
+    and translate(coalesce(s.LName, ''), 'یک', 'يك') like '%' || translate(coalesce($3, ''), 'یک', 'يك') || '%'
+$$;
+
 -- The school's students whose name, surname or national code holds the text (Admin_SendMsgToStudent).
 create function SearchStudents(SchoolID uuid, SearchText text)
 returns setof Students language sql as $$
