@@ -19,3 +19,10 @@ returns setof Pub_CustomerPhoneRel_View language sql as $$
   select * from Pub_CustomerPhoneRel_View v
   where ($1 is null or v.CustomerPhoneRel_Customer_Ref = $1)
   order by v.CustomerPhoneRel_ID $$;
+
+create function SearchCustomerPhone(PhoneNumber text = null, Branch_ID bigint = null)
+returns setof Pub_CustomerPhoneRel_View language sql as $$
+  select * from Pub_CustomerPhoneRel_View v
+  where ltrim(v.CustomerPhoneRel_Phone, '0') = ltrim($1, '0')
+    and exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = v.CustomerPhoneRel_Customer_Ref and r.CustomerBranchRel_Branch_Ref = $2)
+  order by v.CustomerPhoneRel_ID $$;

@@ -101,3 +101,7 @@ create function ExistsFreeExamDtlSession(FreeExamDtl_FreeExamSession_Ref bigint 
 returns boolean language sql as $$
   select exists (select 1 from Edu_FreeExamDtl d where d.FreeExamDtl_FreeExamSession_Ref = $1 and d.FreeExamDtl_Customer_Ref = $2
                  and d.FreeExamDtl_ID <> coalesce($3, 0) and not coalesce(d.FreeExamDtl_Canceled, false)) $$;
+
+create function Cancel_FreeExamDtl(FreeExamDtl_ID bigint = null, FreeExamDtl_Canceled boolean = null)
+returns void language sql as $$
+  update Edu_FreeExamDtl set FreeExamDtl_Canceled = $2 where FreeExamDtl_ID = $1 $$;

@@ -29,3 +29,42 @@ returns setof Edu_FreeExamScore_View language sql as $$
     and ($2 is null or v.FreeExamScore_FreeExamDtl_Ref = $2)
     and ($3 is null or v.FreeExamScore_ExamScore_Ref = $3)
   order by v.FreeExamScore_ID $$;
+
+create function DeleteEdu_FreeExamScore(FreeExam_ID bigint = null)
+returns void language sql as $$
+  delete from Edu_FreeExamScore
+  where FreeExamScore_FreeExamDtl_Ref in (select FreeExamDtl_ID from Edu_FreeExamDtl where FreeExamDtl_FreeExam_Ref = $1) $$;
+
+-- A calculated score from the registration's other scores in the exam: the sum (type 1) or the average (type 2) of
+-- the entered ones, or (type 3) the formula with each score's CalcParam replaced by its value.
+create function Calculate_FreeExamScore(FreeExamScore_ID bigint = null)
+returns void language plpgsql as $$
+declare
+  s record;
+  f text;
+  p record;
+  v float8;
+begin
+  select sc.FreeExamScore_FreeExamDtl_Ref, es.ExamScore_Exam_Ref, es.ExamScore_Type, es.ExamScore_Formula into s
+  from Edu_FreeExamScore sc join Edu_ExamScore es on es.ExamScore_ID = sc.FreeExamScore_ExamScore_Ref where sc.FreeExamScore_ID = $1;
+  if s.ExamScore_Type in (1, 2) then
+    select case when s.ExamScore_Type = 1 then sum(o.FreeExamScore_Score) else avg(o.FreeExamScore_Score) end into v
+    from Edu_FreeExamScore o join Edu_ExamScore e on e.ExamScore_ID = o.FreeExamScore_ExamScore_Ref
+    where o.FreeExamScore_FreeExamDtl_Ref = s.FreeExamScore_FreeExamDtl_Ref and e.ExamScore_Exam_Ref = s.ExamScore_Exam_Ref
+      and coalesce(e.ExamScore_Type, 0) = 0;
+  elsif s.ExamScore_Type = 3 then
+    f := coalesce(s.ExamScore_Formula, '');
+    for p in select e.ExamScore_CalcParam as param, o.FreeExamScore_Score as score from Edu_ExamScore e
+        left join Edu_FreeExamScore o on o.FreeExamScore_ExamScore_Ref = e.ExamScore_ID and o.FreeExamScore_FreeExamDtl_Ref = s.FreeExamScore_FreeExamDtl_Ref
+        where e.ExamScore_Exam_Ref = s.ExamScore_Exam_Ref and coalesce(e.ExamScore_CalcParam, '') <> ''
+        order by length(e.ExamScore_CalcParam) desc loop
+      f := replace(f, p.param, coalesce(p.score, 0)::text);
+    end loop;
+    if f ~ '^[0-9. +*/()-]+$' then
+      execute 'select (' || f || ')::float8' into v;
+    end if;
+  else
+    return;
+  end if;
+  update Edu_FreeExamScore set FreeExamScore_Score = v where Edu_FreeExamScore.FreeExamScore_ID = $1;
+end $$;

@@ -65,3 +65,7 @@ returns text language sql as $$
 create function CanDeleteFreeExamSessionAll(FreeExam_ID bigint = null)
 returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Edu_FreeExamDtl where FreeExamDtl_FreeExamSession_Ref = $1) then 'Edu_FreeExamDtl' end) $$;
+
+create function DeleteEdu_FreeExamSessionAll(FreeExam_ID bigint = null)
+returns void language sql as $$
+  delete from Edu_FreeExamSession where FreeExamSession_FreeExam_Ref = $1 $$;

@@ -4,3 +4,60 @@ create table Pub_CallerID (
   CallerID_Customer_Ref bigint, CallerID_CustomerPhoneRel_Ref bigint, CallerID_LineIndex smallint,
   CallerID_DeviceIndex smallint, CallerID_PhoneNumber text, CallerID_Ring smallint, CallerID_Time smallint,
   CallerID_Date timestamp, CallerID_Action text, CallerID_GUID uuid, CallerID_Description text);
+
+create view Pub_CallerID_View as
+  select t.*, j1.Customer_FName, j1.Customer_LName, j1.Customer_LFName, j1.Customer_LLName, j2.PhoneType_Name
+  from Pub_CallerID t
+  left join Pub_Customer j1 on j1.Customer_ID = t.CallerID_Customer_Ref
+  left join Pub_CustomerPhoneRel_View j2 on j2.CustomerPhoneRel_ID = t.CallerID_CustomerPhoneRel_Ref;
+
+create function DeletePub_CallerID(CallerID_ID bigint = null)
+returns void language sql as $$
+  delete from Pub_CallerID where CallerID_ID = $1 $$;
+
+create function InsertPub_CallerID(CallerID_Branch_Ref bigint = null, CallerID_Customer_Ref bigint = null,
+  CallerID_CustomerPhoneRel_Ref bigint = null, CallerID_LineIndex smallint = null, CallerID_DeviceIndex smallint = null,
+  CallerID_PhoneNumber text = null, CallerID_Ring smallint = null, CallerID_Time smallint = null,
+  CallerID_Date timestamp = null, CallerID_Action text = null, CallerID_GUID uuid = null, CallerID_Description text = null)
+returns bigint language sql as $$
+  insert into Pub_CallerID (CallerID_Branch_Ref, CallerID_Customer_Ref, CallerID_CustomerPhoneRel_Ref, CallerID_LineIndex,
+    CallerID_DeviceIndex, CallerID_PhoneNumber, CallerID_Ring, CallerID_Time, CallerID_Date, CallerID_Action, CallerID_GUID,
+    CallerID_Description)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
+  returning CallerID_ID $$;
+
+create function UpdatePub_CallerID(CallerID_ID bigint = null, CallerID_GUID uuid = null, CallerID_Branch_Ref bigint = null,
+  CallerID_Customer_Ref bigint = null, CallerID_CustomerPhoneRel_Ref bigint = null, CallerID_LineIndex smallint = null,
+  CallerID_DeviceIndex smallint = null, CallerID_PhoneNumber text = null, CallerID_Ring smallint = null,
+  CallerID_Time smallint = null, CallerID_Date timestamp = null, CallerID_Action text = null, CallerID_Description text = null)
+returns void language sql as $$
+  update Pub_CallerID set CallerID_Branch_Ref = $3, CallerID_Customer_Ref = $4, CallerID_CustomerPhoneRel_Ref = $5,
+    CallerID_LineIndex = $6, CallerID_DeviceIndex = $7, CallerID_PhoneNumber = $8, CallerID_Ring = $9, CallerID_Time = $10,
+    CallerID_Date = $11, CallerID_Action = $12, CallerID_Description = $13
+  where CallerID_ID = $1 and ($2 is null or CallerID_GUID = $2) $$;
+
+create function SelectPub_CallerID(CallerID_GUID uuid = null, CallerID_Branch_Ref bigint = null)
+returns setof Pub_CallerID_View language sql as $$
+  select * from Pub_CallerID_View v
+  where v.CallerID_GUID = $1 and ($2 is null or v.CallerID_Branch_Ref = $2)
+  order by v.CallerID_ID $$;
+
+create function SelectAllPub_CallerIDCount(CallerID_Branch_Ref bigint = null, Keyword text = null,
+  CallerID_DateFrom timestamp = null, CallerID_DateTo timestamp = null)
+returns integer language sql as $$
+  select count(*)::integer from Pub_CallerID_View v
+  where ($1 is null or v.CallerID_Branch_Ref = $1)
+    and ($2 is null or $2 = '' or concat_ws(' ', v.CallerID_PhoneNumber, v.CallerID_Action, v.CallerID_Description, v.Customer_FName, v.Customer_LName, v.Customer_LFName, v.Customer_LLName) like '%' || $2 || '%')
+    and ($3 is null or v.CallerID_Date >= $3)
+    and ($4 is null or v.CallerID_Date <= $4) $$;
+
+create function SelectAllPub_CallerID(CallerID_Branch_Ref bigint = null, Keyword text = null,
+  CallerID_DateFrom timestamp = null, CallerID_DateTo timestamp = null, PageNo integer = null, RowCount integer = null)
+returns setof Pub_CallerID_View language sql as $$
+  select * from Pub_CallerID_View v
+  where ($1 is null or v.CallerID_Branch_Ref = $1)
+    and ($2 is null or $2 = '' or concat_ws(' ', v.CallerID_PhoneNumber, v.CallerID_Action, v.CallerID_Description, v.Customer_FName, v.Customer_LName, v.Customer_LFName, v.Customer_LLName) like '%' || $2 || '%')
+    and ($3 is null or v.CallerID_Date >= $3)
+    and ($4 is null or v.CallerID_Date <= $4)
+  order by v.CallerID_Date desc, v.CallerID_ID desc
+  offset greatest(coalesce($5, 1) - 1, 0) * coalesce($6, 2147483647) limit $6 $$;
