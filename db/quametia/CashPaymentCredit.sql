@@ -379,8 +379,8 @@ create function SelectAllCashPaymentCreditReportCount(Branch_Company_Ref bigint 
   Cash_ChequeDateFrom timestamp = null, Cash_ChequeDateTo timestamp = null, Payment_Kind tinyint = null,
   Is_Charge boolean = null, Cash_Cancel boolean = null, CashDtl_WorkBook_Ref bigint = null,
   Class_Closed boolean = null, Keyword text = null, Include_Transfer boolean = null)
-returns integer language sql as $$
-  select count(*)::integer from Csh_Cash_View v
+returns table (TotalCount integer, TotalKind0Price numeric, TotalKind1Price numeric) language sql as $$
+  select count(*)::integer, coalesce(sum(v.Cash_Price) filter (where v.Cash_Kind = 0), 0), coalesce(sum(v.Cash_Price) filter (where v.Cash_Kind = 1), 0) from Csh_Cash_View v
   where ($1 is null or v.Branch_Company_Ref = $1)
     and ($2 is null or v.Cash_Branch_Ref = $2)
     and ($3 is null or v.Cash_Department_Ref = $3)

@@ -14,10 +14,24 @@ namespace Solmedex.Tests
     {
         static string NewName() => "n" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
+        /// <summary>An SMS address on this machine: a listener on a free port of 127.0.0.1.</summary>
+        static HttpListener SmsListener(out string url)
+        {
+            var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+            port.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            return listener;
+        }
+
         /// <summary>A branch list page: add a row through its form, see it, rename it, delete it through its row's link.</summary>
         [Theory]
         [InlineData("/Branch/ContactStatus", "ContactStatus_Name")]
         [InlineData("/Branch/Description", "Description_Text")]
+        [InlineData("/Branch/Exam", "Exam_Name", "Exam_PassScore", "10", "Exam_FailScore", "5")]
         [InlineData("/Branch/Marketing", "MarketingType_Name")]
         [InlineData("/Branch/Tag", "Tag_Name")]
         public void ListKeepsItsRows(string page, string nameField, params string[] fields) => SignedIn.Run(a =>
@@ -46,6 +60,41 @@ namespace Solmedex.Tests
             html = user.Get("/Branch/Department/Delete/" + id);
             Assert.Contains("امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: Pub_UserDepartmentRel", html);
             Assert.Contains(name + "x", html);
+        });
+
+        /// <summary>A branch staff member whose access (UserBranchRel_Permission) holds every item unset, and the branch's student group.</summary>
+        static SignedIn Staff()
+        {
+            var user = SignedIn.As("Branch");
+            var access = Pub_UserBranchRel.SelectPub_UserBranchRel(null, user.UserID, user.BranchID);
+            access.UserBranchRel_Permission = new string('0', 1000);
+            Pub_UserBranchRel.UpdatePub_UserBranchRel(access);
+            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = user.CompanyID, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "زبان آموزان", CustomerGroup_Kind = Pub_CustomerGroup.Student };
+            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
+            return user;
+        }
+
+        /// <summary>A contact is added, listed, followed up and deleted; the same mobile again is refused.</summary>
+        [Fact]
+        public void ContactIsFollowedAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = Staff();
+            string name = NewName(), list = "/Branch/Contact?Keyword=" + name;
+            string html = user.Post("/Branch/Contact/Register", "Contact_ID", "0", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110000",
+                "Contact_Date", "1403/01/10", "returnUrl", list);
+            Assert.Contains("تماس ثبت شد.", html);
+            string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
+            Assert.Contains("شماره موبایل تکراری است", user.Post("/Branch/Contact/Register", "Contact_ID", "0", "Contact_FName", name, "Contact_LName", "Rad",
+                "Contact_Mobile", "09121110000", "Contact_Date", "1403/01/10", "returnUrl", list));
+            var status = new Adv_ContactStatus { ContactStatus_Company_Ref = user.CompanyID, ContactStatus_Branch_Ref = user.BranchID, ContactStatus_Name = "پیگیری " + name };
+            Adv_ContactStatus.InsertAdv_ContactStatus(ref status);
+            html = user.Post("/Branch/Contact/Follow/Register", "Follow_ID", "0", "Follow_Contact_Ref", id, "Follow_ContactStatus_Ref", status.ContactStatus_ID.ToString(),
+                "Follow_Description", "بعدا", "Follow_Date", "1403/01/11", "Follow_Time", "10:30", "returnUrl", "/Branch/Contact/Follow/Data/" + id);
+            Assert.Contains("<td>پیگیری " + name + "</td>", html);
+            Assert.Contains("<td>1403/01/11</td>", html);
+            html = user.Get("/Branch/Contact/Delete/" + id + "?returnUrl=" + Uri.EscapeDataString(list));
+            Assert.Contains("تماس حذف شد.", html);
+            Assert.DoesNotContain("<td>" + name + "</td>", html);
         });
 
         /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
@@ -106,14 +155,8 @@ namespace Solmedex.Tests
         public void SmsGoesToTheBranchAddress() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
-            port.Stop();
-            using (var listener = new HttpListener())
+            using (var listener = SmsListener(out string url))
             {
-                listener.Prefixes.Add(url);
-                listener.Start();
                 var got = listener.GetContextAsync();
                 user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url + "send", "Branch_SmsUserNameParam", "user", "Branch_SmsUserName", "u1",
                     "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
@@ -123,6 +166,27 @@ namespace Solmedex.Tests
                 got.Result.Response.Close();
                 var query = got.Result.Request.QueryString;
                 Assert.Equal(new[] { "u1", "09120000001", "سلام" }, new[] { query["user"], query["to"], query["text"] });
+            }
+        });
+    
+        /// <summary>The daily report the branch admin asks for is sent, at the time set, by SMS to the admin's mobile (its e-mail
+        /// Mono's SmtpClient can't send: it takes no deliveryMethod from mailSettings, so it asks for an SMTP host).</summary>
+        [Fact]
+        public void DailyReportGoesToTheAdmin() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string email = NewName() + "@example.com";
+            using (var listener = SmsListener(out string url))
+            {
+                var got = listener.GetContextAsync();
+                user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
+                DateTime at = DateTime.Now.AddSeconds(75);
+                user.Post("/Branch/Sms/DailyReport/Register", "Branch_AdminSms", "on", "Branch_AdminSmsTime", at.ToString("HH:mm"),
+                    "Branch_AdminMobile", "09120000002", "Branch_AdminEmail", email);
+                Assert.True(got.Wait(150000));
+                got.Result.Response.Close();
+                Assert.Equal("09120000002", got.Result.Request.QueryString["to"]);
+                Assert.StartsWith("شعبه: Branch " + user.UserName + "\r\nتماس: 0\r\nمشاوره: 0\r\nثبت نام: 0", got.Result.Request.QueryString["text"]);
             }
         });
     }
