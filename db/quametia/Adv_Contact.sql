@@ -125,3 +125,12 @@ returns setof Adv_Contact_View language sql as $$
   select * from Adv_Contact_View v
   where ($1 is null or v.Contact_ID = $1)
   order by v.Contact_ID $$;
+
+-- Another contact of the branch (and of the requested department, when one is given) with this mobile and name.
+create function ExistsContactMobile(Contact_Branch_Ref bigint = null, Contact_RequestedCourseDepartment_Ref bigint = null,
+  Contact_Mobile text = null, Contact_FName text = null, Contact_LName text = null, Contact_ID bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Adv_Contact c where c.Contact_Branch_Ref = $1 and c.Contact_Mobile = $3
+                 and coalesce($3, '') <> '' and c.Contact_FName = $4 and c.Contact_LName = $5
+                 and (coalesce($2, 0) = 0 or c.Contact_RequestedCourseDepartment_Ref = $2)
+                 and c.Contact_ID <> coalesce($6, 0)) $$;
