@@ -14,6 +14,17 @@ namespace Solmedex.Tests
     {
         static string NewName() => "n" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
+        static string Scalar(string sql, params object[] values)
+        {
+            using (var conn = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            {
+                var cmd = new System.Data.SqlClient.SqlCommand(sql, conn);
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                conn.Open();
+                return Convert.ToString(cmd.ExecuteScalar());
+            }
+        }
+
         /// <summary>An SMS address on this machine: a listener on a free port of 127.0.0.1.</summary>
         static HttpListener SmsListener(out string url)
         {
@@ -95,6 +106,46 @@ namespace Solmedex.Tests
             html = user.Get("/Branch/Contact/Delete/" + id + "?returnUrl=" + Uri.EscapeDataString(list));
             Assert.Contains("تماس حذف شد.", html);
             Assert.DoesNotContain("<td>" + name + "</td>", html);
+        });
+
+        /// <summary>A free exam for one: a customer registers, a second is refused until the first is canceled, the first can't
+        /// come back; scores are entered and the sum calculated, then deleted; its sessions are made and deleted.</summary>
+        [Fact]
+        public void FreeExamKeepsRegistrationsScoresAndSessions() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = NewName();
+            var exam = new Edu_Exam { Exam_Company_Ref = user.CompanyID, Exam_Branch_Ref = user.BranchID, Exam_Name = name, Exam_LName = "", Exam_Formula = "", Exam_FormulaDesc = "" };
+            Edu_Exam.InsertEdu_Exam(ref exam);
+            var entered = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "شفاهی", ExamScore_LName = "", ExamScore_CalcParam = "A", ExamScore_Formula = "", ExamScore_FormulaDesc = "" };
+            Edu_ExamScore.InsertEdu_ExamScore(ref entered);
+            var sum = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "جمع", ExamScore_LName = "", ExamScore_Type = 1, ExamScore_CalcParam = "", ExamScore_Formula = "", ExamScore_FormulaDesc = "" };
+            Edu_ExamScore.InsertEdu_ExamScore(ref sum);
+            Assert.Contains("آزمون آزاد ثبت شد.", user.Post("/Branch/FreeExam/Register", "FreeExam_Exam_Ref", exam.Exam_ID.ToString(), "FreeExam_Name", name,
+                "FreeExam_Date", "1403/02/01", "FreeExam_Time", "09:00", "FreeExam_Capacity", "1", "FreeExam_SessionCount", "2", "FreeExam_SessionDuration", "30", "returnUrl", "/Branch/Result"));
+            string id = Scalar("select FreeExam_ID from Edu_FreeExam where FreeExam_Name = @p0", name), details = "/Branch/Result";
+            Func<long, string> register = customer => user.Post("/Branch/FreeExam/Details/Register", "FreeExamDtl_Customer_Ref", customer.ToString(), "FreeExamDtl_FreeExam_Ref", id,
+                "FreeExamDtl_Date", "1403/01/20", "returnUrl", details);
+            Assert.Contains("ثبت نام انجام شد.", register(101));
+            Assert.Contains("ثبت نام قبلاً انجام شده است.", register(101));
+            Assert.Contains("ظرفیت تکمیل شده است.", register(102));
+            string first = Scalar("select FreeExamDtl_ID from Edu_FreeExamDtl where FreeExamDtl_FreeExam_Ref = @p0 and FreeExamDtl_Customer_Ref = 101", long.Parse(id));
+            Assert.Contains("<td>True</td>", user.Post("/Branch/FreeExam/Details/Cancel", "ID", first, "FreeExamDtl_Canceled", "true", "returnUrl", "/Branch/FreeExam/Details/" + id));
+            Assert.Contains("ثبت نام انجام شد.", register(102));
+            Assert.Contains("ظرفیت تکمیل شده است", user.Post("/Branch/FreeExam/Details/Cancel", "ID", first, "FreeExamDtl_Canceled", "false", "returnUrl", details));
+
+            string scores = "[{\"FreeExamScore_FreeExamDtl_Ref\":" + first + ",\"FreeExamScore_ExamScore_Ref\":" + entered.ExamScore_ID + ",\"FreeExamScore_Score\":12.5,\"ExamScore_Type\":0},"
+                + "{\"FreeExamScore_FreeExamDtl_Ref\":" + first + ",\"FreeExamScore_ExamScore_Ref\":" + sum.ExamScore_ID + ",\"FreeExamScore_Score\":0,\"ExamScore_Type\":1}]";
+            string html = user.Post("/Branch/FreeExam/Score/Register", "ScoreList", scores, "returnUrl", "/Branch/Result");
+            Assert.Contains("نمره ثبت شد.", html);
+            html = user.Get("/Branch/FreeExam/Score/Data/" + id);
+            Assert.Equal(2, Regex.Matches(html, "<td>12.5</td>\\s*<td>[01]</td>").Count);
+            Assert.DoesNotContain("<td>12.5</td>", user.Get("/Branch/FreeExam/Score/Delete/" + id));
+
+            html = user.Get("/Branch/FreeExam/Sessions/Create/" + id);
+            Assert.Contains("<td>09:00</td>", html);
+            Assert.Contains("<td>09:30</td>", html);
+            Assert.DoesNotContain("<td>09:30</td>", user.Get("/Branch/FreeExam/Sessions/DeleteAll/" + id + "?returnUrl=/Branch/FreeExam/Sessions/" + id));
         });
 
         /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
