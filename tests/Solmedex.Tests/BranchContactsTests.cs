@@ -148,6 +148,22 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("<td>09:30</td>", user.Get("/Branch/FreeExam/Sessions/DeleteAll/" + id + "?returnUrl=/Branch/FreeExam/Sessions/" + id));
         });
 
+        /// <summary>A staff member's message reaches a colleague's inbox, opens and is deleted; one without a recipient is refused.</summary>
+        [Fact]
+        public void MessageReachesTheInbox() => SignedIn.Run(() =>
+        {
+            var sender = SignedIn.As("Branch");
+            var reader = SignedIn.As("Branch", sender.BranchID);
+            string name = NewName(), to = System.Web.Security.Membership.GetUser(reader.UserName).ProviderUserKey.ToString();
+            Assert.Contains("گیرنده را مشخص کنید", sender.Post("/Branch/Message/Register", "Message_Subject", name, "Message_Body", "متن پیام", "Recipients", "", "returnUrl", "/Branch/Result"));
+            Assert.Contains("پیام فرستاده شد", sender.Post("/Branch/Message/Register", "Message_Subject", name, "Message_Body", "متن پیام", "Recipients", to, "returnUrl", "/Branch/Result"));
+            string html = reader.Get("/Branch/Message");
+            Assert.Contains(name, html);
+            string id = Regex.Match(html, "/Branch/Message/Show/(\\d+)").Groups[1].Value;
+            Assert.Contains("متن پیام", reader.Get("/Branch/Message/Show/" + id));
+            Assert.DoesNotContain(name, reader.Get("/Branch/Message/Delete/" + id + "?returnUrl=/Branch/Message"));
+        });
+
         /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
         [Fact]
         public void CallerIDKeepsCalls() => SignedIn.Run(() =>
