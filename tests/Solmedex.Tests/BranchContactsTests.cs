@@ -164,6 +164,22 @@ namespace Solmedex.Tests
             Assert.DoesNotContain(name, reader.Get("/Branch/Message/Delete/" + id + "?returnUrl=/Branch/Message"));
         });
 
+        /// <summary>The pages whose lists come from other jobs' rows open, with their filters, without an error.</summary>
+        [Theory]
+        [InlineData("/Branch/Advice")]
+        [InlineData("/Branch/Assessment/Search?Keyword=x")]
+        [InlineData("/Branch/Board/Data?Date=1403/01/10")]
+        [InlineData("/Branch/EducationDesc")]
+        [InlineData("/BranchEmploymentConfirm?Keyword=x")]
+        [InlineData("/Branch/Question")]
+        [InlineData("/Branch/Request")]
+        [InlineData("/Branch/Sms/Templates")]
+        [InlineData("/Branch/FreeExam")]
+        public void PageOpens(string page) => SignedIn.Run(a =>
+        {
+            Assert.DoesNotContain("class=\"error\"", Staff().Get(a[0]));
+        }, page);
+
         /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
         [Fact]
         public void CallerIDKeepsCalls() => SignedIn.Run(() =>
