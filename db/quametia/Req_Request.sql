@@ -28,6 +28,7 @@ create function SelectAllReq_Request(Request_Branch_Ref bigint = null, Request_C
   Request_RequestStatus_Ref bigint = null, Request_DateFrom timestamp = null, Request_DateTo timestamp = null,
   User_ID bigint = null, PageNo integer = null, RowCount integer = null)
 returns setof Req_Request_View language sql as $$
+  -- User_ID: the requests of a type the user answers, or referred to one.
   select * from Req_Request_View v
   where ($1 is null or v.Request_Branch_Ref = $1)
     and ($2 is null or v.Request_Customer_Ref = $2)
@@ -35,7 +36,8 @@ returns setof Req_Request_View language sql as $$
     and ($4 is null or v.Request_RequestStatus_Ref = $4)
     and ($5 is null or v.Request_Date >= $5)
     and ($6 is null or v.Request_Date <= $6)
-    and ($7 is null or v.User_ID = $7)
+    and ($7 is null or exists (select 1 from Req_RequestTypeUserRel r where r.RequestTypeUserRel_User_Ref = $7
+      and r.RequestTypeUserRel_RequestType_Ref in (select v.Request_RequestType_Ref union select f.RequestRefer_RequestType_Ref from Req_RequestRefer f where f.RequestRefer_Request_Ref = v.Request_ID)))
   order by v.Request_ID
   offset greatest(coalesce($8, 1) - 1, 0) * coalesce($9, 2147483647) limit $9 $$;
 
@@ -50,7 +52,8 @@ returns integer language sql as $$
     and ($4 is null or v.Request_RequestStatus_Ref = $4)
     and ($5 is null or v.Request_Date >= $5)
     and ($6 is null or v.Request_Date <= $6)
-    and ($7 is null or v.User_ID = $7) $$;
+    and ($7 is null or exists (select 1 from Req_RequestTypeUserRel r where r.RequestTypeUserRel_User_Ref = $7
+      and r.RequestTypeUserRel_RequestType_Ref in (select v.Request_RequestType_Ref union select f.RequestRefer_RequestType_Ref from Req_RequestRefer f where f.RequestRefer_Request_Ref = v.Request_ID))) $$;
 
 create function SelectReq_Request(Request_ID bigint = null)
 returns setof Req_Request_View language sql as $$

@@ -180,6 +180,29 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("class=\"error\"", Staff().Get(a[0]));
         }, page);
 
+        /// <summary>A student's request shows to the staff who answer its type (not to others), is answered and closed.</summary>
+        [Fact]
+        public void RequestIsAnsweredAndClosed() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            string name = NewName();
+            var type = new Req_RequestType { RequestType_Company_Ref = user.CompanyID, RequestType_Name = "گواهی", RequestType_Student = true };
+            Req_RequestType.InsertReq_RequestType(ref type);
+            var answers = new Req_RequestTypeUserRel { RequestTypeUserRel_Branch_Ref = user.BranchID, RequestTypeUserRel_RequestType_Ref = type.RequestType_ID, RequestTypeUserRel_User_Ref = user.UserID };
+            Req_RequestTypeUserRel.InsertReq_RequestTypeUserRel(ref answers);
+            var request = new Req_Request { Request_Branch_Ref = user.BranchID, Request_Customer_Ref = student.CustomerID, Request_RequestType_Ref = type.RequestType_ID,
+                Request_RequestStatus_Ref = 1, Request_Subject = name, Request_Date = DateTime.Now, Request_Body = "گواهی دوره" };
+            Req_Request.InsertReq_Request(ref request);
+            Assert.Contains(name, user.Get("/Branch/Request"));
+            Assert.DoesNotContain(name, SignedIn.As("Branch", user.BranchID).Get("/Branch/Request"));
+            string id = request.Request_ID.ToString();
+            Assert.Contains("آماده است", user.Post("/Branch/Request/Comment/Register", "RequestComment_Request_Ref", id, "RequestComment_Body", "آماده است", "returnUrl", "/Branch/Request/Comment/" + id));
+            Assert.Equal("2", Scalar("select Request_RequestStatus_Ref from Req_Request where Request_ID = @p0", request.Request_ID));
+            user.Get("/Branch/Request/Close/" + id + "?returnUrl=/Branch/Request");
+            Assert.Equal("5 " + user.UserID, Scalar("select Request_RequestStatus_Ref || ' ' || Request_CompletedUser_Ref from Req_Request where Request_ID = @p0", request.Request_ID));
+        });
+
         /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
         [Fact]
         public void CallerIDKeepsCalls() => SignedIn.Run(() =>
