@@ -93,6 +93,7 @@ returns integer language sql as $$
     and ($8 is null or v.Contact_User_Ref = $8)
     and ($9 is null or v.Contact_Date >= $9)
     and ($10 is null or v.Contact_Date <= $10)
+    and ($12 is null or (v.Contact_AdviceDate is not null) = $12)
     and ($13 is null or v.Contact_AdviceDate >= $13)
     and ($14 is null or v.Contact_AdviceDate <= $14) $$;
 
@@ -115,6 +116,7 @@ returns setof Adv_Contact_View language sql as $$
     and ($8 is null or v.Contact_User_Ref = $8)
     and ($9 is null or v.Contact_Date >= $9)
     and ($10 is null or v.Contact_Date <= $10)
+    and ($12 is null or (v.Contact_AdviceDate is not null) = $12)
     and ($13 is null or v.Contact_AdviceDate >= $13)
     and ($14 is null or v.Contact_AdviceDate <= $14)
   order by v.Contact_ID

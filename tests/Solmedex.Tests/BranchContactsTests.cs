@@ -203,6 +203,35 @@ namespace Solmedex.Tests
             Assert.Equal("5 " + user.UserID, Scalar("select Request_RequestStatus_Ref || ' ' || Request_CompletedUser_Ref from Req_Request where Request_ID = @p0", request.Request_ID));
         });
 
+        /// <summary>A contact gets an advice time (its follow-up says so, the advice list shows it) and an assessment, whose SMS
+        /// template the branch keeps goes to the contact's mobile.</summary>
+        [Fact]
+        public void AdviceAndAssessmentOfAContact() => SignedIn.Run(() =>
+        {
+            var user = Staff();
+            string name = NewName();
+            var advice = new Adv_ContactStatus { ContactStatus_Company_Ref = user.CompanyID, ContactStatus_Branch_Ref = user.BranchID, ContactStatus_Name = "مشاوره", ContactStatus_Type = 5 };
+            Adv_ContactStatus.InsertAdv_ContactStatus(ref advice);
+            using (var listener = SmsListener(out string url))
+            {
+                var got = listener.GetContextAsync();
+                user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
+                Assert.Contains("ارزیابی " + name, user.Post("/Branch/Sms/Template/Register", "Template_Type_Ref", "33", "Template_SmsEnabled", "on", "Template_Text", "ارزیابی " + name));
+                string html = user.Post("/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110001", "Contact_Date", "1403/01/10",
+                    "returnUrl", "/Branch/Contact?Keyword=" + name);
+                string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
+                Assert.DoesNotContain("<td>" + name + "</td>", user.Get("/Branch/Advice?Keyword=" + name));
+                html = user.Post("/Branch/Advice/Register", "Contact_ID", id, "Contact_AdviceDate", "1403/01/15", "Contact_AdviceTime", "16:00", "returnUrl", "/Branch/Advice?Keyword=" + name);
+                Assert.Contains("مشاوره ثبت شد.", html);
+                Assert.Contains("<td>" + name + "</td>", html);
+                Assert.Contains("تاریخ: 1403/01/15 ساعت: 16:00", user.Get("/Branch/Contact/Follow/Data/" + id));
+                Assert.Contains("ارزیابی ثبت شد.", user.Post("/Branch/Advice/Assessment/Register", "Contact_ID", id, "Contact_AdviceDescription", "سطح دو", "returnUrl", "/Branch/Result"));
+                Assert.True(got.Wait(10000));
+                got.Result.Response.Close();
+                Assert.Equal(new[] { "09121110001", "ارزیابی " + name }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
+            }
+        });
+
         /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
         [Fact]
         public void CallerIDKeepsCalls() => SignedIn.Run(() =>
