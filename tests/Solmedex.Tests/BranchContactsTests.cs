@@ -232,6 +232,22 @@ namespace Solmedex.Tests
             }
         });
 
+        /// <summary>The branch's question bank: a category, a question in it with an option, the question deleted.</summary>
+        [Fact]
+        public void QuestionBankKeepsQuestions() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = NewName();
+            Assert.Contains(name, user.Post("/Branch/Question/Category/Register", "QuestionCategory_Name", name, "returnUrl", "/Branch/Question/Category/Data"));
+            string category = Scalar("select QuestionCategory_ID from Exm_QuestionCategory where QuestionCategory_Name = @p0", name), list = "/Branch/Question/Data/" + category;
+            string html = user.Post("/Branch/Question/Register", "Question_QuestionCategory_Ref", category, "Question_Type", "1", "Question_Text", name + " چیست؟", "returnUrl", list);
+            Assert.Contains(name + " چیست؟", html);
+            string id = Regex.Match(html, "/Branch/Question/Delete/(\\d+)").Groups[1].Value;
+            Assert.Contains("گزینه " + name, user.Post("/Branch/Question/Option/Register", "QuestionOption_Question_Ref", id, "QuestionOption_Text", "گزینه " + name,
+                "QuestionOption_IsAnswer", "on", "returnUrl", "/Branch/Question/Option/Data/" + id));
+            Assert.DoesNotContain(name + " چیست؟", user.Get("/Branch/Question/Delete/" + id + "?returnUrl=" + list));
+        });
+
         /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
         [Fact]
         public void CallerIDKeepsCalls() => SignedIn.Run(() =>
