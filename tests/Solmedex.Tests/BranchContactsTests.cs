@@ -109,7 +109,7 @@ namespace Solmedex.Tests
         });
 
         /// <summary>A free exam for one: a customer registers, a second is refused until the first is canceled, the first can't
-        /// come back; scores are entered and the sum calculated, then deleted; its sessions are made and deleted.</summary>
+        /// come back; the first is assessed (the branch's assessment search finds it); scores are entered and the sum calculated, then deleted; its sessions are made and deleted.</summary>
         [Fact]
         public void FreeExamKeepsRegistrationsScoresAndSessions() => SignedIn.Run(() =>
         {
@@ -124,15 +124,21 @@ namespace Solmedex.Tests
             Assert.Contains("آزمون آزاد ثبت شد.", user.Post("/Branch/FreeExam/Register", "FreeExam_Exam_Ref", exam.Exam_ID.ToString(), "FreeExam_Name", name,
                 "FreeExam_Date", "1403/02/01", "FreeExam_Time", "09:00", "FreeExam_Capacity", "1", "FreeExam_SessionCount", "2", "FreeExam_SessionDuration", "30", "returnUrl", "/Branch/Result"));
             string id = Scalar("select FreeExam_ID from Edu_FreeExam where FreeExam_Name = @p0", name), details = "/Branch/Result";
+            var customers = new[] { name + "a", name + "b" }.Select(n => { var c = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = n, Customer_LName = "Rad", Customer_Active = true, Customer_RegDate = DateTime.Now };
+                Pub_Customer.InsertPub_Customer(ref c); return c.Customer_ID; }).ToArray();
             Func<long, string> register = customer => user.Post("/Branch/FreeExam/Details/Register", "FreeExamDtl_Customer_Ref", customer.ToString(), "FreeExamDtl_FreeExam_Ref", id,
                 "FreeExamDtl_Date", "1403/01/20", "returnUrl", details);
-            Assert.Contains("ثبت نام انجام شد.", register(101));
-            Assert.Contains("ثبت نام قبلاً انجام شده است.", register(101));
-            Assert.Contains("ظرفیت تکمیل شده است.", register(102));
-            string first = Scalar("select FreeExamDtl_ID from Edu_FreeExamDtl where FreeExamDtl_FreeExam_Ref = @p0 and FreeExamDtl_Customer_Ref = 101", long.Parse(id));
+            Assert.Contains("ثبت نام انجام شد.", register(customers[0]));
+            Assert.Contains("ثبت نام قبلاً انجام شده است.", register(customers[0]));
+            Assert.Contains("ظرفیت تکمیل شده است.", register(customers[1]));
+            string first = Scalar("select FreeExamDtl_ID from Edu_FreeExamDtl where FreeExamDtl_FreeExam_Ref = @p0 and FreeExamDtl_Customer_Ref = @p1", long.Parse(id), customers[0]);
             Assert.Contains("<td>True</td>", user.Post("/Branch/FreeExam/Details/Cancel", "ID", first, "FreeExamDtl_Canceled", "true", "returnUrl", "/Branch/FreeExam/Details/" + id));
-            Assert.Contains("ثبت نام انجام شد.", register(102));
+            Assert.Contains("ثبت نام انجام شد.", register(customers[1]));
             Assert.Contains("ظرفیت تکمیل شده است", user.Post("/Branch/FreeExam/Details/Cancel", "ID", first, "FreeExamDtl_Canceled", "false", "returnUrl", details));
+
+            Assert.Contains("ارزیابی ثبت شد.", user.Post("/Branch/FreeExam/Details/Assessment", "FreeExamDtl_ID", first, "FreeExamDtl_AssessmentDate", "1403/02/02", "returnUrl", details));
+            Assert.Contains("<td>1403/02/02</td>", user.Get("/Branch/Assessment/Search?Keyword=" + name + "a"));
+            Assert.DoesNotContain(name, SignedIn.As("Branch").Get("/Branch/Assessment/Search?Keyword=" + name + "a"));
 
             string scores = "[{\"FreeExamScore_FreeExamDtl_Ref\":" + first + ",\"FreeExamScore_ExamScore_Ref\":" + entered.ExamScore_ID + ",\"FreeExamScore_Score\":12.5,\"ExamScore_Type\":0},"
                 + "{\"FreeExamScore_FreeExamDtl_Ref\":" + first + ",\"FreeExamScore_ExamScore_Ref\":" + sum.ExamScore_ID + ",\"FreeExamScore_Score\":0,\"ExamScore_Type\":1}]";
