@@ -39,14 +39,24 @@ returns setof Edu_Class_View language sql as $$
   order by v.Class_ID
   offset greatest(coalesce($17, 1) - 1, 0) * coalesce($18, 2147483647) limit $18 $$;
 
+-- A session with its class's own columns, as the board reads them.
+create view ClassSessionsToday_View as
+  select v.*, c.Class_BeginDate, c.Class_EndDate, c.Class_ExamDate, c.Class_MidTermDate, c.Class_Capacity, c.Class_Duration,
+         c.Class_Salary, c.Class_SessionCount, c.Class_SessionSalary, c.Class_Description
+  from Edu_ClassSessions_View v
+  join Edu_Class c on c.Class_ID = v.ClassSessions_Class_Ref;
+
 create function SelectTodayClassSessions(Class_Branch_Ref bigint = null, ClassSessions_Date timestamp = null, ClassSessions_Status tinyint = null)
-returns setof Edu_Class_View language sql as $$
-  select * from Edu_Class_View v
+returns setof ClassSessionsToday_View language sql as $$
+  select * from ClassSessionsToday_View v
   where ($1 is null or v.Class_Branch_Ref = $1)
-  order by v.Class_ID $$;
+    and ($2 is null or v.ClassSessions_Date::date = $2::date)
+    and ($3 is null or v.ClassSessions_Status = $3)
+  order by v.ClassSessions_BeginTime, v.ClassSessions_ID $$;
 
 create function SelectTodayTeacherClassSessions(Class_Branch_Ref bigint = null, Teacher_ID bigint = null)
 returns setof Edu_Class_View language sql as $$
   select * from Edu_Class_View v
   where ($1 is null or v.Class_Branch_Ref = $1)
   order by v.Class_ID $$;
+

@@ -254,6 +254,22 @@ namespace Solmedex.Tests
             Assert.DoesNotContain(name + " چیست؟", user.Get("/Branch/Question/Delete/" + id + "?returnUrl=" + list));
         });
 
+        /// <summary>The board lists the branch's class sessions of the day asked for, not those of other days.</summary>
+        [Fact]
+        public void BoardListsTheDaysSessions() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = NewName();
+            string classId = Scalar("insert into Edu_Class (Class_Branch_Ref, Class_Title, Class_Capacity) values (@p0, @p1, 12) returning Class_ID", user.BranchID, name);
+            foreach (var day in new[] { new DateTime(2024, 3, 29), new DateTime(2024, 3, 30) })
+                Scalar("insert into Edu_ClassSessions (ClassSessions_Class_Ref, ClassSessions_No, ClassSessions_Date, ClassSessions_BeginTime, ClassSessions_EndTime) values (@p0, @p1, @p2, @p3, '18:00')",
+                    long.Parse(classId), day.Day, day, day.Day + ":30");
+            string html = user.Get("/Branch/Board?Date=1403/01/10");
+            Assert.Contains("<td>" + name + "</td>", html);
+            Assert.Contains("<td>29:30</td>", html);
+            Assert.DoesNotContain("<td>30:30</td>", html);
+        });
+
         /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
         [Fact]
         public void CallerIDKeepsCalls() => SignedIn.Run(() =>
