@@ -270,6 +270,20 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("<td>30:30</td>", html);
         });
 
+        /// <summary>An unknown caller is registered as a new customer of the branch (kind 3), and the call then finds it.</summary>
+        [Fact]
+        public void UnknownCallerBecomesACustomer() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = user.CompanyID, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "متقاضی", CustomerGroup_Kind = 3 };
+            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
+            string name = NewName(), phone = "0913" + new Random().Next(1000000, 9999999), guid = Guid.NewGuid().ToString();
+            user.Post("/Branch/CallerID/Register", "CallerID", "{\"CallerID_PhoneNumber\":\"" + phone + "\",\"CallerID_GUID\":\"" + guid + "\",\"CallerID_Date\":\"\\/Date(1700000000000)\\/\"}");
+            Assert.DoesNotContain(name, user.Get("/Branch/CallerID/Search/" + phone + "?GUID=" + guid));
+            Assert.Contains(name, user.Post("/Branch/CallerID/Customer/Register", "PhoneNumber", phone, "GUID", guid, "Customer_FName", name, "Customer_LName", "Rad"));
+            Assert.Contains(name, user.Get("/Branch/CallerID?Keyword=" + phone));
+        });
+
         /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
         [Fact]
         public void CallerIDKeepsCalls() => SignedIn.Run(() =>
