@@ -210,7 +210,7 @@ namespace Solmedex.Tests
         });
 
         /// <summary>A contact gets an advice time (its follow-up says so, the advice list shows it) and an assessment, whose SMS
-        /// template the branch keeps goes to the contact's mobile.</summary>
+        /// template the branch keeps goes to the contact's mobile; an SMS written to chosen contacts goes to them.</summary>
         [Fact]
         public void AdviceAndAssessmentOfAContact() => SignedIn.Run(() =>
         {
@@ -235,6 +235,11 @@ namespace Solmedex.Tests
                 Assert.True(got.Wait(10000));
                 got.Result.Response.Close();
                 Assert.Equal(new[] { "09121110001", "ارزیابی " + name }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
+                got = listener.GetContextAsync();
+                Assert.Equal("پیامک فرستاده شد", user.Post("/Branch/Contact/Sms", "Sms_Text", "کلاس فردا", "ContactList", id));
+                Assert.True(got.Wait(10000));
+                got.Result.Response.Close();
+                Assert.Equal(new[] { "09121110001", "کلاس فردا" }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
             }
         });
 
