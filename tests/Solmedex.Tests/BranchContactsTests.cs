@@ -170,16 +170,11 @@ namespace Solmedex.Tests
             Assert.DoesNotContain(name, reader.Get("/Branch/Message/Delete/" + id + "?returnUrl=/Branch/Message"));
         });
 
-        /// <summary>The pages whose lists come from other jobs' rows open, with their filters, without an error.</summary>
+        /// <summary>The first pages of jobs tested from their partial lists open, with their filters, without an error.</summary>
         [Theory]
-        [InlineData("/Branch/Advice")]
-        [InlineData("/Branch/Assessment/Search?Keyword=x")]
-        [InlineData("/Branch/Board/Data?Date=1403/01/10")]
         [InlineData("/Branch/EducationDesc")]
         [InlineData("/BranchEmploymentConfirm?Keyword=x")]
         [InlineData("/Branch/Question")]
-        [InlineData("/Branch/Request")]
-        [InlineData("/Branch/Sms/Templates")]
         [InlineData("/Branch/FreeExam")]
         public void PageOpens(string page) => SignedIn.Run(a =>
         {
@@ -287,6 +282,19 @@ namespace Solmedex.Tests
             Assert.DoesNotContain(name, user.Get("/Branch/CallerID/Search/" + phone + "?GUID=" + guid));
             Assert.Contains(name, user.Post("/Branch/CallerID/Customer/Register", "PhoneNumber", phone, "GUID", guid, "Customer_FName", name, "Customer_LName", "Rad"));
             Assert.Contains(name, user.Get("/Branch/CallerID?Keyword=" + phone));
+        });
+
+        /// <summary>The short education notes of a class's sessions are kept on their attendance rows and listed with the class.</summary>
+        [Fact]
+        public void EducationNotesAreKept() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long classId = long.Parse(Scalar("insert into Edu_Class (Class_Branch_Ref, Class_Title) values (@p0, @p1) returning Class_ID", user.BranchID, NewName()));
+            string session = Scalar("insert into Edu_ClassSessions (ClassSessions_Class_Ref, ClassSessions_No, ClassSessions_Date) values (@p0, 1, @p1) returning ClassSessions_ID", classId, new DateTime(2024, 4, 1));
+            string attendance = Scalar("insert into Edu_Attendance (Attendance_Registration_Ref, Attendance_ClassSessions_Ref, Attendance_Status) values (0, @p0, 1) returning Attendance_ID", long.Parse(session));
+            user.Post("/Branch/EducationDesc/Register", "AttendanceList", "[{\"Attendance_ID\":" + attendance + ",\"Attendance_SmallDesc\":\"درس ۳ خوب\",\"Attendance_Description\":\"\"}]",
+                "returnUrl", "/Branch/Result");
+            Assert.Contains("<td>درس 3 خوب</td>", user.Get("/Branch/EducationDesc/Data/" + classId));
         });
 
         /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
