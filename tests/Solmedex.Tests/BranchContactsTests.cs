@@ -297,6 +297,29 @@ namespace Solmedex.Tests
             Assert.Contains("<td>درس 3 خوب</td>", user.Get("/Branch/EducationDesc/Data/" + classId));
         });
 
+        /// <summary>An exam's scores: added in order, a calculation parameter used twice is refused, two swap places, one is deleted.</summary>
+        [Fact]
+        public void ExamScoresKeepTheirOrder() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var exam = new Edu_Exam { Exam_Company_Ref = user.CompanyID, Exam_Branch_Ref = user.BranchID, Exam_Name = NewName(), Exam_LName = "", Exam_Formula = "", Exam_FormulaDesc = "" };
+            Edu_Exam.InsertEdu_Exam(ref exam);
+            string id = exam.Exam_ID.ToString(), list = "/Branch/Exam/Score/Data/" + id;
+            Func<string, string, string> add = (name, param) => user.Post("/Branch/Exam/Score/Register", "ExamScore_Exam_Ref", id, "ExamScore_Name", name, "ExamScore_TopOfScore", "20",
+                "ExamScore_CalcParamSign", "@", "ExamScore_CalcParamNumber", param, "returnUrl", "/Branch/Result");
+            Assert.Contains("ریزنمره ثبت شد.", add("شفاهی", "01"));
+            Assert.Contains("ریزنمره ثبت شد.", add("کتبی", "02"));
+            Assert.Contains("پارامتر محاسباتی قبلاً استفاده شده است.", add("شنیداری", "02"));
+            string html = user.Get(list);
+            Assert.True(html.IndexOf("<td>شفاهی</td>") < html.IndexOf("<td>کتبی</td>"));
+            string first = Regex.Match(html, "/Branch/Exam/Score/IncreaseOrder/(\\d+)").Groups[1].Value;
+            html = user.Get("/Branch/Exam/Score/IncreaseOrder/" + first + "?returnUrl=" + list);
+            Assert.True(html.IndexOf("<td>کتبی</td>") < html.IndexOf("<td>شفاهی</td>"));
+            html = user.Get("/Branch/Exam/Score/Delete/" + first + "?returnUrl=" + list);
+            Assert.DoesNotContain("<td>شفاهی</td>", html);
+            Assert.DoesNotContain("شنیداری", html);
+        });
+
         /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
         [Fact]
         public void CallerIDKeepsCalls() => SignedIn.Run(() =>
