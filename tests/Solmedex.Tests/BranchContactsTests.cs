@@ -1,0 +1,416 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using QuameTia;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>The branch's back office: contacts, advice, exams, files, caller ID, messages and SMS (the Branch contact controllers).</summary>
+    public class BranchContactsTests
+    {
+        static string NewName() => "n" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        static string Scalar(string sql, params object[] values)
+        {
+            using (var conn = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            {
+                var cmd = new System.Data.SqlClient.SqlCommand(sql, conn);
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                conn.Open();
+                return Convert.ToString(cmd.ExecuteScalar());
+            }
+        }
+
+        /// <summary>An SMS address on this machine: a listener on a free port of 127.0.0.1.</summary>
+        static HttpListener SmsListener(out string url)
+        {
+            var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+            port.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            return listener;
+        }
+
+        /// <summary>A branch list page: add a row through its form, see it, rename it, delete it through its row's link.</summary>
+        [Theory]
+        [InlineData("/Branch/ContactStatus", "ContactStatus_Name")]
+        [InlineData("/Branch/Description", "Description_Text")]
+        [InlineData("/Branch/Exam", "Exam_Name", "Exam_PassScore", "10", "Exam_FailScore", "5")]
+        [InlineData("/Branch/Marketing", "MarketingType_Name")]
+        [InlineData("/Branch/Tag", "Tag_Name")]
+        public void ListKeepsItsRows(string page, string nameField, params string[] fields) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            string page_ = a[0], name = NewName(), idField = a[1].Split('_')[0] + "_ID";
+            string html = user.Post(page_ + "/Register", new[] { idField, "0", a[1], name }.Concat(a.Skip(2)).ToArray());
+            Assert.DoesNotContain("class=\"error\"", html);
+            string id = Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), page_ + "/Delete/(\\d+)").Groups[1].Value;
+            html = user.Post(page_ + "/Register", new[] { idField, id, a[1], name + "x" }.Concat(a.Skip(2)).ToArray());
+            Assert.Contains(name + "x", html);
+            html = user.Get(page_ + "/Delete/" + id);
+            Assert.DoesNotContain(name, html);
+            Assert.DoesNotContain("class=\"error\"", html);
+        }, new[] { page, nameField }.Concat(fields).ToArray());
+
+        /// <summary>A department the branch adds is kept with its user's access to it, so its delete is refused with the reason.</summary>
+        [Fact]
+        public void DepartmentInUseIsNotDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = NewName();
+            string html = user.Post("/Branch/Department/Register", "Department_ID", "0", "Department_Name", name, "Department_AccCode", "0");
+            string id = Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), "/Branch/Department/Delete/(\\d+)").Groups[1].Value;
+            Assert.Contains(name + "x", user.Post("/Branch/Department/Register", "Department_ID", id, "Department_Name", name + "x", "Department_AccCode", "0"));
+            html = user.Get("/Branch/Department/Delete/" + id);
+            Assert.Contains("امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: Pub_UserDepartmentRel", html);
+            Assert.Contains(name + "x", html);
+        });
+
+        /// <summary>A branch staff member whose access (UserBranchRel_Permission) holds every item unset, and the branch's student group.</summary>
+        static SignedIn Staff()
+        {
+            var user = SignedIn.As("Branch");
+            var access = Pub_UserBranchRel.SelectPub_UserBranchRel(null, user.UserID, user.BranchID);
+            access.UserBranchRel_Permission = new string('0', 1000);
+            Pub_UserBranchRel.UpdatePub_UserBranchRel(access);
+            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = user.CompanyID, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "زبان آموزان", CustomerGroup_Kind = Pub_CustomerGroup.Student };
+            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
+            return user;
+        }
+
+        /// <summary>A contact is added, listed, followed up and deleted; the same mobile again is refused.</summary>
+        [Fact]
+        public void ContactIsFollowedAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = Staff();
+            string name = NewName(), list = "/Branch/Contact?Keyword=" + name;
+            string html = user.Post("/Branch/Contact/Register", "Contact_ID", "0", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110000",
+                "Contact_Date", "1403/01/10", "returnUrl", list);
+            Assert.Contains("تماس ثبت شد.", html);
+            string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
+            Assert.Contains("شماره موبایل تکراری است", user.Post("/Branch/Contact/Register", "Contact_ID", "0", "Contact_FName", name, "Contact_LName", "Rad",
+                "Contact_Mobile", "09121110000", "Contact_Date", "1403/01/10", "returnUrl", list));
+            var status = new Adv_ContactStatus { ContactStatus_Company_Ref = user.CompanyID, ContactStatus_Branch_Ref = user.BranchID, ContactStatus_Name = "پیگیری " + name };
+            Adv_ContactStatus.InsertAdv_ContactStatus(ref status);
+            html = user.Post("/Branch/Contact/Follow/Register", "Follow_ID", "0", "Follow_Contact_Ref", id, "Follow_ContactStatus_Ref", status.ContactStatus_ID.ToString(),
+                "Follow_Description", "بعدا", "Follow_Date", "1403/01/11", "Follow_Time", "10:30", "returnUrl", "/Branch/Contact/Follow/Data/" + id);
+            Assert.Contains("<td>پیگیری " + name + "</td>", html);
+            Assert.Contains("<td>1403/01/11</td>", html);
+            html = user.Get("/Branch/Contact/Delete/" + id + "?returnUrl=" + Uri.EscapeDataString(list));
+            Assert.Contains("تماس حذف شد.", html);
+            Assert.DoesNotContain("<td>" + name + "</td>", html);
+        });
+
+        /// <summary>A free exam for one: a customer registers, a second is refused until the first is canceled, the first can't
+        /// come back; the first is assessed (the branch's assessment search finds it); scores are entered and the sum calculated, then deleted; its sessions are made and deleted.</summary>
+        [Fact]
+        public void FreeExamKeepsRegistrationsScoresAndSessions() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = NewName();
+            var exam = new Edu_Exam { Exam_Company_Ref = user.CompanyID, Exam_Branch_Ref = user.BranchID, Exam_Name = name, Exam_LName = "", Exam_Formula = "", Exam_FormulaDesc = "" };
+            Edu_Exam.InsertEdu_Exam(ref exam);
+            var entered = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "شفاهی", ExamScore_LName = "", ExamScore_CalcParam = "A", ExamScore_Formula = "", ExamScore_FormulaDesc = "" };
+            Edu_ExamScore.InsertEdu_ExamScore(ref entered);
+            var sum = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "جمع", ExamScore_LName = "", ExamScore_Type = 1, ExamScore_CalcParam = "", ExamScore_Formula = "", ExamScore_FormulaDesc = "" };
+            Edu_ExamScore.InsertEdu_ExamScore(ref sum);
+            Assert.Contains("آزمون آزاد ثبت شد.", user.Post("/Branch/FreeExam/Register", "FreeExam_Exam_Ref", exam.Exam_ID.ToString(), "FreeExam_Name", name,
+                "FreeExam_Date", "1403/02/01", "FreeExam_Time", "09:00", "FreeExam_Capacity", "1", "FreeExam_SessionCount", "2", "FreeExam_SessionDuration", "30", "returnUrl", "/Branch/Result"));
+            string id = Scalar("select FreeExam_ID from Edu_FreeExam where FreeExam_Name = @p0", name), details = "/Branch/Result";
+            var customers = new[] { name + "a", name + "b" }.Select(n => { var c = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = n, Customer_LName = "Rad", Customer_Active = true, Customer_RegDate = DateTime.Now };
+                Pub_Customer.InsertPub_Customer(ref c); return c.Customer_ID; }).ToArray();
+            Func<long, string> register = customer => user.Post("/Branch/FreeExam/Details/Register", "FreeExamDtl_Customer_Ref", customer.ToString(), "FreeExamDtl_FreeExam_Ref", id,
+                "FreeExamDtl_Date", "1403/01/20", "returnUrl", details);
+            Assert.Contains("ثبت نام انجام شد.", register(customers[0]));
+            Assert.Contains("ثبت نام قبلاً انجام شده است.", register(customers[0]));
+            Assert.Contains("ظرفیت تکمیل شده است.", register(customers[1]));
+            string first = Scalar("select FreeExamDtl_ID from Edu_FreeExamDtl where FreeExamDtl_FreeExam_Ref = @p0 and FreeExamDtl_Customer_Ref = @p1", long.Parse(id), customers[0]);
+            Assert.Contains("<td>True</td>", user.Post("/Branch/FreeExam/Details/Cancel", "ID", first, "FreeExamDtl_Canceled", "true", "returnUrl", "/Branch/FreeExam/Details/" + id));
+            Assert.Contains("ثبت نام انجام شد.", register(customers[1]));
+            Assert.Contains("ظرفیت تکمیل شده است", user.Post("/Branch/FreeExam/Details/Cancel", "ID", first, "FreeExamDtl_Canceled", "false", "returnUrl", details));
+
+            Assert.Contains("ارزیابی ثبت شد.", user.Post("/Branch/FreeExam/Details/Assessment", "FreeExamDtl_ID", first, "FreeExamDtl_AssessmentDate", "1403/02/02", "returnUrl", details));
+            Assert.Contains("<td>1403/02/02</td>", user.Get("/Branch/Assessment/Search?Keyword=" + name + "a"));
+            Assert.DoesNotContain(name, SignedIn.As("Branch").Get("/Branch/Assessment/Search?Keyword=" + name + "a"));
+
+            string scores = "[{\"FreeExamScore_FreeExamDtl_Ref\":" + first + ",\"FreeExamScore_ExamScore_Ref\":" + entered.ExamScore_ID + ",\"FreeExamScore_Score\":12.5,\"ExamScore_Type\":0},"
+                + "{\"FreeExamScore_FreeExamDtl_Ref\":" + first + ",\"FreeExamScore_ExamScore_Ref\":" + sum.ExamScore_ID + ",\"FreeExamScore_Score\":0,\"ExamScore_Type\":1}]";
+            string html = user.Post("/Branch/FreeExam/Score/Register", "ScoreList", scores, "returnUrl", "/Branch/Result");
+            Assert.Contains("نمره ثبت شد.", html);
+            html = user.Get("/Branch/FreeExam/Score/Data/" + id);
+            Assert.Equal(2, Regex.Matches(html, "<td>12.5</td>\\s*<td>[01]</td>").Count);
+            Assert.DoesNotContain("<td>12.5</td>", user.Get("/Branch/FreeExam/Score/Delete/" + id));
+
+            html = user.Get("/Branch/FreeExam/Sessions/Create/" + id);
+            Assert.Contains("<td>09:00</td>", html);
+            Assert.Contains("<td>09:30</td>", html);
+            Assert.DoesNotContain("<td>09:30</td>", user.Get("/Branch/FreeExam/Sessions/DeleteAll/" + id + "?returnUrl=/Branch/FreeExam/Sessions/" + id));
+        });
+
+        /// <summary>A staff member's message reaches a colleague's inbox, opens and is deleted; one without a recipient is refused.</summary>
+        [Fact]
+        public void MessageReachesTheInbox() => SignedIn.Run(() =>
+        {
+            var sender = SignedIn.As("Branch");
+            var reader = SignedIn.As("Branch", sender.BranchID);
+            string name = NewName(), to = System.Web.Security.Membership.GetUser(reader.UserName).ProviderUserKey.ToString();
+            Assert.Contains("گیرنده را مشخص کنید", sender.Post("/Branch/Message/Register", "Message_Subject", name, "Message_Body", "متن پیام", "Recipients", "", "returnUrl", "/Branch/Result"));
+            Assert.Contains("پیام فرستاده شد", sender.Post("/Branch/Message/Register", "Message_Subject", name, "Message_Body", "متن پیام", "Recipients", to, "returnUrl", "/Branch/Result"));
+            string html = reader.Get("/Branch/Message");
+            Assert.Contains(name, html);
+            string id = Regex.Match(html, "/Branch/Message/Show/(\\d+)").Groups[1].Value;
+            Assert.Contains("متن پیام", reader.Get("/Branch/Message/Show/" + id));
+            Assert.DoesNotContain(name, reader.Get("/Branch/Message/Delete/" + id + "?returnUrl=/Branch/Message"));
+        });
+
+        /// <summary>The first pages of jobs tested from their partial lists open, with their filters, without an error.</summary>
+        [Theory]
+        [InlineData("/Branch/EducationDesc")]
+        [InlineData("/BranchEmploymentConfirm?Keyword=x")]
+        [InlineData("/Branch/Question")]
+        [InlineData("/Branch/FreeExam")]
+        public void PageOpens(string page) => SignedIn.Run(a =>
+        {
+            Assert.DoesNotContain("class=\"error\"", Staff().Get(a[0]));
+        }, page);
+
+        /// <summary>A student's request shows to the staff who answer its type (not to others), is answered and closed.</summary>
+        [Fact]
+        public void RequestIsAnsweredAndClosed() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            string name = NewName();
+            var type = new Req_RequestType { RequestType_Company_Ref = user.CompanyID, RequestType_Name = "گواهی", RequestType_Student = true };
+            Req_RequestType.InsertReq_RequestType(ref type);
+            var answers = new Req_RequestTypeUserRel { RequestTypeUserRel_Branch_Ref = user.BranchID, RequestTypeUserRel_RequestType_Ref = type.RequestType_ID, RequestTypeUserRel_User_Ref = user.UserID };
+            Req_RequestTypeUserRel.InsertReq_RequestTypeUserRel(ref answers);
+            var request = new Req_Request { Request_Branch_Ref = user.BranchID, Request_Customer_Ref = student.CustomerID, Request_RequestType_Ref = type.RequestType_ID,
+                Request_RequestStatus_Ref = 1, Request_Subject = name, Request_Date = DateTime.Now, Request_Body = "گواهی دوره" };
+            Req_Request.InsertReq_Request(ref request);
+            Assert.Contains(name, user.Get("/Branch/Request"));
+            Assert.DoesNotContain(name, SignedIn.As("Branch", user.BranchID).Get("/Branch/Request"));
+            string id = request.Request_ID.ToString();
+            Assert.Contains("آماده است", user.Post("/Branch/Request/Comment/Register", "RequestComment_Request_Ref", id, "RequestComment_Body", "آماده است", "returnUrl", "/Branch/Request/Comment/" + id));
+            Assert.Equal("2", Scalar("select Request_RequestStatus_Ref from Req_Request where Request_ID = @p0", request.Request_ID));
+            user.Get("/Branch/Request/Close/" + id + "?returnUrl=/Branch/Request");
+            Assert.Equal("5 " + user.UserID, Scalar("select Request_RequestStatus_Ref || ' ' || Request_CompletedUser_Ref from Req_Request where Request_ID = @p0", request.Request_ID));
+        });
+
+        /// <summary>A contact gets an advice time (its follow-up says so, the advice list shows it) and an assessment, whose SMS
+        /// template the branch keeps goes to the contact's mobile; an SMS written to chosen contacts goes to them.</summary>
+        [Fact]
+        public void AdviceAndAssessmentOfAContact() => SignedIn.Run(() =>
+        {
+            var user = Staff();
+            string name = NewName();
+            var advice = new Adv_ContactStatus { ContactStatus_Company_Ref = user.CompanyID, ContactStatus_Branch_Ref = user.BranchID, ContactStatus_Name = "مشاوره", ContactStatus_Type = 5 };
+            Adv_ContactStatus.InsertAdv_ContactStatus(ref advice);
+            using (var listener = SmsListener(out string url))
+            {
+                var got = listener.GetContextAsync();
+                user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
+                Assert.Contains("ارزیابی " + name, user.Post("/Branch/Sms/Template/Register", "Template_Type_Ref", "33", "Template_SmsEnabled", "on", "Template_Text", "ارزیابی " + name));
+                string html = user.Post("/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110001", "Contact_Date", "1403/01/10",
+                    "returnUrl", "/Branch/Contact?Keyword=" + name);
+                string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
+                Assert.DoesNotContain("<td>" + name + "</td>", user.Get("/Branch/Advice?Keyword=" + name));
+                html = user.Post("/Branch/Advice/Register", "Contact_ID", id, "Contact_AdviceDate", "1403/01/15", "Contact_AdviceTime", "16:00", "returnUrl", "/Branch/Advice?Keyword=" + name);
+                Assert.Contains("مشاوره ثبت شد.", html);
+                Assert.Contains("<td>" + name + "</td>", html);
+                Assert.Contains("تاریخ: 1403/01/15 ساعت: 16:00", user.Get("/Branch/Contact/Follow/Data/" + id));
+                Assert.Contains("ارزیابی ثبت شد.", user.Post("/Branch/Advice/Assessment/Register", "Contact_ID", id, "Contact_AdviceDescription", "سطح دو", "returnUrl", "/Branch/Result"));
+                Assert.True(got.Wait(10000));
+                got.Result.Response.Close();
+                Assert.Equal(new[] { "09121110001", "ارزیابی " + name }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
+                got = listener.GetContextAsync();
+                Assert.Equal("پیامک فرستاده شد", user.Post("/Branch/Contact/Sms", "Sms_Text", "کلاس فردا", "ContactList", id));
+                Assert.True(got.Wait(10000));
+                got.Result.Response.Close();
+                Assert.Equal(new[] { "09121110001", "کلاس فردا" }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
+            }
+        });
+
+        /// <summary>The branch's question bank: a category, a question in it with an option, the question deleted.</summary>
+        [Fact]
+        public void QuestionBankKeepsQuestions() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = NewName();
+            Assert.Contains(name, user.Post("/Branch/Question/Category/Register", "QuestionCategory_Name", name, "returnUrl", "/Branch/Question/Category/Data"));
+            string category = Scalar("select QuestionCategory_ID from Exm_QuestionCategory where QuestionCategory_Name = @p0", name), list = "/Branch/Question/Data/" + category;
+            string html = user.Post("/Branch/Question/Register", "Question_QuestionCategory_Ref", category, "Question_Type", "1", "Question_Text", name + " چیست؟", "returnUrl", list);
+            Assert.Contains(name + " چیست؟", html);
+            string id = Regex.Match(html, "/Branch/Question/Delete/(\\d+)").Groups[1].Value;
+            Assert.Contains("گزینه " + name, user.Post("/Branch/Question/Option/Register", "QuestionOption_Question_Ref", id, "QuestionOption_Text", "گزینه " + name,
+                "QuestionOption_IsAnswer", "on", "returnUrl", "/Branch/Question/Option/Data/" + id));
+            Assert.DoesNotContain(name + " چیست؟", user.Get("/Branch/Question/Delete/" + id + "?returnUrl=" + list));
+        });
+
+        /// <summary>The board lists the branch's class sessions of the day asked for, not those of other days.</summary>
+        [Fact]
+        public void BoardListsTheDaysSessions() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = NewName();
+            string classId = Scalar("insert into Edu_Class (Class_Branch_Ref, Class_Title, Class_Capacity) values (@p0, @p1, 12) returning Class_ID", user.BranchID, name);
+            foreach (var day in new[] { new DateTime(2024, 3, 29), new DateTime(2024, 3, 30) })
+                Scalar("insert into Edu_ClassSessions (ClassSessions_Class_Ref, ClassSessions_No, ClassSessions_Date, ClassSessions_BeginTime, ClassSessions_EndTime) values (@p0, @p1, @p2, @p3, '18:00')",
+                    long.Parse(classId), day.Day, day, day.Day + ":30");
+            string html = user.Get("/Branch/Board?Date=1403/01/10");
+            Assert.Contains("<td>" + name + "</td>", html);
+            Assert.Contains("<td>29:30</td>", html);
+            Assert.DoesNotContain("<td>30:30</td>", html);
+        });
+
+        /// <summary>An unknown caller is registered as a new customer of the branch (kind 3), and the call then finds it.</summary>
+        [Fact]
+        public void UnknownCallerBecomesACustomer() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = user.CompanyID, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "متقاضی", CustomerGroup_Kind = 3 };
+            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
+            string name = NewName(), phone = "0913" + new Random().Next(1000000, 9999999), guid = Guid.NewGuid().ToString();
+            user.Post("/Branch/CallerID/Register", "CallerID", "{\"CallerID_PhoneNumber\":\"" + phone + "\",\"CallerID_GUID\":\"" + guid + "\",\"CallerID_Date\":\"\\/Date(1700000000000)\\/\"}");
+            Assert.DoesNotContain(name, user.Get("/Branch/CallerID/Search/" + phone + "?GUID=" + guid));
+            Assert.Contains(name, user.Post("/Branch/CallerID/Customer/Register", "PhoneNumber", phone, "GUID", guid, "Customer_FName", name, "Customer_LName", "Rad"));
+            Assert.Contains(name, user.Get("/Branch/CallerID?Keyword=" + phone));
+        });
+
+        /// <summary>The short education notes of a class's sessions are kept on their attendance rows and listed with the class.</summary>
+        [Fact]
+        public void EducationNotesAreKept() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long classId = long.Parse(Scalar("insert into Edu_Class (Class_Branch_Ref, Class_Title) values (@p0, @p1) returning Class_ID", user.BranchID, NewName()));
+            string session = Scalar("insert into Edu_ClassSessions (ClassSessions_Class_Ref, ClassSessions_No, ClassSessions_Date) values (@p0, 1, @p1) returning ClassSessions_ID", classId, new DateTime(2024, 4, 1));
+            string attendance = Scalar("insert into Edu_Attendance (Attendance_Registration_Ref, Attendance_ClassSessions_Ref, Attendance_Status) values (0, @p0, 1) returning Attendance_ID", long.Parse(session));
+            user.Post("/Branch/EducationDesc/Register", "AttendanceList", "[{\"Attendance_ID\":" + attendance + ",\"Attendance_SmallDesc\":\"درس ۳ خوب\",\"Attendance_Description\":\"\"}]",
+                "returnUrl", "/Branch/Result");
+            Assert.Contains("<td>درس 3 خوب</td>", user.Get("/Branch/EducationDesc/Data/" + classId));
+        });
+
+        /// <summary>An exam's scores: added in order, a calculation parameter used twice is refused, two swap places, one is deleted.</summary>
+        [Fact]
+        public void ExamScoresKeepTheirOrder() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var exam = new Edu_Exam { Exam_Company_Ref = user.CompanyID, Exam_Branch_Ref = user.BranchID, Exam_Name = NewName(), Exam_LName = "", Exam_Formula = "", Exam_FormulaDesc = "" };
+            Edu_Exam.InsertEdu_Exam(ref exam);
+            string id = exam.Exam_ID.ToString(), list = "/Branch/Exam/Score/Data/" + id;
+            Func<string, string, string> add = (name, param) => user.Post("/Branch/Exam/Score/Register", "ExamScore_Exam_Ref", id, "ExamScore_Name", name, "ExamScore_TopOfScore", "20",
+                "ExamScore_CalcParamSign", "@", "ExamScore_CalcParamNumber", param, "returnUrl", "/Branch/Result");
+            Assert.Contains("ریزنمره ثبت شد.", add("شفاهی", "01"));
+            Assert.Contains("ریزنمره ثبت شد.", add("کتبی", "02"));
+            Assert.Contains("پارامتر محاسباتی قبلاً استفاده شده است.", add("شنیداری", "02"));
+            string html = user.Get(list);
+            Assert.True(html.IndexOf("<td>شفاهی</td>") < html.IndexOf("<td>کتبی</td>"));
+            string first = Regex.Match(html, "/Branch/Exam/Score/IncreaseOrder/(\\d+)").Groups[1].Value;
+            html = user.Get("/Branch/Exam/Score/IncreaseOrder/" + first + "?returnUrl=" + list);
+            Assert.True(html.IndexOf("<td>کتبی</td>") < html.IndexOf("<td>شفاهی</td>"));
+            html = user.Get("/Branch/Exam/Score/Delete/" + first + "?returnUrl=" + list);
+            Assert.DoesNotContain("<td>شفاهی</td>", html);
+            Assert.DoesNotContain("شنیداری", html);
+        });
+
+        /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
+        [Fact]
+        public void CallerIDKeepsCalls() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = NewName(), phone = "0912" + new Random().Next(1000000, 9999999), guid = Guid.NewGuid().ToString();
+            var customer = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = name, Customer_LName = "Rad", Customer_Active = true, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref customer);
+            var link = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = customer.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1 };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref link);
+            var customerPhone = new CustomerPhone { CustomerPhoneRel_Customer_Ref = customer.Customer_ID, CustomerPhoneRel_Phone = phone, CustomerPhoneRel_PhoneType_Ref = 1, CustomerPhoneRel_PhoneCaption = "" };
+            CustomerPhone.InsertPub_CustomerPhoneRel(ref customerPhone);
+
+            string call = "{\"CallerID_PhoneNumber\":\"" + phone + "\",\"CallerID_GUID\":\"" + guid + "\",\"CallerID_Date\":\"\\/Date(1700000000000)\\/\",\"CallerID_Action\":\"Ring\"}";
+            Assert.Equal(guid, user.Post("/Branch/CallerID/Register", "CallerID", call));
+            Assert.Contains(name, user.Get("/Branch/CallerID/Search/" + phone + "?GUID=" + guid));
+            string html = user.Get("/Branch/CallerID?Keyword=" + phone);
+            Assert.Contains(phone, html);
+            string id = Regex.Match(html, "/Branch/CallerID/Delete/(\\d+)").Groups[1].Value;
+            html = user.Get("/Branch/CallerID/Delete/" + id + "?returnUrl=/Branch/CallerID");
+            Assert.DoesNotContain(phone, html);
+        });
+
+        /// <summary>A file is uploaded, listed and deleted; a file of a kind not allowed is refused with its message.</summary>
+        [Fact]
+        public void FilesAreUploadedAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = NewName();
+            var content = new MultipartFormDataContent
+            {
+                { new StringContent("0"), "File_ID" }, { new StringContent(name), "File_Name" }, { new StringContent("d"), "File_Description" },
+                { new StringContent(""), "OldPath" }, { new StringContent("/Branch/File"), "returnUrl" },
+                { new ByteArrayContent(Encoding.ASCII.GetBytes("%PDF-1.4")), "File_Path", "a.exe" }
+            };
+            string html = WebUtility.HtmlDecode(user.Client.PostAsync("/Branch/File/Register", content).Result.Content.ReadAsStringAsync().Result);
+            Assert.Contains("فایل بارگزاری شده مجاز نمی باشد.", html);
+            Assert.DoesNotContain(name, html);
+            content = new MultipartFormDataContent
+            {
+                { new StringContent("0"), "File_ID" }, { new StringContent(name), "File_Name" }, { new StringContent("d"), "File_Description" },
+                { new StringContent(""), "OldPath" }, { new StringContent("/Branch/File"), "returnUrl" },
+                { new ByteArrayContent(Encoding.ASCII.GetBytes("%PDF-1.4")), "File_Path", "a.pdf" }
+            };
+            html = WebUtility.HtmlDecode(user.Client.PostAsync("/Branch/File/Register", content).Result.Content.ReadAsStringAsync().Result);
+            Assert.Contains(name, html);
+            string path = Regex.Match(html, "/Files/([0-9/]+File[0-9]+\\.pdf)").Groups[1].Value;
+            Assert.Equal("%PDF-1.4", user.Client.GetStringAsync("/Files/" + path).Result);
+            string id = Regex.Match(html, "/Branch/File/Delete/(\\d+)").Groups[1].Value;
+            html = user.Get("/Branch/File/Delete/" + id + "?returnUrl=/Branch/File");
+            Assert.DoesNotContain(name, html);
+        });
+
+        /// <summary>The branch's SMS address is kept from its form, and a message sent goes there with the number and text.</summary>
+        [Fact]
+        public void SmsGoesToTheBranchAddress() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            using (var listener = SmsListener(out string url))
+            {
+                var got = listener.GetContextAsync();
+                user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url + "send", "Branch_SmsUserNameParam", "user", "Branch_SmsUserName", "u1",
+                    "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
+                Assert.Contains("value=\"" + url + "send\"", user.Get("/Branch/Sms"));
+                Assert.Contains("پیامک فرستاده شد", user.Post("/Branch/Sms/Send", "Sms_Number", "09120000001", "Sms_Text", "سلام"));
+                Assert.True(got.Wait(10000));
+                got.Result.Response.Close();
+                var query = got.Result.Request.QueryString;
+                Assert.Equal(new[] { "u1", "09120000001", "سلام" }, new[] { query["user"], query["to"], query["text"] });
+            }
+        });
+    
+        /// <summary>The daily report the branch admin asks for is sent, at the time set, by SMS to the admin's mobile (its e-mail
+        /// Mono's SmtpClient can't send: it takes no deliveryMethod from mailSettings, so it asks for an SMTP host).</summary>
+        [Fact]
+        public void DailyReportGoesToTheAdmin() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string email = NewName() + "@example.com";
+            using (var listener = SmsListener(out string url))
+            {
+                var got = listener.GetContextAsync();
+                user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
+                DateTime at = DateTime.Now.AddSeconds(75);
+                user.Post("/Branch/Sms/DailyReport/Register", "Branch_AdminSms", "on", "Branch_AdminSmsTime", at.ToString("HH:mm"),
+                    "Branch_AdminMobile", "09120000002", "Branch_AdminEmail", email);
+                Assert.True(got.Wait(150000));
+                got.Result.Response.Close();
+                Assert.Equal("09120000002", got.Result.Request.QueryString["to"]);
+                Assert.StartsWith("شعبه: Branch " + user.UserName + "\r\nتماس: 0\r\nمشاوره: 0\r\nثبت نام: 0", got.Result.Request.QueryString["text"]);
+            }
+        });
+    }
+}
