@@ -12,6 +12,7 @@ create view Pub_Department_View as
 
 create function DeletePub_Department(Department_ID bigint = null)
 returns void language sql as $$
+  delete from Pub_UserDepartmentRel where UserDepartmentRel_Department_Ref = $1;
   delete from Pub_Department where Department_ID = $1 $$;
 
 create function InsertPub_Department(Department_Company_Ref bigint = null, Department_Branch_Ref bigint = null, Department_Name text = null,
@@ -69,7 +70,6 @@ returns text language sql as $$
     case when exists (select 1 from Exm_OnlineExam where OnlineExam_Department_Ref = $1) then 'Exm_OnlineExam' end,
     case when exists (select 1 from Exm_QuestionCategory where QuestionCategory_Department_Ref = $1) then 'Exm_QuestionCategory' end,
     case when exists (select 1 from Por_BasketDtl where BasketDtl_Department_Ref = $1) then 'Por_BasketDtl' end,
-    case when exists (select 1 from Pub_UserDepartmentRel where UserDepartmentRel_Department_Ref = $1) then 'Pub_UserDepartmentRel' end,
     case when exists (select 1 from Str_Document where Document_Department_Ref = $1) then 'Str_Document' end,
     case when exists (select 1 from Str_Order where Order_Department_Ref = $1) then 'Str_Order' end) $$;
 

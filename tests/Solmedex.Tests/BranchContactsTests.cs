@@ -59,9 +59,9 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("class=\"error\"", html);
         }, new[] { page, nameField }.Concat(fields).ToArray());
 
-        /// <summary>A department the branch adds is kept with its user's access to it, so its delete is refused with the reason.</summary>
+        /// <summary>A department the branch adds gives its user access to it; renamed, then deleted with that access.</summary>
         [Fact]
-        public void DepartmentInUseIsNotDeleted() => SignedIn.Run(() =>
+        public void DepartmentIsAddedRenamedAndDeletedWithItsAccess() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
             string name = NewName();
@@ -69,8 +69,8 @@ namespace Solmedex.Tests
             string id = Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), "/Branch/Department/Delete/(\\d+)").Groups[1].Value;
             Assert.Contains(name + "x", user.Post("/Branch/Department/Register", "Department_ID", id, "Department_Name", name + "x", "Department_AccCode", "0"));
             html = user.Get("/Branch/Department/Delete/" + id);
-            Assert.Contains("امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: Pub_UserDepartmentRel", html);
-            Assert.Contains(name + "x", html);
+            Assert.Contains("اطلاعات حذف شد.", html);
+            Assert.DoesNotContain(name + "x", html);
         });
 
         /// <summary>A branch staff member whose access (UserBranchRel_Permission) holds every item unset, and the branch's student group.</summary>
