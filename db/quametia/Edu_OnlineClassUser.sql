@@ -27,3 +27,10 @@ returns setof Edu_OnlineClassUser language sql as $$
   select * from Edu_OnlineClassUser v
   where ($1 is null or v.OnlineClassUser_ID = $1)
   order by v.OnlineClassUser_ID $$;
+
+create function ExistsOnlineClassUser(OnlineClassUser_OnlineClass_Ref bigint = null, OnlineClassUser_SkyUser_Ref bigint = null,
+  OnlineClassUser_AdobeConnectUser_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Edu_OnlineClassUser u where u.OnlineClassUser_OnlineClass_Ref = $1
+                 and ($2 is null or u.OnlineClassUser_SkyUser_Ref = $2)
+                 and ($3 is null or u.OnlineClassUser_AdobeConnectUser_Ref = $3)) $$;

@@ -23,3 +23,7 @@ returns setof Por_FreeExamTerm_View language sql as $$
   select * from Por_FreeExamTerm_View v
   where ($1 is null or v.FreeExamTerm_Branch_Ref = $1)
   order by v.FreeExamTerm_ID $$;
+
+create function ExistsFreeExamTerm(FreeExamTerm_Branch_Ref bigint = null, FreeExamTerm_Term_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Por_FreeExamTerm f where f.FreeExamTerm_Branch_Ref = $1 and f.FreeExamTerm_Term_Ref = $2) $$;

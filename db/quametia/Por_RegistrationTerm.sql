@@ -23,3 +23,7 @@ returns setof Por_RegistrationTerm_View language sql as $$
   select * from Por_RegistrationTerm_View v
   where ($1 is null or v.RegistrationTerm_Branch_Ref = $1)
   order by v.RegistrationTerm_ID $$;
+
+create function ExistsRegistrationTerm(RegistrationTerm_Branch_Ref bigint = null, RegistrationTerm_Term_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Por_RegistrationTerm r where r.RegistrationTerm_Branch_Ref = $1 and r.RegistrationTerm_Term_Ref = $2) $$;

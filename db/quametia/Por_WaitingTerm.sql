@@ -23,3 +23,7 @@ returns setof Por_WaitingTerm_View language sql as $$
   select * from Por_WaitingTerm_View v
   where ($1 is null or v.WaitingTerm_Branch_Ref = $1)
   order by v.WaitingTerm_ID $$;
+
+create function ExistsWaitingTerm(WaitingTerm_Branch_Ref bigint = null, WaitingTerm_Term_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Por_WaitingTerm w where w.WaitingTerm_Branch_Ref = $1 and w.WaitingTerm_Term_Ref = $2) $$;
