@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using QuameTia;
 using Xunit;
 
@@ -9,6 +10,9 @@ namespace Solmedex.Tests
     public class BranchPortalTests
     {
         static string Name(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        /// <summary>The id in the first link of a page to the given path.</summary>
+        static string Id(string html, string path) => Regex.Match(html, path + "(\\d+)").Groups[1].Value;
 
         // ---------------------------------------------------------------- one test a job
 
@@ -63,7 +67,7 @@ namespace Solmedex.Tests
             Assert.Contains("اطلاعات ثبت شد.", list);
             Assert.Contains("<td>" + term.Term_Name + "</td>", list);
             Assert.Contains("قبلاً افزوده شده است", user.Post(path + "Register", a[1], term.Term_ID.ToString()));
-            string id = System.Text.RegularExpressions.Regex.Match(list, "Term/Delete/(\\d+)").Groups[1].Value;
+            string id = Id(list, "Term/Delete/");
             list = user.Get(path + "Delete/" + id);
             Assert.Contains("اطلاعات حذف شد.", list);
             Assert.DoesNotContain("<td>" + term.Term_Name + "</td>", list);
@@ -84,6 +88,109 @@ namespace Solmedex.Tests
                 "OnlineClass_Title", "Room", "OnlineClass_Name", name, "OnlineClass_MaxUsers", "20", "OnlineClass_Type", "3");
             Assert.Contains(name, room);
             Assert.Equal(3, Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID).Single().OnlineClass_Type);
+        });
+
+        [Fact]
+        public void PageIsAddedAndAnotherBranchsPageIsNotChanged() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string title = Name("Page");
+            string list = user.Post("/Branch/Portal/Page/Register", "Page_ID", "0", "Page_Title", title, "Page_Body", "Body", "Page_Active", "on");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains(title, list);
+            var other = new Por_Page { Page_Company_Ref = 1, Page_Branch_Ref = SignedIn.As("Branch").BranchID, Page_Title = "Other", Page_Body = "Other", Page_Alias = "" };
+            Por_Page.InsertPor_Page(ref other);
+            Assert.Contains("اطلاعات یافت نشد.", user.Post("/Branch/Portal/Page/Register", "Page_ID", other.Page_ID.ToString(), "Page_Title", "Mine"));
+            Assert.Equal("Other", Por_Page.SelectPor_Page(other.Page_ID).Page_Title);
+        });
+
+        [Fact]
+        public void CalendarDayIsAddedAndShowsOnTheBranchsPublicCalendar() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = Name("Day");
+            string list = user.Post("/Branch/Portal/Calendar/Register", "EduCalendar_ID", "0", "EduCalendar_Name", name, "EduCalendar_Text", "Text",
+                "EduCalendar_Active", "on", "EduCalendar_Date", "1403/02/01");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains(name, list);
+            Assert.Contains(name, user.Get("/Home/Branch/" + user.BranchID + "/Calendar/List"));
+        });
+
+        [Fact]
+        public void SliderIsAddedAndShowsOnTheBranchsHome() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string title = Name("Slide");
+            string list = user.Post("/Branch/Portal/Slider/Register", "Slider_ID", "0", "Slider_Title", title, "Slider_IsVisible", "on", "OldPicture", "2024/01/01/slide.png");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains(title, list);
+            Assert.Contains("Files/2024/01/01/slide.png", user.Get("/Home/Branch/" + user.BranchID));
+        });
+
+        [Fact]
+        public void AlbumAndDownloadGroupAreAddedAndShowPublicly() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string album = Name("Album"), group = Name("Group");
+            string list = user.Post("/Branch/Portal/Album/Register", "Album_ID", "0", "Album_Name", album, "Album_Active", "on", "ImageList", "[]", "returnUrl", "/Branch/Portal/Album");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains(album, list);
+            Assert.Contains(album, user.Get("/Home/Branch/" + user.BranchID + "/Album/1"));
+            list = user.Post("/Branch/Portal/Download/Register", "DownloadGroup_ID", "0", "DownloadGroup_Name", group, "DownloadGroup_Active", "on", "FileList", "[]", "returnUrl", "/Branch/Portal/Download");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains(group, list);
+            Assert.Contains(group, user.Get("/Home/Branch/" + user.BranchID + "/Download"));
+        });
+
+        [Fact]
+        public void CourseTypeGroupCourseAndResourceAreAddedInTurn() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string type = Name("Type"), group = Name("Group"), course = Name("Course"), resource = Name("Book");
+            string page = user.Post("/Branch/Portal/Course/Group/Type/Register", "CourseGroupType_Name", type, "CourseGroupType_Active", "on");
+            Assert.Contains(type, page);
+            string path = "/Branch/Portal/Course/Group/Data/" + Id(page, "/Branch/Portal/Course/Group/Data/");
+            page = user.Post("/Branch/Portal/Course/Group/Register", "CourseGroup_CourseGroupType_Ref", Id(page, "/Branch/Portal/Course/Group/Data/"), "CourseGroup_Name", group, "CourseGroup_Active", "on", "returnUrl", path);
+            Assert.Contains(group, page);
+            path = "/Branch/Portal/Course/Data/" + Id(page, "/Branch/Portal/Course/Data/");
+            page = user.Post("/Branch/Portal/Course/Register", "Course_CourseGroup_Ref", Id(page, "/Branch/Portal/Course/Data/"), "Course_Name", course, "Course_Active", "on", "returnUrl", path);
+            Assert.Contains(course, page);
+            path = "/Branch/Portal/Course/Resource/Data/" + Id(page, "/Branch/Portal/Course/Resource/Data/");
+            page = user.Post("/Branch/Portal/Course/Resource/Register", "CourseResource_Course_Ref", Id(page, "/Branch/Portal/Course/Resource/Data/"), "CourseResource_Name", resource, "CourseResource_Active", "on", "returnUrl", path);
+            Assert.Contains(resource, page);
+        });
+
+        [Fact]
+        public void QuestionGroupQuestionAndOptionAreAddedInTurn() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string group = Name("Group"), question = Name("Question"), option = Name("Option");
+            string page = user.Post("/Branch/Portal/Question/Group/Register", "QuestionGroup_Name", group);
+            Assert.Contains(group, page);
+            string path = "/Branch/Portal/Question/Data/" + Id(page, "/Branch/Portal/Question/Data/");
+            page = user.Post("/Branch/Portal/Question/Register", "Question_QuestionGroup_Ref", Id(page, "/Branch/Portal/Question/Data/"), "Question_Text", question, "Question_QuestionType_Ref", "1", "returnUrl", path);
+            Assert.Contains(question, page);
+            path = "/Branch/Portal/Question/Option/Data/" + Id(page, "/Branch/Portal/Question/Option/Data/");
+            page = user.Post("/Branch/Portal/Question/Option/Register", "QuestionOption_Question_Ref", Id(page, "/Branch/Portal/Question/Option/Data/"), "QuestionOption_Text", option, "returnUrl", path);
+            Assert.Contains(option, page);
+        });
+
+        [Fact]
+        public void PollQuestionAndOptionAreAddedAndShowOnTheBranchsPollPage() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string poll = Name("Poll"), question = Name("Question"), option = Name("Option");
+            string page = user.Post("/Branch/Portal/Poll/Register", "Poll_ID", "0", "Poll_Title", poll, "Poll_IsPublic", "on", "Poll_Active", "on", "returnUrl", "/Branch/Portal/Poll");
+            Assert.Contains("اطلاعات ثبت شد.", page);
+            string path = "/Branch/Portal/Poll/Question/Data/" + Id(page, "/Branch/Portal/Poll/Question/Data/");
+            page = user.Post("/Branch/Portal/Poll/Question/Register", "PollQuestion_Poll_Ref", Id(page, "/Branch/Portal/Poll/Question/Data/"), "PollQuestion_Title", question, "PollQuestion_Type", "1", "PollQuestion_Active", "on", "returnUrl", path);
+            Assert.Contains(question, page);
+            path = "/Branch/Portal/Poll/Option/Data/" + Id(page, "/Branch/Portal/Poll/Option/Data/");
+            page = user.Post("/Branch/Portal/Poll/Option/Register", "PollQuestionOption_PollQuestion_Ref", Id(page, "/Branch/Portal/Poll/Option/Data/"), "PollQuestionOption_Title", option, "PollQuestionOption_Active", "on", "returnUrl", path);
+            Assert.Contains(option, page);
+            page = user.Get("/Home/Branch/" + user.BranchID + "/Poll");
+            Assert.Contains(poll, page);
+            Assert.Contains(option, page);
         });
     }
 }
