@@ -1,4 +1,6 @@
 using System;
+using System.Configuration;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Text.RegularExpressions;
 using QuameTia;
@@ -13,6 +15,18 @@ namespace Solmedex.Tests
 
         /// <summary>The id in the first link of a page to the given path.</summary>
         static string Id(string html, string path) => Regex.Match(html, path + "(\\d+)").Groups[1].Value;
+
+        /// <summary>A row the data layer has no insert for (a gateway type), by SQL text.</summary>
+        static long Insert(string sql, params object[] values)
+        {
+            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            {
+                var cmd = new SqlCommand(sql, conn);
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                conn.Open();
+                return Convert.ToInt64(cmd.ExecuteScalar());
+            }
+        }
 
         // ---------------------------------------------------------------- one test a job
 
@@ -192,5 +206,67 @@ namespace Solmedex.Tests
             Assert.Contains(poll, page);
             Assert.Contains(option, page);
         });
+
+        [Fact]
+        public void GuestsMessageIsListedReadAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string subject = Name("Subject");
+            var contact = new Por_Contact { Contact_Company_Ref = 1, Contact_Branch_Ref = user.BranchID, Contact_FullName = "Reza", Contact_Email = subject + "@localhost",
+                Contact_Subject = subject, Contact_Text = "Hello", Contact_Date = DateTime.Now };
+            Por_Contact.InsertPor_Contact(ref contact);
+            Assert.Contains(subject, user.Get("/Branch/Portal/Contact"));
+            Assert.Equal("1", user.Get("/Branch/Portal/Contact/Read/" + contact.Contact_ID));
+            Assert.True(Por_Contact.SelectPor_Contact(contact.Contact_ID).Contact_Read);
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/Contact/Delete/" + contact.Contact_ID + "?returnUrl=/Branch/Portal/Contact"));
+            Assert.Equal(0, Por_Contact.SelectPor_Contact(contact.Contact_ID).Contact_ID);
+        });
+
+        [Fact]
+        public void GatewayIsAddedWithItsTypesPropertiesAndTheirValuesAreSet() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long type = Insert("insert into Pub_GatewayType (GatewayType_Name) values (@p0) returning GatewayType_ID", Name("Bank"));
+            Insert("insert into Pub_GatewayProperty (GatewayProperty_GatewayType_Ref, GatewayProperty_Name, GatewayProperty_FaName) values (@p0, 'TerminalId', @p1) returning GatewayProperty_ID", type, "ترمینال");
+            string name = Name("Gateway");
+            string page = user.Post("/Branch/Portal/Gateway/Register", "Gateway_ID", "0", "Gateway_GatewayType_Ref", type.ToString(), "Gateway_Name", name, "Gateway_Active", "on");
+            Assert.Contains("اطلاعات ثبت شد.", page);
+            Assert.Contains(name, page);
+            string details = "/Branch/Portal/Gateway/Details/" + Id(page, "/Branch/Portal/Gateway/Details/");
+            page = user.Get(details);
+            Assert.Contains("ترمینال", page);
+            string dtl = Regex.Match(page, "name=\"GatewayDtl_ID\" value=\"([1-9]\\d*)\"").Groups[1].Value;
+            page = user.Post("/Branch/Portal/Gateway/Details/Register", "GatewayDtl_ID", dtl, "GatewayDtl_Gateway_Ref", Id(details, "Details/"), "GatewayDtl_Name", "TerminalId",
+                "GatewayDtl_FaName", "ترمینال", "GatewayDtl_Value", "123456", "returnUrl", details);
+            Assert.Contains("value=\"123456\"", page);
+        });
+
+        [Theory]
+        [InlineData("Registration", "RegSetting_"), InlineData("FreeExam", "FreeExamSetting_"), InlineData("WaitingList", "WaitSetting_")]
+        public void PortalSettingIsAddedAndListed(string portal, string prefix) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            string page = user.Post("/Branch/Portal/" + a[0] + "/Setting/Register", a[1] + "ID", "0", a[1] + "BeginDate", "1403/01/01", a[1] + "EndDate", "1403/12/29",
+                a[1] + "BeginTime", "08:30", a[1] + "EndTime", "20:00");
+            Assert.Contains("اطلاعات ثبت شد.", page);
+            Assert.Contains("1403/12/29", page);
+        }, portal, prefix);
+
+        [Theory]
+        [InlineData("0", "کلاس یافت نشد"), InlineData("room", "فردی انتخاب نشده است")]
+        public void StudentsAreNotAddedToAMissingRoomOrWithNoneChosen(string room, string error) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            string id = a[0];
+            if (id == "room")
+            {
+                var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
+                Edu_Class.InsertEdu_Class(ref cls);
+                var online = new Edu_OnlineClass { OnlineClass_Class_Ref = cls.Class_ID, OnlineClass_Title = "Room", OnlineClass_Name = Name("Room"), OnlineClass_Type = 3, OnlineClass_CreateTime = DateTime.Now };
+                Edu_OnlineClass.InsertEdu_OnlineClass(ref online);
+                id = online.OnlineClass_ID.ToString();
+            }
+            Assert.Contains(a[1], user.Post("/Branch/Portal/OnlineClass/AddUsers", "onlineClass_ID", id, "StudentList", "", "returnUrl", "/Branch/Portal/OnlineClass"));
+        }, room, error);
     }
 }
