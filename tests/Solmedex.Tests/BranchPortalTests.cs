@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Web.Security;
 using QuameTia;
 using Xunit;
 
@@ -268,5 +269,68 @@ namespace Solmedex.Tests
             }
             Assert.Contains(a[1], user.Post("/Branch/Portal/OnlineClass/AddUsers", "onlineClass_ID", id, "StudentList", "", "returnUrl", "/Branch/Portal/OnlineClass"));
         }, room, error);
+
+        [Fact]
+        public void ApplicantIsConfirmedOrDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Func<string, long> applicant = name =>
+            {
+                var customer = new Pub_Customer { Customer_Company_Ref = 1, Customer_FName = "Sara", Customer_LName = name, Customer_NCode = name, Customer_Active = true, Customer_RegDate = DateTime.Now };
+                Pub_Customer.InsertPub_Customer(ref customer);
+                var rel = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = customer.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1 };
+                Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref rel);
+                return rel.CustomerBranchRel_ID;
+            };
+            string first = Name("A"), second = Name("B");
+            long confirmed = applicant(first), deleted = applicant(second);
+            string page = user.Get("/Branch/Portal/Student");
+            Assert.Contains(first, page);
+            Assert.Contains(second, page);
+            page = user.Get("/Branch/Portal/Student/Ok/" + confirmed + "?returnUrl=/Branch/Portal/Student");
+            Assert.Contains("پرونده تائید شد.", page);
+            Assert.DoesNotContain(first, page);
+            Assert.True(Pub_CustomerBranchRel.SelectPub_CustomerBranchRel(confirmed).CustomerBranchRel_Ok);
+            page = user.Get("/Branch/Portal/Student/Delete/" + deleted + "?returnUrl=/Branch/Portal/Student");
+            Assert.Contains("اطلاعات حذف شد.", page);
+            Assert.DoesNotContain(second, page);
+        });
+
+        [Fact]
+        public void PortalRegistrationIsListedAndConfirmed() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var registration = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = student.CustomerID, Registration_RegDate = DateTime.Now, Registration_User_Ref = user.UserID };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            Assert.Contains(cls.Class_Title, user.Get("/Branch/Portal/Registration"));
+            string page = user.Get("/Branch/Portal/Registration/Ok/" + registration.Registration_ID + "?returnUrl=/Branch/Portal/Registration");
+            Assert.Contains("ثبت نام تائید شد.", page);
+            Assert.DoesNotContain(cls.Class_Title, page);
+            Assert.True(Edu_Registration.SelectEdu_Registration(registration.Registration_ID).Registration_Ok);
+        });
+
+        [Fact]
+        public void JobApplicantIsReadAndMadeATeacherOnce() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = 1, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "Teachers", CustomerGroup_Kind = 2 };
+            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
+            string code = new Random().Next(100000000, 999999999).ToString() + "0";
+            var employment = new Por_Employment { Employment_Company_Ref = 1, Employment_Branch_Ref = user.BranchID, Employment_NCode = code, Employment_FName = "Nima",
+                Employment_LName = Name("Applicant"), Employment_Date = DateTime.Now, Employment_Mobile = "09120000000" };
+            Por_Employment.InsertPor_Employment(ref employment);
+            Assert.Contains(employment.Employment_LName, user.Get("/Branch/Portal/Employment"));
+            Assert.Equal("1", user.Get("/Branch/Portal/Employment/Read/" + employment.Employment_ID));
+            Assert.True(Por_Employment.SelectPor_Employment(employment.Employment_ID).Employment_Read);
+            user.Get("/Branch/Portal/Employment/Teacher/Register/" + employment.Employment_ID);
+            Assert.Contains("اطلاعات ثبت شد.", user.Get("/Branch/Portal/Employment"));
+            Assert.True(Pub_Customer.ExistsCustomerNCode(Customer_Company_Ref: 1, Customer_NCode: code, Customer_ID: 0));
+            Assert.True(Roles.IsUserInRole(code, "Teacher"));
+            user.Get("/Branch/Portal/Employment/Teacher/Register/" + employment.Employment_ID);
+            Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Get("/Branch/Portal/Employment"));
+        });
     }
 }
