@@ -332,5 +332,29 @@ namespace Solmedex.Tests
             user.Get("/Branch/Portal/Employment/Teacher/Register/" + employment.Employment_ID);
             Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Get("/Branch/Portal/Employment"));
         });
+
+        [Fact]
+        public void WebInvoiceIsListedConfirmedOrDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            Func<long> invoice = () =>
+            {
+                var document = new Str_Document { Document_Branch_Ref = user.BranchID, Document_Year_Ref = user.YearID, Document_Customer_Ref = student.CustomerID, Document_DocumentKind_Ref = 1,
+                    Document_Kind = 1, Document_Date = DateTime.Now, Document_Description = "", Document_TrackingCode = "", Document_FromWeb = true };
+                Str_Document.InsertStr_Document(ref document);
+                return document.Document_ID;
+            };
+            long confirmed = invoice(), deleted = invoice();
+            string page = user.Get("/Branch/Portal/Document");
+            Assert.Contains("/Branch/Portal/Document/Ok/" + confirmed + "?", page);
+            Assert.Contains(student.UserName, page);
+            page = user.Get("/Branch/Portal/Document/Ok/" + confirmed + "?returnUrl=/Branch/Portal/Document");
+            Assert.Contains("فاکتور تائید شد.", page);
+            Assert.DoesNotContain("/Branch/Portal/Document/Ok/" + confirmed + "?", page);
+            page = user.Get("/Branch/Portal/Document/Delete/" + deleted + "?returnUrl=/Branch/Portal/Document");
+            Assert.Contains("اطلاعات حذف شد", page);
+            Assert.DoesNotContain("/Branch/Portal/Document/Ok/" + deleted + "?", page);
+        });
     }
 }
