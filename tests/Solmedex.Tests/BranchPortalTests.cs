@@ -356,5 +356,22 @@ namespace Solmedex.Tests
             Assert.Contains("اطلاعات حذف شد", page);
             Assert.DoesNotContain("/Branch/Portal/Document/Ok/" + deleted + "?", page);
         });
+
+        [Fact]
+        public void CertificateRequestIsListedItsStatusSetAndNotPaidBeyondCredit() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Branch_Ref = user.BranchID, Certificate_Name = Name("Certificate"), Certificate_LName = "", Certificate_Price = 50000, Certificate_CanRequest = true };
+            Edu_Certificate.InsertEdu_Certificate(ref certificate);
+            var request = new Edu_CertificateRequest { CertificateRequest_Branch_Ref = user.BranchID, CertificateRequest_Student_Ref = student.CustomerID, CertificateRequest_Certificate_Ref = certificate.Certificate_ID, CertificateRequest_Date = DateTime.Now };
+            Edu_CertificateRequest.InsertEdu_CertificateRequest(ref request);
+            Assert.Contains(certificate.Certificate_Name, user.Get("/Branch/Portal/CertificateRequest"));
+            Assert.Contains("اطلاعات ویرایش شد.", user.Post("/Branch/Portal/CertificateRequest/Register", "CertificateRequest_ID", request.CertificateRequest_ID.ToString(), "CertificateRequest_Status", "2", "returnUrl", "/Branch/Portal/CertificateRequest"));
+            Assert.Equal(2, Edu_CertificateRequest.SelectEdu_CertificateRequest(request.CertificateRequest_ID).CertificateRequest_Status);
+            Assert.Contains("اعتبار کافی نیست", user.Post("/Branch/Portal/CertificateRequest/Payment/Register", "Payment_CertificateRequest_Ref", request.CertificateRequest_ID.ToString(),
+                "Payment_Price", "50000", "Payment_Date", "1403/02/01", "Payment_Kind", "1", "returnUrl", "/Branch/Portal/CertificateRequest"));
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/CertificateRequest/Delete/" + request.CertificateRequest_ID + "?returnUrl=/Branch/Portal/CertificateRequest"));
+        });
     }
 }
