@@ -373,5 +373,53 @@ namespace Solmedex.Tests
                 "Payment_Price", "50000", "Payment_Date", "1403/02/01", "Payment_Kind", "1", "returnUrl", "/Branch/Portal/CertificateRequest"));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/CertificateRequest/Delete/" + request.CertificateRequest_ID + "?returnUrl=/Branch/Portal/CertificateRequest"));
         });
+
+        [Fact]
+        public void WaitingListEntryIsConfirmedOrDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            Func<string, long> entry = description =>
+            {
+                var waiting = new Edu_WaitingList { WaitingList_Student_Ref = student.CustomerID, WaitingList_Branch_Ref = user.BranchID, WaitingList_RegDate = DateTime.Now,
+                    WaitingList_Date = DateTime.Now, WaitingList_Description = description };
+                Edu_WaitingList.InsertEdu_WaitingList(ref waiting);
+                return waiting.WaitingList_ID;
+            };
+            string first = Name("A"), second = Name("B");
+            long confirmed = entry(first), deleted = entry(second);
+            string page = user.Get("/Branch/Portal/WaitingList");
+            Assert.Contains(first, page);
+            page = user.Get("/Branch/Portal/WaitingList/Ok/" + confirmed + "?returnUrl=/Branch/Portal/WaitingList");
+            Assert.Contains("پیش ثبت نام تائید شد.", page);
+            Assert.DoesNotContain(first, page);
+            page = user.Get("/Branch/Portal/WaitingList/Delete/" + deleted + "?returnUrl=/Branch/Portal/WaitingList");
+            Assert.Contains("اطلاعات حذف شد.", page);
+            Assert.DoesNotContain(second, page);
+        });
+
+        [Fact]
+        public void FreeExamEntryIsConfirmedOrDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var exam = new Edu_FreeExam { FreeExam_Branch_Ref = user.BranchID, FreeExam_Name = Name("Exam"), FreeExam_Capacity = 10, FreeExam_Time = "", FreeExam_ResultTime = "", FreeExam_Address = "" };
+            Edu_FreeExam.InsertEdu_FreeExam(ref exam);
+            Func<string, long> entry = description =>
+            {
+                var dtl = new Edu_FreeExamDtl { FreeExamDtl_FreeExam_Ref = exam.FreeExam_ID, FreeExamDtl_Customer_Ref = student.CustomerID, FreeExamDtl_Date = DateTime.Now, FreeExamDtl_Description = description };
+                Edu_FreeExamDtl.InsertEdu_FreeExamDtl(ref dtl);
+                return dtl.FreeExamDtl_ID;
+            };
+            string first = Name("A"), second = Name("B");
+            long confirmed = entry(first), deleted = entry(second);
+            Assert.Contains(first, user.Get("/Branch/Portal/FreeExam"));
+            string page = user.Get("/Branch/Portal/FreeExam/Ok/" + confirmed + "?returnUrl=/Branch/Portal/FreeExam");
+            Assert.Contains("ثبت نام آزمون آزاد تائید شد.", page);
+            Assert.DoesNotContain(first, page);
+            page = user.Get("/Branch/Portal/FreeExam/Delete/" + deleted + "?returnUrl=/Branch/Portal/FreeExam");
+            Assert.Contains("اطلاعات حذف شد.", page);
+            Assert.DoesNotContain(second, page);
+        });
     }
 }
