@@ -403,7 +403,7 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             var student = SignedIn.As("Student", user.BranchID);
-            var exam = new Edu_FreeExam { FreeExam_Branch_Ref = user.BranchID, FreeExam_Name = Name("Exam"), FreeExam_Capacity = 10, FreeExam_Time = "", FreeExam_ResultTime = "", FreeExam_Address = "" };
+            var exam = new Edu_FreeExam { FreeExam_Branch_Ref = user.BranchID, FreeExam_Name = Name("Exam"), FreeExam_Capacity = 10, FreeExam_Date = DateTime.Today, FreeExam_Time = "", FreeExam_ResultTime = "", FreeExam_Address = "" };
             Edu_FreeExam.InsertEdu_FreeExam(ref exam);
             Func<string, long> entry = description =>
             {
