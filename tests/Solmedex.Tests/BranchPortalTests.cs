@@ -89,7 +89,7 @@ namespace Solmedex.Tests
         }, portal, field);
 
         [Fact]
-        public void OnlineClassMadeOnBigBlueButtonIsListedInItsClassRoom() => SignedIn.Run(() =>
+        public void OnlineClassMadeOnBigBlueButtonIsListedEnteredAndDeleted() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
             var branch = Pub_Branch.SelectPub_Branch(user.BranchID);
@@ -102,7 +102,12 @@ namespace Solmedex.Tests
             string room = user.Post("/Branch/Portal/OnlineClass/Register", "OnlineClass_Class_Ref", cls.Class_ID.ToString(), "OnlineClass_ID", "0",
                 "OnlineClass_Title", "Room", "OnlineClass_Name", name, "OnlineClass_MaxUsers", "20", "OnlineClass_Type", "3");
             Assert.Contains(name, room);
-            Assert.Equal(3, Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID).Single().OnlineClass_Type);
+            var online = Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID).Single();
+            Assert.Equal(3, online.OnlineClass_Type);
+            // The stand-in runs no meeting: a student can't enter before the teacher has begun.
+            Assert.Contains("کلاس در حال برگزاری نیست.", user.Get("/Branch/Portal/BigBlueButton/Enter?ParticipentType=S&ParticipentName=Sara&OnlineClassID=" + online.OnlineClass_ID));
+            Assert.Contains("اتاق مجازی حذف شد", user.Get("/Branch/Portal/OnlineClass/Delete/" + online.OnlineClass_ID + "?returnUrl=/Branch/Portal/OnlineClass"));
+            Assert.Empty(Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID));
         });
 
         [Fact]
@@ -420,6 +425,18 @@ namespace Solmedex.Tests
             page = user.Get("/Branch/Portal/FreeExam/Delete/" + deleted + "?returnUrl=/Branch/Portal/FreeExam");
             Assert.Contains("اطلاعات حذف شد.", page);
             Assert.DoesNotContain(second, page);
+        });
+
+        [Fact]
+        public void OnlineClassIsNotMadeWhenAdobeConnectRefusesTheBranchsLogin() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
+            Edu_Class.InsertEdu_Class(ref cls);
+            user.Post("/Branch/Portal/OnlineClass/Register", "OnlineClass_Class_Ref", cls.Class_ID.ToString(), "OnlineClass_ID", "0",
+                "OnlineClass_Title", "Room", "OnlineClass_Name", Name("Room"), "OnlineClass_MaxUsers", "20", "OnlineClass_Type", "2");
+            Assert.Contains("ورود کاربر به ادوبی کانکت مقدور نمی باشد", user.Get("/Branch/Portal/OnlineClass"));   // the room's page is a partial: the next page shows it
+            Assert.Empty(Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID));
         });
     }
 }
