@@ -36,3 +36,7 @@ returns setof Por_ClassPollRel_View language sql as $$
   select * from Por_ClassPollRel_View v
   where ($1 is null or v.ClassPollRel_ID = $1)
   order by v.ClassPollRel_ID $$;
+
+create function ExistsClassPollRel(ClassPollRel_Class_Ref bigint = null, ClassPollRel_Poll_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Por_ClassPollRel r where r.ClassPollRel_Class_Ref = $1 and r.ClassPollRel_Poll_Ref = $2) $$;

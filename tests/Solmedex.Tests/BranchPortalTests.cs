@@ -438,5 +438,23 @@ namespace Solmedex.Tests
             Assert.Contains("ورود کاربر به ادوبی کانکت مقدور نمی باشد", user.Get("/Branch/Portal/OnlineClass"));   // the room's page is a partial: the next page shows it
             Assert.Empty(Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID));
         });
+
+        [Fact]
+        public void ClassPollIsGivenToAClassOnceAndTakenBack() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var poll = new Por_Poll { Poll_Company_Ref = 1, Poll_Branch_Ref = user.BranchID, Poll_Title = Name("Poll"), Poll_Active = true };
+            Por_Poll.InsertPor_Poll(ref poll);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
+            Edu_Class.InsertEdu_Class(ref cls);
+            Assert.Contains(poll.Poll_Title, user.Get("/Branch/Portal/Poll/Class"));
+            string path = "/Branch/Portal/Poll/ClassPoll/" + cls.Class_ID, page = null;
+            for (int i = 0; i < 2; i++)
+                page = user.Post("/Branch/Portal/Poll/ClassPoll/Register", "ClassPollRel_Poll_Ref", poll.Poll_ID.ToString(), "ClassPollRel_Class_Ref", cls.Class_ID.ToString(), "ClassPollRel_Transcript", "on", "returnUrl", path);
+            Assert.Single(Regex.Matches(page, "<td>" + poll.Poll_Title + "</td>"));
+            string rel = Id(page, "/Branch/Portal/Poll/ClassPoll/Delete/");
+            Assert.Contains("پاسخ ها جمع: 0", user.Get("/Branch/Portal/Poll/Class/Result/Summary/" + rel));
+            Assert.DoesNotContain(poll.Poll_Title, user.Get("/Branch/Portal/Poll/ClassPoll/Delete/" + rel + "?returnUrl=" + path));
+        });
     }
 }
