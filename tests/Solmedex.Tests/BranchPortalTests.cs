@@ -456,5 +456,16 @@ namespace Solmedex.Tests
             Assert.Contains("پاسخ ها جمع: 0", user.Get("/Branch/Portal/Poll/Class/Result/Summary/" + rel));
             Assert.DoesNotContain(poll.Poll_Title, user.Get("/Branch/Portal/Poll/ClassPoll/Delete/" + rel + "?returnUrl=" + path));
         });
+
+        [Fact]
+        public void DefaultTermIsChanged() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var term = new Edu_Term { Term_Company_Ref = 1, Term_Name = Name("Term") };
+            Edu_Term.InsertEdu_Term(ref term);
+            long id = Insert("insert into Por_DefaultTerm (DefaultTerm_Branch_Ref) values (@p0) returning DefaultTerm_ID", user.BranchID);
+            string page = user.Post("/Branch/Portal/Term/Register", "DefaultTerm_ID", id.ToString(), "DefaultTerm_Term_Ref", term.Term_ID.ToString());
+            Assert.Contains("<td>" + term.Term_Name + "</td>", page);
+        });
     }
 }
