@@ -467,5 +467,20 @@ namespace Solmedex.Tests
             string page = user.Post("/Branch/Portal/Term/Register", "DefaultTerm_ID", id.ToString(), "DefaultTerm_Term_Ref", term.Term_ID.ToString());
             Assert.Contains("<td>" + term.Term_Name + "</td>", page);
         });
+
+        [Fact]
+        public void DownloadFileIsUploadedAndOfferedPublicly() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string title = Name("File");
+            var form = new System.Net.Http.MultipartFormDataContent();
+            foreach (var field in new[] { ("DownloadGroup_ID", "0"), ("DownloadGroup_Name", Name("Group")), ("DownloadGroup_Active", "on"),
+                ("FileList", "[{\"Download_Title\":\"" + title + "\",\"Download_Path\":\"file\"}]"), ("returnUrl", "/Branch/Portal/Download") })
+                form.Add(new System.Net.Http.StringContent(field.Item2), field.Item1);
+            form.Add(new System.Net.Http.ByteArrayContent(new byte[] { 37, 80, 68, 70 }), "file", "book.pdf");
+            string page = user.Client.PostAsync("/Branch/Portal/Download/Register", form).Result.Content.ReadAsStringAsync().Result;
+            Assert.Contains("اطلاعات ثبت شد.", page);
+            Assert.Contains(title, user.Get("/Home/Branch/" + user.BranchID + "/Download"));
+        });
     }
 }
