@@ -17,6 +17,15 @@ namespace Solmedex.Tests
         /// <summary>The id in the first link of a page to the given path.</summary>
         static string Id(string html, string path) => Regex.Match(html, path + "(\\d+)").Groups[1].Value;
 
+        /// <summary>Posts a form with a file (field "file") as a browser does, and follows its redirect; the page it ends on.</summary>
+        static string Upload(SignedIn user, string path, string fileName, byte[] bytes, params string[] fields)
+        {
+            var form = new System.Net.Http.MultipartFormDataContent();
+            for (int i = 0; i + 1 < fields.Length; i += 2) form.Add(new System.Net.Http.StringContent(fields[i + 1]), fields[i]);
+            form.Add(new System.Net.Http.ByteArrayContent(bytes), "file", fileName);
+            return System.Net.WebUtility.HtmlDecode(user.Client.PostAsync(path, form).Result.Content.ReadAsStringAsync().Result);
+        }
+
         /// <summary>A row the data layer has no insert for (a gateway type), by SQL text.</summary>
         static long Insert(string sql, params object[] values)
         {
@@ -461,14 +470,25 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string title = Name("File");
-            var form = new System.Net.Http.MultipartFormDataContent();
-            foreach (var field in new[] { ("DownloadGroup_ID", "0"), ("DownloadGroup_Name", Name("Group")), ("DownloadGroup_Active", "on"),
-                ("FileList", "[{\"Download_Title\":\"" + title + "\",\"Download_Path\":\"file\"}]"), ("returnUrl", "/Branch/Portal/Download") })
-                form.Add(new System.Net.Http.StringContent(field.Item2), field.Item1);
-            form.Add(new System.Net.Http.ByteArrayContent(new byte[] { 37, 80, 68, 70 }), "file", "book.pdf");
-            string page = user.Client.PostAsync("/Branch/Portal/Download/Register", form).Result.Content.ReadAsStringAsync().Result;
+            string page = Upload(user, "/Branch/Portal/Download/Register", "book.pdf", new byte[] { 37, 80, 68, 70 }, "DownloadGroup_ID", "0", "DownloadGroup_Name", Name("Group"),
+                "DownloadGroup_Active", "on", "FileList", "[{\"Download_Title\":\"" + title + "\",\"Download_Path\":\"file\"}]", "returnUrl", "/Branch/Portal/Download");
             Assert.Contains("اطلاعات ثبت شد.", page);
             Assert.Contains(title, user.Get("/Home/Branch/" + user.BranchID + "/Download"));
+        });
+
+        [Fact]
+        public void AlbumImageIsUploadedWithItsThumbAndShownPublicly() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string title = Name("Image");
+            byte[] png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
+            string page = Upload(user, "/Branch/Portal/Album/Register", "beach.png", png, "Album_ID", "0", "Album_Name", Name("Album"), "Album_Active", "on",
+                "ImageList", "[{\"AlbumImage_Title\":\"" + title + "\",\"AlbumImage_Path\":\"file\"}]", "returnUrl", "/Branch/Portal/Album");
+            Assert.Contains("اطلاعات ثبت شد.", page);
+            var image = Por_AlbumImage.SelectAllPor_AlbumImage(long.Parse(Id(page, "/Branch/Portal/Album/Delete/"))).Single();
+            string file = image.AlbumImage_Path, thumb = file.Insert(file.LastIndexOf('/') + 1, "Thumb");
+            user.Get("/Files/" + thumb);   // the thumb made beside it is served
+            Assert.Contains(image.AlbumImage_Path, user.Get("/Home/Branch/" + user.BranchID + "/Album/Images/" + image.AlbumImage_Album_Ref));
         });
     }
 }
