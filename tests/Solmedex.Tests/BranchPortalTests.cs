@@ -101,6 +101,9 @@ namespace Solmedex.Tests
             Assert.Contains(name, room);
             var online = Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID).Single();
             Assert.Equal(3, online.OnlineClass_Type);
+            foreach (string part in new[] { "RoomUser/" + online.OnlineClass_ID, "Time/" + cls.Class_ID, "Sessions/" + cls.Class_ID, "ClassTeacher/" + cls.Class_ID, "BBBRecord/" + online.OnlineClass_BigBlueButton_ID })
+                user.Get("/Branch/Portal/OnlineClass/" + part);
+            Assert.DoesNotContain("class=\"error\"", user.Get("/Branch/Portal/OnlineClass"));   // the partials leave their errors to the next page
             // The stand-in runs no meeting: a student can't enter before the teacher has begun.
             Assert.Contains("کلاس در حال برگزاری نیست.", user.Get("/Branch/Portal/BigBlueButton/Enter?ParticipentType=S&ParticipentName=Sara&OnlineClassID=" + online.OnlineClass_ID));
             Assert.Contains("اتاق مجازی حذف شد", user.Get("/Branch/Portal/OnlineClass/Delete/" + online.OnlineClass_ID + "?returnUrl=/Branch/Portal/OnlineClass"));
