@@ -208,6 +208,9 @@ namespace Solmedex.Tests
             path = "/Branch/Portal/Poll/Option/Data/" + Id(page, "/Branch/Portal/Poll/Option/Data/");
             page = user.Post("/Branch/Portal/Poll/Option/Register", "PollQuestionOption_PollQuestion_Ref", Id(page, "/Branch/Portal/Poll/Option/Data/"), "PollQuestionOption_Title", option, "PollQuestionOption_Active", "on", "returnUrl", path);
             Assert.Contains(option, page);
+            string poll_ = Id(user.Get("/Branch/Portal/Poll"), "/Branch/Portal/Poll/Result/");
+            Assert.Contains(option, user.Get("/Branch/Portal/Poll/Result/Summary/" + poll_));
+            user.Get("/Branch/Portal/Poll/Result/" + poll_);
             page = user.Get("/Home/Branch/" + user.BranchID + "/Poll");
             Assert.Contains(poll, page);
             Assert.Contains(option, page);
@@ -330,6 +333,7 @@ namespace Solmedex.Tests
             Assert.Contains(employment.Employment_LName, user.Get("/Branch/Portal/Employment"));
             Assert.Equal("1", user.Get("/Branch/Portal/Employment/Read/" + employment.Employment_ID));
             Assert.True(Por_Employment.SelectPor_Employment(employment.Employment_ID).Employment_Read);
+            user.Get("/Branch/Portal/Employment/Confirm/Data/" + employment.Employment_ID);
             user.Get("/Branch/Portal/Employment/Teacher/Register/" + employment.Employment_ID);
             Assert.Contains("اطلاعات ثبت شد.", user.Get("/Branch/Portal/Employment"));
             Assert.True(Pub_Customer.ExistsCustomerNCode(Customer_Company_Ref: 1, Customer_NCode: code, Customer_ID: 0));
@@ -354,6 +358,7 @@ namespace Solmedex.Tests
             string page = user.Get("/Branch/Portal/Document");
             Assert.Contains("/Branch/Portal/Document/Ok/" + confirmed + "?", page);
             Assert.Contains(student.UserName, page);
+            user.Get("/Branch/Portal/Document/Info/" + confirmed);
             page = user.Get("/Branch/Portal/Document/Ok/" + confirmed + "?returnUrl=/Branch/Portal/Document");
             Assert.Contains("فاکتور تائید شد.", page);
             Assert.DoesNotContain("/Branch/Portal/Document/Ok/" + confirmed + "?", page);
@@ -376,6 +381,7 @@ namespace Solmedex.Tests
             Assert.Equal(2, Edu_CertificateRequest.SelectEdu_CertificateRequest(request.CertificateRequest_ID).CertificateRequest_Status);
             Assert.Contains("اعتبار کافی نیست", user.Post("/Branch/Portal/CertificateRequest/Payment/Register", "Payment_CertificateRequest_Ref", request.CertificateRequest_ID.ToString(),
                 "Payment_Price", "50000", "Payment_Date", "1403/02/01", "Payment_Kind", "1", "returnUrl", "/Branch/Portal/CertificateRequest"));
+            Assert.Contains("مانده", user.Get("/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/CertificateRequest/Delete/" + request.CertificateRequest_ID + "?returnUrl=/Branch/Portal/CertificateRequest"));
         });
 
