@@ -56,7 +56,7 @@ namespace Solmedex.Tests
         });
 
         [Fact]
-        public void FaqIsAddedListedAndDeleted() => SignedIn.Run(() =>
+        public void FaqIsAddedAndShowsOnTheBranchsPublicFaq() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
             string question = Name("Question");
