@@ -1,0 +1,503 @@
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web.Security;
+using QuameTia;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>The branch's portal administration: one test a job over HTTP as a signed-in branch user, then the rules they rest on.</summary>
+    public class BranchPortalTests
+    {
+        static string Name(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        /// <summary>The id in the first link of a page to the given path.</summary>
+        static string Id(string html, string path) => Regex.Match(html, path + "(\\d+)").Groups[1].Value;
+
+        /// <summary>Posts a form with a file (field "file") as a browser does, and follows its redirect; the page it ends on.</summary>
+        static string Upload(SignedIn user, string path, string fileName, byte[] bytes, params string[] fields)
+        {
+            var form = new System.Net.Http.MultipartFormDataContent();
+            for (int i = 0; i + 1 < fields.Length; i += 2) form.Add(new System.Net.Http.StringContent(fields[i + 1]), fields[i]);
+            form.Add(new System.Net.Http.ByteArrayContent(bytes), "file", fileName);
+            return System.Net.WebUtility.HtmlDecode(user.Client.PostAsync(path, form).Result.Content.ReadAsStringAsync().Result);
+        }
+
+        /// <summary>A row the data layer has no insert for (a gateway type), by SQL text.</summary>
+        static long Insert(string sql, params object[] values)
+        {
+            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            {
+                var cmd = new SqlCommand(sql, conn);
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                conn.Open();
+                return Convert.ToInt64(cmd.ExecuteScalar());
+            }
+        }
+
+        // ---------------------------------------------------------------- one test a job
+
+        [Fact]
+        public void NewsIsAddedAndShowsOnTheBranchsPublicBlog() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string title = Name("News");
+            string list = user.Post("/Branch/Portal/News/Register", "News_ID", "0", "News_Title", title, "News_Body", "Body", "News_Date", "1403/01/15",
+                "News_Confirmed", "on", "News_NewsType_Ref", "1", "ImageList", "[]", "returnUrl", "/Branch/Portal/News");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains(title, list);
+            Assert.Contains(title, user.Get("/Home/Branch/" + user.BranchID + "/Blog/1/1"));
+            long id = Por_News.SelectAllPor_News(1, 100, 1, user.BranchID).Single().News_ID;
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/News/Delete/" + id + "?returnUrl=/Branch/Portal/News"));
+            Assert.Empty(Por_News.SelectAllPor_News(1, 100, 1, user.BranchID));
+        });
+
+        [Fact]
+        public void FaqIsAddedAndShowsOnTheBranchsPublicFaq() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string question = Name("Question");
+            string list = user.Post("/Branch/Portal/Faq/Register", "Faq_ID", "0", "Faq_Question", question, "Faq_Answer", "Answer", "Faq_Confirmed", "on",
+                "Faq_Date", "1403/01/15", "returnUrl", "/Branch/Portal/Faq");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains(question, list);
+            Assert.Contains(question, user.Get("/Home/Branch/" + user.BranchID + "/Faq"));
+        });
+
+        [Theory]
+        [InlineData("Registration", "RegistrationTerm_Term_Ref"), InlineData("FreeExam", "FreeExamTerm_Term_Ref"), InlineData("WaitingList", "WaitingTerm_Term_Ref")]
+        public void TermIsOpenedOnceAndDeleted(string portal, string field) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            var term = new Edu_Term { Term_Company_Ref = 1, Term_Name = Name("Term") };
+            Edu_Term.InsertEdu_Term(ref term);
+            string path = "/Branch/Portal/" + a[0] + "/Term/";
+            string list = user.Post(path + "Register", a[1], term.Term_ID.ToString());
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains("<td>" + term.Term_Name + "</td>", list);
+            Assert.Contains("قبلاً افزوده شده است", user.Post(path + "Register", a[1], term.Term_ID.ToString()));
+            string id = Id(list, "Term/Delete/");
+            list = user.Get(path + "Delete/" + id);
+            Assert.Contains("اطلاعات حذف شد.", list);
+            Assert.DoesNotContain("<td>" + term.Term_Name + "</td>", list);
+        }, portal, field);
+
+        [Fact]
+        public void OnlineClassMadeOnBigBlueButtonIsListedEnteredAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var branch = Pub_Branch.SelectPub_Branch(user.BranchID);
+            branch.Branch_BBB_URL = "http://127.0.0.1:8090/bigbluebutton/api";
+            branch.Branch_BBB_SecKey = "secret";
+            Pub_Branch.UpdatePub_Branch(branch);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
+            Edu_Class.InsertEdu_Class(ref cls);
+            string name = Name("Room");
+            string room = user.Post("/Branch/Portal/OnlineClass/Register", "OnlineClass_Class_Ref", cls.Class_ID.ToString(), "OnlineClass_ID", "0",
+                "OnlineClass_Title", "Room", "OnlineClass_Name", name, "OnlineClass_MaxUsers", "20", "OnlineClass_Type", "3");
+            Assert.Contains(name, room);
+            var online = Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID).Single();
+            Assert.Equal(3, online.OnlineClass_Type);
+            foreach (string part in new[] { "RoomUser/" + online.OnlineClass_ID, "Time/" + cls.Class_ID, "Sessions/" + cls.Class_ID, "ClassTeacher/" + cls.Class_ID, "BBBRecord/" + online.OnlineClass_BigBlueButton_ID })
+                user.Get("/Branch/Portal/OnlineClass/" + part);
+            Assert.DoesNotContain("class=\"error\"", user.Get("/Branch/Portal/OnlineClass"));   // the partials leave their errors to the next page
+            // The stand-in runs no meeting: a student can't enter before the teacher has begun.
+            Assert.Contains("کلاس در حال برگزاری نیست.", user.Get("/Branch/Portal/BigBlueButton/Enter?ParticipentType=S&ParticipentName=Sara&OnlineClassID=" + online.OnlineClass_ID));
+            Assert.Contains("اتاق مجازی حذف شد", user.Get("/Branch/Portal/OnlineClass/Delete/" + online.OnlineClass_ID + "?returnUrl=/Branch/Portal/OnlineClass"));
+            Assert.Empty(Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID));
+        });
+
+        [Fact]
+        public void PageIsAddedAndAnotherBranchsPageIsNotChanged() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string title = Name("Page");
+            string list = user.Post("/Branch/Portal/Page/Register", "Page_ID", "0", "Page_Title", title, "Page_Body", "Body", "Page_Active", "on");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains(title, list);
+            var other = new Por_Page { Page_Company_Ref = 1, Page_Branch_Ref = SignedIn.As("Branch").BranchID, Page_Title = "Other", Page_Body = "Other", Page_Alias = "" };
+            Por_Page.InsertPor_Page(ref other);
+            Assert.Contains("اطلاعات یافت نشد.", user.Post("/Branch/Portal/Page/Register", "Page_ID", other.Page_ID.ToString(), "Page_Title", "Mine"));
+            Assert.Equal("Other", Por_Page.SelectPor_Page(other.Page_ID).Page_Title);
+        });
+
+        [Fact]
+        public void CalendarDayIsAddedAndShowsOnTheBranchsPublicCalendar() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = Name("Day");
+            string list = user.Post("/Branch/Portal/Calendar/Register", "EduCalendar_ID", "0", "EduCalendar_Name", name, "EduCalendar_Text", "Text",
+                "EduCalendar_Active", "on", "EduCalendar_Date", "1403/02/01");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains(name, list);
+            Assert.Contains(name, user.Get("/Home/Branch/" + user.BranchID + "/Calendar/List"));
+        });
+
+        [Fact]
+        public void SliderIsAddedAndShowsOnTheBranchsHome() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string title = Name("Slide");
+            string list = user.Post("/Branch/Portal/Slider/Register", "Slider_ID", "0", "Slider_Title", title, "Slider_IsVisible", "on", "OldPicture", "2024/01/01/slide.png");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains(title, list);
+            Assert.Contains("Files/2024/01/01/slide.png", user.Get("/Home/Branch/" + user.BranchID));
+        });
+
+        [Fact]
+        public void AlbumAndDownloadGroupAreAddedAndShowPublicly() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string album = Name("Album"), group = Name("Group");
+            string list = user.Post("/Branch/Portal/Album/Register", "Album_ID", "0", "Album_Name", album, "Album_Active", "on", "ImageList", "[]", "returnUrl", "/Branch/Portal/Album");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains(album, list);
+            Assert.Contains(album, user.Get("/Home/Branch/" + user.BranchID + "/Album/1"));
+            list = user.Post("/Branch/Portal/Download/Register", "DownloadGroup_ID", "0", "DownloadGroup_Name", group, "DownloadGroup_Active", "on", "FileList", "[]", "returnUrl", "/Branch/Portal/Download");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Contains(group, list);
+            Assert.Contains(group, user.Get("/Home/Branch/" + user.BranchID + "/Download"));
+        });
+
+        [Fact]
+        public void CourseTypeGroupCourseAndResourceAreAddedInTurn() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string type = Name("Type"), group = Name("Group"), course = Name("Course"), resource = Name("Book");
+            string page = user.Post("/Branch/Portal/Course/Group/Type/Register", "CourseGroupType_Name", type, "CourseGroupType_Active", "on");
+            Assert.Contains(type, page);
+            string path = "/Branch/Portal/Course/Group/Data/" + Id(page, "/Branch/Portal/Course/Group/Data/");
+            page = user.Post("/Branch/Portal/Course/Group/Register", "CourseGroup_CourseGroupType_Ref", Id(page, "/Branch/Portal/Course/Group/Data/"), "CourseGroup_Name", group, "CourseGroup_Active", "on", "returnUrl", path);
+            Assert.Contains(group, page);
+            path = "/Branch/Portal/Course/Data/" + Id(page, "/Branch/Portal/Course/Data/");
+            page = user.Post("/Branch/Portal/Course/Register", "Course_CourseGroup_Ref", Id(page, "/Branch/Portal/Course/Data/"), "Course_Name", course, "Course_Active", "on", "returnUrl", path);
+            Assert.Contains(course, page);
+            path = "/Branch/Portal/Course/Resource/Data/" + Id(page, "/Branch/Portal/Course/Resource/Data/");
+            page = user.Post("/Branch/Portal/Course/Resource/Register", "CourseResource_Course_Ref", Id(page, "/Branch/Portal/Course/Resource/Data/"), "CourseResource_Name", resource, "CourseResource_Active", "on", "returnUrl", path);
+            Assert.Contains(resource, page);
+        });
+
+        [Fact]
+        public void QuestionGroupQuestionAndOptionAreAddedInTurn() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string group = Name("Group"), question = Name("Question"), option = Name("Option");
+            string page = user.Post("/Branch/Portal/Question/Group/Register", "QuestionGroup_Name", group);
+            Assert.Contains(group, page);
+            string path = "/Branch/Portal/Question/Data/" + Id(page, "/Branch/Portal/Question/Data/");
+            page = user.Post("/Branch/Portal/Question/Register", "Question_QuestionGroup_Ref", Id(page, "/Branch/Portal/Question/Data/"), "Question_Text", question, "Question_QuestionType_Ref", "1", "returnUrl", path);
+            Assert.Contains(question, page);
+            path = "/Branch/Portal/Question/Option/Data/" + Id(page, "/Branch/Portal/Question/Option/Data/");
+            page = user.Post("/Branch/Portal/Question/Option/Register", "QuestionOption_Question_Ref", Id(page, "/Branch/Portal/Question/Option/Data/"), "QuestionOption_Text", option, "returnUrl", path);
+            Assert.Contains(option, page);
+        });
+
+        [Fact]
+        public void PollQuestionAndOptionAreAddedAndShowOnTheBranchsPollPage() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string poll = Name("Poll"), question = Name("Question"), option = Name("Option");
+            string page = user.Post("/Branch/Portal/Poll/Register", "Poll_ID", "0", "Poll_Title", poll, "Poll_IsPublic", "on", "Poll_Active", "on", "returnUrl", "/Branch/Portal/Poll");
+            Assert.Contains("اطلاعات ثبت شد.", page);
+            string path = "/Branch/Portal/Poll/Question/Data/" + Id(page, "/Branch/Portal/Poll/Question/Data/");
+            page = user.Post("/Branch/Portal/Poll/Question/Register", "PollQuestion_Poll_Ref", Id(page, "/Branch/Portal/Poll/Question/Data/"), "PollQuestion_Title", question, "PollQuestion_Type", "1", "PollQuestion_Active", "on", "returnUrl", path);
+            Assert.Contains(question, page);
+            path = "/Branch/Portal/Poll/Option/Data/" + Id(page, "/Branch/Portal/Poll/Option/Data/");
+            page = user.Post("/Branch/Portal/Poll/Option/Register", "PollQuestionOption_PollQuestion_Ref", Id(page, "/Branch/Portal/Poll/Option/Data/"), "PollQuestionOption_Title", option, "PollQuestionOption_Active", "on", "returnUrl", path);
+            Assert.Contains(option, page);
+            string poll_ = Id(user.Get("/Branch/Portal/Poll"), "/Branch/Portal/Poll/Result/");
+            Assert.Contains(option, user.Get("/Branch/Portal/Poll/Result/Summary/" + poll_));
+            user.Get("/Branch/Portal/Poll/Result/" + poll_);
+            page = user.Get("/Home/Branch/" + user.BranchID + "/Poll");
+            Assert.Contains(poll, page);
+            Assert.Contains(option, page);
+        });
+
+        [Fact]
+        public void GuestsMessageIsListedReadAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string subject = Name("Subject");
+            var contact = new Por_Contact { Contact_Company_Ref = 1, Contact_Branch_Ref = user.BranchID, Contact_FullName = "Reza", Contact_Email = subject + "@localhost",
+                Contact_Subject = subject, Contact_Text = "Hello", Contact_Date = DateTime.Now };
+            Por_Contact.InsertPor_Contact(ref contact);
+            Assert.Contains(subject, user.Get("/Branch/Portal/Contact"));
+            Assert.Equal("1", user.Get("/Branch/Portal/Contact/Read/" + contact.Contact_ID));
+            Assert.True(Por_Contact.SelectPor_Contact(contact.Contact_ID).Contact_Read);
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/Contact/Delete/" + contact.Contact_ID + "?returnUrl=/Branch/Portal/Contact"));
+            Assert.Equal(0, Por_Contact.SelectPor_Contact(contact.Contact_ID).Contact_ID);
+        });
+
+        [Fact]
+        public void GatewayIsAddedWithItsTypesPropertiesAndTheirValuesAreSet() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long type = Insert("insert into Pub_GatewayType (GatewayType_Name) values (@p0) returning GatewayType_ID", Name("Bank"));
+            Insert("insert into Pub_GatewayProperty (GatewayProperty_GatewayType_Ref, GatewayProperty_Name, GatewayProperty_FaName) values (@p0, 'TerminalId', @p1) returning GatewayProperty_ID", type, "ترمینال");
+            string name = Name("Gateway");
+            string page = user.Post("/Branch/Portal/Gateway/Register", "Gateway_ID", "0", "Gateway_GatewayType_Ref", type.ToString(), "Gateway_Name", name, "Gateway_Active", "on");
+            Assert.Contains("اطلاعات ثبت شد.", page);
+            Assert.Contains(name, page);
+            string details = "/Branch/Portal/Gateway/Details/" + Id(page, "/Branch/Portal/Gateway/Details/");
+            page = user.Get(details);
+            Assert.Contains("ترمینال", page);
+            string dtl = Regex.Match(page, "name=\"GatewayDtl_ID\" value=\"([1-9]\\d*)\"").Groups[1].Value;
+            page = user.Post("/Branch/Portal/Gateway/Details/Register", "GatewayDtl_ID", dtl, "GatewayDtl_Gateway_Ref", Id(details, "Details/"), "GatewayDtl_Name", "TerminalId",
+                "GatewayDtl_FaName", "ترمینال", "GatewayDtl_Value", "123456", "returnUrl", details);
+            Assert.Contains("value=\"123456\"", page);
+        });
+
+        [Theory]
+        [InlineData("Registration", "RegSetting_"), InlineData("FreeExam", "FreeExamSetting_"), InlineData("WaitingList", "WaitSetting_")]
+        public void PortalSettingIsAddedAndListed(string portal, string prefix) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            string page = user.Post("/Branch/Portal/" + a[0] + "/Setting/Register", a[1] + "ID", "0", a[1] + "BeginDate", "1403/01/01", a[1] + "EndDate", "1403/12/29",
+                a[1] + "BeginTime", "08:30", a[1] + "EndTime", "20:00");
+            Assert.Contains("اطلاعات ثبت شد.", page);
+            Assert.Contains("1403/12/29", page);
+        }, portal, prefix);
+
+        [Theory]
+        [InlineData("0", "کلاس یافت نشد"), InlineData("room", "فردی انتخاب نشده است")]
+        public void StudentsAreNotAddedToAMissingRoomOrWithNoneChosen(string room, string error) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            string id = a[0];
+            if (id == "room")
+            {
+                var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
+                Edu_Class.InsertEdu_Class(ref cls);
+                var online = new Edu_OnlineClass { OnlineClass_Class_Ref = cls.Class_ID, OnlineClass_Title = "Room", OnlineClass_Name = Name("Room"), OnlineClass_Type = 3, OnlineClass_CreateTime = DateTime.Now };
+                Edu_OnlineClass.InsertEdu_OnlineClass(ref online);
+                id = online.OnlineClass_ID.ToString();
+            }
+            Assert.Contains(a[1], user.Post("/Branch/Portal/OnlineClass/AddUsers", "onlineClass_ID", id, "StudentList", "", "returnUrl", "/Branch/Portal/OnlineClass"));
+        }, room, error);
+
+        [Fact]
+        public void ApplicantIsConfirmedOrDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Func<string, long> applicant = name =>
+            {
+                var customer = new Pub_Customer { Customer_Company_Ref = 1, Customer_FName = "Sara", Customer_LName = name, Customer_NCode = name, Customer_Active = true, Customer_RegDate = DateTime.Now };
+                Pub_Customer.InsertPub_Customer(ref customer);
+                var rel = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = customer.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1 };
+                Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref rel);
+                return rel.CustomerBranchRel_ID;
+            };
+            string first = Name("A"), second = Name("B");
+            long confirmed = applicant(first), deleted = applicant(second);
+            string page = user.Get("/Branch/Portal/Student");
+            Assert.Contains(first, page);
+            Assert.Contains(second, page);
+            page = user.Get("/Branch/Portal/Student/Ok/" + confirmed + "?returnUrl=/Branch/Portal/Student");
+            Assert.Contains("پرونده تائید شد.", page);
+            Assert.DoesNotContain(first, page);
+            Assert.True(Pub_CustomerBranchRel.SelectPub_CustomerBranchRel(confirmed).CustomerBranchRel_Ok);
+            page = user.Get("/Branch/Portal/Student/Delete/" + deleted + "?returnUrl=/Branch/Portal/Student");
+            Assert.Contains("اطلاعات حذف شد.", page);
+            Assert.DoesNotContain(second, page);
+        });
+
+        [Fact]
+        public void PortalRegistrationIsListedAndConfirmed() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var registration = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = student.CustomerID, Registration_RegDate = DateTime.Now, Registration_User_Ref = user.UserID };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            Assert.Contains(cls.Class_Title, user.Get("/Branch/Portal/Registration"));
+            string page = user.Get("/Branch/Portal/Registration/Ok/" + registration.Registration_ID + "?returnUrl=/Branch/Portal/Registration");
+            Assert.Contains("ثبت نام تائید شد.", page);
+            Assert.DoesNotContain(cls.Class_Title, page);
+            Assert.True(Edu_Registration.SelectEdu_Registration(registration.Registration_ID).Registration_Ok);
+        });
+
+        [Fact]
+        public void JobApplicantIsReadAndMadeATeacherOnce() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = 1, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "Teachers", CustomerGroup_Kind = 2 };
+            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
+            string code = new Random().Next(100000000, 999999999).ToString() + "0";
+            var employment = new Por_Employment { Employment_Company_Ref = 1, Employment_Branch_Ref = user.BranchID, Employment_NCode = code, Employment_FName = "Nima",
+                Employment_LName = Name("Applicant"), Employment_Date = DateTime.Now, Employment_Mobile = "09120000000" };
+            Por_Employment.InsertPor_Employment(ref employment);
+            Assert.Contains(employment.Employment_LName, user.Get("/Branch/Portal/Employment"));
+            Assert.Equal("1", user.Get("/Branch/Portal/Employment/Read/" + employment.Employment_ID));
+            Assert.True(Por_Employment.SelectPor_Employment(employment.Employment_ID).Employment_Read);
+            user.Get("/Branch/Portal/Employment/Confirm/Data/" + employment.Employment_ID);
+            user.Get("/Branch/Portal/Employment/Teacher/Register/" + employment.Employment_ID);
+            Assert.Contains("اطلاعات ثبت شد.", user.Get("/Branch/Portal/Employment"));
+            Assert.True(Pub_Customer.ExistsCustomerNCode(Customer_Company_Ref: 1, Customer_NCode: code, Customer_ID: 0));
+            Assert.True(Roles.IsUserInRole(code, "Teacher"));
+            user.Get("/Branch/Portal/Employment/Teacher/Register/" + employment.Employment_ID);
+            Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Get("/Branch/Portal/Employment"));
+        });
+
+        [Fact]
+        public void WebInvoiceIsListedConfirmedOrDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            Func<long> invoice = () =>
+            {
+                var document = new Str_Document { Document_Branch_Ref = user.BranchID, Document_Year_Ref = user.YearID, Document_Customer_Ref = student.CustomerID, Document_DocumentKind_Ref = 1,
+                    Document_Kind = 1, Document_Date = DateTime.Now, Document_Description = "", Document_TrackingCode = "", Document_FromWeb = true };
+                Str_Document.InsertStr_Document(ref document);
+                return document.Document_ID;
+            };
+            long confirmed = invoice(), deleted = invoice();
+            string page = user.Get("/Branch/Portal/Document");
+            Assert.Contains("/Branch/Portal/Document/Ok/" + confirmed + "?", page);
+            Assert.Contains(student.UserName, page);
+            user.Get("/Branch/Portal/Document/Info/" + confirmed);
+            page = user.Get("/Branch/Portal/Document/Ok/" + confirmed + "?returnUrl=/Branch/Portal/Document");
+            Assert.Contains("فاکتور تائید شد.", page);
+            Assert.DoesNotContain("/Branch/Portal/Document/Ok/" + confirmed + "?", page);
+            page = user.Get("/Branch/Portal/Document/Delete/" + deleted + "?returnUrl=/Branch/Portal/Document");
+            Assert.Contains("اطلاعات حذف شد", page);
+            Assert.DoesNotContain("/Branch/Portal/Document/Ok/" + deleted + "?", page);
+        });
+
+        [Fact]
+        public void CertificateRequestIsListedItsStatusSetAndNotPaidBeyondCredit() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Branch_Ref = user.BranchID, Certificate_Name = Name("Certificate"), Certificate_LName = "", Certificate_Price = 50000, Certificate_CanRequest = true };
+            Edu_Certificate.InsertEdu_Certificate(ref certificate);
+            var request = new Edu_CertificateRequest { CertificateRequest_Branch_Ref = user.BranchID, CertificateRequest_Student_Ref = student.CustomerID, CertificateRequest_Certificate_Ref = certificate.Certificate_ID, CertificateRequest_Date = DateTime.Now };
+            Edu_CertificateRequest.InsertEdu_CertificateRequest(ref request);
+            Assert.Contains(certificate.Certificate_Name, user.Get("/Branch/Portal/CertificateRequest"));
+            Assert.Contains("اطلاعات ویرایش شد.", user.Post("/Branch/Portal/CertificateRequest/Register", "CertificateRequest_ID", request.CertificateRequest_ID.ToString(), "CertificateRequest_Status", "2", "returnUrl", "/Branch/Portal/CertificateRequest"));
+            Assert.Equal(2, Edu_CertificateRequest.SelectEdu_CertificateRequest(request.CertificateRequest_ID).CertificateRequest_Status);
+            Assert.Contains("اعتبار کافی نیست", user.Post("/Branch/Portal/CertificateRequest/Payment/Register", "Payment_CertificateRequest_Ref", request.CertificateRequest_ID.ToString(),
+                "Payment_Price", "50000", "Payment_Date", "1403/02/01", "Payment_Kind", "1", "returnUrl", "/Branch/Portal/CertificateRequest"));
+            Assert.Contains("مانده", user.Get("/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID));
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/CertificateRequest/Delete/" + request.CertificateRequest_ID + "?returnUrl=/Branch/Portal/CertificateRequest"));
+        });
+
+        [Fact]
+        public void WaitingListEntryIsConfirmedOrDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            Func<string, long> entry = description =>
+            {
+                var waiting = new Edu_WaitingList { WaitingList_Student_Ref = student.CustomerID, WaitingList_Branch_Ref = user.BranchID, WaitingList_RegDate = DateTime.Now,
+                    WaitingList_Date = DateTime.Now, WaitingList_Description = description };
+                Edu_WaitingList.InsertEdu_WaitingList(ref waiting);
+                return waiting.WaitingList_ID;
+            };
+            string first = Name("A"), second = Name("B");
+            long confirmed = entry(first), deleted = entry(second);
+            string page = user.Get("/Branch/Portal/WaitingList");
+            Assert.Contains(first, page);
+            page = user.Get("/Branch/Portal/WaitingList/Ok/" + confirmed + "?returnUrl=/Branch/Portal/WaitingList");
+            Assert.Contains("پیش ثبت نام تائید شد.", page);
+            Assert.DoesNotContain(first, page);
+            page = user.Get("/Branch/Portal/WaitingList/Delete/" + deleted + "?returnUrl=/Branch/Portal/WaitingList");
+            Assert.Contains("اطلاعات حذف شد.", page);
+            Assert.DoesNotContain(second, page);
+        });
+
+        [Fact]
+        public void FreeExamEntryIsConfirmedOrDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var exam = new Edu_FreeExam { FreeExam_Branch_Ref = user.BranchID, FreeExam_Name = Name("Exam"), FreeExam_Capacity = 10, FreeExam_Date = DateTime.Today, FreeExam_Time = "", FreeExam_ResultTime = "", FreeExam_Address = "" };
+            Edu_FreeExam.InsertEdu_FreeExam(ref exam);
+            Func<string, long> entry = description =>
+            {
+                var dtl = new Edu_FreeExamDtl { FreeExamDtl_FreeExam_Ref = exam.FreeExam_ID, FreeExamDtl_Customer_Ref = student.CustomerID, FreeExamDtl_Date = DateTime.Now, FreeExamDtl_Description = description };
+                Edu_FreeExamDtl.InsertEdu_FreeExamDtl(ref dtl);
+                return dtl.FreeExamDtl_ID;
+            };
+            string first = Name("A"), second = Name("B");
+            long confirmed = entry(first), deleted = entry(second);
+            Assert.Contains(first, user.Get("/Branch/Portal/FreeExam"));
+            string page = user.Get("/Branch/Portal/FreeExam/Ok/" + confirmed + "?returnUrl=/Branch/Portal/FreeExam");
+            Assert.Contains("ثبت نام آزمون آزاد تائید شد.", page);
+            Assert.DoesNotContain(first, page);
+            page = user.Get("/Branch/Portal/FreeExam/Delete/" + deleted + "?returnUrl=/Branch/Portal/FreeExam");
+            Assert.Contains("اطلاعات حذف شد.", page);
+            Assert.DoesNotContain(second, page);
+        });
+
+        [Fact]
+        public void OnlineClassIsNotMadeWhenAdobeConnectRefusesTheBranchsLogin() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
+            Edu_Class.InsertEdu_Class(ref cls);
+            user.Post("/Branch/Portal/OnlineClass/Register", "OnlineClass_Class_Ref", cls.Class_ID.ToString(), "OnlineClass_ID", "0",
+                "OnlineClass_Title", "Room", "OnlineClass_Name", Name("Room"), "OnlineClass_MaxUsers", "20", "OnlineClass_Type", "2");
+            Assert.Contains("ورود کاربر به ادوبی کانکت مقدور نمی باشد", user.Get("/Branch/Portal/OnlineClass"));   // the room's page is a partial: the next page shows it
+            Assert.Empty(Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID));
+        });
+
+        [Fact]
+        public void ClassPollIsGivenToAClassOnceAndTakenBack() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var poll = new Por_Poll { Poll_Company_Ref = 1, Poll_Branch_Ref = user.BranchID, Poll_Title = Name("Poll"), Poll_Active = true };
+            Por_Poll.InsertPor_Poll(ref poll);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
+            Edu_Class.InsertEdu_Class(ref cls);
+            Assert.Contains(poll.Poll_Title, user.Get("/Branch/Portal/Poll/Class"));
+            string path = "/Branch/Portal/Poll/ClassPoll/" + cls.Class_ID, page = null;
+            for (int i = 0; i < 2; i++)
+                page = user.Post("/Branch/Portal/Poll/ClassPoll/Register", "ClassPollRel_Poll_Ref", poll.Poll_ID.ToString(), "ClassPollRel_Class_Ref", cls.Class_ID.ToString(), "ClassPollRel_Transcript", "on", "returnUrl", path);
+            Assert.Single(Regex.Matches(page, "<td>" + poll.Poll_Title + "</td>"));
+            string rel = Id(page, "/Branch/Portal/Poll/ClassPoll/Delete/");
+            Assert.Contains("پاسخ ها جمع: 0", user.Get("/Branch/Portal/Poll/Class/Result/Summary/" + rel));
+            Assert.DoesNotContain(poll.Poll_Title, user.Get("/Branch/Portal/Poll/ClassPoll/Delete/" + rel + "?returnUrl=" + path));
+        });
+
+        [Fact]
+        public void DefaultTermIsChanged() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var term = new Edu_Term { Term_Company_Ref = 1, Term_Name = Name("Term") };
+            Edu_Term.InsertEdu_Term(ref term);
+            long id = Insert("insert into Por_DefaultTerm (DefaultTerm_Branch_Ref) values (@p0) returning DefaultTerm_ID", user.BranchID);
+            string page = user.Post("/Branch/Portal/Term/Register", "DefaultTerm_ID", id.ToString(), "DefaultTerm_Term_Ref", term.Term_ID.ToString());
+            Assert.Contains("<td>" + term.Term_Name + "</td>", page);
+        });
+
+        [Fact]
+        public void DownloadFileIsUploadedAndOfferedPublicly() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string title = Name("File");
+            string page = Upload(user, "/Branch/Portal/Download/Register", "book.pdf", new byte[] { 37, 80, 68, 70 }, "DownloadGroup_ID", "0", "DownloadGroup_Name", Name("Group"),
+                "DownloadGroup_Active", "on", "FileList", "[{\"Download_Title\":\"" + title + "\",\"Download_Path\":\"file\"}]", "returnUrl", "/Branch/Portal/Download");
+            Assert.Contains("اطلاعات ثبت شد.", page);
+            Assert.Contains(title, user.Get("/Home/Branch/" + user.BranchID + "/Download"));
+        });
+
+        [Fact]
+        public void AlbumImageIsUploadedWithItsThumbAndShownPublicly() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string title = Name("Image");
+            byte[] png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
+            string page = Upload(user, "/Branch/Portal/Album/Register", "beach.png", png, "Album_ID", "0", "Album_Name", Name("Album"), "Album_Active", "on",
+                "ImageList", "[{\"AlbumImage_Title\":\"" + title + "\",\"AlbumImage_Path\":\"file\"}]", "returnUrl", "/Branch/Portal/Album");
+            Assert.Contains("اطلاعات ثبت شد.", page);
+            var image = Por_AlbumImage.SelectAllPor_AlbumImage(long.Parse(Id(page, "/Branch/Portal/Album/Delete/"))).Single();
+            string file = image.AlbumImage_Path, thumb = file.Insert(file.LastIndexOf('/') + 1, "Thumb");
+            user.Get("/Files/" + thumb);   // the thumb made beside it is served
+            Assert.Contains(image.AlbumImage_Path, user.Get("/Home/Branch/" + user.BranchID + "/Album/Images/" + image.AlbumImage_Album_Ref));
+        });
+    }
+}
