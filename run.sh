@@ -1,6 +1,6 @@
 #!/bin/bash
 # Builds and runs Solmedex under Mono: PostgreSQL, the SQL Server stand-in (stubs/SqlServer), the bank gateways
-# stand-in (stubs/BankGateway, port 8090),
+# stand-in (stubs/BankGateway, port 8090), the mail server stand-in (stubs/MailServer, port 2525, into /tmp/solmedex-mail),
 # fastcgi-mono-server4 and nginx, all on 127.0.0.1. The site answers at http://127.0.0.1:8080/.
 #   ./run.sh start   build, start everything, leave it running
 #   ./run.sh test    build, start, run the tests, stop what it started (more words go to xunit, e.g. -class X)
@@ -21,6 +21,9 @@ build() {
     fi
     if [ -f stubs/BankGateway/BankGateway.csproj ]; then
         dotnet build stubs/BankGateway/BankGateway.csproj -nologo -v q -o "$RUN/bankgateway"
+    fi
+    if [ -f stubs/MailServer/MailServer.csproj ]; then
+        dotnet build stubs/MailServer/MailServer.csproj -nologo -v q -o "$RUN/mailserver"
     fi
 }
 
@@ -57,6 +60,12 @@ start() {
         nohup dotnet "$RUN/bankgateway/BankGateway.dll" 8090 > "$RUN/bankgateway.log" 2>&1 &
         echo $! > "$RUN/bankgateway.pid"
         wait_port 8090
+    fi
+    # The mail server stand-in on 127.0.0.1:2525: each message becomes a file in /tmp/solmedex-mail.
+    if [ -f "$RUN/mailserver/MailServer.dll" ]; then
+        nohup dotnet "$RUN/mailserver/MailServer.dll" 2525 /tmp/solmedex-mail > "$RUN/mailserver.log" 2>&1 &
+        echo $! > "$RUN/mailserver.pid"
+        wait_port 2525
     fi
     # The site: fastcgi-mono-server4 behind nginx.
     nohup fastcgi-mono-server4 /applications=/:"$ROOT/web" /socket=tcp:127.0.0.1:9000 \
@@ -111,7 +120,7 @@ EOF
 
 stop() {
     [ -f "$RUN/nginx.pid" ] && nginx -c "$RUN/nginx.conf" -s stop 2>/dev/null || true
-    for p in fastcgi sqlserver bankgateway; do
+    for p in fastcgi sqlserver bankgateway mailserver; do
         [ -f "$RUN/$p.pid" ] && kill "$(cat "$RUN/$p.pid")" 2>/dev/null || true
         rm -f "$RUN/$p.pid"
     done

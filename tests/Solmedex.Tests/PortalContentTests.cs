@@ -140,7 +140,7 @@ namespace Solmedex.Tests
         });
 
         [Fact]
-        public void ContactAndComplaintFromTheSiteAreListedApartAndMarkedRead() => SignedIn.Run(() =>
+        public void ContactAndComplaintFromTheSiteAreListedApartMarkedReadAndAnswered() => SignedIn.Run(() =>
         {
             string contact = Name("Contact"), complaint = Name("Complaint");
             Public<HomeController>("/Home/ContactRegister").ContactRegister("Ali", "ali@example.com", "0912", contact, "Hello");
@@ -153,6 +153,11 @@ namespace Solmedex.Tests
             long id = Por_Contact.SelectAllPor_Contact(1, 1000, 1, null, 0).Single(c => c.Contact_Subject == contact).Contact_ID;
             Assert.Equal("1", company.Get("/Company/Portal/Contact/Read/" + id));
             Assert.True(Por_Contact.SelectPor_Contact(id).Contact_Read);
+            // The answer goes by e-mail (the mail server stand-in keeps it in /tmp/solmedex-mail) and is kept with the message.
+            DateTime sent = DateTime.Now.AddSeconds(-1);
+            Assert.Contains("پاسخ فرستاده شد.", company.Post("/Company/Portal/Contact/Register", "Contact_ID", id.ToString(), "Contact_AnswerText", "Welcome", "returnUrl", "/Company/Portal/Contact?Type=0"));
+            Assert.Contains(System.IO.Directory.GetFiles("/tmp/solmedex-mail"), f => System.IO.File.GetLastWriteTime(f) >= sent && System.IO.File.ReadAllText(f).Contains("ali@example.com"));
+            Assert.Equal("Welcome", Por_Contact.SelectPor_Contact(id).Contact_AnswerText);
         });
 
         [Fact]
