@@ -7,3 +7,8 @@ create function SelectAllReq_RequestStatus()
 returns setof Req_RequestStatus language sql as $$
   select * from Req_RequestStatus v
   order by v.RequestStatus_ID $$;
+
+-- The statuses the code sets by ID: 1 a new request, 2 answered, 3 referred, 5 closed, 6 rejected.
+insert into Req_RequestStatus (RequestStatus_ID, RequestStatus_Name) values
+  (1, 'جدید'), (2, 'پاسخ داده شده'), (3, 'ارجاع شده'), (5, 'بسته شده'), (6, 'رد شده');
+select setval(pg_get_serial_sequence('req_requeststatus', 'requeststatus_id'), 6);
