@@ -74,7 +74,8 @@ create function InsertCsh_Cash(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigi
   Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
   Cash_PayTo_Joz5 bigint = null, CashDtl_WorkBook_Ref bigint = null, InsertCredit boolean = null)
 returns bigint language sql as $$
-  insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
+  -- The document, its first work-book row (the work book given, on its account) and, when asked, the customer's credit.
+  with c as (insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
     Cash_Account_Ref, Cash_PaymentType_Ref, Cash_ChargePlace_Ref, Cash_Cash_Ref, Cash_OnlinePayment_Ref, Cash_Number,
     Cash_DocNumber, Cash_RegDate, Cash_Date, Cash_ChequeDate, Cash_Price, Cash_Kind, Cash_Type, Cash_Cancel,
     Cash_Archive, Cash_BankName, Cash_BranchName, Cash_PayTo, Cash_For, Cash_Description, Cash_Barat,
@@ -83,7 +84,13 @@ returns bigint language sql as $$
     Cash_PayTo_Joz3, Cash_PayTo_Joz4, Cash_PayTo_Joz5)
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
     $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44, $45)
-  returning Cash_ID $$;
+  returning Cash_ID),
+  d as (insert into Csh_CashDtl (CashDtl_Row, CashDtl_Cash_Ref, CashDtl_Account_Ref, CashDtl_WorkBook_Ref, CashDtl_Customer_Ref, CashDtl_Date)
+        select 1, c.Cash_ID, $7, $46, $6, $15 from c where $46 is not null),
+  r as (insert into Csh_Credit (Credit_Branch_Ref, Credit_Year_Ref, Credit_Department_Ref, Credit_Term_Ref, Credit_User_Ref, Credit_Customer_Ref,
+          Credit_ChargePlace_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price)
+        select $1, $2, $3, $4, $5, $6, $9, c.Cash_ID, $15, $17 from c where coalesce($47, false) and $6 is not null)
+  select Cash_ID from c $$;
 
 create function UpdateCsh_Cash(Cash_ID bigint = null, Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null,
   Cash_Department_Ref bigint = null, Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null,
@@ -161,3 +168,18 @@ create function CheckCashChequeNumber(Cash_ID bigint = null, Cash_Branch_Ref big
 returns boolean language sql as $$
   select exists (select 1 from Csh_Cash c where c.Cash_ChequeNumber = $3 and c.Cash_Branch_Ref = $2
                  and c.Cash_ID <> coalesce($1, 0)) $$;
+
+-- Sets only the archive flag (false reverses an earlier archive).
+create function Archive_Cash(Cash_ID bigint = null, Cash_Archive boolean = null)
+returns void language sql as $$
+  update Csh_Cash set Cash_Archive = $2 where Cash_ID = $1 $$;
+
+-- Sets only the cancel flag (false reverses an earlier cancel).
+create function Cancel_Cash(Cash_ID bigint = null, Cash_Cancel boolean = null)
+returns void language sql as $$
+  update Csh_Cash set Cash_Cancel = $2 where Cash_ID = $1 $$;
+
+-- Sets only the confirmed flag (false reverses an earlier confirmation).
+create function Confirm_Cash(Cash_ID bigint = null, Cash_Confirmed boolean = null)
+returns void language sql as $$
+  update Csh_Cash set Cash_Confirmed = $2 where Cash_ID = $1 $$;

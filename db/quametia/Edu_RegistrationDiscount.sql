@@ -23,3 +23,13 @@ returns void language sql as $$
   update Edu_RegistrationDiscount set RegistrationDiscount_Registration_Ref = $2, RegistrationDiscount_DiscountType_Ref = $3,
     RegistrationDiscount_Value = $4, RegistrationDiscount_Desc = $5
   where RegistrationDiscount_ID = $1 $$;
+
+-- The registration has no other discount of that type, and its discounts with this value stay within its salary.
+create function CanInsertEdu_RegistrationDiscount(RegistrationDiscount_Registration_Ref bigint = null, RegistrationDiscount_DiscountType_Ref bigint = null,
+  RegistrationDiscount_Value numeric = null, RegistrationDiscount_ID bigint = null)
+returns boolean language sql as $$
+  select not exists (select 1 from Edu_RegistrationDiscount d where d.RegistrationDiscount_Registration_Ref = $1
+                     and d.RegistrationDiscount_DiscountType_Ref = $2 and d.RegistrationDiscount_ID <> coalesce($4, 0))
+     and coalesce((select sum(d.RegistrationDiscount_Value) from Edu_RegistrationDiscount d
+                   where d.RegistrationDiscount_Registration_Ref = $1 and d.RegistrationDiscount_ID <> coalesce($4, 0)), 0)
+         + coalesce($3, 0) <= coalesce((select r.Registration_Salary from Edu_Registration r where r.Registration_ID = $1), 0) $$;

@@ -43,3 +43,8 @@ returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Acc_PersonelPaymentsRel where PersonelPaymentsRel_PersonelPayments_Ref = $1) then 'Acc_PersonelPaymentsRel' end,
     case when exists (select 1 from Pay_PersonelPaymentsDtl where PersonelPaymentsDtl_PersonelPayments_Ref = $1) then 'Pay_PersonelPaymentsDtl' end,
     case when exists (select 1 from Pay_PersonelPaymentsPremium where PersonelPaymentsPremium_PersonelPayments_Ref = $1) then 'Pay_PersonelPaymentsPremium' end) $$;
+
+-- A personnel payment was made on the statement.
+create function ExistsPersonelPayment(PersonelPayments_Statement_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Pay_PersonelPayments p where p.PersonelPayments_Statement_Ref = $1) $$;

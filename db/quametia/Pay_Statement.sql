@@ -36,13 +36,19 @@ returns void language sql as $$
     Statement_Des = $10
   where Statement_ID = $1 $$;
 
+-- The branch's highest statement number (its first column; the caller adds one).
 create function SelectPay_StatementMaxNumber(Statement_Branch_Ref bigint = null)
-returns setof Pay_Statement_View language sql as $$
-  select * from Pay_Statement_View v
-  where ($1 is null or v.Statement_Branch_Ref = $1)
-  order by v.Statement_ID $$;
+returns bigint language sql as $$
+  select coalesce(max(s.Statement_Number), 0) from Pay_Statement s
+  where ($1 is null or s.Statement_Branch_Ref = $1) $$;
 
 create function CanDeleteStatement(Statement_ID bigint = null)
 returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Pay_PersonelPayments where PersonelPayments_Statement_Ref = $1) then 'Pay_PersonelPayments' end,
     case when exists (select 1 from Pay_StatementDtl where StatementDtl_Statement_Ref = $1) then 'Pay_StatementDtl' end) $$;
+
+-- Another statement of the branch holds the number.
+create function ExistsStatementNumber(Statement_Branch_Ref bigint = null, Statement_ID bigint = null, Statement_Number integer = null)
+returns boolean language sql as $$
+  select exists (select 1 from Pay_Statement s where s.Statement_Branch_Ref = $1 and s.Statement_Number = $3
+                 and s.Statement_ID <> coalesce($2, 0)) $$;

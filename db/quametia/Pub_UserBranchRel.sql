@@ -37,3 +37,8 @@ returns setof Pub_UserBranchRel_View language sql as $$
     and ($2 is null or v.UserBranchRel_User_Ref = $2)
     and ($3 is null or v.UserBranchRel_Branch_Ref = $3)
   order by v.UserBranchRel_ID $$;
+
+-- The user is linked to the branch.
+create function ExistsUserInBranch(UserBranchRel_Branch_Ref bigint = null, UserBranchRel_User_Ref bigint = null)
+returns boolean language sql as $$
+  select exists (select 1 from Pub_UserBranchRel r where r.UserBranchRel_Branch_Ref = $1 and r.UserBranchRel_User_Ref = $2) $$;

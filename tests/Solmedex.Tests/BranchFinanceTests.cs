@@ -1,0 +1,203 @@
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Linq;
+using QuameTia;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>
+    /// A branch's money and staff: banks and their accounts, charge places, discount types, stuff, cash documents and
+    /// their numbers, credits, statements, personnel payments and premiums, salaries, teachers and their payments,
+    /// users. Each user has a branch and a year (1403) of its own in company 1.
+    /// </summary>
+    public class BranchFinanceTests
+    {
+        /// <summary>SQL text on DefaultConnection (values as @p0, @p1, …): the first column of the first row.</summary>
+        static long Sql(string text, params object[] values)
+        {
+            using (var con = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            {
+                var com = new SqlCommand(text, con);
+                for (int i = 0; i < values.Length; i++) com.Parameters.AddWithValue("@p" + i, values[i]);
+                con.Open();
+                object result = com.ExecuteScalar();
+                return result == null || result is DBNull ? 0 : Convert.ToInt64(result);
+            }
+        }
+
+        /// <summary>A customer of the user's branch (a student, or a teacher).</summary>
+        static long Customer(SignedIn user, string name, bool teacher = false)
+        {
+            var customer = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = name, Customer_Active = true, Customer_IsTeacher = teacher, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref customer);
+            var link = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = customer.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = (byte)(teacher ? 2 : 1) };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref link);
+            return customer.Customer_ID;
+        }
+
+        /// <summary>A cash box of the branch, made on its page (so the user may use it); its ID.</summary>
+        static long CashBox(SignedIn user, string name)
+        {
+            var fields = new System.Collections.Generic.List<string> { "Account_ID", "0", "Account_Bank_Ref", "0", "Account_Name", name, "Account_FirstAmount", "0", "Account_OpenDate", "1403/01/01", "returnUrl", "/Branch/Bank" };
+            foreach (string part in new[] { "Account_", "Account_Pay_", "Account_Ret_" })
+                foreach (string code in new[] { "Coll", "Moein", "Joz1", "Joz2", "Joz3", "Joz4", "Joz5" }) { fields.Add(part + code); fields.Add("0"); }
+            user.Post("/Branch/Bank/Account/Register", fields.ToArray());
+            return Sql("select Account_ID from Csh_Account where Account_Branch_Ref = @p0 and Account_Name = @p1", user.BranchID, name);
+        }
+
+        [Fact]
+        public void BranchKeepsItsBanksAndAccounts() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string html = user.Post("/Branch/Bank/Register", "Bank_ID", "0", "Bank_Name", "ملت " + user.UserName);
+            Assert.Contains("اطلاعات ثبت شد.", html);
+            Assert.Contains("ملت " + user.UserName, html);
+            long bank = Sql("select Bank_ID from Csh_Bank where Bank_Branch_Ref = @p0", user.BranchID);
+            long box = CashBox(user, "صندوق " + user.UserName);
+            Assert.Contains("صندوق " + user.UserName, user.Get("/Branch/Bank/Account/Data/0"));
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Bank/Account/Delete/" + box + "?returnUrl=/Branch/Bank"));
+            html = user.Get("/Branch/Bank/Delete/" + bank);
+            Assert.Contains("اطلاعات حذف شد.", html);
+            Assert.DoesNotContain("ملت " + user.UserName, html);
+        });
+
+        [Fact]
+        public void BranchKeepsItsChargePlacesAndDiscountTypes() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string html = user.Post("/Branch/ChargePlace/Register", "ChargePlace_ID", "0", "ChargePlace_Name", "آبدارخانه");
+            Assert.Contains("اطلاعات ثبت شد.", html);
+            Assert.Contains("آبدارخانه", user.Get("/Branch/ChargePlace"));
+            long place = Sql("select ChargePlace_ID from Pub_ChargePlace where ChargePlace_Branch_Ref = @p0", user.BranchID);
+            Assert.DoesNotContain("آبدارخانه", user.Get("/Branch/ChargePlace/Delete/" + place));
+            html = user.Post("/Branch/DiscountType/Register", "DiscountType_ID", "0", "DiscountType_Name", "خانواده " + user.UserName, "DiscountType_Type", "0", "DiscountType_Amount", "10");
+            Assert.Contains("خانواده " + user.UserName, html);
+            long type = Sql("select DiscountType_ID from Pub_DiscountType where DiscountType_Name = @p0", "خانواده " + user.UserName);
+            Assert.Contains("Pub_UserDiscountRel", user.Get("/Branch/DiscountType/Delete/" + type));
+            Assert.Contains("دسترسی از همه کاربران گرفته شد", user.Get("/Branch/DiscountType/Deny/" + type));
+            Assert.DoesNotContain("خانواده " + user.UserName, user.Get("/Branch/DiscountType/Delete/" + type));
+        });
+
+        [Fact]
+        public void BranchKeepsItsStuffWithUniqueCodes() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            user.Post("/Branch/Stuff/Group/Register", "StuffGroup_ID", "0", "StuffGroup_Parent_Ref", "0", "StuffGroup_Name", "کتاب", "StuffGroup_Code", new Random(Guid.NewGuid().GetHashCode()).Next(1000, 2000000000).ToString());
+            long group = Sql("select StuffGroup_ID from Str_StuffGroup where StuffGroup_Branch_Ref = @p0", user.BranchID);
+            Assert.Contains("کتاب", user.Get("/Branch/Stuff/Group/Data"));
+            string html = user.Post("/Branch/Stuff/Register", "Stuff_StuffGroup_Ref", group.ToString(), "Stuff_ID", "0", "Stuff_Name", "کتاب زرد", "Stuff_Code", "B1", "Stuff_SaleAmount", "250000", "returnUrl", "/Branch/Stuff");
+            Assert.Contains("اطلاعات ثبت شد.", html);
+            Assert.Contains("کتاب زرد", user.Get("/Branch/Stuff/Data/" + group));
+            Assert.Contains("کد کالا تکراری است", user.Post("/Branch/Stuff/Register", "Stuff_StuffGroup_Ref", group.ToString(), "Stuff_ID", "0", "Stuff_Name", "کتاب سبز", "Stuff_Code", "B1", "Stuff_SaleAmount", "1", "returnUrl", "/Branch/Stuff"));
+            long stuff = Sql("select Stuff_ID from Str_Stuff where Stuff_Branch_Ref = @p0", user.BranchID);
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Stuff/Delete/" + stuff + "?returnUrl=/Branch/Stuff"));
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Stuff/Group/Delete/" + group));
+        });
+
+        [Fact]
+        public void BranchReceivesMoneyAndNumbersItsDocuments() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false)", user.CompanyID);
+            long box = CashBox(user, "صندوق " + user.UserName);
+            long student = Customer(user, user.UserName);
+            string html = user.Post("/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Customer_Ref", student.ToString(), "Cash_Price", "500000", "Cash_Number", "7", "Cash_Date", "1403/02/01", "Cash_Description", "شهریه " + user.UserName);
+            Assert.Contains("دریافت نقدی ثبت شد", html);
+            Assert.Contains("شهریه " + user.UserName, user.Get("/Branch/Document/Cash?ReportType=2"));
+            Assert.Contains("شماره سند قبلاً استفاده شده است", user.Post("/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_Number", "7", "Cash_Date", "1403/02/01"));
+            long cash = Sql("select Cash_ID from Csh_Cash where Cash_Branch_Ref = @p0", user.BranchID);
+            Assert.Contains("شماره سند مالی قبلاً استفاده شده است", user.Post("/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_DocNumber", Csh_Cash.SelectCsh_Cash(cash).Cash_DocNumber, "Cash_Date", "1403/02/01"));
+            Assert.Equal(7, Csh_Cash.SelectCsh_Cash(cash).Cash_Number);
+            user.Post("/Branch/Document/Register/" + cash, "Cash_ID", cash.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Price", "600000", "Cash_Number", "8", "Cash_Date", "1403/02/02", "returnUrl", "/Branch/Document/Cash");
+            Assert.Equal(new[] { 8m, 600000m }, new[] { (decimal)Csh_Cash.SelectCsh_Cash(cash).Cash_Number, Csh_Cash.SelectCsh_Cash(cash).Cash_Price });
+            Assert.Contains("حذف شد", user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=/Branch/Document/Cash"));
+        });
+
+        [Theory, InlineData("Cancel", "Cash_Cancel"), InlineData("Archive", "Cash_Archive"), InlineData("Confirm", "Cash_Confirmed")]
+        public void DocumentFlagsSetAndClear(string action, string flag) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            var cash = new Csh_Cash { Cash_Branch_Ref = user.BranchID, Cash_Year_Ref = user.YearID, Cash_Number = 1, Cash_Date = DateTime.Now, Cash_RegDate = DateTime.Now, Cash_Price = 10 };
+            Csh_Cash.InsertCsh_Cash(ref cash, 3, false);
+            user.Get("/Branch/Document/" + a[0] + "/" + cash.Cash_ID + "?" + a[1] + "=true&returnUrl=/Branch/Document/Cash");
+            Assert.Equal(1, Sql("select count(*) from Csh_Cash where Cash_ID = @p0 and " + a[1], cash.Cash_ID));
+            user.Get("/Branch/Document/" + a[0] + "/" + cash.Cash_ID + "?" + a[1] + "=false&returnUrl=/Branch/Document/Cash");
+            Assert.Equal(0, Sql("select count(*) from Csh_Cash where Cash_ID = @p0 and " + a[1], cash.Cash_ID));
+        }, action, flag);
+
+        [Fact]
+        public void CreditMovesOnlyBetweenTwoAndWithinWhatIsHeld() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long from = Customer(user, "از " + user.UserName), to = Customer(user, "به " + user.UserName);
+            Assert.Contains("انتقال اعتبار می بایست بین دو نفر انجام گیرد", user.Post("/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", from.ToString(), "Credit_Price", "10", "Credit_Date", "1403/02/01"));
+            Assert.Contains("اعتبار کافی نیست", user.Post("/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "10", "Credit_Date", "1403/02/01"));
+            Sql("insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Year_Ref, Credit_Price, Credit_Date) values (@p0, @p1, @p2, 100, now())", user.BranchID, from, user.YearID);
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "60", "Credit_Date", "1403/02/01", "Credit_Description", "انتقال " + user.UserName));
+            Assert.Equal(new[] { 40m, 60m }, new[] { Csh_Credit.fncGetCustomerCredit(from, user.BranchID), Csh_Credit.fncGetCustomerCredit(to, user.BranchID) });
+            Assert.Contains("انتقال " + user.UserName, user.Get("/Branch/Credit"));
+            long credit = Sql("select Credit_ID from Csh_Credit where Credit_Customer_Ref = @p0", to);
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Credit/Delete/" + credit + "?returnUrl=/Branch/Credit"));
+        });
+
+        [Fact]
+        public void StatementNumbersAreUniqueAndPaidStatementsStay() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long staff = Customer(user, user.UserName, true);
+            string[] statement = { "Statement_ID", "0", "Statement_Customer_Ref", staff.ToString(), "Statement_Number", "12", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "Statement_Des", "حکم " + user.UserName, "returnUrl", "/Branch/Statement" };
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Statement/Register", statement));
+            Assert.Contains("حکم " + user.UserName, user.Get("/Branch/Statement/Data/" + staff));
+            Assert.Contains("شماره حکم قبلاً استفاده شده است", user.Post("/Branch/Statement/Register", statement));
+            long id = Sql("select Statement_ID from Pay_Statement where Statement_Branch_Ref = @p0", user.BranchID);
+            statement[1] = id.ToString();
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Statement/Register", statement));
+            long payment = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_Statement_Ref) values (@p0, @p1) returning PersonelPayments_ID", staff, id);
+            Assert.Contains("به علت استفاده در محاسبه حقوق، حکم غیر قابل تغییر است", user.Post("/Branch/Statement/Register", statement));
+            Assert.Contains("امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد", user.Get("/Branch/Statement/Delete/" + id + "?returnUrl=/Branch/Statement"));
+            Sql("delete from Pay_PersonelPayments where PersonelPayments_ID = @p0", payment);
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Statement/Delete/" + id + "?returnUrl=/Branch/Statement"));
+        });
+        /// <summary>A valid national code (its check digit computed), different on each call.</summary>
+        static string NationalCode()
+        {
+            var random = new Random(Guid.NewGuid().GetHashCode());
+            string code = random.Next(100000000, 999999999).ToString();
+            int sum = 0;
+            for (int i = 0; i < 9; i++) sum += (code[i] - '0') * (10 - i);
+            return code + (sum % 11 < 2 ? sum % 11 : 11 - sum % 11);
+        }
+
+        [Fact]
+        public void BranchKeepsItsTeachersAndTheirCards() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string code = NationalCode();
+            string[] teacher = { "Customer_ID", "0", "Customer_FName", "Maryam", "Customer_LName", user.UserName, "Customer_NCode", code, "Customer_Sex", "1", "Customer_MarriageType", "1",
+                "Customer_Active", "on", "Customer_Username", "t" + code, "Customer_Password", "pass1234", "returnUrl", "/Branch/Teacher" };
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Teacher/Register", teacher));
+            Assert.Contains(code, user.Get("/Branch/Teacher/Data?Keyword=" + user.UserName));
+            Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Post("/Branch/Teacher/Register", teacher));
+            long id = Sql("select Customer_ID from Pub_Customer where Customer_NCode = @p0", code), other = Customer(user, "دیگری " + user.UserName, true);
+            Assert.Contains("RFID ثبت شد", user.Post("/Branch/Teacher/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", "/Branch/Teacher"));
+            Assert.Contains("RFID قبلاً به", user.Post("/Branch/Teacher/RFID/Register", "Customer_ID", other.ToString(), "Customer_RFID", "R" + code, "returnUrl", "/Branch/Teacher"));
+            long link = Sql("select CustomerBranchRel_ID from Pub_CustomerBranchRel where CustomerBranchRel_Customer_Ref = @p0", id);
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Teacher/Delete/" + link + "?returnUrl=/Branch/Teacher"));
+        });
+
+        [Fact]
+        public void BranchKeepsItsUsers() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = "u" + user.UserName;
+            string[] form = { "User_ID", "0", "UserName", name, "Password", "pass1234", "User_FName", "Hamid", "User_LName", name, "IsApproved", "on", "returnUrl", "/Branch/Users" };
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Users/Register", form));
+            Assert.Contains(name, user.Get("/Branch/Users"));
+            Assert.Contains("کاربر با نام کاربری انتخاب شده در سیستم موجود است", user.Post("/Branch/Users/Register", form));
+            long id = Sql("select User_ID from Pub_User where User_LName = @p0", name);
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Users/Delete/" + id + "?returnUrl=/Branch/Users"));
+        });
+    }
+}
