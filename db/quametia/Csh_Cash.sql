@@ -119,8 +119,10 @@ returns void language sql as $$
     Cash_PayTo_Joz5 = $46
   where Cash_ID = $1 $$;
 
+-- The document with its work-book rows (the caller has checked that only the first is left).
 create function DeleteCsh_Cash(Cash_ID bigint = null)
 returns void language sql as $$
+  delete from Csh_CashDtl where CashDtl_Cash_Ref = $1;
   delete from Csh_Cash where Cash_ID = $1 $$;
 
 create function SelectCsh_Cash(Cash_ID bigint = null)
@@ -131,8 +133,7 @@ returns setof Csh_Cash_View language sql as $$
 
 create function CanDeleteCsh_Cash(Cash_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Csh_CashDtl where CashDtl_Cash_Ref = $1) then 'Csh_CashDtl' end,
-    case when exists (select 1 from Csh_Credit where Credit_Cash_Ref = $1) then 'Csh_Credit' end,
+  select concat_ws(' - ', case when exists (select 1 from Csh_Credit where Credit_Cash_Ref = $1) then 'Csh_Credit' end,
     case when exists (select 1 from Csh_Payment where Payment_Cash_Ref = $1) then 'Csh_Payment' end) $$;
 
 -- The branch's highest cash number in the year (its first column; the caller adds one).

@@ -27,6 +27,9 @@ namespace Solmedex.Tests
             }
         }
 
+        /// <summary>The error or message the page shows.</summary>
+        static string Said(string html) => System.Text.RegularExpressions.Regex.Match(html, "<p class=\"(?:error|message)\">(.*?)</p>", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value;
+
         /// <summary>A customer of the user's branch (a student, or a teacher).</summary>
         static long Customer(SignedIn user, string name, bool teacher = false)
         {
@@ -112,7 +115,7 @@ namespace Solmedex.Tests
             Assert.Equal(7, Csh_Cash.SelectCsh_Cash(cash).Cash_Number);
             user.Post("/Branch/Document/Register/" + cash, "Cash_ID", cash.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Price", "600000", "Cash_Number", "8", "Cash_Date", "1403/02/02", "returnUrl", "/Branch/Document/Cash");
             Assert.Equal(new[] { 8m, 600000m }, new[] { (decimal)Csh_Cash.SelectCsh_Cash(cash).Cash_Number, Csh_Cash.SelectCsh_Cash(cash).Cash_Price });
-            Assert.Contains("حذف شد", user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=/Branch/Document/Cash"));
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=/Branch/Document/Cash")));
         });
 
         [Theory, InlineData("Cancel", "Cash_Cancel"), InlineData("Archive", "Cash_Archive"), InlineData("Confirm", "Cash_Confirmed")]
@@ -174,12 +177,13 @@ namespace Solmedex.Tests
         public void BranchKeepsItsTeachersAndTheirCards() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
+            Sql("insert into Pub_OrgLevel (OrgLevel_Company_Ref, OrgLevel_Name, OrgLevel_Type) select @p0, 'مدرس', 3 where not exists (select 1 from Pub_OrgLevel where OrgLevel_Company_Ref = @p0 and OrgLevel_Type = 3)", user.CompanyID);
             string code = NationalCode();
             string[] teacher = { "Customer_ID", "0", "Customer_FName", "Maryam", "Customer_LName", user.UserName, "Customer_NCode", code, "Customer_Sex", "1", "Customer_MarriageType", "1",
                 "Customer_Active", "on", "Customer_Username", "t" + code, "Customer_Password", "pass1234", "returnUrl", "/Branch/Teacher" };
             Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Teacher/Register", teacher));
             Assert.Contains(code, user.Get("/Branch/Teacher/Data?Keyword=" + user.UserName));
-            Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Post("/Branch/Teacher/Register", teacher));
+            Assert.Equal("کد ملی قبلاً استفاده شده است.", Said(user.Post("/Branch/Teacher/Register", teacher)));
             long id = Sql("select Customer_ID from Pub_Customer where Customer_NCode = @p0", code), other = Customer(user, "دیگری " + user.UserName, true);
             Assert.Contains("RFID ثبت شد", user.Post("/Branch/Teacher/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", "/Branch/Teacher"));
             Assert.Contains("RFID قبلاً به", user.Post("/Branch/Teacher/RFID/Register", "Customer_ID", other.ToString(), "Customer_RFID", "R" + code, "returnUrl", "/Branch/Teacher"));
@@ -197,7 +201,7 @@ namespace Solmedex.Tests
             Assert.Contains(name, user.Get("/Branch/Users"));
             Assert.Contains("کاربر با نام کاربری انتخاب شده در سیستم موجود است", user.Post("/Branch/Users/Register", form));
             long id = Sql("select User_ID from Pub_User where User_LName = @p0", name);
-            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Users/Delete/" + id + "?returnUrl=/Branch/Users"));
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Users/Delete/" + id + "?returnUrl=/Branch/Users")));
         });
     }
 }
