@@ -164,10 +164,10 @@ returns boolean language sql as $$
   select exists (select 1 from Csh_Cash c where c.Cash_DocNumber = $2 and c.Cash_Kind = $3
                  and c.Cash_Year_Ref = $4 and c.Cash_Account_Ref = $5 and c.Cash_ID <> coalesce($1, 0)) $$;
 
--- Another document of the branch holds the cheque number.
+-- Another document of the branch holds the cheque number (a document without one holds none).
 create function CheckCashChequeNumber(Cash_ID bigint = null, Cash_Branch_Ref bigint = null, Cash_ChequeNumber text = null)
 returns boolean language sql as $$
-  select exists (select 1 from Csh_Cash c where c.Cash_ChequeNumber = $3 and c.Cash_Branch_Ref = $2
+  select exists (select 1 from Csh_Cash c where c.Cash_ChequeNumber = $3 and $3 <> '' and c.Cash_Branch_Ref = $2
                  and c.Cash_ID <> coalesce($1, 0)) $$;
 
 -- Sets only the archive flag (false reverses an earlier archive).

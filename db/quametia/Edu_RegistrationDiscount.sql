@@ -6,7 +6,7 @@ create table Edu_RegistrationDiscount (
 
 create function DeleteEdu_RegistrationDiscount(RegistrationDiscount_ID bigint = null, RegistrationDiscount_Registration_Ref bigint = null)
 returns void language sql as $$
-  delete from Edu_RegistrationDiscount where RegistrationDiscount_ID = $1 and RegistrationDiscount_Registration_Ref = $2 $$;
+  delete from Edu_RegistrationDiscount where RegistrationDiscount_ID = $1 and ($2 is null or RegistrationDiscount_Registration_Ref = $2) $$;
 
 create function InsertEdu_RegistrationDiscount(RegistrationDiscount_Registration_Ref bigint = null, RegistrationDiscount_DiscountType_Ref bigint = null,
   RegistrationDiscount_Value numeric = null, RegistrationDiscount_Desc text = null)

@@ -30,6 +30,21 @@ namespace Solmedex.Tests
         /// <summary>The error or message the page shows.</summary>
         static string Said(string html) => System.Text.RegularExpressions.Regex.Match(html, "<p class=\"(?:error|message)\">(.*?)</p>", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value;
 
+        /// <summary>A student's registration in a class of the user's branch (its term and department), at that fee.</summary>
+        static Edu_Registration Registration(SignedIn user, decimal salary)
+        {
+            var term = new Edu_Term { Term_Branch_Ref = user.BranchID, Term_Name = "بهار" };
+            Edu_Term.InsertEdu_Term(ref term);
+            var department = new Pub_Department { Department_Company_Ref = user.CompanyID, Department_Branch_Ref = user.BranchID, Department_Name = "زبان" };
+            Pub_Department.InsertPub_Department(ref department);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Term_Ref = term.Term_ID, Class_Department_Ref = department.Department_ID, Class_Title = "A1", Class_SessionCount = 10, Class_Salary = salary, Class_BeginDate = DateTime.Now };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var registration = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = Customer(user, user.UserName), Registration_RegDate = DateTime.Now,
+                Registration_Salary = salary, Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            return registration;
+        }
+
         /// <summary>A customer of the user's branch (a student, or a teacher).</summary>
         static long Customer(SignedIn user, string name, bool teacher = false)
         {
@@ -115,6 +130,10 @@ namespace Solmedex.Tests
             Assert.Equal(7, Csh_Cash.SelectCsh_Cash(cash).Cash_Number);
             user.Post("/Branch/Document/Register/" + cash, "Cash_ID", cash.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Price", "600000", "Cash_Number", "8", "Cash_Date", "1403/02/02", "returnUrl", "/Branch/Document/Cash");
             Assert.Equal(new[] { 8m, 600000m }, new[] { (decimal)Csh_Cash.SelectCsh_Cash(cash).Cash_Number, Csh_Cash.SelectCsh_Cash(cash).Cash_Price });
+            var cheque = new Csh_Cash { Cash_Branch_Ref = user.BranchID, Cash_Year_Ref = user.YearID, Cash_Number = 9, Cash_Date = DateTime.Now, Cash_RegDate = DateTime.Now, Cash_ChequeNumber = "C" + user.UserName };
+            Csh_Cash.InsertCsh_Cash(ref cheque, 3, false);
+            Assert.Equal("شماره چک قبلاً استفاده شده است", Said(user.Post("/Branch/Document/Register/" + cash, "Cash_ID", cash.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_Number", "8",
+                "Cash_Date", "1403/02/02", "Cash_ChequeNumber", "C" + user.UserName, "returnUrl", "/Branch/Document/Cash")));
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=/Branch/Document/Cash")));
         });
 
@@ -202,6 +221,38 @@ namespace Solmedex.Tests
             Assert.Contains("کاربر با نام کاربری انتخاب شده در سیستم موجود است", user.Post("/Branch/Users/Register", form));
             long id = Sql("select User_ID from Pub_User where User_LName = @p0", name);
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Users/Delete/" + id + "?returnUrl=/Branch/Users")));
+        });
+        [Fact]
+        public void BranchSetsARegistrationsPaymentDues() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var registration = Registration(user, 900000);
+            long term = Sql("select Class_Term_Ref from Edu_Class where Class_ID = @p0", registration.Registration_Class_Ref);
+            string due = "[{\"PaymentDue_ID\":0,\"PaymentDue_Term_Ref\":" + term + ",\"PaymentDue_Registration_Ref\":" + registration.Registration_ID + ",\"PaymentDue_Customer_Ref\":" + registration.Registration_Student_Ref
+                + ",\"PaymentDue_Date\":\"\\/Date(1716000000000)\\/\",\"PaymentDue_Amount\":300000,\"PaymentDue_Deferment\":0,\"PaymentDue_Penalty\":0}]";
+            string back = "/Branch/PaymentDue/" + registration.Registration_ID;
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/PaymentDue/Register", "PaymentDueList", due, "returnUrl", back)));
+            Assert.Contains("300000", user.Get("/Branch/PaymentDue/Data/" + registration.Registration_ID));
+            long id = Sql("select PaymentDue_ID from Csh_PaymentDue where PaymentDue_Registration_Ref = @p0", registration.Registration_ID);
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/PaymentDue/Delete/" + id + "?returnUrl=" + back)));
+        });
+
+        [Fact]
+        public void ARegistrationTakesEachDiscountOnceAndWithinItsFee() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var registration = Registration(user, 900000);
+            var type = new Pub_DiscountType { DiscountType_Company_Ref = user.CompanyID, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "خانواده " + user.UserName, DiscountType_Active = true };
+            Pub_DiscountType.InsertPub_DiscountType(ref type);
+            string id = registration.Registration_ID.ToString(), other = Sql("insert into Pub_DiscountType (DiscountType_Company_Ref, DiscountType_Name) values (@p0, 'ویژه') returning DiscountType_ID", user.CompanyID).ToString();
+            Assert.Equal("تخفیف ثبت شد.", Said(user.Post("/Branch/Salary/Discount/Register", "RegistrationDiscount_Registration_Ref", id, "RegistrationDiscount_DiscountType_Ref", type.DiscountType_ID.ToString(), "RegistrationDiscount_Value", "100000")));
+            Assert.Contains("خانواده " + user.UserName, user.Get("/Branch/Salary/Data/" + id));
+            Assert.Equal("امکان ثبت تخفیف وجود ندارد", Said(user.Post("/Branch/Salary/Discount/Register", "RegistrationDiscount_Registration_Ref", id, "RegistrationDiscount_DiscountType_Ref", type.DiscountType_ID.ToString(), "RegistrationDiscount_Value", "1")));
+            Assert.Equal("امکان ثبت تخفیف وجود ندارد", Said(user.Post("/Branch/Salary/Discount/Register", "RegistrationDiscount_Registration_Ref", id, "RegistrationDiscount_DiscountType_Ref", other, "RegistrationDiscount_Value", "800001")));
+            Assert.Equal("تخفیف ثبت شد.", Said(user.Post("/Branch/Salary/Discount/Register", "RegistrationDiscount_Registration_Ref", id, "RegistrationDiscount_DiscountType_Ref", other, "RegistrationDiscount_Value", "800000")));
+            long discount = Sql("select RegistrationDiscount_ID from Edu_RegistrationDiscount where RegistrationDiscount_Registration_Ref = @p0 and RegistrationDiscount_Value = 800000", registration.Registration_ID);
+            Assert.Equal("تخفیف حذف شد.", Said(user.Get("/Branch/Salary/Discount/Delete/" + discount + "?Registration_ID=" + id)));
+            Assert.Equal(1, Sql("select count(*) from Edu_RegistrationDiscount where RegistrationDiscount_Registration_Ref = @p0", registration.Registration_ID));
         });
     }
 }
