@@ -254,5 +254,24 @@ namespace Solmedex.Tests
             Assert.Equal("تخفیف حذف شد.", Said(user.Get("/Branch/Salary/Discount/Delete/" + discount + "?Registration_ID=" + id)));
             Assert.Equal(1, Sql("select count(*) from Edu_RegistrationDiscount where RegistrationDiscount_Registration_Ref = @p0", registration.Registration_ID));
         });
+        [Theory, InlineData("1", "08:00", "10:30", "0/2/30"), InlineData("2", "", "", "5/0/0")]
+        public void PremiumsCountHoursOrDays(string type, string begin, string end, string counted) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            long staff = Customer(user, user.UserName, true);
+            Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
+            long premiumType = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Branch_Ref, PremiumType_Name, PremiumType_Operation) values (@p0, @p1, 'اضافه کار', 1) returning PremiumType_ID", user.CompanyID, user.BranchID);
+            string details = "[{\"isNew\":true,\"PersonelPremiumDtl_Customer_Ref\":" + staff + ",\"PersonelPremiumDtl_FromDate\":\"\\/Date(1713571200000)\\/\",\"PersonelPremiumDtl_ToDate\":\"\\/Date(1713916800000)\\/\","
+                + "\"PersonelPremiumDtl_BeginTime\":\"" + a[1] + "\",\"PersonelPremiumDtl_EndTime\":\"" + a[2] + "\",\"PersonelPremiumDtl_Price\":50000}]";
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/PersonelPremium/Register", "PersonelPremium_ID", "0", "PersonelPremium_PremiumType_Ref", premiumType.ToString(), "PersonelPremium_Type", a[0],
+                "PersonelPremium_Name", "پاداش " + user.UserName, "PersonelPremium_Date", "1403/02/01", "DetailsList", details, "returnUrl", "/Branch/PersonelPremium")));
+            Assert.Contains("پاداش " + user.UserName, user.Get("/Branch/PersonelPremium/Data?FromDate=1403/01/01&ToDate=1403/12/29"));
+            long premium = Sql("select PersonelPremium_ID from Pay_PersonelPremium where PersonelPremium_Branch_Ref = @p0", user.BranchID);
+            var line = PersonelPremiumDetails.SelectAllPersonelPremiumDetails(premium).Single();
+            Assert.Equal(a[3], line.PersonelPremiumDtl_Day + "/" + line.PersonelPremiumDtl_Hour + "/" + line.PersonelPremiumDtl_Minute);
+            Assert.Contains("Pay_PersonelPremiumDtl", Said(user.Get("/Branch/PersonelPremium/Delete/" + premium + "?returnUrl=/Branch/PersonelPremium")));
+            user.Get("/Branch/PersonelPremium/Details/Delete/" + line.PersonelPremiumDtl_ID);
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/PersonelPremium/Delete/" + premium + "?returnUrl=/Branch/PersonelPremium")));
+        }, type, begin, end, counted);
     }
 }
