@@ -22,8 +22,11 @@ create view Pay_PersonelPayments_View as
   left join Pay_Statement j3 on j3.Statement_ID = t.PersonelPayments_Statement_Ref
   left join Pub_Branch j4 on j4.Branch_ID = j3.Statement_Branch_Ref;
 
+-- The payment with its own lines (its items and the premiums it took).
 create function DeletePay_PersonelPayments(PersonelPayments_ID bigint = null)
 returns void language sql as $$
+  delete from Pay_PersonelPaymentsDtl where PersonelPaymentsDtl_PersonelPayments_Ref = $1;
+  delete from Pay_PersonelPaymentsPremium where PersonelPaymentsPremium_PersonelPayments_Ref = $1;
   delete from Pay_PersonelPayments where PersonelPayments_ID = $1 $$;
 
 create function UpdatePay_PersonelPayments_TeacherConfirmed(PersonelPayments_ID bigint = null, PersonelPayments_TeacherConfirmed tinyint = null,
@@ -40,11 +43,61 @@ returns setof Pay_PersonelPayments_View language sql as $$
 
 create function CanDeletePersonelPayments(PersonelPayments_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Acc_PersonelPaymentsRel where PersonelPaymentsRel_PersonelPayments_Ref = $1) then 'Acc_PersonelPaymentsRel' end,
-    case when exists (select 1 from Pay_PersonelPaymentsDtl where PersonelPaymentsDtl_PersonelPayments_Ref = $1) then 'Pay_PersonelPaymentsDtl' end,
-    case when exists (select 1 from Pay_PersonelPaymentsPremium where PersonelPaymentsPremium_PersonelPayments_Ref = $1) then 'Pay_PersonelPaymentsPremium' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Acc_PersonelPaymentsRel where PersonelPaymentsRel_PersonelPayments_Ref = $1) then 'Acc_PersonelPaymentsRel' end) $$;
 
 -- A personnel payment was made on the statement.
 create function ExistsPersonelPayment(PersonelPayments_Statement_Ref bigint = null)
 returns boolean language sql as $$
   select exists (select 1 from Pay_PersonelPayments p where p.PersonelPayments_Statement_Ref = $1) $$;
+
+-- The branch's pay for the period: for each person (the one given, or all) with a statement of the branch in force
+-- over it (the latest), a payment that replaces an earlier one of the same period not yet in an accounting voucher,
+-- with a line per item of the statement and the premiums dated in the period; increases (effect 0) add up to
+-- SumPremium, decreases (effect 1) to SumDeficit, and the pay is their difference. Returns 0.
+create function CalculatePersonelPayments(Branch_ID bigint = null, Customer_ID bigint = null, FromDate timestamp = null, ToDate timestamp = null,
+  IsHandsel boolean = null, IsSanavat boolean = null)
+returns integer language plpgsql as $$
+declare s record; old bigint; pay bigint; plus numeric; minus numeric;
+begin
+  for s in select distinct on (t.Statement_Customer_Ref) t.* from Pay_Statement t
+           where t.Statement_Branch_Ref = $1 and ($2 is null or t.Statement_Customer_Ref = $2)
+             and (t.Statement_FromDate is null or t.Statement_FromDate <= $4) and (t.Statement_ToDate is null or t.Statement_ToDate >= $3)
+           order by t.Statement_Customer_Ref, t.Statement_FromDate desc, t.Statement_ID desc loop
+    select p.PersonelPayments_ID into old from Pay_PersonelPayments p
+    where p.PersonelPayments_Customer_Ref = s.Statement_Customer_Ref and p.PersonelPayments_FromDate = $3 and p.PersonelPayments_ToDate = $4;
+    if old is not null then
+      continue when exists (select 1 from Acc_PersonelPaymentsRel r where r.PersonelPaymentsRel_PersonelPayments_Ref = old);
+      perform DeletePay_PersonelPayments(old);
+    end if;
+    insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_Statement_Ref, PersonelPayments_FromDate, PersonelPayments_ToDate,
+      PersonelPayments_IsAssure, PersonelPayments_IsHandsel, PersonelPayments_IsSanavat, PersonelPayments_HandselPay, PersonelPayments_SanavatPay,
+      PersonelPayments_AssurePrice, PersonelPayments_AssurePriceEmployer, PersonelPayments_AssessmentPrice, PersonelPayments_RoundPlus,
+      PersonelPayments_RoundSub, PersonelPayments_Hour, PersonelPayments_Minute, PersonelPayments_RemindDebit, PersonelPayments_RemindCredit,
+      PersonelPayments_TeacherConfirmed, PersonelPayments_Description)
+    values (s.Statement_Customer_Ref, s.Statement_ID, $3, $4, coalesce(s.Statement_IsAssure, false), coalesce($5, false), coalesce($6, false),
+      0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, '')
+    returning PersonelPayments_ID into pay;
+    insert into Pay_PersonelPaymentsDtl (PersonelPaymentsDtl_PersonelPayments_Ref, PersonelPaymentsDtl_PremiumType_Ref, PersonelPaymentsDtl_Day,
+      PersonelPaymentsDtl_Hour, PersonelPaymentsDtl_Minute, PersonelPaymentsDtl_Price, PersonelPaymentsDtl_Kind, PersonelPaymentsDtl_Value)
+    select pay, d.StatementDtl_PremiumType_Ref, 0, 0, 0, coalesce(d.StatementDtl_Payment, 0), coalesce(k.PremiumType_Effect, 0) = 0,
+      coalesce(d.StatementDtl_Payment, 0)::text
+    from Pay_StatementDtl d left join Pay_PremiumType k on k.PremiumType_ID = d.StatementDtl_PremiumType_Ref
+    where d.StatementDtl_Statement_Ref = s.Statement_ID;
+    insert into Pay_PersonelPaymentsPremium (PersonelPaymentsPremium_PersonelPayments_Ref, PersonelPaymentsPremium_PersonelPremiumDtl_Ref)
+    select pay, d.PersonelPremiumDtl_ID from Pay_PersonelPremiumDtl d join Pay_PersonelPremium m on m.PersonelPremium_ID = d.PersonelPremiumDtl_PersonelPremium_Ref
+    where d.PersonelPremiumDtl_Customer_Ref = s.Statement_Customer_Ref and m.PersonelPremium_Branch_Ref = $1 and m.PersonelPremium_Date between $3 and $4;
+    select coalesce(sum(x.price) filter (where x.effect = 0), 0), coalesce(sum(x.price) filter (where x.effect = 1), 0) into plus, minus
+    from (select d.PersonelPaymentsDtl_Price price, coalesce(k.PremiumType_Effect, 0) effect from Pay_PersonelPaymentsDtl d
+          left join Pay_PremiumType k on k.PremiumType_ID = d.PersonelPaymentsDtl_PremiumType_Ref where d.PersonelPaymentsDtl_PersonelPayments_Ref = pay
+          union all
+          select d.PersonelPremiumDtl_Price, coalesce(k.PremiumType_Effect, 0) from Pay_PersonelPaymentsPremium r
+          join Pay_PersonelPremiumDtl d on d.PersonelPremiumDtl_ID = r.PersonelPaymentsPremium_PersonelPremiumDtl_Ref
+          join Pay_PersonelPremium m on m.PersonelPremium_ID = d.PersonelPremiumDtl_PersonelPremium_Ref
+          left join Pay_PremiumType k on k.PremiumType_ID = m.PersonelPremium_PremiumType_Ref
+          where r.PersonelPaymentsPremium_PersonelPayments_Ref = pay) x;
+    update Pay_PersonelPayments set PersonelPayments_SumPremium = plus, PersonelPayments_SumDeficit = minus,
+      PersonelPayments_Assess_AllPrice = plus, PersonelPayments_Assure_AllPrice = plus, PersonelPayments_PricePayding = plus - minus
+    where PersonelPayments_ID = pay;
+  end loop;
+  return 0;
+end $$;

@@ -6,8 +6,8 @@ returns setof Pay_PersonelPayments_View language sql as $$
   where ($1 is null or v.Company_ID = $1)
     and ($2 is null or v.Branch_ID = $2)
     and ($3 is null or v.Customer_ID = $3)
-    and ($5 is null or v.PersonelPayments_FromDate = $5)
-    and ($6 is null or v.PersonelPayments_ToDate = $6)
+    and ($5 is null or v.PersonelPayments_FromDate >= $5)
+    and ($6 is null or v.PersonelPayments_ToDate <= $6)
   order by v.PersonelPayments_ID $$;
 
 create function SelectPersonelPayment(PersonelPayments_ID bigint = null)

@@ -273,5 +273,23 @@ namespace Solmedex.Tests
             user.Get("/Branch/PersonelPremium/Details/Delete/" + line.PersonelPremiumDtl_ID);
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/PersonelPremium/Delete/" + premium + "?returnUrl=/Branch/PersonelPremium")));
         }, type, begin, end, counted);
+        [Fact]
+        public void PayIsTheStatementAndPremiumsOfThePeriod() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long staff = Customer(user, user.UserName, true);
+            Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
+            long basic = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_Effect) values (@p0, 'پایه', 0) returning PremiumType_ID", user.CompanyID);
+            long loan = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_Effect) values (@p0, 'وام', 1) returning PremiumType_ID", user.CompanyID);
+            string items = "[{\"isNew\":true,\"StatementDtl_PremiumType_Ref\":" + basic + ",\"StatementDtl_Payment\":5000000},{\"isNew\":true,\"StatementDtl_PremiumType_Ref\":" + loan + ",\"StatementDtl_Payment\":500000}]";
+            user.Post("/Branch/Statement/Register", "Statement_Customer_Ref", staff.ToString(), "Statement_Number", "1", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "DetailsList", items, "returnUrl", "/Branch/Statement");
+            long premium = Sql("insert into Pay_PersonelPremium (PersonelPremium_Branch_Ref, PersonelPremium_PremiumType_Ref, PersonelPremium_Name, PersonelPremium_Date) values (@p0, @p1, 'پاداش', '2024-04-25') returning PersonelPremium_ID", user.BranchID, basic);
+            Sql("insert into Pay_PersonelPremiumDtl (PersonelPremiumDtl_PersonelPremium_Ref, PersonelPremiumDtl_Customer_Ref, PersonelPremiumDtl_Price) values (@p0, @p1, 50000)", premium, staff);
+            Assert.Equal("حقوق محاسبه شد.", Said(user.Post("/Branch/PersonelPayment/Register", "PersonelPayment_Customer_Ref", staff.ToString(), "PersonelPayment_FromDate", "1403/02/01", "PersonelPayment_ToDate", "1403/03/01", "returnUrl", "/Branch/PersonelPayment")));
+            long pay = Sql("select PersonelPayments_ID from Pay_PersonelPayments where PersonelPayments_Customer_Ref = @p0", staff);
+            Assert.Equal(4550000, Sql("select PersonelPayments_PricePayding from Pay_PersonelPayments where PersonelPayments_ID = @p0", pay));
+            Assert.Contains(user.UserName, user.Get("/Branch/PersonelPayment/Data?FromDate=1403/01/01&ToDate=1403/12/29"));
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/PersonelPayment/Delete/" + pay + "?returnUrl=/Branch/PersonelPayment")));
+        });
     }
 }
