@@ -164,11 +164,17 @@ returns boolean language sql as $$
   select exists (select 1 from Csh_Cash c where c.Cash_DocNumber = $2 and c.Cash_Kind = $3
                  and c.Cash_Year_Ref = $4 and c.Cash_Account_Ref = $5 and c.Cash_ID <> coalesce($1, 0)) $$;
 
--- Another document of the branch holds the cheque number (a document without one holds none).
+-- Another document of the branch holds the cheque number (a document without one holds none): refused with an error,
+-- which the callers (they drop the result) show as their message; false otherwise.
 create function CheckCashChequeNumber(Cash_ID bigint = null, Cash_Branch_Ref bigint = null, Cash_ChequeNumber text = null)
-returns boolean language sql as $$
-  select exists (select 1 from Csh_Cash c where c.Cash_ChequeNumber = $3 and $3 <> '' and c.Cash_Branch_Ref = $2
-                 and c.Cash_ID <> coalesce($1, 0)) $$;
+returns boolean language plpgsql as $$
+begin
+  if exists (select 1 from Csh_Cash c where c.Cash_ChequeNumber = $3 and $3 <> '' and c.Cash_Branch_Ref = $2
+             and c.Cash_ID <> coalesce($1, 0)) then
+    raise exception 'شماره چک قبلاً استفاده شده است';
+  end if;
+  return false;
+end $$;
 
 -- Sets only the archive flag (false reverses an earlier archive).
 create function Archive_Cash(Cash_ID bigint = null, Cash_Archive boolean = null)

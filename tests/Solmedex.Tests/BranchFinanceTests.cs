@@ -132,7 +132,7 @@ namespace Solmedex.Tests
             Assert.Equal(new[] { 8m, 600000m }, new[] { (decimal)Csh_Cash.SelectCsh_Cash(cash).Cash_Number, Csh_Cash.SelectCsh_Cash(cash).Cash_Price });
             var cheque = new Csh_Cash { Cash_Branch_Ref = user.BranchID, Cash_Year_Ref = user.YearID, Cash_Number = 9, Cash_Date = DateTime.Now, Cash_RegDate = DateTime.Now, Cash_ChequeNumber = "C" + user.UserName };
             Csh_Cash.InsertCsh_Cash(ref cheque, 3, false);
-            Assert.Equal("شماره چک قبلاً استفاده شده است", Said(user.Post("/Branch/Document/Register/" + cash, "Cash_ID", cash.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_Number", "8",
+            Assert.Contains("شماره چک قبلاً استفاده شده است", Said(user.Post("/Branch/Document/Register/" + cash, "Cash_ID", cash.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_Number", "8",
                 "Cash_Date", "1403/02/02", "Cash_ChequeNumber", "C" + user.UserName, "returnUrl", "/Branch/Document/Cash")));
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=/Branch/Document/Cash")));
         });

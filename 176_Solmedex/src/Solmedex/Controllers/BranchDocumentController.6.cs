@@ -97,11 +97,7 @@ namespace Solmedex.Controllers
                 c.Cash_RefferenceNumber = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_RefferenceNumber));
                 c.Cash_ChequeNumber = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_ChequeNumber));
                 // تکراری بودن شماره چک
-                if (QuameTia.Csh_Cash.CheckCashChequeNumber(c.Cash_ID, c.Cash_Branch_Ref, c.Cash_ChequeNumber))
-                {
-                    TempData["Error"] = "شماره چک قبلاً استفاده شده است";
-                    return Redirect(returnUrl);
-                }
+                QuameTia.Csh_Cash.CheckCashChequeNumber(c.Cash_ID, c.Cash_Branch_Ref, c.Cash_ChequeNumber);
                 c.Cash_PayTo = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_PayTo));
                 c.Cash_For = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_For));
 
