@@ -38,7 +38,8 @@ create function InsertCashPaymentPersonelPremiumDtl(Cash_Branch_Ref bigint = nul
   Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
   Cash_PayTo_Joz5 bigint = null, Payment_PersonelPremium_Ref bigint = null, Payment_IsReturn boolean = null)
 returns bigint language sql as $$
-  insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
+  -- The cash paid out, the premium line it pays (of the premium given, dated the day of payment) and the payment joining them.
+  with c as (insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
     Cash_Account_Ref, Cash_PaymentType_Ref, Cash_ChargePlace_Ref, Cash_Cash_Ref, Cash_Number, Cash_DocNumber,
     Cash_RegDate, Cash_Date, Cash_ChequeDate, Cash_Price, Cash_Kind, Cash_Type, Cash_Cancel, Cash_Archive,
     Cash_BankName, Cash_BranchName, Cash_PayTo, Cash_For, Cash_Description, Cash_Barat, Cash_ChequeNumber,
@@ -47,7 +48,14 @@ returns bigint language sql as $$
     Cash_PayTo_Joz5)
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
     $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
-  returning Cash_ID $$;
+  returning Cash_ID),
+  d as (insert into Pay_PersonelPremiumDtl (PersonelPremiumDtl_PersonelPremium_Ref, PersonelPremiumDtl_Customer_Ref, PersonelPremiumDtl_FromDate,
+          PersonelPremiumDtl_ToDate, PersonelPremiumDtl_Day, PersonelPremiumDtl_Hour, PersonelPremiumDtl_Minute, PersonelPremiumDtl_Price)
+        values ($45, $6, $14, $14, 0, 0, 0, $16) returning PersonelPremiumDtl_ID),
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_Date, Payment_Price, Payment_Kind,
+          Payment_IsReturn, Payment_IsDue, Payment_PersonelPremiumDtl_Ref)
+        select $1, $6, c.Cash_ID, $14, $16, 0, coalesce($46, false), false, d.PersonelPremiumDtl_ID from c, d)
+  select Cash_ID from c $$;
 
 create function InsertCashPaymentDocument(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
   Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null, Cash_Customer_Ref bigint = null,
@@ -319,19 +327,13 @@ returns void language sql as $$
     Credit_Credit_Ref = $11, Credit_Description = $12
   where Credit_ID = $1 $$;
 
-create function SelectCashPaymentCredit(Payment_ID bigint = null, Cash_ID bigint = null, Credit_ID bigint = null)
-returns setof Csh_Cash_View language sql as $$
-  select * from Csh_Cash_View v
-  where ($2 is null or v.Cash_ID = $2)
-  order by v.Cash_ID $$;
 
 -- A payment (Csh_Payment) with the cash receipt or the credit it was paid from, and their names.
 create view CashPaymentCredit_View as
   select p.*, c.*, r.*, pt.PaymentType_Name, pt.PaymentType_Type, a.Account_Name, cp.ChargePlace_Name, cu.Customer_FName,
          cu.Customer_LName, cu.Customer_LFName, cu.Customer_LLName, cu.Customer_NCode, cu.Customer_Picture, d.Department_Name,
          tm.Term_Name, u.User_FName as User_Fname, u.User_LName, null::bigint as CashDtl_WorkBook_Ref,
-         null::bigint as UserAccountRel_ID, null::bigint as UserDepartmentRel_ID, null::bigint as Payment_PersonelPayment_Ref,
-         null::bigint as Payment_PersonelPremiumDtl_Ref
+         null::bigint as UserAccountRel_ID, null::bigint as UserDepartmentRel_ID
   from Csh_Payment p
   left join Csh_Cash c on c.Cash_ID = p.Payment_Cash_Ref
   left join Csh_Credit r on r.Credit_ID = p.Payment_Credit_Ref
@@ -342,6 +344,15 @@ create view CashPaymentCredit_View as
   left join Pub_Department d on d.Department_ID = coalesce(c.Cash_Department_Ref, r.Credit_Department_Ref)
   left join Edu_Term tm on tm.Term_ID = coalesce(c.Cash_Term_Ref, r.Credit_Term_Ref)
   left join Pub_User u on u.User_ID = coalesce(c.Cash_User_Ref, r.Credit_User_Ref);
+
+-- A payment with its cash receipt or credit, by whichever of the three IDs are given.
+create function SelectCashPaymentCredit(Payment_ID bigint = null, Cash_ID bigint = null, Credit_ID bigint = null)
+returns setof CashPaymentCredit_View language sql as $$
+  select * from CashPaymentCredit_View v
+  where ($1 is null or v.Payment_ID = $1)
+    and ($2 is null or v.Cash_ID = $2)
+    and ($3 is null or v.Credit_ID = $3)
+  order by v.Payment_ID $$;
 
 create function SelectAllCashPaymentCredit(Payment_Cash_Ref bigint = null, Payment_Registration_Ref bigint = null, Payment_WaitingList_Ref bigint = null,
   Payment_CertificateRequest_Ref bigint = null, Payment_Document_Ref bigint = null,

@@ -5,7 +5,7 @@ create table Csh_Payment (
   Payment_WaitingList_Ref bigint, Payment_CertificateRequest_Ref bigint, Payment_Document_Ref bigint,
   Payment_ExamRegistration_Ref bigint, Payment_PaymentDue_Ref bigint, Payment_Credit_Ref bigint,
   Payment_Date timestamp, Payment_Price numeric, Payment_Kind tinyint, Payment_IsReturn boolean,
-  Payment_IsDue boolean);
+  Payment_IsDue boolean, Payment_PersonelPayment_Ref bigint, Payment_PersonelPremiumDtl_Ref bigint);
 
 create function DeleteCsh_Payment(Payment_ID bigint = null)
 returns void language sql as $$
