@@ -21,15 +21,25 @@ returns void language sql as $$
     DocumentDtl_Description = $9, DocumentDtl_AddedTax = $10
   where DocumentDtl_ID = $1 $$;
 
+-- An invoice's stuff line with the stuff's name and code, its final price (count by unit price, less the discount,
+-- with the added tax percent) and how many of it came back (the lines that refer to it).
+create view DocumentDetails_View as
+  select l.*, s.Stuff_Name, s.Stuff_Code,
+         (l.DocumentDtl_Count * coalesce(l.DocumentDtl_UnitPrice, 0) - coalesce(l.DocumentDtl_Discount, 0))
+           * (100 + coalesce(l.DocumentDtl_AddedTax, 0)) / 100 as DocumentDtl_FinalPrice,
+         (select coalesce(sum(r.DocumentDtl_Count), 0) from Str_DocumentDtl r where r.DocumentDtl_DocumentDtl_Ref = l.DocumentDtl_ID)::integer as DocumentDtl_Return
+  from Str_DocumentDtl l
+  left join Str_Stuff s on s.Stuff_ID = l.DocumentDtl_Stuff_Ref;
+
 create function SelectAllDocumentDetails(DocumentDtl_Document_Ref bigint = null)
-returns setof Acc_DocumentDtl_View language sql as $$
-  select * from Acc_DocumentDtl_View v
+returns setof DocumentDetails_View language sql as $$
+  select * from DocumentDetails_View v
   where ($1 is null or v.DocumentDtl_Document_Ref = $1)
   order by v.DocumentDtl_ID $$;
 
 create function SelectDocumentDetails(DocumentDtl_ID bigint = null)
-returns setof Acc_DocumentDtl_View language sql as $$
-  select * from Acc_DocumentDtl_View v
+returns setof DocumentDetails_View language sql as $$
+  select * from DocumentDetails_View v
   where ($1 is null or v.DocumentDtl_ID = $1)
   order by v.DocumentDtl_ID $$;
 

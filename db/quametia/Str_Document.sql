@@ -104,7 +104,6 @@ returns setof Str_Document_View language sql as $$
 
 create function CanDeleteStr_Document(Document_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Acc_DocumentDtl where DocumentDtl_Document_Ref = $1) then 'Acc_DocumentDtl' end,
-    case when exists (select 1 from Acc_InvoiceRel where InvoiceRel_Document_Ref = $1) then 'Acc_InvoiceRel' end,
+  select concat_ws(' - ', case when exists (select 1 from Acc_InvoiceRel where InvoiceRel_Document_Ref = $1) then 'Acc_InvoiceRel' end,
     case when exists (select 1 from Csh_Payment where Payment_Document_Ref = $1) then 'Csh_Payment' end,
     case when exists (select 1 from Str_DocumentDtl where DocumentDtl_Document_Ref = $1) then 'Str_DocumentDtl' end) $$;

@@ -94,3 +94,12 @@ returns boolean language sql as $$
   select exists (select 1 from Str_Stuff v where v.Stuff_Company_Ref = $1 and v.Stuff_Code = $3 and v.Stuff_ID <> coalesce($4, 0)
                  and ($2 is null or v.Stuff_Branch_Ref is null or v.Stuff_Branch_Ref = $2)) $$;
 
+
+-- The stuff's stock in the storage for the year: what came in (documents of kind 1) less what went out (kind 0),
+-- cancelled documents left out.
+create function fncGetStuffCount(Stuff_ID bigint = null, Year_ID bigint = null, Storage_ID bigint = null)
+returns integer language sql as $$
+  select coalesce(sum(case when d.Document_Kind = 1 then l.DocumentDtl_Count else -l.DocumentDtl_Count end), 0)::integer
+  from Str_DocumentDtl l join Str_Document d on d.Document_ID = l.DocumentDtl_Document_Ref
+  where l.DocumentDtl_Stuff_Ref = $1 and d.Document_Year_Ref = $2 and coalesce(l.DocumentDtl_Storage_Ref, d.Document_Storage_Ref) = $3
+    and not coalesce(d.Document_Cancel, false) $$;

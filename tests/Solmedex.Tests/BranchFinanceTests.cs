@@ -307,5 +307,48 @@ namespace Solmedex.Tests
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/TeacherPayment/Delete/" + payment + "?returnUrl=/Branch/TeacherPayment")));
             Assert.Equal(0, Sql("select count(*) from Pay_PersonelPremiumDtl where PersonelPremiumDtl_Customer_Ref = @p0", teacher));
         });
+        [Fact]
+        public void TeachersWorkIsPaidAsPriceSessionsAndHours() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
+            foreach (int code in new[] { 11, 29, 30 })
+                Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_TypeCode) select @p0, 'آموزانه', @p1 where not exists (select 1 from Pay_PremiumType where PremiumType_Company_Ref = @p0 and PremiumType_TypeCode = @p1)", user.CompanyID, code);
+            var registration = Registration(user, 900000);
+            long teacher = Customer(user, user.UserName, true);
+            string work = "[{\"TeacherWork_ID\":-1,\"TeacherWork_Teacher_Ref\":" + teacher + ",\"TeacherWork_Class_Ref\":" + registration.Registration_Class_Ref + ",\"TeacherWork_SessionCount\":4,\"TeacherWork_Minute\":390,\"TeacherWork_PayPrice\":800000}]";
+            Assert.Equal("آموزانه ثبت شد.", Said(user.Post("/Branch/TeacherWork/Register", "TeacherWorkList", work, "TotalPrice", "800000", "PersonelPremiumDtl_Customer_Ref", teacher.ToString(),
+                "PersonelPremium_Name", "آموزانه", "PersonelPremiumDtl_Date", "1403/02/10", "returnUrl", "/Branch/TeacherWork")));
+            Assert.Equal(1, Sql("select count(*) from Pay_TeacherWork where TeacherWork_Teacher_Ref = @p0 and TeacherWork_Hour = 6 and TeacherWork_Minute = 30", teacher));
+            // The price, the sessions and the hours, each a premium line of its own type.
+            Assert.Equal(3, Sql("select count(distinct m.PersonelPremium_PremiumType_Ref) from Pay_PersonelPremiumDtl d join Pay_PersonelPremium m on m.PersonelPremium_ID = d.PersonelPremiumDtl_PersonelPremium_Ref"
+                + " where d.PersonelPremiumDtl_Customer_Ref = @p0 and ((d.PersonelPremiumDtl_Price = 800000 and d.PersonelPremiumDtl_Hour = 0) or d.PersonelPremiumDtl_Price = 4"
+                + " or (d.PersonelPremiumDtl_Price = 0 and d.PersonelPremiumDtl_Hour = 6 and d.PersonelPremiumDtl_Minute = 30))", teacher));
+        });
+        [Fact]
+        public void InvoicesSellOnlyWhatTheStorageHolds() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long storage = Sql("insert into Str_Storage (Storage_Company_Ref, Storage_Branch_Ref, Storage_Name) values (@p0, @p1, 'انبار') returning Storage_ID", user.CompanyID, user.BranchID);
+            long kind = Sql("insert into Str_DocumentKind (DocumentKind_Name, DocumentKind_Kind, DocumentKind_Type) values ('فاکتور', true, 0) returning DocumentKind_ID");
+            var stuff = new Str_Stuff { Stuff_Company_Ref = user.CompanyID, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "کتاب " + user.UserName, Stuff_Code = user.UserName, Stuff_CheckStock = true, Stuff_SaleAmount = 250000 };
+            Str_Stuff.InsertStr_Stuff(ref stuff);
+            string[] invoice = { "Document_ID", "0", "Document_Storage_Ref", storage.ToString(), "Document_Customer_Ref", Customer(user, user.UserName).ToString(), "Document_DocumentKind_Ref", kind.ToString(),
+                "Document_Date", "1403/02/10", "Document_Kind", "0", "DetailsList", "[{\"isNew\":true,\"DocumentDtl_Stuff_Ref\":" + stuff.Stuff_ID + ",\"DocumentDtl_Storage_Ref\":" + storage
+                + ",\"DocumentDtl_Count\":2,\"DocumentDtl_UnitPrice\":250000,\"DocumentDtl_AddedTax\":9,\"Stuff_Name\":\"کتاب\"}]", "returnUrl", "/Branch/Invoice" };
+            Assert.Equal("موجودی کتاب کافی نیست", Said(user.Post("/Branch/Invoice/Register", invoice)));
+            invoice[11] = "1";
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Register", invoice.Select(x => x.Replace("\"DocumentDtl_Count\":2", "\"DocumentDtl_Count\":5")).ToArray())));
+            invoice[11] = "0";
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Register", invoice)));
+            Assert.Equal(3, Str_Stuff.fncGetStuffCount(stuff.Stuff_ID, storage, user.YearID));
+            long sale = Sql("select Document_ID from Str_Document where Document_Branch_Ref = @p0 and Document_Kind = 0", user.BranchID);
+            string lines = user.Get("/Branch/Invoice/Detail/" + sale);
+            Assert.Contains("کتاب " + user.UserName, lines);
+            Assert.Contains("545000", lines);   // 2 × 250000 with 9% added tax
+            Assert.StartsWith("امکان حذف وجود ندارد:Str_DocumentDtl", Said(user.Get("/Branch/Invoice/Delete/" + sale + "?returnUrl=/Branch/Invoice")));
+            user.Get("/Branch/Invoice/Detail/Delete/" + Sql("select DocumentDtl_ID from Str_DocumentDtl where DocumentDtl_Document_Ref = @p0", sale) + "?returnUrl=/Branch/Invoice");
+            Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Delete/" + sale + "?returnUrl=/Branch/Invoice")));
+        });
     }
 }
