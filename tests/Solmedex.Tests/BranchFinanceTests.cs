@@ -234,6 +234,14 @@ namespace Solmedex.Tests
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/PaymentDue/Register", "PaymentDueList", due, "returnUrl", back)));
             Assert.Contains("300000", user.Get("/Branch/PaymentDue/Data/" + registration.Registration_ID));
             long id = Sql("select PaymentDue_ID from Csh_PaymentDue where PaymentDue_Registration_Ref = @p0", registration.Registration_ID);
+            string[] pay = { "PaymentDue_ID", id.ToString(), "Payment_Registration_Ref", registration.Registration_ID.ToString(), "PaymentDue_Penalty", "15000", "Payment_Price", "300000",
+                "Payment_Date", "1403/03/01", "Cash_PaymentType_Ref", "0", "returnUrl", back };
+            Assert.Equal("اعتبار کافی نیست", Said(user.Post("/Branch/PaymentDue/Payment", pay)));
+            Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false)", user.CompanyID);
+            pay[11] = Pub_PaymentType.SelectAllPub_PaymentType(user.CompanyID, false).Last().PaymentType_ID.ToString();
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/PaymentDue/Payment", pay.Concat(new[] { "Cash_Account_Ref", CashBox(user, "صندوق " + user.UserName).ToString() }).ToArray())));
+            Assert.Equal(15000, Sql("select PaymentDue_Penalty from Csh_PaymentDue where PaymentDue_ID = @p0", id));
+            Assert.Equal(300000, Sql("select Payment_Price from Csh_Payment where Payment_Registration_Ref = @p0 and Payment_IsDue", registration.Registration_ID));
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/PaymentDue/Delete/" + id + "?returnUrl=" + back)));
         });
 
