@@ -44,8 +44,8 @@ returns setof Csh_CashDtl_View language sql as $$
   where ($1 is null or v.CashDtl_ID = $1)
   order by v.CashDtl_ID $$;
 
+-- The document's last work-book row (its first column; the caller adds one).
 create function SelectCsh_CashDtlMaxRow(CashDtl_Cash_Ref bigint = null)
-returns setof Csh_CashDtl_View language sql as $$
-  select * from Csh_CashDtl_View v
-  where ($1 is null or v.CashDtl_Cash_Ref = $1)
-  order by v.CashDtl_ID $$;
+returns bigint language sql as $$
+  select coalesce(max(d.CashDtl_Row), 0) from Csh_CashDtl d
+  where ($1 is null or d.CashDtl_Cash_Ref = $1) $$;

@@ -94,13 +94,13 @@ returns setof Str_Document_View language sql as $$
 
 create function SelectStr_DocumentMaxNumber(Document_Year_Ref bigint = null, Document_DocumentKind_Ref bigint = null, Document_Branch_Ref bigint = null,
   Document_Storage_Ref bigint = null)
-returns setof Str_Document_View language sql as $$
-  select * from Str_Document_View v
+returns bigint language sql as $$
+  -- The highest number of those documents (its first column; the caller adds one).
+  select coalesce(max(v.Document_Number), 0) from Str_Document v
   where ($1 is null or v.Document_Year_Ref = $1)
     and ($2 is null or v.Document_DocumentKind_Ref = $2)
     and ($3 is null or v.Document_Branch_Ref = $3)
-    and ($4 is null or v.Document_Storage_Ref = $4)
-  order by v.Document_ID $$;
+    and ($4 is null or v.Document_Storage_Ref = $4) $$;
 
 create function CanDeleteStr_Document(Document_ID bigint = null)
 returns text language sql as $$

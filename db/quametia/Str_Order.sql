@@ -80,12 +80,12 @@ returns setof Str_Order_View language sql as $$
   where ($1 is null or v.WaitingList_ID = $1)
   order by v.Order_ID $$;
 
+-- The branch's highest order number in the year (its first column; the caller adds one).
 create function SelectStr_OrderMaxNumber(Order_Year_Ref bigint = null, Order_Branch_Ref bigint = null)
-returns setof Str_Order_View language sql as $$
-  select * from Str_Order_View v
+returns bigint language sql as $$
+  select coalesce(max(v.Order_Number), 0) from Str_Order v
   where ($1 is null or v.Order_Year_Ref = $1)
-    and ($2 is null or v.Order_Branch_Ref = $2)
-  order by v.Order_ID $$;
+    and ($2 is null or v.Order_Branch_Ref = $2) $$;
 
 create function CanDeleteStr_Order(Order_ID bigint = null)
 returns text language sql as $$

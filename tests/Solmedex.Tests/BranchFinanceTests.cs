@@ -337,7 +337,7 @@ namespace Solmedex.Tests
         public void InvoicesSellOnlyWhatTheStorageHolds() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            long storage = Sql("insert into Str_Storage (Storage_Company_Ref, Storage_Branch_Ref, Storage_Name) values (@p0, @p1, 'انبار') returning Storage_ID", user.CompanyID, user.BranchID);
+            long storage = Sql("insert into Str_Storage (Storage_Company_Ref, Storage_Branch_Ref, Storage_Name) values (@p0, @p1, @p2) returning Storage_ID", user.CompanyID, user.BranchID, "انبار " + user.UserName);
             long kind = Sql("insert into Str_DocumentKind (DocumentKind_Name, DocumentKind_Kind, DocumentKind_Type) values ('فاکتور', true, 0) returning DocumentKind_ID");
             var stuff = new Str_Stuff { Stuff_Company_Ref = user.CompanyID, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "کتاب " + user.UserName, Stuff_Code = user.UserName, Stuff_CheckStock = true, Stuff_SaleAmount = 250000 };
             Str_Stuff.InsertStr_Stuff(ref stuff);
@@ -350,6 +350,9 @@ namespace Solmedex.Tests
             invoice[11] = "0";
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Register", invoice)));
             Assert.Equal(3, Str_Stuff.fncGetStuffCount(stuff.Stuff_ID, storage, user.YearID));
+            Assert.Contains("انبار " + user.UserName, user.Get("/Branch/Storage/ComboBox"));
+            // Numbered on from the kind's last number: the purchase 1, the sale 2.
+            Assert.Equal(12, Sql("select string_agg(Document_Number::text, '' order by Document_ID) from Str_Document where Document_Branch_Ref = @p0", user.BranchID));
             long sale = Sql("select Document_ID from Str_Document where Document_Branch_Ref = @p0 and Document_Kind = 0", user.BranchID);
             string lines = user.Get("/Branch/Invoice/Detail/" + sale);
             Assert.Contains("کتاب " + user.UserName, lines);
@@ -357,6 +360,42 @@ namespace Solmedex.Tests
             Assert.StartsWith("امکان حذف وجود ندارد:Str_DocumentDtl", Said(user.Get("/Branch/Invoice/Delete/" + sale + "?returnUrl=/Branch/Invoice")));
             user.Get("/Branch/Invoice/Detail/Delete/" + Sql("select DocumentDtl_ID from Str_DocumentDtl where DocumentDtl_Document_Ref = @p0", sale) + "?returnUrl=/Branch/Invoice");
             Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Delete/" + sale + "?returnUrl=/Branch/Invoice")));
+        });
+        [Fact]
+        public void ABankDocumentKeepsItsWorkBookRows() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'چک', 1, false)", user.CompanyID);
+            user.Post("/Branch/Bank/Register", "Bank_ID", "0", "Bank_Name", "ملت");
+            long bank = Sql("select Bank_ID from Csh_Bank where Bank_Branch_Ref = @p0", user.BranchID);
+            var fields = new System.Collections.Generic.List<string> { "Account_ID", "0", "Account_Bank_Ref", bank.ToString(), "Account_Name", "جاری " + user.UserName, "Account_FirstAmount", "0", "Account_OpenDate", "1403/01/01" };
+            foreach (string part in new[] { "Account_", "Account_Pay_", "Account_Ret_" })
+                foreach (string code in new[] { "Coll", "Moein", "Joz1", "Joz2", "Joz3", "Joz4", "Joz5" }) { fields.Add(part + code); fields.Add("0"); }
+            user.Post("/Branch/Bank/Account/Register", fields.ToArray());
+            long account = Sql("select Account_ID from Csh_Account where Account_Bank_Ref = @p0", bank);
+            Assert.Equal("دریافت چک ثبت شد", Said(user.Post("/Branch/Document/Receive/Cheque", "Cash_Account_Ref", account.ToString(), "Cash_Price", "2000000", "Cash_Date", "1403/02/01",
+                "Cash_ChequeDate", "1403/03/01", "Cash_ChequeNumber", "Q" + user.UserName, "Cash_Description", "چک " + user.UserName)));
+            Assert.Contains("چک " + user.UserName, user.Get("/Branch/Document/Bank?ReportType=2"));
+            long cash = Sql("select Cash_ID from Csh_Cash where Cash_Branch_Ref = @p0", user.BranchID);
+            string back = "/Branch/Document/Bank";
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Document/WorkBook/Register", "CashDtl_Cash_Ref", cash.ToString(), "CashDtl_WorkBook_Ref", "5", "CashDtl_Account_Ref", account.ToString(), "CashDtl_Date", "1403/03/01", "returnUrl", back)));
+            user.Get("/Branch/Document/Bank/WorkBook/" + cash);
+            Assert.Equal("ابتدا عملکرد ها را حذف کنید", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=" + back)));
+            long row = Sql("select CashDtl_ID from Csh_CashDtl where CashDtl_Cash_Ref = @p0 and CashDtl_Row = 2", cash);
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Document/WorkBook/Delete/" + row + "?returnUrl=" + back)));
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=" + back)));
+        });
+
+        [Fact]
+        public void ATeacherIsFoundWithCoursesAndPhones() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long teacher = Customer(user, user.UserName, true);
+            string page = user.Get("/Branch/Teacher/Search/" + teacher);
+            Assert.Contains(user.UserName, page);
+            Assert.Equal("", Said(page));
+            user.Get("/Branch/Teacher/Search/Course/" + teacher);
+            user.Get("/Branch/Teacher/Search/Phone/" + teacher);
         });
     }
 }
