@@ -397,5 +397,19 @@ namespace Solmedex.Tests
             user.Get("/Branch/Teacher/Search/Course/" + teacher);
             user.Get("/Branch/Teacher/Search/Phone/" + teacher);
         });
+        [Fact]
+        public void ARegistrationIsPaidInCashOrFromCredit() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var registration = Registration(user, 900000);
+            long type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
+            string id = registration.Registration_ID.ToString(), back = "/Branch/Salary/Data/" + id;
+            Assert.Equal("اعتبار کافی نیست", Said(user.Post("/Branch/Salary/Register", "Payment_Registration_Ref", id, "Payment_Kind", "1", "Payment_Price", "400000", "Payment_Date", "1403/02/01", "returnUrl", back)));
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Post("/Branch/Salary/Register", "Payment_Registration_Ref", id, "Payment_Kind", "1", "Payment_Price", "400000", "Payment_Date", "1403/02/01",
+                "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", CashBox(user, "صندوق " + user.UserName).ToString(), "returnUrl", back)));
+            Assert.Contains("400000", user.Get(back));
+            long payment = Sql("select Payment_ID from Csh_Payment where Payment_Registration_Ref = @p0", registration.Registration_ID);
+            Assert.Equal("سند مالی حذف شد.", Said(user.Get("/Branch/Salary/Delete/" + payment + "?returnUrl=" + back)));
+        });
     }
 }
