@@ -161,6 +161,9 @@ namespace Solmedex.Tests
             Assert.Equal(new[] { 40m, 60m }, new[] { Csh_Credit.fncGetCustomerCredit(from, user.BranchID), Csh_Credit.fncGetCustomerCredit(to, user.BranchID) });
             Assert.Contains("انتقال " + user.UserName, user.Get("/Branch/Credit"));
             long credit = Sql("select Credit_ID from Csh_Credit where Credit_Customer_Ref = @p0", to);
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Credit/Register", "Credit_ID", credit.ToString(), "Credit_Customer_Ref", to.ToString(), "Credit_Price", "60", "Credit_Date", "1403/02/02",
+                "Credit_Description", "هدیه " + user.UserName, "returnUrl", "/Branch/Credit")));
+            Assert.Contains("هدیه " + user.UserName, user.Get("/Branch/Credit"));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Credit/Delete/" + credit + "?returnUrl=/Branch/Credit"));
         });
 
