@@ -1,0 +1,422 @@
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Linq;
+using QuameTia;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>
+    /// A branch's money and staff: banks and their accounts, charge places, discount types, stuff, cash documents and
+    /// their numbers, credits, statements, personnel payments and premiums, salaries, teachers and their payments,
+    /// users. Each user has a branch and a year (1403) of its own in company 1.
+    /// </summary>
+    public class BranchFinanceTests
+    {
+        /// <summary>SQL text on DefaultConnection (values as @p0, @p1, …): the first column of the first row.</summary>
+        static long Sql(string text, params object[] values)
+        {
+            using (var con = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            {
+                var com = new SqlCommand(text, con);
+                for (int i = 0; i < values.Length; i++) com.Parameters.AddWithValue("@p" + i, values[i]);
+                con.Open();
+                object result = com.ExecuteScalar();
+                return result == null || result is DBNull ? 0 : Convert.ToInt64(result);
+            }
+        }
+
+        /// <summary>The error or message the page shows.</summary>
+        static string Said(string html) => System.Text.RegularExpressions.Regex.Match(html, "<p class=\"(?:error|message)\">(.*?)</p>", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value;
+
+        /// <summary>A student's registration in a class of the user's branch (its term and department), at that fee.</summary>
+        static Edu_Registration Registration(SignedIn user, decimal salary)
+        {
+            var term = new Edu_Term { Term_Branch_Ref = user.BranchID, Term_Name = "بهار" };
+            Edu_Term.InsertEdu_Term(ref term);
+            var department = new Pub_Department { Department_Company_Ref = user.CompanyID, Department_Branch_Ref = user.BranchID, Department_Name = "زبان" };
+            Pub_Department.InsertPub_Department(ref department);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Term_Ref = term.Term_ID, Class_Department_Ref = department.Department_ID, Class_Title = "A1", Class_SessionCount = 10, Class_Salary = salary, Class_BeginDate = DateTime.Now };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var registration = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = Customer(user, user.UserName), Registration_RegDate = DateTime.Now,
+                Registration_Salary = salary, Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            return registration;
+        }
+
+        /// <summary>A customer of the user's branch (a student, or a teacher).</summary>
+        static long Customer(SignedIn user, string name, bool teacher = false)
+        {
+            var customer = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = name, Customer_Active = true, Customer_IsTeacher = teacher, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref customer);
+            var link = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = customer.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = (byte)(teacher ? 2 : 1) };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref link);
+            return customer.Customer_ID;
+        }
+
+        /// <summary>A cash box of the branch, made on its page (so the user may use it); its ID.</summary>
+        static long CashBox(SignedIn user, string name)
+        {
+            var fields = new System.Collections.Generic.List<string> { "Account_ID", "0", "Account_Bank_Ref", "0", "Account_Name", name, "Account_FirstAmount", "0", "Account_OpenDate", "1403/01/01", "returnUrl", "/Branch/Bank" };
+            foreach (string part in new[] { "Account_", "Account_Pay_", "Account_Ret_" })
+                foreach (string code in new[] { "Coll", "Moein", "Joz1", "Joz2", "Joz3", "Joz4", "Joz5" }) { fields.Add(part + code); fields.Add("0"); }
+            user.Post("/Branch/Bank/Account/Register", fields.ToArray());
+            return Sql("select Account_ID from Csh_Account where Account_Branch_Ref = @p0 and Account_Name = @p1", user.BranchID, name);
+        }
+
+        [Fact]
+        public void BranchKeepsItsBanksAndAccounts() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string html = user.Post("/Branch/Bank/Register", "Bank_ID", "0", "Bank_Name", "ملت " + user.UserName);
+            Assert.Contains("اطلاعات ثبت شد.", html);
+            Assert.Contains("ملت " + user.UserName, html);
+            long bank = Sql("select Bank_ID from Csh_Bank where Bank_Branch_Ref = @p0", user.BranchID);
+            long box = CashBox(user, "صندوق " + user.UserName);
+            Assert.Contains("صندوق " + user.UserName, user.Get("/Branch/Bank/Account/Data/0"));
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Bank/Account/Delete/" + box + "?returnUrl=/Branch/Bank"));
+            html = user.Get("/Branch/Bank/Delete/" + bank);
+            Assert.Contains("اطلاعات حذف شد.", html);
+            Assert.DoesNotContain("ملت " + user.UserName, html);
+        });
+
+        [Fact]
+        public void BranchKeepsItsChargePlacesAndDiscountTypes() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string html = user.Post("/Branch/ChargePlace/Register", "ChargePlace_ID", "0", "ChargePlace_Name", "آبدارخانه");
+            Assert.Contains("اطلاعات ثبت شد.", html);
+            Assert.Contains("آبدارخانه", user.Get("/Branch/ChargePlace"));
+            long place = Sql("select ChargePlace_ID from Pub_ChargePlace where ChargePlace_Branch_Ref = @p0", user.BranchID);
+            Assert.DoesNotContain("آبدارخانه", user.Get("/Branch/ChargePlace/Delete/" + place));
+            html = user.Post("/Branch/DiscountType/Register", "DiscountType_ID", "0", "DiscountType_Name", "خانواده " + user.UserName, "DiscountType_Type", "0", "DiscountType_Amount", "10");
+            Assert.Contains("خانواده " + user.UserName, html);
+            long type = Sql("select DiscountType_ID from Pub_DiscountType where DiscountType_Name = @p0", "خانواده " + user.UserName);
+            Assert.Contains("Pub_UserDiscountRel", user.Get("/Branch/DiscountType/Delete/" + type));
+            Assert.Contains("دسترسی از همه کاربران گرفته شد", user.Get("/Branch/DiscountType/Deny/" + type));
+            Assert.DoesNotContain("خانواده " + user.UserName, user.Get("/Branch/DiscountType/Delete/" + type));
+        });
+
+        [Fact]
+        public void BranchKeepsItsStuffWithUniqueCodes() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            user.Post("/Branch/Stuff/Group/Register", "StuffGroup_ID", "0", "StuffGroup_Parent_Ref", "0", "StuffGroup_Name", "کتاب", "StuffGroup_Code", new Random(Guid.NewGuid().GetHashCode()).Next(1000, 2000000000).ToString());
+            long group = Sql("select StuffGroup_ID from Str_StuffGroup where StuffGroup_Branch_Ref = @p0", user.BranchID);
+            Assert.Contains("کتاب", user.Get("/Branch/Stuff/Group/Data"));
+            string html = user.Post("/Branch/Stuff/Register", "Stuff_StuffGroup_Ref", group.ToString(), "Stuff_ID", "0", "Stuff_Name", "کتاب زرد", "Stuff_Code", "B1", "Stuff_SaleAmount", "250000", "returnUrl", "/Branch/Stuff");
+            Assert.Contains("اطلاعات ثبت شد.", html);
+            Assert.Contains("کتاب زرد", user.Get("/Branch/Stuff/Data/" + group));
+            Assert.Contains("کد کالا تکراری است", user.Post("/Branch/Stuff/Register", "Stuff_StuffGroup_Ref", group.ToString(), "Stuff_ID", "0", "Stuff_Name", "کتاب سبز", "Stuff_Code", "B1", "Stuff_SaleAmount", "1", "returnUrl", "/Branch/Stuff"));
+            long stuff = Sql("select Stuff_ID from Str_Stuff where Stuff_Branch_Ref = @p0", user.BranchID);
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Stuff/Delete/" + stuff + "?returnUrl=/Branch/Stuff"));
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Stuff/Group/Delete/" + group));
+        });
+
+        [Fact]
+        public void BranchReceivesMoneyAndNumbersItsDocuments() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false)", user.CompanyID);
+            long box = CashBox(user, "صندوق " + user.UserName);
+            long student = Customer(user, user.UserName);
+            string html = user.Post("/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Customer_Ref", student.ToString(), "Cash_Price", "500000", "Cash_Number", "7", "Cash_Date", "1403/02/01", "Cash_Description", "شهریه " + user.UserName);
+            Assert.Contains("دریافت نقدی ثبت شد", html);
+            Assert.Contains("شهریه " + user.UserName, user.Get("/Branch/Document/Cash?ReportType=2"));
+            Assert.Contains("شماره سند قبلاً استفاده شده است", user.Post("/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_Number", "7", "Cash_Date", "1403/02/01"));
+            long cash = Sql("select Cash_ID from Csh_Cash where Cash_Branch_Ref = @p0", user.BranchID);
+            Assert.Contains("شماره سند مالی قبلاً استفاده شده است", user.Post("/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_DocNumber", Csh_Cash.SelectCsh_Cash(cash).Cash_DocNumber, "Cash_Date", "1403/02/01"));
+            Assert.Equal(7, Csh_Cash.SelectCsh_Cash(cash).Cash_Number);
+            user.Post("/Branch/Document/Register/" + cash, "Cash_ID", cash.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Price", "600000", "Cash_Number", "8", "Cash_Date", "1403/02/02", "returnUrl", "/Branch/Document/Cash");
+            Assert.Equal(new[] { 8m, 600000m }, new[] { (decimal)Csh_Cash.SelectCsh_Cash(cash).Cash_Number, Csh_Cash.SelectCsh_Cash(cash).Cash_Price });
+            var cheque = new Csh_Cash { Cash_Branch_Ref = user.BranchID, Cash_Year_Ref = user.YearID, Cash_Number = 9, Cash_Date = DateTime.Now, Cash_RegDate = DateTime.Now, Cash_ChequeNumber = "C" + user.UserName };
+            Csh_Cash.InsertCsh_Cash(ref cheque, 3, false);
+            Assert.Contains("شماره چک قبلاً استفاده شده است", Said(user.Post("/Branch/Document/Register/" + cash, "Cash_ID", cash.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_Number", "8",
+                "Cash_Date", "1403/02/02", "Cash_ChequeNumber", "C" + user.UserName, "returnUrl", "/Branch/Document/Cash")));
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=/Branch/Document/Cash")));
+        });
+
+        [Theory, InlineData("Cancel", "Cash_Cancel"), InlineData("Archive", "Cash_Archive"), InlineData("Confirm", "Cash_Confirmed")]
+        public void DocumentFlagsSetAndClear(string action, string flag) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            var cash = new Csh_Cash { Cash_Branch_Ref = user.BranchID, Cash_Year_Ref = user.YearID, Cash_Number = 1, Cash_Date = DateTime.Now, Cash_RegDate = DateTime.Now, Cash_Price = 10 };
+            Csh_Cash.InsertCsh_Cash(ref cash, 3, false);
+            user.Get("/Branch/Document/" + a[0] + "/" + cash.Cash_ID + "?" + a[1] + "=true&returnUrl=/Branch/Document/Cash");
+            Assert.Equal(1, Sql("select count(*) from Csh_Cash where Cash_ID = @p0 and " + a[1], cash.Cash_ID));
+            user.Get("/Branch/Document/" + a[0] + "/" + cash.Cash_ID + "?" + a[1] + "=false&returnUrl=/Branch/Document/Cash");
+            Assert.Equal(0, Sql("select count(*) from Csh_Cash where Cash_ID = @p0 and " + a[1], cash.Cash_ID));
+        }, action, flag);
+
+        [Fact]
+        public void CreditMovesOnlyBetweenTwoAndWithinWhatIsHeld() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long from = Customer(user, "از " + user.UserName), to = Customer(user, "به " + user.UserName);
+            Assert.Contains("انتقال اعتبار می بایست بین دو نفر انجام گیرد", user.Post("/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", from.ToString(), "Credit_Price", "10", "Credit_Date", "1403/02/01"));
+            Assert.Contains("اعتبار کافی نیست", user.Post("/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "10", "Credit_Date", "1403/02/01"));
+            Sql("insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Year_Ref, Credit_Price, Credit_Date) values (@p0, @p1, @p2, 100, now())", user.BranchID, from, user.YearID);
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "60", "Credit_Date", "1403/02/01", "Credit_Description", "انتقال " + user.UserName));
+            Assert.Equal(new[] { 40m, 60m }, new[] { Csh_Credit.fncGetCustomerCredit(from, user.BranchID), Csh_Credit.fncGetCustomerCredit(to, user.BranchID) });
+            Assert.Contains("انتقال " + user.UserName, user.Get("/Branch/Credit"));
+            long credit = Sql("select Credit_ID from Csh_Credit where Credit_Customer_Ref = @p0", to);
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Credit/Register", "Credit_ID", credit.ToString(), "Credit_Customer_Ref", to.ToString(), "Credit_Price", "60", "Credit_Date", "1403/02/02",
+                "Credit_Description", "هدیه " + user.UserName, "returnUrl", "/Branch/Credit")));
+            Assert.Contains("هدیه " + user.UserName, user.Get("/Branch/Credit"));
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Credit/Delete/" + credit + "?returnUrl=/Branch/Credit"));
+        });
+
+        [Fact]
+        public void StatementNumbersAreUniqueAndPaidStatementsStay() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long staff = Customer(user, user.UserName, true);
+            string[] statement = { "Statement_ID", "0", "Statement_Customer_Ref", staff.ToString(), "Statement_Number", "12", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "Statement_Des", "حکم " + user.UserName, "returnUrl", "/Branch/Statement" };
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Statement/Register", statement));
+            Assert.Contains("حکم " + user.UserName, user.Get("/Branch/Statement/Data/" + staff));
+            Assert.Contains("شماره حکم قبلاً استفاده شده است", user.Post("/Branch/Statement/Register", statement));
+            long id = Sql("select Statement_ID from Pay_Statement where Statement_Branch_Ref = @p0", user.BranchID);
+            statement[1] = id.ToString();
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Statement/Register", statement));
+            long payment = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_Statement_Ref) values (@p0, @p1) returning PersonelPayments_ID", staff, id);
+            Assert.Contains("به علت استفاده در محاسبه حقوق، حکم غیر قابل تغییر است", user.Post("/Branch/Statement/Register", statement));
+            Assert.Contains("امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد", user.Get("/Branch/Statement/Delete/" + id + "?returnUrl=/Branch/Statement"));
+            Sql("delete from Pay_PersonelPayments where PersonelPayments_ID = @p0", payment);
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Statement/Delete/" + id + "?returnUrl=/Branch/Statement"));
+        });
+        /// <summary>A valid national code (its check digit computed), different on each call.</summary>
+        static string NationalCode()
+        {
+            var random = new Random(Guid.NewGuid().GetHashCode());
+            string code = random.Next(100000000, 999999999).ToString();
+            int sum = 0;
+            for (int i = 0; i < 9; i++) sum += (code[i] - '0') * (10 - i);
+            return code + (sum % 11 < 2 ? sum % 11 : 11 - sum % 11);
+        }
+
+        [Fact]
+        public void BranchKeepsItsTeachersAndTheirCards() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Sql("insert into Pub_OrgLevel (OrgLevel_Company_Ref, OrgLevel_Name, OrgLevel_Type) select @p0, 'مدرس', 3 where not exists (select 1 from Pub_OrgLevel where OrgLevel_Company_Ref = @p0 and OrgLevel_Type = 3)", user.CompanyID);
+            string code = NationalCode();
+            string[] teacher = { "Customer_ID", "0", "Customer_FName", "Maryam", "Customer_LName", user.UserName, "Customer_NCode", code, "Customer_Sex", "1", "Customer_MarriageType", "1",
+                "Customer_Active", "on", "Customer_Username", "t" + code, "Customer_Password", "pass1234", "returnUrl", "/Branch/Teacher" };
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Teacher/Register", teacher));
+            Assert.Contains(code, user.Get("/Branch/Teacher/Data?Keyword=" + user.UserName));
+            Assert.Equal("کد ملی قبلاً استفاده شده است.", Said(user.Post("/Branch/Teacher/Register", teacher)));
+            long id = Sql("select Customer_ID from Pub_Customer where Customer_NCode = @p0", code), other = Customer(user, "دیگری " + user.UserName, true);
+            Assert.Contains("RFID ثبت شد", user.Post("/Branch/Teacher/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", "/Branch/Teacher"));
+            Assert.Contains("RFID قبلاً به", user.Post("/Branch/Teacher/RFID/Register", "Customer_ID", other.ToString(), "Customer_RFID", "R" + code, "returnUrl", "/Branch/Teacher"));
+            user.Post("/Branch/Teacher/Time/Register", "TeacherTime_Teacher_Ref", id.ToString(), "TeacherTime_BeginDate", "1403/07/01", "TeacherTime_EndDate", "1403/09/30");
+            Assert.Contains("1403/09/30", user.Get("/Branch/Teacher/Time/" + id));
+            user.Get("/Branch/Teacher/Time/Delete/" + Sql("select TeacherTime_ID from Edu_TeacherTime where TeacherTime_Teacher_Ref = @p0", id) + "?returnUrl=/Branch/Teacher");
+            Assert.DoesNotContain("1403/09/30", user.Get("/Branch/Teacher/Time/" + id));
+            long link = Sql("select CustomerBranchRel_ID from Pub_CustomerBranchRel where CustomerBranchRel_Customer_Ref = @p0", id);
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Teacher/Delete/" + link + "?returnUrl=/Branch/Teacher"));
+        });
+
+        [Fact]
+        public void BranchKeepsItsUsers() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = "u" + user.UserName;
+            string[] form = { "User_ID", "0", "UserName", name, "Password", "pass1234", "User_FName", "Hamid", "User_LName", name, "IsApproved", "on", "returnUrl", "/Branch/Users" };
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Users/Register", form));
+            Assert.Contains(name, user.Get("/Branch/Users"));
+            Assert.Contains("کاربر با نام کاربری انتخاب شده در سیستم موجود است", user.Post("/Branch/Users/Register", form));
+            long id = Sql("select User_ID from Pub_User where User_LName = @p0", name);
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Users/Delete/" + id + "?returnUrl=/Branch/Users")));
+        });
+        [Fact]
+        public void BranchSetsARegistrationsPaymentDues() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var registration = Registration(user, 900000);
+            long term = Sql("select Class_Term_Ref from Edu_Class where Class_ID = @p0", registration.Registration_Class_Ref);
+            string due = "[{\"PaymentDue_ID\":0,\"PaymentDue_Term_Ref\":" + term + ",\"PaymentDue_Registration_Ref\":" + registration.Registration_ID + ",\"PaymentDue_Customer_Ref\":" + registration.Registration_Student_Ref
+                + ",\"PaymentDue_Date\":\"\\/Date(1716000000000)\\/\",\"PaymentDue_Amount\":300000,\"PaymentDue_Deferment\":0,\"PaymentDue_Penalty\":0}]";
+            string back = "/Branch/PaymentDue/" + registration.Registration_ID;
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/PaymentDue/Register", "PaymentDueList", due, "returnUrl", back)));
+            Assert.Contains("300000", user.Get("/Branch/PaymentDue/Data/" + registration.Registration_ID));
+            long id = Sql("select PaymentDue_ID from Csh_PaymentDue where PaymentDue_Registration_Ref = @p0", registration.Registration_ID);
+            string[] pay = { "PaymentDue_ID", id.ToString(), "Payment_Registration_Ref", registration.Registration_ID.ToString(), "PaymentDue_Penalty", "15000", "Payment_Price", "300000",
+                "Payment_Date", "1403/03/01", "Cash_PaymentType_Ref", "0", "returnUrl", back };
+            Assert.Equal("اعتبار کافی نیست", Said(user.Post("/Branch/PaymentDue/Payment", pay)));
+            Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false)", user.CompanyID);
+            pay[11] = Pub_PaymentType.SelectAllPub_PaymentType(user.CompanyID, false).Last().PaymentType_ID.ToString();
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/PaymentDue/Payment", pay.Concat(new[] { "Cash_Account_Ref", CashBox(user, "صندوق " + user.UserName).ToString() }).ToArray())));
+            Assert.Equal(15000, Sql("select PaymentDue_Penalty from Csh_PaymentDue where PaymentDue_ID = @p0", id));
+            Assert.Equal(300000, Sql("select Payment_Price from Csh_Payment where Payment_Registration_Ref = @p0 and Payment_IsDue", registration.Registration_ID));
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/PaymentDue/Delete/" + id + "?returnUrl=" + back)));
+        });
+
+        [Fact]
+        public void ARegistrationTakesEachDiscountOnceAndWithinItsFee() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var registration = Registration(user, 900000);
+            var type = new Pub_DiscountType { DiscountType_Company_Ref = user.CompanyID, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "خانواده " + user.UserName, DiscountType_Active = true };
+            Pub_DiscountType.InsertPub_DiscountType(ref type);
+            string id = registration.Registration_ID.ToString(), other = Sql("insert into Pub_DiscountType (DiscountType_Company_Ref, DiscountType_Name) values (@p0, 'ویژه') returning DiscountType_ID", user.CompanyID).ToString();
+            Assert.Equal("تخفیف ثبت شد.", Said(user.Post("/Branch/Salary/Discount/Register", "RegistrationDiscount_Registration_Ref", id, "RegistrationDiscount_DiscountType_Ref", type.DiscountType_ID.ToString(), "RegistrationDiscount_Value", "100000")));
+            Assert.Contains("خانواده " + user.UserName, user.Get("/Branch/Salary/Data/" + id));
+            Assert.Equal("امکان ثبت تخفیف وجود ندارد", Said(user.Post("/Branch/Salary/Discount/Register", "RegistrationDiscount_Registration_Ref", id, "RegistrationDiscount_DiscountType_Ref", type.DiscountType_ID.ToString(), "RegistrationDiscount_Value", "1")));
+            Assert.Equal("امکان ثبت تخفیف وجود ندارد", Said(user.Post("/Branch/Salary/Discount/Register", "RegistrationDiscount_Registration_Ref", id, "RegistrationDiscount_DiscountType_Ref", other, "RegistrationDiscount_Value", "800001")));
+            Assert.Equal("تخفیف ثبت شد.", Said(user.Post("/Branch/Salary/Discount/Register", "RegistrationDiscount_Registration_Ref", id, "RegistrationDiscount_DiscountType_Ref", other, "RegistrationDiscount_Value", "800000")));
+            long discount = Sql("select RegistrationDiscount_ID from Edu_RegistrationDiscount where RegistrationDiscount_Registration_Ref = @p0 and RegistrationDiscount_Value = 800000", registration.Registration_ID);
+            Assert.Equal("تخفیف حذف شد.", Said(user.Get("/Branch/Salary/Discount/Delete/" + discount + "?Registration_ID=" + id)));
+            Assert.Equal(1, Sql("select count(*) from Edu_RegistrationDiscount where RegistrationDiscount_Registration_Ref = @p0", registration.Registration_ID));
+        });
+        [Theory, InlineData("1", "08:00", "10:30", "0/2/30"), InlineData("2", "", "", "5/0/0")]
+        public void PremiumsCountHoursOrDays(string type, string begin, string end, string counted) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            long staff = Customer(user, user.UserName, true);
+            Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
+            long premiumType = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Branch_Ref, PremiumType_Name, PremiumType_Operation) values (@p0, @p1, 'اضافه کار', 1) returning PremiumType_ID", user.CompanyID, user.BranchID);
+            string details = "[{\"isNew\":true,\"PersonelPremiumDtl_Customer_Ref\":" + staff + ",\"PersonelPremiumDtl_FromDate\":\"\\/Date(1713571200000)\\/\",\"PersonelPremiumDtl_ToDate\":\"\\/Date(1713916800000)\\/\","
+                + "\"PersonelPremiumDtl_BeginTime\":\"" + a[1] + "\",\"PersonelPremiumDtl_EndTime\":\"" + a[2] + "\",\"PersonelPremiumDtl_Price\":50000}]";
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/PersonelPremium/Register", "PersonelPremium_ID", "0", "PersonelPremium_PremiumType_Ref", premiumType.ToString(), "PersonelPremium_Type", a[0],
+                "PersonelPremium_Name", "پاداش " + user.UserName, "PersonelPremium_Date", "1403/02/01", "DetailsList", details, "returnUrl", "/Branch/PersonelPremium")));
+            Assert.Contains("پاداش " + user.UserName, user.Get("/Branch/PersonelPremium/Data?FromDate=1403/01/01&ToDate=1403/12/29"));
+            long premium = Sql("select PersonelPremium_ID from Pay_PersonelPremium where PersonelPremium_Branch_Ref = @p0", user.BranchID);
+            var line = PersonelPremiumDetails.SelectAllPersonelPremiumDetails(premium).Single();
+            Assert.Equal(a[3], line.PersonelPremiumDtl_Day + "/" + line.PersonelPremiumDtl_Hour + "/" + line.PersonelPremiumDtl_Minute);
+            Assert.Contains("Pay_PersonelPremiumDtl", Said(user.Get("/Branch/PersonelPremium/Delete/" + premium + "?returnUrl=/Branch/PersonelPremium")));
+            user.Get("/Branch/PersonelPremium/Details/Delete/" + line.PersonelPremiumDtl_ID);
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/PersonelPremium/Delete/" + premium + "?returnUrl=/Branch/PersonelPremium")));
+        }, type, begin, end, counted);
+        [Fact]
+        public void PayIsTheStatementAndPremiumsOfThePeriod() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long staff = Customer(user, user.UserName, true);
+            Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
+            long basic = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_Effect) values (@p0, 'پایه', 0) returning PremiumType_ID", user.CompanyID);
+            long loan = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_Effect) values (@p0, 'وام', 1) returning PremiumType_ID", user.CompanyID);
+            string items = "[{\"isNew\":true,\"StatementDtl_PremiumType_Ref\":" + basic + ",\"StatementDtl_Payment\":5000000},{\"isNew\":true,\"StatementDtl_PremiumType_Ref\":" + loan + ",\"StatementDtl_Payment\":500000}]";
+            user.Post("/Branch/Statement/Register", "Statement_Customer_Ref", staff.ToString(), "Statement_Number", "1", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "DetailsList", items, "returnUrl", "/Branch/Statement");
+            long premium = Sql("insert into Pay_PersonelPremium (PersonelPremium_Branch_Ref, PersonelPremium_PremiumType_Ref, PersonelPremium_Name, PersonelPremium_Date) values (@p0, @p1, 'پاداش', '2024-04-25') returning PersonelPremium_ID", user.BranchID, basic);
+            Sql("insert into Pay_PersonelPremiumDtl (PersonelPremiumDtl_PersonelPremium_Ref, PersonelPremiumDtl_Customer_Ref, PersonelPremiumDtl_Price) values (@p0, @p1, 50000)", premium, staff);
+            Assert.Equal("حقوق محاسبه شد.", Said(user.Post("/Branch/PersonelPayment/Register", "PersonelPayment_Customer_Ref", staff.ToString(), "PersonelPayment_FromDate", "1403/02/01", "PersonelPayment_ToDate", "1403/03/01", "returnUrl", "/Branch/PersonelPayment")));
+            long pay = Sql("select PersonelPayments_ID from Pay_PersonelPayments where PersonelPayments_Customer_Ref = @p0", staff);
+            Assert.Equal(4550000, Sql("select PersonelPayments_PricePayding from Pay_PersonelPayments where PersonelPayments_ID = @p0", pay));
+            Assert.Contains(user.UserName, user.Get("/Branch/PersonelPayment/Data?FromDate=1403/01/01&ToDate=1403/12/29"));
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/PersonelPayment/Delete/" + pay + "?returnUrl=/Branch/PersonelPayment")));
+        });
+        [Fact]
+        public void BranchPaysATeachersPremium() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
+            long type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Kind, PaymentType_Archive) values (@p0, 'نقد', 3, 0, false) returning PaymentType_ID", user.CompanyID);
+            long premiumType = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_TypeCode) values (@p0, 'حق التدریس', 7) returning PremiumType_ID", user.CompanyID);
+            long box = CashBox(user, "صندوق " + user.UserName), teacher = Customer(user, user.UserName, true);
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Post("/Branch/TeacherPayment/Register", "Payment_Price", "700000", "Cash_Customer_Ref", teacher.ToString(), "Cash_PaymentType_Ref", type.ToString(),
+                "PremiumType_ID", premiumType.ToString(), "PremiumType_TypeCode", "7", "PersonelPremium_Name", "حق التدریس", "Payment_Date", "1403/02/10", "Cash_Account_Ref", box.ToString(), "returnUrl", "/Branch/TeacherPayment")));
+            Assert.Contains("700000", user.Get("/Branch/TeacherPayment/Data?CustomerID=" + teacher));
+            long payment = Sql("select Payment_ID from Csh_Payment where Payment_Customer_Ref = @p0", teacher);
+            Assert.Equal(700000, Sql("select d.PersonelPremiumDtl_Price from Csh_Payment p join Pay_PersonelPremiumDtl d on d.PersonelPremiumDtl_ID = p.Payment_PersonelPremiumDtl_Ref where p.Payment_ID = @p0", payment));
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/TeacherPayment/Delete/" + payment + "?returnUrl=/Branch/TeacherPayment")));
+            Assert.Equal(0, Sql("select count(*) from Pay_PersonelPremiumDtl where PersonelPremiumDtl_Customer_Ref = @p0", teacher));
+        });
+        [Fact]
+        public void TeachersWorkIsPaidAsPriceSessionsAndHours() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
+            foreach (int code in new[] { 11, 29, 30 })
+                Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_TypeCode) select @p0, 'آموزانه', @p1 where not exists (select 1 from Pay_PremiumType where PremiumType_Company_Ref = @p0 and PremiumType_TypeCode = @p1)", user.CompanyID, code);
+            var registration = Registration(user, 900000);
+            long teacher = Customer(user, user.UserName, true);
+            string work = "[{\"TeacherWork_ID\":-1,\"TeacherWork_Teacher_Ref\":" + teacher + ",\"TeacherWork_Class_Ref\":" + registration.Registration_Class_Ref + ",\"TeacherWork_SessionCount\":4,\"TeacherWork_Minute\":390,\"TeacherWork_PayPrice\":800000}]";
+            Assert.Equal("آموزانه ثبت شد.", Said(user.Post("/Branch/TeacherWork/Register", "TeacherWorkList", work, "TotalPrice", "800000", "PersonelPremiumDtl_Customer_Ref", teacher.ToString(),
+                "PersonelPremium_Name", "آموزانه", "PersonelPremiumDtl_Date", "1403/02/10", "returnUrl", "/Branch/TeacherWork")));
+            Assert.Equal(1, Sql("select count(*) from Pay_TeacherWork where TeacherWork_Teacher_Ref = @p0 and TeacherWork_Hour = 6 and TeacherWork_Minute = 30", teacher));
+            // The price, the sessions and the hours, each a premium line of its own type.
+            Assert.Equal(3, Sql("select count(distinct m.PersonelPremium_PremiumType_Ref) from Pay_PersonelPremiumDtl d join Pay_PersonelPremium m on m.PersonelPremium_ID = d.PersonelPremiumDtl_PersonelPremium_Ref"
+                + " where d.PersonelPremiumDtl_Customer_Ref = @p0 and ((d.PersonelPremiumDtl_Price = 800000 and d.PersonelPremiumDtl_Hour = 0) or d.PersonelPremiumDtl_Price = 4"
+                + " or (d.PersonelPremiumDtl_Price = 0 and d.PersonelPremiumDtl_Hour = 6 and d.PersonelPremiumDtl_Minute = 30))", teacher));
+        });
+        [Fact]
+        public void InvoicesSellOnlyWhatTheStorageHolds() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long storage = Sql("insert into Str_Storage (Storage_Company_Ref, Storage_Branch_Ref, Storage_Name) values (@p0, @p1, @p2) returning Storage_ID", user.CompanyID, user.BranchID, "انبار " + user.UserName);
+            long kind = Sql("insert into Str_DocumentKind (DocumentKind_Name, DocumentKind_Kind, DocumentKind_Type) values ('فاکتور', true, 0) returning DocumentKind_ID");
+            var stuff = new Str_Stuff { Stuff_Company_Ref = user.CompanyID, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "کتاب " + user.UserName, Stuff_Code = user.UserName, Stuff_CheckStock = true, Stuff_SaleAmount = 250000 };
+            Str_Stuff.InsertStr_Stuff(ref stuff);
+            string[] invoice = { "Document_ID", "0", "Document_Storage_Ref", storage.ToString(), "Document_Customer_Ref", Customer(user, user.UserName).ToString(), "Document_DocumentKind_Ref", kind.ToString(),
+                "Document_Date", "1403/02/10", "Document_Kind", "0", "DetailsList", "[{\"isNew\":true,\"DocumentDtl_Stuff_Ref\":" + stuff.Stuff_ID + ",\"DocumentDtl_Storage_Ref\":" + storage
+                + ",\"DocumentDtl_Count\":2,\"DocumentDtl_UnitPrice\":250000,\"DocumentDtl_AddedTax\":9,\"Stuff_Name\":\"کتاب\"}]", "returnUrl", "/Branch/Invoice" };
+            Assert.Equal("موجودی کتاب کافی نیست", Said(user.Post("/Branch/Invoice/Register", invoice)));
+            invoice[11] = "1";
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Register", invoice.Select(x => x.Replace("\"DocumentDtl_Count\":2", "\"DocumentDtl_Count\":5")).ToArray())));
+            invoice[11] = "0";
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Register", invoice)));
+            Assert.Equal(3, Str_Stuff.fncGetStuffCount(stuff.Stuff_ID, storage, user.YearID));
+            Assert.Contains("انبار " + user.UserName, user.Get("/Branch/Storage/ComboBox"));
+            // Numbered on from the kind's last number: the purchase 1, the sale 2.
+            Assert.Equal(12, Sql("select string_agg(Document_Number::text, '' order by Document_ID) from Str_Document where Document_Branch_Ref = @p0", user.BranchID));
+            long sale = Sql("select Document_ID from Str_Document where Document_Branch_Ref = @p0 and Document_Kind = 0", user.BranchID);
+            string lines = user.Get("/Branch/Invoice/Detail/" + sale);
+            Assert.Contains("کتاب " + user.UserName, lines);
+            Assert.Contains("545000", lines);   // 2 × 250000 with 9% added tax
+            Assert.StartsWith("امکان حذف وجود ندارد:Str_DocumentDtl", Said(user.Get("/Branch/Invoice/Delete/" + sale + "?returnUrl=/Branch/Invoice")));
+            user.Get("/Branch/Invoice/Detail/Delete/" + Sql("select DocumentDtl_ID from Str_DocumentDtl where DocumentDtl_Document_Ref = @p0", sale) + "?returnUrl=/Branch/Invoice");
+            Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Delete/" + sale + "?returnUrl=/Branch/Invoice")));
+        });
+        [Fact]
+        public void ABankDocumentKeepsItsWorkBookRows() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'چک', 1, false)", user.CompanyID);
+            user.Post("/Branch/Bank/Register", "Bank_ID", "0", "Bank_Name", "ملت");
+            long bank = Sql("select Bank_ID from Csh_Bank where Bank_Branch_Ref = @p0", user.BranchID);
+            var fields = new System.Collections.Generic.List<string> { "Account_ID", "0", "Account_Bank_Ref", bank.ToString(), "Account_Name", "جاری " + user.UserName, "Account_FirstAmount", "0", "Account_OpenDate", "1403/01/01" };
+            foreach (string part in new[] { "Account_", "Account_Pay_", "Account_Ret_" })
+                foreach (string code in new[] { "Coll", "Moein", "Joz1", "Joz2", "Joz3", "Joz4", "Joz5" }) { fields.Add(part + code); fields.Add("0"); }
+            user.Post("/Branch/Bank/Account/Register", fields.ToArray());
+            long account = Sql("select Account_ID from Csh_Account where Account_Bank_Ref = @p0", bank);
+            Assert.Equal("دریافت چک ثبت شد", Said(user.Post("/Branch/Document/Receive/Cheque", "Cash_Account_Ref", account.ToString(), "Cash_Price", "2000000", "Cash_Date", "1403/02/01",
+                "Cash_ChequeDate", "1403/03/01", "Cash_ChequeNumber", "Q" + user.UserName, "Cash_Description", "چک " + user.UserName)));
+            Assert.Contains("چک " + user.UserName, user.Get("/Branch/Document/Bank?ReportType=2"));
+            long cash = Sql("select Cash_ID from Csh_Cash where Cash_Branch_Ref = @p0", user.BranchID);
+            string back = "/Branch/Document/Bank";
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Document/WorkBook/Register", "CashDtl_Cash_Ref", cash.ToString(), "CashDtl_WorkBook_Ref", "5", "CashDtl_Account_Ref", account.ToString(), "CashDtl_Date", "1403/03/01", "returnUrl", back)));
+            user.Get("/Branch/Document/Bank/WorkBook/" + cash);
+            Assert.Equal("ابتدا عملکرد ها را حذف کنید", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=" + back)));
+            long row = Sql("select CashDtl_ID from Csh_CashDtl where CashDtl_Cash_Ref = @p0 and CashDtl_Row = 2", cash);
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Document/WorkBook/Delete/" + row + "?returnUrl=" + back)));
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=" + back)));
+        });
+
+        [Fact]
+        public void ATeacherIsFoundWithCoursesAndPhones() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long teacher = Customer(user, user.UserName, true);
+            string page = user.Get("/Branch/Teacher/Search/" + teacher);
+            Assert.Contains(user.UserName, page);
+            Assert.Equal("", Said(page));
+            user.Get("/Branch/Teacher/Search/Course/" + teacher);
+            user.Get("/Branch/Teacher/Search/Phone/" + teacher);
+        });
+        [Fact]
+        public void ARegistrationIsPaidInCashOrFromCredit() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var registration = Registration(user, 900000);
+            long type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
+            string id = registration.Registration_ID.ToString(), back = "/Branch/Salary/Data/" + id;
+            Assert.Equal("اعتبار کافی نیست", Said(user.Post("/Branch/Salary/Register", "Payment_Registration_Ref", id, "Payment_Kind", "1", "Payment_Price", "400000", "Payment_Date", "1403/02/01", "returnUrl", back)));
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Post("/Branch/Salary/Register", "Payment_Registration_Ref", id, "Payment_Kind", "1", "Payment_Price", "400000", "Payment_Date", "1403/02/01",
+                "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", CashBox(user, "صندوق " + user.UserName).ToString(), "returnUrl", back)));
+            Assert.Contains("400000", user.Get(back));
+            long payment = Sql("select Payment_ID from Csh_Payment where Payment_Registration_Ref = @p0", registration.Registration_ID);
+            Assert.Equal("سند مالی حذف شد.", Said(user.Get("/Branch/Salary/Delete/" + payment + "?returnUrl=" + back)));
+        });
+    }
+}
