@@ -104,7 +104,8 @@ create function InsertCashPaymentWaitingList(Cash_Branch_Ref bigint = null, Cash
   Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
   Cash_PayTo_Joz5 bigint = null, Payment_WaitingList_Ref bigint = null, Payment_IsReturn boolean = null)
 returns bigint language sql as $$
-  insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
+  -- The cash and the payment (Csh_Payment) it makes.
+  with c as (insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
     Cash_Account_Ref, Cash_PaymentType_Ref, Cash_ChargePlace_Ref, Cash_Cash_Ref, Cash_Number, Cash_DocNumber,
     Cash_RegDate, Cash_Date, Cash_ChequeDate, Cash_Price, Cash_Kind, Cash_Type, Cash_Cancel, Cash_Archive,
     Cash_BankName, Cash_BranchName, Cash_PayTo, Cash_For, Cash_Description, Cash_Barat, Cash_ChequeNumber,
@@ -113,7 +114,10 @@ returns bigint language sql as $$
     Cash_PayTo_Joz5)
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
     $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
-  returning Cash_ID $$;
+  returning Cash_ID),
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_WaitingList_Ref, Payment_Date, Payment_Price, Payment_IsReturn)
+        select $1, $6, c.Cash_ID, $45, $14, $16, coalesce($46, false) from c)
+  select Cash_ID from c $$;
 
 create function InsertCashPaymentExamRegistration(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
   Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null, Cash_Customer_Ref bigint = null,
@@ -129,7 +133,8 @@ create function InsertCashPaymentExamRegistration(Cash_Branch_Ref bigint = null,
   Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
   Cash_PayTo_Joz5 bigint = null, Payment_ExamRegistration_Ref bigint = null, Payment_IsReturn boolean = null)
 returns bigint language sql as $$
-  insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
+  -- The cash and the payment (Csh_Payment) it makes.
+  with c as (insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
     Cash_Account_Ref, Cash_PaymentType_Ref, Cash_ChargePlace_Ref, Cash_Cash_Ref, Cash_Number, Cash_DocNumber,
     Cash_RegDate, Cash_Date, Cash_ChequeDate, Cash_Price, Cash_Kind, Cash_Type, Cash_Cancel, Cash_Archive,
     Cash_BankName, Cash_BranchName, Cash_PayTo, Cash_For, Cash_Description, Cash_Barat, Cash_ChequeNumber,
@@ -138,7 +143,10 @@ returns bigint language sql as $$
     Cash_PayTo_Joz5)
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
     $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
-  returning Cash_ID $$;
+  returning Cash_ID),
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_ExamRegistration_Ref, Payment_Date, Payment_Price, Payment_IsReturn)
+        select $1, $6, c.Cash_ID, $45, $14, $16, coalesce($46, false) from c)
+  select Cash_ID from c $$;
 
 create function InsertCashPaymentCertificateRequest(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
   Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null, Cash_Customer_Ref bigint = null,
@@ -154,7 +162,8 @@ create function InsertCashPaymentCertificateRequest(Cash_Branch_Ref bigint = nul
   Cash_PayTo_Joz2 bigint = null, Cash_PayTo_Joz3 bigint = null, Cash_PayTo_Joz4 bigint = null,
   Cash_PayTo_Joz5 bigint = null, Payment_CertificateRequest_Ref bigint = null, Payment_IsReturn boolean = null)
 returns bigint language sql as $$
-  insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
+  -- The cash and the payment (Csh_Payment) it makes.
+  with c as (insert into Csh_Cash (Cash_Branch_Ref, Cash_Year_Ref, Cash_Department_Ref, Cash_Term_Ref, Cash_User_Ref, Cash_Customer_Ref,
     Cash_Account_Ref, Cash_PaymentType_Ref, Cash_ChargePlace_Ref, Cash_Cash_Ref, Cash_Number, Cash_DocNumber,
     Cash_RegDate, Cash_Date, Cash_ChequeDate, Cash_Price, Cash_Kind, Cash_Type, Cash_Cancel, Cash_Archive,
     Cash_BankName, Cash_BranchName, Cash_PayTo, Cash_For, Cash_Description, Cash_Barat, Cash_ChequeNumber,
@@ -163,7 +172,10 @@ returns bigint language sql as $$
     Cash_PayTo_Joz5)
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
     $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
-  returning Cash_ID $$;
+  returning Cash_ID),
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_CertificateRequest_Ref, Payment_Date, Payment_Price, Payment_IsReturn)
+        select $1, $6, c.Cash_ID, $45, $14, $16, coalesce($46, false) from c)
+  select Cash_ID from c $$;
 
 create function InsertCashPaymentRegistration(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
   Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null, Cash_Customer_Ref bigint = null,
