@@ -57,3 +57,11 @@ returns text language sql as $$
     case when exists (select 1 from Edu_FreeExam where FreeExam_Exam_Ref = $1) then 'آزمون تعیین سطح' end,
     case when exists (select 1 from Edu_Registration where Registration_Exam_Ref = $1) then 'ثبت نام' end,
     case when exists (select 1 from Edu_Score where Score_Exam_Ref = $1) then 'نمره' end) $$;
+
+-- The exams other than the class's own that the registration has scores in.
+create function Portal_SelectAllOtherExam(Registration_ID bigint = null, Exam_ID bigint = null)
+returns table (Exam_ID bigint, Exam_Name text) language sql as $$
+  select e.Exam_ID, e.Exam_Name from Edu_Exam e
+  where e.Exam_ID <> coalesce($2, 0)
+    and exists (select 1 from Edu_Score s where s.Score_Registration_Ref = $1 and s.Score_Exam_Ref = e.Exam_ID)
+  order by e.Exam_ID $$;
