@@ -35,3 +35,22 @@ returns void language sql as $$
 
 create function CanDeleteClassSessionTeacher(ClassSessionTeacherRel_ID bigint = null)
 returns text language sql as $$ select ''::text $$;
+
+-- The link's teacher is the session's main teacher, and no other.
+create function SetClassSessionMainTeacher(ClassSessionTeacherRel_ID bigint = null)
+returns void language sql as $$
+  update Edu_ClassSessionTeacherRel t set ClassSessionTeacherRel_MainTeacher = (t.ClassSessionTeacherRel_ID = $1)
+  from Edu_ClassSessionTeacherRel r
+  where r.ClassSessionTeacherRel_ID = $1 and t.ClassSessionTeacherRel_ClassSessions_Ref = r.ClassSessionTeacherRel_ClassSessions_Ref $$;
+
+-- The teacher teaches another session on the session's date at an hour of it: the clash, else no text.
+create function ExistsClassSessionTeacherConflict(ClassSessionTeacherRel_ID bigint = null, ClassSessionTeacherRel_Teacher_Ref bigint = null,
+  ClassSessionTeacherRel_ClassSessions_Ref bigint = null)
+returns text language sql as $$
+  select string_agg('تداخل استاد با جلسه ' || o.ClassSessions_No || ' کلاس کد ' || o.ClassSessions_Class_Ref, ' - ')
+  from Edu_ClassSessions s
+  join Edu_ClassSessionTeacherRel q on q.ClassSessionTeacherRel_Teacher_Ref = $2 and q.ClassSessionTeacherRel_ID <> coalesce($1, 0)
+  join Edu_ClassSessions o on o.ClassSessions_ID = q.ClassSessionTeacherRel_ClassSessions_Ref and o.ClassSessions_ID <> s.ClassSessions_ID
+    and o.ClassSessions_Date::date = s.ClassSessions_Date::date
+    and o.ClassSessions_BeginTime < s.ClassSessions_EndTime and s.ClassSessions_BeginTime < o.ClassSessions_EndTime
+  where s.ClassSessions_ID = $3 $$;

@@ -98,7 +98,43 @@ returns text language sql as $$
 
 create function CanDeleteClassSessionsAll(Class_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Edu_Attendance where Attendance_ClassSessions_Ref = $1) then 'Edu_Attendance' end,
-    case when exists (select 1 from Edu_ClassSessionFile where ClassSessionFile_ClassSessions_Ref = $1) then 'Edu_ClassSessionFile' end,
-    case when exists (select 1 from Edu_ClassSessionTeacherRel where ClassSessionTeacherRel_ClassSessions_Ref = $1) then 'Edu_ClassSessionTeacherRel' end,
-    case when exists (select 1 from Pay_TeacherWorkClassSessionRel where TeacherWorkClassSessionRel_ClassSessions_Ref = $1) then 'Pay_TeacherWorkClassSessionRel' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Edu_Attendance where Attendance_ClassSessions_Ref in (select ClassSessions_ID from Edu_ClassSessions where ClassSessions_Class_Ref = $1)) then 'Edu_Attendance' end,
+    case when exists (select 1 from Edu_ClassSessionFile where ClassSessionFile_ClassSessions_Ref in (select ClassSessions_ID from Edu_ClassSessions where ClassSessions_Class_Ref = $1)) then 'Edu_ClassSessionFile' end,
+    case when exists (select 1 from Edu_ClassSessionTeacherRel where ClassSessionTeacherRel_ClassSessions_Ref in (select ClassSessions_ID from Edu_ClassSessions where ClassSessions_Class_Ref = $1)) then 'Edu_ClassSessionTeacherRel' end,
+    case when exists (select 1 from Pay_TeacherWorkClassSessionRel where TeacherWorkClassSessionRel_ClassSessions_Ref in (select ClassSessions_ID from Edu_ClassSessions where ClassSessions_Class_Ref = $1)) then 'Pay_TeacherWorkClassSessionRel' end) $$;
+
+create function DeleteEdu_ClassSessionsAll(Class_ID bigint = null)
+returns void language sql as $$
+  delete from Edu_ClassSessions where ClassSessions_Class_Ref = $1 $$;
+
+-- Other sessions held in the session's room on its date at an hour of it.
+create function CheckClassSessionRoomConflict(ClassSessions_ID bigint = null)
+returns table (ClassSessions_No integer, ClassSessions_Class_Ref bigint) language sql as $$
+  select o.ClassSessions_No, o.ClassSessions_Class_Ref from Edu_ClassSessions s
+  join Edu_ClassSessions o on o.ClassSessions_ID <> s.ClassSessions_ID and o.ClassSessions_Room_Ref = s.ClassSessions_Room_Ref
+    and o.ClassSessions_Date::date = s.ClassSessions_Date::date
+    and o.ClassSessions_BeginTime < s.ClassSessions_EndTime and s.ClassSessions_BeginTime < o.ClassSessions_EndTime
+  where s.ClassSessions_ID = $1 and coalesce(s.ClassSessions_Room_Ref, 0) <> 0
+  order by o.ClassSessions_Class_Ref, o.ClassSessions_No $$;
+
+-- Other sessions that the link's teacher teaches on the session's date at an hour of it.
+create function CheckClassSessionTeacherConflict(ClassSessionTeacherRel_ID bigint = null)
+returns table (ClassSessions_No integer, ClassSessions_Class_Ref bigint) language sql as $$
+  select o.ClassSessions_No, o.ClassSessions_Class_Ref from Edu_ClassSessionTeacherRel r
+  join Edu_ClassSessions s on s.ClassSessions_ID = r.ClassSessionTeacherRel_ClassSessions_Ref
+  join Edu_ClassSessionTeacherRel q on q.ClassSessionTeacherRel_Teacher_Ref = r.ClassSessionTeacherRel_Teacher_Ref
+    and q.ClassSessionTeacherRel_ID <> r.ClassSessionTeacherRel_ID
+  join Edu_ClassSessions o on o.ClassSessions_ID = q.ClassSessionTeacherRel_ClassSessions_Ref and o.ClassSessions_ID <> s.ClassSessions_ID
+    and o.ClassSessions_Date::date = s.ClassSessions_Date::date
+    and o.ClassSessions_BeginTime < s.ClassSessions_EndTime and s.ClassSessions_BeginTime < o.ClassSessions_EndTime
+  where r.ClassSessionTeacherRel_ID = $1
+  order by o.ClassSessions_Class_Ref, o.ClassSessions_No $$;
+
+-- A session (saved or not) whose room is taken then by another session: the clash, else no text.
+create function ExistsClassSessionRoomConflict(ClassSessions_ID bigint = null, ClassSessions_Class_Ref bigint = null, ClassSessions_Room_Ref bigint = null,
+  ClassSessions_Date timestamp = null, ClassSessions_BeginTime text = null, ClassSessions_EndTime text = null)
+returns text language sql as $$
+  select string_agg('تداخل کلاس با جلسه ' || o.ClassSessions_No || ' کلاس کد ' || o.ClassSessions_Class_Ref, ' - ')
+  from Edu_ClassSessions o
+  where o.ClassSessions_ID <> coalesce($1, 0) and coalesce($3, 0) <> 0 and o.ClassSessions_Room_Ref = $3
+    and o.ClassSessions_Date::date = $4::date and o.ClassSessions_BeginTime < $6 and $5 < o.ClassSessions_EndTime $$;

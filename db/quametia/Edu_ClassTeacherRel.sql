@@ -37,3 +37,10 @@ returns void language sql as $$
 
 create function CanDeleteClassTeacher(ClassTeacherRel_ID bigint = null)
 returns text language sql as $$ select ''::text $$;
+
+-- The link's teacher is the class's main teacher, and no other.
+create function SetClassMainTeacher(ClassTeacherRel_ID bigint = null)
+returns void language sql as $$
+  update Edu_ClassTeacherRel t set ClassTeacherRel_MainTeacher = (t.ClassTeacherRel_ID = $1)
+  from Edu_ClassTeacherRel r
+  where r.ClassTeacherRel_ID = $1 and t.ClassTeacherRel_Class_Ref = r.ClassTeacherRel_Class_Ref $$;

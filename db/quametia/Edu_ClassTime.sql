@@ -24,3 +24,16 @@ create function UpdateEdu_ClassTime(ClassTime_ID bigint = null, ClassTime_Room_R
 returns void language sql as $$
   update Edu_ClassTime set ClassTime_Room_Ref = $2, ClassTime_Day = $3, ClassTime_BeginTime = $4, ClassTime_EndTime = $5
   where ClassTime_ID = $1 $$;
+
+-- Other classes held in a room of the class on a day and at an hour of it while both run.
+create function CheckClassTimeConflict(ClassTime_Class_Ref bigint = null)
+returns table (ClassTime_Class_Ref bigint) language sql as $$
+  select distinct o.ClassTime_Class_Ref from Edu_ClassTime t
+  join Edu_Class c on c.Class_ID = t.ClassTime_Class_Ref
+  join Edu_ClassTime o on o.ClassTime_Class_Ref <> t.ClassTime_Class_Ref and o.ClassTime_Room_Ref = t.ClassTime_Room_Ref
+    and o.ClassTime_Day = t.ClassTime_Day and o.ClassTime_BeginTime < t.ClassTime_EndTime and t.ClassTime_BeginTime < o.ClassTime_EndTime
+  join Edu_Class k on k.Class_ID = o.ClassTime_Class_Ref
+  where t.ClassTime_Class_Ref = $1 and coalesce(t.ClassTime_Room_Ref, 0) <> 0
+    and coalesce(c.Class_BeginDate, k.Class_EndDate, now()) <= coalesce(k.Class_EndDate, c.Class_BeginDate, now())
+    and coalesce(k.Class_BeginDate, c.Class_EndDate, now()) <= coalesce(c.Class_EndDate, k.Class_BeginDate, now())
+  order by 1 $$;

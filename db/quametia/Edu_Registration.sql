@@ -194,3 +194,44 @@ returns boolean language sql as $$
     and not exists (select 1 from Edu_Registration_View r where r.Registration_Student_Ref = $1
                     and r.Class_Course_Ref = p.CoursePrerequisite_Prerequisite_Ref and not coalesce(r.Registration_Canceled, false)
                     and (not coalesce($3, false) or r.Registration_Condition = 'P'))) $$;
+
+-- Writes the cancel fields the caller set (a registration brought back sends Registration_Canceled false).
+create function Cancel_Registration(Registration_ID bigint = null, Registration_Canceled boolean = null, Registration_CancelDate timestamp = null,
+  Registration_CancelDesc text = null, Registration_CancelWage numeric = null)
+returns void language sql as $$
+  update Edu_Registration set Registration_Canceled = $2, Registration_CancelDate = $3, Registration_CancelDesc = $4,
+    Registration_CancelWage = $5
+  where Registration_ID = $1 $$;
+
+-- A class paid by the session: each registration (not canceled) of the class with a session salary is charged for
+-- the sessions its attendance was taken in.
+create function UpdateEdu_Registration_Salary(Class_ID bigint = null)
+returns void language sql as $$
+  update Edu_Registration r set Registration_SessionCount = a.Sessions, Registration_Salary = r.Registration_SessionSalary * a.Sessions
+  from (select x.Registration_ID, (select count(*) from Edu_Attendance t where t.Attendance_Registration_Ref = x.Registration_ID
+          and coalesce(t.Attendance_Status, 0) <> 0) as Sessions
+        from Edu_Registration x where x.Registration_Class_Ref = $1) a
+  where a.Registration_ID = r.Registration_ID and coalesce(r.Registration_SessionSalary, 0) > 0
+    and not coalesce(r.Registration_Canceled, false) $$;
+
+-- The student's other classes (registrations not canceled) that meet on a day and at an hour of the class while
+-- both run.
+create function CheckRegistrationConflict(Student_ID bigint = null, Class_ID bigint = null)
+returns table (Registration_Class_Ref bigint) language sql as $$
+  select distinct r.Registration_Class_Ref from Edu_Registration r
+  join Edu_Class c on c.Class_ID = r.Registration_Class_Ref
+  join Edu_Class k on k.Class_ID = $2
+  join Edu_ClassTime t on t.ClassTime_Class_Ref = r.Registration_Class_Ref
+  join Edu_ClassTime u on u.ClassTime_Class_Ref = $2 and u.ClassTime_Day = t.ClassTime_Day
+    and u.ClassTime_BeginTime < t.ClassTime_EndTime and t.ClassTime_BeginTime < u.ClassTime_EndTime
+  where r.Registration_Student_Ref = $1 and r.Registration_Class_Ref <> $2 and not coalesce(r.Registration_Canceled, false)
+    and coalesce(c.Class_BeginDate, k.Class_EndDate, now()) <= coalesce(k.Class_EndDate, c.Class_BeginDate, now())
+    and coalesce(k.Class_BeginDate, c.Class_EndDate, now()) <= coalesce(c.Class_EndDate, k.Class_BeginDate, now())
+  order by 1 $$;
+
+-- A registration moved back to the waiting list: what was paid for it and the stuff sold with it go to the
+-- waiting-list row.
+create function UpdateRegistrationToWaitingList(Registration_ID bigint = null, WaitingList_ID bigint = null)
+returns void language sql as $$
+  update Csh_Payment set Payment_WaitingList_Ref = $2, Payment_Registration_Ref = null where Payment_Registration_Ref = $1;
+  update Str_Document set Document_WaitingList_Ref = $2, Document_Registration_Ref = null where Document_Registration_Ref = $1 $$;

@@ -23,3 +23,14 @@ returns void language sql as $$
   update Edu_RegistrationDiscount set RegistrationDiscount_Registration_Ref = $2, RegistrationDiscount_DiscountType_Ref = $3,
     RegistrationDiscount_Value = $4, RegistrationDiscount_Desc = $5
   where RegistrationDiscount_ID = $1 $$;
+
+-- A discount fits the registration when the registration holds no other of its type and its discounts together stay
+-- within its salary.
+create function CanInsertEdu_RegistrationDiscount(RegistrationDiscount_Registration_Ref bigint = null, RegistrationDiscount_DiscountType_Ref bigint = null,
+  RegistrationDiscount_Value numeric = null, RegistrationDiscount_ID bigint = null)
+returns boolean language sql as $$
+  select not exists (select 1 from Edu_RegistrationDiscount d where d.RegistrationDiscount_Registration_Ref = $1
+                     and d.RegistrationDiscount_DiscountType_Ref = $2 and d.RegistrationDiscount_ID <> coalesce($4, 0))
+     and coalesce($3, 0) + (select coalesce(sum(d.RegistrationDiscount_Value), 0) from Edu_RegistrationDiscount d
+                            where d.RegistrationDiscount_Registration_Ref = $1 and d.RegistrationDiscount_ID <> coalesce($4, 0))
+         <= (select coalesce(r.Registration_Salary, 0) from Edu_Registration r where r.Registration_ID = $1) $$;

@@ -120,3 +120,16 @@ returns boolean language sql as $$
                  and w.WaitingList_Branch_Ref = $3 and ($4 is null or $4 = 0 or w.WaitingList_Department_Ref = $4)
                  and ($5 is null or $5 = 0 or w.WaitingList_Term_Ref = $5)
                  and ($6 is null or w.WaitingList_ClassType_Ref = $6) and not coalesce(w.WaitingList_Canceled, false)) $$;
+
+create function Cancel_WaitingList(WaitingList_ID bigint = null, WaitingList_Canceled boolean = null, WaitingList_CancelWage numeric = null)
+returns void language sql as $$
+  update Edu_WaitingList set WaitingList_Canceled = $2, WaitingList_CancelWage = $3
+  where WaitingList_ID = $1 $$;
+
+-- A waiting-list row registered in a class: it points at the registration, and what was paid for it and the stuff
+-- sold with it go to the registration.
+create function UpdateWaitingListToRegistration(Registration_ID bigint = null, WaitingList_ID bigint = null)
+returns void language sql as $$
+  update Edu_WaitingList set WaitingList_Registration_Ref = $1, WaitingList_Registered = true where WaitingList_ID = $2;
+  update Csh_Payment set Payment_Registration_Ref = $1, Payment_WaitingList_Ref = null where Payment_WaitingList_Ref = $2;
+  update Str_Document set Document_Registration_Ref = $1, Document_WaitingList_Ref = null where Document_WaitingList_Ref = $2 $$;

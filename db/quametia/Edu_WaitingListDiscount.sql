@@ -27,3 +27,13 @@ returns setof Edu_WaitingListDiscount language sql as $$
   select * from Edu_WaitingListDiscount v
   where ($1 is null or v.WaitingListDiscount_WaitingList_Ref = $1)
   order by v.WaitingListDiscount_ID $$;
+
+-- As CanInsertEdu_RegistrationDiscount, against the waiting-list row's salary.
+create function CanInsertEdu_WaitingListDiscount(WaitingListDiscount_WaitingList_Ref bigint = null, WaitingListDiscount_DiscountType_Ref bigint = null,
+  WaitingListDiscount_Value numeric = null, WaitingListDiscount_ID bigint = null)
+returns boolean language sql as $$
+  select not exists (select 1 from Edu_WaitingListDiscount d where d.WaitingListDiscount_WaitingList_Ref = $1
+                     and d.WaitingListDiscount_DiscountType_Ref = $2 and d.WaitingListDiscount_ID <> coalesce($4, 0))
+     and coalesce($3, 0) + (select coalesce(sum(d.WaitingListDiscount_Value), 0) from Edu_WaitingListDiscount d
+                            where d.WaitingListDiscount_WaitingList_Ref = $1 and d.WaitingListDiscount_ID <> coalesce($4, 0))
+         <= (select coalesce(w.WaitingList_Salary, 0) from Edu_WaitingList w where w.WaitingList_ID = $1) $$;
