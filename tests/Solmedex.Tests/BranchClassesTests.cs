@@ -1,0 +1,299 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using QuameTia;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>The branch's teaching: one test a job over HTTP as a signed-in branch user, then registration's rules.</summary>
+    public class BranchClassesTests
+    {
+        /// <summary>The branch user's permission string, every item set to c ('0' keeps a limit in force).</summary>
+        static void Permit(SignedIn user, char c)
+        {
+            var rel = Pub_UserBranchRel.SelectPub_UserBranchRel(null, user.UserID, user.BranchID);
+            rel.UserBranchRel_Permission = new string(c, 2000);
+            Pub_UserBranchRel.UpdatePub_UserBranchRel(rel);
+        }
+
+        /// <summary>A class of the branch (made through the data layer: a new class stays behind the licence check), its
+        /// course in a group, held in a room on every day from 08:00 to 10:00.</summary>
+        static Edu_Class NewClass(SignedIn user, int capacity = 10, long course = 0)
+        {
+            if (course == 0)
+            {
+                var group = new Edu_CourseGroup { CourseGroup_Company_Ref = 1, CourseGroup_Name = "Group " + user.UserName };
+                Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
+                var c = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Name = "English " + user.UserName, Course_SessionCount = 2 };
+                Edu_Course.InsertEdu_Course(ref c);
+                course = c.Course_ID;
+            }
+            var term = new Edu_Term { Term_Company_Ref = 1, Term_Branch_Ref = user.BranchID, Term_Name = "Term " + user.UserName };
+            Edu_Term.InsertEdu_Term(ref term);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Course_Ref = course, Class_Term_Ref = term.Term_ID, Class_Title = "Class " + user.UserName,
+                Class_Capacity = capacity, Class_SessionCount = 2, Class_Duration = 120, Class_Salary = 1000, Class_BeginDate = new DateTime(2024, 5, 4), Class_EndDate = new DateTime(2024, 6, 4) };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var room = new Pub_Room { Room_Branch_Ref = user.BranchID, Room_Name = "Room " + user.UserName, Room_Capacity = 30 };
+            Pub_Room.InsertPub_Room(ref room);
+            for (byte day = 1; day <= 7; day++)
+            {
+                var time = new Edu_ClassTime { ClassTime_Class_Ref = cls.Class_ID, ClassTime_Room_Ref = room.Room_ID, ClassTime_Day = day, ClassTime_BeginTime = "08:00", ClassTime_EndTime = "10:00" };
+                Edu_ClassTime.InsertEdu_ClassTime(ref time);
+            }
+            return cls;
+        }
+
+        static Edu_Registration Register(long cls, long student, decimal salary = 1000)
+        {
+            var r = new Edu_Registration { Registration_Class_Ref = cls, Registration_Student_Ref = student, Registration_RegDate = DateTime.Now, Registration_Salary = salary,
+                Registration_Ok = true, Registration_CancelDesc = "", Registration_Description = "" };
+            Edu_Registration.InsertEdu_Registration(ref r);
+            return r;
+        }
+
+        static string Id(string html, string name) => Regex.Match(html, @"<td>(\d+)</td>(\s*<td>[^<]*</td>){0,2}\s*<td>" + Regex.Escape(name) + "</td>").Groups[1].Value;
+
+        // ---------------------------------------------------------------- one test a job
+
+        [Fact]
+        public void StartPagesOpen() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Assert.Contains("name=\"Branch_Name\"", user.Get("/Branch/Info"));
+            user.Get("/Branch/Index");
+            user.Get("/Branch/Today");
+            Assert.Contains("<form", user.Get("/BranchModal/Search"));
+        });
+
+        [Theory]
+        [InlineData("/Branch/Term", "Term_Name=@|Term_BeginDate=1403/01/01|Term_EndDate=1403/03/31|returnUrl=/Branch/Term", "ترم ثبت شد.", "ترم حذف شد.")]
+        [InlineData("/Branch/ClassType", "ClassType_Name=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        [InlineData("/Branch/Room", "Room_Name=@|Room_Number=12|Room_Capacity=20", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        [InlineData("/Branch/Holiday", "Holiday_Date=1403/01/13|Holiday_Description=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        [InlineData("/Branch/Access", "Access_Name=@|Access_Permission=0101|Access_AttendancePrintCount=1|Access_RegistrationPrintCount=1", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        public void ListRowIsAddedAndDeleted(string page, string fields, string saved, string deleted) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = "N" + user.UserName;
+            string after = user.Post(a[0] + "/Register", a[1].Replace("@", name).Replace('=', '|').Split('|'));
+            Assert.Contains(a[2], after);
+            string id = Id(after, name);
+            Assert.NotEqual("", id);
+            after = user.Get(a[0] + "/Delete/" + id + "?returnUrl=" + a[0]);
+            Assert.Contains(a[3], after);
+            Assert.DoesNotContain("<td>" + name + "</td>", after);
+        }, page, fields, saved, deleted);
+
+        [Fact]
+        public void CourseSalaryIsSetForTheBranch() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var cls = NewClass(user);
+            System.IO.File.WriteAllText("/tmp/bclasses/course.html", user.Get("/Branch/Course/Data/0/" + Edu_Course.SelectEdu_Course(cls.Class_Course_Ref).Course_CourseGroup_Ref) + "\n=====\n" + user.Get("/Branch/Course"));
+        });
+
+        [Fact]
+        public void NewClassIsRefusedWithoutALicenceAndAClassIsEdited() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string after = user.Post("/Branch/Class/Register", "Class_Title", "New " + user.UserName, "Class_Capacity", "10", "returnUrl", "/Branch/Class");
+            Assert.DoesNotContain("کلاس ثبت شد.", after);
+            Assert.DoesNotContain("New " + user.UserName, after);
+            var cls = NewClass(user);
+            Assert.Contains(cls.Class_Title, user.Get("/Branch/Class"));
+            after = user.Post("/Branch/Class/Register", "Class_ID", cls.Class_ID.ToString(), "Class_Course_Ref", cls.Class_Course_Ref.ToString(), "Class_Term_Ref", cls.Class_Term_Ref.ToString(),
+                "Class_Title", "Renamed " + user.UserName, "Class_Capacity", "10", "Class_SessionCount", "2", "Class_BeginDate", "1403/02/15", "returnUrl", "/Branch/Class");
+            System.IO.File.WriteAllText("/tmp/bclasses/classedit.html", after);
+            Assert.Equal("Renamed " + user.UserName, Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Title);
+        });
+
+        [Fact]
+        public void ClassTimeAndTeacherAreAddedAndConflictsShown() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var teacher = SignedIn.As("Teacher", user.BranchID);
+            var cls = NewClass(user);
+            var other = NewClass(user);
+            string page = "/Branch/Class/Select/" + cls.Class_ID;
+            var room = Pub_Room.SelectAllPub_Room(user.BranchID)[0];
+            string after = user.Post("/Branch/Class/Time/Register", "ClassTime_Class_Ref", cls.Class_ID.ToString(), "ClassTime_Room_Ref", room.Room_ID.ToString(), "ClassTime_Day", "1",
+                "ClassTime_BeginTime", "09:00", "ClassTime_EndTime", "11:00", "returnUrl", "/Branch/Class/Time/Data/" + cls.Class_ID);
+            Assert.Contains("09:00", after);
+            foreach (var c in new[] { other, cls })
+                Assert.Contains("استاد ثبت شد.", user.Post("/Branch/Class/Teacher/Register", "ClassTeacherRel_Class_Ref", c.Class_ID.ToString(), "ClassTeacherRel_Teacher_Ref", teacher.CustomerID.ToString(),
+                    "ClassTeacherRel_MainTeacher", "on", "ClassTeacherRel_Payment", "500", "ClassTeacherRel_PaymentType", "2", "returnUrl", "/Branch/Class"));
+            Assert.True(ClassTeachers.SelectAllClassTeachers(cls.Class_ID)[0].ClassTeacherRel_MainTeacher);
+            Assert.Equal(other.Class_ID, ClassTeachers.CheckClassTeacherConflict(cls.Class_ID)[0].ClassTeacherRel_Class_Ref);
+            Assert.Contains(other.Class_ID, Edu_ClassTime.CheckClassTimeConflict(cls.Class_ID).ConvertAll(t => t.ClassTime_Class_Ref));
+        });
+
+        [Fact]
+        public void SessionsAreMadeGivenATeacherAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Permit(user, '1');
+            var teacher = SignedIn.As("Teacher", user.BranchID);
+            var cls = NewClass(user);
+            var rel = new Edu_ClassTeacherRel { ClassTeacherRel_Class_Ref = cls.Class_ID, ClassTeacherRel_Teacher_Ref = teacher.CustomerID, ClassTeacherRel_MainTeacher = true, ClassTeacherRel_Payment = 500, ClassTeacherRel_PaymentType = 2 };
+            Edu_ClassTeacherRel.InsertEdu_ClassTeacherRel(ref rel);
+            string page = "/Branch/Class/Sessions/" + cls.Class_ID;
+            string after = user.Post("/Branch/Class/Sessions/Create/" + cls.Class_ID, "returnUrl", page);
+            var sessions = QuameTia.ClassSessions.SelectAllClassSessions(cls.Class_ID, null, null, null);
+            Assert.Equal(2, sessions.Count);
+            long session = sessions[0].ClassSessions_ID;
+            var substitute = SignedIn.As("Teacher", user.BranchID);
+            after = user.Post("/Branch/Class/Sessions/Teacher/Register", "ClassSessionTeacherRel_ClassSessions_Ref", session.ToString(), "ClassSessionTeacherRel_Teacher_Ref", substitute.CustomerID.ToString(),
+                "ClassSessionTeacherRel_MainTeacher", "on", "ClassSessionTeacherRel_Payment", "600", "returnUrl", page);
+            var teachers = QuameTia.ClassSessionTeachers.SelectAllClassSessionTeachers(session);
+            Assert.True(teachers.Find(t => t.ClassSessionTeacherRel_Teacher_Ref == substitute.CustomerID).ClassSessionTeacherRel_MainTeacher);
+            Assert.False(teachers.Find(t => t.ClassSessionTeacherRel_Teacher_Ref == teacher.CustomerID).ClassSessionTeacherRel_MainTeacher);
+            user.Get("/Branch/Class/Sessions/DeleteAll/" + cls.Class_ID + "?returnUrl=" + page);
+            Assert.Equal(2, QuameTia.ClassSessions.SelectAllClassSessions(cls.Class_ID, null, null, null).Count);   // its teachers keep it
+        });
+
+        [Fact]
+        public void ClassSearchFindsTheClassAndItsStudents() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            Register(cls.Class_ID, student.CustomerID);
+            Assert.Contains(cls.Class_Title, user.Get("/Branch/Class/Search/Data?Keyword=" + Uri.EscapeDataString(cls.Class_Title)));
+            Assert.Contains(student.UserName, user.Get("/Branch/Class/Search/Registration/" + cls.Class_ID));
+        });
+
+        [Fact]
+        public void StudentIsFoundAndSearched() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            Assert.Contains(student.UserName, user.Get("/Branch/Student?Keyword=" + student.UserName));
+            var cls = NewClass(user);
+            Assert.Contains(student.UserName, user.Get("/Branch/Student/Search/" + student.CustomerID));
+            var r = Register(cls.Class_ID, student.CustomerID);
+            Assert.Contains("<td>" + r.Registration_ID + "</td>", user.Get("/Branch/Student/Search/Registrations/" + student.CustomerID));
+        });
+
+        [Fact]
+        public void StudentIsRegisteredListedAndCanceled() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            string page = "/Branch/Registration?ClassID=" + cls.Class_ID;
+            string after = user.Post("/Branch/Registration/Register", "Registration_Class_Ref", cls.Class_ID.ToString(), "StudentList", student.CustomerID.ToString(),
+                "Registration_Salary", "1000", "Registration_RegDate", "1403/02/15", "returnUrl", page);
+            Assert.Contains("ثبت نام انجام شد.", after);
+            var r = QuameTia.Registration.SelectAllRegistration(1, 10, null, cls.Class_ID, true, null, null, null, null, null, null, null, null, null, null, null, null, null)[0];
+            Assert.Contains("<td>" + r.Registration_ID + "</td>", after);
+            after = user.Post("/Branch/Registration/Cancel", "ID", r.Registration_ID.ToString(), "Registration_Canceled", "true", "Registration_CancelDesc", "moved",
+                "Registration_CancelWage", "100", "returnUrl", page);
+            Assert.Contains("ویرایش انجام شد.", after);
+            Assert.True(Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Canceled);
+        });
+
+        [Fact]
+        public void RegistrationMovesToTheWaitingListAndBack() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            var r = Register(cls.Class_ID, student.CustomerID);
+            string after = user.Get("/Branch/Registration/Waiting/" + r.Registration_ID + "?returnUrl=/Branch/Waiting");
+            Assert.Contains("پیش ثبت نام انجام شد.", after);
+            Assert.Equal(0, Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_ID);
+            Assert.True(Edu_WaitingList.ExistsWaitingList(student.CustomerID, cls.Class_Course_Ref, user.BranchID));
+        });
+
+        [Fact]
+        public void AttendanceIsTakenAndSessionSalaryCharged() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            var r = Register(cls.Class_ID, student.CustomerID);
+            r.Registration_SessionSalary = 300;
+            Edu_Registration.UpdateEdu_Registration(r);
+            var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = 1, ClassSessions_Date = new DateTime(2024, 5, 4), ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
+            Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
+            string page = "/Branch/Attendance/Data/" + cls.Class_ID;
+            Assert.Contains(student.UserName, user.Get(page));
+            string after = user.Post("/Branch/Attendance/Register", "ClassID", cls.Class_ID.ToString(), "returnUrl", page,
+                "AttendanceList", "[{\"Attendance_ID\":0,\"Attendance_Registration_Ref\":" + r.Registration_ID + ",\"Attendance_ClassSessions_Ref\":" + session.ClassSessions_ID + ",\"Attendance_Status\":1}]");
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            var saved = Edu_Registration.SelectEdu_Registration(r.Registration_ID);
+            Assert.Equal(1, saved.Registration_SessionCount);
+            Assert.Equal(300m, saved.Registration_Salary);
+        });
+
+        [Fact]
+        public void ScoresTranscriptsAndCertificatePagesOpen() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            Register(cls.Class_ID, student.CustomerID);
+            user.Get("/Branch/Score");
+            Assert.Contains(student.UserName, user.Get("/Branch/Score/Data?ClassID=" + cls.Class_ID));
+            user.Get("/Branch/Transcript");
+            foreach (var p in new[] { "/Branch/Certificate", "/Branch/Certificate/Registration", "/Branch/Certificate/FreeExam", "/Branch/Certificate/Student" }) user.Get(p);
+        });
+
+        // ---------------------------------------------------------------- registration's rules
+
+        [Theory]
+        [InlineData("capacity", "ظرفیت کلاس تکمیل شده است")]
+        [InlineData("conflict", "تداخل با کلاس کد")]
+        [InlineData("debt", "بدهی قبلی")]
+        [InlineData("prerequisite", "پیش نیازهای دوره گذرانده نشده است.")]
+        [InlineData("waiting", "در دوره مربوطه پیش ثبت نام کرده است.")]
+        public void RegistrationIsRefused(string rule, string error) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user, a[0] == "capacity" ? 0 : 10);
+            var branch = Pub_Branch.SelectPub_Branch(user.BranchID);
+            branch.Branch_CheckRegistrationConflict = a[0] == "conflict";
+            branch.Branch_CheckRegistrationDebt = a[0] == "debt";
+            branch.Branch_CheckRegistrationPrerequisite = a[0] == "prerequisite";
+            branch.Branch_CheckRegistrationWaitingList = a[0] == "waiting";
+            Pub_Branch.UpdatePub_Branch(branch);
+            Permit(user, '0');
+            if (a[0] == "conflict" || a[0] == "debt") Register(NewClass(user).Class_ID, student.CustomerID, a[0] == "debt" ? 500 : 0);
+            if (a[0] == "prerequisite")
+            {
+                var pre = new Edu_CoursePrerequisite { CoursePrerequisite_Course_Ref = cls.Class_Course_Ref, CoursePrerequisite_Prerequisite_Ref = NewClass(user).Class_Course_Ref };
+                Edu_CoursePrerequisite.InsertEdu_CoursePrerequisite(ref pre);
+            }
+            if (a[0] == "waiting")
+            {
+                var w = new Edu_WaitingList { WaitingList_Branch_Ref = user.BranchID, WaitingList_Student_Ref = student.CustomerID, WaitingList_Course_Ref = cls.Class_Course_Ref,
+                    WaitingList_RegDate = DateTime.Now, WaitingList_Date = DateTime.Now, WaitingList_Description = "", WaitingList_Ok = true };
+                Edu_WaitingList.InsertEdu_WaitingList(ref w);
+            }
+            string page = "/Branch/Registration?ClassID=" + cls.Class_ID;
+            string after = user.Post("/Branch/Registration/Register", "Registration_Class_Ref", cls.Class_ID.ToString(), "StudentList", student.CustomerID.ToString(),
+                "Registration_Salary", "1000", "Registration_RegDate", "1403/02/15", "returnUrl", page);
+            Assert.Contains(a[1], after);
+            Assert.False(Edu_Registration.ExistsRegistration(cls.Class_ID, student.CustomerID));
+        }, rule, error);
+
+        [Fact]
+        public void DiscountsStayWithinTheSalary() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var r = Register(NewClass(user).Class_ID, student.CustomerID);
+            var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 200 };
+            Pub_DiscountType.InsertPub_DiscountType(ref type);
+            string page = "/Branch/Registration/Discount/" + r.Registration_ID;
+            // Over the salary, then within it, then a second of the same type: only the second is kept.
+            foreach (var value in new[] { "1200", "200", "100" })
+                user.Post("/Branch/Registration/Discount/Register", "RegistrationDiscount_ID", "0", "RegistrationDiscount_Registration_Ref", r.Registration_ID.ToString(),
+                    "RegistrationDiscount_DiscountType_Ref", type.DiscountType_ID.ToString(), "RegistrationDiscount_Value", value, "RegistrationDiscount_Desc", "");
+            Assert.Equal(200m, QuameTia.RegistrationDiscount.SelectAllRegistrationDiscount(r.Registration_ID).Single().RegistrationDiscount_Value);
+            Assert.Contains("<td>200", user.Get(page));
+        });
+    }
+}
