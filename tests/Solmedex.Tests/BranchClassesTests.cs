@@ -44,9 +44,9 @@ namespace Solmedex.Tests
             return cls;
         }
 
-        static Edu_Registration Register(long cls, long student, decimal salary = 1000)
+        static Edu_Registration Register(long cls, long student, decimal salary = 1000, long by = 0)
         {
-            var r = new Edu_Registration { Registration_Class_Ref = cls, Registration_Student_Ref = student, Registration_RegDate = DateTime.Now, Registration_Salary = salary,
+            var r = new Edu_Registration { Registration_Class_Ref = cls, Registration_Student_Ref = student, Registration_RegDate = DateTime.Now, Registration_Salary = salary, Registration_User_Ref = by,
                 Registration_Ok = true, Registration_CancelDesc = "", Registration_Description = "" };
             Edu_Registration.InsertEdu_Registration(ref r);
             return r;
@@ -60,10 +60,17 @@ namespace Solmedex.Tests
         public void StartPagesOpen() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            Assert.Contains("name=\"Branch_Name\"", user.Get("/Branch/Info"));
+            Assert.Contains("value=\"Branch " + user.UserName + "\"", user.Get("/Branch/Info"));
+            string after = user.Post("/Branch/Register", "Branch_ID", user.BranchID.ToString(), "Branch_Name", "North " + user.UserName, "Branch_Tax", "9",
+                "Branch_CheckRegistrationDebt", "on");
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Contains("value=\"North " + user.UserName + "\"", after);
+            Assert.True(Pub_Branch.SelectPub_Branch(user.BranchID).Branch_CheckRegistrationDebt);
             user.Get("/Branch/Index");
             user.Get("/Branch/Today");
-            Assert.Contains("<form", user.Get("/BranchModal/Search"));
+            Assert.Contains("action=\"/Branch/Customer/Search\"", user.Get("/BranchModal/Search"));
+            var student = SignedIn.As("Student", user.BranchID);
+            Assert.Contains(student.UserName, user.Get("/Branch/Customer/Search?Kind=1&Keyword=" + student.UserName));
         });
 
         [Theory]
@@ -90,7 +97,12 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             var cls = NewClass(user);
-            System.IO.File.WriteAllText("/tmp/bclasses/course.html", user.Get("/Branch/Course/Data/0/" + Edu_Course.SelectEdu_Course(cls.Class_Course_Ref).Course_CourseGroup_Ref) + "\n=====\n" + user.Get("/Branch/Course"));
+            long group = Edu_Course.SelectEdu_Course(cls.Class_Course_Ref).Course_CourseGroup_Ref;
+            string page = "/Branch/Course/Data/0/" + group;
+            string after = user.Post("/Branch/Course/Register", "Course_CourseGroup_Ref", group.ToString(), "Course_Name", "Branch course " + user.UserName, "Course_Salary", "1500",
+                "Course_SessionCount", "12", "returnUrl", page);
+            Assert.Contains("Branch course " + user.UserName, after);
+            user.Get("/Branch/Course");
         });
 
         [Fact]
@@ -103,8 +115,8 @@ namespace Solmedex.Tests
             var cls = NewClass(user);
             Assert.Contains(cls.Class_Title, user.Get("/Branch/Class"));
             after = user.Post("/Branch/Class/Register", "Class_ID", cls.Class_ID.ToString(), "Class_Course_Ref", cls.Class_Course_Ref.ToString(), "Class_Term_Ref", cls.Class_Term_Ref.ToString(),
-                "Class_Title", "Renamed " + user.UserName, "Class_Capacity", "10", "Class_SessionCount", "2", "Class_BeginDate", "1403/02/15", "returnUrl", "/Branch/Class");
-            System.IO.File.WriteAllText("/tmp/bclasses/classedit.html", after);
+                "Class_Title", "Renamed " + user.UserName, "Class_Capacity", "10", "Class_Online", "0", "Class_SessionCount", "2", "Class_BeginDate", "1403/02/15", "returnUrl", "/Branch/Class");
+            Assert.Contains("کلاس ثبت شد.", after);
             Assert.Equal("Renamed " + user.UserName, Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Title);
         });
 
@@ -116,8 +128,8 @@ namespace Solmedex.Tests
             var cls = NewClass(user);
             var other = NewClass(user);
             string page = "/Branch/Class/Select/" + cls.Class_ID;
-            var room = Pub_Room.SelectAllPub_Room(user.BranchID)[0];
-            string after = user.Post("/Branch/Class/Time/Register", "ClassTime_Class_Ref", cls.Class_ID.ToString(), "ClassTime_Room_Ref", room.Room_ID.ToString(), "ClassTime_Day", "1",
+            long room = ClassTimes.SelectAllClassTimes(other.Class_ID)[0].ClassTime_Room_Ref;
+            string after = user.Post("/Branch/Class/Time/Register", "ClassTime_Class_Ref", cls.Class_ID.ToString(), "ClassTime_Room_Ref", room.ToString(), "ClassTime_Day", "1",
                 "ClassTime_BeginTime", "09:00", "ClassTime_EndTime", "11:00", "returnUrl", "/Branch/Class/Time/Data/" + cls.Class_ID);
             Assert.Contains("09:00", after);
             foreach (var c in new[] { other, cls })
@@ -164,6 +176,23 @@ namespace Solmedex.Tests
         });
 
         [Fact]
+        public void StudentIsAddedGivenAnRfidAndFoundByIt() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = "L" + user.UserName, code = (DateTime.Now.Ticks % 10000000000).ToString("0000000000");
+            string page = "/Branch/Student?Keyword=" + name;
+            string after = user.Post("/Branch/Student/Register", "Customer_FName", "Reza", "Customer_LName", name, "Customer_NCode", code, "Customer_Sex", "1",
+                "Customer_MarriageType", "1", "Customer_Active", "on", "returnUrl", page);
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Contains(name, after);
+            Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Post("/Branch/Student/Register", "Customer_FName", "Ali", "Customer_LName", "Other", "Customer_NCode", code,
+                "Customer_Sex", "1", "Customer_MarriageType", "1", "returnUrl", page));
+            long id = Pub_Customer.SelectPub_Customer(code, 1).Customer_ID;
+            Assert.Contains("RFID ثبت شد", user.Post("/Branch/Student/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", page));
+            Assert.Contains(name, user.Get("/Branch/Student/RFID/Search?Customer_RFID=R" + code));
+        });
+
+        [Fact]
         public void StudentIsFoundAndSearched() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
@@ -171,7 +200,7 @@ namespace Solmedex.Tests
             Assert.Contains(student.UserName, user.Get("/Branch/Student?Keyword=" + student.UserName));
             var cls = NewClass(user);
             Assert.Contains(student.UserName, user.Get("/Branch/Student/Search/" + student.CustomerID));
-            var r = Register(cls.Class_ID, student.CustomerID);
+            var r = Register(cls.Class_ID, student.CustomerID, by: user.UserID);
             Assert.Contains("<td>" + r.Registration_ID + "</td>", user.Get("/Branch/Student/Search/Registrations/" + student.CustomerID));
         });
 
@@ -268,7 +297,7 @@ namespace Solmedex.Tests
             }
             if (a[0] == "waiting")
             {
-                var w = new Edu_WaitingList { WaitingList_Branch_Ref = user.BranchID, WaitingList_Student_Ref = student.CustomerID, WaitingList_Course_Ref = cls.Class_Course_Ref,
+                var w = new Edu_WaitingList { WaitingList_Branch_Ref = user.BranchID, WaitingList_Student_Ref = student.CustomerID, WaitingList_Course_Ref = cls.Class_Course_Ref, WaitingList_ClassType_Ref = cls.Class_ClassType_Ref,
                     WaitingList_RegDate = DateTime.Now, WaitingList_Date = DateTime.Now, WaitingList_Description = "", WaitingList_Ok = true };
                 Edu_WaitingList.InsertEdu_WaitingList(ref w);
             }
