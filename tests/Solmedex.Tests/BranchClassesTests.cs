@@ -69,8 +69,6 @@ namespace Solmedex.Tests
             user.Get("/Branch/Index");
             user.Get("/Branch/Today");
             Assert.Contains("action=\"/Branch/Customer/Search\"", user.Get("/BranchModal/Search"));
-            var student = SignedIn.As("Student", user.BranchID);
-            Assert.Contains(student.UserName, user.Get("/Branch/Customer/Search?Kind=1&Keyword=" + student.UserName));
         });
 
         [Theory]
@@ -182,11 +180,12 @@ namespace Solmedex.Tests
             string name = "L" + user.UserName, code = (DateTime.Now.Ticks % 10000000000).ToString("0000000000");
             string page = "/Branch/Student?Keyword=" + name;
             string after = user.Post("/Branch/Student/Register", "Customer_FName", "Reza", "Customer_LName", name, "Customer_NCode", code, "Customer_Sex", "1",
-                "Customer_MarriageType", "1", "Customer_Active", "on", "returnUrl", page);
+                "Customer_MarriageType", "1", "Customer_Active", "on", "Customer_Username", name, "Customer_Password", "pass1234", "returnUrl", page);
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Contains(name, after);
             Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Post("/Branch/Student/Register", "Customer_FName", "Ali", "Customer_LName", "Other", "Customer_NCode", code,
                 "Customer_Sex", "1", "Customer_MarriageType", "1", "returnUrl", page));
+            Assert.Contains(name, user.Get("/Branch/Customer/Search?Kind=1&Keyword=" + name));   // the search the modal's form opens
             long id = Pub_Customer.SelectPub_Customer(code, 1).Customer_ID;
             Assert.Contains("RFID ثبت شد", user.Post("/Branch/Student/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", page));
             Assert.Contains(name, user.Get("/Branch/Student/RFID/Search?Customer_RFID=R" + code));
