@@ -5,9 +5,9 @@ create function SelectAllWaitingListCount(Keyword text = null, WaitingList_Ok bo
   WaitingList_Canceled boolean = null)
 returns integer language sql as $$
   select count(*)::integer from Edu_WaitingList_View v
-  where ($1 is null or $1 = '' or concat_ws(' ', v.WaitingList_Description) like '%' || $1 || '%')
+  where ($1 is null or $1 = '' or concat_ws(' ', v.Customer_FName, v.Customer_LName, v.Customer_NCode, v.WaitingList_Description) like '%' || $1 || '%')
     and ($2 is null or v.WaitingList_Ok = $2)
-    and ($3 is null or v.WaitingList_Course_Ref = $3)
+    and ($3 is null or $3 = 0 or v.WaitingList_Course_Ref = $3)
     and ($4 is null or v.WaitingList_Term_Ref = $4)
     and ($5 is null or v.WaitingList_Student_Ref = $5)
     and ($6 is null or v.WaitingList_Registered = $6)
@@ -21,9 +21,9 @@ create function SelectAllWaitingList(Keyword text = null, WaitingList_Ok boolean
   WaitingList_Canceled boolean = null, PageNo integer = null, RowCount integer = null)
 returns setof Edu_WaitingList_View language sql as $$
   select * from Edu_WaitingList_View v
-  where ($1 is null or $1 = '' or concat_ws(' ', v.WaitingList_Description) like '%' || $1 || '%')
+  where ($1 is null or $1 = '' or concat_ws(' ', v.Customer_FName, v.Customer_LName, v.Customer_NCode, v.WaitingList_Description) like '%' || $1 || '%')
     and ($2 is null or v.WaitingList_Ok = $2)
-    and ($3 is null or v.WaitingList_Course_Ref = $3)
+    and ($3 is null or $3 = 0 or v.WaitingList_Course_Ref = $3)
     and ($4 is null or v.WaitingList_Term_Ref = $4)
     and ($5 is null or v.WaitingList_Student_Ref = $5)
     and ($6 is null or v.WaitingList_Registered = $6)

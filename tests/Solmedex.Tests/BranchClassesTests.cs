@@ -139,27 +139,62 @@ namespace Solmedex.Tests
         });
 
         [Fact]
-        public void SessionsAreMadeGivenATeacherAndDeleted() => SignedIn.Run(() =>
+        public void SessionsAreMadeGivenATeacherCheckedForClashesAndDeleted() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
             Permit(user, '1');
+            var branch = Pub_Branch.SelectPub_Branch(user.BranchID);
+            branch.Branch_CheckClassSessionConflict = true;
+            Pub_Branch.UpdatePub_Branch(branch);
             var teacher = SignedIn.As("Teacher", user.BranchID);
             var cls = NewClass(user);
             var rel = new Edu_ClassTeacherRel { ClassTeacherRel_Class_Ref = cls.Class_ID, ClassTeacherRel_Teacher_Ref = teacher.CustomerID, ClassTeacherRel_MainTeacher = true, ClassTeacherRel_Payment = 500, ClassTeacherRel_PaymentType = 2 };
             Edu_ClassTeacherRel.InsertEdu_ClassTeacherRel(ref rel);
-            string page = "/Branch/Class/Sessions/" + cls.Class_ID;
-            string after = user.Post("/Branch/Class/Sessions/Create/" + cls.Class_ID, "returnUrl", page);
+            user.Post("/Branch/Class/Sessions/Create/" + cls.Class_ID, "returnUrl", "/Branch/Class/Sessions/" + cls.Class_ID);
             var sessions = QuameTia.ClassSessions.SelectAllClassSessions(cls.Class_ID, null, null, null);
             Assert.Equal(2, sessions.Count);
+            // A session by hand in the class's room at an hour of its first one.
+            string after = user.Post("/Branch/Class/Sessions/Register", "ClassSessions_Class_Ref", cls.Class_ID.ToString(), "ClassSessions_Room_Ref", sessions[0].ClassSessions_Room_Ref.ToString(),
+                "ClassSessions_Date", GlobalFunctions.PersianDate(sessions[0].ClassSessions_Date), "ClassSessions_BeginTime", "09:00", "ClassSessions_EndTime", "11:00", "returnUrl", "/Branch/Class");
+            Assert.Contains("تداخل کلاس با جلسه " + sessions[0].ClassSessions_No + " کلاس کد " + cls.Class_ID, after);
             long session = sessions[0].ClassSessions_ID;
             var substitute = SignedIn.As("Teacher", user.BranchID);
-            after = user.Post("/Branch/Class/Sessions/Teacher/Register", "ClassSessionTeacherRel_ClassSessions_Ref", session.ToString(), "ClassSessionTeacherRel_Teacher_Ref", substitute.CustomerID.ToString(),
-                "ClassSessionTeacherRel_MainTeacher", "on", "ClassSessionTeacherRel_Payment", "600", "returnUrl", page);
+            user.Post("/Branch/Class/Sessions/Teacher/Register", "ClassSessionTeacherRel_ClassSessions_Ref", session.ToString(), "ClassSessionTeacherRel_Teacher_Ref", substitute.CustomerID.ToString(),
+                "ClassSessionTeacherRel_MainTeacher", "on", "ClassSessionTeacherRel_Payment", "600");
             var teachers = QuameTia.ClassSessionTeachers.SelectAllClassSessionTeachers(session);
             Assert.True(teachers.Find(t => t.ClassSessionTeacherRel_Teacher_Ref == substitute.CustomerID).ClassSessionTeacherRel_MainTeacher);
             Assert.False(teachers.Find(t => t.ClassSessionTeacherRel_Teacher_Ref == teacher.CustomerID).ClassSessionTeacherRel_MainTeacher);
-            user.Get("/Branch/Class/Sessions/DeleteAll/" + cls.Class_ID + "?returnUrl=" + page);
-            Assert.Equal(2, QuameTia.ClassSessions.SelectAllClassSessions(cls.Class_ID, null, null, null).Count);   // its teachers keep it
+            Assert.Contains("امکان حذف اطلاعات", user.Get("/Branch/Class/Sessions/DeleteAll/" + cls.Class_ID + "?returnUrl=/Branch/Class"));
+            var bare = NewClass(user);   // sessions nothing refers to go
+            var one = new Edu_ClassSessions { ClassSessions_Class_Ref = bare.Class_ID, ClassSessions_No = 1, ClassSessions_Date = new DateTime(2024, 5, 4) };
+            Edu_ClassSessions.InsertEdu_ClassSessions(ref one);
+            user.Get("/Branch/Class/Sessions/DeleteAll/" + bare.Class_ID + "?returnUrl=/Branch/Class");
+            Assert.Empty(QuameTia.ClassSessions.SelectAllClassSessions(bare.Class_ID, null, null, null));
+        });
+
+        [Fact]
+        public void StudentIsPreRegisteredWithADiscountRegisteredFromTheListAndCanceled() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Permit(user, '1');
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 150 };
+            Pub_DiscountType.InsertPub_DiscountType(ref type);
+            string page = "/Branch/Waiting/Data?Keyword=" + student.UserName;
+            string after = user.Post("/Branch/Waiting/Register", "WaitingList_Student_Ref", student.CustomerID.ToString(), "WaitingList_Course_Ref", cls.Class_Course_Ref.ToString(),
+                "WaitingList_Term_Ref", cls.Class_Term_Ref.ToString(), "WaitingList_Salary", "1000", "WaitingList_Date", "1403/02/15", "DiscountList", type.DiscountType_ID.ToString(), "returnUrl", "/Branch/Waiting");
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            long waiting = long.Parse(Regex.Match(user.Get(page), @"<td>(\d+)</td>").Groups[1].Value);
+            Assert.Equal(150m, Edu_WaitingListDiscount.SelectAllEdu_WaitingListDiscount(waiting).Single().WaitingListDiscount_Value);
+            after = user.Post("/Branch/Waiting/Registration", "Registration_Class_Ref", cls.Class_ID.ToString(), "Registration_Salary", "1000", "Registration_RegDate", "1403/02/15",
+                "WaitingListList", waiting.ToString(), "returnUrl", "/Branch/Waiting");
+            Assert.Contains("ثبت نام انجام شد.", after);
+            var w = Edu_WaitingList.SelectEdu_WaitingList(waiting);
+            Assert.True(w.WaitingList_Registered);
+            Assert.Equal(150m, QuameTia.RegistrationDiscount.SelectAllRegistrationDiscount(w.WaitingList_Registration_Ref.Value).Single().RegistrationDiscount_Value);
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Waiting/Cancel", "ID", waiting.ToString(), "WaitingList_Canceled", "true", "WaitingList_CancelWage", "50", "returnUrl", "/Branch/Waiting"));
+            Assert.True(Edu_WaitingList.SelectEdu_WaitingList(waiting).WaitingList_Canceled);
         });
 
         [Fact]
