@@ -76,6 +76,7 @@ namespace Solmedex.Tests
         [InlineData("/Branch/ClassType", "ClassType_Name=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
         [InlineData("/Branch/Room", "Room_Name=@|Room_Number=12|Room_Capacity=20", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
         [InlineData("/Branch/Holiday", "Holiday_Date=1403/01/13|Holiday_Description=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        [InlineData("/Branch/Certificate", "Certificate_Name=@|Certificate_Price=5000", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
         [InlineData("/Branch/Access", "Access_Name=@|Access_Permission=0101|Access_AttendancePrintCount=1|Access_RegistrationPrintCount=1", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
         public void ListRowIsAddedAndDeleted(string page, string fields, string saved, string deleted) => SignedIn.Run(a =>
         {
@@ -291,16 +292,31 @@ namespace Solmedex.Tests
         });
 
         [Fact]
-        public void ScoresTranscriptsAndCertificatePagesOpen() => SignedIn.Run(() =>
+        public void FinalScoreIsSavedShownOnTheTranscriptAndACertificateIssued() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
             var student = SignedIn.As("Student", user.BranchID);
             var cls = NewClass(user);
-            Register(cls.Class_ID, student.CustomerID);
+            var r = Register(cls.Class_ID, student.CustomerID);
+            var exam = new Edu_Exam { Exam_Company_Ref = 1, Exam_Name = "Exam " + user.UserName, Exam_PassScore = 60 };
+            Edu_Exam.InsertEdu_Exam(ref exam);
+            var item = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "Final", ExamScore_TopOfScore = 100, ExamScore_FinalScore = true, ExamScore_ShowTranscript = true };
+            Edu_ExamScore.InsertEdu_ExamScore(ref item);
             user.Get("/Branch/Score");
-            Assert.Contains(student.UserName, user.Get("/Branch/Score/Data?ClassID=" + cls.Class_ID));
+            Assert.Contains(student.UserName, user.Get("/Branch/Score/Data?ClassID=" + cls.Class_ID + "&ExamID=" + exam.Exam_ID));
+            string after = user.Post("/Branch/Score/Register", "returnUrl", "/Branch/Score", "ScoreList", "[{\"Score_ID\":0,\"Score_Registration_Ref\":" + r.Registration_ID
+                + ",\"Score_Exam_Ref\":" + exam.Exam_ID + ",\"Score_ExamScore_Ref\":" + item.ExamScore_ID + ",\"Score_Score\":85,\"ExamScore_Type\":0,\"ExamScore_FinalScore\":true}]");
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Equal(85f, Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Score);
             user.Get("/Branch/Transcript");
-            foreach (var p in new[] { "/Branch/Certificate", "/Branch/Certificate/Registration", "/Branch/Certificate/FreeExam", "/Branch/Certificate/Student" }) user.Get(p);
+            Assert.Contains("85", user.Get("/Branch/Transcript/Data?ExamID=" + exam.Exam_ID + "&RegistrationID=" + r.Registration_ID));
+            var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Branch_Ref = user.BranchID, Certificate_Name = "Cert " + user.UserName, Certificate_LName = "", Certificate_Description = "" };
+            Edu_Certificate.InsertEdu_Certificate(ref certificate);
+            user.Get("/Branch/Certificate/Registration");
+            user.Post("/Branch/Certificate/Registration/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(), "Registration_Class_Ref", cls.Class_ID.ToString(),
+                "CertificateIssue_Description", "Issued " + user.UserName, "returnUrl", "/Branch/Certificate/Registration");
+            Assert.Contains("Issued " + user.UserName, user.Get("/Branch/Certificate/Registration/Data/" + r.Registration_ID));
+            foreach (var p in new[] { "/Branch/Certificate/FreeExam", "/Branch/Certificate/Student" }) user.Get(p);
         });
 
         // ---------------------------------------------------------------- registration's rules
