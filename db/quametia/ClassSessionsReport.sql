@@ -39,11 +39,14 @@ returns setof Edu_Class_View language sql as $$
   order by v.Class_ID
   offset greatest(coalesce($17, 1) - 1, 0) * coalesce($18, 2147483647) limit $18 $$;
 
+-- The branch's sessions on the date (in the status, when given), each with its class.
 create function SelectTodayClassSessions(Class_Branch_Ref bigint = null, ClassSessions_Date timestamp = null, ClassSessions_Status tinyint = null)
 returns setof Edu_Class_View language sql as $$
-  select * from Edu_Class_View v
-  where ($1 is null or v.Class_Branch_Ref = $1)
-  order by v.Class_ID $$;
+  select (jsonb_populate_record(v, to_jsonb(s))).* from Edu_ClassSessions s
+  join Edu_Class_View v on v.Class_ID = s.ClassSessions_Class_Ref
+  where ($1 is null or v.Class_Branch_Ref = $1) and s.ClassSessions_Date::date = $2::date
+    and ($3 is null or s.ClassSessions_Status = $3)
+  order by s.ClassSessions_BeginTime, s.ClassSessions_ID $$;
 
 create function SelectTodayTeacherClassSessions(Class_Branch_Ref bigint = null, Teacher_ID bigint = null)
 returns setof Edu_Class_View language sql as $$

@@ -67,7 +67,10 @@ namespace Solmedex.Tests
             Assert.Contains("value=\"North " + user.UserName + "\"", after);
             Assert.True(Pub_Branch.SelectPub_Branch(user.BranchID).Branch_CheckRegistrationDebt);
             user.Get("/Branch/Index");
-            user.Get("/Branch/Today");
+            var cls = NewClass(user);
+            var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = 1, ClassSessions_Date = DateTime.Today, ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
+            Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
+            Assert.Contains("<td>" + cls.Class_Title + "</td>", user.Get("/Branch/Today"));   // today's sessions
             Assert.Contains("action=\"/Branch/Customer/Search\"", user.Get("/BranchModal/Search"));
         });
 
@@ -117,6 +120,8 @@ namespace Solmedex.Tests
                 "Class_Title", "Renamed " + user.UserName, "Class_Capacity", "10", "Class_Online", "0", "Class_SessionCount", "2", "Class_BeginDate", "1403/02/15", "returnUrl", "/Branch/Class");
             Assert.Contains("کلاس ثبت شد.", after);
             Assert.Equal("Renamed " + user.UserName, Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Title);
+            Assert.Contains("کلاس تائید شد.", user.Post("/Branch/Class/Confirmed/" + cls.Class_ID, "Class_Confirmed", "true", "returnUrl", "/Branch/Class"));
+            Assert.True(Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Confirmed);
         });
 
         [Fact]
