@@ -36,8 +36,10 @@ returns setof Edu_Registration_View language sql as $$
   order by v.Registration_ID
   offset greatest(coalesce($12, 1) - 1, 0) * coalesce($13, 2147483647) limit $13 $$;
 
+-- The branch's installments due on the date, each with its registration.
 create function SelectTodayPaymentDue(Class_Branch_Ref bigint = null, PaymentDue_Date timestamp = null)
 returns setof Edu_Registration_View language sql as $$
-  select * from Edu_Registration_View v
-  where ($1 is null or v.Class_Branch_Ref = $1)
-  order by v.Registration_ID $$;
+  select (jsonb_populate_record(v, to_jsonb(d))).* from Csh_PaymentDue d
+  join Edu_Registration_View v on v.Registration_ID = d.PaymentDue_Registration_Ref
+  where ($1 is null or v.Class_Branch_Ref = $1) and ($2 is null or d.PaymentDue_Date::date = $2::date)
+  order by d.PaymentDue_ID $$;

@@ -70,7 +70,11 @@ namespace Solmedex.Tests
             var cls = NewClass(user);
             var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = 1, ClassSessions_Date = DateTime.Today, ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
             Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
-            Assert.Contains("<td>" + cls.Class_Title + "</td>", user.Get("/Branch/Today"));   // today's sessions
+            var student = SignedIn.As("Student", user.BranchID);
+            Register(cls.Class_ID, student.CustomerID);
+            string today = user.Get("/Branch/Today");
+            Assert.Contains("<td>" + cls.Class_Title + "</td>", today);   // today's sessions, and their students
+            Assert.Contains("<td>" + student.UserName + "</td>", today);
             Assert.Contains("action=\"/Branch/Customer/Search\"", user.Get("/BranchModal/Search"));
         });
 
