@@ -99,7 +99,7 @@ namespace Solmedex.Tests
         }, page, fields, saved, deleted);
 
         [Fact]
-        public void CourseSalaryIsSetForTheBranch() => SignedIn.Run(() =>
+        public void CourseIsAddedForTheBranch() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
             var cls = NewClass(user);
@@ -267,7 +267,7 @@ namespace Solmedex.Tests
         });
 
         [Fact]
-        public void RegistrationMovesToTheWaitingListAndBack() => SignedIn.Run(() =>
+        public void RegistrationMovesToTheWaitingList() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
             var student = SignedIn.As("Student", user.BranchID);
