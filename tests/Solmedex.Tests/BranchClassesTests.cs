@@ -1,0 +1,387 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using QuameTia;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>The branch's teaching: one test a job over HTTP as a signed-in branch user, then registration's rules.</summary>
+    public class BranchClassesTests
+    {
+        /// <summary>The branch user's permission string, every item set to c ('0' keeps a limit in force).</summary>
+        static void Permit(SignedIn user, char c)
+        {
+            var rel = Pub_UserBranchRel.SelectPub_UserBranchRel(null, user.UserID, user.BranchID);
+            rel.UserBranchRel_Permission = new string(c, 2000);
+            Pub_UserBranchRel.UpdatePub_UserBranchRel(rel);
+        }
+
+        /// <summary>A class of the branch (made through the data layer: a new class stays behind the licence check), its
+        /// course in a group, held in a room on every day from 08:00 to 10:00.</summary>
+        static Edu_Class NewClass(SignedIn user, int capacity = 10, long course = 0)
+        {
+            if (course == 0)
+            {
+                var group = new Edu_CourseGroup { CourseGroup_Company_Ref = 1, CourseGroup_Name = "Group " + user.UserName };
+                Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
+                var c = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Name = "English " + user.UserName, Course_SessionCount = 2 };
+                Edu_Course.InsertEdu_Course(ref c);
+                course = c.Course_ID;
+            }
+            var term = new Edu_Term { Term_Company_Ref = 1, Term_Branch_Ref = user.BranchID, Term_Name = "Term " + user.UserName };
+            Edu_Term.InsertEdu_Term(ref term);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Course_Ref = course, Class_Term_Ref = term.Term_ID, Class_Title = "Class " + user.UserName,
+                Class_Capacity = capacity, Class_SessionCount = 2, Class_Duration = 120, Class_Salary = 1000, Class_BeginDate = new DateTime(2024, 5, 4), Class_EndDate = new DateTime(2024, 6, 4) };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var room = new Pub_Room { Room_Branch_Ref = user.BranchID, Room_Name = "Room " + user.UserName, Room_Capacity = 30 };
+            Pub_Room.InsertPub_Room(ref room);
+            for (byte day = 1; day <= 7; day++)
+            {
+                var time = new Edu_ClassTime { ClassTime_Class_Ref = cls.Class_ID, ClassTime_Room_Ref = room.Room_ID, ClassTime_Day = day, ClassTime_BeginTime = "08:00", ClassTime_EndTime = "10:00" };
+                Edu_ClassTime.InsertEdu_ClassTime(ref time);
+            }
+            return cls;
+        }
+
+        static Edu_Registration Register(long cls, long student, decimal salary = 1000, long by = 0)
+        {
+            var r = new Edu_Registration { Registration_Class_Ref = cls, Registration_Student_Ref = student, Registration_RegDate = DateTime.Now, Registration_Salary = salary, Registration_User_Ref = by,
+                Registration_Ok = true, Registration_CancelDesc = "", Registration_Description = "" };
+            Edu_Registration.InsertEdu_Registration(ref r);
+            return r;
+        }
+
+        static string Id(string html, string name) => Regex.Match(html, @"<td>(\d+)</td>(\s*<td>[^<]*</td>){0,2}\s*<td>" + Regex.Escape(name) + "</td>").Groups[1].Value;
+
+        // ---------------------------------------------------------------- one test a job
+
+        [Fact]
+        public void StartPagesOpen() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Assert.Contains("value=\"Branch " + user.UserName + "\"", user.Get("/Branch/Info"));
+            string after = user.Post("/Branch/Register", "Branch_ID", user.BranchID.ToString(), "Branch_Name", "North " + user.UserName, "Branch_Tax", "9",
+                "Branch_CheckRegistrationDebt", "on");
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Contains("value=\"North " + user.UserName + "\"", after);
+            Assert.True(Pub_Branch.SelectPub_Branch(user.BranchID).Branch_CheckRegistrationDebt);
+            user.Get("/Branch/Index");
+            var cls = NewClass(user);
+            var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = 1, ClassSessions_Date = DateTime.Today, ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
+            Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
+            var student = SignedIn.As("Student", user.BranchID);
+            Register(cls.Class_ID, student.CustomerID);
+            string today = user.Get("/Branch/Today");
+            Assert.Contains("<td>" + cls.Class_Title + "</td>", today);   // today's sessions, and their students
+            Assert.Contains("<td>" + student.UserName + "</td>", today);
+            Assert.Contains("action=\"/Branch/Customer/Search\"", user.Get("/BranchModal/Search"));
+        });
+
+        [Theory]
+        [InlineData("/Branch/Term", "Term_Name=@|Term_BeginDate=1403/01/01|Term_EndDate=1403/03/31|returnUrl=/Branch/Term", "ترم ثبت شد.", "ترم حذف شد.")]
+        [InlineData("/Branch/ClassType", "ClassType_Name=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        [InlineData("/Branch/Room", "Room_Name=@|Room_Number=12|Room_Capacity=20", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        [InlineData("/Branch/Holiday", "Holiday_Date=1403/01/13|Holiday_Description=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        [InlineData("/Branch/Certificate", "Certificate_Name=@|Certificate_Price=5000", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        [InlineData("/Branch/Access", "Access_Name=@|Access_Permission=0101|Access_AttendancePrintCount=1|Access_RegistrationPrintCount=1", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        public void ListRowIsAddedAndDeleted(string page, string fields, string saved, string deleted) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = "N" + user.UserName;
+            string after = user.Post(a[0] + "/Register", a[1].Replace("@", name).Replace('=', '|').Split('|'));
+            Assert.Contains(a[2], after);
+            string id = Id(after, name);
+            Assert.NotEqual("", id);
+            after = user.Get(a[0] + "/Delete/" + id + "?returnUrl=" + a[0]);
+            Assert.Contains(a[3], after);
+            Assert.DoesNotContain("<td>" + name + "</td>", after);
+        }, page, fields, saved, deleted);
+
+        [Fact]
+        public void CourseIsAddedForTheBranch() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var cls = NewClass(user);
+            long group = Edu_Course.SelectEdu_Course(cls.Class_Course_Ref).Course_CourseGroup_Ref;
+            string page = "/Branch/Course/Data/0/" + group;
+            string after = user.Post("/Branch/Course/Register", "Course_CourseGroup_Ref", group.ToString(), "Course_Name", "Branch course " + user.UserName, "Course_Salary", "1500",
+                "Course_SessionCount", "12", "returnUrl", page);
+            Assert.Contains("Branch course " + user.UserName, after);
+            user.Get("/Branch/Course");
+        });
+
+        [Fact]
+        public void NewClassIsRefusedWithoutALicenceAndAClassIsEdited() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string after = user.Post("/Branch/Class/Register", "Class_Title", "New " + user.UserName, "Class_Capacity", "10", "returnUrl", "/Branch/Class");
+            Assert.DoesNotContain("کلاس ثبت شد.", after);
+            Assert.DoesNotContain("New " + user.UserName, after);
+            var cls = NewClass(user);
+            Assert.Contains(cls.Class_Title, user.Get("/Branch/Class"));
+            after = user.Post("/Branch/Class/Register", "Class_ID", cls.Class_ID.ToString(), "Class_Course_Ref", cls.Class_Course_Ref.ToString(), "Class_Term_Ref", cls.Class_Term_Ref.ToString(),
+                "Class_Title", "Renamed " + user.UserName, "Class_Capacity", "10", "Class_Online", "0", "Class_SessionCount", "2", "Class_BeginDate", "1403/02/15", "returnUrl", "/Branch/Class");
+            Assert.Contains("کلاس ثبت شد.", after);
+            Assert.Equal("Renamed " + user.UserName, Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Title);
+            Assert.Contains("کلاس تائید شد.", user.Post("/Branch/Class/Confirmed/" + cls.Class_ID, "Class_Confirmed", "true", "returnUrl", "/Branch/Class"));
+            Assert.True(Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Confirmed);
+        });
+
+        [Fact]
+        public void ClassTimeAndTeacherAreAddedAndConflictsShown() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var teacher = SignedIn.As("Teacher", user.BranchID);
+            var cls = NewClass(user);
+            var other = NewClass(user);
+            string page = "/Branch/Class/Select/" + cls.Class_ID;
+            long room = ClassTimes.SelectAllClassTimes(other.Class_ID)[0].ClassTime_Room_Ref;
+            string after = user.Post("/Branch/Class/Time/Register", "ClassTime_Class_Ref", cls.Class_ID.ToString(), "ClassTime_Room_Ref", room.ToString(), "ClassTime_Day", "1",
+                "ClassTime_BeginTime", "09:00", "ClassTime_EndTime", "11:00", "returnUrl", "/Branch/Class/Time/Data/" + cls.Class_ID);
+            Assert.Contains("09:00", after);
+            foreach (var c in new[] { other, cls })
+                Assert.Contains("استاد ثبت شد.", user.Post("/Branch/Class/Teacher/Register", "ClassTeacherRel_Class_Ref", c.Class_ID.ToString(), "ClassTeacherRel_Teacher_Ref", teacher.CustomerID.ToString(),
+                    "ClassTeacherRel_MainTeacher", "on", "ClassTeacherRel_Payment", "500", "ClassTeacherRel_PaymentType", "2", "returnUrl", "/Branch/Class"));
+            Assert.True(ClassTeachers.SelectAllClassTeachers(cls.Class_ID)[0].ClassTeacherRel_MainTeacher);
+            Assert.Equal(other.Class_ID, ClassTeachers.CheckClassTeacherConflict(cls.Class_ID)[0].ClassTeacherRel_Class_Ref);
+            Assert.Contains(other.Class_ID, Edu_ClassTime.CheckClassTimeConflict(cls.Class_ID).ConvertAll(t => t.ClassTime_Class_Ref));
+        });
+
+        [Fact]
+        public void SessionsAreMadeGivenATeacherCheckedForClashesAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Permit(user, '1');
+            var branch = Pub_Branch.SelectPub_Branch(user.BranchID);
+            branch.Branch_CheckClassSessionConflict = true;
+            Pub_Branch.UpdatePub_Branch(branch);
+            var teacher = SignedIn.As("Teacher", user.BranchID);
+            var cls = NewClass(user);
+            var rel = new Edu_ClassTeacherRel { ClassTeacherRel_Class_Ref = cls.Class_ID, ClassTeacherRel_Teacher_Ref = teacher.CustomerID, ClassTeacherRel_MainTeacher = true, ClassTeacherRel_Payment = 500, ClassTeacherRel_PaymentType = 2 };
+            Edu_ClassTeacherRel.InsertEdu_ClassTeacherRel(ref rel);
+            user.Post("/Branch/Class/Sessions/Create/" + cls.Class_ID, "returnUrl", "/Branch/Class/Sessions/" + cls.Class_ID);
+            var sessions = QuameTia.ClassSessions.SelectAllClassSessions(cls.Class_ID, null, null, null);
+            Assert.Equal(2, sessions.Count);
+            // A session by hand in the class's room at an hour of its first one.
+            string after = user.Post("/Branch/Class/Sessions/Register", "ClassSessions_Class_Ref", cls.Class_ID.ToString(), "ClassSessions_Room_Ref", sessions[0].ClassSessions_Room_Ref.ToString(),
+                "ClassSessions_Date", GlobalFunctions.PersianDate(sessions[0].ClassSessions_Date), "ClassSessions_BeginTime", "09:00", "ClassSessions_EndTime", "11:00", "returnUrl", "/Branch/Class");
+            Assert.Contains("تداخل کلاس با جلسه " + sessions[0].ClassSessions_No + " کلاس کد " + cls.Class_ID, after);
+            long session = sessions[0].ClassSessions_ID;
+            var substitute = SignedIn.As("Teacher", user.BranchID);
+            user.Post("/Branch/Class/Sessions/Teacher/Register", "ClassSessionTeacherRel_ClassSessions_Ref", session.ToString(), "ClassSessionTeacherRel_Teacher_Ref", substitute.CustomerID.ToString(),
+                "ClassSessionTeacherRel_MainTeacher", "on", "ClassSessionTeacherRel_Payment", "600");
+            var teachers = QuameTia.ClassSessionTeachers.SelectAllClassSessionTeachers(session);
+            Assert.True(teachers.Find(t => t.ClassSessionTeacherRel_Teacher_Ref == substitute.CustomerID).ClassSessionTeacherRel_MainTeacher);
+            Assert.False(teachers.Find(t => t.ClassSessionTeacherRel_Teacher_Ref == teacher.CustomerID).ClassSessionTeacherRel_MainTeacher);
+            Assert.Contains("امکان حذف اطلاعات", user.Get("/Branch/Class/Sessions/DeleteAll/" + cls.Class_ID + "?returnUrl=/Branch/Class"));
+            var bare = NewClass(user);   // sessions nothing refers to go
+            var one = new Edu_ClassSessions { ClassSessions_Class_Ref = bare.Class_ID, ClassSessions_No = 1, ClassSessions_Date = new DateTime(2024, 5, 4) };
+            Edu_ClassSessions.InsertEdu_ClassSessions(ref one);
+            user.Get("/Branch/Class/Sessions/DeleteAll/" + bare.Class_ID + "?returnUrl=/Branch/Class");
+            Assert.Empty(QuameTia.ClassSessions.SelectAllClassSessions(bare.Class_ID, null, null, null));
+        });
+
+        [Fact]
+        public void StudentIsPreRegisteredWithADiscountRegisteredFromTheListAndCanceled() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Permit(user, '1');
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 150 };
+            Pub_DiscountType.InsertPub_DiscountType(ref type);
+            string page = "/Branch/Waiting/Data?Keyword=" + student.UserName;
+            string after = user.Post("/Branch/Waiting/Register", "WaitingList_Student_Ref", student.CustomerID.ToString(), "WaitingList_Course_Ref", cls.Class_Course_Ref.ToString(),
+                "WaitingList_Term_Ref", cls.Class_Term_Ref.ToString(), "WaitingList_Salary", "1000", "WaitingList_Date", "1403/02/15", "DiscountList", type.DiscountType_ID.ToString(), "returnUrl", "/Branch/Waiting");
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            long waiting = long.Parse(Regex.Match(user.Get(page), @"<td>(\d+)</td>").Groups[1].Value);
+            Assert.Equal(150m, Edu_WaitingListDiscount.SelectAllEdu_WaitingListDiscount(waiting).Single().WaitingListDiscount_Value);
+            after = user.Post("/Branch/Waiting/Registration", "Registration_Class_Ref", cls.Class_ID.ToString(), "Registration_Salary", "1000", "Registration_RegDate", "1403/02/15",
+                "WaitingListList", waiting.ToString(), "returnUrl", "/Branch/Waiting");
+            Assert.Contains("ثبت نام انجام شد.", after);
+            var w = Edu_WaitingList.SelectEdu_WaitingList(waiting);
+            Assert.True(w.WaitingList_Registered);
+            Assert.Equal(150m, QuameTia.RegistrationDiscount.SelectAllRegistrationDiscount(w.WaitingList_Registration_Ref.Value).Single().RegistrationDiscount_Value);
+            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Waiting/Cancel", "ID", waiting.ToString(), "WaitingList_Canceled", "true", "WaitingList_CancelWage", "50", "returnUrl", "/Branch/Waiting"));
+            Assert.True(Edu_WaitingList.SelectEdu_WaitingList(waiting).WaitingList_Canceled);
+        });
+
+        [Fact]
+        public void ClassSearchFindsTheClassAndItsStudents() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            Register(cls.Class_ID, student.CustomerID);
+            Assert.Contains(cls.Class_Title, user.Get("/Branch/Class/Search/Data?Keyword=" + Uri.EscapeDataString(cls.Class_Title)));
+            Assert.Contains(student.UserName, user.Get("/Branch/Class/Search/Registration/" + cls.Class_ID));
+        });
+
+        [Fact]
+        public void StudentIsAddedGivenAnRfidAndFoundByIt() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = "L" + user.UserName, code = (DateTime.Now.Ticks % 10000000000).ToString("0000000000");
+            string page = "/Branch/Student?Keyword=" + name;
+            string after = user.Post("/Branch/Student/Register", "Customer_FName", "Reza", "Customer_LName", name, "Customer_NCode", code, "Customer_Sex", "1",
+                "Customer_MarriageType", "1", "Customer_Active", "on", "Customer_Username", name, "Customer_Password", "pass1234", "returnUrl", page);
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Contains(name, after);
+            Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Post("/Branch/Student/Register", "Customer_FName", "Ali", "Customer_LName", "Other", "Customer_NCode", code,
+                "Customer_Sex", "1", "Customer_MarriageType", "1", "returnUrl", page));
+            Assert.Contains(name, user.Get("/Branch/Customer/Search?Kind=1&Keyword=" + name));   // the search the modal's form opens
+            long id = Pub_Customer.SelectPub_Customer(code, 1).Customer_ID;
+            Assert.Contains("RFID ثبت شد", user.Post("/Branch/Student/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", page));
+            Assert.Contains(name, user.Get("/Branch/Student/RFID/Search?Customer_RFID=R" + code));
+        });
+
+        [Fact]
+        public void StudentIsFoundAndSearched() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            Assert.Contains(student.UserName, user.Get("/Branch/Student?Keyword=" + student.UserName));
+            var cls = NewClass(user);
+            Assert.Contains(student.UserName, user.Get("/Branch/Student/Search/" + student.CustomerID));
+            var r = Register(cls.Class_ID, student.CustomerID, by: user.UserID);
+            Assert.Contains("<td>" + r.Registration_ID + "</td>", user.Get("/Branch/Student/Search/Registrations/" + student.CustomerID));
+        });
+
+        [Fact]
+        public void StudentIsRegisteredListedAndCanceled() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            string page = "/Branch/Registration?ClassID=" + cls.Class_ID;
+            string after = user.Post("/Branch/Registration/Register", "Registration_Class_Ref", cls.Class_ID.ToString(), "StudentList", student.CustomerID.ToString(),
+                "Registration_Salary", "1000", "Registration_RegDate", "1403/02/15", "returnUrl", page);
+            Assert.Contains("ثبت نام انجام شد.", after);
+            var r = QuameTia.Registration.SelectAllRegistration(1, 10, null, cls.Class_ID, true, null, null, null, null, null, null, null, null, null, null, null, null, null)[0];
+            Assert.Contains("<td>" + r.Registration_ID + "</td>", after);
+            after = user.Post("/Branch/Registration/Cancel", "ID", r.Registration_ID.ToString(), "Registration_Canceled", "true", "Registration_CancelDesc", "moved",
+                "Registration_CancelWage", "100", "returnUrl", page);
+            Assert.Contains("ویرایش انجام شد.", after);
+            Assert.True(Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Canceled);
+        });
+
+        [Fact]
+        public void RegistrationMovesToTheWaitingList() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            var r = Register(cls.Class_ID, student.CustomerID);
+            string after = user.Get("/Branch/Registration/Waiting/" + r.Registration_ID + "?returnUrl=/Branch/Waiting");
+            Assert.Contains("پیش ثبت نام انجام شد.", after);
+            Assert.Equal(0, Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_ID);
+            Assert.True(Edu_WaitingList.ExistsWaitingList(student.CustomerID, cls.Class_Course_Ref, user.BranchID));
+        });
+
+        [Fact]
+        public void AttendanceIsTakenAndSessionSalaryCharged() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            var r = Register(cls.Class_ID, student.CustomerID);
+            r.Registration_SessionSalary = 300;
+            Edu_Registration.UpdateEdu_Registration(r);
+            var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = 1, ClassSessions_Date = new DateTime(2024, 5, 4), ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
+            Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
+            string page = "/Branch/Attendance/Data/" + cls.Class_ID;
+            Assert.Contains(student.UserName, user.Get(page));
+            string after = user.Post("/Branch/Attendance/Register", "ClassID", cls.Class_ID.ToString(), "returnUrl", page,
+                "AttendanceList", "[{\"Attendance_ID\":0,\"Attendance_Registration_Ref\":" + r.Registration_ID + ",\"Attendance_ClassSessions_Ref\":" + session.ClassSessions_ID + ",\"Attendance_Status\":1}]");
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            var saved = Edu_Registration.SelectEdu_Registration(r.Registration_ID);
+            Assert.Equal(1, saved.Registration_SessionCount);
+            Assert.Equal(300m, saved.Registration_Salary);
+        });
+
+        [Fact]
+        public void FinalScoreIsSavedShownOnTheTranscriptAndACertificateIssued() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            var r = Register(cls.Class_ID, student.CustomerID);
+            var exam = new Edu_Exam { Exam_Company_Ref = 1, Exam_Name = "Exam " + user.UserName, Exam_PassScore = 60 };
+            Edu_Exam.InsertEdu_Exam(ref exam);
+            var item = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "Final", ExamScore_TopOfScore = 100, ExamScore_FinalScore = true, ExamScore_ShowTranscript = true };
+            Edu_ExamScore.InsertEdu_ExamScore(ref item);
+            user.Get("/Branch/Score");
+            Assert.Contains(student.UserName, user.Get("/Branch/Score/Data?ClassID=" + cls.Class_ID + "&ExamID=" + exam.Exam_ID));
+            string after = user.Post("/Branch/Score/Register", "returnUrl", "/Branch/Score", "ScoreList", "[{\"Score_ID\":0,\"Score_Registration_Ref\":" + r.Registration_ID
+                + ",\"Score_Exam_Ref\":" + exam.Exam_ID + ",\"Score_ExamScore_Ref\":" + item.ExamScore_ID + ",\"Score_Score\":85,\"ExamScore_Type\":0,\"ExamScore_FinalScore\":true}]");
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Equal(85f, Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Score);
+            user.Get("/Branch/Transcript");
+            Assert.Contains("85", user.Get("/Branch/Transcript/Data?ExamID=" + exam.Exam_ID + "&RegistrationID=" + r.Registration_ID));
+            var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Branch_Ref = user.BranchID, Certificate_Name = "Cert " + user.UserName, Certificate_LName = "", Certificate_Description = "" };
+            Edu_Certificate.InsertEdu_Certificate(ref certificate);
+            user.Get("/Branch/Certificate/Registration");
+            user.Post("/Branch/Certificate/Registration/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(), "Registration_Class_Ref", cls.Class_ID.ToString(),
+                "CertificateIssue_Description", "Issued " + user.UserName, "returnUrl", "/Branch/Certificate/Registration");
+            Assert.Contains("Issued " + user.UserName, user.Get("/Branch/Certificate/Registration/Data/" + r.Registration_ID));
+            foreach (var p in new[] { "/Branch/Certificate/FreeExam", "/Branch/Certificate/Student" }) user.Get(p);
+        });
+
+        // ---------------------------------------------------------------- registration's rules
+
+        [Theory]
+        [InlineData("capacity", "ظرفیت کلاس تکمیل شده است")]
+        [InlineData("conflict", "تداخل با کلاس کد")]
+        [InlineData("debt", "بدهی قبلی")]
+        [InlineData("prerequisite", "پیش نیازهای دوره گذرانده نشده است.")]
+        [InlineData("waiting", "در دوره مربوطه پیش ثبت نام کرده است.")]
+        public void RegistrationIsRefused(string rule, string error) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user, a[0] == "capacity" ? 0 : 10);
+            var branch = Pub_Branch.SelectPub_Branch(user.BranchID);
+            branch.Branch_CheckRegistrationConflict = a[0] == "conflict";
+            branch.Branch_CheckRegistrationDebt = a[0] == "debt";
+            branch.Branch_CheckRegistrationPrerequisite = a[0] == "prerequisite";
+            branch.Branch_CheckRegistrationWaitingList = a[0] == "waiting";
+            Pub_Branch.UpdatePub_Branch(branch);
+            Permit(user, '0');
+            if (a[0] == "conflict" || a[0] == "debt") Register(NewClass(user).Class_ID, student.CustomerID, a[0] == "debt" ? 500 : 0);
+            if (a[0] == "prerequisite")
+            {
+                var pre = new Edu_CoursePrerequisite { CoursePrerequisite_Course_Ref = cls.Class_Course_Ref, CoursePrerequisite_Prerequisite_Ref = NewClass(user).Class_Course_Ref };
+                Edu_CoursePrerequisite.InsertEdu_CoursePrerequisite(ref pre);
+            }
+            if (a[0] == "waiting")
+            {
+                var w = new Edu_WaitingList { WaitingList_Branch_Ref = user.BranchID, WaitingList_Student_Ref = student.CustomerID, WaitingList_Course_Ref = cls.Class_Course_Ref, WaitingList_ClassType_Ref = cls.Class_ClassType_Ref,
+                    WaitingList_RegDate = DateTime.Now, WaitingList_Date = DateTime.Now, WaitingList_Description = "", WaitingList_Ok = true };
+                Edu_WaitingList.InsertEdu_WaitingList(ref w);
+            }
+            string page = "/Branch/Registration?ClassID=" + cls.Class_ID;
+            string after = user.Post("/Branch/Registration/Register", "Registration_Class_Ref", cls.Class_ID.ToString(), "StudentList", student.CustomerID.ToString(),
+                "Registration_Salary", "1000", "Registration_RegDate", "1403/02/15", "returnUrl", page);
+            Assert.Contains(a[1], after);
+            Assert.False(Edu_Registration.ExistsRegistration(cls.Class_ID, student.CustomerID));
+        }, rule, error);
+
+        [Fact]
+        public void DiscountsStayWithinTheSalary() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var r = Register(NewClass(user).Class_ID, student.CustomerID);
+            var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 200 };
+            Pub_DiscountType.InsertPub_DiscountType(ref type);
+            string page = "/Branch/Registration/Discount/" + r.Registration_ID;
+            // Over the salary, then within it, then a second of the same type: only the second is kept.
+            foreach (var value in new[] { "1200", "200", "100" })
+                user.Post("/Branch/Registration/Discount/Register", "RegistrationDiscount_ID", "0", "RegistrationDiscount_Registration_Ref", r.Registration_ID.ToString(),
+                    "RegistrationDiscount_DiscountType_Ref", type.DiscountType_ID.ToString(), "RegistrationDiscount_Value", value, "RegistrationDiscount_Desc", "");
+            Assert.Equal(200m, QuameTia.RegistrationDiscount.SelectAllRegistrationDiscount(r.Registration_ID).Single().RegistrationDiscount_Value);
+            Assert.Contains("<td>200", user.Get(page));
+        });
+    }
+}
