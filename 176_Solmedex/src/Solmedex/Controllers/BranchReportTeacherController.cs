@@ -127,7 +127,7 @@ namespace Solmedex.Controllers
                 // Zero or negative page numbers are raised to the first page.
                 PageIndexL = ((PageIndexL <= 0) ? 1 : PageIndexL);
                 int cnt = 0;
-                list = QuameTia.BranchCustomer.SelectAllTeacherReport(PageIndexL, pageSize, ref cnt, CompanyID, (byte)Pub_UserDB.enumUserType.Teacher, CustomerGroup_IDL,
+                list = QuameTia.BranchCustomer.SelectAllTeacherReport(PageIndexL, pageSize, ref cnt, BranchID, (byte)Pub_UserDB.enumUserType.Teacher, CustomerGroup_IDL,
                     CustomerBranchRel_CodeL, Customer_FNameL, Customer_LNameL, Customer_MarriageTypeL, Customer_Country_RefL, Customer_Religion_RefL, Customer_Diploma_RefL,
                     Customer_BirthDayL, Customer_MarriageDateL, Customer_ActiveL, Teacher_HasClassL, Course_Department_RefL, CourseTeacherRel_Course_RefL);
 
@@ -142,7 +142,7 @@ namespace Solmedex.Controllers
                     PageIndexL = PageCountL;
                     // The same filters are passed again with only the page index changed, so the
                     // second result matches the count already taken from the first call.
-                    list = QuameTia.BranchCustomer.SelectAllTeacherReport(PageIndexL, pageSize, ref cnt, CompanyID, (byte)Pub_UserDB.enumUserType.Teacher, CustomerGroup_IDL,
+                    list = QuameTia.BranchCustomer.SelectAllTeacherReport(PageIndexL, pageSize, ref cnt, BranchID, (byte)Pub_UserDB.enumUserType.Teacher, CustomerGroup_IDL,
                         CustomerBranchRel_CodeL, Customer_FNameL, Customer_LNameL, Customer_MarriageTypeL, Customer_Country_RefL, Customer_Religion_RefL, Customer_Diploma_RefL,
                         Customer_BirthDayL, Customer_MarriageDateL, Customer_ActiveL, Teacher_HasClassL, Course_Department_RefL, CourseTeacherRel_Course_RefL);
 
@@ -279,7 +279,7 @@ namespace Solmedex.Controllers
                 int cnt = 0;
                 // Page 1 with int.MaxValue as the page size asks for every matching teacher in one
                 // call, so texts go to the whole filtered set and not just the page on screen.
-                foreach (QuameTia.BranchCustomer item in QuameTia.BranchCustomer.SelectAllTeacherReport(1, int.MaxValue, ref cnt, CompanyID, (byte)Pub_UserDB.enumUserType.Teacher, CustomerGroup_IDL,
+                foreach (QuameTia.BranchCustomer item in QuameTia.BranchCustomer.SelectAllTeacherReport(1, int.MaxValue, ref cnt, BranchID, (byte)Pub_UserDB.enumUserType.Teacher, CustomerGroup_IDL,
                     CustomerBranchRel_CodeL, Customer_FNameL, Customer_LNameL, Customer_MarriageTypeL, Customer_Country_RefL, Customer_Religion_RefL, Customer_Diploma_RefL,
                     Customer_BirthDayL, Customer_MarriageDateL, Customer_ActiveL, Teacher_HasClassL, Course_Department_RefL, CourseTeacherRel_Course_RefL))
                 {
@@ -385,7 +385,7 @@ namespace Solmedex.Controllers
                 int cnt = 0;
                 // As with texts, every matching teacher is reached in one call, not just the shown
                 // page.
-                foreach (QuameTia.BranchCustomer item in QuameTia.BranchCustomer.SelectAllTeacherReport(1, int.MaxValue, ref cnt, CompanyID, (byte)Pub_UserDB.enumUserType.Teacher, CustomerGroup_IDL,
+                foreach (QuameTia.BranchCustomer item in QuameTia.BranchCustomer.SelectAllTeacherReport(1, int.MaxValue, ref cnt, BranchID, (byte)Pub_UserDB.enumUserType.Teacher, CustomerGroup_IDL,
                     CustomerBranchRel_CodeL, Customer_FNameL, Customer_LNameL, Customer_MarriageTypeL, Customer_Country_RefL, Customer_Religion_RefL, Customer_Diploma_RefL,
                     Customer_BirthDayL, Customer_MarriageDateL, Customer_ActiveL, Teacher_HasClassL, Course_Department_RefL, CourseTeacherRel_Course_RefL))
                     if (item.Customer_UserID != Guid.Empty)
