@@ -174,7 +174,10 @@ create function SelectAllTeacherReportCount(CustomerBranchRel_Branch_Ref bigint 
   Customer_Active boolean = null, Teacher_HasClass boolean = null)
 returns integer language sql as $$
   select count(*)::integer from Pub_Customer_View v
-  where ($5 is null or $5 = '' or v.Customer_FName like '%' || $5 || '%')
+  where exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = v.Customer_ID
+      and ($1 is null or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
+      and ($3 is null or r.CustomerBranchRel_CustomerGroup_Ref = $3) and ($4 is null or $4 = '' or r.CustomerBranchRel_Code = $4))
+    and ($5 is null or $5 = '' or v.Customer_FName like '%' || $5 || '%')
     and ($6 is null or $6 = '' or v.Customer_LName like '%' || $6 || '%')
     and ($7 is null or v.Customer_MarriageType = $7)
     and ($8 is null or v.Customer_Country_Ref = $8)
@@ -191,8 +194,11 @@ create function SelectAllTeacherReport(CustomerBranchRel_Branch_Ref bigint = nul
   Customer_Active boolean = null, Teacher_HasClass boolean = null, Course_Department_Ref bigint = null,
   CourseTeacherRel_Course_Ref bigint = null, PageNo integer = null, RowCount integer = null)
 returns setof Pub_Customer_View language sql as $$
-  select * from Pub_Customer_View v
-  where ($5 is null or $5 = '' or v.Customer_FName like '%' || $5 || '%')
+  select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Pub_Customer_View v
+  where exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = v.Customer_ID
+      and ($1 is null or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
+      and ($3 is null or r.CustomerBranchRel_CustomerGroup_Ref = $3) and ($4 is null or $4 = '' or r.CustomerBranchRel_Code = $4))
+    and ($5 is null or $5 = '' or v.Customer_FName like '%' || $5 || '%')
     and ($6 is null or $6 = '' or v.Customer_LName like '%' || $6 || '%')
     and ($7 is null or v.Customer_MarriageType = $7)
     and ($8 is null or v.Customer_Country_Ref = $8)

@@ -10,7 +10,7 @@ create table Students (
   Job_Email text, Job_Address text, Diploma_Ref int, Status_Education int, Education_Ref int, Univercity text,
   YearDiploma text, Average numeric, Description text, MarketingType_Ref int, Agency_Ref int, Customer_Ref int,
   BaseCode text, RegDate timestamp, Active boolean not null default true, isOK boolean not null default true,
-  Sent int, WebID uuid, WebStdCode text,
+  Sent int, WebID uuid, WebStdCode text, RFIDTag text,
   primary key (StdCode, GroupID, SchoolID));
 
 -- A student registering on the web (Students.insertStudents); not confirmed (isOK) until paid.

@@ -1,0 +1,95 @@
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Text.RegularExpressions;
+using QuameTia;
+using Xunit;
+
+namespace Solmedex.Tests
+{
+    /// <summary>
+    /// Company and branch reports: a list report with its filter, a report printed through the Stimulsoft stand-in
+    /// (its page's frame, then the report's data and variables), a printout of one row, and the import of the older
+    /// site's students into a branch.
+    /// </summary>
+    public class ReportTests
+    {
+        [Fact]
+        public void BranchTeacherReportListsTheBranchTeachersByName() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var teacher = SignedIn.As("Teacher", user.BranchID);
+            string html = user.Get("/Branch/Report/Teacher?Customer_LName=" + teacher.UserName);
+            Assert.DoesNotContain("class=\"error\"", html);
+            Assert.Contains("<td>" + teacher.UserName + "</td>", html);
+            var other = SignedIn.As("Teacher");
+            html = user.Get("/Branch/Report/Teacher/Data?Customer_FName=Sara");
+            Assert.True(html.Contains(teacher.UserName), html);
+            Assert.DoesNotContain(other.UserName, html);
+        });
+
+        [Fact]
+        public void CompanyTeacherReportFiltersByBranch() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var teacher = SignedIn.As("Teacher");
+            string html = user.Get("/Company/Report/Teacher?CustomerBranchRel_Branch_Ref=" + teacher.BranchID + "&Customer_LName=" + teacher.UserName);
+            Assert.DoesNotContain("class=\"error\"", html);
+            Assert.Contains("<td>" + teacher.UserName + "</td>", html);
+            Assert.DoesNotContain("<td>" + teacher.UserName + "</td>", user.Get("/Company/Report/Teacher?CustomerBranchRel_Branch_Ref=" + user.BranchID + "&Customer_LName=" + teacher.UserName));
+        });
+
+        [Fact]
+        public void TeacherListPrintsTheFilteredRowsWithItsVariables() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var teacher = SignedIn.As("Teacher", user.BranchID);
+            string query = "?CustomerGroup_ID=0&CustomerBranchRel_Code=&Customer_FName=&Customer_LName=" + teacher.UserName + "&Customer_MarriageType=0&Customer_Country_Ref=0&Customer_Religion_Ref=0&Customer_Diploma_Ref=0&Customer_BirthDay=&Customer_MarriageDate=&Customer_Active=0&Teacher_HasClass=0&Course_Department_Ref=0&CourseTeacherRel_Course_Ref=0";
+            Assert.Contains("/BRStimul/GetTeacherListReport" + query, user.Get("/BRStimul/TeacherList" + query).Replace("&amp;", "&"));
+            string report = user.Get("/BRStimul/GetTeacherListReport" + query);
+            Assert.Contains("TeacherList", report);
+            Assert.Contains("SelectAllTeacherReport: 1", report);
+            Assert.Contains("SelectPub_Branch: 1", report);
+            Assert.Contains("RootUrl: " + SignedIn.Site, report);
+        });
+
+        [Fact]
+        public void StudentPrintoutShowsTheStudentAndPhones() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var phone = new CustomerPhone { CustomerPhoneRel_Customer_Ref = student.CustomerID, CustomerPhoneRel_Phone = "09120000000" };
+            CustomerPhone.InsertPub_CustomerPhoneRel(ref phone);
+            Assert.Contains("/BStimul/GetStudentReport?ID=" + student.CustomerID, user.Get("/BStimul/Student?ID=" + student.CustomerID));
+            string report = user.Get("/BStimul/GetStudentReport?ID=" + student.CustomerID);
+            Assert.Contains("SelectBranchCustomer: 1", report);
+            Assert.Contains("SelectAllCustomerPhone: 1", report);
+            Assert.Contains("SelectBranchCustomer: 0", user.Get("/BStimul/GetStudentReport?ID=" + SignedIn.As("Student").CustomerID));
+        });
+
+        [Fact]
+        public void ImportBringsTheOlderSiteStudentsIntoTheBranch() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = user.CompanyID, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "زبان آموز", CustomerGroup_Kind = Pub_CustomerGroup.Student };
+            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
+            string ncode = new Random(Guid.NewGuid().GetHashCode()).Next(100000000, 999999999) + "1";
+            string old = ConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+            using (var con = new SqlConnection(old))
+            {
+                var com = new SqlCommand("insert into Students (StdCode, GroupID, SchoolID, NCode, FName, LName, Mobil) values (@c, 1, @s, @n, 'Reza', @l, '09121111111')", con);
+                com.Parameters.AddWithValue("@c", ncode);
+                com.Parameters.AddWithValue("@s", Guid.NewGuid());
+                com.Parameters.AddWithValue("@n", ncode);
+                com.Parameters.AddWithValue("@l", "Imported" + ncode);
+                con.Open();
+                com.ExecuteNonQuery();
+            }
+            Assert.Contains("SourceConnection", user.Get("/Import/Student"));
+            string html = user.Post("/Import/Student", "SourceConnection", old);
+            Assert.True(Pub_Customer.ExistsCustomerNCode(user.CompanyID, ncode, 0), Regex.Match(html, "class=\"error\">([^<]*)").Value);
+            Assert.NotNull(System.Web.Security.Membership.GetUser(ncode));
+            Assert.Contains("کد ملی قبلاً استفاده شده است. " + ncode, user.Post("/Import/Student", "SourceConnection", old));
+        });
+    }
+}
