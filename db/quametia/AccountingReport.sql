@@ -1,4 +1,13 @@
 -- AccountingReport (QuameTia.AccountingReport).
+-- The book: each voucher line with its voucher, its class's and its charge place's columns. Opening vouchers (type 1)
+-- show when Document_Begin is set, closing ones (2, 3) when Document_Finish is.
+create view AccountingBook_View as
+  select v.*, d.Document_Type, j3.Class_ClassType_Ref, c.ChargePlace_Name
+  from Acc_DocumentDtl_View v
+  left join Acc_Document d on d.Document_ID = v.DocumentDtl_Document_Ref
+  left join Edu_Class j3 on j3.Class_ID = v.DocumentDtl_Class_Ref
+  left join Pub_ChargePlace c on c.ChargePlace_ID = v.DocumentDtl_ChargePlace_Ref;
+
 create function SelectAllAccountingBookCount(Document_Year_Ref bigint = null, Document_Branch_Ref bigint = null, Class_Department_Ref bigint = null,
   Class_Term_Ref bigint = null, Class_ClassType_Ref bigint = null, Class_Course_Ref bigint = null,
   Course_CourseGroup_Ref bigint = null, DocumentDtl_Class_Ref bigint = null, DocumentDtl_ChargePlace_Ref text = null,
@@ -10,7 +19,26 @@ create function SelectAllAccountingBookCount(Document_Year_Ref bigint = null, Do
   Coding_Joz4To bigint = null, Document_Begin boolean = null, Document_Finish boolean = null,
   Sum_Coding boolean = null)
 returns integer language sql as $$
-  select count(*)::integer from Acc_Coding_View v $$;
+  select count(*)::integer from AccountingBook_View v
+  where ($1 is null or v.Document_Year_Ref = $1)
+    and ($2 is null or v.Document_Branch_Ref = $2)
+    and ($3 is null or v.Class_Department_Ref = $3)
+    and ($4 is null or v.Class_Term_Ref = $4)
+    and ($5 is null or v.Class_ClassType_Ref = $5)
+    and ($6 is null or v.Class_Course_Ref = $6)
+    and ($7 is null or v.Course_CourseGroup_Ref = $7)
+    and ($8 is null or v.DocumentDtl_Class_Ref = $8)
+    and ($9 is null or $9 = '' or v.DocumentDtl_ChargePlace_Ref::text = $9)
+    and ($10 is null or v.Document_Number >= $10) and ($11 is null or v.Document_Number <= $11)
+    and ($12 is null or v.Document_Date >= $12) and ($13 is null or v.Document_Date <= $13)
+    and ($14 is null or v.Coding_CodeColl >= $14) and ($15 is null or v.Coding_CodeColl <= $15)
+    and ($16 is null or v.Coding_CodeMoin >= $16) and ($17 is null or v.Coding_CodeMoin <= $17)
+    and ($18 is null or v.Coding_CodeJoz1 >= $18) and ($19 is null or v.Coding_CodeJoz1 <= $19)
+    and ($20 is null or v.Coding_CodeJoz2 >= $20) and ($21 is null or v.Coding_CodeJoz2 <= $21)
+    and ($22 is null or v.Coding_CodeJoz3 >= $22) and ($23 is null or v.Coding_CodeJoz3 <= $23)
+    and ($24 is null or v.Coding_CodeJoz4 >= $24) and ($25 is null or v.Coding_CodeJoz4 <= $25)
+    and (coalesce($26, false) or v.Document_Type is distinct from 1)
+    and (coalesce($27, false) or v.Document_Type not in (2, 3) or v.Document_Type is null) $$;
 
 create function SelectAllAccountingBook(Document_Year_Ref bigint = null, Document_Branch_Ref bigint = null, Class_Department_Ref bigint = null,
   Class_Term_Ref bigint = null, Class_ClassType_Ref bigint = null, Class_Course_Ref bigint = null,
@@ -22,9 +50,28 @@ create function SelectAllAccountingBook(Document_Year_Ref bigint = null, Documen
   Coding_Joz3From bigint = null, Coding_Joz3To bigint = null, Coding_Joz4From bigint = null,
   Coding_Joz4To bigint = null, Document_Begin boolean = null, Document_Finish boolean = null,
   Sum_Coding boolean = null, PageNo integer = null, RowCount integer = null)
-returns setof Acc_Coding_View language sql as $$
-  select * from Acc_Coding_View v
-  order by v.Coding_ID
+returns setof AccountingBook_View language sql as $$
+  select * from AccountingBook_View v
+  where ($1 is null or v.Document_Year_Ref = $1)
+    and ($2 is null or v.Document_Branch_Ref = $2)
+    and ($3 is null or v.Class_Department_Ref = $3)
+    and ($4 is null or v.Class_Term_Ref = $4)
+    and ($5 is null or v.Class_ClassType_Ref = $5)
+    and ($6 is null or v.Class_Course_Ref = $6)
+    and ($7 is null or v.Course_CourseGroup_Ref = $7)
+    and ($8 is null or v.DocumentDtl_Class_Ref = $8)
+    and ($9 is null or $9 = '' or v.DocumentDtl_ChargePlace_Ref::text = $9)
+    and ($10 is null or v.Document_Number >= $10) and ($11 is null or v.Document_Number <= $11)
+    and ($12 is null or v.Document_Date >= $12) and ($13 is null or v.Document_Date <= $13)
+    and ($14 is null or v.Coding_CodeColl >= $14) and ($15 is null or v.Coding_CodeColl <= $15)
+    and ($16 is null or v.Coding_CodeMoin >= $16) and ($17 is null or v.Coding_CodeMoin <= $17)
+    and ($18 is null or v.Coding_CodeJoz1 >= $18) and ($19 is null or v.Coding_CodeJoz1 <= $19)
+    and ($20 is null or v.Coding_CodeJoz2 >= $20) and ($21 is null or v.Coding_CodeJoz2 <= $21)
+    and ($22 is null or v.Coding_CodeJoz3 >= $22) and ($23 is null or v.Coding_CodeJoz3 <= $23)
+    and ($24 is null or v.Coding_CodeJoz4 >= $24) and ($25 is null or v.Coding_CodeJoz4 <= $25)
+    and (coalesce($26, false) or v.Document_Type is distinct from 1)
+    and (coalesce($27, false) or v.Document_Type not in (2, 3) or v.Document_Type is null)
+  order by v.Document_Date, v.Document_Number, v.DocumentDtl_Row
   offset greatest(coalesce($29, 1) - 1, 0) * coalesce($30, 2147483647) limit $30 $$;
 
 create function SelectAllAccountingRemainCount(Document_Year_Ref bigint = null, Document_Branch_Ref bigint = null, Class_Department_Ref bigint = null,

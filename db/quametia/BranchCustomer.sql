@@ -65,7 +65,12 @@ create function SelectAllBranchCustomerReportCount(CustomerBranchRel_Branch_Ref 
   Student_HasClass boolean = null)
 returns integer language sql as $$
   select count(*)::integer from Pub_Customer_View v
-  where ($9 is null or $9 = '' or v.Customer_FName like '%' || $9 || '%')
+  where exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = v.Customer_ID
+      and ($1 is null or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
+      and ($3 is null or r.CustomerBranchRel_CustomerGroup_Ref = $3) and ($4 is null or r.CustomerBranchRel_Reagent_Ref = $4)
+      and ($5 is null or r.CustomerBranchRel_Visitor_Ref = $5) and ($6 is null or r.CustomerBranchRel_Organization_Ref = $6)
+      and ($7 is null or $7 = '' or r.CustomerBranchRel_Code = $7) and ($8 is null or r.CustomerBranchRel_MarketingType_Ref = $8))
+    and ($9 is null or $9 = '' or v.Customer_FName like '%' || $9 || '%')
     and ($10 is null or $10 = '' or v.Customer_LName like '%' || $10 || '%')
     and ($11 is null or v.Customer_BirthDay >= $11)
     and ($12 is null or v.Customer_BirthDay <= $12)
@@ -111,8 +116,13 @@ create function SelectAllBranchCustomerReport(CustomerBranchRel_Branch_Ref bigin
   CustomerTagRel_Tag_Ref bigint = null, Class_Department_Ref bigint = null, Class_Term_Ref bigint = null,
   Student_HasClass boolean = null, PageNo integer = null, RowCount integer = null)
 returns setof Pub_Customer_View language sql as $$
-  select * from Pub_Customer_View v
-  where ($9 is null or $9 = '' or v.Customer_FName like '%' || $9 || '%')
+  select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Pub_Customer_View v
+  where exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = v.Customer_ID
+      and ($1 is null or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
+      and ($3 is null or r.CustomerBranchRel_CustomerGroup_Ref = $3) and ($4 is null or r.CustomerBranchRel_Reagent_Ref = $4)
+      and ($5 is null or r.CustomerBranchRel_Visitor_Ref = $5) and ($6 is null or r.CustomerBranchRel_Organization_Ref = $6)
+      and ($7 is null or $7 = '' or r.CustomerBranchRel_Code = $7) and ($8 is null or r.CustomerBranchRel_MarketingType_Ref = $8))
+    and ($9 is null or $9 = '' or v.Customer_FName like '%' || $9 || '%')
     and ($10 is null or $10 = '' or v.Customer_LName like '%' || $10 || '%')
     and ($11 is null or v.Customer_BirthDay >= $11)
     and ($12 is null or v.Customer_BirthDay <= $12)

@@ -26,7 +26,7 @@ create function SelectAllOrderReport(Branch_Company_Ref bigint = null, Order_Yea
   Order_NumberTo bigint = null, Order_Description text = null, Invoice_Variety text = null, Is_Sold boolean = null,
   PageNo integer = null, RowCount integer = null)
 returns setof Str_Order_View language sql as $$
-  select * from Str_Order_View v
+  select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Str_Order_View v
   where ($1 is null or v.Branch_Company_Ref = $1)
     and ($2 is null or v.Order_Year_Ref = $2)
     and ($3 is null or v.Order_Branch_Ref = $3)

@@ -156,7 +156,7 @@ create function SelectAllFinalScoreReport(Branch_Company_Ref bigint = null, Clas
   Class_Teacher_Ref bigint = null, Registration_Exam_Ref bigint = null, Registration_Condition text = null,
   PageNo integer = null, RowCount integer = null)
 returns setof Edu_Registration_View language sql as $$
-  select * from Edu_Registration_View v
+  select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Edu_Registration_View v
   where ($1 is null or v.Branch_Company_Ref = $1)
     and ($2 is null or v.Class_Branch_Ref = $2)
     and ($3 is null or v.Class_Department_Ref = $3)
@@ -178,7 +178,7 @@ create function SelectAllFallReport(Branch_Company_Ref bigint = null, Class_Bran
   Class_ClassType_Ref2 bigint = null, Class_Teacher_Ref2 bigint = null, PageNo integer = null,
   RowCount integer = null)
 returns setof Edu_Class_View language sql as $$
-  select * from Edu_Class_View v
+  select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Edu_Class_View v
   where ($1 is null or v.Branch_Company_Ref = $1)
   order by v.Class_ID
   offset greatest(coalesce($18, 1) - 1, 0) * coalesce($19, 2147483647) limit $19 $$;

@@ -27,7 +27,7 @@ create function SelectAllWaitingListFinancialReport(Branch_Company_Ref bigint = 
   CustomerBranchRel_MarketingType_Ref bigint = null, Status tinyint = null, WaitingList_Registered boolean = null,
   WaitingList_Referral tinyint = null, PageNo integer = null, RowCount integer = null)
 returns setof Edu_WaitingList_View language sql as $$
-  select * from Edu_WaitingList_View v
+  select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Edu_WaitingList_View v
   where ($1 is null or v.Branch_Company_Ref = $1)
     and ($2 is null or v.WaitingList_Branch_Ref = $2)
     and ($3 is null or v.WaitingList_Department_Ref = $3)

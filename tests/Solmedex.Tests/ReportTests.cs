@@ -40,12 +40,33 @@ namespace Solmedex.Tests
         });
 
         [Fact]
+        public void BranchAccountingBookListsTheBranchVoucherLinesOfTheDates() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var coding = new Acc_Coding { Coding_Company_Ref = user.CompanyID, Coding_Branch_Ref = user.BranchID, Coding_ShowCode = new Random(Guid.NewGuid().GetHashCode()).Next(10000, 99999), Coding_ShowDes = "صندوق", Coding_Create = 1403 };
+            Acc_Coding.InsertAcc_Coding(ref coding);
+            foreach (string date in new[] { "1403/02/01", "1403/03/01" })
+            {
+                var doc = new Acc_Document { Document_Company_Ref = user.CompanyID, Document_Branch_Ref = user.BranchID, Document_User_Ref = user.UserID, Document_Year_Ref = user.YearID, Document_Year_No = 1403, Document_Date = GlobalFunctions.ConvertPersianDate(date), Document_Des = "", Document_Type = 0 };
+                Acc_Document.InsertAcc_Document(ref doc);
+                var line = new Acc_DocumentDtl { DocumentDtl_Document_Ref = doc.Document_ID, DocumentDtl_Coding_Ref = coding.Coding_ID, DocumentDtl_Price = 1500, DocumentDtl_Des = "line " + date };
+                Acc_DocumentDtl.InsertAcc_DocumentDtl(ref line);
+            }
+            string html = user.Get("/Branch/Report/AccountingBook?Document_DateFrom=1403/02/01&Document_DateTo=1403/02/15");
+            Assert.DoesNotContain("class=\"error\"", html);
+            Assert.Contains("line 1403/02/01", html);
+            Assert.DoesNotContain("line 1403/03/01", html);
+            Assert.Contains("line 1403/03/01", user.Get("/Branch/Report/AccountingBook"));
+        });
+
+        [Fact]
         public void TeacherListPrintsTheFilteredRowsWithItsVariables() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
             var teacher = SignedIn.As("Teacher", user.BranchID);
             string query = "?CustomerGroup_ID=0&CustomerBranchRel_Code=&Customer_FName=&Customer_LName=" + teacher.UserName + "&Customer_MarriageType=0&Customer_Country_Ref=0&Customer_Religion_Ref=0&Customer_Diploma_Ref=0&Customer_BirthDay=&Customer_MarriageDate=&Customer_Active=0&Teacher_HasClass=0&Course_Department_Ref=0&CourseTeacherRel_Course_Ref=0";
             Assert.Contains("/BRStimul/GetTeacherListReport" + query, user.Get("/BRStimul/TeacherList" + query).Replace("&amp;", "&"));
+            Assert.Contains("formaction=\"/BRStimul/TeacherList\"", user.Get("/Branch/Report/Teacher"));
             string report = user.Get("/BRStimul/GetTeacherListReport" + query);
             Assert.Contains("TeacherList", report);
             Assert.Contains("SelectAllTeacherReport: 1", report);

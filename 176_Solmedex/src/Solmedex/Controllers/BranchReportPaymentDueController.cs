@@ -34,7 +34,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public PartialViewResult Data(int PageIndex = 1, string Class_Department_Ref = "0", string Class_Term_Ref = "0",
        string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0",
-       string Registration_Student_Ref = "0", string PaymentDue_DateFrom = "0", string PaymentDue_DateTo = "0", string PaymentDue_Status = "")
+       string Registration_Student_Ref = "0", string PaymentDue_DateFrom = "", string PaymentDue_DateTo = "", string PaymentDue_Status = "")
         {
             List<PaymentDue> PaymentDueList = new List<PaymentDue>();
 
@@ -209,7 +209,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public ContentResult Sms(string Class_Department_Ref = "0", string Class_Term_Ref = "0",
        string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0",
-       string Registration_Student_Ref = "0", string PaymentDue_DateFrom = "0", string PaymentDue_DateTo = "0", string PaymentDue_Status = "",
+       string Registration_Student_Ref = "0", string PaymentDue_DateFrom = "", string PaymentDue_DateTo = "", string PaymentDue_Status = "",
        string Sms_Text = "", string PhoneTypeList = "[]")
         {
             try
@@ -334,7 +334,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public ContentResult Message(string Class_Department_Ref = "0", string Class_Term_Ref = "0",
        string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0",
-       string Registration_Student_Ref = "0", string PaymentDue_DateFrom = "0", string PaymentDue_DateTo = "0", string PaymentDue_Status = "",
+       string Registration_Student_Ref = "0", string PaymentDue_DateFrom = "", string PaymentDue_DateTo = "", string PaymentDue_Status = "",
        string Message_Body = "", string Message_Subject = "")
         {
             try
@@ -454,7 +454,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public FileResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0",
       string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0",
-      string Registration_Student_Ref = "0", string PaymentDue_DateFrom = "0", string PaymentDue_DateTo = "0", string PaymentDue_Status = "")
+      string Registration_Student_Ref = "0", string PaymentDue_DateFrom = "", string PaymentDue_DateTo = "", string PaymentDue_Status = "")
         {
             // If the export fails, this empty stream is what the user downloads.
             MemoryStream stream = new MemoryStream();

@@ -36,7 +36,7 @@ namespace Solmedex.Controllers
             string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", 
             string Class_Course_Ref = "0", string Registration_Class_Ref = "0", 
             string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0", 
-            string Class_Teacher_Ref = "0", string Class_Sex = "", string Customer_Sex = "", 
+            string Class_Teacher_Ref = "0", string Class_Sex = "0", string Customer_Sex = "0", 
             string Registration_RegDateFrom = "", string Registration_RegDateTo = "", 
             string CustomerBranchRel_MarketingType_Ref = "0", string Status = "0", 
             string Registration_FromWeb = "0")
@@ -247,7 +247,7 @@ namespace Solmedex.Controllers
             string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0",
             string Class_Course_Ref = "0", string Registration_Class_Ref = "0",
             string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0",
-            string Class_Teacher_Ref = "0", string Class_Sex = "", string Customer_Sex = "",
+            string Class_Teacher_Ref = "0", string Class_Sex = "0", string Customer_Sex = "0",
             string Registration_RegDateFrom = "", string Registration_RegDateTo = "",
             string CustomerBranchRel_MarketingType_Ref = "0", string Status = "0",
             string Registration_FromWeb = "0", string Sms_Text = "", string PhoneTypeList = "[]")
@@ -395,7 +395,7 @@ namespace Solmedex.Controllers
             string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0",
             string Class_Course_Ref = "0", string Registration_Class_Ref = "0",
             string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0",
-            string Class_Teacher_Ref = "0", string Class_Sex = "", string Customer_Sex = "",
+            string Class_Teacher_Ref = "0", string Class_Sex = "0", string Customer_Sex = "0",
             string Registration_RegDateFrom = "", string Registration_RegDateTo = "",
             string CustomerBranchRel_MarketingType_Ref = "0", string Status = "0",
             string Registration_FromWeb = "0", string Message_Body = "", string Message_Subject = "")
@@ -537,7 +537,7 @@ namespace Solmedex.Controllers
             string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0",
             string Class_Course_Ref = "0", string Registration_Class_Ref = "0",
             string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0",
-            string Class_Teacher_Ref = "0", string Class_Sex = "", string Customer_Sex = "",
+            string Class_Teacher_Ref = "0", string Class_Sex = "0", string Customer_Sex = "0",
             string Registration_RegDateFrom = "", string Registration_RegDateTo = "",
             string CustomerBranchRel_MarketingType_Ref = "0", string Status = "0",
             string Registration_FromWeb = "0")

@@ -33,8 +33,8 @@ namespace Solmedex.Controllers
             string Class_Course_Ref = "0",
             string Registration_Class_Ref = "0",
             string Registration_Student_Ref = "0",
-            string PaymentDue_DateFrom = "0",
-            string PaymentDue_DateTo = "0",
+            string PaymentDue_DateFrom = "",
+            string PaymentDue_DateTo = "",
             string PaymentDue_Status = "")
         {
             List<PaymentDue> Models = new List<PaymentDue>();
@@ -186,8 +186,8 @@ namespace Solmedex.Controllers
             string Class_Course_Ref = "0",
             string Registration_Class_Ref = "0",
             string Registration_Student_Ref = "0",
-            string PaymentDue_DateFrom = "0",
-            string PaymentDue_DateTo = "0",
+            string PaymentDue_DateFrom = "",
+            string PaymentDue_DateTo = "",
             string PaymentDue_Status = "")
         {
             // This is what gets returned if the export throws before the conversion assigns a new
