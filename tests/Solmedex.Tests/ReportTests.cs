@@ -52,11 +52,11 @@ namespace Solmedex.Tests
                 var line = new Acc_DocumentDtl { DocumentDtl_Document_Ref = doc.Document_ID, DocumentDtl_Coding_Ref = coding.Coding_ID, DocumentDtl_Price = 1500, DocumentDtl_Des = "line " + date };
                 Acc_DocumentDtl.InsertAcc_DocumentDtl(ref line);
             }
-            string html = user.Get("/Branch/Report/AccountingBook?Document_DateFrom=1403/02/01&Document_DateTo=1403/02/15");
+            string html = user.Get("/Branch/Report/Accounting/Book?Document_DateFrom=1403/02/01&Document_DateTo=1403/02/15");
             Assert.DoesNotContain("class=\"error\"", html);
             Assert.Contains("line 1403/02/01", html);
             Assert.DoesNotContain("line 1403/03/01", html);
-            Assert.Contains("line 1403/03/01", user.Get("/Branch/Report/AccountingBook"));
+            Assert.Contains("line 1403/03/01", user.Get("/Branch/Report/Accounting/Book"));
         });
 
         [Fact]
