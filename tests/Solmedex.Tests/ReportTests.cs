@@ -8,7 +8,7 @@ using Xunit;
 namespace Solmedex.Tests
 {
     /// <summary>
-    /// Company and branch reports: a list report with its filter, a report printed through the Stimulsoft stand-in
+    /// Company and branch reports: list reports with their filters (teachers, the accounting book), a report printed through the Stimulsoft stand-in
     /// (its page's frame, then the report's data and variables), a printout of one row, and the import of the older
     /// site's students into a branch.
     /// </summary>
