@@ -59,6 +59,25 @@ namespace Solmedex.Tests
             Assert.Contains("line 1403/03/01", user.Get("/Branch/Report/Accounting/Book"));
         });
 
+        [Theory, InlineData("Branch", "/Branch/Report/Accounting/Remain", "<td>1100</td>"), InlineData("Branch", "/Branch/Report/Accounting/Balance", "<td>1100</td>\n            <td>0</td>"), InlineData("Company", "/Company/Report/Accounting/Remain", "<td>1100</td>")]
+        public void RemainAndBalanceTotalTheVoucherLinesOfEachCode(string role, string path, string total) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As(a[0]);
+            var coding = new Acc_Coding { Coding_Company_Ref = user.CompanyID, Coding_Branch_Ref = user.BranchID, Coding_ShowCode = new Random(Guid.NewGuid().GetHashCode()).Next(10000, 99999), Coding_ShowDes = "بانک", Coding_Create = 1403 };
+            Acc_Coding.InsertAcc_Coding(ref coding);
+            var doc = new Acc_Document { Document_Company_Ref = user.CompanyID, Document_Branch_Ref = user.BranchID, Document_User_Ref = user.UserID, Document_Year_Ref = user.YearID, Document_Year_No = 1403, Document_Date = GlobalFunctions.ConvertPersianDate("1403/02/01"), Document_Des = "", Document_Type = 0 };
+            Acc_Document.InsertAcc_Document(ref doc);
+            foreach (decimal price in new[] { 1500m, -400m })
+            {
+                var line = new Acc_DocumentDtl { DocumentDtl_Document_Ref = doc.Document_ID, DocumentDtl_Coding_Ref = coding.Coding_ID, DocumentDtl_Price = price, DocumentDtl_Des = "" };
+                Acc_DocumentDtl.InsertAcc_DocumentDtl(ref line);
+            }
+            string html = user.Get(a[1]);
+            Assert.DoesNotContain("class=\"error\"", html);
+            Assert.Contains(a[2], html);
+            Assert.DoesNotContain(a[2], user.Get(a[1] + "?Document_DateTo=1403/01/15"));
+        }, role, path, total);
+
         [Fact]
         public void TeacherListPrintsTheFilteredRowsWithItsVariables() => SignedIn.Run(() =>
         {
