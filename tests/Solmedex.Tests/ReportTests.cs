@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Text.RegularExpressions;
 using QuameTia;
 using Xunit;
@@ -59,8 +60,8 @@ namespace Solmedex.Tests
             Assert.Contains("line 1403/03/01", user.Get("/Branch/Report/Accounting/Book"));
         });
 
-        [Theory, InlineData("Branch", "/Branch/Report/Accounting/Remain", "<td>1100</td>"), InlineData("Branch", "/Branch/Report/Accounting/Balance", "<td>1100</td>\n            <td>0</td>"), InlineData("Company", "/Company/Report/Accounting/Remain", "<td>1100</td>")]
-        public void RemainAndBalanceTotalTheVoucherLinesOfEachCode(string role, string path, string total) => SignedIn.Run(a =>
+        [Theory, InlineData("Branch", "/Branch/Report/Accounting/Remain", "<td>1100</td>"), InlineData("Branch", "/Branch/Report/Accounting/Balance", "<td>1100</td>\n            <td>0</td>"), InlineData("Company", "/Company/Report/Accounting/Remain", "<td>1100</td>"), InlineData("Branch", "/Branch/Report/Accounting/Floating", "<td>-400</td>")]
+        public void RemainAndBalanceTotalEachCodeAndFloatingListsTheVoucherLines(string role, string path, string total) => SignedIn.Run(a =>
         {
             var user = SignedIn.As(a[0]);
             var coding = new Acc_Coding { Coding_Company_Ref = user.CompanyID, Coding_Branch_Ref = user.BranchID, Coding_ShowCode = new Random(Guid.NewGuid().GetHashCode()).Next(10000, 99999), Coding_ShowDes = "بانک", Coding_Create = 1403 };
@@ -91,6 +92,16 @@ namespace Solmedex.Tests
             Assert.Contains("SelectAllTeacherReport: 1", report);
             Assert.Contains("SelectPub_Branch: 1", report);
             Assert.Contains("RootUrl: " + SignedIn.Site, report);
+        });
+
+        [Fact]
+        public void CompanyWaitingListPrintsWithTheListedDepartment() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string html = user.Get("/Company/Report/WaitingList?Class_Department_Ref=7&WaitingList_Registered=0");
+            string query = string.Join("&", Regex.Matches(html, "type=\"hidden\" name=\"(\\w+)\" value=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value + "=" + m.Groups[2].Value));
+            Assert.Contains("WaitingList_Department_Ref=7", query);
+            Assert.Contains("SelectAllWaitingListReport: 0", user.Get("/CRStimul/GetWaitingListReport?" + query));
         });
 
         [Fact]
