@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Text.RegularExpressions;
 using QuameTia;
 using Xunit;
@@ -59,6 +60,25 @@ namespace Solmedex.Tests
             Assert.Contains("line 1403/03/01", user.Get("/Branch/Report/Accounting/Book"));
         });
 
+        [Theory, InlineData("Branch", "/Branch/Report/Accounting/Remain", "<td>1100</td>"), InlineData("Branch", "/Branch/Report/Accounting/Balance", "<td>1100</td>\n            <td>0</td>"), InlineData("Company", "/Company/Report/Accounting/Remain", "<td>1100</td>"), InlineData("Branch", "/Branch/Report/Accounting/Floating", "<td>-400</td>")]
+        public void RemainAndBalanceTotalEachCodeAndFloatingListsTheVoucherLines(string role, string path, string total) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As(a[0]);
+            var coding = new Acc_Coding { Coding_Company_Ref = user.CompanyID, Coding_Branch_Ref = user.BranchID, Coding_ShowCode = new Random(Guid.NewGuid().GetHashCode()).Next(10000, 99999), Coding_ShowDes = "بانک", Coding_Create = 1403 };
+            Acc_Coding.InsertAcc_Coding(ref coding);
+            var doc = new Acc_Document { Document_Company_Ref = user.CompanyID, Document_Branch_Ref = user.BranchID, Document_User_Ref = user.UserID, Document_Year_Ref = user.YearID, Document_Year_No = 1403, Document_Date = GlobalFunctions.ConvertPersianDate("1403/02/01"), Document_Des = "", Document_Type = 0 };
+            Acc_Document.InsertAcc_Document(ref doc);
+            foreach (decimal price in new[] { 1500m, -400m })
+            {
+                var line = new Acc_DocumentDtl { DocumentDtl_Document_Ref = doc.Document_ID, DocumentDtl_Coding_Ref = coding.Coding_ID, DocumentDtl_Price = price, DocumentDtl_Des = "" };
+                Acc_DocumentDtl.InsertAcc_DocumentDtl(ref line);
+            }
+            string html = user.Get(a[1]);
+            Assert.DoesNotContain("class=\"error\"", html);
+            Assert.Contains(a[2], html);
+            Assert.DoesNotContain(a[2], user.Get(a[1] + "?Document_DateTo=1403/01/15"));
+        }, role, path, total);
+
         [Fact]
         public void TeacherListPrintsTheFilteredRowsWithItsVariables() => SignedIn.Run(() =>
         {
@@ -72,6 +92,16 @@ namespace Solmedex.Tests
             Assert.Contains("SelectAllTeacherReport: 1", report);
             Assert.Contains("SelectPub_Branch: 1", report);
             Assert.Contains("RootUrl: " + SignedIn.Site, report);
+        });
+
+        [Fact]
+        public void CompanyWaitingListPrintsWithTheListedDepartment() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string html = user.Get("/Company/Report/WaitingList?Class_Department_Ref=7&WaitingList_Registered=0");
+            string query = string.Join("&", Regex.Matches(html, "type=\"hidden\" name=\"(\\w+)\" value=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value + "=" + m.Groups[2].Value));
+            Assert.Contains("WaitingList_Department_Ref=7", query);
+            Assert.Contains("SelectAllWaitingListReport: 0", user.Get("/CRStimul/GetWaitingListReport?" + query));
         });
 
         [Fact]
