@@ -328,6 +328,133 @@ namespace Solmedex.Tests
             foreach (var p in new[] { "/Branch/Certificate/FreeExam", "/Branch/Certificate/Student" }) user.Get(p);
         });
 
+        [Fact]
+        public void ClassIsTransferredCopiedAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var cls = NewClass(user);
+            var term = new Edu_Term { Term_Company_Ref = 1, Term_Branch_Ref = user.BranchID, Term_Name = "Next " + user.UserName, Term_BeginDate = new DateTime(2024, 9, 1), Term_EndDate = new DateTime(2024, 12, 1) };
+            Edu_Term.InsertEdu_Term(ref term);
+            string id = cls.Class_ID.ToString(), to = term.Term_ID.ToString();
+            Assert.Contains("انتقال انجام شد.", user.Post("/Branch/Class/Transfer/" + id, "Class_ID", id, "Term_ID", to, "returnUrl", "/Branch/Class"));
+            Assert.Equal(term.Term_ID, Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Term_Ref);
+            Assert.Equal("کپی انجام شد.", user.Post("/Branch/Class/Copy/" + id, "Class_ID", id, "Term_ID", to));
+            long copy = Regex.Matches(user.Get("/Branch/Class/Data?Keyword=" + Uri.EscapeDataString(cls.Class_Title)), @"<tr>\s*<td>(\d+)</td>").Cast<Match>()
+                .Select(m => long.Parse(m.Groups[1].Value)).Single(c => c != cls.Class_ID);
+            Assert.Equal(7, ClassTimes.SelectAllClassTimes(copy).Count);
+            Assert.Contains("Edu_ClassTime", user.Get("/Branch/Class/Delete/" + copy + "?returnUrl=/Branch/Class"));
+            foreach (var t in ClassTimes.SelectAllClassTimes(copy)) Edu_ClassTime.DeleteEdu_ClassTime(t.ClassTime_ID);
+            Assert.Contains("کلاس حذف شد.", user.Get("/Branch/Class/Delete/" + copy + "?returnUrl=/Branch/Class"));
+            Assert.Equal(0, Edu_Class.SelectEdu_Class(copy).Class_ID);
+        });
+
+        [Theory]
+        [InlineData("Discount", "ClassDiscountRel", "ClassDiscountRel_DiscountType_Ref=@|ClassDiscountRel_Amount=75")]
+        [InlineData("Stuff", "ClassStuffRel", "ClassStuffRel_Stuff_Ref=@|ClassStuffRel_Price=75|ClassStuffRel_Type=1|ClassStuffRel_Force=on")]
+        [InlineData("Organization", "OrganizationClassRel", "OrganizationClassRel_Organization_Ref=@|OrganizationClassRel_Salary=75|OrganizationClassRel_CalcType=1")]
+        public void ClassListRowIsAddedAndDeleted(string list, string prefix, string fields) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            var cls = NewClass(user);
+            var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 75 };
+            Pub_DiscountType.InsertPub_DiscountType(ref type);
+            var stuff = new Str_Stuff { Stuff_Company_Ref = 1, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "Book " + user.UserName, Stuff_Code = user.UserName, Stuff_SaleAmount = 75 };
+            Str_Stuff.InsertStr_Stuff(ref stuff);
+            long other = a[0] == "Discount" ? type.DiscountType_ID : a[0] == "Stuff" ? stuff.Stuff_ID : SignedIn.As("Student", user.BranchID).CustomerID;
+            string page = "/Branch/Class/" + a[0] + "/Data/" + cls.Class_ID;
+            string after = user.Post("/Branch/Class/" + a[0] + "/Register", (a[1] + "_Class_Ref=" + cls.Class_ID + "|" + a[2].Replace("@", other.ToString()) + "|returnUrl=" + page).Replace('=', '|').Split('|'));
+            string id = Regex.Match(after, @"<tr>\s*<td>(\d+)</td>").Groups[1].Value;
+            Assert.NotEqual("", id);
+            Assert.Contains(a[0] == "Discount" ? type.DiscountType_Name : a[0] == "Stuff" ? stuff.Stuff_Name : cls.Class_Title, after);
+            Assert.DoesNotContain("<td>" + id + "</td>", user.Get("/Branch/Class/" + a[0] + "/Delete/" + id + "?returnUrl=" + page));
+        }, list, prefix, fields);
+
+        [Fact]
+        public void RegistrationMovesToAnotherClassNotBackAndIsSuspended() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Permit(user, '0');
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            var to = NewClass(user);
+            var r = Register(cls.Class_ID, student.CustomerID);
+            string id = r.Registration_ID.ToString(), page = "/Branch/Registration?ClassID=" + to.Class_ID;
+            foreach (var c in new[] { to, cls })
+                user.Post("/Branch/Registration/Change/" + id, "Registration_ID", id, "Registration_Class_Ref", c.Class_ID.ToString(), "Registration_Student_Ref", student.CustomerID.ToString(),
+                    "Registration_Salary", "1000", "Registration_RegDate", "1403/02/15", "returnUrl", page);
+            Assert.Equal(to.Class_ID, Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Class_Ref);   // not back to a class it left
+            Assert.Equal(cls.Class_ID, Edu_Transfer.SelectAllEdu_Transfer(r.Registration_ID).Single().Transfer_Class_Ref);
+            Assert.Contains("اطلاعات ویرایش شد.", user.Post("/Branch/Registration/Suspend/" + id, "Registration_Suspended", "true", "returnUrl", page));
+            Assert.True(Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Suspended);
+        });
+
+        [Theory]
+        [InlineData("Document")]
+        [InlineData("Order")]
+        public void RegistrationStuffIsInvoicedNotBelowTheClassPrice(string mode) => SignedIn.Run(a =>
+        {
+            var user = SignedIn.As("Branch");
+            Permit(user, '0');
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = NewClass(user);
+            var r = Register(cls.Class_ID, student.CustomerID);
+            var stuff = new Str_Stuff { Stuff_Company_Ref = 1, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "Book " + user.UserName, Stuff_Code = user.UserName, Stuff_SaleAmount = 500 };
+            Str_Stuff.InsertStr_Stuff(ref stuff);
+            var rel = new Edu_ClassStuffRel { ClassStuffRel_Class_Ref = cls.Class_ID, ClassStuffRel_Stuff_Ref = stuff.Stuff_ID, ClassStuffRel_Price = 400 };
+            Edu_ClassStuffRel.InsertEdu_ClassStuffRel(ref rel);
+            Assert.Contains(stuff.Stuff_Name, user.Get("/Branch/Registration/Stuff/" + cls.Class_ID));
+            Assert.Contains("ثبت نام - پرداخت", user.Get("/Branch/Registration/Payment/" + r.Registration_ID));
+            string after = "";
+            foreach (var price in new[] { "300", "400" })
+            {
+                Assert.DoesNotContain(stuff.Stuff_Name, after);   // 300 is under the class's price
+                after = user.Post("/Branch/Registration/Stuff/Register", "Registration_ID", r.Registration_ID.ToString(), "RegisterMode", a[0], "Detail_Stuff_Ref", stuff.Stuff_ID.ToString(),
+                    "Detail_Price", price, "Detail_Count", "2");
+            }
+            Assert.Contains(stuff.Stuff_Name, after);
+            Assert.Contains(stuff.Stuff_Name, user.Get("/Branch/Registration/Invoice/" + r.Registration_ID));
+        }, mode);
+
+        [Fact]
+        public void SessionFileIsAddedAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var cls = NewClass(user);
+            var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = 1, ClassSessions_Date = new DateTime(2024, 5, 4), ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
+            Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
+            var file = new Edu_File { File_Branch_Ref = user.BranchID, File_Name = "Notes " + user.UserName, File_Path = "/Files/notes.pdf", File_MimeType = "application/pdf", File_Description = "" };
+            Edu_File.InsertEdu_File(ref file);
+            string page = "/Branch/Class/Sessions/File/" + session.ClassSessions_ID;
+            string after = user.Post("/Branch/Class/Sessions/File/Register", "ClassSessionFile_ClassSessions_Ref", session.ClassSessions_ID.ToString(), "ClassSessionFile_File_Ref", file.File_ID.ToString(),
+                "ClassSessionFile_Active", "on");
+            Assert.Contains(file.File_Name, after);
+            string id = Regex.Match(after, @"<tr>\s*<td>(\d+)</td>").Groups[1].Value;
+            Assert.DoesNotContain(file.File_Name, user.Get("/Branch/Class/Sessions/File/Delete/" + id + "?returnUrl=" + page));
+        });
+
+        [Fact]
+        public void CertificatesAreIssuedForAFreeExamAndAStudent() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Branch_Ref = user.BranchID, Certificate_Name = "Cert " + user.UserName, Certificate_LName = "", Certificate_Description = "" };
+            Edu_Certificate.InsertEdu_Certificate(ref certificate);
+            var exam = new Edu_FreeExam { FreeExam_Branch_Ref = user.BranchID, FreeExam_Name = "Exam " + user.UserName, FreeExam_Capacity = 10, FreeExam_Date = DateTime.Today, FreeExam_Time = "", FreeExam_ResultTime = "", FreeExam_Address = "" };
+            Edu_FreeExam.InsertEdu_FreeExam(ref exam);
+            var dtl = new Edu_FreeExamDtl { FreeExamDtl_FreeExam_Ref = exam.FreeExam_ID, FreeExamDtl_Customer_Ref = student.CustomerID, FreeExamDtl_Date = DateTime.Now, FreeExamDtl_Description = "" };
+            Edu_FreeExamDtl.InsertEdu_FreeExamDtl(ref dtl);
+            string cert = certificate.Certificate_ID.ToString(), customer = student.CustomerID.ToString();
+            Assert.Contains("<td>" + dtl.FreeExamDtl_ID + "</td>", user.Get("/Branch/Certificate/FreeExam/Registrations?CustomerID=" + customer));
+            user.Post("/Branch/Certificate/FreeExam/Issue", "Certificate_ID", cert, "FreeExamDtl_Customer_Ref", customer, "CertificateIssue_Description", "Free " + user.UserName, "returnUrl", "/Branch/Certificate/FreeExam");
+            Assert.Contains("Free " + user.UserName, user.Get("/Branch/Certificate/FreeExam/Data/" + dtl.FreeExamDtl_ID));
+            var link = Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(student.CustomerID)[0];
+            link.CustomerBranchRel_Ok = true;   // the list holds the branch's confirmed students
+            Pub_CustomerBranchRel.UpdatePub_CustomerBranchRel_Ok(link);
+            Assert.Contains(student.UserName, user.Get("/Branch/Certificate/Student/Students?Keyword=" + student.UserName));
+            user.Post("/Branch/Certificate/Student/Issue", "Certificate_ID", cert, "Customer_ID", customer, "CertificateIssue_Description", "Own " + user.UserName, "returnUrl", "/Branch/Certificate/Student");
+            Assert.Contains("Own " + user.UserName, user.Get("/Branch/Certificate/Student/Data/" + customer));
+        });
+
         // ---------------------------------------------------------------- registration's rules
 
         [Theory]
