@@ -26,7 +26,7 @@ namespace Solmedex.Tests
         }
 
         /// <summary>An SMS address on this machine: a listener on a free port of 127.0.0.1.</summary>
-        static HttpListener SmsListener(out string url)
+        internal static HttpListener SmsListener(out string url)
         {
             var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
             port.Start();
@@ -411,6 +411,89 @@ namespace Solmedex.Tests
                 Assert.Equal("09120000002", got.Result.Request.QueryString["to"]);
                 Assert.StartsWith("شعبه: Branch " + user.UserName + "\r\nتماس: 0\r\nمشاوره: 0\r\nثبت نام: 0", got.Result.Request.QueryString["text"]);
             }
+        });
+
+        /// <summary>A contact is registered as a student of the branch: a customer is made and the contact points at it.</summary>
+        [Fact]
+        public void ContactBecomesAStudent() => SignedIn.Run(() =>
+        {
+            var user = Staff();
+            string name = NewName();
+            string html = user.Post("/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110002", "Contact_Date", "1403/01/10",
+                "returnUrl", "/Branch/Contact?Keyword=" + name);
+            string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
+            user.Post("/Branch/Contact/Student/Register", "Contact_ID", id, "Customer_FName", name, "Customer_LName", "Rad", "Customer_Mobile", "09121110002", "returnUrl", "/Branch/Result");
+            Assert.Equal(name + " 3", Scalar("select Customer_FName || ' ' || CustomerBranchRel_Kind from Adv_Contact join Pub_Customer on Customer_ID = Contact_Customer_Ref"
+                + " join Pub_CustomerBranchRel on CustomerBranchRel_Customer_Ref = Customer_ID where Contact_ID = @p0", long.Parse(id)));
+        });
+
+        /// <summary>A free exam's attendance is kept; its takers are paid back to their credit (not paid from credit they lack),
+        /// and sent an SMS (also with their attendance) and a message.</summary>
+        [Fact]
+        public void FreeExamAttendancePaymentsAndNotices() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            string name = NewName(), mobile = "0935" + new Random().Next(1000000, 9999999);
+            var exam = new Edu_Exam { Exam_Company_Ref = user.CompanyID, Exam_Branch_Ref = user.BranchID, Exam_Name = name, Exam_LName = "", Exam_Formula = "", Exam_FormulaDesc = "" };
+            Edu_Exam.InsertEdu_Exam(ref exam);
+            user.Post("/Branch/FreeExam/Register", "FreeExam_Exam_Ref", exam.Exam_ID.ToString(), "FreeExam_Name", name, "FreeExam_Date", "1403/02/01", "FreeExam_Capacity", "5", "returnUrl", "/Branch/Result");
+            string id = Scalar("select FreeExam_ID from Edu_FreeExam where FreeExam_Name = @p0", name);
+            user.Post("/Branch/FreeExam/Details/Register", "FreeExamDtl_Customer_Ref", student.CustomerID.ToString(), "FreeExamDtl_FreeExam_Ref", id, "FreeExamDtl_Date", "1403/01/20", "returnUrl", "/Branch/Result");
+            string dtl = Scalar("select FreeExamDtl_ID from Edu_FreeExamDtl where FreeExamDtl_FreeExam_Ref = @p0", long.Parse(id));
+            Assert.Contains("حضور و غیاب ثبت شد.", user.Post("/Branch/FreeExam/Attendance/Register", "ExamDetailList", "[{\"FreeExamDtl_ID\":" + dtl + ",\"FreeExamDtl_Attend\":true}]", "returnUrl", "/Branch/Result"));
+            Assert.Matches("<td>" + dtl + "</td>\\s*<td>[^<]*</td>\\s*<td>[^<]*</td>\\s*<td>True</td>", user.Get("/Branch/FreeExam/Attendance/Data/" + id));
+
+            string[] pay = { "Payment_ExamRegistration_Ref", dtl, "Payment_Price", "30000", "Payment_Date", "1403/02/01", "Payment_Kind", "1", "returnUrl", "/Branch/Result" };
+            Assert.Contains("اعتبار کافی نیست", user.Post("/Branch/FreeExam/Payment/Register", pay));
+            pay[7] = "0";
+            Assert.Contains("سند مالی ثبت شد.", user.Post("/Branch/FreeExam/Payment/Register", pay));
+            Assert.Contains("30000", user.Get("/Branch/FreeExam/Payment/" + dtl));
+
+            var phone = new CustomerPhone { CustomerPhoneRel_Customer_Ref = student.CustomerID, CustomerPhoneRel_Phone = mobile, CustomerPhoneRel_PhoneType_Ref = 7, CustomerPhoneRel_Sms = true, CustomerPhoneRel_PhoneCaption = "" };
+            CustomerPhone.InsertPub_CustomerPhoneRel(ref phone);
+            using (var listener = SmsListener(out string url))
+            {
+                user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
+                foreach (var send in new[] { new[] { "/Branch/FreeExam/Sms", "فردا", "فردا" }, new[] { "/Branch/FreeExam/Attendance/Sms", "[وضعیت]", "حاضر" } })
+                {
+                    var got = listener.GetContextAsync();
+                    Assert.Equal("پیامک فرستاده شد", user.Post(send[0], "FreeExamID", id, "Sms_Text", send[1], "PhoneTypeList", "7"));
+                    Assert.True(got.Wait(10000));
+                    got.Result.Response.Close();
+                    Assert.Equal(new[] { mobile, send[2] }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
+                }
+            }
+            Assert.Equal("پیام فرستاده شد", user.Post("/Branch/FreeExam/Message", "FreeExamID", id, "Message_Subject", name, "Message_Body", "متن"));
+            Assert.Equal("1", Scalar("select count(*) from Pub_Message where Message_Subject = @p0", name));
+        });
+
+        /// <summary>An exam score's analysis (a range of scores and its text) is added, listed and deleted.</summary>
+        [Fact]
+        public void ExamScoreAnalysisIsKept() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var exam = new Edu_Exam { Exam_Company_Ref = user.CompanyID, Exam_Branch_Ref = user.BranchID, Exam_Name = NewName(), Exam_LName = "", Exam_Formula = "", Exam_FormulaDesc = "" };
+            Edu_Exam.InsertEdu_Exam(ref exam);
+            var score = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "شفاهی", ExamScore_LName = "", ExamScore_CalcParam = "A", ExamScore_Formula = "", ExamScore_FormulaDesc = "" };
+            Edu_ExamScore.InsertEdu_ExamScore(ref score);
+            string list = "/Branch/Exam/Analyze/Data/" + score.ExamScore_ID;
+            string html = user.Post("/Branch/Exam/Analyze/Register", "ScoreAnalyze_ExamScore_Ref", score.ExamScore_ID.ToString(), "ScoreAnalyze_Star", "4", "ScoreAnalyze_From", "15",
+                "ScoreAnalyze_To", "20", "ScoreAnalyze_FaText", "عالی", "ScoreAnalyze_EnText", "Great", "returnUrl", list);
+            Assert.Contains("<td>عالی</td>", html);
+            string id = Regex.Match(html, "/Branch/Exam/Analyze/Delete/(\\d+)").Groups[1].Value;
+            Assert.DoesNotContain("<td>عالی</td>", user.Get("/Branch/Exam/Analyze/Delete/" + id + "?returnUrl=" + list));
+        });
+
+        /// <summary>A call's later state (its description) is updated by its GUID, and the number's call history shows it.</summary>
+        [Fact]
+        public void CallIsUpdatedAndInTheHistory() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string name = NewName(), phone = "0914" + new Random().Next(1000000, 9999999), guid = Guid.NewGuid().ToString();
+            user.Post("/Branch/CallerID/Register", "CallerID", "{\"CallerID_PhoneNumber\":\"" + phone + "\",\"CallerID_GUID\":\"" + guid + "\",\"CallerID_Date\":\"\\/Date(1700000000000)\\/\"}");
+            Assert.Contains(name, user.Post("/Branch/CallerID/Update", "CallerID", "{\"CallerID_GUID\":\"" + guid + "\",\"CallerID_Action\":\"Hangup\",\"CallerID_Description\":\"" + name + "\"}"));
+            Assert.Contains("<td>" + name + "</td>", user.Get("/Branch/CallerID/History?PhoneNumber=" + phone));
         });
     }
 }

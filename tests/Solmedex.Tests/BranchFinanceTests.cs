@@ -56,7 +56,7 @@ namespace Solmedex.Tests
         }
 
         /// <summary>A cash box of the branch, made on its page (so the user may use it); its ID.</summary>
-        static long CashBox(SignedIn user, string name)
+        internal static long CashBox(SignedIn user, string name)
         {
             var fields = new System.Collections.Generic.List<string> { "Account_ID", "0", "Account_Bank_Ref", "0", "Account_Name", name, "Account_FirstAmount", "0", "Account_OpenDate", "1403/01/01", "returnUrl", "/Branch/Bank" };
             foreach (string part in new[] { "Account_", "Account_Pay_", "Account_Ret_" })

@@ -499,5 +499,110 @@ namespace Solmedex.Tests
             user.Get("/Files/" + thumb);   // the thumb made beside it is served
             Assert.Contains(image.AlbumImage_Path, user.Get("/Home/Branch/" + user.BranchID + "/Album/Images/" + image.AlbumImage_Album_Ref));
         });
+
+        [Fact]
+        public void NewsGalleryImageIsAddedRetitledAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string title = Name("Image");
+            Upload(user, "/Branch/Portal/News/Register", "a.png", new byte[] { 1, 2, 3 }, "News_ID", "0", "News_Title", Name("News"), "News_Body", "Body", "News_Date", "1403/01/15",
+                "News_NewsType_Ref", "1", "ImageList", "[{\"NewsImage_Title\":\"" + title + "\",\"NewsImage_Path\":\"file\"}]", "returnUrl", "/Branch/Portal/News");
+            var news = Por_News.SelectAllPor_News(1, 100, 1, user.BranchID).Single();
+            var image = Por_NewsImage.SelectAllPor_NewsImage(news.News_ID).Single();
+            Assert.Contains(image.NewsImage_Path, user.Get("/Branch/Portal/News/Image/" + news.News_ID));
+            user.Post("/Branch/Portal/News/Image/Register", "NewsImage_ID", image.NewsImage_ID.ToString(), "NewsImage_Title", title + "x", "OldPicture", image.NewsImage_Path, "returnUrl", "/Branch/Portal/News");
+            Assert.Contains(title + "x", user.Get("/Branch/Portal/News/Image/" + news.News_ID));
+            user.Post("/Branch/Portal/News/Register", "News_ID", news.News_ID.ToString(), "News_Title", news.News_Title, "News_Body", "Body", "News_Date", "1403/01/15", "News_NewsType_Ref", "1",
+                "ImageDelete", image.NewsImage_ID.ToString(), "returnUrl", "/Branch/Portal/News");
+            Assert.Empty(Por_NewsImage.SelectAllPor_NewsImage(news.News_ID));
+        });
+
+        /// <summary>A student (by registration) is added to a Skyroom room (the room server: a listener answering ok), listed and
+        /// taken out; Adobe Connect (its stand-in refuses every login) adds nobody and says why.</summary>
+        [Fact]
+        public void StudentIsAddedToASkyroomRoomAndTakenOut() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            string code = new Random().Next(100000000, 999999999).ToString();
+            Insert("update Pub_Customer set Customer_NCode = @p0 where Customer_ID = @p1", code, student.CustomerID);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
+            Edu_Class.InsertEdu_Class(ref cls);
+            string registration = Insert("insert into Edu_Registration (Registration_Class_Ref, Registration_Student_Ref) values (@p0, @p1) returning Registration_ID", cls.Class_ID, student.CustomerID).ToString();
+            using (var listener = BranchContactsTests.SmsListener(out string url))
+            {
+                System.Threading.Tasks.Task.Run(() => { try { while (true) { var c = listener.GetContext(); var ok = System.Text.Encoding.UTF8.GetBytes("{\"ok\":true,\"result\":7}"); c.Response.OutputStream.Write(ok, 0, ok.Length); c.Response.Close(); } } catch (Exception) { } });
+                var branch = Pub_Branch.SelectPub_Branch(user.BranchID);
+                branch.Branch_SkyroomUrl = url;
+                branch.Branch_SkyroomAPI = "apikey-77-x";
+                Pub_Branch.UpdatePub_Branch(branch);
+                foreach (byte type in new byte[] { 1, 2 })
+                {
+                    var online = new Edu_OnlineClass { OnlineClass_Class_Ref = cls.Class_ID, OnlineClass_Title = "Room", OnlineClass_Name = Name("Room"), OnlineClass_Type = type, OnlineClass_SkyRoom_ID = 5, OnlineClass_CreateTime = DateTime.Now };
+                    Edu_OnlineClass.InsertEdu_OnlineClass(ref online);
+                    string room = "/Branch/Portal/OnlineClass/RoomUser/" + online.OnlineClass_ID;
+                    string page = user.Post("/Branch/Portal/OnlineClass/AddUsers", "onlineClass_ID", online.OnlineClass_ID.ToString(), "StudentList", registration, "returnUrl", "/Branch/Portal/OnlineClass");
+                    if (type == 2)
+                    {
+                        Assert.Contains("ورود کاربر به ادوبی کانکت مقدور نمی باشد", page);
+                        Assert.DoesNotContain("<td>" + code + "</td>", user.Get(room));
+                        continue;
+                    }
+                    Assert.Contains("افزوده شد", page);
+                    Assert.Contains("<td>" + code + "</td>", user.Get(room));
+                    long roomUser = Insert("select OnlineClassUser_ID from Edu_OnlineClassUser where OnlineClassUser_OnlineClass_Ref = @p0", online.OnlineClass_ID);
+                    Assert.Contains("کاربر از اتاق مجازی حذف شد", user.Get("/Branch/Portal/OnlineClass/DeleteFromRoom/" + roomUser + "?returnUrl=/Branch/Portal/OnlineClass"));
+                    Assert.DoesNotContain("<td>" + code + "</td>", user.Get(room));
+                }
+            }
+        });
+
+        [Fact]
+        public void CertificateRequestIsPaidInCashAndThePaymentDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Branch_Ref = user.BranchID, Certificate_Name = Name("Certificate"), Certificate_LName = "", Certificate_Price = 50000, Certificate_CanRequest = true };
+            Edu_Certificate.InsertEdu_Certificate(ref certificate);
+            var request = new Edu_CertificateRequest { CertificateRequest_Branch_Ref = user.BranchID, CertificateRequest_Student_Ref = student.CustomerID, CertificateRequest_Certificate_Ref = certificate.Certificate_ID, CertificateRequest_Date = DateTime.Now };
+            Edu_CertificateRequest.InsertEdu_CertificateRequest(ref request);
+            long type = Insert("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
+            string list = "/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID;
+            Assert.Contains("سند مالی ثبت شد.", user.Post("/Branch/Portal/CertificateRequest/Payment/Register", "Payment_CertificateRequest_Ref", request.CertificateRequest_ID.ToString(),
+                "Payment_Price", "35000", "Payment_Date", "1403/02/01", "Payment_Kind", "1", "Cash_PaymentType_Ref", type.ToString(),
+                "Cash_Account_Ref", BranchFinanceTests.CashBox(user, Name("Box")).ToString(), "returnUrl", "/Branch/Portal/CertificateRequest"));
+            Assert.Contains("35000", user.Get(list));
+            long payment = Insert("select Payment_ID from Csh_Payment where Payment_CertificateRequest_Ref = @p0", request.CertificateRequest_ID);
+            Assert.DoesNotContain("35000", user.Get("/Branch/Portal/CertificateRequest/Payment/Delete/" + payment + "?returnUrl=" + list));
+        });
+
+        /// <summary>An applicant's confirmation of the company's last employment step confirms the applicant; deleting it takes that back.
+        /// The step is the company's (company 1, shared by other tests): it is made at the end of the steps and deleted after.</summary>
+        [Fact]
+        public void EmploymentStepIsConfirmedAndTheConfirmationDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var level = new Pub_OrgLevel { OrgLevel_Company_Ref = 1, OrgLevel_Name = Name("Level") };
+            Pub_OrgLevel.InsertPub_OrgLevel(ref level);
+            var step = new Pub_EmploymentTrend { EmploymentTrend_OrgLevel_Ref = level.OrgLevel_ID, EmploymentTrend_Title = Name("Step") };
+            Pub_EmploymentTrend.InsertPub_EmploymentTrend(ref step);
+            try
+            {
+                var employment = new Por_Employment { Employment_Company_Ref = 1, Employment_Branch_Ref = user.BranchID, Employment_FName = "Nima", Employment_LName = Name("Applicant"), Employment_Date = DateTime.Now };
+                Por_Employment.InsertPor_Employment(ref employment);
+                string data = "/Branch/Portal/Employment/Confirm/Data/" + employment.Employment_ID;
+                Assert.Contains("در انتظار: ", user.Get(data));
+                user.Post("/Branch/Portal/Employment/Confirm/Register", "EmploymentConfirm_Employment_Ref", employment.Employment_ID.ToString(), "EmploymentConfirm_EmploymentTrend_Ref", step.EmploymentTrend_ID.ToString(),
+                    "EmploymentConfirm_Description", "مصاحبه خوب", "returnUrl", "/Branch/Portal/Employment");
+                string page = user.Get(data);
+                Assert.Contains("<td>" + step.EmploymentTrend_Title + "</td>", page);
+                Assert.Contains("تائید شده", page);
+                Assert.True(Por_Employment.SelectPor_Employment(employment.Employment_ID).Employment_Confirmed);
+                user.Get("/Branch/Portal/Employment/Confirm/Delete/" + Id(page, "/Branch/Portal/Employment/Confirm/Delete/") + "?returnUrl=/Branch/Portal/Employment");
+                Assert.DoesNotContain("<td>" + step.EmploymentTrend_Title + "</td>", user.Get(data));
+                Assert.False(Por_Employment.SelectPor_Employment(employment.Employment_ID).Employment_Confirmed);
+            }
+            finally { Pub_EmploymentTrend.DeletePub_EmploymentTrend(step.EmploymentTrend_ID); }
+        });
     }
 }
