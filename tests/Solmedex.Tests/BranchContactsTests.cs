@@ -392,8 +392,8 @@ namespace Solmedex.Tests
             }
         });
     
-        /// <summary>The daily report the branch admin asks for is sent, at the time set, by SMS to the admin's mobile (its e-mail
-        /// Mono's SmtpClient can't send: it takes no deliveryMethod from mailSettings, so it asks for an SMTP host).</summary>
+        /// <summary>The daily report the branch admin asks for is sent, at the time set, by SMS to the admin's mobile and by e-mail
+        /// to the admin's address (the mail server stand-in keeps it as a file in /tmp/solmedex-mail).</summary>
         [Fact]
         public void DailyReportGoesToTheAdmin() => SignedIn.Run(() =>
         {
@@ -410,6 +410,9 @@ namespace Solmedex.Tests
                 got.Result.Response.Close();
                 Assert.Equal("09120000002", got.Result.Request.QueryString["to"]);
                 Assert.StartsWith("شعبه: Branch " + user.UserName + "\r\nتماس: 0\r\nمشاوره: 0\r\nثبت نام: 0", got.Result.Request.QueryString["text"]);
+                Func<bool> mailed = () => System.IO.Directory.GetFiles("/tmp/solmedex-mail").Any(f => System.IO.File.ReadAllText(f).Contains(email));
+                for (int i = 0; i < 20 && !mailed(); i++) System.Threading.Thread.Sleep(1000);
+                Assert.True(mailed());
             }
         });
 
