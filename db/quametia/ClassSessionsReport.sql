@@ -14,6 +14,7 @@ returns integer language sql as $$
     and ($6 is null or v.Class_Course_Ref = $6)
     and ($7 is null or v.ClassSessions_Class_Ref = $7)
     and ($8 is null or v.Class_ClassType_Ref = $8)
+    and ($9 is null or exists (select 1 from Edu_ClassTeacherRel t where t.ClassTeacherRel_Class_Ref = v.ClassSessions_Class_Ref and t.ClassTeacherRel_Teacher_Ref = $9))
     and ($10 is null or v.ClassSessions_Room_Ref = $10)
     and ($11 is null or v.ClassSessions_Status = $11)
     and ($12 is null or v.ClassSessions_Date >= $12)

@@ -46,9 +46,9 @@ returns setof Pub_Year_View language sql as $$
 create function SelectPub_YearNext(Year_ID bigint = null, Company_ID bigint = null)
 returns setof Pub_Year_View language sql as $$
   select * from Pub_Year_View v
-  where ($1 is null or v.Year_ID = $1)
+  where v.Year_No = (select y.Year_No + 1 from Pub_Year y where y.Year_ID = $1)
     and ($2 is null or v.Company_ID = $2)
-  order by v.Year_ID $$;
+  order by v.Year_ID limit 1 $$;
 
 create function CanDeleteYear(Year_ID bigint = null)
 returns text language sql as $$

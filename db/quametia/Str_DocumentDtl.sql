@@ -15,8 +15,10 @@ returns setof Str_DocumentDtl language sql as $$
   where ($1 is null or v.DocumentDtl_ID = $1)
   order by v.DocumentDtl_ID $$;
 
+-- A line goes unless a return line refers to it (its callers read a bool).
 create function CanDeleteStr_DocumentDtl(DocumentDtl_ID bigint = null)
-returns text language sql as $$ select ''::text $$;
+returns boolean language sql as $$
+  select not exists (select 1 from Str_DocumentDtl where DocumentDtl_DocumentDtl_Ref = $1) $$;
 
 create function DeleteStr_DocumentDtl(DocumentDtl_ID bigint = null, Year_ID bigint = null)
 returns void language sql as $$

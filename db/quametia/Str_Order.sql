@@ -27,6 +27,7 @@ create view Str_Order_View as
 
 create function DeleteStr_Order(Order_ID bigint = null)
 returns void language sql as $$
+  delete from Str_OrderDtl where OrderDtl_Order_Ref = $1;
   delete from Str_Order where Order_ID = $1 $$;
 
 create function InsertStr_Order(Order_Branch_Ref bigint = null, Order_Year_Ref bigint = null, Order_Customer_Ref bigint = null,
@@ -87,7 +88,7 @@ returns bigint language sql as $$
   where ($1 is null or v.Order_Year_Ref = $1)
     and ($2 is null or v.Order_Branch_Ref = $2) $$;
 
+-- An order goes, with its lines, until a sale invoice is made from it (its callers read a bool).
 create function CanDeleteStr_Order(Order_ID bigint = null)
-returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Str_Document where Document_Order_Ref = $1) then 'Str_Document' end,
-    case when exists (select 1 from Str_OrderDtl where OrderDtl_Order_Ref = $1) then 'Str_OrderDtl' end) $$;
+returns boolean language sql as $$
+  select not exists (select 1 from Str_Document where Document_Order_Ref = $1) $$;

@@ -418,5 +418,159 @@ namespace Solmedex.Tests
             long payment = Sql("select Payment_ID from Csh_Payment where Payment_Registration_Ref = @p0", registration.Registration_ID);
             Assert.Equal("سند مالی حذف شد.", Said(user.Get("/Branch/Salary/Delete/" + payment + "?returnUrl=" + back)));
         });
+
+        [Fact]
+        public void AccessToAnAccountOrADiscountGoesToEveryUserOfTheBranch() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long box = CashBox(user, "صندوق " + user.UserName);
+            Sql("delete from Pub_UserAccountRel where UserAccountRel_Account_Ref = @p0", box);
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Get("/Branch/Bank/Access/" + box)));
+            Assert.Contains("\"UserAccountRel_Account_Ref\":" + box, user.Get("/Branch/Users/Accounts/" + user.UserID));
+            long type = Sql("insert into Pub_DiscountType (DiscountType_Company_Ref, DiscountType_Branch_Ref, DiscountType_Name) values (@p0, @p1, 'ویژه') returning DiscountType_ID", user.CompanyID, user.BranchID);
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Get("/Branch/DiscountType/Access/" + type)));
+            Assert.Equal(1, Sql("select count(*) from Pub_UserDiscountRel where UserDiscountRel_DiscountType_Ref = @p0 and UserDiscountRel_User_Ref = @p1", type, user.UserID));
+            var department = new Pub_Department { Department_Company_Ref = user.CompanyID, Department_Branch_Ref = user.BranchID, Department_Name = "زبان" };
+            Pub_Department.InsertPub_Department(ref department);
+            Sql("insert into Pub_UserDepartmentRel (UserDepartmentRel_User_Ref, UserDepartmentRel_Department_Ref, UserDepartmentRel_Branch_Ref) values (@p0, @p1, @p2)", user.UserID, department.Department_ID, user.BranchID);
+            Assert.Contains("\"UserDepartmentRel_Department_Ref\":" + department.Department_ID, user.Get("/Branch/Users/Departments/" + user.UserID));
+        });
+        [Fact]
+        public void DraftsAreReceivedAndChequesPaid() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long draft = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, @p1, 2, false) returning PaymentType_ID", user.CompanyID, "حواله " + user.UserName);
+            Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'چک', 1, false)", user.CompanyID);
+            long box = CashBox(user, "صندوق " + user.UserName);
+            Assert.Contains("حواله " + user.UserName, user.Get("/Branch/Document/Receive/Draft"));
+            user.Get("/Branch/Document/Payment/Cheque");
+            user.Get("/Branch/Document/Payment/Money");
+            Assert.Equal("دریافت حواله ثبت شد", Said(user.Post("/Branch/Document/Receive/Draft", "Cash_Account_Ref", box.ToString(), "Cash_PaymentType_Ref", draft.ToString(), "Cash_Price", "300000", "Cash_Date", "1403/02/01")));
+            Assert.Equal("پرداخت چک ثبت شد", Said(user.Post("/Branch/Document/Payment/Cheque", "Cash_Account_Ref", box.ToString(), "Cash_Price", "200000", "Cash_Date", "1403/02/01",
+                "Cash_ChequeDate", "1403/03/01", "Cash_ChequeNumber", "P" + user.UserName)));
+            Assert.Equal(2, Sql("select count(*) from Csh_Cash where Cash_Branch_Ref = @p0 and Cash_Price in (200000, 300000)", user.BranchID));
+        });
+
+        /// <summary>A stuff of the user's branch, at 250000.</summary>
+        static long Stuff(SignedIn user)
+        {
+            var stuff = new Str_Stuff { Stuff_Company_Ref = user.CompanyID, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "کتاب " + user.UserName, Stuff_Code = user.UserName, Stuff_SaleAmount = 250000 };
+            Str_Stuff.InsertStr_Stuff(ref stuff);
+            return stuff.Stuff_ID;
+        }
+
+        [Fact]
+        public void BranchTakesOrdersAndRequestsFromTheCentre() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long customer = Customer(user, user.UserName);
+            string details = "[{\"isNew\":true,\"OrderDtl_Stuff_Ref\":" + Stuff(user) + ",\"OrderDtl_Count\":2,\"OrderDtl_UnitPrice\":250000}]";
+            user.Get("/Branch/Invoice/Order");
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Order/Register", "Order_Customer_Ref", customer.ToString(), "Order_Date", "1403/02/10", "Order_Description", "سفارش " + user.UserName,
+                "DetailsList", details, "returnUrl", "/Branch/Invoice/Order")));
+            Assert.Contains("سفارش " + user.UserName, user.Get("/Branch/Invoice/Order/Data"));
+            long order = Sql("select Order_ID from Str_Order where Order_Branch_Ref = @p0", user.BranchID);
+            Assert.Contains("کتاب " + user.UserName, user.Get("/Branch/Invoice/Order/Detail/" + order));
+            Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Order/Delete/" + order + "?returnUrl=/Branch/Invoice/Order")));
+            Sql("update Pub_Branch set Branch_Customer_Ref = @p1 where Branch_ID = @p0", user.BranchID, customer);
+            user.Get("/Branch/Invoice/Request");
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Request/Register", "Order_Date", "1403/02/10", "Order_Description", "درخواست " + user.UserName, "DetailsList", details, "returnUrl", "/Branch/Invoice/Request")));
+            Assert.Contains("درخواست " + user.UserName, user.Get("/Branch/Invoice/Request/Data"));
+            long request = Sql("select Order_ID from Str_Order where Order_Customer_Ref = @p0", customer);
+            Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Request/Delete/" + request + "?returnUrl=/Branch/Invoice/Request")));
+        });
+        [Fact]
+        public void StockMovesToTheNextYearAndASaleCanBeReturned() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long storage = Sql("insert into Str_Storage (Storage_Company_Ref, Storage_Branch_Ref, Storage_Name) values (@p0, @p1, 'انبار') returning Storage_ID", user.CompanyID, user.BranchID);
+            long kind = Sql("insert into Str_DocumentKind (DocumentKind_Name, DocumentKind_Kind, DocumentKind_Type) values ('فاکتور', true, 0) returning DocumentKind_ID"), stuff = Stuff(user);
+            foreach (string[] line in new[] { new[] { "1", "5" }, new[] { "0", "2" } })
+                user.Post("/Branch/Invoice/Register", "Document_Storage_Ref", storage.ToString(), "Document_Customer_Ref", Customer(user, user.UserName).ToString(), "Document_DocumentKind_Ref", kind.ToString(), "Document_Date", "1403/02/10",
+                    "Document_Kind", line[0], "DetailsList", "[{\"isNew\":true,\"DocumentDtl_Stuff_Ref\":" + stuff + ",\"DocumentDtl_Storage_Ref\":" + storage + ",\"DocumentDtl_Count\":" + line[1] + ",\"DocumentDtl_UnitPrice\":250000}]", "returnUrl", "/Branch/Invoice");
+            long sale = Sql("select Document_ID from Str_Document where Document_Branch_Ref = @p0 and Document_Kind = 0", user.BranchID);
+            Assert.Contains("کتاب " + user.UserName, user.Get("/Branch/Invoice/Return/" + sale));
+            var next = new Pub_Year { Year_Company_Ref = user.CompanyID, Year_No = 1404, Year_BeginDate = new DateTime(2025, 3, 21), Year_EndDate = new DateTime(2026, 3, 21) };
+            Pub_Year.InsertPub_Year(ref next);
+            Assert.Contains("سال بعد 1404", user.Get("/Branch/Invoice/Stock/Transfer"));
+            Assert.Equal("انتقال با موفقیت انجام شد", Said(user.Post("/Branch/Invoice/Stock/Transfer/Register", "CurrentYearID", user.YearID.ToString(), "NextYearID", next.Year_ID.ToString())));
+            Assert.Equal(3, Str_Stuff.fncGetStuffCount(stuff, storage, next.Year_ID));
+        });
+        [Fact]
+        public void APersonnelPayIsPaidAndExported() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long staff = Customer(user, user.UserName, true), box = CashBox(user, "صندوق " + user.UserName);
+            Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
+            long type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
+            long pay = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_FromDate, PersonelPayments_ToDate) values (@p0, '2024-04-20', '2024-05-20') returning PersonelPayments_ID", staff);
+            string back = "/Branch/PersonelPayment/Payment/" + pay;
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Post("/Branch/PersonelPayment/Payment/Register", "Payment_PersonelPayment_Ref", pay.ToString(), "Payment_Price", "3500000", "Payment_Date", "1403/02/31",
+                "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", box.ToString(), "returnUrl", "/Branch/PersonelPayment")));
+            Assert.Contains("3500000", user.Get(back));
+            long payment = Sql("select Payment_ID from Csh_Payment where Payment_PersonelPayment_Ref = @p0", pay);
+            Assert.Equal("سند مالی حذف شد.", Said(user.Get("/Branch/PersonelPayment/Payment/Delete/" + payment + "?returnUrl=/Branch/PersonelPayment")));
+            user.Get("/Branch/PersonelPayment/Excel?FromDate=1403/01/01&ToDate=1403/12/29");
+            user.Get("/Branch/PersonelPayment/Details/Excel/" + pay);
+        });
+        [Fact]
+        public void ARegistrationTakesStuffAndDeposits() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var registration = Registration(user, 900000);
+            string id = registration.Registration_ID.ToString();
+            Sql("insert into Str_Storage (Storage_Company_Ref, Storage_Branch_Ref, Storage_Name) values (@p0, @p1, 'انبار')", user.CompanyID, user.BranchID);
+            Assert.Contains("کتاب " + user.UserName, user.Post("/Branch/Salary/Stuff/Register", "Registration_ID", id, "Detail_Stuff_Ref", Stuff(user).ToString(), "Detail_Price", "250000", "Detail_Count", "1"));
+            long line = Sql("select d.DocumentDtl_ID from Str_DocumentDtl d join Str_Document m on m.Document_ID = d.DocumentDtl_Document_Ref where m.Document_Registration_Ref = @p0", registration.Registration_ID);
+            Assert.DoesNotContain("کتاب " + user.UserName, user.Get("/Branch/Salary/Stuff/Delete/" + line + "?Registration_ID=" + id));
+            string html = user.Post("/Branch/Salary/Honesty/Register", "HonestyDoc_Registration_Ref", id, "HonestyDoc_Type", "1", "HonestyDoc_Price", "5000000", "HonestyDoc_Date", "1403/02/01", "HonestyDoc_DocNumber", "H" + user.UserName);
+            Assert.Contains("H" + user.UserName, html);
+            long doc = Sql("select HonestyDoc_ID from Edu_HonestyDoc where HonestyDoc_Registration_Ref = @p0", registration.Registration_ID);
+            Assert.Contains("1403/03/01", user.Post("/Branch/Salary/Honesty/Return", "HonestyDoc_ID", doc.ToString(), "HonestyDoc_ReturnDate", "1403/03/01", "returnUrl", "/Branch/Salary/Honesty/" + id));
+            Assert.DoesNotContain("H" + user.UserName, user.Get("/Branch/Salary/Honesty/Delete/" + doc + "?returnUrl=/Branch/Salary/Honesty/" + id));
+        });
+        [Fact]
+        public void ATeacherKeepsCoursesWithPricesByClassType() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            long teacher = Customer(user, user.UserName, true);
+            long group = Sql("insert into Edu_CourseGroup (CourseGroup_Company_Ref, CourseGroup_Name) values (@p0, 'زبان') returning CourseGroup_ID", user.CompanyID);
+            long course = Sql("insert into Edu_Course (Course_CourseGroup_Ref, Course_Name) values (@p0, @p1) returning Course_ID", group, "مکالمه " + user.UserName);
+            Assert.Contains("مکالمه " + user.UserName, user.Post("/Branch/Teacher/Course/Register", "CourseTeacherRel_Customer_Ref", teacher.ToString(), "CourseTeacherRel_Course_Ref", course.ToString()));
+            long rel = Sql("select CourseTeacherRel_ID from Edu_CourseTeacherRel where CourseTeacherRel_Customer_Ref = @p0", teacher);
+            long classType = Sql("insert into Edu_ClassType (ClassType_Company_Ref, ClassType_Name) values (@p0, 'خصوصی') returning ClassType_ID", user.CompanyID);
+            Assert.Contains("345000", user.Post("/Branch/Teacher/Course/ClassType/Register", "CourseTeacherClassTypeRel_CourseTeacherRel_Ref", rel.ToString(), "CourseTeacherClassTypeRel_ClassType_Ref", classType.ToString(),
+                "CourseTeacherClassTypeRel_PriceSession", "345000"));
+            user.Get("/Branch/Teacher/Course/ClassType/Delete/" + Sql("select CourseTeacherClassTypeRel_ID from Edu_CourseTeacherClassTypeRel where CourseTeacherClassTypeRel_CourseTeacherRel_Ref = @p0", rel) + "?returnUrl=/Branch/Teacher");
+            user.Get("/Branch/Teacher/Course/Delete/" + rel + "?returnUrl=/Branch/Teacher");
+            Assert.DoesNotContain("مکالمه " + user.UserName, user.Get("/Branch/Teacher/Course/" + teacher));
+        });
+        [Fact]
+        public void TeachersGetTextsAndMessages() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var teacher = SignedIn.As("Teacher", user.BranchID);
+            Assert.Equal("پیامک فرستاده شد", user.Post("/Branch/Teacher/Sms", "Sms_Text", "سلام", "PhoneTypeList", "1", "CustomerList", teacher.CustomerID.ToString()));
+            Assert.Equal("پیام فرستاده شد", user.Post("/Branch/Teacher/Message", "CustomerList", teacher.CustomerID.ToString(), "Message_Subject", "جلسه " + user.UserName, "Message_Body", "فردا"));
+            Assert.Equal(1, Sql("select count(*) from Pub_Message m join Pub_MessageUser u on u.MessageUser_Message_Ref = m.Message_ID where m.Message_Subject = @p0 and u.MessageUser_UserID = @p1",
+                "جلسه " + user.UserName, System.Web.Security.Membership.GetUser(teacher.UserName).ProviderUserKey));
+        });
+        [Fact]
+        public void TheMonthsWorkIsRegisteredForEveryTeacherWithSessions() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
+            foreach (int code in new[] { 11, 29, 30 })
+                Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_TypeCode) select @p0, 'آموزانه', @p1 where not exists (select 1 from Pay_PremiumType where PremiumType_Company_Ref = @p0 and PremiumType_TypeCode = @p1)", user.CompanyID, code);
+            long level = Sql("insert into Pub_OrgLevel (OrgLevel_Company_Ref, OrgLevel_Name, OrgLevel_Type) values (@p0, 'مدرس', 3) returning OrgLevel_ID", user.CompanyID);
+            long cls = Registration(user, 900000).Registration_Class_Ref, teacher = Customer(user, user.UserName, true), idle = Customer(user, "بیکار " + user.UserName, true);
+            Sql("insert into Pub_CustomerOrgLevelRel (CustomerOrgLevelRel_Branch_Ref, CustomerOrgLevelRel_Customer_Ref, CustomerOrgLevelRel_OrgLevel_Ref) values (@p0, @p1, @p3), (@p0, @p2, @p3)", user.BranchID, teacher, idle, level);
+            Sql("update Pub_CustomerBranchRel set CustomerBranchRel_Ok = true where CustomerBranchRel_Branch_Ref = @p0", user.BranchID);
+            Sql("insert into Edu_ClassTeacherRel (ClassTeacherRel_Class_Ref, ClassTeacherRel_Teacher_Ref, ClassTeacherRel_Payment, ClassTeacherRel_PaymentType) values (@p0, @p1, 200000, 2)", cls, teacher);
+            Sql("insert into Edu_ClassSessions (ClassSessions_Class_Ref, ClassSessions_Date, ClassSessions_Status) values (@p0, '2024-05-01', 1), (@p0, '2024-05-08', 1)", cls);
+            string said = Said(user.Post("/Branch/TeacherWork/RegisterAll", "ClassSessions_BeginDate", "1403/02/01", "ClassSessions_EndDate", "1403/02/31", "PersonelPremium_Name", "آموزانه", "PersonelPremiumDtl_Date", "1403/02/31", "returnUrl", "/Branch/TeacherWork"));
+            Assert.Equal("Reza " + user.UserName + ": اطلاعات ثبت شد.", said.Trim());
+            Assert.Equal(400000, Sql("select TeacherWork_PayPrice from Pay_TeacherWork where TeacherWork_Teacher_Ref = @p0", teacher));
+        });
     }
 }
