@@ -71,9 +71,10 @@ namespace Solmedex.Tests
             string name = "Spring " + user.UserName;
             user.Post("/Company/Term/Register", "Term_Name", name, "Term_BeginDate", "1403/01/01", "Term_EndDate", "1403/03/31", "returnUrl", "/Company/Term");
             var term = Edu_Term.SelectAllDepartmentTerms(1, 0).Find(t => t.Term_Name == name);
-            Assert.Contains(name, user.Get("/Company/Term"));
+            string page = "/Company/Term?PageIndex=" + (Edu_Term.SelectAllEdu_TermCount(1) + 19) / 20;   // a new term is last, 20 a page
+            Assert.Contains(name, user.Get(page));
             Assert.Contains("Fall " + user.UserName, user.Post("/Company/Term/Register", "Term_ID", term.Term_ID.ToString(), "Term_Name", "Fall " + user.UserName,
-                "Term_BeginDate", "1403/07/01", "Term_EndDate", "1403/09/30", "returnUrl", "/Company/Term"));
+                "Term_BeginDate", "1403/07/01", "Term_EndDate", "1403/09/30", "returnUrl", page));
             Assert.Contains("ترم حذف شد.", user.Get("/Company/Term/Delete/" + term.Term_ID + "?returnUrl=/Company/Term"));
         });
 
