@@ -93,27 +93,8 @@ returns table (Coding_CodeColl bigint, Coding_DesColl text, Coding_CodeMoin bigi
   select v.Coding_CodeColl, v.Coding_DesColl, v.Coding_CodeMoin, v.Coding_DesMoin, v.Coding_CodeJoz1, v.Coding_DesJoz1,
          v.Coding_CodeJoz2, v.Coding_DesJoz2, v.Coding_CodeJoz3, v.Coding_DesJoz3, v.Coding_CodeJoz4, v.Coding_DesJoz4,
          v.Tafsily_Code, v.Tafsily_Des, sum(v.DocumentDtl_Price)
-  from AccountingBook_View v
-  where ($1 is null or v.Document_Year_Ref = $1)
-    and ($2 is null or v.Document_Branch_Ref = $2)
-    and ($3 is null or v.Class_Department_Ref = $3)
-    and ($4 is null or v.Class_Term_Ref = $4)
-    and ($5 is null or v.Class_ClassType_Ref = $5)
-    and ($6 is null or v.Class_Course_Ref = $6)
-    and ($7 is null or v.Course_CourseGroup_Ref = $7)
-    and ($8 is null or v.DocumentDtl_Class_Ref = $8)
-    and ($9 is null or $9 = '' or v.DocumentDtl_ChargePlace_Ref::text = $9)
-    and ($10 is null or v.Document_Number >= $10) and ($11 is null or v.Document_Number <= $11)
-    and ($12 is null or v.Document_Date >= $12) and ($13 is null or v.Document_Date <= $13)
-    and ($14 is null or v.Coding_CodeColl >= $14) and ($15 is null or v.Coding_CodeColl <= $15)
-    and ($16 is null or v.Coding_CodeMoin >= $16) and ($17 is null or v.Coding_CodeMoin <= $17)
-    and ($18 is null or v.Coding_CodeJoz1 >= $18) and ($19 is null or v.Coding_CodeJoz1 <= $19)
-    and ($20 is null or v.Coding_CodeJoz2 >= $20) and ($21 is null or v.Coding_CodeJoz2 <= $21)
-    and ($22 is null or v.Coding_CodeJoz3 >= $22) and ($23 is null or v.Coding_CodeJoz3 <= $23)
-    and ($24 is null or v.Coding_CodeJoz4 >= $24) and ($25 is null or v.Coding_CodeJoz4 <= $25)
-    and (coalesce($26, false) or v.Document_Type is distinct from 1)
-    and (coalesce($27, false) or v.Document_Type not in (2, 3) or v.Document_Type is null)
-    and not coalesce(v.Document_Cancel, false)
+  from SelectAllAccountingBook($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24, $25, $26, $27) v
+  where not coalesce(v.Document_Cancel, false)
   group by v.Coding_ID, v.Coding_CodeColl, v.Coding_DesColl, v.Coding_CodeMoin, v.Coding_DesMoin, v.Coding_CodeJoz1,
     v.Coding_DesJoz1, v.Coding_CodeJoz2, v.Coding_DesJoz2, v.Coding_CodeJoz3, v.Coding_DesJoz3, v.Coding_CodeJoz4,
     v.Coding_DesJoz4, v.Tafsily_ID, v.Tafsily_Code, v.Tafsily_Des
