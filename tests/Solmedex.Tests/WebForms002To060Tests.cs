@@ -67,7 +67,7 @@ namespace Solmedex.Tests
             Guid school = WebFormsSite.NewSchool();
             var student = new WebFormsSite();
             string ncode = student.SignInStudent(school);
-            Registered(school, ncode, -5);
+            Registered(school, ncode, -900005);
             Assert.Contains("125000", student.Open("/Students/StudentEPayments.aspx").Text("payments"));
 
             var admin = new WebFormsSite();
@@ -125,7 +125,7 @@ namespace Solmedex.Tests
                 "insert into ClassTimes (ClassCode, SchoolID, DayID, DayName, TimeName, RoomName) values (71, @s, 1, 'شنبه', '10-12', 'اتاق 2')",
                 "insert into ClassSessions (SessionID, SchoolID, ClassCode, SessionNumber, SessionDate, DayName) values (9, @s, 71, 1, '2024-03-20', 'شنبه')",
                 "insert into Students (StdCode, GroupID, SchoolID, NCode, FName, LName, HighGroupID) values ('-77', 1, @s, '0099887766', 'مریم', 'یگانه', 1)",
-                "insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode, TermCode) values (-9, @s, '-77', 1, 71, 3)" })
+                "insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode, TermCode) values (-900009, @s, '-77', 1, 71, 3)" })
                 WebFormsSite.Exec(sql, ("@s", school), ("@t", teacher ?? ""));
         }
 
@@ -160,7 +160,7 @@ namespace Solmedex.Tests
             var site = new WebFormsSite();
             Guid school = WebFormsSite.NewSchool();
             SchoolWithAClass(school);
-            WebFormsSite.Exec("insert into PresentAbsent (PACode, SchoolID, ClassCode, SessionID, RegisterCode, PresentAbsent) values (5, @s, 71, 9, -9, 2)", ("@s", school));
+            WebFormsSite.Exec("insert into PresentAbsent (PACode, SchoolID, ClassCode, SessionID, RegisterCode, PresentAbsent) values (5, @s, 71, 9, -900009, 2)", ("@s", school));
             site.SignInAdmin(school, 105);
             var page = site.Open("/Admin/AttendanceReport.aspx").Post("ddlTerms");
             Assert.Contains("مکالمه", page.Text("classes"));
@@ -181,7 +181,7 @@ namespace Solmedex.Tests
             Guid school = WebFormsSite.NewSchool();
             SchoolWithAClass(school);
             foreach (string sql in new[] {
-                "insert into Payments (PaymentCode, SchoolID, PaymentAmount, PaymentDate, GroupID, StdCode, TermCode, RegisterCode) values (1, @s, 350000, '2024-03-20', 1, '-77', 3, -9)",
+                "insert into Payments (PaymentCode, SchoolID, PaymentAmount, PaymentDate, GroupID, StdCode, TermCode, RegisterCode) values (1, @s, 350000, '2024-03-20', 1, '-77', 3, -900009)",
                 "insert into WaitList (WaitID, SchoolID, TermCode, StdCode, LevelCode, RegisterDate, GroupID, PaymentAmount) values (-4, @s, 3, '-77', 1, '2024-03-20', 1, 90000)",
                 "insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode, RegisterDate, Cost) values ('-3', 1, @s, '0099887766', '2024-03-20', 0)",
                 "insert into Por_QuestionGroup (QuestionGroup_SchoolID, QuestionGroup_Name) values (@s, 'رضایت')",
@@ -243,11 +243,11 @@ namespace Solmedex.Tests
             if (path.StartsWith("/Students/")) site.SignInStudentAs(ncode, "pass");
             else site.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
             WebFormsSite.Exec("insert into Getways values (2, 'سامان') on conflict do nothing");
-            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID) select -5, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
-            WebFormsSite.Exec("insert into WaitList (WaitID, SchoolID, StdCode, GroupID) select -5, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
-            WebFormsSite.Exec("insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode) values ('-5', 1, @s, @n)", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into WaitList (WaitID, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode) values ('-900005', 1, @s, @n)", ("@s", school), ("@n", ncode));
             object gateway = WebFormsSite.Scalar("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref) values (@s, 2, 0); select SCOPE_IDENTITY()", ("@s", school));
-            object order = WebFormsSite.Scalar("insert into EPayments (SchoolID, TableName, TableKey1, TableKey2, Amount, PayDate, GetID) values (@s, @t, '-5', '', 125000, @d, @g); select SCOPE_IDENTITY()",
+            object order = WebFormsSite.Scalar("insert into EPayments (SchoolID, TableName, TableKey1, TableKey2, Amount, PayDate, GetID) values (@s, @t, '-900005', '', 125000, @d, @g); select SCOPE_IDENTITY()",
                 ("@s", school), ("@t", table), ("@d", DateTime.Today), ("@g", Convert.ToInt32(gateway)));
             var page = site.Open(string.Format(path, order));
             Assert.Contains(refusal, page.Html);
@@ -337,7 +337,7 @@ namespace Solmedex.Tests
             var student = new WebFormsSite();
             string ncode = student.SignInStudent(school);
             WebFormsSite.Exec("insert into Classes (ClassCode, SchoolID, TeacherCode) values (71, @s, @t)", ("@s", school), ("@t", code));
-            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode) select -9, @s, StdCode, GroupID, 71 from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode) select -900009, @s, StdCode, GroupID, 71 from Students where NCode = @n", ("@s", school), ("@n", ncode));
             Assert.Contains("علی استاد " + code, student.Open("/Students/SendMessageToTeachers.aspx").Text("teachers"));
 
             object id = WebFormsSite.Scalar("insert into Messages (SchoolID, MessageSubject, MessageBody, MessageDate, SenderNCode, RecipientCode, MessageType) values (@s, 'سوال', 'تمرین سه؟', @d, @n, @t, 2); select SCOPE_IDENTITY()",
@@ -354,8 +354,8 @@ namespace Solmedex.Tests
             var site = new WebFormsSite();
             Guid school = WebFormsSite.NewSchool();
             string ncode = site.SignInStudent(school);
-            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode, FinalSalary) select -9, @s, StdCode, GroupID, 71, 500000 from Students where NCode = @n", ("@s", school), ("@n", ncode));
-            WebFormsSite.Exec("insert into Payments (PaymentCode, SchoolID, PaymentAmount, PaymentDate, GroupID, StdCode, RegisterCode, DocNumber) select 1, @s, 200000, @d, GroupID, StdCode, -9, 'D-55' from Students where NCode = @n",
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode, FinalSalary) select -900009, @s, StdCode, GroupID, 71, 500000 from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into Payments (PaymentCode, SchoolID, PaymentAmount, PaymentDate, GroupID, StdCode, RegisterCode, DocNumber) select 1, @s, 200000, @d, GroupID, StdCode, -900009, 'D-55' from Students where NCode = @n",
                 ("@s", school), ("@d", DateTime.Now), ("@n", ncode));
             var page = site.Open("/Students/StudentSalary.aspx");
             Assert.Contains("300000", page.Text("registrations"));
