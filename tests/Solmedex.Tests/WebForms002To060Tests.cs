@@ -182,7 +182,7 @@ namespace Solmedex.Tests
             SchoolWithAClass(school);
             foreach (string sql in new[] {
                 "insert into Payments (PaymentCode, SchoolID, PaymentAmount, PaymentDate, GroupID, StdCode, TermCode, RegisterCode) values (1, @s, 350000, '2024-03-20', 1, '-77', 3, -900009)",
-                "insert into WaitList (WaitID, SchoolID, TermCode, StdCode, LevelCode, RegisterDate, GroupID, PaymentAmount) values (-4, @s, 3, '-77', 1, '2024-03-20', 1, 90000)",
+                "insert into WaitList (WaitID, SchoolID, TermCode, StdCode, LevelCode, RegisterDate, GroupID, PaymentAmount) values (-900004, @s, 3, '-77', 1, '2024-03-20', 1, 90000)",
                 "insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode, RegisterDate, Cost) values ('-3', 1, @s, '0099887766', '2024-03-20', 0)",
                 "insert into Por_QuestionGroup (QuestionGroup_SchoolID, QuestionGroup_Name) values (@s, 'رضایت')",
                 "insert into Por_PollClassAssign (PollClassAssign_Poll_Ref, PollClassAssign_Class_Ref, PollClassAssign_SchoolID) select max(QuestionGroup_ID), 71, @s from Por_QuestionGroup" })
