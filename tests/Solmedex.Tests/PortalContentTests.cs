@@ -392,7 +392,8 @@ namespace Solmedex.Tests
         {
             var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Name = Name("Certificate") };
             Edu_Certificate.InsertEdu_Certificate(ref certificate);
-            string number = Name("N");
+            // no digit run that starts with 0: the company's next issue is numbered on from its longest, highest number
+            string number = Name("N").Replace('0', 'x');
             var issue = new Edu_CertificateIssue { CertificateIssue_Company_Ref = 1, CertificateIssue_Certificate_Ref = certificate.Certificate_ID, CertificateIssue_Number = number, CertificateIssue_Date = DateTime.Now };
             Edu_CertificateIssue.InsertEdu_CertificateIssue(ref issue);
             var found = (PortalInquiryModel)((ViewResult)Public<HomeInquiryController>("/HomeInquiry").Index("", number)).Model;
