@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Hosting;
 using System.Web.Security;
@@ -26,6 +27,7 @@ namespace Solmedex.Tests
     ///       Edu_Term.InsertEdu_Term(ref term);             // rows through the data layer
     ///       Assert.Contains("Spring", user.Get("/Branch/Term"));   // the page's HTML, decoded (fails unless 200)
     ///       string after = user.Post("/Branch/Term/Register", "Term_Name", "Fall", "returnUrl", "/Branch/Term");
+    ///       after = user.Send("/Branch/Term", "/Branch/Term/Register", "Term_Name", "Fall");  // the page's form as rendered
     ///   });
     ///   [Theory, InlineData("Student")] public void X(string role) => SignedIn.Run(a => { var user = SignedIn.As(a[0]); }, role);
     ///   user.CompanyID, BranchID, YearID, UserID (Pub_User), CustomerID (student or teacher), UserName (password pass1234)
@@ -137,6 +139,66 @@ namespace Solmedex.Tests
             string html = response.Content.ReadAsStringAsync().Result;
             Assert.True(response.StatusCode == HttpStatusCode.OK, path + ": " + (int)response.StatusCode + "\n" + html);
             return WebUtility.HtmlDecode(html);
+        }
+
+        /// <summary>
+        /// Sends a page's form as a user would (as ../shared/try/form.py does): opens the page, takes the first form whose
+        /// action holds the given text, as rendered (its inputs, checked boxes, selected options, textareas), sets the
+        /// given fields (name, value, …) over it and sends it (GET or POST, as the form says); the page it ends on, decoded.
+        /// A name led by "=" picks the form instead of setting it: ("=Room_ID", "7") takes the row form whose Room_ID is 7.
+        /// </summary>
+        public string Send(string page, string action, params string[] fields)
+        {
+            string html = Client.GetAsync(page).Result.Content.ReadAsStringAsync().Result;
+            foreach (Match form in Regex.Matches(html, @"<form\b([^>]*)>(.*?)</form>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+            {
+                var tag = Attributes(form.Groups[1].Value);
+                string target = tag.TryGetValue("action", out string a) ? a : page;
+                if (target.IndexOf(action, StringComparison.OrdinalIgnoreCase) < 0) continue;
+                var values = Fields(form.Groups[2].Value);
+                bool picked = true;
+                for (int i = 0; i + 1 < fields.Length; i += 2)
+                    if (fields[i].StartsWith("=")) picked &= values.Any(v => v.Key == fields[i].Substring(1) && v.Value == fields[i + 1]);
+                    else { values.RemoveAll(v => v.Key == fields[i]); values.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1])); }
+                if (!picked) continue;
+                if (tag.TryGetValue("method", out string method) && method.Equals("get", StringComparison.OrdinalIgnoreCase))
+                    return Get(target.Split('?')[0] + "?" + new FormUrlEncodedContent(values).ReadAsStringAsync().Result);
+                var flat = values.SelectMany(v => new[] { v.Key, v.Value }).ToArray();
+                return Post(target, flat);
+            }
+            throw new Exception(page + " has no form to " + action + "\n" + html);
+        }
+
+        static List<KeyValuePair<string, string>> Fields(string form)
+        {
+            var values = new List<KeyValuePair<string, string>>();
+            void Add(string name, string value) => values.Add(new KeyValuePair<string, string>(name, value));
+            foreach (Match m in Regex.Matches(form, @"<input\b([^>]*)>", RegexOptions.IgnoreCase))
+            {
+                var a = Attributes(m.Groups[1].Value);
+                string type = a.TryGetValue("type", out string t) ? t.ToLowerInvariant() : "text";
+                if (!a.ContainsKey("name") || type == "submit" || type == "button" || type == "image" || type == "file") continue;
+                if ((type == "checkbox" || type == "radio") && !a.ContainsKey("checked")) continue;
+                Add(a["name"], a.TryGetValue("value", out string v) ? v : (type == "checkbox" ? "on" : ""));
+            }
+            foreach (Match m in Regex.Matches(form, @"<select\b([^>]*)>(.*?)</select>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+            {
+                var options = Regex.Matches(m.Groups[2].Value, @"<option\b([^>]*)>", RegexOptions.IgnoreCase).Cast<Match>().Select(o => Attributes(o.Groups[1].Value)).ToList();
+                var chosen = options.Where(o => o.ContainsKey("selected")).ToList();
+                foreach (var o in chosen.Count > 0 ? chosen : options.Take(1))
+                    Add(Attributes(m.Groups[1].Value).TryGetValue("name", out string n) ? n : "", o.TryGetValue("value", out string v) ? v : "");
+            }
+            foreach (Match m in Regex.Matches(form, @"<textarea\b([^>]*)>(.*?)</textarea>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+                Add(Attributes(m.Groups[1].Value).TryGetValue("name", out string n) ? n : "", WebUtility.HtmlDecode(m.Groups[2].Value));
+            return values;
+        }
+
+        static Dictionary<string, string> Attributes(string tag)
+        {
+            var result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (Match m in Regex.Matches(tag, @"([\w:-]+)(?:\s*=\s*""([^""]*)"")?"))
+                result[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+            return result;
         }
 
         /// <summary>Posts a form (name, value, name, value, …) and follows its redirect; the page it ends on, decoded.</summary>
