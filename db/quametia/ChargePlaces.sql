@@ -73,7 +73,7 @@ returns setof Pub_ChargePlace_View language sql as $$
   select * from Pub_ChargePlace_View v
   where ($1 is null or v.ChargePlace_Company_Ref = $1)
     and ($2 is null or v.ChargePlace_Branch_Ref = $2)
-    and ($3 is null or $3 = '' or v.ChargeType_LName like '%' || $3 || '%')
+    and ($3 is null or $3 = '' or v.ChargeType_LName = $3)
   order by v.ChargePlace_ID $$;
 
 create function CanDeleteChargePlace(ChargePlace_ID bigint = null)

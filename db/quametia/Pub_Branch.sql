@@ -11,7 +11,21 @@ create view Pub_Branch_View as
 
 create function DeletePub_Branch(Branch_ID bigint = null)
 returns void language sql as $$
+  delete from Pub_CustomerGroup where CustomerGroup_Branch_Ref = $1 and CustomerGroup_Kind in (1, 2, 3);
+  delete from Adv_ContactStatus where ContactStatus_Branch_Ref = $1 and ContactStatus_Type in (5, 8);
   delete from Pub_Branch where Branch_ID = $1 $$;
+
+-- A new branch's rows that its pages look up by kind or type and no page makes: the customer groups of its students (1),
+-- teachers (2) and callers (3), and the contact statuses of an advice set (5) and cancelled (8). DeletePub_Branch and
+-- CanDeleteBranch leave them out of the branch's uses.
+create function InsertBranchDefaults(Branch_ID bigint = null, User_ID bigint = null)
+returns void language sql as $$
+  insert into Pub_CustomerGroup (CustomerGroup_Company_Ref, CustomerGroup_Branch_Ref, CustomerGroup_Name, CustomerGroup_Kind)
+    select b.Branch_Company_Ref, b.Branch_ID, g.name, g.kind
+    from Pub_Branch b, (values ('زبان آموزان', 1), ('مدرسین', 2), ('مشتریان', 3)) g(name, kind) where b.Branch_ID = $1;
+  insert into Adv_ContactStatus (ContactStatus_Company_Ref, ContactStatus_Branch_Ref, ContactStatus_Name, ContactStatus_Type, ContactStatus_Archive)
+    select b.Branch_Company_Ref, b.Branch_ID, s.name, s.type, false
+    from Pub_Branch b, (values ('تعیین وقت مشاوره', 5), ('لغو مشاوره', 8)) s(name, type) where b.Branch_ID = $1 $$;
 
 create function UpdatePub_Branch(Branch_ID bigint = null, Branch_Province_Ref bigint = null, Branch_City_Ref bigint = null, Branch_Code text = null,
   Branch_Name text = null, Branch_LName text = null, Branch_Phone text = null, Branch_Fax text = null,
@@ -106,7 +120,7 @@ returns text language sql as $$
     case when exists (select 1 from Acc_Tafsily where Tafsily_Branch_Ref = $1) then 'Acc_Tafsily' end,
     case when exists (select 1 from Acc_TafsilyGroup where TafsilyGroup_Branch_Ref = $1) then 'Acc_TafsilyGroup' end,
     case when exists (select 1 from Adv_Contact where Contact_Branch_Ref = $1) then 'Adv_Contact' end,
-    case when exists (select 1 from Adv_ContactStatus where ContactStatus_Branch_Ref = $1) then 'Adv_ContactStatus' end,
+    case when exists (select 1 from Adv_ContactStatus where ContactStatus_Branch_Ref = $1 and ContactStatus_Type not in (5, 8)) then 'Adv_ContactStatus' end,
     case when exists (select 1 from App_Attendance where Attendance_Branch_Ref = $1) then 'App_Attendance' end,
     case when exists (select 1 from Ast_AssetCoding where AssetCoding_Branch_Ref = $1) then 'Ast_AssetCoding' end,
     case when exists (select 1 from Ast_CodingImage where CodingImage_Branch_Ref = $1) then 'Ast_CodingImage' end,
@@ -170,7 +184,7 @@ returns text language sql as $$
     case when exists (select 1 from Pub_CallerID where CallerID_Branch_Ref = $1) then 'Pub_CallerID' end,
     case when exists (select 1 from Pub_CustomerBranchRel where CustomerBranchRel_Branch_Ref = $1) then 'Pub_CustomerBranchRel' end,
     case when exists (select 1 from Pub_CustomerDiscountRel where CustomerDiscountRel_Branch_Ref = $1) then 'Pub_CustomerDiscountRel' end,
-    case when exists (select 1 from Pub_CustomerGroup where CustomerGroup_Branch_Ref = $1) then 'Pub_CustomerGroup' end,
+    case when exists (select 1 from Pub_CustomerGroup where CustomerGroup_Branch_Ref = $1 and CustomerGroup_Kind not in (1, 2, 3)) then 'Pub_CustomerGroup' end,
     case when exists (select 1 from Pub_CustomerOrgLevelRel where CustomerOrgLevelRel_Branch_Ref = $1) then 'Pub_CustomerOrgLevelRel' end,
     case when exists (select 1 from Pub_Department where Department_Branch_Ref = $1) then 'Pub_Department' end,
     case when exists (select 1 from Pub_Description where Description_Branch_Ref = $1) then 'Pub_Description' end,

@@ -5,3 +5,13 @@ create table Pub_ChargeType (
 create function SelectAllPub_ChargeType()
 returns setof Pub_ChargeType language sql as $$
   select * from Pub_ChargeType order by ChargeType_ID $$;
+
+-- The charge types the code looks up by name (ChargeType_LName: SelectChargePlaces), which every charge place picks from.
+insert into Pub_ChargeType (ChargeType_Name, ChargeType_LName) values
+  ('ثبت نام دروس', 'ACCTYPE_REGISTER'), ('شهریه', 'ACCTYPE_PAYMENT'), ('تخفیفات ثبت نام', 'ACCTYPE_REGDISCOUNT'),
+  ('انصراف از ثبت نام', 'ACCTYPE_CANCELREGISTER'), ('برگشت شهریه', 'ACCTYPE_RETPAYMENT'),
+  ('برگشت شهریه انصراف', 'ACCTYPE_CANCELRETPAYMENT'), ('پیش ثبت نام', 'ACCTYPE_PREREGISTER'),
+  ('برگشت پیش ثبت نام', 'ACCTYPE_RETPREREGISTER'), ('گواهینامه', 'ACCTYPE_CERTIFICATE'),
+  ('برگشت گواهینامه', 'ACCTYPE_RETCERTIFICATE'), ('آزمون آزاد', 'ACCTYPE_FREEEXAM'),
+  ('برگشت آزمون آزاد', 'ACCTYPE_RETFREEEXAM'), ('خرید', 'ACCTYPE_IMPORT_CODING'), ('فروش', 'ACCTYPE_FREE_EXPORT_CODING'),
+  ('حقوق پرسنل', 'ACCTYPE_PAY_PERSONEL'), ('اقساط', 'ACCTYPE_LOAN'), ('اعتبار', 'ACCTYPE_CREDIT');

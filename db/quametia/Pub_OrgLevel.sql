@@ -29,3 +29,7 @@ returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Pub_CustomerOrgLevelRel where CustomerOrgLevelRel_OrgLevel_Ref = $1) then 'سطح سازمانی اشخاص' end,
     case when exists (select 1 from Pub_EmploymentTrend where EmploymentTrend_OrgLevel_Ref = $1) then 'روند استخدام' end,
     case when exists (select 1 from Pub_OrgJob where OrgJob_OrgLevel_Ref = $1) then 'شغل' end) $$;
+
+-- The company's teachers' level, which the teacher pages look up by type (OrgLevelType.Teacher, 3) and no page makes
+-- (the org level page makes type 0).
+insert into Pub_OrgLevel (OrgLevel_Company_Ref, OrgLevel_Name, OrgLevel_Type) values (1, 'مدرس', 3);

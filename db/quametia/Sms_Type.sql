@@ -12,3 +12,12 @@ returns setof Sms_Type language sql as $$
   select * from Sms_Type v
   where ($1 is null or v.Type_ID = $1)
   order by v.Type_ID $$;
+
+-- The text types the code names by ID (Sms_Field.ReplaceFields, SmsTemplate.SelectAllSmsTemplate, the pages' field lists).
+insert into Sms_Type (Type_ID, Type_Name) values
+  (1, 'پرداخت'), (3, 'مدرسین'), (4, 'ثبت نام'), (5, 'زبان آموزان'), (6, 'جلسات امروز'), (7, 'ثبت نام در کلاس'),
+  (11, 'حضور و غیاب'), (15, 'نمرات'), (16, 'آزمون آزاد'), (17, 'لیست انتظار'), (18, 'نمرات آزمون آزاد'),
+  (19, 'حضور آزمون آزاد'), (26, 'مالی ثبت نام'), (27, 'اقساط'), (28, 'تعهدنامه'), (29, 'ثبت تماس'), (30, 'مشاوره'),
+  (31, 'فرم تماس'), (32, 'تعیین وقت مشاوره'), (33, 'ارزیابی'), (34, 'مالی لیست انتظار'), (35, 'وضعیت مالی'),
+  (36, 'پیوست ها'), (37, 'ریزش');
+select setval(pg_get_serial_sequence('sms_type', 'type_id'), 37);

@@ -336,6 +336,14 @@ namespace Solmedex.Tests
             string html = user.Post("/Branch/Accounting/Invoice/Register", "Invoice_ID", invoice.ToString(), "RegisterType", "New", "NewDocType", "Group", "Document_Date", "1403/07/02");
             Assert.Contains("فاکتور فروش کد 41: سرفصل فروش یافت نشد.", html);
             Assert.Equal(0, Acc_DocumentDtl.SelectAllAcc_DocumentDtlCount(Acc_Document.SelectAcc_DocumentByNumber(user.YearID, 1, user.CompanyID, user.BranchID).Document_ID));
+            // A charge place of the seeded sale type (ACCTYPE_FREE_EXPORT_CODING) names the sale's codes.
+            long sale = Code(user, null, 6, "فروش", user.BranchID), debtor = Code(user, null, 1, "بدهکاران", user.BranchID);
+            string type = Pub_ChargeType.SelectAllPub_ChargeType().Single(t => t.ChargeType_LName == "ACCTYPE_FREE_EXPORT_CODING").ChargeType_ID.ToString();
+            user.Send("/Branch/ChargePlace", "/Branch/ChargePlace/Register", "ChargePlace_Name", "فروش", "ChargePlace_ChargeType_Ref", type, "ChargePlace_Coll", "6", "ChargePlace_Mutual_Coll", "1");
+            Assert.Contains("فاکتور فروش کد 41: سند ثبت شد", user.Post("/Branch/Accounting/Invoice/Register", "Invoice_ID", invoice.ToString(), "RegisterType", "New", "NewDocType", "Group", "Document_Date", "1403/07/02"));
+            var lines = Acc_DocumentDtl.SelectAllAcc_DocumentDtl(1, 10, Acc_Document.SelectAcc_DocumentByNumber(user.YearID, 2, user.CompanyID, user.BranchID).Document_ID);
+            Assert.Equal(new[] { debtor, sale }, lines.Select(l => l.DocumentDtl_Coding_Ref));
+            Assert.Equal(new[] { 920m, -920m }, lines.Select(l => l.DocumentDtl_Price));
         });
 
         [Fact]

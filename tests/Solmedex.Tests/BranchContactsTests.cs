@@ -73,23 +73,11 @@ namespace Solmedex.Tests
             Assert.DoesNotContain(name + "x", html);
         });
 
-        /// <summary>A branch staff member whose access (UserBranchRel_Permission) holds every item unset, and the branch's student group.</summary>
-        static SignedIn Staff()
-        {
-            var user = SignedIn.As("Branch");
-            var access = Pub_UserBranchRel.SelectPub_UserBranchRel(null, user.UserID, user.BranchID);
-            access.UserBranchRel_Permission = new string('0', 1000);
-            Pub_UserBranchRel.UpdatePub_UserBranchRel(access);
-            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = user.CompanyID, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "زبان آموزان", CustomerGroup_Kind = Pub_CustomerGroup.Student };
-            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
-            return user;
-        }
-
         /// <summary>A contact is added, listed, followed up and deleted; the same mobile again is refused.</summary>
         [Fact]
         public void ContactIsFollowedAndDeleted() => SignedIn.Run(() =>
         {
-            var user = Staff();
+            var user = SignedIn.As("Branch");
             string name = NewName(), list = "/Branch/Contact?Keyword=" + name;
             string html = user.Post("/Branch/Contact/Register", "Contact_ID", "0", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110000",
                 "Contact_Date", "1403/01/10", "returnUrl", list);
@@ -178,7 +166,7 @@ namespace Solmedex.Tests
         [InlineData("/Branch/FreeExam")]
         public void PageOpens(string page) => SignedIn.Run(a =>
         {
-            Assert.DoesNotContain("class=\"error\"", Staff().Get(a[0]));
+            Assert.DoesNotContain("class=\"error\"", SignedIn.As("Branch").Get(a[0]));
         }, page);
 
         /// <summary>A student's request shows to the staff who answer its type (not to others), is answered and closed.</summary>
@@ -209,10 +197,8 @@ namespace Solmedex.Tests
         [Fact]
         public void AdviceAndAssessmentOfAContact() => SignedIn.Run(() =>
         {
-            var user = Staff();
+            var user = SignedIn.As("Branch");
             string name = NewName();
-            var advice = new Adv_ContactStatus { ContactStatus_Company_Ref = user.CompanyID, ContactStatus_Branch_Ref = user.BranchID, ContactStatus_Name = "مشاوره", ContactStatus_Type = 5 };
-            Adv_ContactStatus.InsertAdv_ContactStatus(ref advice);
             using (var listener = SmsListener(out string url))
             {
                 var got = listener.GetContextAsync();
@@ -275,8 +261,6 @@ namespace Solmedex.Tests
         public void UnknownCallerBecomesACustomer() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = user.CompanyID, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "متقاضی", CustomerGroup_Kind = 3 };
-            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
             string name = NewName(), phone = "0913" + new Random().Next(1000000, 9999999), guid = Guid.NewGuid().ToString();
             user.Post("/Branch/CallerID/Register", "CallerID", "{\"CallerID_PhoneNumber\":\"" + phone + "\",\"CallerID_GUID\":\"" + guid + "\",\"CallerID_Date\":\"\\/Date(1700000000000)\\/\"}");
             Assert.DoesNotContain(name, user.Get("/Branch/CallerID/Search/" + phone + "?GUID=" + guid));
@@ -420,7 +404,7 @@ namespace Solmedex.Tests
         [Fact]
         public void ContactBecomesAStudent() => SignedIn.Run(() =>
         {
-            var user = Staff();
+            var user = SignedIn.As("Branch");
             string name = NewName();
             string html = user.Post("/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110002", "Contact_Date", "1403/01/10",
                 "returnUrl", "/Branch/Contact?Keyword=" + name);

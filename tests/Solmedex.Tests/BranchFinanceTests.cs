@@ -199,7 +199,6 @@ namespace Solmedex.Tests
         public void BranchKeepsItsTeachersAndTheirCards() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            Sql("insert into Pub_OrgLevel (OrgLevel_Company_Ref, OrgLevel_Name, OrgLevel_Type) select @p0, 'مدرس', 3 where not exists (select 1 from Pub_OrgLevel where OrgLevel_Company_Ref = @p0 and OrgLevel_Type = 3)", user.CompanyID);
             string code = NationalCode();
             string[] teacher = { "Customer_ID", "0", "Customer_FName", "Maryam", "Customer_LName", user.UserName, "Customer_NCode", code, "Customer_Sex", "1", "Customer_MarriageType", "1",
                 "Customer_Active", "on", "Customer_Username", "t" + code, "Customer_Password", "pass1234", "returnUrl", "/Branch/Teacher" };
@@ -562,7 +561,7 @@ namespace Solmedex.Tests
             Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
             foreach (int code in new[] { 11, 29, 30 })
                 Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_TypeCode) select @p0, 'آموزانه', @p1 where not exists (select 1 from Pay_PremiumType where PremiumType_Company_Ref = @p0 and PremiumType_TypeCode = @p1)", user.CompanyID, code);
-            long level = Sql("insert into Pub_OrgLevel (OrgLevel_Company_Ref, OrgLevel_Name, OrgLevel_Type) values (@p0, 'مدرس', 3) returning OrgLevel_ID", user.CompanyID);
+            long level = Sql("select OrgLevel_ID from Pub_OrgLevel where OrgLevel_Company_Ref = @p0 and OrgLevel_Type = 3", user.CompanyID);
             long cls = Registration(user, 900000).Registration_Class_Ref, teacher = Customer(user, user.UserName, true), idle = Customer(user, "بیکار " + user.UserName, true);
             Sql("insert into Pub_CustomerOrgLevelRel (CustomerOrgLevelRel_Branch_Ref, CustomerOrgLevelRel_Customer_Ref, CustomerOrgLevelRel_OrgLevel_Ref) values (@p0, @p1, @p3), (@p0, @p2, @p3)", user.BranchID, teacher, idle, level);
             Sql("update Pub_CustomerBranchRel set CustomerBranchRel_Ok = true where CustomerBranchRel_Branch_Ref = @p0", user.BranchID);

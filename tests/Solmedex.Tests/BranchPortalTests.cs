@@ -324,8 +324,6 @@ namespace Solmedex.Tests
         public void JobApplicantIsReadAndMadeATeacherOnce() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = 1, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "Teachers", CustomerGroup_Kind = 2 };
-            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
             string code = new Random().Next(100000000, 999999999).ToString() + "0";
             var employment = new Por_Employment { Employment_Company_Ref = 1, Employment_Branch_Ref = user.BranchID, Employment_NCode = code, Employment_FName = "Nima",
                 Employment_LName = Name("Applicant"), Employment_Date = DateTime.Now, Employment_Mobile = "09120000000" };

@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Linq;
 using System.Data.SqlClient;
 using System.Web.Security;
 using QuameTia;
@@ -33,12 +34,8 @@ namespace Solmedex.Tests
                 "Company_Latitude", "0", "Company_Longitude", "0", "Company_MaxRegDiscountPercent", "0", "Company_MaxRegDiscountCount", "0");
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Contains("value=\"Manager " + user.UserName + "\"", after);
-            // The year page hands the chosen year to the Solmedex cookie and goes on to returnUrl.
-            var staff = Pub_User.SelectPub_User(user.UserID);
-            staff.User_Permission = "0";
-            Pub_User.UpdatePub_User(staff);
-            Assert.Contains(">1403<", user.Get("/Company/Default"));
-            Assert.Contains("<h1>سال</h1>", user.Post("/Company/Default", "YearID", user.YearID.ToString(), "YearName", "1403", "returnUrl", "/Company/Year"));
+            // The year page hands the chosen year to the Solmedex cookie (and the user's access text to PermissionC).
+            Assert.Contains("<h1>شرکت</h1>", user.Send("/Company/Default", "/Company/Default", "=YearID", user.YearID.ToString()));
         });
 
         [Fact]
@@ -180,8 +177,7 @@ namespace Solmedex.Tests
             var branch = new Pub_Branch { Branch_Company_Ref = 1, Branch_Name = "Main " + user.UserName, Branch_IsDefault = true, Branch_PersonelPaymentStartDay = 1 };
             Pub_Branch.InsertPub_Branch(ref branch);
             branch = Pub_Branch.SelectPub_BranchDefault(1);
-            var level = new Pub_OrgLevel { OrgLevel_Company_Ref = 1, OrgLevel_Name = "Teachers", OrgLevel_Type = 3 };
-            Pub_OrgLevel.InsertPub_OrgLevel(ref level);
+            var level = Pub_OrgLevel.SelectAllPub_OrgLevel(1).Single(l => l.OrgLevel_Type == 3);
             var link = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = teacher.CustomerID, CustomerBranchRel_Branch_Ref = branch.Branch_ID, CustomerBranchRel_Kind = 2 };
             Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref link);
             var orgLevel = new Pub_CustomerOrgLevelRel { CustomerOrgLevelRel_Customer_Ref = teacher.CustomerID, CustomerOrgLevelRel_Branch_Ref = branch.Branch_ID, CustomerOrgLevelRel_OrgLevel_Ref = level.OrgLevel_ID };

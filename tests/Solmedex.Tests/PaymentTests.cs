@@ -122,8 +122,6 @@ namespace Solmedex.Tests
             var cls = new Edu_Class { Class_Branch_Ref = branchId, Class_Term_Ref = term.Term_ID, Class_Department_Ref = department.Department_ID, Class_Course_Ref = course.Course_ID,
                 Class_Title = "A1", Class_Capacity = capacity, Class_SessionCount = 10, Class_Salary = salary, Class_ForceSalary = force, Class_BeginDate = DateTime.Now, Class_EndDate = DateTime.Now.AddMonths(2) };
             Edu_Class.InsertEdu_Class(ref cls);
-            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = 1, CustomerGroup_Branch_Ref = branchId, CustomerGroup_Name = "زبان آموزان", CustomerGroup_Kind = Pub_CustomerGroup.Student };
-            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
             return cls.Class_ID;
         }
 
@@ -148,6 +146,7 @@ namespace Solmedex.Tests
         {
             var branch = new Pub_Branch { Branch_Company_Ref = 1, Branch_Name = "شعبه " + a[1] };
             Pub_Branch.InsertPub_Branch(ref branch);
+            Pub_Branch.InsertBranchDefaults(branch.Branch_ID, 0);
             long gateway = Gateway(branch.Branch_ID, int.Parse(a[0]));
             long classId = Class(branch.Branch_ID, 400000, 400000, 10);
             HttpClient guest = Guest();
@@ -237,6 +236,7 @@ namespace Solmedex.Tests
         {
             var branch = new Pub_Branch { Branch_Company_Ref = 1, Branch_Name = "شعبه سبد" };
             Pub_Branch.InsertPub_Branch(ref branch);
+            Pub_Branch.InsertBranchDefaults(branch.Branch_ID, 0);
             string basket = "/Home/Branch/" + branch.Branch_ID + "/Basket";
             long classId = Class(branch.Branch_ID, 400000, 200000, 10), full = Class(branch.Branch_ID, 400000, 0, 0);
             var cls = Classes.SelectClasses(classId);

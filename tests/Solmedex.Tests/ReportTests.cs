@@ -122,8 +122,6 @@ namespace Solmedex.Tests
         public void ImportBringsTheOlderSiteStudentsIntoTheBranch() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = user.CompanyID, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "زبان آموز", CustomerGroup_Kind = Pub_CustomerGroup.Student };
-            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
             string ncode = new Random(Guid.NewGuid().GetHashCode()).Next(100000000, 999999999) + "1";
             string old = ConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
             using (var con = new SqlConnection(old))

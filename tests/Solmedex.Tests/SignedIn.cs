@@ -67,6 +67,9 @@ namespace Solmedex.Tests
             Client = new HttpClient(new HttpClientHandler { CookieContainer = cookies }) { BaseAddress = new Uri(Site) };
         }
 
+        /// <summary>The access texts a new user gets (BranchUsersController, CompanyUsersController): company, branch.</summary>
+        public static readonly string CompanyPermission = new string('1', 256), BranchPermission = new string('0', 1536);
+
         /// <summary>A fresh user of the role; branchID (when not 0) puts it in that branch instead of a new one.</summary>
         public static SignedIn As(string role, long branchID = 0)
         {
@@ -77,7 +80,12 @@ namespace Solmedex.Tests
             Guid key = (Guid)Membership.GetUser(user.UserName).ProviderUserKey;
             user.Cookie(FormsAuthentication.GetAuthCookie(user.UserName, false));
             var branch = new Pub_Branch { Branch_Company_Ref = user.CompanyID, Branch_Name = "Branch " + user.UserName };
-            if (branchID == 0) Pub_Branch.InsertPub_Branch(ref branch); else branch.Branch_ID = branchID;
+            if (branchID == 0)
+            {
+                Pub_Branch.InsertPub_Branch(ref branch);
+                Pub_Branch.InsertBranchDefaults(branch.Branch_ID, 0);
+            }
+            else branch.Branch_ID = branchID;
             user.BranchID = branch.Branch_ID;
             var modules = new HttpCookie("SolmedexM");
             foreach (string module in new[] { "Pay", "Accounting", "OnlineClass", "OnlineExam", "CallerID", "Pos", "Asset", "Report", "Portal", "Apps", "RFID", "Website" })
@@ -86,13 +94,13 @@ namespace Solmedex.Tests
             user.Cookie(CookieSecurityProvider.Encrypt(modules));
             if (role == "Company" || role == "Branch")
             {
-                var staff = new Pub_User { User_Company_Ref = user.CompanyID, User_UserID = key, User_FName = "Ali", User_LName = user.UserName, User_Permission = "" };
+                var staff = new Pub_User { User_Company_Ref = user.CompanyID, User_UserID = key, User_FName = "Ali", User_LName = user.UserName, User_Permission = CompanyPermission };
                 Pub_User.InsertPub_User(ref staff);
                 user.UserID = staff.User_ID;
                 var year = new Pub_Year { Year_Company_Ref = user.CompanyID, Year_No = 1403, Year_BeginDate = new DateTime(2024, 3, 20), Year_EndDate = new DateTime(2025, 3, 20), Year_IsCurrent = true };
                 Pub_Year.InsertPub_Year(ref year);
                 user.YearID = year.Year_ID;
-                var relation = new UserBranches { UserBranchRel_User_Ref = staff.User_ID, UserBranchRel_Branch_Ref = branch.Branch_ID, UserBranchRel_Permission = "" };
+                var relation = new UserBranches { UserBranchRel_User_Ref = staff.User_ID, UserBranchRel_Branch_Ref = branch.Branch_ID, UserBranchRel_Permission = BranchPermission };
                 UserBranches.InsertPub_UserBranchRel(ref relation);
                 var back = new HttpCookie("Solmedex");
                 back["CompanyID"] = user.CompanyID.ToString();
@@ -106,8 +114,8 @@ namespace Solmedex.Tests
                 back["DefaultBranchID"] = branch.Branch_ID.ToString();
                 back["App_Name"] = "SolmedexIMS";
                 user.Cookie(CookieSecurityProvider.Encrypt(back));
-                user.Cookie(CookieSecurityProvider.Encrypt(new HttpCookie("Permission", "-")));
-                user.Cookie(CookieSecurityProvider.Encrypt(new HttpCookie("PermissionC", "-")));
+                user.Cookie(CookieSecurityProvider.Encrypt(new HttpCookie("Permission", BranchPermission)));
+                user.Cookie(CookieSecurityProvider.Encrypt(new HttpCookie("PermissionC", CompanyPermission)));
                 return user;
             }
             var customer = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Sara", Customer_LName = user.UserName, Customer_UserID = key, Customer_Active = true, Customer_IsTeacher = role == "Teacher", Customer_RegDate = DateTime.Now };
