@@ -8,3 +8,20 @@ returns setof Pub_GatewayProperty language sql as $$
   select * from Pub_GatewayProperty v
   where ($1 is null or v.GatewayProperty_GatewayType_Ref = $1)
   order by v.GatewayProperty_ID $$;
+
+-- Each gateway type's properties, by the names its payment and callback code reads from the gateway's rows (a new
+-- gateway at /Branch/Portal/Gateway gets one row of each, to fill).
+insert into Pub_GatewayProperty (GatewayProperty_GatewayType_Ref, GatewayProperty_Name, GatewayProperty_FaName) values
+  (1, 'TerminalID', 'شماره ترمینال'), (1, 'Username', 'نام کاربری'), (1, 'Password', 'کلمه عبور'),
+  (2, 'MerchantID', 'شماره پذیرنده'),
+  (3, 'loginAccount', 'شناسه ورود'),
+  (4, 'MerchantID', 'شماره پذیرنده'), (4, 'SHA1', 'کلید'),
+  (5, 'MerchantID', 'شماره پذیرنده'),
+  (6, 'TerminalCode', 'کد ترمینال'), (6, 'MerchantCode', 'کد پذیرنده'), (6, 'PrivateKey', 'کلید خصوصی'),
+  (7, 'MerchantID', 'شماره پذیرنده'), (7, 'SHA1', 'کلید'),
+  (8, 'MerchantID', 'شماره پذیرنده'), (8, 'TerminalID', 'شماره ترمینال'), (8, 'MerchantKey', 'کلید پذیرنده'),
+  (9, 'Payir_API', 'کلید API'),
+  (10, 'MerchantID', 'شماره پذیرنده'), (10, 'TerminalID', 'شماره ترمینال'), (10, 'MerchantKey', 'کلید پذیرنده'),
+  (10, 'TerminalKey', 'کلید ترمینال'), (10, 'PaymentIdentity', 'شناسه پرداخت'),
+  (11, 'Username', 'نام کاربری'), (11, 'Password', 'کلمه عبور'), (11, 'UnitCode', 'کد واحد'), (11, 'CalculateBoxCode', 'کد محاسبه'),
+  (12, 'MerchantID', 'شماره پذیرنده'), (12, 'TerminalID', 'شماره ترمینال');

@@ -6,3 +6,11 @@ create function SelectAllPub_GatewayType()
 returns setof Pub_GatewayType language sql as $$
   select * from Pub_GatewayType v
   order by v.GatewayType_ID $$;
+
+-- The gateway types the payment code switches on by ID (the basket, the student's and the app's payments):
+-- 1 Mellat, 2 Saman, 3 Parsian, 4 Saderat, 5 ZarinPal, 6 Pasargad, 7 Tejarat, 8 Melli, 9 Pay.ir, 10 Melli by
+-- payment identity, 11 Azad university, 12 Sepehr. Their properties: Pub_GatewayProperty.sql.
+insert into Pub_GatewayType (GatewayType_ID, GatewayType_Name) values
+  (1, 'ملت'), (2, 'سامان'), (3, 'پارسیان'), (4, 'صادرات'), (5, 'زرین پال'), (6, 'پاسارگاد'), (7, 'تجارت'),
+  (8, 'ملی'), (9, 'پی دات آیر'), (10, 'ملی شناسه دار'), (11, 'دانشگاه آزاد'), (12, 'سپهر');
+select setval(pg_get_serial_sequence('pub_gatewaytype', 'gatewaytype_id'), 12);

@@ -26,7 +26,7 @@ namespace Solmedex.Tests
             return System.Net.WebUtility.HtmlDecode(user.Client.PostAsync(path, form).Result.Content.ReadAsStringAsync().Result);
         }
 
-        /// <summary>A row the data layer has no insert for (a gateway type), by SQL text.</summary>
+        /// <summary>A row the data layer has no insert for (a branch's default term), by SQL text.</summary>
         static long Insert(string sql, params object[] values)
         {
             using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
@@ -235,18 +235,13 @@ namespace Solmedex.Tests
         public void GatewayIsAddedWithItsTypesPropertiesAndTheirValuesAreSet() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            long type = Insert("insert into Pub_GatewayType (GatewayType_Name) values (@p0) returning GatewayType_ID", Name("Bank"));
-            Insert("insert into Pub_GatewayProperty (GatewayProperty_GatewayType_Ref, GatewayProperty_Name, GatewayProperty_FaName) values (@p0, 'TerminalId', @p1) returning GatewayProperty_ID", type, "ترمینال");
             string name = Name("Gateway");
-            string page = user.Post("/Branch/Portal/Gateway/Register", "Gateway_ID", "0", "Gateway_GatewayType_Ref", type.ToString(), "Gateway_Name", name, "Gateway_Active", "on");
+            string page = user.Send("/Branch/Portal/Gateway", "/Branch/Portal/Gateway/Register", "Gateway_GatewayType_Ref", "1", "Gateway_Name", name, "Gateway_Active", "on");
             Assert.Contains("اطلاعات ثبت شد.", page);
             Assert.Contains(name, page);
+            Assert.Contains("<option value=\"1\">ملت</option>", page);
             string details = "/Branch/Portal/Gateway/Details/" + Id(page, "/Branch/Portal/Gateway/Details/");
-            page = user.Get(details);
-            Assert.Contains("ترمینال", page);
-            string dtl = Regex.Match(page, "name=\"GatewayDtl_ID\" value=\"([1-9]\\d*)\"").Groups[1].Value;
-            page = user.Post("/Branch/Portal/Gateway/Details/Register", "GatewayDtl_ID", dtl, "GatewayDtl_Gateway_Ref", Id(details, "Details/"), "GatewayDtl_Name", "TerminalId",
-                "GatewayDtl_FaName", "ترمینال", "GatewayDtl_Value", "123456", "returnUrl", details);
+            page = user.Send(details, "Details/Register", "=GatewayDtl_Name", "TerminalID", "GatewayDtl_Value", "123456");
             Assert.Contains("value=\"123456\"", page);
         });
 

@@ -19,7 +19,7 @@ namespace Solmedex.Tests
     {
         const string Bank = "http://127.0.0.1:8090";
 
-        /// <summary>A branch gateway of that type (1 Mellat … 12 Sepehr) with the properties its code reads.</summary>
+        /// <summary>A branch gateway of that type (1 Mellat … 12 Sepehr) with its type's seeded properties, filled.</summary>
         static long Gateway(long branchId, int type)
         {
             var year = new Pub_Year { Year_Company_Ref = 1, Year_No = 1403, Year_BeginDate = DateTime.Now.AddMonths(-1), Year_EndDate = DateTime.Now.AddMonths(11), Year_IsCurrent = true };
@@ -31,16 +31,12 @@ namespace Solmedex.Tests
             var gateway = new Csh_Gateway { Gateway_Branch_Ref = branchId, Gateway_GatewayType_Ref = type, Gateway_Name = "درگاه " + type, Gateway_Account_Ref = account.Account_ID, Gateway_Active = true };
             Csh_Gateway.InsertCsh_Gateway(ref gateway);
             string key = Convert.ToBase64String(TripleDES.Create().Key);
-            string[] props = new[]
+            var values = new Dictionary<string, string> { ["TerminalID"] = "1", ["Username"] = "user", ["Password"] = "pass", ["MerchantID"] = type == 5 ? "zarin" : "10",
+                ["loginAccount"] = "acc", ["SHA1"] = "key", ["TerminalCode"] = "1", ["MerchantCode"] = "2", ["PrivateKey"] = new RSACryptoServiceProvider(1024).ToXmlString(true),
+                ["MerchantKey"] = key, ["TerminalKey"] = key, ["PaymentIdentity"] = "5", ["Payir_API"] = "test", ["UnitCode"] = "1", ["CalculateBoxCode"] = "2" };
+            foreach (var prop in Pub_GatewayProperty.SelectAllPub_GatewayProperty(type))
             {
-                null, "TerminalID=1%Username=user%Password=pass", "MerchantID=10", "loginAccount=acc", "MerchantID=10%SHA1=key", "MerchantID=zarin",
-                "TerminalCode=1%MerchantCode=2%PrivateKey=" + new RSACryptoServiceProvider(1024).ToXmlString(true), "MerchantID=10%SHA1=key",
-                "MerchantID=10%TerminalID=1%MerchantKey=" + key, "Payir_API=test", "MerchantID=10%TerminalID=1%TerminalKey=" + key + "%MerchantKey=" + key + "%PaymentIdentity=5",
-                "Username=user%Password=pass%UnitCode=1%CalculateBoxCode=2", "MerchantID=10%TerminalID=1",
-            }[type].Split('%');
-            foreach (string prop in props)
-            {
-                var detail = new Csh_GatewayDtl { GatewayDtl_Gateway_Ref = gateway.Gateway_ID, GatewayDtl_Name = prop.Substring(0, prop.IndexOf('=')), GatewayDtl_FaName = "", GatewayDtl_Value = prop.Substring(prop.IndexOf('=') + 1) };
+                var detail = new Csh_GatewayDtl { GatewayDtl_Gateway_Ref = gateway.Gateway_ID, GatewayDtl_Name = prop.GatewayProperty_Name, GatewayDtl_FaName = prop.GatewayProperty_FaName, GatewayDtl_Value = values[prop.GatewayProperty_Name] };
                 Csh_GatewayDtl.InsertCsh_GatewayDtl(ref detail);
             }
             return gateway.Gateway_ID;
