@@ -24,9 +24,16 @@ returns table (ID int, SchoolID uuid, GetwayID int, GetwayName text, Account_Ref
   order by g.ID
 $$;
 
+-- A new gateway gets, empty, the settings its kind's payment pages read (GetwayProps.aspx fills them); kinds 3 and 6
+-- read none (their accounts are the site's settings).
 create function InsertSchoolGetway(SchoolID uuid, GetwayID int, Account_Ref int, LevelGrpID int = 0)
 returns int language sql as $$
-  insert into SchoolGetways (SchoolID, GetwayID, Account_Ref, LevelGrpID) values ($1, $2, $3, $4) returning ID
+  with g as (insert into SchoolGetways (SchoolID, GetwayID, Account_Ref, LevelGrpID) values ($1, $2, $3, $4) returning ID),
+  p as (insert into GetwayProps (GetID, PropName, PropValue) select g.ID, k.PropName, '' from g, (values
+    (1, 'TerminalID'), (1, 'Username'), (1, 'Password'), (2, 'MerchantID'), (2, 'Password'), (4, 'MerchantID'),
+    (4, 'Password'), (5, 'MerchantID'), (7, 'TerminalCode'), (7, 'MerchantCode'), (7, 'PrivateKey'), (8, 'MerchantID'),
+    (8, 'SHA1'), (9, 'MerchantID'), (9, 'TerminalID'), (9, 'MerchantKey')) k(Kind, PropName) where k.Kind = $2)
+  select ID from g
 $$;
 
 create function DeleteSchoolGetway(GetID int)

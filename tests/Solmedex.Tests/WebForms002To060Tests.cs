@@ -211,7 +211,6 @@ namespace Solmedex.Tests
         {
             var site = new WebFormsSite();
             Guid school = WebFormsSite.NewSchool();
-            WebFormsSite.Exec("insert into Getways values (1, 'ملت'), (2, 'سامان') on conflict do nothing");
             int first = Convert.ToInt32(WebFormsSite.Scalar("insert into BankAccounts (SchoolID, Account_Number) values (@s, '1111'); select SCOPE_IDENTITY()", ("@s", school)));
             int second = Convert.ToInt32(WebFormsSite.Scalar("insert into BankAccounts (SchoolID, Account_Number) values (@s, '2222'); select SCOPE_IDENTITY()", ("@s", school)));
             int id = Convert.ToInt32(WebFormsSite.Scalar("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref, LevelGrpID) values (@s, 1, @a, 0); select SCOPE_IDENTITY()", ("@s", school), ("@a", first)));
@@ -242,7 +241,6 @@ namespace Solmedex.Tests
             string ncode = WebFormsSite.NewStudent(school, "pass");
             if (path.StartsWith("/Students/")) site.SignInStudentAs(ncode, "pass");
             else site.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
-            WebFormsSite.Exec("insert into Getways values (2, 'سامان') on conflict do nothing");
             WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
             WebFormsSite.Exec("insert into WaitList (WaitID, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
             WebFormsSite.Exec("insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode) values ('-900005', 1, @s, @n)", ("@s", school), ("@n", ncode));

@@ -776,8 +776,8 @@ namespace Solmedex.Tests
             Student(site, school);
             site.Open("/Students/WaitList.aspx").Post("btnReg");
             string wait = WebFormsSite.Scalar("select WaitID from WaitList where SchoolID = @s", ("@s", school)).ToString();
-            long gateway = Id("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref) values (@s, 1, 0)", ("@s", school));
-            WebFormsSite.Exec("insert into GetwayProps (GetID, PropName, PropValue) values (@g, 'TerminalID', '1'), (@g, 'Username', 'u'), (@g, 'Password', 'p');" +
+            long gateway = Convert.ToInt64(WebFormsSite.Scalar("select InsertSchoolGetway(@s, 1, 0)", ("@s", school)));
+            WebFormsSite.Exec("update GetwayProps set PropValue = case PropName when 'TerminalID' then '1' when 'Username' then 'u' else 'p' end where GetID = @g;" +
                 "insert into PaymentTypes (PeymentTypeCode, SchoolID, PaymentTypeName, EPayment) values (9, @s, 'اینترنتی', true)", ("@g", gateway), ("@s", school));
             string order = WebFormsSite.Scalar("select Insert_EPayments(@s, 'WaitList', @w, '', 300000, @d, null, 'پرداخت', @g)", ("@s", school), ("@w", wait), ("@d", DateTime.Now), ("@g", gateway)).ToString();
             using (var bank = new System.Net.Http.HttpClient())

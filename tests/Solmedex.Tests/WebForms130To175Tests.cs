@@ -120,8 +120,7 @@ namespace Solmedex.Tests
         public void AdminAddsASchoolGatewayAndSetsItsProperties()
         {
             Guid school = WebFormsSite.NewSchool();
-            int kind = new Random().Next(1000, 1000000);
-            WebFormsSite.Exec("insert into Getways (GetwayID, GetwayName) values (@g, N'درگاه آزمون')", ("@g", kind));
+            int kind = 1;
             int account = Convert.ToInt32(Value("insert into BankAccounts (SchoolID, Account_Number) values (@s, '1234-5678'); select SCOPE_IDENTITY()", ("@s", school)));
             var site = new WebFormsSite();
             site.SignInAdmin(school, 4);
@@ -130,12 +129,11 @@ namespace Solmedex.Tests
             Assert.Contains("1234-5678", page.Html);
             int getId = Convert.ToInt32(Value("select ID from SchoolGetways where SchoolID = @s and GetwayID = @g and Account_Ref = @a", ("@s", school), ("@g", kind), ("@a", account)));
 
-            WebFormsSite.Exec("insert into GetwayProps (GetID, PropName, PropValue) values (@g, 'TerminalId', '')", ("@g", getId));
             page = site.Open("/Admin/GetwayProps.aspx?ID=" + getId);
-            Assert.Contains("درگاه آزمون", page.Html);
+            Assert.Contains("ملت", page.Html);
             page = page.Post("btnReg", new Dictionary<string, string> { [Id(page, "TextBox1")] = "778899" });
             Assert.Equal("ذخیره سازی انجام شد", page.Text("lblMessage"));
-            Assert.Equal("778899", Value("select PropValue from GetwayProps where GetID = @g", ("@g", getId)));
+            Assert.Equal("778899", Value("select PropValue from GetwayProps where GetID = @g and PropName = 'TerminalID'", ("@g", getId)));
 
             page = site.Open("/Admin/SchoolGetways.aspx");
             page.Post(Id(page, "lnkDel"));
@@ -315,19 +313,17 @@ namespace Solmedex.Tests
             var site = new WebFormsSite();
             string ncode = site.SignInStudent(school);
             int classCode = Register(school, ncode);
-            int kind = new Random().Next(1000, 1000000);
-            WebFormsSite.Exec("insert into Getways (GetwayID, GetwayName) values (@g, N'درگاه ملت')", ("@g", kind));
-            WebFormsSite.Exec("insert into SchoolGetways (SchoolID, GetwayID, LevelGrpID) values (@s, @g, 0)", ("@s", school), ("@g", kind));
+            WebFormsSite.Exec("insert into SchoolGetways (SchoolID, GetwayID, LevelGrpID) values (@s, 1, 0)", ("@s", school));
             WebFormsSite.Exec("insert into PaymentDueDates (paymentDueDatesID, SchoolID, RegisterCode, amount, dueDate) values (@c, @s, @r, 200000, @d)", ("@c", classCode), ("@s", school), ("@r", classCode + 1), ("@d", DateTime.Now));
 
             var page = site.Open("/Students/EPayment.aspx?Reg=" + (classCode + 1));
-            Assert.Contains("درگاه ملت", page.Html);
+            Assert.Contains(">ملت</option>", page.Html);
             page = page.Post("Button1");
             Assert.Equal(System.Net.HttpStatusCode.OK, page.Status);
             Assert.Contains("/Students/EPayment.aspx", page.Url);
 
             page = site.Open("/Students/EPaymentDue.aspx?DueID=" + classCode + "&Amount=200000");
-            Assert.Contains("درگاه ملت", page.Html);
+            Assert.Contains(">ملت</option>", page.Html);
             page = page.Post("Button1");
             Assert.Equal(System.Net.HttpStatusCode.OK, page.Status);
             Assert.Contains("/Students/EPaymentDue.aspx", page.Url);
@@ -397,11 +393,11 @@ namespace Solmedex.Tests
             string ncode = WebFormsSite.NewStudent(school, "pass");
             WebFormsSite.Exec("insert into WaitList (WaitID, SchoolID, StdCode, GroupID) select 31, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
             WebFormsSite.Exec("insert into PaymentTypes (PeymentTypeCode, SchoolID, PaymentTypeName, EPayment) values (4, @s, N'اینترنتی', 1)", ("@s", school));
-            int getId = Convert.ToInt32(Value("insert into SchoolGetways (SchoolID, GetwayID) values (@s, 7); select SCOPE_IDENTITY()", ("@s", school)));
+            int getId = Convert.ToInt32(Value("select InsertSchoolGetway(@s, 7, 0)", ("@s", school)));
             string key;
             using (var rsa = new System.Security.Cryptography.RSACryptoServiceProvider(1024)) key = rsa.ToXmlString(true);
             foreach (var (name, value) in new[] { ("TerminalCode", "11"), ("MerchantCode", "22"), ("PrivateKey", key) })
-                WebFormsSite.Exec("insert into GetwayProps (GetID, PropName, PropValue) values (@g, @n, @v)", ("@g", getId), ("@n", name), ("@v", value));
+                Assert.Equal(1, WebFormsSite.Exec("update GetwayProps set PropValue = @v where GetID = @g and PropName = @n", ("@g", getId), ("@n", name), ("@v", value)));
             return Convert.ToInt32(Value("insert into EPayments (SchoolID, TableName, TableKey1, Amount, GetID) values (@s, 'WaitList', '31', 100000, @g); select SCOPE_IDENTITY()", ("@s", school), ("@g", getId)));
         }
 
