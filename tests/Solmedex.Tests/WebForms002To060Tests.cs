@@ -421,7 +421,9 @@ namespace Solmedex.Tests
         {
             var site = new WebFormsSite();
             site.SignInAdmin(WebFormsSite.NewSchool(), 305);
-            Assert.Contains("/Admin/AccessDenied.aspx", site.Open(path).Url);
+            var page = site.Open(path);
+            Assert.Contains("/Admin/AccessDenied.aspx", page.Url);
+            Assert.Contains("شما به این صفحه دسترسی ندارید", page.Html);
         }
 
         [Fact]

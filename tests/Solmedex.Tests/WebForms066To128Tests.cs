@@ -692,6 +692,7 @@ namespace Solmedex.Tests
             var page = site.Open("/Guest/Default.aspx");
             Assert.DoesNotContain("WaitRegistration.aspx\">لیست انتظار", page.Html);
             Assert.Contains("id=\"ctl00_ContentPlaceHolder1_btnReg\"", page.Html);
+            Assert.Contains("شما به این صفحه دسترسی ندارید", site.Open("/Guest/WaitRegistration.aspx").Html);
 
             string notice = site.Open("/Guest/Notify.aspx?st=0&wait=1").Html;
             Assert.Contains("تشکیل پرونده شما با موفقیت انجام شد", notice);

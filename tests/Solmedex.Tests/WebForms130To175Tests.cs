@@ -75,11 +75,15 @@ namespace Solmedex.Tests
             WebFormsSite.Exec("insert into TeacherAccessDtls (SchoolID, ItemID, Enable) values (@s, 4, 0)", ("@s", school));
             var student = new WebFormsSite();
             student.SignInStudent(school);
-            Assert.Contains("/Students/AccessDenied.aspx", student.Open("/Students/Attend.aspx").Url);
+            var page = student.Open("/Students/Attend.aspx");
+            Assert.Contains("/Students/AccessDenied.aspx", page.Url);
+            Assert.Contains("شما به این صفحه دسترسی ندارید", page.Html);
             Assert.Contains("شما دسترسی به این امکان را ندارید", student.Open("/Students/SendMessageToStudents.aspx").Html);
             var teacher = new WebFormsSite();
             teacher.SignInTeacher(school);
-            Assert.Contains("/Teachers/AccessDenied.aspx", teacher.Open("/Teachers/StudentsScores.aspx").Url);
+            page = teacher.Open("/Teachers/StudentsScores.aspx");
+            Assert.Contains("/Teachers/AccessDenied.aspx", page.Url);
+            Assert.Contains("شما به این صفحه دسترسی ندارید", page.Html);
             var admin = new WebFormsSite();
             admin.SignInAdmin(school);
             Assert.Contains("شما دسترسی به این امکان را ندارید", admin.Open("/Admin/SendMessageToTeachers.aspx").Html);

@@ -1,0 +1,4 @@
+<%@ Page Language="C#" MasterPageFile="~/Admin/MasterPage.master" Title="عدم دسترسی" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    شما به این صفحه دسترسی ندارید
+</asp:Content>
