@@ -323,9 +323,12 @@ namespace Solmedex.Tests
             var page = site.Open("/Admin/SendMsgToTeachers.aspx").Post("StartNextButton");
             Assert.Contains(code, page.Text("teachers"));
             page = page.Post("StepNextButton", new Dictionary<string, string> { ["chkSelect_0"] = "on" })
-                .Post("FinishButton", new Dictionary<string, string> { ["txtSubject"] = "جلسه", ["txtBody"] = "فردا" });
+                .Post("FinishButton", new Dictionary<string, string> { ["txtSubject"] = "جلسه", ["txtBody"] = "فردا" }, ("FileUpload1", code + ".pdf", new byte[] { 37, 80, 68, 70 }));
             Assert.Contains("1 پیام با موفقیت ارسال شد", page.Text("errBox2"));
             Assert.Equal("جلسه", Scalar("select MessageSubject from Messages where SchoolID = @s and RecipientCode = @c and MessageType = 4", school, ("@c", code)));
+            string file = (string)Scalar("select Attachment from Messages where SchoolID = @s and RecipientCode = @c", school, ("@c", code));
+            Assert.EndsWith("_" + code + ".pdf", file);
+            Assert.Equal(System.Net.HttpStatusCode.OK, site.Open("/" + file).Status);
         }
 
         [Fact]

@@ -340,6 +340,10 @@ namespace Solmedex.Tests
             var site = new WebFormsSite();
             site.SignInAdmin(school, 6, 11);
 
+            string logo = "Images/" + school.ToString("N") + ".png";
+            site.Open("/Admin/ChangeLogo.aspx").Post("btnReg", null, ("FileUpload1", logo.Substring(7), new byte[] { 137, 80, 78, 71 }));
+            Assert.Equal(logo, WebFormsSite.Scalar("select Logo from Schools where SchoolID = @s", ("@s", school)));
+            Assert.Equal(System.Net.HttpStatusCode.OK, site.Open("/" + logo).Status);
             var page = site.Open("/Admin/ChangeLogo.aspx").Post("btnReg");
             Assert.Equal("ذخیره شد", page.Text("lblMessage"));
             Assert.Equal("", WebFormsSite.Scalar("select Logo from Schools where SchoolID = @s", ("@s", school)));

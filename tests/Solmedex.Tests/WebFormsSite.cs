@@ -56,8 +56,9 @@ namespace Solmedex.Tests
             public HttpStatusCode Status;
             public string Html;
 
-            /// <summary>Posts the page's form back with these control values (by ID or name) and the pressed button.</summary>
-            public Page Post(string button, IDictionary<string, string> values = null)
+            /// <summary>Posts the page's form back with these control values (by ID or name) and the pressed button, and
+            /// a file chosen in the file box of that ID (sent as multipart/form-data).</summary>
+            public Page Post(string button, IDictionary<string, string> values = null, (string id, string name, byte[] data) file = default)
             {
                 var fields = new List<KeyValuePair<string, string>>();
                 void Set(string name, string value)
@@ -112,7 +113,12 @@ namespace Solmedex.Tests
                 }
                 Match form = Regex.Match(Html, @"<form\b[^>]*\baction=""([^""]*)""", RegexOptions.IgnoreCase);
                 var action = new Uri(new Uri(Url), WebUtility.HtmlDecode(form.Success ? form.Groups[1].Value : Url));
-                return Site.Send(new HttpRequestMessage(HttpMethod.Post, action) { Content = new FormUrlEncodedContent(fields) });
+                if (file.id == null)
+                    return Site.Send(new HttpRequestMessage(HttpMethod.Post, action) { Content = new FormUrlEncodedContent(fields) });
+                var multipart = new MultipartFormDataContent();
+                foreach (var f in fields) multipart.Add(new StringContent(f.Value), f.Key);
+                multipart.Add(new ByteArrayContent(file.data), NameOf(file.id), file.name);
+                return Site.Send(new HttpRequestMessage(HttpMethod.Post, action) { Content = multipart });
             }
 
             /// <summary>The text inside the element of that control ID (its rendered id ends with it), tags dropped.</summary>
