@@ -611,10 +611,12 @@ namespace Solmedex.Tests
                 "values (@s, 'کلاس فردا', 'کلاس فردا برگزار نمی شود', now(), 'admin1', @n, 3); select SCOPE_IDENTITY()", ("@s", school), ("@n", ncode)));
 
             var inbox = site.Open("/Students/Inbox2.aspx");
-            Assert.Contains("Message.aspx?ID=" + message + "&amp;TypeID=3", inbox.Html);
-            var page = site.Open("/Students/Message.aspx?ID=" + message + "&TypeID=3");
+            string link = System.Text.RegularExpressions.Regex.Match(inbox.Html, "href='(Message.aspx[^']*)'").Groups[1].Value;
+            Assert.Equal("Message.aspx?ID=" + message + "&amp;TypeID=3&amp;sent=0", link);
+            var page = site.Open("/Students/" + System.Net.WebUtility.HtmlDecode(link));
             Assert.Equal("کلاس فردا", page.Text("lblSubject"));
             Assert.Contains("کلاس فردا برگزار نمی شود", page.Html);
+            Assert.True((bool)WebFormsSite.Scalar("select Readed from Messages where MessageID = @m", ("@m", message)));
 
             inbox.Post("ctl00_lnkDel_0");
             Assert.True((bool)WebFormsSite.Scalar("select Deleted from Messages where MessageID = @m", ("@m", message)));

@@ -4,7 +4,7 @@
         <a href="Inbox2.aspx">دریافتی</a> <a href="Inbox2.aspx?sent=1">ارسالی</a>
         <table>
         <asp:Repeater ID="rptrMessages" runat="server" OnItemCommand="rptr_ItemCommand">
-            <ItemTemplate><tr><td><a href='Message.aspx?ID=<%# Eval("MessageID") %>&amp;TypeID=<%# Eval("MessageType") %>&amp;sent=<%= ViewState["sent"] %>'><%# Eval("MessageSubject") %></a></td>
+            <ItemTemplate><tr><td><a href='Message.aspx?ID=<%# Eval("MessageID") %>&amp;TypeID=<%# Eval("MessageType") %>&amp;sent=<%# ViewState["sent"] ?? "0" %>'><%# Eval("MessageSubject") %></a></td>
                 <td><%# Eval("SenderFullname") %></td><td><%# Eval("MessageDate") %></td>
                 <td><asp:LinkButton ID="lnkDel" runat="server" CommandName="delMsg" CommandArgument='<%# Eval("MessageID") %>' Text="حذف" /></td></tr></ItemTemplate>
         </asp:Repeater>
