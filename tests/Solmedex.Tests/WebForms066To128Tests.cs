@@ -440,6 +440,8 @@ namespace Solmedex.Tests
                 form.Add(new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes("%PDF-1.4")), "fileUpload", "note.pdf");
                 var response = client.PostAsync(WebFormsSite.Root + "/Teachers/RegAttachment.aspx?id=0&action=reg", form).Result;
                 Assert.Contains("DataAttachment.aspx?cid=11", response.RequestMessage.RequestUri.ToString());
+                string link = System.Text.RegularExpressions.Regex.Match(response.Content.ReadAsStringAsync().Result, "href='\\.\\./(ClassAttachments/[^']*)'").Groups[1].Value;
+                Assert.Equal("%PDF-1.4", client.GetStringAsync(WebFormsSite.Root + "/" + link).Result);
             }
             Assert.Equal("application/pdf", WebFormsSite.Scalar("select ClassAttachment_MimeType from ClassAttachment where ClassAttachment_SchoolID = @s and ClassAttachment_ClassCode = 11 and ClassAttachment_Title = 'جزوه'", ("@s", school)));
         }
