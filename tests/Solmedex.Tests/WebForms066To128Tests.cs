@@ -482,7 +482,7 @@ namespace Solmedex.Tests
             Assert.Contains("دانش آموزان: 1 - ثبت نام ها: 1", site.Open("/Reseller/Default.aspx").Html);
 
             var page = site.Open("/Reseller/StudentReport.aspx").Post("btnReg");
-            Assert.Contains(ncode, page.Html);
+            Assert.Contains("href='Registration.aspx?NCode=" + ncode + "'", page.Html);
             Assert.Equal("1", page.Text("lblCount"));
 
             page = site.Open("/Reseller/RegisterReport.aspx").Post("btnReg");

@@ -5,7 +5,7 @@
     <asp:TextBox ID="txtSearch" runat="server" />
     <asp:Button ID="btnReg" runat="server" Text="جستجو" OnClick="btnReg_Click" />
     <asp:Repeater ID="Repeater1" runat="server">
-        <ItemTemplate><div><%# Eval("FName") %> <%# Eval("LName") %> - <%# Eval("NCode") %> - <%# Eval("Mobil") %></div></ItemTemplate>
+        <ItemTemplate><div><%# Eval("FName") %> <%# Eval("LName") %> - <%# Eval("NCode") %> - <%# Eval("Mobil") %> <a href='Registration.aspx?NCode=<%# Eval("NCode") %>'>ثبت نام</a></div></ItemTemplate>
     </asp:Repeater>
     <pg:PagingControl ID="Paging1" runat="server" OnClick="Paging_Click" />
     <asp:Label ID="lblMessage" runat="server" />
