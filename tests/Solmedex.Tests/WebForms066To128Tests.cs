@@ -549,6 +549,8 @@ namespace Solmedex.Tests
             string chart = Regex.Match(page.Html, "<table id=\"[^\"]*Chart1\">.*?</table>", RegexOptions.Singleline).Value;
             Assert.Contains("<th>Series1</th><th>Series2</th>", chart);
             Assert.Contains("<tr><td>Writing</td><td>15</td><td>20</td></tr>", chart);
+            if (card == null)
+                Assert.Contains("<td>Reading</td><td>18</td><td>20</td>", site.Open("/Students/" + System.Net.WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(PrintCard.aspx[^\"]*)\"").Groups[1].Value)).Html);
         }
     
         [Fact]
