@@ -379,7 +379,7 @@ namespace Solmedex.Tests
             WebFormsSite.Exec("insert into Por_QuestionOption (QuestionOption_Question_Ref, QuestionOption_Text) values (@q, 'خوب')", ("@q", Convert.ToInt64(question)));
             var admin = new WebFormsSite();
             admin.SignInAdmin(school, 2);
-            Assert.Contains("رضایت", admin.Open("/Admin/Polls/DataPolls.aspx?sid=" + school).Text("polls"));
+            Assert.Contains("رضایت", admin.Open("/Admin/DataPolls.aspx?sid=" + school).Text("polls"));
             var page = admin.Open("/Admin/QuestionOption.aspx?id=" + question);
             Assert.Equal("کیفیت؟", page.Text("lblQuestion"));
             Assert.Contains("خوب", page.Text("options"));

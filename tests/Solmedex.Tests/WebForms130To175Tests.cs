@@ -244,9 +244,9 @@ namespace Solmedex.Tests
             admin.SignInAdmin(school);
             string name = "نظرسنجی " + Guid.NewGuid();
 
-            admin.Open("/Admin/RegPoll.aspx?id=0&action=reg&io=true&ispub=false&schlid=" + school + "&txt=" + Uri.EscapeDataString(name));
+            Assert.Contains(name, admin.Open("/Admin/RegPoll.aspx?id=0&action=reg&io=true&ispub=false&schlid=" + school + "&txt=" + Uri.EscapeDataString(name)).Text("polls"));
             long poll = Convert.ToInt64(Value("select QuestionGroup_ID from Por_QuestionGroup where QuestionGroup_Name = @n", ("@n", name)));
-            admin.Open("/Admin/RegQuestion.aspx?id=0&action=reg&typ=1&pid=" + poll + "&txt=" + Uri.EscapeDataString("کلاس خوب بود؟"));
+            Assert.Contains("کلاس خوب بود؟", admin.Open("/Admin/RegQuestion.aspx?id=0&action=reg&typ=1&pid=" + poll + "&txt=" + Uri.EscapeDataString("کلاس خوب بود؟")).Text("questions"));
             long question = Convert.ToInt64(Value("select Question_ID from Por_Question where Question_QuestionGroup_Ref = @p", ("@p", poll)));
             admin.Open("/Admin/RegQuestionOption.aspx?qoid=0&action=reg&qid=" + question + "&txt=" + Uri.EscapeDataString("بله"));
             long option = Convert.ToInt64(Value("select QuestionOption_ID from Por_QuestionOption where QuestionOption_Question_Ref = @q", ("@q", question)));
