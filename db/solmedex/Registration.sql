@@ -6,6 +6,15 @@ create table Registration (
   TotalScore numeric, Description text, isOK boolean not null default false, Sent int, WebID uuid,
   primary key (RegisterCode, SchoolID));
 
+-- RegSteps: a registration made on the web, not confirmed until paid.
+create function insert_Registration(RegisterCode int, SchoolID uuid, SchlCode text, StdCode text, GroupID int,
+  ClassCode int, TermCode int, RegisterDate timestamp, FinalSalary int, MinSalary int, Sent int, WebID uuid)
+returns void language sql as $$
+  insert into Registration (RegisterCode, SchoolID, SchlCode, StdCode, GroupID, ClassCode, TermCode, RegisterDate,
+    FinalSalary, MinSalary, Discount, Sent, WebID)
+  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, 0, $11, $12)
+$$;
+
 create function DeleteRegistration(RegisterCode int, SchoolID uuid)
 returns void language sql as $$ delete from Registration r where r.RegisterCode = $1 and r.SchoolID = $2 $$;
 

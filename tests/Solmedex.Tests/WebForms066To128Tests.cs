@@ -504,7 +504,13 @@ namespace Solmedex.Tests
             Assert.Contains("قبلاً ثبت نام انجام شده است", page.Post("ctl00_lnkSelect_0").Html);
 
             WebFormsSite.Exec("delete from Registration where SchoolID = @s", ("@s", school));
-            Assert.Contains("/Reseller/RegSteps.aspx?NCode=" + ncode + "&ClassCode=11", site.Open("/Reseller/Registration.aspx?NCode=" + ncode).Post("ctl00_lnkSelect_0").Url);
+            page = site.Open("/Reseller/Registration.aspx?NCode=" + ncode).Post("ctl00_lnkSelect_0");
+            Assert.Contains("/Reseller/RegSteps.aspx?NCode=" + ncode + "&ClassCode=11", page.Url);
+            Assert.Equal("1,000,000", page.Text("lblSalary"));
+            page = page.Post("btnReg");
+            Assert.Contains("/Reseller/RegistrationInfo.aspx?RegCode=" + Count("select RegisterCode from Registration where SchoolID = @s and ClassCode = 11", ("@s", school)), page.Url);
+            Assert.Contains("ثبت نام انجام شد", page.Html);
+            Assert.Contains("مانده: 1000000", page.Html);
         }
 
         [Fact]

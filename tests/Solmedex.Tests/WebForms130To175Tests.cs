@@ -450,7 +450,7 @@ namespace Solmedex.Tests
             WebFormsSite.Exec("insert into Terms (TermCode, SchoolID, TermName, IsCurrent) values (@c, @s, N'ترم بهار', 1)", ("@c", code), ("@s", school));
             WebFormsSite.Exec("insert into OpenTerms (SchoolID, TermCode, RegORExam) values (@s, @c, 0)", ("@c", code), ("@s", school));
             WebFormsSite.Exec("insert into LevelGroups (LevelGrpID, SchoolID, LevelGrpName, HighGroupID) values (@c, @s, N'انگلیسی', 1)", ("@c", code), ("@s", school));
-            WebFormsSite.Exec("insert into Levels (LevelID, SchoolID, LevelName, LevelGrpID, SortCode) values (@c, @s, N'سطح یک', @c, 1)", ("@c", code), ("@s", school));
+            WebFormsSite.Exec("insert into Levels (LevelID, SchoolID, LevelName, LevelGrpID, SortCode, Salary) values (@c, @s, N'سطح یک', @c, 1, 800000)", ("@c", code), ("@s", school));
             foreach (var (cls, capacity) in new[] { (code, 10), (code + 1, 0), (code + 2, 10) })
                 WebFormsSite.Exec("insert into Classes (ClassCode, SchoolID, TermCode, LevelCode, ClassTitle, Capacity) values (@k, @s, @c, @c, @t, @n)",
                     ("@k", cls), ("@s", school), ("@c", code), ("@t", "کلاس " + cls), ("@n", capacity));
@@ -464,7 +464,19 @@ namespace Solmedex.Tests
             Assert.Contains("کلاس " + (code + 2), page.Html);
             Assert.Equal("شما قبلا در این کلاس ثبت نام نموده اید", page.Post(Id(page, "lnkSelect", 0)).Text("lblMessage"));
             Assert.Equal("ظرفیت کلاس تکمیل شده است", page.Post(Id(page, "lnkSelect", 1)).Text("lblMessage"));
-            Assert.Contains("/Students/RegSteps.aspx?ID=" + (code + 2), page.Post(Id(page, "lnkSelect", 2)).Url);
+            page = page.Post(Id(page, "lnkSelect", 2));
+            Assert.Contains("/Students/RegSteps.aspx?ID=" + (code + 2), page.Url);
+            Assert.Equal("کلاس " + (code + 2), page.Text("lblClass"));
+            Assert.Equal("800,000", page.Text("lblSalary"));
+
+            page = page.Post("btnReg");
+            int reg = Convert.ToInt32(Value("select RegisterCode from Registration where SchoolID = @s and ClassCode = @c", ("@s", school), ("@c", code + 2)));
+            Assert.True(reg < 0);
+            Assert.Contains("/Students/RegistrationInfo.aspx?RegCode=" + reg, page.Url);
+            Assert.Equal("800,000", Regex.Match(page.Html, @"value=""([^""]*)""[^>]*txtFinalSalary").Groups[1].Value);
+            page = site.Open("/Students/" + Regex.Match(page.Html, "href='(RegInvoice.aspx[^']*)'").Groups[1].Value);
+            Assert.Contains("سطح یک", page.Html);
+            Assert.Equal("800000", page.Text("Remain"));
         }
     }
 }

@@ -5,5 +5,6 @@
     <asp:Panel ID="Panel1" runat="server">
         <asp:Button ID="btnReg" runat="server" Text="پرداخت" OnClick="btnReg_Click" />
     </asp:Panel>
+    <a href='RegInvoice.aspx?ID=<%= ViewState["RegisterCode"] %>'>رسید ثبت نام</a>
     <asp:Literal ID="FailureText" runat="server" />
 </asp:Content>
