@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -528,6 +529,7 @@ namespace Solmedex.Tests
             page = page.Post("btnReg", new Dictionary<string, string> { ["txtPayment"] = "300000", ["txtDocNumber"] = "77" });
             Assert.Equal("پرداخت ثبت شد", page.Text("lblMessage"));
             Assert.Equal(300000, Count("select PaymentAmount from Payments where SchoolID = @s and DocNumber = '77' and PeymentTypeCode = 1", ("@s", school)));
+            Assert.Equal("700000", site.Open("/Reseller/" + WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(RegInvoice.aspx[^\"]*)\"").Groups[1].Value)).Text("Remain"));
 
             page.Post("ctl00_lnkDel_0");
             Assert.Equal(0, Count("select count(*) from Payments where SchoolID = @s", ("@s", school)));
@@ -556,7 +558,7 @@ namespace Solmedex.Tests
             Assert.Contains("<th>Series1</th><th>Series2</th>", chart);
             Assert.Contains("<tr><td>Writing</td><td>15</td><td>20</td></tr>", chart);
             if (card == null)
-                Assert.Contains("<td>Reading</td><td>18</td><td>20</td>", site.Open("/Students/" + System.Net.WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(PrintCard.aspx[^\"]*)\"").Groups[1].Value)).Html);
+                Assert.Contains("<td>Reading</td><td>18</td><td>20</td>", site.Open("/Students/" + WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(PrintCard.aspx[^\"]*)\"").Groups[1].Value)).Html);
         }
     
         [Fact]
@@ -623,7 +625,7 @@ namespace Solmedex.Tests
             var inbox = site.Open("/Students/Inbox2.aspx");
             string link = System.Text.RegularExpressions.Regex.Match(inbox.Html, "href='(Message.aspx[^']*)'").Groups[1].Value;
             Assert.Equal("Message.aspx?ID=" + message + "&amp;TypeID=3&amp;sent=0", link);
-            var page = site.Open("/Students/" + System.Net.WebUtility.HtmlDecode(link));
+            var page = site.Open("/Students/" + WebUtility.HtmlDecode(link));
             Assert.Equal("کلاس فردا", page.Text("lblSubject"));
             Assert.Contains("کلاس فردا برگزار نمی شود", page.Html);
             Assert.True((bool)WebFormsSite.Scalar("select Readed from Messages where MessageID = @m", ("@m", message)));
