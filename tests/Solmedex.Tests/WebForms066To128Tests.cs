@@ -677,7 +677,7 @@ namespace Solmedex.Tests
                 "insert into PlacementExams (PlacementExamCode, SchoolID, TermCode, ExamName, ExamDate, ExamCost, Capacity) values (3, @s, 7, 'تعیین سطح زمستان', now() + interval '5 day', 500000, 10);" +
                 "insert into SchoolExamRegSettings (SchoolID, BeginDate, EndDate) values (@s, now() + interval '2 day', now() + interval '9 day')", ("@s", school));
             var site = new WebFormsSite();
-            Student(site, school);
+            string ncode = Student(site, school);
 
             Assert.Contains("ثبت نام آزمونها در حال حاضر غیر فعال می باشد", site.Open("/Students/PlacementRegister.aspx").Html);
 
@@ -685,7 +685,16 @@ namespace Solmedex.Tests
             var page = site.Open("/Students/PlacementRegister.aspx");
             Assert.Contains("تعیین سطح زمستان", page.Html);
             Assert.Contains("درحال ثبت نام", page.Html);
-            Assert.EndsWith("/Students/RegPlacementExam.aspx?ID=3&TCode=7", page.Post("ctl00_lnkSelect_0").Url);
+            var exam = page.Post("ctl00_lnkSelect_0");
+            Assert.EndsWith("/Students/RegPlacementExam.aspx?ID=3&TCode=7", exam.Url);
+            Assert.Contains("تعیین سطح زمستان", exam.Text("exam"));
+            Assert.Equal("ثبت نام در آزمون با موفقیت انجام شد و منتظر تایید مدیریت می باشد", exam.Post("btnReg").Text("lblMessage"));
+            Assert.Equal(1, Count("select count(*) from PExamStudents where SchoolID = @s and PlacementExamCode = 3 and NCode = @n", ("@s", school), ("@n", ncode)));
+
+            long session = Id("insert into ExamSession (SchoolID, ExamSession_PlacementExams_Ref, ExamSession_Time, ExamSession_Capacity) values (@s, 3, '9-11', 20)", ("@s", school));
+            exam = site.Open("/Students/PlacementRegister.aspx").Post("ctl00_lnkSelect_0");
+            Assert.EndsWith("/Students/RegPlacementExamWithSession.aspx?ID=3&TCode=7", exam.Url);
+            Assert.Contains("/Students/RegisterExamSession.aspx?ID=" + session, exam.Post("ctl01_lnkSelect_0").Url);
 
             page = site.Open("/Students/CompleteExamReg.aspx?ExamCode=3&TCode=7&StdCode=x");
             Assert.Contains("value=\"500,000\"", page.Html);
