@@ -321,9 +321,12 @@ namespace Solmedex.Tests
             var page = site.Open("/Admin/SendMsgToTeachers.aspx").Post("StartNextButton");
             Assert.Contains(code, page.Text("teachers"));
             page = page.Post("StepNextButton", new Dictionary<string, string> { ["chkSelect_0"] = "on" })
-                .Post("FinishButton", new Dictionary<string, string> { ["txtSubject"] = "جلسه", ["txtBody"] = "فردا" });
+                .Post("FinishButton", new Dictionary<string, string> { ["txtSubject"] = "جلسه", ["txtBody"] = "فردا" }, ("FileUpload1", code + ".pdf", new byte[] { 37, 80, 68, 70 }));
             Assert.Contains("1 پیام با موفقیت ارسال شد", page.Text("errBox2"));
             Assert.Equal("جلسه", Scalar("select MessageSubject from Messages where SchoolID = @s and RecipientCode = @c and MessageType = 4", school, ("@c", code)));
+            string file = (string)Scalar("select Attachment from Messages where SchoolID = @s and RecipientCode = @c", school, ("@c", code));
+            Assert.EndsWith("_" + code + ".pdf", file);
+            Assert.Equal(System.Net.HttpStatusCode.OK, site.Open("/" + file).Status);
         }
 
         [Fact]
@@ -374,7 +377,7 @@ namespace Solmedex.Tests
             WebFormsSite.Exec("insert into Por_QuestionOption (QuestionOption_Question_Ref, QuestionOption_Text) values (@q, 'خوب')", ("@q", Convert.ToInt64(question)));
             var admin = new WebFormsSite();
             admin.SignInAdmin(school, 2);
-            Assert.Contains("رضایت", admin.Open("/Admin/Polls/DataPolls.aspx?sid=" + school).Text("polls"));
+            Assert.Contains("رضایت", admin.Open("/Admin/DataPolls.aspx?sid=" + school).Text("polls"));
             var page = admin.Open("/Admin/QuestionOption.aspx?id=" + question);
             Assert.Equal("کیفیت؟", page.Text("lblQuestion"));
             Assert.Contains("خوب", page.Text("options"));
@@ -419,7 +422,9 @@ namespace Solmedex.Tests
         {
             var site = new WebFormsSite();
             site.SignInAdmin(WebFormsSite.NewSchool(), 305);
-            Assert.Contains("/Admin/AccessDenied.aspx", site.Open(path).Url);
+            var page = site.Open(path);
+            Assert.Contains("/Admin/AccessDenied.aspx", page.Url);
+            Assert.Contains("شما به این صفحه دسترسی ندارید", page.Html);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -340,6 +341,10 @@ namespace Solmedex.Tests
             var site = new WebFormsSite();
             site.SignInAdmin(school, 6, 11);
 
+            string logo = "Images/" + school.ToString("N") + ".png";
+            site.Open("/Admin/ChangeLogo.aspx").Post("btnReg", null, ("FileUpload1", logo.Substring(7), new byte[] { 137, 80, 78, 71 }));
+            Assert.Equal(logo, WebFormsSite.Scalar("select Logo from Schools where SchoolID = @s", ("@s", school)));
+            Assert.Equal(System.Net.HttpStatusCode.OK, site.Open("/" + logo).Status);
             var page = site.Open("/Admin/ChangeLogo.aspx").Post("btnReg");
             Assert.Equal("ذخیره شد", page.Text("lblMessage"));
             Assert.Equal("", WebFormsSite.Scalar("select Logo from Schools where SchoolID = @s", ("@s", school)));
@@ -436,6 +441,8 @@ namespace Solmedex.Tests
                 form.Add(new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes("%PDF-1.4")), "fileUpload", "note.pdf");
                 var response = client.PostAsync(WebFormsSite.Root + "/Teachers/RegAttachment.aspx?id=0&action=reg", form).Result;
                 Assert.Contains("DataAttachment.aspx?cid=11", response.RequestMessage.RequestUri.ToString());
+                string link = System.Text.RegularExpressions.Regex.Match(response.Content.ReadAsStringAsync().Result, "href='\\.\\./(ClassAttachments/[^']*)'").Groups[1].Value;
+                Assert.Equal("%PDF-1.4", client.GetStringAsync(WebFormsSite.Root + "/" + link).Result);
             }
             Assert.Equal("application/pdf", WebFormsSite.Scalar("select ClassAttachment_MimeType from ClassAttachment where ClassAttachment_SchoolID = @s and ClassAttachment_ClassCode = 11 and ClassAttachment_Title = 'جزوه'", ("@s", school)));
         }
@@ -476,7 +483,7 @@ namespace Solmedex.Tests
             Assert.Contains("دانش آموزان: 1 - ثبت نام ها: 1", site.Open("/Reseller/Default.aspx").Html);
 
             var page = site.Open("/Reseller/StudentReport.aspx").Post("btnReg");
-            Assert.Contains(ncode, page.Html);
+            Assert.Contains("href='Registration.aspx?NCode=" + ncode + "'", page.Html);
             Assert.Equal("1", page.Text("lblCount"));
 
             page = site.Open("/Reseller/RegisterReport.aspx").Post("btnReg");
@@ -498,7 +505,13 @@ namespace Solmedex.Tests
             Assert.Contains("قبلاً ثبت نام انجام شده است", page.Post("ctl00_lnkSelect_0").Html);
 
             WebFormsSite.Exec("delete from Registration where SchoolID = @s", ("@s", school));
-            Assert.Contains("/Reseller/RegSteps.aspx?NCode=" + ncode + "&ClassCode=11", site.Open("/Reseller/Registration.aspx?NCode=" + ncode).Post("ctl00_lnkSelect_0").Url);
+            page = site.Open("/Reseller/Registration.aspx?NCode=" + ncode).Post("ctl00_lnkSelect_0");
+            Assert.Contains("/Reseller/RegSteps.aspx?NCode=" + ncode + "&ClassCode=11", page.Url);
+            Assert.Equal("1,000,000", page.Text("lblSalary"));
+            page = page.Post("btnReg");
+            Assert.Contains("/Reseller/RegistrationInfo.aspx?RegCode=" + Count("select RegisterCode from Registration where SchoolID = @s and ClassCode = 11", ("@s", school)), page.Url);
+            Assert.Contains("ثبت نام انجام شد", page.Html);
+            Assert.Contains("مانده: 1000000", page.Html);
         }
 
         [Fact]
@@ -516,6 +529,7 @@ namespace Solmedex.Tests
             page = page.Post("btnReg", new Dictionary<string, string> { ["txtPayment"] = "300000", ["txtDocNumber"] = "77" });
             Assert.Equal("پرداخت ثبت شد", page.Text("lblMessage"));
             Assert.Equal(300000, Count("select PaymentAmount from Payments where SchoolID = @s and DocNumber = '77' and PeymentTypeCode = 1", ("@s", school)));
+            Assert.Equal("700000", site.Open("/Reseller/" + WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(RegInvoice.aspx[^\"]*)\"").Groups[1].Value)).Text("Remain"));
 
             page.Post("ctl00_lnkDel_0");
             Assert.Equal(0, Count("select count(*) from Payments where SchoolID = @s", ("@s", school)));
@@ -543,6 +557,8 @@ namespace Solmedex.Tests
             string chart = Regex.Match(page.Html, "<table id=\"[^\"]*Chart1\">.*?</table>", RegexOptions.Singleline).Value;
             Assert.Contains("<th>Series1</th><th>Series2</th>", chart);
             Assert.Contains("<tr><td>Writing</td><td>15</td><td>20</td></tr>", chart);
+            if (card == null)
+                Assert.Contains("<td>Reading</td><td>18</td><td>20</td>", site.Open("/Students/" + WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(PrintCard.aspx[^\"]*)\"").Groups[1].Value)).Html);
         }
     
         [Fact]
@@ -607,10 +623,12 @@ namespace Solmedex.Tests
                 "values (@s, 'کلاس فردا', 'کلاس فردا برگزار نمی شود', now(), 'admin1', @n, 3); select SCOPE_IDENTITY()", ("@s", school), ("@n", ncode)));
 
             var inbox = site.Open("/Students/Inbox2.aspx");
-            Assert.Contains("Message.aspx?ID=" + message + "&amp;TypeID=3", inbox.Html);
-            var page = site.Open("/Students/Message.aspx?ID=" + message + "&TypeID=3");
+            string link = System.Text.RegularExpressions.Regex.Match(inbox.Html, "href='(Message.aspx[^']*)'").Groups[1].Value;
+            Assert.Equal("Message.aspx?ID=" + message + "&amp;TypeID=3&amp;sent=0", link);
+            var page = site.Open("/Students/" + WebUtility.HtmlDecode(link));
             Assert.Equal("کلاس فردا", page.Text("lblSubject"));
             Assert.Contains("کلاس فردا برگزار نمی شود", page.Html);
+            Assert.True((bool)WebFormsSite.Scalar("select Readed from Messages where MessageID = @m", ("@m", message)));
 
             inbox.Post("ctl00_lnkDel_0");
             Assert.True((bool)WebFormsSite.Scalar("select Deleted from Messages where MessageID = @m", ("@m", message)));
@@ -659,7 +677,7 @@ namespace Solmedex.Tests
                 "insert into PlacementExams (PlacementExamCode, SchoolID, TermCode, ExamName, ExamDate, ExamCost, Capacity) values (3, @s, 7, 'تعیین سطح زمستان', now() + interval '5 day', 500000, 10);" +
                 "insert into SchoolExamRegSettings (SchoolID, BeginDate, EndDate) values (@s, now() + interval '2 day', now() + interval '9 day')", ("@s", school));
             var site = new WebFormsSite();
-            Student(site, school);
+            string ncode = Student(site, school);
 
             Assert.Contains("ثبت نام آزمونها در حال حاضر غیر فعال می باشد", site.Open("/Students/PlacementRegister.aspx").Html);
 
@@ -667,7 +685,16 @@ namespace Solmedex.Tests
             var page = site.Open("/Students/PlacementRegister.aspx");
             Assert.Contains("تعیین سطح زمستان", page.Html);
             Assert.Contains("درحال ثبت نام", page.Html);
-            Assert.EndsWith("/Students/RegPlacementExam.aspx?ID=3&TCode=7", page.Post("ctl00_lnkSelect_0").Url);
+            var exam = page.Post("ctl00_lnkSelect_0");
+            Assert.EndsWith("/Students/RegPlacementExam.aspx?ID=3&TCode=7", exam.Url);
+            Assert.Contains("تعیین سطح زمستان", exam.Text("exam"));
+            Assert.Equal("ثبت نام در آزمون با موفقیت انجام شد و منتظر تایید مدیریت می باشد", exam.Post("btnReg").Text("lblMessage"));
+            Assert.Equal(1, Count("select count(*) from PExamStudents where SchoolID = @s and PlacementExamCode = 3 and NCode = @n", ("@s", school), ("@n", ncode)));
+
+            long session = Id("insert into ExamSession (SchoolID, ExamSession_PlacementExams_Ref, ExamSession_Time, ExamSession_Capacity) values (@s, 3, '9-11', 20)", ("@s", school));
+            exam = site.Open("/Students/PlacementRegister.aspx").Post("ctl00_lnkSelect_0");
+            Assert.EndsWith("/Students/RegPlacementExamWithSession.aspx?ID=3&TCode=7", exam.Url);
+            Assert.Contains("/Students/RegisterExamSession.aspx?ID=" + session, exam.Post("ctl01_lnkSelect_0").Url);
 
             page = site.Open("/Students/CompleteExamReg.aspx?ExamCode=3&TCode=7&StdCode=x");
             Assert.Contains("value=\"500,000\"", page.Html);
@@ -692,6 +719,7 @@ namespace Solmedex.Tests
             var page = site.Open("/Guest/Default.aspx");
             Assert.DoesNotContain("WaitRegistration.aspx\">لیست انتظار", page.Html);
             Assert.Contains("id=\"ctl00_ContentPlaceHolder1_btnReg\"", page.Html);
+            Assert.Contains("شما به این صفحه دسترسی ندارید", site.Open("/Guest/WaitRegistration.aspx").Html);
 
             string notice = site.Open("/Guest/Notify.aspx?st=0&wait=1").Html;
             Assert.Contains("تشکیل پرونده شما با موفقیت انجام شد", notice);

@@ -75,11 +75,15 @@ namespace Solmedex.Tests
             WebFormsSite.Exec("insert into TeacherAccessDtls (SchoolID, ItemID, Enable) values (@s, 4, 0)", ("@s", school));
             var student = new WebFormsSite();
             student.SignInStudent(school);
-            Assert.Contains("/Students/AccessDenied.aspx", student.Open("/Students/Attend.aspx").Url);
+            var page = student.Open("/Students/Attend.aspx");
+            Assert.Contains("/Students/AccessDenied.aspx", page.Url);
+            Assert.Contains("شما به این صفحه دسترسی ندارید", page.Html);
             Assert.Contains("شما دسترسی به این امکان را ندارید", student.Open("/Students/SendMessageToStudents.aspx").Html);
             var teacher = new WebFormsSite();
             teacher.SignInTeacher(school);
-            Assert.Contains("/Teachers/AccessDenied.aspx", teacher.Open("/Teachers/StudentsScores.aspx").Url);
+            page = teacher.Open("/Teachers/StudentsScores.aspx");
+            Assert.Contains("/Teachers/AccessDenied.aspx", page.Url);
+            Assert.Contains("شما به این صفحه دسترسی ندارید", page.Html);
             var admin = new WebFormsSite();
             admin.SignInAdmin(school);
             Assert.Contains("شما دسترسی به این امکان را ندارید", admin.Open("/Admin/SendMessageToTeachers.aspx").Html);
@@ -238,9 +242,9 @@ namespace Solmedex.Tests
             admin.SignInAdmin(school);
             string name = "نظرسنجی " + Guid.NewGuid();
 
-            admin.Open("/Admin/RegPoll.aspx?id=0&action=reg&io=true&ispub=false&schlid=" + school + "&txt=" + Uri.EscapeDataString(name));
+            Assert.Contains(name, admin.Open("/Admin/RegPoll.aspx?id=0&action=reg&io=true&ispub=false&schlid=" + school + "&txt=" + Uri.EscapeDataString(name)).Text("polls"));
             long poll = Convert.ToInt64(Value("select QuestionGroup_ID from Por_QuestionGroup where QuestionGroup_Name = @n", ("@n", name)));
-            admin.Open("/Admin/RegQuestion.aspx?id=0&action=reg&typ=1&pid=" + poll + "&txt=" + Uri.EscapeDataString("کلاس خوب بود؟"));
+            Assert.Contains("کلاس خوب بود؟", admin.Open("/Admin/RegQuestion.aspx?id=0&action=reg&typ=1&pid=" + poll + "&txt=" + Uri.EscapeDataString("کلاس خوب بود؟")).Text("questions"));
             long question = Convert.ToInt64(Value("select Question_ID from Por_Question where Question_QuestionGroup_Ref = @p", ("@p", poll)));
             admin.Open("/Admin/RegQuestionOption.aspx?qoid=0&action=reg&qid=" + question + "&txt=" + Uri.EscapeDataString("بله"));
             long option = Convert.ToInt64(Value("select QuestionOption_ID from Por_QuestionOption where QuestionOption_Question_Ref = @q", ("@q", question)));
@@ -442,7 +446,7 @@ namespace Solmedex.Tests
             WebFormsSite.Exec("insert into Terms (TermCode, SchoolID, TermName, IsCurrent) values (@c, @s, N'ترم بهار', 1)", ("@c", code), ("@s", school));
             WebFormsSite.Exec("insert into OpenTerms (SchoolID, TermCode, RegORExam) values (@s, @c, 0)", ("@c", code), ("@s", school));
             WebFormsSite.Exec("insert into LevelGroups (LevelGrpID, SchoolID, LevelGrpName, HighGroupID) values (@c, @s, N'انگلیسی', 1)", ("@c", code), ("@s", school));
-            WebFormsSite.Exec("insert into Levels (LevelID, SchoolID, LevelName, LevelGrpID, SortCode) values (@c, @s, N'سطح یک', @c, 1)", ("@c", code), ("@s", school));
+            WebFormsSite.Exec("insert into Levels (LevelID, SchoolID, LevelName, LevelGrpID, SortCode, Salary) values (@c, @s, N'سطح یک', @c, 1, 800000)", ("@c", code), ("@s", school));
             foreach (var (cls, capacity) in new[] { (code, 10), (code + 1, 0), (code + 2, 10) })
                 WebFormsSite.Exec("insert into Classes (ClassCode, SchoolID, TermCode, LevelCode, ClassTitle, Capacity) values (@k, @s, @c, @c, @t, @n)",
                     ("@k", cls), ("@s", school), ("@c", code), ("@t", "کلاس " + cls), ("@n", capacity));
@@ -456,7 +460,19 @@ namespace Solmedex.Tests
             Assert.Contains("کلاس " + (code + 2), page.Html);
             Assert.Equal("شما قبلا در این کلاس ثبت نام نموده اید", page.Post(Id(page, "lnkSelect", 0)).Text("lblMessage"));
             Assert.Equal("ظرفیت کلاس تکمیل شده است", page.Post(Id(page, "lnkSelect", 1)).Text("lblMessage"));
-            Assert.Contains("/Students/RegSteps.aspx?ID=" + (code + 2), page.Post(Id(page, "lnkSelect", 2)).Url);
+            page = page.Post(Id(page, "lnkSelect", 2));
+            Assert.Contains("/Students/RegSteps.aspx?ID=" + (code + 2), page.Url);
+            Assert.Equal("کلاس " + (code + 2), page.Text("lblClass"));
+            Assert.Equal("800,000", page.Text("lblSalary"));
+
+            page = page.Post("btnReg");
+            int reg = Convert.ToInt32(Value("select RegisterCode from Registration where SchoolID = @s and ClassCode = @c", ("@s", school), ("@c", code + 2)));
+            Assert.True(reg < 0);
+            Assert.Contains("/Students/RegistrationInfo.aspx?RegCode=" + reg, page.Url);
+            Assert.Equal("800,000", Regex.Match(page.Html, @"value=""([^""]*)""[^>]*txtFinalSalary").Groups[1].Value);
+            page = site.Open("/Students/" + Regex.Match(page.Html, "href='(RegInvoice.aspx[^']*)'").Groups[1].Value);
+            Assert.Contains("سطح یک", page.Html);
+            Assert.Equal("800000", page.Text("Remain"));
         }
     }
 }
