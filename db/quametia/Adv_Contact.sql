@@ -8,23 +8,41 @@ create table Adv_Contact (
   Contact_ClassType_Ref bigint, Contact_PollAnswer_Ref bigint, Contact_NCode text, Contact_FName text,
   Contact_LName text, Contact_Phone text, Contact_Mobile text, Contact_Email text, Contact_Description text,
   Contact_Type tinyint, Contact_Date timestamp, Contact_Time text, Contact_Priority tinyint, Contact_Rate tinyint,
-  Contact_AdviceDate timestamp, Contact_AdviceTime text, Contact_AdviceDescription text, Contact_Virtual boolean,
-  Contact_Registered boolean, Contact_WaitingList boolean, Contact_IsStudent boolean);
+  Contact_AdviceDate timestamp, Contact_AdviceTime text, Contact_AdviceDescription text, Contact_Virtual boolean);
 
+-- Contact_Registered, Contact_WaitingList and Contact_IsStudent are read only (no insert or update passes them): the
+-- view tells them from the contact's customer (a class of the branch, its waiting list, a student of the branch);
+-- Follow_* and ContactStatus_* are the contact's last follow-up and its status.
 create view Adv_Contact_View as
-  select t.*, j1.Customer_Country_Ref, j1.Customer_UserID, j2.Course_Name, j2.Course_LName, j3.MarketingType_Name,
-         j4.ClassType_Name, null::smallint as ContactStatus_Type, null::bigint as Follow_ID,
-         null::bigint as Follow_ContactStatus_Ref, null::text as RequestedCourseGroup_Name,
-         null::text as RequestedCourseGroup_LName, null::text as RequestedCourse_Name,
-         null::text as RequestedCourse_LName, null::text as RequestedDepartment_Name, null::text as Visitor_FName,
-         null::text as Visitor_LName, null::text as Reagent_FName, null::text as Reagent_LName,
-         null::text as Supervisor_FName, null::text as Supervisor_LName, null::text as ContactStatus_Name,
+  select t.*, exists (select 1 from Edu_Registration r join Edu_Class c on c.Class_ID = r.Registration_Class_Ref
+                      where r.Registration_Student_Ref = t.Contact_Customer_Ref and c.Class_Branch_Ref = t.Contact_Branch_Ref
+                        and not coalesce(r.Registration_Canceled, false)) as Contact_Registered,
+         exists (select 1 from Edu_WaitingList w where w.WaitingList_Student_Ref = t.Contact_Customer_Ref
+                   and w.WaitingList_Branch_Ref = t.Contact_Branch_Ref and not coalesce(w.WaitingList_Canceled, false)) as Contact_WaitingList,
+         exists (select 1 from Pub_CustomerBranchRel b where b.CustomerBranchRel_Customer_Ref = t.Contact_Customer_Ref
+                   and b.CustomerBranchRel_Branch_Ref = t.Contact_Branch_Ref and b.CustomerBranchRel_Kind = 1) as Contact_IsStudent,
+         j1.Customer_Country_Ref, j1.Customer_UserID, j2.Course_Name, j2.Course_LName, j3.MarketingType_Name,
+         j4.ClassType_Name, f.ContactStatus_Type, f.Follow_ID, f.Follow_ContactStatus_Ref,
+         j5.CourseGroup_Name as RequestedCourseGroup_Name, j5.CourseGroup_LName as RequestedCourseGroup_LName,
+         j6.Course_Name as RequestedCourse_Name, j6.Course_LName as RequestedCourse_LName,
+         j7.Department_Name as RequestedDepartment_Name, j8.Customer_FName as Visitor_FName,
+         j8.Customer_LName as Visitor_LName, j9.Customer_FName as Reagent_FName, j9.Customer_LName as Reagent_LName,
+         j10.Customer_FName as Supervisor_FName, j10.Customer_LName as Supervisor_LName, f.ContactStatus_Name,
          null::bigint as Row
   from Adv_Contact t
   left join Pub_Customer j1 on j1.Customer_ID = t.Contact_Customer_Ref
-  left join Edu_Course j2 on j2.Course_ID = t.Contact_RequestedCourse_Ref
+  left join Edu_Course j2 on j2.Course_ID = t.Contact_Course_Ref
   left join Pub_MarketingType j3 on j3.MarketingType_ID = t.Contact_MarketingType_Ref
-  left join Edu_ClassType j4 on j4.ClassType_ID = t.Contact_ClassType_Ref;
+  left join Edu_ClassType j4 on j4.ClassType_ID = t.Contact_ClassType_Ref
+  left join Edu_CourseGroup j5 on j5.CourseGroup_ID = t.Contact_RequestedCourseGroup_Ref
+  left join Edu_Course j6 on j6.Course_ID = t.Contact_RequestedCourse_Ref
+  left join Pub_Department j7 on j7.Department_ID = t.Contact_RequestedCourseDepartment_Ref
+  left join Pub_Customer j8 on j8.Customer_ID = t.Contact_Visitor_Ref
+  left join Pub_Customer j9 on j9.Customer_ID = t.Contact_Reagent_Ref
+  left join Pub_Customer j10 on j10.Customer_ID = t.Contact_Supervisor_Ref
+  left join lateral (select a.Follow_ID, a.Follow_ContactStatus_Ref, s.ContactStatus_Name, s.ContactStatus_Type
+                     from Adv_Follow a left join Adv_ContactStatus s on s.ContactStatus_ID = a.Follow_ContactStatus_Ref
+                     where a.Follow_Contact_Ref = t.Contact_ID order by a.Follow_Date desc, a.Follow_ID desc limit 1) f on true;
 
 create function DeleteAdv_Contact(Contact_ID bigint = null)
 returns void language sql as $$
@@ -95,7 +113,11 @@ returns integer language sql as $$
     and ($10 is null or v.Contact_Date <= $10)
     and ($12 is null or (v.Contact_AdviceDate is not null) = $12)
     and ($13 is null or v.Contact_AdviceDate >= $13)
-    and ($14 is null or v.Contact_AdviceDate <= $14) $$;
+    and ($14 is null or v.Contact_AdviceDate <= $14)
+    and ($11 is null or v.Follow_ContactStatus_Ref = $11)
+    and ($15 is null or (coalesce(v.Contact_AdviceDescription, '') <> '') = $15)
+    and ($16 is null or v.Contact_IsStudent = $16)
+    and ($17 is null or v.Contact_Registered = $17) $$;
 
 create function SelectAllAdv_Contact(Contact_Branch_Ref bigint = null, Keyword text = null, Contact_Type tinyint = null,
   Contact_Supervisor_Ref bigint = null, Contact_Visitor_Ref bigint = null, Contact_MarketingType_Ref bigint = null,
@@ -119,6 +141,10 @@ returns setof Adv_Contact_View language sql as $$
     and ($12 is null or (v.Contact_AdviceDate is not null) = $12)
     and ($13 is null or v.Contact_AdviceDate >= $13)
     and ($14 is null or v.Contact_AdviceDate <= $14)
+    and ($11 is null or v.Follow_ContactStatus_Ref = $11)
+    and ($15 is null or (coalesce(v.Contact_AdviceDescription, '') <> '') = $15)
+    and ($16 is null or v.Contact_IsStudent = $16)
+    and ($17 is null or v.Contact_Registered = $17)
   order by v.Contact_ID
   offset greatest(coalesce($18, 1) - 1, 0) * coalesce($19, 2147483647) limit $19 $$;
 

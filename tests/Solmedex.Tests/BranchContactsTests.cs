@@ -85,24 +85,26 @@ namespace Solmedex.Tests
             return user;
         }
 
-        /// <summary>A contact is added, listed, followed up and deleted; the same mobile again is refused.</summary>
+        /// <summary>A contact is added, listed, followed up (the list shows its last status and finds it by that status) and deleted;
+        /// the same mobile again is refused.</summary>
         [Fact]
         public void ContactIsFollowedAndDeleted() => SignedIn.Run(() =>
         {
             var user = Staff();
             string name = NewName(), list = "/Branch/Contact?Keyword=" + name;
-            string html = user.Post("/Branch/Contact/Register", "Contact_ID", "0", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110000",
-                "Contact_Date", "1403/01/10", "returnUrl", list);
+            string[] contact = { "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110000" };
+            string html = user.Send(list, "/Branch/Contact/Register", contact);
             Assert.Contains("تماس ثبت شد.", html);
             string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
-            Assert.Contains("شماره موبایل تکراری است", user.Post("/Branch/Contact/Register", "Contact_ID", "0", "Contact_FName", name, "Contact_LName", "Rad",
-                "Contact_Mobile", "09121110000", "Contact_Date", "1403/01/10", "returnUrl", list));
+            Assert.Contains("شماره موبایل تکراری است", user.Send(list, "/Branch/Contact/Register", contact));
             var status = new Adv_ContactStatus { ContactStatus_Company_Ref = user.CompanyID, ContactStatus_Branch_Ref = user.BranchID, ContactStatus_Name = "پیگیری " + name };
             Adv_ContactStatus.InsertAdv_ContactStatus(ref status);
-            html = user.Post("/Branch/Contact/Follow/Register", "Follow_ID", "0", "Follow_Contact_Ref", id, "Follow_ContactStatus_Ref", status.ContactStatus_ID.ToString(),
-                "Follow_Description", "بعدا", "Follow_Date", "1403/01/11", "Follow_Time", "10:30", "returnUrl", "/Branch/Contact/Follow/Data/" + id);
+            html = user.Send("/Branch/Contact/Follow/Data/" + id, "/Follow/Register", "=Follow_ID", "0", "Follow_ContactStatus_Ref", status.ContactStatus_ID.ToString(),
+                "Follow_Description", "بعدا", "Follow_Date", "1403/01/11", "Follow_Time", "10:30");
             Assert.Contains("<td>پیگیری " + name + "</td>", html);
             Assert.Contains("<td>1403/01/11</td>", html);
+            Assert.Contains("<td>پیگیری " + name + "</td>", user.Get(list + "&StatusID=" + status.ContactStatus_ID));
+            Assert.DoesNotContain("<td>" + name + "</td>", user.Get(list + "&IsStudent=true"));
             html = user.Get("/Branch/Contact/Delete/" + id + "?returnUrl=" + Uri.EscapeDataString(list));
             Assert.Contains("تماس حذف شد.", html);
             Assert.DoesNotContain("<td>" + name + "</td>", html);
@@ -218,20 +220,22 @@ namespace Solmedex.Tests
                 var got = listener.GetContextAsync();
                 user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
                 Assert.Contains("ارزیابی " + name, user.Post("/Branch/Sms/Template/Register", "Template_Type_Ref", "33", "Template_SmsEnabled", "on", "Template_Text", "ارزیابی " + name));
-                string html = user.Post("/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110001", "Contact_Date", "1403/01/10",
-                    "returnUrl", "/Branch/Contact?Keyword=" + name);
+                string list = "/Branch/Contact?Keyword=" + name;
+                string html = user.Send(list, "/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110001");
                 string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
                 Assert.DoesNotContain("<td>" + name + "</td>", user.Get("/Branch/Advice?Keyword=" + name));
-                html = user.Post("/Branch/Advice/Register", "Contact_ID", id, "Contact_AdviceDate", "1403/01/15", "Contact_AdviceTime", "16:00", "returnUrl", "/Branch/Advice?Keyword=" + name);
+                html = user.Send(list, "/Branch/Contact/Advice/Register", "=Contact_ID", id, "Contact_AdviceDate", "1403/01/15", "Contact_AdviceTime", "16:00");
                 Assert.Contains("مشاوره ثبت شد.", html);
-                Assert.Contains("<td>" + name + "</td>", html);
                 Assert.Contains("تاریخ: 1403/01/15 ساعت: 16:00", user.Get("/Branch/Contact/Follow/Data/" + id));
-                Assert.Contains("ارزیابی ثبت شد.", user.Post("/Branch/Advice/Assessment/Register", "Contact_ID", id, "Contact_AdviceDescription", "سطح دو", "returnUrl", "/Branch/Result"));
+                Assert.Contains("<td>17:00</td>", user.Send("/Branch/Advice?Keyword=" + name, "/Branch/Advice/Register", "=Contact_ID", id, "Contact_AdviceTime", "17:00"));
+                html = user.Send("/Branch/Advice?Keyword=" + name, "/Branch/Advice/Assessment/Register", "=Contact_ID", id, "Contact_AdviceDescription", "سطح دو");
+                Assert.Contains("ارزیابی ثبت شد.", html);
+                Assert.Contains("<td>سطح دو</td>", html);
                 Assert.True(got.Wait(10000));
                 got.Result.Response.Close();
                 Assert.Equal(new[] { "09121110001", "ارزیابی " + name }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
                 got = listener.GetContextAsync();
-                Assert.Equal("پیامک فرستاده شد", user.Post("/Branch/Contact/Sms", "Sms_Text", "کلاس فردا", "ContactList", id));
+                Assert.Equal("پیامک فرستاده شد", user.Send(list, "/Branch/Contact/Sms", "Sms_Text", "کلاس فردا"));
                 Assert.True(got.Wait(10000));
                 got.Result.Response.Close();
                 Assert.Equal(new[] { "09121110001", "کلاس فردا" }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
@@ -421,11 +425,10 @@ namespace Solmedex.Tests
         public void ContactBecomesAStudent() => SignedIn.Run(() =>
         {
             var user = Staff();
-            string name = NewName();
-            string html = user.Post("/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110002", "Contact_Date", "1403/01/10",
-                "returnUrl", "/Branch/Contact?Keyword=" + name);
+            string name = NewName(), list = "/Branch/Contact?Keyword=" + name;
+            string html = user.Send(list, "/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110002");
             string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
-            user.Post("/Branch/Contact/Student/Register", "Contact_ID", id, "Customer_FName", name, "Customer_LName", "Rad", "Customer_Mobile", "09121110002", "returnUrl", "/Branch/Result");
+            Assert.DoesNotContain("class=\"error\"", user.Send(list, "/Branch/Contact/Student/Register", "=Contact_ID", id));
             Assert.Equal(name + " 3", Scalar("select Customer_FName || ' ' || CustomerBranchRel_Kind from Adv_Contact join Pub_Customer on Customer_ID = Contact_Customer_Ref"
                 + " join Pub_CustomerBranchRel on CustomerBranchRel_Customer_Ref = Customer_ID where Contact_ID = @p0", long.Parse(id)));
         });
