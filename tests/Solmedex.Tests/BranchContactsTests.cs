@@ -268,7 +268,8 @@ namespace Solmedex.Tests
             foreach (var day in new[] { new DateTime(2024, 3, 29), new DateTime(2024, 3, 30) })
                 Scalar("insert into Edu_ClassSessions (ClassSessions_Class_Ref, ClassSessions_No, ClassSessions_Date, ClassSessions_BeginTime, ClassSessions_EndTime) values (@p0, @p1, @p2, @p3, '18:00')",
                     long.Parse(classId), day.Day, day, day.Day + ":30");
-            string html = user.Get("/Branch/Board?Date=1403/01/10");
+            Assert.DoesNotContain("class=\"error\"", user.Get("/Branch/Board"));
+            string html = user.Send("/Branch/Board", "/Branch/Board", "Date", "1403/01/10");
             Assert.Contains("<td>" + name + "</td>", html);
             Assert.Contains("<td>29:30</td>", html);
             Assert.DoesNotContain("<td>30:30</td>", html);
