@@ -11,9 +11,9 @@ returns setof Edu_Exam language sql as $$
   select e.* from Edu_Exam e
   where e.Exam_Company_Ref = $1
     and ($3 is null or e.Exam_Branch_Ref is null or e.Exam_Branch_Ref = $3)
-    and exists (select 1 from Edu_ExamDepartmentRel r where r.ExamDepartmentRel_Exam_Ref = e.Exam_ID
+    and (coalesce($2, 0) = 0 or exists (select 1 from Edu_ExamDepartmentRel r where r.ExamDepartmentRel_Exam_Ref = e.Exam_ID
                 and r.ExamDepartmentRel_Department_Ref = $2
-                and ($3 is null or r.ExamDepartmentRel_Branch_Ref is null or r.ExamDepartmentRel_Branch_Ref = $3))
+                and ($3 is null or r.ExamDepartmentRel_Branch_Ref is null or r.ExamDepartmentRel_Branch_Ref = $3)))
   order by e.Exam_ID $$;
 
 create function DeleteEdu_Exam(Exam_ID bigint = null)

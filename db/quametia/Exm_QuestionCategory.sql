@@ -24,7 +24,7 @@ returns setof Exm_QuestionCategory language sql as $$
   select * from Exm_QuestionCategory v
   where ($1 is null or v.QuestionCategory_Company_Ref = $1)
     and ($2 is null or v.QuestionCategory_Branch_Ref = $2)
-    and ($3 is null or v.QuestionCategory_Department_Ref = $3)
+    and (coalesce($3, 0) = 0 or v.QuestionCategory_Department_Ref = $3)
     and ($4 is null or v.QuestionCategory_Parent_Ref = $4)
     and ($5 is null or v.QuestionCategory_Archive = $5)
   order by v.QuestionCategory_ID $$;

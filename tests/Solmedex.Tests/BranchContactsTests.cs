@@ -123,8 +123,10 @@ namespace Solmedex.Tests
             Edu_ExamScore.InsertEdu_ExamScore(ref entered);
             var sum = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "جمع", ExamScore_LName = "", ExamScore_Type = 1, ExamScore_CalcParam = "", ExamScore_Formula = "", ExamScore_FormulaDesc = "" };
             Edu_ExamScore.InsertEdu_ExamScore(ref sum);
-            Assert.Contains("آزمون آزاد ثبت شد.", user.Post("/Branch/FreeExam/Register", "FreeExam_Exam_Ref", exam.Exam_ID.ToString(), "FreeExam_Name", name,
-                "FreeExam_Date", "1403/02/01", "FreeExam_Time", "09:00", "FreeExam_Capacity", "1", "FreeExam_SessionCount", "2", "FreeExam_SessionDuration", "30", "returnUrl", "/Branch/Result"));
+            string html = user.Send("/Branch/FreeExam", "/Branch/FreeExam/Register", "FreeExam_Exam_Ref", exam.Exam_ID.ToString(), "FreeExam_Name", name,
+                "FreeExam_Date", "1403/02/01", "FreeExam_Time", "09:00", "FreeExam_Capacity", "1", "FreeExam_SessionCount", "2", "FreeExam_SessionDuration", "30");
+            Assert.Contains("آزمون آزاد ثبت شد.", html);
+            Assert.Contains("<option value=\"" + exam.Exam_ID + "\">" + name + "</option>", html);
             string id = Scalar("select FreeExam_ID from Edu_FreeExam where FreeExam_Name = @p0", name), details = "/Branch/Result";
             var customers = new[] { name + "a", name + "b" }.Select(n => { var c = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = n, Customer_LName = "Rad", Customer_Active = true, Customer_RegDate = DateTime.Now };
                 Pub_Customer.InsertPub_Customer(ref c); return c.Customer_ID; }).ToArray();
@@ -144,7 +146,7 @@ namespace Solmedex.Tests
 
             string scores = "[{\"FreeExamScore_FreeExamDtl_Ref\":" + first + ",\"FreeExamScore_ExamScore_Ref\":" + entered.ExamScore_ID + ",\"FreeExamScore_Score\":12.5,\"ExamScore_Type\":0},"
                 + "{\"FreeExamScore_FreeExamDtl_Ref\":" + first + ",\"FreeExamScore_ExamScore_Ref\":" + sum.ExamScore_ID + ",\"FreeExamScore_Score\":0,\"ExamScore_Type\":1}]";
-            string html = user.Post("/Branch/FreeExam/Score/Register", "ScoreList", scores, "returnUrl", "/Branch/Result");
+            html = user.Post("/Branch/FreeExam/Score/Register", "ScoreList", scores, "returnUrl", "/Branch/Result");
             Assert.Contains("نمره ثبت شد.", html);
             html = user.Get("/Branch/FreeExam/Score/Data/" + id);
             Assert.Equal(2, Regex.Matches(html, "<td>12.5</td>\\s*<td>[01]</td>").Count);
@@ -248,13 +250,15 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string name = NewName();
-            Assert.Contains(name, user.Post("/Branch/Question/Category/Register", "QuestionCategory_Name", name, "returnUrl", "/Branch/Question/Category/Data"));
-            string category = Scalar("select QuestionCategory_ID from Exm_QuestionCategory where QuestionCategory_Name = @p0", name), list = "/Branch/Question/Data/" + category;
-            string html = user.Post("/Branch/Question/Register", "Question_QuestionCategory_Ref", category, "Question_Type", "1", "Question_Text", name + " چیست؟", "returnUrl", list);
+            string html = user.Send("/Branch/Question/Category/Data", "/Branch/Question/Category/Register", "QuestionCategory_Name", name);
+            string category = Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), "/Branch/Question/Data/(\\d+)").Groups[1].Value, list = "/Branch/Question/Data/" + category;
+            html = user.Send("/Branch/Question", "/Branch/Question/Register", "Question_QuestionCategory_Ref", category, "Question_Type", "1", "Question_Text", name + " چیست؟");
+            Assert.Contains("سوال ثبت شد.", html);
+            html = user.Get(list);
             Assert.Contains(name + " چیست؟", html);
             string id = Regex.Match(html, "/Branch/Question/Delete/(\\d+)").Groups[1].Value;
-            Assert.Contains("گزینه " + name, user.Post("/Branch/Question/Option/Register", "QuestionOption_Question_Ref", id, "QuestionOption_Text", "گزینه " + name,
-                "QuestionOption_IsAnswer", "on", "returnUrl", "/Branch/Question/Option/Data/" + id));
+            Assert.Contains("گزینه " + name, user.Send("/Branch/Question/Option/Data/" + id, "/Branch/Question/Option/Register", "QuestionOption_Text", "گزینه " + name,
+                "QuestionOption_IsAnswer", "on"));
             Assert.DoesNotContain(name + " چیست؟", user.Get("/Branch/Question/Delete/" + id + "?returnUrl=" + list));
         });
 
@@ -310,8 +314,8 @@ namespace Solmedex.Tests
             var exam = new Edu_Exam { Exam_Company_Ref = user.CompanyID, Exam_Branch_Ref = user.BranchID, Exam_Name = NewName(), Exam_LName = "", Exam_Formula = "", Exam_FormulaDesc = "" };
             Edu_Exam.InsertEdu_Exam(ref exam);
             string id = exam.Exam_ID.ToString(), list = "/Branch/Exam/Score/Data/" + id;
-            Func<string, string, string> add = (name, param) => user.Post("/Branch/Exam/Score/Register", "ExamScore_Exam_Ref", id, "ExamScore_Name", name, "ExamScore_TopOfScore", "20",
-                "ExamScore_CalcParamSign", "@", "ExamScore_CalcParamNumber", param, "returnUrl", "/Branch/Result");
+            Func<string, string, string> add = (name, param) => user.Send(list, "/Branch/Exam/Score/Register", "=ExamScore_ID", "0", "ExamScore_Name", name,
+                "ExamScore_TopOfScore", "20", "ExamScore_CalcParamNumber", param);
             Assert.Contains("ریزنمره ثبت شد.", add("شفاهی", "01"));
             Assert.Contains("ریزنمره ثبت شد.", add("کتبی", "02"));
             Assert.Contains("پارامتر محاسباتی قبلاً استفاده شده است.", add("شنیداری", "02"));
@@ -485,8 +489,8 @@ namespace Solmedex.Tests
             var score = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "شفاهی", ExamScore_LName = "", ExamScore_CalcParam = "A", ExamScore_Formula = "", ExamScore_FormulaDesc = "" };
             Edu_ExamScore.InsertEdu_ExamScore(ref score);
             string list = "/Branch/Exam/Analyze/Data/" + score.ExamScore_ID;
-            string html = user.Post("/Branch/Exam/Analyze/Register", "ScoreAnalyze_ExamScore_Ref", score.ExamScore_ID.ToString(), "ScoreAnalyze_Star", "4", "ScoreAnalyze_From", "15",
-                "ScoreAnalyze_To", "20", "ScoreAnalyze_FaText", "عالی", "ScoreAnalyze_EnText", "Great", "returnUrl", list);
+            string html = user.Send(list, "/Branch/Exam/Analyze/Register", "ScoreAnalyze_Star", "4", "ScoreAnalyze_From", "15", "ScoreAnalyze_To", "20",
+                "ScoreAnalyze_FaText", "عالی", "ScoreAnalyze_EnText", "Great");
             Assert.Contains("<td>عالی</td>", html);
             string id = Regex.Match(html, "/Branch/Exam/Analyze/Delete/(\\d+)").Groups[1].Value;
             Assert.DoesNotContain("<td>عالی</td>", user.Get("/Branch/Exam/Analyze/Delete/" + id + "?returnUrl=" + list));
