@@ -221,7 +221,7 @@ namespace Solmedex.Tests
             {
                 var got = listener.GetContextAsync();
                 user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
-                Assert.Contains("ارزیابی " + name, user.Post("/Branch/Sms/Template/Register", "Template_Type_Ref", "33", "Template_SmsEnabled", "on", "Template_Text", "ارزیابی " + name));
+                Assert.Contains("ارزیابی " + name, user.Send("/Branch/Sms/Templates", "/Branch/Sms/Template/Register", "Template_Type_Ref", "33", "Template_SmsEnabled", "on", "Template_Text", "ارزیابی " + name));
                 string list = "/Branch/Contact?Keyword=" + name;
                 string html = user.Send(list, "/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110001");
                 string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
@@ -390,10 +390,10 @@ namespace Solmedex.Tests
             using (var listener = SmsListener(out string url))
             {
                 var got = listener.GetContextAsync();
-                user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url + "send", "Branch_SmsUserNameParam", "user", "Branch_SmsUserName", "u1",
+                user.Send("/Branch/Sms", "/Branch/Sms/Register", "Branch_SmsUrl", url + "send", "Branch_SmsUserNameParam", "user", "Branch_SmsUserName", "u1",
                     "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
                 Assert.Contains("value=\"" + url + "send\"", user.Get("/Branch/Sms"));
-                Assert.Contains("پیامک فرستاده شد", user.Post("/Branch/Sms/Send", "Sms_Number", "09120000001", "Sms_Text", "سلام"));
+                Assert.Contains("پیامک فرستاده شد", user.Send("/Branch/Sms", "/Branch/Sms/Send", "Sms_Number", "09120000001", "Sms_Text", "سلام"));
                 Assert.True(got.Wait(10000));
                 got.Result.Response.Close();
                 var query = got.Result.Request.QueryString;
@@ -411,10 +411,11 @@ namespace Solmedex.Tests
             using (var listener = SmsListener(out string url))
             {
                 var got = listener.GetContextAsync();
-                user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
+                user.Send("/Branch/Sms", "/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
                 DateTime at = DateTime.Now.AddSeconds(75);
-                user.Post("/Branch/Sms/DailyReport/Register", "Branch_AdminSms", "on", "Branch_AdminSmsTime", at.ToString("HH:mm"),
+                user.Send("/Branch/Sms", "/Branch/Sms/DailyReport/Register", "Branch_AdminSms", "on", "Branch_AdminSmsTime", at.ToString("HH:mm"),
                     "Branch_AdminMobile", "09120000002", "Branch_AdminEmail", email);
+                Assert.Contains("value=\"09120000002\"", user.Get("/Branch/Sms"));
                 Assert.True(got.Wait(150000));
                 got.Result.Response.Close();
                 Assert.Equal("09120000002", got.Result.Request.QueryString["to"]);
