@@ -158,19 +158,21 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("<td>09:30</td>", user.Get("/Branch/FreeExam/Sessions/DeleteAll/" + id + "?returnUrl=/Branch/FreeExam/Sessions/" + id));
         });
 
-        /// <summary>A staff member's message reaches a colleague's inbox, opens and is deleted; one without a recipient is refused.</summary>
+        /// <summary>A staff member's message reaches a colleague's inbox, opens, is answered and deleted; one without a recipient is refused.</summary>
         [Fact]
         public void MessageReachesTheInbox() => SignedIn.Run(() =>
         {
             var sender = SignedIn.As("Branch");
             var reader = SignedIn.As("Branch", sender.BranchID);
             string name = NewName(), to = System.Web.Security.Membership.GetUser(reader.UserName).ProviderUserKey.ToString();
-            Assert.Contains("گیرنده را مشخص کنید", sender.Post("/Branch/Message/Register", "Message_Subject", name, "Message_Body", "متن پیام", "Recipients", "", "returnUrl", "/Branch/Result"));
-            Assert.Contains("پیام فرستاده شد", sender.Post("/Branch/Message/Register", "Message_Subject", name, "Message_Body", "متن پیام", "Recipients", to, "returnUrl", "/Branch/Result"));
+            Assert.Contains("گیرنده را مشخص کنید", sender.Send("/Branch/Message/New", "/Branch/Message/Register", "Message_Subject", name, "Message_Body", "متن پیام"));
+            Assert.Contains("پیام فرستاده شد", sender.Send("/Branch/Message/New", "/Branch/Message/Register", "Message_Subject", name, "Message_Body", "متن پیام", "Recipients", to));
             string html = reader.Get("/Branch/Message");
             Assert.Contains(name, html);
             string id = Regex.Match(html, "/Branch/Message/Show/(\\d+)").Groups[1].Value;
             Assert.Contains("متن پیام", reader.Get("/Branch/Message/Show/" + id));
+            Assert.Contains("پیام فرستاده شد", reader.Send("/Branch/Message/New?Reply=" + id, "/Branch/Message/Register", "Message_Body", "باشه"));
+            Assert.Contains("پاسخ: " + name, sender.Get("/Branch/Message"));
             Assert.DoesNotContain(name, reader.Get("/Branch/Message/Delete/" + id + "?returnUrl=/Branch/Message"));
         });
 
@@ -202,7 +204,7 @@ namespace Solmedex.Tests
             Assert.Contains(name, user.Get("/Branch/Request"));
             Assert.DoesNotContain(name, SignedIn.As("Branch", user.BranchID).Get("/Branch/Request"));
             string id = request.Request_ID.ToString();
-            Assert.Contains("آماده است", user.Post("/Branch/Request/Comment/Register", "RequestComment_Request_Ref", id, "RequestComment_Body", "آماده است", "returnUrl", "/Branch/Request/Comment/" + id));
+            Assert.Contains("آماده است", user.Send("/Branch/Request/Comment/" + id, "/Branch/Request/Comment/Register", "RequestComment_Body", "آماده است"));
             Assert.Equal("2", Scalar("select Request_RequestStatus_Ref from Req_Request where Request_ID = @p0", request.Request_ID));
             user.Get("/Branch/Request/Close/" + id + "?returnUrl=/Branch/Request");
             Assert.Equal("5 " + user.UserID, Scalar("select Request_RequestStatus_Ref || ' ' || Request_CompletedUser_Ref from Req_Request where Request_ID = @p0", request.Request_ID));

@@ -227,6 +227,7 @@ namespace Solmedex.Tests
             Assert.Contains(subject, user.Get("/Branch/Portal/Contact"));
             Assert.Equal("1", user.Get("/Branch/Portal/Contact/Read/" + contact.Contact_ID));
             Assert.True(Por_Contact.SelectPor_Contact(contact.Contact_ID).Contact_Read);
+            Assert.Contains("پاسخ فرستاده شد.", user.Send("/Branch/Portal/Contact", "/Branch/Portal/Contact/Register", "=Contact_ID", contact.Contact_ID.ToString(), "Contact_AnswerText", "Welcome"));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/Contact/Delete/" + contact.Contact_ID + "?returnUrl=/Branch/Portal/Contact"));
             Assert.Equal(0, Por_Contact.SelectPor_Contact(contact.Contact_ID).Contact_ID);
         });
