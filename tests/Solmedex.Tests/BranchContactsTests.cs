@@ -49,10 +49,10 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string page_ = a[0], name = NewName(), idField = a[1].Split('_')[0] + "_ID";
-            string html = user.Post(page_ + "/Register", new[] { idField, "0", a[1], name }.Concat(a.Skip(2)).ToArray());
+            string html = user.Send(page_, page_ + "/Register", new[] { a[1], name }.Concat(a.Skip(2)).ToArray());
             Assert.DoesNotContain("class=\"error\"", html);
             string id = Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), page_ + "/Delete/(\\d+)").Groups[1].Value;
-            html = user.Post(page_ + "/Register", new[] { idField, id, a[1], name + "x" }.Concat(a.Skip(2)).ToArray());
+            html = user.Send(page_, page_ + "/Register", "=" + idField, id, a[1], name + "x");
             Assert.Contains(name + "x", html);
             html = user.Get(page_ + "/Delete/" + id);
             Assert.DoesNotContain(name, html);
@@ -65,9 +65,9 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string name = NewName();
-            string html = user.Post("/Branch/Department/Register", "Department_ID", "0", "Department_Name", name, "Department_AccCode", "0");
+            string html = user.Send("/Branch/Department", "/Branch/Department/Register", "Department_Name", name);
             string id = Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), "/Branch/Department/Delete/(\\d+)").Groups[1].Value;
-            Assert.Contains(name + "x", user.Post("/Branch/Department/Register", "Department_ID", id, "Department_Name", name + "x", "Department_AccCode", "0"));
+            Assert.Contains(name + "x", user.Send("/Branch/Department", "/Branch/Department/Register", "=Department_ID", id, "Department_Name", name + "x"));
             html = user.Get("/Branch/Department/Delete/" + id);
             Assert.Contains("اطلاعات حذف شد.", html);
             Assert.DoesNotContain(name + "x", html);
@@ -130,13 +130,12 @@ namespace Solmedex.Tests
             string id = Scalar("select FreeExam_ID from Edu_FreeExam where FreeExam_Name = @p0", name), details = "/Branch/Result";
             var customers = new[] { name + "a", name + "b" }.Select(n => { var c = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = n, Customer_LName = "Rad", Customer_Active = true, Customer_RegDate = DateTime.Now };
                 Pub_Customer.InsertPub_Customer(ref c); return c.Customer_ID; }).ToArray();
-            Func<long, string> register = customer => user.Post("/Branch/FreeExam/Details/Register", "FreeExamDtl_Customer_Ref", customer.ToString(), "FreeExamDtl_FreeExam_Ref", id,
-                "FreeExamDtl_Date", "1403/01/20", "returnUrl", details);
+            Func<long, string> register = customer => user.Send("/Branch/FreeExam/Details/" + id, "/Details/Register", "FreeExamDtl_Customer_Ref", customer.ToString(), "FreeExamDtl_Date", "1403/01/20");
             Assert.Contains("ثبت نام انجام شد.", register(customers[0]));
             Assert.Contains("ثبت نام قبلاً انجام شده است.", register(customers[0]));
             Assert.Contains("ظرفیت تکمیل شده است.", register(customers[1]));
             string first = Scalar("select FreeExamDtl_ID from Edu_FreeExamDtl where FreeExamDtl_FreeExam_Ref = @p0 and FreeExamDtl_Customer_Ref = @p1", long.Parse(id), customers[0]);
-            Assert.Contains("<td>True</td>", user.Post("/Branch/FreeExam/Details/Cancel", "ID", first, "FreeExamDtl_Canceled", "true", "returnUrl", "/Branch/FreeExam/Details/" + id));
+            Assert.Contains("<td>True</td>", user.Send("/Branch/FreeExam/Details/" + id, "/Details/Cancel", "=ID", first));
             Assert.Contains("ثبت نام انجام شد.", register(customers[1]));
             Assert.Contains("ظرفیت تکمیل شده است", user.Post("/Branch/FreeExam/Details/Cancel", "ID", first, "FreeExamDtl_Canceled", "false", "returnUrl", details));
 
