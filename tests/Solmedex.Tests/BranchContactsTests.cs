@@ -49,10 +49,10 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string page_ = a[0], name = NewName(), idField = a[1].Split('_')[0] + "_ID";
-            string html = user.Post(page_ + "/Register", new[] { idField, "0", a[1], name }.Concat(a.Skip(2)).ToArray());
+            string html = user.Send(page_, page_ + "/Register", new[] { a[1], name }.Concat(a.Skip(2)).ToArray());
             Assert.DoesNotContain("class=\"error\"", html);
             string id = Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), page_ + "/Delete/(\\d+)").Groups[1].Value;
-            html = user.Post(page_ + "/Register", new[] { idField, id, a[1], name + "x" }.Concat(a.Skip(2)).ToArray());
+            html = user.Send(page_, page_ + "/Register", "=" + idField, id, a[1], name + "x");
             Assert.Contains(name + "x", html);
             html = user.Get(page_ + "/Delete/" + id);
             Assert.DoesNotContain(name, html);
@@ -65,32 +65,34 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string name = NewName();
-            string html = user.Post("/Branch/Department/Register", "Department_ID", "0", "Department_Name", name, "Department_AccCode", "0");
+            string html = user.Send("/Branch/Department", "/Branch/Department/Register", "Department_Name", name);
             string id = Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), "/Branch/Department/Delete/(\\d+)").Groups[1].Value;
-            Assert.Contains(name + "x", user.Post("/Branch/Department/Register", "Department_ID", id, "Department_Name", name + "x", "Department_AccCode", "0"));
+            Assert.Contains(name + "x", user.Send("/Branch/Department", "/Branch/Department/Register", "=Department_ID", id, "Department_Name", name + "x"));
             html = user.Get("/Branch/Department/Delete/" + id);
             Assert.Contains("اطلاعات حذف شد.", html);
             Assert.DoesNotContain(name + "x", html);
         });
 
-        /// <summary>A contact is added, listed, followed up and deleted; the same mobile again is refused.</summary>
+        /// <summary>A contact is added, listed, followed up (the list shows its last status and finds it by that status) and deleted;
+        /// the same mobile again is refused.</summary>
         [Fact]
         public void ContactIsFollowedAndDeleted() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
             string name = NewName(), list = "/Branch/Contact?Keyword=" + name;
-            string html = user.Post("/Branch/Contact/Register", "Contact_ID", "0", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110000",
-                "Contact_Date", "1403/01/10", "returnUrl", list);
+            string[] contact = { "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110000" };
+            string html = user.Send(list, "/Branch/Contact/Register", contact);
             Assert.Contains("تماس ثبت شد.", html);
             string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
-            Assert.Contains("شماره موبایل تکراری است", user.Post("/Branch/Contact/Register", "Contact_ID", "0", "Contact_FName", name, "Contact_LName", "Rad",
-                "Contact_Mobile", "09121110000", "Contact_Date", "1403/01/10", "returnUrl", list));
+            Assert.Contains("شماره موبایل تکراری است", user.Send(list, "/Branch/Contact/Register", contact));
             var status = new Adv_ContactStatus { ContactStatus_Company_Ref = user.CompanyID, ContactStatus_Branch_Ref = user.BranchID, ContactStatus_Name = "پیگیری " + name };
             Adv_ContactStatus.InsertAdv_ContactStatus(ref status);
-            html = user.Post("/Branch/Contact/Follow/Register", "Follow_ID", "0", "Follow_Contact_Ref", id, "Follow_ContactStatus_Ref", status.ContactStatus_ID.ToString(),
-                "Follow_Description", "بعدا", "Follow_Date", "1403/01/11", "Follow_Time", "10:30", "returnUrl", "/Branch/Contact/Follow/Data/" + id);
+            html = user.Send("/Branch/Contact/Follow/Data/" + id, "/Follow/Register", "=Follow_ID", "0", "Follow_ContactStatus_Ref", status.ContactStatus_ID.ToString(),
+                "Follow_Description", "بعدا", "Follow_Date", "1403/01/11", "Follow_Time", "10:30");
             Assert.Contains("<td>پیگیری " + name + "</td>", html);
             Assert.Contains("<td>1403/01/11</td>", html);
+            Assert.Contains("<td>پیگیری " + name + "</td>", user.Get(list + "&StatusID=" + status.ContactStatus_ID));
+            Assert.DoesNotContain("<td>" + name + "</td>", user.Get(list + "&IsStudent=true"));
             html = user.Get("/Branch/Contact/Delete/" + id + "?returnUrl=" + Uri.EscapeDataString(list));
             Assert.Contains("تماس حذف شد.", html);
             Assert.DoesNotContain("<td>" + name + "</td>", html);
@@ -109,18 +111,19 @@ namespace Solmedex.Tests
             Edu_ExamScore.InsertEdu_ExamScore(ref entered);
             var sum = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "جمع", ExamScore_LName = "", ExamScore_Type = 1, ExamScore_CalcParam = "", ExamScore_Formula = "", ExamScore_FormulaDesc = "" };
             Edu_ExamScore.InsertEdu_ExamScore(ref sum);
-            Assert.Contains("آزمون آزاد ثبت شد.", user.Post("/Branch/FreeExam/Register", "FreeExam_Exam_Ref", exam.Exam_ID.ToString(), "FreeExam_Name", name,
-                "FreeExam_Date", "1403/02/01", "FreeExam_Time", "09:00", "FreeExam_Capacity", "1", "FreeExam_SessionCount", "2", "FreeExam_SessionDuration", "30", "returnUrl", "/Branch/Result"));
+            string html = user.Send("/Branch/FreeExam", "/Branch/FreeExam/Register", "FreeExam_Exam_Ref", exam.Exam_ID.ToString(), "FreeExam_Name", name,
+                "FreeExam_Date", "1403/02/01", "FreeExam_Time", "09:00", "FreeExam_Capacity", "1", "FreeExam_SessionCount", "2", "FreeExam_SessionDuration", "30");
+            Assert.Contains("آزمون آزاد ثبت شد.", html);
+            Assert.Contains("<option value=\"" + exam.Exam_ID + "\">" + name + "</option>", html);
             string id = Scalar("select FreeExam_ID from Edu_FreeExam where FreeExam_Name = @p0", name), details = "/Branch/Result";
             var customers = new[] { name + "a", name + "b" }.Select(n => { var c = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = n, Customer_LName = "Rad", Customer_Active = true, Customer_RegDate = DateTime.Now };
                 Pub_Customer.InsertPub_Customer(ref c); return c.Customer_ID; }).ToArray();
-            Func<long, string> register = customer => user.Post("/Branch/FreeExam/Details/Register", "FreeExamDtl_Customer_Ref", customer.ToString(), "FreeExamDtl_FreeExam_Ref", id,
-                "FreeExamDtl_Date", "1403/01/20", "returnUrl", details);
+            Func<long, string> register = customer => user.Send("/Branch/FreeExam/Details/" + id, "/Details/Register", "FreeExamDtl_Customer_Ref", customer.ToString(), "FreeExamDtl_Date", "1403/01/20");
             Assert.Contains("ثبت نام انجام شد.", register(customers[0]));
             Assert.Contains("ثبت نام قبلاً انجام شده است.", register(customers[0]));
             Assert.Contains("ظرفیت تکمیل شده است.", register(customers[1]));
             string first = Scalar("select FreeExamDtl_ID from Edu_FreeExamDtl where FreeExamDtl_FreeExam_Ref = @p0 and FreeExamDtl_Customer_Ref = @p1", long.Parse(id), customers[0]);
-            Assert.Contains("<td>True</td>", user.Post("/Branch/FreeExam/Details/Cancel", "ID", first, "FreeExamDtl_Canceled", "true", "returnUrl", "/Branch/FreeExam/Details/" + id));
+            Assert.Contains("<td>True</td>", user.Send("/Branch/FreeExam/Details/" + id, "/Details/Cancel", "=ID", first));
             Assert.Contains("ثبت نام انجام شد.", register(customers[1]));
             Assert.Contains("ظرفیت تکمیل شده است", user.Post("/Branch/FreeExam/Details/Cancel", "ID", first, "FreeExamDtl_Canceled", "false", "returnUrl", details));
 
@@ -130,7 +133,7 @@ namespace Solmedex.Tests
 
             string scores = "[{\"FreeExamScore_FreeExamDtl_Ref\":" + first + ",\"FreeExamScore_ExamScore_Ref\":" + entered.ExamScore_ID + ",\"FreeExamScore_Score\":12.5,\"ExamScore_Type\":0},"
                 + "{\"FreeExamScore_FreeExamDtl_Ref\":" + first + ",\"FreeExamScore_ExamScore_Ref\":" + sum.ExamScore_ID + ",\"FreeExamScore_Score\":0,\"ExamScore_Type\":1}]";
-            string html = user.Post("/Branch/FreeExam/Score/Register", "ScoreList", scores, "returnUrl", "/Branch/Result");
+            html = user.Post("/Branch/FreeExam/Score/Register", "ScoreList", scores, "returnUrl", "/Branch/Result");
             Assert.Contains("نمره ثبت شد.", html);
             html = user.Get("/Branch/FreeExam/Score/Data/" + id);
             Assert.Equal(2, Regex.Matches(html, "<td>12.5</td>\\s*<td>[01]</td>").Count);
@@ -142,19 +145,21 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("<td>09:30</td>", user.Get("/Branch/FreeExam/Sessions/DeleteAll/" + id + "?returnUrl=/Branch/FreeExam/Sessions/" + id));
         });
 
-        /// <summary>A staff member's message reaches a colleague's inbox, opens and is deleted; one without a recipient is refused.</summary>
+        /// <summary>A staff member's message reaches a colleague's inbox, opens, is answered and deleted; one without a recipient is refused.</summary>
         [Fact]
         public void MessageReachesTheInbox() => SignedIn.Run(() =>
         {
             var sender = SignedIn.As("Branch");
             var reader = SignedIn.As("Branch", sender.BranchID);
             string name = NewName(), to = System.Web.Security.Membership.GetUser(reader.UserName).ProviderUserKey.ToString();
-            Assert.Contains("گیرنده را مشخص کنید", sender.Post("/Branch/Message/Register", "Message_Subject", name, "Message_Body", "متن پیام", "Recipients", "", "returnUrl", "/Branch/Result"));
-            Assert.Contains("پیام فرستاده شد", sender.Post("/Branch/Message/Register", "Message_Subject", name, "Message_Body", "متن پیام", "Recipients", to, "returnUrl", "/Branch/Result"));
+            Assert.Contains("گیرنده را مشخص کنید", sender.Send("/Branch/Message/New", "/Branch/Message/Register", "Message_Subject", name, "Message_Body", "متن پیام"));
+            Assert.Contains("پیام فرستاده شد", sender.Send("/Branch/Message/New", "/Branch/Message/Register", "Message_Subject", name, "Message_Body", "متن پیام", "Recipients", to));
             string html = reader.Get("/Branch/Message");
             Assert.Contains(name, html);
             string id = Regex.Match(html, "/Branch/Message/Show/(\\d+)").Groups[1].Value;
             Assert.Contains("متن پیام", reader.Get("/Branch/Message/Show/" + id));
+            Assert.Contains("پیام فرستاده شد", reader.Send("/Branch/Message/New?Reply=" + id, "/Branch/Message/Register", "Message_Body", "باشه"));
+            Assert.Contains("پاسخ: " + name, sender.Get("/Branch/Message"));
             Assert.DoesNotContain(name, reader.Get("/Branch/Message/Delete/" + id + "?returnUrl=/Branch/Message"));
         });
 
@@ -186,7 +191,7 @@ namespace Solmedex.Tests
             Assert.Contains(name, user.Get("/Branch/Request"));
             Assert.DoesNotContain(name, SignedIn.As("Branch", user.BranchID).Get("/Branch/Request"));
             string id = request.Request_ID.ToString();
-            Assert.Contains("آماده است", user.Post("/Branch/Request/Comment/Register", "RequestComment_Request_Ref", id, "RequestComment_Body", "آماده است", "returnUrl", "/Branch/Request/Comment/" + id));
+            Assert.Contains("آماده است", user.Send("/Branch/Request/Comment/" + id, "/Branch/Request/Comment/Register", "RequestComment_Body", "آماده است"));
             Assert.Equal("2", Scalar("select Request_RequestStatus_Ref from Req_Request where Request_ID = @p0", request.Request_ID));
             user.Get("/Branch/Request/Close/" + id + "?returnUrl=/Branch/Request");
             Assert.Equal("5 " + user.UserID, Scalar("select Request_RequestStatus_Ref || ' ' || Request_CompletedUser_Ref from Req_Request where Request_ID = @p0", request.Request_ID));
@@ -203,21 +208,23 @@ namespace Solmedex.Tests
             {
                 var got = listener.GetContextAsync();
                 user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
-                Assert.Contains("ارزیابی " + name, user.Post("/Branch/Sms/Template/Register", "Template_Type_Ref", "33", "Template_SmsEnabled", "on", "Template_Text", "ارزیابی " + name));
-                string html = user.Post("/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110001", "Contact_Date", "1403/01/10",
-                    "returnUrl", "/Branch/Contact?Keyword=" + name);
+                Assert.Contains("ارزیابی " + name, user.Send("/Branch/Sms/Templates", "/Branch/Sms/Template/Register", "Template_Type_Ref", "33", "Template_SmsEnabled", "on", "Template_Text", "ارزیابی " + name));
+                string list = "/Branch/Contact?Keyword=" + name;
+                string html = user.Send(list, "/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110001");
                 string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
                 Assert.DoesNotContain("<td>" + name + "</td>", user.Get("/Branch/Advice?Keyword=" + name));
-                html = user.Post("/Branch/Advice/Register", "Contact_ID", id, "Contact_AdviceDate", "1403/01/15", "Contact_AdviceTime", "16:00", "returnUrl", "/Branch/Advice?Keyword=" + name);
+                html = user.Send(list, "/Branch/Contact/Advice/Register", "=Contact_ID", id, "Contact_AdviceDate", "1403/01/15", "Contact_AdviceTime", "16:00");
                 Assert.Contains("مشاوره ثبت شد.", html);
-                Assert.Contains("<td>" + name + "</td>", html);
                 Assert.Contains("تاریخ: 1403/01/15 ساعت: 16:00", user.Get("/Branch/Contact/Follow/Data/" + id));
-                Assert.Contains("ارزیابی ثبت شد.", user.Post("/Branch/Advice/Assessment/Register", "Contact_ID", id, "Contact_AdviceDescription", "سطح دو", "returnUrl", "/Branch/Result"));
+                Assert.Contains("<td>17:00</td>", user.Send("/Branch/Advice?Keyword=" + name, "/Branch/Advice/Register", "=Contact_ID", id, "Contact_AdviceTime", "17:00"));
+                html = user.Send("/Branch/Advice?Keyword=" + name, "/Branch/Advice/Assessment/Register", "=Contact_ID", id, "Contact_AdviceDescription", "سطح دو");
+                Assert.Contains("ارزیابی ثبت شد.", html);
+                Assert.Contains("<td>سطح دو</td>", html);
                 Assert.True(got.Wait(10000));
                 got.Result.Response.Close();
                 Assert.Equal(new[] { "09121110001", "ارزیابی " + name }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
                 got = listener.GetContextAsync();
-                Assert.Equal("پیامک فرستاده شد", user.Post("/Branch/Contact/Sms", "Sms_Text", "کلاس فردا", "ContactList", id));
+                Assert.Equal("پیامک فرستاده شد", user.Send(list, "/Branch/Contact/Sms", "Sms_Text", "کلاس فردا"));
                 Assert.True(got.Wait(10000));
                 got.Result.Response.Close();
                 Assert.Equal(new[] { "09121110001", "کلاس فردا" }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
@@ -230,13 +237,15 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string name = NewName();
-            Assert.Contains(name, user.Post("/Branch/Question/Category/Register", "QuestionCategory_Name", name, "returnUrl", "/Branch/Question/Category/Data"));
-            string category = Scalar("select QuestionCategory_ID from Exm_QuestionCategory where QuestionCategory_Name = @p0", name), list = "/Branch/Question/Data/" + category;
-            string html = user.Post("/Branch/Question/Register", "Question_QuestionCategory_Ref", category, "Question_Type", "1", "Question_Text", name + " چیست؟", "returnUrl", list);
+            string html = user.Send("/Branch/Question/Category/Data", "/Branch/Question/Category/Register", "QuestionCategory_Name", name);
+            string category = Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), "/Branch/Question/Data/(\\d+)").Groups[1].Value, list = "/Branch/Question/Data/" + category;
+            html = user.Send("/Branch/Question", "/Branch/Question/Register", "Question_QuestionCategory_Ref", category, "Question_Type", "1", "Question_Text", name + " چیست؟");
+            Assert.Contains("سوال ثبت شد.", html);
+            html = user.Get(list);
             Assert.Contains(name + " چیست؟", html);
             string id = Regex.Match(html, "/Branch/Question/Delete/(\\d+)").Groups[1].Value;
-            Assert.Contains("گزینه " + name, user.Post("/Branch/Question/Option/Register", "QuestionOption_Question_Ref", id, "QuestionOption_Text", "گزینه " + name,
-                "QuestionOption_IsAnswer", "on", "returnUrl", "/Branch/Question/Option/Data/" + id));
+            Assert.Contains("گزینه " + name, user.Send("/Branch/Question/Option/Data/" + id, "/Branch/Question/Option/Register", "QuestionOption_Text", "گزینه " + name,
+                "QuestionOption_IsAnswer", "on"));
             Assert.DoesNotContain(name + " چیست؟", user.Get("/Branch/Question/Delete/" + id + "?returnUrl=" + list));
         });
 
@@ -250,7 +259,8 @@ namespace Solmedex.Tests
             foreach (var day in new[] { new DateTime(2024, 3, 29), new DateTime(2024, 3, 30) })
                 Scalar("insert into Edu_ClassSessions (ClassSessions_Class_Ref, ClassSessions_No, ClassSessions_Date, ClassSessions_BeginTime, ClassSessions_EndTime) values (@p0, @p1, @p2, @p3, '18:00')",
                     long.Parse(classId), day.Day, day, day.Day + ":30");
-            string html = user.Get("/Branch/Board?Date=1403/01/10");
+            Assert.DoesNotContain("class=\"error\"", user.Get("/Branch/Board"));
+            string html = user.Send("/Branch/Board", "/Branch/Board", "Date", "1403/01/10");
             Assert.Contains("<td>" + name + "</td>", html);
             Assert.Contains("<td>29:30</td>", html);
             Assert.DoesNotContain("<td>30:30</td>", html);
@@ -289,8 +299,8 @@ namespace Solmedex.Tests
             var exam = new Edu_Exam { Exam_Company_Ref = user.CompanyID, Exam_Branch_Ref = user.BranchID, Exam_Name = NewName(), Exam_LName = "", Exam_Formula = "", Exam_FormulaDesc = "" };
             Edu_Exam.InsertEdu_Exam(ref exam);
             string id = exam.Exam_ID.ToString(), list = "/Branch/Exam/Score/Data/" + id;
-            Func<string, string, string> add = (name, param) => user.Post("/Branch/Exam/Score/Register", "ExamScore_Exam_Ref", id, "ExamScore_Name", name, "ExamScore_TopOfScore", "20",
-                "ExamScore_CalcParamSign", "@", "ExamScore_CalcParamNumber", param, "returnUrl", "/Branch/Result");
+            Func<string, string, string> add = (name, param) => user.Send(list, "/Branch/Exam/Score/Register", "=ExamScore_ID", "0", "ExamScore_Name", name,
+                "ExamScore_TopOfScore", "20", "ExamScore_CalcParamNumber", param);
             Assert.Contains("ریزنمره ثبت شد.", add("شفاهی", "01"));
             Assert.Contains("ریزنمره ثبت شد.", add("کتبی", "02"));
             Assert.Contains("پارامتر محاسباتی قبلاً استفاده شده است.", add("شنیداری", "02"));
@@ -365,10 +375,10 @@ namespace Solmedex.Tests
             using (var listener = SmsListener(out string url))
             {
                 var got = listener.GetContextAsync();
-                user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url + "send", "Branch_SmsUserNameParam", "user", "Branch_SmsUserName", "u1",
+                user.Send("/Branch/Sms", "/Branch/Sms/Register", "Branch_SmsUrl", url + "send", "Branch_SmsUserNameParam", "user", "Branch_SmsUserName", "u1",
                     "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
                 Assert.Contains("value=\"" + url + "send\"", user.Get("/Branch/Sms"));
-                Assert.Contains("پیامک فرستاده شد", user.Post("/Branch/Sms/Send", "Sms_Number", "09120000001", "Sms_Text", "سلام"));
+                Assert.Contains("پیامک فرستاده شد", user.Send("/Branch/Sms", "/Branch/Sms/Send", "Sms_Number", "09120000001", "Sms_Text", "سلام"));
                 Assert.True(got.Wait(10000));
                 got.Result.Response.Close();
                 var query = got.Result.Request.QueryString;
@@ -386,10 +396,11 @@ namespace Solmedex.Tests
             using (var listener = SmsListener(out string url))
             {
                 var got = listener.GetContextAsync();
-                user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
+                user.Send("/Branch/Sms", "/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
                 DateTime at = DateTime.Now.AddSeconds(75);
-                user.Post("/Branch/Sms/DailyReport/Register", "Branch_AdminSms", "on", "Branch_AdminSmsTime", at.ToString("HH:mm"),
+                user.Send("/Branch/Sms", "/Branch/Sms/DailyReport/Register", "Branch_AdminSms", "on", "Branch_AdminSmsTime", at.ToString("HH:mm"),
                     "Branch_AdminMobile", "09120000002", "Branch_AdminEmail", email);
+                Assert.Contains("value=\"09120000002\"", user.Get("/Branch/Sms"));
                 Assert.True(got.Wait(150000));
                 got.Result.Response.Close();
                 Assert.Equal("09120000002", got.Result.Request.QueryString["to"]);
@@ -405,11 +416,10 @@ namespace Solmedex.Tests
         public void ContactBecomesAStudent() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            string name = NewName();
-            string html = user.Post("/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110002", "Contact_Date", "1403/01/10",
-                "returnUrl", "/Branch/Contact?Keyword=" + name);
+            string name = NewName(), list = "/Branch/Contact?Keyword=" + name;
+            string html = user.Send(list, "/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110002");
             string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
-            user.Post("/Branch/Contact/Student/Register", "Contact_ID", id, "Customer_FName", name, "Customer_LName", "Rad", "Customer_Mobile", "09121110002", "returnUrl", "/Branch/Result");
+            Assert.DoesNotContain("class=\"error\"", user.Send(list, "/Branch/Contact/Student/Register", "=Contact_ID", id));
             Assert.Equal(name + " 3", Scalar("select Customer_FName || ' ' || CustomerBranchRel_Kind from Adv_Contact join Pub_Customer on Customer_ID = Contact_Customer_Ref"
                 + " join Pub_CustomerBranchRel on CustomerBranchRel_Customer_Ref = Customer_ID where Contact_ID = @p0", long.Parse(id)));
         });
@@ -465,8 +475,8 @@ namespace Solmedex.Tests
             var score = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "شفاهی", ExamScore_LName = "", ExamScore_CalcParam = "A", ExamScore_Formula = "", ExamScore_FormulaDesc = "" };
             Edu_ExamScore.InsertEdu_ExamScore(ref score);
             string list = "/Branch/Exam/Analyze/Data/" + score.ExamScore_ID;
-            string html = user.Post("/Branch/Exam/Analyze/Register", "ScoreAnalyze_ExamScore_Ref", score.ExamScore_ID.ToString(), "ScoreAnalyze_Star", "4", "ScoreAnalyze_From", "15",
-                "ScoreAnalyze_To", "20", "ScoreAnalyze_FaText", "عالی", "ScoreAnalyze_EnText", "Great", "returnUrl", list);
+            string html = user.Send(list, "/Branch/Exam/Analyze/Register", "ScoreAnalyze_Star", "4", "ScoreAnalyze_From", "15", "ScoreAnalyze_To", "20",
+                "ScoreAnalyze_FaText", "عالی", "ScoreAnalyze_EnText", "Great");
             Assert.Contains("<td>عالی</td>", html);
             string id = Regex.Match(html, "/Branch/Exam/Analyze/Delete/(\\d+)").Groups[1].Value;
             Assert.DoesNotContain("<td>عالی</td>", user.Get("/Branch/Exam/Analyze/Delete/" + id + "?returnUrl=" + list));
