@@ -58,10 +58,7 @@ namespace Solmedex.Tests
         /// <summary>A cash box of the branch, made on its page (so the user may use it); its ID.</summary>
         internal static long CashBox(SignedIn user, string name)
         {
-            var fields = new System.Collections.Generic.List<string> { "Account_ID", "0", "Account_Bank_Ref", "0", "Account_Name", name, "Account_FirstAmount", "0", "Account_OpenDate", "1403/01/01", "returnUrl", "/Branch/Bank" };
-            foreach (string part in new[] { "Account_", "Account_Pay_", "Account_Ret_" })
-                foreach (string code in new[] { "Coll", "Moein", "Joz1", "Joz2", "Joz3", "Joz4", "Joz5" }) { fields.Add(part + code); fields.Add("0"); }
-            user.Post("/Branch/Bank/Account/Register", fields.ToArray());
+            user.Send("/Branch/Bank/Account/Data/0", "/Branch/Bank/Account/Register", "Account_Name", name);
             return Sql("select Account_ID from Csh_Account where Account_Branch_Ref = @p0 and Account_Name = @p1", user.BranchID, name);
         }
 
@@ -69,13 +66,18 @@ namespace Solmedex.Tests
         public void BranchKeepsItsBanksAndAccounts() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            string html = user.Post("/Branch/Bank/Register", "Bank_ID", "0", "Bank_Name", "ملت " + user.UserName);
+            string html = user.Send("/Branch/Bank", "/Branch/Bank/Register", "Bank_Name", "ملت " + user.UserName);
             Assert.Contains("اطلاعات ثبت شد.", html);
             Assert.Contains("ملت " + user.UserName, html);
             long bank = Sql("select Bank_ID from Csh_Bank where Bank_Branch_Ref = @p0", user.BranchID);
+            user.Send("/Branch/Bank/Account/Data/" + bank, "/Branch/Bank/Account/Register", "Account_Name", "جاری " + user.UserName);
+            long account = Sql("select Account_ID from Csh_Account where Account_Bank_Ref = @p0", bank);
+            Assert.Contains("جاری " + user.UserName, user.Send("/Branch/Bank", "/Branch/Bank/Account/Register", "=Account_ID", account.ToString(), "Account_Number", "N" + user.UserName));
+            Assert.Contains("N" + user.UserName, user.Get("/Branch/Bank/Account/Data/" + bank));
             long box = CashBox(user, "صندوق " + user.UserName);
             Assert.Contains("صندوق " + user.UserName, user.Get("/Branch/Bank/Account/Data/0"));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Bank/Account/Delete/" + box + "?returnUrl=/Branch/Bank"));
+            user.Get("/Branch/Bank/Account/Delete/" + account + "?returnUrl=/Branch/Bank");
             html = user.Get("/Branch/Bank/Delete/" + bank);
             Assert.Contains("اطلاعات حذف شد.", html);
             Assert.DoesNotContain("ملت " + user.UserName, html);
@@ -85,10 +87,10 @@ namespace Solmedex.Tests
         public void BranchKeepsItsChargePlacesAndDiscountTypes() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            string html = user.Post("/Branch/ChargePlace/Register", "ChargePlace_ID", "0", "ChargePlace_Name", "آبدارخانه");
+            string html = user.Send("/Branch/ChargePlace", "/Branch/ChargePlace/Register", "ChargePlace_Name", "آبدارخانه");
             Assert.Contains("اطلاعات ثبت شد.", html);
-            Assert.Contains("آبدارخانه", user.Get("/Branch/ChargePlace"));
             long place = Sql("select ChargePlace_ID from Pub_ChargePlace where ChargePlace_Branch_Ref = @p0", user.BranchID);
+            Assert.Contains("آبدارخانه کوچک", user.Send("/Branch/ChargePlace", "/Branch/ChargePlace/Register", "=ChargePlace_ID", place.ToString(), "ChargePlace_Name", "آبدارخانه کوچک"));
             Assert.DoesNotContain("آبدارخانه", user.Get("/Branch/ChargePlace/Delete/" + place));
             html = user.Post("/Branch/DiscountType/Register", "DiscountType_ID", "0", "DiscountType_Name", "خانواده " + user.UserName, "DiscountType_Type", "0", "DiscountType_Amount", "10");
             Assert.Contains("خانواده " + user.UserName, html);
@@ -375,10 +377,7 @@ namespace Solmedex.Tests
             Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'چک', 1, false)", user.CompanyID);
             user.Post("/Branch/Bank/Register", "Bank_ID", "0", "Bank_Name", "ملت");
             long bank = Sql("select Bank_ID from Csh_Bank where Bank_Branch_Ref = @p0", user.BranchID);
-            var fields = new System.Collections.Generic.List<string> { "Account_ID", "0", "Account_Bank_Ref", bank.ToString(), "Account_Name", "جاری " + user.UserName, "Account_FirstAmount", "0", "Account_OpenDate", "1403/01/01" };
-            foreach (string part in new[] { "Account_", "Account_Pay_", "Account_Ret_" })
-                foreach (string code in new[] { "Coll", "Moein", "Joz1", "Joz2", "Joz3", "Joz4", "Joz5" }) { fields.Add(part + code); fields.Add("0"); }
-            user.Post("/Branch/Bank/Account/Register", fields.ToArray());
+            user.Send("/Branch/Bank/Account/Data/" + bank, "/Branch/Bank/Account/Register", "Account_Name", "جاری " + user.UserName);
             long account = Sql("select Account_ID from Csh_Account where Account_Bank_Ref = @p0", bank);
             Assert.Equal("دریافت چک ثبت شد", Said(user.Post("/Branch/Document/Receive/Cheque", "Cash_Account_Ref", account.ToString(), "Cash_Price", "2000000", "Cash_Date", "1403/02/01",
                 "Cash_ChequeDate", "1403/03/01", "Cash_ChequeNumber", "Q" + user.UserName, "Cash_Description", "چک " + user.UserName)));
