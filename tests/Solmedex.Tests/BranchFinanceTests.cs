@@ -462,7 +462,8 @@ namespace Solmedex.Tests
         public void BranchTakesOrdersAndRequestsFromTheCentre() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            long customer = Customer(user, user.UserName);
+            Assert.Contains("فروشگاه " + user.UserName, user.Send("/Branch/Customer", "/Branch/Customer/Register", "Customer_FName", "Reza", "Customer_LName", "فروشگاه " + user.UserName));
+            long customer = Sql("select Customer_ID from Pub_Customer where Customer_LName = @p0", "فروشگاه " + user.UserName);
             string details = "[{\"isNew\":true,\"OrderDtl_Stuff_Ref\":" + Stuff(user) + ",\"OrderDtl_Count\":2,\"OrderDtl_UnitPrice\":250000}]";
             user.Get("/Branch/Invoice/Order");
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Order/Register", "Order_Customer_Ref", customer.ToString(), "Order_Date", "1403/02/10", "Order_Description", "سفارش " + user.UserName,
