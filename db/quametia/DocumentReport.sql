@@ -17,6 +17,11 @@ create view Str_DocumentPrice as
                      where rd.Document_Document_Ref = d.Document_ID and not coalesce(rd.Document_Cancel, false)) r on true
   left join lateral (select sum(y.Payment_Price) as Paid from Csh_Payment y where y.Payment_Document_Ref = d.Document_ID) p on true;
 
+-- What is left to pay of a store document: its final price less its payments.
+create function fncGetRemainDocument(Document_ID bigint)
+returns numeric language sql stable as $$
+  select coalesce((select p.Document_FinalPrice - p.Document_Paid from Str_DocumentPrice p where p.Document_ID = $1), 0) $$;
+
 create function SelectAllDocumentReport(Branch_Company_Ref bigint = null, Document_Year_Ref bigint = null, Document_DocumentKind_Ref text = null,
   Document_Branch_Ref bigint = null, Document_Department_Ref bigint = null, Document_Term_Ref bigint = null, Class_Course_Ref bigint = null,
   Document_Storage_Ref bigint = null, Stuff_StuffGroup_Ref bigint = null, DocumentDtl_Stuff_Ref bigint = null,

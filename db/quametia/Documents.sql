@@ -15,13 +15,14 @@ create function SelectAllDocuments(Document_Branch_Ref bigint = null, Document_O
   Document_Kind tinyint = null, Document_Department_Ref bigint = null, Document_Term_Ref bigint = null,
   PageNo integer = null, RowCount integer = null)
 returns setof Documents_View language sql as $$
+  -- Kind 0 is the invoice list's own "every kind" (BranchInvoice.Index without a kind).
   select * from Documents_View v
   where ($1 is null or v.Document_Branch_Ref = $1)
     and ($2 is null or coalesce(v.Document_Ok, false) = $2)
     and ($3 is null or v.Document_Customer_Ref = $3)
     and ($4 is null or v.Document_Year_Ref = $4)
     and ($5 is null or v.Document_Storage_Ref = $5)
-    and ($6 is null or v.Document_DocumentKind_Ref = $6)
+    and ($6 is null or $6 = 0 or v.Document_DocumentKind_Ref = $6)
     and ($7 is null or v.Document_Kind = $7)
     and ($8 is null or v.Document_Department_Ref = $8)
     and ($9 is null or v.Document_Term_Ref = $9)

@@ -347,21 +347,19 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             long storage = Sql("insert into Str_Storage (Storage_Company_Ref, Storage_Branch_Ref, Storage_Name) values (@p0, @p1, @p2) returning Storage_ID", user.CompanyID, user.BranchID, "انبار " + user.UserName);
-            long kind = Sql("insert into Str_DocumentKind (DocumentKind_Name, DocumentKind_Kind, DocumentKind_Type) values ('فاکتور', true, 0) returning DocumentKind_ID");
             var stuff = new Str_Stuff { Stuff_Company_Ref = user.CompanyID, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "کتاب " + user.UserName, Stuff_Code = user.UserName, Stuff_CheckStock = true, Stuff_SaleAmount = 250000 };
             Str_Stuff.InsertStr_Stuff(ref stuff);
-            string[] invoice = { "Document_ID", "0", "Document_Storage_Ref", storage.ToString(), "Document_Customer_Ref", Customer(user, user.UserName).ToString(), "Document_DocumentKind_Ref", kind.ToString(),
-                "Document_Date", "1403/02/10", "Document_Kind", "0", "DetailsList", "[{\"isNew\":true,\"DocumentDtl_Stuff_Ref\":" + stuff.Stuff_ID + ",\"DocumentDtl_Storage_Ref\":" + storage
-                + ",\"DocumentDtl_Count\":2,\"DocumentDtl_UnitPrice\":250000,\"DocumentDtl_AddedTax\":9,\"Stuff_Name\":\"کتاب\"}]", "returnUrl", "/Branch/Invoice" };
-            Assert.Equal("موجودی کتاب کافی نیست", Said(user.Post("/Branch/Invoice/Register", invoice)));
-            invoice[11] = "1";
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Register", invoice.Select(x => x.Replace("\"DocumentDtl_Count\":2", "\"DocumentDtl_Count\":5")).ToArray())));
-            invoice[11] = "0";
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Register", invoice)));
+            string[] invoice = { "Document_Customer_Ref", Customer(user, user.UserName).ToString(), "Document_Date", "1403/02/10", "DetailsList", "[{\"isNew\":true,\"DocumentDtl_Stuff_Ref\":" + stuff.Stuff_ID
+                + ",\"DocumentDtl_Storage_Ref\":" + storage + ",\"DocumentDtl_Count\":2,\"DocumentDtl_UnitPrice\":250000,\"DocumentDtl_AddedTax\":9,\"Stuff_Name\":\"کتاب\"}]" };
+            Assert.Equal("موجودی کتاب کافی نیست", Said(user.Send("/Branch/Invoice/Sale", "/Branch/Invoice/Register", invoice)));
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Purchase", "/Branch/Invoice/Register", invoice.Select(x => x.Replace("\"DocumentDtl_Count\":2", "\"DocumentDtl_Count\":5")).ToArray())));
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Sale", "/Branch/Invoice/Register", invoice)));
             Assert.Equal(3, Str_Stuff.fncGetStuffCount(stuff.Stuff_ID, storage, user.YearID));
             Assert.Contains("انبار " + user.UserName, user.Get("/Branch/Storage/ComboBox"));
-            // Numbered on from the kind's last number: the purchase 1, the sale 2.
-            Assert.Equal(12, Sql("select string_agg(Document_Number::text, '' order by Document_ID) from Str_Document where Document_Branch_Ref = @p0", user.BranchID));
+            // Each kind numbered on from its own last number: the purchase (9) 1, the sale (3) 1; both listed.
+            Assert.Equal(11, Sql("select string_agg(Document_Number::text, '' order by Document_ID) from Str_Document where Document_Branch_Ref = @p0", user.BranchID));
+            string list = user.Get("/Branch/Invoice");
+            Assert.True(list.Contains("name=\"Document_DocumentKind_Ref\" value=\"9\"") && list.Contains("name=\"Document_DocumentKind_Ref\" value=\"3\""), list);
             long sale = Sql("select Document_ID from Str_Document where Document_Branch_Ref = @p0 and Document_Kind = 0", user.BranchID);
             string lines = user.Get("/Branch/Invoice/Detail/" + sale);
             Assert.Contains("کتاب " + user.UserName, lines);
