@@ -224,11 +224,13 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string name = "u" + user.UserName;
-            string[] form = { "User_ID", "0", "UserName", name, "Password", "pass1234", "User_FName", "Hamid", "User_LName", name, "IsApproved", "on", "returnUrl", "/Branch/Users" };
-            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Users/Register", form));
+            string[] form = { "UserName", name, "Password", "pass1234", "User_FName", "Hamid", "User_LName", name };
+            Assert.Contains("اطلاعات ثبت شد.", user.Send("/Branch/Users", "/Branch/Users/Register", form));
             Assert.Contains(name, user.Get("/Branch/Users"));
-            Assert.Contains("کاربر با نام کاربری انتخاب شده در سیستم موجود است", user.Post("/Branch/Users/Register", form));
+            Assert.Contains("کاربر با نام کاربری انتخاب شده در سیستم موجود است", user.Send("/Branch/Users", "/Branch/Users/Register", form));
             long id = Sql("select User_ID from Pub_User where User_LName = @p0", name);
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Users", "/Branch/Users/Register", "=User_ID", id.ToString(), "User_Mobile", "0912")));
+            Assert.Equal(1, Sql("select count(*) from Pub_User where User_ID = @p0 and User_Mobile = '0912' and User_FName = 'Hamid'", id));
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Users/Delete/" + id + "?returnUrl=/Branch/Users")));
         });
         [Fact]
