@@ -156,16 +156,16 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             long from = Customer(user, "از " + user.UserName), to = Customer(user, "به " + user.UserName);
-            Assert.Contains("انتقال اعتبار می بایست بین دو نفر انجام گیرد", user.Post("/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", from.ToString(), "Credit_Price", "10", "Credit_Date", "1403/02/01"));
-            Assert.Contains("اعتبار کافی نیست", user.Post("/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "10", "Credit_Date", "1403/02/01"));
+            Assert.Contains("انتقال اعتبار می بایست بین دو نفر انجام گیرد", user.Send("/Branch/Credit/Transfer", "/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", from.ToString(), "Credit_Price", "10", "Credit_Date", "1403/02/01"));
+            Assert.Contains("اعتبار کافی نیست", user.Send("/Branch/Credit/Transfer", "/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "10", "Credit_Date", "1403/02/01"));
             Sql("insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Year_Ref, Credit_Price, Credit_Date) values (@p0, @p1, @p2, 100, now())", user.BranchID, from, user.YearID);
-            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "60", "Credit_Date", "1403/02/01", "Credit_Description", "انتقال " + user.UserName));
+            Assert.Contains("اطلاعات ثبت شد.", user.Send("/Branch/Credit/Transfer", "/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "60", "Credit_Date", "1403/02/01", "Credit_Description", "انتقال " + user.UserName));
             Assert.Equal(new[] { 40m, 60m }, new[] { Csh_Credit.fncGetCustomerCredit(from, user.BranchID), Csh_Credit.fncGetCustomerCredit(to, user.BranchID) });
             Assert.Contains("انتقال " + user.UserName, user.Get("/Branch/Credit"));
             long credit = Sql("select Credit_ID from Csh_Credit where Credit_Customer_Ref = @p0", to);
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Credit/Register", "Credit_ID", credit.ToString(), "Credit_Customer_Ref", to.ToString(), "Credit_Price", "60", "Credit_Date", "1403/02/02",
-                "Credit_Description", "هدیه " + user.UserName, "returnUrl", "/Branch/Credit")));
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Credit", "/Branch/Credit/Register", "=Credit_ID", credit.ToString(), "Credit_Date", "1403/02/02", "Credit_Description", "هدیه " + user.UserName)));
             Assert.Contains("هدیه " + user.UserName, user.Get("/Branch/Credit"));
+            Assert.DoesNotContain("name=\"Credit_ID\" value=\"0\"", user.Get("/Branch/Credit"));   // credits come from returns and transfers only
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Credit/Delete/" + credit + "?returnUrl=/Branch/Credit"));
         });
 
