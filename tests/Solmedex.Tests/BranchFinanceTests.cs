@@ -104,13 +104,12 @@ namespace Solmedex.Tests
         public void BranchKeepsItsStuffWithUniqueCodes() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            user.Post("/Branch/Stuff/Group/Register", "StuffGroup_ID", "0", "StuffGroup_Parent_Ref", "0", "StuffGroup_Name", "کتاب", "StuffGroup_Code", new Random(Guid.NewGuid().GetHashCode()).Next(1000, 2000000000).ToString());
+            Assert.Contains("کتاب", user.Send("/Branch/Stuff/Group/Data", "/Branch/Stuff/Group/Register", "StuffGroup_Name", "کتاب"));
             long group = Sql("select StuffGroup_ID from Str_StuffGroup where StuffGroup_Branch_Ref = @p0", user.BranchID);
-            Assert.Contains("کتاب", user.Get("/Branch/Stuff/Group/Data"));
-            string html = user.Post("/Branch/Stuff/Register", "Stuff_StuffGroup_Ref", group.ToString(), "Stuff_ID", "0", "Stuff_Name", "کتاب زرد", "Stuff_Code", "B1", "Stuff_SaleAmount", "250000", "returnUrl", "/Branch/Stuff");
+            string html = user.Send("/Branch/Stuff/" + group, "/Branch/Stuff/Register", "Stuff_Name", "کتاب زرد", "Stuff_Code", "B1", "Stuff_SaleAmount", "250000");
             Assert.Contains("اطلاعات ثبت شد.", html);
-            Assert.Contains("کتاب زرد", user.Get("/Branch/Stuff/Data/" + group));
-            Assert.Contains("کد کالا تکراری است", user.Post("/Branch/Stuff/Register", "Stuff_StuffGroup_Ref", group.ToString(), "Stuff_ID", "0", "Stuff_Name", "کتاب سبز", "Stuff_Code", "B1", "Stuff_SaleAmount", "1", "returnUrl", "/Branch/Stuff"));
+            Assert.Contains("کتاب زرد", html);
+            Assert.Contains("کد کالا تکراری است", user.Send("/Branch/Stuff/" + group, "/Branch/Stuff/Register", "Stuff_Name", "کتاب سبز", "Stuff_Code", "B1"));
             long stuff = Sql("select Stuff_ID from Str_Stuff where Stuff_Branch_Ref = @p0", user.BranchID);
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Stuff/Delete/" + stuff + "?returnUrl=/Branch/Stuff"));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Stuff/Group/Delete/" + group));
