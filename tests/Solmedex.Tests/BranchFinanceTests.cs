@@ -92,9 +92,11 @@ namespace Solmedex.Tests
             long place = Sql("select ChargePlace_ID from Pub_ChargePlace where ChargePlace_Branch_Ref = @p0", user.BranchID);
             Assert.Contains("آبدارخانه کوچک", user.Send("/Branch/ChargePlace", "/Branch/ChargePlace/Register", "=ChargePlace_ID", place.ToString(), "ChargePlace_Name", "آبدارخانه کوچک"));
             Assert.DoesNotContain("آبدارخانه", user.Get("/Branch/ChargePlace/Delete/" + place));
-            html = user.Post("/Branch/DiscountType/Register", "DiscountType_ID", "0", "DiscountType_Name", "خانواده " + user.UserName, "DiscountType_Type", "0", "DiscountType_Amount", "10");
+            html = user.Send("/Branch/DiscountType", "/Branch/DiscountType/Register", "DiscountType_Name", "خانواده " + user.UserName, "DiscountType_Type", "Cash", "DiscountType_Amount", "200000");
             Assert.Contains("خانواده " + user.UserName, html);
             long type = Sql("select DiscountType_ID from Pub_DiscountType where DiscountType_Name = @p0", "خانواده " + user.UserName);
+            user.Send("/Branch/DiscountType", "/Branch/DiscountType/Register", "=DiscountType_ID", type.ToString(), "DiscountType_Description", "ثابت");
+            Assert.Equal(1, Sql("select DiscountType_Type from Pub_DiscountType where DiscountType_ID = @p0 and DiscountType_Description = 'ثابت'", type));   // a fixed amount stays one
             Assert.Contains("Pub_UserDiscountRel", user.Get("/Branch/DiscountType/Delete/" + type));
             Assert.Contains("دسترسی از همه کاربران گرفته شد", user.Get("/Branch/DiscountType/Deny/" + type));
             Assert.DoesNotContain("خانواده " + user.UserName, user.Get("/Branch/DiscountType/Delete/" + type));
