@@ -124,12 +124,12 @@ namespace Solmedex.Tests
             Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false)", user.CompanyID);
             long box = CashBox(user, "صندوق " + user.UserName);
             long student = Customer(user, user.UserName);
-            string html = user.Post("/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Customer_Ref", student.ToString(), "Cash_Price", "500000", "Cash_Number", "7", "Cash_Date", "1403/02/01", "Cash_Description", "شهریه " + user.UserName);
+            string html = user.Send("/Branch/Document/Receive/Money", "/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Customer_Ref", student.ToString(), "Cash_Price", "500000", "Cash_Number", "7", "Cash_Date", "1403/02/01", "Cash_Description", "شهریه " + user.UserName);
             Assert.Contains("دریافت نقدی ثبت شد", html);
             Assert.Contains("شهریه " + user.UserName, user.Get("/Branch/Document/Cash?ReportType=2"));
-            Assert.Contains("شماره سند قبلاً استفاده شده است", user.Post("/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_Number", "7", "Cash_Date", "1403/02/01"));
+            Assert.Contains("شماره سند قبلاً استفاده شده است", user.Send("/Branch/Document/Receive/Money", "/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_Number", "7", "Cash_Date", "1403/02/01"));
             long cash = Sql("select Cash_ID from Csh_Cash where Cash_Branch_Ref = @p0", user.BranchID);
-            Assert.Contains("شماره سند مالی قبلاً استفاده شده است", user.Post("/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_DocNumber", Csh_Cash.SelectCsh_Cash(cash).Cash_DocNumber, "Cash_Date", "1403/02/01"));
+            Assert.Contains("شماره سند مالی قبلاً استفاده شده است", user.Send("/Branch/Document/Receive/Money", "/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_DocNumber", Csh_Cash.SelectCsh_Cash(cash).Cash_DocNumber, "Cash_Date", "1403/02/01"));
             Assert.Equal(7, Csh_Cash.SelectCsh_Cash(cash).Cash_Number);
             user.Post("/Branch/Document/Register/" + cash, "Cash_ID", cash.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Price", "600000", "Cash_Number", "8", "Cash_Date", "1403/02/02", "returnUrl", "/Branch/Document/Cash");
             Assert.Equal(new[] { 8m, 600000m }, new[] { (decimal)Csh_Cash.SelectCsh_Cash(cash).Cash_Number, Csh_Cash.SelectCsh_Cash(cash).Cash_Price });
@@ -380,7 +380,7 @@ namespace Solmedex.Tests
             long bank = Sql("select Bank_ID from Csh_Bank where Bank_Branch_Ref = @p0", user.BranchID);
             user.Send("/Branch/Bank/Account/Data/" + bank, "/Branch/Bank/Account/Register", "Account_Name", "جاری " + user.UserName);
             long account = Sql("select Account_ID from Csh_Account where Account_Bank_Ref = @p0", bank);
-            Assert.Equal("دریافت چک ثبت شد", Said(user.Post("/Branch/Document/Receive/Cheque", "Cash_Account_Ref", account.ToString(), "Cash_Price", "2000000", "Cash_Date", "1403/02/01",
+            Assert.Equal("دریافت چک ثبت شد", Said(user.Send("/Branch/Document/Receive/Cheque", "/Branch/Document/Receive/Cheque", "Cash_Account_Ref", account.ToString(), "Cash_Price", "2000000", "Cash_Date", "1403/02/01",
                 "Cash_ChequeDate", "1403/03/01", "Cash_ChequeNumber", "Q" + user.UserName, "Cash_Description", "چک " + user.UserName)));
             Assert.Contains("چک " + user.UserName, user.Get("/Branch/Document/Bank?ReportType=2"));
             long cash = Sql("select Cash_ID from Csh_Cash where Cash_Branch_Ref = @p0", user.BranchID);
@@ -443,10 +443,9 @@ namespace Solmedex.Tests
             Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'چک', 1, false)", user.CompanyID);
             long box = CashBox(user, "صندوق " + user.UserName);
             Assert.Contains("حواله " + user.UserName, user.Get("/Branch/Document/Receive/Draft"));
-            user.Get("/Branch/Document/Payment/Cheque");
             user.Get("/Branch/Document/Payment/Money");
-            Assert.Equal("دریافت حواله ثبت شد", Said(user.Post("/Branch/Document/Receive/Draft", "Cash_Account_Ref", box.ToString(), "Cash_PaymentType_Ref", draft.ToString(), "Cash_Price", "300000", "Cash_Date", "1403/02/01")));
-            Assert.Equal("پرداخت چک ثبت شد", Said(user.Post("/Branch/Document/Payment/Cheque", "Cash_Account_Ref", box.ToString(), "Cash_Price", "200000", "Cash_Date", "1403/02/01",
+            Assert.Equal("دریافت حواله ثبت شد", Said(user.Send("/Branch/Document/Receive/Draft", "/Branch/Document/Receive/Draft", "Cash_Account_Ref", box.ToString(), "Cash_PaymentType_Ref", draft.ToString(), "Cash_Price", "300000", "Cash_Date", "1403/02/01")));
+            Assert.Equal("پرداخت چک ثبت شد", Said(user.Send("/Branch/Document/Payment/Cheque", "/Branch/Document/Payment/Cheque", "Cash_Account_Ref", box.ToString(), "Cash_Price", "200000", "Cash_Date", "1403/02/01",
                 "Cash_ChequeDate", "1403/03/01", "Cash_ChequeNumber", "P" + user.UserName)));
             Assert.Equal(2, Sql("select count(*) from Csh_Cash where Cash_Branch_Ref = @p0 and Cash_Price in (200000, 300000)", user.BranchID));
         });
