@@ -58,10 +58,7 @@ namespace Solmedex.Tests
         /// <summary>A cash box of the branch, made on its page (so the user may use it); its ID.</summary>
         internal static long CashBox(SignedIn user, string name)
         {
-            var fields = new System.Collections.Generic.List<string> { "Account_ID", "0", "Account_Bank_Ref", "0", "Account_Name", name, "Account_FirstAmount", "0", "Account_OpenDate", "1403/01/01", "returnUrl", "/Branch/Bank" };
-            foreach (string part in new[] { "Account_", "Account_Pay_", "Account_Ret_" })
-                foreach (string code in new[] { "Coll", "Moein", "Joz1", "Joz2", "Joz3", "Joz4", "Joz5" }) { fields.Add(part + code); fields.Add("0"); }
-            user.Post("/Branch/Bank/Account/Register", fields.ToArray());
+            user.Send("/Branch/Bank/Account/Data/0", "/Branch/Bank/Account/Register", "Account_Name", name);
             return Sql("select Account_ID from Csh_Account where Account_Branch_Ref = @p0 and Account_Name = @p1", user.BranchID, name);
         }
 
@@ -69,13 +66,18 @@ namespace Solmedex.Tests
         public void BranchKeepsItsBanksAndAccounts() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            string html = user.Post("/Branch/Bank/Register", "Bank_ID", "0", "Bank_Name", "ملت " + user.UserName);
+            string html = user.Send("/Branch/Bank", "/Branch/Bank/Register", "Bank_Name", "ملت " + user.UserName);
             Assert.Contains("اطلاعات ثبت شد.", html);
             Assert.Contains("ملت " + user.UserName, html);
             long bank = Sql("select Bank_ID from Csh_Bank where Bank_Branch_Ref = @p0", user.BranchID);
+            user.Send("/Branch/Bank/Account/Data/" + bank, "/Branch/Bank/Account/Register", "Account_Name", "جاری " + user.UserName);
+            long account = Sql("select Account_ID from Csh_Account where Account_Bank_Ref = @p0", bank);
+            Assert.Contains("جاری " + user.UserName, user.Send("/Branch/Bank", "/Branch/Bank/Account/Register", "=Account_ID", account.ToString(), "Account_Number", "N" + user.UserName));
+            Assert.Contains("N" + user.UserName, user.Get("/Branch/Bank/Account/Data/" + bank));
             long box = CashBox(user, "صندوق " + user.UserName);
             Assert.Contains("صندوق " + user.UserName, user.Get("/Branch/Bank/Account/Data/0"));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Bank/Account/Delete/" + box + "?returnUrl=/Branch/Bank"));
+            user.Get("/Branch/Bank/Account/Delete/" + account + "?returnUrl=/Branch/Bank");
             html = user.Get("/Branch/Bank/Delete/" + bank);
             Assert.Contains("اطلاعات حذف شد.", html);
             Assert.DoesNotContain("ملت " + user.UserName, html);
@@ -85,14 +87,16 @@ namespace Solmedex.Tests
         public void BranchKeepsItsChargePlacesAndDiscountTypes() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            string html = user.Post("/Branch/ChargePlace/Register", "ChargePlace_ID", "0", "ChargePlace_Name", "آبدارخانه");
+            string html = user.Send("/Branch/ChargePlace", "/Branch/ChargePlace/Register", "ChargePlace_Name", "آبدارخانه");
             Assert.Contains("اطلاعات ثبت شد.", html);
-            Assert.Contains("آبدارخانه", user.Get("/Branch/ChargePlace"));
             long place = Sql("select ChargePlace_ID from Pub_ChargePlace where ChargePlace_Branch_Ref = @p0", user.BranchID);
+            Assert.Contains("آبدارخانه کوچک", user.Send("/Branch/ChargePlace", "/Branch/ChargePlace/Register", "=ChargePlace_ID", place.ToString(), "ChargePlace_Name", "آبدارخانه کوچک"));
             Assert.DoesNotContain("آبدارخانه", user.Get("/Branch/ChargePlace/Delete/" + place));
-            html = user.Post("/Branch/DiscountType/Register", "DiscountType_ID", "0", "DiscountType_Name", "خانواده " + user.UserName, "DiscountType_Type", "0", "DiscountType_Amount", "10");
+            html = user.Send("/Branch/DiscountType", "/Branch/DiscountType/Register", "DiscountType_Name", "خانواده " + user.UserName, "DiscountType_Type", "Cash", "DiscountType_Amount", "200000");
             Assert.Contains("خانواده " + user.UserName, html);
             long type = Sql("select DiscountType_ID from Pub_DiscountType where DiscountType_Name = @p0", "خانواده " + user.UserName);
+            user.Send("/Branch/DiscountType", "/Branch/DiscountType/Register", "=DiscountType_ID", type.ToString(), "DiscountType_Description", "ثابت");
+            Assert.Equal(1, Sql("select DiscountType_Type from Pub_DiscountType where DiscountType_ID = @p0 and DiscountType_Description = 'ثابت'", type));   // a fixed amount stays one
             Assert.Contains("Pub_UserDiscountRel", user.Get("/Branch/DiscountType/Delete/" + type));
             Assert.Contains("دسترسی از همه کاربران گرفته شد", user.Get("/Branch/DiscountType/Deny/" + type));
             Assert.DoesNotContain("خانواده " + user.UserName, user.Get("/Branch/DiscountType/Delete/" + type));
@@ -102,13 +106,12 @@ namespace Solmedex.Tests
         public void BranchKeepsItsStuffWithUniqueCodes() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            user.Post("/Branch/Stuff/Group/Register", "StuffGroup_ID", "0", "StuffGroup_Parent_Ref", "0", "StuffGroup_Name", "کتاب", "StuffGroup_Code", new Random(Guid.NewGuid().GetHashCode()).Next(1000, 2000000000).ToString());
+            Assert.Contains("کتاب", user.Send("/Branch/Stuff/Group/Data", "/Branch/Stuff/Group/Register", "StuffGroup_Name", "کتاب"));
             long group = Sql("select StuffGroup_ID from Str_StuffGroup where StuffGroup_Branch_Ref = @p0", user.BranchID);
-            Assert.Contains("کتاب", user.Get("/Branch/Stuff/Group/Data"));
-            string html = user.Post("/Branch/Stuff/Register", "Stuff_StuffGroup_Ref", group.ToString(), "Stuff_ID", "0", "Stuff_Name", "کتاب زرد", "Stuff_Code", "B1", "Stuff_SaleAmount", "250000", "returnUrl", "/Branch/Stuff");
+            string html = user.Send("/Branch/Stuff/" + group, "/Branch/Stuff/Register", "Stuff_Name", "کتاب زرد", "Stuff_Code", "B1", "Stuff_SaleAmount", "250000");
             Assert.Contains("اطلاعات ثبت شد.", html);
-            Assert.Contains("کتاب زرد", user.Get("/Branch/Stuff/Data/" + group));
-            Assert.Contains("کد کالا تکراری است", user.Post("/Branch/Stuff/Register", "Stuff_StuffGroup_Ref", group.ToString(), "Stuff_ID", "0", "Stuff_Name", "کتاب سبز", "Stuff_Code", "B1", "Stuff_SaleAmount", "1", "returnUrl", "/Branch/Stuff"));
+            Assert.Contains("کتاب زرد", html);
+            Assert.Contains("کد کالا تکراری است", user.Send("/Branch/Stuff/" + group, "/Branch/Stuff/Register", "Stuff_Name", "کتاب سبز", "Stuff_Code", "B1"));
             long stuff = Sql("select Stuff_ID from Str_Stuff where Stuff_Branch_Ref = @p0", user.BranchID);
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Stuff/Delete/" + stuff + "?returnUrl=/Branch/Stuff"));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Stuff/Group/Delete/" + group));
@@ -121,12 +124,12 @@ namespace Solmedex.Tests
             Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false)", user.CompanyID);
             long box = CashBox(user, "صندوق " + user.UserName);
             long student = Customer(user, user.UserName);
-            string html = user.Post("/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Customer_Ref", student.ToString(), "Cash_Price", "500000", "Cash_Number", "7", "Cash_Date", "1403/02/01", "Cash_Description", "شهریه " + user.UserName);
+            string html = user.Send("/Branch/Document/Receive/Money", "/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Customer_Ref", student.ToString(), "Cash_Price", "500000", "Cash_Number", "7", "Cash_Date", "1403/02/01", "Cash_Description", "شهریه " + user.UserName);
             Assert.Contains("دریافت نقدی ثبت شد", html);
             Assert.Contains("شهریه " + user.UserName, user.Get("/Branch/Document/Cash?ReportType=2"));
-            Assert.Contains("شماره سند قبلاً استفاده شده است", user.Post("/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_Number", "7", "Cash_Date", "1403/02/01"));
+            Assert.Contains("شماره سند قبلاً استفاده شده است", user.Send("/Branch/Document/Receive/Money", "/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_Number", "7", "Cash_Date", "1403/02/01"));
             long cash = Sql("select Cash_ID from Csh_Cash where Cash_Branch_Ref = @p0", user.BranchID);
-            Assert.Contains("شماره سند مالی قبلاً استفاده شده است", user.Post("/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_DocNumber", Csh_Cash.SelectCsh_Cash(cash).Cash_DocNumber, "Cash_Date", "1403/02/01"));
+            Assert.Contains("شماره سند مالی قبلاً استفاده شده است", user.Send("/Branch/Document/Receive/Money", "/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_DocNumber", Csh_Cash.SelectCsh_Cash(cash).Cash_DocNumber, "Cash_Date", "1403/02/01"));
             Assert.Equal(7, Csh_Cash.SelectCsh_Cash(cash).Cash_Number);
             user.Post("/Branch/Document/Register/" + cash, "Cash_ID", cash.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Price", "600000", "Cash_Number", "8", "Cash_Date", "1403/02/02", "returnUrl", "/Branch/Document/Cash");
             Assert.Equal(new[] { 8m, 600000m }, new[] { (decimal)Csh_Cash.SelectCsh_Cash(cash).Cash_Number, Csh_Cash.SelectCsh_Cash(cash).Cash_Price });
@@ -154,16 +157,16 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             long from = Customer(user, "از " + user.UserName), to = Customer(user, "به " + user.UserName);
-            Assert.Contains("انتقال اعتبار می بایست بین دو نفر انجام گیرد", user.Post("/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", from.ToString(), "Credit_Price", "10", "Credit_Date", "1403/02/01"));
-            Assert.Contains("اعتبار کافی نیست", user.Post("/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "10", "Credit_Date", "1403/02/01"));
+            Assert.Contains("انتقال اعتبار می بایست بین دو نفر انجام گیرد", user.Send("/Branch/Credit/Transfer", "/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", from.ToString(), "Credit_Price", "10", "Credit_Date", "1403/02/01"));
+            Assert.Contains("اعتبار کافی نیست", user.Send("/Branch/Credit/Transfer", "/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "10", "Credit_Date", "1403/02/01"));
             Sql("insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Year_Ref, Credit_Price, Credit_Date) values (@p0, @p1, @p2, 100, now())", user.BranchID, from, user.YearID);
-            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "60", "Credit_Date", "1403/02/01", "Credit_Description", "انتقال " + user.UserName));
+            Assert.Contains("اطلاعات ثبت شد.", user.Send("/Branch/Credit/Transfer", "/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "60", "Credit_Date", "1403/02/01", "Credit_Description", "انتقال " + user.UserName));
             Assert.Equal(new[] { 40m, 60m }, new[] { Csh_Credit.fncGetCustomerCredit(from, user.BranchID), Csh_Credit.fncGetCustomerCredit(to, user.BranchID) });
             Assert.Contains("انتقال " + user.UserName, user.Get("/Branch/Credit"));
             long credit = Sql("select Credit_ID from Csh_Credit where Credit_Customer_Ref = @p0", to);
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Credit/Register", "Credit_ID", credit.ToString(), "Credit_Customer_Ref", to.ToString(), "Credit_Price", "60", "Credit_Date", "1403/02/02",
-                "Credit_Description", "هدیه " + user.UserName, "returnUrl", "/Branch/Credit")));
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Credit", "/Branch/Credit/Register", "=Credit_ID", credit.ToString(), "Credit_Date", "1403/02/02", "Credit_Description", "هدیه " + user.UserName)));
             Assert.Contains("هدیه " + user.UserName, user.Get("/Branch/Credit"));
+            Assert.DoesNotContain("name=\"Credit_ID\" value=\"0\"", user.Get("/Branch/Credit"));   // credits come from returns and transfers only
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Credit/Delete/" + credit + "?returnUrl=/Branch/Credit"));
         });
 
@@ -221,11 +224,13 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string name = "u" + user.UserName;
-            string[] form = { "User_ID", "0", "UserName", name, "Password", "pass1234", "User_FName", "Hamid", "User_LName", name, "IsApproved", "on", "returnUrl", "/Branch/Users" };
-            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Users/Register", form));
+            string[] form = { "UserName", name, "Password", "pass1234", "User_FName", "Hamid", "User_LName", name };
+            Assert.Contains("اطلاعات ثبت شد.", user.Send("/Branch/Users", "/Branch/Users/Register", form));
             Assert.Contains(name, user.Get("/Branch/Users"));
-            Assert.Contains("کاربر با نام کاربری انتخاب شده در سیستم موجود است", user.Post("/Branch/Users/Register", form));
+            Assert.Contains("کاربر با نام کاربری انتخاب شده در سیستم موجود است", user.Send("/Branch/Users", "/Branch/Users/Register", form));
             long id = Sql("select User_ID from Pub_User where User_LName = @p0", name);
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Users", "/Branch/Users/Register", "=User_ID", id.ToString(), "User_Mobile", "0912")));
+            Assert.Equal(1, Sql("select count(*) from Pub_User where User_ID = @p0 and User_Mobile = '0912' and User_FName = 'Hamid'", id));
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Users/Delete/" + id + "?returnUrl=/Branch/Users")));
         });
         [Fact]
@@ -344,21 +349,19 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             long storage = Sql("insert into Str_Storage (Storage_Company_Ref, Storage_Branch_Ref, Storage_Name) values (@p0, @p1, @p2) returning Storage_ID", user.CompanyID, user.BranchID, "انبار " + user.UserName);
-            long kind = Sql("insert into Str_DocumentKind (DocumentKind_Name, DocumentKind_Kind, DocumentKind_Type) values ('فاکتور', true, 0) returning DocumentKind_ID");
             var stuff = new Str_Stuff { Stuff_Company_Ref = user.CompanyID, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "کتاب " + user.UserName, Stuff_Code = user.UserName, Stuff_CheckStock = true, Stuff_SaleAmount = 250000 };
             Str_Stuff.InsertStr_Stuff(ref stuff);
-            string[] invoice = { "Document_ID", "0", "Document_Storage_Ref", storage.ToString(), "Document_Customer_Ref", Customer(user, user.UserName).ToString(), "Document_DocumentKind_Ref", kind.ToString(),
-                "Document_Date", "1403/02/10", "Document_Kind", "0", "DetailsList", "[{\"isNew\":true,\"DocumentDtl_Stuff_Ref\":" + stuff.Stuff_ID + ",\"DocumentDtl_Storage_Ref\":" + storage
-                + ",\"DocumentDtl_Count\":2,\"DocumentDtl_UnitPrice\":250000,\"DocumentDtl_AddedTax\":9,\"Stuff_Name\":\"کتاب\"}]", "returnUrl", "/Branch/Invoice" };
-            Assert.Equal("موجودی کتاب کافی نیست", Said(user.Post("/Branch/Invoice/Register", invoice)));
-            invoice[11] = "1";
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Register", invoice.Select(x => x.Replace("\"DocumentDtl_Count\":2", "\"DocumentDtl_Count\":5")).ToArray())));
-            invoice[11] = "0";
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Register", invoice)));
+            string[] invoice = { "Document_Customer_Ref", Customer(user, user.UserName).ToString(), "Document_Date", "1403/02/10", "DetailsList", "[{\"isNew\":true,\"DocumentDtl_Stuff_Ref\":" + stuff.Stuff_ID
+                + ",\"DocumentDtl_Storage_Ref\":" + storage + ",\"DocumentDtl_Count\":2,\"DocumentDtl_UnitPrice\":250000,\"DocumentDtl_AddedTax\":9,\"Stuff_Name\":\"کتاب\"}]" };
+            Assert.Equal("موجودی کتاب کافی نیست", Said(user.Send("/Branch/Invoice/Sale", "/Branch/Invoice/Register", invoice)));
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Purchase", "/Branch/Invoice/Register", invoice.Select(x => x.Replace("\"DocumentDtl_Count\":2", "\"DocumentDtl_Count\":5")).ToArray())));
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Sale", "/Branch/Invoice/Register", invoice)));
             Assert.Equal(3, Str_Stuff.fncGetStuffCount(stuff.Stuff_ID, storage, user.YearID));
             Assert.Contains("انبار " + user.UserName, user.Get("/Branch/Storage/ComboBox"));
-            // Numbered on from the kind's last number: the purchase 1, the sale 2.
-            Assert.Equal(12, Sql("select string_agg(Document_Number::text, '' order by Document_ID) from Str_Document where Document_Branch_Ref = @p0", user.BranchID));
+            // Each kind numbered on from its own last number: the purchase (9) 1, the sale (3) 1; both listed.
+            Assert.Equal(11, Sql("select string_agg(Document_Number::text, '' order by Document_ID) from Str_Document where Document_Branch_Ref = @p0", user.BranchID));
+            string list = user.Get("/Branch/Invoice");
+            Assert.True(list.Contains("name=\"Document_DocumentKind_Ref\" value=\"9\"") && list.Contains("name=\"Document_DocumentKind_Ref\" value=\"3\""), list);
             long sale = Sql("select Document_ID from Str_Document where Document_Branch_Ref = @p0 and Document_Kind = 0", user.BranchID);
             string lines = user.Get("/Branch/Invoice/Detail/" + sale);
             Assert.Contains("کتاب " + user.UserName, lines);
@@ -374,12 +377,9 @@ namespace Solmedex.Tests
             Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'چک', 1, false)", user.CompanyID);
             user.Post("/Branch/Bank/Register", "Bank_ID", "0", "Bank_Name", "ملت");
             long bank = Sql("select Bank_ID from Csh_Bank where Bank_Branch_Ref = @p0", user.BranchID);
-            var fields = new System.Collections.Generic.List<string> { "Account_ID", "0", "Account_Bank_Ref", bank.ToString(), "Account_Name", "جاری " + user.UserName, "Account_FirstAmount", "0", "Account_OpenDate", "1403/01/01" };
-            foreach (string part in new[] { "Account_", "Account_Pay_", "Account_Ret_" })
-                foreach (string code in new[] { "Coll", "Moein", "Joz1", "Joz2", "Joz3", "Joz4", "Joz5" }) { fields.Add(part + code); fields.Add("0"); }
-            user.Post("/Branch/Bank/Account/Register", fields.ToArray());
+            user.Send("/Branch/Bank/Account/Data/" + bank, "/Branch/Bank/Account/Register", "Account_Name", "جاری " + user.UserName);
             long account = Sql("select Account_ID from Csh_Account where Account_Bank_Ref = @p0", bank);
-            Assert.Equal("دریافت چک ثبت شد", Said(user.Post("/Branch/Document/Receive/Cheque", "Cash_Account_Ref", account.ToString(), "Cash_Price", "2000000", "Cash_Date", "1403/02/01",
+            Assert.Equal("دریافت چک ثبت شد", Said(user.Send("/Branch/Document/Receive/Cheque", "/Branch/Document/Receive/Cheque", "Cash_Account_Ref", account.ToString(), "Cash_Price", "2000000", "Cash_Date", "1403/02/01",
                 "Cash_ChequeDate", "1403/03/01", "Cash_ChequeNumber", "Q" + user.UserName, "Cash_Description", "چک " + user.UserName)));
             Assert.Contains("چک " + user.UserName, user.Get("/Branch/Document/Bank?ReportType=2"));
             long cash = Sql("select Cash_ID from Csh_Cash where Cash_Branch_Ref = @p0", user.BranchID);
@@ -442,10 +442,9 @@ namespace Solmedex.Tests
             Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'چک', 1, false)", user.CompanyID);
             long box = CashBox(user, "صندوق " + user.UserName);
             Assert.Contains("حواله " + user.UserName, user.Get("/Branch/Document/Receive/Draft"));
-            user.Get("/Branch/Document/Payment/Cheque");
             user.Get("/Branch/Document/Payment/Money");
-            Assert.Equal("دریافت حواله ثبت شد", Said(user.Post("/Branch/Document/Receive/Draft", "Cash_Account_Ref", box.ToString(), "Cash_PaymentType_Ref", draft.ToString(), "Cash_Price", "300000", "Cash_Date", "1403/02/01")));
-            Assert.Equal("پرداخت چک ثبت شد", Said(user.Post("/Branch/Document/Payment/Cheque", "Cash_Account_Ref", box.ToString(), "Cash_Price", "200000", "Cash_Date", "1403/02/01",
+            Assert.Equal("دریافت حواله ثبت شد", Said(user.Send("/Branch/Document/Receive/Draft", "/Branch/Document/Receive/Draft", "Cash_Account_Ref", box.ToString(), "Cash_PaymentType_Ref", draft.ToString(), "Cash_Price", "300000", "Cash_Date", "1403/02/01")));
+            Assert.Equal("پرداخت چک ثبت شد", Said(user.Send("/Branch/Document/Payment/Cheque", "/Branch/Document/Payment/Cheque", "Cash_Account_Ref", box.ToString(), "Cash_Price", "200000", "Cash_Date", "1403/02/01",
                 "Cash_ChequeDate", "1403/03/01", "Cash_ChequeNumber", "P" + user.UserName)));
             Assert.Equal(2, Sql("select count(*) from Csh_Cash where Cash_Branch_Ref = @p0 and Cash_Price in (200000, 300000)", user.BranchID));
         });
@@ -462,7 +461,8 @@ namespace Solmedex.Tests
         public void BranchTakesOrdersAndRequestsFromTheCentre() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            long customer = Customer(user, user.UserName);
+            Assert.Contains("فروشگاه " + user.UserName, user.Send("/Branch/Customer", "/Branch/Customer/Register", "Customer_FName", "Reza", "Customer_LName", "فروشگاه " + user.UserName));
+            long customer = Sql("select Customer_ID from Pub_Customer where Customer_LName = @p0", "فروشگاه " + user.UserName);
             string details = "[{\"isNew\":true,\"OrderDtl_Stuff_Ref\":" + Stuff(user) + ",\"OrderDtl_Count\":2,\"OrderDtl_UnitPrice\":250000}]";
             user.Get("/Branch/Invoice/Order");
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Order/Register", "Order_Customer_Ref", customer.ToString(), "Order_Date", "1403/02/10", "Order_Description", "سفارش " + user.UserName,
