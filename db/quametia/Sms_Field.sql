@@ -8,3 +8,48 @@ returns setof Sms_Field language sql as $$
   select * from Sms_Field v
   where ($1 is null or v.Field_Type_Ref = $1)
   order by v.Field_ID $$;
+
+-- The fields each text type offers: Field_Name is the property of the row ReplaceFields gets for that type; a field
+-- without a name is one the caller's own code fills (an amount or date it formats, the list of scores or absences).
+insert into Sms_Field (Field_Type_Ref, Field_Title, Field_Name, Field_Sample) values
+  (1, 'نام', 'Customer_FName', 'علی'), (1, 'نام خانوادگی', 'Customer_LName', 'رضایی'), (1, 'مبلغ', null, '1,500,000'),
+  (1, 'تاریخ', null, '1403/01/15'),
+  (3, 'نام', 'Customer_FName', 'علی'), (3, 'نام خانوادگی', 'Customer_LName', 'رضایی'),
+  (4, 'نام', 'Student_FName', 'علی'), (4, 'نام خانوادگی', 'Student_LName', 'رضایی'), (4, 'کلاس', 'Class_Title', 'مکالمه 1'),
+  (4, 'دوره', 'Course_Name', 'انگلیسی'),
+  (5, 'نام', 'Customer_FName', 'علی'), (5, 'نام خانوادگی', 'Customer_LName', 'رضایی'), (5, 'کد', 'CustomerBranchRel_Code', '1001'),
+  (6, 'نام', 'Customer_FName', 'علی'), (6, 'نام خانوادگی', 'Customer_LName', 'رضایی'),
+  (7, 'نام', 'Student_FName', 'علی'), (7, 'نام خانوادگی', 'Student_LName', 'رضایی'), (7, 'کلاس', 'Class_Title', 'مکالمه 1'),
+  (7, 'دوره', 'Course_Name', 'انگلیسی'), (7, 'زمان برگزاری', null, 'شنبه 16:00تا18:00'),
+  (11, 'نام', 'Student_FName', 'علی'), (11, 'نام خانوادگی', 'Student_LName', 'رضایی'), (11, 'کلاس', 'Class_Title', 'مکالمه 1'),
+  (11, 'دوره', 'Course_Name', 'انگلیسی'), (11, 'وضعیت غیبت ها', null, 'جلسه 3: غایب'),
+  (15, 'نام', 'Student_FName', 'علی'), (15, 'نام خانوادگی', 'Student_LName', 'رضایی'), (15, 'کلاس', 'Class_Title', 'مکالمه 1'),
+  (15, 'آزمون', 'Exam_Name', 'پایان ترم'), (15, 'ریز نمرات', null, 'شفاهی: 18'),
+  (16, 'نام', 'Customer_FName', 'علی'), (16, 'نام خانوادگی', 'Customer_LName', 'رضایی'), (16, 'آزمون', 'FreeExam_Name', 'تعیین سطح'),
+  (16, 'ساعت آزمون', 'FreeExam_Time', '10:00'),
+  (17, 'نام', 'Customer_FName', 'علی'), (17, 'نام خانوادگی', 'Customer_LName', 'رضایی'), (17, 'دوره', 'Course_Name', 'انگلیسی'),
+  (17, 'ترم', 'Term_Name', 'پاییز'),
+  (18, 'نام', 'Customer_FName', 'علی'), (18, 'نام خانوادگی', 'Customer_LName', 'رضایی'), (18, 'آزمون', 'FreeExam_Name', 'تعیین سطح'),
+  (18, 'ریز نمرات', null, 'شفاهی: 18'),
+  (19, 'نام', 'Customer_FName', 'علی'), (19, 'نام خانوادگی', 'Customer_LName', 'رضایی'), (19, 'آزمون', 'FreeExam_Name', 'تعیین سطح'),
+  (19, 'وضعیت', null, 'حاضر'),
+  (26, 'نام', 'Student_FName', 'علی'), (26, 'نام خانوادگی', 'Student_LName', 'رضایی'), (26, 'کلاس', 'Class_Title', 'مکالمه 1'),
+  (26, 'مانده', null, '1,500,000'),
+  (27, 'نام', 'Student_FName', 'علی'), (27, 'نام خانوادگی', 'Student_LName', 'رضایی'), (27, 'کلاس', 'Class_Title', 'مکالمه 1'),
+  (27, 'مبلغ قسط', null, '500,000'), (27, 'تاریخ سررسید قسط', null, '1403/02/01'),
+  (28, 'نام', 'Student_FName', 'علی'), (28, 'نام خانوادگی', 'Student_LName', 'رضایی'), (28, 'کلاس', 'Class_Title', 'مکالمه 1'),
+  (28, 'مبلغ سند', null, '5,000,000'),
+  (29, 'نام', 'Contact_FName', 'علی'), (29, 'نام خانوادگی', 'Contact_LName', 'رضایی'),
+  (30, 'نام', 'Contact_FName', 'علی'), (30, 'نام خانوادگی', 'Contact_LName', 'رضایی'), (30, 'ساعت مشاوره', 'Contact_AdviceTime', '16:00'),
+  (31, 'نام', 'Contact_FName', 'علی'), (31, 'نام خانوادگی', 'Contact_LName', 'رضایی'), (31, 'تاریخ ارزیابی', null, 'چهارشنبه 15 فروردین 1403'),
+  (31, 'ساعت ارزیابی', 'Contact_AdviceTime', '16:00'),
+  (32, 'نام', 'Contact_FName', 'علی'), (32, 'نام خانوادگی', 'Contact_LName', 'رضایی'), (32, 'تاریخ ارزیابی', null, 'چهارشنبه 15 فروردین 1403'),
+  (32, 'ساعت ارزیابی', 'Contact_AdviceTime', '16:00'),
+  (33, 'نام', 'Contact_FName', 'علی'), (33, 'نام خانوادگی', 'Contact_LName', 'رضایی'), (33, 'نتیجه ارزیابی', 'Contact_AdviceDescription', 'سطح دو'),
+  (34, 'نام', 'Customer_FName', 'علی'), (34, 'نام خانوادگی', 'Customer_LName', 'رضایی'), (34, 'دوره', 'Course_Name', 'انگلیسی'),
+  (34, 'مانده', null, '1,500,000'),
+  (35, 'نام', 'Customer_FName', 'علی'), (35, 'نام خانوادگی', 'Customer_LName', 'رضایی'), (35, 'بدهکاری', null, '2,000,000'),
+  (35, 'بستانکاری', null, '500,000'), (35, 'مانده', null, '1,500,000'),
+  (36, 'نام', 'Customer_FName', 'علی'), (36, 'نام خانوادگی', 'Customer_LName', 'رضایی'), (36, 'نوع پیوست', 'AttachmentType_Name', 'کارت ملی'),
+  (37, 'نام', 'Student_FName', 'علی'), (37, 'نام خانوادگی', 'Student_LName', 'رضایی'), (37, 'کلاس', 'Class_Title', 'مکالمه 1'),
+  (37, 'دوره', 'Course_Name', 'انگلیسی');

@@ -198,7 +198,8 @@ namespace Solmedex.Tests
         });
 
         /// <summary>A contact gets an advice time (its follow-up says so, the advice list shows it) and an assessment, whose SMS
-        /// template the branch keeps goes to the contact's mobile; an SMS written to chosen contacts goes to them.</summary>
+        /// template the branch keeps goes to the contact's mobile; an SMS written to chosen contacts goes to them. The texts' fields
+        /// ([نام], [نتیجه ارزیابی], …) are filled from the contact.</summary>
         [Fact]
         public void AdviceAndAssessmentOfAContact() => SignedIn.Run(() =>
         {
@@ -208,7 +209,7 @@ namespace Solmedex.Tests
             {
                 var got = listener.GetContextAsync();
                 user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
-                Assert.Contains("ارزیابی " + name, user.Send("/Branch/Sms/Templates", "/Branch/Sms/Template/Register", "Template_Type_Ref", "33", "Template_SmsEnabled", "on", "Template_Text", "ارزیابی " + name));
+                Assert.Contains("ارزیابی [نتیجه ارزیابی] " + name, user.Send("/Branch/Sms/Templates", "/Branch/Sms/Template/Register", "Template_Type_Ref", "33", "Template_SmsEnabled", "on", "Template_Text", "ارزیابی [نتیجه ارزیابی] " + name));
                 string list = "/Branch/Contact?Keyword=" + name;
                 string html = user.Send(list, "/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Rad", "Contact_Mobile", "09121110001");
                 string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
@@ -222,12 +223,12 @@ namespace Solmedex.Tests
                 Assert.Contains("<td>سطح دو</td>", html);
                 Assert.True(got.Wait(10000));
                 got.Result.Response.Close();
-                Assert.Equal(new[] { "09121110001", "ارزیابی " + name }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
+                Assert.Equal(new[] { "09121110001", "ارزیابی سطح دو " + name }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
                 got = listener.GetContextAsync();
-                Assert.Equal("پیامک فرستاده شد", user.Send(list, "/Branch/Contact/Sms", "Sms_Text", "کلاس فردا"));
+                Assert.Equal("پیامک فرستاده شد", user.Send(list, "/Branch/Contact/Sms", "Sms_Text", "[نام] [نام خانوادگی] کلاس فردا"));
                 Assert.True(got.Wait(10000));
                 got.Result.Response.Close();
-                Assert.Equal(new[] { "09121110001", "کلاس فردا" }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
+                Assert.Equal(new[] { "09121110001", name + " Rad کلاس فردا" }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
             }
         });
 
