@@ -20,13 +20,16 @@ namespace Solmedex.Tests
             Assert.Contains("Sara " + student.UserName, teacher.Get(page));
             string scores = "[{\"Score_ID\":0,\"Score_Registration_Ref\":" + school.RegistrationID + ",\"Score_Exam_Ref\":" + school.ExamID
                 + ",\"Score_ExamScore_Ref\":" + school.ExamScoreID + ",\"Score_Score\":17,\"ExamScore_Type\":0,\"ExamScore_FinalScore\":true}]";
-            string after = teacher.Post("/Teacher/Score/Register", "ScoreList", scores, "returnUrl", page);
+            string after = teacher.Send(page, "/Teacher/Score/Register", "ScoreList", scores);
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Contains("value=\"17\"", after);
             string list = student.Get("/Student/Score");
             Assert.Contains("<td>17</td>", list);
             Assert.Contains("قبول", list);
             Assert.Contains("<td>17</td>", student.Get("/Student/Score/" + school.RegistrationID));
+            teacher.Get(Regex.Match(after, "href=\"([^\"]*/Teacher/Score/Delete[^\"]*)\"").Groups[1].Value);
+            Assert.DoesNotContain("value=\"17\"", teacher.Get(page));
+            Assert.DoesNotContain("قبول", student.Get("/Student/Score"));
         });
 
         [Theory]
