@@ -135,17 +135,18 @@ namespace Solmedex.Tests
             var self = Pub_Customer.SelectPub_Customer(string.Empty, null, user.CustomerID);
             self.Customer_NCode = user.UserName;
             Pub_Customer.UpdatePub_Customer(self);
-            Assert.Contains("value=\"Sara\"", user.Get("/" + a[0] + "/Profile"));
-            Assert.Contains("09120000000", user.Post("/" + a[0] + "/Phone/Register", "PhoneType_ID", "2", "CustomerPhoneRel_Phone", "۰۹۱۲۰۰۰۰۰۰۰"));
-            Assert.Contains("<td>Grammar</td>", user.Post("/" + a[0] + "/History/Register", "EducationHistory_Course", "Grammar", "EducationHistory_University", "Tehran"));
+            string profile = "/" + a[0] + "/Profile";
+            Assert.Contains("value=\"Sara\"", user.Get(profile));
+            Assert.Contains("09120000000", user.Send(profile, "/Phone/Register", "CustomerPhoneRel_Phone", "۰۹۱۲۰۰۰۰۰۰۰"));
+            Assert.Contains("<td>Grammar</td>", user.Send(profile, "/History/Register", "EducationHistory_Course", "Grammar", "EducationHistory_University", "Tehran"));
             var other = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Other", Customer_NCode = "other" + user.UserName, Customer_RegDate = DateTime.Now };
             Pub_Customer.InsertPub_Customer(ref other);
-            string[] form = { "Customer_ID", user.CustomerID.ToString(), "Customer_FName", "Reza", "Customer_LName", "Karimi", "Customer_NCode", other.Customer_NCode,
-                "Customer_Sex", "1", "Customer_MarriageType", "0", "Customer_Children", "0" };
-            Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Post("/" + a[0] + "/Register", form));
-            form[7] = user.UserName;
-            string saved = user.Post("/" + a[0] + "/Register", form);
-            Assert.Contains("اطلاعات ثبت شد.", saved);
+            string[] form = { "Customer_FName", "Reza", "Customer_LName", "Karimi", "Customer_NCode", other.Customer_NCode };
+            // The message shows once: the profile's partials leave it to the layout.
+            Assert.Single(Regex.Matches(user.Send(profile, "/" + a[0] + "/Register", form), "کد ملی قبلاً استفاده شده است."));
+            form[5] = user.UserName;
+            string saved = user.Send(profile, "/" + a[0] + "/Register", form);
+            Assert.Single(Regex.Matches(saved, "اطلاعات ثبت شد."));
             Assert.Contains("value=\"Reza\"", saved);
         }, role);
 
