@@ -12,11 +12,14 @@ create table Pay_PersonelPayments (
   PersonelPayments_RemindDebit numeric, PersonelPayments_RemindCredit numeric,
   PersonelPayments_TeacherConfirmed tinyint, PersonelPayments_Description text);
 
+-- Payable is the pay (PricePayding), PricePaying what its payments (Csh_Payment) paid, Remained the rest.
 create view Pay_PersonelPayments_View as
   select t.*, j1.Customer_ID, j1.Customer_FName, j1.Customer_LName, j1.Customer_NCode, j1.Customer_Picture,
-         j2.Company_ID, j4.Branch_ID, null::numeric as Payable, null::numeric as PricePaying,
-         null::numeric as Remained, null::text as CustomerBranchRel_Code
+         j2.Company_ID, j4.Branch_ID, coalesce(t.PersonelPayments_PricePayding, 0) as Payable, j5.PricePaying,
+         coalesce(t.PersonelPayments_PricePayding, 0) - j5.PricePaying as Remained, null::text as CustomerBranchRel_Code
   from Pay_PersonelPayments t
+  left join lateral (select coalesce(sum(case when p.Payment_IsReturn then -p.Payment_Price else p.Payment_Price end), 0) as PricePaying
+    from Csh_Payment p where p.Payment_PersonelPayment_Ref = t.PersonelPayments_ID) j5 on true
   left join Pub_Customer j1 on j1.Customer_ID = t.PersonelPayments_Customer_Ref
   left join Pub_Company j2 on j2.Company_ID = j1.Customer_Company_Ref
   left join Pay_Statement j3 on j3.Statement_ID = t.PersonelPayments_Statement_Ref

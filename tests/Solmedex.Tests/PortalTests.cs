@@ -1,4 +1,6 @@
 using System;
+using System.Configuration;
+using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 using System.Web.Security;
 using QuameTia;
@@ -124,7 +126,28 @@ namespace Solmedex.Tests
             string again = teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "0");
             Assert.Contains("شما قبلاً ورود خود را ثبت نموده اید.", again);
             Assert.Contains("ثبت خروج", again);
+            // The pay slip: the pay, what was paid of it and the rest; the teacher confirms it.
+            long statement = Sql("insert into Pay_Statement (Statement_Branch_Ref, Statement_Customer_Ref) values (@p0, @p1) returning Statement_ID", teacher.BranchID, teacher.CustomerID);
+            long pay = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_Statement_Ref, PersonelPayments_FromDate, PersonelPayments_ToDate, PersonelPayments_PricePayding)"
+                + " values (@p0, @p1, now(), now(), 3000000) returning PersonelPayments_ID", teacher.CustomerID, statement);
+            Sql("insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_PersonelPayment_Ref, Payment_Price, Payment_IsReturn) values (@p0, @p1, @p2, 1000000, false)", teacher.BranchID, teacher.CustomerID, pay);
+            string slip = teacher.Get("/Teacher/PersonelPayment");
+            Assert.Matches("<td>3000000</td>\\s*<td>1000000</td>\\s*<td>2000000</td>", slip);
+            Assert.Contains("<td>تایید</td>", teacher.Get(Regex.Match(slip, "href=\"([^\"]*/Confirm/[^\"]*Confirmed=1)\"").Groups[1].Value));
         });
+
+        /// <summary>SQL text on DefaultConnection (values as @p0, @p1, …): the first column of the first row.</summary>
+        static long Sql(string text, params object[] values)
+        {
+            using (var con = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            {
+                var com = new SqlCommand(text, con);
+                for (int i = 0; i < values.Length; i++) com.Parameters.AddWithValue("@p" + i, values[i]);
+                con.Open();
+                object result = com.ExecuteScalar();
+                return result == null || result is DBNull ? 0 : Convert.ToInt64(result);
+            }
+        }
 
         [Theory]
         [InlineData("Student")]
