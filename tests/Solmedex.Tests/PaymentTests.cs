@@ -173,6 +173,15 @@ namespace Solmedex.Tests
             Assert.Contains("اعتبار شما: 60000", user.Get("/Student/Credit"));
             Assert.Contains("R-7701", user.Get("/Student/Payment/List"));
             Assert.Contains("درگاه 2", user.Get("/Student/Payment/Credit/Increase"));
+            // A paid certificate: its request asks for the price, paid here from the credit.
+            var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Name = "Level " + user.UserName, Certificate_LName = "", Certificate_Picture = "", Certificate_Description = "", Certificate_CanRequest = true, Certificate_Price = 30000 };
+            Edu_Certificate.InsertEdu_Certificate(ref certificate);
+            string ask = Regex.Match(user.Get("/Student/Certificate/" + certificate.Certificate_ID), "href=\"([^\"]*/Certificate/Request/[^\"]*)\"").Groups[1].Value;
+            string page = user.Client.GetAsync(ask).Result.RequestMessage.RequestUri.PathAndQuery;
+            Assert.Contains("مبلغ: 30000", user.Get(page));
+            Assert.Contains("برای گواهینامه: Level " + user.UserName, user.Send(page, "/Student/Payment/Credit"));
+            Assert.Equal(30000, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
+            Assert.Contains("مبلغ: 0", user.Get(page));
         });
 
         [Fact]
