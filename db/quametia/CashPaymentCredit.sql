@@ -204,8 +204,9 @@ returns bigint language sql as $$
     $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
   returning Cash_ID),
   p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_Registration_Ref, Payment_Date, Payment_Price, Payment_IsReturn, Payment_IsDue)
-        select $1, $6, c.Cash_ID, $45, $14, $16, coalesce($46, false), coalesce($47, false) from c)
-  select Cash_ID from c $$;
+        select $1, $6, c.Cash_ID, $45, $14, $16, coalesce($46, false), coalesce($47, false) from c),
+  d as (select SettlePaymentDue($45, $14, $16) where $47)
+  select Cash_ID from c, (select count(*) from d) x $$;
 
 create function InsertCreditPaymentPersonelPayment(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
   Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
@@ -313,8 +314,18 @@ returns bigint language sql as $$
   p as (
     insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_Registration_Ref, Payment_Date, Payment_Price,
       Payment_IsReturn, Payment_IsDue)
-    select $1, $2, c.Credit_ID, $13, $4, abs($5), $14, $15 from c)
-  select Credit_ID from c $$;
+    select $1, $2, c.Credit_ID, $13, $4, abs($5), $14, $15 from c),
+  d as (select SettlePaymentDue($13, $4, abs($5)) where $15)
+  select Credit_ID from c, (select count(*) from d) x $$;
+
+-- A payment toward a registration's dues (Payment_IsDue) settles its unpaid dues in date order, each the amount covers.
+create function SettlePaymentDue(Registration_ID bigint, PaymentDate timestamp, Amount numeric)
+returns integer language sql as $$
+  with u as (update Csh_PaymentDue d set PaymentDue_PaymentDate = $2
+    from (select PaymentDue_ID, sum(PaymentDue_Amount) over (order by PaymentDue_Date, PaymentDue_ID) as upto from Csh_PaymentDue
+          where PaymentDue_Registration_Ref = $1 and PaymentDue_PaymentDate is null) o
+    where o.PaymentDue_ID = d.PaymentDue_ID and o.upto <= $3 returning 1)
+  select count(*)::integer from u $$;
 
 create function UpdateCashPayment(Cash_ID bigint = null, Cash_Branch_Ref bigint = null, Cash_Account_Ref bigint = null,
   Cash_PaymentType_Ref bigint = null, Cash_Cash_Ref bigint = null, Cash_Department_Ref bigint = null,

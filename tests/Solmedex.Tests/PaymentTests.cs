@@ -208,23 +208,35 @@ namespace Solmedex.Tests
             Assert.Equal(0, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
         });
 
+        /// <summary>A page a form sent (SignedIn.Send) as the response Through starts from.</summary>
+        static HttpResponseMessage Page(string html) => new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(html), RequestMessage = new HttpRequestMessage(HttpMethod.Post, SignedIn.Site + "/") };
+
         [Fact]
-        public void StudentPaysADueFromCredit() => SignedIn.Run(() =>
+        public void StudentPaysDuesFromCreditAndByBank() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Student");
             long classId = Class(user.BranchID, 300000, 0, 10);
             long registration = Registered(user, classId, 300000);
             var due = new Csh_PaymentDue { PaymentDue_Registration_Ref = registration, PaymentDue_Customer_Ref = user.CustomerID, PaymentDue_Date = DateTime.Now.AddDays(10), PaymentDue_Amount = 120000 };
             Csh_PaymentDue.InsertCsh_PaymentDue(ref due);
+            var next = new Csh_PaymentDue { PaymentDue_Registration_Ref = registration, PaymentDue_Customer_Ref = user.CustomerID, PaymentDue_Date = DateTime.Now.AddDays(40), PaymentDue_Amount = 60000 };
+            Csh_PaymentDue.InsertCsh_PaymentDue(ref next);
             long gateway = Gateway(user.BranchID, 1);
             Payment.InsertCachAndCredit(1, user.BranchID, null, null, user.CustomerID, "R-2", 150000, gateway, null);
             Assert.Contains("انگلیسی", user.Get("/Student/PaymentDue"));
-            Assert.Contains("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", user.Get("/Student/PaymentDue?ID=" + registration));
+            string dues = "/Student/PaymentDue?ID=" + registration;
+            Assert.Contains("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", user.Get(dues));
             Assert.Contains("پرداخت اقساط", user.Get("/Student/Payment/" + due.PaymentDue_ID + "?typ=due"));
-            string done = user.Post("/Student/Payment/Credit", "ID", due.PaymentDue_ID.ToString(), "typ", "due", "Amount", "120000", "ForceSalary", "120000",
-                "UserAmount", "120000", "returnUrl", "/Student/PaymentDue");
+            string done = user.Send("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", "/Student/Payment/Credit");
             Assert.Contains("پرداخت مبلغ 120,000 برای قسط کلاس کد: " + classId, done);
             Assert.Equal(180000, RegistrationPrices.SelectRegistrationPrices(registration).Registration_Remain);
+            // A paid due has its payment date and is not asked for again; the next one is paid by bank.
+            string left = user.Get(dues);
+            Assert.DoesNotContain("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", left);
+            Assert.Contains("/Student/Payment/" + next.PaymentDue_ID + "?typ=due", left);
+            Assert.Contains(Done, Through(user.Client, Page(user.Send("/Student/Payment/" + next.PaymentDue_ID + "?typ=due", "/Student/Payment/Gateway", "GatewayID", gateway.ToString())), true));
+            Assert.DoesNotContain("?typ=due", user.Get(dues));
+            Assert.Equal(120000, RegistrationPrices.SelectRegistrationPrices(registration).Registration_Remain);
         });
 
         [Fact]
