@@ -252,15 +252,19 @@ namespace Solmedex.Tests
             Por_WaitSetting.InsertPor_WaitSetting(ref setting);
             var waitTerm = new Por_WaitingTerm { WaitingTerm_Branch_Ref = teacher.BranchID, WaitingTerm_Term_Ref = school.TermID };
             Por_WaitingTerm.InsertPor_WaitingTerm(ref waitTerm);
-            string page = student.Get("/Student/Waiting/New?DepartmentID=" + school.DepartmentID);
+            string page = student.Get("/Student/Waiting/New");
             Assert.Contains("Spring", page);
             Assert.Contains("Starter", page);
-            string[] form = { "DepartmentID", school.DepartmentID.ToString(), "TermID", school.TermID.ToString(), "CourseID", school.CourseID.ToString(), "SessionCount", "0" };
-            Assert.Contains("درس به سبد ثبت نام اضافه شد", student.Post("/Student/Waiting/Basket/Register", form));
-            Assert.Contains("این درس به سبد رزرو افزوده شده است", student.Post("/Student/Waiting/Basket/Register", form));
-            student.Client.PostAsync("/Student/Waiting/Register", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "StuffList", "" } })).Wait();
+            // The department is chosen in the form that adds the course, without "انتخاب" first.
+            Assert.Contains("name=\"DepartmentID\"", Regex.Match(page, "<form[^>]*Basket/Register.*?</form>", RegexOptions.Singleline).Value);
+            string[] form = { "DepartmentID", school.DepartmentID.ToString(), "TermID", school.TermID.ToString(), "CourseID", school.CourseID.ToString() };
+            string basket = student.Send("/Student/Waiting/New", "/Student/Waiting/Basket/Register", form);
+            Assert.Contains("درس به سبد ثبت نام اضافه شد", basket);
+            Assert.Contains("<td>Languages</td>", basket);
+            Assert.Contains("این درس به سبد رزرو افزوده شده است", student.Send("/Student/Waiting/New", "/Student/Waiting/Basket/Register", form));
+            student.Send("/Student/Waiting/Basket", "/Student/Waiting/Register");
             Assert.Contains("Starter", student.Get("/Student/Waiting"));
-            Assert.Contains("شما قبلا در این درس پیش ثبت نام نموده اید", student.Post("/Student/Waiting/Basket/Register", form));
+            Assert.Contains("شما قبلا در این درس پیش ثبت نام نموده اید", student.Send("/Student/Waiting/New", "/Student/Waiting/Basket/Register", form));
         });
 
         [Fact]
