@@ -115,12 +115,17 @@ namespace Solmedex.Tests
         {
             var term = new Edu_Term { Term_Branch_Ref = branchId, Term_Name = "بهار" };
             Edu_Term.InsertEdu_Term(ref term);
+            // The term is open to registration and to the waiting list on the public site.
+            var open = new Por_RegistrationTerm { RegistrationTerm_Branch_Ref = branchId, RegistrationTerm_Term_Ref = term.Term_ID };
+            Por_RegistrationTerm.InsertPor_RegistrationTerm(ref open);
+            var waiting = new Por_WaitingTerm { WaitingTerm_Branch_Ref = branchId, WaitingTerm_Term_Ref = term.Term_ID };
+            Por_WaitingTerm.InsertPor_WaitingTerm(ref waiting);
             var department = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = branchId, Department_Name = "زبان" };
             Pub_Department.InsertPub_Department(ref department);
             var course = new Edu_Course { Course_Branch_Ref = branchId, Course_Department_Ref = department.Department_ID, Course_Name = "انگلیسی", Course_LName = "English", Course_Salary = salary };
             Edu_Course.InsertEdu_Course(ref course);
             var cls = new Edu_Class { Class_Branch_Ref = branchId, Class_Term_Ref = term.Term_ID, Class_Department_Ref = department.Department_ID, Class_Course_Ref = course.Course_ID,
-                Class_Title = "A1", Class_Capacity = capacity, Class_SessionCount = 10, Class_Salary = salary, Class_ForceSalary = force, Class_BeginDate = DateTime.Now, Class_EndDate = DateTime.Now.AddMonths(2) };
+                Class_Title = "A1", Class_Capacity = capacity, Class_SessionCount = 10, Class_Salary = salary, Class_ForceSalary = force, Class_BeginDate = DateTime.Now, Class_EndDate = DateTime.Now.AddMonths(2), Class_GuestShow = true };
             Edu_Class.InsertEdu_Class(ref cls);
             var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = 1, CustomerGroup_Branch_Ref = branchId, CustomerGroup_Name = "زبان آموزان", CustomerGroup_Kind = Pub_CustomerGroup.Student };
             Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
@@ -130,11 +135,15 @@ namespace Solmedex.Tests
         /// <summary>A guest of the public site: no sign-in, only the cookies the site leaves (the basket's SolmedexGuest).</summary>
         static HttpClient Guest() => new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(SignedIn.Site) };
 
-        /// <summary>The guest puts the class (if any) in the basket and registers with a new national code, paying through the gateway.</summary>
+        /// <summary>The course's page on the branch's public site, where a guest adds its classes and terms to the basket.</summary>
+        static string Course(HttpClient guest, long branchId, long classId) =>
+            WebUtility.HtmlDecode(guest.GetStringAsync("/Home/Branch/" + branchId + "/Course/Details/" + Classes.SelectClasses(classId).Class_Course_Ref).Result);
+
+        /// <summary>The guest puts the class (if any) in the basket from its course's page and registers with a new national code, paying through the gateway.</summary>
         static HttpResponseMessage RegisterBasket(HttpClient guest, long branchId, long classId, long gateway, string amount)
         {
             if (classId > 0)
-                Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync("/Home/Branch/" + branchId + "/Basket/Registration/" + classId).Result);
+                Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync(Regex.Match(Course(guest, branchId, classId), "action=\"([^\"]*/Basket/Registration/" + classId + ")\"").Groups[1].Value).Result);
             string code = new Random().Next(100000000, 999999999).ToString() + "0";
             return guest.PostAsync("/Home/Branch/" + branchId + "/Basket/Register", Form("Customer_FName", "سارا", "Customer_LName", "رضایی", "Customer_Sex", "1",
                 "Customer_NCode", code, "Customer_Email", code + "@localhost", "Customer_Pass", "pass1234", "Customer_Phone", "", "Customer_Country_Ref", "0",
@@ -263,17 +272,27 @@ namespace Solmedex.Tests
             var cls = Classes.SelectClasses(classId);
             HttpClient guest = Guest();
             Assert.Contains("سبد ثبت نام شما خالی می باشد", Through(guest, RegisterBasket(guest, branch.Branch_ID, 0, 0, "0"), false));
-            Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync(basket + "/Registration/" + classId).Result);
-            Assert.Contains("این کلاس به سبد شما افزوده شده است", guest.GetStringAsync(basket + "/Registration/" + classId).Result);
+            string add = Regex.Match(Course(guest, branch.Branch_ID, classId), "action=\"([^\"]*/Basket/Registration/" + classId + ")\"").Groups[1].Value;
+            Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync(add).Result);
+            Assert.Contains("این کلاس به سبد شما افزوده شده است", guest.GetStringAsync(add).Result);
             Assert.Contains("کلاس یافت نشد.", guest.GetStringAsync(basket + "/Registration/999999").Result);
             Assert.Contains("ظرفیت کلاس تکمیل شده است", guest.GetStringAsync(basket + "/Registration/" + full).Result);
-            Assert.Contains("درس به سبد شما افزوده شد", guest.GetStringAsync(basket + "/Waiting?CourseID=" + cls.Class_Course_Ref + "&TermID=" + cls.Class_Term_Ref + "&DepartmentID=" + cls.Class_Department_Ref).Result);
+            string wait = Regex.Match(Course(guest, branch.Branch_ID, classId), "href=\"([^\"]*/Basket/Waiting[^\"?]*\\?CourseID=" + cls.Class_Course_Ref + "&TermID=" + cls.Class_Term_Ref + "[^\"]*)\"").Groups[1].Value;
+            Assert.Contains("درس به سبد شما افزوده شد", guest.GetStringAsync(wait).Result);
             string items = WebUtility.HtmlDecode(guest.GetStringAsync(basket).Result);
             Assert.Contains("<td>ثبت نام</td>", items);
             Assert.Contains("<td>پیش ثبت نام</td>", items);
             Assert.Contains("name=\"ForceSalary\" value=\"200000", items);
             string delete = Regex.Match(items, "href=\"([^\"]*/Basket/Delete/[0-9]+)\"").Groups[1].Value;
             Assert.DoesNotContain("<td>ثبت نام</td>", WebUtility.HtmlDecode(guest.GetStringAsync(delete).Result));
+            // A placement exam, from the branch's exam list.
+            var exam = new Edu_FreeExam { FreeExam_Branch_Ref = branch.Branch_ID, FreeExam_Term_Ref = cls.Class_Term_Ref, FreeExam_Name = "تعیین سطح", FreeExam_Capacity = 10,
+                FreeExam_Date = DateTime.Today.AddDays(7), FreeExam_Time = "09:00", FreeExam_ResultTime = "", FreeExam_Address = "", FreeExam_Price = 500 };
+            Edu_FreeExam.InsertEdu_FreeExam(ref exam);
+            var examTerm = new Por_FreeExamTerm { FreeExamTerm_Branch_Ref = branch.Branch_ID, FreeExamTerm_Term_Ref = cls.Class_Term_Ref };
+            Por_FreeExamTerm.InsertPor_FreeExamTerm(ref examTerm);
+            string exams = guest.GetStringAsync("/Home/Branch/" + branch.Branch_ID + "/FreeExam").Result;
+            Assert.Contains("آزمون به سبد ثبت نام اضافه شد", guest.GetStringAsync(Regex.Match(exams, "href=\"([^\"]*/Basket/FreeExam/" + exam.FreeExam_ID + ")\"").Groups[1].Value).Result);
         });
 
         static FormUrlEncodedContent Form(params string[] fields)
