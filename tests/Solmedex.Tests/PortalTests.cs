@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.Data.SqlClient;
+using System.Net;
 using System.Text.RegularExpressions;
 using System.Web.Security;
 using QuameTia;
@@ -81,7 +82,7 @@ namespace Solmedex.Tests
             string studentKey = Membership.GetUser(student.UserName).ProviderUserKey.ToString();
             string teacherKey = Membership.GetUser(teacher.UserName).ProviderUserKey.ToString();
             Assert.Contains("value=\"" + studentKey + "\"", teacher.Get("/Teacher/Message/New"));
-            string sent = teacher.Post("/Teacher/Message/Register", "Message_Subject", "Homework", "Message_Body", "Page 5", "Recipients", studentKey);
+            string sent = teacher.Send("/Teacher/Message/New", "/Teacher/Message/Register", "Message_Subject", "Homework", "Message_Body", "Page 5", "Recipients", studentKey);
             Assert.Contains("پیام فرستاده شد", sent);
             Assert.Contains("Sara " + student.UserName, sent);
             string inbox = student.Get("/Student/Message");
@@ -89,9 +90,9 @@ namespace Solmedex.Tests
             string id = Regex.Match(inbox, "/Student/Message/Show/(\\d+)").Groups[1].Value;
             Assert.Contains("Page 5", student.Get("/Student/Message/Show/" + id));
             Assert.Contains("value=\"" + teacherKey + "\"", student.Get("/Student/Message/New?Reply=" + id));
-            student.Post("/Student/Message/Register", "Reply", id, "Recipients", teacherKey, "Message_Subject", "Done", "Message_Body", "Sent");
+            student.Send("/Student/Message/New?Reply=" + id, "/Student/Message/Register", "Message_Subject", "Done", "Message_Body", "Sent");
             Assert.Contains("Done", teacher.Get("/Teacher/Message"));
-            Assert.Contains("گیرنده را مشخص کنید", student.Post("/Student/Message/Register", "Message_Subject", "Nobody"));
+            Assert.Contains("گیرنده را مشخص کنید", student.Send("/Student/Message/New", "/Student/Message/Register", "Message_Subject", "Nobody"));
         });
 
         [Theory]
@@ -103,10 +104,10 @@ namespace Solmedex.Tests
             var type = new Req_RequestType { RequestType_Company_Ref = user.CompanyID, RequestType_Name = "Leave " + user.UserName, RequestType_Student = true, RequestType_Personel = true };
             Req_RequestType.InsertReq_RequestType(ref type);
             Assert.Contains("Leave " + user.UserName, user.Get("/" + a[0] + "/Request/New"));
-            string list = user.Post("/" + a[0] + "/Request/Register", "Request_RequestType_Ref", type.RequestType_ID.ToString(), "Request_Subject", "Day off", "Request_Body", "Sunday", "Request_Priority", "1");
+            string list = user.Send("/" + a[0] + "/Request/New", "/Request/Register", "Request_RequestType_Ref", type.RequestType_ID.ToString(), "Request_Subject", "Day off", "Request_Body", "Sunday");
             Assert.Contains("درخواست شما ثبت شد", list);
             string id = Regex.Match(list, "/" + a[0] + "/Request/Comment/(\\d+)").Groups[1].Value;
-            string thread = user.Post("/" + a[0] + "/Request/Comment/Register", "RequestComment_Request_Ref", id, "RequestComment_Body", "Please");
+            string thread = user.Send("/" + a[0] + "/Request/Comment/" + id, "/Request/Comment/Register", "RequestComment_Body", "Please");
             Assert.Contains("پاسخ ثبت شد", thread);
             Assert.Contains("<td>Please</td>", thread);
         }, role);
@@ -115,14 +116,14 @@ namespace Solmedex.Tests
         public void TeacherKeepsTimesAndEntersBeforeLeaving() => SignedIn.Run(() =>
         {
             var teacher = SignedIn.As("Teacher");
-            string times = teacher.Post("/Teacher/Time/Register", "TeacherTime_BeginDate", "1403/01/01", "TeacherTime_EndDate", "1403/06/31");
+            string times = teacher.Send("/Teacher/Time", "/Teacher/Time/Register", "TeacherTime_BeginDate", "1403/01/01", "TeacherTime_EndDate", "1403/06/31");
             Assert.Contains("1403/06/31", times);
             string id = Regex.Match(times, "/Teacher/Time/Details/(\\d+)").Groups[1].Value;
-            string details = teacher.Post("/Teacher/Time/Details/Register", "TeacherTimeDtl_TeacherTime_Ref", id, "TeacherTimeDtl_Day", "2", "TeacherTimeDtl_BeginTime", "08:00", "TeacherTimeDtl_EndTime", "12:00");
+            string details = teacher.Send("/Teacher/Time/Details/" + id, "/Teacher/Time/Details/Register", "TeacherTimeDtl_BeginTime", "08:00", "TeacherTimeDtl_EndTime", "12:00");
             Assert.Contains("<td>08:00</td>", details);
-            Assert.DoesNotContain("<td>08:00</td>", teacher.Get("/Teacher/Time/Details/Delete/" + Regex.Match(details, "/Teacher/Time/Details/Delete/(\\d+)").Groups[1].Value + "?returnUrl=/Teacher/Time/Details/" + id));
+            Assert.DoesNotContain("<td>08:00</td>", teacher.Get(WebUtility.HtmlDecode(Regex.Match(details, "href=\"([^\"]*/Teacher/Time/Details/Delete/[^\"]*)\"").Groups[1].Value)));
             Assert.Contains("شما ابتدا باید ورود داشته باشید", teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "1"));
-            Assert.Contains("ورود ثبت شد.", teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "0"));
+            Assert.Contains("ورود ثبت شد.", teacher.Send("/Teacher/EnterExit", "/Teacher/EnterExit/Register"));
             string again = teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "0");
             Assert.Contains("شما قبلاً ورود خود را ثبت نموده اید.", again);
             Assert.Contains("ثبت خروج", again);
@@ -232,13 +233,14 @@ namespace Solmedex.Tests
             var regTerm = new Por_RegistrationTerm { RegistrationTerm_Branch_Ref = teacher.BranchID, RegistrationTerm_Term_Ref = school.TermID };
             Por_RegistrationTerm.InsertPor_RegistrationTerm(ref regTerm);
             Assert.Contains("Starter A", student.Get("/Student/Registration/New"));
-            string basket = student.Post("/Student/Registration/Basket/Register", "ClassID", school.ClassID.ToString());
+            string[] row = { "=ClassID", school.ClassID.ToString() };
+            string basket = student.Send("/Student/Registration/New", "/Student/Registration/Basket/Register", row);
             Assert.Contains("کلاس به سبد ثبت نام اضافه شد", basket);
             Assert.Contains("<td>1000</td>", basket);
-            Assert.Contains("این کلاس به سبد ثبت نام افزوده شده است.", student.Post("/Student/Registration/Basket/Register", "ClassID", school.ClassID.ToString()));
-            student.Client.PostAsync("/Student/Registration/Register", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "StuffList", "" } })).Wait();
+            Assert.Contains("این کلاس به سبد ثبت نام افزوده شده است.", student.Send("/Student/Registration/New", "/Student/Registration/Basket/Register", row));
+            student.Send("/Student/Registration/Basket", "/Student/Registration/Register");
             Assert.Contains("Starter A", student.Get("/Student/Registration"));
-            Assert.Contains("ثبت نام قبلاً انجام شده است.", student.Post("/Student/Registration/Basket/Register", "ClassID", school.ClassID.ToString()));
+            Assert.Contains("ثبت نام قبلاً انجام شده است.", student.Send("/Student/Registration/New", "/Student/Registration/Basket/Register", row));
             Assert.Contains("کلاسی انتخاب نشده است", student.Get("/Student/Registration/Register"));
         });
 
@@ -335,9 +337,9 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As(a[0]);
             string page = "/" + a[0] + "/ChangePassword";
-            Assert.Contains("تائید رمز نامعتبر", user.Post(page, "OldPassword", "pass1234", "NewPassword", "new12345", "ConfirmPassword", "other123"));
-            Assert.Contains("رمز فعلی اشتباه وارد شده است", user.Post(page, "OldPassword", "wrong123", "NewPassword", "new12345", "ConfirmPassword", "new12345"));
-            Assert.Contains("رمز عبور تغییر کرد", user.Post(page, "OldPassword", "pass1234", "NewPassword", "new12345", "ConfirmPassword", "new12345"));
+            Assert.Contains("تائید رمز نامعتبر", user.Send(page, page, "OldPassword", "pass1234", "NewPassword", "new12345", "ConfirmPassword", "other123"));
+            Assert.Contains("رمز فعلی اشتباه وارد شده است", user.Send(page, page, "OldPassword", "wrong123", "NewPassword", "new12345", "ConfirmPassword", "new12345"));
+            Assert.Contains("رمز عبور تغییر کرد", user.Send(page, page, "OldPassword", "pass1234", "NewPassword", "new12345", "ConfirmPassword", "new12345"));
             Assert.True(Membership.ValidateUser(user.UserName, "new12345"));
         }, role);
 
