@@ -70,6 +70,15 @@ namespace Solmedex.Tests
             }
         }
 
+        /// <summary>Sends the page's form to the action as rendered (its inputs), with the given fields (name, value, …) set: the response, for Through.</summary>
+        static HttpResponseMessage Submit(HttpClient client, string page, string action, params string[] fields)
+        {
+            string form = Regex.Match(client.GetStringAsync(page).Result, "<form[^>]*action=\"([^\"]*" + action + "[^\"]*)\"[^>]*>.*?</form>", RegexOptions.Singleline).Value;
+            var values = Regex.Matches(form, "<input[^>]*name=\"([^\"]*)\"[^>]*value=\"([^\"]*)\"").Cast<Match>().ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
+            for (int i = 0; i + 1 < fields.Length; i += 2) values[fields[i]] = fields[i + 1];
+            return client.PostAsync(WebUtility.HtmlDecode(Regex.Match(form, "action=\"([^\"]*)\"").Groups[1].Value), new FormUrlEncodedContent(values)).Result;
+        }
+
         const string Done = "پرداخت شما با موفقیت انجام شد";
 
         /// <summary>
@@ -94,8 +103,7 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Student");
             long gateway = Gateway(user.BranchID, int.Parse(a[0]));
-            PaysOnlyWhenPaid(user.Client, () => user.Client.PostAsync("/Student/Payment/Gateway", Form("ID", "0", "typ", "credit", "Amount", "50000", "ForceSalary", "0",
-                "UserAmount", "50000", "GatewayID", gateway.ToString(), "returnUrl", "/Student/Payment/Credit/Increase")).Result,
+            PaysOnlyWhenPaid(user.Client, () => Submit(user.Client, "/Student/Payment/Credit/Increase", "/Student/Payment/Gateway", "UserAmount", "50000", "GatewayID", gateway.ToString()),
                 () => Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID), 50000);
         }, type, bank);
 
@@ -145,9 +153,8 @@ namespace Solmedex.Tests
             if (classId > 0)
                 Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync(Regex.Match(Course(guest, branchId, classId), "action=\"([^\"]*/Basket/Registration/" + classId + ")\"").Groups[1].Value).Result);
             string code = new Random().Next(100000000, 999999999).ToString() + "0";
-            return guest.PostAsync("/Home/Branch/" + branchId + "/Basket/Register", Form("Customer_FName", "سارا", "Customer_LName", "رضایی", "Customer_Sex", "1",
-                "Customer_NCode", code, "Customer_Email", code + "@localhost", "Customer_Pass", "pass1234", "Customer_Phone", "", "Customer_Country_Ref", "0",
-                "Customer_Mobile", "", "Customer_Address", "", "Amount", amount, "ForceSalary", amount, "UserAmount", amount, "GatewayID", gateway.ToString())).Result;
+            return Submit(guest, "/Home/Branch/" + branchId + "/Basket", "/Basket/Register", "Customer_FName", "سارا", "Customer_LName", "رضایی",
+                "Customer_NCode", code, "Customer_Email", code + "@localhost", "Customer_Pass", "pass1234", "UserAmount", amount, "GatewayID", gateway.ToString());
         }
 
         [Theory]
@@ -205,20 +212,17 @@ namespace Solmedex.Tests
             Assert.Contains("مانده: 300000", user.Get("/Student/Payment/Class?ID=" + registration));
             string back = "/Student/Payment/" + registration + "?typ=reg";
             Assert.Contains("پرداخت شهریه ثبت نام", user.Get(back));
-            Func<string, string, string> pay = (amount, userAmount) => user.Post("/Student/Payment/Credit", "ID", registration.ToString(), "typ", "reg",
-                "Amount", amount, "ForceSalary", "100000", "UserAmount", userAmount, "returnUrl", back);
-            Assert.Contains("مبلغ 0 می باشد", pay("0", "100000"));
-            Assert.Contains("مبلغ وارد شده بیشتر از اعتبار شماست!", pay("300000", "250000"));
-            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", pay("300000", "50000"));
-            string done = pay("300000", "200000");
+            Func<string, string> pay = userAmount => user.Send(back, "/Student/Payment/Credit", "UserAmount", userAmount);
+            Assert.Contains("مبلغ 0 می باشد", user.Post("/Student/Payment/Credit", "ID", registration.ToString(), "typ", "reg", "Amount", "0", "UserAmount", "100000", "returnUrl", back));
+            Assert.Contains("مبلغ وارد شده بیشتر از اعتبار شماست!", pay("250000"));
+            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", pay("50000"));
+            string done = pay("200000");
             Assert.Contains("پرداخت مبلغ 100,000 برای ثبت نام کد کلاس: " + classId, done);
             Assert.Contains("card-success", done);
             Assert.Contains("مانده: 100000", user.Get("/Student/Payment/Class?ID=" + registration));
             Assert.Equal(0, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
         });
 
-        /// <summary>A page a form sent (SignedIn.Send) as the response Through starts from.</summary>
-        static HttpResponseMessage Page(string html) => new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(html), RequestMessage = new HttpRequestMessage(HttpMethod.Post, SignedIn.Site + "/") };
 
         [Fact]
         public void StudentPaysDuesFromCreditAndByBank() => SignedIn.Run(() =>
@@ -243,7 +247,7 @@ namespace Solmedex.Tests
             string left = user.Get(dues);
             Assert.DoesNotContain("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", left);
             Assert.Contains("/Student/Payment/" + next.PaymentDue_ID + "?typ=due", left);
-            Assert.Contains(Done, Through(user.Client, Page(user.Send("/Student/Payment/" + next.PaymentDue_ID + "?typ=due", "/Student/Payment/Gateway", "GatewayID", gateway.ToString())), true));
+            Assert.Contains(Done, Through(user.Client, Submit(user.Client, "/Student/Payment/" + next.PaymentDue_ID + "?typ=due", "/Student/Payment/Gateway", "GatewayID", gateway.ToString()), true));
             Assert.DoesNotContain("?typ=due", user.Get(dues));
             Assert.Equal(120000, RegistrationPrices.SelectRegistrationPrices(registration).Registration_Remain);
         });
@@ -253,13 +257,12 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Student");
             long gateway = Gateway(user.BranchID, 1);
-            long full = Registered(user, Class(user.BranchID, 300000, 0, 0), 300000);
+            long full = Registered(user, Class(user.BranchID, 300000, 100000, 0), 300000);
             Edu_Registration.UpdateEdu_Registration_Ok(full, false);
-            Func<string, string, string, string> start = (id, userAmount, gatewayId) => user.Post("/Student/Payment/Gateway", "ID", id, "typ", "reg", "Amount", "300000",
-                "ForceSalary", "100000", "UserAmount", userAmount, "GatewayID", gatewayId, "returnUrl", "/Student/Payment/Result");
-            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", start(full.ToString(), "50000", gateway.ToString()));
-            Assert.Contains("لطفا درگاه بانکی را انتخاب نمایید", start(full.ToString(), "100000", "0"));
-            Assert.Contains("تکمیل شده است و ثبت نام جدید قابل انجام نیست", start(full.ToString(), "100000", gateway.ToString()));
+            Func<string, string, string> start = (userAmount, gatewayId) => user.Send("/Student/Payment/" + full + "?typ=reg", "/Student/Payment/Gateway", "UserAmount", userAmount, "GatewayID", gatewayId);
+            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", start("50000", gateway.ToString()));
+            Assert.Contains("لطفا درگاه بانکی را انتخاب نمایید", user.Send("/Student/Payment/" + full + "?typ=reg", "/Student/Payment/Gateway", "UserAmount", "100000"));
+            Assert.Contains("تکمیل شده است و ثبت نام جدید قابل انجام نیست", start("100000", gateway.ToString()));
         });
 
         [Fact]
@@ -294,12 +297,5 @@ namespace Solmedex.Tests
             string exams = guest.GetStringAsync("/Home/Branch/" + branch.Branch_ID + "/FreeExam").Result;
             Assert.Contains("آزمون به سبد ثبت نام اضافه شد", guest.GetStringAsync(Regex.Match(exams, "href=\"([^\"]*/Basket/FreeExam/" + exam.FreeExam_ID + ")\"").Groups[1].Value).Result);
         });
-
-        static FormUrlEncodedContent Form(params string[] fields)
-        {
-            var values = new List<KeyValuePair<string, string>>();
-            for (int i = 0; i + 1 < fields.Length; i += 2) values.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-            return new FormUrlEncodedContent(values);
-        }
     }
 }
