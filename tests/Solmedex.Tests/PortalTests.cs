@@ -64,10 +64,11 @@ namespace Solmedex.Tests
             var teacher = SignedIn.As("Teacher");
             var student = SignedIn.As("Student", teacher.BranchID);
             var school = new School(teacher, student);
-            Assert.Contains("Sara " + student.UserName, teacher.Get("/Teacher/Attendance/" + school.ClassID + "?SessionID=" + school.SessionID));
+            string page = "/Teacher/Attendance/" + school.ClassID + "?SessionID=" + school.SessionID;
+            Assert.Contains("Sara " + student.UserName, teacher.Get(page));
             string list = "[{\"Attendance_ID\":0,\"Attendance_Registration_Ref\":" + school.RegistrationID + ",\"Attendance_ClassSessions_Ref\":"
                 + school.SessionID + ",\"Attendance_Status\":2,\"Attendance_Description\":\"late bus\"}]";
-            Assert.Contains("حضور و غیاب ثبت شد.", teacher.Post("/Teacher/Attendance/Register", "AttendanceList", list));
+            Assert.Contains("حضور و غیاب ثبت شد.", teacher.Send(page, "/Teacher/Attendance/Register", "AttendanceList", list));
             string seen = student.Get("/Student/Attendance/" + school.RegistrationID);
             Assert.Contains("<td>غایب</td>", seen);
             Assert.Contains("late bus", seen);
@@ -290,7 +291,7 @@ namespace Solmedex.Tests
             Assert.Contains("Good", form);
             string answers = "[{\"PollAnswerQuestion_PollQuestion_Ref\":" + question.PollQuestion_ID + ",\"PollAnswerQuestion_PollQuestionOption_Ref\":" + option.PollQuestionOption_ID + "}]";
             string[] post = { "Poll_ID", poll.Poll_ID.ToString(), "ClassPollRel_ID", classPoll.ClassPollRel_ID.ToString(), "PollAnswerQuestionList", answers };
-            Assert.Contains("پاسخ ثبت شد.", student.Post("/Student/Poll/Register", post));
+            Assert.Contains("پاسخ ثبت شد.", student.Send("/Student/Poll/Class/" + classPoll.ClassPollRel_ID, "/Student/Poll/Register", "PollAnswerQuestionList", answers));
             Assert.Contains("شما قبلا در این نظرسنجی شرکت کرده اید.", student.Get("/Student/Poll/Class/" + classPoll.ClassPollRel_ID));
             Assert.Contains("شما قبلا در این نظرسنجی شرکت کرده اید.", student.Post("/Student/Poll/Register", post));
             var certificate = new Edu_Certificate { Certificate_Company_Ref = teacher.CompanyID, Certificate_Name = "Level One", Certificate_LName = "", Certificate_Picture = "", Certificate_Description = "", Certificate_CanRequest = true };
@@ -325,8 +326,8 @@ namespace Solmedex.Tests
             Assert.Contains("Two and two?", page);
             Assert.Contains("Four", page);
             string answers = "[{\"TakeAnswer_OnlineExamQuestion_Ref\":" + question.OnlineExamQuestion_ID + ",\"TakeAnswer_OnlineExamQuestionOption_Ref\":" + option.OnlineExamQuestionOption_ID + "}]";
-            Assert.Contains("پایان آزمون", student.Post("/Student/OnlineExam/Answer", "OnlineExamTake_ID", takeID, "AnswerList", answers));
-            Assert.Contains("پاسخ شما ثبت شد", student.Post("/Student/OnlineExam/Answer", "OnlineExamTake_ID", takeID, "AnswerList", answers, "Finished", "on"));
+            Assert.Contains("پایان آزمون", student.Send("/Student/OnlineExam/" + takeID, "/Student/OnlineExam/Answer", "AnswerList", answers));
+            Assert.Contains("پاسخ شما ثبت شد", student.Send("/Student/OnlineExam/" + takeID, "/Student/OnlineExam/Answer", "AnswerList", answers, "Finished", "on"));
             Assert.Contains("در این آزمون قبلاً شرکت کرده اید", student.Get("/Student/OnlineExam/" + takeID));
         });
 
