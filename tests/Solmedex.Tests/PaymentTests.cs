@@ -66,6 +66,15 @@ namespace Solmedex.Tests
             }
         }
 
+        /// <summary>Sends the page's form to the action as rendered (its inputs), with the given fields (name, value, …) set: the response, for Through.</summary>
+        static HttpResponseMessage Submit(HttpClient client, string page, string action, params string[] fields)
+        {
+            string form = Regex.Match(client.GetStringAsync(page).Result, "<form[^>]*action=\"([^\"]*" + action + "[^\"]*)\"[^>]*>.*?</form>", RegexOptions.Singleline).Value;
+            var values = Regex.Matches(form, "<input[^>]*name=\"([^\"]*)\"[^>]*value=\"([^\"]*)\"").Cast<Match>().ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
+            for (int i = 0; i + 1 < fields.Length; i += 2) values[fields[i]] = fields[i + 1];
+            return client.PostAsync(WebUtility.HtmlDecode(Regex.Match(form, "action=\"([^\"]*)\"").Groups[1].Value), new FormUrlEncodedContent(values)).Result;
+        }
+
         const string Done = "پرداخت شما با موفقیت انجام شد";
 
         /// <summary>
@@ -90,8 +99,7 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Student");
             long gateway = Gateway(user.BranchID, int.Parse(a[0]));
-            PaysOnlyWhenPaid(user.Client, () => user.Client.PostAsync("/Student/Payment/Gateway", Form("ID", "0", "typ", "credit", "Amount", "50000", "ForceSalary", "0",
-                "UserAmount", "50000", "GatewayID", gateway.ToString(), "returnUrl", "/Student/Payment/Credit/Increase")).Result,
+            PaysOnlyWhenPaid(user.Client, () => Submit(user.Client, "/Student/Payment/Credit/Increase", "/Student/Payment/Gateway", "UserAmount", "50000", "GatewayID", gateway.ToString()),
                 () => Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID), 50000);
         }, type, bank);
 
@@ -111,12 +119,17 @@ namespace Solmedex.Tests
         {
             var term = new Edu_Term { Term_Branch_Ref = branchId, Term_Name = "بهار" };
             Edu_Term.InsertEdu_Term(ref term);
+            // The term is open to registration and to the waiting list on the public site.
+            var open = new Por_RegistrationTerm { RegistrationTerm_Branch_Ref = branchId, RegistrationTerm_Term_Ref = term.Term_ID };
+            Por_RegistrationTerm.InsertPor_RegistrationTerm(ref open);
+            var waiting = new Por_WaitingTerm { WaitingTerm_Branch_Ref = branchId, WaitingTerm_Term_Ref = term.Term_ID };
+            Por_WaitingTerm.InsertPor_WaitingTerm(ref waiting);
             var department = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = branchId, Department_Name = "زبان" };
             Pub_Department.InsertPub_Department(ref department);
             var course = new Edu_Course { Course_Branch_Ref = branchId, Course_Department_Ref = department.Department_ID, Course_Name = "انگلیسی", Course_LName = "English", Course_Salary = salary };
             Edu_Course.InsertEdu_Course(ref course);
             var cls = new Edu_Class { Class_Branch_Ref = branchId, Class_Term_Ref = term.Term_ID, Class_Department_Ref = department.Department_ID, Class_Course_Ref = course.Course_ID,
-                Class_Title = "A1", Class_Capacity = capacity, Class_SessionCount = 10, Class_Salary = salary, Class_ForceSalary = force, Class_BeginDate = DateTime.Now, Class_EndDate = DateTime.Now.AddMonths(2) };
+                Class_Title = "A1", Class_Capacity = capacity, Class_SessionCount = 10, Class_Salary = salary, Class_ForceSalary = force, Class_BeginDate = DateTime.Now, Class_EndDate = DateTime.Now.AddMonths(2), Class_GuestShow = true };
             Edu_Class.InsertEdu_Class(ref cls);
             return cls.Class_ID;
         }
@@ -124,15 +137,18 @@ namespace Solmedex.Tests
         /// <summary>A guest of the public site: no sign-in, only the cookies the site leaves (the basket's SolmedexGuest).</summary>
         static HttpClient Guest() => new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(SignedIn.Site) };
 
-        /// <summary>The guest puts the class (if any) in the basket and registers with a new national code, paying through the gateway.</summary>
+        /// <summary>The course's page on the branch's public site, where a guest adds its classes and terms to the basket.</summary>
+        static string Course(HttpClient guest, long branchId, long classId) =>
+            WebUtility.HtmlDecode(guest.GetStringAsync("/Home/Branch/" + branchId + "/Course/Details/" + Classes.SelectClasses(classId).Class_Course_Ref).Result);
+
+        /// <summary>The guest puts the class (if any) in the basket from its course's page and registers with a new national code, paying through the gateway.</summary>
         static HttpResponseMessage RegisterBasket(HttpClient guest, long branchId, long classId, long gateway, string amount)
         {
             if (classId > 0)
-                Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync("/Home/Branch/" + branchId + "/Basket/Registration/" + classId).Result);
+                Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync(Regex.Match(Course(guest, branchId, classId), "action=\"([^\"]*/Basket/Registration/" + classId + ")\"").Groups[1].Value).Result);
             string code = new Random().Next(100000000, 999999999).ToString() + "0";
-            return guest.PostAsync("/Home/Branch/" + branchId + "/Basket/Register", Form("Customer_FName", "سارا", "Customer_LName", "رضایی", "Customer_Sex", "1",
-                "Customer_NCode", code, "Customer_Email", code + "@localhost", "Customer_Pass", "pass1234", "Customer_Phone", "", "Customer_Country_Ref", "0",
-                "Customer_Mobile", "", "Customer_Address", "", "Amount", amount, "ForceSalary", amount, "UserAmount", amount, "GatewayID", gateway.ToString())).Result;
+            return Submit(guest, "/Home/Branch/" + branchId + "/Basket", "/Basket/Register", "Customer_FName", "سارا", "Customer_LName", "رضایی",
+                "Customer_NCode", code, "Customer_Email", code + "@localhost", "Customer_Pass", "pass1234", "UserAmount", amount, "GatewayID", gateway.ToString());
         }
 
         [Theory]
@@ -168,6 +184,15 @@ namespace Solmedex.Tests
             Assert.Contains("اعتبار شما: 60000", user.Get("/Student/Credit"));
             Assert.Contains("R-7701", user.Get("/Student/Payment/List"));
             Assert.Contains("درگاه 2", user.Get("/Student/Payment/Credit/Increase"));
+            // A paid certificate: its request asks for the price, paid here from the credit.
+            var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Name = "Level " + user.UserName, Certificate_LName = "", Certificate_Picture = "", Certificate_Description = "", Certificate_CanRequest = true, Certificate_Price = 30000 };
+            Edu_Certificate.InsertEdu_Certificate(ref certificate);
+            string ask = Regex.Match(user.Get("/Student/Certificate/" + certificate.Certificate_ID), "href=\"([^\"]*/Certificate/Request/[^\"]*)\"").Groups[1].Value;
+            string page = user.Client.GetAsync(ask).Result.RequestMessage.RequestUri.PathAndQuery;
+            Assert.Contains("مبلغ: 30000", user.Get(page));
+            Assert.Contains("برای گواهینامه: Level " + user.UserName, user.Send(page, "/Student/Payment/Credit"));
+            Assert.Equal(30000, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
+            Assert.Contains("مبلغ: 0", user.Get(page));
         });
 
         [Fact]
@@ -182,35 +207,44 @@ namespace Solmedex.Tests
             Assert.Contains("مانده: 300000", user.Get("/Student/Payment/Class?ID=" + registration));
             string back = "/Student/Payment/" + registration + "?typ=reg";
             Assert.Contains("پرداخت شهریه ثبت نام", user.Get(back));
-            Func<string, string, string> pay = (amount, userAmount) => user.Post("/Student/Payment/Credit", "ID", registration.ToString(), "typ", "reg",
-                "Amount", amount, "ForceSalary", "100000", "UserAmount", userAmount, "returnUrl", back);
-            Assert.Contains("مبلغ 0 می باشد", pay("0", "100000"));
-            Assert.Contains("مبلغ وارد شده بیشتر از اعتبار شماست!", pay("300000", "250000"));
-            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", pay("300000", "50000"));
-            string done = pay("300000", "200000");
+            Func<string, string> pay = userAmount => user.Send(back, "/Student/Payment/Credit", "UserAmount", userAmount);
+            Assert.Contains("مبلغ 0 می باشد", user.Post("/Student/Payment/Credit", "ID", registration.ToString(), "typ", "reg", "Amount", "0", "UserAmount", "100000", "returnUrl", back));
+            Assert.Contains("مبلغ وارد شده بیشتر از اعتبار شماست!", pay("250000"));
+            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", pay("50000"));
+            string done = pay("200000");
             Assert.Contains("پرداخت مبلغ 100,000 برای ثبت نام کد کلاس: " + classId, done);
             Assert.Contains("card-success", done);
             Assert.Contains("مانده: 100000", user.Get("/Student/Payment/Class?ID=" + registration));
             Assert.Equal(0, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
         });
 
+
         [Fact]
-        public void StudentPaysADueFromCredit() => SignedIn.Run(() =>
+        public void StudentPaysDuesFromCreditAndByBank() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Student");
             long classId = Class(user.BranchID, 300000, 0, 10);
             long registration = Registered(user, classId, 300000);
             var due = new Csh_PaymentDue { PaymentDue_Registration_Ref = registration, PaymentDue_Customer_Ref = user.CustomerID, PaymentDue_Date = DateTime.Now.AddDays(10), PaymentDue_Amount = 120000 };
             Csh_PaymentDue.InsertCsh_PaymentDue(ref due);
+            var next = new Csh_PaymentDue { PaymentDue_Registration_Ref = registration, PaymentDue_Customer_Ref = user.CustomerID, PaymentDue_Date = DateTime.Now.AddDays(40), PaymentDue_Amount = 60000 };
+            Csh_PaymentDue.InsertCsh_PaymentDue(ref next);
             long gateway = Gateway(user.BranchID, 1);
             Payment.InsertCachAndCredit(1, user.BranchID, null, null, user.CustomerID, "R-2", 150000, gateway, null);
             Assert.Contains("انگلیسی", user.Get("/Student/PaymentDue"));
-            Assert.Contains("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", user.Get("/Student/PaymentDue?ID=" + registration));
+            string dues = "/Student/PaymentDue?ID=" + registration;
+            Assert.Contains("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", user.Get(dues));
             Assert.Contains("پرداخت اقساط", user.Get("/Student/Payment/" + due.PaymentDue_ID + "?typ=due"));
-            string done = user.Post("/Student/Payment/Credit", "ID", due.PaymentDue_ID.ToString(), "typ", "due", "Amount", "120000", "ForceSalary", "120000",
-                "UserAmount", "120000", "returnUrl", "/Student/PaymentDue");
+            string done = user.Send("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", "/Student/Payment/Credit");
             Assert.Contains("پرداخت مبلغ 120,000 برای قسط کلاس کد: " + classId, done);
             Assert.Equal(180000, RegistrationPrices.SelectRegistrationPrices(registration).Registration_Remain);
+            // A paid due has its payment date and is not asked for again; the next one is paid by bank.
+            string left = user.Get(dues);
+            Assert.DoesNotContain("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", left);
+            Assert.Contains("/Student/Payment/" + next.PaymentDue_ID + "?typ=due", left);
+            Assert.Contains(Done, Through(user.Client, Submit(user.Client, "/Student/Payment/" + next.PaymentDue_ID + "?typ=due", "/Student/Payment/Gateway", "GatewayID", gateway.ToString()), true));
+            Assert.DoesNotContain("?typ=due", user.Get(dues));
+            Assert.Equal(120000, RegistrationPrices.SelectRegistrationPrices(registration).Registration_Remain);
         });
 
         [Fact]
@@ -218,13 +252,12 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Student");
             long gateway = Gateway(user.BranchID, 1);
-            long full = Registered(user, Class(user.BranchID, 300000, 0, 0), 300000);
+            long full = Registered(user, Class(user.BranchID, 300000, 100000, 0), 300000);
             Edu_Registration.UpdateEdu_Registration_Ok(full, false);
-            Func<string, string, string, string> start = (id, userAmount, gatewayId) => user.Post("/Student/Payment/Gateway", "ID", id, "typ", "reg", "Amount", "300000",
-                "ForceSalary", "100000", "UserAmount", userAmount, "GatewayID", gatewayId, "returnUrl", "/Student/Payment/Result");
-            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", start(full.ToString(), "50000", gateway.ToString()));
-            Assert.Contains("لطفا درگاه بانکی را انتخاب نمایید", start(full.ToString(), "100000", "0"));
-            Assert.Contains("تکمیل شده است و ثبت نام جدید قابل انجام نیست", start(full.ToString(), "100000", gateway.ToString()));
+            Func<string, string, string> start = (userAmount, gatewayId) => user.Send("/Student/Payment/" + full + "?typ=reg", "/Student/Payment/Gateway", "UserAmount", userAmount, "GatewayID", gatewayId);
+            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", start("50000", gateway.ToString()));
+            Assert.Contains("لطفا درگاه بانکی را انتخاب نمایید", user.Send("/Student/Payment/" + full + "?typ=reg", "/Student/Payment/Gateway", "UserAmount", "100000"));
+            Assert.Contains("تکمیل شده است و ثبت نام جدید قابل انجام نیست", start("100000", gateway.ToString()));
         });
 
         [Fact]
@@ -238,24 +271,27 @@ namespace Solmedex.Tests
             var cls = Classes.SelectClasses(classId);
             HttpClient guest = Guest();
             Assert.Contains("سبد ثبت نام شما خالی می باشد", Through(guest, RegisterBasket(guest, branch.Branch_ID, 0, 0, "0"), false));
-            Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync(basket + "/Registration/" + classId).Result);
-            Assert.Contains("این کلاس به سبد شما افزوده شده است", guest.GetStringAsync(basket + "/Registration/" + classId).Result);
+            string add = Regex.Match(Course(guest, branch.Branch_ID, classId), "action=\"([^\"]*/Basket/Registration/" + classId + ")\"").Groups[1].Value;
+            Assert.Contains("کلاس به سبد شما افزوده شد", guest.GetStringAsync(add).Result);
+            Assert.Contains("این کلاس به سبد شما افزوده شده است", guest.GetStringAsync(add).Result);
             Assert.Contains("کلاس یافت نشد.", guest.GetStringAsync(basket + "/Registration/999999").Result);
             Assert.Contains("ظرفیت کلاس تکمیل شده است", guest.GetStringAsync(basket + "/Registration/" + full).Result);
-            Assert.Contains("درس به سبد شما افزوده شد", guest.GetStringAsync(basket + "/Waiting?CourseID=" + cls.Class_Course_Ref + "&TermID=" + cls.Class_Term_Ref + "&DepartmentID=" + cls.Class_Department_Ref).Result);
+            string wait = Regex.Match(Course(guest, branch.Branch_ID, classId), "href=\"([^\"]*/Basket/Waiting[^\"?]*\\?CourseID=" + cls.Class_Course_Ref + "&TermID=" + cls.Class_Term_Ref + "[^\"]*)\"").Groups[1].Value;
+            Assert.Contains("درس به سبد شما افزوده شد", guest.GetStringAsync(wait).Result);
             string items = WebUtility.HtmlDecode(guest.GetStringAsync(basket).Result);
             Assert.Contains("<td>ثبت نام</td>", items);
             Assert.Contains("<td>پیش ثبت نام</td>", items);
             Assert.Contains("name=\"ForceSalary\" value=\"200000", items);
             string delete = Regex.Match(items, "href=\"([^\"]*/Basket/Delete/[0-9]+)\"").Groups[1].Value;
             Assert.DoesNotContain("<td>ثبت نام</td>", WebUtility.HtmlDecode(guest.GetStringAsync(delete).Result));
+            // A placement exam, from the branch's exam list.
+            var exam = new Edu_FreeExam { FreeExam_Branch_Ref = branch.Branch_ID, FreeExam_Term_Ref = cls.Class_Term_Ref, FreeExam_Name = "تعیین سطح", FreeExam_Capacity = 10,
+                FreeExam_Date = DateTime.Today.AddDays(7), FreeExam_Time = "09:00", FreeExam_ResultTime = "", FreeExam_Address = "", FreeExam_Price = 500 };
+            Edu_FreeExam.InsertEdu_FreeExam(ref exam);
+            var examTerm = new Por_FreeExamTerm { FreeExamTerm_Branch_Ref = branch.Branch_ID, FreeExamTerm_Term_Ref = cls.Class_Term_Ref };
+            Por_FreeExamTerm.InsertPor_FreeExamTerm(ref examTerm);
+            string exams = guest.GetStringAsync("/Home/Branch/" + branch.Branch_ID + "/FreeExam").Result;
+            Assert.Contains("آزمون به سبد ثبت نام اضافه شد", guest.GetStringAsync(Regex.Match(exams, "href=\"([^\"]*/Basket/FreeExam/" + exam.FreeExam_ID + ")\"").Groups[1].Value).Result);
         });
-
-        static FormUrlEncodedContent Form(params string[] fields)
-        {
-            var values = new List<KeyValuePair<string, string>>();
-            for (int i = 0; i + 1 < fields.Length; i += 2) values.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-            return new FormUrlEncodedContent(values);
-        }
     }
 }

@@ -1,4 +1,7 @@
 using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Net;
 using System.Text.RegularExpressions;
 using System.Web.Security;
 using QuameTia;
@@ -20,13 +23,16 @@ namespace Solmedex.Tests
             Assert.Contains("Sara " + student.UserName, teacher.Get(page));
             string scores = "[{\"Score_ID\":0,\"Score_Registration_Ref\":" + school.RegistrationID + ",\"Score_Exam_Ref\":" + school.ExamID
                 + ",\"Score_ExamScore_Ref\":" + school.ExamScoreID + ",\"Score_Score\":17,\"ExamScore_Type\":0,\"ExamScore_FinalScore\":true}]";
-            string after = teacher.Post("/Teacher/Score/Register", "ScoreList", scores, "returnUrl", page);
+            string after = teacher.Send(page, "/Teacher/Score/Register", "ScoreList", scores);
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Contains("value=\"17\"", after);
             string list = student.Get("/Student/Score");
             Assert.Contains("<td>17</td>", list);
             Assert.Contains("قبول", list);
             Assert.Contains("<td>17</td>", student.Get("/Student/Score/" + school.RegistrationID));
+            teacher.Get(Regex.Match(after, "href=\"([^\"]*/Teacher/Score/Delete[^\"]*)\"").Groups[1].Value);
+            Assert.DoesNotContain("value=\"17\"", teacher.Get(page));
+            Assert.DoesNotContain("قبول", student.Get("/Student/Score"));
         });
 
         [Theory]
@@ -58,10 +64,11 @@ namespace Solmedex.Tests
             var teacher = SignedIn.As("Teacher");
             var student = SignedIn.As("Student", teacher.BranchID);
             var school = new School(teacher, student);
-            Assert.Contains("Sara " + student.UserName, teacher.Get("/Teacher/Attendance/" + school.ClassID + "?SessionID=" + school.SessionID));
+            string page = "/Teacher/Attendance/" + school.ClassID + "?SessionID=" + school.SessionID;
+            Assert.Contains("Sara " + student.UserName, teacher.Get(page));
             string list = "[{\"Attendance_ID\":0,\"Attendance_Registration_Ref\":" + school.RegistrationID + ",\"Attendance_ClassSessions_Ref\":"
                 + school.SessionID + ",\"Attendance_Status\":2,\"Attendance_Description\":\"late bus\"}]";
-            Assert.Contains("حضور و غیاب ثبت شد.", teacher.Post("/Teacher/Attendance/Register", "AttendanceList", list));
+            Assert.Contains("حضور و غیاب ثبت شد.", teacher.Send(page, "/Teacher/Attendance/Register", "AttendanceList", list));
             string seen = student.Get("/Student/Attendance/" + school.RegistrationID);
             Assert.Contains("<td>غایب</td>", seen);
             Assert.Contains("late bus", seen);
@@ -76,7 +83,7 @@ namespace Solmedex.Tests
             string studentKey = Membership.GetUser(student.UserName).ProviderUserKey.ToString();
             string teacherKey = Membership.GetUser(teacher.UserName).ProviderUserKey.ToString();
             Assert.Contains("value=\"" + studentKey + "\"", teacher.Get("/Teacher/Message/New"));
-            string sent = teacher.Post("/Teacher/Message/Register", "Message_Subject", "Homework", "Message_Body", "Page 5", "Recipients", studentKey);
+            string sent = teacher.Send("/Teacher/Message/New", "/Teacher/Message/Register", "Message_Subject", "Homework", "Message_Body", "Page 5", "Recipients", studentKey);
             Assert.Contains("پیام فرستاده شد", sent);
             Assert.Contains("Sara " + student.UserName, sent);
             string inbox = student.Get("/Student/Message");
@@ -84,9 +91,9 @@ namespace Solmedex.Tests
             string id = Regex.Match(inbox, "/Student/Message/Show/(\\d+)").Groups[1].Value;
             Assert.Contains("Page 5", student.Get("/Student/Message/Show/" + id));
             Assert.Contains("value=\"" + teacherKey + "\"", student.Get("/Student/Message/New?Reply=" + id));
-            student.Post("/Student/Message/Register", "Reply", id, "Recipients", teacherKey, "Message_Subject", "Done", "Message_Body", "Sent");
+            student.Send("/Student/Message/New?Reply=" + id, "/Student/Message/Register", "Message_Subject", "Done", "Message_Body", "Sent");
             Assert.Contains("Done", teacher.Get("/Teacher/Message"));
-            Assert.Contains("گیرنده را مشخص کنید", student.Post("/Student/Message/Register", "Message_Subject", "Nobody"));
+            Assert.Contains("گیرنده را مشخص کنید", student.Send("/Student/Message/New", "/Student/Message/Register", "Message_Subject", "Nobody"));
         });
 
         [Theory]
@@ -98,10 +105,10 @@ namespace Solmedex.Tests
             var type = new Req_RequestType { RequestType_Company_Ref = user.CompanyID, RequestType_Name = "Leave " + user.UserName, RequestType_Student = true, RequestType_Personel = true };
             Req_RequestType.InsertReq_RequestType(ref type);
             Assert.Contains("Leave " + user.UserName, user.Get("/" + a[0] + "/Request/New"));
-            string list = user.Post("/" + a[0] + "/Request/Register", "Request_RequestType_Ref", type.RequestType_ID.ToString(), "Request_Subject", "Day off", "Request_Body", "Sunday", "Request_Priority", "1");
+            string list = user.Send("/" + a[0] + "/Request/New", "/Request/Register", "Request_RequestType_Ref", type.RequestType_ID.ToString(), "Request_Subject", "Day off", "Request_Body", "Sunday");
             Assert.Contains("درخواست شما ثبت شد", list);
             string id = Regex.Match(list, "/" + a[0] + "/Request/Comment/(\\d+)").Groups[1].Value;
-            string thread = user.Post("/" + a[0] + "/Request/Comment/Register", "RequestComment_Request_Ref", id, "RequestComment_Body", "Please");
+            string thread = user.Send("/" + a[0] + "/Request/Comment/" + id, "/Request/Comment/Register", "RequestComment_Body", "Please");
             Assert.Contains("پاسخ ثبت شد", thread);
             Assert.Contains("<td>Please</td>", thread);
         }, role);
@@ -110,18 +117,39 @@ namespace Solmedex.Tests
         public void TeacherKeepsTimesAndEntersBeforeLeaving() => SignedIn.Run(() =>
         {
             var teacher = SignedIn.As("Teacher");
-            string times = teacher.Post("/Teacher/Time/Register", "TeacherTime_BeginDate", "1403/01/01", "TeacherTime_EndDate", "1403/06/31");
+            string times = teacher.Send("/Teacher/Time", "/Teacher/Time/Register", "TeacherTime_BeginDate", "1403/01/01", "TeacherTime_EndDate", "1403/06/31");
             Assert.Contains("1403/06/31", times);
             string id = Regex.Match(times, "/Teacher/Time/Details/(\\d+)").Groups[1].Value;
-            string details = teacher.Post("/Teacher/Time/Details/Register", "TeacherTimeDtl_TeacherTime_Ref", id, "TeacherTimeDtl_Day", "2", "TeacherTimeDtl_BeginTime", "08:00", "TeacherTimeDtl_EndTime", "12:00");
+            string details = teacher.Send("/Teacher/Time/Details/" + id, "/Teacher/Time/Details/Register", "TeacherTimeDtl_BeginTime", "08:00", "TeacherTimeDtl_EndTime", "12:00");
             Assert.Contains("<td>08:00</td>", details);
-            Assert.DoesNotContain("<td>08:00</td>", teacher.Get("/Teacher/Time/Details/Delete/" + Regex.Match(details, "/Teacher/Time/Details/Delete/(\\d+)").Groups[1].Value + "?returnUrl=/Teacher/Time/Details/" + id));
+            Assert.DoesNotContain("<td>08:00</td>", teacher.Get(WebUtility.HtmlDecode(Regex.Match(details, "href=\"([^\"]*/Teacher/Time/Details/Delete/[^\"]*)\"").Groups[1].Value)));
             Assert.Contains("شما ابتدا باید ورود داشته باشید", teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "1"));
-            Assert.Contains("ورود ثبت شد.", teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "0"));
+            Assert.Contains("ورود ثبت شد.", teacher.Send("/Teacher/EnterExit", "/Teacher/EnterExit/Register"));
             string again = teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "0");
             Assert.Contains("شما قبلاً ورود خود را ثبت نموده اید.", again);
             Assert.Contains("ثبت خروج", again);
+            // The pay slip: the pay, what was paid of it and the rest; the teacher confirms it.
+            long statement = Sql("insert into Pay_Statement (Statement_Branch_Ref, Statement_Customer_Ref) values (@p0, @p1) returning Statement_ID", teacher.BranchID, teacher.CustomerID);
+            long pay = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_Statement_Ref, PersonelPayments_FromDate, PersonelPayments_ToDate, PersonelPayments_PricePayding)"
+                + " values (@p0, @p1, now(), now(), 3000000) returning PersonelPayments_ID", teacher.CustomerID, statement);
+            Sql("insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_PersonelPayment_Ref, Payment_Price, Payment_IsReturn) values (@p0, @p1, @p2, 1000000, false)", teacher.BranchID, teacher.CustomerID, pay);
+            string slip = teacher.Get("/Teacher/PersonelPayment");
+            Assert.Matches("<td>3000000</td>\\s*<td>1000000</td>\\s*<td>2000000</td>", slip);
+            Assert.Contains("<td>تایید</td>", teacher.Get(Regex.Match(slip, "href=\"([^\"]*/Confirm/[^\"]*Confirmed=1)\"").Groups[1].Value));
         });
+
+        /// <summary>SQL text on DefaultConnection (values as @p0, @p1, …): the first column of the first row.</summary>
+        static long Sql(string text, params object[] values)
+        {
+            using (var con = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            {
+                var com = new SqlCommand(text, con);
+                for (int i = 0; i < values.Length; i++) com.Parameters.AddWithValue("@p" + i, values[i]);
+                con.Open();
+                object result = com.ExecuteScalar();
+                return result == null || result is DBNull ? 0 : Convert.ToInt64(result);
+            }
+        }
 
         [Theory]
         [InlineData("Student")]
@@ -132,17 +160,18 @@ namespace Solmedex.Tests
             var self = Pub_Customer.SelectPub_Customer(string.Empty, null, user.CustomerID);
             self.Customer_NCode = user.UserName;
             Pub_Customer.UpdatePub_Customer(self);
-            Assert.Contains("value=\"Sara\"", user.Get("/" + a[0] + "/Profile"));
-            Assert.Contains("09120000000", user.Post("/" + a[0] + "/Phone/Register", "PhoneType_ID", "2", "CustomerPhoneRel_Phone", "۰۹۱۲۰۰۰۰۰۰۰"));
-            Assert.Contains("<td>Grammar</td>", user.Post("/" + a[0] + "/History/Register", "EducationHistory_Course", "Grammar", "EducationHistory_University", "Tehran"));
+            string profile = "/" + a[0] + "/Profile";
+            Assert.Contains("value=\"Sara\"", user.Get(profile));
+            Assert.Contains("09120000000", user.Send(profile, "/Phone/Register", "CustomerPhoneRel_Phone", "۰۹۱۲۰۰۰۰۰۰۰"));
+            Assert.Contains("<td>Grammar</td>", user.Send(profile, "/History/Register", "EducationHistory_Course", "Grammar", "EducationHistory_University", "Tehran"));
             var other = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Other", Customer_NCode = "other" + user.UserName, Customer_RegDate = DateTime.Now };
             Pub_Customer.InsertPub_Customer(ref other);
-            string[] form = { "Customer_ID", user.CustomerID.ToString(), "Customer_FName", "Reza", "Customer_LName", "Karimi", "Customer_NCode", other.Customer_NCode,
-                "Customer_Sex", "1", "Customer_MarriageType", "0", "Customer_Children", "0" };
-            Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Post("/" + a[0] + "/Register", form));
-            form[7] = user.UserName;
-            string saved = user.Post("/" + a[0] + "/Register", form);
-            Assert.Contains("اطلاعات ثبت شد.", saved);
+            string[] form = { "Customer_FName", "Reza", "Customer_LName", "Karimi", "Customer_NCode", other.Customer_NCode };
+            // The message shows once: the profile's partials leave it to the layout.
+            Assert.Single(Regex.Matches(user.Send(profile, "/" + a[0] + "/Register", form), "کد ملی قبلاً استفاده شده است."));
+            form[5] = user.UserName;
+            string saved = user.Send(profile, "/" + a[0] + "/Register", form);
+            Assert.Single(Regex.Matches(saved, "اطلاعات ثبت شد."));
             Assert.Contains("value=\"Reza\"", saved);
         }, role);
 
@@ -205,13 +234,14 @@ namespace Solmedex.Tests
             var regTerm = new Por_RegistrationTerm { RegistrationTerm_Branch_Ref = teacher.BranchID, RegistrationTerm_Term_Ref = school.TermID };
             Por_RegistrationTerm.InsertPor_RegistrationTerm(ref regTerm);
             Assert.Contains("Starter A", student.Get("/Student/Registration/New"));
-            string basket = student.Post("/Student/Registration/Basket/Register", "ClassID", school.ClassID.ToString());
+            string[] row = { "=ClassID", school.ClassID.ToString() };
+            string basket = student.Send("/Student/Registration/New", "/Student/Registration/Basket/Register", row);
             Assert.Contains("کلاس به سبد ثبت نام اضافه شد", basket);
             Assert.Contains("<td>1000</td>", basket);
-            Assert.Contains("این کلاس به سبد ثبت نام افزوده شده است.", student.Post("/Student/Registration/Basket/Register", "ClassID", school.ClassID.ToString()));
-            student.Client.PostAsync("/Student/Registration/Register", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "StuffList", "" } })).Wait();
+            Assert.Contains("این کلاس به سبد ثبت نام افزوده شده است.", student.Send("/Student/Registration/New", "/Student/Registration/Basket/Register", row));
+            student.Send("/Student/Registration/Basket", "/Student/Registration/Register");
             Assert.Contains("Starter A", student.Get("/Student/Registration"));
-            Assert.Contains("ثبت نام قبلاً انجام شده است.", student.Post("/Student/Registration/Basket/Register", "ClassID", school.ClassID.ToString()));
+            Assert.Contains("ثبت نام قبلاً انجام شده است.", student.Send("/Student/Registration/New", "/Student/Registration/Basket/Register", row));
             Assert.Contains("کلاسی انتخاب نشده است", student.Get("/Student/Registration/Register"));
         });
 
@@ -225,15 +255,19 @@ namespace Solmedex.Tests
             Por_WaitSetting.InsertPor_WaitSetting(ref setting);
             var waitTerm = new Por_WaitingTerm { WaitingTerm_Branch_Ref = teacher.BranchID, WaitingTerm_Term_Ref = school.TermID };
             Por_WaitingTerm.InsertPor_WaitingTerm(ref waitTerm);
-            string page = student.Get("/Student/Waiting/New?DepartmentID=" + school.DepartmentID);
+            string page = student.Get("/Student/Waiting/New");
             Assert.Contains("Spring", page);
             Assert.Contains("Starter", page);
-            string[] form = { "DepartmentID", school.DepartmentID.ToString(), "TermID", school.TermID.ToString(), "CourseID", school.CourseID.ToString(), "SessionCount", "0" };
-            Assert.Contains("درس به سبد ثبت نام اضافه شد", student.Post("/Student/Waiting/Basket/Register", form));
-            Assert.Contains("این درس به سبد رزرو افزوده شده است", student.Post("/Student/Waiting/Basket/Register", form));
-            student.Client.PostAsync("/Student/Waiting/Register", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "StuffList", "" } })).Wait();
+            // The department is chosen in the form that adds the course, without "انتخاب" first.
+            Assert.Contains("name=\"DepartmentID\"", Regex.Match(page, "<form[^>]*Basket/Register.*?</form>", RegexOptions.Singleline).Value);
+            string[] form = { "DepartmentID", school.DepartmentID.ToString(), "TermID", school.TermID.ToString(), "CourseID", school.CourseID.ToString() };
+            string basket = student.Send("/Student/Waiting/New", "/Student/Waiting/Basket/Register", form);
+            Assert.Contains("درس به سبد ثبت نام اضافه شد", basket);
+            Assert.Contains("<td>Languages</td>", basket);
+            Assert.Contains("این درس به سبد رزرو افزوده شده است", student.Send("/Student/Waiting/New", "/Student/Waiting/Basket/Register", form));
+            student.Send("/Student/Waiting/Basket", "/Student/Waiting/Register");
             Assert.Contains("Starter", student.Get("/Student/Waiting"));
-            Assert.Contains("شما قبلا در این درس پیش ثبت نام نموده اید", student.Post("/Student/Waiting/Basket/Register", form));
+            Assert.Contains("شما قبلا در این درس پیش ثبت نام نموده اید", student.Send("/Student/Waiting/New", "/Student/Waiting/Basket/Register", form));
         });
 
         [Fact]
@@ -257,7 +291,7 @@ namespace Solmedex.Tests
             Assert.Contains("Good", form);
             string answers = "[{\"PollAnswerQuestion_PollQuestion_Ref\":" + question.PollQuestion_ID + ",\"PollAnswerQuestion_PollQuestionOption_Ref\":" + option.PollQuestionOption_ID + "}]";
             string[] post = { "Poll_ID", poll.Poll_ID.ToString(), "ClassPollRel_ID", classPoll.ClassPollRel_ID.ToString(), "PollAnswerQuestionList", answers };
-            Assert.Contains("پاسخ ثبت شد.", student.Post("/Student/Poll/Register", post));
+            Assert.Contains("پاسخ ثبت شد.", student.Send("/Student/Poll/Class/" + classPoll.ClassPollRel_ID, "/Student/Poll/Register", "PollAnswerQuestionList", answers));
             Assert.Contains("شما قبلا در این نظرسنجی شرکت کرده اید.", student.Get("/Student/Poll/Class/" + classPoll.ClassPollRel_ID));
             Assert.Contains("شما قبلا در این نظرسنجی شرکت کرده اید.", student.Post("/Student/Poll/Register", post));
             var certificate = new Edu_Certificate { Certificate_Company_Ref = teacher.CompanyID, Certificate_Name = "Level One", Certificate_LName = "", Certificate_Picture = "", Certificate_Description = "", Certificate_CanRequest = true };
@@ -292,8 +326,8 @@ namespace Solmedex.Tests
             Assert.Contains("Two and two?", page);
             Assert.Contains("Four", page);
             string answers = "[{\"TakeAnswer_OnlineExamQuestion_Ref\":" + question.OnlineExamQuestion_ID + ",\"TakeAnswer_OnlineExamQuestionOption_Ref\":" + option.OnlineExamQuestionOption_ID + "}]";
-            Assert.Contains("پایان آزمون", student.Post("/Student/OnlineExam/Answer", "OnlineExamTake_ID", takeID, "AnswerList", answers));
-            Assert.Contains("پاسخ شما ثبت شد", student.Post("/Student/OnlineExam/Answer", "OnlineExamTake_ID", takeID, "AnswerList", answers, "Finished", "on"));
+            Assert.Contains("پایان آزمون", student.Send("/Student/OnlineExam/" + takeID, "/Student/OnlineExam/Answer", "AnswerList", answers));
+            Assert.Contains("پاسخ شما ثبت شد", student.Send("/Student/OnlineExam/" + takeID, "/Student/OnlineExam/Answer", "AnswerList", answers, "Finished", "on"));
             Assert.Contains("در این آزمون قبلاً شرکت کرده اید", student.Get("/Student/OnlineExam/" + takeID));
         });
 
@@ -304,9 +338,9 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As(a[0]);
             string page = "/" + a[0] + "/ChangePassword";
-            Assert.Contains("تائید رمز نامعتبر", user.Post(page, "OldPassword", "pass1234", "NewPassword", "new12345", "ConfirmPassword", "other123"));
-            Assert.Contains("رمز فعلی اشتباه وارد شده است", user.Post(page, "OldPassword", "wrong123", "NewPassword", "new12345", "ConfirmPassword", "new12345"));
-            Assert.Contains("رمز عبور تغییر کرد", user.Post(page, "OldPassword", "pass1234", "NewPassword", "new12345", "ConfirmPassword", "new12345"));
+            Assert.Contains("تائید رمز نامعتبر", user.Send(page, page, "OldPassword", "pass1234", "NewPassword", "new12345", "ConfirmPassword", "other123"));
+            Assert.Contains("رمز فعلی اشتباه وارد شده است", user.Send(page, page, "OldPassword", "wrong123", "NewPassword", "new12345", "ConfirmPassword", "new12345"));
+            Assert.Contains("رمز عبور تغییر کرد", user.Send(page, page, "OldPassword", "pass1234", "NewPassword", "new12345", "ConfirmPassword", "new12345"));
             Assert.True(Membership.ValidateUser(user.UserName, "new12345"));
         }, role);
 
