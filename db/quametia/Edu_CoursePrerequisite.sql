@@ -6,7 +6,7 @@ create table Edu_CoursePrerequisite (
 create view Edu_CoursePrerequisite_View as
   select t.*, j1.Course_Name, j1.Course_LName
   from Edu_CoursePrerequisite t
-  left join Edu_Course j1 on j1.Course_ID = t.CoursePrerequisite_Course_Ref;
+  left join Edu_Course j1 on j1.Course_ID = t.CoursePrerequisite_Prerequisite_Ref;
 
 create function DeleteEdu_CoursePrerequisite(CoursePrerequisite_ID bigint = null)
 returns void language sql as $$
