@@ -86,11 +86,15 @@ namespace Solmedex.Tests
             Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
             string page = "/Company/Course?GroupID=" + group.CourseGroup_ID;
             Assert.Contains(group.CourseGroup_Name, user.Get(page));
-            string after = user.Post("/Company/Course/Register", "Course_CourseGroup_Ref", group.CourseGroup_ID.ToString(), "Course_Name", "English 1",
-                "Course_Salary", "1500", "Course_SessionCount", "12", "returnUrl", page);
-            Assert.Contains("English 1", after);
-            long course = Edu_Course.SelectAllEdu_Course(1, Course_CourseGroup_Ref: group.CourseGroup_ID)[0].Course_ID;
-            Assert.DoesNotContain("English 1", user.Get("/Company/Course/Delete/" + course + "?returnUrl=" + Uri.EscapeDataString(page)));
+            Assert.Contains("English 1", user.Send(page, "/Company/Course/Register", "Course_Name", "English 1", "Course_Salary", "1500", "Course_SessionCount", "12"));
+            user.Send(page, "/Company/Course/Register", "Course_Name", "English 2");
+            var courses = Edu_Course.SelectAllEdu_Course(1, Course_CourseGroup_Ref: group.CourseGroup_ID);
+            long first = courses.Find(c => c.Course_Name == "English 1").Course_ID, second = courses.Find(c => c.Course_Name == "English 2").Course_ID;
+            // English 2's row lists the course it asks for first.
+            string after = user.Send(page, "/Prerequisite/Register", "=CoursePrerequisite_Course_Ref", second.ToString(), "CoursePrerequisite_Prerequisite_Ref", first.ToString());
+            Assert.Matches("<td>English 1</td>\\s*<td><a href=\"/Company/Course/Prerequisite/Delete/", after);
+            user.Get("/Company/Course/Prerequisite/Delete/" + CoursePrerequisites.SelectAllCoursePrerequisites(second)[0].CoursePrerequisite_ID + "?returnUrl=/Company/Index");
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Company/Course/Delete/" + first + "?returnUrl=" + Uri.EscapeDataString(page)));
         });
 
         [Fact]
