@@ -35,4 +35,5 @@ create function CanDeleteCustomerGroup(CustomerGroup_ID bigint = null)
 returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Acc_CustomerGroupCoding where CustomerGroupCoding_CustomerGroup_Ref = $1) then 'Acc_CustomerGroupCoding' end,
     case when exists (select 1 from Acc_CustomerGroupTafsilyGroup where CustomerGroupTafsilyGroup_CustomerGroup_Ref = $1) then 'Acc_CustomerGroupTafsilyGroup' end,
-    case when exists (select 1 from Pub_CustomerBranchRel where CustomerBranchRel_CustomerGroup_Ref = $1) then 'Pub_CustomerBranchRel' end) $$;
+    case when exists (select 1 from Pub_CustomerBranchRel where CustomerBranchRel_CustomerGroup_Ref = $1) then 'Pub_CustomerBranchRel' end,
+    case when exists (select 1 from Pub_CustomerGroup where CustomerGroup_Parent_Ref = $1) then 'Pub_CustomerGroup' end) $$;

@@ -131,9 +131,14 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "Group " + user.UserName;
-            Assert.Contains(name, user.Post("/Company/Customer/Group/Register", "CustomerGroup_Name", name));
+            Assert.Contains(name, user.Send("/Company/Customer/Group", "/Group/Register", "CustomerGroup_Name", name));
             var group = Pub_CustomerGroup.SelectAllPub_CustomerGroup(1).Find(g => g.CustomerGroup_Name == name);
-            Assert.Contains("Renamed " + user.UserName, user.Post("/Company/Customer/Group/Register", "CustomerGroup_ID", group.CustomerGroup_ID.ToString(), "CustomerGroup_Name", "Renamed " + user.UserName));
+            user.Send("/Company/Customer/Group", "/Group/Register", "CustomerGroup_Name", "Child " + user.UserName, "CustomerGroup_Parent_Ref", group.CustomerGroup_ID.ToString());
+            Assert.Contains("Renamed " + user.UserName, user.Send("/Company/Customer/Group", "/Group/Register", "=CustomerGroup_ID", group.CustomerGroup_ID.ToString(), "CustomerGroup_Name", "Renamed " + user.UserName));
+            // A parent is kept while a child group names it.
+            Assert.Contains("وجود ندارد: Pub_CustomerGroup", user.Get("/Company/Customer/Group/Delete/" + group.CustomerGroup_ID));
+            long child = Pub_CustomerGroup.SelectAllPub_CustomerGroup(1).Find(g => g.CustomerGroup_Name == "Child " + user.UserName).CustomerGroup_ID;
+            Assert.Contains("گروه حذف شد.", user.Get("/Company/Customer/Group/Delete/" + child));
             Assert.Contains("گروه حذف شد.", user.Get("/Company/Customer/Group/Delete/" + group.CustomerGroup_ID));
         });
 
