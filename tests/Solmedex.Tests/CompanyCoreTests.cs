@@ -162,18 +162,37 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "T" + user.UserName;
-            string after = user.Post("/Company/Teacher/Register", "Customer_FName", "Mina", "Customer_LName", name, "Customer_Sex", "2", "Customer_MarriageType", "1",
-                "Customer_Active", "on", "Customer_Username", name, "Customer_Password", "pass1234", "returnUrl", "/Company/Teacher?Keyword=" + name);
+            string after = user.Send("/Company/Teacher", "/Company/Teacher/Register", "Customer_FName", "Mina", "Customer_LName", name, "Customer_Sex", "2",
+                "Customer_Username", name, "Customer_Password", "pass1234");
             Assert.Contains("اطلاعات ثبت شد.", after);
-            Assert.Contains(name, after);
             Assert.True(Roles.IsUserInRole(name, "Teacher"));
             long teacher = Pub_Customer.SelectPub_Customer(null, 1, Customer_UserID: (Guid)Membership.GetUser(name).ProviderUserKey).Customer_ID;
-            string page = "/Company/Teacher?Keyword=" + name;
-            after = user.Post("/Company/Teacher/Branch/Register", "CustomerBranchRel_Customer_Ref", teacher.ToString(), "CustomerBranchRel_Branch_Ref", user.BranchID.ToString(),
-                "CustomerBranchRel_CustomerGroup_Ref", "0", "CustomerBranchRel_Code", "0", "returnUrl", page);
+            // The search form's branch is the one a teacher is added to; the group list is that branch's.
+            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = 1, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "Staff " + user.UserName };
+            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
+            var level = new Pub_OrgLevel { OrgLevel_Company_Ref = 1, OrgLevel_Name = "Level " + user.UserName };
+            Pub_OrgLevel.InsertPub_OrgLevel(ref level);
+            string page = "/Company/Teacher?Keyword=" + name + "&BranchID=" + user.BranchID;
+            after = user.Send(page, "/Teacher/Branch/Register", "=CustomerBranchRel_Customer_Ref", teacher.ToString(),
+                "OrgLevelList", "[{\"CustomerOrgLevelRel_OrgLevel_Ref\":" + level.OrgLevel_ID + ",\"isNew\":true}]");
             Assert.Contains("اطلاعات ثبت شد.", after);
-            Assert.Contains("<td>Branch " + user.UserName + "</td>", after);
+            Assert.Matches("<td>Branch " + user.UserName + "</td>\\s*<td>Staff " + user.UserName + "</td>", after);
+            // A course of the teacher's, and its price for a class type picked as the list starts.
+            var courses = new Edu_CourseGroup { CourseGroup_Company_Ref = 1, CourseGroup_Name = "G" + user.UserName };
+            Edu_CourseGroup.InsertEdu_CourseGroup(ref courses);
+            var course = new Edu_Course { Course_CourseGroup_Ref = courses.CourseGroup_ID, Course_Name = "Course " + user.UserName };
+            Edu_Course.InsertEdu_Course(ref course);
+            var type = new Edu_ClassType { ClassType_Company_Ref = 1, ClassType_Name = "Type " + user.UserName };
+            Edu_ClassType.InsertEdu_ClassType(ref type);
+            user.Send(page, "/Teacher/Course/Register", "=CourseTeacherRel_Customer_Ref", teacher.ToString(), "CourseTeacherRel_Course_Ref", course.Course_ID.ToString());
+            long rel = CourseTeacher.SelectAllCourseTeacher(1, teacher)[0].CourseTeacherRel_ID;
+            user.Send("/Company/Teacher/Course/ClassType/" + rel, "/ClassType/Register", "CourseTeacherClassTypeRel_PriceSession", "500");
+            Assert.NotEqual(0, Edu_CourseTeacherClassTypeRel.SelectAllEdu_CourseTeacherClassTypeRel(rel)[0].CourseTeacherClassTypeRel_ClassType_Ref);
+            user.Get("/Company/Teacher/Course/Delete/" + rel + "?returnUrl=/Company/Index");
             long relation = CustomerBranchRelation.SelectAllCustomerBranchRelation(teacher, 2)[0].CustomerBranchRel_ID;
+            // The branch's row takes its org level off, or the teacher could not go.
+            user.Send(page, "/Teacher/Branch/Register", "=CustomerBranchRel_ID", relation.ToString(),
+                "OrgLevelDelete", Pub_CustomerOrgLevelRel.SelectAllPub_CustomerOrgLevelRel(user.BranchID, teacher)[0].CustomerOrgLevelRel_ID.ToString());
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Company/Teacher/Branch/Delete/" + relation + "?returnUrl=" + Uri.EscapeDataString(page)));
             after = user.Get("/Company/Teacher/Delete/" + teacher + "?returnUrl=" + Uri.EscapeDataString(page));
             Assert.Contains("اطلاعات حذف شد.", after);
