@@ -112,10 +112,19 @@ namespace Solmedex.Tests
             var company = SignedIn.As("Company");
             string name = Name("Calendar"), other = Name("Other");
             foreach (string n in new[] { name, other })
-                company.Post("/Company/Portal/Calendar/Register", "EduCalendar_Name", n, "EduCalendar_Text", "Text of " + n, "EduCalendar_Active", "on", "EduCalendar_Date", "1403/01/01");
+                company.Send("/Company/Portal/Calendar", "/Calendar/Register", "EduCalendar_Name", n, "EduCalendar_Text", "Text of " + n, "EduCalendar_Active", "on", "EduCalendar_Date", "1403/01/01");
             Assert.Contains(name, company.Get("/Company/Portal/Calendar"));
+            // The guest menu's calendar is the list; a calendar of no or an unknown ID opens empty.
+            Assert.Contains("<a href=\"/HomeCalendar/List\">", Guest("/HomeCalendar"));
+            Guest("/HomeBranchCalendar/Index/0");
             Assert.Contains(name, Guest("/HomeCalendar/List"));
             long id = Por_EduCalendar.SelectAllPor_EduCalendar(1).Single(c => c.EduCalendar_Name == name).EduCalendar_ID;
+            // An edit keeps the picture the row has.
+            var row = Por_EduCalendar.SelectPor_EduCalendar(id);
+            row.EduCalendar_Image = "2024/01/01/" + name + ".jpg";
+            Por_EduCalendar.UpdatePor_EduCalendar(row);
+            company.Send("/Company/Portal/Calendar", "/Calendar/Register", "=EduCalendar_ID", id.ToString());
+            Assert.Equal(row.EduCalendar_Image, Por_EduCalendar.SelectPor_EduCalendar(id).EduCalendar_Image);
             string page = Guest("/HomeCalendar/Index/" + id);
             Assert.Contains("Text of " + name, page);
             Assert.Contains(other, page);                       // the others are listed beside it
