@@ -211,7 +211,7 @@ namespace Solmedex.Tests
             string page = "/Company/Certificate/Student?BranchID=" + user.BranchID;
             Assert.Contains(student.Customer_LName, user.Get(page));
             for (int i = 0; i < 2; i++)
-                user.Post("/Company/Certificate/Student/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(), "Customer_ID", student.Customer_ID.ToString(), "returnUrl", page);
+                user.Send(page, "/Student/Issue", "=Customer_ID", student.Customer_ID.ToString(), "Certificate_ID", certificate.Certificate_ID.ToString());
             var issued = Edu_CertificateIssue.SelectAllEdu_CertificateIssue(student.Customer_ID, 1);
             Assert.Equal(2, issued.Count);
             Assert.Equal(System.Text.RegularExpressions.Regex.Replace(issued[0].CertificateIssue_Number, @"\d+", m => (decimal.Parse(m.Value) + 1).ToString("F0")), issued[1].CertificateIssue_Number);
