@@ -103,6 +103,13 @@ namespace Solmedex.Tests
             Assert.Contains("Files/2024/01/01/beach.png", Guest("/HomeAlbum/Images/" + album.Album_ID));
             Assert.Equal(1, Por_Album.SelectAllPor_Album(1, 1000, 1, null, null).Single(a => a.Album_ID == album.Album_ID).Album_PicCount);
             Assert.Equal(1, Por_Album.SelectPor_Album(album.Album_ID).Album_Visit);
+            // The image's own form retitles it and keeps its file; the album's form takes it off (the newest album is on the last page).
+            string page = "/Company/Portal/Album?PageIndex=" + (Por_Album.SelectAllPor_AlbumCount(1, null, null) + 9) / 10;
+            company.Send(page, "/Album/Image/Register", "=AlbumImage_ID", image.AlbumImage_ID.ToString(), "AlbumImage_Title", "Sea");
+            Assert.Equal("Sea", Por_AlbumImage.SelectPor_AlbumImage(image.AlbumImage_ID).AlbumImage_Title);
+            Assert.Equal(image.AlbumImage_Path, Por_AlbumImage.SelectPor_AlbumImage(image.AlbumImage_ID).AlbumImage_Path);
+            company.Send(page, "/Album/Register", "=Album_ID", album.Album_ID.ToString(), "ImageDelete", image.AlbumImage_ID.ToString());
+            Assert.Empty(Por_AlbumImage.SelectAllPor_AlbumImage(album.Album_ID));
             Assert.DoesNotContain(name, company.Get("/Company/Portal/Album/Delete/" + album.Album_ID + "?returnUrl=/Company/Portal/Album"));
         });
 
@@ -204,6 +211,8 @@ namespace Solmedex.Tests
             long groupID = Por_DownloadGroup.SelectAllPor_DownloadGroup(1, 1000, 1, null, null).Single(g => g.DownloadGroup_Name == name).DownloadGroup_ID;
             Por_Download file = Por_Download.SelectAllPor_Download(groupID).Single();
             Assert.Contains("Rules", company.Get("/Company/Portal/Download/Files/" + groupID));
+            company.Send("/Company/Portal/Download?PageIndex=" + (Por_DownloadGroup.SelectAllPor_DownloadGroupCount(1, null, null) + 9) / 10, "/File/Register", "=Download_ID", file.Download_ID.ToString(), "Download_Title", "Rules 2");
+            Assert.Equal(file.Download_Path, Por_Download.SelectPor_Download(file.Download_ID).Download_Path);
             Assert.Contains(name, Guest("/HomeDownload"));
             HttpResponseMessage got = NewGuest().GetAsync("/HomeDownload/GetFile/" + file.Download_ID).Result;
             Assert.Equal(SignedIn.Site + "/Files/" + file.Download_Path, got.RequestMessage.RequestUri.ToString());
