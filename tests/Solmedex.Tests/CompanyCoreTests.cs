@@ -93,6 +93,8 @@ namespace Solmedex.Tests
             // English 2's row lists the course it asks for first.
             string after = user.Send(page, "/Prerequisite/Register", "=CoursePrerequisite_Course_Ref", second.ToString(), "CoursePrerequisite_Prerequisite_Ref", first.ToString());
             Assert.Matches("<td>English 1</td>\\s*<td><a href=\"/Company/Course/Prerequisite/Delete/", after);
+            user.Send(page, "/Course/Branch/Register", "=Course_ID", second.ToString(), "Branch_ID", user.BranchID.ToString());
+            Assert.Contains("Branch " + user.UserName, user.Get("/Company/Course/Branches/" + second));
             user.Get("/Company/Course/Prerequisite/Delete/" + CoursePrerequisites.SelectAllCoursePrerequisites(second)[0].CoursePrerequisite_ID + "?returnUrl=/Company/Index");
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Company/Course/Delete/" + first + "?returnUrl=" + Uri.EscapeDataString(page)));
         });
