@@ -29,8 +29,7 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             Assert.Contains("name=\"Company_Name\" value=\"Solmedex\"", user.Get("/Company/Info"));
-            string after = user.Post("/Company/Register", "Company_ID", "1", "Company_Name", "Solmedex", "Company_Manager", "Manager " + user.UserName,
-                "Company_Latitude", "0", "Company_Longitude", "0", "Company_MaxRegDiscountPercent", "0", "Company_MaxRegDiscountCount", "0");
+            string after = user.Send("/Company/Info", "/Company/Register", "Company_Manager", "Manager " + user.UserName);
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Contains("value=\"Manager " + user.UserName + "\"", after);
             // The year page hands the chosen year to the Solmedex cookie and goes on to returnUrl.
@@ -45,7 +44,7 @@ namespace Solmedex.Tests
         public void YearIsAddedMadeCurrentAndDeleted() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Company");
-            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Company/Year/Register", "Year_No", "1390", "Year_BeginDate", "1390/01/01", "Year_EndDate", "1390/12/29"));
+            Assert.Contains("اطلاعات ثبت شد.", user.Send("/Company/Year", "/Year/Register", "Year_No", "1390", "Year_BeginDate", "1390/01/01", "Year_EndDate", "1390/12/29"));
             var year = Pub_Year.SelectAllPub_Year(1).Find(y => y.Year_No == 1390);
             Assert.Contains("سال مالی جاری تغییر کرد", user.Get("/Company/Year/SetCurrent/" + year.Year_ID));
             Assert.True(Pub_Year.SelectPub_Year(year.Year_ID).Year_IsCurrent);
@@ -59,7 +58,7 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "Clerk " + user.UserName;
-            Assert.Contains(name, user.Post("/Company/Access/Register", "Access_Name", name, "Access_Permission", "0101", "Access_AttendancePrintCount", "2", "Access_RegistrationPrintCount", "3"));
+            Assert.Contains(name, user.Send("/Company/Access", "/Access/Register", "Access_Name", name, "Access_Permission", "0101", "Access_AttendancePrintCount", "2", "Access_RegistrationPrintCount", "3"));
             long id = Pub_Access.SelectAllPub_Access(1).Find(a => a.Access_Name == name).Access_ID;
             Assert.DoesNotContain(name, user.Get("/Company/Access/Delete/" + id));
         });
@@ -69,12 +68,12 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "Spring " + user.UserName;
-            user.Post("/Company/Term/Register", "Term_Name", name, "Term_BeginDate", "1403/01/01", "Term_EndDate", "1403/03/31", "returnUrl", "/Company/Term");
+            user.Send("/Company/Term", "/Term/Register", "Term_Name", name, "Term_BeginDate", "1403/01/01", "Term_EndDate", "1403/03/31");
             var term = Edu_Term.SelectAllDepartmentTerms(1, 0).Find(t => t.Term_Name == name);
             string page = "/Company/Term?PageIndex=" + (Edu_Term.SelectAllEdu_TermCount(1) + 19) / 20;   // a new term is last, 20 a page
             Assert.Contains(name, user.Get(page));
-            Assert.Contains("Fall " + user.UserName, user.Post("/Company/Term/Register", "Term_ID", term.Term_ID.ToString(), "Term_Name", "Fall " + user.UserName,
-                "Term_BeginDate", "1403/07/01", "Term_EndDate", "1403/09/30", "returnUrl", page));
+            Assert.Contains("Fall " + user.UserName, user.Send(page, "/Term/Register", "=Term_ID", term.Term_ID.ToString(), "Term_Name", "Fall " + user.UserName,
+                "Term_BeginDate", "1403/07/01", "Term_EndDate", "1403/09/30"));
             Assert.Contains("ترم حذف شد.", user.Get("/Company/Term/Delete/" + term.Term_ID + "?returnUrl=/Company/Term"));
         });
 
@@ -103,8 +102,8 @@ namespace Solmedex.Tests
         public void BranchIsEditedAndListed() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Company");
-            string after = user.Post("/Company/Branch/Register", "Branch_ID", user.BranchID.ToString(), "Branch_Name", "North " + user.UserName,
-                "Branch_Code", "12", "Branch_PersonelPaymentStartDay", "1", "returnUrl", "/Company/Branch?PageIndex=999");
+            string after = user.Send("/Company/Branch?PageIndex=999", "/Branch/Register", "=Branch_ID", user.BranchID.ToString(), "Branch_Name", "North " + user.UserName,
+                "Branch_Code", "12", "Branch_PersonelPaymentStartDay", "1");
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Contains("North " + user.UserName, after);   // on the last page, where the newest branches are
         });
@@ -149,11 +148,10 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string code = (Str_StuffGroup.SelectStr_StuffGroupMaxCode(1) + 1).ToString();
-            user.Post("/Company/Stuff/Group/Register", "StuffGroup_Name", "Books " + user.UserName, "StuffGroup_Code", code);
+            user.Send("/Company/Stuff/Group/Data", "/Group/Register", "StuffGroup_Name", "Books " + user.UserName, "StuffGroup_Code", code);
             var group = Str_StuffGroup.SelectAllStr_StuffGroup(1).Find(g => g.StuffGroup_Name == "Books " + user.UserName);
             string page = "/Company/Stuff?ID=" + group.StuffGroup_ID;
-            string after = user.Post("/Company/Stuff/Register", "Stuff_StuffGroup_Ref", group.StuffGroup_ID.ToString(), "Stuff_Name", "Workbook",
-                "Stuff_Code", "S" + user.UserName, "Stuff_SaleAmount", "2500", "returnUrl", page);
+            string after = user.Send(page, "/Company/Stuff/Register", "Stuff_Name", "Workbook", "Stuff_Code", "S" + user.UserName, "Stuff_SaleAmount", "2500");
             Assert.Contains("Workbook", after);
             long stuff = Str_Stuff.SelectAllStr_Stuff(1, Stuff_StuffGroup_Ref: group.StuffGroup_ID)[0].Stuff_ID;
             Assert.DoesNotContain("Workbook", user.Get("/Company/Stuff/Delete/" + stuff + "?returnUrl=" + Uri.EscapeDataString(page)));
