@@ -39,12 +39,12 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Company");
             string page_ = a[0], name = NewName(), idField = a[1].Split('_')[0] + "_ID";
             bool edits = user.Get(page_).Contains("name=\"" + idField + "\"");
-            string html = user.Post(page_ + "/Register", new[] { idField, "0", a[1], name }.Concat(a.Skip(2)).ToArray());
+            string html = user.Send(page_, page_ + "/Register", new[] { a[1], name }.Concat(a.Skip(2)).ToArray());
             Assert.DoesNotContain("class=\"error\"", html);
             string id = System.Text.RegularExpressions.Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), page_ + "/Delete/(\\d+)").Groups[1].Value;
             if (edits)
             {
-                html = user.Post(page_ + "/Register", new[] { idField, id, a[1], name + "x" }.Concat(a.Skip(2)).ToArray());
+                html = user.Send(page_, page_ + "/Register", new[] { "=" + idField, id, a[1], name + "x" }.Concat(a.Skip(2)).ToArray());
                 Assert.Contains(name + "x", html);
             }
             html = user.Get(page_ + "/Delete/" + id);
@@ -58,12 +58,12 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = NewName();
-            user.Post("/Company/Assessment/Register", "Assessment_ID", "0", "Assessment_Name", name);
+            user.Send("/Company/Assessment", "/Assessment/Register", "Assessment_Name", name);
             long id = Pay_Assessment.SelectAllPay_Assessment(1).Single(x => x.Assessment_Name == name).Assessment_ID;
-            user.Post("/Company/Assessment/Details/Register", "AssessmentDtl_ID", "0", "AssessmentDtl_Assessment_Ref", id.ToString(),
-                "AssessmentDtl_Amount1", "5000", "AssessmentDtl_Amount2", "9000", "AssessmentDtl_Cent", "15", "returnUrl", "/Company/Assessment");
-            user.Post("/Company/Assessment/Details/Register", "AssessmentDtl_ID", "0", "AssessmentDtl_Assessment_Ref", id.ToString(),
-                "AssessmentDtl_Amount1", "1000", "AssessmentDtl_Amount2", "5000", "AssessmentDtl_Cent", "10", "returnUrl", "/Company/Assessment");
+            user.Send("/Company/Assessment/Details/Data/" + id, "/Details/Register",
+                "AssessmentDtl_Amount1", "5000", "AssessmentDtl_Amount2", "9000", "AssessmentDtl_Cent", "15");
+            user.Send("/Company/Assessment/Details/Data/" + id, "/Details/Register",
+                "AssessmentDtl_Amount1", "1000", "AssessmentDtl_Amount2", "5000", "AssessmentDtl_Cent", "10");
             var rows = Pay_AssessmentDtl.SelectAllPay_AssessmentDtl(id);
             Assert.Equal(new[] { 1, 2 }, rows.Select(x => x.AssessmentDtl_Row));
             Assert.Equal(1000m, rows[0].AssessmentDtl_Amount1);
@@ -79,16 +79,10 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string bank = NewName(), account = NewName(), cash = NewName();
-            user.Post("/Company/Bank/Register", "Bank_ID", "0", "Bank_Name", bank);
+            user.Send("/Company/Bank", "/Bank/Register", "Bank_Name", bank);
             long id = Csh_Bank.SelectAllCsh_Bank(1).Single(x => x.Bank_Name == bank).Bank_ID;
             foreach (var (bankRef, name) in new[] { (id.ToString(), account), ("0", cash) })
-            {
-                var fields = new[] { "Account_ID", "0", "Account_Bank_Ref", bankRef, "Account_Name", name, "Account_Number", "123", "Account_FirstAmount", "0",
-                    "Account_OpenDate", "1403/01/01", "returnUrl", "/Company/Bank" }.ToList();
-                foreach (string code in new[] { "Coll", "Moein", "Joz1", "Joz2", "Joz3", "Joz4", "Joz5" })
-                    fields.AddRange(new[] { "Account_" + code, "0", "Account_Pay_" + code, "0", "Account_Ret_" + code, "0" });
-                user.Post("/Company/Bank/Account/Register", fields.ToArray());
-            }
+                user.Send("/Company/Bank/Account/Data/" + bankRef, "/Account/Register", "Account_Name", name, "Account_Number", "123");
             string accounts = user.Get("/Company/Bank/Account/Data/" + id);
             Assert.Contains(account, accounts);
             Assert.DoesNotContain(cash, accounts);
@@ -228,9 +222,9 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string parent = NewName(), child = NewName();
-            user.Post("/Company/ChargePlace/Register", "ChargePlace_ID", "0", "ChargePlace_Parent_Ref", "0", "ChargePlace_Name", parent);
+            user.Send("/Company/ChargePlace", "/ChargePlace/Register", "ChargePlace_Name", parent);
             long id = ChargePlaces.SelectAllChargePlaces(1, null, null, null).Single(x => x.ChargePlace_Name == parent).ChargePlace_ID;
-            user.Post("/Company/ChargePlace/Register", "ChargePlace_ID", "0", "ChargePlace_Parent_Ref", id.ToString(), "ChargePlace_Name", child);
+            user.Send("/Company/ChargePlace", "/ChargePlace/Register", "ChargePlace_Parent_Ref", id.ToString(), "ChargePlace_Name", child);
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/ChargePlace/Delete/" + id));
             long childID = ChargePlaces.SelectAllChargePlaces(1, null, null, null).Single(x => x.ChargePlace_Name == child).ChargePlace_ID;
             user.Get("/Company/ChargePlace/Delete/" + childID);
@@ -243,7 +237,7 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = NewName();
-            user.Post("/Company/ContactStatus/Register", "ContactStatus_ID", "0", "ContactStatus_Name", name);
+            user.Send("/Company/ContactStatus", "/ContactStatus/Register", "ContactStatus_Name", name);
             long id = Adv_ContactStatus.SelectAllAdv_ContactStatus(1).Single(x => x.ContactStatus_Name == name).ContactStatus_ID;
             user.Get("/Company/ContactStatus/Archive/" + id);
             Assert.Contains(id, Adv_ContactStatus.SelectAllAdv_ContactStatus(1, null, true).Select(x => x.ContactStatus_ID));
@@ -257,18 +251,16 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string premium = NewName(), type = NewName(), sign = "Z", number = new Random().Next(10, 99).ToString();
-            user.Post("/Company/PremiumType/Register", "PremiumType_Name", premium, "PremiumType_ParameterSign", sign, "PremiumType_ParameterNumber", number,
-                "PremiumType_Kind", "1", "PremiumType_Operation", "1", "PremiumType_Effect", "1");
-            Assert.Contains("پارامتر محاسباتی قبلاً استفاده شده است.", user.Post("/Company/PremiumType/Register", "PremiumType_Name", NewName(),
-                "PremiumType_ParameterSign", sign, "PremiumType_ParameterNumber", number, "PremiumType_Kind", "1", "PremiumType_Operation", "1", "PremiumType_Effect", "1"));
+            user.Send("/Company/PremiumType", "/PremiumType/Register", "PremiumType_Name", premium, "PremiumType_ParameterSign", sign, "PremiumType_ParameterNumber", number);
+            Assert.Contains("پارامتر محاسباتی قبلاً استفاده شده است.", user.Send("/Company/PremiumType", "/PremiumType/Register", "PremiumType_Name", NewName(),
+                "PremiumType_ParameterSign", sign, "PremiumType_ParameterNumber", number));
             long premiumID = Pay_PremiumType.SelectAllPay_PremiumType(1).Single(x => x.PremiumType_Name == premium).PremiumType_ID;
-            user.Post("/Company/EmployType/Register", "EmployType_Name", type, "EmployType_Time", "08:30", "EmployType_VacationCount", "2", "EmployType_ImpostKind", "true", "EmployType_ImpostCent", "0");
+            user.Send("/Company/EmployType", "/EmployType/Register", "EmployType_Name", type, "EmployType_Time", "08:30", "EmployType_VacationCount", "2");
             var employType = Pay_EmployType.SelectAllPay_EmployType(1).Single(x => x.EmployType_Name == type);
             Assert.Equal(30, employType.EmployType_Minute);
-            string[] add = { "EmployPremium_EmployType_Ref", employType.EmployType_ID.ToString(), "EmployPremium_PremiumType_Ref", premiumID.ToString(),
-                "EmployPremium_Formula", sign + number, "returnUrl", "/Company/EmployType" };
-            user.Post("/Company/EmployType/Premiums/Register", add);
-            Assert.Contains("عامل قبلاً افزوده شده است", user.Post("/Company/EmployType/Premiums/Register", add));
+            string[] add = { "EmployPremium_PremiumType_Ref", premiumID.ToString(), "EmployPremium_Formula", sign + number };
+            user.Send("/Company/EmployType/Premiums/Data/" + employType.EmployType_ID, "/Premiums/Register", add);
+            Assert.Contains("عامل قبلاً افزوده شده است", user.Send("/Company/EmployType/Premiums/Data/" + employType.EmployType_ID, "/Premiums/Register", add));
             Assert.Contains(premium, user.Get("/Company/EmployType/Premiums/Data/" + employType.EmployType_ID));
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/EmployType/Delete/" + employType.EmployType_ID));
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/PremiumType/Delete/" + premiumID));
@@ -283,7 +275,7 @@ namespace Solmedex.Tests
             Pub_OrgLevel.InsertPub_OrgLevel(ref level);
             string first = NewName(), second = NewName();
             foreach (string title in new[] { first, second })
-                user.Post("/Company/EmploymentTrend/Register", "EmploymentTrend_OrgLevel_Ref", level.OrgLevel_ID.ToString(), "EmploymentTrend_Title", title);
+                user.Send("/Company/EmploymentTrend", "/EmploymentTrend/Register", "EmploymentTrend_OrgLevel_Ref", level.OrgLevel_ID.ToString(), "EmploymentTrend_Title", title);
             Func<string> order = () => string.Join(",", Pub_EmploymentTrend.SelectAllPub_EmploymentTrend(1).Where(x => x.OrgLevel_Name == level.OrgLevel_Name).Select(x => x.EmploymentTrend_Title));
             Assert.Equal(first + "," + second, order());
             long id = Pub_EmploymentTrend.SelectAllPub_EmploymentTrend(1).Single(x => x.EmploymentTrend_Title == second).EmploymentTrend_ID;
@@ -346,9 +338,9 @@ namespace Solmedex.Tests
             var level = new Pub_OrgLevel { OrgLevel_Company_Ref = 1, OrgLevel_Name = NewName() };
             Pub_OrgLevel.InsertPub_OrgLevel(ref level);
             string unit = NewName(), job = NewName();
-            user.Post("/Company/OrgChart/Register", "OrgChart_ID", "0", "OrgChart_Parent_Ref", "0", "OrgChart_Name", unit);
+            user.Send("/Company/OrgChart", "/OrgChart/Register", "OrgChart_Name", unit);
             long id = Pub_OrgChart.SelectAllPub_OrgChart(1).Single(x => x.OrgChart_Name == unit).OrgChart_ID;
-            user.Post("/Company/OrgJob/Register", "OrgJob_OrgChart_Ref", id.ToString(), "OrgJob_OrgLevel_Ref", level.OrgLevel_ID.ToString(), "OrgJob_Code", "5", "OrgJob_Name", job, "returnUrl", "/Company/OrgChart");
+            user.Send("/Company/OrgJob/" + id, "/OrgJob/Register", "OrgJob_OrgLevel_Ref", level.OrgLevel_ID.ToString(), "OrgJob_Code", "5", "OrgJob_Name", job);
             Assert.Contains(job, user.Get("/Company/OrgJob/" + id));
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/OrgChart/Delete/" + id));
         });
