@@ -136,13 +136,11 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = NewName();
-            user.Post("/Company/Exam/Register", "Exam_ID", "0", "Exam_Name", name, "Exam_PassScore", "50", "Exam_FailScore", "30");
+            user.Send("/Company/Exam", "/Exam/Register", "Exam_Name", name, "Exam_PassScore", "50", "Exam_FailScore", "30");
             long exam = Edu_Exam.SelectAllEdu_Exam(1).Single(x => x.Exam_Name == name).Exam_ID;
             foreach (string score in new[] { "Oral", "Written" })
-                user.Post("/Company/Exam/Score/Register", "ExamScore_ID", "0", "ExamScore_Exam_Ref", exam.ToString(), "ExamScore_Name", score,
-                    "ExamScore_TopOfScore", "100", "ExamScore_Type", "0", "ExamScore_CalcParamSign", "A", "ExamScore_CalcParamNumber", score == "Oral" ? "01" : "02", "returnUrl", "/Company/Exam");
-            string refused = user.Post("/Company/Exam/Score/Register", "ExamScore_ID", "0", "ExamScore_Exam_Ref", exam.ToString(), "ExamScore_Name", "Again",
-                "ExamScore_TopOfScore", "100", "ExamScore_Type", "0", "ExamScore_CalcParamSign", "A", "ExamScore_CalcParamNumber", "01", "returnUrl", "/Company/Exam");
+                user.Send("/Company/Exam/Score/Data/" + exam, "/Score/Register", "ExamScore_Name", score, "ExamScore_CalcParamSign", "A", "ExamScore_CalcParamNumber", score == "Oral" ? "01" : "02");
+            string refused = user.Send("/Company/Exam/Score/Data/" + exam, "/Score/Register", "ExamScore_Name", "Again", "ExamScore_CalcParamSign", "A", "ExamScore_CalcParamNumber", "01");
             Assert.Contains("پارامتر محاسباتی قبلاً استفاده شده است.", refused);
             var scores = Edu_ExamScore.SelectAllEdu_ExamScore(exam);
             Assert.Equal(new[] { "Oral", "Written" }, scores.Select(x => x.ExamScore_Name));
@@ -150,11 +148,9 @@ namespace Solmedex.Tests
             Assert.Equal(new[] { "Written", "Oral" }, Edu_ExamScore.SelectAllEdu_ExamScore(exam).Select(x => x.ExamScore_Name));
             var department = new Pub_Department { Department_Company_Ref = 1, Department_Name = NewName() };
             Pub_Department.InsertPub_Department(ref department);
-            user.Post("/Company/Exam/Department/Register", "ExamDepartmentRel_Exam_Ref", exam.ToString(), "ExamDepartmentRel_Department_Ref", department.Department_ID.ToString(), "returnUrl", "/Company/Exam");
-            Assert.Contains(department.Department_Name, user.Get("/Company/Exam/Department/Data/" + exam));
-            user.Post("/Company/Exam/Analyze/Register", "ScoreAnalyze_ExamScore_Ref", scores[0].ExamScore_ID.ToString(), "ScoreAnalyze_Star", "3",
-                "ScoreAnalyze_From", "80", "ScoreAnalyze_To", "100", "ScoreAnalyze_FaText", "عالی", "returnUrl", "/Company/Exam");
-            Assert.Contains("عالی", user.Get("/Company/Exam/Analyze/Data/" + scores[0].ExamScore_ID));
+            Assert.Contains(department.Department_Name, user.Send("/Company/Exam/Department/Data/" + exam, "/Department/Register", "ExamDepartmentRel_Department_Ref", department.Department_ID.ToString()));
+            Assert.Contains("عالی", user.Send("/Company/Exam/Analyze/Data/" + scores[0].ExamScore_ID, "/Analyze/Register", "ScoreAnalyze_Star", "3",
+                "ScoreAnalyze_From", "80", "ScoreAnalyze_To", "100", "ScoreAnalyze_FaText", "عالی"));
             Assert.Contains("امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: ریزنمره - دپارتمان", user.Get("/Company/Exam/Delete/" + exam));
         });
 
@@ -354,7 +350,7 @@ namespace Solmedex.Tests
             Pub_Department.InsertPub_Department(ref department);
             string page = "/Company/Question?DepartmentID=" + department.Department_ID, category = NewName(), text = NewName();
             Assert.Contains("<select name=\"DepartmentID\"", user.Get(page));
-            user.Post("/Company/Question/Category/Register", "QuestionCategory_Department_Ref", department.Department_ID.ToString(), "QuestionCategory_Name", category, "returnUrl", page);
+            user.Send(page, "/Category/Register", "QuestionCategory_Name", category);
             long categoryID = Exm_QuestionCategory.SelectAllExm_QuestionCategory(1, department.Department_ID).Single().QuestionCategory_ID;
             var form = new MultipartFormDataContent();
             foreach (var (k, v) in new[] { ("Question_QuestionCategory_Ref", categoryID.ToString()), ("Question_Type", "1"), ("Question_Hardness", "2"), ("Question_Text", text), ("returnUrl", page) })
@@ -363,12 +359,11 @@ namespace Solmedex.Tests
             user.Client.PostAsync("/Company/Question/Register", form).Wait();
             var question = Exm_Question.SelectAllExm_Question(categoryID).Single();
             Assert.StartsWith(DateTime.Now.Year + "/", question.Question_Picture);
-            user.Post("/Company/Question/Option/Register", "QuestionOption_Question_Ref", question.Question_ID.ToString(), "QuestionOption_Text", "بله", "QuestionOption_IsAnswer", "on", "returnUrl", page);
+            user.Send(page, "/Option/Register", "=QuestionOption_Question_Ref", question.Question_ID.ToString(), "QuestionOption_Text", "بله", "QuestionOption_IsAnswer", "on");
             string html = user.Get(page);
             Assert.Contains(text, html);
             Assert.Contains("بله", html);
-            html = user.Post("/Company/Question/Register", "Question_ID", question.Question_ID.ToString(), "Question_QuestionCategory_Ref", categoryID.ToString(),
-                "Question_Type", "1", "Question_Hardness", "3", "Question_Text", text + "x", "OldPicture", question.Question_Picture, "returnUrl", page);
+            html = user.Send(page, "/Question/Register", "=Question_ID", question.Question_ID.ToString(), "Question_Hardness", "3", "Question_Text", text + "x");
             Assert.Contains(text + "x", html);
             Assert.Equal(question.Question_Picture, Exm_Question.SelectExm_Question(question.Question_ID).Question_Picture);
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Question/Category/Delete/" + categoryID + "?returnUrl=" + Uri.EscapeDataString(page)));
