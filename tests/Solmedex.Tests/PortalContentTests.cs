@@ -59,8 +59,8 @@ namespace Solmedex.Tests
         {
             var company = SignedIn.As("Company");
             string title = Name("News");
-            string list = company.Post("/Company/Portal/News/Register", "News_ID", "0", "News_Title", title, "News_Body", "<b>Body</b>",
-                "News_Date", "1403/01/15", "News_Confirmed", "on", "News_NewsType_Ref", "2", "returnUrl", "/Company/Portal/News");
+            string list = company.Send("/Company/Portal/News", "/News/Register", "News_Title", title, "News_Body", "<b>Body</b>",
+                "News_Date", "1403/01/15", "News_Confirmed", "on", "News_NewsType_Ref", "2");
             Assert.Contains("اطلاعات ثبت شد.", list);
             Assert.Contains(title, list);
             Assert.Contains(title, Guest("/HomeBlog/Index/2"));
@@ -76,7 +76,7 @@ namespace Solmedex.Tests
             var company = SignedIn.As("Company");
             string first = Name("First"), second = Name("Second");
             foreach (string title in new[] { first, second })
-                company.Post("/Company/Portal/News/Register", "News_Title", title, "News_Date", "1403/01/15", "News_NewsType_Ref", "1", "returnUrl", "/Company/Portal/News");
+                company.Send("/Company/Portal/News", "/News/Register", "News_Title", title, "News_Date", "1403/01/15", "News_NewsType_Ref", "1");
             Func<string, Por_News> news = t => Por_News.SelectAllPor_News(1, 1000, 1, null, null, null).Single(n => n.News_Title == t);
             long firstOrder = news(first).News_Order, secondOrder = news(second).News_Order;
             Assert.True(secondOrder > firstOrder);   // the newest is on top
@@ -95,7 +95,7 @@ namespace Solmedex.Tests
         {
             var company = SignedIn.As("Company");
             string name = Name("Album");
-            Assert.Contains(name, company.Post("/Company/Portal/Album/Register", "Album_Name", name, "Album_Active", "on", "returnUrl", "/Company/Portal/Album"));
+            Assert.Contains(name, company.Send("/Company/Portal/Album", "/Album/Register", "Album_Name", name, "Album_Active", "on"));
             Por_Album album = Por_Album.SelectAllPor_Album(1, 1000, 1, null, null).Single(a => a.Album_Name == name);
             var image = new Por_AlbumImage { AlbumImage_Album_Ref = album.Album_ID, AlbumImage_Title = "Beach", AlbumImage_Path = "2024/01/01/beach.png" };
             Por_AlbumImage.InsertPor_AlbumImage(ref image);
@@ -149,7 +149,7 @@ namespace Solmedex.Tests
             Edu_CertificateRequest.InsertEdu_CertificateRequest(ref request);
             string page = "/Company/Portal/CertificateRequest?CertificateID=" + certificate.Certificate_ID;
             Assert.Contains(certificate.Certificate_Name, company.Get(page));
-            string after = company.Post("/Company/Portal/CertificateRequest/Register", "CertificateRequest_ID", request.CertificateRequest_ID.ToString(), "CertificateRequest_Status", "2", "returnUrl", page);
+            string after = company.Send(page, "/CertificateRequest/Register", "=CertificateRequest_ID", request.CertificateRequest_ID.ToString(), "CertificateRequest_Status", "2");
             Assert.Contains("اطلاعات ویرایش شد.", after);
             Assert.Equal(2, Edu_CertificateRequest.SelectEdu_CertificateRequest(request.CertificateRequest_ID).CertificateRequest_Status);
             Assert.DoesNotContain(certificate.Certificate_Name + "</td>", company.Get("/Company/Portal/CertificateRequest/Delete/" + request.CertificateRequest_ID + "?returnUrl=" + HttpUtility.UrlEncode(page)));
@@ -181,14 +181,14 @@ namespace Solmedex.Tests
         {
             var company = SignedIn.As("Company");
             string type = Name("Type"), group = Name("Group"), course = Name("Course"), resource = Name("Resource");
-            Assert.Contains(type, company.Post("/Company/Portal/Course/Group/Type/Register", "CourseGroupType_Name", type, "CourseGroupType_Active", "on"));
+            Assert.Contains(type, company.Send("/Company/Portal/Course", "/Type/Register", "CourseGroupType_Name", type, "CourseGroupType_Active", "on"));
             long typeID = Por_CourseGroupType.SelectAllPor_CourseGroupType(1).Single(t => t.CourseGroupType_Name == type).CourseGroupType_ID;
             string groups = "/Company/Portal/Course/Group/Data/" + typeID;
-            Assert.Contains(group, company.Post("/Company/Portal/Course/Group/Register", "CourseGroup_CourseGroupType_Ref", typeID.ToString(), "CourseGroup_Name", group, "CourseGroup_Active", "on", "returnUrl", groups));
+            Assert.Contains(group, company.Send(groups, "/Group/Register", "CourseGroup_Name", group, "CourseGroup_Active", "on"));
             long groupID = Por_CourseGroup.SelectAllPor_CourseGroup(typeID).Single().CourseGroup_ID;
-            Assert.Contains(course, company.Post("/Company/Portal/Course/Register", "Course_CourseGroup_Ref", groupID.ToString(), "Course_Name", course, "Course_Active", "on", "returnUrl", "/Company/Portal/Course/Data/" + groupID));
+            Assert.Contains(course, company.Send("/Company/Portal/Course/Data/" + groupID, "/Course/Register", "Course_Name", course, "Course_Active", "on"));
             long courseID = Por_Course.SelectAllPor_Course(groupID).Single().Course_ID;
-            Assert.Contains(resource, company.Post("/Company/Portal/Course/Resource/Register", "CourseResource_Course_Ref", courseID.ToString(), "CourseResource_Name", resource, "CourseResource_Active", "on", "returnUrl", "/Company/Portal/Course/Resource/Data/" + courseID));
+            Assert.Contains(resource, company.Send("/Company/Portal/Course/Resource/Data/" + courseID, "/Resource/Register", "CourseResource_Name", resource, "CourseResource_Active", "on"));
             Assert.Contains(group, Guest("/"));
             Assert.Contains(course, Guest("/HomeService/Index/" + groupID));
             Assert.Contains(resource, Guest("/HomeService/Details/" + courseID));
@@ -250,7 +250,7 @@ namespace Solmedex.Tests
             var company = SignedIn.As("Company");
             Assert.Contains(question, company.Get("/Company/Portal/Faq?Confirmed=false"));
             long id = Por_Faq.SelectAllPor_Faq(1, 1000, 1, null, false).Single(f => f.Faq_Question == question).Faq_ID;
-            company.Post("/Company/Portal/Faq/Register", "Faq_ID", id.ToString(), "Faq_Question", question, "Faq_Answer", "The answer", "Faq_Confirmed", "on", "Faq_Date", "1403/02/02", "returnUrl", "/Company/Portal/Faq");
+            company.Send("/Company/Portal/Faq?Confirmed=false&PageIndex=999", "/Faq/Register", "=Faq_ID", id.ToString(), "Faq_Answer", "The answer", "Faq_Confirmed", "on");
             string faq = Guest("/Home/Faq");
             Assert.Contains(question, faq);
             Assert.Contains("The answer", faq);
@@ -262,10 +262,10 @@ namespace Solmedex.Tests
             var company = SignedIn.As("Company");
             long about = Por_Page.SelectAllPor_Page(1, null, "AboutUS").Single(p => p.Page_Branch_Ref == null).Page_ID;
             string body = Name("We teach");
-            company.Post("/Company/Portal/Page/Register", "Page_ID", about.ToString(), "Page_Title", "About", "Page_Body", "<i>" + body + "</i>", "Page_Active", "on");
+            company.Send("/Company/Portal/Page", "/Page/Register", "=Page_ID", about.ToString(), "Page_Body", "<i>" + body + "</i>");
             Assert.Contains("<i>" + body + "</i>", Guest("/"));
             string title = Name("Terms");
-            Assert.Contains(title, company.Post("/Company/Portal/Page/Register", "Page_ID", "0", "Page_Title", title, "Page_Body", "Terms text", "Page_Active", "on"));
+            Assert.Contains(title, company.Send("/Company/Portal/Page", "/Page/Register", "Page_Title", title, "Page_Body", "Terms text", "Page_Active", "on"));
             long id = Por_Page.SelectAllPor_Page(1).Single(p => p.Page_Title == title).Page_ID;
             Assert.Contains("Terms text", Guest("/Home/CPage/" + id));
             Assert.Equal(1, Por_Page.SelectPor_Page(id).Page_Visit);
@@ -276,11 +276,11 @@ namespace Solmedex.Tests
         {
             var company = SignedIn.As("Company");
             string title = Name("Poll");
-            company.Post("/Company/Portal/Poll/Register", "Poll_Title", title, "Poll_IsPublic", "on", "Poll_Active", "on", "returnUrl", "/Company/Portal/Poll");
+            company.Send("/Company/Portal/Poll", "/Poll/Register", "Poll_Title", title, "Poll_IsPublic", "on", "Poll_Active", "on");
             long poll = Por_Poll.SelectAllPor_Poll(1, 1000, 1).Single(p => p.Poll_Title == title).Poll_ID;
-            company.Post("/Company/Portal/Poll/Question/Register", "PollQuestion_Poll_Ref", poll.ToString(), "PollQuestion_Title", "How good?", "PollQuestion_Type", "1", "PollQuestion_Active", "on", "returnUrl", "/Company/Portal/Poll");
+            company.Send("/Company/Portal/Poll?PageIndex=999", "/Question/Register", "=PollQuestion_Poll_Ref", poll.ToString(), "PollQuestion_Title", "How good?", "PollQuestion_Active", "on");
             long question = Por_PollQuestion.SelectAllPor_PollQuestion(poll).Single().PollQuestion_ID;
-            string page = company.Post("/Company/Portal/Poll/Option/Register", "PollQuestionOption_PollQuestion_Ref", question.ToString(), "PollQuestionOption_Title", "Great", "PollQuestionOption_Active", "on", "returnUrl", "/Company/Portal/Poll");
+            string page = company.Send("/Company/Portal/Poll?PageIndex=999", "/Option/Register", "=PollQuestionOption_PollQuestion_Ref", question.ToString(), "PollQuestionOption_Title", "Great", "PollQuestionOption_Active", "on");
             Assert.Contains(title, page);
             Assert.Contains("How good?", page);
             Assert.Contains("Great", page);
@@ -307,8 +307,8 @@ namespace Solmedex.Tests
             var text = new Por_PollAnswerQuestion { PollAnswerQuestion_PollAnswer_Ref = answer.PollAnswer_ID, PollAnswerQuestion_PollQuestion_Ref = question.PollQuestion_ID, PollAnswerQuestion_Text = "Because" };
             Por_PollAnswerQuestion.InsertPor_PollAnswerQuestion(ref text);
             Assert.Contains("امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: ", company.Get("/Company/Portal/Poll/Delete/" + poll.Poll_ID + "?returnUrl=/Company/Portal/Poll"));
-            Assert.Contains("امکان ویرایش به علت ثبت پاسخ وجود ندارد", company.Post("/Company/Portal/Poll/Question/Register", "PollQuestion_ID", question.PollQuestion_ID.ToString(),
-                "PollQuestion_Poll_Ref", poll.Poll_ID.ToString(), "PollQuestion_Title", "Renamed", "PollQuestion_Type", "1", "returnUrl", "/Company/Portal/Poll"));
+            Assert.Contains("امکان ویرایش به علت ثبت پاسخ وجود ندارد", company.Send("/Company/Portal/Poll?PageIndex=999", "/Question/Register", "=PollQuestion_ID", question.PollQuestion_ID.ToString(),
+                "PollQuestion_Title", "Renamed"));
             Assert.Equal("Why?", Por_PollQuestion.SelectPor_PollQuestion(question.PollQuestion_ID).PollQuestion_Title);
             Assert.Contains("Because", company.Get("/Company/Portal/Poll/Result/" + poll.Poll_ID));
         });
@@ -332,12 +332,12 @@ namespace Solmedex.Tests
             var company = SignedIn.As("Company");
             string first = Name("Slide"), second = Name("Slide");
             foreach (string title in new[] { first, second })
-                company.Post("/Company/Portal/Slider/Register", "Slider_Title", title, "Slider_Link", "/" + title, "Slider_IsVisible", "on");
+                company.Send("/Company/Portal/Slider", "/Slider/Register", "Slider_Title", title, "Slider_Link", "/" + title, "Slider_IsVisible", "on");
             long firstID = Por_Slider.SelectAllPor_Slider(1).Single(s => s.Slider_Title == first).Slider_ID;
             string home = Guest("/");
             Assert.True(home.IndexOf(second) < home.IndexOf(first));   // the newest first
             company.Get("/Company/Portal/Slider/IncreaseOrder/" + firstID);
-            company.Post("/Company/Portal/Slider/Register", "Slider_ID", firstID.ToString(), "Slider_Title", first, "Slider_Link", "/" + first, "Slider_IsVisible", "on");
+            company.Send("/Company/Portal/Slider", "/Slider/Register", "=Slider_ID", firstID.ToString());
             home = Guest("/");                                           // moved up, and an edit keeps its place
             Assert.True(home.IndexOf(first) < home.IndexOf(second));
         });
