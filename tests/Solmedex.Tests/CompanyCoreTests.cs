@@ -30,8 +30,7 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             Assert.Contains("name=\"Company_Name\" value=\"Solmedex\"", user.Get("/Company/Info"));
-            string after = user.Post("/Company/Register", "Company_ID", "1", "Company_Name", "Solmedex", "Company_Manager", "Manager " + user.UserName,
-                "Company_Latitude", "0", "Company_Longitude", "0", "Company_MaxRegDiscountPercent", "0", "Company_MaxRegDiscountCount", "0");
+            string after = user.Send("/Company/Info", "/Company/Register", "Company_Manager", "Manager " + user.UserName);
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Contains("value=\"Manager " + user.UserName + "\"", after);
             // The year page hands the chosen year to the Solmedex cookie (and the user's access text to PermissionC).
@@ -42,7 +41,7 @@ namespace Solmedex.Tests
         public void YearIsAddedMadeCurrentAndDeleted() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Company");
-            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Company/Year/Register", "Year_No", "1390", "Year_BeginDate", "1390/01/01", "Year_EndDate", "1390/12/29"));
+            Assert.Contains("اطلاعات ثبت شد.", user.Send("/Company/Year", "/Year/Register", "Year_No", "1390", "Year_BeginDate", "1390/01/01", "Year_EndDate", "1390/12/29"));
             var year = Pub_Year.SelectAllPub_Year(1).Find(y => y.Year_No == 1390);
             Assert.Contains("سال مالی جاری تغییر کرد", user.Get("/Company/Year/SetCurrent/" + year.Year_ID));
             Assert.True(Pub_Year.SelectPub_Year(year.Year_ID).Year_IsCurrent);
@@ -56,7 +55,7 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "Clerk " + user.UserName;
-            Assert.Contains(name, user.Post("/Company/Access/Register", "Access_Name", name, "Access_Permission", "0101", "Access_AttendancePrintCount", "2", "Access_RegistrationPrintCount", "3"));
+            Assert.Contains(name, user.Send("/Company/Access", "/Access/Register", "Access_Name", name, "Access_Permission", "0101", "Access_AttendancePrintCount", "2", "Access_RegistrationPrintCount", "3"));
             long id = Pub_Access.SelectAllPub_Access(1).Find(a => a.Access_Name == name).Access_ID;
             Assert.DoesNotContain(name, user.Get("/Company/Access/Delete/" + id));
         });
@@ -66,12 +65,12 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "Spring " + user.UserName;
-            user.Post("/Company/Term/Register", "Term_Name", name, "Term_BeginDate", "1403/01/01", "Term_EndDate", "1403/03/31", "returnUrl", "/Company/Term");
+            user.Send("/Company/Term", "/Term/Register", "Term_Name", name, "Term_BeginDate", "1403/01/01", "Term_EndDate", "1403/03/31");
             var term = Edu_Term.SelectAllDepartmentTerms(1, 0).Find(t => t.Term_Name == name);
             string page = "/Company/Term?PageIndex=" + (Edu_Term.SelectAllEdu_TermCount(1) + 19) / 20;   // a new term is last, 20 a page
             Assert.Contains(name, user.Get(page));
-            Assert.Contains("Fall " + user.UserName, user.Post("/Company/Term/Register", "Term_ID", term.Term_ID.ToString(), "Term_Name", "Fall " + user.UserName,
-                "Term_BeginDate", "1403/07/01", "Term_EndDate", "1403/09/30", "returnUrl", page));
+            Assert.Contains("Fall " + user.UserName, user.Send(page, "/Term/Register", "=Term_ID", term.Term_ID.ToString(), "Term_Name", "Fall " + user.UserName,
+                "Term_BeginDate", "1403/07/01", "Term_EndDate", "1403/09/30"));
             Assert.Contains("ترم حذف شد.", user.Get("/Company/Term/Delete/" + term.Term_ID + "?returnUrl=/Company/Term"));
         });
 
@@ -83,19 +82,25 @@ namespace Solmedex.Tests
             Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
             string page = "/Company/Course?GroupID=" + group.CourseGroup_ID;
             Assert.Contains(group.CourseGroup_Name, user.Get(page));
-            string after = user.Post("/Company/Course/Register", "Course_CourseGroup_Ref", group.CourseGroup_ID.ToString(), "Course_Name", "English 1",
-                "Course_Salary", "1500", "Course_SessionCount", "12", "returnUrl", page);
-            Assert.Contains("English 1", after);
-            long course = Edu_Course.SelectAllEdu_Course(1, Course_CourseGroup_Ref: group.CourseGroup_ID)[0].Course_ID;
-            Assert.DoesNotContain("English 1", user.Get("/Company/Course/Delete/" + course + "?returnUrl=" + Uri.EscapeDataString(page)));
+            Assert.Contains("English 1", user.Send(page, "/Company/Course/Register", "Course_Name", "English 1", "Course_Salary", "1500", "Course_SessionCount", "12"));
+            user.Send(page, "/Company/Course/Register", "Course_Name", "English 2");
+            var courses = Edu_Course.SelectAllEdu_Course(1, Course_CourseGroup_Ref: group.CourseGroup_ID);
+            long first = courses.Find(c => c.Course_Name == "English 1").Course_ID, second = courses.Find(c => c.Course_Name == "English 2").Course_ID;
+            // English 2's row lists the course it asks for first.
+            string after = user.Send(page, "/Prerequisite/Register", "=CoursePrerequisite_Course_Ref", second.ToString(), "CoursePrerequisite_Prerequisite_Ref", first.ToString());
+            Assert.Matches("<td>English 1</td>\\s*<td><a href=\"/Company/Course/Prerequisite/Delete/", after);
+            user.Send(page, "/Course/Branch/Register", "=Course_ID", second.ToString(), "Branch_ID", user.BranchID.ToString());
+            Assert.Contains("Branch " + user.UserName, user.Get("/Company/Course/Branches/" + second));
+            user.Get("/Company/Course/Prerequisite/Delete/" + CoursePrerequisites.SelectAllCoursePrerequisites(second)[0].CoursePrerequisite_ID + "?returnUrl=/Company/Index");
+            Assert.Contains("اطلاعات حذف شد.", user.Get("/Company/Course/Delete/" + first + "?returnUrl=" + Uri.EscapeDataString(page)));
         });
 
         [Fact]
         public void BranchIsEditedAndListed() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Company");
-            string after = user.Post("/Company/Branch/Register", "Branch_ID", user.BranchID.ToString(), "Branch_Name", "North " + user.UserName,
-                "Branch_Code", "12", "Branch_PersonelPaymentStartDay", "1", "returnUrl", "/Company/Branch?PageIndex=999");
+            string after = user.Send("/Company/Branch?PageIndex=999", "/Branch/Register", "=Branch_ID", user.BranchID.ToString(), "Branch_Name", "North " + user.UserName,
+                "Branch_Code", "12", "Branch_PersonelPaymentStartDay", "1");
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Contains("North " + user.UserName, after);   // on the last page, where the newest branches are
         });
@@ -124,9 +129,14 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "Group " + user.UserName;
-            Assert.Contains(name, user.Post("/Company/Customer/Group/Register", "CustomerGroup_Name", name));
+            Assert.Contains(name, user.Send("/Company/Customer/Group", "/Group/Register", "CustomerGroup_Name", name));
             var group = Pub_CustomerGroup.SelectAllPub_CustomerGroup(1).Find(g => g.CustomerGroup_Name == name);
-            Assert.Contains("Renamed " + user.UserName, user.Post("/Company/Customer/Group/Register", "CustomerGroup_ID", group.CustomerGroup_ID.ToString(), "CustomerGroup_Name", "Renamed " + user.UserName));
+            user.Send("/Company/Customer/Group", "/Group/Register", "CustomerGroup_Name", "Child " + user.UserName, "CustomerGroup_Parent_Ref", group.CustomerGroup_ID.ToString());
+            Assert.Contains("Renamed " + user.UserName, user.Send("/Company/Customer/Group", "/Group/Register", "=CustomerGroup_ID", group.CustomerGroup_ID.ToString(), "CustomerGroup_Name", "Renamed " + user.UserName));
+            // A parent is kept while a child group names it.
+            Assert.Contains("وجود ندارد: Pub_CustomerGroup", user.Get("/Company/Customer/Group/Delete/" + group.CustomerGroup_ID));
+            long child = Pub_CustomerGroup.SelectAllPub_CustomerGroup(1).Find(g => g.CustomerGroup_Name == "Child " + user.UserName).CustomerGroup_ID;
+            Assert.Contains("گروه حذف شد.", user.Get("/Company/Customer/Group/Delete/" + child));
             Assert.Contains("گروه حذف شد.", user.Get("/Company/Customer/Group/Delete/" + group.CustomerGroup_ID));
         });
 
@@ -135,11 +145,10 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string code = (Str_StuffGroup.SelectStr_StuffGroupMaxCode(1) + 1).ToString();
-            user.Post("/Company/Stuff/Group/Register", "StuffGroup_Name", "Books " + user.UserName, "StuffGroup_Code", code);
+            user.Send("/Company/Stuff/Group/Data", "/Group/Register", "StuffGroup_Name", "Books " + user.UserName, "StuffGroup_Code", code);
             var group = Str_StuffGroup.SelectAllStr_StuffGroup(1).Find(g => g.StuffGroup_Name == "Books " + user.UserName);
             string page = "/Company/Stuff?ID=" + group.StuffGroup_ID;
-            string after = user.Post("/Company/Stuff/Register", "Stuff_StuffGroup_Ref", group.StuffGroup_ID.ToString(), "Stuff_Name", "Workbook",
-                "Stuff_Code", "S" + user.UserName, "Stuff_SaleAmount", "2500", "returnUrl", page);
+            string after = user.Send(page, "/Company/Stuff/Register", "Stuff_Name", "Workbook", "Stuff_Code", "S" + user.UserName, "Stuff_SaleAmount", "2500");
             Assert.Contains("Workbook", after);
             long stuff = Str_Stuff.SelectAllStr_Stuff(1, Stuff_StuffGroup_Ref: group.StuffGroup_ID)[0].Stuff_ID;
             Assert.DoesNotContain("Workbook", user.Get("/Company/Stuff/Delete/" + stuff + "?returnUrl=" + Uri.EscapeDataString(page)));
@@ -150,18 +159,41 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "T" + user.UserName;
-            string after = user.Post("/Company/Teacher/Register", "Customer_FName", "Mina", "Customer_LName", name, "Customer_Sex", "2", "Customer_MarriageType", "1",
-                "Customer_Active", "on", "Customer_Username", name, "Customer_Password", "pass1234", "returnUrl", "/Company/Teacher?Keyword=" + name);
+            // A field the company requires of the teacher form (type 2) is required there.
+            user.Send("/Company/RequiredFields", "/RequiredFields/Register", "RequiredField_Type", "2", "RequiredField_Field", "Customer_InsuranceNo");
+            string after = user.Send("/Company/Teacher", "/Company/Teacher/Register", "Customer_FName", "Mina", "Customer_LName", name, "Customer_Sex", "2",
+                "Customer_Username", name, "Customer_Password", "pass1234");
             Assert.Contains("اطلاعات ثبت شد.", after);
-            Assert.Contains(name, after);
+            Assert.Contains("name=\"Customer_InsuranceNo\" required=\"required\"", after);
+            user.Get("/Company/RequiredFields/Delete/" + Pub_RequiredField.SelectAllPub_RequiredField(1, 2).Find(f => f.RequiredField_Field == "Customer_InsuranceNo").RequiredField_ID);
             Assert.True(Roles.IsUserInRole(name, "Teacher"));
             long teacher = Pub_Customer.SelectPub_Customer(null, 1, Customer_UserID: (Guid)Membership.GetUser(name).ProviderUserKey).Customer_ID;
-            string page = "/Company/Teacher?Keyword=" + name;
-            after = user.Post("/Company/Teacher/Branch/Register", "CustomerBranchRel_Customer_Ref", teacher.ToString(), "CustomerBranchRel_Branch_Ref", user.BranchID.ToString(),
-                "CustomerBranchRel_CustomerGroup_Ref", "0", "CustomerBranchRel_Code", "0", "returnUrl", page);
+            // The search form's branch is the one a teacher is added to; the group list is that branch's.
+            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = 1, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "Staff " + user.UserName };
+            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
+            var level = new Pub_OrgLevel { OrgLevel_Company_Ref = 1, OrgLevel_Name = "Level " + user.UserName };
+            Pub_OrgLevel.InsertPub_OrgLevel(ref level);
+            string page = "/Company/Teacher?Keyword=" + name + "&BranchID=" + user.BranchID;
+            after = user.Send(page, "/Teacher/Branch/Register", "=CustomerBranchRel_Customer_Ref", teacher.ToString(),
+                "OrgLevelList", "[{\"CustomerOrgLevelRel_OrgLevel_Ref\":" + level.OrgLevel_ID + ",\"isNew\":true}]");
             Assert.Contains("اطلاعات ثبت شد.", after);
-            Assert.Contains("<td>Branch " + user.UserName + "</td>", after);
+            Assert.Matches("<td>Branch " + user.UserName + "</td>\\s*<td>Staff " + user.UserName + "</td>", after);
+            // A course of the teacher's, and its price for a class type picked as the list starts.
+            var courses = new Edu_CourseGroup { CourseGroup_Company_Ref = 1, CourseGroup_Name = "G" + user.UserName };
+            Edu_CourseGroup.InsertEdu_CourseGroup(ref courses);
+            var course = new Edu_Course { Course_CourseGroup_Ref = courses.CourseGroup_ID, Course_Name = "Course " + user.UserName };
+            Edu_Course.InsertEdu_Course(ref course);
+            var type = new Edu_ClassType { ClassType_Company_Ref = 1, ClassType_Name = "Type " + user.UserName };
+            Edu_ClassType.InsertEdu_ClassType(ref type);
+            user.Send(page, "/Teacher/Course/Register", "=CourseTeacherRel_Customer_Ref", teacher.ToString(), "CourseTeacherRel_Course_Ref", course.Course_ID.ToString());
+            long rel = CourseTeacher.SelectAllCourseTeacher(1, teacher)[0].CourseTeacherRel_ID;
+            user.Send("/Company/Teacher/Course/ClassType/" + rel, "/ClassType/Register", "CourseTeacherClassTypeRel_PriceSession", "500");
+            Assert.NotEqual(0, Edu_CourseTeacherClassTypeRel.SelectAllEdu_CourseTeacherClassTypeRel(rel)[0].CourseTeacherClassTypeRel_ClassType_Ref);
+            user.Get("/Company/Teacher/Course/Delete/" + rel + "?returnUrl=/Company/Index");
             long relation = CustomerBranchRelation.SelectAllCustomerBranchRelation(teacher, 2)[0].CustomerBranchRel_ID;
+            // The branch's row takes its org level off, or the teacher could not go.
+            user.Send(page, "/Teacher/Branch/Register", "=CustomerBranchRel_ID", relation.ToString(),
+                "OrgLevelDelete", Pub_CustomerOrgLevelRel.SelectAllPub_CustomerOrgLevelRel(user.BranchID, teacher)[0].CustomerOrgLevelRel_ID.ToString());
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Company/Teacher/Branch/Delete/" + relation + "?returnUrl=" + Uri.EscapeDataString(page)));
             after = user.Get("/Company/Teacher/Delete/" + teacher + "?returnUrl=" + Uri.EscapeDataString(page));
             Assert.Contains("اطلاعات حذف شد.", after);
