@@ -164,6 +164,7 @@ namespace Solmedex.Tests
             string after = user.Send("/Company/Teacher", "/Company/Teacher/Register", "Customer_FName", "Mina", "Customer_LName", name, "Customer_Sex", "2",
                 "Customer_Username", name, "Customer_Password", "pass1234");
             Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.DoesNotContain("<p class=\"error\">", after);
             Assert.Contains("name=\"Customer_InsuranceNo\" required=\"required\"", after);
             user.Get("/Company/RequiredFields/Delete/" + Pub_RequiredField.SelectAllPub_RequiredField(1, 2).Find(f => f.RequiredField_Field == "Customer_InsuranceNo").RequiredField_ID);
             Assert.True(Roles.IsUserInRole(name, "Teacher"));
