@@ -49,6 +49,11 @@ create function SelectUser_Departments(UserName text = null, Department_Company_
 returns setof Pub_Department_View language sql as $$
   select * from Pub_Department_View v
   where ($2 is null or v.Department_Company_Ref = $2)
+    and exists (select 1 from Pub_UserDepartmentRel r
+      join Pub_User u on u.User_ID = r.UserDepartmentRel_User_Ref
+      join aspnet_Users a on a.UserId = u.User_UserID
+      where r.UserDepartmentRel_Department_Ref = v.Department_ID and ($3 is null or r.UserDepartmentRel_Branch_Ref = $3)
+        and ($1 is null or a.LoweredUserName = lower($1)))
   order by v.Department_ID $$;
 
 create function CanDeleteDepartment(Department_ID bigint = null)
