@@ -227,14 +227,27 @@ returns setof Pub_Customer_View language sql as $$
   where ($3 is null or v.Customer_BirthDay = $3)
   order by v.Customer_ID $$;
 
+-- The teachers of the class's branch: customers there as teachers (kind 2) with an org level of the teacher type (3).
 create function SelectAllPossibleTeacherForClass(Class_ID bigint = null)
 returns setof Pub_Customer_View language sql as $$
-  select * from Pub_Customer_View v
+  select (jsonb_populate_record(v, jsonb_build_object('customerbranchrel_code', r.CustomerBranchRel_Code))).*
+  from Edu_Class c
+  join Pub_CustomerBranchRel r on r.CustomerBranchRel_Branch_Ref = c.Class_Branch_Ref and r.CustomerBranchRel_Kind = 2
+  join Pub_Customer_View v on v.Customer_ID = r.CustomerBranchRel_Customer_Ref
+  where c.Class_ID = $1
+    and exists (select 1 from Pub_CustomerOrgLevelRel o join Pub_OrgLevel l on l.OrgLevel_ID = o.CustomerOrgLevelRel_OrgLevel_Ref
+                where o.CustomerOrgLevelRel_Customer_Ref = v.Customer_ID and o.CustomerOrgLevelRel_Branch_Ref = c.Class_Branch_Ref and l.OrgLevel_Type = 3)
   order by v.Customer_ID $$;
 
+-- Those of them who teach no other class at any of the class's times (times compared as HH:mm text).
 create function SelectAllPossibleTeacherForClassByTime(Class_ID bigint = null)
 returns setof Pub_Customer_View language sql as $$
-  select * from Pub_Customer_View v
+  select * from SelectAllPossibleTeacherForClass($1) v
+  where not exists (select 1 from Edu_ClassTeacherRel t
+    join Edu_ClassTime ot on ot.ClassTime_Class_Ref = t.ClassTeacherRel_Class_Ref
+    join Edu_ClassTime ct on ct.ClassTime_Class_Ref = $1 and ct.ClassTime_Day = ot.ClassTime_Day
+      and ot.ClassTime_BeginTime < ct.ClassTime_EndTime and ct.ClassTime_BeginTime < ot.ClassTime_EndTime
+    where t.ClassTeacherRel_Teacher_Ref = v.Customer_ID and t.ClassTeacherRel_Class_Ref <> $1)
   order by v.Customer_ID $$;
 
 -- What keeps a customer in the branch: its classes (as teacher), registrations and cash there.
