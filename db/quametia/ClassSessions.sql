@@ -30,7 +30,7 @@ create function SelectAllTeacherClassSessionsNoStatus(ClassSessions_Class_Ref bi
   ClassSessions_BeginDate timestamp = null, ClassSessions_EndDate timestamp = null)
 returns setof Edu_ClassSessions_View language sql as $$
   select * from Edu_ClassSessions_View v
-  where ($1 is null or v.ClassSessions_Class_Ref = $1)
+  where ($1 is null or $1 = 0 or v.ClassSessions_Class_Ref = $1)
     and ($2 is null or exists (select 1 from Edu_ClassSessionTeacherRel r where r.ClassSessionTeacherRel_ClassSessions_Ref = v.ClassSessions_ID
       and r.ClassSessionTeacherRel_Teacher_Ref = $2))
     and ($3 is null or v.ClassSessions_Date >= $3)
