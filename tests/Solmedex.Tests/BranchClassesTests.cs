@@ -60,39 +60,49 @@ namespace Solmedex.Tests
         public void StartPagesOpen() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            Assert.Contains("value=\"Branch " + user.UserName + "\"", user.Get("/Branch/Info"));
-            string after = user.Post("/Branch/Register", "Branch_ID", user.BranchID.ToString(), "Branch_Name", "North " + user.UserName, "Branch_Tax", "9",
-                "Branch_CheckRegistrationDebt", "on");
+            string after = user.Send("/Branch/Info", "/Branch/Register", "Branch_Name", "North " + user.UserName, "Branch_Tax", "9", "Branch_CheckRegistrationDebt", "on");
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Contains("value=\"North " + user.UserName + "\"", after);
             Assert.True(Pub_Branch.SelectPub_Branch(user.BranchID).Branch_CheckRegistrationDebt);
-            user.Get("/Branch/Index");
+            Assert.DoesNotContain("/Branch/Register", user.Get("/Branch/Index"));
+            foreach (long branch in new[] { user.BranchID, user.BranchID + 100000 })   // the user's departments are offered in their own branch only
+            {
+                var dep = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = branch, Department_Name = "Dep" + branch + user.UserName };
+                Pub_Department.InsertPub_Department(ref dep);
+                var access = new UserDepartments { UserDepartmentRel_Department_Ref = dep.Department_ID, UserDepartmentRel_Branch_Ref = branch, UserDepartmentRel_User_Ref = user.UserID };
+                UserDepartments.InsertPub_UserDepartmentRel(ref access);
+            }
+            string terms = user.Get("/Branch/Term/Data");
+            Assert.Contains("Dep" + user.BranchID + user.UserName, terms);
+            Assert.DoesNotContain("Dep" + (user.BranchID + 100000) + user.UserName, terms);
             var cls = NewClass(user);
             var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = 1, ClassSessions_Date = DateTime.Today, ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
             Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
             var student = SignedIn.As("Student", user.BranchID);
             Register(cls.Class_ID, student.CustomerID);
             string today = user.Get("/Branch/Today");
+            Assert.DoesNotContain("Input string", today);
             Assert.Contains("<td>" + cls.Class_Title + "</td>", today);   // today's sessions, and their students
             Assert.Contains("<td>" + student.UserName + "</td>", today);
             Assert.Contains("action=\"/Branch/Customer/Search\"", user.Get("/BranchModal/Search"));
         });
 
         [Theory]
-        [InlineData("/Branch/Term", "Term_Name=@|Term_BeginDate=1403/01/01|Term_EndDate=1403/03/31|returnUrl=/Branch/Term", "ترم ثبت شد.", "ترم حذف شد.")]
+        [InlineData("/Branch/Term", "Term_Name=@|Term_BeginDate=1403/01/01|Term_EndDate=1403/03/31", "ترم ثبت شد.", "ترم حذف شد.")]
         [InlineData("/Branch/ClassType", "ClassType_Name=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
-        [InlineData("/Branch/Room", "Room_Name=@|Room_Number=12|Room_Capacity=20", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        [InlineData("/Branch/Room", "Room_Name=@|Room_Number=12", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
         [InlineData("/Branch/Holiday", "Holiday_Date=1403/01/13|Holiday_Description=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
-        [InlineData("/Branch/Certificate", "Certificate_Name=@|Certificate_Price=5000", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
-        [InlineData("/Branch/Access", "Access_Name=@|Access_Permission=0101|Access_AttendancePrintCount=1|Access_RegistrationPrintCount=1", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        [InlineData("/Branch/Certificate", "Certificate_Name=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        [InlineData("/Branch/Access", "Access_Name=@|Access_Permission=0101", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
         public void ListRowIsAddedAndDeleted(string page, string fields, string saved, string deleted) => SignedIn.Run(a =>
         {
             var user = SignedIn.As("Branch");
             string name = "N" + user.UserName;
-            string after = user.Post(a[0] + "/Register", a[1].Replace("@", name).Replace('=', '|').Split('|'));
+            string after = user.Send(a[0], a[0] + "/Register", a[1].Replace("@", name).Replace('=', '|').Split('|'));
             Assert.Contains(a[2], after);
             string id = Id(after, name);
             Assert.NotEqual("", id);
+            Assert.Contains(a[0] + "/Delete/" + id, after);
             after = user.Get(a[0] + "/Delete/" + id + "?returnUrl=" + a[0]);
             Assert.Contains(a[3], after);
             Assert.DoesNotContain("<td>" + name + "</td>", after);
@@ -104,27 +114,27 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             var cls = NewClass(user);
             long group = Edu_Course.SelectEdu_Course(cls.Class_Course_Ref).Course_CourseGroup_Ref;
-            string page = "/Branch/Course/Data/0/" + group;
-            string after = user.Post("/Branch/Course/Register", "Course_CourseGroup_Ref", group.ToString(), "Course_Name", "Branch course " + user.UserName, "Course_Salary", "1500",
-                "Course_SessionCount", "12", "returnUrl", page);
-            Assert.Contains("Branch course " + user.UserName, after);
-            user.Get("/Branch/Course");
+            string after = user.Send("/Branch/Course?GroupID=" + group, "/Branch/Course/Register", "Course_CourseGroup_Ref", group.ToString(), "Course_Name", "Branch course " + user.UserName,
+                "Course_Salary", "1500", "Course_SessionCount", "12");
+            Assert.Contains("اطلاعات ثبت شد.", after);
+            long course = Edu_Course.SelectAllEdu_Course(1, user.BranchID, null, group).Single(c => c.Course_Name == "Branch course " + user.UserName).Course_ID;
+            Assert.Contains("/Branch/Course/Salary/Data/0/" + course, after);   // the row's own pages
         });
 
         [Fact]
         public void NewClassIsRefusedWithoutALicenceAndAClassIsEdited() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
+            var cls = NewClass(user);
+            string id = cls.Class_ID.ToString();
             string after = user.Post("/Branch/Class/Register", "Class_Title", "New " + user.UserName, "Class_Capacity", "10", "returnUrl", "/Branch/Class");
             Assert.DoesNotContain("کلاس ثبت شد.", after);
             Assert.DoesNotContain("New " + user.UserName, after);
-            var cls = NewClass(user);
-            Assert.Contains(cls.Class_Title, user.Get("/Branch/Class"));
-            after = user.Post("/Branch/Class/Register", "Class_ID", cls.Class_ID.ToString(), "Class_Course_Ref", cls.Class_Course_Ref.ToString(), "Class_Term_Ref", cls.Class_Term_Ref.ToString(),
-                "Class_Title", "Renamed " + user.UserName, "Class_Capacity", "10", "Class_Online", "0", "Class_SessionCount", "2", "Class_BeginDate", "1403/02/15", "returnUrl", "/Branch/Class");
+            foreach (var page in new[] { "/Branch/Class/Time/Data/", "/Branch/Class/Teacher/Data/", "/Branch/Class/Sessions/" }) Assert.Contains(page + id, after);
+            after = user.Send("/Branch/Class", "/Branch/Class/Register", "=Class_ID", id, "Class_Title", "Renamed " + user.UserName);
             Assert.Contains("کلاس ثبت شد.", after);
             Assert.Equal("Renamed " + user.UserName, Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Title);
-            Assert.Contains("کلاس تائید شد.", user.Post("/Branch/Class/Confirmed/" + cls.Class_ID, "Class_Confirmed", "true", "returnUrl", "/Branch/Class"));
+            Assert.Contains("کلاس تائید شد.", user.Send("/Branch/Class", "/Branch/Class/Confirmed/" + id));
             Assert.True(Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Confirmed);
         });
 
@@ -137,12 +147,12 @@ namespace Solmedex.Tests
             var other = NewClass(user);
             string page = "/Branch/Class/Select/" + cls.Class_ID;
             long room = ClassTimes.SelectAllClassTimes(other.Class_ID)[0].ClassTime_Room_Ref;
-            string after = user.Post("/Branch/Class/Time/Register", "ClassTime_Class_Ref", cls.Class_ID.ToString(), "ClassTime_Room_Ref", room.ToString(), "ClassTime_Day", "1",
-                "ClassTime_BeginTime", "09:00", "ClassTime_EndTime", "11:00", "returnUrl", "/Branch/Class/Time/Data/" + cls.Class_ID);
+            string after = user.Send("/Branch/Class/Time/Data/" + cls.Class_ID, "/Branch/Class/Time/Register", "ClassTime_Room_Ref", room.ToString(), "ClassTime_BeginTime", "09:00",
+                "ClassTime_EndTime", "11:00");
             Assert.Contains("09:00", after);
             foreach (var c in new[] { other, cls })
-                Assert.Contains("استاد ثبت شد.", user.Post("/Branch/Class/Teacher/Register", "ClassTeacherRel_Class_Ref", c.Class_ID.ToString(), "ClassTeacherRel_Teacher_Ref", teacher.CustomerID.ToString(),
-                    "ClassTeacherRel_MainTeacher", "on", "ClassTeacherRel_Payment", "500", "ClassTeacherRel_PaymentType", "2", "returnUrl", "/Branch/Class"));
+                Assert.Contains("<td>" + teacher.UserName + "</td>", user.Send("/Branch/Class/Teacher/Data/" + c.Class_ID, "/Branch/Class/Teacher/Register",
+                    "ClassTeacherRel_Teacher_Ref", teacher.CustomerID.ToString(), "ClassTeacherRel_MainTeacher", "on", "ClassTeacherRel_Payment", "500", "ClassTeacherRel_PaymentType", "2"));
             Assert.True(ClassTeachers.SelectAllClassTeachers(cls.Class_ID)[0].ClassTeacherRel_MainTeacher);
             Assert.Equal(other.Class_ID, ClassTeachers.CheckClassTeacherConflict(cls.Class_ID)[0].ClassTeacherRel_Class_Ref);
             Assert.Contains(other.Class_ID, Edu_ClassTime.CheckClassTimeConflict(cls.Class_ID).ConvertAll(t => t.ClassTime_Class_Ref));
@@ -160,20 +170,23 @@ namespace Solmedex.Tests
             var cls = NewClass(user);
             var rel = new Edu_ClassTeacherRel { ClassTeacherRel_Class_Ref = cls.Class_ID, ClassTeacherRel_Teacher_Ref = teacher.CustomerID, ClassTeacherRel_MainTeacher = true, ClassTeacherRel_Payment = 500, ClassTeacherRel_PaymentType = 2 };
             Edu_ClassTeacherRel.InsertEdu_ClassTeacherRel(ref rel);
-            user.Post("/Branch/Class/Sessions/Create/" + cls.Class_ID, "returnUrl", "/Branch/Class/Sessions/" + cls.Class_ID);
+            string page = "/Branch/Class/Sessions/" + cls.Class_ID;
+            user.Post("/Branch/Class/Sessions/Create/" + cls.Class_ID, "returnUrl", page);
             var sessions = QuameTia.ClassSessions.SelectAllClassSessions(cls.Class_ID, null, null, null);
             Assert.Equal(2, sessions.Count);
             // A session by hand in the class's room at an hour of its first one.
-            string after = user.Post("/Branch/Class/Sessions/Register", "ClassSessions_Class_Ref", cls.Class_ID.ToString(), "ClassSessions_Room_Ref", sessions[0].ClassSessions_Room_Ref.ToString(),
-                "ClassSessions_Date", GlobalFunctions.PersianDate(sessions[0].ClassSessions_Date), "ClassSessions_BeginTime", "09:00", "ClassSessions_EndTime", "11:00", "returnUrl", "/Branch/Class");
+            string after = user.Send(page, "/Branch/Class/Sessions/Register", "ClassSessions_Date", GlobalFunctions.PersianDate(sessions[0].ClassSessions_Date),
+                "ClassSessions_BeginTime", "09:00", "ClassSessions_EndTime", "11:00");
             Assert.Contains("تداخل کلاس با جلسه " + sessions[0].ClassSessions_No + " کلاس کد " + cls.Class_ID, after);
             long session = sessions[0].ClassSessions_ID;
             var substitute = SignedIn.As("Teacher", user.BranchID);
-            user.Post("/Branch/Class/Sessions/Teacher/Register", "ClassSessionTeacherRel_ClassSessions_Ref", session.ToString(), "ClassSessionTeacherRel_Teacher_Ref", substitute.CustomerID.ToString(),
+            user.Send("/Branch/Class/Sessions/Teacher/" + session, "/Branch/Class/Sessions/Teacher/Register", "ClassSessionTeacherRel_Teacher_Ref", substitute.CustomerID.ToString(),
                 "ClassSessionTeacherRel_MainTeacher", "on", "ClassSessionTeacherRel_Payment", "600");
             var teachers = QuameTia.ClassSessionTeachers.SelectAllClassSessionTeachers(session);
             Assert.True(teachers.Find(t => t.ClassSessionTeacherRel_Teacher_Ref == substitute.CustomerID).ClassSessionTeacherRel_MainTeacher);
             Assert.False(teachers.Find(t => t.ClassSessionTeacherRel_Teacher_Ref == teacher.CustomerID).ClassSessionTeacherRel_MainTeacher);
+            string link = Regex.Match(user.Get("/Branch/Teacher/Search/" + substitute.CustomerID), "href=\"(/Branch/Teacher/Search/Sessions/[^\"]*)\"").Groups[1].Value;
+            Assert.Contains(page + "\"", user.Get(link));   // the teacher's sessions, each linking to its class
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Branch/Class/Sessions/DeleteAll/" + cls.Class_ID + "?returnUrl=/Branch/Class"));
             var bare = NewClass(user);   // sessions nothing refers to go
             var one = new Edu_ClassSessions { ClassSessions_Class_Ref = bare.Class_ID, ClassSessions_No = 1, ClassSessions_Date = new DateTime(2024, 5, 4) };
@@ -224,12 +237,14 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             string name = "L" + user.UserName, code = (DateTime.Now.Ticks % 10000000000).ToString("0000000000");
             string page = "/Branch/Student?Keyword=" + name;
-            string after = user.Post("/Branch/Student/Register", "Customer_FName", "Reza", "Customer_LName", name, "Customer_NCode", code, "Customer_Sex", "1",
+            string after = user.Post("/Branch/Student/Register", "CustomerBranchRel_Code", "0", "Customer_FName", "Reza", "Customer_LName", name, "Customer_NCode", code, "Customer_Sex", "1",
                 "Customer_MarriageType", "1", "Customer_Active", "on", "Customer_Username", name, "Customer_Password", "pass1234", "returnUrl", page);
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Contains(name, after);
             Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Post("/Branch/Student/Register", "Customer_FName", "Ali", "Customer_LName", "Other", "Customer_NCode", code,
                 "Customer_Sex", "1", "Customer_MarriageType", "1", "returnUrl", page));
+            Assert.Contains("اطلاعات ثبت شد.", user.Send(page, "/Branch/Student/Register", "Customer_FName", "Ali", "Customer_LName", "Second", "Customer_NCode", "N" + code,
+                "Customer_Username", "M" + name, "Customer_Password", "pass1234"));   // the form as rendered: the next file code
             Assert.Contains(name, user.Get("/Branch/Customer/Search?Kind=1&Keyword=" + name));   // the search the modal's form opens
             long id = Pub_Customer.SelectPub_Customer(code, 1).Customer_ID;
             Assert.Contains("RFID ثبت شد", user.Post("/Branch/Student/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", page));
@@ -255,13 +270,12 @@ namespace Solmedex.Tests
             var student = SignedIn.As("Student", user.BranchID);
             var cls = NewClass(user);
             string page = "/Branch/Registration?ClassID=" + cls.Class_ID;
-            string after = user.Post("/Branch/Registration/Register", "Registration_Class_Ref", cls.Class_ID.ToString(), "StudentList", student.CustomerID.ToString(),
-                "Registration_Salary", "1000", "Registration_RegDate", "1403/02/15", "returnUrl", page);
+            string after = user.Send(page, "/Branch/Registration/Register", "StudentList", student.CustomerID.ToString());
             Assert.Contains("ثبت نام انجام شد.", after);
             var r = QuameTia.Registration.SelectAllRegistration(1, 10, null, cls.Class_ID, true, null, null, null, null, null, null, null, null, null, null, null, null, null)[0];
             Assert.Contains("<td>" + r.Registration_ID + "</td>", after);
-            after = user.Post("/Branch/Registration/Cancel", "ID", r.Registration_ID.ToString(), "Registration_Canceled", "true", "Registration_CancelDesc", "moved",
-                "Registration_CancelWage", "100", "returnUrl", page);
+            Assert.Equal(1000m, r.Registration_Salary);   // the class's salary, as the form starts
+            after = user.Send(page, "/Branch/Registration/Cancel/" + r.Registration_ID, "Registration_Canceled", "true", "Registration_CancelDesc", "moved", "Registration_CancelWage", "100");
             Assert.Contains("ویرایش انجام شد.", after);
             Assert.True(Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Canceled);
         });
@@ -291,9 +305,8 @@ namespace Solmedex.Tests
             var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = 1, ClassSessions_Date = new DateTime(2024, 5, 4), ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
             Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
             string page = "/Branch/Attendance/Data/" + cls.Class_ID;
-            Assert.Contains(student.UserName, user.Get(page));
-            string after = user.Post("/Branch/Attendance/Register", "ClassID", cls.Class_ID.ToString(), "returnUrl", page,
-                "AttendanceList", "[{\"Attendance_ID\":0,\"Attendance_Registration_Ref\":" + r.Registration_ID + ",\"Attendance_ClassSessions_Ref\":" + session.ClassSessions_ID + ",\"Attendance_Status\":1}]");
+            string after = user.Send(page, "/Branch/Attendance/Register");   // the student's session: present
+            Assert.Contains(student.UserName, after);
             Assert.Contains("اطلاعات ثبت شد.", after);
             var saved = Edu_Registration.SelectEdu_Registration(r.Registration_ID);
             Assert.Equal(1, saved.Registration_SessionCount);
@@ -311,9 +324,14 @@ namespace Solmedex.Tests
             Edu_Exam.InsertEdu_Exam(ref exam);
             var item = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "Final", ExamScore_TopOfScore = 100, ExamScore_FinalScore = true, ExamScore_ShowTranscript = true };
             Edu_ExamScore.InsertEdu_ExamScore(ref item);
-            user.Get("/Branch/Score");
-            Assert.Contains(student.UserName, user.Get("/Branch/Score/Data?ClassID=" + cls.Class_ID + "&ExamID=" + exam.Exam_ID));
-            string after = user.Post("/Branch/Score/Register", "returnUrl", "/Branch/Score", "ScoreList", "[{\"Score_ID\":0,\"Score_Registration_Ref\":" + r.Registration_ID
+            var dep = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = user.BranchID, Department_Name = "Dep " + user.UserName };
+            Pub_Department.InsertPub_Department(ref dep);
+            var rel = new Edu_ExamDepartmentRel { ExamDepartmentRel_Exam_Ref = exam.Exam_ID, ExamDepartmentRel_Department_Ref = dep.Department_ID };
+            Edu_ExamDepartmentRel.InsertEdu_ExamDepartmentRel(ref rel);
+            string page = "/Branch/Score?ClassID=" + cls.Class_ID + "&ExamID=" + exam.Exam_ID + "&DepartmentID=" + dep.Department_ID, html = user.Get(page);
+            Assert.Contains(">" + exam.Exam_Name + "<", html);   // the department's exams
+            Assert.Contains(student.UserName, html);
+            string after = user.Send(page, "/Branch/Score/Register", "ScoreList", "[{\"Score_ID\":0,\"Score_Registration_Ref\":" + r.Registration_ID
                 + ",\"Score_Exam_Ref\":" + exam.Exam_ID + ",\"Score_ExamScore_Ref\":" + item.ExamScore_ID + ",\"Score_Score\":85,\"ExamScore_Type\":0,\"ExamScore_FinalScore\":true}]");
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Equal(85f, Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Score);
@@ -321,11 +339,9 @@ namespace Solmedex.Tests
             Assert.Contains("85", user.Get("/Branch/Transcript/Data?ExamID=" + exam.Exam_ID + "&RegistrationID=" + r.Registration_ID));
             var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Branch_Ref = user.BranchID, Certificate_Name = "Cert " + user.UserName, Certificate_LName = "", Certificate_Description = "" };
             Edu_Certificate.InsertEdu_Certificate(ref certificate);
-            user.Get("/Branch/Certificate/Registration");
-            user.Post("/Branch/Certificate/Registration/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(), "Registration_Class_Ref", cls.Class_ID.ToString(),
-                "CertificateIssue_Description", "Issued " + user.UserName, "returnUrl", "/Branch/Certificate/Registration");
+            user.Send("/Branch/Certificate/Registration?ClassID=" + cls.Class_ID, "/Branch/Certificate/Registration/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(),
+                "CertificateIssue_Description", "Issued " + user.UserName);
             Assert.Contains("Issued " + user.UserName, user.Get("/Branch/Certificate/Registration/Data/" + r.Registration_ID));
-            foreach (var p in new[] { "/Branch/Certificate/FreeExam", "/Branch/Certificate/Student" }) user.Get(p);
         });
 
         [Fact]
@@ -445,14 +461,16 @@ namespace Solmedex.Tests
             Edu_FreeExamDtl.InsertEdu_FreeExamDtl(ref dtl);
             string cert = certificate.Certificate_ID.ToString(), customer = student.CustomerID.ToString();
             Assert.Contains("<td>" + dtl.FreeExamDtl_ID + "</td>", user.Get("/Branch/Certificate/FreeExam/Registrations?CustomerID=" + customer));
-            user.Post("/Branch/Certificate/FreeExam/Issue", "Certificate_ID", cert, "FreeExamDtl_Customer_Ref", customer, "CertificateIssue_Description", "Free " + user.UserName, "returnUrl", "/Branch/Certificate/FreeExam");
+            user.Send("/Branch/Certificate/FreeExam?CustomerID=" + customer, "/Branch/Certificate/FreeExam/Issue", "Certificate_ID", cert, "CertificateIssue_Description", "Free " + user.UserName);
             Assert.Contains("Free " + user.UserName, user.Get("/Branch/Certificate/FreeExam/Data/" + dtl.FreeExamDtl_ID));
             var link = Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(student.CustomerID)[0];
             link.CustomerBranchRel_Ok = true;   // the list holds the branch's confirmed students
             Pub_CustomerBranchRel.UpdatePub_CustomerBranchRel_Ok(link);
             Assert.Contains(student.UserName, user.Get("/Branch/Certificate/Student/Students?Keyword=" + student.UserName));
-            user.Post("/Branch/Certificate/Student/Issue", "Certificate_ID", cert, "Customer_ID", customer, "CertificateIssue_Description", "Own " + user.UserName, "returnUrl", "/Branch/Certificate/Student");
+            string page = "/Branch/Certificate/Student?CustomerID=" + customer;
+            user.Send(page, "/Branch/Certificate/Student/Issue", "Certificate_ID", cert, "CertificateIssue_Description", "Own " + user.UserName);
             Assert.Contains("Own " + user.UserName, user.Get("/Branch/Certificate/Student/Data/" + customer));
+            Assert.Contains("value=\"D" + customer + "\"", user.Send(page, "/Branch/Certificate/Student/Deliver", "CertificateIssue_Number", "D" + customer));
         });
 
         // ---------------------------------------------------------------- registration's rules
