@@ -169,16 +169,14 @@ namespace Solmedex.Tests
             user.Get("/Company/RequiredFields/Delete/" + Pub_RequiredField.SelectAllPub_RequiredField(1, 2).Find(f => f.RequiredField_Field == "Customer_InsuranceNo").RequiredField_ID);
             Assert.True(Roles.IsUserInRole(name, "Teacher"));
             long teacher = Pub_Customer.SelectPub_Customer(null, 1, Customer_UserID: (Guid)Membership.GetUser(name).ProviderUserKey).Customer_ID;
-            // The search form's branch is the one a teacher is added to; the group list is that branch's.
-            var group = new Pub_CustomerGroup { CustomerGroup_Company_Ref = 1, CustomerGroup_Branch_Ref = user.BranchID, CustomerGroup_Name = "Staff " + user.UserName };
-            Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
+            // The search form's branch is the one a teacher is added to; the group list is that branch's, at its teachers' group.
             var level = new Pub_OrgLevel { OrgLevel_Company_Ref = 1, OrgLevel_Name = "Level " + user.UserName };
             Pub_OrgLevel.InsertPub_OrgLevel(ref level);
             string page = "/Company/Teacher?Keyword=" + name + "&BranchID=" + user.BranchID;
             after = user.Send(page, "/Teacher/Branch/Register", "=CustomerBranchRel_Customer_Ref", teacher.ToString(),
                 "OrgLevelList", "[{\"CustomerOrgLevelRel_OrgLevel_Ref\":" + level.OrgLevel_ID + ",\"isNew\":true}]");
             Assert.Contains("اطلاعات ثبت شد.", after);
-            Assert.Matches("<td>Branch " + user.UserName + "</td>\\s*<td>Staff " + user.UserName + "</td>", after);
+            Assert.Matches("<td>Branch " + user.UserName + "</td>\\s*<td>مدرسین</td>", after);
             // A course of the teacher's, and its price for a class type picked as the list starts.
             var courses = new Edu_CourseGroup { CourseGroup_Company_Ref = 1, CourseGroup_Name = "G" + user.UserName };
             Edu_CourseGroup.InsertEdu_CourseGroup(ref courses);
