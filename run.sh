@@ -50,7 +50,7 @@ start() {
     if [ -x db/load.sh ]; then db/load.sh; fi
     # The SQL Server stand-in on 127.0.0.1:1433.
     if [ -f "$RUN/sqlserver/SqlServer.dll" ]; then
-        SQLSTANDIN_PG="Host=$RUN/pg;Port=$PGPORT;Username=postgres" \
+        SQLSTANDIN_PG="Host=$RUN/pg;Port=$PGPORT;Username=postgres" SQLSTANDIN_SQL="$ROOT/db" \
             nohup dotnet "$RUN/sqlserver/SqlServer.dll" > "$RUN/sqlserver.log" 2>&1 &
         echo $! > "$RUN/sqlserver.pid"
         wait_port 1433

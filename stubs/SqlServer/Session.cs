@@ -331,13 +331,13 @@ class Session
     }
 
     // Column types from the PostgreSQL result (and, for int2 columns, whether PostgreSQL calls them "tinyint"); names
-    // as the statement's text spells them.
+    // as the statement's text spells them, else as the functions' source does.
     List<Column> Columns(NpgsqlDataReader r, List<object[]> rows, ProcInfo proc, Dictionary<string, string> names)
     {
         var cols = new List<Column>();
         for (var i = 0; i < r.FieldCount; i++)
         {
-            var c = new Column { Name = names.TryGetValue(r.GetName(i), out var name) ? name : r.GetName(i) };
+            var c = new Column { Name = names.TryGetValue(r.GetName(i), out var name) || TSql.Spelled.TryGetValue(r.GetName(i), out name) ? name : r.GetName(i) };
             var type = r.GetFieldType(i);
             var pgType = r.GetDataTypeName(i);
             if (type == typeof(long)) { c.Type = TdsType.IntN; c.Len = 8; }

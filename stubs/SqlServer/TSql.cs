@@ -2,7 +2,8 @@
 // plain names (quoted when PostgreSQL reserves them), "dbo." goes, @name parameters become $n, N'..' becomes '..',
 // SELECT TOP n becomes LIMIT n, SCOPE_IDENTITY() and @@IDENTITY become lastval(), SET NOCOUNT ON/OFF goes,
 // COUNT(..) becomes COUNT(..)::int (T-SQL's COUNT is an int, PostgreSQL's a bigint). PostgreSQL folds the names
-// of result columns to lower case; Statement.Names keeps each name as the text spelled it, to give them back so.
+// of result columns to lower case; Statement.Names keeps each name as the text spelled it, to give them back so, and
+// Spelled holds each name as the functions' source (SQLSTANDIN_SQL, the folder of db/*.sql) spells it, for the rest.
 // The text is split into statements at ';' and where a new SELECT/INSERT/UPDATE/DELETE starts without one.
 using System.Text;
 using System.Text.RegularExpressions;
@@ -29,6 +30,19 @@ static class TSql
     static readonly HashSet<string> Continues = new() { "union", "all", "except", "intersect", "for", "on", "as", "(" };
     static readonly Regex NoCount = new(@"\Gset\s+nocount\s+o(n|ff)\b\s*;?", RegexOptions.IgnoreCase);
     static readonly Regex Top = new(@"\G\s*(\(\s*)?(\d+|@\w+)(\s*\))?", RegexOptions.IgnoreCase);
+
+    public static readonly Dictionary<string, string> Spelled = new();
+
+    // Each name in the .sql files under dir, by its lower case, as most often spelled there with a capital letter.
+    public static void LoadSpellings(string dir)
+    {
+        if (!Directory.Exists(dir)) return;
+        var text = string.Concat(Directory.GetFiles(dir, "*.sql", SearchOption.AllDirectories).Select(File.ReadAllText));
+        text = Regex.Replace(text, @"--[^\n]*|'(?:[^']|'')*'", " ");
+        foreach (var g in Regex.Matches(text, @"\b[A-Za-z_][A-Za-z0-9_]*").Select(m => m.Value).Where(w => w != Lower(w))
+                     .GroupBy(w => w).OrderByDescending(g => g.Count()))
+            Spelled.TryAdd(Lower(g.Key), g.Key);
+    }
 
     public static string Lower(string s) => string.Concat(s.Select(c => c is >= 'A' and <= 'Z' ? (char)(c + 32) : c));
 
