@@ -402,6 +402,85 @@ returns setof CashPaymentCredit_View language sql as $$
     and ($15 is null or v.Cash_User_Ref = $15 or v.Credit_User_Ref = $15)
   order by v.Payment_Date, v.Payment_ID $$;
 
+-- The report's rows: each payment with its cash receipt or credit, and each cash receipt that pays nothing; the payment's
+-- date, price and kind are the receipt's where it has no payment (a credit's payment is received, kind 1).
+create view CashPaymentCreditReport_View as
+  select p.*, c.*, r.*, pt.PaymentType_Name, pt.PaymentType_Type, a.Account_Name, cp.ChargePlace_Name, cu.Customer_FName,
+         cu.Customer_LName, cu.Customer_LFName, cu.Customer_LLName, cu.Customer_NCode, cu.Customer_Picture, d.Department_Name,
+         tm.Term_Name, tm.Term_LName, u.User_FName as User_Fname, u.User_LName, b.Branch_Company_Ref, b.Branch_Name, b.Branch_LName,
+         cl.Class_Course_Ref, cl.Class_ClassType_Ref, cl.Class_Closed, co.Course_CourseGroup_Ref, co.Course_Name,
+         coalesce(p.Payment_Date, c.Cash_Date, r.Credit_Date) as Report_Date, coalesce(p.Payment_Price, c.Cash_Price, abs(r.Credit_Price)) as Report_Price,
+         coalesce(p.Payment_Kind, c.Cash_Kind, 1) as Report_Kind, null::integer as TotalCount, null::numeric as TotalKind0Price,
+         null::numeric as TotalKind1Price
+  from Csh_Payment p
+  full join Csh_Cash c on c.Cash_ID = p.Payment_Cash_Ref
+  left join Csh_Credit r on r.Credit_ID = p.Payment_Credit_Ref
+  left join Pub_Branch b on b.Branch_ID = coalesce(p.Payment_Branch_Ref, c.Cash_Branch_Ref, r.Credit_Branch_Ref)
+  left join Pub_PaymentType pt on pt.PaymentType_ID = c.Cash_PaymentType_Ref
+  left join Csh_Account a on a.Account_ID = c.Cash_Account_Ref
+  left join Pub_ChargePlace cp on cp.ChargePlace_ID = coalesce(c.Cash_ChargePlace_Ref, r.Credit_ChargePlace_Ref)
+  left join Pub_Customer cu on cu.Customer_ID = coalesce(p.Payment_Customer_Ref, c.Cash_Customer_Ref, r.Credit_Customer_Ref)
+  left join Pub_Department d on d.Department_ID = coalesce(c.Cash_Department_Ref, r.Credit_Department_Ref)
+  left join Edu_Term tm on tm.Term_ID = coalesce(c.Cash_Term_Ref, r.Credit_Term_Ref)
+  left join Pub_User u on u.User_ID = coalesce(c.Cash_User_Ref, r.Credit_User_Ref)
+  left join Edu_Registration g on g.Registration_ID = p.Payment_Registration_Ref
+  left join Edu_Class cl on cl.Class_ID = g.Registration_Class_Ref
+  left join Edu_Course co on co.Course_ID = cl.Class_Course_Ref
+  where p.Payment_ID is not null or not exists (select 1 from Csh_Payment x where x.Payment_Cash_Ref = c.Cash_ID);
+
+-- The rows the report's filters keep. Is_Charge: paid from the customer's credit; Include_Transfer false leaves out the
+-- credits moved from another credit.
+create function CashPaymentCreditReportRows(Branch_Company_Ref bigint = null, Payment_Branch_Ref bigint = null, Cash_Department_Ref bigint = null,
+  Cash_Term_Ref bigint = null, Course_CourseGroup_Ref bigint = null, Class_Course_Ref bigint = null,
+  Registration_Class_Ref bigint = null, Class_ClassType_Ref bigint = null, Payment_Customer_Ref bigint = null,
+  CustomerBranchRel_CustomerGroup_Ref bigint = null, Cash_ChargePlace_Ref text = null,
+  Cash_Account_Ref bigint = null, Cash_PaymentType_Ref text = null, Cash_User_Ref bigint = null,
+  Cash_NumberFrom bigint = null, Cash_NumberTo bigint = null, Cash_DocNumberFrom text = null,
+  Cash_DocNumberTo text = null, Cash_RegDateFrom timestamp = null, Cash_RegDateTo timestamp = null,
+  CashDtl_DateFrom timestamp = null, CashDtl_DateTo timestamp = null, Payment_DateFrom timestamp = null,
+  Payment_DateTo timestamp = null, Payment_PriceFrom numeric = null, Payment_PriceTo numeric = null,
+  Cash_ChequeDateFrom timestamp = null, Cash_ChequeDateTo timestamp = null, Payment_Kind tinyint = null,
+  Is_Charge boolean = null, Cash_Cancel boolean = null, CashDtl_WorkBook_Ref bigint = null,
+  Class_Closed boolean = null, Keyword text = null, Include_Transfer boolean = null)
+returns setof CashPaymentCreditReport_View language sql stable as $$
+  select * from CashPaymentCreditReport_View v
+  where ($1 is null or v.Branch_Company_Ref = $1)
+    and ($2 is null or coalesce(v.Payment_Branch_Ref, v.Cash_Branch_Ref, v.Credit_Branch_Ref) = $2)
+    and ($3 is null or coalesce(v.Cash_Department_Ref, v.Credit_Department_Ref) = $3)
+    and ($4 is null or coalesce(v.Cash_Term_Ref, v.Credit_Term_Ref) = $4)
+    and ($5 is null or v.Course_CourseGroup_Ref = $5)
+    and ($6 is null or v.Class_Course_Ref = $6)
+    and ($7 is null or v.Payment_Registration_Ref in (select Registration_ID from Edu_Registration where Registration_Class_Ref = $7))
+    and ($8 is null or v.Class_ClassType_Ref = $8)
+    and ($9 is null or coalesce(v.Payment_Customer_Ref, v.Cash_Customer_Ref, v.Credit_Customer_Ref) = $9)
+    and ($10 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_CustomerGroup_Ref = $10
+      and x.CustomerBranchRel_Customer_Ref = coalesce(v.Payment_Customer_Ref, v.Cash_Customer_Ref, v.Credit_Customer_Ref)))
+    and ($11 is null or $11 = '' or coalesce(v.Cash_ChargePlace_Ref, v.Credit_ChargePlace_Ref)::text = any(string_to_array($11, ',')))
+    and ($12 is null or v.Cash_Account_Ref = $12)
+    and ($13 is null or $13 = '' or v.Cash_PaymentType_Ref::text = any(string_to_array($13, ',')))
+    and ($14 is null or coalesce(v.Cash_User_Ref, v.Credit_User_Ref) = $14)
+    and ($15 is null or v.Cash_Number >= $15)
+    and ($16 is null or v.Cash_Number <= $16)
+    and ($17 is null or v.Cash_DocNumber >= $17)
+    and ($18 is null or v.Cash_DocNumber <= $18)
+    and ($19 is null or v.Cash_RegDate >= $19)
+    and ($20 is null or v.Cash_RegDate <= $20)
+    and ($21 is null and $22 is null and $32 is null or exists (select 1 from Csh_CashDtl x where x.CashDtl_Cash_Ref = v.Cash_ID
+      and ($21 is null or x.CashDtl_Date >= $21) and ($22 is null or x.CashDtl_Date <= $22) and ($32 is null or x.CashDtl_WorkBook_Ref = $32)))
+    and ($23 is null or v.Report_Date >= $23)
+    and ($24 is null or v.Report_Date <= $24)
+    and ($25 is null or v.Report_Price >= $25)
+    and ($26 is null or v.Report_Price <= $26)
+    and ($27 is null or v.Cash_ChequeDate >= $27)
+    and ($28 is null or v.Cash_ChequeDate <= $28)
+    and ($29 is null or v.Report_Kind = $29)
+    and ($30 is null or (v.Payment_Credit_Ref is not null) = $30)
+    and ($31 is null or coalesce(v.Cash_Cancel, false) = $31)
+    and ($33 is null or coalesce(v.Class_Closed, false) = $33)
+    and ($34 is null or $34 = '' or concat_ws(' ', v.Customer_FName, v.Customer_LName, v.Cash_DocNumber, v.Cash_BankName, v.Cash_BranchName,
+      v.Cash_PayTo, v.Cash_For, v.Cash_Description, v.Credit_Description) like '%' || $34 || '%')
+    and ($35 is null or $35 or v.Credit_Credit_Ref is null) $$;
+
 create function SelectAllCashPaymentCreditReportCount(Branch_Company_Ref bigint = null, Payment_Branch_Ref bigint = null, Cash_Department_Ref bigint = null,
   Cash_Term_Ref bigint = null, Course_CourseGroup_Ref bigint = null, Class_Course_Ref bigint = null,
   Registration_Class_Ref bigint = null, Class_ClassType_Ref bigint = null, Payment_Customer_Ref bigint = null,
@@ -415,25 +494,9 @@ create function SelectAllCashPaymentCreditReportCount(Branch_Company_Ref bigint 
   Is_Charge boolean = null, Cash_Cancel boolean = null, CashDtl_WorkBook_Ref bigint = null,
   Class_Closed boolean = null, Keyword text = null, Include_Transfer boolean = null)
 returns table (TotalCount integer, TotalKind0Price numeric, TotalKind1Price numeric) language sql as $$
-  select count(*)::integer, coalesce(sum(v.Cash_Price) filter (where v.Cash_Kind = 0), 0), coalesce(sum(v.Cash_Price) filter (where v.Cash_Kind = 1), 0) from Csh_Cash_View v
-  where ($1 is null or v.Branch_Company_Ref = $1)
-    and ($2 is null or v.Cash_Branch_Ref = $2)
-    and ($3 is null or v.Cash_Department_Ref = $3)
-    and ($4 is null or v.Cash_Term_Ref = $4)
-    and ($11 is null or $11 = '' or v.Cash_ChargePlace_Ref::text = $11)
-    and ($12 is null or v.Cash_Account_Ref = $12)
-    and ($13 is null or $13 = '' or v.Cash_PaymentType_Ref::text = $13)
-    and ($14 is null or v.Cash_User_Ref = $14)
-    and ($15 is null or v.Cash_Number >= $15)
-    and ($16 is null or v.Cash_Number <= $16)
-    and ($17 is null or v.Cash_DocNumber >= $17)
-    and ($18 is null or v.Cash_DocNumber <= $18)
-    and ($19 is null or v.Cash_RegDate >= $19)
-    and ($20 is null or v.Cash_RegDate <= $20)
-    and ($27 is null or v.Cash_ChequeDate >= $27)
-    and ($28 is null or v.Cash_ChequeDate <= $28)
-    and ($31 is null or v.Cash_Cancel = $31)
-    and ($34 is null or $34 = '' or concat_ws(' ', v.Cash_DocNumber, v.Cash_BankName, v.Cash_BranchName, v.Cash_PayTo, v.Cash_For, v.Cash_Description) like '%' || $34 || '%') $$;
+  select count(*)::integer, coalesce(sum(v.Report_Price) filter (where v.Report_Kind = 0), 0), coalesce(sum(v.Report_Price) filter (where v.Report_Kind = 1), 0)
+  from CashPaymentCreditReportRows($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23,
+    $24, $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35) v $$;
 
 create function SelectAllCashPaymentCreditReport(Branch_Company_Ref bigint = null, Payment_Branch_Ref bigint = null, Cash_Department_Ref bigint = null,
   Cash_Term_Ref bigint = null, Course_CourseGroup_Ref bigint = null, Class_Course_Ref bigint = null,
@@ -448,25 +511,11 @@ create function SelectAllCashPaymentCreditReport(Branch_Company_Ref bigint = nul
   Is_Charge boolean = null, Cash_Cancel boolean = null, CashDtl_WorkBook_Ref bigint = null,
   Class_Closed boolean = null, Keyword text = null, Include_Transfer boolean = null, PageNo integer = null,
   RowCount integer = null)
-returns setof Csh_Cash_View language sql as $$
-  select * from Csh_Cash_View v
-  where ($1 is null or v.Branch_Company_Ref = $1)
-    and ($2 is null or v.Cash_Branch_Ref = $2)
-    and ($3 is null or v.Cash_Department_Ref = $3)
-    and ($4 is null or v.Cash_Term_Ref = $4)
-    and ($11 is null or $11 = '' or v.Cash_ChargePlace_Ref::text = $11)
-    and ($12 is null or v.Cash_Account_Ref = $12)
-    and ($13 is null or $13 = '' or v.Cash_PaymentType_Ref::text = $13)
-    and ($14 is null or v.Cash_User_Ref = $14)
-    and ($15 is null or v.Cash_Number >= $15)
-    and ($16 is null or v.Cash_Number <= $16)
-    and ($17 is null or v.Cash_DocNumber >= $17)
-    and ($18 is null or v.Cash_DocNumber <= $18)
-    and ($19 is null or v.Cash_RegDate >= $19)
-    and ($20 is null or v.Cash_RegDate <= $20)
-    and ($27 is null or v.Cash_ChequeDate >= $27)
-    and ($28 is null or v.Cash_ChequeDate <= $28)
-    and ($31 is null or v.Cash_Cancel = $31)
-    and ($34 is null or $34 = '' or concat_ws(' ', v.Cash_DocNumber, v.Cash_BankName, v.Cash_BranchName, v.Cash_PayTo, v.Cash_For, v.Cash_Description) like '%' || $34 || '%')
-  order by v.Cash_ID
+returns setof CashPaymentCreditReport_View language sql as $$
+  select (jsonb_populate_record(v, jsonb_build_object('payment_date', v.Report_Date, 'payment_price', v.Report_Price, 'payment_kind', v.Report_Kind,
+    'totalcount', count(*) over (), 'totalkind0price', coalesce(sum(v.Report_Price) filter (where v.Report_Kind = 0) over (), 0),
+    'totalkind1price', coalesce(sum(v.Report_Price) filter (where v.Report_Kind = 1) over (), 0)))).*
+  from CashPaymentCreditReportRows($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23,
+    $24, $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35) v
+  order by v.Report_Date, v.Payment_ID, v.Cash_ID
   offset greatest(coalesce($36, 1) - 1, 0) * coalesce($37, 2147483647) limit $37 $$;
