@@ -88,7 +88,7 @@ returns integer language sql as $$
   where ($1 is null or v.Branch_Company_Ref = $1)
     and ($2 is null or v.Class_Branch_Ref = $2)
     and ($3 is null or v.Class_Department_Ref = $3)
-    and ($4 is null or $4 = '' or v.Class_Term_Ref::text = $4)
+    and ($4 is null or $4 in ('', '0') or v.Class_Term_Ref::text = any(string_to_array($4, ',')))
     and ($5 is null or v.Course_CourseGroup_Ref = $5)
     and ($6 is null or v.Class_Course_Ref = $6)
     and ($7 is null or v.Registration_Class_Ref = $7)
@@ -118,7 +118,7 @@ returns setof Edu_Registration_View language sql as $$
   where ($1 is null or v.Branch_Company_Ref = $1)
     and ($2 is null or v.Class_Branch_Ref = $2)
     and ($3 is null or v.Class_Department_Ref = $3)
-    and ($4 is null or $4 = '' or v.Class_Term_Ref::text = $4)
+    and ($4 is null or $4 in ('', '0') or v.Class_Term_Ref::text = any(string_to_array($4, ',')))
     and ($5 is null or v.Course_CourseGroup_Ref = $5)
     and ($6 is null or v.Class_Course_Ref = $6)
     and ($7 is null or v.Registration_Class_Ref = $7)
@@ -177,10 +177,30 @@ create function SelectAllFallReport(Branch_Company_Ref bigint = null, Class_Bran
   Course_CourseGroup_Ref2 bigint = null, Class_Course_Ref2 bigint = null, Registration_Class_Ref2 bigint = null,
   Class_ClassType_Ref2 bigint = null, Class_Teacher_Ref2 bigint = null, PageNo integer = null,
   RowCount integer = null)
-returns setof Edu_Class_View language sql as $$
-  select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Edu_Class_View v
+returns setof Edu_Registration_View language sql as $$
+  -- The registrations in the first set of classes whose student has none in the second.
+  select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Edu_Registration_View v
   where ($1 is null or v.Branch_Company_Ref = $1)
-  order by v.Class_ID
+    and ($2 is null or v.Class_Branch_Ref = $2)
+    and ($3 is null or v.Class_Department_Ref = $3)
+    and ($4 is null or v.Class_Term_Ref = $4)
+    and ($5 is null or v.Course_CourseGroup_Ref = $5)
+    and ($6 is null or v.Class_Course_Ref = $6)
+    and ($7 is null or v.Registration_Class_Ref = $7)
+    and ($8 is null or v.Class_ClassType_Ref = $8)
+    and ($9 is null or exists (select 1 from Edu_ClassTeacherRel t where t.ClassTeacherRel_Class_Ref = v.Registration_Class_Ref and t.ClassTeacherRel_Teacher_Ref = $9))
+    and not exists (select 1 from Edu_Registration_View w
+      where w.Registration_Student_Ref = v.Registration_Student_Ref and w.Registration_ID <> v.Registration_ID
+        and ($1 is null or w.Branch_Company_Ref = $1)
+        and ($10 is null or w.Class_Branch_Ref = $10)
+        and ($11 is null or w.Class_Department_Ref = $11)
+        and ($12 is null or w.Class_Term_Ref = $12)
+        and ($13 is null or w.Course_CourseGroup_Ref = $13)
+        and ($14 is null or w.Class_Course_Ref = $14)
+        and ($15 is null or w.Registration_Class_Ref = $15)
+        and ($16 is null or w.Class_ClassType_Ref = $16)
+        and ($17 is null or exists (select 1 from Edu_ClassTeacherRel t where t.ClassTeacherRel_Class_Ref = w.Registration_Class_Ref and t.ClassTeacherRel_Teacher_Ref = $17)))
+  order by v.Registration_ID
   offset greatest(coalesce($18, 1) - 1, 0) * coalesce($19, 2147483647) limit $19 $$;
 
 create function SelectLastRegistration(Registration_Student_Ref bigint = null, Class_Branch_Ref bigint = null)

@@ -174,7 +174,7 @@ namespace Solmedex.Controllers
             return View("~/Views/CompanyReport/Fall/Index.cshtml");
         }
 
-        [Authorize(Roles = "Branch")]
+        [Authorize(Roles = "Company")]
         public FileResult Excel(string Class_Branch_Ref1 = "0", string Class_Department_Ref1 = "0", string Class_Term_Ref1 = "0", string Course_CourseGroup_Ref1 = "0", string Class_Course_Ref1 = "0", string Registration_Class_Ref1 = "0", string Class_ClassType_Ref1 = "0", string Class_Teacher_Ref1 = "0",
             string Class_Branch_Ref2 = "0", string Class_Department_Ref2 = "0", string Class_Term_Ref2 = "0", string Course_CourseGroup_Ref2 = "0", string Class_Course_Ref2 = "0", string Registration_Class_Ref2 = "0", string Class_ClassType_Ref2 = "0", string Class_Teacher_Ref2 = "0")
         {
