@@ -24,7 +24,7 @@ create function SelectAllCashDocumentPrice(Cash_Branch_Ref bigint = null, Cash_D
   Account_Bank_Ref bigint = null, Account_IsCash boolean = null, User_ID bigint = null, Keyword text = null,
   PageNo integer = null, RowCount integer = null)
 returns setof Csh_Cash_View language sql as $$
-  select * from Csh_Cash_View v
+  select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Csh_Cash_View v
   where ($1 is null or v.Cash_Branch_Ref = $1)
     and ($2 is null or v.Cash_Department_Ref = $2)
     and ($3 is null or v.Cash_Term_Ref = $3)

@@ -41,7 +41,7 @@ returns integer language sql as $$
   select count(*)::integer from Edu_Class_View v
   where ($1 is null or v.Branch_Company_Ref = $1)
     and ($3 is null or v.Class_Department_Ref = $3)
-    and ($4 is null or $4 = '' or v.Class_Term_Ref::text = $4)
+    and ($4 is null or $4 in ('', '0') or v.Class_Term_Ref::text = any(string_to_array($4, ',')))
     and ($5 is null or v.Class_ClassType_Ref = $5)
     and ($6 is null or v.Class_Course_Ref = $6)
     and ($7 is null or v.CourseGroup_ID = $7)

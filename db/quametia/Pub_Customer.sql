@@ -18,7 +18,8 @@ create view Pub_Customer_View as
          null::integer as TotalCount, null::integer as Course_Duration, null::integer as Class_Duration,
          null::integer as ClassSessionHeldHours, null::float8 as Final_Score, null::text as Exam_Name,
          null::text as Exam_LName, null::text as FreeExam_Name, null::numeric as Status_Debt,
-         null::numeric as Status_Demand, null::numeric as Status_Remain, null::bigint as Status_Customer_Ref
+         null::numeric as Status_Demand, null::numeric as Status_Remain, null::bigint as Status_Customer_Ref,
+         null::text as Customer_FatherPhone, null::text as Customer_MotherMobile
   from Pub_Customer t
   left join Pub_Company j1 on j1.Company_ID = t.Customer_Company_Ref
   left join Pub_Job j2 on j2.Job_ID = t.Customer_Job_Ref
