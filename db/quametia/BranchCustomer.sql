@@ -66,7 +66,7 @@ create function SelectAllBranchCustomerReportCount(CustomerBranchRel_Branch_Ref 
 returns integer language sql as $$
   select count(*)::integer from Pub_Customer_View v
   where exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = v.Customer_ID
-      and ($1 is null or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
+      and ($1 is null or $1 = 0 or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
       and ($3 is null or r.CustomerBranchRel_CustomerGroup_Ref = $3) and ($4 is null or r.CustomerBranchRel_Reagent_Ref = $4)
       and ($5 is null or r.CustomerBranchRel_Visitor_Ref = $5) and ($6 is null or r.CustomerBranchRel_Organization_Ref = $6)
       and ($7 is null or $7 = '' or r.CustomerBranchRel_Code = $7) and ($8 is null or r.CustomerBranchRel_MarketingType_Ref = $8))
@@ -118,7 +118,7 @@ create function SelectAllBranchCustomerReport(CustomerBranchRel_Branch_Ref bigin
 returns setof Pub_Customer_View language sql as $$
   select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Pub_Customer_View v
   where exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = v.Customer_ID
-      and ($1 is null or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
+      and ($1 is null or $1 = 0 or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
       and ($3 is null or r.CustomerBranchRel_CustomerGroup_Ref = $3) and ($4 is null or r.CustomerBranchRel_Reagent_Ref = $4)
       and ($5 is null or r.CustomerBranchRel_Visitor_Ref = $5) and ($6 is null or r.CustomerBranchRel_Organization_Ref = $6)
       and ($7 is null or $7 = '' or r.CustomerBranchRel_Code = $7) and ($8 is null or r.CustomerBranchRel_MarketingType_Ref = $8))
@@ -185,7 +185,7 @@ create function SelectAllTeacherReportCount(CustomerBranchRel_Branch_Ref bigint 
 returns integer language sql as $$
   select count(*)::integer from Pub_Customer_View v
   where exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = v.Customer_ID
-      and ($1 is null or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
+      and ($1 is null or $1 = 0 or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
       and ($3 is null or r.CustomerBranchRel_CustomerGroup_Ref = $3) and ($4 is null or $4 = '' or r.CustomerBranchRel_Code = $4))
     and ($5 is null or $5 = '' or v.Customer_FName like '%' || $5 || '%')
     and ($6 is null or $6 = '' or v.Customer_LName like '%' || $6 || '%')
@@ -206,7 +206,7 @@ create function SelectAllTeacherReport(CustomerBranchRel_Branch_Ref bigint = nul
 returns setof Pub_Customer_View language sql as $$
   select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Pub_Customer_View v
   where exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = v.Customer_ID
-      and ($1 is null or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
+      and ($1 is null or $1 = 0 or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
       and ($3 is null or r.CustomerBranchRel_CustomerGroup_Ref = $3) and ($4 is null or $4 = '' or r.CustomerBranchRel_Code = $4))
     and ($5 is null or $5 = '' or v.Customer_FName like '%' || $5 || '%')
     and ($6 is null or $6 = '' or v.Customer_LName like '%' || $6 || '%')
