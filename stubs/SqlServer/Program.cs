@@ -10,7 +10,7 @@ using SqlServerStandIn;
 var port = args.Length > 0 ? int.Parse(args[0])
     : int.TryParse(Environment.GetEnvironmentVariable("SQLSTANDIN_PORT"), out var p) ? p : 1433;
 var pg = Environment.GetEnvironmentVariable("SQLSTANDIN_PG") ?? "Host=/var/run/postgresql;Username=postgres";
-TSql.LoadSpellings(Environment.GetEnvironmentVariable("SQLSTANDIN_SQL") ?? "");
+TSql.SqlDir = Environment.GetEnvironmentVariable("SQLSTANDIN_SQL");
 var listener = new TcpListener(IPAddress.Loopback, port);
 listener.Start();
 Console.WriteLine($"SQL Server stand-in on 127.0.0.1:{port}, PostgreSQL at {pg}");

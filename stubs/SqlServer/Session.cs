@@ -23,7 +23,7 @@ class Session
     readonly ushort _spid;
     int _packetSize = 4096;
     NpgsqlConnection _db;
-    string _dbConnectionString;
+    string _dbConnectionString, _database;
     NpgsqlTransaction _tx;
     readonly Dictionary<string, ProcInfo> _procs = new();
     readonly Dictionary<(uint, short), bool> _tinyint = new();
@@ -159,6 +159,7 @@ class Session
         string Str(int at) => Encoding.Unicode.GetString(d, BitConverter.ToUInt16(d, at), BitConverter.ToUInt16(d, at + 2) * 2);
         var database = Str(68);
         if (database.Length == 0) database = "postgres";
+        _database = database;
         try
         {
             _dbConnectionString = new NpgsqlConnectionStringBuilder(_pg) { Database = database }.ConnectionString;
@@ -337,7 +338,7 @@ class Session
         var cols = new List<Column>();
         for (var i = 0; i < r.FieldCount; i++)
         {
-            var c = new Column { Name = names.TryGetValue(r.GetName(i), out var name) || TSql.Spelled.TryGetValue(r.GetName(i), out name) ? name : r.GetName(i) };
+            var c = new Column { Name = names.TryGetValue(r.GetName(i), out var name) || TSql.Spelled(_database).TryGetValue(r.GetName(i), out name) ? name : r.GetName(i) };
             var type = r.GetFieldType(i);
             var pgType = r.GetDataTypeName(i);
             if (type == typeof(long)) { c.Type = TdsType.IntN; c.Len = 8; }

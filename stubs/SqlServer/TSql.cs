@@ -3,7 +3,7 @@
 // SELECT TOP n becomes LIMIT n, SCOPE_IDENTITY() and @@IDENTITY become lastval(), SET NOCOUNT ON/OFF goes,
 // COUNT(..) becomes COUNT(..)::int (T-SQL's COUNT is an int, PostgreSQL's a bigint). PostgreSQL folds the names
 // of result columns to lower case; Statement.Names keeps each name as the text spelled it, to give them back so, and
-// Spelled holds each name as the functions' source (SQLSTANDIN_SQL, the folder of db/*.sql) spells it, for the rest.
+// Spelled gives each name as the functions' source (SQLSTANDIN_SQL: db/, its own files and the database's folder) spells it.
 // The text is split into statements at ';' and where a new SELECT/INSERT/UPDATE/DELETE starts without one.
 using System.Text;
 using System.Text.RegularExpressions;
@@ -31,17 +31,27 @@ static class TSql
     static readonly Regex NoCount = new(@"\Gset\s+nocount\s+o(n|ff)\b\s*;?", RegexOptions.IgnoreCase);
     static readonly Regex Top = new(@"\G\s*(\(\s*)?(\d+|@\w+)(\s*\))?", RegexOptions.IgnoreCase);
 
-    public static readonly Dictionary<string, string> Spelled = new();
+    public static string SqlDir;
+    static readonly Dictionary<string, Dictionary<string, string>> _spelled = new();
 
-    // Each name in the .sql files under dir, by its lower case, as most often spelled there with a capital letter.
-    public static void LoadSpellings(string dir)
+    // Each name in dir's own .sql files and those of its folder for the database, by its lower case, as most often
+    // spelled there with a capital letter.
+    public static Dictionary<string, string> Spelled(string database)
     {
-        if (!Directory.Exists(dir)) return;
-        var text = string.Concat(Directory.GetFiles(dir, "*.sql", SearchOption.AllDirectories).Select(File.ReadAllText));
-        text = Regex.Replace(text, @"--[^\n]*|'(?:[^']|'')*'", " ");
-        foreach (var g in Regex.Matches(text, @"\b[A-Za-z_][A-Za-z0-9_]*").Select(m => m.Value).Where(w => w != Lower(w))
-                     .GroupBy(w => w).OrderByDescending(g => g.Count()))
-            Spelled.TryAdd(Lower(g.Key), g.Key);
+        lock (_spelled)
+        {
+            if (_spelled.TryGetValue(database, out var map)) return map;
+            _spelled[database] = map = new();
+            if (SqlDir == null || !Directory.Exists(SqlDir)) return map;
+            var files = Directory.GetFiles(SqlDir, "*.sql").ToList();
+            if (Directory.Exists(Path.Combine(SqlDir, database)))
+                files.AddRange(Directory.GetFiles(Path.Combine(SqlDir, database), "*.sql", SearchOption.AllDirectories));
+            var text = Regex.Replace(string.Concat(files.Select(File.ReadAllText)), @"--[^\n]*|'(?:[^']|'')*'", " ");
+            foreach (var g in Regex.Matches(text, @"\b[A-Za-z_][A-Za-z0-9_]*").Select(m => m.Value).Where(w => w != Lower(w))
+                         .GroupBy(w => w).OrderByDescending(g => g.Count()))
+                map.TryAdd(Lower(g.Key), g.Key);
+            return map;
+        }
     }
 
     public static string Lower(string s) => string.Concat(s.Select(c => c is >= 'A' and <= 'Z' ? (char)(c + 32) : c));
