@@ -53,11 +53,11 @@ namespace Solmedex.Tests
                 var line = new Acc_DocumentDtl { DocumentDtl_Document_Ref = doc.Document_ID, DocumentDtl_Coding_Ref = coding.Coding_ID, DocumentDtl_Price = 1500, DocumentDtl_Des = "line " + date };
                 Acc_DocumentDtl.InsertAcc_DocumentDtl(ref line);
             }
-            string html = user.Get("/Branch/Report/Accounting/Book?Document_DateFrom=1403/02/01&Document_DateTo=1403/02/15");
+            string html = user.Send("/Branch/Report/Accounting/Book", "", "Document_DateFrom", "1403/02/01", "Document_DateTo", "1403/02/15");
             Assert.DoesNotContain("class=\"error\"", html);
             Assert.Contains("line 1403/02/01", html);
             Assert.DoesNotContain("line 1403/03/01", html);
-            Assert.Contains("line 1403/03/01", user.Get("/Branch/Report/Accounting/Book"));
+            Assert.Contains("line 1403/03/01", user.Send("/Branch/Report/Accounting/Book", ""));
         });
 
         [Theory, InlineData("Branch", "/Branch/Report/Accounting/Remain", "<td>1100</td>"), InlineData("Branch", "/Branch/Report/Accounting/Balance", "<td>1100</td>\n            <td>0</td>"), InlineData("Company", "/Company/Report/Accounting/Remain", "<td>1100</td>"), InlineData("Branch", "/Branch/Report/Accounting/Floating", "<td>-400</td>")]
@@ -78,6 +78,29 @@ namespace Solmedex.Tests
             Assert.Contains(a[2], html);
             Assert.DoesNotContain(a[2], user.Get(a[1] + "?Document_DateTo=1403/01/15"));
         }, role, path, total);
+
+        [Fact]
+        public void FinancialReportListsAClassPaymentsAndExportsThem() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = "Payer" + user.UserName, Customer_Active = true, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref student);
+            var link = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = student.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1 };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref link);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = "A1", Class_Salary = 900000, Class_BeginDate = DateTime.Now };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var registration = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = student.Customer_ID, Registration_RegDate = DateTime.Now, Registration_Salary = 900000, Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            var cash = new CashPaymentCredit { Cash_Branch_Ref = user.BranchID, Cash_Year_Ref = user.YearID, Cash_Customer_Ref = student.Customer_ID, Cash_Number = 1, Cash_RegDate = DateTime.Now,
+                Cash_Date = GlobalFunctions.ConvertPersianDate("1403/02/01"), Cash_Price = 400000, Cash_Kind = 1, Payment_Registration_Ref = registration.Registration_ID };
+            CashPaymentCredit.InsertCashPaymentRegistration(ref cash);
+            string html = user.Send("/Branch/Report/Financial", "", "Registration_Class_Ref", cls.Class_ID.ToString());
+            Assert.Contains("<td>" + student.Customer_LName + "</td>", html);
+            Assert.Contains("<td>400000</td>", html);
+            Assert.DoesNotContain(student.Customer_LName, user.Send("/Branch/Report/Financial", "", "Registration_Class_Ref", cls.Class_ID.ToString(), "Payment_DateFrom", "1403/02/02"));
+            using (var book = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync("/Branch/Report/Financial/Excel?Registration_Class_Ref=" + cls.Class_ID).Result.Content.ReadAsStreamAsync().Result))
+                Assert.Equal(new[] { "نام خانوادگی", student.Customer_LName }, book.Worksheet(1).Column(book.Worksheet(1).Search("نام خانوادگی").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
+        });
 
         [Fact]
         public void TeacherListPrintsTheFilteredRowsWithItsVariables() => SignedIn.Run(() =>
