@@ -141,14 +141,7 @@ create function SelectAllFinalScoreReportCount(Branch_Company_Ref bigint = null,
   Registration_Class_Ref bigint = null, Class_ClassType_Ref bigint = null, Registration_Student_Ref bigint = null,
   Class_Teacher_Ref bigint = null, Registration_Exam_Ref bigint = null, Registration_Condition text = null)
 returns integer language sql as $$
-  select count(*)::integer from Edu_Class_View v
-  where ($1 is null or v.Branch_Company_Ref = $1)
-    and ($2 is null or v.Class_Branch_Ref = $2)
-    and ($3 is null or v.Class_Department_Ref = $3)
-    and ($4 is null or v.Class_Term_Ref = $4)
-    and ($5 is null or v.Course_CourseGroup_Ref = $5)
-    and ($6 is null or v.Class_Course_Ref = $6)
-    and ($8 is null or v.Class_ClassType_Ref = $8) $$;
+  select count(*)::integer from SelectAllFinalScoreReport($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12) $$;
 
 create function SelectAllFinalScoreReport(Branch_Company_Ref bigint = null, Class_Branch_Ref bigint = null, Class_Department_Ref bigint = null,
   Class_Term_Ref bigint = null, Course_CourseGroup_Ref bigint = null, Class_Course_Ref bigint = null,
@@ -166,7 +159,9 @@ returns setof Edu_Registration_View language sql as $$
     and ($7 is null or v.Registration_Class_Ref = $7)
     and ($8 is null or v.Class_ClassType_Ref = $8)
     and ($9 is null or v.Registration_Student_Ref = $9)
+    and ($10 is null or exists (select 1 from Edu_ClassTeacherRel t where t.ClassTeacherRel_Class_Ref = v.Registration_Class_Ref and t.ClassTeacherRel_Teacher_Ref = $10))
     and ($11 is null or v.Registration_Exam_Ref = $11)
+    and ($12 is null or $12 in ('', '0') or v.Registration_Condition = $12)
   order by v.Registration_ID
   offset greatest(coalesce($13, 1) - 1, 0) * coalesce($14, 2147483647) limit $14 $$;
 
