@@ -84,6 +84,8 @@ http {
     uwsgi_temp_path $RUN/nginx-uwsgi;
     scgi_temp_path $RUN/nginx-scgi;
     client_max_body_size 20m;
+    # As long as the site's own executionTimeout: a loaded machine's slow page is not cut off at nginx's 60 s.
+    fastcgi_read_timeout 600s;
     server {
         listen 127.0.0.1:8080;
         root $ROOT/web;
