@@ -243,8 +243,14 @@ namespace Solmedex.Tests
             Assert.Contains(name, after);
             Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Post("/Branch/Student/Register", "Customer_FName", "Ali", "Customer_LName", "Other", "Customer_NCode", code,
                 "Customer_Sex", "1", "Customer_MarriageType", "1", "returnUrl", page));
-            Assert.Contains("اطلاعات ثبت شد.", user.Send(page, "/Branch/Student/Register", "Customer_FName", "Ali", "Customer_LName", "Second", "Customer_NCode", "N" + code,
-                "Customer_Username", "M" + name, "Customer_Password", "pass1234"));   // the form as rendered: the next file code
+            // A field the company requires of the student form (type 1) is required in the branch's form.
+            var company = SignedIn.As("Company");
+            company.Send("/Company/RequiredFields", "/RequiredFields/Register", "RequiredField_Type", "1", "RequiredField_Field", "Customer_Father");
+            string sent = user.Send(page, "/Branch/Student/Register", "Customer_FName", "Ali", "Customer_LName", "Second", "Customer_NCode", "N" + code,
+                "Customer_Father", "Hasan", "Customer_Username", "M" + name, "Customer_Password", "pass1234");   // the form as rendered: the next file code
+            company.Get("/Company/RequiredFields/Delete/" + Pub_RequiredField.SelectAllPub_RequiredField(1, 1).Find(f => f.RequiredField_Field == "Customer_Father").RequiredField_ID);
+            Assert.Contains("اطلاعات ثبت شد.", sent);
+            Assert.Contains("name=\"Customer_Father\" required=\"required\"", sent);
             Assert.Contains(name, user.Get("/Branch/Customer/Search?Kind=1&Keyword=" + name));   // the search the modal's form opens
             long id = Pub_Customer.SelectPub_Customer(code, 1).Customer_ID;
             Assert.Contains("RFID ثبت شد", user.Post("/Branch/Student/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", page));
