@@ -115,6 +115,7 @@ namespace Solmedex.Tests
                 "FreeExam_Date", "1403/02/01", "FreeExam_Time", "09:00", "FreeExam_Capacity", "1", "FreeExam_SessionCount", "2", "FreeExam_SessionDuration", "30");
             Assert.Contains("آزمون آزاد ثبت شد.", html);
             Assert.Contains("<option value=\"" + exam.Exam_ID + "\">" + name + "</option>", html);
+            Assert.Contains("<h1>آزمون تعیین سطح - Filters</h1>", user.Send("/Branch/FreeExam", "/Filters"));
             string id = Scalar("select FreeExam_ID from Edu_FreeExam where FreeExam_Name = @p0", name), details = "/Branch/Result";
             var customers = new[] { name + "a", name + "b" }.Select(n => { var c = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = n, Customer_LName = "Rad", Customer_Active = true, Customer_RegDate = DateTime.Now };
                 Pub_Customer.InsertPub_Customer(ref c); return c.Customer_ID; }).ToArray();
@@ -139,6 +140,7 @@ namespace Solmedex.Tests
             Assert.Equal(2, Regex.Matches(html, "<td>12.5</td>\\s*<td>[01]</td>").Count);
             Assert.DoesNotContain("<td>12.5</td>", user.Get("/Branch/FreeExam/Score/Delete/" + id));
 
+            Assert.Contains("جلسه ثبت شد.", user.Send("/Branch/FreeExam/Sessions/" + id, "/Sessions/Register", "FreeExamSession_Description", name));
             html = user.Get("/Branch/FreeExam/Sessions/Create/" + id);
             Assert.Contains("<td>09:00</td>", html);
             Assert.Contains("<td>09:30</td>", html);
@@ -442,11 +444,11 @@ namespace Solmedex.Tests
             Assert.Contains("حضور و غیاب ثبت شد.", user.Post("/Branch/FreeExam/Attendance/Register", "ExamDetailList", "[{\"FreeExamDtl_ID\":" + dtl + ",\"FreeExamDtl_Attend\":true}]", "returnUrl", "/Branch/Result"));
             Assert.Matches("<td>" + dtl + "</td>\\s*<td>[^<]*</td>\\s*<td>[^<]*</td>\\s*<td>True</td>", user.Get("/Branch/FreeExam/Attendance/Data/" + id));
 
-            string[] pay = { "Payment_ExamRegistration_Ref", dtl, "Payment_Price", "30000", "Payment_Date", "1403/02/01", "Payment_Kind", "1", "returnUrl", "/Branch/Result" };
-            Assert.Contains("اعتبار کافی نیست", user.Post("/Branch/FreeExam/Payment/Register", pay));
-            pay[7] = "0";
-            Assert.Contains("سند مالی ثبت شد.", user.Post("/Branch/FreeExam/Payment/Register", pay));
-            Assert.Contains("30000", user.Get("/Branch/FreeExam/Payment/" + dtl));
+            string payment = "/Branch/FreeExam/Payment/" + dtl;
+            Assert.Contains("href=\"" + payment + "\"", user.Get("/Branch/FreeExam/Details/" + id));
+            Assert.Contains("اعتبار کافی نیست", user.Send(payment, "/Payment/Register", "Payment_Price", "30000", "Payment_Kind", "1"));
+            Assert.Contains("سند مالی ثبت شد.", user.Send(payment, "/Payment/Register", "Payment_Price", "30000"));
+            Assert.Contains("<td>30000", user.Get(payment));
 
             var phone = new CustomerPhone { CustomerPhoneRel_Customer_Ref = student.CustomerID, CustomerPhoneRel_Phone = mobile, CustomerPhoneRel_PhoneType_Ref = 7, CustomerPhoneRel_Sms = true, CustomerPhoneRel_PhoneCaption = "" };
             CustomerPhone.InsertPub_CustomerPhoneRel(ref phone);

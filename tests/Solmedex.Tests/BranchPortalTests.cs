@@ -45,12 +45,13 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string title = Name("News");
-            string list = user.Post("/Branch/Portal/News/Register", "News_ID", "0", "News_Title", title, "News_Body", "Body", "News_Date", "1403/01/15",
-                "News_Confirmed", "on", "News_NewsType_Ref", "1", "ImageList", "[]", "returnUrl", "/Branch/Portal/News");
+            string list = user.Send("/Branch/Portal/News", "/News/Register", "News_Title", title, "News_Body", "Body", "News_Confirmed", "on");
             Assert.Contains("اطلاعات ثبت شد.", list);
-            Assert.Contains(title, list);
-            Assert.Contains(title, user.Get("/Home/Branch/" + user.BranchID + "/Blog/1/1"));
-            long id = Por_News.SelectAllPor_News(1, 100, 1, user.BranchID).Single().News_ID;
+            string id = Id(list, "/Branch/Portal/News/Delete/");
+            Insert("update Por_News set News_Picture = 'n/news.png' where News_ID = @p0", long.Parse(id));
+            Assert.Contains(title + "x", user.Send("/Branch/Portal/News", "/News/Register", "=News_ID", id, "News_Title", title + "x"));
+            Assert.Equal("n/news.png", Por_News.SelectPor_News(long.Parse(id)).News_Picture);
+            Assert.Contains(title + "x", user.Get("/Home/Branch/" + user.BranchID + "/Blog/1/1"));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/News/Delete/" + id + "?returnUrl=/Branch/Portal/News"));
             Assert.Empty(Por_News.SelectAllPor_News(1, 100, 1, user.BranchID));
         });
@@ -115,9 +116,11 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string title = Name("Page");
-            string list = user.Post("/Branch/Portal/Page/Register", "Page_ID", "0", "Page_Title", title, "Page_Body", "Body", "Page_Active", "on");
+            string list = user.Send("/Branch/Portal/Page", "/Page/Register", "Page_Title", title, "Page_Body", "Body", "Page_Active", "on");
             Assert.Contains("اطلاعات ثبت شد.", list);
-            Assert.Contains(title, list);
+            string id = Id(list, "/Branch/Portal/Page/Delete/");
+            Assert.Contains(title + "x", user.Send("/Branch/Portal/Page", "/Page/Register", "=Page_ID", id, "Page_Body", title + "x"));
+            Assert.Contains(title + "x", user.Get("/Home/Branch/" + user.BranchID + "/CPage/" + id));
             var other = new Por_Page { Page_Company_Ref = 1, Page_Branch_Ref = SignedIn.As("Branch").BranchID, Page_Title = "Other", Page_Body = "Other", Page_Alias = "" };
             Por_Page.InsertPor_Page(ref other);
             Assert.Contains("اطلاعات یافت نشد.", user.Post("/Branch/Portal/Page/Register", "Page_ID", other.Page_ID.ToString(), "Page_Title", "Mine"));
@@ -141,9 +144,11 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string title = Name("Slide");
-            string list = user.Post("/Branch/Portal/Slider/Register", "Slider_ID", "0", "Slider_Title", title, "Slider_IsVisible", "on", "OldPicture", "2024/01/01/slide.png");
+            string list = user.Send("/Branch/Portal/Slider", "/Slider/Register", "Slider_Title", title, "Slider_IsVisible", "on");
             Assert.Contains("اطلاعات ثبت شد.", list);
-            Assert.Contains(title, list);
+            string id = Id(list, "/Branch/Portal/Slider/Delete/");
+            Insert("update Por_Slider set Slider_Image = '2024/01/01/slide.png' where Slider_ID = @p0", long.Parse(id));   // as an uploaded picture
+            Assert.Contains(title + "x", user.Send("/Branch/Portal/Slider", "/Slider/Register", "=Slider_ID", id, "Slider_Title", title + "x"));
             Assert.Contains("Files/2024/01/01/slide.png", user.Get("/Home/Branch/" + user.BranchID));
         });
 
@@ -152,10 +157,12 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string album = Name("Album"), group = Name("Group");
-            string list = user.Post("/Branch/Portal/Album/Register", "Album_ID", "0", "Album_Name", album, "Album_Active", "on", "ImageList", "[]", "returnUrl", "/Branch/Portal/Album");
+            string list = user.Send("/Branch/Portal/Album", "/Album/Register", "Album_Name", album, "Album_Active", "on");
             Assert.Contains("اطلاعات ثبت شد.", list);
-            Assert.Contains(album, list);
-            Assert.Contains(album, user.Get("/Home/Branch/" + user.BranchID + "/Album/1"));
+            string id = Id(list, "/Branch/Portal/Album/Delete/");
+            Assert.Contains(album + "x", user.Send("/Branch/Portal/Album", "/Album/Register", "=Album_ID", id, "Album_Name", album + "x"));
+            Assert.Contains(album + "x", user.Get("/Home/Branch/" + user.BranchID + "/Album/1"));
+            Assert.DoesNotContain(album, user.Get("/Branch/Portal/Album/Delete/" + id + "?returnUrl=/Branch/Portal/Album"));
             list = user.Post("/Branch/Portal/Download/Register", "DownloadGroup_ID", "0", "DownloadGroup_Name", group, "DownloadGroup_Active", "on", "FileList", "[]", "returnUrl", "/Branch/Portal/Download");
             Assert.Contains("اطلاعات ثبت شد.", list);
             Assert.Contains(group, list);
