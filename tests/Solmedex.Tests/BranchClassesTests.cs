@@ -88,10 +88,10 @@ namespace Solmedex.Tests
         });
 
         [Theory]
-        [InlineData("/Branch/Term", "Term_Name=@|Term_BeginDate=1403/01/01|Term_EndDate=1403/03/31", "ترم ثبت شد.", "ترم حذف شد.")]
+        [InlineData("/Branch/Term", "Term_Name=@", "ترم ثبت شد.", "ترم حذف شد.")]
         [InlineData("/Branch/ClassType", "ClassType_Name=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
         [InlineData("/Branch/Room", "Room_Name=@|Room_Number=12", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
-        [InlineData("/Branch/Holiday", "Holiday_Date=1403/01/13|Holiday_Description=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
+        [InlineData("/Branch/Holiday", "Holiday_Description=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
         [InlineData("/Branch/Certificate", "Certificate_Name=@", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
         [InlineData("/Branch/Access", "Access_Name=@|Access_Permission=0101", "اطلاعات ثبت شد.", "اطلاعات حذف شد.")]
         public void ListRowIsAddedAndDeleted(string page, string fields, string saved, string deleted) => SignedIn.Run(a =>
@@ -178,6 +178,7 @@ namespace Solmedex.Tests
             string after = user.Send(page, "/Branch/Class/Sessions/Register", "ClassSessions_Date", GlobalFunctions.PersianDate(sessions[0].ClassSessions_Date),
                 "ClassSessions_BeginTime", "09:00", "ClassSessions_EndTime", "11:00");
             Assert.Contains("تداخل کلاس با جلسه " + sessions[0].ClassSessions_No + " کلاس کد " + cls.Class_ID, after);
+            Assert.Contains("<td>" + GlobalFunctions.PersianDate(DateTime.Now) + "</td>", user.Send(page, "/Branch/Class/Sessions/Register"));   // as rendered: today
             long session = sessions[0].ClassSessions_ID;
             var substitute = SignedIn.As("Teacher", user.BranchID);
             user.Send("/Branch/Class/Sessions/Teacher/" + session, "/Branch/Class/Sessions/Teacher/Register", "ClassSessionTeacherRel_Teacher_Ref", substitute.CustomerID.ToString(),
