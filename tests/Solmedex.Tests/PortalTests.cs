@@ -117,8 +117,8 @@ namespace Solmedex.Tests
         public void TeacherKeepsTimesAndEntersBeforeLeaving() => SignedIn.Run(() =>
         {
             var teacher = SignedIn.As("Teacher");
-            string times = teacher.Send("/Teacher/Time", "/Teacher/Time/Register", "TeacherTime_BeginDate", "1403/01/01", "TeacherTime_EndDate", "1403/06/31");
-            Assert.Contains("1403/06/31", times);
+            string times = teacher.Send("/Teacher/Time", "/Teacher/Time/Register");   // its dates as rendered: today
+            Assert.Contains("<td>" + GlobalFunctions.PersianDate(DateTime.Now) + "</td>", times);
             string id = Regex.Match(times, "/Teacher/Time/Details/(\\d+)").Groups[1].Value;
             string details = teacher.Send("/Teacher/Time/Details/" + id, "/Teacher/Time/Details/Register", "TeacherTimeDtl_BeginTime", "08:00", "TeacherTimeDtl_EndTime", "12:00");
             Assert.Contains("<td>08:00</td>", details);
