@@ -65,7 +65,7 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "Spring " + user.UserName;
-            user.Send("/Company/Term", "/Term/Register", "Term_Name", name, "Term_BeginDate", "1403/01/01", "Term_EndDate", "1403/03/31");
+            user.Send("/Company/Term", "/Term/Register", "Term_Name", name);   // its dates as rendered: today
             var term = Edu_Term.SelectAllDepartmentTerms(1, 0).Find(t => t.Term_Name == name);
             string page = "/Company/Term?PageIndex=" + (Edu_Term.SelectAllEdu_TermCount(1) + 19) / 20;   // a new term is last, 20 a page
             Assert.Contains(name, user.Get(page));
