@@ -211,10 +211,12 @@ namespace Solmedex.Tests
             long id = Sql("select Customer_ID from Pub_Customer where Customer_NCode = @p0", code), other = Customer(user, "دیگری " + user.UserName, true);
             Assert.Contains("RFID ثبت شد", user.Post("/Branch/Teacher/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", "/Branch/Teacher"));
             Assert.Contains("RFID قبلاً به", user.Post("/Branch/Teacher/RFID/Register", "Customer_ID", other.ToString(), "Customer_RFID", "R" + code, "returnUrl", "/Branch/Teacher"));
-            user.Post("/Branch/Teacher/Time/Register", "TeacherTime_Teacher_Ref", id.ToString(), "TeacherTime_BeginDate", "1403/07/01", "TeacherTime_EndDate", "1403/09/30");
-            Assert.Contains("1403/09/30", user.Get("/Branch/Teacher/Time/" + id));
-            user.Get("/Branch/Teacher/Time/Delete/" + Sql("select TeacherTime_ID from Edu_TeacherTime where TeacherTime_Teacher_Ref = @p0", id) + "?returnUrl=/Branch/Teacher");
-            Assert.DoesNotContain("1403/09/30", user.Get("/Branch/Teacher/Time/" + id));
+            string today = "<td>" + GlobalFunctions.PersianDate(DateTime.Now) + "</td>";   // the period's dates as rendered, its day's hours 00:00
+            Assert.Contains(today, user.Send("/Branch/Teacher/Time/" + id, "/Time/Register", "TeacherTime_Teacher_Ref", id.ToString()));
+            long time = Sql("select TeacherTime_ID from Edu_TeacherTime where TeacherTime_Teacher_Ref = @p0", id);
+            Assert.Contains("<td>00:00</td>", user.Send("/Branch/Teacher/Time/Details/" + time, "/Time/Details/Register"));
+            user.Get("/Branch/Teacher/Time/Delete/" + time + "?returnUrl=/Branch/Teacher");
+            Assert.DoesNotContain(today, user.Get("/Branch/Teacher/Time/" + id));
             long link = Sql("select CustomerBranchRel_ID from Pub_CustomerBranchRel where CustomerBranchRel_Customer_Ref = @p0", id);
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Teacher/Delete/" + link + "?returnUrl=/Branch/Teacher"));
         });

@@ -24,7 +24,7 @@ namespace Solmedex.Tests
         [InlineData("/Company/DiscountType", "DiscountType_Name", "DiscountType_Type", "Cash", "DiscountType_Amount", "10")]
         [InlineData("/Company/Education", "Education_Name", "Education_LName", "Math")]
         [InlineData("/Company/Grade", "Grade_Title", "Grade_Code", "G1", "Grade_PriceSession", "100", "Grade_PriceHour", "50", "Grade_Percent", "10")]
-        [InlineData("/Company/Holiday", "Holiday_Description", "Holiday_Date", "1403/01/12")]
+        [InlineData("/Company/Holiday", "Holiday_Description")]   // its date as rendered: today
         [InlineData("/Company/Jobs", "Job_Name", "Job_LName", "Clerk")]
         [InlineData("/Company/Marketing", "MarketingType_Name")]
         [InlineData("/Company/OrgLevel", "OrgLevel_Name")]
