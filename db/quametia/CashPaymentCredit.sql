@@ -214,10 +214,16 @@ create function InsertCreditPaymentPersonelPayment(Credit_Branch_Ref bigint = nu
   Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
   Payment_PersonelPayment_Ref bigint = null, Payment_IsReturn boolean = null)
 returns bigint language sql as $$
-  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
-    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
-  returning Credit_ID $$;
+  -- The credit and the payment (Csh_Payment) of the pay it makes.
+  with c as (
+    insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+      Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description, Credit_Number)
+    values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12,
+      (select coalesce(max(x.Credit_Number), 0) + 1 from Csh_Credit x where x.Credit_Branch_Ref = $1 and x.Credit_Year_Ref = $10))
+    returning Credit_ID),
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_PersonelPayment_Ref, Payment_Date, Payment_Price, Payment_IsReturn)
+        select $1, $2, c.Credit_ID, $13, $4, abs($5), coalesce($14, false) from c)
+  select Credit_ID from c $$;
 
 create function InsertCreditPaymentPersonelPremiumDtl(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
   Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,
@@ -225,10 +231,20 @@ create function InsertCreditPaymentPersonelPremiumDtl(Credit_Branch_Ref bigint =
   Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
   Payment_PersonelPremium_Ref bigint = null, Payment_IsReturn boolean = null)
 returns bigint language sql as $$
-  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
-    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
-  returning Credit_ID $$;
+  -- The credit paid in, the premium line it pays (of the premium given, dated the day of payment) and the payment joining them.
+  with c as (
+    insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+      Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description, Credit_Number)
+    values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12,
+      (select coalesce(max(x.Credit_Number), 0) + 1 from Csh_Credit x where x.Credit_Branch_Ref = $1 and x.Credit_Year_Ref = $10))
+    returning Credit_ID),
+  d as (insert into Pay_PersonelPremiumDtl (PersonelPremiumDtl_PersonelPremium_Ref, PersonelPremiumDtl_Customer_Ref, PersonelPremiumDtl_FromDate,
+          PersonelPremiumDtl_ToDate, PersonelPremiumDtl_Day, PersonelPremiumDtl_Hour, PersonelPremiumDtl_Minute, PersonelPremiumDtl_Price)
+        values ($13, $2, $4, $4, 0, 0, 0, $5) returning PersonelPremiumDtl_ID),
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_Date, Payment_Price, Payment_Kind,
+          Payment_IsReturn, Payment_IsDue, Payment_PersonelPremiumDtl_Ref)
+        select $1, $2, c.Credit_ID, $4, $5, 0, coalesce($14, false), false, d.PersonelPremiumDtl_ID from c, d)
+  select Credit_ID from c $$;
 
 create function InsertCreditPaymentDocument(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
   Credit_Date timestamp = null, Credit_Price numeric = null, Credit_Department_Ref bigint = null,

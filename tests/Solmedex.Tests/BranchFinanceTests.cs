@@ -318,10 +318,14 @@ namespace Solmedex.Tests
             long type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Kind, PaymentType_Archive) values (@p0, 'نقد', 3, 0, false) returning PaymentType_ID", user.CompanyID);
             long premiumType = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_TypeCode) values (@p0, 'حق التدریس', 7) returning PremiumType_ID", user.CompanyID);
             long box = CashBox(user, "صندوق " + user.UserName), teacher = Customer(user, user.UserName, true);
-            Assert.Equal("سند مالی ثبت شد.", Said(user.Post("/Branch/TeacherPayment/Register", "Payment_Price", "700000", "Cash_Customer_Ref", teacher.ToString(), "Cash_PaymentType_Ref", type.ToString(),
-                "PremiumType_ID", premiumType.ToString(), "PremiumType_TypeCode", "7", "PersonelPremium_Name", "حق التدریس", "Payment_Date", "1403/02/10", "Cash_Account_Ref", box.ToString(), "returnUrl", "/Branch/TeacherPayment")));
-            Assert.Contains("700000", user.Get("/Branch/TeacherPayment/Data?CustomerID=" + teacher));
-            long payment = Sql("select Payment_ID from Csh_Payment where Payment_Customer_Ref = @p0", teacher);
+            string[] pay = { "Payment_Price", "700000", "Cash_Customer_Ref", teacher.ToString(), "Cash_PaymentType_Ref", type.ToString(), "PremiumType_ID", premiumType.ToString(), "PremiumType_TypeCode", "7", "PersonelPremium_Name", "حق التدریس", "Cash_Account_Ref", box.ToString() };
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Send("/Branch/TeacherPayment", "/Branch/TeacherPayment/Register", pay)));
+            pay[1] = "90000"; pay[5] = "0";   // paid into the teacher's credit
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Send("/Branch/TeacherPayment", "/Branch/TeacherPayment/Register", pay)));
+            Assert.Equal(90000, Csh_Credit.fncGetCustomerCredit(teacher, user.BranchID));
+            Assert.Contains("700000", user.Get("/Branch/TeacherPayment?CustomerID=" + teacher));
+            Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/TeacherPayment/Delete/" + Sql("select Payment_ID from Csh_Payment where Payment_Customer_Ref = @p0 and Payment_Credit_Ref is not null", teacher) + "?returnUrl=/Branch/TeacherPayment")));
+            long payment = Sql("select Payment_ID from Csh_Payment where Payment_Customer_Ref = @p0 and Payment_Cash_Ref is not null", teacher);
             Assert.Equal(700000, Sql("select d.PersonelPremiumDtl_Price from Csh_Payment p join Pay_PersonelPremiumDtl d on d.PersonelPremiumDtl_ID = p.Payment_PersonelPremiumDtl_Ref where p.Payment_ID = @p0", payment));
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/TeacherPayment/Delete/" + payment + "?returnUrl=/Branch/TeacherPayment")));
             Assert.Equal(0, Sql("select count(*) from Pay_PersonelPremiumDtl where PersonelPremiumDtl_Customer_Ref = @p0", teacher));
