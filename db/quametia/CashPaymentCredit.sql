@@ -418,6 +418,7 @@ returns setof CashPaymentCredit_View language sql as $$
     and ($3 is null or v.Payment_WaitingList_Ref = $3)
     and ($4 is null or v.Payment_CertificateRequest_Ref = $4)
     and ($5 is null or v.Payment_Document_Ref = $5)
+    and ($6 is null or v.Payment_PersonelPayment_Ref = $6)
     and ($7 is null or v.Payment_ExamRegistration_Ref = $7)
     and ($8 is null or v.Payment_PaymentDue_Ref = $8)
     and ($9 is null or v.Payment_Customer_Ref = $9)

@@ -1,4 +1,4 @@
--- Registration (QuameTia.Registration).
+-- Registration (QuameTia.Registration). User_ID: a user tied to departments of the branch sees their classes' registrations only.
 create function SelectAllRegistrationCount(User_ID bigint = null, Registration_Class_Ref bigint = null, Registration_Ok boolean = null,
   Registration_Canceled boolean = null, Registration_Suspended boolean = null,
   Registration_Student_Ref bigint = null, Class_Term_Ref bigint = null, Teacher_ID bigint = null,
@@ -7,7 +7,9 @@ create function SelectAllRegistrationCount(User_ID bigint = null, Registration_C
   Registration_BeginRegDate timestamp = null, Registration_EndRegDate timestamp = null)
 returns integer language sql as $$
   select count(*)::integer from Edu_Registration_View v
-  where ($1 is null or v.User_ID = $1)
+  where ($1 is null or not exists (select 1 from Pub_UserDepartmentRel d where d.UserDepartmentRel_User_Ref = $1 and d.UserDepartmentRel_Branch_Ref = v.Class_Branch_Ref)
+      or exists (select 1 from Pub_UserDepartmentRel d where d.UserDepartmentRel_User_Ref = $1 and d.UserDepartmentRel_Branch_Ref = v.Class_Branch_Ref
+        and d.UserDepartmentRel_Department_Ref = v.Class_Department_Ref))
     and ($2 is null or v.Registration_Class_Ref = $2)
     and ($3 is null or v.Registration_Ok = $3)
     and ($4 is null or v.Registration_Canceled = $4)
@@ -33,7 +35,9 @@ create function SelectAllRegistration(User_ID bigint = null, Registration_Class_
   RowCount integer = null)
 returns setof Edu_Registration_View language sql as $$
   select * from Edu_Registration_View v
-  where ($1 is null or v.User_ID = $1)
+  where ($1 is null or not exists (select 1 from Pub_UserDepartmentRel d where d.UserDepartmentRel_User_Ref = $1 and d.UserDepartmentRel_Branch_Ref = v.Class_Branch_Ref)
+      or exists (select 1 from Pub_UserDepartmentRel d where d.UserDepartmentRel_User_Ref = $1 and d.UserDepartmentRel_Branch_Ref = v.Class_Branch_Ref
+        and d.UserDepartmentRel_Department_Ref = v.Class_Department_Ref))
     and ($2 is null or v.Registration_Class_Ref = $2)
     and ($3 is null or v.Registration_Ok = $3)
     and ($4 is null or v.Registration_Canceled = $4)

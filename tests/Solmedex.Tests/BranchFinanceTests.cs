@@ -175,15 +175,17 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             long staff = Customer(user, user.UserName, true);
-            string[] statement = { "Statement_ID", "0", "Statement_Customer_Ref", staff.ToString(), "Statement_Number", "12", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "Statement_Des", "حکم " + user.UserName, "returnUrl", "/Branch/Statement" };
-            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Statement/Register", statement));
+            string page = "/Branch/Statement?ID=" + staff;
+            Sql("update Pub_CustomerBranchRel set CustomerBranchRel_Ok = true where CustomerBranchRel_Customer_Ref = @p0", staff);
+            Assert.Contains(page, user.Send("/Branch/Statement", "/Branch/Statement", "Keyword", user.UserName));
+            string[] statement = { "Statement_Number", "12", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "Statement_Des", "حکم " + user.UserName };
+            Assert.Contains("اطلاعات ثبت شد.", user.Send(page, "/Branch/Statement/Register", statement));
             Assert.Contains("حکم " + user.UserName, user.Get("/Branch/Statement/Data/" + staff));
-            Assert.Contains("شماره حکم قبلاً استفاده شده است", user.Post("/Branch/Statement/Register", statement));
+            Assert.Contains("شماره حکم قبلاً استفاده شده است", user.Send(page, "/Branch/Statement/Register", statement));
             long id = Sql("select Statement_ID from Pay_Statement where Statement_Branch_Ref = @p0", user.BranchID);
-            statement[1] = id.ToString();
-            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Statement/Register", statement));
+            Assert.Contains("اطلاعات ثبت شد.", user.Send(page, "/Branch/Statement/Register", "=Statement_ID", id.ToString(), "Statement_Des", "حکم " + user.UserName));
             long payment = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_Statement_Ref) values (@p0, @p1) returning PersonelPayments_ID", staff, id);
-            Assert.Contains("به علت استفاده در محاسبه حقوق، حکم غیر قابل تغییر است", user.Post("/Branch/Statement/Register", statement));
+            Assert.Contains("به علت استفاده در محاسبه حقوق، حکم غیر قابل تغییر است", user.Send(page, "/Branch/Statement/Register", "=Statement_ID", id.ToString()));
             Assert.Contains("امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد", user.Get("/Branch/Statement/Delete/" + id + "?returnUrl=/Branch/Statement"));
             Sql("delete from Pay_PersonelPayments where PersonelPayments_ID = @p0", payment);
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Statement/Delete/" + id + "?returnUrl=/Branch/Statement"));
@@ -203,13 +205,13 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string code = NationalCode();
-            string[] teacher = { "Customer_ID", "0", "Customer_FName", "Maryam", "Customer_LName", user.UserName, "Customer_NCode", code, "Customer_Sex", "1", "Customer_MarriageType", "1",
-                "Customer_Active", "on", "Customer_Username", "t" + code, "Customer_Password", "pass1234", "returnUrl", "/Branch/Teacher" };
-            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Teacher/Register", teacher));
-            Assert.Contains(code, user.Get("/Branch/Teacher/Data?Keyword=" + user.UserName));
-            Assert.Equal("کد ملی قبلاً استفاده شده است.", Said(user.Post("/Branch/Teacher/Register", teacher)));
+            string[] teacher = { "Customer_FName", "Maryam", "Customer_LName", user.UserName, "Customer_NCode", code, "Customer_Active", "on", "Customer_Username", "t" + code, "Customer_Password", "pass1234" };
+            Assert.Contains("اطلاعات ثبت شد.", user.Send("/Branch/Teacher", "/Branch/Teacher/Register", teacher));
+            Assert.Contains(code, user.Send("/Branch/Teacher", "/Branch/Teacher", "Keyword", user.UserName));
+            Assert.Equal("کد ملی قبلاً استفاده شده است.", Said(user.Send("/Branch/Teacher", "/Branch/Teacher/Register", teacher)));
             long id = Sql("select Customer_ID from Pub_Customer where Customer_NCode = @p0", code), other = Customer(user, "دیگری " + user.UserName, true);
-            Assert.Contains("RFID ثبت شد", user.Post("/Branch/Teacher/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", "/Branch/Teacher"));
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Teacher", "/Branch/Teacher/Register", "=Customer_ID", id.ToString(), "Customer_Mobile", "0912")));   // a row saves as rendered
+            Assert.Contains("RFID ثبت شد", user.Send("/Branch/Teacher", "/Branch/Teacher/RFID/Register", "=Customer_ID", id.ToString(), "Customer_RFID", "R" + code));
             Assert.Contains("RFID قبلاً به", user.Post("/Branch/Teacher/RFID/Register", "Customer_ID", other.ToString(), "Customer_RFID", "R" + code, "returnUrl", "/Branch/Teacher"));
             user.Post("/Branch/Teacher/Time/Register", "TeacherTime_Teacher_Ref", id.ToString(), "TeacherTime_BeginDate", "1403/07/01", "TeacherTime_EndDate", "1403/09/30");
             Assert.Contains("1403/09/30", user.Get("/Branch/Teacher/Time/" + id));
@@ -242,15 +244,14 @@ namespace Solmedex.Tests
             string due = "[{\"PaymentDue_ID\":0,\"PaymentDue_Term_Ref\":" + term + ",\"PaymentDue_Registration_Ref\":" + registration.Registration_ID + ",\"PaymentDue_Customer_Ref\":" + registration.Registration_Student_Ref
                 + ",\"PaymentDue_Date\":\"\\/Date(1716000000000)\\/\",\"PaymentDue_Amount\":300000,\"PaymentDue_Deferment\":0,\"PaymentDue_Penalty\":0}]";
             string back = "/Branch/PaymentDue/" + registration.Registration_ID;
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/PaymentDue/Register", "PaymentDueList", due, "returnUrl", back)));
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send(back, "/Branch/PaymentDue/Register", "PaymentDueList", due)));
             Assert.Contains("300000", user.Get("/Branch/PaymentDue/Data/" + registration.Registration_ID));
             long id = Sql("select PaymentDue_ID from Csh_PaymentDue where PaymentDue_Registration_Ref = @p0", registration.Registration_ID);
-            string[] pay = { "PaymentDue_ID", id.ToString(), "Payment_Registration_Ref", registration.Registration_ID.ToString(), "PaymentDue_Penalty", "15000", "Payment_Price", "300000",
-                "Payment_Date", "1403/03/01", "Cash_PaymentType_Ref", "0", "returnUrl", back };
-            Assert.Equal("اعتبار کافی نیست", Said(user.Post("/Branch/PaymentDue/Payment", pay)));
+            string[] pay = { "=PaymentDue_ID", id.ToString(), "PaymentDue_Penalty", "15000" };
+            Assert.Equal("اعتبار کافی نیست", Said(user.Send(back, "/Branch/PaymentDue/Payment", pay)));
             Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false)", user.CompanyID);
-            pay[11] = Pub_PaymentType.SelectAllPub_PaymentType(user.CompanyID, false).Last().PaymentType_ID.ToString();
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/PaymentDue/Payment", pay.Concat(new[] { "Cash_Account_Ref", CashBox(user, "صندوق " + user.UserName).ToString() }).ToArray())));
+            string type = Pub_PaymentType.SelectAllPub_PaymentType(user.CompanyID, false).Last().PaymentType_ID.ToString();
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send(back, "/Branch/PaymentDue/Payment", pay.Concat(new[] { "Cash_PaymentType_Ref", type, "Cash_Account_Ref", CashBox(user, "صندوق " + user.UserName).ToString() }).ToArray())));
             Assert.Equal(15000, Sql("select PaymentDue_Penalty from Csh_PaymentDue where PaymentDue_ID = @p0", id));
             Assert.Equal(300000, Sql("select Payment_Price from Csh_Payment where Payment_Registration_Ref = @p0 and Payment_IsDue", registration.Registration_ID));
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/PaymentDue/Delete/" + id + "?returnUrl=" + back)));
@@ -264,7 +265,7 @@ namespace Solmedex.Tests
             var type = new Pub_DiscountType { DiscountType_Company_Ref = user.CompanyID, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "خانواده " + user.UserName, DiscountType_Active = true };
             Pub_DiscountType.InsertPub_DiscountType(ref type);
             string id = registration.Registration_ID.ToString(), other = Sql("insert into Pub_DiscountType (DiscountType_Company_Ref, DiscountType_Name) values (@p0, 'ویژه') returning DiscountType_ID", user.CompanyID).ToString();
-            Assert.Equal("تخفیف ثبت شد.", Said(user.Post("/Branch/Salary/Discount/Register", "RegistrationDiscount_Registration_Ref", id, "RegistrationDiscount_DiscountType_Ref", type.DiscountType_ID.ToString(), "RegistrationDiscount_Value", "100000")));
+            Assert.Equal("تخفیف ثبت شد.", Said(user.Send("/Branch/Salary/" + id, "/Branch/Salary/Discount/Register", "RegistrationDiscount_DiscountType_Ref", type.DiscountType_ID.ToString(), "RegistrationDiscount_Value", "100000")));
             Assert.Contains("خانواده " + user.UserName, user.Get("/Branch/Salary/Data/" + id));
             Assert.Equal("امکان ثبت تخفیف وجود ندارد", Said(user.Post("/Branch/Salary/Discount/Register", "RegistrationDiscount_Registration_Ref", id, "RegistrationDiscount_DiscountType_Ref", type.DiscountType_ID.ToString(), "RegistrationDiscount_Value", "1")));
             Assert.Equal("امکان ثبت تخفیف وجود ندارد", Said(user.Post("/Branch/Salary/Discount/Register", "RegistrationDiscount_Registration_Ref", id, "RegistrationDiscount_DiscountType_Ref", other, "RegistrationDiscount_Value", "800001")));
@@ -282,8 +283,8 @@ namespace Solmedex.Tests
             long premiumType = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Branch_Ref, PremiumType_Name, PremiumType_Operation) values (@p0, @p1, 'اضافه کار', 1) returning PremiumType_ID", user.CompanyID, user.BranchID);
             string details = "[{\"isNew\":true,\"PersonelPremiumDtl_Customer_Ref\":" + staff + ",\"PersonelPremiumDtl_FromDate\":\"\\/Date(1713571200000)\\/\",\"PersonelPremiumDtl_ToDate\":\"\\/Date(1713916800000)\\/\","
                 + "\"PersonelPremiumDtl_BeginTime\":\"" + a[1] + "\",\"PersonelPremiumDtl_EndTime\":\"" + a[2] + "\",\"PersonelPremiumDtl_Price\":50000}]";
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/PersonelPremium/Register", "PersonelPremium_ID", "0", "PersonelPremium_PremiumType_Ref", premiumType.ToString(), "PersonelPremium_Type", a[0],
-                "PersonelPremium_Name", "پاداش " + user.UserName, "PersonelPremium_Date", "1403/02/01", "DetailsList", details, "returnUrl", "/Branch/PersonelPremium")));
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/PersonelPremium", "/Branch/PersonelPremium/Register", "PersonelPremium_PremiumType_Ref", premiumType.ToString(), "PersonelPremium_Type", a[0],
+                "PersonelPremium_Name", "پاداش " + user.UserName, "PersonelPremium_Date", "1403/02/01", "DetailsList", details)));
             Assert.Contains("پاداش " + user.UserName, user.Get("/Branch/PersonelPremium/Data?FromDate=1403/01/01&ToDate=1403/12/29"));
             long premium = Sql("select PersonelPremium_ID from Pay_PersonelPremium where PersonelPremium_Branch_Ref = @p0", user.BranchID);
             var line = PersonelPremiumDetails.SelectAllPersonelPremiumDetails(premium).Single();
@@ -304,7 +305,7 @@ namespace Solmedex.Tests
             user.Post("/Branch/Statement/Register", "Statement_Customer_Ref", staff.ToString(), "Statement_Number", "1", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "DetailsList", items, "returnUrl", "/Branch/Statement");
             long premium = Sql("insert into Pay_PersonelPremium (PersonelPremium_Branch_Ref, PersonelPremium_PremiumType_Ref, PersonelPremium_Name, PersonelPremium_Date) values (@p0, @p1, 'پاداش', '2024-04-25') returning PersonelPremium_ID", user.BranchID, basic);
             Sql("insert into Pay_PersonelPremiumDtl (PersonelPremiumDtl_PersonelPremium_Ref, PersonelPremiumDtl_Customer_Ref, PersonelPremiumDtl_Price) values (@p0, @p1, 50000)", premium, staff);
-            Assert.Equal("حقوق محاسبه شد.", Said(user.Post("/Branch/PersonelPayment/Register", "PersonelPayment_Customer_Ref", staff.ToString(), "PersonelPayment_FromDate", "1403/02/01", "PersonelPayment_ToDate", "1403/03/01", "returnUrl", "/Branch/PersonelPayment")));
+            Assert.Equal("حقوق محاسبه شد.", Said(user.Send("/Branch/PersonelPayment", "/Branch/PersonelPayment/Register", "PersonelPayment_Customer_Ref", staff.ToString(), "PersonelPayment_FromDate", "1403/02/01", "PersonelPayment_ToDate", "1403/03/01")));
             long pay = Sql("select PersonelPayments_ID from Pay_PersonelPayments where PersonelPayments_Customer_Ref = @p0", staff);
             Assert.Equal(4550000, Sql("select PersonelPayments_PricePayding from Pay_PersonelPayments where PersonelPayments_ID = @p0", pay));
             Assert.Contains(user.UserName, user.Get("/Branch/PersonelPayment/Data?FromDate=1403/01/01&ToDate=1403/12/29"));
@@ -401,7 +402,7 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             long teacher = Customer(user, user.UserName, true);
-            string page = user.Get("/Branch/Teacher/Search/" + teacher);
+            string page = user.Send("/Branch/Teacher/Search", "/Branch/Teacher/Search", "ID", teacher.ToString());
             Assert.Contains(user.UserName, page);
             Assert.Equal("", Said(page));
             user.Get("/Branch/Teacher/Search/Course/" + teacher);
@@ -413,11 +414,12 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             var registration = Registration(user, 900000);
             long type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
-            string id = registration.Registration_ID.ToString(), back = "/Branch/Salary/Data/" + id;
-            Assert.Equal("اعتبار کافی نیست", Said(user.Post("/Branch/Salary/Register", "Payment_Registration_Ref", id, "Payment_Kind", "1", "Payment_Price", "400000", "Payment_Date", "1403/02/01", "returnUrl", back)));
-            Assert.Equal("سند مالی ثبت شد.", Said(user.Post("/Branch/Salary/Register", "Payment_Registration_Ref", id, "Payment_Kind", "1", "Payment_Price", "400000", "Payment_Date", "1403/02/01",
-                "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", CashBox(user, "صندوق " + user.UserName).ToString(), "returnUrl", back)));
+            string id = registration.Registration_ID.ToString(), back = "/Branch/Salary/" + id;
+            Assert.Equal("اعتبار کافی نیست", Said(user.Send(back, "/Branch/Salary/Register", "Payment_Price", "400000")));
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Send(back, "/Branch/Salary/Register", "Payment_Price", "400000", "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", CashBox(user, "صندوق " + user.UserName).ToString())));
             Assert.Contains("400000", user.Get(back));
+            Assert.Contains("/Branch/Salary/" + id, user.Send("/Branch/Salary", "/Branch/Salary", "CustomerID", registration.Registration_Student_Ref.ToString()));
+            Assert.Contains("350000", user.Send("/Branch/Salary/Honesty/" + id, "/Branch/Salary/Honesty/Register", "HonestyDoc_Price", "350000"));
             long payment = Sql("select Payment_ID from Csh_Payment where Payment_Registration_Ref = @p0", registration.Registration_ID);
             Assert.Equal("سند مالی حذف شد.", Said(user.Get("/Branch/Salary/Delete/" + payment + "?returnUrl=" + back)));
         });
@@ -539,11 +541,10 @@ namespace Solmedex.Tests
             long teacher = Customer(user, user.UserName, true);
             long group = Sql("insert into Edu_CourseGroup (CourseGroup_Company_Ref, CourseGroup_Name) values (@p0, 'زبان') returning CourseGroup_ID", user.CompanyID);
             long course = Sql("insert into Edu_Course (Course_CourseGroup_Ref, Course_Name) values (@p0, @p1) returning Course_ID", group, "مکالمه " + user.UserName);
-            Assert.Contains("مکالمه " + user.UserName, user.Post("/Branch/Teacher/Course/Register", "CourseTeacherRel_Customer_Ref", teacher.ToString(), "CourseTeacherRel_Course_Ref", course.ToString()));
+            Assert.Contains("مکالمه " + user.UserName, user.Send("/Branch/Teacher/Course/" + teacher, "/Branch/Teacher/Course/Register", "CourseTeacherRel_Course_Ref", course.ToString()));
             long rel = Sql("select CourseTeacherRel_ID from Edu_CourseTeacherRel where CourseTeacherRel_Customer_Ref = @p0", teacher);
             long classType = Sql("insert into Edu_ClassType (ClassType_Company_Ref, ClassType_Name) values (@p0, 'خصوصی') returning ClassType_ID", user.CompanyID);
-            Assert.Contains("345000", user.Post("/Branch/Teacher/Course/ClassType/Register", "CourseTeacherClassTypeRel_CourseTeacherRel_Ref", rel.ToString(), "CourseTeacherClassTypeRel_ClassType_Ref", classType.ToString(),
-                "CourseTeacherClassTypeRel_PriceSession", "345000"));
+            Assert.Contains("345000", user.Send("/Branch/Teacher/Course/ClassType/" + rel, "/Branch/Teacher/Course/ClassType/Register", "CourseTeacherClassTypeRel_ClassType_Ref", classType.ToString(), "CourseTeacherClassTypeRel_PriceSession", "345000"));
             user.Get("/Branch/Teacher/Course/ClassType/Delete/" + Sql("select CourseTeacherClassTypeRel_ID from Edu_CourseTeacherClassTypeRel where CourseTeacherClassTypeRel_CourseTeacherRel_Ref = @p0", rel) + "?returnUrl=/Branch/Teacher");
             user.Get("/Branch/Teacher/Course/Delete/" + rel + "?returnUrl=/Branch/Teacher");
             Assert.DoesNotContain("مکالمه " + user.UserName, user.Get("/Branch/Teacher/Course/" + teacher));
