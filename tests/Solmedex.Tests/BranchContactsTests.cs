@@ -140,7 +140,11 @@ namespace Solmedex.Tests
             Assert.Equal(2, Regex.Matches(html, "<td>12.5</td>\\s*<td>[01]</td>").Count);
             Assert.DoesNotContain("<td>12.5</td>", user.Get("/Branch/FreeExam/Score/Delete/" + id));
 
-            Assert.Contains("جلسه ثبت شد.", user.Send("/Branch/FreeExam/Sessions/" + id, "/Sessions/Register", "FreeExamSession_Description", name));
+            html = user.Send("/Branch/FreeExam/Sessions/" + id, "/Sessions/Register", "FreeExamSession_Description", name);
+            Assert.Contains("جلسه ثبت شد.", html);
+            html = user.Get(WebUtility.HtmlDecode(Regex.Match(html, "href=\"(/Branch/FreeExam/Sessions/Delete/[^\"]+)\"").Groups[1].Value));
+            Assert.Contains("جلسه حذف شد.", html);
+            Assert.DoesNotContain("<td>" + name + "</td>", html);
             html = user.Get("/Branch/FreeExam/Sessions/Create/" + id);
             Assert.Contains("<td>09:00</td>", html);
             Assert.Contains("<td>09:30</td>", html);
