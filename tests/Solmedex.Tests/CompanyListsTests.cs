@@ -299,7 +299,7 @@ namespace Solmedex.Tests
             Assert.Empty(Pub_GradeClassTypeRel.SelectAllPub_GradeClassTypeRel(1, grade.Grade_ID));
         });
 
-        /// <summary>A message with a file goes to its recipient (the file under /Files), shows with the file, and leaves the inbox; a message needs a recipient and a file an allowed kind.</summary>
+        /// <summary>A message with a file goes to its recipient (the file under /Files), one to a user picked on the page to the user's inbox, shows with the file, and leaves the inbox; a message needs a recipient and a file an allowed kind.</summary>
         [Fact]
         public void MessageGoesWithItsFile() => SignedIn.Run(() =>
         {
@@ -314,7 +314,12 @@ namespace Solmedex.Tests
                 form.Add(new ByteArrayContent(Encoding.UTF8.GetBytes("hello")), "file", file);
                 return user.Client.PostAsync("/Company/Message/Register", form).Result.Content.ReadAsStringAsync().Result;
             };
-            Assert.Contains("گیرنده را مشخص کنید", System.Net.WebUtility.HtmlDecode(send("a.txt", "")));
+            Assert.Contains("گیرنده را مشخص کنید", user.Send("/Company/Message/New", "/Message/Register", "Message_Subject", subject));
+            var staff = SignedIn.As("Branch");
+            string key = System.Web.Security.Membership.GetUser(staff.UserName).ProviderUserKey.ToString();
+            Assert.Contains("value=\"" + key + "\"", user.Get("/Company/Message/New"));
+            user.Send("/Company/Message/New", "/Message/Register", "Message_Subject", subject, "Recipients", key);
+            Assert.Contains(subject, staff.Get("/Branch/Message"));
             Assert.Contains("a.exe: فایل غیر مجاز", System.Net.WebUtility.HtmlDecode(send("a.exe", to)));
             Assert.Contains(subject, send("note.txt", to));
             string inbox = reader.Get("/Company/Message/1");
