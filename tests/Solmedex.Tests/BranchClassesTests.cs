@@ -285,6 +285,8 @@ namespace Solmedex.Tests
             after = user.Send(page, "/Branch/Registration/Cancel/" + r.Registration_ID, "Registration_Canceled", "true", "Registration_CancelDesc", "moved", "Registration_CancelWage", "100");
             Assert.Contains("ویرایش انجام شد.", after);
             Assert.True(Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Canceled);
+            Assert.Contains("سند مالی ثبت شد.", user.Send(page, "/Branch/Registration/CancelWage", "=Payment_Registration_Ref", r.Registration_ID.ToString(), "Payment_Price", "100"));
+            Assert.Equal(100m, CashPaymentCredit.SelectAllCashPaymentCredit(Payment_Registration_Ref: r.Registration_ID, Payment_IsReturn: true).Single().Payment_Price);
         });
 
         [Fact]
