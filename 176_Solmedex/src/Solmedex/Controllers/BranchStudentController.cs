@@ -845,7 +845,7 @@ namespace Solmedex.Controllers
 
                 foreach (var strCustomerId in customerIds)
                 {
-                    var branchCustomer = BranchCustomer.SelectBranchCustomer(long.Parse(strCustomerId), branchId, 2).First();
+                    var branchCustomer = BranchCustomer.SelectBranchCustomer(long.Parse(strCustomerId), branchId, 1).First();
                     if (branchCustomer.Customer_UserID != Guid.Empty)
                         Messages.SendMessage(Sms_Field.ReplaceFields(5, Message_Body, branchCustomer), companyId, branchId, Message_Subject, aspnetUserId, branchCustomer.Customer_UserID, messageFiles);
                 }
