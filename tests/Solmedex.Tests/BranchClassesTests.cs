@@ -256,6 +256,7 @@ namespace Solmedex.Tests
             long id = Pub_Customer.SelectPub_Customer(code, 1).Customer_ID;
             Assert.Contains("RFID ثبت شد", user.Post("/Branch/Student/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", page));
             Assert.Contains(name, user.Get("/Branch/Student/RFID/Search?Customer_RFID=R" + code));
+            Assert.Equal("پیام فرستاده شد", user.Send(page, "/Branch/Student/Message", "CustomerList", id.ToString(), "Message_Subject", "S" + code, "Message_Body", "hello"));
         });
 
         [Fact]
