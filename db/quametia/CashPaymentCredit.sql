@@ -252,10 +252,17 @@ create function InsertCreditPaymentDocument(Credit_Branch_Ref bigint = null, Cre
   Credit_Year_Ref bigint = null, Credit_Credit_Ref bigint = null, Credit_Description text = null,
   Payment_Document_Ref bigint = null, Payment_IsReturn boolean = null)
 returns bigint language sql as $$
-  insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
-    Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12)
-  returning Credit_ID $$;
+  with c as (
+    insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Cash_Ref, Credit_Date, Credit_Price, Credit_Department_Ref,
+      Credit_Term_Ref, Credit_User_Ref, Credit_ChargePlace_Ref, Credit_Year_Ref, Credit_Credit_Ref, Credit_Description, Credit_Number)
+    values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12,
+      (select coalesce(max(x.Credit_Number), 0) + 1 from Csh_Credit x where x.Credit_Branch_Ref = $1 and x.Credit_Year_Ref = $10))
+    returning Credit_ID),
+  p as (
+    insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_Document_Ref, Payment_Date, Payment_Price,
+      Payment_IsReturn)
+    select $1, $2, c.Credit_ID, $13, $4, abs($5), $14 from c)
+  select Credit_ID from c $$;
 
 -- A payment from the customer's credit: the credit it takes (Credit_Price, less than 0) and the payment row for the item.
 create function InsertCreditPaymentWaitingList(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,

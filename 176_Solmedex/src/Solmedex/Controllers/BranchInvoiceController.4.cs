@@ -19,6 +19,7 @@ namespace Solmedex.Controllers
             ViewBag.Remain = "0";
             ViewBag.DocumentID = ID;
             ViewBag.Kind = 0;
+            ViewBag.PaymentTypeList = new List<Pub_PaymentType>();
 
             try
             {
@@ -28,6 +29,8 @@ namespace Solmedex.Controllers
                     var aCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(aCookie["UserID"]))
                         LocationID = long.Parse(aCookie["UserID"]);
+                    if (!string.IsNullOrEmpty(aCookie["CompanyID"]))
+                        ViewBag.PaymentTypeList = Pub_PaymentType.SelectAllPub_PaymentType(long.Parse(aCookie["CompanyID"]), false);
                 }
                 Str_Document Document = Str_Document.SelectStr_Document(ID);
                 if (Document.Document_ID != 0)
