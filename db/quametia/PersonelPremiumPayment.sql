@@ -27,7 +27,7 @@ returns setof PersonelPremiumPayment_View language sql as $$
     and ($2 is null or v.PersonelPremiumDtl_Customer_Ref = $2)
     and ($3 is null or v.Cash_Department_Ref = $3)
     and ($4 is null or v.Cash_Term_Ref = $4)
-    and ($5 is null or v.Cash_User_Ref = $5)
+    and ($5 is null or v.Cash_User_Ref = $5 or v.Credit_User_Ref = $5)
   order by v.Payment_ID desc
   offset greatest(coalesce($6, 1) - 1, 0) * coalesce($7, 2147483647) limit $7 $$;
 
