@@ -100,6 +100,13 @@ namespace Solmedex.Controllers
                 if (PI <= 0)
                     PI = 1;
                 Documents = QuameTia.Documents.SelectAllDocuments(PI, pageSize, BranchID, true, CustomerIDValue, YearID, StorageIDValue, ID, null, DepartmentIDValue, TermIDValue);
+                foreach (var Document in Documents)
+                {
+                    var Prices = QuameTia.Documents.SelectDocumentPrices(Document.Document_ID);
+                    Document.Document_FinalPrice = Prices.Document_FinalPrice;
+                    Document.Document_Paid = Prices.Document_Paid;
+                    Document.Document_Remain = Prices.Document_Remain;
+                }
 
                 ViewBag.PageCount = PageC;
                 ViewBag.PageIndex = PI;
