@@ -892,6 +892,7 @@ namespace Solmedex.Controllers
             ViewBag.Salary = "0";
             ViewBag.WaitingListID = ID;
             ViewBag.Registered = false;
+            ViewBag.PaymentTypeList = new List<Pub_PaymentType>();
 
             try
             {
@@ -904,6 +905,8 @@ namespace Solmedex.Controllers
 
                     if (!String.IsNullOrEmpty(StrCookie["UserID"]))
                         UserID = long.Parse(StrCookie["UserID"]);
+                    if (!String.IsNullOrEmpty(StrCookie["CompanyID"]))
+                        ViewBag.PaymentTypeList = Pub_PaymentType.SelectAllPub_PaymentType(long.Parse(StrCookie["CompanyID"]), false);
                 }
                 #endregion
 
