@@ -326,7 +326,8 @@ namespace Solmedex.Tests
             pay[1] = "90000"; pay[5] = "0";   // paid into the teacher's credit
             Assert.Equal("سند مالی ثبت شد.", Said(user.Send("/Branch/TeacherPayment", "/Branch/TeacherPayment/Register", pay)));
             Assert.Equal(90000, Csh_Credit.fncGetCustomerCredit(teacher, user.BranchID));
-            Assert.Contains("700000", user.Get("/Branch/TeacherPayment?CustomerID=" + teacher));
+            string list = user.Get("/Branch/TeacherPayment?CustomerID=" + teacher);
+            Assert.True(list.Contains("<td>700000</td>") && list.Contains("<td>90000</td>"), list);
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/TeacherPayment/Delete/" + Sql("select Payment_ID from Csh_Payment where Payment_Customer_Ref = @p0 and Payment_Credit_Ref is not null", teacher) + "?returnUrl=/Branch/TeacherPayment")));
             long payment = Sql("select Payment_ID from Csh_Payment where Payment_Customer_Ref = @p0 and Payment_Cash_Ref is not null", teacher);
             Assert.Equal(700000, Sql("select d.PersonelPremiumDtl_Price from Csh_Payment p join Pay_PersonelPremiumDtl d on d.PersonelPremiumDtl_ID = p.Payment_PersonelPremiumDtl_Ref where p.Payment_ID = @p0", payment));
@@ -373,7 +374,17 @@ namespace Solmedex.Tests
             string lines = user.Get("/Branch/Invoice/Detail/" + sale);
             Assert.Contains("کتاب " + user.UserName, lines);
             Assert.Contains("545000", lines);   // 2 × 250000 with 9% added tax
-            Assert.StartsWith("امکان حذف وجود ندارد:Str_DocumentDtl", Said(user.Get("/Branch/Invoice/Delete/" + sale + "?returnUrl=/Branch/Invoice")));
+            // Paid from the customer's credit (as the payment page starts), then in cash; the list shows final, remaining and paid.
+            long customer = Sql("select Document_Customer_Ref from Str_Document where Document_ID = @p0", sale), type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
+            Sql("insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Year_Ref, Credit_Price, Credit_Date) values (@p0, @p1, @p2, 1000000, now())", user.BranchID, customer, user.YearID);
+            string pay = "/Branch/Invoice/Payment/" + sale;
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Send(pay, "/Payment/Register", "Payment_Price", "300000")));
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Send(pay, "/Payment/Register", "Payment_Price", "200000", "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", CashBox(user, "صندوق " + user.UserName).ToString())));
+            Assert.Equal(700000m, Csh_Credit.fncGetCustomerCredit(customer, user.BranchID));
+            Assert.Matches(@"<td>545000[.0]*</td>\s*<td>45000[.0]*</td>\s*<td>500000[.0]*</td>", user.Get("/Branch/Invoice"));
+            Assert.StartsWith("امکان حذف وجود ندارد:Csh_Payment - Str_DocumentDtl", Said(user.Get("/Branch/Invoice/Delete/" + sale + "?returnUrl=/Branch/Invoice")));
+            for (int i = 0; i < 2; i++)
+                Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Invoice/Payment/Delete/" + Sql("select max(Payment_ID) from Csh_Payment where Payment_Document_Ref = @p0", sale) + "?returnUrl=" + pay)));
             user.Get("/Branch/Invoice/Detail/Delete/" + Sql("select DocumentDtl_ID from Str_DocumentDtl where DocumentDtl_Document_Ref = @p0", sale) + "?returnUrl=/Branch/Invoice");
             Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Delete/" + sale + "?returnUrl=/Branch/Invoice")));
         });
@@ -411,7 +422,7 @@ namespace Solmedex.Tests
             user.Get("/Branch/Teacher/Search/Phone/" + teacher);
         });
         [Fact]
-        public void ARegistrationIsPaidInCashOrFromCredit() => SignedIn.Run(() =>
+        public void ARegistrationOrAWaitingListIsPaidInCashOrFromCredit() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
             var registration = Registration(user, 900000);
@@ -424,6 +435,13 @@ namespace Solmedex.Tests
             Assert.Contains("350000", user.Send("/Branch/Salary/Honesty/" + id, "/Branch/Salary/Honesty/Register", "HonestyDoc_Price", "350000"));
             long payment = Sql("select Payment_ID from Csh_Payment where Payment_Registration_Ref = @p0", registration.Registration_ID);
             Assert.Equal("سند مالی حذف شد.", Said(user.Get("/Branch/Salary/Delete/" + payment + "?returnUrl=" + back)));
+            // A waiting list is paid on its own page the same way.
+            long waiting = Sql("insert into Edu_WaitingList (WaitingList_Student_Ref, WaitingList_Branch_Ref, WaitingList_Salary, WaitingList_Date, WaitingList_Registered, WaitingList_Canceled) values (@p0, @p1, 600000, now(), false, false) returning WaitingList_ID",
+                registration.Registration_Student_Ref, user.BranchID);
+            string wait = "/Branch/Waiting/Payment/" + waiting;
+            Assert.Equal("اعتبار کافی نیست", Said(user.Send(wait, "/Payment/Register", "Payment_Price", "250000")));
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Send(wait, "/Payment/Register", "Payment_Price", "250000", "Cash_PaymentType_Ref", type.ToString())));
+            Assert.Contains("مانده 350,000", user.Get(wait));
         });
 
         [Fact]
@@ -471,19 +489,21 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             Assert.Contains("فروشگاه " + user.UserName, user.Send("/Branch/Customer", "/Branch/Customer/Register", "Customer_FName", "Reza", "Customer_LName", "فروشگاه " + user.UserName));
             long customer = Sql("select Customer_ID from Pub_Customer where Customer_LName = @p0", "فروشگاه " + user.UserName);
-            string details = "[{\"isNew\":true,\"OrderDtl_Stuff_Ref\":" + Stuff(user) + ",\"OrderDtl_Count\":2,\"OrderDtl_UnitPrice\":250000}]";
-            user.Get("/Branch/Invoice/Order");
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Order/Register", "Order_Customer_Ref", customer.ToString(), "Order_Date", "1403/02/10", "Order_Description", "سفارش " + user.UserName,
-                "DetailsList", details, "returnUrl", "/Branch/Invoice/Order")));
+            long book = Stuff(user), pen = Stuff(user);
+            // DetailsList as the page's script builds it from the stuff rows' counts (2 books, a pen).
+            string details = "[{\"isNew\":true,\"OrderDtl_Stuff_Ref\":" + book + ",\"OrderDtl_Count\":2,\"OrderDtl_UnitPrice\":250000},{\"isNew\":true,\"OrderDtl_Stuff_Ref\":" + pen + ",\"OrderDtl_Count\":1,\"OrderDtl_UnitPrice\":250000}]";
+            Assert.Contains("data-s=\"" + pen + "\"", user.Get("/Branch/Invoice/Order"));
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Order", "/Order/Register", "Order_Customer_Ref", customer.ToString(), "Order_Date", "1403/02/10", "Order_Description", "سفارش " + user.UserName, "DetailsList", details)));
             Assert.Contains("سفارش " + user.UserName, user.Get("/Branch/Invoice/Order/Data"));
             long order = Sql("select Order_ID from Str_Order where Order_Branch_Ref = @p0", user.BranchID);
-            Assert.Contains("کتاب " + user.UserName, user.Get("/Branch/Invoice/Order/Detail/" + order));
+            Assert.Contains("<option value=\"" + pen + "\">", user.Get("/Branch/Invoice/Order/Detail/" + order));
+            Assert.Equal("کالا ثبت شد.", Said(user.Send("/Branch/Invoice/Order/Detail/" + order, "/Order/Detail/Register", "OrderDtl_Stuff_Ref", pen.ToString(), "OrderDtl_UnitPrice", "250000")));
+            Assert.Equal(3, Sql("select count(*) from Str_OrderDtl where OrderDtl_Order_Ref = @p0", order));
             Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Order/Delete/" + order + "?returnUrl=/Branch/Invoice/Order")));
             Sql("update Pub_Branch set Branch_Customer_Ref = @p1 where Branch_ID = @p0", user.BranchID, customer);
-            user.Get("/Branch/Invoice/Request");
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Invoice/Request/Register", "Order_Date", "1403/02/10", "Order_Description", "درخواست " + user.UserName, "DetailsList", details, "returnUrl", "/Branch/Invoice/Request")));
-            Assert.Contains("درخواست " + user.UserName, user.Get("/Branch/Invoice/Request/Data"));
+            Assert.Contains("درخواست " + user.UserName, user.Send("/Branch/Invoice/Request", "/Request/Register", "Order_Date", "1403/02/10", "Order_Description", "درخواست " + user.UserName, "DetailsList", details));
             long request = Sql("select Order_ID from Str_Order where Order_Customer_Ref = @p0", customer);
+            Assert.Equal(2, Sql("select count(*) from Str_OrderDtl where OrderDtl_Order_Ref = @p0", request));
             Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Request/Delete/" + request + "?returnUrl=/Branch/Invoice/Request")));
         });
         [Fact]
