@@ -326,7 +326,12 @@ namespace Solmedex.Tests
             Assert.Equal("جلسه", Scalar("select MessageSubject from Messages where SchoolID = @s and RecipientCode = @c and MessageType = 4", school, ("@c", code)));
             string file = (string)Scalar("select Attachment from Messages where SchoolID = @s and RecipientCode = @c", school, ("@c", code));
             Assert.EndsWith("_" + code + ".pdf", file);
-            Assert.Equal(System.Net.HttpStatusCode.OK, site.Open("/" + file).Status);
+            var teacher = new WebFormsSite();
+            teacher.SignInTeacherAs(school, code, "pass");
+            object id = Scalar("select MessageID from Messages where SchoolID = @s and RecipientCode = @c", school, ("@c", code));
+            string link = System.Text.RegularExpressions.Regex.Match(teacher.Open("/Teachers/Message.aspx?ID=" + id + "&TypeID=4&sent=0").Html, "id=\"attachment\" href=\"\\.\\./([^\"]*)\"").Groups[1].Value;
+            Assert.Equal(file, link);
+            Assert.Equal(System.Net.HttpStatusCode.OK, teacher.Open("/" + link).Status);
         }
 
         [Fact]

@@ -4,4 +4,5 @@
     تاریخ: <asp:Label ID="lblDate" runat="server" />
     <asp:Label ID="lblSender" runat="server" />
     <div id="MessageBody"><%= ViewState["MessageBody"] %></div>
+    <% if (Convert.ToString(ViewState["Attachment"]) != "") { %><a id="attachment" href="../<%= ViewState["Attachment"] %>">پیوست</a><% } %>
 </asp:Content>

@@ -5,4 +5,5 @@
     <asp:Label ID="lblSender" runat="server" />
     <asp:Label ID="lblSender2" runat="server" />
     <div id="body"><%= ViewState["MessageBody"] %></div>
+    <% if (Convert.ToString(ViewState["Attachment"]) != "") { %><a id="attachment" href="../<%= ViewState["Attachment"] %>">پیوست</a><% } %>
 </asp:Content>

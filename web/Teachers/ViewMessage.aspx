@@ -5,6 +5,7 @@
     <asp:Label ID="lblSender" runat="server" />
     <asp:Label ID="lblDate" runat="server" />
     <div id="body"><%= ViewState["MessageBody"] %></div>
+    <% if (Convert.ToString(ViewState["Attachment"]) != "") { %><a id="attachment" href="../<%= ViewState["Attachment"] %>">پیوست</a><% } %>
     <asp:Label ID="lblmessage" runat="server" />
     <div id="errBox2" runat="server"></div>
     <asp:TextBox ID="txtSubject" runat="server" />
