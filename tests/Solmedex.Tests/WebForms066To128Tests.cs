@@ -244,11 +244,14 @@ namespace Solmedex.Tests
             var site = new WebFormsSite();
             site.SignInAdmin(school, 405);
 
-            var page = site.Open("/Admin/ManageForcePayment.aspx").Post("btnSave", new Dictionary<string, string> { ["txtMinSalary"] = "0", ["txtMaxSalary"] = "5000000", ["txtRegPerc"] = "30", ["txtWaitPerc"] = "10" });
+            string add = Regex.Match(site.Open("/Admin/ForcePayment.aspx").Html, "id=\"add\" href=\"([^\"]*)\"").Groups[1].Value;
+            var page = site.Open("/Admin/" + add).Post("btnSave", new Dictionary<string, string> { ["txtMinSalary"] = "0", ["txtMaxSalary"] = "5000000", ["txtRegPerc"] = "30", ["txtWaitPerc"] = "10" });
             Assert.Equal("بازه با موفقیت افزوده شد", page.Text("lblMessage"));
             int id = Count("select ID from ForcePayment where SchoolID = @s and RegPerc = 30", ("@s", school));
 
-            page = site.Open("/Admin/ManageForcePayment.aspx?id=" + id).Post("btnSave", new Dictionary<string, string> { ["txtWaitPerc"] = "20" });
+            string edit = Regex.Match(site.Open("/Admin/ForcePayment.aspx").Html, "href='(ManageForcePayment.aspx[^']*)'").Groups[1].Value;
+            Assert.Equal("ManageForcePayment.aspx?id=" + id, edit);
+            page = site.Open("/Admin/" + edit).Post("btnSave", new Dictionary<string, string> { ["txtWaitPerc"] = "20" });
             Assert.Equal("بازه با موفقیت ذخیره شد", page.Text("lblMessage"));
             Assert.Equal(20, Count("select WaitPerc from ForcePayment where ID = @i", ("@i", id)));
         }
