@@ -561,7 +561,11 @@ namespace Solmedex.Tests
             Assert.Contains("<th>Series1</th><th>Series2</th>", chart);
             Assert.Contains("<tr><td>Writing</td><td>15</td><td>20</td></tr>", chart);
             if (card == null)
-                Assert.Contains("<td>Reading</td><td>18</td><td>20</td>", site.Open("/Students/" + WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(PrintCard.aspx[^\"]*)\"").Groups[1].Value)).Html);
+            {
+                page = site.Open("/Students/" + WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(PrintCard.aspx[^\"]*)\"").Groups[1].Value));
+                Assert.Contains("<td>Reading</td><td>18</td><td>20</td>", page.Html);
+                Assert.Contains("نام: سارا دانش " + ncode + " |", page.Html);
+            }
         }
     
         [Fact]

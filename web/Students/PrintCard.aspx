@@ -1,9 +1,9 @@
 <%@ Page Language="C#" MasterPageFile="~/Students/MasterPage.master" Inherits="Students_PrintCardEn" Title="کارنامه" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Image ID="Logo" runat="server" />
-    <h3><%= CenterName %> - <%= SchoolName %></h3>
+    <h3><%= System.Web.Configuration.WebConfigurationManager.AppSettings["CenterName"] %> - <%= new Students().GetSchoolName(new Guid(ViewState["SchoolID"].ToString())) %></h3>
     <asp:Image ID="Image1" runat="server" />
-    <p>نام: <%= FullName %> | ترم: <%= TermName %> | سطح: <%= LevelName %> | استاد: <%= TeacherName %></p>
+    <p>نام: <%= new Students().GetStudentFullName(ViewState["NCode"].ToString()) %> | ترم: <%= TermName %> | سطح: <%= LevelName %> | استاد: <%= TeacherName %></p>
     <asp:Literal ID="FailureText" runat="server" />
     <table>
     <asp:Repeater ID="Repeater2" runat="server">
