@@ -96,6 +96,26 @@ public class Students_RegSteps : System.Web.UI.Page
         SqlConnection conn = new SqlConnection(WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString);
         try
         {
+            // Registration.aspx's checks before it sends here, made again, as this form may be sent twice.
+            conn.Open();
+            SqlCommand check = new SqlCommand("IsStudentRegistered", conn);
+            check.CommandType = CommandType.StoredProcedure;
+            check.Parameters.AddWithValue("@ClassCode", Convert.ToInt32(ViewState["ClassCode"]));
+            check.Parameters.AddWithValue("@SchoolID", ViewState["SchoolID"]);
+            check.Parameters.AddWithValue("@NCode", ViewState["NCode"]);
+            if (check.ExecuteScalar() != null)
+            {
+                FailureText.Text = "شما قبلا در این کلاس ثبت نام نموده اید";
+                return;
+            }
+            check = new SqlCommand("Select count(*) From ClassesView Where ClassCode=@ClassCode And SchoolID=@SchoolID And RegCount>=Capacity", conn);
+            check.Parameters.AddWithValue("@ClassCode", Convert.ToInt32(ViewState["ClassCode"]));
+            check.Parameters.AddWithValue("@SchoolID", ViewState["SchoolID"]);
+            if (Convert.ToInt32(check.ExecuteScalar()) > 0)
+            {
+                FailureText.Text = "ظرفیت کلاس تکمیل شده است";
+                return;
+            }
             SqlCommand cmd = new SqlCommand("insert_Registration", conn);
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@RegisterCode", RegCode);
@@ -110,7 +130,6 @@ public class Students_RegSteps : System.Web.UI.Page
             cmd.Parameters.AddWithValue("@MinSalary", ViewState["MinSalary"]);
             cmd.Parameters.AddWithValue("@Sent", 3);
             cmd.Parameters.AddWithValue("@WebID", Guid.NewGuid());
-            conn.Open();
             cmd.ExecuteNonQuery();
         }
         catch (Exception ex)

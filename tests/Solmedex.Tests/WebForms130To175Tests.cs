@@ -465,7 +465,12 @@ namespace Solmedex.Tests
             Assert.Equal("کلاس " + (code + 2), page.Text("lblClass"));
             Assert.Equal("800,000", page.Text("lblSalary"));
 
-            page = page.Post("btnReg");
+            var steps = page;
+            WebFormsSite.Exec("update Classes set Capacity = 0 where SchoolID = @s and ClassCode = @c", ("@s", school), ("@c", code + 2));
+            Assert.Contains("ظرفیت کلاس تکمیل شده است", steps.Post("btnReg").Html);
+            WebFormsSite.Exec("update Classes set Capacity = 10 where SchoolID = @s and ClassCode = @c", ("@s", school), ("@c", code + 2));
+            page = steps.Post("btnReg");
+            Assert.Contains("شما قبلا در این کلاس ثبت نام نموده اید", steps.Post("btnReg").Html);
             int reg = Convert.ToInt32(Value("select RegisterCode from Registration where SchoolID = @s and ClassCode = @c", ("@s", school), ("@c", code + 2)));
             Assert.True(reg < 0);
             Assert.Contains("/Students/RegistrationInfo.aspx?RegCode=" + reg, page.Url);
