@@ -239,27 +239,35 @@ namespace Solmedex.Tests
             string ncode = student.SignInStudent(school);
             int classCode = Register(school, ncode);
             var admin = new WebFormsSite();
-            admin.SignInAdmin(school);
+            admin.SignInAdmin(school, 502);
             string name = "نظرسنجی " + Guid.NewGuid();
 
-            Assert.Contains(name, admin.Open("/Admin/RegPoll.aspx?id=0&action=reg&io=true&ispub=false&schlid=" + school + "&txt=" + Uri.EscapeDataString(name)).Text("polls"));
+            var polls = admin.Open("/Admin/" + Regex.Match(admin.Open("/Admin/Default.aspx").Html, "href=\"(DataPolls.aspx)\"").Groups[1].Value).Submit("school");
+            polls = polls.Submit("new", new Dictionary<string, string> { ["txt"] = name });
+            Assert.Contains(name, polls.Text("polls"));
             long poll = Convert.ToInt64(Value("select QuestionGroup_ID from Por_QuestionGroup where QuestionGroup_Name = @n", ("@n", name)));
-            Assert.Contains("کلاس خوب بود؟", admin.Open("/Admin/RegQuestion.aspx?id=0&action=reg&typ=1&pid=" + poll + "&txt=" + Uri.EscapeDataString("کلاس خوب بود؟")).Text("questions"));
-            long question = Convert.ToInt64(Value("select Question_ID from Por_Question where Question_QuestionGroup_Ref = @p", ("@p", poll)));
-            admin.Open("/Admin/RegQuestionOption.aspx?qoid=0&action=reg&qid=" + question + "&txt=" + Uri.EscapeDataString("بله"));
+            Assert.Contains(name + " ۲", polls.Submit("poll" + poll, new Dictionary<string, string> { ["txt"] = name + " ۲" }).Text("polls"));
+            var page = admin.Open("/Admin/" + Regex.Match(polls.Html, "href=\"(DataQuestion.aspx[^\"]*)\"").Groups[1].Value);
+            page = page.Submit("new", new Dictionary<string, string> { ["txt"] = "کلاس خوب بود؟" });
+            Assert.Contains("کلاس خوب بود؟", page.Text("questions"));
+            long question = Convert.ToInt64(Value("select Question_ID from Por_Question where Question_QuestionGroup_Ref = @p and Question_QuestionType = 1", ("@p", poll)));
+            var questions = page;
+            page = admin.Open("/Admin/" + Regex.Match(page.Html, "href=\"(QuestionOption.aspx[^\"]*)\"").Groups[1].Value).Submit("new", new Dictionary<string, string> { ["txt"] = "بله" });
+            Assert.Contains("بله", page.Text("options"));
             long option = Convert.ToInt64(Value("select QuestionOption_ID from Por_QuestionOption where QuestionOption_Question_Ref = @q", ("@q", question)));
-            Assert.Equal("نظرسنجی به 1 تخصیص داده شد", admin.Open("/Admin/AssignPoll.aspx?frcReg=true&sid=" + school + "&pid=" + poll + "&clsList=" + classCode).Text("msg"));
+            page = admin.Open("/Admin/PollClasses.aspx").Post("btnReg").Submit("assign", new Dictionary<string, string> { ["clsList"] = classCode.ToString(), ["frcReg"] = "true" });
+            Assert.Equal("نظرسنجی به 1 تخصیص داده شد", page.Text("msg"));
             Assert.Contains(name, admin.Open("/Admin/ClassPoll.aspx?cid=" + classCode + "&sid=" + school).Html);
-            Assert.Equal("این نظرسنجی استفاده شده است", admin.Open("/Admin/RegPoll.aspx?action=del&id=" + poll + "&schlid=" + school).Text("msg"));
+            Assert.Equal("این نظرسنجی استفاده شده است", admin.Open("/Admin/" + System.Net.WebUtility.HtmlDecode(Regex.Match(polls.Html, "href=\"(RegPoll.aspx\\?action=del[^\"]*)\"").Groups[1].Value)).Text("msg"));
 
             long assign = Convert.ToInt64(Value("select PollClassAssign_ID from Por_PollClassAssign where PollClassAssign_Poll_Ref = @p", ("@p", poll)));
-            var page = student.Open("/Students/Poll.aspx?ID=" + assign);
+            page = student.Open("/Students/Poll.aspx?ID=" + assign);
             Assert.Contains("کلاس خوب بود؟", page.Html);
             page = page.Post("btnReg", new Dictionary<string, string> { [Id(page, "rbOptionList")] = option.ToString() });
             Assert.Equal("پاسخ شما به سوالات نظرسنجی با موفقیت ذخیره شد", page.Text("lblMessage"));
             Assert.Equal(option, Convert.ToInt64(Value("select PollAnswerQuestion_QuestionOption_Ref from Por_PollAnswerQuestion where PollAnswerQuestion_Question_Ref = @q", ("@q", question))));
             Assert.Equal("شما قبلا در این نظرسنجی شرکت نموده اید", student.Open("/Students/Poll.aspx?ID=" + assign).Text("lblMessage"));
-            Assert.Equal("این سوال در نظرسنجی ها استفاده شده است", admin.Open("/Admin/RegQuestion.aspx?action=del&id=" + question + "&pid=" + poll).Text("msg"));
+            Assert.Equal("این سوال در نظرسنجی ها استفاده شده است", admin.Open("/Admin/" + System.Net.WebUtility.HtmlDecode(Regex.Match(questions.Html, "href=\"(RegQuestion.aspx\\?action=del[^\"]*)\"").Groups[1].Value)).Text("msg"));
         }
     
         [Fact]

@@ -24,6 +24,8 @@ namespace Solmedex.Tests
     ///   // or: string code = site.SignInTeacher(school);         // a fresh teacher, at ~/Teachers/Login.aspx
     ///   var page = site.Open("/Admin/SendMsgToTeachers.aspx");  // GET; page.Url is where it ended (after redirects)
     ///   page = page.Post("btnSend", new Dictionary&lt;string, string&gt; { ["txtSubject"] = "..." });
+    ///   page = page.Submit("new", new Dictionary&lt;string, string&gt; { ["txt"] = "..." });  // a plain form of the page
+    ///                                                            // (outside the WebForms one) by its id, as rendered
     ///   Assert.Contains("...", page.Html);                       // or page.Text("lblMessage"): an element's text
     ///   WebFormsSite.Scalar("select count(*) from Messages where SchoolID = @s", ("@s", school));
     ///
@@ -60,36 +62,8 @@ namespace Solmedex.Tests
             /// a file chosen in the file box of that ID (sent as multipart/form-data).</summary>
             public Page Post(string button, IDictionary<string, string> values = null, (string id, string name, byte[] data) file = default)
             {
-                var fields = new List<KeyValuePair<string, string>>();
-                void Set(string name, string value)
-                {
-                    fields.RemoveAll(f => f.Key == name);
-                    fields.Add(new KeyValuePair<string, string>(name, value));
-                }
-                foreach (Match m in Regex.Matches(Html, @"<input\b([^>]*)>", RegexOptions.IgnoreCase))
-                {
-                    var a = Attributes(m.Groups[1].Value);
-                    if (!a.TryGetValue("name", out string name)) continue;
-                    string type = a.TryGetValue("type", out string t) ? t.ToLowerInvariant() : "text";
-                    if (type == "submit" || type == "button" || type == "image" || type == "file") continue;
-                    if ((type == "checkbox" || type == "radio") && !a.ContainsKey("checked")) continue;
-                    Set(name, a.TryGetValue("value", out string v) ? v : (type == "checkbox" ? "on" : ""));
-                }
-                foreach (Match m in Regex.Matches(Html, @"<select\b([^>]*)>(.*?)</select>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
-                {
-                    var a = Attributes(m.Groups[1].Value);
-                    if (!a.TryGetValue("name", out string name)) continue;
-                    var options = Regex.Matches(m.Groups[2].Value, @"<option\b([^>]*)>(.*?)</option>", RegexOptions.IgnoreCase | RegexOptions.Singleline)
-                        .Cast<Match>().Select(o => (attrs: Attributes(o.Groups[1].Value), text: o.Groups[2].Value)).ToList();
-                    var chosen = options.FirstOrDefault(o => o.attrs.ContainsKey("selected"));
-                    if (chosen.attrs == null) chosen = options.FirstOrDefault();
-                    if (chosen.attrs != null) Set(name, chosen.attrs.TryGetValue("value", out string v) ? v : WebUtility.HtmlDecode(chosen.text));
-                }
-                foreach (Match m in Regex.Matches(Html, @"<textarea\b([^>]*)>(.*?)</textarea>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
-                {
-                    var a = Attributes(m.Groups[1].Value);
-                    if (a.TryGetValue("name", out string name)) Set(name, WebUtility.HtmlDecode(m.Groups[2].Value));
-                }
+                var fields = Fields(Html);
+                void Set(string name, string value) => Put(fields, name, value);
                 if (values != null)
                     foreach (var v in values) Set(NameOf(v.Key), v.Value);
                 if (button != null)
@@ -119,6 +93,66 @@ namespace Solmedex.Tests
                 foreach (var f in fields) multipart.Add(new StringContent(f.Value), f.Key);
                 multipart.Add(new ByteArrayContent(file.data), NameOf(file.id), file.name);
                 return Site.Send(new HttpRequestMessage(HttpMethod.Post, action) { Content = multipart });
+            }
+
+            /// <summary>Sends a plain form of the page (one outside the WebForms form, with the inputs that name it in their
+            /// form attribute) as rendered, with these values (by name) over it and a file in its file box: a GET form as a
+            /// query, a POST one as its enctype says.</summary>
+            public Page Submit(string form, IDictionary<string, string> values = null, (string name, string fileName, byte[] data) file = default)
+            {
+                Match m = Regex.Match(Html, @"<form\b([^>]*\bid=""" + form + @"""[^>]*)>(.*?)</form>", RegexOptions.Singleline);
+                string outside = string.Concat(Regex.Matches(Html, @"<input\b[^>]*\bform=""" + form + @"""[^>]*>|<(select|textarea)\b[^>]*\bform=""" + form + @"""[^>]*>.*?</\1>", RegexOptions.Singleline).Cast<Match>().Select(x => x.Value));
+                var fields = Fields(m.Groups[2].Value + outside);
+                if (values != null)
+                    foreach (var v in values) Put(fields, v.Key, v.Value);
+                var a = Attributes(m.Groups[1].Value);
+                var action = new Uri(new Uri(Url), a.TryGetValue("action", out string act) ? act : Url);
+                if (!a.TryGetValue("method", out string method) || method.ToLowerInvariant() != "post")
+                    return Site.Open(action.AbsolutePath + "?" + new FormUrlEncodedContent(fields).ReadAsStringAsync().GetAwaiter().GetResult());
+                if (!a.ContainsKey("enctype"))
+                    return Site.Send(new HttpRequestMessage(HttpMethod.Post, action) { Content = new FormUrlEncodedContent(fields) });
+                var multipart = new MultipartFormDataContent();
+                foreach (var f in fields) multipart.Add(new StringContent(f.Value), f.Key);
+                if (file.name != null) multipart.Add(new ByteArrayContent(file.data), file.name, file.fileName);
+                return Site.Send(new HttpRequestMessage(HttpMethod.Post, action) { Content = multipart });
+            }
+
+            static void Put(List<KeyValuePair<string, string>> fields, string name, string value)
+            {
+                fields.RemoveAll(f => f.Key == name);
+                fields.Add(new KeyValuePair<string, string>(name, value));
+            }
+
+            // The fields a browser sends of this HTML: the inputs (checked boxes only), the selected options, the textareas.
+            static List<KeyValuePair<string, string>> Fields(string html)
+            {
+                var fields = new List<KeyValuePair<string, string>>();
+                void Set(string name, string value) => Put(fields, name, value);
+                foreach (Match m in Regex.Matches(html, @"<input\b([^>]*)>", RegexOptions.IgnoreCase))
+                {
+                    var a = Attributes(m.Groups[1].Value);
+                    if (!a.TryGetValue("name", out string name)) continue;
+                    string type = a.TryGetValue("type", out string t) ? t.ToLowerInvariant() : "text";
+                    if (type == "submit" || type == "button" || type == "image" || type == "file") continue;
+                    if ((type == "checkbox" || type == "radio") && !a.ContainsKey("checked")) continue;
+                    Set(name, a.TryGetValue("value", out string v) ? v : (type == "checkbox" ? "on" : ""));
+                }
+                foreach (Match m in Regex.Matches(html, @"<select\b([^>]*)>(.*?)</select>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+                {
+                    var a = Attributes(m.Groups[1].Value);
+                    if (!a.TryGetValue("name", out string name)) continue;
+                    var options = Regex.Matches(m.Groups[2].Value, @"<option\b([^>]*)>(.*?)</option>", RegexOptions.IgnoreCase | RegexOptions.Singleline)
+                        .Cast<Match>().Select(o => (attrs: Attributes(o.Groups[1].Value), text: o.Groups[2].Value)).ToList();
+                    var chosen = options.FirstOrDefault(o => o.attrs.ContainsKey("selected"));
+                    if (chosen.attrs == null) chosen = options.FirstOrDefault();
+                    if (chosen.attrs != null) Set(name, chosen.attrs.TryGetValue("value", out string v) ? v : WebUtility.HtmlDecode(chosen.text));
+                }
+                foreach (Match m in Regex.Matches(html, @"<textarea\b([^>]*)>(.*?)</textarea>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+                {
+                    var a = Attributes(m.Groups[1].Value);
+                    if (a.TryGetValue("name", out string name)) Set(name, WebUtility.HtmlDecode(m.Groups[2].Value));
+                }
+                return fields;
             }
 
             /// <summary>The text inside the element of that control ID (its rendered id ends with it), tags dropped.</summary>

@@ -16,8 +16,17 @@
     <asp:Label ID="lblMessage" runat="server" />
     <asp:Literal ID="FailureText" runat="server" />
     <asp:Repeater ID="Repeater1" runat="server">
-        <ItemTemplate><div><%# Eval("ClassTitle") %> - <%# Eval("LevelName") %> - <%# Eval("TeacherName") %> - <%# Eval("TermName") %> <a href='ClassPoll.aspx?sid=<%# Eval("SchoolID") %>&amp;cid=<%# Eval("ClassCode") %>'>نظرسنجی</a></div></ItemTemplate>
+        <ItemTemplate><div><input type="checkbox" name="clsList" value="<%# Eval("ClassCode") %>" form="assign" /> <%# Eval("ClassTitle") %> - <%# Eval("LevelName") %> - <%# Eval("TeacherName") %> - <%# Eval("TermName") %> <a href='ClassPoll.aspx?sid=<%# Eval("SchoolID") %>&amp;cid=<%# Eval("ClassCode") %>'>نظرسنجی</a></div></ItemTemplate>
     </asp:Repeater>
     <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-    <asp:DropDownList ID="ddlPolls" runat="server" />
+    <asp:DropDownList ID="ddlPolls" runat="server" Visible="false" />
+</asp:Content>
+<asp:Content ContentPlaceHolderID="jsContent" runat="server">
+    <form id="assign" method="get" action="AssignPoll.aspx">
+        <input type="hidden" name="sid" value="<%= ddlSchool.SelectedValue %>" />
+        نظرسنجی <select name="pid"><% foreach (ListItem poll in ddlPolls.Items) { %><option value="<%= poll.Value %>"><%= poll.Text %></option><% } %></select>
+        <label><input type="checkbox" name="frcReg" value="true" /> اجباری در ثبت نام</label>
+        <label><input type="checkbox" name="frcRc" value="true" /> اجباری در کارنامه</label>
+        <button type="submit">تخصیص به کلاس های انتخاب شده</button>
+    </form>
 </asp:Content>
