@@ -433,21 +433,25 @@ namespace Solmedex.Tests
         }
 
         [Fact]
-        public void AClassAttachmentIsSavedFromTheAttachmentForm()
+        public void ATeacherAddsAClassesAttachmentFromItsRowAndDeletesIt()
         {
             Guid school = School();
-            using (var client = new System.Net.Http.HttpClient())
-            {
-                var form = new System.Net.Http.MultipartFormDataContent();
-                foreach (var field in new Dictionary<string, string> { ["sid"] = school.ToString(), ["cid"] = "11", ["id"] = "0", ["title"] = "جزوه", ["desc"] = "فصل یک", ["active"] = "true", ["canDownload"] = "true" })
-                    form.Add(new System.Net.Http.StringContent(field.Value), field.Key);
-                form.Add(new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes("%PDF-1.4")), "fileUpload", "note.pdf");
-                var response = client.PostAsync(WebFormsSite.Root + "/Teachers/RegAttachment.aspx?id=0&action=reg", form).Result;
-                Assert.Contains("DataAttachment.aspx?cid=11", response.RequestMessage.RequestUri.ToString());
-                string link = System.Text.RegularExpressions.Regex.Match(response.Content.ReadAsStringAsync().Result, "href='\\.\\./(ClassAttachments/[^']*)'").Groups[1].Value;
-                Assert.Equal("%PDF-1.4", client.GetStringAsync(WebFormsSite.Root + "/" + link).Result);
-            }
-            Assert.Equal("application/pdf", WebFormsSite.Scalar("select ClassAttachment_MimeType from ClassAttachment where ClassAttachment_SchoolID = @s and ClassAttachment_ClassCode = 11 and ClassAttachment_Title = 'جزوه'", ("@s", school)));
+            var site = new WebFormsSite();
+            string teacher = site.SignInTeacher(school);
+            WebFormsSite.Exec("update Classes set TeacherCode = @t where SchoolID = @s", ("@t", teacher), ("@s", school));
+
+            var page = site.Open("/Teachers/TeacherClasses.aspx");
+            page = site.Open("/Teachers/" + WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(ClassAttachment.aspx[^\"]*)\"").Groups[1].Value));
+            Assert.EndsWith("ClassAttachment.aspx?ClassCode=11&TermCode=7", page.Url);
+            page = site.Open("/Teachers/" + WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(DataAttachment.aspx[^\"]*)\"").Groups[1].Value));
+            page = page.Submit("new", new Dictionary<string, string> { ["title"] = "جزوه", ["desc"] = "فصل یک", ["active"] = "true" }, ("fileUpload", "note.pdf", System.Text.Encoding.UTF8.GetBytes("%PDF-1.4")));
+            Assert.EndsWith("DataAttachment.aspx?cid=11&sid=" + school, page.Url);
+            Assert.Contains("فصل یک", page.Text("attachments"));
+            Assert.Equal("%PDF-1.4", site.Open("/" + Regex.Match(page.Html, "href='\\.\\./(ClassAttachments/[^']*)'").Groups[1].Value).Html);
+            long id = Convert.ToInt64(WebFormsSite.Scalar("select ClassAttachment_ID from ClassAttachment where ClassAttachment_SchoolID = @s and ClassAttachment_ClassCode = 11 and ClassAttachment_Active and not ClassAttachment_CanDownload and ClassAttachment_MimeType = 'application/pdf'", ("@s", school)));
+
+            page.Submit("delete" + id);
+            Assert.Equal(0, Count("select count(*) from ClassAttachment where ClassAttachment_SchoolID = @s", ("@s", school)));
         }
     
         /// <summary>A reseller (customer kind 4, password "pass") of the school's group 1, signed in at ~/Reseller/Login.aspx; its ID.</summary>

@@ -22,7 +22,6 @@
         <li><a href="UsersMessages.aspx">پیام های مدیران</a></li>
         <li><a href="SendMessageToUsers.aspx">پیام به مدیران</a></li>
         <li><a href="ChangePassword.aspx">تغییر رمز</a></li>
-        <li><a href="ClassAttachment.aspx">فایل ها</a></li>
         <li><a href="Login.aspx?req=Logout">خروج</a></li>
     </ul>
 </asp:Content>

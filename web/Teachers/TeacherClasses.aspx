@@ -7,6 +7,7 @@
             <asp:Repeater ID="Repeater2" runat="server"><ItemTemplate>[<%# Eval("DayName") %> <%# Eval("TimeName") %> <%# Eval("RoomName") %>]</ItemTemplate></asp:Repeater>
             <asp:LinkButton ID="lnkSessions" runat="server" CommandName="Sessions" CommandArgument='<%# Eval("ClassCode") %>' Text="جلسات" />
             <asp:LinkButton ID="lnkAttend" runat="server" CommandName="Attend" CommandArgument='<%# Eval("ClassCode") %>' Text="حضور و غیاب" />
-            <asp:LinkButton ID="lnkScores" runat="server" CommandName="Scores" CommandArgument='<%# Eval("ClassCode") %>' Text="نمرات" /></div></ItemTemplate>
+            <asp:LinkButton ID="lnkScores" runat="server" CommandName="Scores" CommandArgument='<%# Eval("ClassCode") %>' Text="نمرات" />
+            <a href="ClassAttachment.aspx?ClassCode=<%# Eval("ClassCode") %>&amp;TermCode=<%# ddlTerms.SelectedValue %>">فایل ها</a></div></ItemTemplate>
     </asp:Repeater>
 </asp:Content>
