@@ -244,11 +244,14 @@ namespace Solmedex.Tests
             var site = new WebFormsSite();
             site.SignInAdmin(school, 405);
 
-            var page = site.Open("/Admin/ManageForcePayment.aspx").Post("btnSave", new Dictionary<string, string> { ["txtMinSalary"] = "0", ["txtMaxSalary"] = "5000000", ["txtRegPerc"] = "30", ["txtWaitPerc"] = "10" });
+            string add = Regex.Match(site.Open("/Admin/ForcePayment.aspx").Html, "id=\"add\" href=\"([^\"]*)\"").Groups[1].Value;
+            var page = site.Open("/Admin/" + add).Post("btnSave", new Dictionary<string, string> { ["txtMinSalary"] = "0", ["txtMaxSalary"] = "5000000", ["txtRegPerc"] = "30", ["txtWaitPerc"] = "10" });
             Assert.Equal("بازه با موفقیت افزوده شد", page.Text("lblMessage"));
             int id = Count("select ID from ForcePayment where SchoolID = @s and RegPerc = 30", ("@s", school));
 
-            page = site.Open("/Admin/ManageForcePayment.aspx?id=" + id).Post("btnSave", new Dictionary<string, string> { ["txtWaitPerc"] = "20" });
+            string edit = Regex.Match(site.Open("/Admin/ForcePayment.aspx").Html, "href='(ManageForcePayment.aspx[^']*)'").Groups[1].Value;
+            Assert.Equal("ManageForcePayment.aspx?id=" + id, edit);
+            page = site.Open("/Admin/" + edit).Post("btnSave", new Dictionary<string, string> { ["txtWaitPerc"] = "20" });
             Assert.Equal("بازه با موفقیت ذخیره شد", page.Text("lblMessage"));
             Assert.Equal(20, Count("select WaitPerc from ForcePayment where ID = @i", ("@i", id)));
         }
@@ -430,21 +433,25 @@ namespace Solmedex.Tests
         }
 
         [Fact]
-        public void AClassAttachmentIsSavedFromTheAttachmentForm()
+        public void ATeacherAddsAClassesAttachmentFromItsRowAndDeletesIt()
         {
             Guid school = School();
-            using (var client = new System.Net.Http.HttpClient())
-            {
-                var form = new System.Net.Http.MultipartFormDataContent();
-                foreach (var field in new Dictionary<string, string> { ["sid"] = school.ToString(), ["cid"] = "11", ["id"] = "0", ["title"] = "جزوه", ["desc"] = "فصل یک", ["active"] = "true", ["canDownload"] = "true" })
-                    form.Add(new System.Net.Http.StringContent(field.Value), field.Key);
-                form.Add(new System.Net.Http.ByteArrayContent(System.Text.Encoding.UTF8.GetBytes("%PDF-1.4")), "fileUpload", "note.pdf");
-                var response = client.PostAsync(WebFormsSite.Root + "/Teachers/RegAttachment.aspx?id=0&action=reg", form).Result;
-                Assert.Contains("DataAttachment.aspx?cid=11", response.RequestMessage.RequestUri.ToString());
-                string link = System.Text.RegularExpressions.Regex.Match(response.Content.ReadAsStringAsync().Result, "href='\\.\\./(ClassAttachments/[^']*)'").Groups[1].Value;
-                Assert.Equal("%PDF-1.4", client.GetStringAsync(WebFormsSite.Root + "/" + link).Result);
-            }
-            Assert.Equal("application/pdf", WebFormsSite.Scalar("select ClassAttachment_MimeType from ClassAttachment where ClassAttachment_SchoolID = @s and ClassAttachment_ClassCode = 11 and ClassAttachment_Title = 'جزوه'", ("@s", school)));
+            var site = new WebFormsSite();
+            string teacher = site.SignInTeacher(school);
+            WebFormsSite.Exec("update Classes set TeacherCode = @t where SchoolID = @s", ("@t", teacher), ("@s", school));
+
+            var page = site.Open("/Teachers/TeacherClasses.aspx");
+            page = site.Open("/Teachers/" + WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(ClassAttachment.aspx[^\"]*)\"").Groups[1].Value));
+            Assert.EndsWith("ClassAttachment.aspx?ClassCode=11&TermCode=7", page.Url);
+            page = site.Open("/Teachers/" + WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(DataAttachment.aspx[^\"]*)\"").Groups[1].Value));
+            page = page.Submit("new", new Dictionary<string, string> { ["title"] = "جزوه", ["desc"] = "فصل یک", ["active"] = "true" }, ("fileUpload", "note.pdf", System.Text.Encoding.UTF8.GetBytes("%PDF-1.4")));
+            Assert.EndsWith("DataAttachment.aspx?cid=11&sid=" + school, page.Url);
+            Assert.Contains("فصل یک", page.Text("attachments"));
+            Assert.Equal("%PDF-1.4", site.Open("/" + Regex.Match(page.Html, "href='\\.\\./(ClassAttachments/[^']*)'").Groups[1].Value).Html);
+            long id = Convert.ToInt64(WebFormsSite.Scalar("select ClassAttachment_ID from ClassAttachment where ClassAttachment_SchoolID = @s and ClassAttachment_ClassCode = 11 and ClassAttachment_Active and not ClassAttachment_CanDownload and ClassAttachment_MimeType = 'application/pdf'", ("@s", school)));
+
+            page.Submit("delete" + id);
+            Assert.Equal(0, Count("select count(*) from ClassAttachment where ClassAttachment_SchoolID = @s", ("@s", school)));
         }
     
         /// <summary>A reseller (customer kind 4, password "pass") of the school's group 1, signed in at ~/Reseller/Login.aspx; its ID.</summary>
@@ -558,7 +565,11 @@ namespace Solmedex.Tests
             Assert.Contains("<th>Series1</th><th>Series2</th>", chart);
             Assert.Contains("<tr><td>Writing</td><td>15</td><td>20</td></tr>", chart);
             if (card == null)
-                Assert.Contains("<td>Reading</td><td>18</td><td>20</td>", site.Open("/Students/" + WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(PrintCard.aspx[^\"]*)\"").Groups[1].Value)).Html);
+            {
+                page = site.Open("/Students/" + WebUtility.HtmlDecode(Regex.Match(page.Html, "href=\"(PrintCard.aspx[^\"]*)\"").Groups[1].Value));
+                Assert.Contains("<td>Reading</td><td>18</td><td>20</td>", page.Html);
+                Assert.Contains("نام: سارا دانش " + ncode + " |", page.Html);
+            }
         }
     
         [Fact]
