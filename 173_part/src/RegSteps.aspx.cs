@@ -96,7 +96,8 @@ public class Students_RegSteps : System.Web.UI.Page
         SqlConnection conn = new SqlConnection(WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString);
         try
         {
-            // Registration.aspx's checks before it sends here, made again, as this form may be sent twice.
+            // Registration.aspx's checks before it sends here, made again, as this form may be sent twice (the
+            // reseller's Registration.aspx checks no capacity).
             conn.Open();
             SqlCommand check = new SqlCommand("IsStudentRegistered", conn);
             check.CommandType = CommandType.StoredProcedure;
@@ -111,7 +112,7 @@ public class Students_RegSteps : System.Web.UI.Page
             check = new SqlCommand("Select count(*) From ClassesView Where ClassCode=@ClassCode And SchoolID=@SchoolID And RegCount>=Capacity", conn);
             check.Parameters.AddWithValue("@ClassCode", Convert.ToInt32(ViewState["ClassCode"]));
             check.Parameters.AddWithValue("@SchoolID", ViewState["SchoolID"]);
-            if (Convert.ToInt32(check.ExecuteScalar()) > 0)
+            if (!(this is Reseller_RegSteps) && Convert.ToInt32(check.ExecuteScalar()) > 0)
             {
                 FailureText.Text = "ظرفیت کلاس تکمیل شده است";
                 return;
