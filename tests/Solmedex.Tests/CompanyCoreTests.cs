@@ -160,7 +160,7 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Company");
             string name = "T" + user.UserName;
             // A field the company requires of the teacher form (type 2) is required there.
-            user.Send("/Company/RequiredFields", "/RequiredFields/Register", "RequiredField_Type", "2", "RequiredField_Field", "Customer_InsuranceNo");
+            Assert.Contains("<td>شماره بیمه</td>", user.Send("/Company/RequiredFields", "/RequiredFields/Register", "=RequiredField_Type", "2", "RequiredField_Field", "Customer_InsuranceNo"));
             string after = user.Send("/Company/Teacher", "/Company/Teacher/Register", "Customer_FName", "Mina", "Customer_LName", name, "Customer_Sex", "2",
                 "Customer_Username", name, "Customer_Password", "pass1234");
             Assert.Contains("اطلاعات ثبت شد.", after);

@@ -33,7 +33,6 @@ namespace Solmedex.Tests
         [InlineData("/Company/PremiumType", "PremiumType_Name", "PremiumType_Kind", "1", "PremiumType_Operation", "1", "PremiumType_Effect", "1")]
         [InlineData("/Company/Religion", "Religion_Name")]
         [InlineData("/Company/RequestType", "RequestType_Name", "RequestType_Student", "on")]
-        [InlineData("/Company/RequiredFields", "RequiredField_Field", "RequiredField_Type", "1")]
         public void ListKeepsItsRows(string page, string nameField, params string[] fields) => SignedIn.Run(a =>
         {
             var user = SignedIn.As("Company");
