@@ -89,8 +89,12 @@ namespace Solmedex.Tests
             // English 2's row lists the course it asks for first.
             string after = user.Send(page, "/Prerequisite/Register", "=CoursePrerequisite_Course_Ref", second.ToString(), "CoursePrerequisite_Prerequisite_Ref", first.ToString());
             Assert.Matches("<td>English 1</td>\\s*<td><a href=\"/Company/Course/Prerequisite/Delete/", after);
-            user.Send(page, "/Course/Branch/Register", "=Course_ID", second.ToString(), "Branch_ID", user.BranchID.ToString());
-            Assert.Contains("Branch " + user.UserName, user.Get("/Company/Course/Branches/" + second));
+            // The edit form's ticked branch goes to BranchList, an unticked one the course has to BranchDelete (the form's script).
+            after = user.Send(page, "/Company/Course/Register", "=Course_ID", second.ToString(), "BranchList", "[{\"BranchCourseAccessRel_Branch_Ref\":" + user.BranchID + ",\"isNew\":true}]");
+            Assert.Contains("<td>Branch " + user.UserName + "</td>", after);
+            string rel = System.Text.RegularExpressions.Regex.Match(after, "data-branch=\"" + user.BranchID + "\" data-rel=\"(\\d+)\" checked").Groups[1].Value;
+            after = user.Send(page, "/Company/Course/Register", "=Course_ID", second.ToString(), "BranchDelete", rel);
+            Assert.DoesNotContain("<td>Branch " + user.UserName + "</td>", after);
             user.Get("/Company/Course/Prerequisite/Delete/" + CoursePrerequisites.SelectAllCoursePrerequisites(second)[0].CoursePrerequisite_ID + "?returnUrl=/Company/Index");
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Company/Course/Delete/" + first + "?returnUrl=" + Uri.EscapeDataString(page)));
         });
