@@ -228,13 +228,26 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string name = "u" + user.UserName;
-            string[] form = { "UserName", name, "Password", "pass1234", "User_FName", "Hamid", "User_LName", name };
+            long department = Sql("insert into Pub_Department (Department_Company_Ref, Department_Branch_Ref, Department_Name) values (@p0, @p1, 'زبان') returning Department_ID", user.CompanyID, user.BranchID);
+            long type = Sql("insert into Req_RequestType (RequestType_Company_Ref, RequestType_Name, RequestType_Archive) values (@p0, 'مرخصی', false) returning RequestType_ID", user.CompanyID);
+            var bits = SignedIn.BranchPermission.ToCharArray();
+            bits[852] = '1';
+            // The boxes ticked, as the page's script joins them: the access text, a department and a request type.
+            string[] form = { "UserName", name, "Password", "pass1234", "User_FName", "Hamid", "User_LName", name, "UserBranchRel_Permission", new string(bits),
+                "DepartmentList", "[{\"UserDepartmentRel_Department_Ref\":" + department + ",\"UserDepartmentRel_Branch_Ref\":" + user.BranchID + ",\"isNew\":true}]",
+                "RequestList", "[{\"RequestTypeUserRel_RequestType_Ref\":" + type + ",\"RequestTypeUserRel_Branch_Ref\":" + user.BranchID + ",\"isNew\":true}]" };
             Assert.Contains("اطلاعات ثبت شد.", user.Send("/Branch/Users", "/Branch/Users/Register", form));
             Assert.Contains(name, user.Get("/Branch/Users"));
             Assert.Contains("کاربر با نام کاربری انتخاب شده در سیستم موجود است", user.Send("/Branch/Users", "/Branch/Users/Register", form));
             long id = Sql("select User_ID from Pub_User where User_LName = @p0", name);
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Users", "/Branch/Users/Register", "=User_ID", id.ToString(), "User_Mobile", "0912")));
             Assert.Equal(1, Sql("select count(*) from Pub_User where User_ID = @p0 and User_Mobile = '0912' and User_FName = 'Hamid'", id));
+            Assert.Equal(1, Sql("select count(*) from Req_RequestTypeUserRel where RequestTypeUserRel_User_Ref = @p0 and RequestTypeUserRel_RequestType_Ref = @p1", id, type));
+            Assert.Equal(1, Sql("select count(*) from Pub_UserBranchRel where UserBranchRel_User_Ref = @p0 and substr(UserBranchRel_Permission, 853, 1) = '1'", id));
+            long rel = Sql("select UserDepartmentRel_ID from Pub_UserDepartmentRel where UserDepartmentRel_User_Ref = @p0 and UserDepartmentRel_Department_Ref = @p1", id, department);
+            Assert.Matches("data-list=\"Department\" data-rel=\"" + rel + "\"[^>]*checked", user.Get("/Branch/Users"));
+            user.Send("/Branch/Users", "/Branch/Users/Register", "=User_ID", id.ToString(), "DepartmentDelete", rel.ToString());   // the box unticked
+            Assert.Equal(0, Sql("select count(*) from Pub_UserDepartmentRel where UserDepartmentRel_User_Ref = @p0", id));
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Users/Delete/" + id + "?returnUrl=/Branch/Users")));
         });
         [Fact]

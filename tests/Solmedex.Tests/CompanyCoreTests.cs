@@ -55,8 +55,12 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "Clerk " + user.UserName;
-            Assert.Contains(name, user.Send("/Company/Access", "/Access/Register", "Access_Name", name, "Access_Permission", "0101", "Access_AttendancePrintCount", "2", "Access_RegistrationPrintCount", "3"));
+            var bits = SignedIn.BranchPermission.ToCharArray();
+            bits[653] = '1';   // the ticked box, as the page's script writes it into the text
+            Assert.Contains(name, user.Send("/Company/Access", "/Access/Register", "Access_Name", name, "Access_Permission", new string(bits), "Access_AttendancePrintCount", "2", "Access_RegistrationPrintCount", "3"));
             long id = Pub_Access.SelectAllPub_Access(1).Find(a => a.Access_Name == name).Access_ID;
+            string row = user.Get("/Company/Access").Split(new[] { "name=\"Access_ID\" value=\"" + id + "\"" }, StringSplitOptions.None)[1];
+            Assert.Contains("data-bit=\"653\" checked", row.Substring(0, row.IndexOf("</tr>")));
             Assert.DoesNotContain(name, user.Get("/Company/Access/Delete/" + id));
         });
 
@@ -121,6 +125,12 @@ namespace Solmedex.Tests
             Assert.Contains(">" + name + "<", list);
             Assert.Contains("دسترسی " + "Branch " + user.UserName, list);
             var added = Pub_User.SelectPub_User(User_UserID: (Guid)Membership.GetUser(name).ProviderUserKey);
+            // Its access in the branch as rendered (no access level), a department ticked as the page's script lists it.
+            var department = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = user.BranchID, Department_Name = "Dep " + user.UserName };
+            Pub_Department.InsertPub_Department(ref department);
+            Assert.Contains("اطلاعات ثبت شد", user.Send("/Company/Users?Keyword=" + name, "/Users/Access/Register", "DepartmentList",
+                "[{\"UserDepartmentRel_Department_Ref\":" + department.Department_ID + ",\"UserDepartmentRel_Branch_Ref\":" + user.BranchID + ",\"isNew\":true}]"));
+            Assert.Contains(UserDepartments.SelectAllUserDepartments(added.User_ID, user.BranchID), d => d.UserDepartmentRel_Department_Ref == department.Department_ID);
             long relation = UserBranches.SelectAllUserBranches(added.User_ID)[0].UserBranchRel_ID;
             user.Post("/Company/Users/Register", "User_ID", added.User_ID.ToString(), "UserName", name, "User_FName", "Reza", "IsApproved", "on",
                 "BranchDelete", relation.ToString(), "returnUrl", "/Company/Users");
