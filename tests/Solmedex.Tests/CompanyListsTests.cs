@@ -316,8 +316,10 @@ namespace Solmedex.Tests
             Assert.Contains("گیرنده را مشخص کنید", user.Send("/Company/Message/New", "/Message/Register", "Message_Subject", subject));
             var staff = SignedIn.As("Branch");
             string key = System.Web.Security.Membership.GetUser(staff.UserName).ProviderUserKey.ToString();
-            Assert.Contains("value=\"" + key + "\"", user.Get("/Company/Message/New"));
-            user.Send("/Company/Message/New", "/Message/Register", "Message_Subject", subject, "Recipients", key);
+            // The inbox's link to a new message lists the company's users to pick from.
+            string page = System.Text.RegularExpressions.Regex.Match(user.Get("/Company/Message/1"), "href=\"([^\"]*)\">پیام جدید<").Groups[1].Value;
+            Assert.Contains("value=\"" + key + "\"", user.Get(page));
+            user.Send(page, "/Message/Register", "Message_Subject", subject, "Recipients", key);
             Assert.Contains(subject, staff.Get("/Branch/Message"));
             Assert.Contains("a.exe: فایل غیر مجاز", System.Net.WebUtility.HtmlDecode(send("a.exe", to)));
             Assert.Contains(subject, send("note.txt", to));
