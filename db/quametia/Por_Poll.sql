@@ -21,12 +21,13 @@ returns void language sql as $$
   update Por_Poll set Poll_Title = $2, Poll_Description = $3, Poll_IsPublic = $4, Poll_ForAdvice = $5, Poll_Active = $6
   where Poll_ID = $1 $$;
 
+-- A branch's polls include the company's own (no branch).
 create function SelectAllPor_PollCount(Poll_Company_Ref bigint = null, Poll_Branch_Ref bigint = null, Poll_IsPublic boolean = null,
   Poll_ForAdvice boolean = null, Poll_Active boolean = null)
 returns integer language sql as $$
   select count(*)::integer from Por_Poll v
   where ($1 is null or v.Poll_Company_Ref = $1)
-    and ($2 is null or v.Poll_Branch_Ref = $2)
+    and ($2 is null or v.Poll_Branch_Ref is null or v.Poll_Branch_Ref = $2)
     and ($3 is null or v.Poll_IsPublic = $3)
     and ($4 is null or v.Poll_ForAdvice = $4)
     and ($5 is null or v.Poll_Active = $5) $$;
@@ -36,7 +37,7 @@ create function SelectAllPor_Poll(Poll_Company_Ref bigint = null, Poll_Branch_Re
 returns setof Por_Poll language sql as $$
   select * from Por_Poll v
   where ($1 is null or v.Poll_Company_Ref = $1)
-    and ($2 is null or v.Poll_Branch_Ref = $2)
+    and ($2 is null or v.Poll_Branch_Ref is null or v.Poll_Branch_Ref = $2)
     and ($3 is null or v.Poll_IsPublic = $3)
     and ($4 is null or v.Poll_ForAdvice = $4)
     and ($5 is null or v.Poll_Active = $5)
@@ -54,7 +55,7 @@ create function SelectPor_PollLast(Poll_Company_Ref bigint = null, Poll_Branch_R
 returns setof Por_Poll language sql as $$
   select * from Por_Poll v
   where ($1 is null or v.Poll_Company_Ref = $1)
-    and ($2 is null or v.Poll_Branch_Ref = $2)
+    and ($2 is null or v.Poll_Branch_Ref is null or v.Poll_Branch_Ref = $2)
     and ($3 is null or v.Poll_IsPublic = $3)
     and ($4 is null or v.Poll_ForAdvice = $4)
     and ($5 is null or v.Poll_Active = $5)

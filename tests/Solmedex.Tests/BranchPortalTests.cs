@@ -209,13 +209,14 @@ namespace Solmedex.Tests
             string poll = Name("Poll"), question = Name("Question"), option = Name("Option");
             string page = user.Post("/Branch/Portal/Poll/Register", "Poll_ID", "0", "Poll_Title", poll, "Poll_IsPublic", "on", "Poll_Active", "on", "returnUrl", "/Branch/Portal/Poll");
             Assert.Contains("اطلاعات ثبت شد.", page);
+            page = page.Substring(page.IndexOf(poll));   // its row: the company's polls are listed too
             string path = "/Branch/Portal/Poll/Question/Data/" + Id(page, "/Branch/Portal/Poll/Question/Data/");
             page = user.Post("/Branch/Portal/Poll/Question/Register", "PollQuestion_Poll_Ref", Id(page, "/Branch/Portal/Poll/Question/Data/"), "PollQuestion_Title", question, "PollQuestion_Type", "1", "PollQuestion_Active", "on", "returnUrl", path);
             Assert.Contains(question, page);
             path = "/Branch/Portal/Poll/Option/Data/" + Id(page, "/Branch/Portal/Poll/Option/Data/");
             page = user.Post("/Branch/Portal/Poll/Option/Register", "PollQuestionOption_PollQuestion_Ref", Id(page, "/Branch/Portal/Poll/Option/Data/"), "PollQuestionOption_Title", option, "PollQuestionOption_Active", "on", "returnUrl", path);
             Assert.Contains(option, page);
-            string poll_ = Id(user.Get("/Branch/Portal/Poll"), "/Branch/Portal/Poll/Result/");
+            string poll_ = Id(user.Get("/Branch/Portal/Poll").Split(new[] { poll }, StringSplitOptions.None)[1], "/Branch/Portal/Poll/Result/");
             Assert.Contains(option, user.Get("/Branch/Portal/Poll/Result/Summary/" + poll_));
             user.Get("/Branch/Portal/Poll/Result/" + poll_);
             page = user.Get("/Home/Branch/" + user.BranchID + "/Poll");

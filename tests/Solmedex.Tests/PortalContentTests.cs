@@ -278,6 +278,7 @@ namespace Solmedex.Tests
             string title = Name("Poll");
             company.Send("/Company/Portal/Poll", "/Poll/Register", "Poll_Title", title, "Poll_IsPublic", "on", "Poll_Active", "on");
             long poll = Por_Poll.SelectAllPor_Poll(1, 1000, 1).Single(p => p.Poll_Title == title).Poll_ID;
+            Assert.Contains(title, SignedIn.As("Student").Get("/Student/Poll/List"));   // the company's public poll reaches a branch's student
             company.Send("/Company/Portal/Poll?PageIndex=999", "/Question/Register", "=PollQuestion_Poll_Ref", poll.ToString(), "PollQuestion_Title", "How good?", "PollQuestion_Active", "on");
             long question = Por_PollQuestion.SelectAllPor_PollQuestion(poll).Single().PollQuestion_ID;
             string page = company.Send("/Company/Portal/Poll?PageIndex=999", "/Option/Register", "=PollQuestionOption_PollQuestion_Ref", question.ToString(), "PollQuestionOption_Title", "Great", "PollQuestionOption_Active", "on");
