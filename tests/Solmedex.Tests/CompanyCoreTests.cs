@@ -55,8 +55,12 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "Clerk " + user.UserName;
-            Assert.Contains(name, user.Send("/Company/Access", "/Access/Register", "Access_Name", name, "Access_Permission", "0101", "Access_AttendancePrintCount", "2", "Access_RegistrationPrintCount", "3"));
+            var bits = SignedIn.BranchPermission.ToCharArray();
+            bits[653] = '1';   // the ticked box, as the page's script writes it into the text
+            Assert.Contains(name, user.Send("/Company/Access", "/Access/Register", "Access_Name", name, "Access_Permission", new string(bits), "Access_AttendancePrintCount", "2", "Access_RegistrationPrintCount", "3"));
             long id = Pub_Access.SelectAllPub_Access(1).Find(a => a.Access_Name == name).Access_ID;
+            string row = user.Get("/Company/Access").Split(new[] { "name=\"Access_ID\" value=\"" + id + "\"" }, StringSplitOptions.None)[1];
+            Assert.Contains("data-bit=\"653\" checked", row.Substring(0, row.IndexOf("</tr>")));
             Assert.DoesNotContain(name, user.Get("/Company/Access/Delete/" + id));
         });
 
@@ -89,8 +93,12 @@ namespace Solmedex.Tests
             // English 2's row lists the course it asks for first.
             string after = user.Send(page, "/Prerequisite/Register", "=CoursePrerequisite_Course_Ref", second.ToString(), "CoursePrerequisite_Prerequisite_Ref", first.ToString());
             Assert.Matches("<td>English 1</td>\\s*<td><a href=\"/Company/Course/Prerequisite/Delete/", after);
-            user.Send(page, "/Course/Branch/Register", "=Course_ID", second.ToString(), "Branch_ID", user.BranchID.ToString());
-            Assert.Contains("Branch " + user.UserName, user.Get("/Company/Course/Branches/" + second));
+            // The edit form's ticked branch goes to BranchList, an unticked one the course has to BranchDelete (the form's script).
+            after = user.Send(page, "/Company/Course/Register", "=Course_ID", second.ToString(), "BranchList", "[{\"BranchCourseAccessRel_Branch_Ref\":" + user.BranchID + ",\"isNew\":true}]");
+            Assert.Contains("<td>Branch " + user.UserName + "</td>", after);
+            string rel = System.Text.RegularExpressions.Regex.Match(after, "data-branch=\"" + user.BranchID + "\" data-rel=\"(\\d+)\" checked").Groups[1].Value;
+            after = user.Send(page, "/Company/Course/Register", "=Course_ID", second.ToString(), "BranchDelete", rel);
+            Assert.DoesNotContain("<td>Branch " + user.UserName + "</td>", after);
             user.Get("/Company/Course/Prerequisite/Delete/" + CoursePrerequisites.SelectAllCoursePrerequisites(second)[0].CoursePrerequisite_ID + "?returnUrl=/Company/Index");
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Company/Course/Delete/" + first + "?returnUrl=" + Uri.EscapeDataString(page)));
         });
@@ -117,6 +125,12 @@ namespace Solmedex.Tests
             Assert.Contains(">" + name + "<", list);
             Assert.Contains("دسترسی " + "Branch " + user.UserName, list);
             var added = Pub_User.SelectPub_User(User_UserID: (Guid)Membership.GetUser(name).ProviderUserKey);
+            // Its access in the branch as rendered (no access level), a department ticked as the page's script lists it.
+            var department = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = user.BranchID, Department_Name = "Dep " + user.UserName };
+            Pub_Department.InsertPub_Department(ref department);
+            Assert.Contains("اطلاعات ثبت شد", user.Send("/Company/Users?Keyword=" + name, "/Users/Access/Register", "DepartmentList",
+                "[{\"UserDepartmentRel_Department_Ref\":" + department.Department_ID + ",\"UserDepartmentRel_Branch_Ref\":" + user.BranchID + ",\"isNew\":true}]"));
+            Assert.Contains(UserDepartments.SelectAllUserDepartments(added.User_ID, user.BranchID), d => d.UserDepartmentRel_Department_Ref == department.Department_ID);
             long relation = UserBranches.SelectAllUserBranches(added.User_ID)[0].UserBranchRel_ID;
             user.Post("/Company/Users/Register", "User_ID", added.User_ID.ToString(), "UserName", name, "User_FName", "Reza", "IsApproved", "on",
                 "BranchDelete", relation.ToString(), "returnUrl", "/Company/Users");
@@ -160,7 +174,7 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Company");
             string name = "T" + user.UserName;
             // A field the company requires of the teacher form (type 2) is required there.
-            user.Send("/Company/RequiredFields", "/RequiredFields/Register", "RequiredField_Type", "2", "RequiredField_Field", "Customer_InsuranceNo");
+            Assert.Contains("<td>شماره بیمه</td>", user.Send("/Company/RequiredFields", "/RequiredFields/Register", "=RequiredField_Type", "2", "RequiredField_Field", "Customer_InsuranceNo"));
             string after = user.Send("/Company/Teacher", "/Company/Teacher/Register", "Customer_FName", "Mina", "Customer_LName", name, "Customer_Sex", "2",
                 "Customer_Username", name, "Customer_Password", "pass1234");
             Assert.Contains("اطلاعات ثبت شد.", after);
