@@ -68,11 +68,12 @@ create function DeletePub_ChargePlace(ChargePlace_ID bigint = null)
 returns void language sql as $$
   delete from Pub_ChargePlace where ChargePlace_ID = $1 $$;
 
+-- A branch's charge place, or the company's own (no branch) when no branch is given.
 create function SelectChargePlaces(ChargePlace_Company_Ref bigint = null, ChargePlace_Branch_Ref bigint = null, ChargeType_LName text = null)
 returns setof Pub_ChargePlace_View language sql as $$
   select * from Pub_ChargePlace_View v
   where ($1 is null or v.ChargePlace_Company_Ref = $1)
-    and ($2 is null or v.ChargePlace_Branch_Ref = $2)
+    and v.ChargePlace_Branch_Ref is not distinct from $2
     and ($3 is null or $3 = '' or v.ChargeType_LName = $3)
   order by v.ChargePlace_ID $$;
 

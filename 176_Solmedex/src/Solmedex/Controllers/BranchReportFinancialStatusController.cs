@@ -87,7 +87,25 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public ActionResult Index()
         {
-            return View("~/Views/BranchReport/FinancialStatus/Index.cshtml");
+            // The branch's students, to pick the customer from.
+            List<BranchCustomer> model = new List<BranchCustomer>();
+            try
+            {
+                long CompanyID = 0, BranchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie Record = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(Record["CompanyID"])) CompanyID = long.Parse(Record["CompanyID"]);
+                    if (!string.IsNullOrEmpty(Record["BranchID"])) BranchID = long.Parse(Record["BranchID"]);
+                }
+                int count = 0;
+                model = BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref count, CompanyID, BranchID, "", null, "1");
+            }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+            }
+            return View("~/Views/BranchReport/FinancialStatus/Index.cshtml", model);
         }
 
         /// <summary>
