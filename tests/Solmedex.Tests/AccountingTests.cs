@@ -314,6 +314,33 @@ namespace Solmedex.Tests
         });
 
         [Fact]
+        public void CompanyMakesVouchersOfRegistrationsWithItsOwnChargePlaces() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var student = SignedIn.As("Student");
+            var cls = new Edu_Class { Class_Branch_Ref = student.BranchID, Class_Title = "A1", Class_Salary = 900000, Class_BeginDate = DateTime.Now };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var registration = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = student.CustomerID, Registration_RegDate = DateTime.Now,
+                Registration_Salary = 900000, Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            // A branch's charge place of the registration type is not the company's.
+            var types = Pub_ChargeType.SelectAllPub_ChargeType();
+            string register = types.Single(t => t.ChargeType_LName == "ACCTYPE_REGISTER").ChargeType_ID.ToString(), payment = types.Single(t => t.ChargeType_LName == "ACCTYPE_PAYMENT").ChargeType_ID.ToString();
+            var branchPlace = new ChargePlaces { ChargePlace_Company_Ref = user.CompanyID, ChargePlace_Branch_Ref = student.BranchID, ChargePlace_ChargeType_Ref = long.Parse(register), ChargePlace_Name = "ثبت نام شعبه", ChargePlace_Coll = NewCode() };
+            ChargePlaces.InsertPub_ChargePlace(ref branchPlace);
+            long incomeCode = NewCode(), debtorCode = NewCode(), income = Code(user, null, incomeCode, "ثبت نام دروس"), debtor = Code(user, null, debtorCode, "شهریه");
+            user.Send("/Company/ChargePlace", "/ChargePlace/Register", "ChargePlace_Name", "ثبت نام", "ChargePlace_ChargeType_Ref", register, "ChargePlace_Coll", incomeCode.ToString());
+            user.Send("/Company/ChargePlace", "/ChargePlace/Register", "ChargePlace_Name", "شهریه", "ChargePlace_ChargeType_Ref", payment, "ChargePlace_Coll", debtorCode.ToString());
+            string page = "/Company/Accounting/Registration?Registration_Class_Ref=" + cls.Class_ID, id = registration.Registration_ID.ToString();
+            Assert.Contains("name=\"Row_Select\" value=\"" + id + "\"", user.Get(page));
+            // Registration_ID: the ticked rows, as the page's script builds it.
+            Assert.Contains(": سند ثبت شد", user.Send(page, "/Company/Accounting/Registration/Register", "Registration_ID", id, "Document_Date", "1403/05/01", "Document_Des", "ثبت نام"));
+            var lines = Acc_DocumentDtl.SelectAllAcc_DocumentDtl(1, 10, Acc_Document.SelectAcc_DocumentByNumber(user.YearID, 1, user.CompanyID).Document_ID);
+            Assert.Equal(new[] { debtor, income }, lines.Select(l => l.DocumentDtl_Coding_Ref));
+            Assert.Equal(new[] { 900000m, -900000m }, lines.Select(l => l.DocumentDtl_Price));
+        });
+
+        [Fact]
         public void CompanyKeepsThePremiumAccounts() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Company");

@@ -363,7 +363,14 @@ namespace Solmedex.Tests
             string home = Guest("/");
             Assert.Contains("<h1>Solmedex</h1>", home);
             Assert.Matches("شعبه: [1-9]", home);
+            Assert.DoesNotContain("href=\"/HomeBranch", home);   // the guest menu: no branch page without its branch
             Assert.Contains("href=\"/Home/Branch/" + branch + "\"", Guest("/Home/Branches"));
+            string branchHome = Guest("/Home/Branch/" + branch);
+            foreach (string page in new[] { "/Course", "/Teacher", "/FreeExam", "/Basket" })
+            {
+                Assert.Contains("href=\"/Home/Branch/" + branch + page + "\"", branchHome);
+                Guest("/Home/Branch/" + branch + page);
+            }
         });
 
         [Fact]

@@ -103,6 +103,42 @@ namespace Solmedex.Tests
         });
 
         [Fact]
+        public void FinancialStatusListsAStudentsMovementsAndTheSummaryItsSums() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            SignedIn.As("Student", user.BranchID);   // a student with no movements is not listed in the summary
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = "A1", Class_Salary = 900000, Class_BeginDate = DateTime.Now };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var registration = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = student.CustomerID, Registration_RegDate = GlobalFunctions.ConvertPersianDate("1403/02/01"),
+                Registration_Salary = 900000, Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            var cash = new CashPaymentCredit { Cash_Branch_Ref = user.BranchID, Cash_Year_Ref = user.YearID, Cash_Customer_Ref = student.CustomerID, Cash_Number = 1, Cash_RegDate = DateTime.Now,
+                Cash_Date = GlobalFunctions.ConvertPersianDate("1403/02/05"), Cash_Price = 400000, Cash_Kind = 1, Payment_Registration_Ref = registration.Registration_ID };
+            CashPaymentCredit.InsertCashPaymentRegistration(ref cash);
+            string page = "/Branch/Report/FinancialStatus", id = student.CustomerID.ToString();
+            Assert.Contains("<option value=\"" + id + "\"", user.Get(page));
+            string html = user.Send(page, "", "Customer_ID", id);
+            Assert.Contains("<td>ثبت نام</td>", html);
+            Assert.Contains("<td>400000</td>\n            <td>500000</td>", html);   // paid, and what remains
+            Assert.DoesNotContain("<td>پرداخت</td>", user.Send(page, "", "Customer_ID", id, "EndDate", "1403/02/02"));
+            string query = "?Customer_ID=" + id + "&Department_ID=0&Term_ID=0&BeginDate=&EndDate=";
+            using (var book = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync(page + "/Excel" + query).Result.Content.ReadAsStreamAsync().Result))
+                Assert.Equal(new[] { "مانده", "900000", "500000" }, book.Worksheet(1).Column(book.Worksheet(1).Search("مانده").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
+            Assert.Contains("SelectAllFinancialStatus: 2", user.Get("/BRStimul/GetFinancialStatusReport" + query));
+            // The summary: one row per student of the branch, with its sums; Status 1 keeps those in debit, 2 in credit.
+            html = user.Send("/Branch/Report/FinancialStatusSummary", "", "Status", "1");
+            Assert.Contains("<td>" + student.UserName + "</td>", html);
+            Assert.Contains("<td>900000</td>\n            <td>400000</td>\n            <td>500000</td>", html);
+            Assert.Contains("/Branch/Report/FinancialStatus?Customer_ID=" + id, html);
+            Assert.DoesNotContain(student.UserName, user.Send("/Branch/Report/FinancialStatusSummary", "", "Status", "2"));
+            query = "?Department_ID=0&Term_ID=0&CustomerGroup_ID=0&BeginDate=&EndDate=&Status=0";
+            using (var book = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync("/Branch/Report/FinancialStatusSummary/Excel" + query).Result.Content.ReadAsStreamAsync().Result))
+                Assert.Equal(new[] { "نام خانوادگی", student.UserName }, book.Worksheet(1).Column(book.Worksheet(1).Search("نام خانوادگی").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
+            Assert.Contains("SelectAllFinancialStatusSummary: 1", user.Get("/BRStimul/GetFinancialStatusSummaryReport" + query));
+        });
+
+        [Fact]
         public void TeacherListPrintsTheFilteredRowsWithItsVariables() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
