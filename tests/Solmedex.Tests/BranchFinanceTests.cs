@@ -478,6 +478,11 @@ namespace Solmedex.Tests
             Assert.Contains("سفارش " + user.UserName, user.Get("/Branch/Invoice/Order/Data"));
             long order = Sql("select Order_ID from Str_Order where Order_Branch_Ref = @p0", user.BranchID);
             Assert.Contains("کتاب " + user.UserName, user.Get("/Branch/Invoice/Order/Detail/" + order));
+            string report = user.Get("/Branch/Report/Order");   // the order report, and its Excel button's rows
+            Assert.Contains("سفارش " + user.UserName, user.Send("/Branch/Report/Order", "", "Order_Customer_Ref", customer.ToString()));
+            Assert.Contains("formaction=\"/Branch/Report/Order/Excel\"", report);
+            using (var book = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync("/Branch/Report/Order/Excel?Order_Customer_Ref=" + customer).Result.Content.ReadAsStreamAsync().Result))
+                Assert.Equal(new[] { "توضیحات", "سفارش " + user.UserName }, book.Worksheet(1).Column(book.Worksheet(1).Search("توضیحات").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
             Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Order/Delete/" + order + "?returnUrl=/Branch/Invoice/Order")));
             Sql("update Pub_Branch set Branch_Customer_Ref = @p1 where Branch_ID = @p0", user.BranchID, customer);
             user.Get("/Branch/Invoice/Request");
