@@ -512,6 +512,11 @@ namespace Solmedex.Tests
             Assert.Contains("<option value=\"" + pen + "\">", user.Get("/Branch/Invoice/Order/Detail/" + order));
             Assert.Equal("کالا ثبت شد.", Said(user.Send("/Branch/Invoice/Order/Detail/" + order, "/Order/Detail/Register", "OrderDtl_Stuff_Ref", pen.ToString(), "OrderDtl_UnitPrice", "250000")));
             Assert.Equal(3, Sql("select count(*) from Str_OrderDtl where OrderDtl_Order_Ref = @p0", order));
+            string report = user.Get("/Branch/Report/Order");   // the order report, and its Excel button's rows
+            Assert.Contains("سفارش " + user.UserName, user.Send("/Branch/Report/Order", "", "Order_Customer_Ref", customer.ToString()));
+            Assert.Contains("formaction=\"/Branch/Report/Order/Excel\"", report);
+            using (var excel = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync("/Branch/Report/Order/Excel?Order_Customer_Ref=" + customer).Result.Content.ReadAsStreamAsync().Result))
+                Assert.Equal(new[] { "توضیحات", "سفارش " + user.UserName }, excel.Worksheet(1).Column(excel.Worksheet(1).Search("توضیحات").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
             Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Order/Delete/" + order + "?returnUrl=/Branch/Invoice/Order")));
             Sql("update Pub_Branch set Branch_Customer_Ref = @p1 where Branch_ID = @p0", user.BranchID, customer);
             Assert.Contains("درخواست " + user.UserName, user.Send("/Branch/Invoice/Request", "/Request/Register", "Order_Date", "1403/02/10", "Order_Description", "درخواست " + user.UserName, "DetailsList", details));
