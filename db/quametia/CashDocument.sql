@@ -44,10 +44,13 @@ returns setof Csh_Cash_View language sql as $$
   where ($1 is null or v.Cash_ID = $1)
   order by v.Cash_ID $$;
 
+-- The day's cheques (payment type 1) of the branch and kind, each with its latest row (where the cheque is now).
 create function SelectTodayCheques(Cash_Branch_Ref bigint = null, Cash_Kind tinyint = null, Cash_Date timestamp = null)
 returns setof Csh_Cash_View language sql as $$
-  select * from Csh_Cash_View v
-  where ($1 is null or v.Cash_Branch_Ref = $1)
+  select (jsonb_populate_record(v, to_jsonb(d))).* from Csh_Cash_View v
+  left join lateral (select * from Csh_CashDtl where CashDtl_Cash_Ref = v.Cash_ID order by CashDtl_Row desc limit 1) d on true
+  where v.Cash_Type = 1
+    and ($1 is null or v.Cash_Branch_Ref = $1)
     and ($2 is null or v.Cash_Kind = $2)
-    and ($3 is null or v.Cash_Date = $3)
+    and ($3 is null or v.Cash_Date::date = $3::date)
   order by v.Cash_ID $$;
