@@ -36,8 +36,10 @@ create view Edu_ClassSessions_View as
   left join Pub_Room j7 on j7.Room_ID = t.ClassSessions_Room_Ref
   left join Pub_Department j8 on j8.Department_ID = j1.Class_Department_Ref;
 
+-- A session goes with its teachers (each session gets the class's teachers when made).
 create function DeleteEdu_ClassSessions(ClassSessions_ID bigint = null)
 returns void language sql as $$
+  delete from Edu_ClassSessionTeacherRel where ClassSessionTeacherRel_ClassSessions_Ref = $1;
   delete from Edu_ClassSessions where ClassSessions_ID = $1 $$;
 
 create function InsertEdu_ClassSessions(ClassSessions_Class_Ref bigint = null, ClassSessions_Room_Ref bigint = null, ClassSessions_No integer = null,
@@ -46,10 +48,11 @@ create function InsertEdu_ClassSessions(ClassSessions_Class_Ref bigint = null, C
   ClassSessions_SessionSalary numeric = null, ClassSessions_Description text = null,
   ClassSessions_TeacherConfirmed boolean = null, ClassSessions_StudentConfirmed boolean = null)
 returns bigint language sql as $$
+  -- A session added by hand comes with no number (0): it is the class's next one.
   insert into Edu_ClassSessions (ClassSessions_Class_Ref, ClassSessions_Room_Ref, ClassSessions_No, ClassSessions_Date, ClassSessions_BeginTime,
     ClassSessions_EndTime, ClassSessions_Day, ClassSessions_Delay, ClassSessions_Status, ClassSessions_SessionSalary,
     ClassSessions_Description, ClassSessions_TeacherConfirmed, ClassSessions_StudentConfirmed)
-  values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13)
+  values ($1, $2, coalesce(nullif($3, 0), (select coalesce(max(ClassSessions_No), 0) + 1 from Edu_ClassSessions where ClassSessions_Class_Ref = $1)), $4, $5, $6, $7, $8, $9, $10, $11, $12, $13)
   returning ClassSessions_ID $$;
 
 create function UpdateEdu_ClassSessions(ClassSessions_ID bigint = null, ClassSessions_Room_Ref bigint = null, ClassSessions_Date timestamp = null,
@@ -93,18 +96,17 @@ create function CanDeleteClassSessions(ClassSessions_ID bigint = null)
 returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Edu_Attendance where Attendance_ClassSessions_Ref = $1) then 'Edu_Attendance' end,
     case when exists (select 1 from Edu_ClassSessionFile where ClassSessionFile_ClassSessions_Ref = $1) then 'Edu_ClassSessionFile' end,
-    case when exists (select 1 from Edu_ClassSessionTeacherRel where ClassSessionTeacherRel_ClassSessions_Ref = $1) then 'Edu_ClassSessionTeacherRel' end,
     case when exists (select 1 from Pay_TeacherWorkClassSessionRel where TeacherWorkClassSessionRel_ClassSessions_Ref = $1) then 'Pay_TeacherWorkClassSessionRel' end) $$;
 
 create function CanDeleteClassSessionsAll(Class_ID bigint = null)
 returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Edu_Attendance where Attendance_ClassSessions_Ref in (select ClassSessions_ID from Edu_ClassSessions where ClassSessions_Class_Ref = $1)) then 'Edu_Attendance' end,
     case when exists (select 1 from Edu_ClassSessionFile where ClassSessionFile_ClassSessions_Ref in (select ClassSessions_ID from Edu_ClassSessions where ClassSessions_Class_Ref = $1)) then 'Edu_ClassSessionFile' end,
-    case when exists (select 1 from Edu_ClassSessionTeacherRel where ClassSessionTeacherRel_ClassSessions_Ref in (select ClassSessions_ID from Edu_ClassSessions where ClassSessions_Class_Ref = $1)) then 'Edu_ClassSessionTeacherRel' end,
     case when exists (select 1 from Pay_TeacherWorkClassSessionRel where TeacherWorkClassSessionRel_ClassSessions_Ref in (select ClassSessions_ID from Edu_ClassSessions where ClassSessions_Class_Ref = $1)) then 'Pay_TeacherWorkClassSessionRel' end) $$;
 
 create function DeleteEdu_ClassSessionsAll(Class_ID bigint = null)
 returns void language sql as $$
+  delete from Edu_ClassSessionTeacherRel where ClassSessionTeacherRel_ClassSessions_Ref in (select ClassSessions_ID from Edu_ClassSessions where ClassSessions_Class_Ref = $1);
   delete from Edu_ClassSessions where ClassSessions_Class_Ref = $1 $$;
 
 -- Other sessions held in the session's room on its date at an hour of it.
