@@ -30,6 +30,7 @@ returns setof Edu_ClassType language sql as $$
 create function CanDeleteClassType(ClassType_ID bigint = null)
 returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Adv_Contact where Contact_ClassType_Ref = $1) then 'Adv_Contact' end,
+    case when exists (select 1 from Edu_ClassType where ClassType_Parent_Ref = $1) then 'Edu_ClassType' end,
     case when exists (select 1 from Edu_Class where Class_ClassType_Ref = $1) then 'Edu_Class' end,
     case when exists (select 1 from Edu_CourseClassTypeRel where CourseClassTypeRel_ClassType_Ref = $1) then 'Edu_CourseClassTypeRel' end,
     case when exists (select 1 from Edu_CourseTeacherClassTypeRel where CourseTeacherClassTypeRel_ClassType_Ref = $1) then 'Edu_CourseTeacherClassTypeRel' end,

@@ -84,7 +84,8 @@ returns setof Edu_CourseGroup language sql as $$
 create function CanDeleteCourseGroup(CourseGroup_ID bigint = null)
 returns text language sql as $$
   select concat_ws(' - ', case when exists (select 1 from Edu_Course where Course_CourseGroup_Ref = $1) then 'Edu_Course' end,
-    case when exists (select 1 from Por_Course where Course_CourseGroup_Ref = $1) then 'Por_Course' end) $$;
+    case when exists (select 1 from Por_Course where Course_CourseGroup_Ref = $1) then 'Por_Course' end,
+    case when exists (select 1 from Edu_CourseGroup where CourseGroup_Parent_Ref = $1) then 'Edu_CourseGroup' end) $$;
 
 -- The group moves one place up (Increase) or down (Decrease) among its company's groups, trading places with its neighbour.
 create function IncreaseEdu_CourseGroupOrder(CourseGroup_ID bigint = null)

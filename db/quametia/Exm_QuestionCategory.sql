@@ -36,4 +36,5 @@ returns void language sql as $$
 
 create function CanDeleteQuestionCategory(QuestionCategory_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Exm_Question where Question_QuestionCategory_Ref = $1) then 'سوال' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Exm_Question where Question_QuestionCategory_Ref = $1) then 'سوال' end,
+    case when exists (select 1 from Exm_QuestionCategory where QuestionCategory_Parent_Ref = $1) then 'زیر دسته' end) $$;

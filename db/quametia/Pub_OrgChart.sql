@@ -33,4 +33,5 @@ returns setof Pub_OrgChart language sql as $$
 
 create function CanDeleteOrgChart(OrgChart_ID bigint = null)
 returns text language sql as $$
-  select concat_ws(' - ', case when exists (select 1 from Pub_OrgJob where OrgJob_OrgChart_Ref = $1) then 'شغل' end) $$;
+  select concat_ws(' - ', case when exists (select 1 from Pub_OrgJob where OrgJob_OrgChart_Ref = $1) then 'شغل' end,
+    case when exists (select 1 from Pub_OrgChart where OrgChart_Parent_Ref = $1) then 'زیر مجموعه' end) $$;
