@@ -79,9 +79,17 @@ namespace Solmedex.Tests
             var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = 1, ClassSessions_Date = DateTime.Today, ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
             Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
             var student = SignedIn.As("Student", user.BranchID);
-            Register(cls.Class_ID, student.CustomerID);
+            var r = Register(cls.Class_ID, student.CustomerID);
+            // The day's cheque (with its work-book row) and a payment of the day that is no cheque and has none.
+            var cheque = new Csh_Cash { Cash_Branch_Ref = user.BranchID, Cash_Kind = 1, Cash_Type = 1, Cash_Date = DateTime.Today, Cash_RegDate = DateTime.Now, Cash_ChequeDate = new DateTime(2024, 5, 4), Cash_ChequeNumber = "Q" + user.UserName };
+            Csh_Cash.InsertCsh_Cash(ref cheque, 3);
+            var paid = new CashPaymentCredit { Cash_Branch_Ref = user.BranchID, Cash_Customer_Ref = student.CustomerID, Cash_Kind = 1, Cash_Type = 0, Cash_Date = DateTime.Today, Cash_RegDate = DateTime.Now, Cash_Price = 100, Cash_Description = "P" + user.UserName, Payment_Registration_Ref = r.Registration_ID };
+            CashPaymentCredit.InsertCashPaymentRegistration(ref paid);
             string today = user.Get("/Branch/Today");
             Assert.DoesNotContain("Input string", today);
+            Assert.Contains("<td>Q" + user.UserName + "</td>", today);
+            Assert.Contains("<td>" + GlobalFunctions.PersianDate(new DateTime(2024, 5, 4)) + "</td>", today);
+            Assert.DoesNotContain("P" + user.UserName, today);
             Assert.Contains("<td>" + cls.Class_Title + "</td>", today);   // today's sessions, and their students
             Assert.Contains("<td>" + student.UserName + "</td>", today);
             Assert.Contains("action=\"/Branch/Customer/Search\"", user.Get("/BranchModal/Search"));
@@ -119,6 +127,36 @@ namespace Solmedex.Tests
             Assert.Contains("اطلاعات ثبت شد.", after);
             long course = Edu_Course.SelectAllEdu_Course(1, user.BranchID, null, group).Single(c => c.Course_Name == "Branch course " + user.UserName).Course_ID;
             Assert.Contains("/Branch/Course/Salary/Data/0/" + course, after);   // the row's own pages
+            var type = new Edu_ClassType { ClassType_Company_Ref = 1, ClassType_Branch_Ref = user.BranchID, ClassType_Name = "T" + user.UserName };
+            Edu_ClassType.InsertEdu_ClassType(ref type);
+            string salary = user.Send("/Branch/Course/Salary/Data/0/" + course, "/Branch/Course/Salary/Register", "CourseClassTypeRel_Salary", "2000");
+            Assert.Contains("<td>2000</td>", salary);
+            foreach (Match link in Regex.Matches(salary, "href=\"([^\"]*)\"")) user.Get(link.Groups[1].Value);   // each row link opens
+        });
+
+        [Fact]
+        public void ClassTypeWithAChildStays() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            string parent = "P" + user.UserName, child = "C" + user.UserName;
+            string id = Id(user.Send("/Branch/ClassType", "/Branch/ClassType/Register", "ClassType_Name", parent), parent);
+            user.Send("/Branch/ClassType", "/Branch/ClassType/Register", "ClassType_Name", child, "ClassType_Parent_Ref", id);
+            string after = user.Get("/Branch/ClassType/Delete/" + id);
+            Assert.Contains("امکان حذف اطلاعات", after);
+            Assert.Contains("<td>" + child + "</td>", after);
+        });
+
+        [Fact]
+        public void RoomStuffIsListedForItsRoomAndDeleted() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var stuff = new Str_Stuff { Stuff_Company_Ref = 1, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "Board " + user.UserName, Stuff_Code = user.UserName };
+            Str_Stuff.InsertStr_Stuff(ref stuff);
+            var rooms = new[] { 1, 2 }.Select(n => { var room = new Pub_Room { Room_Branch_Ref = user.BranchID, Room_Name = "Room" + n + user.UserName }; Pub_Room.InsertPub_Room(ref room); return room.Room_ID; }).ToArray();
+            string after = user.Send("/Branch/Room/Stuff/Data/" + rooms[0], "/Branch/Room/Stuff/Register", "RoomStuffRel_Stuff_Ref", stuff.Stuff_ID.ToString());
+            Assert.Contains("<td>" + stuff.Stuff_Name + "</td>", after);
+            Assert.DoesNotContain("<td>" + stuff.Stuff_Name + "</td>", user.Get("/Branch/Room/Stuff/Data/" + rooms[1]));
+            Assert.DoesNotContain("<td>" + stuff.Stuff_Name + "</td>", user.Get(Regex.Match(after, "href=\"(/Branch/Room/Stuff/Delete/[^\"]*)\"").Groups[1].Value));
         });
 
         [Fact]
@@ -179,6 +217,7 @@ namespace Solmedex.Tests
                 "ClassSessions_BeginTime", "09:00", "ClassSessions_EndTime", "11:00");
             Assert.Contains("تداخل کلاس با جلسه " + sessions[0].ClassSessions_No + " کلاس کد " + cls.Class_ID, after);
             Assert.Contains("<td>" + GlobalFunctions.PersianDate(DateTime.Now) + "</td>", user.Send(page, "/Branch/Class/Sessions/Register"));   // as rendered: today
+            Assert.Equal(3, QuameTia.ClassSessions.SelectAllClassSessions(cls.Class_ID, null, null, null).Max(s => s.ClassSessions_No));   // numbered after the made ones
             long session = sessions[0].ClassSessions_ID;
             var substitute = SignedIn.As("Teacher", user.BranchID);
             user.Send("/Branch/Class/Sessions/Teacher/" + session, "/Branch/Class/Sessions/Teacher/Register", "ClassSessionTeacherRel_Teacher_Ref", substitute.CustomerID.ToString(),
@@ -188,12 +227,12 @@ namespace Solmedex.Tests
             Assert.False(teachers.Find(t => t.ClassSessionTeacherRel_Teacher_Ref == teacher.CustomerID).ClassSessionTeacherRel_MainTeacher);
             string link = Regex.Match(user.Get("/Branch/Teacher/Search/" + substitute.CustomerID), "href=\"(/Branch/Teacher/Search/Sessions/[^\"]*)\"").Groups[1].Value;
             Assert.Contains(page + "\"", user.Get(link));   // the teacher's sessions, each linking to its class
-            Assert.Contains("امکان حذف اطلاعات", user.Get("/Branch/Class/Sessions/DeleteAll/" + cls.Class_ID + "?returnUrl=/Branch/Class"));
-            var bare = NewClass(user);   // sessions nothing refers to go
-            var one = new Edu_ClassSessions { ClassSessions_Class_Ref = bare.Class_ID, ClassSessions_No = 1, ClassSessions_Date = new DateTime(2024, 5, 4) };
-            Edu_ClassSessions.InsertEdu_ClassSessions(ref one);
-            user.Get("/Branch/Class/Sessions/DeleteAll/" + bare.Class_ID + "?returnUrl=/Branch/Class");
-            Assert.Empty(QuameTia.ClassSessions.SelectAllClassSessions(bare.Class_ID, null, null, null));
+            // A session goes with its teachers: the row's delete, then the page's delete all.
+            string rows = user.Get(page);
+            user.Get(Regex.Match(rows, "href=\"(/Branch/Class/Sessions/Delete/" + session + "\\?[^\"]*)\"").Groups[1].Value);
+            Assert.Equal(2, QuameTia.ClassSessions.SelectAllClassSessions(cls.Class_ID, null, null, null).Count);
+            user.Get(Regex.Match(rows, "href=\"(/Branch/Class/Sessions/DeleteAll/[^\"]*)\"").Groups[1].Value);
+            Assert.Empty(QuameTia.ClassSessions.SelectAllClassSessions(cls.Class_ID, null, null, null));
         });
 
         [Fact]

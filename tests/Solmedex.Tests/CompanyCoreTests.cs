@@ -93,6 +93,12 @@ namespace Solmedex.Tests
             Assert.Contains("Branch " + user.UserName, user.Get("/Company/Course/Branches/" + second));
             user.Get("/Company/Course/Prerequisite/Delete/" + CoursePrerequisites.SelectAllCoursePrerequisites(second)[0].CoursePrerequisite_ID + "?returnUrl=/Company/Index");
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Company/Course/Delete/" + first + "?returnUrl=" + Uri.EscapeDataString(page)));
+            var parent = new Edu_CourseGroup { CourseGroup_Company_Ref = 1, CourseGroup_Name = "Parent " + user.UserName };   // a group with a child group stays
+            Edu_CourseGroup.InsertEdu_CourseGroup(ref parent);
+            user.Send(page, "/Company/Course/Group/Register", "CourseGroup_Name", "Child " + user.UserName, "CourseGroup_Parent_Ref", parent.CourseGroup_ID.ToString());
+            after = user.Get("/Company/Course/Group/Delete/" + parent.CourseGroup_ID + "?returnUrl=" + Uri.EscapeDataString(page));
+            Assert.Contains("امکان حذف اطلاعات", after);
+            Assert.Contains("Child " + user.UserName, after);
         });
 
         [Fact]
