@@ -45,12 +45,12 @@ namespace Solmedex.Tests
             return registration;
         }
 
-        /// <summary>A customer of the user's branch (a student, or a teacher).</summary>
+        /// <summary>A confirmed customer of the user's branch (a student, or a teacher), as the pages' customer lists show.</summary>
         static long Customer(SignedIn user, string name, bool teacher = false)
         {
             var customer = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = name, Customer_Active = true, Customer_IsTeacher = teacher, Customer_RegDate = DateTime.Now };
             Pub_Customer.InsertPub_Customer(ref customer);
-            var link = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = customer.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = (byte)(teacher ? 2 : 1) };
+            var link = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = customer.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = (byte)(teacher ? 2 : 1), CustomerBranchRel_Ok = true };
             Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref link);
             return customer.Customer_ID;
         }
@@ -70,7 +70,8 @@ namespace Solmedex.Tests
             Assert.Contains("اطلاعات ثبت شد.", html);
             Assert.Contains("ملت " + user.UserName, html);
             long bank = Sql("select Bank_ID from Csh_Bank where Bank_Branch_Ref = @p0", user.BranchID);
-            user.Send("/Branch/Bank/Account/Data/" + bank, "/Branch/Bank/Account/Register", "Account_Name", "جاری " + user.UserName);
+            Assert.Contains("Input string", Said(user.Send("/Branch/Bank/Account/Data/" + bank, "/Branch/Bank/Account/Register", "Account_Name", "جاری", "Account_FirstAmount", "x")));
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Bank/Account/Data/" + bank, "/Branch/Bank/Account/Register", "Account_Name", "جاری " + user.UserName)));
             long account = Sql("select Account_ID from Csh_Account where Account_Bank_Ref = @p0", bank);
             Assert.Contains("جاری " + user.UserName, user.Send("/Branch/Bank", "/Branch/Bank/Account/Register", "=Account_ID", account.ToString(), "Account_Number", "N" + user.UserName));
             Assert.Contains("N" + user.UserName, user.Get("/Branch/Bank/Account/Data/" + bank));
@@ -81,6 +82,24 @@ namespace Solmedex.Tests
             html = user.Get("/Branch/Bank/Delete/" + bank);
             Assert.Contains("اطلاعات حذف شد.", html);
             Assert.DoesNotContain("ملت " + user.UserName, html);
+        });
+
+        [Fact]
+        public void ACustomerKeepsItsPhones() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var types = Pub_PhoneType.SelectAllPub_PhoneType(user.CompanyID, true);
+            string Phone(long id, long type, string number) => "{\"isNew\":" + (id == 0 ? "true" : "false") + ",\"CustomerPhoneRel_ID\":" + id + ",\"CustomerPhoneRel_PhoneType_Ref\":" + type
+                + ",\"CustomerPhoneRel_PhoneCaption\":\"\",\"CustomerPhoneRel_Phone\":\"" + number + "\",\"CustomerPhoneRel_Sms\":false}";
+            // The phone types' rows with a number, as the form's script joins them.
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Customer", "/Branch/Customer/Register", "Customer_FName", "Reza", "Customer_LName", user.UserName,
+                "PhoneList", "[" + Phone(0, types[0].PhoneType_ID, "0211") + "," + Phone(0, types[1].PhoneType_ID, "0912") + "]")));
+            long customer = Sql("select Customer_ID from Pub_Customer where Customer_LName = @p0", user.UserName);
+            var phones = CustomerPhone.SelectAllCustomerPhone(customer);
+            // The edit row's phones: one changed, the other ticked for deletion.
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Customer?Keyword=" + user.UserName, "/Branch/Customer/Register", "=Customer_ID", customer.ToString(),
+                "PhoneList", "[" + Phone(phones[1].CustomerPhoneRel_ID, phones[1].CustomerPhoneRel_PhoneType_Ref, "0935") + "]", "PhoneDelete", phones[0].CustomerPhoneRel_ID.ToString())));
+            Assert.Equal("0935", CustomerPhone.SelectAllCustomerPhone(customer).Single().CustomerPhoneRel_Phone);
         });
 
         [Fact]
@@ -162,7 +181,9 @@ namespace Solmedex.Tests
             Sql("insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Year_Ref, Credit_Price, Credit_Date) values (@p0, @p1, @p2, 100, now())", user.BranchID, from, user.YearID);
             Assert.Contains("اطلاعات ثبت شد.", user.Send("/Branch/Credit/Transfer", "/Branch/Credit/Transfer", "Credit_CustomerFrom_Ref", from.ToString(), "Credit_CustomerTo_Ref", to.ToString(), "Credit_Price", "60", "Credit_Date", "1403/02/01", "Credit_Description", "انتقال " + user.UserName));
             Assert.Equal(new[] { 40m, 60m }, new[] { Csh_Credit.fncGetCustomerCredit(from, user.BranchID), Csh_Credit.fncGetCustomerCredit(to, user.BranchID) });
-            Assert.Contains("انتقال " + user.UserName, user.Get("/Branch/Credit"));
+            string list = user.Send("/Branch/Credit", "/Branch/Credit", "CustomerID", to.ToString());
+            Assert.Contains("انتقال " + user.UserName, list);
+            Assert.Contains("<option value=\"" + to + "\" selected=\"selected\">", list);   // the filter's customer list, the picked one kept
             long credit = Sql("select Credit_ID from Csh_Credit where Credit_Customer_Ref = @p0", to);
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Credit", "/Branch/Credit/Register", "=Credit_ID", credit.ToString(), "Credit_Date", "1403/02/02", "Credit_Description", "هدیه " + user.UserName)));
             Assert.Contains("هدیه " + user.UserName, user.Get("/Branch/Credit"));
@@ -176,7 +197,6 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             long staff = Customer(user, user.UserName, true);
             string page = "/Branch/Statement?ID=" + staff;
-            Sql("update Pub_CustomerBranchRel set CustomerBranchRel_Ok = true where CustomerBranchRel_Customer_Ref = @p0", staff);
             Assert.Contains(page, user.Send("/Branch/Statement", "/Branch/Statement", "Keyword", user.UserName));
             string[] statement = { "Statement_Number", "12", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "Statement_Des", "حکم " + user.UserName };
             Assert.Contains("اطلاعات ثبت شد.", user.Send(page, "/Branch/Statement/Register", statement));
@@ -243,12 +263,15 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             var registration = Registration(user, 900000);
             long term = Sql("select Class_Term_Ref from Edu_Class where Class_ID = @p0", registration.Registration_Class_Ref);
-            string due = "[{\"PaymentDue_ID\":0,\"PaymentDue_Term_Ref\":" + term + ",\"PaymentDue_Registration_Ref\":" + registration.Registration_ID + ",\"PaymentDue_Customer_Ref\":" + registration.Registration_Student_Ref
-                + ",\"PaymentDue_Date\":\"\\/Date(1716000000000)\\/\",\"PaymentDue_Amount\":300000,\"PaymentDue_Deferment\":0,\"PaymentDue_Penalty\":0}]";
+            string due = "";
+            foreach (string date in new[] { "1403/02/28", "1403/03/28" })   // two rows, as the form's script joins them: the Persian date as that day's /Date(ms)/
+                due += ",{\"PaymentDue_ID\":0,\"PaymentDue_Term_Ref\":" + term + ",\"PaymentDue_Registration_Ref\":" + registration.Registration_ID + ",\"PaymentDue_Customer_Ref\":" + registration.Registration_Student_Ref
+                    + ",\"PaymentDue_Amount\":300000,\"PaymentDue_Date\":\"/Date(" + (long)(GlobalFunctions.ConvertPersianDate(date) - new DateTime(1970, 1, 1)).TotalMilliseconds + ")/\"}";
             string back = "/Branch/PaymentDue/" + registration.Registration_ID;
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send(back, "/Branch/PaymentDue/Register", "PaymentDueList", due)));
-            Assert.Contains("300000", user.Get("/Branch/PaymentDue/Data/" + registration.Registration_ID));
-            long id = Sql("select PaymentDue_ID from Csh_PaymentDue where PaymentDue_Registration_Ref = @p0", registration.Registration_ID);
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send(back, "/Branch/PaymentDue/Register", "PaymentDueList", "[" + due.Substring(1) + "]")));
+            string dues = user.Get("/Branch/PaymentDue/Data/" + registration.Registration_ID);
+            Assert.True(dues.Contains("<td>1403/02/28</td>") && dues.Contains("<td>1403/03/28</td>"), dues);
+            long id = Sql("select PaymentDue_ID from Csh_PaymentDue where PaymentDue_Registration_Ref = @p0 order by PaymentDue_Date", registration.Registration_ID);
             string[] pay = { "=PaymentDue_ID", id.ToString(), "PaymentDue_Penalty", "15000" };
             Assert.Equal("اعتبار کافی نیست", Said(user.Send(back, "/Branch/PaymentDue/Payment", pay)));
             Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false)", user.CompanyID);
@@ -276,23 +299,25 @@ namespace Solmedex.Tests
             Assert.Equal("تخفیف حذف شد.", Said(user.Get("/Branch/Salary/Discount/Delete/" + discount + "?Registration_ID=" + id)));
             Assert.Equal(1, Sql("select count(*) from Edu_RegistrationDiscount where RegistrationDiscount_Registration_Ref = @p0", registration.Registration_ID));
         });
-        [Theory, InlineData("1", "08:00", "10:30", "0/2/30"), InlineData("2", "", "", "5/0/0")]
+        [Theory, InlineData("1", "08:00", "10:30", "0/2/30"), InlineData("2", "00:00", "00:00", "5/0/0")]
         public void PremiumsCountHoursOrDays(string type, string begin, string end, string counted) => SignedIn.Run(a =>
         {
             var user = SignedIn.As("Branch");
-            long staff = Customer(user, user.UserName, true);
+            long staff = Customer(user, user.UserName, true), other = Customer(user, "دیگری " + user.UserName, true);
             Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
             long premiumType = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Branch_Ref, PremiumType_Name, PremiumType_Operation) values (@p0, @p1, 'اضافه کار', 1) returning PremiumType_ID", user.CompanyID, user.BranchID);
-            string details = "[{\"isNew\":true,\"PersonelPremiumDtl_Customer_Ref\":" + staff + ",\"PersonelPremiumDtl_FromDate\":\"\\/Date(1713571200000)\\/\",\"PersonelPremiumDtl_ToDate\":\"\\/Date(1713916800000)\\/\","
-                + "\"PersonelPremiumDtl_BeginTime\":\"" + a[1] + "\",\"PersonelPremiumDtl_EndTime\":\"" + a[2] + "\",\"PersonelPremiumDtl_Price\":50000}]";
+            // The two staff rows with a price, as the form's script joins them: 1403/02/01 to 1403/02/05 as /Date(ms)/.
+            string line = ",\"PersonelPremiumDtl_FromDate\":\"/Date(1713571200000)/\",\"PersonelPremiumDtl_ToDate\":\"/Date(1713916800000)/\",\"PersonelPremiumDtl_BeginTime\":\"" + a[1] + "\",\"PersonelPremiumDtl_EndTime\":\"" + a[2] + "\",\"PersonelPremiumDtl_Price\":50000}";
+            string details = "[{\"isNew\":true,\"PersonelPremiumDtl_ID\":0,\"PersonelPremiumDtl_Customer_Ref\":" + staff + line + ",{\"isNew\":true,\"PersonelPremiumDtl_ID\":0,\"PersonelPremiumDtl_Customer_Ref\":" + other + line + "]";
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/PersonelPremium", "/Branch/PersonelPremium/Register", "PersonelPremium_PremiumType_Ref", premiumType.ToString(), "PersonelPremium_Type", a[0],
                 "PersonelPremium_Name", "پاداش " + user.UserName, "PersonelPremium_Date", "1403/02/01", "DetailsList", details)));
             Assert.Contains("پاداش " + user.UserName, user.Get("/Branch/PersonelPremium/Data?FromDate=1403/01/01&ToDate=1403/12/29"));
             long premium = Sql("select PersonelPremium_ID from Pay_PersonelPremium where PersonelPremium_Branch_Ref = @p0", user.BranchID);
-            var line = PersonelPremiumDetails.SelectAllPersonelPremiumDetails(premium).Single();
-            Assert.Equal(a[3], line.PersonelPremiumDtl_Day + "/" + line.PersonelPremiumDtl_Hour + "/" + line.PersonelPremiumDtl_Minute);
+            var lines = PersonelPremiumDetails.SelectAllPersonelPremiumDetails(premium);
+            Assert.Equal(new[] { a[3], a[3] }, lines.Select(x => x.PersonelPremiumDtl_Day + "/" + x.PersonelPremiumDtl_Hour + "/" + x.PersonelPremiumDtl_Minute));
             Assert.Contains("Pay_PersonelPremiumDtl", Said(user.Get("/Branch/PersonelPremium/Delete/" + premium + "?returnUrl=/Branch/PersonelPremium")));
-            user.Get("/Branch/PersonelPremium/Details/Delete/" + line.PersonelPremiumDtl_ID);
+            user.Send("/Branch/PersonelPremium?FromDate=1403/01/01&ToDate=1403/12/29", "/Branch/PersonelPremium/Register", "=PersonelPremium_ID", premium.ToString(),
+                "DetailsDelete", string.Join(",", lines.Select(x => x.PersonelPremiumDtl_ID)));   // the edit row's lines, each ticked for deletion
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/PersonelPremium/Delete/" + premium + "?returnUrl=/Branch/PersonelPremium")));
         }, type, begin, end, counted);
         [Fact]
@@ -301,10 +326,13 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             long staff = Customer(user, user.UserName, true);
             Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
-            long basic = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_Effect) values (@p0, 'پایه', 0) returning PremiumType_ID", user.CompanyID);
-            long loan = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_Effect) values (@p0, 'وام', 1) returning PremiumType_ID", user.CompanyID);
-            string items = "[{\"isNew\":true,\"StatementDtl_PremiumType_Ref\":" + basic + ",\"StatementDtl_Payment\":5000000},{\"isNew\":true,\"StatementDtl_PremiumType_Ref\":" + loan + ",\"StatementDtl_Payment\":500000}]";
-            user.Post("/Branch/Statement/Register", "Statement_Customer_Ref", staff.ToString(), "Statement_Number", "1", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "DetailsList", items, "returnUrl", "/Branch/Statement");
+            long basic = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_Effect, PremiumType_Kind) values (@p0, 'پایه', 0, 1) returning PremiumType_ID", user.CompanyID);
+            long loan = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_Effect, PremiumType_Kind) values (@p0, 'وام', 1, 1) returning PremiumType_ID", user.CompanyID);
+            string page = "/Branch/Statement?ID=" + staff, items = "[{\"isNew\":true,\"StatementDtl_PremiumType_Ref\":" + basic + ",\"StatementDtl_Payment\":4000000},{\"isNew\":true,\"StatementDtl_PremiumType_Ref\":" + loan + ",\"StatementDtl_Payment\":500000}]";
+            Assert.Contains("data-type=\"" + loan + "\"", user.Send(page, "/Branch/Statement/Register", "Statement_Number", "1", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "DetailsList", items));   // a box per premium type, as the form's script joins them
+            long statement = Sql("select Statement_ID from Pay_Statement where Statement_Customer_Ref = @p0", staff), line = Sql("select StatementDtl_ID from Pay_StatementDtl where StatementDtl_Statement_Ref = @p0 and StatementDtl_PremiumType_Ref = @p1", statement, basic);
+            items = "[{\"isNew\":false,\"StatementDtl_ID\":" + line + ",\"StatementDtl_Payment\":5000000},{\"isNew\":false,\"StatementDtl_ID\":" + (line + 1) + ",\"StatementDtl_Payment\":500000}]";   // the edit row's own lines
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send(page, "/Branch/Statement/Register", "=Statement_ID", statement.ToString(), "DetailsList", items)));
             long premium = Sql("insert into Pay_PersonelPremium (PersonelPremium_Branch_Ref, PersonelPremium_PremiumType_Ref, PersonelPremium_Name, PersonelPremium_Date) values (@p0, @p1, 'پاداش', '2024-04-25') returning PersonelPremium_ID", user.BranchID, basic);
             Sql("insert into Pay_PersonelPremiumDtl (PersonelPremiumDtl_PersonelPremium_Ref, PersonelPremiumDtl_Customer_Ref, PersonelPremiumDtl_Price) values (@p0, @p1, 50000)", premium, staff);
             Assert.Equal("حقوق محاسبه شد.", Said(user.Send("/Branch/PersonelPayment", "/Branch/PersonelPayment/Register", "PersonelPayment_Customer_Ref", staff.ToString(), "PersonelPayment_FromDate", "1403/02/01", "PersonelPayment_ToDate", "1403/03/01")));
@@ -340,16 +368,21 @@ namespace Solmedex.Tests
             Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
             foreach (int code in new[] { 11, 29, 30 })
                 Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Name, PremiumType_TypeCode) select @p0, 'آموزانه', @p1 where not exists (select 1 from Pay_PremiumType where PremiumType_Company_Ref = @p0 and PremiumType_TypeCode = @p1)", user.CompanyID, code);
-            var registration = Registration(user, 900000);
             long teacher = Customer(user, user.UserName, true);
-            string work = "[{\"TeacherWork_ID\":-1,\"TeacherWork_Teacher_Ref\":" + teacher + ",\"TeacherWork_Class_Ref\":" + registration.Registration_Class_Ref + ",\"TeacherWork_SessionCount\":4,\"TeacherWork_Minute\":390,\"TeacherWork_PayPrice\":800000}]";
-            Assert.Equal("آموزانه ثبت شد.", Said(user.Post("/Branch/TeacherWork/Register", "TeacherWorkList", work, "TotalPrice", "800000", "PersonelPremiumDtl_Customer_Ref", teacher.ToString(),
-                "PersonelPremium_Name", "آموزانه", "PersonelPremiumDtl_Date", "1403/02/10", "returnUrl", "/Branch/TeacherWork")));
+            string work = "";
+            foreach (string row in new[] { "4,\"TeacherWork_Minute\":390,\"TeacherWork_PayPrice\":800000}", "2,\"TeacherWork_Minute\":90,\"TeacherWork_PayPrice\":200000}" })   // two class rows, as the form's script joins them
+            {
+                long cls = Registration(user, 900000).Registration_Class_Ref;
+                Sql("insert into Edu_ClassTeacherRel (ClassTeacherRel_Class_Ref, ClassTeacherRel_Teacher_Ref, ClassTeacherRel_Payment, ClassTeacherRel_PaymentType) values (@p0, @p1, 200000, 2)", cls, teacher);
+                work += ",{\"TeacherWork_ID\":" + (work.Length == 0 ? 1 : 2) + ",\"TeacherWork_Teacher_Ref\":" + teacher + ",\"TeacherWork_Class_Ref\":" + cls + ",\"TeacherWork_SessionCount\":" + row;
+            }
+            Assert.Equal("آموزانه ثبت شد.", Said(user.Send("/Branch/TeacherWork?CustomerID=" + teacher, "/Branch/TeacherWork/Register", "=PersonelPremiumDtl_Customer_Ref", teacher.ToString(), "TeacherWorkList", "[" + work.Substring(1) + "]", "TotalPrice", "1000000",
+                "PersonelPremium_Name", "آموزانه", "PersonelPremiumDtl_Date", "1403/02/10")));
             Assert.Equal(1, Sql("select count(*) from Pay_TeacherWork where TeacherWork_Teacher_Ref = @p0 and TeacherWork_Hour = 6 and TeacherWork_Minute = 30", teacher));
-            // The price, the sessions and the hours, each a premium line of its own type.
+            // The price, the sessions and the hours of both classes, each a premium line of its own type.
             Assert.Equal(3, Sql("select count(distinct m.PersonelPremium_PremiumType_Ref) from Pay_PersonelPremiumDtl d join Pay_PersonelPremium m on m.PersonelPremium_ID = d.PersonelPremiumDtl_PersonelPremium_Ref"
-                + " where d.PersonelPremiumDtl_Customer_Ref = @p0 and ((d.PersonelPremiumDtl_Price = 800000 and d.PersonelPremiumDtl_Hour = 0) or d.PersonelPremiumDtl_Price = 4"
-                + " or (d.PersonelPremiumDtl_Price = 0 and d.PersonelPremiumDtl_Hour = 6 and d.PersonelPremiumDtl_Minute = 30))", teacher));
+                + " where d.PersonelPremiumDtl_Customer_Ref = @p0 and ((d.PersonelPremiumDtl_Price = 1000000 and d.PersonelPremiumDtl_Hour = 0) or d.PersonelPremiumDtl_Price = 6"
+                + " or (d.PersonelPremiumDtl_Price = 0 and d.PersonelPremiumDtl_Hour = 8 and d.PersonelPremiumDtl_Minute = 0))", teacher));
         });
         [Fact]
         public void InvoicesSellOnlyWhatTheStorageHolds() => SignedIn.Run(() =>
@@ -512,9 +545,11 @@ namespace Solmedex.Tests
             long type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
             long pay = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_FromDate, PersonelPayments_ToDate) values (@p0, '2024-04-20', '2024-05-20') returning PersonelPayments_ID", staff);
             string back = "/Branch/PersonelPayment/Payment/" + pay;
-            Assert.Equal("سند مالی ثبت شد.", Said(user.Post("/Branch/PersonelPayment/Payment/Register", "Payment_PersonelPayment_Ref", pay.ToString(), "Payment_Price", "3500000", "Payment_Date", "1403/02/31",
-                "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", box.ToString(), "returnUrl", "/Branch/PersonelPayment")));
-            Assert.Contains("3500000", user.Get(back));
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Send(back, "/Branch/PersonelPayment/Payment/Register", "Payment_Price", "3500000", "Payment_Date", "1403/02/31",
+                "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", box.ToString())));   // the type and account picked from the page's lists
+            string rows = user.Get(back);
+            Assert.Contains("3500000", rows);
+            Assert.Contains("<option value=\"" + box + "\" selected=\"selected\">", rows);   // the row's account, kept in its edit form
             long payment = Sql("select Payment_ID from Csh_Payment where Payment_PersonelPayment_Ref = @p0", pay);
             Assert.Equal("سند مالی حذف شد.", Said(user.Get("/Branch/PersonelPayment/Payment/Delete/" + payment + "?returnUrl=/Branch/PersonelPayment")));
             user.Get("/Branch/PersonelPayment/Excel?FromDate=1403/01/01&ToDate=1403/12/29");
@@ -571,7 +606,6 @@ namespace Solmedex.Tests
             long level = Sql("select OrgLevel_ID from Pub_OrgLevel where OrgLevel_Company_Ref = @p0 and OrgLevel_Type = 3", user.CompanyID);
             long cls = Registration(user, 900000).Registration_Class_Ref, teacher = Customer(user, user.UserName, true), idle = Customer(user, "بیکار " + user.UserName, true);
             Sql("insert into Pub_CustomerOrgLevelRel (CustomerOrgLevelRel_Branch_Ref, CustomerOrgLevelRel_Customer_Ref, CustomerOrgLevelRel_OrgLevel_Ref) values (@p0, @p1, @p3), (@p0, @p2, @p3)", user.BranchID, teacher, idle, level);
-            Sql("update Pub_CustomerBranchRel set CustomerBranchRel_Ok = true where CustomerBranchRel_Branch_Ref = @p0", user.BranchID);
             Sql("insert into Edu_ClassTeacherRel (ClassTeacherRel_Class_Ref, ClassTeacherRel_Teacher_Ref, ClassTeacherRel_Payment, ClassTeacherRel_PaymentType) values (@p0, @p1, 200000, 2)", cls, teacher);
             Sql("insert into Edu_ClassSessions (ClassSessions_Class_Ref, ClassSessions_Date, ClassSessions_Status) values (@p0, '2024-05-01', 1), (@p0, '2024-05-08', 1)", cls);
             string said = Said(user.Post("/Branch/TeacherWork/RegisterAll", "ClassSessions_BeginDate", "1403/02/01", "ClassSessions_EndDate", "1403/02/31", "PersonelPremium_Name", "آموزانه", "PersonelPremiumDtl_Date", "1403/02/31", "returnUrl", "/Branch/TeacherWork"));
