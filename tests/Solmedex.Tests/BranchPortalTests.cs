@@ -17,12 +17,12 @@ namespace Solmedex.Tests
         /// <summary>The id in the first link of a page to the given path.</summary>
         static string Id(string html, string path) => Regex.Match(html, path + "(\\d+)").Groups[1].Value;
 
-        /// <summary>Posts a form with a file (field "file") as a browser does, and follows its redirect; the page it ends on.</summary>
-        static string Upload(SignedIn user, string path, string fileName, byte[] bytes, params string[] fields)
+        /// <summary>Posts a form with a file (in the form's file input) as a browser does, and follows its redirect; the page it ends on.</summary>
+        static string Upload(SignedIn user, string path, string input, string fileName, byte[] bytes, params string[] fields)
         {
             var form = new System.Net.Http.MultipartFormDataContent();
             for (int i = 0; i + 1 < fields.Length; i += 2) form.Add(new System.Net.Http.StringContent(fields[i + 1]), fields[i]);
-            form.Add(new System.Net.Http.ByteArrayContent(bytes), "file", fileName);
+            form.Add(new System.Net.Http.ByteArrayContent(bytes), input, fileName);
             return System.Net.WebUtility.HtmlDecode(user.Client.PostAsync(path, form).Result.Content.ReadAsStringAsync().Result);
         }
 
@@ -163,7 +163,7 @@ namespace Solmedex.Tests
             Assert.Contains(album + "x", user.Send("/Branch/Portal/Album", "/Album/Register", "=Album_ID", id, "Album_Name", album + "x"));
             Assert.Contains(album + "x", user.Get("/Home/Branch/" + user.BranchID + "/Album/1"));
             Assert.DoesNotContain(album, user.Get("/Branch/Portal/Album/Delete/" + id + "?returnUrl=/Branch/Portal/Album"));
-            list = user.Post("/Branch/Portal/Download/Register", "DownloadGroup_ID", "0", "DownloadGroup_Name", group, "DownloadGroup_Active", "on", "FileList", "[]", "returnUrl", "/Branch/Portal/Download");
+            list = user.Send("/Branch/Portal/Download", "/Download/Register", "DownloadGroup_Name", group, "DownloadGroup_Active", "on");
             Assert.Contains("اطلاعات ثبت شد.", list);
             Assert.Contains(group, list);
             Assert.Contains(group, user.Get("/Home/Branch/" + user.BranchID + "/Download"));
@@ -210,10 +210,12 @@ namespace Solmedex.Tests
             string page = user.Post("/Branch/Portal/Poll/Register", "Poll_ID", "0", "Poll_Title", poll, "Poll_IsPublic", "on", "Poll_Active", "on", "returnUrl", "/Branch/Portal/Poll");
             Assert.Contains("اطلاعات ثبت شد.", page);
             string path = "/Branch/Portal/Poll/Question/Data/" + Id(page, "/Branch/Portal/Poll/Question/Data/");
-            page = user.Post("/Branch/Portal/Poll/Question/Register", "PollQuestion_Poll_Ref", Id(page, "/Branch/Portal/Poll/Question/Data/"), "PollQuestion_Title", question, "PollQuestion_Type", "1", "PollQuestion_Active", "on", "returnUrl", path);
+            page = user.Send(path, "/Question/Register", "PollQuestion_Title", question, "PollQuestion_Active", "on");
+            Assert.Contains("اطلاعات ثبت شد.", page);
             Assert.Contains(question, page);
             path = "/Branch/Portal/Poll/Option/Data/" + Id(page, "/Branch/Portal/Poll/Option/Data/");
-            page = user.Post("/Branch/Portal/Poll/Option/Register", "PollQuestionOption_PollQuestion_Ref", Id(page, "/Branch/Portal/Poll/Option/Data/"), "PollQuestionOption_Title", option, "PollQuestionOption_Active", "on", "returnUrl", path);
+            page = user.Send(path, "/Option/Register", "PollQuestionOption_Title", option, "PollQuestionOption_Active", "on");
+            Assert.Contains("اطلاعات ثبت شد.", page);
             Assert.Contains(option, page);
             string poll_ = Id(user.Get("/Branch/Portal/Poll"), "/Branch/Portal/Poll/Result/");
             Assert.Contains(option, user.Get("/Branch/Portal/Poll/Result/Summary/" + poll_));
@@ -248,9 +250,17 @@ namespace Solmedex.Tests
             Assert.Contains("اطلاعات ثبت شد.", page);
             Assert.Contains(name, page);
             Assert.Contains("<option value=\"1\">ملت</option>", page);
-            string details = "/Branch/Portal/Gateway/Details/" + Id(page, "/Branch/Portal/Gateway/Details/");
+            string gateway = Id(page, "/Branch/Portal/Gateway/Details/"), details = "/Branch/Portal/Gateway/Details/" + gateway;
             page = user.Send(details, "Details/Register", "=GatewayDtl_Name", "TerminalID", "GatewayDtl_Value", "123456");
             Assert.Contains("value=\"123456\"", page);
+            Assert.Contains("<td>Extra</td>", user.Send(details, "Details/Register", "=GatewayDtl_ID", "0", "GatewayDtl_Name", "Extra", "GatewayDtl_Value", "1"));
+            user.Send("/Branch/Bank", "/Branch/Bank/Register", "Bank_Name", name);
+            long bank = Insert("select Bank_ID from Csh_Bank where Bank_Name = @p0", name);
+            user.Send("/Branch/Bank/Account/Data/" + bank, "/Branch/Bank/Account/Register", "Account_Name", "حساب " + name);
+            string account = Insert("select Account_ID from Csh_Account where Account_Bank_Ref = @p0", bank).ToString();
+            page = user.Send("/Branch/Portal/Gateway", "/Branch/Portal/Gateway/Register", "=Gateway_ID", gateway, "Gateway_Account_Ref", account);
+            Assert.Contains("<td>حساب " + name + "</td>", page);
+            Assert.Contains("<td>" + name + "</td>", page);
         });
 
         [Theory]
@@ -475,27 +485,43 @@ namespace Solmedex.Tests
             Assert.Contains("<td>" + term.Term_Name + "</td>", page);
         });
 
+        /// <summary>A download group's files: one with the new group, another from its row, each named in the form's one-element list
+        /// as rendered; one is titled on its own form and offered publicly.</summary>
         [Fact]
         public void DownloadFileIsUploadedAndOfferedPublicly() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            string title = Name("File");
-            string page = Upload(user, "/Branch/Portal/Download/Register", "book.pdf", new byte[] { 37, 80, 68, 70 }, "DownloadGroup_ID", "0", "DownloadGroup_Name", Name("Group"),
-                "DownloadGroup_Active", "on", "FileList", "[{\"Download_Title\":\"" + title + "\",\"Download_Path\":\"file\"}]", "returnUrl", "/Branch/Portal/Download");
+            string title = Name("File"), group = Name("Group"), files = "[{\"Download_Title\":\"\",\"Download_Path\":\"File1\"}]";
+            string page = Upload(user, "/Branch/Portal/Download/Register", "File1", "book.pdf", new byte[] { 37, 80, 68, 70 }, "DownloadGroup_ID", "0", "DownloadGroup_Name", group,
+                "DownloadGroup_Active", "on", "FileList", files, "returnUrl", "/Branch/Portal/Download");
             Assert.Contains("اطلاعات ثبت شد.", page);
+            string id = Id(page, "/Branch/Portal/Download/Delete/");
+            Upload(user, "/Branch/Portal/Download/Register", "File1", "rules.pdf", new byte[] { 37, 80, 68, 70 }, "DownloadGroup_ID", id, "DownloadGroup_Name", group,
+                "DownloadGroup_Active", "on", "FileList", files, "FileDelete", "", "returnUrl", "/Branch/Portal/Download");
+            var saved = Por_Download.SelectAllPor_Download(long.Parse(id));
+            Assert.Equal(2, saved.Count);
+            user.Send("/Branch/Portal/Download", "/File/Register", "=Download_ID", saved[0].Download_ID.ToString(), "Download_Title", title);
             Assert.Contains(title, user.Get("/Home/Branch/" + user.BranchID + "/Download"));
         });
 
+        /// <summary>An album's images: one with the new album, another from its row, each named in the form's one-element list as rendered;
+        /// the first is deleted from the row's list, the other has its thumb and shows publicly.</summary>
         [Fact]
         public void AlbumImageIsUploadedWithItsThumbAndShownPublicly() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            string title = Name("Image");
+            string album = Name("Album"), images = "[{\"AlbumImage_Title\":\"\",\"AlbumImage_Path\":\"AlbumImage1\"}]";
             byte[] png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
-            string page = Upload(user, "/Branch/Portal/Album/Register", "beach.png", png, "Album_ID", "0", "Album_Name", Name("Album"), "Album_Active", "on",
-                "ImageList", "[{\"AlbumImage_Title\":\"" + title + "\",\"AlbumImage_Path\":\"file\"}]", "returnUrl", "/Branch/Portal/Album");
+            string page = Upload(user, "/Branch/Portal/Album/Register", "AlbumImage1", "beach.png", png, "Album_ID", "0", "Album_Name", album, "Album_Active", "on",
+                "ImageList", images, "returnUrl", "/Branch/Portal/Album");
             Assert.Contains("اطلاعات ثبت شد.", page);
-            var image = Por_AlbumImage.SelectAllPor_AlbumImage(long.Parse(Id(page, "/Branch/Portal/Album/Delete/"))).Single();
+            string id = Id(page, "/Branch/Portal/Album/Delete/");
+            Upload(user, "/Branch/Portal/Album/Register", "AlbumImage1", "sea.png", png, "Album_ID", id, "Album_Name", album, "Album_Active", "on",
+                "ImageList", images, "ImageDelete", "", "returnUrl", "/Branch/Portal/Album");
+            var first = Por_AlbumImage.SelectAllPor_AlbumImage(long.Parse(id)).OrderBy(i => i.AlbumImage_ID).First();
+            user.Send("/Branch/Portal/Album", "/Album/Register", "=Album_ID", id, "ImageDelete", first.AlbumImage_ID.ToString());
+            var image = Por_AlbumImage.SelectAllPor_AlbumImage(long.Parse(id)).Single();
+            Assert.NotEqual(first.AlbumImage_ID, image.AlbumImage_ID);
             string file = image.AlbumImage_Path, thumb = file.Insert(file.LastIndexOf('/') + 1, "Thumb");
             user.Get("/Files/" + thumb);   // the thumb made beside it is served
             Assert.Contains(image.AlbumImage_Path, user.Get("/Home/Branch/" + user.BranchID + "/Album/Images/" + image.AlbumImage_Album_Ref));
@@ -506,15 +532,14 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string title = Name("Image");
-            Upload(user, "/Branch/Portal/News/Register", "a.png", new byte[] { 1, 2, 3 }, "News_ID", "0", "News_Title", Name("News"), "News_Body", "Body", "News_Date", "1403/01/15",
-                "News_NewsType_Ref", "1", "ImageList", "[{\"NewsImage_Title\":\"" + title + "\",\"NewsImage_Path\":\"file\"}]", "returnUrl", "/Branch/Portal/News");
+            Upload(user, "/Branch/Portal/News/Register", "NewsImage1", "a.png", new byte[] { 1, 2, 3 }, "News_ID", "0", "News_Title", Name("News"), "News_Body", "Body", "News_Date", "1403/01/15",
+                "News_NewsType_Ref", "1", "ImageList", "[{\"NewsImage_Title\":\"\",\"NewsImage_Path\":\"NewsImage1\"}]", "returnUrl", "/Branch/Portal/News");
             var news = Por_News.SelectAllPor_News(1, 100, 1, user.BranchID).Single();
             var image = Por_NewsImage.SelectAllPor_NewsImage(news.News_ID).Single();
             Assert.Contains(image.NewsImage_Path, user.Get("/Branch/Portal/News/Image/" + news.News_ID));
-            user.Post("/Branch/Portal/News/Image/Register", "NewsImage_ID", image.NewsImage_ID.ToString(), "NewsImage_Title", title + "x", "OldPicture", image.NewsImage_Path, "returnUrl", "/Branch/Portal/News");
-            Assert.Contains(title + "x", user.Get("/Branch/Portal/News/Image/" + news.News_ID));
-            user.Post("/Branch/Portal/News/Register", "News_ID", news.News_ID.ToString(), "News_Title", news.News_Title, "News_Body", "Body", "News_Date", "1403/01/15", "News_NewsType_Ref", "1",
-                "ImageDelete", image.NewsImage_ID.ToString(), "returnUrl", "/Branch/Portal/News");
+            user.Send("/Branch/Portal/News", "/News/Image/Register", "=NewsImage_ID", image.NewsImage_ID.ToString(), "NewsImage_Title", title);
+            Assert.Contains(title, user.Get("/Branch/Portal/News/Image/" + news.News_ID));
+            user.Send("/Branch/Portal/News", "/News/Register", "=News_ID", news.News_ID.ToString(), "ImageDelete", image.NewsImage_ID.ToString());
             Assert.Empty(Por_NewsImage.SelectAllPor_NewsImage(news.News_ID));
         });
 
