@@ -17,6 +17,8 @@ public class BranchContactDataModel
 
         DepartmentList = new List<Pub_Department>();
 
+        CourseList = new List<Edu_Course>();
+
         // UserList holds UsersInRoles entries, not customers, so it is filled separately from
         // StaffList.
         UserList = new List<UsersInRoles>();
@@ -30,6 +32,8 @@ public class BranchContactDataModel
     public List<Pub_MarketingType> MarketingTypeList { get; set; }
 
     public List<Pub_Department> DepartmentList { get; set; }
+
+    public List<Edu_Course> CourseList { get; set; }
 
     public List<UsersInRoles> UserList { get; set; }
 }

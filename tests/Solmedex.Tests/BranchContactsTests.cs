@@ -98,8 +98,9 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("<td>" + name + "</td>", html);
         });
 
-        /// <summary>A free exam for one: a customer registers, a second is refused until the first is canceled, the first can't
-        /// come back; the first is assessed (the branch's assessment search finds it); scores are entered and the sum calculated, then deleted; its sessions are made and deleted.</summary>
+        /// <summary>A free exam for one: a customer picked on its page registers, a second is refused until the first is canceled, the first can't
+        /// come back; the first is assessed in a course picked on its row (the branch's assessment search finds it); both takers' scores are entered
+        /// on the score page and the sums calculated, then deleted; their attendance is ticked; its sessions are made and deleted.</summary>
         [Fact]
         public void FreeExamKeepsRegistrationsScoresAndSessions() => SignedIn.Run(() =>
         {
@@ -118,7 +119,10 @@ namespace Solmedex.Tests
             Assert.Contains("<h1>آزمون تعیین سطح - Filters</h1>", user.Send("/Branch/FreeExam", "/Filters"));
             string id = Scalar("select FreeExam_ID from Edu_FreeExam where FreeExam_Name = @p0", name), details = "/Branch/Result";
             var customers = new[] { name + "a", name + "b" }.Select(n => { var c = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = n, Customer_LName = "Rad", Customer_Active = true, Customer_RegDate = DateTime.Now };
-                Pub_Customer.InsertPub_Customer(ref c); return c.Customer_ID; }).ToArray();
+                Pub_Customer.InsertPub_Customer(ref c);
+                var rel = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = c.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 3, CustomerBranchRel_Ok = true };
+                Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref rel); return c.Customer_ID; }).ToArray();
+            Assert.Contains("<option value=\"" + customers[1] + "\">" + name + "b Rad", user.Get("/Branch/FreeExam/Details/" + id));
             Func<long, string> register = customer => user.Send("/Branch/FreeExam/Details/" + id, "/Details/Register", "FreeExamDtl_Customer_Ref", customer.ToString(), "FreeExamDtl_Date", "1403/01/20");
             Assert.Contains("ثبت نام انجام شد.", register(customers[0]));
             Assert.Contains("ثبت نام قبلاً انجام شده است.", register(customers[0]));
@@ -128,17 +132,30 @@ namespace Solmedex.Tests
             Assert.Contains("ثبت نام انجام شد.", register(customers[1]));
             Assert.Contains("ظرفیت تکمیل شده است", user.Post("/Branch/FreeExam/Details/Cancel", "ID", first, "FreeExamDtl_Canceled", "false", "returnUrl", details));
 
-            Assert.Contains("ارزیابی ثبت شد.", user.Post("/Branch/FreeExam/Details/Assessment", "FreeExamDtl_ID", first, "FreeExamDtl_AssessmentDate", "1403/02/02", "returnUrl", details));
+            var group = new Edu_CourseGroup { CourseGroup_Company_Ref = user.CompanyID, CourseGroup_Name = name };
+            Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
+            var course = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Branch_Ref = user.BranchID, Course_Name = "دوره " + name };
+            Edu_Course.InsertEdu_Course(ref course);
+            html = user.Send("/Branch/FreeExam/Details/" + id, "/Details/Assessment", "=FreeExamDtl_ID", first, "FreeExamDtl_Course_Ref", course.Course_ID.ToString(), "FreeExamDtl_AssessmentDate", "1403/02/02");
+            Assert.Contains("ارزیابی ثبت شد.", html);
+            Assert.Contains("<option value=\"" + course.Course_ID + "\" selected=\"selected\">دوره " + name, html);
             Assert.Contains("<td>1403/02/02</td>", user.Get("/Branch/Assessment/Search?Keyword=" + name + "a"));
             Assert.DoesNotContain(name, SignedIn.As("Branch").Get("/Branch/Assessment/Search?Keyword=" + name + "a"));
 
-            string scores = "[{\"FreeExamScore_FreeExamDtl_Ref\":" + first + ",\"FreeExamScore_ExamScore_Ref\":" + entered.ExamScore_ID + ",\"FreeExamScore_Score\":12.5,\"ExamScore_Type\":0},"
-                + "{\"FreeExamScore_FreeExamDtl_Ref\":" + first + ",\"FreeExamScore_ExamScore_Ref\":" + sum.ExamScore_ID + ",\"FreeExamScore_Score\":0,\"ExamScore_Type\":1}]";
-            html = user.Post("/Branch/FreeExam/Score/Register", "ScoreList", scores, "returnUrl", "/Branch/Result");
+            // The score page's script: a score per filled box (or calculated column) of each taker's row.
+            string page = "/Branch/FreeExam/Score/" + id, scores = "[" + string.Join(",", Regex.Matches(user.Get(page), "data-d=\"(\\d+)\" data-e=\"(\\d+)\" data-s=\"(\\d+)\" data-t=\"(\\d+)\"").Cast<Match>()
+                .Select(c => "{\"FreeExamScore_ID\":" + c.Groups[3] + ",\"FreeExamScore_FreeExamDtl_Ref\":" + c.Groups[1] + ",\"FreeExamScore_ExamScore_Ref\":" + c.Groups[2]
+                    + ",\"FreeExamScore_Score\":" + (c.Groups[4].Value == "0" ? "12.5" : "0") + ",\"ExamScore_Type\":" + c.Groups[4] + "}")) + "]";
+            html = user.Send(page, "/Score/Register", "ScoreList", scores);
             Assert.Contains("نمره ثبت شد.", html);
-            html = user.Get("/Branch/FreeExam/Score/Data/" + id);
-            Assert.Equal(2, Regex.Matches(html, "<td>12.5</td>\\s*<td>[01]</td>").Count);
-            Assert.DoesNotContain("<td>12.5</td>", user.Get("/Branch/FreeExam/Score/Delete/" + id));
+            Assert.Equal(4, Regex.Matches(html, "value=\"12.5\"").Count);
+            Assert.DoesNotContain("value=\"12.5\"", user.Get("/Branch/FreeExam/Score/Delete/" + id));
+            page = "/Branch/FreeExam/Attendance/" + id;
+            var takers = Regex.Matches(user.Get(page), "data-d=\"(\\d+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            html = user.Send(page, "/Attendance/Register", "ExamDetailList", "[{\"FreeExamDtl_ID\":" + takers[0] + ",\"FreeExamDtl_Attend\":false},{\"FreeExamDtl_ID\":" + takers[1] + ",\"FreeExamDtl_Attend\":true}]");
+            Assert.Contains("حضور و غیاب ثبت شد.", html);
+            Assert.Contains("data-d=\"" + takers[1] + "\" checked", html);
+            Assert.DoesNotContain("data-d=\"" + takers[0] + "\" checked", html);
 
             html = user.Send("/Branch/FreeExam/Sessions/" + id, "/Sessions/Register", "FreeExamSession_Description", name);
             Assert.Contains("جلسه ثبت شد.", html);
@@ -199,7 +216,7 @@ namespace Solmedex.Tests
             string id = request.Request_ID.ToString();
             Assert.Contains("آماده است", user.Send("/Branch/Request/Comment/" + id, "/Branch/Request/Comment/Register", "RequestComment_Body", "آماده است"));
             Assert.Equal("2", Scalar("select Request_RequestStatus_Ref from Req_Request where Request_ID = @p0", request.Request_ID));
-            user.Get("/Branch/Request/Close/" + id + "?returnUrl=/Branch/Request");
+            Assert.Contains("درخواست بسته شد", user.Get("/Branch/Request/Close/" + id + "?returnUrl=/Branch/Request"));
             Assert.Equal("5 " + user.UserID, Scalar("select Request_RequestStatus_Ref || ' ' || Request_CompletedUser_Ref from Req_Request where Request_ID = @p0", request.Request_ID));
         });
 
@@ -224,9 +241,14 @@ namespace Solmedex.Tests
                 Assert.Contains("مشاوره ثبت شد.", html);
                 Assert.Contains("تاریخ: 1403/01/15 ساعت: 16:00", user.Get("/Branch/Contact/Follow/Data/" + id));
                 Assert.Contains("<td>17:00</td>", user.Send("/Branch/Advice?Keyword=" + name, "/Branch/Advice/Register", "=Contact_ID", id, "Contact_AdviceTime", "17:00"));
-                html = user.Send("/Branch/Advice?Keyword=" + name, "/Branch/Advice/Assessment/Register", "=Contact_ID", id, "Contact_AdviceDescription", "سطح دو");
+                var group = new Edu_CourseGroup { CourseGroup_Company_Ref = user.CompanyID, CourseGroup_Name = name };
+                Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
+                var course = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Branch_Ref = user.BranchID, Course_Name = "دوره " + name };
+                Edu_Course.InsertEdu_Course(ref course);
+                html = user.Send("/Branch/Advice?Keyword=" + name, "/Branch/Advice/Assessment/Register", "=Contact_ID", id, "Contact_Course_Ref", course.Course_ID.ToString(), "Contact_AdviceDescription", "سطح دو");
                 Assert.Contains("ارزیابی ثبت شد.", html);
                 Assert.Contains("<td>سطح دو</td>", html);
+                Assert.Contains("<option value=\"" + course.Course_ID + "\" selected=\"selected\">دوره " + name, html);
                 Assert.True(got.Wait(10000));
                 got.Result.Response.Close();
                 Assert.Equal(new[] { "09121110001", "ارزیابی سطح دو " + name }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
@@ -321,7 +343,7 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("شنیداری", html);
         });
 
-        /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, and deleted.</summary>
+        /// <summary>A call the caller-ID box registers is listed, found as its customer's phone, opens its caller as a student, and is deleted.</summary>
         [Fact]
         public void CallerIDKeepsCalls() => SignedIn.Run(() =>
         {
@@ -334,11 +356,12 @@ namespace Solmedex.Tests
             var customerPhone = new CustomerPhone { CustomerPhoneRel_Customer_Ref = customer.Customer_ID, CustomerPhoneRel_Phone = phone, CustomerPhoneRel_PhoneType_Ref = 1, CustomerPhoneRel_PhoneCaption = "" };
             CustomerPhone.InsertPub_CustomerPhoneRel(ref customerPhone);
 
-            string call = "{\"CallerID_PhoneNumber\":\"" + phone + "\",\"CallerID_GUID\":\"" + guid + "\",\"CallerID_Date\":\"\\/Date(1700000000000)\\/\",\"CallerID_Action\":\"Ring\"}";
+            string call = "{\"CallerID_PhoneNumber\":\"" + phone + "\",\"CallerID_GUID\":\"" + guid + "\",\"CallerID_Date\":\"\\/Date(1700000000000)\\/\",\"CallerID_Action\":\"Ring\",\"CallerID_Customer_Ref\":" + customer.Customer_ID + "}";
             Assert.Equal(guid, user.Post("/Branch/CallerID/Register", "CallerID", call));
             Assert.Contains(name, user.Get("/Branch/CallerID/Search/" + phone + "?GUID=" + guid));
             string html = user.Get("/Branch/CallerID?Keyword=" + phone);
             Assert.Contains(phone, html);
+            Assert.Contains("<td>" + name + "</td>", user.Get(Regex.Match(html, "/Branch/Student/Search/\\d+").Value));
             string id = Regex.Match(html, "/Branch/CallerID/Delete/(\\d+)").Groups[1].Value;
             html = user.Get("/Branch/CallerID/Delete/" + id + "?returnUrl=/Branch/CallerID");
             Assert.DoesNotContain(phone, html);

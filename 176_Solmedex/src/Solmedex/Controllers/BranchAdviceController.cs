@@ -127,6 +127,7 @@ namespace Solmedex.Controllers
                 Model.StaffList = BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref index, CompanyID, BranchID, "", true, "2", 5);
                 Model.MarketingTypeList = Pub_MarketingType.SelectAllPub_MarketingType(CompanyID, BranchID);
                 Model.DepartmentList = Pub_Department.SelectUser_Departments(CompanyID, BranchID, User.Identity.Name);
+                Model.CourseList = Edu_Course.SelectAllEdu_Course(CompanyID, BranchID, null, null, false, true);
                 Model.UserList = UsersInRoles.SelectAllBranchUsersInRoles(1, int.MaxValue, BranchID, "");
                 int nPageSize = int.Parse(PageSize);
                 string SearchKey = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Keyword));

@@ -229,6 +229,10 @@ namespace Solmedex.Controllers
                 ViewBag.PageCount = PageCount;
                 ViewBag.PageIndex = CurrentPage;
                 model.SessionList = Edu_FreeExamSession.SelectAllEdu_FreeExamSession(ID);
+                int CustomerCount = 0;
+                model.CustomerList = BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref CustomerCount, CompanyID, BranchID, "", true, "1,3");
+                model.SupervisorList = BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref CustomerCount, CompanyID, BranchID, "", true, "2", 5);
+                model.CourseList = Edu_Course.SelectAllEdu_Course(CompanyID, BranchID, Edu_FreeExam.SelectEdu_FreeExam(ID).FreeExam_Department_Ref, null, false, true);
                 ViewBag.FreeExamDtlID = model.DetailsList.Count > 0 ? model.DetailsList.First().FreeExamDtl_ID : 0;
             }
             catch (Exception ex)

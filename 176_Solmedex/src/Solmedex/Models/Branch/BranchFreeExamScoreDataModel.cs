@@ -45,9 +45,15 @@ namespace Solmedex.Models.Branch
         {
             DetailsList = new List<FreeExamDetails>();
             SessionList = new List<Edu_FreeExamSession>();
+            CustomerList = new List<BranchCustomer>();
+            CourseList = new List<Edu_Course>();
+            SupervisorList = new List<BranchCustomer>();
         }
 
         public List<FreeExamDetails> DetailsList { get; set; }
         public List<Edu_FreeExamSession> SessionList { get; set; }
+        public List<BranchCustomer> CustomerList { get; set; }
+        public List<Edu_Course> CourseList { get; set; }
+        public List<BranchCustomer> SupervisorList { get; set; }
     }
 }
