@@ -122,9 +122,10 @@ namespace Solmedex.Tests
                 Pub_Customer.InsertPub_Customer(ref c);
                 var rel = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = c.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 3, CustomerBranchRel_Ok = true };
                 Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref rel); return c.Customer_ID; }).ToArray();
-            Assert.Contains("<option value=\"" + customers[1] + "\">" + name + "b Rad", user.Get("/Branch/FreeExam/Details/" + id));
             Func<long, string> register = customer => user.Send("/Branch/FreeExam/Details/" + id, "/Details/Register", "FreeExamDtl_Customer_Ref", customer.ToString(), "FreeExamDtl_Date", "1403/01/20");
-            Assert.Contains("ثبت نام انجام شد.", register(customers[0]));
+            html = register(customers[0]);
+            Assert.Contains("ثبت نام انجام شد.", html);
+            Assert.Contains("<option value=\"" + customers[1] + "\">" + name + "b Rad", html);
             Assert.Contains("ثبت نام قبلاً انجام شده است.", register(customers[0]));
             Assert.Contains("ظرفیت تکمیل شده است.", register(customers[1]));
             string first = Scalar("select FreeExamDtl_ID from Edu_FreeExamDtl where FreeExamDtl_FreeExam_Ref = @p0 and FreeExamDtl_Customer_Ref = @p1", long.Parse(id), customers[0]);

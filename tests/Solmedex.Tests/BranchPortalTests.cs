@@ -254,8 +254,7 @@ namespace Solmedex.Tests
             page = user.Send(details, "Details/Register", "=GatewayDtl_Name", "TerminalID", "GatewayDtl_Value", "123456");
             Assert.Contains("value=\"123456\"", page);
             Assert.Contains("<td>Extra</td>", user.Send(details, "Details/Register", "=GatewayDtl_ID", "0", "GatewayDtl_Name", "Extra", "GatewayDtl_Value", "1"));
-            user.Send("/Branch/Bank", "/Branch/Bank/Register", "Bank_Name", name);
-            long bank = Insert("select Bank_ID from Csh_Bank where Bank_Name = @p0", name);
+            long bank = Insert("insert into Csh_Bank (Bank_Company_Ref, Bank_Branch_Ref, Bank_Name) values (@p0, @p1, @p2) returning Bank_ID", user.CompanyID, user.BranchID, name);
             user.Send("/Branch/Bank/Account/Data/" + bank, "/Branch/Bank/Account/Register", "Account_Name", "حساب " + name);
             string account = Insert("select Account_ID from Csh_Account where Account_Bank_Ref = @p0", bank).ToString();
             page = user.Send("/Branch/Portal/Gateway", "/Branch/Portal/Gateway/Register", "=Gateway_ID", gateway, "Gateway_Account_Ref", account);
