@@ -118,6 +118,7 @@ namespace Solmedex.Tests
             Assert.Contains("<option value=\"" + exam.Exam_ID + "\">" + name + "</option>", html);
             Assert.Contains("<h1>آزمون تعیین سطح - Filters</h1>", user.Send("/Branch/FreeExam", "/Filters"));
             string id = Scalar("select FreeExam_ID from Edu_FreeExam where FreeExam_Name = @p0", name), details = "/Branch/Result";
+            Assert.Contains("href=\"/Branch/FreeExam/Score/" + id + "\"", html);
             var customers = new[] { name + "a", name + "b" }.Select(n => { var c = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = n, Customer_LName = "Rad", Customer_Active = true, Customer_RegDate = DateTime.Now };
                 Pub_Customer.InsertPub_Customer(ref c);
                 var rel = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = c.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 3, CustomerBranchRel_Ok = true };
