@@ -174,10 +174,11 @@ returns table (Registration_Condition text) language sql as $$
   select v.Registration_Condition from Edu_Registration_View v
   where v.Registration_ID = $1 and v.Registration_Condition is not null $$;
 
--- The registration's final score is the score (of a final-score item) the teacher or the branch saved.
+-- The registration's final score is the score (of a final-score item) the teacher or the branch saved, in its exam.
 create function UpdateEdu_Registration_Score(Registration_ID bigint = null, Score_ID bigint = null)
 returns void language sql as $$
-  update Edu_Registration set Registration_Score = s.Score_Score, Registration_ExamScore_Ref = s.Score_ExamScore_Ref
+  update Edu_Registration set Registration_Score = s.Score_Score, Registration_ExamScore_Ref = s.Score_ExamScore_Ref,
+    Registration_Exam_Ref = s.Score_Exam_Ref
   from Edu_Score s where s.Score_ID = $2 and Edu_Registration.Registration_ID = $1 $$;
 
 -- The student already holds a registration (not canceled) in the class.

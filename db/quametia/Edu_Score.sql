@@ -48,7 +48,7 @@ returns setof Edu_Score_View language sql as $$
 -- The class's scores in the exam, and the final score their registrations took from them.
 create function DeleteEdu_Score(Class_ID bigint = null, Exam_ID bigint = null)
 returns void language sql as $$
-  update Edu_Registration set Registration_Score = null, Registration_ExamScore_Ref = null
+  update Edu_Registration set Registration_Score = null, Registration_ExamScore_Ref = null, Registration_Exam_Ref = null
   where Registration_Class_Ref = $1 and Registration_ExamScore_Ref in (select ExamScore_ID from Edu_ExamScore where ExamScore_Exam_Ref = $2);
   delete from Edu_Score s using Edu_Registration r
   where r.Registration_ID = s.Score_Registration_Ref and r.Registration_Class_Ref = $1 and s.Score_Exam_Ref = $2 $$;

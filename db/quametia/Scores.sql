@@ -6,11 +6,19 @@ create function SelectAllScores(Score_Exam_Ref bigint = null, Score_ExamScore_Re
   Class_Branch_Ref bigint = null, Registration_BeginRegDate timestamp = null,
   Registration_EndRegDate timestamp = null, ExamScore_ShowTranscript boolean = null)
 returns setof Edu_Registration_View language sql as $$
-  select * from Edu_Registration_View v
-  where ($4 is null or v.Registration_Class_Ref = $4)
+  -- One row a score (Edu_Score), with its registration and its exam score's names.
+  select (jsonb_populate_record(v, to_jsonb(e) || to_jsonb(s))).*
+  from Edu_Score s
+  join Edu_Registration_View v on v.Registration_ID = s.Score_Registration_Ref
+  left join Edu_ExamScore e on e.ExamScore_ID = s.Score_ExamScore_Ref
+  where ($1 is null or s.Score_Exam_Ref = $1)
+    and ($2 is null or s.Score_ExamScore_Ref = $2)
+    and ($3 is null or s.Score_Registration_Ref = $3)
+    and ($4 is null or v.Registration_Class_Ref = $4)
     and ($5 is null or v.Registration_Student_Ref = $5)
     and ($6 is null or v.Class_Term_Ref = $6)
-    and ($7 is null or v.ExamScore_FinalScore = $7)
+    and ($7 is null or e.ExamScore_FinalScore = $7)
+    and ($8 is null or exists (select 1 from Edu_ClassTeacherRel t where t.ClassTeacherRel_Class_Ref = v.Registration_Class_Ref and t.ClassTeacherRel_Teacher_Ref = $8))
     and ($9 is null or v.Department_ID = $9)
     and ($10 is null or v.Class_ClassType_Ref = $10)
     and ($11 is null or v.Class_Course_Ref = $11)
@@ -18,8 +26,8 @@ returns setof Edu_Registration_View language sql as $$
     and ($13 is null or v.Class_Branch_Ref = $13)
     and ($14 is null or v.Registration_RegDate >= $14)
     and ($15 is null or v.Registration_RegDate <= $15)
-    and ($16 is null or v.ExamScore_ShowTranscript = $16)
-  order by v.Registration_ID $$;
+    and ($16 is null or e.ExamScore_ShowTranscript = $16)
+  order by v.Registration_ID, e.ExamScore_Order, s.Score_ID $$;
 
 -- The scores (Edu_Score) of the registrations the filters keep, each with its registration and its exam score's names.
 create function ScoresReportRows(Branch_Company_Ref bigint, Class_Branch_Ref bigint, Class_Department_Ref bigint,

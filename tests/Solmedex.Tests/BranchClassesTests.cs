@@ -19,7 +19,7 @@ namespace Solmedex.Tests
 
         /// <summary>A class of the branch (made through the data layer: a new class stays behind the licence check), its
         /// course in a group, held in a room on every day from 08:00 to 10:00.</summary>
-        static Edu_Class NewClass(SignedIn user, int capacity = 10, long course = 0)
+        static Edu_Class NewClass(SignedIn user, int capacity = 10, long course = 0, long department = 0)
         {
             if (course == 0)
             {
@@ -31,7 +31,7 @@ namespace Solmedex.Tests
             }
             var term = new Edu_Term { Term_Company_Ref = 1, Term_Branch_Ref = user.BranchID, Term_Name = "Term " + user.UserName };
             Edu_Term.InsertEdu_Term(ref term);
-            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Course_Ref = course, Class_Term_Ref = term.Term_ID, Class_Title = "Class " + user.UserName,
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Course_Ref = course, Class_Term_Ref = term.Term_ID, Class_Department_Ref = department, Class_Title = "Class " + user.UserName,
                 Class_Capacity = capacity, Class_SessionCount = 2, Class_Duration = 120, Class_Salary = 1000, Class_BeginDate = new DateTime(2024, 5, 4), Class_EndDate = new DateTime(2024, 6, 4) };
             Edu_Class.InsertEdu_Class(ref cls);
             var room = new Pub_Room { Room_Branch_Ref = user.BranchID, Room_Name = "Room " + user.UserName, Room_Capacity = 30 };
@@ -328,25 +328,33 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             var student = SignedIn.As("Student", user.BranchID);
-            var cls = NewClass(user);
+            var other = SignedIn.As("Student", user.BranchID);
+            var dep = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = user.BranchID, Department_Name = "Dep " + user.UserName };
+            Pub_Department.InsertPub_Department(ref dep);
+            var cls = NewClass(user, department: dep.Department_ID);
             var r = Register(cls.Class_ID, student.CustomerID);
+            var r2 = Register(cls.Class_ID, other.CustomerID);
             var exam = new Edu_Exam { Exam_Company_Ref = 1, Exam_Name = "Exam " + user.UserName, Exam_PassScore = 60 };
             Edu_Exam.InsertEdu_Exam(ref exam);
             var item = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "Final", ExamScore_TopOfScore = 100, ExamScore_FinalScore = true, ExamScore_ShowTranscript = true };
             Edu_ExamScore.InsertEdu_ExamScore(ref item);
-            var dep = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = user.BranchID, Department_Name = "Dep " + user.UserName };
-            Pub_Department.InsertPub_Department(ref dep);
             var rel = new Edu_ExamDepartmentRel { ExamDepartmentRel_Exam_Ref = exam.Exam_ID, ExamDepartmentRel_Department_Ref = dep.Department_ID };
             Edu_ExamDepartmentRel.InsertEdu_ExamDepartmentRel(ref rel);
-            string page = "/Branch/Score?ClassID=" + cls.Class_ID + "&ExamID=" + exam.Exam_ID + "&DepartmentID=" + dep.Department_ID, html = user.Get(page);
-            Assert.Contains(">" + exam.Exam_Name + "<", html);   // the department's exams
+            string html = user.Send("/Branch/Score", "/Branch/Score", "DepartmentID", dep.Department_ID.ToString(), "ExamID", exam.Exam_ID.ToString());
+            Assert.Contains(">" + exam.Exam_Name + "<", html);   // the department's exams and classes
+            string page = Regex.Match(html, "href=\"([^\"]*ClassID=" + cls.Class_ID + "\\b[^\"]*)\"").Groups[1].Value;   // the class's row
+            html = user.Get(page);
             Assert.Contains(student.UserName, html);
-            string after = user.Send(page, "/Branch/Score/Register", "ScoreList", "[{\"Score_ID\":0,\"Score_Registration_Ref\":" + r.Registration_ID
-                + ",\"Score_Exam_Ref\":" + exam.Exam_ID + ",\"Score_ExamScore_Ref\":" + item.ExamScore_ID + ",\"Score_Score\":85,\"ExamScore_Type\":0,\"ExamScore_FinalScore\":true}]");
+            // The form's script: a score for each box filled in (its registration, exam score, score ID, type and final flag).
+            string box = "<input type=\"text\" size=\"4\" data-r=\"{0}\" data-e=\"" + item.ExamScore_ID + "\" data-s=\"0\" data-t=\"0\" data-f=\"True\"";
+            Assert.Contains(string.Format(box, r2.Registration_ID), html);
+            string score = "{{\"Score_ID\":0,\"Score_Registration_Ref\":{0},\"Score_Exam_Ref\":" + exam.Exam_ID + ",\"Score_ExamScore_Ref\":" + item.ExamScore_ID + ",\"Score_Score\":{1},\"ExamScore_Type\":0,\"ExamScore_FinalScore\":true}}";
+            string after = user.Send(page, "/Branch/Score/Register", "ScoreList", "[" + string.Format(score, r.Registration_ID, 85) + "," + string.Format(score, r2.Registration_ID, 40) + "]");
             Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Contains("value=\"40\"", after);
             Assert.Equal(85f, Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Score);
-            user.Get("/Branch/Transcript");
-            Assert.Contains("85", user.Get("/Branch/Transcript/Data?ExamID=" + exam.Exam_ID + "&RegistrationID=" + r.Registration_ID));
+            html = user.Get("/Branch/Transcript?DepartmentID=" + dep.Department_ID + "&ExamID=" + exam.Exam_ID);   // the exam's registrations, each linking its transcript
+            Assert.Matches(@"<td>85</td>\s*<td>Final</td>", user.Get(Regex.Match(html, "href=\"(/Branch/Transcript\\?RegistrationID=" + r.Registration_ID + "[^\"]*)\"").Groups[1].Value));
             var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Branch_Ref = user.BranchID, Certificate_Name = "Cert " + user.UserName, Certificate_LName = "", Certificate_Description = "" };
             Edu_Certificate.InsertEdu_Certificate(ref certificate);
             user.Send("/Branch/Certificate/Registration?ClassID=" + cls.Class_ID, "/Branch/Certificate/Registration/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(),

@@ -27,9 +27,12 @@ namespace Solmedex.Tests
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Contains("value=\"17\"", after);
             string list = student.Get("/Student/Score");
-            Assert.Contains("<td>17</td>", list);
+            Assert.Matches(@"<td>Final</td>\s*<td>17</td>", list);   // the score's exam, its score and result
             Assert.Contains("قبول", list);
             Assert.Contains("<td>17</td>", student.Get("/Student/Score/" + school.RegistrationID));
+            string transcript = student.Get(Regex.Match(list, "href=\"(/Student/Score/Transcript[^\"]*)\"").Groups[1].Value);
+            Assert.Matches(@"<td>Writing</td>\s*<td>20</td>\s*<td>17</td>", transcript);
+            Assert.Contains("قبول", transcript);
             teacher.Get(Regex.Match(after, "href=\"([^\"]*/Teacher/Score/Delete[^\"]*)\"").Groups[1].Value);
             Assert.DoesNotContain("value=\"17\"", teacher.Get(page));
             Assert.DoesNotContain("قبول", student.Get("/Student/Score"));
@@ -385,7 +388,7 @@ namespace Solmedex.Tests
                     Edu_ClassSessionTeacherRel.InsertEdu_ClassSessionTeacherRel(ref sessionTeacher);
                     if (no == 1) SessionID = session.ClassSessions_ID;
                 }
-                var registration = new Edu_Registration { Registration_Class_Ref = ClassID, Registration_Student_Ref = student.CustomerID, Registration_RegDate = DateTime.Now, Registration_Salary = 1000, Registration_SessionCount = 2, Registration_Exam_Ref = ExamID, Registration_Ok = true };
+                var registration = new Edu_Registration { Registration_Class_Ref = ClassID, Registration_Student_Ref = student.CustomerID, Registration_RegDate = DateTime.Now, Registration_Salary = 1000, Registration_SessionCount = 2, Registration_Ok = true };
                 Edu_Registration.InsertEdu_Registration(ref registration);
                 RegistrationID = registration.Registration_ID;
             }
