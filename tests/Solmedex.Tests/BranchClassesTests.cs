@@ -276,11 +276,29 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             var student = SignedIn.As("Student", user.BranchID);
+            var other = SignedIn.As("Student", user.BranchID);
+            foreach (var rel in new[] { student, other }.Select(s => Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(s.CustomerID)[0]))
+            {
+                rel.CustomerBranchRel_Ok = true;   // confirmed students: the lists and the search find them
+                Pub_CustomerBranchRel.UpdatePub_CustomerBranchRel_Ok(rel);
+            }
+            user.Send("/Branch/DiscountType", "/Branch/DiscountType/Register", "DiscountType_Name", "D " + user.UserName, "DiscountType_Type", "Cash", "DiscountType_Amount", "150");
             var cls = NewClass(user);
-            string page = "/Branch/Registration?ClassID=" + cls.Class_ID;
-            string after = user.Send(page, "/Branch/Registration/Register", "StudentList", student.CustomerID.ToString());
+            // From the student's row to the page, the class picked from its list, the other student found by the page's search.
+            string page = Regex.Match(user.Get("/Branch/Student?Keyword=" + student.UserName), "href=\"(/Branch/Registration\\?StudentID=\\d+)\"").Groups[1].Value;
+            page = Regex.Match(user.Get(page), "href=\"([^\"]*ClassID=" + cls.Class_ID + ")\"").Groups[1].Value;
+            string html = user.Send(page, page, "Keyword", other.UserName);
+            string discount = Regex.Match(html, "data-discount value=\"(\\d+)\"").Groups[1].Value;
+            Assert.Contains("<input type=\"checkbox\" data-student value=\"" + student.CustomerID + "\" checked />", html);
+            Assert.Contains("<input type=\"checkbox\" data-student value=\"" + other.CustomerID + "\" />", html);
+            // The form's script: the ticked students and discounts.
+            string after = user.Send(page, "/Branch/Registration/Register", "StudentList", student.CustomerID + "," + other.CustomerID, "DiscountList", discount);
             Assert.Contains("ثبت نام انجام شد.", after);
-            var r = QuameTia.Registration.SelectAllRegistration(1, 10, null, cls.Class_ID, true, null, null, null, null, null, null, null, null, null, null, null, null, null)[0];
+            var list = QuameTia.Registration.SelectAllRegistration(1, 10, null, cls.Class_ID, true, null, null, null, null, null, null, null, null, null, null, null, null, null);
+            Assert.Equal(2, list.Count);
+            foreach (var x in list) Assert.Equal(150m, QuameTia.RegistrationDiscount.SelectAllRegistrationDiscount(x.Registration_ID).Single().RegistrationDiscount_Value);
+            var r = list.Find(x => x.Registration_Student_Ref == student.CustomerID);
+            page = "/Branch/Registration?ClassID=" + cls.Class_ID;
             Assert.Contains("<td>" + r.Registration_ID + "</td>", after);
             Assert.Equal(1000m, r.Registration_Salary);   // the class's salary, as the form starts
             after = user.Send(page, "/Branch/Registration/Cancel/" + r.Registration_ID, "Registration_Canceled", "true", "Registration_CancelDesc", "moved", "Registration_CancelWage", "100");
@@ -413,9 +431,11 @@ namespace Solmedex.Tests
             var to = NewClass(user);
             var r = Register(cls.Class_ID, student.CustomerID);
             string id = r.Registration_ID.ToString(), page = "/Branch/Registration?ClassID=" + to.Class_ID;
-            foreach (var c in new[] { to, cls })
-                user.Post("/Branch/Registration/Change/" + id, "Registration_ID", id, "Registration_Class_Ref", c.Class_ID.ToString(), "Registration_Student_Ref", student.CustomerID.ToString(),
-                    "Registration_Salary", "1000", "Registration_RegDate", "1403/02/15", "returnUrl", page);
+            foreach (var c in new[] { to, cls })   // the class it goes to is picked from the page's classes
+            {
+                string html = user.Get("/Branch/Registration?ClassID=" + (c == to ? cls : to).Class_ID);
+                user.Send(Regex.Match(html, "href=\"([^\"]*ToClassID=" + c.Class_ID + ")\"").Groups[1].Value, "/Branch/Registration/Change/" + id);
+            }
             Assert.Equal(to.Class_ID, Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Class_Ref);   // not back to a class it left
             Assert.Equal(cls.Class_ID, Edu_Transfer.SelectAllEdu_Transfer(r.Registration_ID).Single().Transfer_Class_Ref);
             Assert.Contains("اطلاعات ویرایش شد.", user.Post("/Branch/Registration/Suspend/" + id, "Registration_Suspended", "true", "returnUrl", page));
