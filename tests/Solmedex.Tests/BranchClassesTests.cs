@@ -25,7 +25,7 @@ namespace Solmedex.Tests
             {
                 var group = new Edu_CourseGroup { CourseGroup_Company_Ref = 1, CourseGroup_Name = "Group " + user.UserName };
                 Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
-                var c = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Name = "English " + user.UserName, Course_SessionCount = 2 };
+                var c = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Branch_Ref = user.BranchID, Course_Name = "English " + user.UserName, Course_SessionCount = 2 };
                 Edu_Course.InsertEdu_Course(ref c);
                 course = c.Course_ID;
             }
@@ -133,7 +133,9 @@ namespace Solmedex.Tests
             foreach (var page in new[] { "/Branch/Class/Time/Data/", "/Branch/Class/Teacher/Data/", "/Branch/Class/Sessions/" }) Assert.Contains(page + id, after);
             after = user.Send("/Branch/Class", "/Branch/Class/Register", "=Class_ID", id, "Class_Title", "Renamed " + user.UserName);
             Assert.Contains("کلاس ثبت شد.", after);
-            Assert.Equal("Renamed " + user.UserName, Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Title);
+            var saved = Edu_Class.SelectEdu_Class(cls.Class_ID);
+            Assert.Equal("Renamed " + user.UserName, saved.Class_Title);
+            Assert.Equal(new[] { cls.Class_Course_Ref, cls.Class_Term_Ref }, new[] { saved.Class_Course_Ref, saved.Class_Term_Ref });   // the row's course and term, chosen in its lists
             Assert.Contains("کلاس تائید شد.", user.Send("/Branch/Class", "/Branch/Class/Confirmed/" + id));
             Assert.True(Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Confirmed);
         });
@@ -147,6 +149,7 @@ namespace Solmedex.Tests
             var other = NewClass(user);
             string page = "/Branch/Class/Select/" + cls.Class_ID;
             long room = ClassTimes.SelectAllClassTimes(other.Class_ID)[0].ClassTime_Room_Ref;
+            Assert.Contains("<option value=\"" + room + "\">Room " + user.UserName + "</option>", user.Get("/Branch/Class/Time/Data/" + cls.Class_ID));   // the branch's rooms
             string after = user.Send("/Branch/Class/Time/Data/" + cls.Class_ID, "/Branch/Class/Time/Register", "ClassTime_Room_Ref", room.ToString(), "ClassTime_BeginTime", "09:00",
                 "ClassTime_EndTime", "11:00");
             Assert.Contains("09:00", after);
@@ -332,7 +335,7 @@ namespace Solmedex.Tests
             Edu_Registration.UpdateEdu_Registration(r);
             var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = 1, ClassSessions_Date = new DateTime(2024, 5, 4), ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
             Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
-            string page = "/Branch/Attendance/Data/" + cls.Class_ID;
+            string page = Regex.Match(user.Get("/Branch/Attendance?Keyword=" + Uri.EscapeDataString(cls.Class_Title)), "href=\"([^\"]*ID=" + cls.Class_ID + ")\"").Groups[1].Value;   // the class's row
             string after = user.Send(page, "/Branch/Attendance/Register");   // the student's session: present
             Assert.Contains(student.UserName, after);
             Assert.Contains("اطلاعات ثبت شد.", after);
@@ -375,7 +378,9 @@ namespace Solmedex.Tests
             Assert.Matches(@"<td>85</td>\s*<td>Final</td>", user.Get(Regex.Match(html, "href=\"(/Branch/Transcript\\?RegistrationID=" + r.Registration_ID + "[^\"]*)\"").Groups[1].Value));
             var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Branch_Ref = user.BranchID, Certificate_Name = "Cert " + user.UserName, Certificate_LName = "", Certificate_Description = "" };
             Edu_Certificate.InsertEdu_Certificate(ref certificate);
-            user.Send("/Branch/Certificate/Registration?ClassID=" + cls.Class_ID, "/Branch/Certificate/Registration/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(),
+            html = user.Get(Regex.Match(user.Get("/Branch/Certificate/Registration"), "href=\"([^\"]*ClassID=" + cls.Class_ID + ")\"").Groups[1].Value);
+            page = "/Branch/Certificate/Registration" + Regex.Match(html, "href=\"(\\?RegistrationID=" + r.Registration_ID + "[^\"]*)\"").Groups[1].Value;   // its registration's row: its student only
+            user.Send(page, "/Branch/Certificate/Registration/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(),
                 "CertificateIssue_Description", "Issued " + user.UserName);
             Assert.Contains("Issued " + user.UserName, user.Get("/Branch/Certificate/Registration/Data/" + r.Registration_ID));
         });
@@ -479,11 +484,12 @@ namespace Solmedex.Tests
             var file = new Edu_File { File_Branch_Ref = user.BranchID, File_Name = "Notes " + user.UserName, File_Path = "/Files/notes.pdf", File_MimeType = "application/pdf", File_Description = "" };
             Edu_File.InsertEdu_File(ref file);
             string page = "/Branch/Class/Sessions/File/" + session.ClassSessions_ID;
-            string after = user.Post("/Branch/Class/Sessions/File/Register", "ClassSessionFile_ClassSessions_Ref", session.ClassSessions_ID.ToString(), "ClassSessionFile_File_Ref", file.File_ID.ToString(),
-                "ClassSessionFile_Active", "on");
-            Assert.Contains(file.File_Name, after);
-            string id = Regex.Match(after, @"<tr>\s*<td>(\d+)</td>").Groups[1].Value;
-            Assert.DoesNotContain(file.File_Name, user.Get("/Branch/Class/Sessions/File/Delete/" + id + "?returnUrl=" + page));
+            string pick = Regex.Match(user.Get(page), "href=\"([^\"]*FileID=" + file.File_ID + ")\"").Groups[1].Value;   // the file's row among the branch's files
+            string after = user.Send(pick, "/Branch/Class/Sessions/File/Register", "ClassSessionFile_Active", "on");
+            string id = Edu_ClassSessionFile.SelectAllEdu_ClassSessionFile(session.ClassSessions_ID).Single(f => f.ClassSessionFile_File_Ref == file.File_ID).ClassSessionFile_ID.ToString();
+            Assert.Contains("/Branch/Class/Sessions/File/Delete/" + id, after);   // the session's file row
+            user.Get("/Branch/Class/Sessions/File/Delete/" + id + "?returnUrl=" + page);
+            Assert.Empty(Edu_ClassSessionFile.SelectAllEdu_ClassSessionFile(session.ClassSessions_ID));
         });
 
         [Fact]
@@ -499,7 +505,8 @@ namespace Solmedex.Tests
             Edu_FreeExamDtl.InsertEdu_FreeExamDtl(ref dtl);
             string cert = certificate.Certificate_ID.ToString(), customer = student.CustomerID.ToString();
             Assert.Contains("<td>" + dtl.FreeExamDtl_ID + "</td>", user.Get("/Branch/Certificate/FreeExam/Registrations?CustomerID=" + customer));
-            user.Send("/Branch/Certificate/FreeExam?CustomerID=" + customer, "/Branch/Certificate/FreeExam/Issue", "Certificate_ID", cert, "CertificateIssue_Description", "Free " + user.UserName);
+            string row = Regex.Match(user.Get("/Branch/Certificate/FreeExam"), "href=\"(\\?FreeExamDtlID=" + dtl.FreeExamDtl_ID + "[^\"]*)\"").Groups[1].Value;
+            user.Send("/Branch/Certificate/FreeExam" + row, "/Branch/Certificate/FreeExam/Issue", "Certificate_ID", cert, "CertificateIssue_Description", "Free " + user.UserName);
             Assert.Contains("Free " + user.UserName, user.Get("/Branch/Certificate/FreeExam/Data/" + dtl.FreeExamDtl_ID));
             var link = Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(student.CustomerID)[0];
             link.CustomerBranchRel_Ok = true;   // the list holds the branch's confirmed students

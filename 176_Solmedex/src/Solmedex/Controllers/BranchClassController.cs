@@ -384,10 +384,12 @@ namespace Solmedex.Controllers
         {
             List<ClassTimes> list = new List<ClassTimes>();
             ViewBag.ClassID = ID;
+            ViewBag.RoomList = new List<Pub_Room>();
             TempData["Warning"] = "";
             try
             {
                 list = ClassTimes.SelectAllClassTimes(ID);
+                ViewBag.RoomList = Pub_Room.SelectAllPub_Room(Edu_Class.SelectEdu_Class(ID).Class_Branch_Ref);
                 if (!Edu_Class.SelectEdu_Class(ID).Class_Closed)
                 {
                     List<Edu_ClassTime> _TimeList = Edu_ClassTime.CheckClassTimeConflict(ID);
