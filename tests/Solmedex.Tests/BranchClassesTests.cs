@@ -159,6 +159,12 @@ namespace Solmedex.Tests
             Assert.True(ClassTeachers.SelectAllClassTeachers(cls.Class_ID)[0].ClassTeacherRel_MainTeacher);
             Assert.Equal(other.Class_ID, ClassTeachers.CheckClassTeacherConflict(cls.Class_ID)[0].ClassTeacherRel_Class_Ref);
             Assert.Contains(other.Class_ID, Edu_ClassTime.CheckClassTimeConflict(cls.Class_ID).ConvertAll(t => t.ClassTime_Class_Ref));
+            // A teacher made on the branch's teacher page as rendered (the teachers' org level chosen) may teach the class.
+            string code = (DateTime.Now.Ticks % 10000000000).ToString("0000000000");
+            Assert.Contains("اطلاعات ثبت شد.", user.Send("/Branch/Teacher", "/Branch/Teacher/Register", "Customer_FName", "Maryam", "Customer_LName", "T" + user.UserName, "Customer_NCode", code,
+                "Customer_Username", "t" + code, "Customer_Password", "pass1234"));
+            string html = user.Get("/Branch/Class/Teacher/Data/" + cls.Class_ID);
+            Assert.Contains("T" + user.UserName, html.Substring(html.IndexOf("استادان ممکن")));
         });
 
         [Fact]
