@@ -256,11 +256,23 @@ namespace Solmedex.Tests
             // A field the company requires of the student form (type 1) is required in the branch's form.
             var company = SignedIn.As("Company");
             company.Send("/Company/RequiredFields", "/RequiredFields/Register", "RequiredField_Type", "1", "RequiredField_Field", "Customer_Father");
+            var tag = new Pub_Tag { Tag_Branch_Ref = user.BranchID, Tag_Name = "Tag " + code };
+            Pub_Tag.InsertPub_Tag(ref tag);
+            string form = user.Get(page);
+            foreach (string box in new[] { "data-phone=\"1\"", "data-phone=\"2\"", "data-tag=\"" + tag.Tag_ID + "\"" }) Assert.Contains(box, form);
+            // The form's script: a phone for each phone type's box filled in, a tag for each ticked.
+            string phone = "{{\"CustomerPhoneRel_PhoneType_Ref\":{0},\"CustomerPhoneRel_PhoneCaption\":\"\",\"CustomerPhoneRel_Phone\":\"{1}\",\"CustomerPhoneRel_Sms\":true,\"isNew\":true}}";
             string sent = user.Send(page, "/Branch/Student/Register", "Customer_FName", "Ali", "Customer_LName", "Second", "Customer_NCode", "N" + code,
-                "Customer_Father", "Hasan", "Customer_Username", "M" + name, "Customer_Password", "pass1234");   // the form as rendered: the next file code
+                "Customer_Father", "Hasan", "Customer_Username", "M" + name, "Customer_Password", "pass1234",   // the form as rendered: the next file code
+                "PhoneList", "[" + string.Format(phone, 1, "021" + code) + "," + string.Format(phone, 2, "091" + code) + "]",
+                "TagList", "[{\"CustomerTagRel_Tag_Ref\":" + tag.Tag_ID + ",\"CustomerTagRel_Date\":\"\",\"CustomerTagRel_Description\":\"\",\"isNew\":true}]");
             company.Get("/Company/RequiredFields/Delete/" + Pub_RequiredField.SelectAllPub_RequiredField(1, 1).Find(f => f.RequiredField_Field == "Customer_Father").RequiredField_ID);
             Assert.Contains("اطلاعات ثبت شد.", sent);
             Assert.Contains("name=\"Customer_Father\" required=\"required\"", sent);
+            long second = Pub_Customer.SelectPub_Customer("N" + code, 1).Customer_ID;
+            Assert.Equal(tag.Tag_ID, CustomerTag.SelectAllCustomerTag(second, user.BranchID).Single().CustomerTagRel_Tag_Ref);
+            string file = user.Get("/Branch/Student/Search/" + second);   // the student's file shows its phones
+            foreach (string number in new[] { "021" + code, "091" + code }) Assert.Contains("<td>" + number + "</td>", file);
             Assert.Contains(name, user.Get("/Branch/Customer/Search?Kind=1&Keyword=" + name));   // the search the modal's form opens
             long id = Pub_Customer.SelectPub_Customer(code, 1).Customer_ID;
             Assert.Contains("RFID ثبت شد", user.Post("/Branch/Student/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", page));
@@ -382,6 +394,8 @@ namespace Solmedex.Tests
             Assert.Equal(85f, Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Score);
             html = user.Get("/Branch/Transcript?DepartmentID=" + dep.Department_ID + "&ExamID=" + exam.Exam_ID);   // the exam's registrations, each linking its transcript
             Assert.Matches(@"<td>85</td>\s*<td>Final</td>", user.Get(Regex.Match(html, "href=\"(/Branch/Transcript\\?RegistrationID=" + r.Registration_ID + "[^\"]*)\"").Groups[1].Value));
+            html = user.Get("/Branch/Student/Search/" + student.CustomerID);   // the student's file: its registrations, each opening its payments, attendance and scores
+            Assert.Matches(@"<td>85</td>\s*<td>Final</td>", user.Get(Regex.Match(html, "href=\"(/Branch/Student/Search/\\d+\\?RegistrationID=" + r.Registration_ID + "[^\"]*)\"").Groups[1].Value));
             var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Branch_Ref = user.BranchID, Certificate_Name = "Cert " + user.UserName, Certificate_LName = "", Certificate_Description = "" };
             Edu_Certificate.InsertEdu_Certificate(ref certificate);
             html = user.Get(Regex.Match(user.Get("/Branch/Certificate/Registration"), "href=\"([^\"]*ClassID=" + cls.Class_ID + ")\"").Groups[1].Value);
