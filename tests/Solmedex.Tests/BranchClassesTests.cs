@@ -370,6 +370,8 @@ namespace Solmedex.Tests
             var other = SignedIn.As("Student", user.BranchID);
             var dep = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = user.BranchID, Department_Name = "Dep " + user.UserName };
             Pub_Department.InsertPub_Department(ref dep);
+            var access = new UserDepartments { UserDepartmentRel_Department_Ref = dep.Department_ID, UserDepartmentRel_Branch_Ref = user.BranchID, UserDepartmentRel_User_Ref = user.UserID };
+            UserDepartments.InsertPub_UserDepartmentRel(ref access);   // the user's department, offered in the page's list
             var cls = NewClass(user, department: dep.Department_ID);
             var r = Register(cls.Class_ID, student.CustomerID);
             var r2 = Register(cls.Class_ID, other.CustomerID);
