@@ -19,19 +19,19 @@ namespace Solmedex.Tests
 
         /// <summary>A class of the branch (made through the data layer: a new class stays behind the licence check), its
         /// course in a group, held in a room on every day from 08:00 to 10:00.</summary>
-        static Edu_Class NewClass(SignedIn user, int capacity = 10, long course = 0)
+        static Edu_Class NewClass(SignedIn user, int capacity = 10, long course = 0, long department = 0)
         {
             if (course == 0)
             {
                 var group = new Edu_CourseGroup { CourseGroup_Company_Ref = 1, CourseGroup_Name = "Group " + user.UserName };
                 Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
-                var c = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Name = "English " + user.UserName, Course_SessionCount = 2 };
+                var c = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Branch_Ref = user.BranchID, Course_Name = "English " + user.UserName, Course_SessionCount = 2 };
                 Edu_Course.InsertEdu_Course(ref c);
                 course = c.Course_ID;
             }
             var term = new Edu_Term { Term_Company_Ref = 1, Term_Branch_Ref = user.BranchID, Term_Name = "Term " + user.UserName };
             Edu_Term.InsertEdu_Term(ref term);
-            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Course_Ref = course, Class_Term_Ref = term.Term_ID, Class_Title = "Class " + user.UserName,
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Course_Ref = course, Class_Term_Ref = term.Term_ID, Class_Department_Ref = department, Class_Title = "Class " + user.UserName,
                 Class_Capacity = capacity, Class_SessionCount = 2, Class_Duration = 120, Class_Salary = 1000, Class_BeginDate = new DateTime(2024, 5, 4), Class_EndDate = new DateTime(2024, 6, 4) };
             Edu_Class.InsertEdu_Class(ref cls);
             var room = new Pub_Room { Room_Branch_Ref = user.BranchID, Room_Name = "Room " + user.UserName, Room_Capacity = 30 };
@@ -171,7 +171,9 @@ namespace Solmedex.Tests
             foreach (var page in new[] { "/Branch/Class/Time/Data/", "/Branch/Class/Teacher/Data/", "/Branch/Class/Sessions/" }) Assert.Contains(page + id, after);
             after = user.Send("/Branch/Class", "/Branch/Class/Register", "=Class_ID", id, "Class_Title", "Renamed " + user.UserName);
             Assert.Contains("کلاس ثبت شد.", after);
-            Assert.Equal("Renamed " + user.UserName, Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Title);
+            var saved = Edu_Class.SelectEdu_Class(cls.Class_ID);
+            Assert.Equal("Renamed " + user.UserName, saved.Class_Title);
+            Assert.Equal(new[] { cls.Class_Course_Ref, cls.Class_Term_Ref }, new[] { saved.Class_Course_Ref, saved.Class_Term_Ref });   // the row's course and term, chosen in its lists
             Assert.Contains("کلاس تائید شد.", user.Send("/Branch/Class", "/Branch/Class/Confirmed/" + id));
             Assert.True(Edu_Class.SelectEdu_Class(cls.Class_ID).Class_Confirmed);
         });
@@ -185,6 +187,7 @@ namespace Solmedex.Tests
             var other = NewClass(user);
             string page = "/Branch/Class/Select/" + cls.Class_ID;
             long room = ClassTimes.SelectAllClassTimes(other.Class_ID)[0].ClassTime_Room_Ref;
+            Assert.Contains("<option value=\"" + room + "\">Room " + user.UserName + "</option>", user.Get("/Branch/Class/Time/Data/" + cls.Class_ID));   // the branch's rooms
             string after = user.Send("/Branch/Class/Time/Data/" + cls.Class_ID, "/Branch/Class/Time/Register", "ClassTime_Room_Ref", room.ToString(), "ClassTime_BeginTime", "09:00",
                 "ClassTime_EndTime", "11:00");
             Assert.Contains("09:00", after);
@@ -194,6 +197,12 @@ namespace Solmedex.Tests
             Assert.True(ClassTeachers.SelectAllClassTeachers(cls.Class_ID)[0].ClassTeacherRel_MainTeacher);
             Assert.Equal(other.Class_ID, ClassTeachers.CheckClassTeacherConflict(cls.Class_ID)[0].ClassTeacherRel_Class_Ref);
             Assert.Contains(other.Class_ID, Edu_ClassTime.CheckClassTimeConflict(cls.Class_ID).ConvertAll(t => t.ClassTime_Class_Ref));
+            // A teacher made on the branch's teacher page as rendered (the teachers' org level chosen) may teach the class.
+            string code = (DateTime.Now.Ticks % 10000000000).ToString("0000000000");
+            Assert.Contains("اطلاعات ثبت شد.", user.Send("/Branch/Teacher", "/Branch/Teacher/Register", "Customer_FName", "Maryam", "Customer_LName", "T" + user.UserName, "Customer_NCode", code,
+                "Customer_Username", "t" + code, "Customer_Password", "pass1234"));
+            string html = user.Get("/Branch/Class/Teacher/Data/" + cls.Class_ID);
+            Assert.Contains("T" + user.UserName, html.Substring(html.IndexOf("استادان ممکن")));
         });
 
         [Fact]
@@ -286,11 +295,23 @@ namespace Solmedex.Tests
             // A field the company requires of the student form (type 1) is required in the branch's form.
             var company = SignedIn.As("Company");
             company.Send("/Company/RequiredFields", "/RequiredFields/Register", "RequiredField_Type", "1", "RequiredField_Field", "Customer_Father");
+            var tag = new Pub_Tag { Tag_Branch_Ref = user.BranchID, Tag_Name = "Tag " + code };
+            Pub_Tag.InsertPub_Tag(ref tag);
+            string form = user.Get(page);
+            foreach (string box in new[] { "data-phone=\"1\"", "data-phone=\"2\"", "data-tag=\"" + tag.Tag_ID + "\"" }) Assert.Contains(box, form);
+            // The form's script: a phone for each phone type's box filled in, a tag for each ticked.
+            string phone = "{{\"CustomerPhoneRel_PhoneType_Ref\":{0},\"CustomerPhoneRel_PhoneCaption\":\"\",\"CustomerPhoneRel_Phone\":\"{1}\",\"CustomerPhoneRel_Sms\":true,\"isNew\":true}}";
             string sent = user.Send(page, "/Branch/Student/Register", "Customer_FName", "Ali", "Customer_LName", "Second", "Customer_NCode", "N" + code,
-                "Customer_Father", "Hasan", "Customer_Username", "M" + name, "Customer_Password", "pass1234");   // the form as rendered: the next file code
+                "Customer_Father", "Hasan", "Customer_Username", "M" + name, "Customer_Password", "pass1234",   // the form as rendered: the next file code
+                "PhoneList", "[" + string.Format(phone, 1, "021" + code) + "," + string.Format(phone, 2, "091" + code) + "]",
+                "TagList", "[{\"CustomerTagRel_Tag_Ref\":" + tag.Tag_ID + ",\"CustomerTagRel_Date\":\"\",\"CustomerTagRel_Description\":\"\",\"isNew\":true}]");
             company.Get("/Company/RequiredFields/Delete/" + Pub_RequiredField.SelectAllPub_RequiredField(1, 1).Find(f => f.RequiredField_Field == "Customer_Father").RequiredField_ID);
             Assert.Contains("اطلاعات ثبت شد.", sent);
             Assert.Contains("name=\"Customer_Father\" required=\"required\"", sent);
+            long second = Pub_Customer.SelectPub_Customer("N" + code, 1).Customer_ID;
+            Assert.Equal(tag.Tag_ID, CustomerTag.SelectAllCustomerTag(second, user.BranchID).Single().CustomerTagRel_Tag_Ref);
+            string file = user.Get("/Branch/Student/Search/" + second);   // the student's file shows its phones
+            foreach (string number in new[] { "021" + code, "091" + code }) Assert.Contains("<td>" + number + "</td>", file);
             Assert.Contains(name, user.Get("/Branch/Customer/Search?Kind=1&Keyword=" + name));   // the search the modal's form opens
             long id = Pub_Customer.SelectPub_Customer(code, 1).Customer_ID;
             Assert.Contains("RFID ثبت شد", user.Post("/Branch/Student/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", page));
@@ -315,11 +336,29 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             var student = SignedIn.As("Student", user.BranchID);
+            var other = SignedIn.As("Student", user.BranchID);
+            foreach (var rel in new[] { student, other }.Select(s => Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(s.CustomerID)[0]))
+            {
+                rel.CustomerBranchRel_Ok = true;   // confirmed students: the lists and the search find them
+                Pub_CustomerBranchRel.UpdatePub_CustomerBranchRel_Ok(rel);
+            }
+            user.Send("/Branch/DiscountType", "/Branch/DiscountType/Register", "DiscountType_Name", "D " + user.UserName, "DiscountType_Type", "Cash", "DiscountType_Amount", "150");
             var cls = NewClass(user);
-            string page = "/Branch/Registration?ClassID=" + cls.Class_ID;
-            string after = user.Send(page, "/Branch/Registration/Register", "StudentList", student.CustomerID.ToString());
+            // From the student's row to the page, the class picked from its list, the other student found by the page's search.
+            string page = Regex.Match(user.Get("/Branch/Student?Keyword=" + student.UserName), "href=\"(/Branch/Registration\\?StudentID=\\d+)\"").Groups[1].Value;
+            page = Regex.Match(user.Get(page), "href=\"([^\"]*ClassID=" + cls.Class_ID + ")\"").Groups[1].Value;
+            string html = user.Send(page, page, "Keyword", other.UserName);
+            string discount = Regex.Match(html, "data-discount value=\"(\\d+)\"").Groups[1].Value;
+            Assert.Contains("<input type=\"checkbox\" data-student value=\"" + student.CustomerID + "\" checked />", html);
+            Assert.Contains("<input type=\"checkbox\" data-student value=\"" + other.CustomerID + "\" />", html);
+            // The form's script: the ticked students and discounts.
+            string after = user.Send(page, "/Branch/Registration/Register", "StudentList", student.CustomerID + "," + other.CustomerID, "DiscountList", discount);
             Assert.Contains("ثبت نام انجام شد.", after);
-            var r = QuameTia.Registration.SelectAllRegistration(1, 10, null, cls.Class_ID, true, null, null, null, null, null, null, null, null, null, null, null, null, null)[0];
+            var list = QuameTia.Registration.SelectAllRegistration(1, 10, null, cls.Class_ID, true, null, null, null, null, null, null, null, null, null, null, null, null, null);
+            Assert.Equal(2, list.Count);
+            foreach (var x in list) Assert.Equal(150m, QuameTia.RegistrationDiscount.SelectAllRegistrationDiscount(x.Registration_ID).Single().RegistrationDiscount_Value);
+            var r = list.Find(x => x.Registration_Student_Ref == student.CustomerID);
+            page = "/Branch/Registration?ClassID=" + cls.Class_ID;
             Assert.Contains("<td>" + r.Registration_ID + "</td>", after);
             Assert.Equal(1000m, r.Registration_Salary);   // the class's salary, as the form starts
             after = user.Send(page, "/Branch/Registration/Cancel/" + r.Registration_ID, "Registration_Canceled", "true", "Registration_CancelDesc", "moved", "Registration_CancelWage", "100");
@@ -353,7 +392,7 @@ namespace Solmedex.Tests
             Edu_Registration.UpdateEdu_Registration(r);
             var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = 1, ClassSessions_Date = new DateTime(2024, 5, 4), ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
             Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
-            string page = "/Branch/Attendance/Data/" + cls.Class_ID;
+            string page = Regex.Match(user.Get("/Branch/Attendance?Keyword=" + Uri.EscapeDataString(cls.Class_Title)), "href=\"([^\"]*ID=" + cls.Class_ID + ")\"").Groups[1].Value;   // the class's row
             string after = user.Send(page, "/Branch/Attendance/Register");   // the student's session: present
             Assert.Contains(student.UserName, after);
             Assert.Contains("اطلاعات ثبت شد.", after);
@@ -367,28 +406,42 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             var student = SignedIn.As("Student", user.BranchID);
-            var cls = NewClass(user);
+            var other = SignedIn.As("Student", user.BranchID);
+            var dep = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = user.BranchID, Department_Name = "Dep " + user.UserName };
+            Pub_Department.InsertPub_Department(ref dep);
+            var access = new UserDepartments { UserDepartmentRel_Department_Ref = dep.Department_ID, UserDepartmentRel_Branch_Ref = user.BranchID, UserDepartmentRel_User_Ref = user.UserID };
+            UserDepartments.InsertPub_UserDepartmentRel(ref access);   // the user's department, offered in the page's list
+            var cls = NewClass(user, department: dep.Department_ID);
             var r = Register(cls.Class_ID, student.CustomerID);
+            var r2 = Register(cls.Class_ID, other.CustomerID);
             var exam = new Edu_Exam { Exam_Company_Ref = 1, Exam_Name = "Exam " + user.UserName, Exam_PassScore = 60 };
             Edu_Exam.InsertEdu_Exam(ref exam);
             var item = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "Final", ExamScore_TopOfScore = 100, ExamScore_FinalScore = true, ExamScore_ShowTranscript = true };
             Edu_ExamScore.InsertEdu_ExamScore(ref item);
-            var dep = new Pub_Department { Department_Company_Ref = 1, Department_Branch_Ref = user.BranchID, Department_Name = "Dep " + user.UserName };
-            Pub_Department.InsertPub_Department(ref dep);
             var rel = new Edu_ExamDepartmentRel { ExamDepartmentRel_Exam_Ref = exam.Exam_ID, ExamDepartmentRel_Department_Ref = dep.Department_ID };
             Edu_ExamDepartmentRel.InsertEdu_ExamDepartmentRel(ref rel);
-            string page = "/Branch/Score?ClassID=" + cls.Class_ID + "&ExamID=" + exam.Exam_ID + "&DepartmentID=" + dep.Department_ID, html = user.Get(page);
-            Assert.Contains(">" + exam.Exam_Name + "<", html);   // the department's exams
+            string html = user.Send("/Branch/Score", "/Branch/Score", "DepartmentID", dep.Department_ID.ToString(), "ExamID", exam.Exam_ID.ToString());
+            Assert.Contains(">" + exam.Exam_Name + "<", html);   // the department's exams and classes
+            string page = Regex.Match(html, "href=\"([^\"]*ClassID=" + cls.Class_ID + "\\b[^\"]*)\"").Groups[1].Value;   // the class's row
+            html = user.Get(page);
             Assert.Contains(student.UserName, html);
-            string after = user.Send(page, "/Branch/Score/Register", "ScoreList", "[{\"Score_ID\":0,\"Score_Registration_Ref\":" + r.Registration_ID
-                + ",\"Score_Exam_Ref\":" + exam.Exam_ID + ",\"Score_ExamScore_Ref\":" + item.ExamScore_ID + ",\"Score_Score\":85,\"ExamScore_Type\":0,\"ExamScore_FinalScore\":true}]");
+            // The form's script: a score for each box filled in (its registration, exam score, score ID, type and final flag).
+            string box = "<input type=\"text\" size=\"4\" data-r=\"{0}\" data-e=\"" + item.ExamScore_ID + "\" data-s=\"0\" data-t=\"0\" data-f=\"True\"";
+            Assert.Contains(string.Format(box, r2.Registration_ID), html);
+            string score = "{{\"Score_ID\":0,\"Score_Registration_Ref\":{0},\"Score_Exam_Ref\":" + exam.Exam_ID + ",\"Score_ExamScore_Ref\":" + item.ExamScore_ID + ",\"Score_Score\":{1},\"ExamScore_Type\":0,\"ExamScore_FinalScore\":true}}";
+            string after = user.Send(page, "/Branch/Score/Register", "ScoreList", "[" + string.Format(score, r.Registration_ID, 85) + "," + string.Format(score, r2.Registration_ID, 40) + "]");
             Assert.Contains("اطلاعات ثبت شد.", after);
+            Assert.Contains("value=\"40\"", after);
             Assert.Equal(85f, Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Score);
-            user.Get("/Branch/Transcript");
-            Assert.Contains("85", user.Get("/Branch/Transcript/Data?ExamID=" + exam.Exam_ID + "&RegistrationID=" + r.Registration_ID));
+            html = user.Get("/Branch/Transcript?DepartmentID=" + dep.Department_ID + "&ExamID=" + exam.Exam_ID);   // the exam's registrations, each linking its transcript
+            Assert.Matches(@"<td>85</td>\s*<td>Final</td>", user.Get(Regex.Match(html, "href=\"(/Branch/Transcript\\?RegistrationID=" + r.Registration_ID + "[^\"]*)\"").Groups[1].Value));
+            html = user.Get("/Branch/Student/Search/" + student.CustomerID);   // the student's file: its registrations, each opening its payments, attendance and scores
+            Assert.Matches(@"<td>85</td>\s*<td>Final</td>", user.Get(Regex.Match(html, "href=\"(/Branch/Student/Search/\\d+\\?RegistrationID=" + r.Registration_ID + "[^\"]*)\"").Groups[1].Value));
             var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Branch_Ref = user.BranchID, Certificate_Name = "Cert " + user.UserName, Certificate_LName = "", Certificate_Description = "" };
             Edu_Certificate.InsertEdu_Certificate(ref certificate);
-            user.Send("/Branch/Certificate/Registration?ClassID=" + cls.Class_ID, "/Branch/Certificate/Registration/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(),
+            html = user.Get(Regex.Match(user.Get("/Branch/Certificate/Registration"), "href=\"([^\"]*ClassID=" + cls.Class_ID + ")\"").Groups[1].Value);
+            page = "/Branch/Certificate/Registration" + Regex.Match(html, "href=\"(\\?RegistrationID=" + r.Registration_ID + "[^\"]*)\"").Groups[1].Value;   // its registration's row: its student only
+            user.Send(page, "/Branch/Certificate/Registration/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(),
                 "CertificateIssue_Description", "Issued " + user.UserName);
             Assert.Contains("Issued " + user.UserName, user.Get("/Branch/Certificate/Registration/Data/" + r.Registration_ID));
         });
@@ -444,9 +497,11 @@ namespace Solmedex.Tests
             var to = NewClass(user);
             var r = Register(cls.Class_ID, student.CustomerID);
             string id = r.Registration_ID.ToString(), page = "/Branch/Registration?ClassID=" + to.Class_ID;
-            foreach (var c in new[] { to, cls })
-                user.Post("/Branch/Registration/Change/" + id, "Registration_ID", id, "Registration_Class_Ref", c.Class_ID.ToString(), "Registration_Student_Ref", student.CustomerID.ToString(),
-                    "Registration_Salary", "1000", "Registration_RegDate", "1403/02/15", "returnUrl", page);
+            foreach (var c in new[] { to, cls })   // the class it goes to is picked from the page's classes
+            {
+                string html = user.Get("/Branch/Registration?ClassID=" + (c == to ? cls : to).Class_ID);
+                user.Send(Regex.Match(html, "href=\"([^\"]*ToClassID=" + c.Class_ID + ")\"").Groups[1].Value, "/Branch/Registration/Change/" + id);
+            }
             Assert.Equal(to.Class_ID, Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Class_Ref);   // not back to a class it left
             Assert.Equal(cls.Class_ID, Edu_Transfer.SelectAllEdu_Transfer(r.Registration_ID).Single().Transfer_Class_Ref);
             Assert.Contains("اطلاعات ویرایش شد.", user.Post("/Branch/Registration/Suspend/" + id, "Registration_Suspended", "true", "returnUrl", page));
@@ -490,11 +545,12 @@ namespace Solmedex.Tests
             var file = new Edu_File { File_Branch_Ref = user.BranchID, File_Name = "Notes " + user.UserName, File_Path = "/Files/notes.pdf", File_MimeType = "application/pdf", File_Description = "" };
             Edu_File.InsertEdu_File(ref file);
             string page = "/Branch/Class/Sessions/File/" + session.ClassSessions_ID;
-            string after = user.Post("/Branch/Class/Sessions/File/Register", "ClassSessionFile_ClassSessions_Ref", session.ClassSessions_ID.ToString(), "ClassSessionFile_File_Ref", file.File_ID.ToString(),
-                "ClassSessionFile_Active", "on");
-            Assert.Contains(file.File_Name, after);
-            string id = Regex.Match(after, @"<tr>\s*<td>(\d+)</td>").Groups[1].Value;
-            Assert.DoesNotContain(file.File_Name, user.Get("/Branch/Class/Sessions/File/Delete/" + id + "?returnUrl=" + page));
+            string pick = Regex.Match(user.Get(page), "href=\"([^\"]*FileID=" + file.File_ID + ")\"").Groups[1].Value;   // the file's row among the branch's files
+            string after = user.Send(pick, "/Branch/Class/Sessions/File/Register", "ClassSessionFile_Active", "on");
+            string id = Edu_ClassSessionFile.SelectAllEdu_ClassSessionFile(session.ClassSessions_ID).Single(f => f.ClassSessionFile_File_Ref == file.File_ID).ClassSessionFile_ID.ToString();
+            Assert.Contains("/Branch/Class/Sessions/File/Delete/" + id, after);   // the session's file row
+            user.Get("/Branch/Class/Sessions/File/Delete/" + id + "?returnUrl=" + page);
+            Assert.Empty(Edu_ClassSessionFile.SelectAllEdu_ClassSessionFile(session.ClassSessions_ID));
         });
 
         [Fact]
@@ -510,7 +566,8 @@ namespace Solmedex.Tests
             Edu_FreeExamDtl.InsertEdu_FreeExamDtl(ref dtl);
             string cert = certificate.Certificate_ID.ToString(), customer = student.CustomerID.ToString();
             Assert.Contains("<td>" + dtl.FreeExamDtl_ID + "</td>", user.Get("/Branch/Certificate/FreeExam/Registrations?CustomerID=" + customer));
-            user.Send("/Branch/Certificate/FreeExam?CustomerID=" + customer, "/Branch/Certificate/FreeExam/Issue", "Certificate_ID", cert, "CertificateIssue_Description", "Free " + user.UserName);
+            string row = Regex.Match(user.Get("/Branch/Certificate/FreeExam"), "href=\"(\\?FreeExamDtlID=" + dtl.FreeExamDtl_ID + "[^\"]*)\"").Groups[1].Value;
+            user.Send("/Branch/Certificate/FreeExam" + row, "/Branch/Certificate/FreeExam/Issue", "Certificate_ID", cert, "CertificateIssue_Description", "Free " + user.UserName);
             Assert.Contains("Free " + user.UserName, user.Get("/Branch/Certificate/FreeExam/Data/" + dtl.FreeExamDtl_ID));
             var link = Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(student.CustomerID)[0];
             link.CustomerBranchRel_Ok = true;   // the list holds the branch's confirmed students
