@@ -191,6 +191,9 @@ namespace Solmedex.Tests
             string after = user.Send("/Branch/Class/Time/Data/" + cls.Class_ID, "/Branch/Class/Time/Register", "ClassTime_Room_Ref", room.ToString(), "ClassTime_BeginTime", "09:00",
                 "ClassTime_EndTime", "11:00");
             Assert.Contains("09:00", after);
+            var small = new Pub_Room { Room_Branch_Ref = user.BranchID, Room_Name = "Small " + user.UserName, Room_Capacity = 5 };
+            Pub_Room.InsertPub_Room(ref small);   // the page shows its error
+            Assert.Contains("ظرفیت محل برگزاری از ظرفیت کلاس کمتر است", user.Send("/Branch/Class/Time/Data/" + cls.Class_ID, "/Branch/Class/Time/Register", "ClassTime_Room_Ref", small.Room_ID.ToString()));
             foreach (var c in new[] { other, cls })
                 Assert.Contains("<td>" + teacher.UserName + "</td>", user.Send("/Branch/Class/Teacher/Data/" + c.Class_ID, "/Branch/Class/Teacher/Register",
                     "ClassTeacherRel_Teacher_Ref", teacher.CustomerID.ToString(), "ClassTeacherRel_MainTeacher", "on", "ClassTeacherRel_Payment", "500", "ClassTeacherRel_PaymentType", "2"));
@@ -314,6 +317,9 @@ namespace Solmedex.Tests
             foreach (string number in new[] { "021" + code, "091" + code }) Assert.Contains("<td>" + number + "</td>", file);
             Assert.Contains(name, user.Get("/Branch/Customer/Search?Kind=1&Keyword=" + name));   // the search the modal's form opens
             long id = Pub_Customer.SelectPub_Customer(code, 1).Customer_ID;
+            Assert.Equal(2, Regex.Matches(form, "data-phone=\"2\"").Count);   // the student's row adds a phone from the same boxes
+            user.Send(page, "/Branch/Student/Register", "=Customer_ID", id.ToString(), "PhoneList", "[" + string.Format(phone, 2, "092" + code) + "]");
+            Assert.Contains("<td>092" + code + "</td>", user.Get("/Branch/Student/Search/" + id));
             Assert.Contains("RFID ثبت شد", user.Post("/Branch/Student/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", page));
             Assert.Contains(name, user.Get("/Branch/Student/RFID/Search?Customer_RFID=R" + code));
             Assert.Equal("پیام فرستاده شد", user.Send(page, "/Branch/Student/Message", "CustomerList", id.ToString(), "Message_Subject", "S" + code, "Message_Body", "hello"));
@@ -364,7 +370,10 @@ namespace Solmedex.Tests
             after = user.Send(page, "/Branch/Registration/Cancel/" + r.Registration_ID, "Registration_Canceled", "true", "Registration_CancelDesc", "moved", "Registration_CancelWage", "100");
             Assert.Contains("ویرایش انجام شد.", after);
             Assert.True(Edu_Registration.SelectEdu_Registration(r.Registration_ID).Registration_Canceled);
-            Assert.Contains("سند مالی ثبت شد.", user.Send(page, "/Branch/Registration/CancelWage", "=Payment_Registration_Ref", r.Registration_ID.ToString(), "Payment_Price", "100"));
+            var type = new Pub_PaymentType { PaymentType_Company_Ref = 1, PaymentType_Name = "P " + user.UserName, PaymentType_Type = 1 };
+            Pub_PaymentType.InsertPub_PaymentType(ref type);   // picked from the payment types
+            Assert.Contains("<option value=\"" + type.PaymentType_ID + "\">P " + user.UserName + "</option>", user.Get(page));
+            Assert.Contains("سند مالی ثبت شد.", user.Send(page, "/Branch/Registration/CancelWage", "=Payment_Registration_Ref", r.Registration_ID.ToString(), "Payment_Price", "100", "Cash_PaymentType_Ref", type.PaymentType_ID.ToString()));
             Assert.Equal(100m, CashPaymentCredit.SelectAllCashPaymentCredit(Payment_Registration_Ref: r.Registration_ID, Payment_IsReturn: true).Single().Payment_Price);
         });
 
@@ -474,12 +483,14 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             var cls = NewClass(user);
-            var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 75 };
+            var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 75, DiscountType_Active = true };
             Pub_DiscountType.InsertPub_DiscountType(ref type);
             var stuff = new Str_Stuff { Stuff_Company_Ref = 1, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "Book " + user.UserName, Stuff_Code = user.UserName, Stuff_SaleAmount = 75 };
             Str_Stuff.InsertStr_Stuff(ref stuff);
             long other = a[0] == "Discount" ? type.DiscountType_ID : a[0] == "Stuff" ? stuff.Stuff_ID : SignedIn.As("Student", user.BranchID).CustomerID;
             string page = "/Branch/Class/" + a[0] + "/Data/" + cls.Class_ID;
+            var access = new UserDiscounts { UserDiscountRel_DiscountType_Ref = type.DiscountType_ID, UserDiscountRel_Branch_Ref = user.BranchID, UserDiscountRel_User_Ref = user.UserID };
+            if (a[0] == "Discount") { UserDiscounts.InsertPub_UserDiscountRel(ref access); Assert.Contains("<option value=\"" + other + "\">" + type.DiscountType_Name + "</option>", user.Get(page)); }   // picked from the user's discount types
             string after = user.Post("/Branch/Class/" + a[0] + "/Register", (a[1] + "_Class_Ref=" + cls.Class_ID + "|" + a[2].Replace("@", other.ToString()) + "|returnUrl=" + page).Replace('=', '|').Split('|'));
             string id = Regex.Match(after, @"<tr>\s*<td>(\d+)</td>").Groups[1].Value;
             Assert.NotEqual("", id);
