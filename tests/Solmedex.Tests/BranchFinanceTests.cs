@@ -89,13 +89,15 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             var types = Pub_PhoneType.SelectAllPub_PhoneType(user.CompanyID, true);
+            long country = Sql("insert into Pub_Country (Country_Name) values (@p0) returning Country_ID", user.UserName);
             string Phone(long id, long type, string number) => "{\"isNew\":" + (id == 0 ? "true" : "false") + ",\"CustomerPhoneRel_ID\":" + id + ",\"CustomerPhoneRel_PhoneType_Ref\":" + type
                 + ",\"CustomerPhoneRel_PhoneCaption\":\"\",\"CustomerPhoneRel_Phone\":\"" + number + "\",\"CustomerPhoneRel_Sms\":false}";
             // The phone types' rows with a number, as the form's script joins them.
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Customer", "/Branch/Customer/Register", "Customer_FName", "Reza", "Customer_LName", user.UserName,
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Customer", "/Branch/Customer/Register", "Customer_FName", "Reza", "Customer_LName", user.UserName, "Customer_Country_Ref", country.ToString(),
                 "PhoneList", "[" + Phone(0, types[0].PhoneType_ID, "0211") + "," + Phone(0, types[1].PhoneType_ID, "0912") + "]")));
             long customer = Sql("select Customer_ID from Pub_Customer where Customer_LName = @p0", user.UserName);
             var phones = CustomerPhone.SelectAllCustomerPhone(customer);
+            Assert.Contains("<option value=\"" + country + "\" selected=\"selected\">", user.Get("/Branch/Customer?Keyword=" + user.UserName));   // the row's country, in its edit form
             // The edit row's phones: one changed, the other ticked for deletion.
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Customer?Keyword=" + user.UserName, "/Branch/Customer/Register", "=Customer_ID", customer.ToString(),
                 "PhoneList", "[" + Phone(phones[1].CustomerPhoneRel_ID, phones[1].CustomerPhoneRel_PhoneType_Ref, "0935") + "]", "PhoneDelete", phones[0].CustomerPhoneRel_ID.ToString())));
@@ -198,12 +200,14 @@ namespace Solmedex.Tests
             long staff = Customer(user, user.UserName, true);
             string page = "/Branch/Statement?ID=" + staff;
             Assert.Contains(page, user.Send("/Branch/Statement", "/Branch/Statement", "Keyword", user.UserName));
-            string[] statement = { "Statement_Number", "12", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "Statement_Des", "حکم " + user.UserName };
+            long employ = Sql("insert into Pay_EmployType (EmployType_Company_Ref, EmployType_Name) values (@p0, @p1) returning EmployType_ID", user.CompanyID, user.UserName);
+            string[] statement = { "Statement_EmployType_Ref", employ.ToString(), "Statement_Number", "12", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "Statement_Des", "حکم " + user.UserName };
             Assert.Contains("اطلاعات ثبت شد.", user.Send(page, "/Branch/Statement/Register", statement));
             Assert.Contains("حکم " + user.UserName, user.Get("/Branch/Statement/Data/" + staff));
             Assert.Contains("شماره حکم قبلاً استفاده شده است", user.Send(page, "/Branch/Statement/Register", statement));
             long id = Sql("select Statement_ID from Pay_Statement where Statement_Branch_Ref = @p0", user.BranchID);
             Assert.Contains("اطلاعات ثبت شد.", user.Send(page, "/Branch/Statement/Register", "=Statement_ID", id.ToString(), "Statement_Des", "حکم " + user.UserName));
+            Assert.Contains("<option value=\"" + employ + "\" selected=\"selected\">", user.Get(page));   // the row's employ type, in its edit form
             long payment = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_Statement_Ref) values (@p0, @p1) returning PersonelPayments_ID", staff, id);
             Assert.Contains("به علت استفاده در محاسبه حقوق، حکم غیر قابل تغییر است", user.Send(page, "/Branch/Statement/Register", "=Statement_ID", id.ToString()));
             Assert.Contains("امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد", user.Get("/Branch/Statement/Delete/" + id + "?returnUrl=/Branch/Statement"));
@@ -248,16 +252,17 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Branch");
             string name = "u" + user.UserName;
+            long staff = Customer(user, "p" + name, true);
             long department = Sql("insert into Pub_Department (Department_Company_Ref, Department_Branch_Ref, Department_Name) values (@p0, @p1, 'زبان') returning Department_ID", user.CompanyID, user.BranchID);
             long type = Sql("insert into Req_RequestType (RequestType_Company_Ref, RequestType_Name, RequestType_Archive) values (@p0, 'مرخصی', false) returning RequestType_ID", user.CompanyID);
             var bits = SignedIn.BranchPermission.ToCharArray();
             bits[852] = '1';
             // The boxes ticked, as the page's script joins them: the access text, a department and a request type.
-            string[] form = { "UserName", name, "Password", "pass1234", "User_FName", "Hamid", "User_LName", name, "UserBranchRel_Permission", new string(bits),
+            string[] form = { "UserName", name, "Password", "pass1234", "User_Customer_Ref", staff.ToString(), "User_FName", "Hamid", "User_LName", name, "UserBranchRel_Permission", new string(bits),
                 "DepartmentList", "[{\"UserDepartmentRel_Department_Ref\":" + department + ",\"UserDepartmentRel_Branch_Ref\":" + user.BranchID + ",\"isNew\":true}]",
                 "RequestList", "[{\"RequestTypeUserRel_RequestType_Ref\":" + type + ",\"RequestTypeUserRel_Branch_Ref\":" + user.BranchID + ",\"isNew\":true}]" };
             Assert.Contains("اطلاعات ثبت شد.", user.Send("/Branch/Users", "/Branch/Users/Register", form));
-            Assert.Contains(name, user.Get("/Branch/Users"));
+            Assert.Contains("<option value=\"" + staff + "\" selected=\"selected\">", user.Get("/Branch/Users"));   // listed, its personnel in its edit form
             Assert.Contains("کاربر با نام کاربری انتخاب شده در سیستم موجود است", user.Send("/Branch/Users", "/Branch/Users/Register", form));
             long id = Sql("select User_ID from Pub_User where User_LName = @p0", name);
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Users", "/Branch/Users/Register", "=User_ID", id.ToString(), "User_Mobile", "0912")));
@@ -318,13 +323,13 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             long staff = Customer(user, user.UserName, true), other = Customer(user, "دیگری " + user.UserName, true);
             Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
-            long premiumType = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Branch_Ref, PremiumType_Name, PremiumType_Operation) values (@p0, @p1, 'اضافه کار', 1) returning PremiumType_ID", user.CompanyID, user.BranchID);
+            long premiumType = Sql("insert into Pay_PremiumType (PremiumType_Company_Ref, PremiumType_Branch_Ref, PremiumType_Name, PremiumType_Operation, PremiumType_Kind, PremiumType_IsPay) values (@p0, @p1, 'اضافه کار', 1, 0, false) returning PremiumType_ID", user.CompanyID, user.BranchID);
             // The two staff rows with a price, as the form's script joins them: 1403/02/01 to 1403/02/05 as /Date(ms)/.
             string line = ",\"PersonelPremiumDtl_FromDate\":\"/Date(1713571200000)/\",\"PersonelPremiumDtl_ToDate\":\"/Date(1713916800000)/\",\"PersonelPremiumDtl_BeginTime\":\"" + a[1] + "\",\"PersonelPremiumDtl_EndTime\":\"" + a[2] + "\",\"PersonelPremiumDtl_Price\":50000}";
             string details = "[{\"isNew\":true,\"PersonelPremiumDtl_ID\":0,\"PersonelPremiumDtl_Customer_Ref\":" + staff + line + ",{\"isNew\":true,\"PersonelPremiumDtl_ID\":0,\"PersonelPremiumDtl_Customer_Ref\":" + other + line + "]";
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/PersonelPremium", "/Branch/PersonelPremium/Register", "PersonelPremium_PremiumType_Ref", premiumType.ToString(), "PersonelPremium_Type", a[0],
                 "PersonelPremium_Name", "پاداش " + user.UserName, "PersonelPremium_Date", "1403/02/01", "DetailsList", details)));
-            Assert.Contains("پاداش " + user.UserName, user.Get("/Branch/PersonelPremium/Data?FromDate=1403/01/01&ToDate=1403/12/29"));
+            Assert.Contains("<option value=\"" + premiumType + "\" selected=\"selected\">", user.Get("/Branch/PersonelPremium?FromDate=1403/01/01&ToDate=1403/12/29"));   // listed, its type in its edit form
             long premium = Sql("select PersonelPremium_ID from Pay_PersonelPremium where PersonelPremium_Branch_Ref = @p0", user.BranchID);
             var lines = PersonelPremiumDetails.SelectAllPersonelPremiumDetails(premium);
             Assert.Equal(new[] { a[3], a[3] }, lines.Select(x => x.PersonelPremiumDtl_Day + "/" + x.PersonelPremiumDtl_Hour + "/" + x.PersonelPremiumDtl_Minute));
@@ -351,7 +356,7 @@ namespace Solmedex.Tests
             Assert.Equal("حقوق محاسبه شد.", Said(user.Send("/Branch/PersonelPayment", "/Branch/PersonelPayment/Register", "PersonelPayment_Customer_Ref", staff.ToString(), "PersonelPayment_FromDate", "1403/02/01", "PersonelPayment_ToDate", "1403/03/01")));
             long pay = Sql("select PersonelPayments_ID from Pay_PersonelPayments where PersonelPayments_Customer_Ref = @p0", staff);
             Assert.Equal(4550000, Sql("select PersonelPayments_PricePayding from Pay_PersonelPayments where PersonelPayments_ID = @p0", pay));
-            Assert.Contains(user.UserName, user.Get("/Branch/PersonelPayment/Data?FromDate=1403/01/01&ToDate=1403/12/29"));
+            Assert.Contains("<td>" + user.UserName + "</td>", user.Send("/Branch/PersonelPayment", "", "FromDate", "1403/01/01", "ToDate", "1403/12/29"));   // the filter as rendered: every person, every group
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/PersonelPayment/Delete/" + pay + "?returnUrl=/Branch/PersonelPayment")));
         });
         [Fact]
@@ -512,13 +517,15 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             long draft = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, @p1, 2, false) returning PaymentType_ID", user.CompanyID, "حواله " + user.UserName);
             Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'چک', 1, false)", user.CompanyID);
-            long box = CashBox(user, "صندوق " + user.UserName);
-            Assert.Contains("حواله " + user.UserName, user.Get("/Branch/Document/Receive/Draft"));
+            long box = CashBox(user, "صندوق " + user.UserName), customer = Customer(user, user.UserName);
+            string page = user.Get("/Branch/Document/Receive/Draft");
+            Assert.True(page.Contains("حواله " + user.UserName) && page.Contains("<option value=\"" + customer + "\">"), page);   // the type and the customer picked from its lists
             user.Get("/Branch/Document/Payment/Money");
-            Assert.Equal("دریافت حواله ثبت شد", Said(user.Send("/Branch/Document/Receive/Draft", "/Branch/Document/Receive/Draft", "Cash_Account_Ref", box.ToString(), "Cash_PaymentType_Ref", draft.ToString(), "Cash_Price", "300000", "Cash_Date", "1403/02/01")));
+            Assert.Equal("دریافت حواله ثبت شد", Said(user.Send("/Branch/Document/Receive/Draft", "/Branch/Document/Receive/Draft", "Cash_Account_Ref", box.ToString(), "Cash_Customer_Ref", customer.ToString(), "Cash_PaymentType_Ref", draft.ToString(), "Cash_Price", "300000", "Cash_Date", "1403/02/01")));
             Assert.Equal("پرداخت چک ثبت شد", Said(user.Send("/Branch/Document/Payment/Cheque", "/Branch/Document/Payment/Cheque", "Cash_Account_Ref", box.ToString(), "Cash_Price", "200000", "Cash_Date", "1403/02/01",
                 "Cash_ChequeDate", "1403/03/01", "Cash_ChequeNumber", "P" + user.UserName)));
             Assert.Equal(2, Sql("select count(*) from Csh_Cash where Cash_Branch_Ref = @p0 and Cash_Price in (200000, 300000)", user.BranchID));
+            Assert.Equal(300000, Sql("select Cash_Price from Csh_Cash where Cash_Customer_Ref = @p0", customer));
         });
 
         /// <summary>A stuff of the user's branch, at 250000.</summary>
@@ -533,7 +540,7 @@ namespace Solmedex.Tests
         public void BranchTakesOrdersAndRequestsFromTheCentre() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            Assert.Contains("فروشگاه " + user.UserName, user.Send("/Branch/Customer", "/Branch/Customer/Register", "Customer_FName", "Reza", "Customer_LName", "فروشگاه " + user.UserName));
+            Assert.Contains("فروشگاه " + user.UserName, user.Send("/Branch/Customer", "/Branch/Customer/Register", "Customer_FName", "Reza", "Customer_LName", "فروشگاه " + user.UserName, "Customer_Active", "on"));
             long customer = Sql("select Customer_ID from Pub_Customer where Customer_LName = @p0", "فروشگاه " + user.UserName);
             long book = Stuff(user), pen = Stuff(user);
             // DetailsList as the page's script builds it from the stuff rows' counts (2 books, a pen).
@@ -541,6 +548,7 @@ namespace Solmedex.Tests
             Assert.Contains("data-s=\"" + pen + "\"", user.Get("/Branch/Invoice/Order"));
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Order", "/Order/Register", "Order_Customer_Ref", customer.ToString(), "Order_Date", "1403/02/10", "Order_Description", "سفارش " + user.UserName, "DetailsList", details)));
             Assert.Contains("سفارش " + user.UserName, user.Get("/Branch/Invoice/Order/Data"));
+            Assert.Contains("<option value=\"" + customer + "\" selected=\"selected\">", user.Get("/Branch/Invoice/Order"));   // the order's customer, in its edit form's select
             long order = Sql("select Order_ID from Str_Order where Order_Branch_Ref = @p0", user.BranchID);
             Assert.Contains("<option value=\"" + pen + "\">", user.Get("/Branch/Invoice/Order/Detail/" + order));
             Assert.Equal("کالا ثبت شد.", Said(user.Send("/Branch/Invoice/Order/Detail/" + order, "/Order/Detail/Register", "OrderDtl_Stuff_Ref", pen.ToString(), "OrderDtl_UnitPrice", "250000")));
@@ -582,12 +590,15 @@ namespace Solmedex.Tests
             Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
             long type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
             long pay = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_FromDate, PersonelPayments_ToDate) values (@p0, '2024-04-20', '2024-05-20') returning PersonelPayments_ID", staff);
+            long term = Sql("insert into Edu_Term (Term_Company_Ref, Term_Branch_Ref, Term_Department_Ref, Term_Name) values (@p0, @p1, @p2, 'بهار') returning Term_ID", user.CompanyID, user.BranchID,
+                Sql("insert into Pub_Department (Department_Company_Ref, Department_Branch_Ref, Department_Name) values (@p0, @p1, 'زبان') returning Department_ID", user.CompanyID, user.BranchID));
             string back = "/Branch/PersonelPayment/Payment/" + pay;
             Assert.Equal("سند مالی ثبت شد.", Said(user.Send(back, "/Branch/PersonelPayment/Payment/Register", "Payment_Price", "3500000", "Payment_Date", "1403/02/31",
-                "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", box.ToString())));   // the type and account picked from the page's lists
+                "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Term_Ref", term.ToString())));   // the type, account and term picked from the page's lists
             string rows = user.Get(back);
             Assert.Contains("3500000", rows);
-            Assert.Contains("<option value=\"" + box + "\" selected=\"selected\">", rows);   // the row's account, kept in its edit form
+            Assert.Contains("<option value=\"" + box + "\" selected=\"selected\">", rows);   // the row's account and term, kept in its edit form
+            Assert.Contains("<option value=\"" + term + "\" selected=\"selected\">", rows);
             long payment = Sql("select Payment_ID from Csh_Payment where Payment_PersonelPayment_Ref = @p0", pay);
             Assert.Equal("سند مالی حذف شد.", Said(user.Get("/Branch/PersonelPayment/Payment/Delete/" + payment + "?returnUrl=/Branch/PersonelPayment")));
             user.Get("/Branch/PersonelPayment/Excel?FromDate=1403/01/01&ToDate=1403/12/29");
