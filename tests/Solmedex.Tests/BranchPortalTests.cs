@@ -195,10 +195,10 @@ namespace Solmedex.Tests
             string page = user.Post("/Branch/Portal/Question/Group/Register", "QuestionGroup_Name", group);
             Assert.Contains(group, page);
             string path = "/Branch/Portal/Question/Data/" + Id(page, "/Branch/Portal/Question/Data/");
-            page = user.Post("/Branch/Portal/Question/Register", "Question_QuestionGroup_Ref", Id(page, "/Branch/Portal/Question/Data/"), "Question_Text", question, "Question_QuestionType_Ref", "1", "returnUrl", path);
+            page = user.Send(path, "/Question/Register", "Question_Text", question);
             Assert.Contains(question, page);
             path = "/Branch/Portal/Question/Option/Data/" + Id(page, "/Branch/Portal/Question/Option/Data/");
-            page = user.Post("/Branch/Portal/Question/Option/Register", "QuestionOption_Question_Ref", Id(page, "/Branch/Portal/Question/Option/Data/"), "QuestionOption_Text", option, "returnUrl", path);
+            page = user.Send(path, "/Option/Register", "QuestionOption_Text", option);
             Assert.Contains(option, page);
         });
 
