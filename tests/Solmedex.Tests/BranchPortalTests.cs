@@ -177,13 +177,13 @@ namespace Solmedex.Tests
             string page = user.Post("/Branch/Portal/Course/Group/Type/Register", "CourseGroupType_Name", type, "CourseGroupType_Active", "on");
             Assert.Contains(type, page);
             string path = "/Branch/Portal/Course/Group/Data/" + Id(page, "/Branch/Portal/Course/Group/Data/");
-            page = user.Post("/Branch/Portal/Course/Group/Register", "CourseGroup_CourseGroupType_Ref", Id(page, "/Branch/Portal/Course/Group/Data/"), "CourseGroup_Name", group, "CourseGroup_Active", "on", "returnUrl", path);
+            page = user.Send(path, "/Group/Register", "CourseGroup_Name", group, "CourseGroup_Active", "on");
             Assert.Contains(group, page);
             path = "/Branch/Portal/Course/Data/" + Id(page, "/Branch/Portal/Course/Data/");
-            page = user.Post("/Branch/Portal/Course/Register", "Course_CourseGroup_Ref", Id(page, "/Branch/Portal/Course/Data/"), "Course_Name", course, "Course_Active", "on", "returnUrl", path);
+            page = user.Send(path, "/Course/Register", "Course_Name", course, "Course_Active", "on");
             Assert.Contains(course, page);
             path = "/Branch/Portal/Course/Resource/Data/" + Id(page, "/Branch/Portal/Course/Resource/Data/");
-            page = user.Post("/Branch/Portal/Course/Resource/Register", "CourseResource_Course_Ref", Id(page, "/Branch/Portal/Course/Resource/Data/"), "CourseResource_Name", resource, "CourseResource_Active", "on", "returnUrl", path);
+            page = user.Send(path, "/Resource/Register", "CourseResource_Name", resource, "CourseResource_Active", "on");
             Assert.Contains(resource, page);
         });
 
