@@ -467,7 +467,7 @@ namespace Solmedex.Tests
             Assert.Contains(poll.Poll_Title, user.Get("/Branch/Portal/Poll/Class"));
             string path = "/Branch/Portal/Poll/ClassPoll/" + cls.Class_ID, page = null;
             for (int i = 0; i < 2; i++)
-                page = user.Post("/Branch/Portal/Poll/ClassPoll/Register", "ClassPollRel_Poll_Ref", poll.Poll_ID.ToString(), "ClassPollRel_Class_Ref", cls.Class_ID.ToString(), "ClassPollRel_Transcript", "on", "returnUrl", path);
+                page = user.Send(path, "/ClassPoll/Register", "ClassPollRel_Poll_Ref", poll.Poll_ID.ToString(), "ClassPollRel_Transcript", "on");
             Assert.Single(Regex.Matches(page, "<td>" + poll.Poll_Title + "</td>"));
             string rel = Id(page, "/Branch/Portal/Poll/ClassPoll/Delete/");
             Assert.Contains("پاسخ ها جمع: 0", user.Get("/Branch/Portal/Poll/Class/Result/Summary/" + rel));
