@@ -97,14 +97,14 @@ namespace Solmedex.Tests
             var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
             Edu_Class.InsertEdu_Class(ref cls);
             string name = Name("Room");
-            string room = user.Post("/Branch/Portal/OnlineClass/Register", "OnlineClass_Class_Ref", cls.Class_ID.ToString(), "OnlineClass_ID", "0",
-                "OnlineClass_Title", "Room", "OnlineClass_Name", name, "OnlineClass_MaxUsers", "20", "OnlineClass_Type", "3");
+            string page = "/Branch/Portal/OnlineClass?ClassID=" + cls.Class_ID;
+            string room = user.Send(page, "/OnlineClass/Register", "OnlineClass_Title", "Room", "OnlineClass_Name", name, "OnlineClass_MaxUsers", "20", "OnlineClass_Type", "3");
             Assert.Contains(name, room);
             var online = Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID).Single();
             Assert.Equal(3, online.OnlineClass_Type);
             foreach (string part in new[] { "RoomUser/" + online.OnlineClass_ID, "Time/" + cls.Class_ID, "Sessions/" + cls.Class_ID, "ClassTeacher/" + cls.Class_ID, "BBBRecord/" + online.OnlineClass_BigBlueButton_ID })
                 user.Get("/Branch/Portal/OnlineClass/" + part);
-            Assert.DoesNotContain("class=\"error\"", user.Get("/Branch/Portal/OnlineClass"));   // the partials leave their errors to the next page
+            Assert.DoesNotContain("class=\"error\"", user.Get(page));   // the partials leave their errors to the next page
             // The stand-in runs no meeting: a student can't enter before the teacher has begun.
             Assert.Contains("کلاس در حال برگزاری نیست.", user.Get("/Branch/Portal/BigBlueButton/Enter?ParticipentType=S&ParticipentName=Sara&OnlineClassID=" + online.OnlineClass_ID));
             Assert.Contains("اتاق مجازی حذف شد", user.Get("/Branch/Portal/OnlineClass/Delete/" + online.OnlineClass_ID + "?returnUrl=/Branch/Portal/OnlineClass"));
@@ -567,7 +567,7 @@ namespace Solmedex.Tests
                     var online = new Edu_OnlineClass { OnlineClass_Class_Ref = cls.Class_ID, OnlineClass_Title = "Room", OnlineClass_Name = Name("Room"), OnlineClass_Type = type, OnlineClass_SkyRoom_ID = 5, OnlineClass_CreateTime = DateTime.Now };
                     Edu_OnlineClass.InsertEdu_OnlineClass(ref online);
                     string room = "/Branch/Portal/OnlineClass/RoomUser/" + online.OnlineClass_ID;
-                    string page = user.Post("/Branch/Portal/OnlineClass/AddUsers", "onlineClass_ID", online.OnlineClass_ID.ToString(), "StudentList", registration, "returnUrl", "/Branch/Portal/OnlineClass");
+                    string page = user.Send("/Branch/Portal/OnlineClass?ClassID=" + cls.Class_ID, "/AddUsers", "onlineClass_ID", online.OnlineClass_ID.ToString(), "StudentList", registration);
                     if (type == 2)
                     {
                         Assert.Contains("ورود کاربر به ادوبی کانکت مقدور نمی باشد", page);
