@@ -5,9 +5,15 @@ create table Edu_CertificateRequest (
   CertificateRequest_Date timestamp, CertificateRequest_Status tinyint);
 
 -- Remain: the certificate's price less what the request's payments (Csh_Payment) paid.
+create function fncGetRemainCertificateRequest(CertificateRequest_ID bigint)
+returns numeric language sql stable as $$
+  select coalesce((select c.Certificate_Price from Edu_CertificateRequest r join Edu_Certificate c on c.Certificate_ID = r.CertificateRequest_Certificate_Ref
+                   where r.CertificateRequest_ID = $1), 0)
+       - coalesce((select sum(case when p.Payment_IsReturn then -p.Payment_Price else p.Payment_Price end) from Csh_Payment p
+                   where p.Payment_CertificateRequest_Ref = $1), 0) $$;
+
 create view Edu_CertificateRequest_View as
-  select t.*, coalesce(j3.Certificate_Price, 0) - (select coalesce(sum(case when p.Payment_IsReturn then -p.Payment_Price else p.Payment_Price end), 0)
-           from Csh_Payment p where p.Payment_CertificateRequest_Ref = t.CertificateRequest_ID) as CertificateRequest_Remain,
+  select t.*, fncGetRemainCertificateRequest(t.CertificateRequest_ID) as CertificateRequest_Remain,
          j1.Branch_Name, j1.Branch_LName, j2.Company_ID, j3.Certificate_Branch_Ref, j3.Certificate_Name,
          j3.Certificate_LName, j3.Certificate_Price, j4.Customer_FName, j4.Customer_LName, j4.Customer_LFName,
          j4.Customer_LLName, j4.Customer_NCode,

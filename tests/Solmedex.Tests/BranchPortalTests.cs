@@ -388,11 +388,11 @@ namespace Solmedex.Tests
             var request = new Edu_CertificateRequest { CertificateRequest_Branch_Ref = user.BranchID, CertificateRequest_Student_Ref = student.CustomerID, CertificateRequest_Certificate_Ref = certificate.Certificate_ID, CertificateRequest_Date = DateTime.Now };
             Edu_CertificateRequest.InsertEdu_CertificateRequest(ref request);
             Assert.Contains(certificate.Certificate_Name, user.Get("/Branch/Portal/CertificateRequest"));
-            Assert.Contains("اطلاعات ویرایش شد.", user.Post("/Branch/Portal/CertificateRequest/Register", "CertificateRequest_ID", request.CertificateRequest_ID.ToString(), "CertificateRequest_Status", "2", "returnUrl", "/Branch/Portal/CertificateRequest"));
+            Assert.Contains("اطلاعات ویرایش شد.", user.Send("/Branch/Portal/CertificateRequest", "/CertificateRequest/Register", "=CertificateRequest_ID", request.CertificateRequest_ID.ToString(), "CertificateRequest_Status", "2"));
             Assert.Equal(2, Edu_CertificateRequest.SelectEdu_CertificateRequest(request.CertificateRequest_ID).CertificateRequest_Status);
-            Assert.Contains("اعتبار کافی نیست", user.Post("/Branch/Portal/CertificateRequest/Payment/Register", "Payment_CertificateRequest_Ref", request.CertificateRequest_ID.ToString(),
-                "Payment_Price", "50000", "Payment_Date", "1403/02/01", "Payment_Kind", "1", "returnUrl", "/Branch/Portal/CertificateRequest"));
-            Assert.Contains("مانده", user.Get("/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID));
+            string page = user.Send("/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID, "/Payment/Register", "Payment_Price", "50000", "Payment_Kind", "1");
+            Assert.Contains("اعتبار کافی نیست", page);
+            Assert.Contains("مانده: 50,000", page);
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/CertificateRequest/Delete/" + request.CertificateRequest_ID + "?returnUrl=/Branch/Portal/CertificateRequest"));
         });
 
@@ -481,7 +481,7 @@ namespace Solmedex.Tests
             var term = new Edu_Term { Term_Company_Ref = 1, Term_Name = Name("Term") };
             Edu_Term.InsertEdu_Term(ref term);
             long id = Insert("insert into Por_DefaultTerm (DefaultTerm_Branch_Ref) values (@p0) returning DefaultTerm_ID", user.BranchID);
-            string page = user.Post("/Branch/Portal/Term/Register", "DefaultTerm_ID", id.ToString(), "DefaultTerm_Term_Ref", term.Term_ID.ToString());
+            string page = user.Send("/Branch/Portal/Term", "/Term/Register", "=DefaultTerm_ID", id.ToString(), "DefaultTerm_Term_Ref", term.Term_ID.ToString());
             Assert.Contains("<td>" + term.Term_Name + "</td>", page);
         });
 
@@ -594,9 +594,8 @@ namespace Solmedex.Tests
             Edu_CertificateRequest.InsertEdu_CertificateRequest(ref request);
             long type = Insert("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
             string list = "/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID;
-            Assert.Contains("سند مالی ثبت شد.", user.Post("/Branch/Portal/CertificateRequest/Payment/Register", "Payment_CertificateRequest_Ref", request.CertificateRequest_ID.ToString(),
-                "Payment_Price", "35000", "Payment_Date", "1403/02/01", "Payment_Kind", "1", "Cash_PaymentType_Ref", type.ToString(),
-                "Cash_Account_Ref", BranchFinanceTests.CashBox(user, Name("Box")).ToString(), "returnUrl", "/Branch/Portal/CertificateRequest"));
+            Assert.Contains("سند مالی ثبت شد.", user.Send(list, "/Payment/Register", "Payment_Price", "35000", "Payment_Kind", "1", "Cash_PaymentType_Ref", type.ToString(),
+                "Cash_Account_Ref", BranchFinanceTests.CashBox(user, Name("Box")).ToString()));
             Assert.Contains("35000", user.Get(list));
             long payment = Insert("select Payment_ID from Csh_Payment where Payment_CertificateRequest_Ref = @p0", request.CertificateRequest_ID);
             Assert.DoesNotContain("35000", user.Get("/Branch/Portal/CertificateRequest/Payment/Delete/" + payment + "?returnUrl=" + list));
@@ -618,8 +617,7 @@ namespace Solmedex.Tests
                 Por_Employment.InsertPor_Employment(ref employment);
                 string data = "/Branch/Portal/Employment/Confirm/Data/" + employment.Employment_ID;
                 Assert.Contains("در انتظار: ", user.Get(data));
-                user.Post("/Branch/Portal/Employment/Confirm/Register", "EmploymentConfirm_Employment_Ref", employment.Employment_ID.ToString(), "EmploymentConfirm_EmploymentTrend_Ref", step.EmploymentTrend_ID.ToString(),
-                    "EmploymentConfirm_Description", "مصاحبه خوب", "returnUrl", "/Branch/Portal/Employment");
+                user.Send(data, "/Confirm/Register", "EmploymentConfirm_EmploymentTrend_Ref", step.EmploymentTrend_ID.ToString(), "EmploymentConfirm_Description", "مصاحبه خوب");
                 string page = user.Get(data);
                 Assert.Contains("<td>" + step.EmploymentTrend_Title + "</td>", page);
                 Assert.Contains("تائید شده", page);
