@@ -19,6 +19,14 @@ public class BranchContactDataModel
 
         CourseList = new List<Edu_Course>();
 
+        CourseGroupList = new List<Edu_CourseGroup>();
+
+        ClassTypeList = new List<Edu_ClassType>();
+
+        CountryList = new List<Pub_Country>();
+
+        SupervisorList = new List<QuameTia.BranchCustomer>();
+
         // UserList holds UsersInRoles entries, not customers, so it is filled separately from
         // StaffList.
         UserList = new List<UsersInRoles>();
@@ -34,6 +42,14 @@ public class BranchContactDataModel
     public List<Pub_Department> DepartmentList { get; set; }
 
     public List<Edu_Course> CourseList { get; set; }
+
+    public List<Edu_CourseGroup> CourseGroupList { get; set; }
+
+    public List<Edu_ClassType> ClassTypeList { get; set; }
+
+    public List<Pub_Country> CountryList { get; set; }
+
+    public List<QuameTia.BranchCustomer> SupervisorList { get; set; }
 
     public List<UsersInRoles> UserList { get; set; }
 }

@@ -251,6 +251,7 @@ namespace Solmedex.Tests
                 Assert.Contains("ارزیابی ثبت شد.", html);
                 Assert.Contains("<td>سطح دو</td>", html);
                 Assert.Contains("<option value=\"" + course.Course_ID + "\" selected=\"selected\">دوره " + name, html);
+                Assert.Contains("<option value=\"" + course.Course_ID + "\" selected=\"selected\">دوره " + name, user.Send(list, "/Branch/Contact/Register", "=Contact_ID", id, "Contact_RequestedCourse_Ref", course.Course_ID.ToString()));
                 Assert.True(got.Wait(10000));
                 got.Result.Response.Close();
                 Assert.Equal(new[] { "09121110001", "ارزیابی سطح دو " + name }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });

@@ -115,6 +115,11 @@ namespace Solmedex.Controllers
                 model.StaffList = BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref count, CompanyID, BranchID, "", true, "2", 4);
                 model.MarketingTypeList = Pub_MarketingType.SelectAllPub_MarketingType(CompanyID, BranchID);
                 model.DepartmentList = Pub_Department.SelectUser_Departments(CompanyID, BranchID, User.Identity.Name);
+                model.CourseGroupList = Edu_CourseGroup.SelectAllEdu_CourseGroup(CompanyID, BranchID, null, null, false);
+                model.CourseList = Edu_Course.SelectAllEdu_Course(CompanyID, BranchID, null, null, false, true);
+                model.ClassTypeList = Edu_ClassType.SelectAllEdu_ClassType(CompanyID, BranchID, false);
+                model.CountryList = Pub_Country.SelectAllPub_Country();
+                model.SupervisorList = BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref count, CompanyID, BranchID, "", true, "2", 5);
                 model.UserList = UsersInRoles.SelectAllBranchUsersInRoles(1, int.MaxValue, BranchID, "", null);
 
                 int pageSize = int.Parse(PageSize);
