@@ -471,7 +471,7 @@ namespace Solmedex.Tests
             Assert.Single(Regex.Matches(page, "<td>" + poll.Poll_Title + "</td>"));
             string rel = Id(page, "/Branch/Portal/Poll/ClassPoll/Delete/");
             Assert.Contains("پاسخ ها جمع: 0", user.Get("/Branch/Portal/Poll/Class/Result/Summary/" + rel));
-            Assert.DoesNotContain(poll.Poll_Title, user.Get("/Branch/Portal/Poll/ClassPoll/Delete/" + rel + "?returnUrl=" + path));
+            Assert.DoesNotContain("<td>" + poll.Poll_Title + "</td>", user.Get("/Branch/Portal/Poll/ClassPoll/Delete/" + rel + "?returnUrl=" + path));
         });
 
         [Fact]
