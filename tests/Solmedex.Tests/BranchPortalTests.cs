@@ -97,14 +97,14 @@ namespace Solmedex.Tests
             var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
             Edu_Class.InsertEdu_Class(ref cls);
             string name = Name("Room");
-            string room = user.Post("/Branch/Portal/OnlineClass/Register", "OnlineClass_Class_Ref", cls.Class_ID.ToString(), "OnlineClass_ID", "0",
-                "OnlineClass_Title", "Room", "OnlineClass_Name", name, "OnlineClass_MaxUsers", "20", "OnlineClass_Type", "3");
+            string page = "/Branch/Portal/OnlineClass?ClassID=" + cls.Class_ID;
+            string room = user.Send(page, "/OnlineClass/Register", "OnlineClass_Title", "Room", "OnlineClass_Name", name, "OnlineClass_MaxUsers", "20", "OnlineClass_Type", "3");
             Assert.Contains(name, room);
             var online = Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID).Single();
             Assert.Equal(3, online.OnlineClass_Type);
             foreach (string part in new[] { "RoomUser/" + online.OnlineClass_ID, "Time/" + cls.Class_ID, "Sessions/" + cls.Class_ID, "ClassTeacher/" + cls.Class_ID, "BBBRecord/" + online.OnlineClass_BigBlueButton_ID })
                 user.Get("/Branch/Portal/OnlineClass/" + part);
-            Assert.DoesNotContain("class=\"error\"", user.Get("/Branch/Portal/OnlineClass"));   // the partials leave their errors to the next page
+            Assert.DoesNotContain("class=\"error\"", user.Get(page));   // the partials leave their errors to the next page
             // The stand-in runs no meeting: a student can't enter before the teacher has begun.
             Assert.Contains("کلاس در حال برگزاری نیست.", user.Get("/Branch/Portal/BigBlueButton/Enter?ParticipentType=S&ParticipentName=Sara&OnlineClassID=" + online.OnlineClass_ID));
             Assert.Contains("اتاق مجازی حذف شد", user.Get("/Branch/Portal/OnlineClass/Delete/" + online.OnlineClass_ID + "?returnUrl=/Branch/Portal/OnlineClass"));
@@ -177,13 +177,13 @@ namespace Solmedex.Tests
             string page = user.Post("/Branch/Portal/Course/Group/Type/Register", "CourseGroupType_Name", type, "CourseGroupType_Active", "on");
             Assert.Contains(type, page);
             string path = "/Branch/Portal/Course/Group/Data/" + Id(page, "/Branch/Portal/Course/Group/Data/");
-            page = user.Post("/Branch/Portal/Course/Group/Register", "CourseGroup_CourseGroupType_Ref", Id(page, "/Branch/Portal/Course/Group/Data/"), "CourseGroup_Name", group, "CourseGroup_Active", "on", "returnUrl", path);
+            page = user.Send(path, "/Group/Register", "CourseGroup_Name", group, "CourseGroup_Active", "on");
             Assert.Contains(group, page);
             path = "/Branch/Portal/Course/Data/" + Id(page, "/Branch/Portal/Course/Data/");
-            page = user.Post("/Branch/Portal/Course/Register", "Course_CourseGroup_Ref", Id(page, "/Branch/Portal/Course/Data/"), "Course_Name", course, "Course_Active", "on", "returnUrl", path);
+            page = user.Send(path, "/Course/Register", "Course_Name", course, "Course_Active", "on");
             Assert.Contains(course, page);
             path = "/Branch/Portal/Course/Resource/Data/" + Id(page, "/Branch/Portal/Course/Resource/Data/");
-            page = user.Post("/Branch/Portal/Course/Resource/Register", "CourseResource_Course_Ref", Id(page, "/Branch/Portal/Course/Resource/Data/"), "CourseResource_Name", resource, "CourseResource_Active", "on", "returnUrl", path);
+            page = user.Send(path, "/Resource/Register", "CourseResource_Name", resource, "CourseResource_Active", "on");
             Assert.Contains(resource, page);
         });
 
@@ -195,10 +195,10 @@ namespace Solmedex.Tests
             string page = user.Post("/Branch/Portal/Question/Group/Register", "QuestionGroup_Name", group);
             Assert.Contains(group, page);
             string path = "/Branch/Portal/Question/Data/" + Id(page, "/Branch/Portal/Question/Data/");
-            page = user.Post("/Branch/Portal/Question/Register", "Question_QuestionGroup_Ref", Id(page, "/Branch/Portal/Question/Data/"), "Question_Text", question, "Question_QuestionType_Ref", "1", "returnUrl", path);
+            page = user.Send(path, "/Question/Register", "Question_Text", question);
             Assert.Contains(question, page);
             path = "/Branch/Portal/Question/Option/Data/" + Id(page, "/Branch/Portal/Question/Option/Data/");
-            page = user.Post("/Branch/Portal/Question/Option/Register", "QuestionOption_Question_Ref", Id(page, "/Branch/Portal/Question/Option/Data/"), "QuestionOption_Text", option, "returnUrl", path);
+            page = user.Send(path, "/Option/Register", "QuestionOption_Text", option);
             Assert.Contains(option, page);
         });
 
@@ -388,11 +388,11 @@ namespace Solmedex.Tests
             var request = new Edu_CertificateRequest { CertificateRequest_Branch_Ref = user.BranchID, CertificateRequest_Student_Ref = student.CustomerID, CertificateRequest_Certificate_Ref = certificate.Certificate_ID, CertificateRequest_Date = DateTime.Now };
             Edu_CertificateRequest.InsertEdu_CertificateRequest(ref request);
             Assert.Contains(certificate.Certificate_Name, user.Get("/Branch/Portal/CertificateRequest"));
-            Assert.Contains("اطلاعات ویرایش شد.", user.Post("/Branch/Portal/CertificateRequest/Register", "CertificateRequest_ID", request.CertificateRequest_ID.ToString(), "CertificateRequest_Status", "2", "returnUrl", "/Branch/Portal/CertificateRequest"));
+            Assert.Contains("اطلاعات ویرایش شد.", user.Send("/Branch/Portal/CertificateRequest", "/CertificateRequest/Register", "=CertificateRequest_ID", request.CertificateRequest_ID.ToString(), "CertificateRequest_Status", "2"));
             Assert.Equal(2, Edu_CertificateRequest.SelectEdu_CertificateRequest(request.CertificateRequest_ID).CertificateRequest_Status);
-            Assert.Contains("اعتبار کافی نیست", user.Post("/Branch/Portal/CertificateRequest/Payment/Register", "Payment_CertificateRequest_Ref", request.CertificateRequest_ID.ToString(),
-                "Payment_Price", "50000", "Payment_Date", "1403/02/01", "Payment_Kind", "1", "returnUrl", "/Branch/Portal/CertificateRequest"));
-            Assert.Contains("مانده", user.Get("/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID));
+            string page = user.Send("/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID, "/Payment/Register", "Payment_Price", "50000", "Payment_Kind", "1");
+            Assert.Contains("اعتبار کافی نیست", page);
+            Assert.Contains("مانده: 50,000", page);
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/CertificateRequest/Delete/" + request.CertificateRequest_ID + "?returnUrl=/Branch/Portal/CertificateRequest"));
         });
 
@@ -467,11 +467,11 @@ namespace Solmedex.Tests
             Assert.Contains(poll.Poll_Title, user.Get("/Branch/Portal/Poll/Class"));
             string path = "/Branch/Portal/Poll/ClassPoll/" + cls.Class_ID, page = null;
             for (int i = 0; i < 2; i++)
-                page = user.Post("/Branch/Portal/Poll/ClassPoll/Register", "ClassPollRel_Poll_Ref", poll.Poll_ID.ToString(), "ClassPollRel_Class_Ref", cls.Class_ID.ToString(), "ClassPollRel_Transcript", "on", "returnUrl", path);
+                page = user.Send(path, "/ClassPoll/Register", "ClassPollRel_Poll_Ref", poll.Poll_ID.ToString(), "ClassPollRel_Transcript", "on");
             Assert.Single(Regex.Matches(page, "<td>" + poll.Poll_Title + "</td>"));
             string rel = Id(page, "/Branch/Portal/Poll/ClassPoll/Delete/");
             Assert.Contains("پاسخ ها جمع: 0", user.Get("/Branch/Portal/Poll/Class/Result/Summary/" + rel));
-            Assert.DoesNotContain(poll.Poll_Title, user.Get("/Branch/Portal/Poll/ClassPoll/Delete/" + rel + "?returnUrl=" + path));
+            Assert.DoesNotContain("<td>" + poll.Poll_Title + "</td>", user.Get("/Branch/Portal/Poll/ClassPoll/Delete/" + rel + "?returnUrl=" + path));
         });
 
         [Fact]
@@ -481,7 +481,7 @@ namespace Solmedex.Tests
             var term = new Edu_Term { Term_Company_Ref = 1, Term_Name = Name("Term") };
             Edu_Term.InsertEdu_Term(ref term);
             long id = Insert("insert into Por_DefaultTerm (DefaultTerm_Branch_Ref) values (@p0) returning DefaultTerm_ID", user.BranchID);
-            string page = user.Post("/Branch/Portal/Term/Register", "DefaultTerm_ID", id.ToString(), "DefaultTerm_Term_Ref", term.Term_ID.ToString());
+            string page = user.Send("/Branch/Portal/Term", "/Term/Register", "=DefaultTerm_ID", id.ToString(), "DefaultTerm_Term_Ref", term.Term_ID.ToString());
             Assert.Contains("<td>" + term.Term_Name + "</td>", page);
         });
 
@@ -567,7 +567,7 @@ namespace Solmedex.Tests
                     var online = new Edu_OnlineClass { OnlineClass_Class_Ref = cls.Class_ID, OnlineClass_Title = "Room", OnlineClass_Name = Name("Room"), OnlineClass_Type = type, OnlineClass_SkyRoom_ID = 5, OnlineClass_CreateTime = DateTime.Now };
                     Edu_OnlineClass.InsertEdu_OnlineClass(ref online);
                     string room = "/Branch/Portal/OnlineClass/RoomUser/" + online.OnlineClass_ID;
-                    string page = user.Post("/Branch/Portal/OnlineClass/AddUsers", "onlineClass_ID", online.OnlineClass_ID.ToString(), "StudentList", registration, "returnUrl", "/Branch/Portal/OnlineClass");
+                    string page = user.Send("/Branch/Portal/OnlineClass?ClassID=" + cls.Class_ID, "/AddUsers", "onlineClass_ID", online.OnlineClass_ID.ToString(), "StudentList", registration);
                     if (type == 2)
                     {
                         Assert.Contains("ورود کاربر به ادوبی کانکت مقدور نمی باشد", page);
@@ -594,9 +594,8 @@ namespace Solmedex.Tests
             Edu_CertificateRequest.InsertEdu_CertificateRequest(ref request);
             long type = Insert("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
             string list = "/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID;
-            Assert.Contains("سند مالی ثبت شد.", user.Post("/Branch/Portal/CertificateRequest/Payment/Register", "Payment_CertificateRequest_Ref", request.CertificateRequest_ID.ToString(),
-                "Payment_Price", "35000", "Payment_Date", "1403/02/01", "Payment_Kind", "1", "Cash_PaymentType_Ref", type.ToString(),
-                "Cash_Account_Ref", BranchFinanceTests.CashBox(user, Name("Box")).ToString(), "returnUrl", "/Branch/Portal/CertificateRequest"));
+            Assert.Contains("سند مالی ثبت شد.", user.Send(list, "/Payment/Register", "Payment_Price", "35000", "Payment_Kind", "1", "Cash_PaymentType_Ref", type.ToString(),
+                "Cash_Account_Ref", BranchFinanceTests.CashBox(user, Name("Box")).ToString()));
             Assert.Contains("35000", user.Get(list));
             long payment = Insert("select Payment_ID from Csh_Payment where Payment_CertificateRequest_Ref = @p0", request.CertificateRequest_ID);
             Assert.DoesNotContain("35000", user.Get("/Branch/Portal/CertificateRequest/Payment/Delete/" + payment + "?returnUrl=" + list));
@@ -618,8 +617,7 @@ namespace Solmedex.Tests
                 Por_Employment.InsertPor_Employment(ref employment);
                 string data = "/Branch/Portal/Employment/Confirm/Data/" + employment.Employment_ID;
                 Assert.Contains("در انتظار: ", user.Get(data));
-                user.Post("/Branch/Portal/Employment/Confirm/Register", "EmploymentConfirm_Employment_Ref", employment.Employment_ID.ToString(), "EmploymentConfirm_EmploymentTrend_Ref", step.EmploymentTrend_ID.ToString(),
-                    "EmploymentConfirm_Description", "مصاحبه خوب", "returnUrl", "/Branch/Portal/Employment");
+                user.Send(data, "/Confirm/Register", "EmploymentConfirm_EmploymentTrend_Ref", step.EmploymentTrend_ID.ToString(), "EmploymentConfirm_Description", "مصاحبه خوب");
                 string page = user.Get(data);
                 Assert.Contains("<td>" + step.EmploymentTrend_Title + "</td>", page);
                 Assert.Contains("تائید شده", page);
