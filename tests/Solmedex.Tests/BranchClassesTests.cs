@@ -131,7 +131,7 @@ namespace Solmedex.Tests
             Edu_ClassType.InsertEdu_ClassType(ref type);
             string salary = user.Send("/Branch/Course/Salary/Data/0/" + course, "/Branch/Course/Salary/Register", "CourseClassTypeRel_Salary", "2000");
             Assert.Contains("<td>2000</td>", salary);
-            Assert.Contains("<option value=\"" + type.ClassType_ID + "\" selected=\"selected\">", salary);   // the row's class type, in its edit form
+            Assert.Contains("<option value=\"" + type.ClassType_ID + "\" selected>", salary);   // the row's class type, in its edit form
             foreach (Match link in Regex.Matches(salary, "href=\"([^\"]*)\"")) user.Get(link.Groups[1].Value);   // each row link opens
         });
 
@@ -199,7 +199,7 @@ namespace Solmedex.Tests
                 Assert.Contains("<td>" + teacher.UserName + "</td>", user.Send("/Branch/Class/Teacher/Data/" + c.Class_ID, "/Branch/Class/Teacher/Register",
                     "ClassTeacherRel_Teacher_Ref", teacher.CustomerID.ToString(), "ClassTeacherRel_MainTeacher", "on", "ClassTeacherRel_Payment", "500", "ClassTeacherRel_PaymentType", "2"));
             Assert.True(ClassTeachers.SelectAllClassTeachers(cls.Class_ID)[0].ClassTeacherRel_MainTeacher);
-            Assert.Equal(other.Class_ID, ClassTeachers.CheckClassTeacherConflict(cls.Class_ID)[0].ClassTeacherRel_Class_Ref);
+            Assert.Contains(teacher.UserName + " تداخل با کلاس کد " + other.Class_ID, user.Get("/Branch/Class/Teacher/Data/" + cls.Class_ID));   // the clash (a warning) shows on the page
             Assert.Contains(other.Class_ID, Edu_ClassTime.CheckClassTimeConflict(cls.Class_ID).ConvertAll(t => t.ClassTime_Class_Ref));
             // A teacher made on the branch's teacher page as rendered (the teachers' org level chosen) may teach the class.
             string code = (DateTime.Now.Ticks % 10000000000).ToString("0000000000");
@@ -269,8 +269,9 @@ namespace Solmedex.Tests
             var w = Edu_WaitingList.SelectEdu_WaitingList(waiting);
             Assert.True(w.WaitingList_Registered);
             Assert.Equal(150m, QuameTia.RegistrationDiscount.SelectAllRegistrationDiscount(w.WaitingList_Registration_Ref.Value).Single().RegistrationDiscount_Value);
-            Assert.Contains("اطلاعات ثبت شد.", user.Post("/Branch/Waiting/Cancel", "ID", waiting.ToString(), "WaitingList_Canceled", "true", "WaitingList_CancelWage", "50", "returnUrl", "/Branch/Waiting"));
+            Assert.Contains("اطلاعات ثبت شد.", user.Send("/Branch/Waiting?Keyword=" + student.UserName, "/Branch/Waiting/Cancel", "=ID", waiting.ToString(), "WaitingList_Canceled", "true", "WaitingList_CancelWage", "50"));   // the row's own form
             Assert.True(Edu_WaitingList.SelectEdu_WaitingList(waiting).WaitingList_Canceled);
+            Assert.DoesNotContain("name=\"ID\" value=\"" + waiting + "\"", user.Send("/Branch/Waiting?Keyword=" + student.UserName, "/Branch/Waiting", "Canceled", "false"));
         });
 
         [Fact]
@@ -488,14 +489,20 @@ namespace Solmedex.Tests
             Pub_DiscountType.InsertPub_DiscountType(ref type);
             var stuff = new Str_Stuff { Stuff_Company_Ref = 1, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "Book " + user.UserName, Stuff_Code = user.UserName, Stuff_SaleAmount = 75 };
             Str_Stuff.InsertStr_Stuff(ref stuff);
-            long other = a[0] == "Discount" ? type.DiscountType_ID : a[0] == "Stuff" ? stuff.Stuff_ID : SignedIn.As("Student", user.BranchID).CustomerID;
+            var org = new Pub_Customer { Customer_Company_Ref = 1, Customer_FName = "Org", Customer_LName = user.UserName, Customer_IsCompany = true, Customer_Active = true, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref org);   // an organization: a company customer of the branch
+            var rel = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = org.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 3, CustomerBranchRel_Ok = true };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref rel);
+            long other = a[0] == "Discount" ? type.DiscountType_ID : a[0] == "Stuff" ? stuff.Stuff_ID : org.Customer_ID;
             string page = "/Branch/Class/" + a[0] + "/Data/" + cls.Class_ID;
             var access = new UserDiscounts { UserDiscountRel_DiscountType_Ref = type.DiscountType_ID, UserDiscountRel_Branch_Ref = user.BranchID, UserDiscountRel_User_Ref = user.UserID };
             if (a[0] == "Discount") { UserDiscounts.InsertPub_UserDiscountRel(ref access); Assert.Contains("<option value=\"" + other + "\">" + type.DiscountType_Name + "</option>", user.Get(page)); }   // picked from the user's discount types
+            if (a[0] == "Organization") Assert.Contains("<option value=\"" + other + "\">Org " + user.UserName + "</option>", user.Get(page));   // picked from the branch's organizations
             string after = user.Post("/Branch/Class/" + a[0] + "/Register", (a[1] + "_Class_Ref=" + cls.Class_ID + "|" + a[2].Replace("@", other.ToString()) + "|returnUrl=" + page).Replace('=', '|').Split('|'));
             string id = Regex.Match(after, @"<tr>\s*<td>(\d+)</td>").Groups[1].Value;
             Assert.NotEqual("", id);
             Assert.Contains(a[0] == "Discount" ? type.DiscountType_Name : a[0] == "Stuff" ? stuff.Stuff_Name : cls.Class_Title, after);
+            if (a[0] != "Stuff") Assert.Contains("<option value=\"" + other + "\" selected=\"selected\">", after);   // the edit row at its own
             Assert.DoesNotContain("<td>" + id + "</td>", user.Get("/Branch/Class/" + a[0] + "/Delete/" + id + "?returnUrl=" + page));
         }, list, prefix, fields);
 
@@ -636,13 +643,14 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             var student = SignedIn.As("Student", user.BranchID);
             var r = Register(NewClass(user).Class_ID, student.CustomerID);
-            var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 200 };
+            var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 200, DiscountType_Active = true };
             Pub_DiscountType.InsertPub_DiscountType(ref type);
+            var access = new UserDiscounts { UserDiscountRel_DiscountType_Ref = type.DiscountType_ID, UserDiscountRel_Branch_Ref = user.BranchID, UserDiscountRel_User_Ref = user.UserID };
+            UserDiscounts.InsertPub_UserDiscountRel(ref access);   // the page offers the user's discount types
             string page = "/Branch/Registration/Discount/" + r.Registration_ID;
             // Over the salary, then within it, then a second of the same type: only the second is kept.
             foreach (var value in new[] { "1200", "200", "100" })
-                user.Post("/Branch/Registration/Discount/Register", "RegistrationDiscount_ID", "0", "RegistrationDiscount_Registration_Ref", r.Registration_ID.ToString(),
-                    "RegistrationDiscount_DiscountType_Ref", type.DiscountType_ID.ToString(), "RegistrationDiscount_Value", value, "RegistrationDiscount_Desc", "");
+                user.Send(page, "/Branch/Registration/Discount/Register", "RegistrationDiscount_Value", value);
             Assert.Equal(200m, QuameTia.RegistrationDiscount.SelectAllRegistrationDiscount(r.Registration_ID).Single().RegistrationDiscount_Value);
             Assert.Contains("<td>200", user.Get(page));
         });
