@@ -131,7 +131,7 @@ namespace Solmedex.Tests
             Edu_ClassType.InsertEdu_ClassType(ref type);
             string salary = user.Send("/Branch/Course/Salary/Data/0/" + course, "/Branch/Course/Salary/Register", "CourseClassTypeRel_Salary", "2000");
             Assert.Contains("<td>2000</td>", salary);
-            Assert.Contains("<option value=\"" + type.ClassType_ID + "\" selected>", salary);   // the row's class type, in its edit form
+            Assert.Contains("<option value=\"" + type.ClassType_ID + "\" selected=\"selected\">", salary);   // the row's class type, in its edit form
             foreach (Match link in Regex.Matches(salary, "href=\"([^\"]*)\"")) user.Get(link.Groups[1].Value);   // each row link opens
         });
 
