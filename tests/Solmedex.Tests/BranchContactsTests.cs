@@ -98,9 +98,10 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("<td>" + name + "</td>", html);
         });
 
-        /// <summary>A free exam for one: a customer picked on its page registers, a second is refused until the first is canceled, the first can't
-        /// come back; the first is assessed in a course picked on its row (the branch's assessment search finds it); both takers' scores are entered
-        /// on the score page and the sums calculated, then deleted; their attendance is ticked; its sessions are made and deleted.</summary>
+        /// <summary>A free exam for one: a new applicant made on its page is offered to take it; a customer picked on its page registers, a second
+        /// is refused until the first is canceled, the first can't come back; the first is assessed in a course picked on its row (the branch's
+        /// assessment search finds it); both takers' scores are entered on the score page and the sums calculated, then deleted; their attendance
+        /// is ticked; its sessions are made and deleted.</summary>
         [Fact]
         public void FreeExamKeepsRegistrationsScoresAndSessions() => SignedIn.Run(() =>
         {
@@ -124,6 +125,8 @@ namespace Solmedex.Tests
                 var rel = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = c.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 3, CustomerBranchRel_Ok = true };
                 Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref rel); return c.Customer_ID; }).ToArray();
             Func<long, string> register = customer => user.Send("/Branch/FreeExam/Details/" + id, "/Details/Register", "FreeExamDtl_Customer_Ref", customer.ToString(), "FreeExamDtl_Date", "1403/01/20");
+            Assert.Matches("\"Customer_ID\":[1-9]", user.Send("/Branch/FreeExam", "/Student/Register", "Customer_FName", name + "c", "Customer_LName", "Rad"));
+            Assert.Contains(name + "c Rad", user.Get("/Branch/FreeExam/Details/" + id));
             html = register(customers[0]);
             Assert.Contains("ثبت نام انجام شد.", html);
             Assert.Contains("<option value=\"" + customers[1] + "\">" + name + "b Rad", html);
@@ -458,7 +461,7 @@ namespace Solmedex.Tests
         });
 
         /// <summary>A free exam's attendance is kept; its takers are paid back to their credit (not paid from credit they lack),
-        /// and sent an SMS (also with their attendance) and a message.</summary>
+        /// and sent an SMS (with their scores, with their attendance; the phone types ticked) and a message from those pages.</summary>
         [Fact]
         public void FreeExamAttendancePaymentsAndNotices() => SignedIn.Run(() =>
         {
@@ -485,16 +488,16 @@ namespace Solmedex.Tests
             using (var listener = SmsListener(out string url))
             {
                 user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
-                foreach (var send in new[] { new[] { "/Branch/FreeExam/Sms", "فردا", "فردا" }, new[] { "/Branch/FreeExam/Attendance/Sms", "[وضعیت]", "حاضر" } })
+                foreach (var send in new[] { new[] { "Score", "فردا", "فردا" }, new[] { "Attendance", "[وضعیت]", "حاضر" } })
                 {
                     var got = listener.GetContextAsync();
-                    Assert.Equal("پیامک فرستاده شد", user.Post(send[0], "FreeExamID", id, "Sms_Text", send[1], "PhoneTypeList", "7"));
+                    Assert.Equal("پیامک فرستاده شد", user.Send("/Branch/FreeExam/" + send[0] + "/" + id, "/Sms", "Sms_Text", send[1], "PhoneTypeList", "1,7"));
                     Assert.True(got.Wait(10000));
                     got.Result.Response.Close();
                     Assert.Equal(new[] { mobile, send[2] }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
                 }
             }
-            Assert.Equal("پیام فرستاده شد", user.Post("/Branch/FreeExam/Message", "FreeExamID", id, "Message_Subject", name, "Message_Body", "متن"));
+            Assert.Equal("پیام فرستاده شد", user.Send("/Branch/FreeExam/Attendance/" + id, "/Message", "Message_Subject", name, "Message_Body", "متن"));
             Assert.Equal("1", Scalar("select count(*) from Pub_Message where Message_Subject = @p0", name));
         });
 
