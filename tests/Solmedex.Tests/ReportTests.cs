@@ -126,12 +126,14 @@ namespace Solmedex.Tests
             using (var book = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync(page + "/Excel" + query).Result.Content.ReadAsStreamAsync().Result))
                 Assert.Equal(new[] { "مانده", "900000", "500000" }, book.Worksheet(1).Column(book.Worksheet(1).Search("مانده").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
             Assert.Contains("SelectAllFinancialStatus: 2", user.Get("/BRStimul/GetFinancialStatusReport" + query));
-            // The summary: one row per student of the branch, with its sums; Status 1 keeps those in debit, 2 in credit.
+            // The summary: one row per student of the branch, with its sums; Status 1 keeps those in debit, 2 in credit; a message goes to those listed.
             html = user.Send("/Branch/Report/FinancialStatusSummary", "", "Status", "1");
             Assert.Contains("<td>" + student.UserName + "</td>", html);
             Assert.Contains("<td>900000</td>\n            <td>400000</td>\n            <td>500000</td>", html);
             Assert.Contains("/Branch/Report/FinancialStatus?Customer_ID=" + id, html);
             Assert.DoesNotContain(student.UserName, user.Send("/Branch/Report/FinancialStatusSummary", "", "Status", "2"));
+            Assert.Equal("پیام فرستاده شد", user.Send("/Branch/Report/FinancialStatusSummary?Status=1", "/Message", "Message_Subject", "بدهی", "Message_Body", "[مانده]"));
+            Assert.Contains("بدهی", student.Get("/Student/Message"));
             query = "?Department_ID=0&Term_ID=0&CustomerGroup_ID=0&BeginDate=&EndDate=&Status=0";
             using (var book = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync("/Branch/Report/FinancialStatusSummary/Excel" + query).Result.Content.ReadAsStreamAsync().Result))
                 Assert.Equal(new[] { "نام خانوادگی", student.UserName }, book.Worksheet(1).Column(book.Worksheet(1).Search("نام خانوادگی").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
