@@ -25,6 +25,8 @@ public class BranchContactModel
         RequiredFieldList = new List<Pub_RequiredField>();
 
         FieldList = new List<Sms_Field>();
+
+        UserList = new List<UsersInRoles>();
     }
 
     public List<BranchCustomer> VisitorList { get; set; }
@@ -35,4 +37,5 @@ public class BranchContactModel
     public List<Pub_Report> ReportList { get; set; }
     public List<Pub_RequiredField> RequiredFieldList { get; set; }
     public List<Sms_Field> FieldList { get; set; }
+    public List<UsersInRoles> UserList { get; set; }
 }

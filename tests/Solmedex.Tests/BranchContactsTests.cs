@@ -73,7 +73,8 @@ namespace Solmedex.Tests
             Assert.DoesNotContain(name + "x", html);
         });
 
-        /// <summary>A contact is added, listed, followed up (the list shows its last status and finds it by that status) and deleted;
+        /// <summary>A contact is added, listed, followed up (the list shows its last status and finds it by that status, and by its user picked
+        /// from the branch's users, as the advice list offers them) and deleted;
         /// the same mobile again is refused.</summary>
         [Fact]
         public void ContactIsFollowedAndDeleted() => SignedIn.Run(() =>
@@ -93,6 +94,10 @@ namespace Solmedex.Tests
             Assert.Contains("<td>1403/01/11</td>", html);
             Assert.Contains("<td>پیگیری " + name + "</td>", user.Get(list + "&StatusID=" + status.ContactStatus_ID));
             Assert.DoesNotContain("<td>" + name + "</td>", user.Get(list + "&IsStudent=true"));
+            html = user.Send(list, "", "UserID", user.UserID.ToString());
+            Assert.Contains("<option value=\"" + user.UserID + "\" selected=\"selected\">", html);
+            Assert.Contains("<td>" + name + "</td>", html);
+            Assert.Contains("<option value=\"" + user.UserID + "\">", user.Get("/Branch/Advice"));
             html = user.Get("/Branch/Contact/Delete/" + id + "?returnUrl=" + Uri.EscapeDataString(list));
             Assert.Contains("تماس حذف شد.", html);
             Assert.DoesNotContain("<td>" + name + "</td>", html);

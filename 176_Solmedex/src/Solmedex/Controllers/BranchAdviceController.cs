@@ -49,6 +49,7 @@ namespace Solmedex.Controllers
                 Model.RequiredFieldList = Pub_RequiredField.SelectAllPub_RequiredField(CompanyID, 3);
 
                 Model.FieldList = Sms_Field.SelectAllSms_Field(30);
+                Model.UserList = UsersInRoles.SelectAllBranchUsersInRoles(1, int.MaxValue, BranchID, "");
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
             return View("~/Views/Branch/Advice/Index.cshtml", Model);

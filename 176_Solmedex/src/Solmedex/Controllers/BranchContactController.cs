@@ -45,6 +45,7 @@ namespace Solmedex.Controllers
                 model.ContactStatusList = Adv_ContactStatus.SelectAllAdv_ContactStatus(CompanyID, BranchID, false);
                 model.RequiredFieldList = Pub_RequiredField.SelectAllPub_RequiredField(CompanyID, 3);
                 model.FieldList = Sms_Field.SelectAllSms_Field(31); // فرم تماس
+                model.UserList = UsersInRoles.SelectAllBranchUsersInRoles(1, int.MaxValue, BranchID, "", null);
             }
             catch (Exception ex)
             {
