@@ -410,34 +410,43 @@ namespace Solmedex.Tests
             long storage = Sql("insert into Str_Storage (Storage_Company_Ref, Storage_Branch_Ref, Storage_Name) values (@p0, @p1, @p2) returning Storage_ID", user.CompanyID, user.BranchID, "انبار " + user.UserName);
             var stuff = new Str_Stuff { Stuff_Company_Ref = user.CompanyID, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "کتاب " + user.UserName, Stuff_Code = user.UserName, Stuff_CheckStock = true, Stuff_SaleAmount = 250000 };
             Str_Stuff.InsertStr_Stuff(ref stuff);
-            string[] invoice = { "Document_Customer_Ref", Customer(user, user.UserName).ToString(), "Document_Date", "1403/02/10", "DetailsList", "[{\"isNew\":true,\"DocumentDtl_Stuff_Ref\":" + stuff.Stuff_ID
-                + ",\"DocumentDtl_Storage_Ref\":" + storage + ",\"DocumentDtl_Count\":2,\"DocumentDtl_UnitPrice\":250000,\"DocumentDtl_AddedTax\":9,\"Stuff_Name\":\"کتاب\"}]" };
-            Assert.Equal("موجودی کتاب کافی نیست", Said(user.Send("/Branch/Invoice/Sale", "/Branch/Invoice/Register", invoice)));
+            long pen = Stuff(user), customer = Customer(user, user.UserName), cash = CashBox(user, "صندوق " + user.UserName);
+            long type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
+            Sql("update Pub_Branch set Branch_Tax = 9 where Branch_ID = @p0", user.BranchID);
+            string sale = user.Get("/Branch/Invoice/Sale");
+            Assert.Contains("DocumentDtl_AddedTax: 9", sale);
+            Assert.Contains("data-s=\"" + pen + "\"", sale);
+            // The lines as the form's script builds them from the stuff rows' count and price boxes (2 books, a pen at 50000), with the form's storage and the branch's tax.
+            string line = "{\"isNew\":true,\"DocumentDtl_Stuff_Ref\":{0},\"DocumentDtl_Storage_Ref\":" + storage + ",\"DocumentDtl_Count\":{1},\"DocumentDtl_UnitPrice\":{2},\"DocumentDtl_AddedTax\":9,\"Stuff_Name\":\"کتاب " + user.UserName + "\"}";
+            string[] invoice = { "Document_Customer_Ref", customer.ToString(), "Document_Date", "1403/02/10", "DetailsList", "[" + line.Replace("{0}", stuff.Stuff_ID.ToString()).Replace("{1}", "2").Replace("{2}", "250000") + "," + line.Replace("{0}", pen.ToString()).Replace("{1}", "1").Replace("{2}", "50000") + "]" };
+            Assert.Equal("موجودی کتاب " + user.UserName + " کافی نیست", Said(user.Send("/Branch/Invoice/Sale", "/Branch/Invoice/Register", invoice)));
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Purchase", "/Branch/Invoice/Register", invoice.Select(x => x.Replace("\"DocumentDtl_Count\":2", "\"DocumentDtl_Count\":5")).ToArray())));
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Sale", "/Branch/Invoice/Register", invoice)));
+            // The sale paid 200000 in cash from the form's payment row (type, cash box, amount), as its script builds PaymentList.
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Sale", "/Branch/Invoice/Register", invoice.Concat(new[] { "PaymentList", "[{\"Payment_Price\":200000,\"Payment_Date\":\"/Date("
+                + DateTimeOffset.Now.ToUnixTimeMilliseconds() + ")/\",\"Payment_Kind\":1,\"Cash_PaymentType_Ref\":" + type + ",\"Cash_Account_Ref\":" + cash + ",\"Cash_Department_Ref\":null,\"Cash_Term_Ref\":null}]" }).ToArray())));
             Assert.Equal(3, Str_Stuff.fncGetStuffCount(stuff.Stuff_ID, storage, user.YearID));
             Assert.Contains("انبار " + user.UserName, user.Get("/Branch/Storage/ComboBox"));
             // Each kind numbered on from its own last number: the purchase (9) 1, the sale (3) 1; both listed.
             Assert.Equal(11, Sql("select string_agg(Document_Number::text, '' order by Document_ID) from Str_Document where Document_Branch_Ref = @p0", user.BranchID));
             string list = user.Get("/Branch/Invoice");
             Assert.True(list.Contains("name=\"Document_DocumentKind_Ref\" value=\"9\"") && list.Contains("name=\"Document_DocumentKind_Ref\" value=\"3\""), list);
-            long sale = Sql("select Document_ID from Str_Document where Document_Branch_Ref = @p0 and Document_Kind = 0", user.BranchID);
-            string lines = user.Get("/Branch/Invoice/Detail/" + sale);
+            long document = Sql("select Document_ID from Str_Document where Document_Branch_Ref = @p0 and Document_Kind = 0", user.BranchID);
+            string lines = user.Get("/Branch/Invoice/Detail/" + document);
             Assert.Contains("کتاب " + user.UserName, lines);
             Assert.Contains("545000", lines);   // 2 × 250000 with 9% added tax
-            // Paid from the customer's credit (as the payment page starts), then in cash; the list shows final, remaining and paid.
-            long customer = Sql("select Document_Customer_Ref from Str_Document where Document_ID = @p0", sale), type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
+            // Then paid from the customer's credit (as the payment page starts); the list shows final, remaining and paid.
             Sql("insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Year_Ref, Credit_Price, Credit_Date) values (@p0, @p1, @p2, 1000000, now())", user.BranchID, customer, user.YearID);
-            string pay = "/Branch/Invoice/Payment/" + sale;
+            string pay = "/Branch/Invoice/Payment/" + document;
             Assert.Equal("سند مالی ثبت شد.", Said(user.Send(pay, "/Payment/Register", "Payment_Price", "300000")));
-            Assert.Equal("سند مالی ثبت شد.", Said(user.Send(pay, "/Payment/Register", "Payment_Price", "200000", "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", CashBox(user, "صندوق " + user.UserName).ToString())));
             Assert.Equal(700000m, Csh_Credit.fncGetCustomerCredit(customer, user.BranchID));
-            Assert.Matches(@"<td>545000[.0]*</td>\s*<td>45000[.0]*</td>\s*<td>500000[.0]*</td>", user.Get("/Branch/Invoice"));
-            Assert.StartsWith("امکان حذف وجود ندارد:Csh_Payment - Str_DocumentDtl", Said(user.Get("/Branch/Invoice/Delete/" + sale + "?returnUrl=/Branch/Invoice")));
+            Assert.Matches(@"<td>599500[.0]*</td>\s*<td>99500[.0]*</td>\s*<td>500000[.0]*</td>", user.Get("/Branch/Invoice"));
+            Assert.StartsWith("امکان حذف وجود ندارد:Csh_Payment - Str_DocumentDtl", Said(user.Get("/Branch/Invoice/Delete/" + document + "?returnUrl=/Branch/Invoice")));
             for (int i = 0; i < 2; i++)
-                Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Invoice/Payment/Delete/" + Sql("select max(Payment_ID) from Csh_Payment where Payment_Document_Ref = @p0", sale) + "?returnUrl=" + pay)));
-            user.Get("/Branch/Invoice/Detail/Delete/" + Sql("select DocumentDtl_ID from Str_DocumentDtl where DocumentDtl_Document_Ref = @p0", sale) + "?returnUrl=/Branch/Invoice");
-            Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Delete/" + sale + "?returnUrl=/Branch/Invoice")));
+            {
+                Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Invoice/Payment/Delete/" + Sql("select max(Payment_ID) from Csh_Payment where Payment_Document_Ref = @p0", document) + "?returnUrl=" + pay)));
+                user.Get("/Branch/Invoice/Detail/Delete/" + Sql("select max(DocumentDtl_ID) from Str_DocumentDtl where DocumentDtl_Document_Ref = @p0", document) + "?returnUrl=/Branch/Invoice");
+            }
+            Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Delete/" + document + "?returnUrl=/Branch/Invoice")));
         });
         [Fact]
         public void ABankDocumentKeepsItsWorkBookRows() => SignedIn.Run(() =>
@@ -553,6 +562,10 @@ namespace Solmedex.Tests
             Assert.Contains("<option value=\"" + pen + "\">", user.Get("/Branch/Invoice/Order/Detail/" + order));
             Assert.Equal("کالا ثبت شد.", Said(user.Send("/Branch/Invoice/Order/Detail/" + order, "/Order/Detail/Register", "OrderDtl_Stuff_Ref", pen.ToString(), "OrderDtl_UnitPrice", "250000")));
             Assert.Equal(3, Sql("select count(*) from Str_OrderDtl where OrderDtl_Order_Ref = @p0", order));
+            // Its print page: each report prints this order, through the report viewer, which keeps the order's ID.
+            Assert.Contains("href=\"/BStimul/Order/" + order + "\"", user.Get("/Branch/Invoice/Order/List/" + order));
+            Assert.Contains("src=\"/BStimul/GetOrderReport/" + order + "\"", user.Get("/BStimul/Order/" + order));
+            Assert.Contains("SelectAllOrderDetails: 3", user.Get("/BStimul/GetOrderReport/" + order));
             string report = user.Get("/Branch/Report/Order");   // the order report, and its Excel button's rows
             Assert.Contains("سفارش " + user.UserName, user.Send("/Branch/Report/Order", "", "Order_Customer_Ref", customer.ToString()));
             Assert.Contains("formaction=\"/Branch/Report/Order/Excel\"", report);
