@@ -269,6 +269,10 @@ namespace Solmedex.Tests
             string basket = "/Home/Branch/" + branch.Branch_ID + "/Basket";
             long classId = Class(branch.Branch_ID, 400000, 200000, 10), full = Class(branch.Branch_ID, 400000, 0, 0);
             var cls = Classes.SelectClasses(classId);
+            var stuff = new Str_Stuff { Stuff_Company_Ref = 1, Stuff_Branch_Ref = branch.Branch_ID, Stuff_Name = "کتاب", Stuff_Code = "" };
+            Str_Stuff.InsertStr_Stuff(ref stuff);
+            var book = new Edu_ClassStuffRel { ClassStuffRel_Class_Ref = classId, ClassStuffRel_Stuff_Ref = stuff.Stuff_ID, ClassStuffRel_Price = 100 };
+            Edu_ClassStuffRel.InsertEdu_ClassStuffRel(ref book);
             HttpClient guest = Guest();
             Assert.Contains("سبد ثبت نام شما خالی می باشد", Through(guest, RegisterBasket(guest, branch.Branch_ID, 0, 0, "0"), false));
             string add = Regex.Match(Course(guest, branch.Branch_ID, classId), "action=\"([^\"]*/Basket/Registration/" + classId + ")\"").Groups[1].Value;
@@ -282,6 +286,7 @@ namespace Solmedex.Tests
             Assert.Contains("<td>ثبت نام</td>", items);
             Assert.Contains("<td>پیش ثبت نام</td>", items);
             Assert.Contains("name=\"ForceSalary\" value=\"200000", items);
+            Assert.Contains("<input type=\"checkbox\" data-stuff=\"ClassStuffList\" value=\"" + book.ClassStuffRel_ID + "\" />", items);   // the class's stuff is ticked, not typed
             string delete = Regex.Match(items, "href=\"([^\"]*/Basket/Delete/[0-9]+)\"").Groups[1].Value;
             Assert.DoesNotContain("<td>ثبت نام</td>", WebUtility.HtmlDecode(guest.GetStringAsync(delete).Result));
             // A placement exam, from the branch's exam list.
