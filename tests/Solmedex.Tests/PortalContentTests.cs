@@ -223,6 +223,7 @@ namespace Solmedex.Tests
         public void EmploymentRequestFromTheSiteIsListedByKindAndConfirmed() => SignedIn.Run(() =>
         {
             string last = Name("Karimi");
+            Assert.Contains("name=\"Employment_BirthDate\" value=\"" + GlobalFunctions.PersianDate(DateTime.Now) + "\"", Guest("/Home/Employment/2"));   // a date, as the action reads it
             Public<HomeController>("/Home/EmploymentRegister").EmploymentRegister("2", "Reza", last, "0", "0012345678", "r@example.com", "", "", "021", "0912",
                 "1370/01/01", "Tehran", "0", "English", "", "", "", "", null, "/Home/Employment/2");
             var company = SignedIn.As("Company");
