@@ -68,6 +68,7 @@ namespace Solmedex.Tests
             var student = SignedIn.As("Student", teacher.BranchID);
             var school = new School(teacher, student);
             string page = "/Teacher/Attendance/" + school.ClassID + "?SessionID=" + school.SessionID;
+            Assert.Contains("href=\"" + page + "\"", teacher.Get("/Teacher/Attendance"));   // the menu's page links each session with its class
             Assert.Contains("Sara " + student.UserName, teacher.Get(page));
             string list = "[{\"Attendance_ID\":0,\"Attendance_Registration_Ref\":" + school.RegistrationID + ",\"Attendance_ClassSessions_Ref\":"
                 + school.SessionID + ",\"Attendance_Status\":2,\"Attendance_Description\":\"late bus\"}]";
