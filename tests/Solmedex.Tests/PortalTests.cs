@@ -86,7 +86,7 @@ namespace Solmedex.Tests
             new School(teacher, student);
             string studentKey = Membership.GetUser(student.UserName).ProviderUserKey.ToString();
             string teacherKey = Membership.GetUser(teacher.UserName).ProviderUserKey.ToString();
-            Assert.Contains("value=\"" + studentKey + "\"", teacher.Get("/Teacher/Message/New"));
+            Assert.Contains("type=\"checkbox\" data-recipient=\"1\" value=\"" + studentKey + "\"", teacher.Get("/Teacher/Message/New"));   // ticked; the list is built on submit
             string sent = teacher.Send("/Teacher/Message/New", "/Teacher/Message/Register", "Message_Subject", "Homework", "Message_Body", "Page 5", "Recipients", studentKey);
             Assert.Contains("پیام فرستاده شد", sent);
             Assert.Contains("Sara " + student.UserName, sent);
