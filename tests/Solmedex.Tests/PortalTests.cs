@@ -68,6 +68,7 @@ namespace Solmedex.Tests
             var student = SignedIn.As("Student", teacher.BranchID);
             var school = new School(teacher, student);
             string page = "/Teacher/Attendance/" + school.ClassID + "?SessionID=" + school.SessionID;
+            Assert.Contains("href=\"" + page + "\"", teacher.Get("/Teacher/Attendance"));   // the menu's page links each session with its class
             Assert.Contains("Sara " + student.UserName, teacher.Get(page));
             string list = "[{\"Attendance_ID\":0,\"Attendance_Registration_Ref\":" + school.RegistrationID + ",\"Attendance_ClassSessions_Ref\":"
                 + school.SessionID + ",\"Attendance_Status\":2,\"Attendance_Description\":\"late bus\"}]";
@@ -85,7 +86,7 @@ namespace Solmedex.Tests
             new School(teacher, student);
             string studentKey = Membership.GetUser(student.UserName).ProviderUserKey.ToString();
             string teacherKey = Membership.GetUser(teacher.UserName).ProviderUserKey.ToString();
-            Assert.Contains("value=\"" + studentKey + "\"", teacher.Get("/Teacher/Message/New"));
+            Assert.Contains("type=\"checkbox\" data-recipient=\"1\" value=\"" + studentKey + "\"", teacher.Get("/Teacher/Message/New"));   // ticked; the list is built on submit
             string sent = teacher.Send("/Teacher/Message/New", "/Teacher/Message/Register", "Message_Subject", "Homework", "Message_Body", "Page 5", "Recipients", studentKey);
             Assert.Contains("پیام فرستاده شد", sent);
             Assert.Contains("Sara " + student.UserName, sent);
