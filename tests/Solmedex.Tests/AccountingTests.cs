@@ -414,7 +414,7 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "آزمون " + NewCode();
-            user.Post("/Company/OnlineExam/Register", "OnlineExam_ID", "0", "OnlineExam_Department_Ref", "0", "OnlineExam_Name", name, "OnlineExam_QuestionShowType", "0", "OnlineExam_PassScore", "10", "returnUrl", "/Company/OnlineExam");
+            user.Send("/Company/OnlineExam", "/OnlineExam/Register", "OnlineExam_Name", name, "OnlineExam_PassScore", "10");
             Assert.Contains(name, user.Get("/Company/OnlineExam?Keyword=" + Uri.EscapeDataString(name)));
             int total = 0;
             long exam = Exm_OnlineExam.SelectAllExm_OnlineExam(1, 10, ref total, user.CompanyID, 0, null, null, name).Single().OnlineExam_ID;
@@ -422,6 +422,10 @@ namespace Solmedex.Tests
             string html = user.Post("/Company/OnlineExam/Holding/Register", "OnlineExamHolding_ID", "0", "OnlineExamHolding_OnlineExam_Ref", exam.ToString(), "OnlineExamHolding_Date", "1403/04/10", "OnlineExamHolding_BeginTime", "09:30", "OnlineExamHolding_EndTime", "10:__", "returnUrl", times);
             Assert.Contains("1403/04/10 09:30", html);
             Assert.Contains("1403/04/10 10:00", html);
+            Assert.Contains(GlobalFunctions.PersianDate(DateTime.Now) + " 00:00", user.Send(times, "/Holding/Register"));
+            long holding = Exm_OnlineExamHolding.SelectAllExm_OnlineExamHolding(exam).First().OnlineExamHolding_ID;
+            long cls = Sql("insert into Edu_Class (Class_Branch_Ref, Class_Title) values (@p0, @p1) returning Class_ID", user.BranchID, name);
+            Assert.Contains(name, user.Send("/Company/OnlineExam/Class/Data/" + holding, "/Class/Register", "HoldingClassRel_Class_Ref", cls.ToString()));
             string questions = "/Company/OnlineExam/Question/Data/" + exam;
             Assert.Contains("پایتخت ایران؟", user.Post("/Company/OnlineExam/Question/Register", "OnlineExamQuestion_ID", "0", "OnlineExamQuestion_OnlineExam_Ref", exam.ToString(), "OnlineExamQuestion_Text", "پایتخت ایران؟", "OnlineExamQuestion_Grade", "2", "returnUrl", questions));
             long question = Exm_OnlineExamQuestion.SelectAllExm_OnlineExamQuestion(exam).Single().OnlineExamQuestion_ID;
