@@ -387,7 +387,10 @@ namespace Solmedex.Tests
             Assert.Contains("کد قبلاً مورد استفاده قرار گرفته است", user.Post("/Company/Asset/Coding/Register", asset));
             long id = Ast_AssetCoding.SelectAllAst_AssetCoding(1, 100, user.CompanyID).Single(a => a.AssetCoding_Code == code).AssetCoding_ID;
             string page = "/Company/Asset/Coding/Property/Data/" + id;
-            Assert.Contains(name, user.Post("/Company/Asset/Coding/Property/Register", "CodingProperties_ID", "0", "CodingProperties_AssetCoding_Ref", id.ToString(), "CodingProperties_Properties_Ref", property.ToString(), "CodingProperties_Value", "قهوه ای", "returnUrl", page));
+            Assert.Contains(name, user.Send(page, "/Property/Register", "CodingProperties_Properties_Ref", property.ToString(), "CodingProperties_Value", "قهوه ای"));
+            var place = new Ast_Placement { Placement_Branch_Ref = user.BranchID, Placement_Name = "انبار " + code };
+            Ast_Placement.InsertAst_Placement(ref place);
+            Assert.Contains("انبار " + code, user.Send("/Company/Asset/Coding/Place/Data/" + id, "/Place/Register", "UsePlace_Placement_Ref", place.Placement_ID.ToString()));
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Asset/Properties/Delete/" + property));
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Asset/Coding/Delete/" + id + "?returnUrl=/Company/Asset/Coding"));
         });
