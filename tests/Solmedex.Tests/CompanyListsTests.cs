@@ -254,6 +254,7 @@ namespace Solmedex.Tests
             var employType = Pay_EmployType.SelectAllPay_EmployType(1).Single(x => x.EmployType_Name == type);
             Assert.Equal(30, employType.EmployType_Minute);
             string[] add = { "EmployPremium_PremiumType_Ref", premiumID.ToString(), "EmployPremium_Formula", sign + number };
+            Assert.Contains(">" + premium + "<", user.Get("/Company/EmployType/Premiums/Data/" + employType.EmployType_ID));   // offered on the page opened on its own
             user.Send("/Company/EmployType/Premiums/Data/" + employType.EmployType_ID, "/Premiums/Register", add);
             Assert.Contains("عامل قبلاً افزوده شده است", user.Send("/Company/EmployType/Premiums/Data/" + employType.EmployType_ID, "/Premiums/Register", add));
             Assert.Contains(premium, user.Get("/Company/EmployType/Premiums/Data/" + employType.EmployType_ID));
@@ -342,6 +343,7 @@ namespace Solmedex.Tests
             string unit = NewName(), job = NewName();
             user.Send("/Company/OrgChart", "/OrgChart/Register", "OrgChart_Name", unit);
             long id = Pub_OrgChart.SelectAllPub_OrgChart(1).Single(x => x.OrgChart_Name == unit).OrgChart_ID;
+            Assert.Contains(">" + level.OrgLevel_Name + "<", user.Get("/Company/OrgJob/" + id));
             user.Send("/Company/OrgJob/" + id, "/OrgJob/Register", "OrgJob_OrgLevel_Ref", level.OrgLevel_ID.ToString(), "OrgJob_Code", "5", "OrgJob_Name", job);
             Assert.Contains(job, user.Get("/Company/OrgJob/" + id));
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/OrgChart/Delete/" + id));
