@@ -125,7 +125,7 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Company");
             long code = NewCode();
             long cash = Code(user, null, code, "صندوق"), capital = Code(user, null, code + 1, "سرمایه");
-            user.Post("/Company/Accounting/Document/Register", "Document_ID", "0", "Document_Date", "1403/02/01", "Document_Des", "سند افتتاح", "Document_Type", "1", "returnUrl", "/Company/Accounting/Document");
+            user.Send("/Company/Accounting/Document", "/Document/Register", "Document_Date", "1403/02/01", "Document_Des", "سند افتتاح", "Document_Type", "1");
             Assert.Contains("سند افتتاح", user.Get("/Company/Accounting/Document"));
             long doc = Acc_Document.SelectAcc_DocumentByNumber(user.YearID, 1, user.CompanyID).Document_ID;
             string detail = "/Company/Accounting/Document/Detail/Data/" + doc;
@@ -133,6 +133,10 @@ namespace Solmedex.Tests
             user.Post("/Company/Accounting/Document/Detail/Register", "DocumentDtl_ID", "0", "DocumentDtl_Document_Ref", doc.ToString(), "Coll_Code", (code + 1).ToString(), "DocumentDtl_Des", "آورده", "DocumentDtl_Price", "-5000", "returnUrl", detail);
             string html = user.Get(detail);
             Assert.Contains("بدهکار: 5,000 - بستانکار: 5,000", html);
+            long place = Sql("insert into Pub_ChargePlace (ChargePlace_Company_Ref, ChargePlace_Name, ChargePlace_Archive) values (@p0, 'مرکز', false) returning ChargePlace_ID", user.CompanyID);
+            string first = Acc_DocumentDtl.SelectAllAcc_DocumentDtl(1, 10, doc).First().DocumentDtl_ID.ToString();
+            user.Send(detail, "/Detail/Info/Register", "=DocumentDtl_ID", first, "DocumentDtl_ChargePlace_Ref", place.ToString());
+            Assert.Contains("<option value=\"" + place + "\" selected=\"selected\">", user.Get(detail));   // the line's own, in its edit row
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Accounting/Document/Delete/" + doc + "?returnUrl=/Company/Accounting/Document"));
             foreach (var line in Acc_DocumentDtl.SelectAllAcc_DocumentDtl(1, 10, doc))
                 user.Get("/Company/Accounting/Document/Detail/Delete/" + line.DocumentDtl_ID + "?returnUrl=" + detail);
