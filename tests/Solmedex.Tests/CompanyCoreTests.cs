@@ -127,7 +127,14 @@ namespace Solmedex.Tests
             user.Post("/Company/Users/Register", "UserName", name, "Password", "pass1234", "User_FName", "Reza", "User_LName", "Ahmadi", "IsApproved", "on",
                 "BranchList", "[{\"UserBranchRel_Branch_Ref\":" + user.BranchID + ",\"isNew\":true}]", "returnUrl", "/Company/Users");
             Assert.True(Roles.IsUserInRole(name, "Branch"));
+            foreach (long? branch in new long?[] { user.BranchID, null })
+            {
+                var level = new Pub_Access { Access_Company_Ref = 1, Access_Branch_Ref = branch, Access_Name = (branch == null ? "Head " : "Desk ") + name };
+                Pub_Access.InsertPub_Access(ref level);
+            }
             string list = user.Get("/Company/Users?Keyword=" + name);
+            Assert.Contains(">Desk " + name + "<", list);   // the branch's own access levels, as the branch's users page offers them
+            Assert.DoesNotContain("Head " + name, list);
             Assert.Contains(">" + name + "<", list);
             Assert.Contains("دسترسی " + "Branch " + user.UserName, list);
             var added = Pub_User.SelectPub_User(User_UserID: (Guid)Membership.GetUser(name).ProviderUserKey);
