@@ -37,7 +37,8 @@ namespace Solmedex.Tests
             string html = user.Get("/Company/Report/Teacher?CustomerBranchRel_Branch_Ref=" + teacher.BranchID + "&Customer_LName=" + teacher.UserName);
             Assert.DoesNotContain("class=\"error\"", html);
             Assert.Contains("<td>" + teacher.UserName + "</td>", html);
-            Assert.DoesNotContain("<td>" + teacher.UserName + "</td>", user.Get("/Company/Report/Teacher?CustomerBranchRel_Branch_Ref=" + user.BranchID + "&Customer_LName=" + teacher.UserName));
+            // sent again as rendered (as the Excel and print buttons send it), the filter keeps the branch it searched
+            Assert.DoesNotContain("<td>" + teacher.UserName + "</td>", user.Send("/Company/Report/Teacher?CustomerBranchRel_Branch_Ref=" + user.BranchID + "&Customer_LName=" + teacher.UserName, ""));
         });
 
         [Fact]
