@@ -289,8 +289,8 @@ namespace Solmedex.Tests
             Pub_Grade.InsertPub_Grade(ref grade);
             var classType = new Edu_ClassType { ClassType_Company_Ref = 1, ClassType_Name = NewName() };
             Edu_ClassType.InsertEdu_ClassType(ref classType);
-            string html = user.Post("/Company/Grade/ClassType/Register", "GradeClassTypeRel_Grade_Ref", grade.Grade_ID.ToString(), "GradeClassTypeRel_ClassType_Ref", classType.ClassType_ID.ToString(),
-                "GradeClassTypeRel_PriceSession", "250000", "GradeClassTypeRel_PriceHour", "0", "GradeClassTypeRel_Percent", "0");
+            string html = user.Send("/Company/Grade/ClassType/" + grade.Grade_ID, "/ClassType/Register", "GradeClassTypeRel_ClassType_Ref", classType.ClassType_ID.ToString(), "GradeClassTypeRel_PriceSession", "250000");
+            Assert.Contains("اطلاعات ثبت شد.", html);
             Assert.Contains(classType.ClassType_Name, html);
             Assert.Contains("<td>250000</td>", html);
             long rel = Pub_GradeClassTypeRel.SelectAllPub_GradeClassTypeRel(1, grade.Grade_ID).Single().GradeClassTypeRel_ID;
