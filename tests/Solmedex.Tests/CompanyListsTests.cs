@@ -211,6 +211,24 @@ namespace Solmedex.Tests
             Assert.Empty(Edu_CertificateIssue.SelectAllEdu_CertificateIssue(student.Customer_ID, 1));
         });
 
+        /// <summary>A class picked on the registrations' page: its students get the certificate, shown under the registration and delivered.</summary>
+        [Fact]
+        public void RegisteredStudentsGetCertificates() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var student = SignedIn.As("Student");
+            var cls = new Edu_Class { Class_Branch_Ref = student.BranchID, Class_Title = NewName() };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var registration = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = student.CustomerID, Registration_RegDate = DateTime.Now, Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Name = NewName() };
+            Edu_Certificate.InsertEdu_Certificate(ref certificate);
+            string page = "/Company/Certificate/Registration?ClassID=" + cls.Class_ID;
+            Assert.Contains(certificate.Certificate_Name, user.Send(page, "/Registration/Issue", "Certificate_ID", certificate.Certificate_ID.ToString()));
+            Assert.Single(Edu_CertificateIssue.SelectAllEdu_CertificateIssue(student.CustomerID, 1, null, registration.Registration_ID));
+            Assert.Contains("<td>7078</td>", user.Send("/Company/Certificate/Registration/Data/" + registration.Registration_ID, "/Deliver", "CertificateIssue_Number", "7078"));
+        });
+
         /// <summary>A charge place under another: the parent can't go while the child is there.</summary>
         [Fact]
         public void ChargePlaceKeepsItsChildren() => SignedIn.Run(() =>
