@@ -125,7 +125,7 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Company");
             long code = NewCode();
             long cash = Code(user, null, code, "صندوق"), capital = Code(user, null, code + 1, "سرمایه");
-            user.Post("/Company/Accounting/Document/Register", "Document_ID", "0", "Document_Date", "1403/02/01", "Document_Des", "سند افتتاح", "Document_Type", "1", "returnUrl", "/Company/Accounting/Document");
+            user.Send("/Company/Accounting/Document", "/Document/Register", "Document_Date", "1403/02/01", "Document_Des", "سند افتتاح", "Document_Type", "1");
             Assert.Contains("سند افتتاح", user.Get("/Company/Accounting/Document"));
             long doc = Acc_Document.SelectAcc_DocumentByNumber(user.YearID, 1, user.CompanyID).Document_ID;
             string detail = "/Company/Accounting/Document/Detail/Data/" + doc;
@@ -133,6 +133,10 @@ namespace Solmedex.Tests
             user.Post("/Company/Accounting/Document/Detail/Register", "DocumentDtl_ID", "0", "DocumentDtl_Document_Ref", doc.ToString(), "Coll_Code", (code + 1).ToString(), "DocumentDtl_Des", "آورده", "DocumentDtl_Price", "-5000", "returnUrl", detail);
             string html = user.Get(detail);
             Assert.Contains("بدهکار: 5,000 - بستانکار: 5,000", html);
+            long place = Sql("insert into Pub_ChargePlace (ChargePlace_Company_Ref, ChargePlace_Name, ChargePlace_Archive) values (@p0, 'مرکز', false) returning ChargePlace_ID", user.CompanyID);
+            string first = Acc_DocumentDtl.SelectAllAcc_DocumentDtl(1, 10, doc).First().DocumentDtl_ID.ToString();
+            user.Send(detail, "/Detail/Info/Register", "=DocumentDtl_ID", first, "DocumentDtl_ChargePlace_Ref", place.ToString());
+            Assert.Contains("<option value=\"" + place + "\" selected=\"selected\">", user.Get(detail));   // the line's own, in its edit row
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Accounting/Document/Delete/" + doc + "?returnUrl=/Company/Accounting/Document"));
             foreach (var line in Acc_DocumentDtl.SelectAllAcc_DocumentDtl(1, 10, doc))
                 user.Get("/Company/Accounting/Document/Detail/Delete/" + line.DocumentDtl_ID + "?returnUrl=" + detail);
@@ -387,7 +391,10 @@ namespace Solmedex.Tests
             Assert.Contains("کد قبلاً مورد استفاده قرار گرفته است", user.Post("/Company/Asset/Coding/Register", asset));
             long id = Ast_AssetCoding.SelectAllAst_AssetCoding(1, 100, user.CompanyID).Single(a => a.AssetCoding_Code == code).AssetCoding_ID;
             string page = "/Company/Asset/Coding/Property/Data/" + id;
-            Assert.Contains(name, user.Post("/Company/Asset/Coding/Property/Register", "CodingProperties_ID", "0", "CodingProperties_AssetCoding_Ref", id.ToString(), "CodingProperties_Properties_Ref", property.ToString(), "CodingProperties_Value", "قهوه ای", "returnUrl", page));
+            Assert.Contains(name, user.Send(page, "/Property/Register", "CodingProperties_Properties_Ref", property.ToString(), "CodingProperties_Value", "قهوه ای"));
+            var place = new Ast_Placement { Placement_Branch_Ref = user.BranchID, Placement_Name = "انبار " + code };
+            Ast_Placement.InsertAst_Placement(ref place);
+            Assert.Contains("انبار " + code, user.Send("/Company/Asset/Coding/Place/Data/" + id, "/Place/Register", "UsePlace_Placement_Ref", place.Placement_ID.ToString()));
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Asset/Properties/Delete/" + property));
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Asset/Coding/Delete/" + id + "?returnUrl=/Company/Asset/Coding"));
         });
@@ -414,7 +421,7 @@ namespace Solmedex.Tests
         {
             var user = SignedIn.As("Company");
             string name = "آزمون " + NewCode();
-            user.Post("/Company/OnlineExam/Register", "OnlineExam_ID", "0", "OnlineExam_Department_Ref", "0", "OnlineExam_Name", name, "OnlineExam_QuestionShowType", "0", "OnlineExam_PassScore", "10", "returnUrl", "/Company/OnlineExam");
+            user.Send("/Company/OnlineExam", "/OnlineExam/Register", "OnlineExam_Name", name, "OnlineExam_PassScore", "10");
             Assert.Contains(name, user.Get("/Company/OnlineExam?Keyword=" + Uri.EscapeDataString(name)));
             int total = 0;
             long exam = Exm_OnlineExam.SelectAllExm_OnlineExam(1, 10, ref total, user.CompanyID, 0, null, null, name).Single().OnlineExam_ID;
@@ -422,6 +429,10 @@ namespace Solmedex.Tests
             string html = user.Post("/Company/OnlineExam/Holding/Register", "OnlineExamHolding_ID", "0", "OnlineExamHolding_OnlineExam_Ref", exam.ToString(), "OnlineExamHolding_Date", "1403/04/10", "OnlineExamHolding_BeginTime", "09:30", "OnlineExamHolding_EndTime", "10:__", "returnUrl", times);
             Assert.Contains("1403/04/10 09:30", html);
             Assert.Contains("1403/04/10 10:00", html);
+            Assert.Contains(GlobalFunctions.PersianDate(DateTime.Now) + " 00:00", user.Send(times, "/Holding/Register"));
+            long holding = Exm_OnlineExamHolding.SelectAllExm_OnlineExamHolding(exam).First().OnlineExamHolding_ID;
+            long cls = Sql("insert into Edu_Class (Class_Branch_Ref, Class_Title) values (@p0, @p1) returning Class_ID", user.BranchID, name);
+            Assert.Contains(name, user.Send("/Company/OnlineExam/Class/Data/" + holding, "/Class/Register", "HoldingClassRel_Class_Ref", cls.ToString()));
             string questions = "/Company/OnlineExam/Question/Data/" + exam;
             Assert.Contains("پایتخت ایران؟", user.Post("/Company/OnlineExam/Question/Register", "OnlineExamQuestion_ID", "0", "OnlineExamQuestion_OnlineExam_Ref", exam.ToString(), "OnlineExamQuestion_Text", "پایتخت ایران؟", "OnlineExamQuestion_Grade", "2", "returnUrl", questions));
             long question = Exm_OnlineExamQuestion.SelectAllExm_OnlineExamQuestion(exam).Single().OnlineExamQuestion_ID;

@@ -173,7 +173,7 @@ namespace Solmedex.Tests
             var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Name = NewName() };
             Edu_Certificate.InsertEdu_Certificate(ref certificate);
             string page = "/Company/Certificate/FreeExam?BranchID=" + user.BranchID;
-            Assert.Contains(taker.Customer_LName, user.Get(page));
+            Assert.Contains(taker.Customer_LName, user.Send(page, "", "ExamID", exam.Exam_ID.ToString()));   // the filter as rendered, its branch kept
             foreach (string from in new[] { "90", "80" })
                 user.Post("/Company/Certificate/FreeExam/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(), "FreeExam_Branch_Ref", user.BranchID.ToString(),
                     "FreeExamDtl_ScoreFrom", from, "returnUrl", page);
@@ -209,6 +209,24 @@ namespace Solmedex.Tests
             Assert.Contains("تحویل شد", user.Get("/Company/Certificate/Student/Data/" + student.Customer_ID));
             foreach (var item in issued) user.Get("/Company/Certificate/Student/Delete/" + item.CertificateIssue_ID + "?returnUrl=" + page);
             Assert.Empty(Edu_CertificateIssue.SelectAllEdu_CertificateIssue(student.Customer_ID, 1));
+        });
+
+        /// <summary>A class picked on the registrations' page: its students get the certificate, shown under the registration and delivered.</summary>
+        [Fact]
+        public void RegisteredStudentsGetCertificates() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var student = SignedIn.As("Student");
+            var cls = new Edu_Class { Class_Branch_Ref = student.BranchID, Class_Title = NewName() };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var registration = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = student.CustomerID, Registration_RegDate = DateTime.Now, Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Name = NewName() };
+            Edu_Certificate.InsertEdu_Certificate(ref certificate);
+            string page = "/Company/Certificate/Registration?ClassID=" + cls.Class_ID;
+            Assert.Contains(certificate.Certificate_Name, user.Send(page, "/Registration/Issue", "Certificate_ID", certificate.Certificate_ID.ToString()));
+            Assert.Single(Edu_CertificateIssue.SelectAllEdu_CertificateIssue(student.CustomerID, 1, null, registration.Registration_ID));
+            Assert.Contains("<td>7078</td>", user.Send("/Company/Certificate/Registration/Data/" + registration.Registration_ID, "/Deliver", "CertificateIssue_Number", "7078"));
         });
 
         /// <summary>A charge place under another: the parent can't go while the child is there.</summary>
@@ -254,6 +272,7 @@ namespace Solmedex.Tests
             var employType = Pay_EmployType.SelectAllPay_EmployType(1).Single(x => x.EmployType_Name == type);
             Assert.Equal(30, employType.EmployType_Minute);
             string[] add = { "EmployPremium_PremiumType_Ref", premiumID.ToString(), "EmployPremium_Formula", sign + number };
+            Assert.Contains(">" + premium + "<", user.Get("/Company/EmployType/Premiums/Data/" + employType.EmployType_ID));   // offered on the page opened on its own
             user.Send("/Company/EmployType/Premiums/Data/" + employType.EmployType_ID, "/Premiums/Register", add);
             Assert.Contains("عامل قبلاً افزوده شده است", user.Send("/Company/EmployType/Premiums/Data/" + employType.EmployType_ID, "/Premiums/Register", add));
             Assert.Contains(premium, user.Get("/Company/EmployType/Premiums/Data/" + employType.EmployType_ID));
@@ -288,8 +307,8 @@ namespace Solmedex.Tests
             Pub_Grade.InsertPub_Grade(ref grade);
             var classType = new Edu_ClassType { ClassType_Company_Ref = 1, ClassType_Name = NewName() };
             Edu_ClassType.InsertEdu_ClassType(ref classType);
-            string html = user.Post("/Company/Grade/ClassType/Register", "GradeClassTypeRel_Grade_Ref", grade.Grade_ID.ToString(), "GradeClassTypeRel_ClassType_Ref", classType.ClassType_ID.ToString(),
-                "GradeClassTypeRel_PriceSession", "250000", "GradeClassTypeRel_PriceHour", "0", "GradeClassTypeRel_Percent", "0");
+            string html = user.Send("/Company/Grade/ClassType/" + grade.Grade_ID, "/ClassType/Register", "GradeClassTypeRel_ClassType_Ref", classType.ClassType_ID.ToString(), "GradeClassTypeRel_PriceSession", "250000");
+            Assert.Contains("اطلاعات ثبت شد.", html);
             Assert.Contains(classType.ClassType_Name, html);
             Assert.Contains("<td>250000</td>", html);
             long rel = Pub_GradeClassTypeRel.SelectAllPub_GradeClassTypeRel(1, grade.Grade_ID).Single().GradeClassTypeRel_ID;
@@ -342,6 +361,7 @@ namespace Solmedex.Tests
             string unit = NewName(), job = NewName();
             user.Send("/Company/OrgChart", "/OrgChart/Register", "OrgChart_Name", unit);
             long id = Pub_OrgChart.SelectAllPub_OrgChart(1).Single(x => x.OrgChart_Name == unit).OrgChart_ID;
+            Assert.Contains(">" + level.OrgLevel_Name + "<", user.Get("/Company/OrgJob/" + id));
             user.Send("/Company/OrgJob/" + id, "/OrgJob/Register", "OrgJob_OrgLevel_Ref", level.OrgLevel_ID.ToString(), "OrgJob_Code", "5", "OrgJob_Name", job);
             Assert.Contains(job, user.Get("/Company/OrgJob/" + id));
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/OrgChart/Delete/" + id));
