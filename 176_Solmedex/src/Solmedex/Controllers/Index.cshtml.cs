@@ -189,7 +189,7 @@ namespace Solmedex.Controllers
 
             try
             {
-                Edu_CertificateIssues = Edu_CertificateIssue.SelectAllEdu_CertificateIssue(Edu_Registration.SelectEdu_Registration(ID).Registration_Student_Ref, ID);
+                Edu_CertificateIssues = Edu_CertificateIssue.SelectAllEdu_CertificateIssue(Edu_Registration.SelectEdu_Registration(ID).Registration_Student_Ref, long.Parse(CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"])["CompanyID"]), null, ID);
             }
             catch (Exception ex)
             {
