@@ -603,8 +603,10 @@ namespace Solmedex.Tests
             Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = 1 where Branch_ID = @p0", user.BranchID);
             long type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
             long pay = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_FromDate, PersonelPayments_ToDate) values (@p0, '2024-04-20', '2024-05-20') returning PersonelPayments_ID", staff);
-            long term = Sql("insert into Edu_Term (Term_Company_Ref, Term_Branch_Ref, Term_Department_Ref, Term_Name) values (@p0, @p1, @p2, 'بهار') returning Term_ID", user.CompanyID, user.BranchID,
-                Sql("insert into Pub_Department (Department_Company_Ref, Department_Branch_Ref, Department_Name) values (@p0, @p1, 'زبان') returning Department_ID", user.CompanyID, user.BranchID));
+            var spring = new Edu_Term { Term_Company_Ref = user.CompanyID, Term_Branch_Ref = user.BranchID, Term_Name = "بهار",
+                Term_Department_Ref = Sql("insert into Pub_Department (Department_Company_Ref, Department_Branch_Ref, Department_Name) values (@p0, @p1, 'زبان') returning Department_ID", user.CompanyID, user.BranchID) };
+            Edu_Term.InsertEdu_Term(ref spring);   // as the pages make it (with its place among the company's terms)
+            long term = spring.Term_ID;
             string back = "/Branch/PersonelPayment/Payment/" + pay;
             Assert.Equal("سند مالی ثبت شد.", Said(user.Send(back, "/Branch/PersonelPayment/Payment/Register", "Payment_Price", "3500000", "Payment_Date", "1403/02/31",
                 "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Term_Ref", term.ToString())));   // the type, account and term picked from the page's lists
