@@ -56,7 +56,8 @@ language sql stable as $$
     and ($5 is null or x.Date >= $5)
     and ($6 is null or x.Date <= $6) $$;
 
--- The customer's statement: its movements by date, each with what remains after it (debt less demand so far).
+-- The customer's statement: its movements by date, each with what remains after it (debt less demand so far, from
+-- what remained before BeginDate).
 create function SelectAllFinancialStatus(Branch_ID bigint = null, Customer_ID bigint = null, Department_ID bigint = null, Term_ID bigint = null,
   BeginDate timestamp = null, EndDate timestamp = null)
 returns table (RowNumber bigint, Status_Customer_Ref bigint, Status_Date timestamp, Status_Number bigint, Status_Title text,
@@ -64,12 +65,14 @@ returns table (RowNumber bigint, Status_Customer_Ref bigint, Status_Date timesta
   Status_Remain numeric) language sql as $$
   select row_number() over w, l.Status_Customer_Ref, l.Status_Date, l.Status_Number, l.Status_Title, l.Status_Description,
          l.Status_Count, l.Status_Fee, l.Status_Debt, l.Status_Demand, sum(l.Status_Debt - l.Status_Demand) over w
+           + coalesce((select sum(o.Status_Debt - o.Status_Demand) from FinancialStatusLines($1, $2, $3, $4, null, null) o
+                       where o.Status_Date < $5), 0)
   from FinancialStatusLines($1, $2, $3, $4, $5, $6) l
   window w as (order by l.Status_Date, l.Status_Order, l.Status_ID)
   order by 1 $$;
 
--- One row per student of the branch with movements under the filters (those of its customer group), with their sums;
--- Status 1 keeps those left in debit, 2 in credit.
+-- One row per student of the branch with movements under the filters (those of its customer group), with their sums
+-- (the remaining from what remained before BeginDate); Status 1 keeps those left in debit, 2 in credit.
 create function SelectAllFinancialStatusSummary(Status tinyint = null, Branch_ID bigint = null, Department_ID bigint = null, Term_ID bigint = null,
   CustomerGroup_ID bigint = null, BeginDate timestamp = null, EndDate timestamp = null, PageNo integer = null,
   RowCount integer = null)
@@ -83,7 +86,9 @@ returns table (Status_Customer_Ref bigint, Customer_FName text, Customer_LName t
                (select p.CustomerPhoneRel_Phone from Pub_CustomerPhoneRel p where p.CustomerPhoneRel_Customer_Ref = c.Customer_ID
                   and p.CustomerPhoneRel_Phone like '09%' order by p.CustomerPhoneRel_ID limit 1),
                c.Customer_UserID, sum(l.Status_Debt) as Debt, sum(l.Status_Demand) as Demand,
-               sum(l.Status_Debt - l.Status_Demand) as Remain
+               sum(l.Status_Debt - l.Status_Demand)
+                 + coalesce((select sum(o.Status_Debt - o.Status_Demand) from FinancialStatusLines($2, c.Customer_ID, $3, $4, null, null) o
+                             where o.Status_Date < $6), 0) as Remain
         from Pub_CustomerBranchRel b
           join Pub_Customer c on c.Customer_ID = b.CustomerBranchRel_Customer_Ref
           join FinancialStatusLines($2, null, $3, $4, $6, $7) l on l.Status_Customer_Ref = c.Customer_ID

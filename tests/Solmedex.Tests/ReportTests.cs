@@ -123,6 +123,7 @@ namespace Solmedex.Tests
             Assert.Contains("<td>ثبت نام</td>", html);
             Assert.Contains("<td>400000</td>\n            <td>500000</td>", html);   // paid, and what remains
             Assert.DoesNotContain("<td>پرداخت</td>", user.Send(page, "", "Customer_ID", id, "EndDate", "1403/02/02"));
+            Assert.Contains("<td>400000</td>\n            <td>500000</td>", user.Send(page, "", "Customer_ID", id, "BeginDate", "1403/02/03"));   // from what remained before the date
             string query = "?Customer_ID=" + id + "&Department_ID=0&Term_ID=0&BeginDate=&EndDate=";
             using (var book = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync(page + "/Excel" + query).Result.Content.ReadAsStreamAsync().Result))
                 Assert.Equal(new[] { "مانده", "900000", "500000" }, book.Worksheet(1).Column(book.Worksheet(1).Search("مانده").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
@@ -133,6 +134,7 @@ namespace Solmedex.Tests
             Assert.Contains("<td>900000</td>\n            <td>400000</td>\n            <td>500000</td>", html);
             Assert.Contains("/Branch/Report/FinancialStatus?Customer_ID=" + id, html);
             Assert.DoesNotContain(student.UserName, user.Send("/Branch/Report/FinancialStatusSummary", "", "Status", "2"));
+            Assert.Contains("<td>0</td>\n            <td>400000</td>\n            <td>500000</td>", user.Send("/Branch/Report/FinancialStatusSummary", "", "Status", "1", "BeginDate", "1403/02/03"));
             Assert.Equal("پیام فرستاده شد", user.Send("/Branch/Report/FinancialStatusSummary?Status=1", "/Message", "Message_Subject", "بدهی", "Message_Body", "[مانده]"));
             Assert.Contains("بدهی", student.Get("/Student/Message"));
             query = "?Department_ID=0&Term_ID=0&CustomerGroup_ID=0&BeginDate=&EndDate=&Status=0";
