@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Text.RegularExpressions;
 using QuameTia;
 using Xunit;
 
@@ -571,6 +572,16 @@ namespace Solmedex.Tests
             Assert.Contains("formaction=\"/Branch/Report/Order/Excel\"", report);
             using (var excel = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync("/Branch/Report/Order/Excel?Order_Customer_Ref=" + customer).Result.Content.ReadAsStreamAsync().Result))
                 Assert.Equal(new[] { "توضیحات", "سفارش " + user.UserName }, excel.Worksheet(1).Column(excel.Worksheet(1).Search("توضیحات").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
+            // Its sale from its page (the order's customer): one of each line, then the book left, the lines as the form's script builds them from the count boxes, each sold against its order line; what remains follows.
+            string sale = "/Branch/Invoice/Order/Sale/" + order, page = user.Get(sale);
+            Func<string, string> remain = html => string.Join(" ", Regex.Matches(html, @"<tr>\s*(?:<td>[^<]*</td>\s*){6}<td>(\d+)</td>").Cast<Match>().Select(m => m.Groups[1].Value));
+            string[] boxes = Regex.Matches(page, "data-o=\"(\\d+)\" data-s=\"(\\d+)\" data-n=\"([^\"]*)\"").Cast<Match>().Select(m => "{\"isNew\":true,\"DocumentDtl_OrderDtl_Ref\":" + m.Groups[1] + ",\"DocumentDtl_Stuff_Ref\":" + m.Groups[2]
+                + ",\"DocumentDtl_Storage_Ref\":0,\"DocumentDtl_Count\":1,\"DocumentDtl_UnitPrice\":250000,\"DocumentDtl_AddedTax\":0,\"Stuff_Name\":\"" + m.Groups[3] + "\"}").ToArray();
+            Assert.True(page.Contains("name=\"Document_Customer_Ref\" value=\"" + customer + "\"") && remain(page) == "2 1 1", page);
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send(sale, "/Branch/Invoice/Register", "Document_Date", "1403/02/10", "DetailsList", "[" + string.Join(",", boxes) + "]")));
+            Assert.Equal("1 0 0", remain(user.Get(sale)));
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send(sale, "/Branch/Invoice/Register", "Document_Date", "1403/02/10", "DetailsList", "[" + boxes[0] + "]")));
+            Assert.Equal("0 0 0", remain(user.Get(sale)));
             Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Order/Delete/" + order + "?returnUrl=/Branch/Invoice/Order")));
             Sql("update Pub_Branch set Branch_Customer_Ref = @p1 where Branch_ID = @p0", user.BranchID, customer);
             Assert.Contains("درخواست " + user.UserName, user.Send("/Branch/Invoice/Request", "/Request/Register", "Order_Date", "1403/02/10", "Order_Description", "درخواست " + user.UserName, "DetailsList", details));
