@@ -105,8 +105,8 @@ namespace Solmedex.Tests
 
         /// <summary>A free exam for one: a new applicant made on its page is offered to take it; a customer picked on its page registers, a second
         /// is refused until the first is canceled, the first can't come back; the first is assessed in a course picked on its row (the branch's
-        /// assessment search finds it); both takers' scores are entered on the score page and the sums calculated, then deleted; their attendance
-        /// is ticked; its sessions are made and deleted.</summary>
+        /// assessment search finds it); both takers' scores are entered on the score page (found by its exam) and a part calculated from its formula,
+        /// then deleted; their attendance is ticked; its sessions are made and deleted.</summary>
         [Fact]
         public void FreeExamKeepsRegistrationsScoresAndSessions() => SignedIn.Run(() =>
         {
@@ -116,8 +116,8 @@ namespace Solmedex.Tests
             Edu_Exam.InsertEdu_Exam(ref exam);
             var entered = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "شفاهی", ExamScore_LName = "", ExamScore_CalcParam = "A", ExamScore_Formula = "", ExamScore_FormulaDesc = "" };
             Edu_ExamScore.InsertEdu_ExamScore(ref entered);
-            var sum = new Edu_ExamScore { ExamScore_Exam_Ref = exam.Exam_ID, ExamScore_Name = "جمع", ExamScore_LName = "", ExamScore_Type = 1, ExamScore_CalcParam = "", ExamScore_Formula = "", ExamScore_FormulaDesc = "" };
-            Edu_ExamScore.InsertEdu_ExamScore(ref sum);
+            Assert.Contains("<option value=\"3\" selected=\"selected\">محاسباتی</option>", user.Send("/Branch/Exam/Score/Data/" + exam.Exam_ID, "/Branch/Exam/Score/Register", "=ExamScore_ID", "0",
+                "ExamScore_Name", "جمع", "ExamScore_Type", "3", "ExamScore_Formula", "A * 2"));
             string html = user.Send("/Branch/FreeExam", "/Branch/FreeExam/Register", "FreeExam_Exam_Ref", exam.Exam_ID.ToString(), "FreeExam_Name", name,
                 "FreeExam_Date", "1403/02/01", "FreeExam_Time", "09:00", "FreeExam_Capacity", "1", "FreeExam_SessionCount", "2", "FreeExam_SessionDuration", "30");
             Assert.Contains("آزمون آزاد ثبت شد.", html);
@@ -153,15 +153,22 @@ namespace Solmedex.Tests
             Assert.DoesNotContain(name, SignedIn.As("Branch").Get("/Branch/Assessment/Search?Keyword=" + name + "a"));
 
             // The score page's script: a score per filled box (or calculated column) of each taker's row.
-            string page = "/Branch/FreeExam/Score/" + id, scores = "[" + string.Join(",", Regex.Matches(user.Get(page), "data-d=\"(\\d+)\" data-e=\"(\\d+)\" data-s=\"(\\d+)\" data-t=\"(\\d+)\"").Cast<Match>()
+            string page = "/Branch/FreeExam/Score/" + id;
+            html = user.Get(page);
+            Assert.Contains("<option value=\"" + exam.Exam_ID + "\">" + name + "</option>", html);   // the exam filter, with the page's own ID left out
+            Assert.Contains("href=\"" + page + "\"", user.Send(page, "/Branch/FreeExam/Score", "ExamID", exam.Exam_ID.ToString()));
+            string scores = "[" + string.Join(",", Regex.Matches(html, "data-d=\"(\\d+)\" data-e=\"(\\d+)\" data-s=\"(\\d+)\" data-t=\"(\\d+)\"").Cast<Match>()
                 .Select(c => "{\"FreeExamScore_ID\":" + c.Groups[3] + ",\"FreeExamScore_FreeExamDtl_Ref\":" + c.Groups[1] + ",\"FreeExamScore_ExamScore_Ref\":" + c.Groups[2]
                     + ",\"FreeExamScore_Score\":" + (c.Groups[4].Value == "0" ? "12.5" : "0") + ",\"ExamScore_Type\":" + c.Groups[4] + "}")) + "]";
             html = user.Send(page, "/Score/Register", "ScoreList", scores);
             Assert.Contains("نمره ثبت شد.", html);
-            Assert.Equal(4, Regex.Matches(html, "value=\"12.5\"").Count);
+            Assert.Equal(2, Regex.Matches(html, "value=\"12.5\"").Count);
+            Assert.Equal(2, Regex.Matches(html, "value=\"25\"").Count);
             Assert.DoesNotContain("value=\"12.5\"", user.Get("/Branch/FreeExam/Score/Delete/" + id));
             page = "/Branch/FreeExam/Attendance/" + id;
-            var takers = Regex.Matches(user.Get(page), "data-d=\"(\\d+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            html = user.Get(page);
+            Assert.Contains("<option value=\"" + exam.Exam_ID + "\">" + name + "</option>", html);
+            var takers = Regex.Matches(html, "data-d=\"(\\d+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
             html = user.Send(page, "/Attendance/Register", "ExamDetailList", "[{\"FreeExamDtl_ID\":" + takers[0] + ",\"FreeExamDtl_Attend\":false},{\"FreeExamDtl_ID\":" + takers[1] + ",\"FreeExamDtl_Attend\":true}]");
             Assert.Contains("حضور و غیاب ثبت شد.", html);
             Assert.Contains("data-d=\"" + takers[1] + "\" checked", html);

@@ -194,6 +194,7 @@ namespace Solmedex.Tests
             string group = Name("Group"), question = Name("Question"), option = Name("Option");
             string page = user.Post("/Branch/Portal/Question/Group/Register", "QuestionGroup_Name", group);
             Assert.Contains(group, page);
+            Assert.Equal(1, Regex.Matches(page, "<h1>").Count);
             string path = "/Branch/Portal/Question/Data/" + Id(page, "/Branch/Portal/Question/Data/");
             page = user.Send(path, "/Question/Register", "Question_Text", question);
             Assert.Contains(question, page);
@@ -209,6 +210,7 @@ namespace Solmedex.Tests
             string poll = Name("Poll"), question = Name("Question"), option = Name("Option");
             string page = user.Post("/Branch/Portal/Poll/Register", "Poll_ID", "0", "Poll_Title", poll, "Poll_IsPublic", "on", "Poll_Active", "on", "returnUrl", "/Branch/Portal/Poll");
             Assert.Contains("اطلاعات ثبت شد.", page);
+            Assert.Equal(1, Regex.Matches(page, "name=\"Poll_ID\" value=\"0\"").Count);   // the new poll's form, once
             page = page.Substring(page.IndexOf(poll));   // its row: the company's polls are listed too
             string path = "/Branch/Portal/Poll/Question/Data/" + Id(page, "/Branch/Portal/Poll/Question/Data/");
             page = user.Send(path, "/Question/Register", "PollQuestion_Title", question, "PollQuestion_Active", "on");
@@ -227,17 +229,20 @@ namespace Solmedex.Tests
         });
 
         [Fact]
-        public void GuestsMessageIsListedReadAndDeleted() => SignedIn.Run(() =>
+        public void GuestsComplaintIsFoundUnderItsTypeReadAnsweredAndDeleted() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
             string subject = Name("Subject");
             var contact = new Por_Contact { Contact_Company_Ref = 1, Contact_Branch_Ref = user.BranchID, Contact_FullName = "Reza", Contact_Email = subject + "@localhost",
-                Contact_Subject = subject, Contact_Text = "Hello", Contact_Date = DateTime.Now };
+                Contact_Subject = subject, Contact_Text = "Hello", Contact_Date = DateTime.Now, Contact_Type = 1 };   // a complaint, as the public complaint page saves it
             Por_Contact.InsertPor_Contact(ref contact);
-            Assert.Contains(subject, user.Get("/Branch/Portal/Contact"));
+            Assert.DoesNotContain(subject, user.Get("/Branch/Portal/Contact"));
+            string list = user.Send("/Branch/Portal/Contact", "", "Type", "1");
+            Assert.Contains(subject, list);
+            Assert.Contains("<option value=\"1\" selected=\"selected\">", list);
             Assert.Equal("1", user.Get("/Branch/Portal/Contact/Read/" + contact.Contact_ID));
             Assert.True(Por_Contact.SelectPor_Contact(contact.Contact_ID).Contact_Read);
-            Assert.Contains("پاسخ فرستاده شد.", user.Send("/Branch/Portal/Contact", "/Branch/Portal/Contact/Register", "=Contact_ID", contact.Contact_ID.ToString(), "Contact_AnswerText", "Welcome"));
+            Assert.Contains("<td>Welcome</td>", user.Send("/Branch/Portal/Contact?Type=1", "/Branch/Portal/Contact/Register", "=Contact_ID", contact.Contact_ID.ToString(), "Contact_AnswerText", "Welcome"));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/Contact/Delete/" + contact.Contact_ID + "?returnUrl=/Branch/Portal/Contact"));
             Assert.Equal(0, Por_Contact.SelectPor_Contact(contact.Contact_ID).Contact_ID);
         });
@@ -341,7 +346,9 @@ namespace Solmedex.Tests
             var employment = new Por_Employment { Employment_Company_Ref = 1, Employment_Branch_Ref = user.BranchID, Employment_NCode = code, Employment_FName = "Nima",
                 Employment_LName = Name("Applicant"), Employment_Date = DateTime.Now, Employment_Mobile = "09120000000" };
             Por_Employment.InsertPor_Employment(ref employment);
-            Assert.Contains(employment.Employment_LName, user.Get("/Branch/Portal/Employment"));
+            string page = user.Get("/Branch/Portal/Employment");
+            Assert.Contains(employment.Employment_LName, page);
+            Assert.Equal(1, Regex.Matches(page, "<h1>").Count);
             Assert.Equal("1", user.Get("/Branch/Portal/Employment/Read/" + employment.Employment_ID));
             Assert.True(Por_Employment.SelectPor_Employment(employment.Employment_ID).Employment_Read);
             user.Get("/Branch/Portal/Employment/Confirm/Data/" + employment.Employment_ID);
@@ -387,10 +394,12 @@ namespace Solmedex.Tests
             Edu_Certificate.InsertEdu_Certificate(ref certificate);
             var request = new Edu_CertificateRequest { CertificateRequest_Branch_Ref = user.BranchID, CertificateRequest_Student_Ref = student.CustomerID, CertificateRequest_Certificate_Ref = certificate.Certificate_ID, CertificateRequest_Date = DateTime.Now };
             Edu_CertificateRequest.InsertEdu_CertificateRequest(ref request);
-            Assert.Contains(certificate.Certificate_Name, user.Get("/Branch/Portal/CertificateRequest"));
+            string page = user.Get("/Branch/Portal/CertificateRequest");
+            Assert.Contains(certificate.Certificate_Name, page);
+            Assert.Equal(1, Regex.Matches(page, "<h1>").Count);
             Assert.Contains("اطلاعات ویرایش شد.", user.Send("/Branch/Portal/CertificateRequest", "/CertificateRequest/Register", "=CertificateRequest_ID", request.CertificateRequest_ID.ToString(), "CertificateRequest_Status", "2"));
             Assert.Equal(2, Edu_CertificateRequest.SelectEdu_CertificateRequest(request.CertificateRequest_ID).CertificateRequest_Status);
-            string page = user.Send("/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID, "/Payment/Register", "Payment_Price", "50000", "Payment_Kind", "1");
+            page = user.Send("/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID, "/Payment/Register", "Payment_Price", "50000", "Payment_Kind", "1");
             Assert.Contains("اعتبار کافی نیست", page);
             Assert.Contains("مانده: 50,000", page);
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/CertificateRequest/Delete/" + request.CertificateRequest_ID + "?returnUrl=/Branch/Portal/CertificateRequest"));
