@@ -36,7 +36,7 @@ public partial class Teachers_SendReplyMessage : System.Web.UI.Page
 		string ImagePath = "";
         ViewState["ImagePath"] = ImagePath;		
 		
-        if (Request.Files.Count > 0)
+        if (Request.Files.Count > 0 && Request.Files[0].ContentLength > 0)
         {
 			ImagePath = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + System.IO.Path.GetFileName(Request.Files[0].FileName);
             Request.Files[0].SaveAs(Server.MapPath("../" + ImagePath));
@@ -47,21 +47,24 @@ public partial class Teachers_SendReplyMessage : System.Web.UI.Page
         MyWebSite ws = new MyWebSite();
         needConfirm = ws.NeedConfirmMessages();
 
-        string Recipients = Request.Params["Recipients"];
+        foreach (string Recipient in Request.Params["Recipients"].Split(','))
+        {
+            string Recipients = Recipient;
 
-        if (ViewState["typ"].ToString() == "2")
-        {
-            std.GetStdFieldsByMelliCode(Recipients, ViewState["SchoolID"].ToString(), ref RecipientCode, ref StdCount, ref TchCount, ref PrntCount);
-        }
-        else
-        {
-            RecipientCode = Recipients;            
-            Recipients = "";
-            needConfirm = false;
-        }
+            if (ViewState["typ"].ToString() == "2")
+            {
+                std.GetStdFieldsByMelliCode(Recipients, ViewState["SchoolID"].ToString(), ref RecipientCode, ref StdCount, ref TchCount, ref PrntCount);
+            }
+            else
+            {
+                RecipientCode = Recipients;            
+                Recipients = "";
+                needConfirm = false;
+            }
         
         
-        RecCount += insertMessage(Request.Params["Subject"], Request.Params["Message"], RecipientCode, Recipients, ViewState["TeacherCode"].ToString());
+            RecCount += insertMessage(Request.Params["Subject"], Request.Params["Message"], RecipientCode, Recipients, ViewState["TeacherCode"].ToString());
+        }
         
         Response.Write("تعداد " + RecCount.ToString() + " پیام با موفقیت ارسال شد");
 

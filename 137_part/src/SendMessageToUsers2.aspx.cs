@@ -28,7 +28,7 @@ public partial class Teachers_SendMessageToUsers2 : System.Web.UI.Page
         string SenderTeacherCode = ViewState["TeacherCode"].ToString();
         string ImagePath = "";
         ViewState["ImagePath"] = ImagePath;
-        if (Request.Files.Count > 0)
+        if (Request.Files.Count > 0 && Request.Files[0].ContentLength > 0)
         {
             ImagePath = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + System.IO.Path.GetFileName(Request.Files[0].FileName);
             Request.Files[0].SaveAs(Server.MapPath("../" + ImagePath));

@@ -297,17 +297,20 @@ namespace Solmedex.Tests
         }
 
         [Fact]
-        public void AdminAndTeacherWriteToAStudentByNationalCode()
+        public void AdminAndTeacherWriteToStudentsByNationalCode()
         {
             Guid school = WebFormsSite.NewSchool();
             string ncode = WebFormsSite.NewStudent(school, "pass");
             var admin = new WebFormsSite();
             admin.SignInAdmin(school, 301);
             var teacher = new WebFormsSite();
-            teacher.SignInTeacher(school);
+            SchoolWithAClass(school, teacher.SignInTeacher(school));
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode, TermCode) select -900010, @s, StdCode, GroupID, 71, 3 from Students where NCode = @n", ("@s", school), ("@n", ncode));
             admin.Open("/Admin/SendReplyMessage.aspx?schoolid=" + school + "&typ=3&Recipients=" + ncode + "&Subject=a&Message=b");
-            teacher.Open("/Teachers/SendReplyMessage.aspx?typ=2&Recipients=" + ncode + "&Subject=c&Message=d");
-            Assert.Equal(2, Convert.ToInt32(Scalar("select count(*) from Messages m join Students s on s.StdCode = m.RecipientCode and s.NCode = m.RecipientNCode where m.SchoolID = @s and m.MessageType in (2, 3)", school)));
+            var page = teacher.Open("/Teachers/SendMessageToStudents.aspx").Post(null, new Dictionary<string, string> { ["ddlTerms"] = "3" });
+            Assert.Contains("مریم یگانه", page.Text("students"));
+            Assert.Contains("تعداد 2 پیام با موفقیت ارسال شد", page.Submit("send", new Dictionary<string, string> { ["Recipients"] = ncode + ",0099887766", ["Subject"] = "c", ["Message"] = "d" }).Html);
+            Assert.Equal(3, Convert.ToInt32(Scalar("select count(*) from Messages m join Students s on s.StdCode = m.RecipientCode and s.NCode = m.RecipientNCode and s.SchoolID = m.SchoolID where m.SchoolID = @s and m.MessageType in (2, 3)", school)));
         }
     
 

@@ -449,6 +449,10 @@ namespace Solmedex.Tests
             Assert.Contains("فصل یک", page.Text("attachments"));
             Assert.Equal("%PDF-1.4", site.Open("/" + Regex.Match(page.Html, "href='\\.\\./(ClassAttachments/[^']*)'").Groups[1].Value).Html);
             long id = Convert.ToInt64(WebFormsSite.Scalar("select ClassAttachment_ID from ClassAttachment where ClassAttachment_SchoolID = @s and ClassAttachment_ClassCode = 11 and ClassAttachment_Active and not ClassAttachment_CanDownload and ClassAttachment_MimeType = 'application/pdf'", ("@s", school)));
+            Assert.Equal(2, Regex.Matches(page.Html, "<input type=\"file\" name=\"fileUpload\" required />").Count);
+            page = page.Submit("attachment" + id, new Dictionary<string, string> { ["desc"] = "فصل دو" }, ("fileUpload", "note.txt", System.Text.Encoding.UTF8.GetBytes("متن")));
+            Assert.Contains("فصل دو", page.Text("attachments"));
+            Assert.Equal("text/plain", WebFormsSite.Scalar("select ClassAttachment_MimeType from ClassAttachment where ClassAttachment_ID = @i", ("@i", id)));
 
             page.Submit("delete" + id);
             Assert.Equal(0, Count("select count(*) from ClassAttachment where ClassAttachment_SchoolID = @s", ("@s", school)));

@@ -154,7 +154,8 @@ namespace Solmedex.Tests
             int id = Convert.ToInt32(Value("insert into Messages (SchoolID, MessageSubject, MessageBody, MessageDate, SenderCode, RecipientCode, MessageType, Confirmed) " +
                 "values (@s, @t, N'متن پیام', @d, 'T1', 'admin', 4, 0); select SCOPE_IDENTITY()", ("@s", school), ("@t", subject), ("@d", DateTime.Now)));
 
-            var page = site.Open("/Admin/ConfirmMessages.aspx").Post("btnReg", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
+            var page = site.Open("/Admin/" + Regex.Match(site.Open("/Admin/Default.aspx").Html, "href=\"(ConfirmMessages.aspx)\"").Groups[1].Value)
+                .Post("btnReg", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
             Assert.Contains(subject, page.Html);
             page.Post(Id(page, "lnkConfirm"));
             Assert.Equal(true, Value("select Confirmed from Messages where MessageID = @m", ("@m", id)));
@@ -275,17 +276,19 @@ namespace Solmedex.Tests
         {
             Guid school = WebFormsSite.NewSchool();
             var admin = new WebFormsSite();
-            string username = admin.SignInAdmin(school);
+            string username = admin.SignInAdmin(school, 301);
             var teacher = new WebFormsSite();
             string code = teacher.SignInTeacher(school);
             string subject = "جلسه " + Guid.NewGuid();
 
-            Assert.Contains("تعداد 1 پیام با موفقیت ارسال شد", teacher.Open("/Teachers/SendMessageToUsers2.aspx?Recipients=" + username + "&Subject=" + Uri.EscapeDataString(subject) + "&Message=x").Html);
+            Assert.Contains("تعداد 1 پیام با موفقیت ارسال شد", teacher.Open("/Teachers/SendMessageToUsers.aspx").Submit("send", new Dictionary<string, string> { ["Recipients"] = username, ["Subject"] = subject, ["Message"] = "x" }).Html);
             Assert.Contains("تعداد 1 پیام با موفقیت ارسال شد", admin.Open("/Admin/SendMessageToTeachers2.aspx?SchoolID=" + school + "&Recipients=" + code + "&Subject=" + Uri.EscapeDataString(subject) + "&Message=x").Html);
             Assert.Equal(2, Convert.ToInt32(Value("select count(*) from Messages where MessageSubject = @t and MessageType = 4", ("@t", subject))));
             Assert.Contains("لطفا مجدد وارد سامانه شوید", new WebFormsSite().Open("/Admin/SendMessageToTeachers2.aspx?Recipients=x").Html);
 
             int id = Convert.ToInt32(Value("select MessageID from Messages where MessageSubject = @t and RecipientCode = @u", ("@t", subject), ("@u", username)));
+            var inbox = admin.Open("/Admin/" + System.Net.WebUtility.HtmlDecode(Regex.Match(admin.Open("/Admin/Default.aspx").Html, "href=\"(Inbox2.aspx[^\"]*)\"").Groups[1].Value));
+            Assert.Equal("x", admin.Open("/Admin/" + System.Net.WebUtility.HtmlDecode(Regex.Match(inbox.Html, "href='(Message.aspx[^']*)'>" + subject).Groups[1].Value)).Text("body"));
             var page = admin.Open("/Admin/DeleteMessages.aspx?sent=0&IDList=" + id + "&ReturnURL=" + Uri.EscapeDataString("/Admin/Default.aspx"));
             Assert.EndsWith("/Admin/Default.aspx", page.Url);
             Assert.Equal(true, Value("select Deleted from Messages where MessageID = @m", ("@m", id)));

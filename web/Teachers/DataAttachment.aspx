@@ -5,7 +5,7 @@
         عنوان <input type="text" name="title" /> شرح <input type="text" name="desc" />
         <label><input type="checkbox" name="active" value="true" /> فعال</label>
         <label><input type="checkbox" name="canDownload" value="true" /> قابل دریافت</label>
-        <input type="file" name="fileUpload" />
+        <input type="file" name="fileUpload" required />
         <button type="submit">ثبت</button>
     </form>
     <asp:Repeater ID="rptrAttachment" runat="server">
@@ -16,7 +16,7 @@
                 <input type="text" name="title" value="<%# Eval("ClassAttachment_Title") %>" /> <input type="text" name="desc" value="<%# Eval("ClassAttachment_Description") %>" />
                 <label><input type="checkbox" name="active" value="true" <%# (bool)Eval("ClassAttachment_Active") ? "checked" : "" %> /> فعال</label>
                 <label><input type="checkbox" name="canDownload" value="true" <%# (bool)Eval("ClassAttachment_CanDownload") ? "checked" : "" %> /> قابل دریافت</label>
-                <input type="file" name="fileUpload" />
+                <input type="file" name="fileUpload" required />
                 <button type="submit">ذخیره</button></form></td>
             <td><form id="delete<%# Eval("ClassAttachment_ID") %>" method="post" action="RegAttachment.aspx?id=<%# Eval("ClassAttachment_ID") %>&amp;action=del">
                 <input type="hidden" name="id" value="<%# Eval("ClassAttachment_ID") %>" /><input type="hidden" name="sid" value="<%# Eval("ClassAttachment_SchoolID") %>" />
