@@ -7,8 +7,12 @@ create table Csh_Payment (
   Payment_Date timestamp, Payment_Price numeric, Payment_Kind tinyint, Payment_IsReturn boolean,
   Payment_IsDue boolean, Payment_PersonelPayment_Ref bigint, Payment_PersonelPremiumDtl_Ref bigint);
 
+-- The payment with the cash (and its work-book rows) or the credit it was paid from, made with it (CashPaymentCredit's inserts).
 create function DeleteCsh_Payment(Payment_ID bigint = null)
 returns void language sql as $$
+  delete from Csh_CashDtl where CashDtl_Cash_Ref = (select Payment_Cash_Ref from Csh_Payment where Payment_ID = $1);
+  delete from Csh_Cash where Cash_ID = (select Payment_Cash_Ref from Csh_Payment where Payment_ID = $1);
+  delete from Csh_Credit where Credit_ID = (select Payment_Credit_Ref from Csh_Payment where Payment_ID = $1);
   delete from Csh_Payment where Payment_ID = $1 $$;
 
 create function SelectNewRegistrationPaymentPrice(Payment_Branch_Ref bigint = null, Payment_DateFrom timestamp = null, Payment_DateTo timestamp = null)

@@ -434,11 +434,22 @@ namespace Solmedex.Tests
             string lines = user.Get("/Branch/Invoice/Detail/" + document);
             Assert.Contains("کتاب " + user.UserName, lines);
             Assert.Contains("545000", lines);   // 2 × 250000 with 9% added tax
+            // Its printout, from its page: the viewer of the invoice's report, the default one or the branch's own.
+            var report = new Pub_Report { Report_Company_Ref = user.CompanyID, Report_Branch_Ref = user.BranchID, Report_Name = "فاکتور " + user.UserName, Report_File = "/BStimul/Invoice.mrt", Report_ForBranch = true, Report_Language = "fa" };
+            Pub_Report.InsertPub_Report(ref report);
+            string page = user.Get("/Branch/Invoice/Update/" + document);
+            Assert.Contains("href=\"/BStimul/Invoice/" + document + "\"", page);
+            Assert.Contains("href=\"/BStimul/Invoice/" + document + "?ReportID=" + report.Report_ID + "\"", page);
+            Assert.Contains("src=\"/BStimul/GetInvoiceReport/" + document + "?ReportID=" + report.Report_ID + "\"", user.Get("/BStimul/Invoice/" + document + "?ReportID=" + report.Report_ID));
+            Assert.Contains("SelectAllDocumentDetails: 2", user.Get("/BStimul/GetInvoiceReport/" + document));
             // Then paid from the customer's credit (as the payment page starts); the list shows final, remaining and paid.
             Sql("insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Year_Ref, Credit_Price, Credit_Date) values (@p0, @p1, @p2, 1000000, now())", user.BranchID, customer, user.YearID);
             string pay = "/Branch/Invoice/Payment/" + document;
             Assert.Equal("سند مالی ثبت شد.", Said(user.Send(pay, "/Payment/Register", "Payment_Price", "300000")));
             Assert.Equal(700000m, Csh_Credit.fncGetCustomerCredit(customer, user.BranchID));
+            string credits = "/Branch/Credit?CustomerID=" + customer, box = "/Branch/Document/Cash?ReportType=2&AccountID=" + cash;
+            Assert.Contains("-300000", user.Get(credits));
+            Assert.Contains("/Branch/Document/Delete/", user.Get(box));   // the sale's cash in the cash box
             Assert.Matches(@"<td>599500[.0]*</td>\s*<td>99500[.0]*</td>\s*<td>500000[.0]*</td>", user.Get("/Branch/Invoice"));
             Assert.StartsWith("امکان حذف وجود ندارد:Csh_Payment - Str_DocumentDtl", Said(user.Get("/Branch/Invoice/Delete/" + document + "?returnUrl=/Branch/Invoice")));
             for (int i = 0; i < 2; i++)
@@ -446,6 +457,10 @@ namespace Solmedex.Tests
                 Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Invoice/Payment/Delete/" + Sql("select max(Payment_ID) from Csh_Payment where Payment_Document_Ref = @p0", document) + "?returnUrl=" + pay)));
                 user.Get("/Branch/Invoice/Detail/Delete/" + Sql("select max(DocumentDtl_ID) from Str_DocumentDtl where DocumentDtl_Document_Ref = @p0", document) + "?returnUrl=/Branch/Invoice");
             }
+            // The payments' credit and cash went with them: the credit as it was, the cash box empty.
+            Assert.DoesNotContain("-300000", user.Get(credits));
+            Assert.Equal(1000000m, Csh_Credit.fncGetCustomerCredit(customer, user.BranchID));
+            Assert.DoesNotContain("/Branch/Document/Delete/", user.Get(box));
             Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Delete/" + document + "?returnUrl=/Branch/Invoice")));
         });
         [Fact]
