@@ -8,3 +8,8 @@ returns setof Str_DocumentKind language sql as $$
   select * from Str_DocumentKind v
   where ($1 is null or v.DocumentKind_ID = $1)
   order by v.DocumentKind_ID $$;
+
+-- The store document kinds the code sets by ID (BranchInvoiceController: 1 stock, 3 sale, 9 purchase, 27 a registration's sale).
+insert into Str_DocumentKind (DocumentKind_ID, DocumentKind_Name) values
+  (1, 'موجودی'), (3, 'فاکتور فروش'), (9, 'فاکتور خرید'), (27, 'فروش');
+select setval(pg_get_serial_sequence('str_documentkind', 'documentkind_id'), 27);

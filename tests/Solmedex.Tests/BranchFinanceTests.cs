@@ -442,7 +442,9 @@ namespace Solmedex.Tests
             Assert.Contains("href=\"/BStimul/Invoice/" + document + "\"", page);
             Assert.Contains("href=\"/BStimul/Invoice/" + document + "?ReportID=" + report.Report_ID + "\"", page);
             Assert.Contains("src=\"/BStimul/GetInvoiceReport/" + document + "?ReportID=" + report.Report_ID + "\"", user.Get("/BStimul/Invoice/" + document + "?ReportID=" + report.Report_ID));
-            Assert.Contains("SelectAllDocumentDetails: 2", user.Get("/BStimul/GetInvoiceReport/" + document));
+            string printout = user.Get("/BStimul/GetInvoiceReport/" + document);
+            Assert.Contains("SelectAllDocumentDetails: 2", printout);
+            Assert.Contains("InvoiceTitle: فاکتور فروش", printout);   // the kind's name
             // Then paid from the customer's credit (as the payment page starts); the list shows final, remaining and paid.
             Sql("insert into Csh_Credit (Credit_Branch_Ref, Credit_Customer_Ref, Credit_Year_Ref, Credit_Price, Credit_Date) values (@p0, @p1, @p2, 1000000, now())", user.BranchID, customer, user.YearID);
             string pay = "/Branch/Invoice/Payment/" + document;
