@@ -6,7 +6,7 @@ create table Edu_WaitingListDiscount (
 
 create function DeleteEdu_WaitingListDiscount(WaitingListDiscount_ID bigint = null, WaitingListDiscount_WaitingList_Ref bigint = null)
 returns void language sql as $$
-  delete from Edu_WaitingListDiscount where WaitingListDiscount_ID = $1 and WaitingListDiscount_WaitingList_Ref = $2 $$;
+  delete from Edu_WaitingListDiscount where WaitingListDiscount_ID = $1 and ($2 is null or WaitingListDiscount_WaitingList_Ref = $2) $$;
 
 create function InsertEdu_WaitingListDiscount(WaitingListDiscount_WaitingList_Ref bigint = null, WaitingListDiscount_DiscountType_Ref bigint = null,
   WaitingListDiscount_Value numeric = null, WaitingListDiscount_Desc text = null)

@@ -254,17 +254,43 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             Permit(user, '1');
             var student = SignedIn.As("Student", user.BranchID);
+            var link = Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(student.CustomerID)[0];
+            link.CustomerBranchRel_Ok = true;   // a confirmed student: the page's picker offers it
+            Pub_CustomerBranchRel.UpdatePub_CustomerBranchRel_Ok(link);
             var cls = NewClass(user);
-            var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 150 };
+            var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 150, DiscountType_Active = true };
             Pub_DiscountType.InsertPub_DiscountType(ref type);
-            string page = "/Branch/Waiting/Data?Keyword=" + student.UserName;
-            string after = user.Post("/Branch/Waiting/Register", "WaitingList_Student_Ref", student.CustomerID.ToString(), "WaitingList_Course_Ref", cls.Class_Course_Ref.ToString(),
-                "WaitingList_Term_Ref", cls.Class_Term_Ref.ToString(), "WaitingList_Salary", "1000", "WaitingList_Date", "1403/02/15", "DiscountList", type.DiscountType_ID.ToString(), "returnUrl", "/Branch/Waiting");
-            Assert.Contains("اطلاعات ثبت شد.", after);
-            long waiting = long.Parse(Regex.Match(user.Get(page), @"<td>(\d+)</td>").Groups[1].Value);
-            Assert.Equal(150m, Edu_WaitingListDiscount.SelectAllEdu_WaitingListDiscount(waiting).Single().WaitingListDiscount_Value);
-            after = user.Post("/Branch/Waiting/Registration", "Registration_Class_Ref", cls.Class_ID.ToString(), "Registration_Salary", "1000", "Registration_RegDate", "1403/02/15",
-                "WaitingListList", waiting.ToString(), "returnUrl", "/Branch/Waiting");
+            var access = new UserDiscounts { UserDiscountRel_DiscountType_Ref = type.DiscountType_ID, UserDiscountRel_Branch_Ref = user.BranchID, UserDiscountRel_User_Ref = user.UserID };
+            UserDiscounts.InsertPub_UserDiscountRel(ref access);   // the page ticks the user's discount types
+            var own = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "O " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 100, DiscountType_Active = true };
+            Pub_DiscountType.InsertPub_DiscountType(ref own);
+            var held = new CustomerDiscount { CustomerDiscountRel_Branch_Ref = user.BranchID, CustomerDiscountRel_Customer_Ref = student.CustomerID, CustomerDiscountRel_DiscountType_Ref = own.DiscountType_ID,
+                CustomerDiscountRel_Amount = 100, CustomerDiscountRel_Description = "", CustomerDiscountRel_BeginDate = "", CustomerDiscountRel_EndDate = "" };
+            CustomerDiscount.InsertPub_CustomerDiscountRel(ref held);
+            var stuff = new Str_Stuff { Stuff_Company_Ref = 1, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "Book " + user.UserName, Stuff_Code = user.UserName, Stuff_SaleAmount = 75 };
+            Str_Stuff.InsertStr_Stuff(ref stuff);
+            // The student picked, the page ticks the student's own discount; the lists as the new entry's script builds them from the ticks and the stuff row's count and price boxes.
+            string form = user.Send("/Branch/Waiting", "/Branch/Waiting", "=WaitingList_Student_Ref", "0", "WaitingList_Student_Ref", student.CustomerID.ToString());
+            Assert.Contains("data-customer-discount value=\"" + held.CustomerDiscountRel_ID + "\" checked", form);
+            Assert.Contains("data-discount value=\"" + type.DiscountType_ID + "\"", form);
+            Assert.Contains("data-stuff=\"" + stuff.Stuff_ID + "\" value=\"0\" /> <input type=\"text\" size=\"8\" value=\"75\"", form);
+            string list = user.Send("/Branch/Waiting?WaitingList_Student_Ref=" + student.CustomerID, "/Branch/Waiting/Register", "WaitingList_Course_Ref", cls.Class_Course_Ref.ToString(),
+                "WaitingList_Term_Ref", cls.Class_Term_Ref.ToString(), "WaitingList_Salary", "1000", "WaitingList_Date", "1403/02/15", "CustomerDiscountList", held.CustomerDiscountRel_ID.ToString(),
+                "DiscountList", type.DiscountType_ID.ToString(), "StuffList", "[{\"DocumentDtl_Stuff_Ref\":" + stuff.Stuff_ID + ",\"DocumentDtl_Count\":2,\"DocumentDtl_UnitPrice\":75,\"DocumentDtl_AddedTax\":0,\"DocumentDtl_Description\":\"\"}]");
+            Assert.Contains("اطلاعات ثبت شد.", list);
+            var stuffLink = Regex.Match(list, "href=\"(/Branch/Waiting/Stuff/" + cls.Class_Course_Ref + "\\?WaitingListID=(\\d+))\"");   // the row's stuff link: its course and itself
+            long waiting = long.Parse(stuffLink.Groups[2].Value);
+            Assert.Equal(new[] { 100m, 150m }, Edu_WaitingListDiscount.SelectAllEdu_WaitingListDiscount(waiting).Select(d => d.WaitingListDiscount_Value));
+            // More stuff from the row's stuff page, listed on the entry's invoice with the entry's own.
+            string after = user.Send(stuffLink.Groups[1].Value, "/Branch/Waiting/Stuff/Register", "Detail_Price", "80", "Detail_Count", "3");
+            Assert.Matches("<td>2</td>\\s*<td>75</td>[\\s\\S]*<td>3</td>\\s*<td>80</td>", after);
+            // The row deletes each of its discounts by its own link.
+            after = user.Get(Regex.Match(list, "href=\"(/Branch/Waiting/Discount/Delete/[^\"]*)\">حذف تخفیف 100<").Groups[1].Value);
+            Assert.Contains("اطلاعات حذف شد.", after);
+            Assert.Contains("data-waiting value=\"" + waiting + "\"", after);
+            // The class picked from the page's list, the ticked row joined into WaitingListList as the form's script joins it.
+            string picked = Regex.Match(after, "href=\"(/Branch/Waiting\\?[^\"]*ClassID=" + cls.Class_ID + ")\"").Groups[1].Value;
+            after = user.Send(picked, "/Branch/Waiting/Registration", "WaitingListList", waiting.ToString());
             Assert.Contains("ثبت نام انجام شد.", after);
             var w = Edu_WaitingList.SelectEdu_WaitingList(waiting);
             Assert.True(w.WaitingList_Registered);
