@@ -284,6 +284,8 @@ namespace Solmedex.Tests
             // More stuff from the row's stuff page, listed on the entry's invoice with the entry's own.
             string after = user.Send(stuffLink.Groups[1].Value, "/Branch/Waiting/Stuff/Register", "Detail_Price", "80", "Detail_Count", "3");
             Assert.Matches("<td>2</td>\\s*<td>75</td>[\\s\\S]*<td>3</td>\\s*<td>80</td>", after);
+            after = user.Get(Regex.Match(after, "<td>3</td>\\s*<td>80</td>[\\s\\S]*?href=\"(/Branch/Waiting/Stuff/Delete/[^\"]*)\"").Groups[1].Value);   // and deleted by its own link
+            Assert.True(Regex.IsMatch(after, "<td>2</td>\\s*<td>75</td>") && !Regex.IsMatch(after, "<td>3</td>\\s*<td>80</td>"), after);
             // The row deletes each of its discounts by its own link.
             after = user.Get(Regex.Match(list, "href=\"(/Branch/Waiting/Discount/Delete/[^\"]*)\">حذف تخفیف 100<").Groups[1].Value);
             Assert.Contains("اطلاعات حذف شد.", after);
