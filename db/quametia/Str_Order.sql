@@ -91,4 +91,5 @@ returns bigint language sql as $$
 -- An order goes, with its lines, until a sale invoice is made from it (its callers read a bool).
 create function CanDeleteStr_Order(Order_ID bigint = null)
 returns boolean language sql as $$
-  select not exists (select 1 from Str_Document where Document_Order_Ref = $1) $$;
+  select not exists (select 1 from Str_Document where Document_Order_Ref = $1)
+     and not exists (select 1 from Str_DocumentDtl l join Str_OrderDtl o on o.OrderDtl_ID = l.DocumentDtl_OrderDtl_Ref where o.OrderDtl_Order_Ref = $1) $$;

@@ -599,10 +599,11 @@ namespace Solmedex.Tests
             Assert.Equal("1 0 0", remain(user.Get(sale)));
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send(sale, "/Branch/Invoice/Register", "Document_Date", "1403/02/10", "DetailsList", "[" + boxes[0] + "]")));
             Assert.Equal("0 0 0", remain(user.Get(sale)));
-            Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Order/Delete/" + order + "?returnUrl=/Branch/Invoice/Order")));
-            Sql("update Pub_Branch set Branch_Customer_Ref = @p1 where Branch_ID = @p0", user.BranchID, customer);
+            Assert.Equal("امکان حذف سفارش به دلیل صدور فاکتور فروش وجود ندارد", Said(user.Get("/Branch/Invoice/Order/Delete/" + order + "?returnUrl=/Branch/Invoice/Order")));   // sold
+            long centre = Customer(user, "مرکز");
+            Sql("update Pub_Branch set Branch_Customer_Ref = @p1 where Branch_ID = @p0", user.BranchID, centre);
             Assert.Contains("درخواست " + user.UserName, user.Send("/Branch/Invoice/Request", "/Request/Register", "Order_Date", "1403/02/10", "Order_Description", "درخواست " + user.UserName, "DetailsList", details));
-            long request = Sql("select Order_ID from Str_Order where Order_Customer_Ref = @p0", customer);
+            long request = Sql("select Order_ID from Str_Order where Order_Customer_Ref = @p0", centre);
             Assert.Equal(2, Sql("select count(*) from Str_OrderDtl where OrderDtl_Order_Ref = @p0", request));
             Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Request/Delete/" + request + "?returnUrl=/Branch/Invoice/Request")));
         });
