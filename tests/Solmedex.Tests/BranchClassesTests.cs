@@ -75,6 +75,8 @@ namespace Solmedex.Tests
             string terms = user.Get("/Branch/Term/Data");
             Assert.Contains("Dep" + user.BranchID + user.UserName, terms);
             Assert.DoesNotContain("Dep" + (user.BranchID + 100000) + user.UserName, terms);
+            string department = Regex.Match(terms, "<option value=\"(\\d+)\">Dep" + user.BranchID + user.UserName + "</option>").Groups[1].Value;   // a new term's department picked from the list, its row showing it
+            Assert.Contains("<option value=\"" + department + "\" selected=\"selected\">", user.Send("/Branch/Term", "/Branch/Term/Register", "=Term_ID", "0", "Term_Name", "D" + user.UserName, "Term_Department_Ref", department));
             var cls = NewClass(user);
             var session = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = 1, ClassSessions_Date = DateTime.Today, ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
             Edu_ClassSessions.InsertEdu_ClassSessions(ref session);
@@ -320,8 +322,28 @@ namespace Solmedex.Tests
             Assert.Contains(name, user.Get("/Branch/Customer/Search?Kind=1&Keyword=" + name));   // the search the modal's form opens
             long id = Pub_Customer.SelectPub_Customer(code, 1).Customer_ID;
             Assert.Equal(2, Regex.Matches(form, "data-phone=\"2\"").Count);   // the student's row adds a phone from the same boxes
-            user.Send(page, "/Branch/Student/Register", "=Customer_ID", id.ToString(), "PhoneList", "[" + string.Format(phone, 2, "092" + code) + "]");
+            var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + code, DiscountType_Type = 1, DiscountType_Amount = 75, DiscountType_Active = true };
+            Pub_DiscountType.InsertPub_DiscountType(ref type);
+            var access = new UserDiscounts { UserDiscountRel_DiscountType_Ref = type.DiscountType_ID, UserDiscountRel_Branch_Ref = user.BranchID, UserDiscountRel_User_Ref = user.UserID };
+            UserDiscounts.InsertPub_UserDiscountRel(ref access);
+            Assert.Contains("<input type=\"checkbox\" data-discount=\"" + type.DiscountType_ID + "\" /> D " + code + " <input type=\"text\" data-amount value=\"75\" />", user.Get(page));
+            // The row's script: the phone box, the tag and the discount ticked (at its box's amount), the history boxes.
+            string row = user.Send(page, "/Branch/Student/Register", "=Customer_ID", id.ToString(), "PhoneList", "[" + string.Format(phone, 2, "092" + code) + "]",
+                "TagList", "[{\"CustomerTagRel_Tag_Ref\":" + tag.Tag_ID + ",\"CustomerTagRel_Date\":\"\",\"CustomerTagRel_Description\":\"\",\"isNew\":true}]",
+                "DiscountList", "[{\"CustomerDiscountRel_DiscountType_Ref\":" + type.DiscountType_ID + ",\"CustomerDiscountRel_Amount\":75,\"CustomerDiscountRel_Description\":\"\",\"CustomerDiscountRel_BeginDate\":\"\",\"CustomerDiscountRel_EndDate\":\"\",\"isNew\":true}]",
+                "HistoryList", "[{\"isNew\":true,\"EducationHistory_Course\":\"C" + code + "\",\"EducationHistory_University\":\"U\",\"EducationHistory_Teacher\":\"\",\"EducationHistory_BeginDate\":\"\",\"EducationHistory_EndDate\":\"\",\"EducationHistory_Score\":\"\",\"EducationHistory_Diploma\":\"\",\"EducationHistory_Duration\":\"\"}]");
             Assert.Contains("<td>092" + code + "</td>", user.Get("/Branch/Student/Search/" + id));
+            // The row shows them: its tag and discount ticked (an untick joins TagDelete, DiscountDelete), its phone and history with a delete tick each.
+            string tagRel = CustomerTag.SelectAllCustomerTag(id, user.BranchID).Single().CustomerTagRel_ID.ToString(), discountRel = CustomerDiscount.SelectAllCustomerDiscount(id, user.BranchID).Single().CustomerDiscountRel_ID.ToString();
+            string phoneRel = CustomerPhone.SelectAllCustomerPhone(id).Single().CustomerPhoneRel_ID.ToString(), historyRel = Pub_EducationHistory.SelectAllPub_EducationHistory(id).Single().EducationHistory_ID.ToString();
+            foreach (string box in new[] { "data-tag=\"" + tag.Tag_ID + "\" data-rel=\"" + tagRel + "\" checked", "data-discount=\"" + type.DiscountType_ID + "\" data-rel=\"" + discountRel + "\" checked /> D " + code + " 75",
+                "092" + code + " حذف <input type=\"checkbox\" data-delete=\"Phone\" data-rel=\"" + phoneRel + "\"", "C" + code + " U حذف <input type=\"checkbox\" data-delete=\"History\" data-rel=\"" + historyRel + "\"" })
+                Assert.Contains(box, row);
+            user.Send(page, "/Branch/Student/Register", "=Customer_ID", id.ToString(), "PhoneDelete", phoneRel, "TagDelete", tagRel, "DiscountDelete", discountRel, "HistoryDelete", historyRel);
+            Assert.Empty(CustomerTag.SelectAllCustomerTag(id, user.BranchID));
+            Assert.Empty(CustomerDiscount.SelectAllCustomerDiscount(id, user.BranchID));
+            Assert.Empty(CustomerPhone.SelectAllCustomerPhone(id));
+            Assert.Empty(Pub_EducationHistory.SelectAllPub_EducationHistory(id));
             Assert.Contains("RFID ثبت شد", user.Post("/Branch/Student/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", page));
             Assert.Contains(name, user.Get("/Branch/Student/RFID/Search?Customer_RFID=R" + code));
             Assert.Equal("پیام فرستاده شد", user.Send(page, "/Branch/Student/Message", "CustomerList", id.ToString(), "Message_Subject", "S" + code, "Message_Body", "hello"));
@@ -352,6 +374,11 @@ namespace Solmedex.Tests
             }
             user.Send("/Branch/DiscountType", "/Branch/DiscountType/Register", "DiscountType_Name", "D " + user.UserName, "DiscountType_Type", "Cash", "DiscountType_Amount", "150");
             var cls = NewClass(user);
+            var own = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "Own " + user.UserName, DiscountType_Type = 1, DiscountType_Active = true };
+            Pub_DiscountType.InsertPub_DiscountType(ref own);
+            var saved = new CustomerDiscount { CustomerDiscountRel_Branch_Ref = user.BranchID, CustomerDiscountRel_Customer_Ref = student.CustomerID, CustomerDiscountRel_DiscountType_Ref = own.DiscountType_ID,
+                CustomerDiscountRel_Amount = 100, CustomerDiscountRel_Description = "", CustomerDiscountRel_BeginDate = "", CustomerDiscountRel_EndDate = "" };
+            CustomerDiscount.InsertPub_CustomerDiscountRel(ref saved);   // a discount saved on the student
             // From the student's row to the page, the class picked from its list, the other student found by the page's search.
             string page = Regex.Match(user.Get("/Branch/Student?Keyword=" + student.UserName), "href=\"(/Branch/Registration\\?StudentID=\\d+)\"").Groups[1].Value;
             page = Regex.Match(user.Get(page), "href=\"([^\"]*ClassID=" + cls.Class_ID + ")\"").Groups[1].Value;
@@ -359,12 +386,13 @@ namespace Solmedex.Tests
             string discount = Regex.Match(html, "data-discount value=\"(\\d+)\"").Groups[1].Value;
             Assert.Contains("<input type=\"checkbox\" data-student value=\"" + student.CustomerID + "\" checked />", html);
             Assert.Contains("<input type=\"checkbox\" data-student value=\"" + other.CustomerID + "\" />", html);
-            // The form's script: the ticked students and discounts.
-            string after = user.Send(page, "/Branch/Registration/Register", "StudentList", student.CustomerID + "," + other.CustomerID, "DiscountList", discount);
+            Assert.Contains("<input type=\"checkbox\" data-customer-discount value=\"" + saved.CustomerDiscountRel_ID + "\" checked />", html);
+            // The form's script: the ticked students, discounts and the student's own discounts.
+            string after = user.Send(page, "/Branch/Registration/Register", "StudentList", student.CustomerID + "," + other.CustomerID, "DiscountList", discount, "CustomerDiscountList", saved.CustomerDiscountRel_ID.ToString());
             Assert.Contains("ثبت نام انجام شد.", after);
             var list = QuameTia.Registration.SelectAllRegistration(1, 10, null, cls.Class_ID, true, null, null, null, null, null, null, null, null, null, null, null, null, null);
             Assert.Equal(2, list.Count);
-            foreach (var x in list) Assert.Equal(150m, QuameTia.RegistrationDiscount.SelectAllRegistrationDiscount(x.Registration_ID).Single().RegistrationDiscount_Value);
+            foreach (var x in list) Assert.Equal(x.Registration_Student_Ref == student.CustomerID ? 250m : 150m, QuameTia.RegistrationDiscount.SelectAllRegistrationDiscount(x.Registration_ID).Sum(d => d.RegistrationDiscount_Value));
             var r = list.Find(x => x.Registration_Student_Ref == student.CustomerID);
             page = "/Branch/Registration?ClassID=" + cls.Class_ID;
             Assert.Contains("<td>" + r.Registration_ID + "</td>", after);
@@ -502,7 +530,7 @@ namespace Solmedex.Tests
             string id = Regex.Match(after, @"<tr>\s*<td>(\d+)</td>").Groups[1].Value;
             Assert.NotEqual("", id);
             Assert.Contains(a[0] == "Discount" ? type.DiscountType_Name : a[0] == "Stuff" ? stuff.Stuff_Name : cls.Class_Title, after);
-            if (a[0] != "Stuff") Assert.Contains("<option value=\"" + other + "\" selected=\"selected\">", after);   // the edit row at its own
+            Assert.Contains("<option value=\"" + other + "\" selected=\"selected\">", after);   // the edit row at its own
             Assert.DoesNotContain("<td>" + id + "</td>", user.Get("/Branch/Class/" + a[0] + "/Delete/" + id + "?returnUrl=" + page));
         }, list, prefix, fields);
 

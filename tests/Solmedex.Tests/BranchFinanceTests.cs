@@ -228,13 +228,28 @@ namespace Solmedex.Tests
         public void BranchKeepsItsTeachersAndTheirCards() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            string code = NationalCode();
-            string[] teacher = { "Customer_FName", "Maryam", "Customer_LName", user.UserName, "Customer_NCode", code, "Customer_Active", "on", "Customer_Username", "t" + code, "Customer_Password", "pass1234" };
+            string code = NationalCode(), date = GlobalFunctions.PersianDate(DateTime.Now);
+            var grade = new Pub_Grade { Grade_Company_Ref = 1, Grade_Title = "G" + code, Grade_Code = code };
+            Pub_Grade.InsertPub_Grade(ref grade);
+            Assert.Contains("data-grade=\"" + grade.Grade_ID + "\" /> G" + code + " تاریخ <input type=\"text\" data-date value=\"" + date + "\"", user.Get("/Branch/Teacher"));
+            // The form's script: a phone from its type's box, the history boxes, the grade ticked at its date.
+            string[] teacher = { "Customer_FName", "Maryam", "Customer_LName", user.UserName, "Customer_NCode", code, "Customer_Active", "on", "Customer_Username", "t" + code, "Customer_Password", "pass1234",
+                "PhoneList", "[{\"CustomerPhoneRel_PhoneType_Ref\":2,\"CustomerPhoneRel_PhoneCaption\":\"\",\"CustomerPhoneRel_Phone\":\"093" + code + "\",\"CustomerPhoneRel_Sms\":true,\"isNew\":true}]",
+                "HistoryList", "[{\"isNew\":true,\"EducationHistory_Course\":\"C" + code + "\",\"EducationHistory_University\":\"U\",\"EducationHistory_Teacher\":\"\",\"EducationHistory_BeginDate\":\"\",\"EducationHistory_EndDate\":\"\",\"EducationHistory_Score\":\"\",\"EducationHistory_Diploma\":\"\",\"EducationHistory_Duration\":\"\"}]",
+                "GradeList", "[{\"CustomerGradeRel_Grade_Ref\":" + grade.Grade_ID + ",\"CustomerGradeRel_Date\":\"" + date + "\",\"CustomerGradeRel_Session\":true,\"CustomerGradeRel_Hour\":false,\"CustomerGradeRel_Percent\":false,\"isNew\":true}]" };
             Assert.Contains("اطلاعات ثبت شد.", user.Send("/Branch/Teacher", "/Branch/Teacher/Register", teacher));
-            Assert.Contains(code, user.Send("/Branch/Teacher", "/Branch/Teacher", "Keyword", user.UserName));
+            string rows = user.Send("/Branch/Teacher", "/Branch/Teacher", "Keyword", user.UserName);
+            Assert.Contains(code, rows);
             Assert.Equal("کد ملی قبلاً استفاده شده است.", Said(user.Send("/Branch/Teacher", "/Branch/Teacher/Register", teacher)));
             long id = Sql("select Customer_ID from Pub_Customer where Customer_NCode = @p0", code), other = Customer(user, "دیگری " + user.UserName, true);
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Teacher", "/Branch/Teacher/Register", "=Customer_ID", id.ToString(), "Customer_Mobile", "0912")));   // a row saves as rendered
+            Assert.True(CustomerGrade.SelectAllCustomerGrade(id).Single().CustomerGradeRel_Session);
+            // The row lists them, each with its delete tick, which the script joins into the ...Delete fields.
+            string Ticked(string shown, string list) => System.Text.RegularExpressions.Regex.Match(rows, shown + " حذف <input type=\"checkbox\" data-delete=\"" + list + "\" data-rel=\"(\\d+)\"").Groups[1].Value;
+            Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Teacher", "/Branch/Teacher/Register", "=Customer_ID", id.ToString(), "Customer_Mobile", "0912",   // a row saves as rendered
+                "PhoneDelete", Ticked("093" + code, "Phone"), "HistoryDelete", Ticked("C" + code + " U", "History"), "GradeDelete", Ticked("G" + code + " " + date, "Grade"))));
+            Assert.Empty(CustomerPhone.SelectAllCustomerPhone(id));
+            Assert.Empty(Pub_EducationHistory.SelectAllPub_EducationHistory(id));
+            Assert.Empty(CustomerGrade.SelectAllCustomerGrade(id));
             Assert.Contains("RFID ثبت شد", user.Send("/Branch/Teacher", "/Branch/Teacher/RFID/Register", "=Customer_ID", id.ToString(), "Customer_RFID", "R" + code));
             Assert.Contains("RFID قبلاً به", user.Post("/Branch/Teacher/RFID/Register", "Customer_ID", other.ToString(), "Customer_RFID", "R" + code, "returnUrl", "/Branch/Teacher"));
             string today = "<td>" + GlobalFunctions.PersianDate(DateTime.Now) + "</td>";   // the period's dates as rendered, its day's hours 00:00
