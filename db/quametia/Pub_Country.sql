@@ -12,3 +12,6 @@ returns setof Pub_Country language sql as $$
   select * from Pub_Country v
   where ($1 is null or v.Country_ID = $1)
   order by v.Country_ID $$;
+
+-- The main country (Country_IsMain: its people's national codes are checked), which no page adds.
+insert into Pub_Country (Country_Name, Country_IsMain) values ('ایران', true);

@@ -15,3 +15,10 @@ create function Portal_SelectAllProvince()
 returns setof Pub_Province_View language sql as $$
   select * from Pub_Province_View v
   order by v.Province_ID $$;
+
+-- The main country's provinces, which no page adds.
+insert into Pub_Province (Province_Name) values
+  ('آذربایجان شرقی'), ('آذربایجان غربی'), ('اردبیل'), ('اصفهان'), ('البرز'), ('ایلام'), ('بوشهر'), ('تهران'),
+  ('چهارمحال و بختیاری'), ('خراسان جنوبی'), ('خراسان رضوی'), ('خراسان شمالی'), ('خوزستان'), ('زنجان'), ('سمنان'),
+  ('سیستان و بلوچستان'), ('فارس'), ('قزوین'), ('قم'), ('کردستان'), ('کرمان'), ('کرمانشاه'), ('کهگیلویه و بویراحمد'),
+  ('گلستان'), ('گیلان'), ('لرستان'), ('مازندران'), ('مرکزی'), ('هرمزگان'), ('همدان'), ('یزد');

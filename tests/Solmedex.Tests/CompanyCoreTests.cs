@@ -1,7 +1,5 @@
 using System;
-using System.Configuration;
 using System.Linq;
-using System.Data.SqlClient;
 using System.Web.Security;
 using QuameTia;
 using Xunit;
@@ -11,18 +9,6 @@ namespace Solmedex.Tests
     /// <summary>The company back office, its core: one test a job over HTTP as a signed-in company user, then the rules they rest on.</summary>
     public class CompanyCoreTests
     {
-        /// <summary>A row the data layer has no insert for (a country), or one of another company, by SQL text.</summary>
-        static long Insert(string sql, params object[] values)
-        {
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
-            {
-                var cmd = new SqlCommand(sql, conn);
-                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                conn.Open();
-                return Convert.ToInt64(cmd.ExecuteScalar());
-            }
-        }
-
         // ---------------------------------------------------------------- one test a job
 
         [Fact]
@@ -113,10 +99,13 @@ namespace Solmedex.Tests
         public void BranchIsEditedAndListed() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Company");
+            var city = Pub_City.SelectAllPub_City().Find(c => c.City_Name == "تهران");   // a province and its centre, as db/ seeds them
             string after = user.Send("/Company/Branch?PageIndex=999", "/Branch/Register", "=Branch_ID", user.BranchID.ToString(), "Branch_Name", "North " + user.UserName,
-                "Branch_Code", "12", "Branch_PersonelPaymentStartDay", "1");
+                "Branch_Code", "12", "Branch_PersonelPaymentStartDay", "1", "Branch_Province_Ref", city.City_Province_Ref.ToString(), "Branch_City_Ref", city.City_ID.ToString());
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.Contains("North " + user.UserName, after);   // on the last page, where the newest branches are
+            Assert.Contains("<td>تهران</td>", after);
+            Assert.Equal(city.City_Province_Ref, Pub_Branch.SelectPub_Branch(user.BranchID).Branch_Province_Ref);
         });
 
         [Fact]
@@ -129,12 +118,12 @@ namespace Solmedex.Tests
             Assert.True(Roles.IsUserInRole(name, "Branch"));
             foreach (long? branch in new long?[] { user.BranchID, null })
             {
-                var level = new Pub_Access { Access_Company_Ref = 1, Access_Branch_Ref = branch, Access_Name = (branch == null ? "Head " : "Desk ") + name };
+                var level = new Pub_Access { Access_Company_Ref = 1, Access_Branch_Ref = branch, Access_Name = (branch == null ? "Head " : "Desk ") + name, Access_AttendancePrintCount = 1 };
                 Pub_Access.InsertPub_Access(ref level);
             }
             string list = user.Get("/Company/Users?Keyword=" + name);
-            Assert.Contains(">Desk " + name + "<", list);   // the branch's own access levels, as the branch's users page offers them
-            Assert.DoesNotContain("Head " + name, list);
+            Assert.Contains(">Desk " + name + "<", list);   // the branch's own access levels and the company's
+            Assert.Contains(">Head " + name + "<", list);
             Assert.Contains(">" + name + "<", list);
             Assert.Contains("دسترسی " + "Branch " + user.UserName, list);
             var added = Pub_User.SelectPub_User(User_UserID: (Guid)Membership.GetUser(name).ProviderUserKey);
@@ -144,6 +133,13 @@ namespace Solmedex.Tests
             Assert.Contains("اطلاعات ثبت شد", user.Send("/Company/Users?Keyword=" + name, "/Users/Access/Register", "DepartmentList",
                 "[{\"UserDepartmentRel_Department_Ref\":" + department.Department_ID + ",\"UserDepartmentRel_Branch_Ref\":" + user.BranchID + ",\"isNew\":true}]"));
             Assert.Contains(UserDepartments.SelectAllUserDepartments(added.User_ID, user.BranchID), d => d.UserDepartmentRel_Department_Ref == department.Department_ID);
+            // The company's level given to a user in another branch: its attendance list prints once, as the level allows.
+            var clerk = SignedIn.As("Branch");
+            var cls = new Edu_Class { Class_Branch_Ref = clerk.BranchID, Class_Title = name };
+            Edu_Class.InsertEdu_Class(ref cls);
+            user.Send("/Company/Users?Keyword=" + clerk.UserName, "/Users/Access/Register", "UserBranchRel_Access_Ref", Pub_Access.SelectAllPub_Access(1).Find(a => a.Access_Name == "Head " + name).Access_ID.ToString());
+            clerk.Get("/BStimul/Attendance/" + cls.Class_ID);
+            Assert.Contains("تعداد دفعات نمایش لیست ثبت نام از حد مجاز بیشتر است", clerk.Get("/BStimul/Attendance/" + cls.Class_ID));
             long relation = UserBranches.SelectAllUserBranches(added.User_ID)[0].UserBranchRel_ID;
             user.Post("/Company/Users/Register", "User_ID", added.User_ID.ToString(), "UserName", name, "User_FName", "Reza", "IsApproved", "on",
                 "BranchDelete", relation.ToString(), "returnUrl", "/Company/Users");
@@ -327,7 +323,7 @@ namespace Solmedex.Tests
         public void TeacherRulesRefuseABadNationalCodeATakenCardAndASecondPlaceInABranch() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Company");
-            long iran = Insert("insert into Pub_Country (Country_Name, Country_IsMain) values (@p0, @p1) returning Country_ID", "ایران", true);
+            long iran = Pub_Country.SelectAllPub_Country().Find(c => c.Country_IsMain).Country_ID;   // as db/ seeds it
             Assert.Contains("کد ملی نامعتبر است.", user.Post("/Company/Teacher/Register", "Customer_FName", "Bad", "Customer_NCode", "1234567890",
                 "Customer_Country_Ref", iran.ToString(), "Customer_Sex", "1", "Customer_MarriageType", "1", "returnUrl", "/Company/Index"));
             var first = SignedIn.As("Teacher");

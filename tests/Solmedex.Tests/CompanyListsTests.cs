@@ -367,7 +367,7 @@ namespace Solmedex.Tests
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/OrgChart/Delete/" + id));
         });
 
-        /// <summary>The question bank: a department's category, its question (with a file) and the question's options; a question with options still edits and deletes with them; a category with questions stays.</summary>
+        /// <summary>The question bank: a department's category, its question (with a file) and the question's options; a question taken into an online exam is graded on the exam's row; a question with options still edits and deletes with them; a category with questions stays.</summary>
         [Fact]
         public void QuestionBankKeepsQuestionsAndOptions() => SignedIn.Run(() =>
         {
@@ -385,6 +385,16 @@ namespace Solmedex.Tests
             user.Client.PostAsync("/Company/Question/Register", form).Wait();
             var question = Exm_Question.SelectAllExm_Question(categoryID).Single();
             Assert.StartsWith(DateTime.Now.Year + "/", question.Question_Picture);
+            // Taken into an online exam it is worth the bank's 0 until its row grades it; the exam's total follows, and its file stays the bank's.
+            var exam = new Exm_OnlineExam { OnlineExam_Company_Ref = 1, OnlineExam_Name = NewName(), OnlineExam_Description = "" };
+            Exm_OnlineExam.InsertExm_OnlineExam(ref exam);
+            string questions = "/Company/OnlineExam/Question/Data/" + exam.OnlineExam_ID;
+            Assert.Contains("<td>جمع</td><td></td><td></td><td>0</td>", user.Send(questions, "/Question/Register", "OnlineExamQuestion_Question_Ref", question.Question_ID.ToString()));
+            long taken = Exm_OnlineExamQuestion.SelectAllExm_OnlineExamQuestion(exam.OnlineExam_ID).Single().OnlineExamQuestion_ID;
+            Assert.Contains("<td>جمع</td><td></td><td></td><td>2</td>", user.Send(questions, "/Question/Register", "=OnlineExamQuestion_ID", taken.ToString(), "OnlineExamQuestion_Grade", "2", "OnlineExamQuestion_Penalty", "0.5"));
+            var graded = Exm_OnlineExamQuestion.SelectExm_OnlineExamQuestion(taken);
+            Assert.Equal((0.5, question.Question_Picture), (graded.OnlineExamQuestion_Penalty, graded.OnlineExamQuestion_Picture));
+            user.Get("/Company/OnlineExam/Question/Delete/" + taken + "?returnUrl=" + questions);
             user.Send(page, "/Option/Register", "=QuestionOption_Question_Ref", question.Question_ID.ToString(), "QuestionOption_Text", "بله", "QuestionOption_IsAnswer", "on");
             string html = user.Get(page);
             Assert.Contains(text, html);
