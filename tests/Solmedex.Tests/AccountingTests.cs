@@ -394,7 +394,13 @@ namespace Solmedex.Tests
             Assert.Contains(name, user.Send(page, "/Property/Register", "CodingProperties_Properties_Ref", property.ToString(), "CodingProperties_Value", "قهوه ای"));
             var place = new Ast_Placement { Placement_Branch_Ref = user.BranchID, Placement_Name = "انبار " + code };
             Ast_Placement.InsertAst_Placement(ref place);
-            Assert.Contains("انبار " + code, user.Send("/Company/Asset/Coding/Place/Data/" + id, "/Place/Register", "UsePlace_Placement_Ref", place.Placement_ID.ToString()));
+            var keeper = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = "Keeper" + code, Customer_Active = true, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref keeper);
+            var staff = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = keeper.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 2 };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref staff);
+            string html = user.Send("/Company/Asset/Coding/Place/Data/" + id, "/Place/Register", "UsePlace_Placement_Ref", place.Placement_ID.ToString(), "UsePlace_Deliverer_Ref", keeper.Customer_ID.ToString());
+            Assert.Contains("<option value=\"" + keeper.Customer_ID + "\">Reza Keeper" + code + "</option>", html);   // the staff offered as rendered
+            Assert.Contains("<td>Reza Keeper" + code + "</td>", html);
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Asset/Properties/Delete/" + property));
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Asset/Coding/Delete/" + id + "?returnUrl=/Company/Asset/Coding"));
         });
@@ -408,11 +414,16 @@ namespace Solmedex.Tests
             var item = new Ast_AssetCoding { AssetCoding_Company_Ref = user.CompanyID, AssetCoding_Branch_Ref = user.BranchID, AssetCoding_Code = "1", AssetCoding_Name = "صندلی" };
             Ast_AssetCoding.InsertAst_AssetCoding(ref item);
             Assert.Contains("صندلی", user.Get("/Branch/Asset/Coding"));
-            string page = "/Branch/Asset/Coding/Place/Data/" + item.AssetCoding_ID;
-            Assert.Contains("<option value=\"" + place + "\">اتاق 12</option>", user.Get(page));
-            string html = user.Post("/Branch/Asset/Coding/Place/Register", "UsePlace_ID", "0", "UsePlace_AssetCoding_Ref", item.AssetCoding_ID.ToString(), "UsePlace_Placement_Ref", place.ToString(), "UsePlace_Date", "1403/03/01", "UsePlace_Description", "تحویل", "returnUrl", page);
+            var keeper = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = "Keeper" + user.UserName, Customer_Active = true, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref keeper);
+            var staff = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = keeper.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 2, CustomerBranchRel_Ok = true };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref staff);
+            string page = "/Branch/Asset/Coding/Place/Data/" + item.AssetCoding_ID, form = user.Get(page);
+            Assert.Contains("<option value=\"" + place + "\">اتاق 12</option>", form);
+            Assert.Contains("<option value=\"" + keeper.Customer_ID + "\">Reza Keeper" + user.UserName + "</option>", form);
+            string html = user.Send(page, "/Place/Register", "UsePlace_Placement_Ref", place.ToString(), "UsePlace_Deliverer_Ref", keeper.Customer_ID.ToString(), "UsePlace_Date", "1403/03/01", "UsePlace_Description", "تحویل");
             Assert.Contains("اطلاعات ثبت شد.", html);
-            Assert.Contains("تحویل", html);
+            Assert.Contains("<td>Reza Keeper" + user.UserName + "</td>", html);
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Branch/Asset/Placement/Delete/" + place));
         });
 

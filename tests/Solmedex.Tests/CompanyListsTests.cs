@@ -89,6 +89,19 @@ namespace Solmedex.Tests
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/Bank/Delete/" + id));
         });
 
+        /// <summary>A payment type saved as cash (its document kind picked from the select) lets a branch receive cash, which takes the company's first cash type.</summary>
+        [Fact]
+        public void PaymentTypeSavedAsCashServesTheBranchCashPage() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            string name = NewName();
+            string html = user.Send("/Company/PaymentType", "/Register", "PaymentType_Name", name, "PaymentType_Type", "3");
+            Assert.Contains("<option value=\"3\" selected=\"selected\">نقد</option>", html.Substring(html.IndexOf("value=\"" + name + "\"")));   // its row keeps cash picked
+            var clerk = SignedIn.As("Branch");
+            long box = BranchFinanceTests.CashBox(clerk, "صندوق " + name);
+            Assert.Contains("دریافت نقدی ثبت شد", clerk.Send("/Branch/Document/Receive/Money", "/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1000", "Cash_Date", "1403/02/01"));
+        });
+
         /// <summary>"Access for all" gives every branch user of the company the account, department or discount type; Deny takes the discount back.</summary>
         [Theory]
         [InlineData("Bank")]

@@ -42,6 +42,25 @@ namespace Solmedex.Tests
         });
 
         [Fact]
+        public void CompanyRegistrationFinancialReportFiltersByAPickedClassAndStudent() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Company");
+            var student = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = "Picked" + user.UserName, Customer_Active = true, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref student);
+            var link = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = student.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1 };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref link);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = "C" + user.UserName, Class_BeginDate = DateTime.Now };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var registration = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = student.Customer_ID, Registration_RegDate = DateTime.Now, Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            string html = user.Send("/Company/Report/RegistrationFinancial", "", "Registration_Class_Ref", cls.Class_ID.ToString(), "Registration_Student_Ref", student.Customer_ID.ToString());
+            Assert.Contains("<select name=\"Registration_Class_Ref\"><option value=\"0\">همه</option>", html);
+            Assert.Contains("<option value=\"" + cls.Class_ID + "\" selected=\"selected\">C" + user.UserName, html);   // picked from the rendered options, and kept
+            Assert.Contains("<option value=\"" + student.Customer_ID + "\" selected=\"selected\">Reza Picked" + user.UserName + "</option>", html);
+            Assert.Contains("<td>Picked" + user.UserName + "</td>", html);
+        });
+
+        [Fact]
         public void BranchAccountingBookListsTheBranchVoucherLinesOfTheDates() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
