@@ -278,7 +278,7 @@ namespace Solmedex.Tests
             }
         });
 
-        /// <summary>The branch's question bank: a category, a question in it with an option, the question deleted.</summary>
+        /// <summary>The branch's question bank: a category, a question in it (taken into an online exam and graded on the exam's row) with an option, the question deleted.</summary>
         [Fact]
         public void QuestionBankKeepsQuestions() => SignedIn.Run(() =>
         {
@@ -291,6 +291,16 @@ namespace Solmedex.Tests
             html = user.Get(list);
             Assert.Contains(name + " چیست؟", html);
             string id = Regex.Match(html, "/Branch/Question/Delete/(\\d+)").Groups[1].Value;
+            // Taken into an online exam it is worth the bank's 0 until its row grades it; the exam's total follows, and the row stays the bank's.
+            var exam = new Exm_OnlineExam { OnlineExam_Company_Ref = user.CompanyID, OnlineExam_Branch_Ref = user.BranchID, OnlineExam_Name = name, OnlineExam_Description = "" };
+            Exm_OnlineExam.InsertExm_OnlineExam(ref exam);
+            string questions = "/Branch/OnlineExam/Question/Data/" + exam.OnlineExam_ID;
+            Assert.Contains("<td>جمع</td><td></td><td></td><td>0</td>", user.Send(questions, "/Question/Register", "OnlineExamQuestion_Question_Ref", id));
+            long taken = Exm_OnlineExamQuestion.SelectAllExm_OnlineExamQuestion(exam.OnlineExam_ID).Single().OnlineExamQuestion_ID;
+            Assert.Contains("<td>جمع</td><td></td><td></td><td>2</td>", user.Send(questions, "/Question/Register", "=OnlineExamQuestion_ID", taken.ToString(), "OnlineExamQuestion_Grade", "2", "OnlineExamQuestion_Penalty", "0.5"));
+            var graded = Exm_OnlineExamQuestion.SelectExm_OnlineExamQuestion(taken);
+            Assert.Equal((0.5, name + " چیست؟", (long?)long.Parse(id)), (graded.OnlineExamQuestion_Penalty, graded.OnlineExamQuestion_Text, graded.OnlineExamQuestion_Question_Ref));
+            user.Get("/Branch/OnlineExam/Question/Delete/" + taken + "?returnUrl=" + questions);
             Assert.Contains("گزینه " + name, user.Send("/Branch/Question/Option/Data/" + id, "/Branch/Question/Option/Register", "QuestionOption_Text", "گزینه " + name,
                 "QuestionOption_IsAnswer", "on"));
             Assert.DoesNotContain(name + " چیست؟", user.Get("/Branch/Question/Delete/" + id + "?returnUrl=" + list));
