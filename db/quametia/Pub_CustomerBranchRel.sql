@@ -27,8 +27,9 @@ returns void language sql as $$
 create function UpdatePub_CustomerBranchRel_AccCode(CustomerBranchRel_ID bigint = null, CustomerBranchRel_Customer_Ref bigint = null,
   CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_AccCode bigint = null)
 returns void language sql as $$
-  update Pub_CustomerBranchRel set CustomerBranchRel_Customer_Ref = $2, CustomerBranchRel_Branch_Ref = $3, CustomerBranchRel_AccCode = $4
-  where CustomerBranchRel_ID = $1 $$;
+  -- ID 0 (a company's tafsily, not a branch's): every membership of the customer takes the code.
+  update Pub_CustomerBranchRel set CustomerBranchRel_AccCode = $4
+  where CustomerBranchRel_ID = $1 or ($1 = 0 and CustomerBranchRel_Customer_Ref = $2) $$;
 
 create function SelectAllPub_CustomerBranchRel(CustomerBranchRel_Customer_Ref bigint = null)
 returns setof Pub_CustomerBranchRel_View language sql as $$

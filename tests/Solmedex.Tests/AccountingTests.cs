@@ -66,6 +66,17 @@ namespace Solmedex.Tests
             html = user.Get("/Company/Accounting/Coding/Delete/" + child.Coding_ID);
             Assert.Contains("سرفصل حذف شد.", html);
             Assert.DoesNotContain("صندوق " + code, html);
+            // A company's detailed account, its person picked from the company's customers: each of the person's memberships takes its code.
+            var group = new Acc_TafsilyGroup { TafsilyGroup_Company_Ref = user.CompanyID, TafsilyGroup_Name = "اشخاص " + code };
+            Acc_TafsilyGroup.InsertAcc_TafsilyGroup(ref group);
+            var person = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = "Tafsily" + code, Customer_Active = true, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref person);
+            var membership = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = person.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1 };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref membership);
+            string page = "/Company/Accounting/Tafsily/Data/" + group.TafsilyGroup_ID;
+            Assert.Contains("<option value=\"" + person.Customer_ID + "\">Reza Tafsily" + code + "</option>", user.Get(page));
+            Assert.Contains("تفصیلی ثبت شد.", user.Send(page, "/Tafsily/Register", "Tafsily_Code", code.ToString(), "Tafsily_Des", "رضا", "Customer_ID", person.Customer_ID.ToString()));
+            Assert.Equal(code, Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(person.Customer_ID).Single().CustomerBranchRel_AccCode);
         });
 
         [Fact]
@@ -418,12 +429,16 @@ namespace Solmedex.Tests
             Pub_Customer.InsertPub_Customer(ref keeper);
             var staff = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = keeper.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 2, CustomerBranchRel_Ok = true };
             Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref staff);
+            var centre = new ChargePlaces { ChargePlace_Company_Ref = user.CompanyID, ChargePlace_Branch_Ref = user.BranchID, ChargePlace_Name = "مرکز " + user.UserName };
+            ChargePlaces.InsertPub_ChargePlace(ref centre);
             string page = "/Branch/Asset/Coding/Place/Data/" + item.AssetCoding_ID, form = user.Get(page);
             Assert.Contains("<option value=\"" + place + "\">اتاق 12</option>", form);
             Assert.Contains("<option value=\"" + keeper.Customer_ID + "\">Reza Keeper" + user.UserName + "</option>", form);
-            string html = user.Send(page, "/Place/Register", "UsePlace_Placement_Ref", place.ToString(), "UsePlace_Deliverer_Ref", keeper.Customer_ID.ToString(), "UsePlace_Date", "1403/03/01", "UsePlace_Description", "تحویل");
+            Assert.Contains("<option value=\"" + centre.ChargePlace_ID + "\">مرکز " + user.UserName + "</option>", form);
+            string html = user.Send(page, "/Place/Register", "UsePlace_Placement_Ref", place.ToString(), "UsePlace_Deliverer_Ref", keeper.Customer_ID.ToString(), "UsePlace_ChargePlace_Ref", centre.ChargePlace_ID.ToString(), "UsePlace_Date", "1403/03/01", "UsePlace_Description", "تحویل");
             Assert.Contains("اطلاعات ثبت شد.", html);
             Assert.Contains("<td>Reza Keeper" + user.UserName + "</td>", html);
+            Assert.Equal(centre.ChargePlace_ID, Ast_UsePlace.SelectAllAst_UsePlace(item.AssetCoding_ID).Single().UsePlace_ChargePlace_Ref);
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Branch/Asset/Placement/Delete/" + place));
         });
 

@@ -186,7 +186,9 @@ namespace Solmedex.Tests
             var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Name = NewName() };
             Edu_Certificate.InsertEdu_Certificate(ref certificate);
             string page = "/Company/Certificate/FreeExam?BranchID=" + user.BranchID;
-            Assert.Contains(taker.Customer_LName, user.Send(page, "", "ExamID", exam.Exam_ID.ToString()));   // the filter as rendered, its branch kept
+            string html = user.Send(page, "", "ExamID", exam.Exam_ID.ToString(), "CustomerID", taker.Customer_ID.ToString());   // the filter as rendered, its branch kept
+            Assert.Contains("<option value=\"" + taker.Customer_ID + "\" selected=\"selected\">Nima " + taker.Customer_LName + "</option>", html);   // the taker picked from the exam's registrations
+            Assert.Contains("<td>" + taker.Customer_LName + "</td>", html);
             foreach (string from in new[] { "90", "80" })
                 user.Post("/Company/Certificate/FreeExam/Issue", "Certificate_ID", certificate.Certificate_ID.ToString(), "FreeExam_Branch_Ref", user.BranchID.ToString(),
                     "FreeExamDtl_ScoreFrom", from, "returnUrl", page);

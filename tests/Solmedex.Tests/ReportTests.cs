@@ -42,7 +42,7 @@ namespace Solmedex.Tests
         });
 
         [Fact]
-        public void CompanyRegistrationFinancialReportFiltersByAPickedClassAndStudent() => SignedIn.Run(() =>
+        public void CompanyReportsFilterByAPickedClassStudentAndReferrer() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Company");
             var student = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = "Picked" + user.UserName, Customer_Active = true, Customer_RegDate = DateTime.Now };
@@ -58,6 +58,16 @@ namespace Solmedex.Tests
             Assert.Contains("<option value=\"" + cls.Class_ID + "\" selected=\"selected\">C" + user.UserName, html);   // picked from the rendered options, and kept
             Assert.Contains("<option value=\"" + student.Customer_ID + "\" selected=\"selected\">Reza Picked" + user.UserName + "</option>", html);
             Assert.Contains("<td>Picked" + user.UserName + "</td>", html);
+            // the student report's referrer picked from the company's students
+            var referred = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Sara", Customer_LName = "Referred" + user.UserName, Customer_Active = true, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref referred);
+            var referral = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = referred.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1, CustomerBranchRel_Reagent_Ref = student.Customer_ID };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref referral);
+            html = user.Send("/Company/Report/Student", "", "CustomerBranchRel_Reagent_Ref", student.Customer_ID.ToString());
+            Assert.Contains("<select name=\"CustomerBranchRel_Reagent_Ref\"><option value=\"0\">همه</option>", html);
+            Assert.Contains("<option value=\"" + student.Customer_ID + "\" selected=\"selected\">Reza Picked" + user.UserName + "</option>", html);
+            Assert.Contains("<td>Referred" + user.UserName + "</td>", html);
+            Assert.DoesNotContain("<td>Picked" + user.UserName + "</td>", html);
         });
 
         [Fact]
