@@ -374,6 +374,7 @@ namespace Solmedex.Tests
             Assert.Empty(Pub_EducationHistory.SelectAllPub_EducationHistory(id));
             Assert.Contains("RFID ثبت شد", user.Post("/Branch/Student/RFID/Register", "Customer_ID", id.ToString(), "Customer_RFID", "R" + code, "returnUrl", page));
             Assert.Contains(name, user.Get("/Branch/Student/RFID/Search?Customer_RFID=R" + code));
+            Assert.Contains("<input type=\"checkbox\" data-student value=\"" + id + "\" />", user.Get(page));   // the students shown are ticked; the forms' script joins the ticks into CustomerList
             Assert.Equal("پیام فرستاده شد", user.Send(page, "/Branch/Student/Message", "CustomerList", id.ToString(), "Message_Subject", "S" + code, "Message_Body", "hello"));
         });
 

@@ -500,17 +500,18 @@ namespace Solmedex.Tests
             using (var listener = SmsListener(out string url))
             {
                 user.Post("/Branch/Sms/Register", "Branch_SmsUrl", url, "Branch_SmsToParam", "to", "Branch_SmsTextParam", "text");
-                foreach (var send in new[] { new[] { "Score", "فردا", "فردا" }, new[] { "Attendance", "[وضعیت]", "حاضر" } })
+                foreach (var send in new[] { new[] { "Score/" + id, "فردا", "فردا" }, new[] { "Attendance/" + id, "[وضعیت]", "حاضر" }, new[] { "", "فردا", "فردا" } })   // and the list's row
                 {
                     var got = listener.GetContextAsync();
-                    Assert.Equal("پیامک فرستاده شد", user.Send("/Branch/FreeExam/" + send[0] + "/" + id, "/Sms", "Sms_Text", send[1], "PhoneTypeList", "1,7"));
+                    Assert.Equal("پیامک فرستاده شد", user.Send("/Branch/FreeExam/" + send[0], "/Sms", "=FreeExamID", id, "Sms_Text", send[1], "PhoneTypeList", "1,7"));
                     Assert.True(got.Wait(10000));
                     got.Result.Response.Close();
                     Assert.Equal(new[] { mobile, send[2] }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
                 }
             }
             Assert.Equal("پیام فرستاده شد", user.Send("/Branch/FreeExam/Attendance/" + id, "/Message", "Message_Subject", name, "Message_Body", "متن"));
-            Assert.Equal("1", Scalar("select count(*) from Pub_Message where Message_Subject = @p0", name));
+            Assert.Equal("پیام فرستاده شد", user.Send("/Branch/FreeExam", "/Message", "=FreeExamID", id, "Message_Subject", name, "Message_Body", "متن"));
+            Assert.Equal("2", Scalar("select count(*) from Pub_Message where Message_Subject = @p0", name));
         });
 
         /// <summary>An exam score's analysis (a range of scores and its text) is added, listed and deleted.</summary>

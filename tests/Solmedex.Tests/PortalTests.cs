@@ -19,8 +19,13 @@ namespace Solmedex.Tests
             var student = SignedIn.As("Student", teacher.BranchID);
             var school = new School(teacher, student);
             Assert.Contains("Starter A", teacher.Get("/Teacher/Class"));
+            foreach (string row in new[] { "Class/Time", "Class/Sessions", "Class/Registrations", "Class/Work", "OnlineClass/Room" })
+                Assert.Contains("href=\"/Home/LogOut\"", teacher.Get("/Teacher/" + row + "/" + school.ClassID));   // the class row's pages open in the site's frame
+            string menu = teacher.Get("/Teacher/Score");   // from the menu: the classes, each with its own exams
+            Assert.Contains("href=\"/Teacher/Score/" + school.ClassID + "\"", menu);
+            Assert.DoesNotContain("name=\"ExamID\"", menu);
             string page = "/Teacher/Score/" + school.ClassID + "?ExamID=" + school.ExamID;
-            Assert.Contains("Sara " + student.UserName, teacher.Get(page));
+            Assert.Contains("Sara " + student.UserName, teacher.Send("/Teacher/Score/" + school.ClassID, "/Teacher/Score/" + school.ClassID, "ExamID", school.ExamID.ToString()));
             string scores = "[{\"Score_ID\":0,\"Score_Registration_Ref\":" + school.RegistrationID + ",\"Score_Exam_Ref\":" + school.ExamID
                 + ",\"Score_ExamScore_Ref\":" + school.ExamScoreID + ",\"Score_Score\":17,\"ExamScore_Type\":0,\"ExamScore_FinalScore\":true}]";
             string after = teacher.Send(page, "/Teacher/Score/Register", "ScoreList", scores);
