@@ -181,6 +181,7 @@ namespace Solmedex.Tests
             Pub_Customer.InsertPub_Customer(ref taker);
             var detail = new Edu_FreeExamDtl { FreeExamDtl_FreeExam_Ref = freeExam.FreeExam_ID, FreeExamDtl_Customer_Ref = taker.Customer_ID, FreeExamDtl_Date = DateTime.Now };
             Edu_FreeExamDtl.InsertEdu_FreeExamDtl(ref detail);
+            Assert.Contains("<td>" + taker.Customer_LName + "</td>", user.Send("/Company/Report/FreeExam", "", "FreeExam_Exam_Ref", exam.Exam_ID.ToString()));   // the placement-exam report lists the registration
             var score = new Edu_FreeExamScore { FreeExamScore_FreeExamDtl_Ref = detail.FreeExamDtl_ID, FreeExamScore_ExamScore_Ref = final.ExamScore_ID, FreeExamScore_Score = 85 };
             Edu_FreeExamScore.InsertEdu_FreeExamScore(ref score);
             var certificate = new Edu_Certificate { Certificate_Company_Ref = 1, Certificate_Name = NewName() };

@@ -42,7 +42,7 @@ namespace Solmedex.Tests
         });
 
         [Fact]
-        public void CompanyReportsFilterByAPickedClassStudentAndReferrer() => SignedIn.Run(() =>
+        public void CompanyReportsFilterByAPickedClassStudentReferrerAndMarketingType() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Company");
             var student = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = "Picked" + user.UserName, Customer_Active = true, Customer_RegDate = DateTime.Now };
@@ -61,11 +61,18 @@ namespace Solmedex.Tests
             // the student report's referrer picked from the company's students
             var referred = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Sara", Customer_LName = "Referred" + user.UserName, Customer_Active = true, Customer_RegDate = DateTime.Now };
             Pub_Customer.InsertPub_Customer(ref referred);
-            var referral = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = referred.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1, CustomerBranchRel_Reagent_Ref = student.Customer_ID };
+            var marketing = new Pub_MarketingType { MarketingType_Company_Ref = user.CompanyID, MarketingType_Name = "M" + user.UserName };
+            Pub_MarketingType.InsertPub_MarketingType(ref marketing);
+            var referral = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = referred.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1, CustomerBranchRel_Reagent_Ref = student.Customer_ID, CustomerBranchRel_MarketingType_Ref = marketing.MarketingType_ID };
             Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref referral);
             html = user.Send("/Company/Report/Student", "", "CustomerBranchRel_Reagent_Ref", student.Customer_ID.ToString());
             Assert.Contains("<select name=\"CustomerBranchRel_Reagent_Ref\"><option value=\"0\">همه</option>", html);
             Assert.Contains("<option value=\"" + student.Customer_ID + "\" selected=\"selected\">Reza Picked" + user.UserName + "</option>", html);
+            Assert.Contains("<td>Referred" + user.UserName + "</td>", html);
+            Assert.DoesNotContain("<td>Picked" + user.UserName + "</td>", html);
+            // and its marketing type picked from the company's marketing types
+            html = user.Send("/Company/Report/Student", "", "CustomerBranchRel_MarketingType_Ref", marketing.MarketingType_ID.ToString());
+            Assert.Contains("<option value=\"" + marketing.MarketingType_ID + "\" selected=\"selected\">M" + user.UserName + "</option>", html);
             Assert.Contains("<td>Referred" + user.UserName + "</td>", html);
             Assert.DoesNotContain("<td>Picked" + user.UserName + "</td>", html);
         });
