@@ -270,11 +270,22 @@ namespace Solmedex.Tests
                 Assert.True(got.Wait(10000));
                 got.Result.Response.Close();
                 Assert.Equal(new[] { "09121110001", "ارزیابی سطح دو " + name }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
+                Assert.Contains("<input type=\"checkbox\" data-contact value=\"" + id + "\" />", user.Get("/Branch/Advice?Keyword=" + name));
+                user.Send(list, "/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Sadr", "Contact_Mobile", "09121110003");
+                // Both rows ticked: the form's script joins the ticked IDs into ContactList.
+                string ticked = string.Join(",", Regex.Matches(user.Get(list), "data-contact value=\"(\\d+)\"").Cast<Match>().Select(m => m.Groups[1].Value));
                 got = listener.GetContextAsync();
-                Assert.Equal("پیامک فرستاده شد", user.Send(list, "/Branch/Contact/Sms", "Sms_Text", "[نام] [نام خانوادگی] کلاس فردا"));
-                Assert.True(got.Wait(10000));
-                got.Result.Response.Close();
-                Assert.Equal(new[] { "09121110001", name + " Rad کلاس فردا" }, new[] { got.Result.Request.QueryString["to"], got.Result.Request.QueryString["text"] });
+                Assert.Equal("پیامک فرستاده شد", user.Send(list, "/Branch/Contact/Sms", "Sms_Text", "[نام] [نام خانوادگی] کلاس فردا", "ContactList", ticked));
+                var texts = new string[2];
+                for (int i = 0; i < 2; i++)
+                {
+                    if (i > 0) got = listener.GetContextAsync();
+                    Assert.True(got.Wait(10000));
+                    got.Result.Response.Close();
+                    texts[i] = got.Result.Request.QueryString["to"] + " " + got.Result.Request.QueryString["text"];
+                }
+                Array.Sort(texts, StringComparer.Ordinal);
+                Assert.Equal(new[] { "09121110001 " + name + " Rad کلاس فردا", "09121110003 " + name + " Sadr کلاس فردا" }, texts);
             }
         });
 

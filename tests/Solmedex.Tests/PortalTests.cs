@@ -38,7 +38,7 @@ namespace Solmedex.Tests
             string transcript = student.Get(Regex.Match(list, "href=\"(/Student/Score/Transcript[^\"]*)\"").Groups[1].Value);
             Assert.Matches(@"<td>Writing</td>\s*<td>20</td>\s*<td>17</td>", transcript);
             Assert.Contains("قبول", transcript);
-            teacher.Get(Regex.Match(after, "href=\"([^\"]*/Teacher/Score/Delete[^\"]*)\"").Groups[1].Value);
+            Assert.Contains("href=\"/Home/LogOut\"", teacher.Get(WebUtility.HtmlDecode(Regex.Match(after, "href=\"([^\"]*/Teacher/Score/Delete[^\"]*)\"").Groups[1].Value)));   // back on the class's score page, in the site's frame
             Assert.DoesNotContain("value=\"17\"", teacher.Get(page));
             Assert.DoesNotContain("قبول", student.Get("/Student/Score"));
         });
@@ -77,7 +77,9 @@ namespace Solmedex.Tests
             Assert.Contains("Sara " + student.UserName, teacher.Get(page));
             string list = "[{\"Attendance_ID\":0,\"Attendance_Registration_Ref\":" + school.RegistrationID + ",\"Attendance_ClassSessions_Ref\":"
                 + school.SessionID + ",\"Attendance_Status\":2,\"Attendance_Description\":\"late bus\"}]";
-            Assert.Contains("حضور و غیاب ثبت شد.", teacher.Send(page, "/Teacher/Attendance/Register", "AttendanceList", list));
+            Assert.Matches("(?s)href=\"/Home/LogOut\".*حضور و غیاب ثبت شد\\.", teacher.Send(page, "/Teacher/Attendance/Register", "AttendanceList", list));   // the result page, in the site's frame
+            foreach (string row in new[] { "Class/Info/" + school.ClassID, "Class/Time/" + school.ClassID, "Class/Session/" + school.ClassID, "Registration/Info/" + school.RegistrationID, "Registration/Stuff/" + school.RegistrationID })
+                Assert.Contains("href=\"/Home/LogOut\"", student.Get("/Student/" + row));   // the registration row's pages open in the site's frame
             string seen = student.Get("/Student/Attendance/" + school.RegistrationID);
             Assert.Contains("<td>غایب</td>", seen);
             Assert.Contains("late bus", seen);
@@ -98,10 +100,10 @@ namespace Solmedex.Tests
             string inbox = student.Get("/Student/Message");
             Assert.Contains("Homework", inbox);
             string id = Regex.Match(inbox, "/Student/Message/Show/(\\d+)").Groups[1].Value;
-            Assert.Contains("Page 5", student.Get("/Student/Message/Show/" + id));
+            Assert.Matches("(?s)href=\"/Home/LogOut\".*Page 5", student.Get("/Student/Message/Show/" + id));
             Assert.Contains("value=\"" + teacherKey + "\"", student.Get("/Student/Message/New?Reply=" + id));
             student.Send("/Student/Message/New?Reply=" + id, "/Student/Message/Register", "Message_Subject", "Done", "Message_Body", "Sent");
-            Assert.Contains("Done", teacher.Get("/Teacher/Message"));
+            Assert.Matches("(?s)href=\"/Home/LogOut\".*Done", teacher.Get("/Teacher/Message"));
             Assert.Contains("گیرنده را مشخص کنید", student.Send("/Student/Message/New", "/Student/Message/Register", "Message_Subject", "Nobody"));
         });
 
@@ -115,10 +117,10 @@ namespace Solmedex.Tests
             Req_RequestType.InsertReq_RequestType(ref type);
             Assert.Contains("Leave " + user.UserName, user.Get("/" + a[0] + "/Request/New"));
             string list = user.Send("/" + a[0] + "/Request/New", "/Request/Register", "Request_RequestType_Ref", type.RequestType_ID.ToString(), "Request_Subject", "Day off", "Request_Body", "Sunday");
-            Assert.Contains("درخواست شما ثبت شد", list);
+            Assert.Matches("(?s)href=\"/Home/LogOut\".*درخواست شما ثبت شد", list);
             string id = Regex.Match(list, "/" + a[0] + "/Request/Comment/(\\d+)").Groups[1].Value;
             string thread = user.Send("/" + a[0] + "/Request/Comment/" + id, "/Request/Comment/Register", "RequestComment_Body", "Please");
-            Assert.Contains("پاسخ ثبت شد", thread);
+            Assert.Matches("(?s)href=\"/Home/LogOut\".*پاسخ ثبت شد", thread);
             Assert.Contains("<td>Please</td>", thread);
         }, role);
 
@@ -127,10 +129,10 @@ namespace Solmedex.Tests
         {
             var teacher = SignedIn.As("Teacher");
             string times = teacher.Send("/Teacher/Time", "/Teacher/Time/Register");   // its dates as rendered: today
-            Assert.Contains("<td>" + GlobalFunctions.PersianDate(DateTime.Now) + "</td>", times);
+            Assert.Matches("(?s)href=\"/Home/LogOut\".*<td>" + GlobalFunctions.PersianDate(DateTime.Now) + "</td>", times);
             string id = Regex.Match(times, "/Teacher/Time/Details/(\\d+)").Groups[1].Value;
             string details = teacher.Send("/Teacher/Time/Details/" + id, "/Teacher/Time/Details/Register", "TeacherTimeDtl_BeginTime", "08:00", "TeacherTimeDtl_EndTime", "12:00");
-            Assert.Contains("<td>08:00</td>", details);
+            Assert.Matches("(?s)href=\"/Home/LogOut\".*<td>08:00</td>", details);
             Assert.DoesNotContain("<td>08:00</td>", teacher.Get(WebUtility.HtmlDecode(Regex.Match(details, "href=\"([^\"]*/Teacher/Time/Details/Delete/[^\"]*)\"").Groups[1].Value)));
             Assert.Contains("شما ابتدا باید ورود داشته باشید", teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "1"));
             Assert.Contains("ورود ثبت شد.", teacher.Send("/Teacher/EnterExit", "/Teacher/EnterExit/Register"));
@@ -144,6 +146,7 @@ namespace Solmedex.Tests
             Sql("insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_PersonelPayment_Ref, Payment_Price, Payment_IsReturn) values (@p0, @p1, @p2, 1000000, false)", teacher.BranchID, teacher.CustomerID, pay);
             string slip = teacher.Get("/Teacher/PersonelPayment");
             Assert.Matches("<td>3000000</td>\\s*<td>1000000</td>\\s*<td>2000000</td>", slip);
+            Assert.Contains("href=\"/Home/LogOut\"", teacher.Get(Regex.Match(slip, "href=\"([^\"]*/PersonelPayment/Details/[^\"]*)\"").Groups[1].Value));
             Assert.Contains("<td>تایید</td>", teacher.Get(Regex.Match(slip, "href=\"([^\"]*/Confirm/[^\"]*Confirmed=1)\"").Groups[1].Value));
         });
 
@@ -171,7 +174,7 @@ namespace Solmedex.Tests
             Pub_Customer.UpdatePub_Customer(self);
             string profile = "/" + a[0] + "/Profile";
             Assert.Contains("value=\"Sara\"", user.Get(profile));
-            Assert.Contains("09120000000", user.Send(profile, "/Phone/Register", "CustomerPhoneRel_Phone", "۰۹۱۲۰۰۰۰۰۰۰"));
+            Assert.Matches("(?s)href=\"/Home/LogOut\".*09120000000", user.Send(profile, "/Phone/Register", "CustomerPhoneRel_Phone", "۰۹۱۲۰۰۰۰۰۰۰"));   // back on the profile page
             Assert.Contains("<td>Grammar</td>", user.Send(profile, "/History/Register", "EducationHistory_Course", "Grammar", "EducationHistory_University", "Tehran"));
             var other = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Other", Customer_NCode = "other" + user.UserName, Customer_RegDate = DateTime.Now };
             Pub_Customer.InsertPub_Customer(ref other);
@@ -199,7 +202,7 @@ namespace Solmedex.Tests
             Assert.Contains("/join?fullName=Sara", joined);
             Assert.Contains("checksum=", joined);
             Assert.Contains("Starter A", student.Get("/Student/OnlineClass"));
-            Assert.Contains("Room A", student.Get("/Student/OnlineClass/Rooms/" + school.ClassID));
+            Assert.Matches("(?s)href=\"/Home/LogOut\".*Room A", student.Get("/Student/OnlineClass/Rooms/" + school.ClassID));
             Assert.Contains("در حال برگزاری نیست.", student.Get("/Student/OnlineClass/GoToRoom/" + room.OnlineClass_ID));
         });
 
@@ -219,7 +222,7 @@ namespace Solmedex.Tests
             Edu_FreeExam.InsertEdu_FreeExam(ref exam);
             Assert.Contains("Placement", student.Get("/Student/FreeExam/New"));
             string basket = student.Get("/Student/FreeExam/Basket/Register/" + exam.FreeExam_ID);
-            Assert.Contains("آزمون به سبد ثبت نام اضافه شد", basket);
+            Assert.Matches("(?s)href=\"/Home/LogOut\".*آزمون به سبد ثبت نام اضافه شد", basket);
             Assert.Contains("این آزمون به سبد ثبت نام افزوده شده است", student.Get("/Student/FreeExam/Basket/Register/" + exam.FreeExam_ID));
             var paid = student.Client.GetAsync("/Student/FreeExam/Register").Result.RequestMessage.RequestUri.PathAndQuery;
             Assert.StartsWith("/Student/Payment/", paid);
@@ -227,6 +230,7 @@ namespace Solmedex.Tests
             string mine = student.Get("/Student/FreeExam");
             Assert.Contains("Placement", mine);
             Assert.Contains("<td>500</td>", mine);
+            Assert.Contains("href=\"/Home/LogOut\"", student.Get(Regex.Match(mine, "href=\"(/Student/FreeExam/Payment/[^\"]*)\"").Groups[1].Value));
             Assert.Contains("شما قبلا در این آزمون ثبت نام نموده اید", student.Get("/Student/FreeExam/Basket/Register/" + exam.FreeExam_ID));
             Assert.DoesNotContain("Placement", student.Get("/Student/FreeExam/Basket"));
         });
@@ -245,7 +249,7 @@ namespace Solmedex.Tests
             Assert.Contains("Starter A", student.Get("/Student/Registration/New"));
             string[] row = { "=ClassID", school.ClassID.ToString() };
             string basket = student.Send("/Student/Registration/New", "/Student/Registration/Basket/Register", row);
-            Assert.Contains("کلاس به سبد ثبت نام اضافه شد", basket);
+            Assert.Matches("(?s)href=\"/Home/LogOut\".*کلاس به سبد ثبت نام اضافه شد", basket);
             Assert.Contains("<td>1000</td>", basket);
             Assert.Contains("این کلاس به سبد ثبت نام افزوده شده است.", student.Send("/Student/Registration/New", "/Student/Registration/Basket/Register", row));
             student.Send("/Student/Registration/Basket", "/Student/Registration/Register");
@@ -271,7 +275,7 @@ namespace Solmedex.Tests
             Assert.Contains("name=\"DepartmentID\"", Regex.Match(page, "<form[^>]*Basket/Register.*?</form>", RegexOptions.Singleline).Value);
             string[] form = { "DepartmentID", school.DepartmentID.ToString(), "TermID", school.TermID.ToString(), "CourseID", school.CourseID.ToString() };
             string basket = student.Send("/Student/Waiting/New", "/Student/Waiting/Basket/Register", form);
-            Assert.Contains("درس به سبد ثبت نام اضافه شد", basket);
+            Assert.Matches("(?s)href=\"/Home/LogOut\".*درس به سبد ثبت نام اضافه شد", basket);
             Assert.Contains("<td>Languages</td>", basket);
             Assert.Contains("این درس به سبد رزرو افزوده شده است", student.Send("/Student/Waiting/New", "/Student/Waiting/Basket/Register", form));
             student.Send("/Student/Waiting/Basket", "/Student/Waiting/Register");
