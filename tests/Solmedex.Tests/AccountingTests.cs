@@ -120,6 +120,14 @@ namespace Solmedex.Tests
             string page = "/Branch/Accounting/Tafsily/Data/" + group;
             user.Post("/Branch/Accounting/Tafsily/Register", "Tafsily_ID", "0", "Tafsily_TafsilyGroup_Ref", group.ToString(), "Tafsily_Code", "1001", "Tafsily_Des", "علی", "returnUrl", page);
             Assert.Contains("کد تکراری می باشد", user.Post("/Branch/Accounting/Tafsily/Register", "Tafsily_ID", "0", "Tafsily_TafsilyGroup_Ref", group.ToString(), "Tafsily_Code", "1001", "Tafsily_Des", "x", "returnUrl", page));
+            // The person is picked from the branch's members by name, the form sending the membership, which takes the code.
+            var person = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Ali", Customer_LName = "Member" + user.UserName, Customer_Active = true, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref person);
+            var membership = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = person.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1 };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref membership);
+            Assert.Contains("<option value=\"" + membership.CustomerBranchRel_ID + "\">Ali Member" + user.UserName + "</option>", user.Get(page));
+            Assert.Contains("تفصیلی ثبت شد.", user.Send(page, "/Tafsily/Register", "Tafsily_Code", "1003", "Tafsily_Des", "علی", "CustomerBranchRel_ID", membership.CustomerBranchRel_ID.ToString()));
+            Assert.Equal(1003, Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(person.Customer_ID).Single().CustomerBranchRel_AccCode);
             user.Post("/Branch/Accounting/Relation/Register", "Relation_Coding_Ref", coding.ToString(), "Relation_Tafsily_Ref", "0", "Relation_TafsilyGroup_Ref", group.ToString());
             user.Post("/Branch/Accounting/Tafsily/Register", "Tafsily_ID", "0", "Tafsily_TafsilyGroup_Ref", group.ToString(), "Tafsily_Code", "1002", "Tafsily_Des", "رضا", "returnUrl", page);
             Assert.Contains("رضا", user.Get("/Branch/Accounting/Relation/Data/" + coding));

@@ -254,6 +254,7 @@ namespace Solmedex.Tests
             Assert.Contains("RFID ثبت شد", user.Send("/Branch/Teacher", "/Branch/Teacher/RFID/Register", "=Customer_ID", id.ToString(), "Customer_RFID", "R" + code));
             Assert.Contains("RFID قبلاً به", user.Post("/Branch/Teacher/RFID/Register", "Customer_ID", other.ToString(), "Customer_RFID", "R" + code, "returnUrl", "/Branch/Teacher"));
             string today = "<td>" + GlobalFunctions.PersianDate(DateTime.Now) + "</td>";   // the period's dates as rendered, its day's hours 00:00
+            Assert.Contains("<option value=\"" + id + "\"", user.Get("/Branch/Teacher/Time/" + id));   // the page's ID is no customer group of the teachers' list
             Assert.Contains(today, user.Send("/Branch/Teacher/Time/" + id, "/Time/Register", "TeacherTime_Teacher_Ref", id.ToString()));
             long time = Sql("select TeacherTime_ID from Edu_TeacherTime where TeacherTime_Teacher_Ref = @p0", id);
             Assert.Contains("<td>00:00</td>", user.Send("/Branch/Teacher/Time/Details/" + time, "/Time/Details/Register"));
@@ -670,9 +671,9 @@ namespace Solmedex.Tests
             var registration = Registration(user, 900000);
             string id = registration.Registration_ID.ToString();
             Sql("insert into Str_Storage (Storage_Company_Ref, Storage_Branch_Ref, Storage_Name) values (@p0, @p1, 'انبار')", user.CompanyID, user.BranchID);
-            Assert.Contains("کتاب " + user.UserName, user.Post("/Branch/Salary/Stuff/Register", "Registration_ID", id, "Detail_Stuff_Ref", Stuff(user).ToString(), "Detail_Price", "250000", "Detail_Count", "1"));
+            Assert.Contains("<td>کتاب " + user.UserName + "</td>", user.Post("/Branch/Salary/Stuff/Register", "Registration_ID", id, "Detail_Stuff_Ref", Stuff(user).ToString(), "Detail_Price", "250000", "Detail_Count", "1"));
             long line = Sql("select d.DocumentDtl_ID from Str_DocumentDtl d join Str_Document m on m.Document_ID = d.DocumentDtl_Document_Ref where m.Document_Registration_Ref = @p0", registration.Registration_ID);
-            Assert.DoesNotContain("کتاب " + user.UserName, user.Get("/Branch/Salary/Stuff/Delete/" + line + "?Registration_ID=" + id));
+            Assert.DoesNotContain("<td>کتاب " + user.UserName + "</td>", user.Get("/Branch/Salary/Stuff/Delete/" + line + "?Registration_ID=" + id));   // the stuff list offers it still
             string html = user.Post("/Branch/Salary/Honesty/Register", "HonestyDoc_Registration_Ref", id, "HonestyDoc_Type", "1", "HonestyDoc_Price", "5000000", "HonestyDoc_Date", "1403/02/01", "HonestyDoc_DocNumber", "H" + user.UserName);
             Assert.Contains("H" + user.UserName, html);
             long doc = Sql("select HonestyDoc_ID from Edu_HonestyDoc where HonestyDoc_Registration_Ref = @p0", registration.Registration_ID);
