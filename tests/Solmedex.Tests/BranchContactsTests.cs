@@ -515,6 +515,8 @@ namespace Solmedex.Tests
             Assert.Contains("اعتبار کافی نیست", user.Send(payment, "/Payment/Register", "Payment_Price", "30000", "Payment_Kind", "1"));
             Assert.Contains("سند مالی ثبت شد.", user.Send(payment, "/Payment/Register", "Payment_Price", "30000"));
             Assert.Contains("<td>30000", user.Get(payment));
+            Assert.Contains("سند مالی ثبت شد.", user.Send(payment, "/Payment/Register", "Payment_Price", "30000", "Payment_Kind", "1"));   // paid from the credit the return gave
+            Assert.Contains("<option value=\"1\" selected=\"selected\">پرداخت</option>", user.Get(payment));   // and its row's kind kept
 
             var phone = new CustomerPhone { CustomerPhoneRel_Customer_Ref = student.CustomerID, CustomerPhoneRel_Phone = mobile, CustomerPhoneRel_PhoneType_Ref = 7, CustomerPhoneRel_Sms = true, CustomerPhoneRel_PhoneCaption = "" };
             CustomerPhone.InsertPub_CustomerPhoneRel(ref phone);
