@@ -105,7 +105,9 @@ returns setof Edu_CertificateIssue_View language sql as $$
     and ($8 is null or v.Registration_Class_Ref = $8)
     and ($9 is null or v.Class_ClassType_Ref = $9)
     and ($10 is null or v.Registration_Student_Ref = $10)
+    and ($11 is null or exists (select 1 from Edu_ClassTeacherRel t where t.ClassTeacherRel_Class_Ref = v.Registration_Class_Ref and t.ClassTeacherRel_Teacher_Ref = $11))
     and ($12 is null or v.Registration_Exam_Ref = $12)
+    and ($13 is null or $13 in ('', '0') or exists (select 1 from Edu_Registration_View r where r.Registration_ID = v.Registration_ID and r.Registration_Condition = $13))
   order by v.CertificateIssue_ID $$;
 
 create function SelectAllEdu_CertificateIssueFreeExam(Certificate_ID bigint = null, Branch_Company_Ref bigint = null, FreeExam_Branch_Ref bigint = null,
@@ -114,7 +116,10 @@ create function SelectAllEdu_CertificateIssueFreeExam(Certificate_ID bigint = nu
   FreeExamDtl_DateFrom timestamp = null, FreeExamDtl_DateTo timestamp = null, FreeExamDtl_ScoreFrom float8 = null,
   FreeExamDtl_ScoreTo float8 = null)
 returns setof Edu_CertificateIssue_View language sql as $$
-  select * from Edu_CertificateIssue_View v
+  select v.* from Edu_CertificateIssue_View v
+  left join lateral (select fs.FreeExamScore_Score as Score from Edu_FreeExamScore fs
+    join Edu_ExamScore es on es.ExamScore_ID = fs.FreeExamScore_ExamScore_Ref
+    where fs.FreeExamScore_FreeExamDtl_Ref = v.FreeExamDtl_ID and es.ExamScore_FinalScore limit 1) s on true
   where ($1 is null or v.Certificate_ID = $1)
     and ($2 is null or v.Branch_Company_Ref = $2)
     and ($3 is null or v.FreeExam_Branch_Ref = $3)
@@ -126,4 +131,6 @@ returns setof Edu_CertificateIssue_View language sql as $$
     and ($9 is null or v.FreeExam_Date <= $9)
     and ($10 is null or v.FreeExamDtl_Date >= $10)
     and ($11 is null or v.FreeExamDtl_Date <= $11)
+    and ($12 is null or s.Score >= $12)
+    and ($13 is null or s.Score <= $13)
   order by v.CertificateIssue_ID $$;

@@ -13,6 +13,9 @@ returns numeric language sql stable as $$
        - coalesce((select sum(case when p.Payment_IsReturn then -p.Payment_Price else p.Payment_Price end) from Csh_Payment p
                    where p.Payment_ExamRegistration_Ref = $1), 0) $$;
 
+-- Customer_IsStudent tells a student of the exam's branch; the marketing type, reagent and visitor are those of the
+-- customer's first membership in that branch (Pub_CustomerBranchRel); phone and mobile are the customer's first number
+-- not starting 09 and the first that does.
 create view Edu_FreeExamDtl_View as
   select t.*, j1.FreeExam_Branch_Ref, j1.FreeExam_Term_Ref, j1.FreeExam_Exam_Ref, j1.FreeExam_Department_Ref,
          j1.FreeExam_Name, j1.FreeExam_Date, j1.FreeExam_Time, j1.FreeExam_Price, j2.FreeExamSession_Date,
@@ -20,10 +23,15 @@ create view Edu_FreeExamDtl_View as
          j5.CourseGroup_ID, j6.Customer_Country_Ref, j6.Customer_FName, j6.Customer_LName, j6.Customer_NCode,
          j6.Customer_UserID, j6.Customer_Picture, j7.Exam_Name, j8.Branch_Company_Ref, j8.Branch_Name,
          j8.Branch_LName, null::boolean as FreeExamDtl_Registered, fncGetRemainFreeExamDtl(t.FreeExamDtl_ID) as FreeExamDtl_Remain,
-         null::boolean as Customer_IsStudent, null::text as Customer_Phone, null::text as Customer_Mobile,
-         null::text as Customer_FatherPhone, null::text as Customer_MotherMobile, null::text as MarketingType_Name,
-         null::text as Reagent_FName, null::text as Reagent_LName, null::text as Visitor_FName,
-         null::text as Visitor_LName, null::text as Supervisor_FName, null::text as Supervisor_LName,
+         exists (select 1 from Pub_CustomerBranchRel b where b.CustomerBranchRel_Customer_Ref = t.FreeExamDtl_Customer_Ref
+                   and b.CustomerBranchRel_Branch_Ref = j1.FreeExam_Branch_Ref and b.CustomerBranchRel_Kind = 1) as Customer_IsStudent,
+         (select p.CustomerPhoneRel_Phone from Pub_CustomerPhoneRel p where p.CustomerPhoneRel_Customer_Ref = t.FreeExamDtl_Customer_Ref
+            and p.CustomerPhoneRel_Phone not like '09%' order by p.CustomerPhoneRel_ID limit 1) as Customer_Phone,
+         (select p.CustomerPhoneRel_Phone from Pub_CustomerPhoneRel p where p.CustomerPhoneRel_Customer_Ref = t.FreeExamDtl_Customer_Ref
+            and p.CustomerPhoneRel_Phone like '09%' order by p.CustomerPhoneRel_ID limit 1) as Customer_Mobile,
+         null::text as Customer_FatherPhone, null::text as Customer_MotherMobile, j10.MarketingType_Name,
+         j11.Customer_FName as Reagent_FName, j11.Customer_LName as Reagent_LName, j12.Customer_FName as Visitor_FName,
+         j12.Customer_LName as Visitor_LName, j13.Customer_FName as Supervisor_FName, j13.Customer_LName as Supervisor_LName,
          null::real as FreeExamDtl_Score
   from Edu_FreeExamDtl t
   left join Edu_FreeExam j1 on j1.FreeExam_ID = t.FreeExamDtl_FreeExam_Ref
@@ -33,7 +41,13 @@ create view Edu_FreeExamDtl_View as
   left join Edu_CourseGroup j5 on j5.CourseGroup_ID = j4.Course_CourseGroup_Ref
   left join Pub_Customer j6 on j6.Customer_ID = t.FreeExamDtl_Customer_Ref
   left join Edu_Exam j7 on j7.Exam_ID = j1.FreeExam_Exam_Ref
-  left join Pub_Branch j8 on j8.Branch_ID = j1.FreeExam_Branch_Ref;
+  left join Pub_Branch j8 on j8.Branch_ID = j1.FreeExam_Branch_Ref
+  left join lateral (select b.* from Pub_CustomerBranchRel b where b.CustomerBranchRel_Customer_Ref = t.FreeExamDtl_Customer_Ref
+                     and b.CustomerBranchRel_Branch_Ref = j1.FreeExam_Branch_Ref order by b.CustomerBranchRel_ID limit 1) j9 on true
+  left join Pub_MarketingType j10 on j10.MarketingType_ID = j9.CustomerBranchRel_MarketingType_Ref
+  left join Pub_Customer j11 on j11.Customer_ID = j9.CustomerBranchRel_Reagent_Ref
+  left join Pub_Customer j12 on j12.Customer_ID = j9.CustomerBranchRel_Visitor_Ref
+  left join Pub_Customer j13 on j13.Customer_ID = t.FreeExamDtl_Supervisor_Ref;
 
 create function DeleteEdu_FreeExamDtl(FreeExamDtl_ID bigint = null)
 returns void language sql as $$

@@ -11,6 +11,8 @@ returns integer language sql as $$
     and ($4 is null or v.FreeExamDtl_Customer_Ref = $4)
     and ($5 is null or v.FreeExam_Department_Ref = $5)
     and ($6 is null or v.FreeExam_Branch_Ref = $6)
+    and ($7 is null or (v.FreeExamDtl_AssessmentDate is not null) = $7)
+    and ($8 is null or v.Customer_IsStudent = $8)
     and ($9 is null or v.FreeExamDtl_Date >= $9)
     and ($10 is null or v.FreeExamDtl_Date <= $10)
     and ($11 is null or v.FreeExamDtl_Supervisor_Ref = $11) $$;
@@ -28,6 +30,8 @@ returns setof Edu_FreeExamDtl_View language sql as $$
     and ($4 is null or v.FreeExamDtl_Customer_Ref = $4)
     and ($5 is null or v.FreeExam_Department_Ref = $5)
     and ($6 is null or v.FreeExam_Branch_Ref = $6)
+    and ($7 is null or (v.FreeExamDtl_AssessmentDate is not null) = $7)
+    and ($8 is null or v.Customer_IsStudent = $8)
     and ($9 is null or v.FreeExamDtl_Date >= $9)
     and ($10 is null or v.FreeExamDtl_Date <= $10)
     and ($11 is null or v.FreeExamDtl_Supervisor_Ref = $11)
@@ -54,10 +58,17 @@ returns integer language sql as $$
     and ($4 is null or v.FreeExam_Term_Ref = $4)
     and ($5 is null or v.FreeExam_Exam_Ref = $5)
     and ($6 is null or v.FreeExamDtl_Customer_Ref = $6)
+    and ($7 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.FreeExamDtl_Customer_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.FreeExam_Branch_Ref and x.CustomerBranchRel_Reagent_Ref = $7))
+    and ($8 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.FreeExamDtl_Customer_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.FreeExam_Branch_Ref and x.CustomerBranchRel_Visitor_Ref = $8))
     and ($9 is null or v.FreeExamDtl_Supervisor_Ref = $9)
     and ($10 is null or v.FreeExamDtl_Referral = $10)
+    and ($11 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.FreeExamDtl_Customer_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.FreeExam_Branch_Ref and x.CustomerBranchRel_MarketingType_Ref = $11))
     and ($12 is null or v.FreeExam_Date >= $12)
     and ($13 is null or v.FreeExam_Date <= $13)
+    and ($14 is null or (v.FreeExamDtl_AssessmentDate is not null) = $14)
     and ($15 is null or v.FreeExamDtl_Date >= $15)
     and ($16 is null or v.FreeExamDtl_Date <= $16) $$;
 
@@ -83,10 +94,17 @@ returns setof Edu_FreeExamDtl_View language sql as $$
     and ($4 is null or v.FreeExam_Term_Ref = $4)
     and ($5 is null or v.FreeExam_Exam_Ref = $5)
     and ($6 is null or v.FreeExamDtl_Customer_Ref = $6)
+    and ($7 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.FreeExamDtl_Customer_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.FreeExam_Branch_Ref and x.CustomerBranchRel_Reagent_Ref = $7))
+    and ($8 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.FreeExamDtl_Customer_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.FreeExam_Branch_Ref and x.CustomerBranchRel_Visitor_Ref = $8))
     and ($9 is null or v.FreeExamDtl_Supervisor_Ref = $9)
     and ($10 is null or v.FreeExamDtl_Referral = $10)
+    and ($11 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.FreeExamDtl_Customer_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.FreeExam_Branch_Ref and x.CustomerBranchRel_MarketingType_Ref = $11))
     and ($12 is null or v.FreeExam_Date >= $12)
     and ($13 is null or v.FreeExam_Date <= $13)
+    and ($14 is null or (v.FreeExamDtl_AssessmentDate is not null) = $14)
     and ($15 is null or v.FreeExamDtl_Date >= $15)
     and ($16 is null or v.FreeExamDtl_Date <= $16)
   order by v.FreeExamDtl_ID

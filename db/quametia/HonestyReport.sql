@@ -1,9 +1,10 @@
 -- HonestyReport (QuameTia.HonestyReport).
--- A row a registration's honesty document (a cheque or the like left as surety), the registration's columns beside it.
+-- A row a registration's honesty document (a cheque or the like left as surety), the registration's columns beside it,
+-- and a row for a registration without one (Registration_HasHonestyDoc false, the document's columns null).
 create view HonestyReport_View as
-  select (jsonb_populate_record(v, to_jsonb(h))).*
-  from Edu_HonestyDoc h
-  join Edu_Registration_View v on v.Registration_ID = h.HonestyDoc_Registration_Ref;
+  select (jsonb_populate_record(v, coalesce(to_jsonb(h), '{}') || jsonb_build_object('registration_hashonestydoc', h.HonestyDoc_ID is not null))).*
+  from Edu_Registration_View v
+  left join Edu_HonestyDoc h on h.HonestyDoc_Registration_Ref = v.Registration_ID;
 
 create function SelectAllHonestyReportCount(Branch_Company_Ref bigint = null, Class_Branch_Ref bigint = null, Class_Department_Ref bigint = null,
   Class_Term_Ref bigint = null, Class_Course_Ref bigint = null, Course_CourseGroup_Ref bigint = null,
@@ -26,7 +27,8 @@ returns integer language sql as $$
     and ($11 is null or v.HonestyDoc_Price >= $11)
     and ($12 is null or v.HonestyDoc_Price <= $12)
     and ($13 is null or v.HonestyDoc_ReturnDate >= $13)
-    and ($14 is null or v.HonestyDoc_ReturnDate <= $14) $$;
+    and ($14 is null or v.HonestyDoc_ReturnDate <= $14)
+    and ($16 is null or v.Registration_HasHonestyDoc = $16) $$;
 
 create function SelectAllHonestyReport(Branch_Company_Ref bigint = null, Class_Branch_Ref bigint = null, Class_Department_Ref bigint = null,
   Class_Term_Ref bigint = null, Class_Course_Ref bigint = null, Course_CourseGroup_Ref bigint = null,
@@ -51,5 +53,6 @@ returns setof HonestyReport_View language sql as $$
     and ($12 is null or v.HonestyDoc_Price <= $12)
     and ($13 is null or v.HonestyDoc_ReturnDate >= $13)
     and ($14 is null or v.HonestyDoc_ReturnDate <= $14)
+    and ($16 is null or v.Registration_HasHonestyDoc = $16)
   order by v.Registration_ID, v.HonestyDoc_ID
   offset greatest(coalesce($17, 1) - 1, 0) * coalesce($18, 2147483647) limit $18 $$;

@@ -51,7 +51,13 @@ returns setof Edu_WaitingList_View language sql as $$
     and ($6 is null or v.WaitingList_Course_Ref = $6)
     and ($7 is null or v.WaitingList_ClassType_Ref = $7)
     and ($8 is null or v.WaitingList_Student_Ref = $8)
+    and ($9 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.WaitingList_Student_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.WaitingList_Branch_Ref and x.CustomerBranchRel_Reagent_Ref = $9))
+    and ($10 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.WaitingList_Student_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.WaitingList_Branch_Ref and x.CustomerBranchRel_Visitor_Ref = $10))
     and ($11 is null or v.WaitingList_Referral = $11)
+    and ($12 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.WaitingList_Student_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.WaitingList_Branch_Ref and x.CustomerBranchRel_MarketingType_Ref = $12))
     and ($13 is null or v.WaitingList_RegDate >= $13)
     and ($14 is null or v.WaitingList_RegDate <= $14)
     and ($15 is null or v.WaitingList_Date >= $15)
@@ -77,7 +83,13 @@ returns integer language sql as $$
     and ($6 is null or v.WaitingList_Course_Ref = $6)
     and ($7 is null or v.WaitingList_ClassType_Ref = $7)
     and ($8 is null or v.WaitingList_Student_Ref = $8)
+    and ($9 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.WaitingList_Student_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.WaitingList_Branch_Ref and x.CustomerBranchRel_Reagent_Ref = $9))
+    and ($10 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.WaitingList_Student_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.WaitingList_Branch_Ref and x.CustomerBranchRel_Visitor_Ref = $10))
     and ($11 is null or v.WaitingList_Referral = $11)
+    and ($12 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.WaitingList_Student_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.WaitingList_Branch_Ref and x.CustomerBranchRel_MarketingType_Ref = $12))
     and ($13 is null or v.WaitingList_RegDate >= $13)
     and ($14 is null or v.WaitingList_RegDate <= $14)
     and ($15 is null or v.WaitingList_Date >= $15)

@@ -17,6 +17,9 @@ returns integer language sql as $$
     and ($8 is null or v.WaitingList_Student_Ref = $8)
     and ($9 is null or v.WaitingList_Date >= $9)
     and ($10 is null or v.WaitingList_Date <= $10)
+    and ($11 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.WaitingList_Student_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.WaitingList_Branch_Ref and x.CustomerBranchRel_MarketingType_Ref = $11))
+    and (coalesce($12, 0) = 0 or (v.WaitingList_Remain > 0) = ($12 = 1))
     and ($13 is null or v.WaitingList_Registered = $13)
     and ($14 is null or v.WaitingList_Referral = $14) $$;
 
@@ -27,6 +30,7 @@ create function SelectAllWaitingListFinancialReport(Branch_Company_Ref bigint = 
   CustomerBranchRel_MarketingType_Ref bigint = null, Status tinyint = null, WaitingList_Registered boolean = null,
   WaitingList_Referral tinyint = null, PageNo integer = null, RowCount integer = null)
 returns setof Edu_WaitingList_View language sql as $$
+  -- Status 1 keeps the waiting-list rows with money left to pay, 2 those paid in full.
   select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Edu_WaitingList_View v
   where ($1 is null or v.Branch_Company_Ref = $1)
     and ($2 is null or v.WaitingList_Branch_Ref = $2)
@@ -38,6 +42,9 @@ returns setof Edu_WaitingList_View language sql as $$
     and ($8 is null or v.WaitingList_Student_Ref = $8)
     and ($9 is null or v.WaitingList_Date >= $9)
     and ($10 is null or v.WaitingList_Date <= $10)
+    and ($11 is null or exists (select 1 from Pub_CustomerBranchRel x where x.CustomerBranchRel_Customer_Ref = v.WaitingList_Student_Ref
+      and x.CustomerBranchRel_Branch_Ref = v.WaitingList_Branch_Ref and x.CustomerBranchRel_MarketingType_Ref = $11))
+    and (coalesce($12, 0) = 0 or (v.WaitingList_Remain > 0) = ($12 = 1))
     and ($13 is null or v.WaitingList_Registered = $13)
     and ($14 is null or v.WaitingList_Referral = $14)
   order by v.WaitingList_ID

@@ -75,6 +75,19 @@ namespace Solmedex.Tests
             Assert.Contains("<option value=\"" + marketing.MarketingType_ID + "\" selected=\"selected\">M" + user.UserName + "</option>", html);
             Assert.Contains("<td>Referred" + user.UserName + "</td>", html);
             Assert.DoesNotContain("<td>Picked" + user.UserName + "</td>", html);
+            // the registration report's marketing type keeps its students' registrations; the placement-exam report's row shows it and the referrer
+            var second = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = referred.Customer_ID, Registration_RegDate = DateTime.Now, Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref second);
+            html = user.Send("/Company/Report/Registration", "", "CustomerBranchRel_MarketingType_Ref", marketing.MarketingType_ID.ToString());
+            Assert.Contains("<td>Referred" + user.UserName + "</td>", html);
+            Assert.DoesNotContain("<td>Picked" + user.UserName + "</td>", html);
+            var freeExam = new Edu_FreeExam { FreeExam_Branch_Ref = user.BranchID, FreeExam_Name = "F" + user.UserName, FreeExam_Date = DateTime.Now };
+            Edu_FreeExam.InsertEdu_FreeExam(ref freeExam);
+            var taken = new Edu_FreeExamDtl { FreeExamDtl_FreeExam_Ref = freeExam.FreeExam_ID, FreeExamDtl_Customer_Ref = referred.Customer_ID, FreeExamDtl_Date = DateTime.Now };
+            Edu_FreeExamDtl.InsertEdu_FreeExamDtl(ref taken);
+            html = user.Send("/Company/Report/FreeExam", "", "CustomerBranchRel_MarketingType_Ref", marketing.MarketingType_ID.ToString());
+            Assert.Contains("<td>M" + user.UserName + "</td>", html);
+            Assert.Contains("<td>Reza</td>", html);
         });
 
         [Fact]
