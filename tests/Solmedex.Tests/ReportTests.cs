@@ -115,7 +115,7 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             var student = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = "Payer" + user.UserName, Customer_Active = true, Customer_RegDate = DateTime.Now };
             Pub_Customer.InsertPub_Customer(ref student);
-            var link = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = student.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1 };
+            var link = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = student.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1, CustomerBranchRel_Ok = true };
             Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref link);
             var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = "A1", Class_Salary = 900000, Class_BeginDate = DateTime.Now };
             Edu_Class.InsertEdu_Class(ref cls);
@@ -124,10 +124,13 @@ namespace Solmedex.Tests
             var cash = new CashPaymentCredit { Cash_Branch_Ref = user.BranchID, Cash_Year_Ref = user.YearID, Cash_Customer_Ref = student.Customer_ID, Cash_Number = 1, Cash_RegDate = DateTime.Now,
                 Cash_Date = GlobalFunctions.ConvertPersianDate("1403/02/01"), Cash_Price = 400000, Cash_Kind = 1, Payment_Registration_Ref = registration.Registration_ID };
             CashPaymentCredit.InsertCashPaymentRegistration(ref cash);
-            string html = user.Send("/Branch/Report/Financial", "", "Registration_Class_Ref", cls.Class_ID.ToString());
+            string html = user.Send("/Branch/Report/Financial", "", "Registration_Class_Ref", cls.Class_ID.ToString(), "Payment_Customer_Ref", student.Customer_ID.ToString());
+            Assert.Contains("<option value=\"" + cls.Class_ID + "\" selected=\"selected\">A1 - </option>", html);   // picked from the branch's classes and customers, «همه» first, and kept
+            Assert.Contains("<select name=\"Payment_Customer_Ref\"><option value=\"0\">همه</option>", html);
+            Assert.Contains("<option value=\"" + student.Customer_ID + "\" selected=\"selected\">Reza " + student.Customer_LName + "</option>", html);
             Assert.Contains("<td>" + student.Customer_LName + "</td>", html);
             Assert.Contains("<td>400000</td>", html);
-            Assert.DoesNotContain(student.Customer_LName, user.Send("/Branch/Report/Financial", "", "Registration_Class_Ref", cls.Class_ID.ToString(), "Payment_DateFrom", "1403/02/02"));
+            Assert.DoesNotContain("<td>" + student.Customer_LName + "</td>", user.Send("/Branch/Report/Financial", "", "Registration_Class_Ref", cls.Class_ID.ToString(), "Payment_DateFrom", "1403/02/02"));
             using (var book = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync("/Branch/Report/Financial/Excel?Registration_Class_Ref=" + cls.Class_ID).Result.Content.ReadAsStreamAsync().Result))
                 Assert.Equal(new[] { "نام خانوادگی", student.Customer_LName }, book.Worksheet(1).Column(book.Worksheet(1).Search("نام خانوادگی").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
         });
