@@ -1,7 +1,8 @@
 -- BranchCustomer (QuameTia.BranchCustomer).
 -- A row per customer in a branch (Pub_CustomerBranchRel) of the company, with the relation, branch, group, reagent,
 -- visitor and marketing type, and the number of rows found (TotalCount). Kind is a comma list of kinds; OrgLevel_Type
--- keeps (IncludeOrgLevelType) or drops the customers with an organisation level of that type in the branch.
+-- keeps (IncludeOrgLevelType) or drops the customers with an organisation level of that type in the branch;
+-- Statement_EmployType_Ref keeps those with a statement of that employ type in the branch.
 create function SelectAllBranchCustomer(Keyword text = null, Customer_Company_Ref bigint = null, CustomerBranchRel_Branch_Ref bigint = null,
   OrderColumn text = null, CustomerBranchRel_Ok boolean = null, CustomerBranchRel_Kind text = null,
   OrgLevel_Type tinyint = null, Customer_IsCompany boolean = null, CustomerGroup_ID bigint = null,
@@ -45,9 +46,14 @@ returns setof Pub_Customer_View language sql as $$
     and ($13 is null or v.Customer_MarriageType = $13)
     and ($14 is null or v.Customer_Sex = $14)
     and ($15 is null or $15 = '' or v.Customer_RFID = $15)
+    and ($16 is null or exists (select 1 from Pay_Statement s where s.Statement_Customer_Ref = r.CustomerBranchRel_Customer_Ref
+           and s.Statement_Branch_Ref = r.CustomerBranchRel_Branch_Ref and s.Statement_EmployType_Ref = $16))
   order by v.Customer_ID desc, r.CustomerBranchRel_ID
   offset greatest(coalesce($18, 1) - 1, 0) * coalesce($19, 2147483647) limit $19 $$;
 
+-- The student report (and its count): CustomerTagRel_Tag_Ref keeps the customers with that tag; Class_Department_Ref and
+-- Class_Term_Ref those registered (not cancelled) in a class of the branch of that department and term, Student_HasClass
+-- true those registered in one (of the department and term, when given), false those who are not.
 create function SelectAllBranchCustomerReportCount(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Kind tinyint = null, CustomerGroup_ID bigint = null,
   CustomerBranchRel_Reagent_Ref bigint = null, CustomerBranchRel_Visitor_Ref bigint = null,
   CustomerBranchRel_Organization_Ref bigint = null, CustomerBranchRel_Code text = null,
@@ -98,7 +104,11 @@ returns integer language sql as $$
     and ($34 is null or $34 = '' or v.Customer_JobHistory like '%' || $34 || '%')
     and ($35 is null or $35 = '' or v.Customer_JobEmail like '%' || $35 || '%')
     and ($36 is null or $36 = '' or v.Customer_JobAddress like '%' || $36 || '%')
-    and ($37 is null or v.Customer_Active = $37) $$;
+    and ($37 is null or v.Customer_Active = $37)
+    and ($38 is null or exists (select 1 from Pub_CustomerTagRel t where t.CustomerTagRel_Customer_Ref = v.Customer_ID and t.CustomerTagRel_Tag_Ref = $38))
+    and ($39 is null and $40 is null and $41 is null or coalesce($41, true) = exists (select 1 from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref
+           where g.Registration_Student_Ref = v.Customer_ID and not coalesce(g.Registration_Canceled, false) and ($1 is null or $1 = 0 or c.Class_Branch_Ref = $1)
+             and ($39 is null or c.Class_Department_Ref = $39) and ($40 is null or c.Class_Term_Ref = $40))) $$;
 
 create function SelectAllBranchCustomerReport(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Kind tinyint = null, CustomerGroup_ID bigint = null,
   CustomerBranchRel_Reagent_Ref bigint = null, CustomerBranchRel_Visitor_Ref bigint = null,
@@ -151,6 +161,10 @@ returns setof Pub_Customer_View language sql as $$
     and ($35 is null or $35 = '' or v.Customer_JobEmail like '%' || $35 || '%')
     and ($36 is null or $36 = '' or v.Customer_JobAddress like '%' || $36 || '%')
     and ($37 is null or v.Customer_Active = $37)
+    and ($38 is null or exists (select 1 from Pub_CustomerTagRel t where t.CustomerTagRel_Customer_Ref = v.Customer_ID and t.CustomerTagRel_Tag_Ref = $38))
+    and ($39 is null and $40 is null and $41 is null or coalesce($41, true) = exists (select 1 from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref
+           where g.Registration_Student_Ref = v.Customer_ID and not coalesce(g.Registration_Canceled, false) and ($1 is null or $1 = 0 or c.Class_Branch_Ref = $1)
+             and ($39 is null or c.Class_Department_Ref = $39) and ($40 is null or c.Class_Term_Ref = $40)))
   order by v.Customer_ID
   offset greatest(coalesce($42, 1) - 1, 0) * coalesce($43, 2147483647) limit $43 $$;
 
@@ -177,6 +191,8 @@ returns setof Pub_Customer_View language sql as $$
   select * from Pub_Customer_View v
   order by v.Customer_ID $$;
 
+-- The teacher report (and its count): Teacher_HasClass true keeps the teachers of a class of the branch, false the others;
+-- Course_Department_Ref and CourseTeacherRel_Course_Ref those who teach a course of that department, that course.
 create function SelectAllTeacherReportCount(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Kind tinyint = null, CustomerGroup_ID bigint = null,
   CustomerBranchRel_Code text = null, Customer_FName text = null, Customer_LName text = null,
   Customer_MarriageType tinyint = null, Customer_Country_Ref bigint = null, Customer_Religion_Ref bigint = null,
@@ -195,7 +211,9 @@ returns integer language sql as $$
     and ($10 is null or v.Customer_Diploma_Ref = $10)
     and ($11 is null or $11 = '' or v.Customer_BirthDay::text = $11)
     and ($12 is null or $12 = '' or v.Customer_MarriageDate::text = $12)
-    and ($13 is null or v.Customer_Active = $13) $$;
+    and ($13 is null or v.Customer_Active = $13)
+    and ($14 is null or $14 = exists (select 1 from Edu_ClassTeacherRel t join Edu_Class c on c.Class_ID = t.ClassTeacherRel_Class_Ref
+           where t.ClassTeacherRel_Teacher_Ref = v.Customer_ID and ($1 is null or $1 = 0 or c.Class_Branch_Ref = $1))) $$;
 
 create function SelectAllTeacherReport(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Kind tinyint = null, CustomerGroup_ID bigint = null,
   CustomerBranchRel_Code text = null, Customer_FName text = null, Customer_LName text = null,
@@ -217,6 +235,10 @@ returns setof Pub_Customer_View language sql as $$
     and ($11 is null or $11 = '' or v.Customer_BirthDay::text = $11)
     and ($12 is null or $12 = '' or v.Customer_MarriageDate::text = $12)
     and ($13 is null or v.Customer_Active = $13)
+    and ($14 is null or $14 = exists (select 1 from Edu_ClassTeacherRel t join Edu_Class c on c.Class_ID = t.ClassTeacherRel_Class_Ref
+           where t.ClassTeacherRel_Teacher_Ref = v.Customer_ID and ($1 is null or $1 = 0 or c.Class_Branch_Ref = $1)))
+    and ($15 is null and $16 is null or exists (select 1 from Edu_CourseTeacherRel t join Edu_Course c on c.Course_ID = t.CourseTeacherRel_Course_Ref
+           where t.CourseTeacherRel_Customer_Ref = v.Customer_ID and ($15 is null or c.Course_Department_Ref = $15) and ($16 is null or t.CourseTeacherRel_Course_Ref = $16)))
   order by v.Customer_ID
   offset greatest(coalesce($17, 1) - 1, 0) * coalesce($18, 2147483647) limit $18 $$;
 
