@@ -38,20 +38,8 @@ create function SelectAllClassesCount(Branch_Company_Ref bigint = null, User_ID 
   Class_Closed boolean = null, Term_Closed boolean = null, Class_Suspend boolean = null, Class_Status tinyint = null,
   Class_Sex integer = null)
 returns integer language sql as $$
-  select count(*)::integer from Edu_Class_View v
-  where ($1 is null or v.Branch_Company_Ref = $1)
-    and ($3 is null or v.Class_Department_Ref = $3)
-    and ($4 is null or $4 in ('', '0') or v.Class_Term_Ref::text = any(string_to_array($4, ',')))
-    and ($5 is null or v.Class_ClassType_Ref = $5)
-    and ($6 is null or v.Class_Course_Ref = $6)
-    and ($7 is null or v.CourseGroup_ID = $7)
-    and ($8 is null or v.Class_Branch_Ref = $8)
-    and ($9 is null or exists (select 1 from Edu_ClassTeacherRel r where r.ClassTeacherRel_Class_Ref = v.Class_ID and r.ClassTeacherRel_Teacher_Ref = $9))
-    and ($10 is null or $10 = '' or concat_ws(' ', v.Class_Property, v.Class_Title, v.Class_Description, v.Class_EduDescription) like '%' || $10 || '%')
-    and ($11 is null or v.Class_Closed = $11)
-    and ($12 is null or v.Term_Closed = $12)
-    and ($13 is null or v.Class_Suspend = $13)
-    and ($15 is null or v.Class_Sex = $15) $$;
+  -- What SelectAllClasses lists.
+  select count(*)::integer from SelectAllClasses($1, $2, $8, $3, $4, $5, $6, $7, $9, $10, $11, $12, $13, $14, $15) $$;
 
 create function SelectClasses(Class_ID bigint = null)
 returns setof Edu_Class_View language sql as $$
@@ -59,6 +47,8 @@ returns setof Edu_Class_View language sql as $$
   where ($1 is null or v.Class_ID = $1)
   order by v.Class_ID $$;
 
+-- The class report (and its count): Teacher_ID keeps the teacher's classes; the ClassTime_ filters those with a time in the
+-- room, on the day, beginning at or after ClassTime_BeginTime and ending by ClassTime_EndTime (HH:mm text).
 create function SelectAllClassesReportCount(Branch_Company_Ref bigint = null, Class_Branch_Ref bigint = null, Class_Department_Ref bigint = null,
   Class_Term_Ref bigint = null, Class_ClassType_Ref bigint = null, Class_Course_Ref bigint = null,
   Class_CapacityFrom integer = null, Class_CapacityTo integer = null, Class_SessionCountFrom integer = null,
@@ -86,6 +76,10 @@ returns integer language sql as $$
     and ($15 is null or v.Class_ExamDate >= $15)
     and ($16 is null or v.Class_ExamDate <= $16)
     and ($17 is null or v.CourseGroup_ID = $17)
+    and ($18 is null or exists (select 1 from Edu_ClassTeacherRel r where r.ClassTeacherRel_Class_Ref = v.Class_ID and r.ClassTeacherRel_Teacher_Ref = $18))
+    and ($19 is null and $20 is null and $21 is null and $22 is null or exists (select 1 from Edu_ClassTime t where t.ClassTime_Class_Ref = v.Class_ID
+      and ($19 is null or t.ClassTime_Room_Ref = $19) and ($20 is null or t.ClassTime_Day = $20)
+      and ($21 is null or t.ClassTime_BeginTime >= $21) and ($22 is null or t.ClassTime_EndTime <= $22)))
     and ($23 is null or v.Class_Closed = $23)
     and ($24 is null or v.Class_Suspend = $24)
     and ($25 is null or v.Class_Sex = $25) $$;
@@ -118,6 +112,10 @@ returns setof Edu_Class_View language sql as $$
     and ($15 is null or v.Class_ExamDate >= $15)
     and ($16 is null or v.Class_ExamDate <= $16)
     and ($17 is null or v.CourseGroup_ID = $17)
+    and ($18 is null or exists (select 1 from Edu_ClassTeacherRel r where r.ClassTeacherRel_Class_Ref = v.Class_ID and r.ClassTeacherRel_Teacher_Ref = $18))
+    and ($19 is null and $20 is null and $21 is null and $22 is null or exists (select 1 from Edu_ClassTime t where t.ClassTime_Class_Ref = v.Class_ID
+      and ($19 is null or t.ClassTime_Room_Ref = $19) and ($20 is null or t.ClassTime_Day = $20)
+      and ($21 is null or t.ClassTime_BeginTime >= $21) and ($22 is null or t.ClassTime_EndTime <= $22)))
     and ($23 is null or v.Class_Closed = $23)
     and ($24 is null or v.Class_Suspend = $24)
     and ($25 is null or v.Class_Sex = $25)
