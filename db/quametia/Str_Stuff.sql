@@ -58,7 +58,13 @@ returns setof Str_Stuff_View language sql as $$
 create function SelectAllBranchStuff(Stuff_Company_Ref bigint = null, Stuff_Branch_Ref bigint = null, YearID bigint = null, StorageID bigint = null,
   Stuff_Archive boolean = null, Stuff_IsPublic boolean = null, Stuff_IsAsset boolean = null)
 returns setof Str_Stuff_View language sql as $$
-  select * from Str_Stuff_View v
+  -- Stuff_Stock: what is left in the year (in the storage, when given): lines of kind 1 documents add, the others take away.
+  select (jsonb_populate_record(v, case when $3 is null then '{}' else jsonb_build_object('stuff_stock',
+    (select coalesce(sum(case when d.Document_Kind = 1 then l.DocumentDtl_Count else -l.DocumentDtl_Count end), 0)
+     from Str_DocumentDtl l join Str_Document d on d.Document_ID = l.DocumentDtl_Document_Ref
+     where l.DocumentDtl_Stuff_Ref = v.Stuff_ID and d.Document_Year_Ref = $3 and not coalesce(d.Document_Cancel, false)
+       and ($4 is null or coalesce(l.DocumentDtl_Storage_Ref, d.Document_Storage_Ref) = $4))) end)).*
+  from Str_Stuff_View v
   where ($1 is null or v.Stuff_Company_Ref = $1)
     and ($2 is null or v.Stuff_Branch_Ref = $2)
     and ($5 is null or v.Stuff_Archive = $5)
