@@ -5,6 +5,7 @@ create function SelectAllCashDocument(Cash_Branch_Ref bigint = null, Cash_Depart
   User_ID bigint = null, Keyword text = null, PageNo integer = null, RowCount integer = null)
 returns setof Csh_Cash_View language sql as $$
   -- TotalCount: how many rows match, on every row of the page (the caller drops the page when it is 0).
+  -- CashDtl_WorkBook_Ref: the work book the document is in now (its latest row's).
   select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Csh_Cash_View v
   where ($1 is null or v.Cash_Branch_Ref = $1)
     and ($2 is null or v.Cash_Department_Ref = $2)
@@ -13,6 +14,7 @@ returns setof Csh_Cash_View language sql as $$
     and ($5 is null or v.Cash_PaymentType_Ref = $5)
     and ($6 is null or v.Account_Bank_Ref = $6)
     and ($7 is null or v.Account_IsCash = $7)
+    and ($8 is null or (select x.CashDtl_WorkBook_Ref from Csh_CashDtl x where x.CashDtl_Cash_Ref = v.Cash_ID order by x.CashDtl_Row desc limit 1) = $8)
     and ($9 is null or v.Cash_Customer_Ref = $9)
     and ($10 is null or v.User_ID = $10)
     and ($11 is null or $11 = '' or concat_ws(' ', v.Cash_DocNumber, v.Cash_BankName, v.Cash_BranchName, v.Cash_PayTo, v.Cash_For, v.Cash_Description) like '%' || $11 || '%')
