@@ -19,26 +19,9 @@ create function SelectAllAccountingBookCount(Document_Year_Ref bigint = null, Do
   Coding_Joz4To bigint = null, Document_Begin boolean = null, Document_Finish boolean = null,
   Sum_Coding boolean = null)
 returns integer language sql as $$
-  select count(*)::integer from AccountingBook_View v
-  where ($1 is null or v.Document_Year_Ref = $1)
-    and ($2 is null or v.Document_Branch_Ref = $2)
-    and ($3 is null or v.Class_Department_Ref = $3)
-    and ($4 is null or v.Class_Term_Ref = $4)
-    and ($5 is null or v.Class_ClassType_Ref = $5)
-    and ($6 is null or v.Class_Course_Ref = $6)
-    and ($7 is null or v.Course_CourseGroup_Ref = $7)
-    and ($8 is null or v.DocumentDtl_Class_Ref = $8)
-    and ($9 is null or $9 = '' or v.DocumentDtl_ChargePlace_Ref::text = $9)
-    and ($10 is null or v.Document_Number >= $10) and ($11 is null or v.Document_Number <= $11)
-    and ($12 is null or v.Document_Date >= $12) and ($13 is null or v.Document_Date <= $13)
-    and ($14 is null or v.Coding_CodeColl >= $14) and ($15 is null or v.Coding_CodeColl <= $15)
-    and ($16 is null or v.Coding_CodeMoin >= $16) and ($17 is null or v.Coding_CodeMoin <= $17)
-    and ($18 is null or v.Coding_CodeJoz1 >= $18) and ($19 is null or v.Coding_CodeJoz1 <= $19)
-    and ($20 is null or v.Coding_CodeJoz2 >= $20) and ($21 is null or v.Coding_CodeJoz2 <= $21)
-    and ($22 is null or v.Coding_CodeJoz3 >= $22) and ($23 is null or v.Coding_CodeJoz3 <= $23)
-    and ($24 is null or v.Coding_CodeJoz4 >= $24) and ($25 is null or v.Coding_CodeJoz4 <= $25)
-    and (coalesce($26, false) or v.Document_Type is distinct from 1)
-    and (coalesce($27, false) or v.Document_Type not in (2, 3) or v.Document_Type is null) $$;
+  -- What SelectAllAccountingBook lists.
+  select count(*)::integer from SelectAllAccountingBook($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18,
+    $19, $20, $21, $22, $23, $24, $25, $26, $27, $28) $$;
 
 create function SelectAllAccountingBook(Document_Year_Ref bigint = null, Document_Branch_Ref bigint = null, Class_Department_Ref bigint = null,
   Class_Term_Ref bigint = null, Class_ClassType_Ref bigint = null, Class_Course_Ref bigint = null,
@@ -51,7 +34,10 @@ create function SelectAllAccountingBook(Document_Year_Ref bigint = null, Documen
   Coding_Joz4To bigint = null, Document_Begin boolean = null, Document_Finish boolean = null,
   Sum_Coding boolean = null, PageNo integer = null, RowCount integer = null)
 returns setof AccountingBook_View language sql as $$
-  select * from AccountingBook_View v
+  -- Sum_Coding: a voucher's lines on one account (and detailed account) are one row, the first, with their sum.
+  select (jsonb_populate_record(x.v, case when coalesce($28, false) then jsonb_build_object('documentdtl_price', x.s) else '{}' end)).*
+  from (select v, sum(v.DocumentDtl_Price) over w s, row_number() over (w order by v.DocumentDtl_Row, v.DocumentDtl_ID) n
+  from AccountingBook_View v
   where ($1 is null or v.Document_Year_Ref = $1)
     and ($2 is null or v.Document_Branch_Ref = $2)
     and ($3 is null or v.Class_Department_Ref = $3)
@@ -71,7 +57,9 @@ returns setof AccountingBook_View language sql as $$
     and ($24 is null or v.Coding_CodeJoz4 >= $24) and ($25 is null or v.Coding_CodeJoz4 <= $25)
     and (coalesce($26, false) or v.Document_Type is distinct from 1)
     and (coalesce($27, false) or v.Document_Type not in (2, 3) or v.Document_Type is null)
-  order by v.Document_Date, v.Document_Number, v.DocumentDtl_Row
+  window w as (partition by v.DocumentDtl_Document_Ref, v.Coding_ID, v.Tafsily_ID)) x
+  where not coalesce($28, false) or x.n = 1
+  order by (x.v).Document_Date, (x.v).Document_Number, (x.v).DocumentDtl_Row
   offset greatest(coalesce($29, 1) - 1, 0) * coalesce($30, 2147483647) limit $30 $$;
 
 -- The balance: per account (its row of the chart and detailed account) the sum of its voucher lines within the book's
