@@ -14,6 +14,8 @@ create function SelectAllTeacherClassSessionsHeld(ClassSessions_Class_Ref bigint
 returns setof Edu_ClassSessions_View language sql as $$
   select * from Edu_ClassSessions_View v
   where ($1 is null or v.ClassSessions_Class_Ref = $1)
+    and ($2 is null or exists (select 1 from Edu_ClassSessionTeacherRel r where r.ClassSessionTeacherRel_ClassSessions_Ref = v.ClassSessions_ID
+      and r.ClassSessionTeacherRel_Teacher_Ref = $2))
     and ($3 is null or v.ClassSessions_Date >= $3)
     and ($4 is null or v.ClassSessions_Date <= $4)
   order by v.ClassSessions_ID $$;

@@ -3,14 +3,8 @@ create function SelectAllCustomerCount(Customer_Company_Ref bigint = null, Keywo
   Customer_MarriageType tinyint = null, Customer_Sex tinyint = null, Customer_IsTeacher boolean = null,
   Customer_RFID text = null, CustomerOrgLevelRel_OrgLevel_Ref bigint = null)
 returns integer language sql as $$
-  select count(*)::integer from Pub_Customer_View v
-  where ($1 is null or v.Customer_Company_Ref = $1)
-    and ($2 is null or $2 = '' or concat_ws(' ', v.Customer_FName, v.Customer_LName, v.Customer_LFName, v.Customer_LLName, v.Customer_Father, v.Customer_Shsh) like '%' || $2 || '%')
-    and ($3 is null or v.Customer_Active = $3)
-    and ($4 is null or v.Customer_MarriageType = $4)
-    and ($5 is null or v.Customer_Sex = $5)
-    and ($6 is null or v.Customer_IsTeacher = $6)
-    and ($7 is null or $7 = '' or v.Customer_RFID like '%' || $7 || '%') $$;
+  -- What SelectAllCustomer lists.
+  select count(*)::integer from SelectAllCustomer($1, $2, $3, $4, $5, $6, null, $7, $8) $$;
 
 create function SelectAllCustomer(Customer_Company_Ref bigint = null, Keyword text = null, Customer_Active boolean = null,
   Customer_MarriageType tinyint = null, Customer_Sex tinyint = null, Customer_IsTeacher boolean = null,

@@ -24,8 +24,16 @@ create function SelectAllCustomerDiscount(CustomerDiscountRel_Customer_Ref bigin
   UserDiscountRel_User_Ref bigint = null, DiscountType_Active boolean = null,
   CustomerDiscountRel_Date timestamp = null)
 returns setof Pub_CustomerDiscountRel_View language sql as $$
-  select * from Pub_CustomerDiscountRel_View v
+  -- UserDiscountRel_ID is the given user's access to the discount type; CustomerDiscountRel_Date keeps the discounts
+  -- running on that day.
+  select j.* from Pub_CustomerDiscountRel_View v
+  cross join lateral jsonb_populate_record(v, jsonb_build_object('userdiscountrel_id',
+    (select r.UserDiscountRel_ID from Pub_UserDiscountRel r
+     where r.UserDiscountRel_DiscountType_Ref = v.CustomerDiscountRel_DiscountType_Ref and r.UserDiscountRel_User_Ref = $3
+       and ($2 is null or r.UserDiscountRel_Branch_Ref = $2) limit 1))) j
   where ($1 is null or v.CustomerDiscountRel_Customer_Ref = $1)
     and ($2 is null or v.CustomerDiscountRel_Branch_Ref = $2)
     and ($4 is null or v.DiscountType_Active = $4)
+    and ($5 is null or (v.CustomerDiscountRel_BeginDate is null or v.CustomerDiscountRel_BeginDate::date <= $5::date)
+      and (v.CustomerDiscountRel_EndDate is null or v.CustomerDiscountRel_EndDate::date >= $5::date))
   order by v.CustomerDiscountRel_ID $$;

@@ -25,5 +25,8 @@ returns setof Pub_CustomerGradeRel_View language sql as $$
 
 create function SelectAllBranchCustomerGrade(Branch_ID bigint = null)
 returns setof Pub_CustomerGradeRel_View language sql as $$
+  -- The grades of the branch's people.
   select * from Pub_CustomerGradeRel_View v
+  where ($1 is null or exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = v.CustomerGradeRel_Teacher_Ref
+    and r.CustomerBranchRel_Branch_Ref = $1))
   order by v.CustomerGradeRel_ID $$;

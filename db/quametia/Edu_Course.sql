@@ -70,11 +70,13 @@ returns setof Edu_Course_View language sql as $$
 create function SelectAllEdu_CourseForStudent(Student_ID bigint = null, CourseGroup_Company_Ref bigint = null, Course_Branch_Ref bigint = null,
   Course_Department_Ref bigint = null, Course_CourseGroup_Ref bigint = null, CheckCondition boolean = null)
 returns setof Edu_Course_View language sql as $$
+  -- The courses whose prerequisites the student took (and passed, when CheckCondition).
   select * from Edu_Course_View v
   where ($2 is null or v.CourseGroup_Company_Ref = $2)
     and ($3 is null or v.Course_Branch_Ref = $3)
     and ($4 is null or v.Course_Department_Ref = $4)
     and ($5 is null or v.Course_CourseGroup_Ref = $5)
+    and CheckRegistrationPrerequisites($1, v.Course_ID, $6)
   order by v.Course_ID $$;
 
 create function SelectAllEdu_CourseForBranch(CourseGroup_Company_Ref bigint = null, Course_Branch_Ref bigint = null, Course_Department_Ref bigint = null,

@@ -75,10 +75,12 @@ returns setof Edu_CourseGroup language sql as $$
 create function SelectAllEdu_CourseGroupForStudent(Student_ID bigint = null, CourseGroup_Company_Ref bigint = null, CourseGroup_Branch_Ref bigint = null,
   CourseGroup_Department_Ref bigint = null, CheckCondition boolean = null)
 returns setof Edu_CourseGroup language sql as $$
+  -- The groups with a course whose prerequisites the student took (and passed, when CheckCondition).
   select * from Edu_CourseGroup v
   where ($2 is null or v.CourseGroup_Company_Ref = $2)
     and ($3 is null or v.CourseGroup_Branch_Ref = $3)
     and ($4 is null or v.CourseGroup_Department_Ref = $4)
+    and exists (select 1 from Edu_Course c where c.Course_CourseGroup_Ref = v.CourseGroup_ID and CheckRegistrationPrerequisites($1, c.Course_ID, $5))
   order by v.CourseGroup_ID $$;
 
 create function CanDeleteCourseGroup(CourseGroup_ID bigint = null)

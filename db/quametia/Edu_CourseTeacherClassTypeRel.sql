@@ -32,7 +32,11 @@ returns setof Edu_CourseTeacherClassTypeRel_View language sql as $$
 
 create function SelectAllEdu_CourseTeacherClassTypeForClass(Class_ID bigint = null)
 returns setof Edu_CourseTeacherClassTypeRel_View language sql as $$
-  select * from Edu_CourseTeacherClassTypeRel_View v
+  -- The prices of the class's course's teachers for the class's type.
+  select v.* from Edu_CourseTeacherClassTypeRel_View v
+  join Edu_CourseTeacherRel t on t.CourseTeacherRel_ID = v.CourseTeacherClassTypeRel_CourseTeacherRel_Ref
+  join Edu_Class c on c.Class_Course_Ref = t.CourseTeacherRel_Course_Ref and c.Class_ClassType_Ref = v.CourseTeacherClassTypeRel_ClassType_Ref
+  where c.Class_ID = $1
   order by v.CourseTeacherClassTypeRel_ID $$;
 
 create function UpdateEdu_CourseTeacherClassTypeRel(CourseTeacherClassTypeRel_ID bigint = null, CourseTeacherClassTypeRel_ClassType_Ref bigint = null,

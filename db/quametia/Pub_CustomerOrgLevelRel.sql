@@ -29,6 +29,8 @@ returns setof Pub_CustomerOrgLevelRel_View language sql as $$
 
 create function SelectAllUserOrgLevel(User_ID bigint = null, Branch_ID bigint = null)
 returns setof Pub_CustomerOrgLevelRel_View language sql as $$
+  -- The org levels in the branch of the user's own customer.
   select * from Pub_CustomerOrgLevelRel_View v
-  where ($2 is null or v.Branch_ID = $2)
+  where ($1 is null or exists (select 1 from Pub_User u where u.User_ID = $1 and u.User_Customer_Ref = v.CustomerOrgLevelRel_Customer_Ref))
+    and ($2 is null or v.Branch_ID = $2)
   order by v.CustomerOrgLevelRel_ID $$;

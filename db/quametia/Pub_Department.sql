@@ -32,7 +32,12 @@ returns void language sql as $$
 create function SelectAllPub_Department(Department_Company_Ref bigint = null, Department_Branch_Ref bigint = null,
   UserDepartmentRel_User_Ref bigint = null, Department_Archive boolean = null, Department_ShowPortal boolean = null)
 returns setof Pub_Department_View language sql as $$
-  select * from Pub_Department_View v
+  -- UserDepartmentRel_ID is the given user's access to the department (in the branch, when given).
+  select j.* from Pub_Department_View v
+  cross join lateral jsonb_populate_record(v, jsonb_build_object('userdepartmentrel_id',
+    (select r.UserDepartmentRel_ID from Pub_UserDepartmentRel r
+     where r.UserDepartmentRel_Department_Ref = v.Department_ID and r.UserDepartmentRel_User_Ref = $3
+       and ($2 is null or r.UserDepartmentRel_Branch_Ref = $2) limit 1))) j
   where ($1 is null or v.Department_Company_Ref = $1)
     and ($2 is null or v.Department_Branch_Ref is null or v.Department_Branch_Ref = $2)
     and ($4 is null or coalesce(v.Department_Archive, false) = $4)
