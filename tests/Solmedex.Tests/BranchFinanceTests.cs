@@ -346,6 +346,7 @@ namespace Solmedex.Tests
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/PersonelPremium", "/Branch/PersonelPremium/Register", "PersonelPremium_PremiumType_Ref", premiumType.ToString(), "PersonelPremium_Type", a[0],
                 "PersonelPremium_Name", "پاداش " + user.UserName, "PersonelPremium_Date", "1403/02/01", "DetailsList", details)));
             Assert.Contains("<option value=\"" + premiumType + "\" selected=\"selected\">", user.Get("/Branch/PersonelPremium?FromDate=1403/01/01&ToDate=1403/12/29"));   // listed, its type in its edit form
+            Assert.DoesNotContain("<option value=\"" + premiumType + "\" selected=\"selected\">", user.Get("/Branch/PersonelPremium?FromDate=1403/03/01&ToDate=1403/12/29"));   // dated before the dates
             long premium = Sql("select PersonelPremium_ID from Pay_PersonelPremium where PersonelPremium_Branch_Ref = @p0", user.BranchID);
             var lines = PersonelPremiumDetails.SelectAllPersonelPremiumDetails(premium);
             Assert.Equal(new[] { a[3], a[3] }, lines.Select(x => x.PersonelPremiumDtl_Day + "/" + x.PersonelPremiumDtl_Hour + "/" + x.PersonelPremiumDtl_Minute));

@@ -27,6 +27,9 @@ namespace Solmedex.Tests
             html = user.Get("/Branch/Report/Teacher/Data?Customer_FName=Sara");
             Assert.True(html.Contains(teacher.UserName), html);
             Assert.DoesNotContain(other.UserName, html);
+            // «کلاس دارد»: a teacher of no class is kept by false, not by true
+            Assert.Contains("<td>" + teacher.UserName + "</td>", user.Send("/Branch/Report/Teacher?Customer_LName=" + teacher.UserName, "", "Teacher_HasClass", "false"));
+            Assert.DoesNotContain("<td>" + teacher.UserName + "</td>", user.Send("/Branch/Report/Teacher?Customer_LName=" + teacher.UserName, "", "Teacher_HasClass", "true"));
         });
 
         [Fact]
@@ -75,6 +78,10 @@ namespace Solmedex.Tests
             Assert.Contains("<option value=\"" + marketing.MarketingType_ID + "\" selected=\"selected\">M" + user.UserName + "</option>", html);
             Assert.Contains("<td>Referred" + user.UserName + "</td>", html);
             Assert.DoesNotContain("<td>Picked" + user.UserName + "</td>", html);
+            // «کلاس دارد»: the student registered in the class, not the referred one
+            html = user.Send("/Company/Report/Student", "", "Customer_LName", user.UserName, "Student_HasClass", "true");
+            Assert.Contains("<td>Picked" + user.UserName + "</td>", html);
+            Assert.DoesNotContain("<td>Referred" + user.UserName + "</td>", html);
         });
 
         [Fact]
