@@ -29,6 +29,9 @@ language sql stable as $$
            where q.Payment_WaitingList_Ref = w.WaitingList_ID and q.Payment_IsReturn) as Returned) b
   where w.WaitingList_ID = $1 $$;
 
+-- Customer_IsStudent tells a student of the waiting list's branch; the marketing type, reagent and visitor are those
+-- of the student's first membership in that branch (Pub_CustomerBranchRel); phone and mobile are the student's first
+-- number not starting 09 and the first that does.
 create view Edu_WaitingList_View as
   select t.*, j1.Course_ID, j1.Course_CourseGroup_Ref, j1.Course_Name, j1.Course_LName, j1.Course_SessionCount,
          j2.CourseGroup_ID, j2.CourseGroup_Department_Ref, j2.CourseGroup_Name, j3.Customer_Country_Ref,
@@ -37,9 +40,14 @@ create view Edu_WaitingList_View as
          j7.Branch_LName, j9.User_ID, pr.Price_Discount as WaitingList_Discount,
          pr.Price_Final - pr.Price_Paid + pr.Price_Return as WaitingList_Remain,
          pr.Price_Final as WaitingList_FinalSalary, pr.Price_Stuff as WaitingList_Stuff,
-         null::boolean as Customer_IsStudent, null::text as Customer_Phone, null::text as Customer_Mobile,
-         null::text as Reagent_FName, null::text as Reagent_LName, null::text as Visitor_FName,
-         null::text as Visitor_LName, null::text as MarketingType_Name, pr.Price_Paid as WaitingList_Paid,
+         exists (select 1 from Pub_CustomerBranchRel b where b.CustomerBranchRel_Customer_Ref = t.WaitingList_Student_Ref
+                   and b.CustomerBranchRel_Branch_Ref = t.WaitingList_Branch_Ref and b.CustomerBranchRel_Kind = 1) as Customer_IsStudent,
+         (select p.CustomerPhoneRel_Phone from Pub_CustomerPhoneRel p where p.CustomerPhoneRel_Customer_Ref = t.WaitingList_Student_Ref
+            and p.CustomerPhoneRel_Phone not like '09%' order by p.CustomerPhoneRel_ID limit 1) as Customer_Phone,
+         (select p.CustomerPhoneRel_Phone from Pub_CustomerPhoneRel p where p.CustomerPhoneRel_Customer_Ref = t.WaitingList_Student_Ref
+            and p.CustomerPhoneRel_Phone like '09%' order by p.CustomerPhoneRel_ID limit 1) as Customer_Mobile,
+         j12.Customer_FName as Reagent_FName, j12.Customer_LName as Reagent_LName, j13.Customer_FName as Visitor_FName,
+         j13.Customer_LName as Visitor_LName, j11.MarketingType_Name, pr.Price_Paid as WaitingList_Paid,
          pr.Price_Return as WaitingList_Return, null::integer as RegisteredCount, null::numeric as DetailedPrice,
          null::bigint as Cash_PaymentType_Ref, null::bigint as WaitingList_MarketingType_Ref,
          null::bigint as WaitingList_Reagent_Ref, null::bigint as WaitingList_Visitor_Ref, null::text as Searchable,
@@ -54,7 +62,12 @@ create view Edu_WaitingList_View as
   left join Pub_Branch j7 on j7.Branch_ID = t.WaitingList_Branch_Ref
   left join Edu_Registration j8 on j8.Registration_ID = t.WaitingList_Registration_Ref
   left join Pub_User j9 on j9.User_ID = j8.Registration_User_Ref
-  left join lateral WaitingListPrice(t.WaitingList_ID) pr on true;
+  left join lateral WaitingListPrice(t.WaitingList_ID) pr on true
+  left join lateral (select b.* from Pub_CustomerBranchRel b where b.CustomerBranchRel_Customer_Ref = t.WaitingList_Student_Ref
+                     and b.CustomerBranchRel_Branch_Ref = t.WaitingList_Branch_Ref order by b.CustomerBranchRel_ID limit 1) j10 on true
+  left join Pub_MarketingType j11 on j11.MarketingType_ID = j10.CustomerBranchRel_MarketingType_Ref
+  left join Pub_Customer j12 on j12.Customer_ID = j10.CustomerBranchRel_Reagent_Ref
+  left join Pub_Customer j13 on j13.Customer_ID = j10.CustomerBranchRel_Visitor_Ref;
 
 create function DeleteEdu_WaitingList(WaitingList_ID bigint = null)
 returns void language sql as $$

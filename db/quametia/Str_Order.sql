@@ -6,6 +6,15 @@ create table Str_Order (
   Order_Description text, Order_Cancel boolean, Order_Archive boolean, Order_Fare numeric, Order_Prepayment numeric,
   Order_Discount numeric, Order_PercDiscount integer, Order_Ok boolean);
 
+-- An order's lines' price, discount and added tax, as a store document's (Str_DocumentPrice).
+create function OrderLinesPrice(Order_ID bigint)
+returns table (Price numeric, Discount numeric, Tax numeric) language sql stable as $$
+  select sum(x.OrderDtl_Count * x.OrderDtl_UnitPrice), sum(coalesce(x.OrderDtl_Discount, 0)),
+         sum((x.OrderDtl_Count * x.OrderDtl_UnitPrice - coalesce(x.OrderDtl_Discount, 0)) * coalesce(x.OrderDtl_AddedTax, 0) / 100)
+  from Str_OrderDtl x where x.OrderDtl_Order_Ref = $1 $$;
+
+-- An order's final price is its lines' with its fare, less its discount; the phone is the customer's first number not
+-- starting 09.
 create view Str_Order_View as
   select t.*, j1.Branch_Company_Ref, j1.Branch_Name, j2.Registration_ID, j3.Class_Course_Ref, j4.Customer_FName,
          j4.Customer_LName, j4.Customer_Address, j5.Term_Name, j5.Term_LName, j6.Department_Name, j7.WaitingList_ID,
@@ -13,9 +22,13 @@ create view Str_Order_View as
          null::numeric as OrderDtl_Discount, null::numeric as OrderDtl_FinalPrice, null::bigint as OrderDtl_ID,
          null::bigint as OrderDtl_Order_Ref, null::bigint as OrderDtl_Stuff_Ref, null::text as OrderDtl_Description,
          null::text as Stuff_Code, null::text as Stuff_Name, null::integer as TotalCount,
-         null::numeric as Order_DetailsDiscount, null::numeric as Order_DetailsPrice,
-         null::numeric as Order_DetailsTax, null::numeric as Order_FinalPrice, null::numeric as Order_Paid,
-         null::numeric as Order_Remain, null::numeric as Order_Return, null::text as Customer_Phone
+         coalesce(l.Discount, 0) as Order_DetailsDiscount, coalesce(l.Price, 0) as Order_DetailsPrice,
+         coalesce(l.Tax, 0) as Order_DetailsTax,
+         coalesce(l.Price, 0) - coalesce(l.Discount, 0) + coalesce(l.Tax, 0) + coalesce(t.Order_Fare, 0)
+           - coalesce(t.Order_Discount, 0) as Order_FinalPrice, null::numeric as Order_Paid,
+         null::numeric as Order_Remain, null::numeric as Order_Return,
+         (select p.CustomerPhoneRel_Phone from Pub_CustomerPhoneRel p where p.CustomerPhoneRel_Customer_Ref = t.Order_Customer_Ref
+            and p.CustomerPhoneRel_Phone not like '09%' order by p.CustomerPhoneRel_ID limit 1) as Customer_Phone
   from Str_Order t
   left join Pub_Branch j1 on j1.Branch_ID = t.Order_Branch_Ref
   left join Edu_Registration j2 on j2.Registration_ID = t.Order_Registration_Ref
@@ -23,7 +36,8 @@ create view Str_Order_View as
   left join Pub_Customer j4 on j4.Customer_ID = t.Order_Customer_Ref
   left join Edu_Term j5 on j5.Term_ID = t.Order_Term_Ref
   left join Pub_Department j6 on j6.Department_ID = t.Order_Department_Ref
-  left join Edu_WaitingList j7 on j7.WaitingList_ID = t.Order_WaitingList_Ref;
+  left join Edu_WaitingList j7 on j7.WaitingList_ID = t.Order_WaitingList_Ref
+  left join lateral OrderLinesPrice(t.Order_ID) l on true;
 
 create function DeleteStr_Order(Order_ID bigint = null)
 returns void language sql as $$

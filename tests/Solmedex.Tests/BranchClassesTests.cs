@@ -259,6 +259,13 @@ namespace Solmedex.Tests
             var link = Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(student.CustomerID)[0];
             link.CustomerBranchRel_Ok = true;   // a confirmed student: the page's picker offers it
             Pub_CustomerBranchRel.UpdatePub_CustomerBranchRel_Ok(link);
+            var referrer = new Pub_Customer { Customer_Company_Ref = 1, Customer_FName = "Reza", Customer_LName = "Referrer " + user.UserName, Customer_Active = true, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref referrer);
+            var marketing = new Pub_MarketingType { MarketingType_Company_Ref = 1, MarketingType_Name = "M " + user.UserName };
+            Pub_MarketingType.InsertPub_MarketingType(ref marketing);
+            link.CustomerBranchRel_Reagent_Ref = referrer.Customer_ID;   // referred, by a marketing type: the entry's row shows both
+            link.CustomerBranchRel_MarketingType_Ref = marketing.MarketingType_ID;
+            Pub_CustomerBranchRel.UpdatePub_CustomerBranchRel(link);
             var cls = NewClass(user);
             var type = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Amount = 150, DiscountType_Active = true };
             Pub_DiscountType.InsertPub_DiscountType(ref type);
@@ -280,6 +287,7 @@ namespace Solmedex.Tests
                 "WaitingList_Term_Ref", cls.Class_Term_Ref.ToString(), "WaitingList_Salary", "1000", "WaitingList_Date", "1403/02/15", "CustomerDiscountList", held.CustomerDiscountRel_ID.ToString(),
                 "DiscountList", type.DiscountType_ID.ToString(), "StuffList", "[{\"DocumentDtl_Stuff_Ref\":" + stuff.Stuff_ID + ",\"DocumentDtl_Count\":2,\"DocumentDtl_UnitPrice\":75,\"DocumentDtl_AddedTax\":0,\"DocumentDtl_Description\":\"\"}]");
             Assert.Contains("اطلاعات ثبت شد.", list);
+            Assert.Matches("<td>Referrer " + user.UserName + "</td>\\s*<td></td>\\s*<td></td>\\s*<td>M " + user.UserName + "</td>", list);
             var stuffLink = Regex.Match(list, "href=\"(/Branch/Waiting/Stuff/" + cls.Class_Course_Ref + "\\?WaitingListID=(\\d+))\"");   // the row's stuff link: its course and itself
             long waiting = long.Parse(stuffLink.Groups[2].Value);
             Assert.Equal(new[] { 100m, 150m }, Edu_WaitingListDiscount.SelectAllEdu_WaitingListDiscount(waiting).Select(d => d.WaitingListDiscount_Value));

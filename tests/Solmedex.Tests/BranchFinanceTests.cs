@@ -591,6 +591,7 @@ namespace Solmedex.Tests
             Assert.Contains("data-s=\"" + pen + "\"", user.Get("/Branch/Invoice/Order"));
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Order", "/Order/Register", "Order_Customer_Ref", customer.ToString(), "Order_Date", "1403/02/10", "Order_Description", "سفارش " + user.UserName, "DetailsList", details)));
             Assert.Contains("سفارش " + user.UserName, user.Get("/Branch/Invoice/Order/Data"));
+            Assert.Matches("<td>750000[.0]*</td>\\s*<td>750000</td>", user.Get("/Branch/Invoice/Order/Data"));   // its row's final price and lines' price: two books and a pen
             Assert.Contains("<option value=\"" + customer + "\" selected=\"selected\">", user.Get("/Branch/Invoice/Order"));   // the order's customer, in its edit form's select
             long order = Sql("select Order_ID from Str_Order where Order_Branch_Ref = @p0", user.BranchID);
             Assert.Contains("<option value=\"" + pen + "\">", user.Get("/Branch/Invoice/Order/Detail/" + order));
