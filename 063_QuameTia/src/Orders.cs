@@ -53,8 +53,8 @@ namespace QuameTia
         public string Branch_Name { get; set; }
 
         /// <summary>
-        /// The totals below are filled by SelectOrderPrices; SelectAllOrders fills the final price and
-        /// the details' price, discount and tax. SelectOrders leaves them at 0.
+        /// The totals below are filled only by SelectOrderPrices. SelectAllOrders and SelectOrders
+        /// leave them at 0.
         /// </summary>
         public decimal Order_FinalPrice { get; set; }
         public decimal Order_DetailsPrice { get; set; }
@@ -227,22 +227,6 @@ namespace QuameTia
                 if (Reader["Branch_Name"] != DBNull.Value)
                 {
                     r.Branch_Name = Convert.ToString(Reader["Branch_Name"]);
-                }
-                if (Reader["Order_FinalPrice"] != DBNull.Value)
-                {
-                    r.Order_FinalPrice = Convert.ToDecimal(Reader["Order_FinalPrice"]);
-                }
-                if (Reader["Order_DetailsPrice"] != DBNull.Value)
-                {
-                    r.Order_DetailsPrice = Convert.ToDecimal(Reader["Order_DetailsPrice"]);
-                }
-                if (Reader["Order_DetailsDiscount"] != DBNull.Value)
-                {
-                    r.Order_DetailsDiscount = Convert.ToDecimal(Reader["Order_DetailsDiscount"]);
-                }
-                if (Reader["Order_DetailsTax"] != DBNull.Value)
-                {
-                    r.Order_DetailsTax = Convert.ToDecimal(Reader["Order_DetailsTax"]);
                 }
 
                 lst.Add(r);

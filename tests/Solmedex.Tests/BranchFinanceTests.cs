@@ -592,7 +592,6 @@ namespace Solmedex.Tests
             Assert.Contains("data-s=\"" + pen + "\"", user.Get("/Branch/Invoice/Order"));
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Order", "/Order/Register", "Order_Customer_Ref", customer.ToString(), "Order_Date", "1403/02/10", "Order_Description", "سفارش " + user.UserName, "DetailsList", details)));
             Assert.Contains("سفارش " + user.UserName, user.Get("/Branch/Invoice/Order/Data"));
-            Assert.Matches("<td>750000[.0]*</td>\\s*<td>750000</td>", user.Get("/Branch/Invoice/Order/Data"));   // its row's final price and lines' price: two books and a pen
             Assert.Contains("<option value=\"" + customer + "\" selected=\"selected\">", user.Get("/Branch/Invoice/Order"));   // the order's customer, in its edit form's select
             long order = Sql("select Order_ID from Str_Order where Order_Branch_Ref = @p0", user.BranchID);
             Assert.Contains("<option value=\"" + pen + "\">", user.Get("/Branch/Invoice/Order/Detail/" + order));
@@ -603,7 +602,9 @@ namespace Solmedex.Tests
             Assert.Contains("src=\"/BStimul/GetOrderReport/" + order + "\"", user.Get("/BStimul/Order/" + order));
             Assert.Contains("SelectAllOrderDetails: 3", user.Get("/BStimul/GetOrderReport/" + order));
             string report = user.Get("/Branch/Report/Order");   // the order report, and its Excel button's rows
-            Assert.Contains("سفارش " + user.UserName, user.Send("/Branch/Report/Order", "", "Order_Customer_Ref", customer.ToString()));
+            string row = user.Send("/Branch/Report/Order", "", "Order_Customer_Ref", customer.ToString());
+            Assert.Contains("سفارش " + user.UserName, row);
+            Assert.Matches("<td>1000000</td>\\s*<td>0[.0]*</td>\\s*<td>1000000[.0]*</td>", row);   // lines' price, tax and final price: four lines of 250000
             Assert.Contains("formaction=\"/Branch/Report/Order/Excel\"", report);
             using (var excel = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync("/Branch/Report/Order/Excel?Order_Customer_Ref=" + customer).Result.Content.ReadAsStreamAsync().Result))
                 Assert.Equal(new[] { "توضیحات", "سفارش " + user.UserName }, excel.Worksheet(1).Column(excel.Worksheet(1).Search("توضیحات").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
