@@ -28,7 +28,9 @@ namespace Solmedex.Tests
             Assert.True(html.Contains(teacher.UserName), html);
             Assert.DoesNotContain(other.UserName, html);
             // «کلاس دارد»: a teacher of no class is kept by false, not by true
-            Assert.Contains("<td>" + teacher.UserName + "</td>", user.Send("/Branch/Report/Teacher?Customer_LName=" + teacher.UserName, "", "Teacher_HasClass", "false"));
+            html = user.Send("/Branch/Report/Teacher?Customer_LName=" + teacher.UserName, "", "Teacher_HasClass", "false");
+            Assert.Contains("<td>" + teacher.UserName + "</td>", html);
+            Assert.Contains("<option value=\"false\" selected=\"selected\">خیر</option>", html);   // a pick of the select, kept
             Assert.DoesNotContain("<td>" + teacher.UserName + "</td>", user.Send("/Branch/Report/Teacher?Customer_LName=" + teacher.UserName, "", "Teacher_HasClass", "true"));
         });
 
