@@ -90,6 +90,7 @@ namespace Solmedex.Tests
                 ("@s", school), ("@d", DateTime.Now), ("@n", to == "admin" ? "0012345678" : null), ("@c", to == "admin" ? null : "admin1"), ("@me", me), ("@t", to == "admin" ? 3 : 4));
             var page = site.Open(to == "admin" ? "/Admin/StudentsMessages.aspx" : "/Teachers/UsersMessages.aspx");
             Assert.Contains("سلام", page.Text("messages"));
+            Assert.Contains(to == "admin" ? "StudentsMessages.aspx" : "ViewMessage.aspx?ID=", page.Html);
             page = page.Post("lnkDel_0");
             Assert.DoesNotContain("سلام", page.Html);
             Assert.Equal(true, Scalar("select Deleted from Messages where SchoolID = @s", school));
@@ -215,6 +216,7 @@ namespace Solmedex.Tests
             int second = Convert.ToInt32(WebFormsSite.Scalar("insert into BankAccounts (SchoolID, Account_Number) values (@s, '2222'); select SCOPE_IDENTITY()", ("@s", school)));
             int id = Convert.ToInt32(WebFormsSite.Scalar("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref, LevelGrpID) values (@s, 1, @a, 0); select SCOPE_IDENTITY()", ("@s", school), ("@a", first)));
             site.SignInAdmin(school, 4);
+            Assert.Contains("EditSchoolGetway.aspx?id=" + id, site.Open("/Admin/SchoolGetways.aspx").Html);
             var page = site.Open("/Admin/EditSchoolGetway.aspx?id=" + id)
                 .Post("btnReg", new Dictionary<string, string> { ["ddlGetways"] = "2", ["ddlBankAccounts"] = second.ToString() });
             Assert.Equal("درگاه با موفقیت اصلاح شد", page.Text("lblMessage"));

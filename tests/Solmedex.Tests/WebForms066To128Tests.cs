@@ -174,6 +174,7 @@ namespace Solmedex.Tests
             var site = new WebFormsSite();
             site.SignInAdmin(school, 4);
 
+            Assert.Contains("Discounts.aspx", site.Open("/Admin/Default.aspx").Html);
             var page = site.Open("/Admin/Discounts.aspx");
             Assert.Contains("خانوادگی", page.Html);
             page = page.Post("ctl00_lnkActivate_0");
@@ -207,6 +208,7 @@ namespace Solmedex.Tests
             var site = new WebFormsSite();
             string admin = site.SignInAdmin(school, 2);
 
+            Assert.Contains("Branches.aspx?username=" + admin, site.Open("/Admin/UsersList.aspx").Html);
             var page = site.Open("/Admin/Branches.aspx?username=" + admin);
             Assert.Contains(admin, page.Html);
             page = page.Post("btnSave2");
@@ -388,6 +390,7 @@ namespace Solmedex.Tests
             var page = site.Open("/Teachers/TeacherClasses.aspx");
             Assert.Contains("کلاس صبح", page.Html);
             Assert.Contains("شنبه 10-12 اتاق 2", page.Html);
+            Assert.Contains("StudentsInClass.aspx?ClassCode=11", page.Html);
             Assert.EndsWith("/Teachers/StudentsScores.aspx?ClassCode=11&TermCode=7", page.Post("ctl00_lnkScores_0").Url);
 
             Assert.Contains("کلاس صبح - سطح یک - پاییز", site.Open("/Teachers/TeacherClassInTerm.aspx?TermCode=7").Html);

@@ -40,6 +40,7 @@ namespace Solmedex.Tests
             var page = site.Open("/Admin/ManageAccessLevels.aspx").Post("btnSave", new Dictionary<string, string> { ["txtlevelName"] = "منشی", ["ddlSchool"] = school.ToString() });
             Assert.Equal("با موفقیت افزوده شد", page.Text("lblMessage"));
             int level = Convert.ToInt32(Value("select LevelID from AccessLevels where SchoolID = @s and LevelName = N'منشی'", ("@s", school)));
+            Assert.Contains("AccessLevelDtls.aspx?ID=" + level, site.Open("/Admin/AccessLevels.aspx").Html);
 
             page = site.Open("/Admin/ManageAccessLevels.aspx?ID=" + level).Post("btnSave", new Dictionary<string, string> { ["txtlevelName"] = "حسابدار" });
             Assert.Equal("با موفقیت ذخیره شد", page.Text("lblMessage"));

@@ -8,6 +8,7 @@
             <asp:LinkButton ID="lnkSessions" runat="server" CommandName="Sessions" CommandArgument='<%# Eval("ClassCode") %>' Text="جلسات" />
             <asp:LinkButton ID="lnkAttend" runat="server" CommandName="Attend" CommandArgument='<%# Eval("ClassCode") %>' Text="حضور و غیاب" />
             <asp:LinkButton ID="lnkScores" runat="server" CommandName="Scores" CommandArgument='<%# Eval("ClassCode") %>' Text="نمرات" />
+            <a href="StudentsInClass.aspx?ClassCode=<%# Eval("ClassCode") %>">زبان آموزان</a>
             <a href="ClassAttachment.aspx?ClassCode=<%# Eval("ClassCode") %>&amp;TermCode=<%# ddlTerms.SelectedValue %>">فایل ها</a></div></ItemTemplate>
     </asp:Repeater>
 </asp:Content>

@@ -2,7 +2,7 @@
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:Repeater ID="rptr" runat="server" OnItemCommand="rptr_ItemCommand">
         <HeaderTemplate><table id="messages"><tr><th>فرستنده</th><th>موضوع</th><th>تاریخ</th><th></th></tr></HeaderTemplate>
-        <ItemTemplate><tr><td><%# Eval("SenderFullname") %></td><td><%# Eval("MessageSubject") %></td><td><%# Eval("MessageDate") %></td>
+        <ItemTemplate><tr><td><%# Eval("SenderFullname") %></td><td><a href='ViewMessage.aspx?ID=<%# Eval("MessageID") %>&amp;Typ=4'><%# Eval("MessageSubject") %></a></td><td><%# Eval("MessageDate") %></td>
             <td><asp:LinkButton ID="lnkDel" runat="server" CommandName="delMsg" CommandArgument='<%# Eval("MessageID") %>' Text="حذف" /></td></tr></ItemTemplate>
         <FooterTemplate></table></FooterTemplate>
     </asp:Repeater>
