@@ -32,7 +32,9 @@ public partial class Students_PlacementRegister : System.Web.UI.Page
         DateTime CurDate = DateTime.Now.Date;
         if (CurDate < BeginDate || CurDate > EndDate)
         {
-            FailureText.Text = "ثبت نام آزمونها در حال حاضر غیر فعال می باشد. ثبت نام از تاریخ " + DateTimeFunctions.PersianDate(BeginDate) + " لغایت " + DateTimeFunctions.PersianDate(EndDate) + " انجام می شود";
+            FailureText.Text = "ثبت نام آزمونها در حال حاضر غیر فعال می باشد. ";
+            if ((BeginDate != DateTime.MinValue) && (EndDate != DateTime.MinValue))
+                FailureText.Text = FailureText.Text + "ثبت نام از تاریخ " + DateTimeFunctions.PersianDate(BeginDate) + " لغایت " + DateTimeFunctions.PersianDate(EndDate) + " انجام می شود";
             return;
         }
         GetOpenTerms();

@@ -394,7 +394,7 @@ namespace Solmedex.Tests
             Assert.Contains("جزوه", teacher.Open("/Teachers/DataAttachment.aspx?cid=71&sid=" + school).Text("attachments"));
             var student = new WebFormsSite();
             student.SignInStudent(school);
-            Assert.Equal("دکتر رضایی", student.Open("/Students/CenterInfo.aspx").Text("lblManager"));
+            Assert.Equal("دکتر رضایی", student.Open("/Students/" + System.Text.RegularExpressions.Regex.Match(student.Open("/Students/Default.aspx").Html, "href=\"(CenterInfo.aspx)\"").Groups[1].Value).Text("lblManager"));
         }
     
 

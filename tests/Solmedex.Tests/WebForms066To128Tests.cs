@@ -608,7 +608,7 @@ namespace Solmedex.Tests
             Assert.Contains("پاییز - سطح یک", certificates);
             Assert.Contains("C-501", certificates);
             Assert.Contains("گواهی پایان دوره", certificates);
-            Assert.Contains("تعیین سطح زمستان", site.Open("/Students/StudentExams.aspx").Html);
+            Assert.Contains("تعیین سطح زمستان", site.Open("/Students/" + Regex.Match(site.Open("/Students/Default.aspx").Html, "href=\"(StudentExams.aspx)\"").Groups[1].Value).Html);
         }
     
         [Fact]
@@ -658,7 +658,7 @@ namespace Solmedex.Tests
             int registration = Register(school, ncode);
             var (poll, assign) = Poll(school);
 
-            Assert.Contains("Poll.aspx?ID=" + assign + "'>نظرسنجی پایان ترم", site.Open("/Students/Polls.aspx").Html);
+            Assert.Contains("Poll.aspx?ID=" + assign + "'>نظرسنجی پایان ترم", site.Open("/Students/" + Regex.Match(site.Open("/Students/Default.aspx").Html, "href=\"(Polls.aspx)\"").Groups[1].Value).Html);
             var page = site.Open("/Students/Polls.aspx?freg=1");
             Assert.Contains("جهت ثبت نام قعطی در کلاس ها و دوره های جدید می بایست در نظرسنجی های زیر شرکت نمایید", page.Html);
             Assert.DoesNotContain("Poll.aspx?ID=", page.Html);
@@ -674,7 +674,7 @@ namespace Solmedex.Tests
             int wait = Count("select WaitID from WaitList where SchoolID = @s", ("@s", school));
             string webId = WebFormsSite.Scalar("select WebID from WaitList where SchoolID = @s", ("@s", school)).ToString();
 
-            string invoice = Regex.Replace(site.Open("/Students/WaitInvoice.aspx?ID=" + wait).Html, "\\s+", " ");
+            string invoice = Regex.Replace(site.Open("/Students/" + Regex.Match(site.Open("/Students/WaitList.aspx").Html, "href='(WaitInvoice.aspx\\?ID=" + wait + ")'").Groups[1].Value).Html, "\\s+", " ");
             Assert.Contains("ترم: پاییز | سطح: سطح یک", invoice);
             Assert.Contains("شهریه: 1,000,000", invoice);
 
@@ -689,10 +689,13 @@ namespace Solmedex.Tests
         {
             Guid school = School();
             WebFormsSite.Exec("insert into OpenTerms (SchoolID, TermCode, RegORExam) values (@s, 7, 1);" +
-                "insert into PlacementExams (PlacementExamCode, SchoolID, TermCode, ExamName, ExamDate, ExamCost, Capacity) values (3, @s, 7, 'تعیین سطح زمستان', now() + interval '5 day', 500000, 10);" +
-                "insert into SchoolExamRegSettings (SchoolID, BeginDate, EndDate) values (@s, now() + interval '2 day', now() + interval '9 day')", ("@s", school));
+                "insert into PlacementExams (PlacementExamCode, SchoolID, TermCode, ExamName, ExamDate, ExamCost, Capacity) values (3, @s, 7, 'تعیین سطح زمستان', now() + interval '5 day', 500000, 10)", ("@s", school));
             var site = new WebFormsSite();
             string ncode = Student(site, school);
+            string closed = site.Open("/Students/" + Regex.Match(site.Open("/Students/Default.aspx").Html, "href=\"(PlacementRegister.aspx)\"").Groups[1].Value).Html;
+            Assert.Contains("ثبت نام آزمونها در حال حاضر غیر فعال می باشد", closed);
+            Assert.DoesNotContain("ثبت نام از تاریخ", closed);
+            WebFormsSite.Exec("insert into SchoolExamRegSettings (SchoolID, BeginDate, EndDate) values (@s, now() + interval '2 day', now() + interval '9 day')", ("@s", school));
 
             Assert.Contains("ثبت نام آزمونها در حال حاضر غیر فعال می باشد", site.Open("/Students/PlacementRegister.aspx").Html);
 

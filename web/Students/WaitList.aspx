@@ -16,7 +16,8 @@
         <ItemTemplate><tr><td><%# Eval("TermName") %></td><td><%# Eval("LevelName") %></td>
             <td><asp:Label ID="lblSalary" runat="server" Text='<%# Eval("Salary") %>' /></td><td><%# Eval("PaymentAmount") %></td>
             <td><asp:LinkButton ID="lnkPay" runat="server" CommandName="GoPay" CommandArgument='<%# Eval("WebID") %>' Text="پرداخت" />
-                <asp:LinkButton ID="lnkDel" runat="server" CommandName="delReg" CommandArgument='<%# Eval("WaitID") %>' Text="حذف" /></td></tr></ItemTemplate>
+                <asp:LinkButton ID="lnkDel" runat="server" CommandName="delReg" CommandArgument='<%# Eval("WaitID") %>' Text="حذف" />
+                <a href='WaitInvoice.aspx?ID=<%# Eval("WaitID") %>'>فاکتور</a></td></tr></ItemTemplate>
     </asp:Repeater>
     </table>
 </asp:Content>
