@@ -243,6 +243,14 @@ namespace Solmedex.Tests
         });
 
         [Fact]
+        public void PasswordRecoverySaysAnUnknownUserName() => SignedIn.Run(() =>
+        {
+            var controller = Public<HomeController>("/Home/RememberPassword");
+            controller.RememberPassword(Name("nobody"));
+            Assert.Equal("نام کاربری وارد شده در سیستم موجود نیست", (string)controller.TempData["Error"]);
+        });
+
+        [Fact]
         public void FaqAskedOnTheSiteShowsOnlyOnceTheCompanyConfirmsIt() => SignedIn.Run(() =>
         {
             string question = Name("Question");

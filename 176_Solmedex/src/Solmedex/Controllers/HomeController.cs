@@ -522,7 +522,7 @@ namespace Solmedex.Controllers
                             }
                         }
                     }
-                    if (string.IsNullOrEmpty(TempData["Message"].ToString()))
+                    if (user1 != null && string.IsNullOrEmpty(TempData["Message"].ToString()))
                     {
                         TempData["Message"] = null;
                         TempData["Error"] = "رمز ارسال نشد";
