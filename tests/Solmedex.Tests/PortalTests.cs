@@ -246,7 +246,9 @@ namespace Solmedex.Tests
             Por_RegSetting.InsertPor_RegSetting(ref setting);
             var regTerm = new Por_RegistrationTerm { RegistrationTerm_Branch_Ref = teacher.BranchID, RegistrationTerm_Term_Ref = school.TermID };
             Por_RegistrationTerm.InsertPor_RegistrationTerm(ref regTerm);
-            Assert.Contains("Starter A", student.Get("/Student/Registration/New"));
+            string classes = student.Get("/Student/Registration/New");
+            Assert.Contains("Starter A", classes);
+            Assert.Contains("<td>10:00</td>", student.Get(Regex.Match(classes, "href=\"(/Student/Class/Time/[^\"]*)\"").Groups[1].Value));   // the class's times
             string[] row = { "=ClassID", school.ClassID.ToString() };
             string basket = student.Send("/Student/Registration/New", "/Student/Registration/Basket/Register", row);
             Assert.Matches("(?s)href=\"/Home/LogOut\".*کلاس به سبد ثبت نام اضافه شد", basket);

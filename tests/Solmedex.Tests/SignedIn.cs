@@ -130,7 +130,7 @@ namespace Solmedex.Tests
             portal["Branch_Logo"] = "";
             portal["Customer_ID"] = customer.Customer_ID.ToString();
             portal["Customer_FullName"] = "Sara " + user.UserName;
-            portal["RootPath"] = Site + "/";
+            portal["RootPath"] = System.Web.Configuration.WebConfigurationManager.AppSettings["RootPath"];   // as the site's sign-in: the files' root
             portal["App_Name"] = "SolmedexIMS";
             user.Cookie(CookieSecurityProvider.Encrypt(portal));
             return user;
