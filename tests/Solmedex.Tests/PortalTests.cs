@@ -19,6 +19,9 @@ namespace Solmedex.Tests
             var student = SignedIn.As("Student", teacher.BranchID);
             var school = new School(teacher, student);
             Assert.Contains("Starter A", teacher.Get("/Teacher/Class"));
+            string held = teacher.Send("/Teacher/Class", "/Teacher/Class", "Status", "2");   // the status is chosen from the list: being held
+            Assert.Contains("<option value=\"2\" selected=\"selected\">", held);
+            Assert.Contains("<td>Starter A</td>", held);
             foreach (string row in new[] { "Class/Time", "Class/Sessions", "Class/Registrations", "Class/Work", "OnlineClass/Room" })
                 Assert.Contains("href=\"/Home/LogOut\"", teacher.Get("/Teacher/" + row + "/" + school.ClassID));   // the class row's pages open in the site's frame
             string menu = teacher.Get("/Teacher/Score");   // from the menu: the classes, each with its own exams
