@@ -148,6 +148,7 @@ namespace Solmedex.Tests
             long student = Customer(user, user.UserName);
             string html = user.Send("/Branch/Document/Receive/Money", "/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Customer_Ref", student.ToString(), "Cash_Price", "500000", "Cash_Number", "7", "Cash_Date", "1403/02/01", "Cash_Description", "شهریه " + user.UserName);
             Assert.Contains("دریافت نقدی ثبت شد", html);
+            Assert.Contains("شهریه " + user.UserName, user.Get("/Branch/Document/Cash"));   // the list opens at all documents
             Assert.Contains("شهریه " + user.UserName, user.Send("/Branch/Document/Cash", "", "ReportType", "2", "CustomerID", student.ToString()));   // the filter as rendered, its customer picked
             Assert.Contains("شماره سند قبلاً استفاده شده است", user.Send("/Branch/Document/Receive/Money", "/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_Number", "7", "Cash_Date", "1403/02/01"));
             long cash = Sql("select Cash_ID from Csh_Cash where Cash_Branch_Ref = @p0", user.BranchID);
