@@ -504,6 +504,12 @@ namespace Solmedex.Tests
             Assert.Contains("کلاس صبح - سطح یک - پاییز - 1000000", page.Html);
             page.Post("ctl00_lnkDel_0");
             Assert.Equal(0, Count("select count(*) from Registration where SchoolID = @s", ("@s", school)));
+
+            string other = "1" + ncode.Substring(1);
+            page = site.Open("/Reseller/AddStudent.aspx").Post("btnRegister", new Dictionary<string, string> { ["txtNCode"] = other, ["txtFName"] = "رضا", ["txtLName"] = "کریمی",
+                ["txtLFName"] = "Reza", ["txtLLName"] = "Karimi", ["txtFatherName"] = "علی", ["txtShsh"] = "12", ["txtBLocation"] = "تهران", ["txtTel"] = "02112345678",
+                ["txtMobil"] = "09121234567", ["txtEmail"] = other + "@example.com", ["txtAddress"] = "تهران" });
+            Assert.Equal("پرونده با موفقیت تشکیل شد؛ رمز: رمزی تصادفی", page.Text("divSuccess"));
         }
 
         [Fact]
