@@ -7,14 +7,25 @@ returns setof Csh_WorkBook language sql as $$
   select * from Csh_WorkBook v
   order by v.WorkBook_ID $$;
 
+-- The work books a paid cheque (in work book $1) can move to: nothing in the code tells the order of a paid cheque's
+-- work books, so all of that direction (paid 4, returned 10) but the one it is in.
 create function SelectAllCsh_WorkBookExportCheque(WorkBook_ID bigint = null)
 returns setof Csh_WorkBook language sql as $$
   select * from Csh_WorkBook v
-  where ($1 is null or v.WorkBook_ID = $1)
+  where v.WorkBook_ID in (4, 10) and ($1 is null or v.WorkBook_ID <> $1)
   order by v.WorkBook_ID $$;
 
+-- The work books a received cheque or money (in work book $1) can move to: from received (3) deposited into an
+-- account (9) or returned to its customer (10), from deposited returned to its customer.
 create function SelectAllCsh_WorkBookImportCheque(WorkBook_ID bigint = null)
 returns setof Csh_WorkBook language sql as $$
   select * from Csh_WorkBook v
-  where ($1 is null or v.WorkBook_ID = $1)
+  where ($1 is null and v.WorkBook_ID in (3, 9, 10)) or ($1 = 3 and v.WorkBook_ID in (9, 10)) or ($1 = 9 and v.WorkBook_ID = 10)
   order by v.WorkBook_ID $$;
+
+-- The work books the code writes by ID: a document's first row (BranchDocumentController's InsertCash: 3 a received
+-- cheque or money, 4 a paid cheque, 9 a received draft, in the account), and 10, whose row WorkBookRegister gives the
+-- document's customer back.
+insert into Csh_WorkBook (WorkBook_ID, WorkBook_Name) values
+  (3, 'دریافت'), (4, 'پرداخت'), (9, 'واریز به حساب'), (10, 'عودت به مشتری');
+select setval(pg_get_serial_sequence('csh_workbook', 'workbook_id'), 10);

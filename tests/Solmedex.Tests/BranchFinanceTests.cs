@@ -498,10 +498,12 @@ namespace Solmedex.Tests
             Assert.Contains("چک " + user.UserName, user.Get("/Branch/Document/Bank?ReportType=2"));
             long cash = Sql("select Cash_ID from Csh_Cash where Cash_Branch_Ref = @p0", user.BranchID);
             string back = "/Branch/Document/Bank";
-            Assert.Equal("اطلاعات ثبت شد.", Said(user.Post("/Branch/Document/WorkBook/Register", "CashDtl_Cash_Ref", cash.ToString(), "CashDtl_WorkBook_Ref", "5", "CashDtl_Account_Ref", account.ToString(), "CashDtl_Date", "1403/03/01", "returnUrl", back)));
-            user.Get("/Branch/Document/Bank/WorkBook/" + cash);
-            Assert.Equal("ابتدا عملکرد ها را حذف کنید", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=" + back)));
+            // The received cheque moves on from its work-book page, to deposited into the account.
+            string after = user.Send("/Branch/Document/Bank/WorkBook/" + cash, "/Branch/Document/WorkBook/Register", "CashDtl_WorkBook_Ref", "9", "CashDtl_Account_Ref", account.ToString(), "CashDtl_Date", "1403/03/01");
+            Assert.Equal("اطلاعات ثبت شد.", Said(after));
             long row = Sql("select CashDtl_ID from Csh_CashDtl where CashDtl_Cash_Ref = @p0 and CashDtl_Row = 2", cash);
+            Assert.Contains("/Branch/Document/WorkBook/Delete/" + row + "?", after);
+            Assert.Equal("ابتدا عملکرد ها را حذف کنید", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=" + back)));
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Document/WorkBook/Delete/" + row + "?returnUrl=" + back)));
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=" + back)));
         });
