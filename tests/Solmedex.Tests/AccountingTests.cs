@@ -188,6 +188,11 @@ namespace Solmedex.Tests
             var voucher = Acc_Document.SelectAcc_Document(doc);
             Assert.Equal(new[] { 1200m, 1000m }, new[] { voucher.Document_Debt, voucher.Document_Demand });
             Assert.Contains("بدهکار: 1,200 - بستانکار: 1,000", html);
+            // The line's edit form carries its detailed account: a new description alone keeps it.
+            user.Send(detail, "/Detail/Register", "=DocumentDtl_ID", lines[0].DocumentDtl_ID.ToString(), "DocumentDtl_Des", "تنخواه");
+            var edited = Acc_DocumentDtl.SelectAcc_DocumentDtl(lines[0].DocumentDtl_ID);
+            Assert.Equal("تنخواه", edited.DocumentDtl_Des);
+            Assert.Equal(box.Tafsily_ID, edited.DocumentDtl_Tafsily_Ref);
 
             Assert.Contains("تاریخ در بازه تعریف شده سال مالی قرار ندارد", user.Post("/Branch/Accounting/Document/Register", "Document_ID", "0", "Document_Date", "1404/02/01", "Document_Des", "x", "Document_Type", "0", "returnUrl", "/Branch/Result"));
         });
