@@ -125,7 +125,7 @@ namespace Solmedex.Controllers
 				TempData["Error"] = ex.Message;
 			}
 
-			return Redirect("/Student/Profile");
+			return Redirect("/Student/Phone");
 		}
 
 		[Authorize(Roles = "Student")]
@@ -140,7 +140,7 @@ namespace Solmedex.Controllers
 			{
 				TempData["Error"] = ex.Message;
 			}
-			return Redirect("/Student/Profile");
+			return Redirect("/Student/Phone");
 		}
 
 		[Authorize(Roles = "Student")]
@@ -207,7 +207,7 @@ namespace Solmedex.Controllers
 			{
 				TempData["Error"] = ex.Message;
 			}
-			return Redirect("/Student/Profile");
+			return Redirect("/Student/History");
 		}
 
 		[Authorize(Roles = "Student")]
@@ -222,7 +222,7 @@ namespace Solmedex.Controllers
 			{
 				TempData["Error"] = ex.Message;
 			}
-			return Redirect("/Student/Profile");
+			return Redirect("/Student/History");
 		}
 
 		[Authorize(Roles = "Student")]
@@ -254,7 +254,7 @@ namespace Solmedex.Controllers
 					if (fileUpload.ContentLength > dataBranch.Branch_MaxUploadSize * 1048576)
 					{
 						TempData["Error"] = "حجم فایل " + fileUpload.FileName + " از " + dataBranch.Branch_MaxUploadSize + " مگابایت بیشتر است";
-						return Redirect("/Student/Profile");
+						return Redirect("/Student/Attachment");
 					}
 					string path1 =
 						DateTime.Now.Year + "/"
@@ -283,7 +283,7 @@ namespace Solmedex.Controllers
 				TempData["Error"] = ex.Message;
 			}
 
-			return Redirect("/Student/Profile");
+			return Redirect("/Student/Attachment");
 		}
 
 		[Authorize(Roles = "Student")]

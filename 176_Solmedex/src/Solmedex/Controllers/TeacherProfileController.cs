@@ -118,7 +118,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect("/Teacher/Profile");
+            return Redirect("/Teacher/Phone");
         }
 
         [Authorize(Roles = "Teacher")]
@@ -133,7 +133,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect("/Teacher/Profile");
+            return Redirect("/Teacher/Phone");
         }
 
         [Authorize(Roles = "Teacher")]
@@ -196,7 +196,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect("/Teacher/Profile");
+            return Redirect("/Teacher/History");
         }
 
         [Authorize(Roles = "Teacher")]
@@ -211,7 +211,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect("/Teacher/Profile");
+            return Redirect("/Teacher/History");
         }
 
         [Authorize(Roles = "Teacher")]
@@ -238,7 +238,7 @@ namespace Solmedex.Controllers
                     if (fileUpload.ContentLength > l_Branch.Branch_MaxUploadSize * 1048576)
                     {
                         TempData["Error"] = "حجم فایل " + fileUpload.FileName + " از " + l_Branch.Branch_MaxUploadSize + " مگابایت بیشتر است";
-                        return Redirect("/Teacher/Profile");
+                        return Redirect("/Teacher/Attachment");
                     }
 
                     var sPath = System.DateTime.Now.Year + "/" + System.DateTime.Now.Month.ToString("00") + "/" + System.DateTime.Now.Day.ToString("00");
@@ -265,7 +265,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect("/Teacher/Profile");
+            return Redirect("/Teacher/Attachment");
         }
 
         [Authorize(Roles = "Teacher")]

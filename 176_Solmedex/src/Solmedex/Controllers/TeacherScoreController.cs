@@ -60,7 +60,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = e.Message;
             }
-            return Redirect("/Teacher/Score/" + ClassID + "?ExamID=" + ExamID);
+            return Redirect("/Teacher/Score/Data?ExamID=" + ExamID + "&ClassID=" + ClassID);
         }
 
         [Authorize(Roles = "Teacher")]
