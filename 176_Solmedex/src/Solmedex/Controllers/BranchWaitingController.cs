@@ -17,7 +17,7 @@ namespace Solmedex.Controllers
         private int pageSize = 10;
 
         [Authorize(Roles = "Branch")]
-        public ActionResult Index(long ID = 0, long WaitingList_Student_Ref = 0, long ClassID = 0)
+        public ActionResult Index(long ID = 0)
         {
             var model = new BranchWaitingListModel();
             ViewBag.WaitingListID = ID;
@@ -64,9 +64,6 @@ namespace Solmedex.Controllers
                 model.ReportList = Pub_Report.SelectAllPub_Report(CompanyID, BranchID, null, true);
                 model.PhoneTypeList = Pub_PhoneType.SelectAllPub_PhoneType(CompanyID, true);
                 model.FieldList = Sms_Field.SelectAllSms_Field((long)SmsForm.WaitingList);
-                model.CustomerDiscountList = CustomerDiscount.SelectAllCustomerDiscount(WaitingList_Student_Ref, BranchID, null, true, DateTime.Now);
-                if (ClassID != 0)
-                    ViewBag.Class = Classes.SelectClasses(ClassID);
 
                 if (ID != 0)
                 {

@@ -4,7 +4,7 @@ using QuameTia;
 namespace Solmedex.Models.Branch
 {
     /// <summary>
-    /// Lookup lists for the waiting list screen. All ten lists are created in the constructor, and
+    /// Lookup lists for the waiting list screen. All nine lists are created in the constructor, and
     /// a list added here without a matching line there would start as null.
     /// </summary>
     public class BranchWaitingListModel
@@ -20,7 +20,6 @@ namespace Solmedex.Models.Branch
             ReportList = new List<Pub_Report>();
             PhoneTypeList = new List<Pub_PhoneType>();
             FieldList = new List<Sms_Field>();
-            CustomerDiscountList = new List<CustomerDiscount>();
         }
 
         public List<Pub_Country> CountryList { get; set; }
@@ -32,6 +31,5 @@ namespace Solmedex.Models.Branch
         public List<Pub_Report> ReportList { get;set; }
         public List<Pub_PhoneType> PhoneTypeList { get;set; }
         public List<Sms_Field> FieldList { get;set; }
-        public List<CustomerDiscount> CustomerDiscountList { get; set; }
     }
 }
