@@ -505,7 +505,7 @@ namespace Solmedex.Tests
             page.Post("ctl00_lnkDel_0");
             Assert.Equal(0, Count("select count(*) from Registration where SchoolID = @s", ("@s", school)));
 
-            string other = "1" + ncode.Substring(1);
+            string other = (ncode[0] == '1' ? "2" : "1") + ncode.Substring(1);   // another national code
             page = site.Open("/Reseller/AddStudent.aspx").Post("btnRegister", new Dictionary<string, string> { ["txtNCode"] = other, ["txtFName"] = "رضا", ["txtLName"] = "کریمی",
                 ["txtLFName"] = "Reza", ["txtLLName"] = "Karimi", ["txtFatherName"] = "علی", ["txtShsh"] = "12", ["txtBLocation"] = "تهران", ["txtTel"] = "02112345678",
                 ["txtMobil"] = "09121234567", ["txtEmail"] = other + "@example.com", ["txtAddress"] = "تهران" });
