@@ -563,7 +563,10 @@ namespace Solmedex.Tests
             Insert("update Pub_Customer set Customer_NCode = @p0 where Customer_ID = @p1", code, student.CustomerID);
             var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = Name("Class"), Class_SessionCount = 10, Class_Duration = 90 };
             Edu_Class.InsertEdu_Class(ref cls);
-            string registration = Insert("insert into Edu_Registration (Registration_Class_Ref, Registration_Student_Ref) values (@p0, @p1) returning Registration_ID", cls.Class_ID, student.CustomerID).ToString();
+            var registered = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = student.CustomerID, Registration_RegDate = DateTime.Now, Registration_User_Ref = user.UserID,
+                Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref registered);
+            string registration = registered.Registration_ID.ToString();
             using (var listener = BranchContactsTests.SmsListener(out string url))
             {
                 System.Threading.Tasks.Task.Run(() => { try { while (true) { var c = listener.GetContext(); var ok = System.Text.Encoding.UTF8.GetBytes("{\"ok\":true,\"result\":7}"); c.Response.OutputStream.Write(ok, 0, ok.Length); c.Response.Close(); } } catch (Exception) { } });
