@@ -317,9 +317,11 @@ namespace Solmedex.Tests
             long b = user.BranchID, wage = Code(user, null, 8, "حقوق", b), fine = Code(user, null, 7, "جرائم", b), payable = Code(user, null, 3, "پرداختنی", b);
             var teacher = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = "Reza", Customer_LName = "Teacher" + b, Customer_IsTeacher = true, Customer_Active = true, Customer_RegDate = DateTime.Now };
             Pub_Customer.InsertPub_Customer(ref teacher);
-            long statement = Sql("insert into Pay_Statement (Statement_Branch_Ref, Statement_Customer_Ref) values (@p0, @p1) returning Statement_ID", b, teacher.Customer_ID);
+            var statement = new Pay_Statement { Statement_Branch_Ref = b, Statement_Customer_Ref = teacher.Customer_ID, Statement_Number = 1, Statement_FromDate = GlobalFunctions.ConvertPersianDate("1403/01/01"),
+                Statement_ToDate = GlobalFunctions.ConvertPersianDate("1403/12/29"), Statement_AssureName = "", Statement_Des = "" };
+            Pay_Statement.InsertPay_Statement(ref statement);
             long payment = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_Statement_Ref, PersonelPayments_FromDate, PersonelPayments_ToDate) values (@p0, @p1, @p2, @p2) returning PersonelPayments_ID",
-                teacher.Customer_ID, statement, GlobalFunctions.ConvertPersianDate("1403/06/01"));
+                teacher.Customer_ID, statement.Statement_ID, GlobalFunctions.ConvertPersianDate("1403/06/01"));
             foreach (var premium in new[] { new { Effect = 0, Code = 8L, Price = 1000m }, new { Effect = 1, Code = 7L, Price = 150m } })
             {
                 var type = new Pay_PremiumType { PremiumType_Company_Ref = user.CompanyID, PremiumType_Name = "نوع " + premium.Code, PremiumType_Effect = premium.Effect, PremiumType_Coll = premium.Code };

@@ -534,9 +534,10 @@ namespace Solmedex.Tests
             long payment = Sql("select Payment_ID from Csh_Payment where Payment_Registration_Ref = @p0", registration.Registration_ID);
             Assert.Equal("سند مالی حذف شد.", Said(user.Get("/Branch/Salary/Delete/" + payment + "?returnUrl=" + back)));
             // A waiting list is paid on its own page the same way.
-            long waiting = Sql("insert into Edu_WaitingList (WaitingList_Student_Ref, WaitingList_Branch_Ref, WaitingList_Salary, WaitingList_Date, WaitingList_Registered, WaitingList_Canceled) values (@p0, @p1, 600000, now(), false, false) returning WaitingList_ID",
-                registration.Registration_Student_Ref, user.BranchID);
-            string wait = "/Branch/Waiting/Payment/" + waiting;
+            var waiting = new Edu_WaitingList { WaitingList_Student_Ref = registration.Registration_Student_Ref, WaitingList_Branch_Ref = user.BranchID, WaitingList_Salary = 600000,
+                WaitingList_RegDate = DateTime.Now, WaitingList_Date = DateTime.Now, WaitingList_Description = "", WaitingList_Ok = true };
+            Edu_WaitingList.InsertEdu_WaitingList(ref waiting);
+            string wait = "/Branch/Waiting/Payment/" + waiting.WaitingList_ID;
             Assert.Equal("اعتبار کافی نیست", Said(user.Send(wait, "/Payment/Register", "Payment_Price", "250000")));
             Assert.Equal("سند مالی ثبت شد.", Said(user.Send(wait, "/Payment/Register", "Payment_Price", "250000", "Cash_PaymentType_Ref", type.ToString())));
             Assert.Contains("مانده 350,000", user.Get(wait));

@@ -143,10 +143,15 @@ namespace Solmedex.Tests
             Assert.Contains("شما قبلاً ورود خود را ثبت نموده اید.", again);
             Assert.Contains("ثبت خروج", again);
             // The pay slip: the pay, what was paid of it and the rest; the teacher confirms it.
-            long statement = Sql("insert into Pay_Statement (Statement_Branch_Ref, Statement_Customer_Ref) values (@p0, @p1) returning Statement_ID", teacher.BranchID, teacher.CustomerID);
+            var statement = new Pay_Statement { Statement_Branch_Ref = teacher.BranchID, Statement_Customer_Ref = teacher.CustomerID, Statement_Number = 1, Statement_FromDate = DateTime.Today,
+                Statement_ToDate = DateTime.Today.AddYears(1), Statement_AssureName = "", Statement_Des = "" };
+            Pay_Statement.InsertPay_Statement(ref statement);
             long pay = Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_Statement_Ref, PersonelPayments_FromDate, PersonelPayments_ToDate, PersonelPayments_PricePayding)"
-                + " values (@p0, @p1, now(), now(), 3000000) returning PersonelPayments_ID", teacher.CustomerID, statement);
-            Sql("insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_PersonelPayment_Ref, Payment_Price, Payment_IsReturn) values (@p0, @p1, @p2, 1000000, false)", teacher.BranchID, teacher.CustomerID, pay);
+                + " values (@p0, @p1, now(), now(), 3000000) returning PersonelPayments_ID", teacher.CustomerID, statement.Statement_ID);
+            var branch = SignedIn.As("Branch", teacher.BranchID);   // the branch pays part of it, as its pay page does: a cash and its payment
+            var paid = new CashPaymentCredit { Cash_Branch_Ref = teacher.BranchID, Cash_Year_Ref = branch.YearID, Cash_User_Ref = branch.UserID, Cash_Customer_Ref = teacher.CustomerID, Cash_Number = 1,
+                Cash_DocNumber = "1", Cash_RegDate = DateTime.Now, Cash_Date = DateTime.Now, Cash_Price = 1000000, Cash_Kind = 0, Cash_Cancel = false, Payment_PersonelPayment_Ref = pay };
+            CashPaymentCredit.InsertCashPaymentPersonelPayment(ref paid);
             string slip = teacher.Get("/Teacher/PersonelPayment");
             Assert.Matches("<td>3000000</td>\\s*<td>1000000</td>\\s*<td>2000000</td>", slip);
             Assert.Contains("href=\"/Home/LogOut\"", teacher.Get(Regex.Match(slip, "href=\"([^\"]*/PersonelPayment/Details/[^\"]*)\"").Groups[1].Value));
