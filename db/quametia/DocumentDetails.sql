@@ -25,8 +25,8 @@ returns void language sql as $$
 -- with the added tax percent) and how many of it came back (the lines that refer to it).
 create view DocumentDetails_View as
   select l.*, s.Stuff_Name, s.Stuff_Code,
-         (l.DocumentDtl_Count * coalesce(l.DocumentDtl_UnitPrice, 0) - coalesce(l.DocumentDtl_Discount, 0))
-           * (100 + coalesce(l.DocumentDtl_AddedTax, 0)) / 100 as DocumentDtl_FinalPrice,
+         round((l.DocumentDtl_Count * coalesce(l.DocumentDtl_UnitPrice, 0) - coalesce(l.DocumentDtl_Discount, 0))
+           * (100 + coalesce(l.DocumentDtl_AddedTax, 0)) / 100) as DocumentDtl_FinalPrice,
          (select coalesce(sum(r.DocumentDtl_Count), 0) from Str_DocumentDtl r where r.DocumentDtl_DocumentDtl_Ref = l.DocumentDtl_ID)::integer as DocumentDtl_Return
   from Str_DocumentDtl l
   left join Str_Stuff s on s.Stuff_ID = l.DocumentDtl_Stuff_Ref;

@@ -1,9 +1,9 @@
 -- DocumentDetailsReport (QuameTia.DocumentDetailsReport): the lines of the store documents (Str_DocumentDtl) of the
 -- kinds given (a list of IDs), each with its document, stuff, customer and branch; a line's final price is
--- (count × price − discount) × (100 + tax) / 100.
+-- (count × price − discount) × (100 + tax) / 100, rounded.
 create view DocumentDetailsReport_View as
-  select l.*, (coalesce(l.DocumentDtl_Count, 0) * coalesce(l.DocumentDtl_UnitPrice, 0) - coalesce(l.DocumentDtl_Discount, 0))
-           * (100 + coalesce(l.DocumentDtl_AddedTax, 0)) / 100 as DocumentDtl_FinalPrice,
+  select l.*, round((coalesce(l.DocumentDtl_Count, 0) * coalesce(l.DocumentDtl_UnitPrice, 0) - coalesce(l.DocumentDtl_Discount, 0))
+           * (100 + coalesce(l.DocumentDtl_AddedTax, 0)) / 100) as DocumentDtl_FinalPrice,
          d.Document_Branch_Ref, d.Document_Year_Ref, d.Document_DocumentKind_Ref, d.Document_Department_Ref, d.Document_Term_Ref,
          d.Document_Storage_Ref, d.Document_Customer_Ref, d.Document_Registration_Ref, d.Document_Date, d.Document_Number,
          d.Document_Description, d.Document_Cancel, s.Stuff_Code, s.Stuff_Name, s.Stuff_StuffGroup_Ref, c.Customer_FName, c.Customer_LName,

@@ -10,7 +10,7 @@ create view Str_DocumentPrice as
          coalesce(p.Paid, 0) as Document_Paid, coalesce(r.Price, 0) as Document_Return
   from Str_Document d
   left join lateral (select sum(x.DocumentDtl_Count * x.DocumentDtl_UnitPrice) as Price, sum(coalesce(x.DocumentDtl_Discount, 0)) as Discount,
-                            sum((x.DocumentDtl_Count * x.DocumentDtl_UnitPrice - coalesce(x.DocumentDtl_Discount, 0)) * coalesce(x.DocumentDtl_AddedTax, 0) / 100) as Tax
+                            sum(round((x.DocumentDtl_Count * x.DocumentDtl_UnitPrice - coalesce(x.DocumentDtl_Discount, 0)) * coalesce(x.DocumentDtl_AddedTax, 0) / 100)) as Tax
                      from Str_DocumentDtl x where x.DocumentDtl_Document_Ref = d.Document_ID) l on true
   left join lateral (select sum(x.DocumentDtl_Count * x.DocumentDtl_UnitPrice - coalesce(x.DocumentDtl_Discount, 0)) as Price
                      from Str_Document rd join Str_DocumentDtl x on x.DocumentDtl_Document_Ref = rd.Document_ID

@@ -1,14 +1,14 @@
 -- OrderDetailsReport (QuameTia.OrderDetailsReport).
 -- The lines (Str_OrderDtl) of the orders the filters keep, each with its order, stuff and final price
--- ((count × price − discount) × (100 + tax) / 100); Is_Sold keeps the lines a store document sold (or those none did).
+-- ((count × price − discount) × (100 + tax) / 100, rounded); Is_Sold keeps the lines a store document sold (or those none did).
 create function OrderDetailsReportRows(Branch_Company_Ref bigint, Order_Year_Ref bigint, Order_Branch_Ref bigint,
   Order_Department_Ref bigint, Order_Term_Ref bigint, Class_Course_Ref bigint, Stuff_StuffGroup_Ref bigint,
   OrderDtl_Stuff_Ref bigint, Order_Customer_Ref bigint, Order_DateFrom timestamp, Order_DateTo timestamp,
   Order_NumberFrom bigint, Order_NumberTo bigint, Order_Description text, Is_Sold boolean)
 returns setof Str_Order_View language sql stable as $$
   select (jsonb_populate_record(v, to_jsonb(l) || jsonb_build_object('stuff_code', s.Stuff_Code, 'stuff_name', s.Stuff_Name,
-    'orderdtl_finalprice', (coalesce(l.OrderDtl_Count, 0) * coalesce(l.OrderDtl_UnitPrice, 0) - coalesce(l.OrderDtl_Discount, 0))
-      * (100 + coalesce(l.OrderDtl_AddedTax, 0)) / 100))).*
+    'orderdtl_finalprice', round((coalesce(l.OrderDtl_Count, 0) * coalesce(l.OrderDtl_UnitPrice, 0) - coalesce(l.OrderDtl_Discount, 0))
+      * (100 + coalesce(l.OrderDtl_AddedTax, 0)) / 100)))).*
   from Str_OrderDtl l
   join Str_Order_View v on v.Order_ID = l.OrderDtl_Order_Ref
   left join Str_Stuff s on s.Stuff_ID = l.OrderDtl_Stuff_Ref

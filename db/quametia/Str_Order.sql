@@ -10,7 +10,7 @@ create table Str_Order (
 create function OrderLinesPrice(Order_ID bigint)
 returns table (Price numeric, Discount numeric, Tax numeric) language sql stable as $$
   select sum(x.OrderDtl_Count * x.OrderDtl_UnitPrice), sum(coalesce(x.OrderDtl_Discount, 0)),
-         sum((x.OrderDtl_Count * x.OrderDtl_UnitPrice - coalesce(x.OrderDtl_Discount, 0)) * coalesce(x.OrderDtl_AddedTax, 0) / 100)
+         sum(round((x.OrderDtl_Count * x.OrderDtl_UnitPrice - coalesce(x.OrderDtl_Discount, 0)) * coalesce(x.OrderDtl_AddedTax, 0) / 100))
   from Str_OrderDtl x where x.OrderDtl_Order_Ref = $1 $$;
 
 -- An order's final price is its lines' with its fare, less its discount; the phone is the customer's first number not

@@ -9,8 +9,8 @@ create table Str_OrderDtl (
 create view Str_OrderDtl_View as
   select t.*, j1.Stuff_Code, j1.Stuff_Name, j3.Registration_ID,
          t.OrderDtl_Count - (select coalesce(sum(d.DocumentDtl_Count), 0) from Str_DocumentDtl d where d.DocumentDtl_OrderDtl_Ref = t.OrderDtl_ID)::integer as OrderDtl_RemainCount,
-         (t.OrderDtl_Count * coalesce(t.OrderDtl_UnitPrice, 0) - coalesce(t.OrderDtl_Discount, 0))
-           * (100 + coalesce(t.OrderDtl_AddedTax, 0)) / 100 as OrderDtl_FinalPrice
+         round((t.OrderDtl_Count * coalesce(t.OrderDtl_UnitPrice, 0) - coalesce(t.OrderDtl_Discount, 0))
+           * (100 + coalesce(t.OrderDtl_AddedTax, 0)) / 100) as OrderDtl_FinalPrice
   from Str_OrderDtl t
   left join Str_Stuff j1 on j1.Stuff_ID = t.OrderDtl_Stuff_Ref
   left join Str_Order j2 on j2.Order_ID = t.OrderDtl_Order_Ref

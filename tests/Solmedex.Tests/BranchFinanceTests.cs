@@ -452,7 +452,7 @@ namespace Solmedex.Tests
             long document = Sql("select Document_ID from Str_Document where Document_Branch_Ref = @p0 and Document_Kind = 0", user.BranchID);
             string lines = user.Get("/Branch/Invoice/Detail/" + document);
             Assert.Contains("کتاب " + user.UserName, lines);
-            Assert.Contains("545000", lines);   // 2 × 250000 with 9% added tax
+            Assert.Contains("<td>545000</td>", lines);   // 2 × 250000 with 9% added tax, a whole amount
             // Its printout, from its page: the viewer of the invoice's report, the default one or the branch's own.
             var report = new Pub_Report { Report_Company_Ref = user.CompanyID, Report_Branch_Ref = user.BranchID, Report_Name = "فاکتور " + user.UserName, Report_File = "/BStimul/Invoice.mrt", Report_ForBranch = true, Report_Language = "fa" };
             Pub_Report.InsertPub_Report(ref report);
@@ -471,7 +471,7 @@ namespace Solmedex.Tests
             string credits = "/Branch/Credit?CustomerID=" + customer, box = "/Branch/Document/Cash?ReportType=2&AccountID=" + cash;
             Assert.Contains("-300000", user.Get(credits));
             Assert.Contains("/Branch/Document/Delete/", user.Get(box));   // the sale's cash in the cash box
-            Assert.Matches(@"<td>599500[.0]*</td>\s*<td>99500[.0]*</td>\s*<td>500000[.0]*</td>", user.Get("/Branch/Invoice"));
+            Assert.Matches(@"<td>599500</td>\s*<td>99500</td>\s*<td>500000</td>", user.Get("/Branch/Invoice"));
             Assert.StartsWith("امکان حذف وجود ندارد:Csh_Payment - Str_DocumentDtl", Said(user.Get("/Branch/Invoice/Delete/" + document + "?returnUrl=/Branch/Invoice")));
             for (int i = 0; i < 2; i++)
             {
@@ -607,7 +607,7 @@ namespace Solmedex.Tests
             string report = user.Get("/Branch/Report/Order");   // the order report, and its Excel button's rows
             string row = user.Send("/Branch/Report/Order", "", "Order_Customer_Ref", customer.ToString());
             Assert.Contains("سفارش " + user.UserName, row);
-            Assert.Matches("<td>1000000</td>\\s*<td>0[.0]*</td>\\s*<td>1000000[.0]*</td>", row);   // lines' price, tax and final price: four lines of 250000
+            Assert.Matches("<td>1000000</td>\\s*<td>0</td>\\s*<td>1000000</td>", row);   // lines' price, tax and final price: four lines of 250000, whole amounts
             Assert.Contains("formaction=\"/Branch/Report/Order/Excel\"", report);
             using (var excel = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync("/Branch/Report/Order/Excel?Order_Customer_Ref=" + customer).Result.Content.ReadAsStreamAsync().Result))
                 Assert.Equal(new[] { "توضیحات", "سفارش " + user.UserName }, excel.Worksheet(1).Column(excel.Worksheet(1).Search("توضیحات").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
@@ -616,7 +616,7 @@ namespace Solmedex.Tests
             Func<string, string> remain = html => string.Join(" ", Regex.Matches(html, @"<tr>\s*(?:<td>[^<]*</td>\s*){6}<td>(\d+)</td>").Cast<Match>().Select(m => m.Groups[1].Value));
             string[] boxes = Regex.Matches(page, "data-o=\"(\\d+)\" data-s=\"(\\d+)\" data-n=\"([^\"]*)\"").Cast<Match>().Select(m => "{\"isNew\":true,\"DocumentDtl_OrderDtl_Ref\":" + m.Groups[1] + ",\"DocumentDtl_Stuff_Ref\":" + m.Groups[2]
                 + ",\"DocumentDtl_Storage_Ref\":0,\"DocumentDtl_Count\":1,\"DocumentDtl_UnitPrice\":250000,\"DocumentDtl_AddedTax\":0,\"Stuff_Name\":\"" + m.Groups[3] + "\"}").ToArray();
-            Assert.True(page.Contains("name=\"Document_Customer_Ref\" value=\"" + customer + "\"") && remain(page) == "2 1 1", page);
+            Assert.True(page.Contains("name=\"Document_Customer_Ref\" value=\"" + customer + "\"") && remain(page) == "2 1 1" && page.Contains("<td>500000</td>"), page);   // the books' line: 2 × 250000, a whole amount
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send(sale, "/Branch/Invoice/Register", "Document_Date", "1403/02/10", "DetailsList", "[" + string.Join(",", boxes) + "]")));
             Assert.Equal("1 0 0", remain(user.Get(sale)));
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send(sale, "/Branch/Invoice/Register", "Document_Date", "1403/02/10", "DetailsList", "[" + boxes[0] + "]")));
