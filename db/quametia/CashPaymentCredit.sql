@@ -373,7 +373,9 @@ returns void language sql as $$
     Cash_Joz3 = $33, Cash_Joz4 = $34, Cash_Joz5 = $35, Cash_PayTo_Coll = $36, Cash_PayTo_Moin = $37,
     Cash_PayTo_Joz1 = $38, Cash_PayTo_Joz2 = $39, Cash_PayTo_Joz3 = $40, Cash_PayTo_Joz4 = $41,
     Cash_PayTo_Joz5 = $42
-  where Cash_ID = $1 $$;
+  where Cash_ID = $1;
+  -- Its payment follows it, as the insert copied the cash's price and date to it.
+  update Csh_Payment set Payment_Price = $14, Payment_Date = $12 where Payment_Cash_Ref = $1 $$;
 
 create function UpdateCreditPayment(Credit_ID bigint = null, Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null,
   Credit_Department_Ref bigint = null, Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null,
@@ -383,7 +385,9 @@ returns void language sql as $$
   update Csh_Credit set Credit_Branch_Ref = $2, Credit_Customer_Ref = $3, Credit_Department_Ref = $4, Credit_Term_Ref = $5,
     Credit_User_Ref = $6, Credit_ChargePlace_Ref = $7, Credit_Cash_Ref = $8, Credit_Date = $9, Credit_Price = $10,
     Credit_Credit_Ref = $11, Credit_Description = $12
-  where Credit_ID = $1 $$;
+  where Credit_ID = $1;
+  -- Its payment follows it, as the insert copied the credit's price (without its sign) and date to it.
+  update Csh_Payment set Payment_Price = abs($10), Payment_Date = $9 where Payment_Credit_Ref = $1 $$;
 
 
 -- A payment (Csh_Payment) with the cash receipt or the credit it was paid from, and their names.

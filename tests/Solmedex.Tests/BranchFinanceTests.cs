@@ -472,6 +472,10 @@ namespace Solmedex.Tests
             Assert.Contains("-300000", user.Get(credits));
             Assert.Contains("/Branch/Document/Delete/", user.Get(box));   // the sale's cash in the cash box
             Assert.Matches(@"<td>599500</td>\s*<td>99500</td>\s*<td>500000</td>", user.Get("/Branch/Invoice"));
+            // The cash payment edited on its row (200000 → 250000): its amount, the paid and the remaining follow.
+            string paid = Sql("select Payment_ID from Csh_Payment where Payment_Document_Ref = @p0 and Payment_Cash_Ref is not null", document).ToString();
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Send(pay, "/Payment/Register", "=Payment_ID", paid, "Payment_Price", "250000")));
+            Assert.Matches(@"<td>599500</td>\s*<td>49500</td>\s*<td>550000</td>", user.Get("/Branch/Invoice"));
             Assert.StartsWith("امکان حذف وجود ندارد:Csh_Payment - Str_DocumentDtl", Said(user.Get("/Branch/Invoice/Delete/" + document + "?returnUrl=/Branch/Invoice")));
             for (int i = 0; i < 2; i++)
             {
