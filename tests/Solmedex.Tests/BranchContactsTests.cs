@@ -346,17 +346,38 @@ namespace Solmedex.Tests
             Assert.Contains(name, user.Get("/Branch/CallerID?Keyword=" + phone));
         });
 
-        /// <summary>The short education notes of a class's sessions are kept on their attendance rows and listed with the class.</summary>
+        /// <summary>The short education notes of a class's session, written in two students' boxes (sent as the list the form's
+        /// script builds from its boxes), are kept on new attendance rows and shown in the boxes; one edited, its row changes.</summary>
         [Fact]
         public void EducationNotesAreKept() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            long classId = long.Parse(Scalar("insert into Edu_Class (Class_Branch_Ref, Class_Title) values (@p0, @p1) returning Class_ID", user.BranchID, NewName()));
-            string session = Scalar("insert into Edu_ClassSessions (ClassSessions_Class_Ref, ClassSessions_No, ClassSessions_Date) values (@p0, 1, @p1) returning ClassSessions_ID", classId, new DateTime(2024, 4, 1));
-            string attendance = Scalar("insert into Edu_Attendance (Attendance_Registration_Ref, Attendance_ClassSessions_Ref, Attendance_Status) values (0, @p0, 1) returning Attendance_ID", long.Parse(session));
-            user.Post("/Branch/EducationDesc/Register", "AttendanceList", "[{\"Attendance_ID\":" + attendance + ",\"Attendance_SmallDesc\":\"درس ۳ خوب\",\"Attendance_Description\":\"\"}]",
-                "returnUrl", "/Branch/Result");
-            Assert.Contains("<td>درس 3 خوب</td>", user.Get("/Branch/EducationDesc/Data/" + classId));
+            string name = NewName();
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = name, Class_Capacity = 10, Class_SessionCount = 2, Class_Salary = 1000, Class_BeginDate = new DateTime(2024, 4, 1) };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var sessions = new[] { 1, 2 }.Select(no => { var s = new Edu_ClassSessions { ClassSessions_Class_Ref = cls.Class_ID, ClassSessions_No = no, ClassSessions_Date = new DateTime(2024, 4, no), ClassSessions_BeginTime = "08:00", ClassSessions_EndTime = "10:00" };
+                Edu_ClassSessions.InsertEdu_ClassSessions(ref s); return s.ClassSessions_ID.ToString(); }).ToArray();
+            var registrations = new[] { "a", "b" }.Select(n => { var c = new Pub_Customer { Customer_Company_Ref = user.CompanyID, Customer_FName = name + n, Customer_LName = "Rad", Customer_Active = true, Customer_RegDate = DateTime.Now };
+                Pub_Customer.InsertPub_Customer(ref c);
+                var rel = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = c.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 1 };
+                Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref rel);
+                var r = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = c.Customer_ID, Registration_RegDate = DateTime.Now, Registration_Salary = 1000, Registration_User_Ref = user.UserID,
+                    Registration_Ok = true, Registration_CancelDesc = "", Registration_Description = "" };
+                Edu_Registration.InsertEdu_Registration(ref r); return r.Registration_ID.ToString(); }).ToArray();
+            string page = "/Branch/EducationDesc?ID=" + cls.Class_ID + "&SessionID=" + sessions[0];
+            // The user types into the students' boxes of the page as rendered (null: left as it is); the script sends each box with a note or a row.
+            Func<string, string[], string> send = (rendered, typed) => user.Send(page, "/Branch/EducationDesc/Register", "AttendanceList", "[" + string.Join(",",
+                Regex.Matches(rendered, "data-a=\"(\\d+)\" data-r=\"(\\d+)\" data-s=\"(\\d+)\" value=\"([^\"]*)\"").Cast<Match>()
+                    .Select(m => new { m, v = typed[Array.IndexOf(registrations, m.Groups[2].Value)] ?? m.Groups[4].Value }).Where(x => x.v != "" || x.m.Groups[1].Value != "0")
+                    .Select(x => "{\"Attendance_ID\":" + x.m.Groups[1].Value + ",\"Attendance_Registration_Ref\":" + x.m.Groups[2].Value + ",\"Attendance_ClassSessions_Ref\":" + x.m.Groups[3].Value + ",\"Attendance_SmallDesc\":\"" + x.v + "\"}")) + "]");
+            string box = "data-r=\"{0}\" data-s=\"" + sessions[0] + "\" value=\"{1}\"";
+            string html = send(user.Get(page), new[] { "درس ۳ خوب", "تمرین نوشتاری" });
+            Assert.Contains(string.Format(box, registrations[0], "درس 3 خوب"), html);
+            Assert.Contains(string.Format(box, registrations[1], "تمرین نوشتاری"), html);
+            html = send(html, new[] { "درس ۴ عالی", null });
+            Assert.Contains(string.Format(box, registrations[0], "درس 4 عالی"), html);
+            Assert.Contains(string.Format(box, registrations[1], "تمرین نوشتاری"), html);
+            Assert.Equal("2", Scalar("select count(*) from Edu_Attendance where Attendance_ClassSessions_Ref = @p0", long.Parse(sessions[0])));
         });
 
         /// <summary>An exam's scores: added in order, a calculation parameter used twice is refused, two swap places, one is deleted.</summary>
