@@ -12,10 +12,15 @@ returns table (ItemID int, Enable boolean) language sql as $$
   order by d.ItemID
 $$;
 
--- Admin_AccessLevelDtls: the level's items (ItemID, Enable), to tick on or off.
+-- Admin_AccessLevelDtls: every item of the admin master's menu (item<ItemID>) with the level's Enable, unticked where
+-- the level has no row, to tick on or off.
 create function SelectAllAccessLevelDtlsView(LevelID int)
-returns setof AccessLevelDtls language sql as $$
-  select * from AccessLevelDtls d where d.LevelID = $1 order by d.ItemID
+returns table (ItemID int, Enable boolean) language sql as $$
+  select i.ItemID, coalesce(d.Enable, false) as Enable
+  from unnest(array[1, 2, 3, 4, 5, 6, 8, 9, 10, 11, 12, 13, 14, 101, 102, 103, 104, 105, 201, 203, 204, 205,
+    301, 302, 303, 304, 305, 401, 402, 403, 405, 406, 407, 501, 502, 503]) i(ItemID)
+  left join AccessLevelDtls d on d.ItemID = i.ItemID and d.LevelID = $1
+  order by i.ItemID
 $$;
 
 create function DeleteAllAccessLevelDtls(LevelID int)

@@ -35,7 +35,7 @@ namespace Solmedex.Tests
         {
             Guid school = WebFormsSite.NewSchool();
             var site = new WebFormsSite();
-            site.SignInAdmin(school, 1);
+            site.SignInAdmin(school, 1, 2);
 
             var page = site.Open("/Admin/ManageAccessLevels.aspx").Post("btnSave", new Dictionary<string, string> { ["txtlevelName"] = "منشی", ["ddlSchool"] = school.ToString() });
             Assert.Equal("با موفقیت افزوده شد", page.Text("lblMessage"));
@@ -46,12 +46,24 @@ namespace Solmedex.Tests
             Assert.Equal("با موفقیت ذخیره شد", page.Text("lblMessage"));
             Assert.Equal("حسابدار", Value("select LevelName from AccessLevels where LevelID = @l", ("@l", level)));
 
-            WebFormsSite.Exec("insert into AccessLevelDtls (LevelID, ItemID, Enable) values (@l, 6, 0)", ("@l", level));
             page = site.Open("/Admin/AccessLevelDtls.aspx?ID=" + level);
-            page = page.Post("btnReg", new Dictionary<string, string> { [Id(page, "chkSelect")] = "on" });
+            page = page.Post("btnReg", new Dictionary<string, string> { [Item(page, 14)] = "on", [Item(page, 10)] = "on" });
             Assert.Equal("جزئیات سطح دسترسی با موفقیت ذخیره شد", page.Text("lblMessage"));
-            Assert.Equal(true, Value("select Enable from AccessLevelDtls where LevelID = @l and ItemID = 6", ("@l", level)));
+
+            page = site.Open("/Admin/CreateUser.aspx");
+            string user = "clerk" + level;
+            page = page.Post("btnSave", new Dictionary<string, string> { ["ddlAccessLevel"] = Regex.Match(page.Html, @"<option value=""(\d+)"">حسابدار</option>").Groups[1].Value,
+                ["txtFullName"] = "مریم", ["txtEmail"] = user + "@example.com", ["txtUserName"] = user, ["txtPass"] = "p1", ["txtConfirmPass"] = "p1" });
+            Assert.Equal("کاربر با موفقیت افزوده شد", page.Text("lblMessage"));
+            var clerk = new WebFormsSite();
+            clerk.SignInAdminAs(user, "p1");
+            Assert.EndsWith("/Admin/AboutUs.aspx", clerk.Open("/Admin/AboutUs.aspx").Url);
+            Assert.Contains("/Admin/AccessDenied.aspx", clerk.Open("/Admin/ContactUS.aspx").Url);
         }
+
+        // The full id of the access item's box (the row whose hidden item number is that).
+        static string Item(WebFormsSite.Page page, int item) =>
+            Regex.Match(page.Html, @"id=""(\w*_chkSelect_\d+)""[^>]*>\s*<input[^>]*value=""" + item + @"""").Groups[1].Value;
 
         [Theory]
         [InlineData("/Admin/ManageAccessLevels.aspx")]
