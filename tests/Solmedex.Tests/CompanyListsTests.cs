@@ -150,12 +150,13 @@ namespace Solmedex.Tests
             string name = NewName();
             user.Send("/Company/Exam", "/Exam/Register", "Exam_Name", name, "Exam_PassScore", "50", "Exam_FailScore", "30");
             long exam = Edu_Exam.SelectAllEdu_Exam(1).Single(x => x.Exam_Name == name).Exam_ID;
-            foreach (string score in new[] { "Oral", "Written" })
-                user.Send("/Company/Exam/Score/Data/" + exam, "/Score/Register", "ExamScore_Name", score, "ExamScore_CalcParamSign", "A", "ExamScore_CalcParamNumber", score == "Oral" ? "01" : "02");
+            user.Send("/Company/Exam/Score/Data/" + exam, "/Score/Register", "ExamScore_Name", "Oral", "ExamScore_CalcParamSign", "A", "ExamScore_CalcParamNumber", "01");
+            user.Send("/Company/Exam/Score/Data/" + exam, "/Score/Register", "ExamScore_Name", "Written", "ExamScore_CalcParamNumber", "02");
             string refused = user.Send("/Company/Exam/Score/Data/" + exam, "/Score/Register", "ExamScore_Name", "Again", "ExamScore_CalcParamSign", "A", "ExamScore_CalcParamNumber", "01");
             Assert.Contains("پارامتر محاسباتی قبلاً استفاده شده است.", refused);
             var scores = Edu_ExamScore.SelectAllEdu_ExamScore(exam);
             Assert.Equal(new[] { "Oral", "Written" }, scores.Select(x => x.ExamScore_Name));
+            Assert.Equal(new[] { "A01", "@02" }, scores.Select(x => x.ExamScore_CalcParam));
             user.Get("/Company/Exam/Score/DecreaseOrder/" + scores[1].ExamScore_ID + "?returnUrl=/Company/Exam");
             Assert.Equal(new[] { "Written", "Oral" }, Edu_ExamScore.SelectAllEdu_ExamScore(exam).Select(x => x.ExamScore_Name));
             var department = new Pub_Department { Department_Company_Ref = 1, Department_Name = NewName() };
