@@ -533,9 +533,12 @@ namespace Solmedex.Tests
             Assert.Equal("اعتبار کافی نیست", Said(user.Send(back, "/Branch/Salary/Register", "Payment_Price", "400000")));
             Assert.Equal("سند مالی ثبت شد.", Said(user.Send(back, "/Branch/Salary/Register", "Payment_Price", "400000", "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", CashBox(user, "صندوق " + user.UserName).ToString())));
             Assert.Contains("400000", user.Get(back));
+            long payment = Sql("select Payment_ID from Csh_Payment where Payment_Registration_Ref = @p0", registration.Registration_ID);
+            // The payment edited on its row (400000 → 450000): its amount and the registration's remaining follow.
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Send(back, "/Branch/Salary/Register", "=Payment_ID", payment.ToString(), "Payment_Price", "450000")));
+            Assert.Matches("<td>450000</td>\\s*<td>0</td>\\s*<td>450000</td>[\\s\\S]*<td>" + payment + "</td>\\s*<td>[^<]*</td>\\s*<td>450000</td>", user.Get(back));   // remaining, returned, paid; the row
             Assert.Contains("/Branch/Salary/" + id, user.Send("/Branch/Salary", "/Branch/Salary", "CustomerID", registration.Registration_Student_Ref.ToString()));
             Assert.Contains("350000", user.Send("/Branch/Salary/Honesty/" + id, "/Branch/Salary/Honesty/Register", "HonestyDoc_Price", "350000"));
-            long payment = Sql("select Payment_ID from Csh_Payment where Payment_Registration_Ref = @p0", registration.Registration_ID);
             Assert.Equal("سند مالی حذف شد.", Said(user.Get("/Branch/Salary/Delete/" + payment + "?returnUrl=" + back)));
             // A waiting list is paid on its own page the same way.
             var waiting = new Edu_WaitingList { WaitingList_Student_Ref = registration.Registration_Student_Ref, WaitingList_Branch_Ref = user.BranchID, WaitingList_Salary = 600000,
@@ -545,6 +548,10 @@ namespace Solmedex.Tests
             Assert.Equal("اعتبار کافی نیست", Said(user.Send(wait, "/Payment/Register", "Payment_Price", "250000")));
             Assert.Equal("سند مالی ثبت شد.", Said(user.Send(wait, "/Payment/Register", "Payment_Price", "250000", "Cash_PaymentType_Ref", type.ToString())));
             Assert.Contains("مانده 350,000", user.Get(wait));
+            // That payment edited on its row (250000 → 300000): its amount and the remaining follow.
+            string paid = Sql("select Payment_ID from Csh_Payment where Payment_WaitingList_Ref = @p0", waiting.WaitingList_ID).ToString();
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Send(wait, "/Payment/Register", "=Payment_ID", paid, "Payment_Price", "300000")));
+            Assert.Matches("مانده 300,000[\\s\\S]*<td>" + paid + "</td>\\s*<td>[^<]*</td>\\s*<td>300000</td>", user.Get(wait));
         });
 
         [Fact]
