@@ -165,6 +165,52 @@ namespace Solmedex.Tests
         });
 
         [Fact]
+        public void ClassReportKeepsItsTeacherTermAndDayPicksInItsExcelAndPrint() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var term = new Edu_Term { Term_Company_Ref = 1, Term_Branch_Ref = user.BranchID, Term_Name = "Term " + user.UserName };
+            Edu_Term.InsertEdu_Term(ref term);
+            var room = new Pub_Room { Room_Branch_Ref = user.BranchID, Room_Name = "Room " + user.UserName, Room_Capacity = 30 };
+            Pub_Room.InsertPub_Room(ref room);
+            var teachers = new[] { "Ali", "Mina" }.Select(name =>
+            {
+                var teacher = new Pub_Customer { Customer_Company_Ref = 1, Customer_FName = name, Customer_LName = user.UserName, Customer_IsTeacher = true, Customer_Active = true, Customer_RegDate = DateTime.Now };
+                Pub_Customer.InsertPub_Customer(ref teacher);
+                var relation = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = teacher.Customer_ID, CustomerBranchRel_Branch_Ref = user.BranchID, CustomerBranchRel_Kind = 2, CustomerBranchRel_Ok = true };
+                Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref relation);
+                return teacher.Customer_ID;
+            }).ToArray();
+            // A: Ali, the term, Sunday (2); B: Mina, the term, Monday (3); C: Ali, no term, Sunday
+            foreach (var (title, termID, teacher, day) in new[] { ("A", term.Term_ID, teachers[0], (byte)2), ("B", term.Term_ID, teachers[1], (byte)3), ("C", 0L, teachers[0], (byte)2) })
+            {
+                var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Term_Ref = termID, Class_Title = title + user.UserName, Class_Capacity = 10, Class_BeginDate = DateTime.Now };
+                Edu_Class.InsertEdu_Class(ref cls);
+                var rel = new Edu_ClassTeacherRel { ClassTeacherRel_Class_Ref = cls.Class_ID, ClassTeacherRel_Teacher_Ref = teacher, ClassTeacherRel_MainTeacher = true, ClassTeacherRel_PaymentType = 1 };
+                Edu_ClassTeacherRel.InsertEdu_ClassTeacherRel(ref rel);
+                var time = new Edu_ClassTime { ClassTime_Class_Ref = cls.Class_ID, ClassTime_Room_Ref = room.Room_ID, ClassTime_Day = day, ClassTime_BeginTime = "08:00", ClassTime_EndTime = "10:00" };
+                Edu_ClassTime.InsertEdu_ClassTime(ref time);
+            }
+            string page = "/Branch/Report/Class", query = "?Class_Department_Ref=0&Class_Term_Ref=" + term.Term_ID + "&Course_CourseGroup_Ref=0&Class_Course_Ref=0&Class_ClassType_Ref=0&Class_Teacher_Ref=" + teachers[0]
+                + "&ClassTime_Room_Ref=0&ClassTime_Day=0&Class_BeginDateFrom=&Class_BeginDateTo=&Class_EndDateFrom=&Class_EndDateTo=&Class_ExamDateFrom=&Class_ExamDateTo=&Class_CapacityFrom=&Class_CapacityTo="
+                + "&Class_SessionCountFrom=&Class_SessionCountTo=&ClassTime_BeginTime=&ClassTime_EndTime=&Class_Closed=0&Class_Suspend=0&Class_Sex=0";   // the form's fields, as its search, Excel and print buttons send them
+            string html = user.Send(page, "", "Class_Teacher_Ref", teachers[0].ToString(), "Class_Term_Ref", term.Term_ID.ToString());
+            Assert.Matches("<select name=\"Class_Teacher_Ref\"[^>]*>\\s*<option value=\"0\">همه</option>", html);
+            Assert.Contains("<option value=\"" + teachers[0] + "\" selected=\"selected\">Ali " + user.UserName + "</option>", html);   // both picks kept
+            Assert.Contains("<option value=\"" + term.Term_ID + "\" selected=\"selected\">Term " + user.UserName + "</option>", html);
+            // the form sent again as rendered (its Excel and print buttons send the same fields) lists A alone, as the search did
+            foreach (string rows in new[] { html, user.Send(page + query, "") })
+                Assert.Equal(new[] { "A" + user.UserName }, Regex.Matches(rows, "<td>([ABC]" + user.UserName + ")</td>").Cast<Match>().Select(m => m.Groups[1].Value));
+            using (var book = new ClosedXML.Excel.XLWorkbook(user.Client.GetAsync(page + "/Excel" + query).Result.Content.ReadAsStreamAsync().Result))
+                Assert.Equal(new[] { "نام", "A" + user.UserName }, book.Worksheet(1).Column(book.Worksheet(1).Search("نام").First().Address.ColumnNumber).CellsUsed().Select(c => c.GetString()));
+            Assert.Contains("SelectAllClassesReport: 1", user.Get("/BRStimul/GetClassListReport" + query));
+            // «روز»: a day picked from همه and the days, kept, keeps the classes held that day
+            html = user.Send(page + "?Class_Teacher_Ref=" + teachers[0], "", "ClassTime_Day", "2");
+            Assert.Contains("<option value=\"2\" selected=\"selected\">یکشنبه</option>", html);
+            Assert.Equal(new[] { "A" + user.UserName, "C" + user.UserName }, Regex.Matches(html, "<td>([ABC]" + user.UserName + ")</td>").Cast<Match>().Select(m => m.Groups[1].Value));
+            Assert.DoesNotContain("<td>A" + user.UserName + "</td>", user.Send(page, "", "ClassTime_Day", "3"));
+        });
+
+        [Fact]
         public void FinancialStatusListsAStudentsMovementsAndTheSummaryItsSums() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
