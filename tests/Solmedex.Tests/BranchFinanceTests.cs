@@ -598,6 +598,7 @@ namespace Solmedex.Tests
         [Fact]
         public void BranchTakesOrdersAndRequestsFromTheCentre() => SignedIn.Run(() =>
         {
+            SignedIn.As("Branch");   // the company's first branch is its centre (SelectPub_BranchDefault), which makes no requests: the user's is another
             var user = SignedIn.As("Branch");
             Assert.Contains("فروشگاه " + user.UserName, user.Send("/Branch/Customer", "/Branch/Customer/Register", "Customer_FName", "Reza", "Customer_LName", "فروشگاه " + user.UserName, "Customer_Active", "on"));
             long customer = Sql("select Customer_ID from Pub_Customer where Customer_LName = @p0", "فروشگاه " + user.UserName);
