@@ -1,4 +1,6 @@
 -- CashPaymentCredit (QuameTia.CashPaymentCredit).
+-- A payment's kind (Payment_Kind: 1 received, 0 paid out or given back) is its cash's kind; a credit's, 1 when it takes
+-- from the customer's credit (its price below 0) and 0 when it gives into it.
 create function InsertCashPaymentPersonelPayment(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
   Cash_Term_Ref bigint = null, Cash_User_Ref bigint = null, Cash_Customer_Ref bigint = null,
   Cash_Account_Ref bigint = null, Cash_PaymentType_Ref bigint = null, Cash_ChargePlace_Ref bigint = null,
@@ -24,8 +26,8 @@ returns bigint language sql as $$
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
     $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
   returning Cash_ID),
-  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_PersonelPayment_Ref, Payment_Date, Payment_Price, Payment_IsReturn)
-        select $1, $6, c.Cash_ID, $45, $14, $16, coalesce($46, false) from c)
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_PersonelPayment_Ref, Payment_Date, Payment_Price, Payment_Kind, Payment_IsReturn)
+        select $1, $6, c.Cash_ID, $45, $14, $16, $17, coalesce($46, false) from c)
   select Cash_ID from c $$;
 
 create function InsertCashPaymentPersonelPremiumDtl(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
@@ -86,8 +88,8 @@ returns bigint language sql as $$
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
     $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
   returning Cash_ID),
-  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_Document_Ref, Payment_Date, Payment_Price, Payment_IsReturn)
-        select $1, $6, c.Cash_ID, $45, $14, $16, coalesce($46, false) from c)
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_Document_Ref, Payment_Date, Payment_Price, Payment_Kind, Payment_IsReturn)
+        select $1, $6, c.Cash_ID, $45, $14, $16, $17, coalesce($46, false) from c)
   select Cash_ID from c $$;
 
 create function InsertCashPaymentWaitingList(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
@@ -115,8 +117,8 @@ returns bigint language sql as $$
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
     $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
   returning Cash_ID),
-  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_WaitingList_Ref, Payment_Date, Payment_Price, Payment_IsReturn)
-        select $1, $6, c.Cash_ID, $45, $14, $16, coalesce($46, false) from c)
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_WaitingList_Ref, Payment_Date, Payment_Price, Payment_Kind, Payment_IsReturn)
+        select $1, $6, c.Cash_ID, $45, $14, $16, $17, coalesce($46, false) from c)
   select Cash_ID from c $$;
 
 create function InsertCashPaymentExamRegistration(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
@@ -144,8 +146,8 @@ returns bigint language sql as $$
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
     $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
   returning Cash_ID),
-  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_ExamRegistration_Ref, Payment_Date, Payment_Price, Payment_IsReturn)
-        select $1, $6, c.Cash_ID, $45, $14, $16, coalesce($46, false) from c)
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_ExamRegistration_Ref, Payment_Date, Payment_Price, Payment_Kind, Payment_IsReturn)
+        select $1, $6, c.Cash_ID, $45, $14, $16, $17, coalesce($46, false) from c)
   select Cash_ID from c $$;
 
 create function InsertCashPaymentCertificateRequest(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
@@ -173,8 +175,8 @@ returns bigint language sql as $$
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
     $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
   returning Cash_ID),
-  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_CertificateRequest_Ref, Payment_Date, Payment_Price, Payment_IsReturn)
-        select $1, $6, c.Cash_ID, $45, $14, $16, coalesce($46, false) from c)
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_CertificateRequest_Ref, Payment_Date, Payment_Price, Payment_Kind, Payment_IsReturn)
+        select $1, $6, c.Cash_ID, $45, $14, $16, $17, coalesce($46, false) from c)
   select Cash_ID from c $$;
 
 create function InsertCashPaymentRegistration(Cash_Branch_Ref bigint = null, Cash_Year_Ref bigint = null, Cash_Department_Ref bigint = null,
@@ -203,8 +205,8 @@ returns bigint language sql as $$
   values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24,
     $25, $26, $27, $28, $29, $30, $31, $32, $33, $34, $35, $36, $37, $38, $39, $40, $41, $42, $43, $44)
   returning Cash_ID),
-  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_Registration_Ref, Payment_Date, Payment_Price, Payment_IsReturn, Payment_IsDue)
-        select $1, $6, c.Cash_ID, $45, $14, $16, coalesce($46, false), coalesce($47, false) from c),
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Cash_Ref, Payment_Registration_Ref, Payment_Date, Payment_Price, Payment_Kind, Payment_IsReturn, Payment_IsDue)
+        select $1, $6, c.Cash_ID, $45, $14, $16, $17, coalesce($46, false), coalesce($47, false) from c),
   d as (select SettlePaymentDue($45, $14, $16) where $47)
   select Cash_ID from c, (select count(*) from d) x $$;
 
@@ -221,8 +223,8 @@ returns bigint language sql as $$
     values ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12,
       (select coalesce(max(x.Credit_Number), 0) + 1 from Csh_Credit x where x.Credit_Branch_Ref = $1 and x.Credit_Year_Ref = $10))
     returning Credit_ID),
-  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_PersonelPayment_Ref, Payment_Date, Payment_Price, Payment_IsReturn)
-        select $1, $2, c.Credit_ID, $13, $4, abs($5), coalesce($14, false) from c)
+  p as (insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_PersonelPayment_Ref, Payment_Date, Payment_Price, Payment_Kind, Payment_IsReturn)
+        select $1, $2, c.Credit_ID, $13, $4, abs($5), case when $5 < 0 then 1 else 0 end, coalesce($14, false) from c)
   select Credit_ID from c $$;
 
 create function InsertCreditPaymentPersonelPremiumDtl(Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null, Credit_Cash_Ref bigint = null,
@@ -260,8 +262,8 @@ returns bigint language sql as $$
     returning Credit_ID),
   p as (
     insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_Document_Ref, Payment_Date, Payment_Price,
-      Payment_IsReturn)
-    select $1, $2, c.Credit_ID, $13, $4, abs($5), $14 from c)
+      Payment_Kind, Payment_IsReturn)
+    select $1, $2, c.Credit_ID, $13, $4, abs($5), case when $5 < 0 then 1 else 0 end, $14 from c)
   select Credit_ID from c $$;
 
 -- A payment from the customer's credit: the credit it takes (Credit_Price, less than 0) and the payment row for the item.
@@ -279,8 +281,8 @@ returns bigint language sql as $$
     returning Credit_ID),
   p as (
     insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_WaitingList_Ref, Payment_Date, Payment_Price,
-      Payment_IsReturn)
-    select $1, $2, c.Credit_ID, $13, $4, abs($5), $14 from c)
+      Payment_Kind, Payment_IsReturn)
+    select $1, $2, c.Credit_ID, $13, $4, abs($5), case when $5 < 0 then 1 else 0 end, $14 from c)
   select Credit_ID from c $$;
 
 -- A payment from the customer's credit: the credit it takes (Credit_Price, less than 0) and the payment row for the item.
@@ -298,8 +300,8 @@ returns bigint language sql as $$
     returning Credit_ID),
   p as (
     insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_ExamRegistration_Ref, Payment_Date, Payment_Price,
-      Payment_IsReturn)
-    select $1, $2, c.Credit_ID, $13, $4, abs($5), $14 from c)
+      Payment_Kind, Payment_IsReturn)
+    select $1, $2, c.Credit_ID, $13, $4, abs($5), case when $5 < 0 then 1 else 0 end, $14 from c)
   select Credit_ID from c $$;
 
 -- A payment from the customer's credit: the credit it takes (Credit_Price, less than 0) and the payment row for the item.
@@ -317,8 +319,8 @@ returns bigint language sql as $$
     returning Credit_ID),
   p as (
     insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_CertificateRequest_Ref, Payment_Date, Payment_Price,
-      Payment_IsReturn)
-    select $1, $2, c.Credit_ID, $13, $4, abs($5), $14 from c)
+      Payment_Kind, Payment_IsReturn)
+    select $1, $2, c.Credit_ID, $13, $4, abs($5), case when $5 < 0 then 1 else 0 end, $14 from c)
   select Credit_ID from c $$;
 
 -- A payment from the customer's credit: the credit it takes (Credit_Price, less than 0) and the payment row for the item.
@@ -336,8 +338,8 @@ returns bigint language sql as $$
     returning Credit_ID),
   p as (
     insert into Csh_Payment (Payment_Branch_Ref, Payment_Customer_Ref, Payment_Credit_Ref, Payment_Registration_Ref, Payment_Date, Payment_Price,
-      Payment_IsReturn, Payment_IsDue)
-    select $1, $2, c.Credit_ID, $13, $4, abs($5), $14, $15 from c),
+      Payment_Kind, Payment_IsReturn, Payment_IsDue)
+    select $1, $2, c.Credit_ID, $13, $4, abs($5), case when $5 < 0 then 1 else 0 end, $14, $15 from c),
   d as (select SettlePaymentDue($13, $4, abs($5)) where $15)
   select Credit_ID from c, (select count(*) from d) x $$;
 
@@ -374,8 +376,8 @@ returns void language sql as $$
     Cash_PayTo_Joz1 = $38, Cash_PayTo_Joz2 = $39, Cash_PayTo_Joz3 = $40, Cash_PayTo_Joz4 = $41,
     Cash_PayTo_Joz5 = $42
   where Cash_ID = $1;
-  -- Its payment follows it, as the insert copied the cash's price and date to it.
-  update Csh_Payment set Payment_Price = $14, Payment_Date = $12 where Payment_Cash_Ref = $1 $$;
+  -- Its payment follows it, as the insert copied the cash's price, date and kind to it.
+  update Csh_Payment set Payment_Price = $14, Payment_Date = $12, Payment_Kind = $15 where Payment_Cash_Ref = $1 $$;
 
 create function UpdateCreditPayment(Credit_ID bigint = null, Credit_Branch_Ref bigint = null, Credit_Customer_Ref bigint = null,
   Credit_Department_Ref bigint = null, Credit_Term_Ref bigint = null, Credit_User_Ref bigint = null,
@@ -386,8 +388,9 @@ returns void language sql as $$
     Credit_User_Ref = $6, Credit_ChargePlace_Ref = $7, Credit_Cash_Ref = $8, Credit_Date = $9, Credit_Price = $10,
     Credit_Credit_Ref = $11, Credit_Description = $12
   where Credit_ID = $1;
-  -- Its payment follows it, as the insert copied the credit's price (without its sign) and date to it.
-  update Csh_Payment set Payment_Price = abs($10), Payment_Date = $9 where Payment_Credit_Ref = $1 $$;
+  -- Its payment follows it, as the insert copied the credit's price (without its sign), date and kind (its sign) to it.
+  update Csh_Payment set Payment_Price = abs($10), Payment_Date = $9, Payment_Kind = case when $10 < 0 then 1 else 0 end
+  where Payment_Credit_Ref = $1 $$;
 
 
 -- A payment (Csh_Payment) with the cash receipt or the credit it was paid from, and their names.
@@ -442,7 +445,7 @@ returns setof CashPaymentCredit_View language sql as $$
   order by v.Payment_Date, v.Payment_ID $$;
 
 -- The report's rows: each payment with its cash receipt or credit, and each cash receipt that pays nothing; the payment's
--- date, price and kind are the receipt's where it has no payment (a credit's payment is received, kind 1).
+-- date, price and kind are the receipt's where it has no payment.
 create view CashPaymentCreditReport_View as
   select p.*, c.*, r.*, pt.PaymentType_Name, pt.PaymentType_Type, a.Account_Name, cp.ChargePlace_Name, cu.Customer_FName,
          cu.Customer_LName, cu.Customer_LFName, cu.Customer_LLName, cu.Customer_NCode, cu.Customer_Picture, d.Department_Name,

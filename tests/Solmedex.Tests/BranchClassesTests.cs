@@ -441,7 +441,13 @@ namespace Solmedex.Tests
             Pub_PaymentType.InsertPub_PaymentType(ref type);   // picked from the payment types
             Assert.Contains("<option value=\"" + type.PaymentType_ID + "\">P " + user.UserName + "</option>", user.Get(page));
             Assert.Contains("سند مالی ثبت شد.", user.Send(page, "/Branch/Registration/CancelWage", "=Payment_Registration_Ref", r.Registration_ID.ToString(), "Payment_Price", "100", "Cash_PaymentType_Ref", type.PaymentType_ID.ToString()));
-            Assert.Equal(100m, CashPaymentCredit.SelectAllCashPaymentCredit(Payment_Registration_Ref: r.Registration_ID, Payment_IsReturn: true).Single().Payment_Price);
+            var wage = CashPaymentCredit.SelectAllCashPaymentCredit(Payment_Registration_Ref: r.Registration_ID, Payment_IsReturn: true).Single();
+            Assert.Equal(100m, wage.Payment_Price);
+            // It shows on the registration's payment page (the registration row's link) and is edited from its row there.
+            string pay = "/Branch/Registration/Payment/" + r.Registration_ID;
+            Assert.Contains("href=\"" + pay + "\"", user.Get(page));
+            Assert.Contains("سند مالی ثبت شد.", user.Send(pay, "/Branch/Registration/CancelWage", "=Payment_ID", wage.Payment_ID.ToString(), "Payment_Price", "120"));
+            Assert.Matches("<td>" + wage.Payment_ID + "</td>\\s*<td>[^<]*</td>\\s*<td>120</td>\\s*<td>0</td>\\s*<td>True</td>", user.Get(pay));   // amount, kind 0, a return
         });
 
         [Fact]
