@@ -1,6 +1,6 @@
 -- CustomerDebtDemand (QuameTia.CustomerDebtDemand).
 -- The customer's account in the branch: registrations (less the canceled ones, plus their cancel wages) and free
--- exams owed, less what was paid and plus what was returned; Result above 0 is a debt.
+-- exams owed, less what was paid and plus what was returned (a payment of kind 0 too); Result above 0 is a debt.
 create function SelectCustomerDebtDemand(Customer_ID bigint = null, Branch_ID bigint = null)
 returns table (Registration numeric, CancelRegistration numeric, CancelWage numeric, FreeExam numeric, Sale numeric,
   Purchase numeric, Paid numeric, Return numeric, Credit numeric, CreditTransfer numeric, Result numeric) language sql as $$
@@ -15,6 +15,6 @@ returns table (Registration numeric, CancelRegistration numeric, CancelWage nume
     coalesce((select sum(d.FreeExamDtl_Salary) from Edu_FreeExamDtl d join Edu_FreeExam f on f.FreeExam_ID = d.FreeExamDtl_FreeExam_Ref
               where d.FreeExamDtl_Customer_Ref = $1 and f.FreeExam_Branch_Ref = $2 and not coalesce(d.FreeExamDtl_Canceled, false)), 0) as fe,
     coalesce((select sum(p.Payment_Price) from Csh_Payment p where p.Payment_Customer_Ref = $1 and p.Payment_Branch_Ref = $2
-              and not coalesce(p.Payment_IsReturn, false)), 0) as paid,
+              and not coalesce(p.Payment_IsReturn or p.Payment_Kind = 0, false)), 0) as paid,
     coalesce((select sum(p.Payment_Price) from Csh_Payment p where p.Payment_Customer_Ref = $1 and p.Payment_Branch_Ref = $2
-              and p.Payment_IsReturn), 0) as ret) x $$;
+              and (p.Payment_IsReturn or p.Payment_Kind = 0)), 0) as ret) x $$;

@@ -4,12 +4,12 @@ create table Edu_CertificateRequest (
   CertificateRequest_Student_Ref bigint, CertificateRequest_Certificate_Ref bigint,
   CertificateRequest_Date timestamp, CertificateRequest_Status tinyint);
 
--- Remain: the certificate's price less what the request's payments (Csh_Payment) paid.
+-- Remain: the certificate's price less what the request's payments (Csh_Payment) paid, plus what those of kind 0 gave back.
 create function fncGetRemainCertificateRequest(CertificateRequest_ID bigint)
 returns numeric language sql stable as $$
   select coalesce((select c.Certificate_Price from Edu_CertificateRequest r join Edu_Certificate c on c.Certificate_ID = r.CertificateRequest_Certificate_Ref
                    where r.CertificateRequest_ID = $1), 0)
-       - coalesce((select sum(case when p.Payment_IsReturn then -p.Payment_Price else p.Payment_Price end) from Csh_Payment p
+       - coalesce((select sum(case when p.Payment_IsReturn or p.Payment_Kind = 0 then -p.Payment_Price else p.Payment_Price end) from Csh_Payment p
                    where p.Payment_CertificateRequest_Ref = $1), 0) $$;
 
 create view Edu_CertificateRequest_View as

@@ -6,11 +6,12 @@ create table Edu_FreeExamDtl (
   FreeExamDtl_Description text, FreeExamDtl_Attend boolean, FreeExamDtl_AssessmentDate timestamp,
   FreeExamDtl_Referral tinyint, FreeExamDtl_Canceled boolean, FreeExamDtl_Ok boolean, FreeExamDtl_Salary numeric);
 
--- What is left to pay of the registration's salary: less its payments (Payment_ExamRegistration_Ref), plus returns.
+-- What is left to pay of the registration's salary: less its payments (Payment_ExamRegistration_Ref), plus returns (and
+-- payments of kind 0, برگشت).
 create function fncGetRemainFreeExamDtl(FreeExamDtl_ID bigint)
 returns numeric language sql stable as $$
   select coalesce((select d.FreeExamDtl_Salary from Edu_FreeExamDtl d where d.FreeExamDtl_ID = $1), 0)
-       - coalesce((select sum(case when p.Payment_IsReturn then -p.Payment_Price else p.Payment_Price end) from Csh_Payment p
+       - coalesce((select sum(case when p.Payment_IsReturn or p.Payment_Kind = 0 then -p.Payment_Price else p.Payment_Price end) from Csh_Payment p
                    where p.Payment_ExamRegistration_Ref = $1), 0) $$;
 
 -- Customer_IsStudent tells a student of the exam's branch; the marketing type, reagent and visitor are those of the

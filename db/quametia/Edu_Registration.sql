@@ -11,7 +11,8 @@ create table Edu_Registration (
   Registration_PrintCount integer);
 
 -- A registration's prices: its salary less its discounts, the taxes on that, the stuff sold with it (its final
--- salary; a cancelled one's is its cancel wage); what was paid for it and given back (its Csh_Payment rows).
+-- salary; a cancelled one's is its cancel wage); what was paid for it and given back (its Csh_Payment rows; a payment
+-- of kind 0, برگشت, is given back).
 create function RegistrationPrice(Registration_ID bigint)
 returns table (Price_Discount numeric, Price_Tax numeric, Price_ForceTax numeric, Price_Stuff numeric, Price_Final numeric,
   Price_Paid numeric, Price_Return numeric)
@@ -27,9 +28,9 @@ language sql stable as $$
            from Str_Document z join Str_DocumentDtl y on y.DocumentDtl_Document_Ref = z.Document_ID
            where z.Document_Registration_Ref = r.Registration_ID and not coalesce(z.Document_Cancel, false)) as Stuff,
         (select coalesce(sum(q.Payment_Price), 0) from Csh_Payment q
-           where q.Payment_Registration_Ref = r.Registration_ID and not coalesce(q.Payment_IsReturn, false)) as Paid,
+           where q.Payment_Registration_Ref = r.Registration_ID and not coalesce(q.Payment_IsReturn or q.Payment_Kind = 0, false)) as Paid,
         (select coalesce(sum(q.Payment_Price), 0) from Csh_Payment q
-           where q.Payment_Registration_Ref = r.Registration_ID and q.Payment_IsReturn) as Returned
+           where q.Payment_Registration_Ref = r.Registration_ID and (q.Payment_IsReturn or q.Payment_Kind = 0)) as Returned
       from (select coalesce(sum(x.RegistrationDiscount_Value), 0) as Discount from Edu_RegistrationDiscount x
             where x.RegistrationDiscount_Registration_Ref = r.Registration_ID) d) b
   where r.Registration_ID = $1 $$;

@@ -9,7 +9,8 @@ create table Edu_WaitingList (
   WaitingList_CancelWage numeric, WaitingList_Ok boolean);
 
 -- A pre-registration's prices: its salary less its discounts, with the stuff sold with it (its final salary; a
--- cancelled one's is its cancel wage); what was paid for it and given back (its Csh_Payment rows).
+-- cancelled one's is its cancel wage); what was paid for it and given back (its Csh_Payment rows; a payment of kind 0,
+-- برگشت, is given back).
 create function WaitingListPrice(WaitingList_ID bigint)
 returns table (Price_Discount numeric, Price_Stuff numeric, Price_Final numeric, Price_Paid numeric, Price_Return numeric)
 language sql stable as $$
@@ -24,9 +25,9 @@ language sql stable as $$
            from Str_Document z join Str_DocumentDtl y on y.DocumentDtl_Document_Ref = z.Document_ID
            where z.Document_WaitingList_Ref = w.WaitingList_ID and not coalesce(z.Document_Cancel, false)) as Stuff,
         (select coalesce(sum(q.Payment_Price), 0) from Csh_Payment q
-           where q.Payment_WaitingList_Ref = w.WaitingList_ID and not coalesce(q.Payment_IsReturn, false)) as Paid,
+           where q.Payment_WaitingList_Ref = w.WaitingList_ID and not coalesce(q.Payment_IsReturn or q.Payment_Kind = 0, false)) as Paid,
         (select coalesce(sum(q.Payment_Price), 0) from Csh_Payment q
-           where q.Payment_WaitingList_Ref = w.WaitingList_ID and q.Payment_IsReturn) as Returned) b
+           where q.Payment_WaitingList_Ref = w.WaitingList_ID and (q.Payment_IsReturn or q.Payment_Kind = 0)) as Returned) b
   where w.WaitingList_ID = $1 $$;
 
 -- Customer_IsStudent tells a student of the waiting list's branch; the marketing type, reagent and visitor are those

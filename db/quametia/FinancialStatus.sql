@@ -2,7 +2,7 @@
 -- A branch's customers' movements (all customers when Customer_ID is null): owed (debt) a registration's final
 -- salary (a cancelled one's cancel wage, RegistrationPrice), a placement exam's salary and a sale (a store document of
 -- kind 0 not tied to a registration, whose stuff the registration's price holds, less its returns); paid (demand) a
--- payment, and owed again a payment given back. Department and term are the class's, exam's or document's, a
+-- payment, and owed again a payment given back (a return, or of kind 0). Department and term are the class's, exam's or document's, a
 -- payment's those of what it pays (else its receipt's); the dates are the movement's.
 create function FinancialStatusLines(Branch_ID bigint, Customer_ID bigint, Department_ID bigint, Term_ID bigint,
   BeginDate timestamp, EndDate timestamp)
@@ -35,10 +35,10 @@ language sql stable as $$
       and s.Document_Document_Ref is null and not coalesce(s.Document_Cancel, false)
     union all
     select y.Payment_Customer_Ref, y.Payment_Date, coalesce(h.Cash_Number, r.Credit_Number),
-           case when y.Payment_IsReturn then 'بازگشت وجه' else 'پرداخت' end,
+           case when y.Payment_IsReturn or y.Payment_Kind = 0 then 'بازگشت وجه' else 'پرداخت' end,
            coalesce(c.Class_Title, f.FreeExam_Name, 'فاکتور ' || s.Document_Number, h.Cash_Description, r.Credit_Description), 1,
-           y.Payment_Price, case when y.Payment_IsReturn then y.Payment_Price else 0 end,
-           case when y.Payment_IsReturn then 0 else y.Payment_Price end,
+           y.Payment_Price, case when y.Payment_IsReturn or y.Payment_Kind = 0 then y.Payment_Price else 0 end,
+           case when y.Payment_IsReturn or y.Payment_Kind = 0 then 0 else y.Payment_Price end,
            coalesce(c.Class_Department_Ref, f.FreeExam_Department_Ref, s.Document_Department_Ref, h.Cash_Department_Ref, r.Credit_Department_Ref),
            coalesce(c.Class_Term_Ref, f.FreeExam_Term_Ref, s.Document_Term_Ref, h.Cash_Term_Ref, r.Credit_Term_Ref), 4, y.Payment_ID
     from Csh_Payment y

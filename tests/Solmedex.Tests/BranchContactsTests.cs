@@ -538,10 +538,10 @@ namespace Solmedex.Tests
             Assert.Contains("<td>30000", user.Get(payment));
             Assert.Contains("سند مالی ثبت شد.", user.Send(payment, "/Payment/Register", "Payment_Price", "30000", "Payment_Kind", "1"));   // paid from the credit the return gave
             Assert.Contains("<option value=\"1\" selected=\"selected\">پرداخت</option>", user.Get(payment));   // and its row's kind kept
-            // That payment edited on its row (30000 → 25000): its amount and the remaining follow.
+            // That payment edited on its row (30000 → 25000): its amount and the remaining follow (the return 30000 raised it).
             string paid = Scalar("select max(Payment_ID) from Csh_Payment where Payment_ExamRegistration_Ref = @p0", long.Parse(dtl));
             Assert.Contains("سند مالی ثبت شد.", user.Send(payment, "/Payment/Register", "=Payment_ID", paid, "Payment_Price", "25000"));
-            Assert.Matches("مانده -55,000[^<]*</p>[\\s\\S]*<td>" + paid + "</td>\\s*<td>[^<]*</td>\\s*<td>25000</td>", user.Get(payment));
+            Assert.Matches("مانده 5,000[^<]*</p>[\\s\\S]*<td>" + paid + "</td>\\s*<td>[^<]*</td>\\s*<td>25000</td>", user.Get(payment));
 
             var phone = new CustomerPhone { CustomerPhoneRel_Customer_Ref = student.CustomerID, CustomerPhoneRel_Phone = mobile, CustomerPhoneRel_PhoneType_Ref = 7, CustomerPhoneRel_Sms = true, CustomerPhoneRel_PhoneCaption = "" };
             CustomerPhone.InsertPub_CustomerPhoneRel(ref phone);

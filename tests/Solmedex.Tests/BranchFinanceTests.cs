@@ -529,14 +529,17 @@ namespace Solmedex.Tests
             var user = SignedIn.As("Branch");
             var registration = Registration(user, 900000);
             long type = Sql("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
-            string id = registration.Registration_ID.ToString(), back = "/Branch/Salary/" + id;
+            string id = registration.Registration_ID.ToString(), back = "/Branch/Salary/" + id, box = CashBox(user, "صندوق " + user.UserName).ToString();
             Assert.Equal("اعتبار کافی نیست", Said(user.Send(back, "/Branch/Salary/Register", "Payment_Price", "400000")));
-            Assert.Equal("سند مالی ثبت شد.", Said(user.Send(back, "/Branch/Salary/Register", "Payment_Price", "400000", "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", CashBox(user, "صندوق " + user.UserName).ToString())));
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Send(back, "/Branch/Salary/Register", "Payment_Price", "400000", "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", box)));
             Assert.Contains("400000", user.Get(back));
             long payment = Sql("select Payment_ID from Csh_Payment where Payment_Registration_Ref = @p0", registration.Registration_ID);
             // The payment edited on its row (400000 → 450000): its amount and the registration's remaining follow.
             Assert.Equal("سند مالی ثبت شد.", Said(user.Send(back, "/Branch/Salary/Register", "=Payment_ID", payment.ToString(), "Payment_Price", "450000")));
             Assert.Matches("<td>450000</td>\\s*<td>0</td>\\s*<td>450000</td>[\\s\\S]*<td>" + payment + "</td>\\s*<td>[^<]*</td>\\s*<td>450000</td>", user.Get(back));   // remaining, returned, paid; the row
+            // A refund («برگشت») after it is given back: the remaining rises by its amount.
+            Assert.Equal("سند مالی ثبت شد.", Said(user.Send(back, "/Branch/Salary/Register", "Payment_Price", "100000", "Payment_Kind", "0", "Cash_PaymentType_Ref", type.ToString(), "Cash_Account_Ref", box)));
+            Assert.Matches("<td>550000</td>\\s*<td>100000</td>\\s*<td>450000</td>", user.Get(back));
             Assert.Contains("/Branch/Salary/" + id, user.Send("/Branch/Salary", "/Branch/Salary", "CustomerID", registration.Registration_Student_Ref.ToString()));
             Assert.Contains("350000", user.Send("/Branch/Salary/Honesty/" + id, "/Branch/Salary/Honesty/Register", "HonestyDoc_Price", "350000"));
             Assert.Equal("سند مالی حذف شد.", Said(user.Get("/Branch/Salary/Delete/" + payment + "?returnUrl=" + back)));
