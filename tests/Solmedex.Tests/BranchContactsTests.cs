@@ -371,7 +371,7 @@ namespace Solmedex.Tests
                     .Select(m => new { m, v = typed[Array.IndexOf(registrations, m.Groups[2].Value)] ?? m.Groups[4].Value }).Where(x => x.v != "" || x.m.Groups[1].Value != "0")
                     .Select(x => "{\"Attendance_ID\":" + x.m.Groups[1].Value + ",\"Attendance_Registration_Ref\":" + x.m.Groups[2].Value + ",\"Attendance_ClassSessions_Ref\":" + x.m.Groups[3].Value + ",\"Attendance_SmallDesc\":\"" + x.v + "\"}")) + "]");
             string box = "data-r=\"{0}\" data-s=\"" + sessions[0] + "\" value=\"{1}\"";
-            string html = send(user.Get(page), new[] { "درس ۳ خوب", "تمرین نوشتاری" });
+            string html = send(user.Send("/Branch/EducationDesc?ID=" + cls.Class_ID, "/Branch/EducationDesc", "SessionID", sessions[0]), new[] { "درس ۳ خوب", "تمرین نوشتاری" });   // the session searched
             Assert.Contains(string.Format(box, registrations[0], "درس 3 خوب"), html);
             Assert.Contains(string.Format(box, registrations[1], "تمرین نوشتاری"), html);
             html = send(html, new[] { "درس ۴ عالی", null });
@@ -533,10 +533,11 @@ namespace Solmedex.Tests
 
             string payment = "/Branch/FreeExam/Payment/" + dtl;
             Assert.Contains("href=\"" + payment + "\"", user.Get("/Branch/FreeExam/Details/" + id));
-            Assert.Contains("اعتبار کافی نیست", user.Send(payment, "/Payment/Register", "Payment_Price", "30000", "Payment_Kind", "1"));
-            Assert.Contains("سند مالی ثبت شد.", user.Send(payment, "/Payment/Register", "Payment_Price", "30000"));
+            Assert.Contains("اعتبار کافی نیست", user.Send(payment, "/Payment/Register", "Payment_Price", "30000"));
+            Assert.Contains("سند مالی ثبت شد.", user.Send(payment, "/Payment/Register", "Payment_Price", "30000", "Payment_Kind", "0"));
             Assert.Contains("<td>30000", user.Get(payment));
-            Assert.Contains("سند مالی ثبت شد.", user.Send(payment, "/Payment/Register", "Payment_Price", "30000", "Payment_Kind", "1"));   // paid from the credit the return gave
+            Assert.Matches("<td>30000</td>\\s*<td>[^<]*</td>\\s*<td>True</td>", student.Get("/Student/FreeExam/Payment/" + dtl));   // the student sees the return as one
+            Assert.Contains("سند مالی ثبت شد.", user.Send(payment, "/Payment/Register", "Payment_Price", "30000"));   // paid, the form's kind, from the credit the return gave
             Assert.Contains("<option value=\"1\" selected=\"selected\">پرداخت</option>", user.Get(payment));   // and its row's kind kept
             // That payment edited on its row (30000 → 25000): its amount and the remaining follow (the return 30000 raised it).
             string paid = Scalar("select max(Payment_ID) from Csh_Payment where Payment_ExamRegistration_Ref = @p0", long.Parse(dtl));

@@ -606,9 +606,9 @@ namespace Solmedex.Tests
             Edu_CertificateRequest.InsertEdu_CertificateRequest(ref request);
             long type = Insert("insert into Pub_PaymentType (PaymentType_Company_Ref, PaymentType_Name, PaymentType_Type, PaymentType_Archive) values (@p0, 'نقد', 3, false) returning PaymentType_ID", user.CompanyID);
             string list = "/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID;
-            Assert.Contains("سند مالی ثبت شد.", user.Send(list, "/Payment/Register", "Payment_Price", "35000", "Payment_Kind", "1", "Cash_PaymentType_Ref", type.ToString(),
+            Assert.Contains("سند مالی ثبت شد.", user.Send(list, "/Payment/Register", "Payment_Price", "35000", "Cash_PaymentType_Ref", type.ToString(),
                 "Cash_Account_Ref", BranchFinanceTests.CashBox(user, Name("Box")).ToString()));
-            Assert.Contains("35000", user.Get(list));
+            Assert.Contains("مانده: 15,000", user.Get(list));   // paid, the form's kind
             long payment = Insert("select Payment_ID from Csh_Payment where Payment_CertificateRequest_Ref = @p0", request.CertificateRequest_ID);
             Assert.DoesNotContain("35000", user.Get("/Branch/Portal/CertificateRequest/Payment/Delete/" + payment + "?returnUrl=" + list));
         });
