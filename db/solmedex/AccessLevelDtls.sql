@@ -13,12 +13,19 @@ returns table (ItemID int, Enable boolean) language sql as $$
 $$;
 
 -- Admin_AccessLevelDtls: every item of the admin master's menu (item<ItemID>) with the level's Enable, unticked where
--- the level has no row, to tick on or off.
+-- the level has no row, to tick on or off, and the menu's text for the item (its links' texts), or its number where
+-- the menu's item has no link.
 create function SelectAllAccessLevelDtlsView(LevelID int)
-returns table (ItemID int, Enable boolean) language sql as $$
-  select i.ItemID, coalesce(d.Enable, false) as Enable
-  from unnest(array[1, 2, 3, 4, 5, 6, 8, 9, 10, 11, 12, 13, 14, 101, 102, 103, 104, 105, 201, 203, 204, 205,
-    301, 302, 303, 304, 305, 401, 402, 403, 405, 406, 407, 501, 502, 503]) i(ItemID)
+returns table (ItemID int, ItemText text, Enable boolean) language sql as $$
+  select i.ItemID, coalesce(i.ItemText, i.ItemID::text) as ItemText, coalesce(d.Enable, false) as Enable
+  from (values (1, 'سطوح دسترسی'), (2, 'کاربران'), (3, 'دسترسی دانش آموزان'),
+    (4, 'درگاه ها، تنظیمات ثبت نام، تخفیف ها'), (5, 'تنظیمات آزمون'), (6, 'لوگو'), (8, null), (9, 'دسترسی میهمان'),
+    (10, 'ترم ها'), (11, 'تنظیمات'), (12, null), (13, null), (14, 'درباره ما'), (101, 'گزارش دانش آموزان'),
+    (102, 'گزارش پرداخت ها، پرداخت های اینترنتی'), (103, null), (104, 'آمار ثبت نام'), (105, 'گزارش حضور'),
+    (201, null), (203, null), (204, null), (205, null), (301, 'پیام ها، پیام های زبان آموزان'),
+    (302, 'تایید پیام ها'), (303, 'اطلاعیه'), (304, 'پیام به دانش آموزان'), (305, 'پیام به اساتید'), (401, null),
+    (402, 'لیست انتظار'), (403, null), (405, 'حداقل پرداخت'), (406, 'تماس ها'), (407, 'ثبت نام آزمون'),
+    (501, 'نظرسنجی ها'), (502, 'کلاس های نظرسنجی'), (503, 'گزارش نظرسنجی')) i(ItemID, ItemText)
   left join AccessLevelDtls d on d.ItemID = i.ItemID and d.LevelID = $1
   order by i.ItemID
 $$;

@@ -47,6 +47,8 @@ namespace Solmedex.Tests
             Assert.Equal("حسابدار", Value("select LevelName from AccessLevels where LevelID = @l", ("@l", level)));
 
             page = site.Open("/Admin/AccessLevelDtls.aspx?ID=" + level);
+            Assert.Matches(@"value=""101"" /></td><td>گزارش دانش آموزان</td>", page.Html);
+            Assert.Matches(@"value=""8"" /></td><td>8</td>", page.Html);
             page = page.Post("btnReg", new Dictionary<string, string> { [Item(page, 14)] = "on", [Item(page, 10)] = "on" });
             Assert.Equal("جزئیات سطح دسترسی با موفقیت ذخیره شد", page.Text("lblMessage"));
 
