@@ -1,10 +1,14 @@
 -- CustomerDebtDemand (QuameTia.CustomerDebtDemand).
--- The customer's account in the branch: registrations (less the canceled ones, plus their cancel wages) and free
--- exams owed, less what was paid and plus what was returned (a payment of kind 0 too); Result above 0 is a debt.
+-- The customer's account in the branch: registrations (less the canceled ones, plus their cancel wages), free exams and
+-- sales owed (a sale as the financial status has it: a store document of kind 0 not tied to a registration, less its
+-- returns), purchases from the customer (kind 1) owed to it, less what was paid and plus what was returned (a payment
+-- of kind 0 too); Result above 0 is a debt. Credit is what the customer's credit holds, CreditTransfer what transfers
+-- moved into it (less what they moved out): shown beside, as payments from credit are counted in Paid.
 create function SelectCustomerDebtDemand(Customer_ID bigint = null, Branch_ID bigint = null)
 returns table (Registration numeric, CancelRegistration numeric, CancelWage numeric, FreeExam numeric, Sale numeric,
   Purchase numeric, Paid numeric, Return numeric, Credit numeric, CreditTransfer numeric, Result numeric) language sql as $$
-  select x.r, x.cr, x.cw, x.fe, 0, 0, x.paid, x.ret, 0, 0, x.r - x.cr + x.cw + x.fe - x.paid + x.ret
+  select x.r, x.cr, x.cw, x.fe, x.sale, x.purchase, x.paid, x.ret, x.credit, x.transfer,
+         x.r - x.cr + x.cw + x.fe + x.sale - x.purchase - x.paid + x.ret
   from (select
     coalesce((select sum(g.Registration_Salary) from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref
               where g.Registration_Student_Ref = $1 and c.Class_Branch_Ref = $2), 0) as r,
@@ -17,4 +21,13 @@ returns table (Registration numeric, CancelRegistration numeric, CancelWage nume
     coalesce((select sum(p.Payment_Price) from Csh_Payment p where p.Payment_Customer_Ref = $1 and p.Payment_Branch_Ref = $2
               and not coalesce(p.Payment_IsReturn or p.Payment_Kind = 0, false)), 0) as paid,
     coalesce((select sum(p.Payment_Price) from Csh_Payment p where p.Payment_Customer_Ref = $1 and p.Payment_Branch_Ref = $2
-              and (p.Payment_IsReturn or p.Payment_Kind = 0)), 0) as ret) x $$;
+              and (p.Payment_IsReturn or p.Payment_Kind = 0)), 0) as ret,
+    coalesce((select sum(round(d.Document_FinalPrice)) from Str_Document s join Str_DocumentPrice d on d.Document_ID = s.Document_ID
+              where s.Document_Customer_Ref = $1 and s.Document_Branch_Ref = $2 and s.Document_Kind = 0 and s.Document_Registration_Ref is null
+                and s.Document_Document_Ref is null and not coalesce(s.Document_Cancel, false)), 0) as sale,
+    coalesce((select sum(round(d.Document_FinalPrice)) from Str_Document s join Str_DocumentPrice d on d.Document_ID = s.Document_ID
+              where s.Document_Customer_Ref = $1 and s.Document_Branch_Ref = $2 and s.Document_Kind = 1
+                and s.Document_Document_Ref is null and not coalesce(s.Document_Cancel, false)), 0) as purchase,
+    fncGetCustomerCredit($1, $2) as credit,
+    coalesce((select sum(c.Credit_Price) from Csh_Credit c where c.Credit_Customer_Ref = $1 and c.Credit_Branch_Ref = $2
+              and (c.Credit_Credit_Ref is not null or exists (select 1 from Csh_Credit t where t.Credit_Credit_Ref = c.Credit_ID))), 0) as transfer) x $$;

@@ -396,6 +396,27 @@ namespace Solmedex.Tests
             Assert.Contains(student.UserName, user.Get("/Branch/Student/Search/" + student.CustomerID));
             var r = Register(cls.Class_ID, student.CustomerID, by: user.UserID);
             Assert.Contains("<td>" + r.Registration_ID + "</td>", user.Get("/Branch/Student/Search/Registrations/" + student.CustomerID));
+            // A waiting list (600), a sale invoice (300), a credit (50) and a payment (400): the student's file shows them and the debt.
+            var waiting = new Edu_WaitingList { WaitingList_Branch_Ref = user.BranchID, WaitingList_Student_Ref = student.CustomerID, WaitingList_Salary = 600,
+                WaitingList_RegDate = DateTime.Now, WaitingList_Date = DateTime.Now, WaitingList_Description = "", WaitingList_Ok = true };
+            Edu_WaitingList.InsertEdu_WaitingList(ref waiting);
+            var stuff = new Str_Stuff { Stuff_Company_Ref = 1, Stuff_Branch_Ref = user.BranchID, Stuff_Name = "Book " + user.UserName, Stuff_Code = user.UserName, Stuff_SaleAmount = 300 };
+            Str_Stuff.InsertStr_Stuff(ref stuff);
+            var sale = new Str_Document { Document_Branch_Ref = user.BranchID, Document_Year_Ref = user.YearID, Document_Customer_Ref = student.CustomerID, Document_DocumentKind_Ref = 3,
+                Document_Kind = 0, Document_Date = DateTime.Now, Document_Description = "", Document_TrackingCode = "", Document_Ok = true };
+            Str_Document.InsertStr_Document(ref sale);
+            var line = new Str_DocumentDtl { DocumentDtl_Document_Ref = sale.Document_ID, DocumentDtl_Stuff_Ref = stuff.Stuff_ID, DocumentDtl_Count = 1, DocumentDtl_UnitPrice = 300, DocumentDtl_Description = "" };
+            Str_DocumentDtl.InsertStr_DocumentDtl(ref line, user.YearID);
+            var credit = new Csh_Credit { Credit_Branch_Ref = user.BranchID, Credit_Year_Ref = user.YearID, Credit_Customer_Ref = student.CustomerID, Credit_Date = DateTime.Now, Credit_Price = 50, Credit_Description = "C" + user.UserName };
+            Csh_Credit.InsertCsh_Credit(ref credit);
+            var paid = new CashPaymentCredit { Cash_Branch_Ref = user.BranchID, Cash_Customer_Ref = student.CustomerID, Cash_Kind = 1, Cash_Type = 0, Cash_Date = DateTime.Today, Cash_RegDate = DateTime.Now, Cash_Price = 400, Payment_Registration_Ref = r.Registration_ID };
+            CashPaymentCredit.InsertCashPaymentRegistration(ref paid);
+            string file = user.Get("/Branch/Student/Search/" + student.CustomerID);
+            Assert.Contains("href=\"/Branch/Waiting/Payment/" + waiting.WaitingList_ID + "\"", file);
+            Assert.Contains("href=\"/Branch/Invoice/Update/" + sale.Document_ID + "\"", file);
+            Assert.Contains("<td>C" + user.UserName + "</td>", file);
+            foreach (string figure in new[] { "شهریه</th><td>1,000", "فاکتور فروش</th><td>300", "پرداخت شده</th><td>400", "اعتبار</th><td>50", "مانده</th><td>900", "فهرست انتظار</th><td>600" })
+                Assert.Contains("<th>" + figure + "</td>", file);
         });
 
         [Fact]
@@ -623,6 +644,8 @@ namespace Solmedex.Tests
             }
             Assert.Contains(stuff.Stuff_Name, after);
             Assert.Contains(stuff.Stuff_Name, user.Get("/Branch/Registration/Invoice/" + r.Registration_ID));
+            string file = user.Get("/Branch/Student/Search/" + student.CustomerID);   // the student's file: the registration's row opens its stuff
+            Assert.Contains(stuff.Stuff_Name, user.Get(Regex.Match(file, "href=\"(/Branch/Student/Search/\\d+\\?RegistrationID=" + r.Registration_ID + "[^\"]*)\"").Groups[1].Value));
         }, mode);
 
         [Fact]
