@@ -1,9 +1,9 @@
 -- CustomerDebtDemand (QuameTia.CustomerDebtDemand).
 -- The customer's account in the branch: registrations (less the canceled ones, plus their cancel wages), free exams and
--- sales owed (a sale as the financial status has it: a store document of kind 0 not tied to a registration, less its
--- returns), purchases from the customer (kind 1) owed to it, less what was paid and plus what was returned (a payment
--- of kind 0 too); Result above 0 is a debt. Credit is what the customer's credit holds, CreditTransfer what transfers
--- moved into it (less what they moved out): shown beside, as payments from credit are counted in Paid.
+-- sales owed (the financial status's sale lines), purchases from the customer (kind 1) owed to it, less what was paid
+-- and plus what was returned (a payment of kind 0 too); Result above 0 is a debt. Credit is what the customer's credit
+-- holds, CreditTransfer what transfers moved into it (less what they moved out): shown beside, as payments from credit
+-- are counted in Paid.
 create function SelectCustomerDebtDemand(Customer_ID bigint = null, Branch_ID bigint = null)
 returns table (Registration numeric, CancelRegistration numeric, CancelWage numeric, FreeExam numeric, Sale numeric,
   Purchase numeric, Paid numeric, Return numeric, Credit numeric, CreditTransfer numeric, Result numeric) language sql as $$
@@ -22,9 +22,7 @@ returns table (Registration numeric, CancelRegistration numeric, CancelWage nume
               and not coalesce(p.Payment_IsReturn or p.Payment_Kind = 0, false)), 0) as paid,
     coalesce((select sum(p.Payment_Price) from Csh_Payment p where p.Payment_Customer_Ref = $1 and p.Payment_Branch_Ref = $2
               and (p.Payment_IsReturn or p.Payment_Kind = 0)), 0) as ret,
-    coalesce((select sum(round(d.Document_FinalPrice)) from Str_Document s join Str_DocumentPrice d on d.Document_ID = s.Document_ID
-              where s.Document_Customer_Ref = $1 and s.Document_Branch_Ref = $2 and s.Document_Kind = 0 and s.Document_Registration_Ref is null
-                and s.Document_Document_Ref is null and not coalesce(s.Document_Cancel, false)), 0) as sale,
+    coalesce((select sum(l.Status_Debt) from FinancialStatusLines($2, $1, null, null, null, null) l where l.Status_Order = 3), 0) as sale,
     coalesce((select sum(round(d.Document_FinalPrice)) from Str_Document s join Str_DocumentPrice d on d.Document_ID = s.Document_ID
               where s.Document_Customer_Ref = $1 and s.Document_Branch_Ref = $2 and s.Document_Kind = 1
                 and s.Document_Document_Ref is null and not coalesce(s.Document_Cancel, false)), 0) as purchase,
