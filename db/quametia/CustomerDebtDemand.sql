@@ -1,5 +1,6 @@
 -- CustomerDebtDemand (QuameTia.CustomerDebtDemand).
--- The customer's account in the branch: registrations (less the canceled ones, plus their cancel wages), free exams and
+-- The customer's account in the branch: registrations at their price (RegistrationPrice: salary less discounts, plus
+-- taxes and stuff; less the canceled ones, plus their cancel wages), free exams and
 -- sales owed (the financial status's sale lines), purchases from the customer (kind 1) owed to it, less what was paid
 -- and plus what was returned (a payment of kind 0 too); Result above 0 is a debt. Credit is what the customer's credit
 -- holds, CreditTransfer what transfers moved into it (less what they moved out): shown beside, as payments from credit
@@ -10,9 +11,11 @@ returns table (Registration numeric, CancelRegistration numeric, CancelWage nume
   select x.r, x.cr, x.cw, x.fe, x.sale, x.purchase, x.paid, x.ret, x.credit, x.transfer,
          x.r - x.cr + x.cw + x.fe + x.sale - x.purchase - x.paid + x.ret
   from (select
-    coalesce((select sum(g.Registration_Salary) from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref
+    coalesce((select sum(coalesce(g.Registration_Salary, 0) - p.Price_Discount + p.Price_Tax + p.Price_ForceTax + p.Price_Stuff)
+              from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref cross join lateral RegistrationPrice(g.Registration_ID) p
               where g.Registration_Student_Ref = $1 and c.Class_Branch_Ref = $2), 0) as r,
-    coalesce((select sum(g.Registration_Salary) from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref
+    coalesce((select sum(coalesce(g.Registration_Salary, 0) - p.Price_Discount + p.Price_Tax + p.Price_ForceTax + p.Price_Stuff)
+              from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref cross join lateral RegistrationPrice(g.Registration_ID) p
               where g.Registration_Student_Ref = $1 and c.Class_Branch_Ref = $2 and g.Registration_Canceled), 0) as cr,
     coalesce((select sum(g.Registration_CancelWage) from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref
               where g.Registration_Student_Ref = $1 and c.Class_Branch_Ref = $2 and g.Registration_Canceled), 0) as cw,

@@ -396,7 +396,7 @@ namespace Solmedex.Tests
             Assert.Contains(student.UserName, user.Get("/Branch/Student/Search/" + student.CustomerID));
             var r = Register(cls.Class_ID, student.CustomerID, by: user.UserID);
             Assert.Contains("<td>" + r.Registration_ID + "</td>", user.Get("/Branch/Student/Search/Registrations/" + student.CustomerID));
-            // A waiting list (600), a sale invoice (300), a credit (50) and a payment (400): the student's file shows them and the debt.
+            // A waiting list (600), a sale invoice (300), a credit (50) and payments: the student's file shows them and the debt.
             var waiting = new Edu_WaitingList { WaitingList_Branch_Ref = user.BranchID, WaitingList_Student_Ref = student.CustomerID, WaitingList_Salary = 600,
                 WaitingList_RegDate = DateTime.Now, WaitingList_Date = DateTime.Now, WaitingList_Description = "", WaitingList_Ok = true };
             Edu_WaitingList.InsertEdu_WaitingList(ref waiting);
@@ -409,14 +409,28 @@ namespace Solmedex.Tests
             Str_DocumentDtl.InsertStr_DocumentDtl(ref line, user.YearID);
             var credit = new Csh_Credit { Credit_Branch_Ref = user.BranchID, Credit_Year_Ref = user.YearID, Credit_Customer_Ref = student.CustomerID, Credit_Date = DateTime.Now, Credit_Price = 50, Credit_Description = "C" + user.UserName };
             Csh_Credit.InsertCsh_Credit(ref credit);
-            var paid = new CashPaymentCredit { Cash_Branch_Ref = user.BranchID, Cash_Customer_Ref = student.CustomerID, Cash_Kind = 1, Cash_Type = 0, Cash_Date = DateTime.Today, Cash_RegDate = DateTime.Now, Cash_Price = 400, Payment_Registration_Ref = r.Registration_ID };
+            // The registration's page: a discount of 300 and a book of 200 make its price 900, paid in full, and the invoice is paid.
+            var off = new Pub_DiscountType { DiscountType_Company_Ref = 1, DiscountType_Branch_Ref = user.BranchID, DiscountType_Name = "D " + user.UserName, DiscountType_Type = 1, DiscountType_Active = true };
+            Pub_DiscountType.InsertPub_DiscountType(ref off);
+            string salary = "/Branch/Salary/" + r.Registration_ID;
+            user.Send(salary, "/Branch/Salary/Discount/Register", "RegistrationDiscount_Value", "300");
+            user.Send(salary, "/Branch/Salary/Stuff/Register", "Detail_Stuff_Ref", stuff.Stuff_ID.ToString(), "Detail_Price", "200");
+            var paid = new CashPaymentCredit { Cash_Branch_Ref = user.BranchID, Cash_Customer_Ref = student.CustomerID, Cash_Kind = 1, Cash_Type = 0, Cash_Date = DateTime.Today, Cash_RegDate = DateTime.Now, Cash_Price = 900, Payment_Registration_Ref = r.Registration_ID };
             CashPaymentCredit.InsertCashPaymentRegistration(ref paid);
+            paid = new CashPaymentCredit { Cash_Branch_Ref = user.BranchID, Cash_Customer_Ref = student.CustomerID, Cash_Kind = 1, Cash_Type = 0, Cash_Date = DateTime.Today, Cash_RegDate = DateTime.Now, Cash_Price = 300, Payment_Document_Ref = sale.Document_ID };
+            CashPaymentCredit.InsertCashPaymentDocument(ref paid);
             string file = user.Get("/Branch/Student/Search/" + student.CustomerID);
             Assert.Contains("href=\"/Branch/Waiting/Payment/" + waiting.WaitingList_ID + "\"", file);
             Assert.Contains("href=\"/Branch/Invoice/Update/" + sale.Document_ID + "\"", file);
             Assert.Contains("<td>C" + user.UserName + "</td>", file);
-            foreach (string figure in new[] { "شهریه</th><td>1,000", "فاکتور فروش</th><td>300", "پرداخت شده</th><td>400", "اعتبار</th><td>50", "مانده</th><td>900", "فهرست انتظار</th><td>600" })
+            foreach (string figure in new[] { "شهریه</th><td>900", "فاکتور فروش</th><td>300", "پرداخت شده</th><td>1,200", "اعتبار</th><td>50", "مانده</th><td>0", "فهرست انتظار</th><td>600" })
                 Assert.Contains("<th>" + figure + "</td>", file);
+            // Owing nothing, the student is registered in another class with the branch's debt check on.
+            var branch = Pub_Branch.SelectPub_Branch(user.BranchID);
+            branch.Branch_CheckRegistrationDebt = true;
+            Pub_Branch.UpdatePub_Branch(branch);
+            long next = NewClass(user).Class_ID;
+            Assert.Contains("ثبت نام انجام شد.", user.Send("/Branch/Registration?ClassID=" + next + "&StudentID=" + student.CustomerID, "/Branch/Registration/Register", "StudentList", student.CustomerID.ToString()));
         });
 
         [Fact]
