@@ -11,14 +11,7 @@ returns table (Registration numeric, CancelRegistration numeric, CancelWage nume
   select x.r, x.cr, x.cw, x.fe, x.sale, x.purchase, x.paid, x.ret, x.credit, x.transfer,
          x.r - x.cr + x.cw + x.fe + x.sale - x.purchase - x.paid + x.ret
   from (select
-    coalesce((select sum(coalesce(g.Registration_Salary, 0) - p.Price_Discount + p.Price_Tax + p.Price_ForceTax + p.Price_Stuff)
-              from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref cross join lateral RegistrationPrice(g.Registration_ID) p
-              where g.Registration_Student_Ref = $1 and c.Class_Branch_Ref = $2), 0) as r,
-    coalesce((select sum(coalesce(g.Registration_Salary, 0) - p.Price_Discount + p.Price_Tax + p.Price_ForceTax + p.Price_Stuff)
-              from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref cross join lateral RegistrationPrice(g.Registration_ID) p
-              where g.Registration_Student_Ref = $1 and c.Class_Branch_Ref = $2 and g.Registration_Canceled), 0) as cr,
-    coalesce((select sum(g.Registration_CancelWage) from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref
-              where g.Registration_Student_Ref = $1 and c.Class_Branch_Ref = $2 and g.Registration_Canceled), 0) as cw,
+    reg.r, reg.cr, reg.cw,
     coalesce((select sum(d.FreeExamDtl_Salary) from Edu_FreeExamDtl d join Edu_FreeExam f on f.FreeExam_ID = d.FreeExamDtl_FreeExam_Ref
               where d.FreeExamDtl_Customer_Ref = $1 and f.FreeExam_Branch_Ref = $2 and not coalesce(d.FreeExamDtl_Canceled, false)), 0) as fe,
     coalesce((select sum(p.Payment_Price) from Csh_Payment p where p.Payment_Customer_Ref = $1 and p.Payment_Branch_Ref = $2
@@ -31,4 +24,10 @@ returns table (Registration numeric, CancelRegistration numeric, CancelWage nume
                 and s.Document_Document_Ref is null and not coalesce(s.Document_Cancel, false)), 0) as purchase,
     fncGetCustomerCredit($1, $2) as credit,
     coalesce((select sum(c.Credit_Price) from Csh_Credit c where c.Credit_Customer_Ref = $1 and c.Credit_Branch_Ref = $2
-              and (c.Credit_Credit_Ref is not null or exists (select 1 from Csh_Credit t where t.Credit_Credit_Ref = c.Credit_ID))), 0) as transfer) x $$;
+              and (c.Credit_Credit_Ref is not null or exists (select 1 from Csh_Credit t where t.Credit_Credit_Ref = c.Credit_ID))), 0) as transfer
+  from (select coalesce(sum(v.Price), 0) as r, coalesce(sum(v.Price) filter (where g.Registration_Canceled), 0) as cr,
+          coalesce(sum(g.Registration_CancelWage) filter (where g.Registration_Canceled), 0) as cw
+        from Edu_Registration g join Edu_Class c on c.Class_ID = g.Registration_Class_Ref
+          cross join lateral RegistrationPrice(g.Registration_ID) p
+          cross join lateral (select coalesce(g.Registration_Salary, 0) - p.Price_Discount + p.Price_Tax + p.Price_ForceTax + p.Price_Stuff as Price) v
+        where g.Registration_Student_Ref = $1 and c.Class_Branch_Ref = $2) reg) x $$;
