@@ -131,11 +131,13 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
                 BypassCertificateError();
                 long result = service.verify(request);
 
-                if (result >= 0)
+                if (result >= 0 && result == t_lAmount)
                 {
                     f = false;
                     message = "تراکنش پرداخت شما با موفقیت انجام شد";
                 }
+
+                else if (result >= 0) { f = true; message = "مبلغ پرداختی با مبلغ سفارش مطابقت ندارد"; }
 
                 else if (result == -20) { f = true; message = "وجود کاراکترهای غیر مجاز در درخواست"; }
 
@@ -257,10 +259,12 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
                     catch (SqlException)
                     {
                         lblMessage.Text = "خطاي پايگاه داده";
+                        message = "خطايي در ثبت خريد بوجود آمد. لطفا با پشتيباني تماس گيريد";
                     }
                     catch (Exception ex)
                     {
                         lblMessage.Text = ex.Message;
+                        message = "خطايي در ثبت خريد بوجود آمد. لطفا با پشتيباني تماس گيريد";
                     }
 
                     lblMessage.Visible = true;
