@@ -268,11 +268,11 @@ public partial class Guest_SamanCallbackWait : System.Web.UI.Page
         }
         else
         {
-            msg = string.Format("{0} متاسفانه بانک خريد شما را تاييد نکرده است", Status);
+            msg = string.Format("{0} متاسفانه بانک خريد شما را تاييد نکرده است", HttpUtility.HtmlEncode(Status));
 
             VerifyPayment = true;
             t_strRefNum = "خريد شما تاييد نگشته است";
-            t_strResNum = String.Format("ديگر معتبر نيست {0} شماره خريد", ResNum);
+            t_strResNum = String.Format("ديگر معتبر نيست {0} شماره خريد", HttpUtility.HtmlEncode(ResNum));
             message = string.Format("<P><font color=\"#ff3300\">{0}</font></P>", msg);
         }
 
