@@ -5,6 +5,7 @@ using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using System.Data;
 using System.Configuration;
+using System.IO;
 
 public partial class Admin_SendMsgToTeachers : System.Web.UI.Page
 {
@@ -244,7 +245,13 @@ public partial class Admin_SendMsgToTeachers : System.Web.UI.Page
         this.ViewState["ImagePath"] = image;
         if (FileUpload1.HasFile)
         {
-            image = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + FileUpload1.FileName;
+            if (ClassAttachment.IsServerExecutable(FileUpload1.FileName))
+            {
+                lblmessage.Text = "نوع فایل پیوست مجاز نیست";
+                errBox2.Visible = true;
+                return;
+            }
+            image = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + Path.GetFileName(FileUpload1.FileName);
             FileUpload1.SaveAs(Server.MapPath("../" + image));
             this.ViewState["ImagePath"] = image;
         }

@@ -128,4 +128,18 @@ public class ClassAttachment
         cmd.Connection.Close();
         return rowsAffected;
     }
+
+    /// <summary>
+    /// True when an uploaded file's client name (trailing dots and spaces dropped) is empty, names a
+    /// stream (':') or has an extension the server runs, so it may not be stored under the site.
+    /// </summary>
+    public static bool IsServerExecutable(string fileName)
+    {
+        string name = System.IO.Path.GetFileName(fileName ?? "").TrimEnd('.', ' ');
+        string[] blocked = { ".aspx", ".asp", ".ashx", ".asmx", ".ascx", ".axd", ".asa", ".asax", ".cer", ".cdx",
+                             ".config", ".cs", ".vb", ".cshtml", ".vbhtml", ".master", ".svc", ".soap", ".rem",
+                             ".xamlx", ".shtml", ".shtm", ".stm", ".htr", ".idc", ".php", ".exe", ".dll", ".bat",
+                             ".cmd", ".com", ".ps1", ".vbs", ".hta" };
+        return name == "" || name.IndexOf(':') >= 0 || Array.IndexOf(blocked, System.IO.Path.GetExtension(name).ToLowerInvariant()) >= 0;
+    }
 }
