@@ -270,7 +270,7 @@ public partial class Guest_SamanCallbackExam : System.Web.UI.Page
         }
         else
         {
-            returnMessage = String.Format("{0} متاسفانه بانک خريد شما را تاييد نکرده است", Status);
+            returnMessage = String.Format("{0} متاسفانه بانک خريد شما را تاييد نکرده است", Server.HtmlEncode(Status));
             isError = true;
             t_strRefNum = "خريد شما تاييد نگشته است";
             t_strResNum = String.Format("ديگر معتبر نيست {0} شماره خريد", ResNum);
@@ -397,10 +397,7 @@ public partial class Guest_SamanCallbackExam : System.Web.UI.Page
 
     #region Methods
 
-    //متد بالاگذاري گواهينامه
-    private void BypassCertificateError()
-    {
-        ServicePointManager.ServerCertificateValidationCallback +=
+    private static readonly System.Net.Security.RemoteCertificateValidationCallback CertificateCallback =
             delegate (
                           object sender1,
                           X509Certificate certificate,
@@ -409,6 +406,12 @@ public partial class Guest_SamanCallbackExam : System.Web.UI.Page
             {
                 return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
             };
+
+    //متد بالاگذاري گواهينامه
+    private void BypassCertificateError()
+    {
+        ServicePointManager.ServerCertificateValidationCallback -= CertificateCallback;
+        ServicePointManager.ServerCertificateValidationCallback += CertificateCallback;
     }
     #endregion
 
