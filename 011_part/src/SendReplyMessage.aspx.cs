@@ -32,6 +32,11 @@ public partial class Admin_SendReplyMessage : System.Web.UI.Page
 
         if (Request.Files.Count > 0)
         {
+            if (ClassAttachment.IsServerExecutable(Request.Files[0].FileName))
+            {
+                Response.Write("<span style='color:red;'>نوع فایل مجاز نیست</span>");
+                return;
+            }
             picPath = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + System.IO.Path.GetFileName(Request.Files[0].FileName);
             Request.Files[0].SaveAs(Server.MapPath("../" + picPath));
             ViewState["ImagePath"] = picPath;            
