@@ -47,7 +47,14 @@ public class Students_CallBack : System.Web.UI.Page, System.Web.SessionState.IRe
                 byte Status = 0;
                 EShop.PinPaymentEnquiry(System.Web.Configuration.WebConfigurationManager.AppSettings["loginAccount"], AU_Num, ref Status);
                 lblMessage.Text = ((FENRERASolmedex.PgwStatus)Status).ToString();
-                if (Status == 0)
+                // A callback whose authority is already recorded as a payment is a reload or replay: nothing more is inserted.
+                SqlCommand Chk = new SqlCommand("Select Count(*) From Payments Where (ReferenceBank=@ReferenceBank) And (SchoolID=@SchoolID) ", conn);
+                Chk.Parameters.AddWithValue("@ReferenceBank", au);
+                Chk.Parameters.AddWithValue("@SchoolID", Session["SchoolID"]);
+                conn.Open();
+                bool Recorded = Convert.ToInt32(Chk.ExecuteScalar()) > 0;
+                conn.Close();
+                if (Status == 0 && !Recorded)
                 {
                     Guid SchoolID = new System.Guid(Session["SchoolID"].ToString());
                     Guid WebID = Guid.NewGuid();
