@@ -130,10 +130,15 @@ public partial class Guest_SaderatCallbackExam : System.Web.UI.Page
                     vres.referenceNumber = RefNum;
                     MerchantService ms = new MerchantService();
                     long t_long_verifyResult = ms.verify(vres);
-                    if (t_long_verifyResult >= 0)
+                    if (t_long_verifyResult >= 0 && t_long_verifyResult == (long)t_lAmount)
                     {
                         t_boolIsError = false;
                         message = "تراکنش پرداخت شما با موفقیت انجام شد";
+                    }
+                    else if (t_long_verifyResult >= 0)
+                    {
+                        t_boolIsError = true;
+                        message = "مبلغ پرداختی با مبلغ سفارش مطابقت ندارد";
                     }
                     #region "سایر حالات"
                     else if (t_long_verifyResult == -20)
@@ -279,10 +284,12 @@ public partial class Guest_SaderatCallbackExam : System.Web.UI.Page
                     }
                     catch (SqlException)
                     {
+                        message = "خطاي پايگاه داده";
                         lblMessage.Text = "خطاي پايگاه داده";
                     }
                     catch (Exception ex)
                     {
+                        message = ex.Message;
                         lblMessage.Text = ex.Message;
                     }
                     lblMessage.Visible = true;
