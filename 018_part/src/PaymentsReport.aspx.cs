@@ -104,8 +104,8 @@ public partial class Admin_PaymentsReport : System.Web.UI.Page
         if (ddlSchool.SelectedValue != null)
         {
             // Choosing a branch rebuilds the high-group, group, term and payment-type lists for
-            // that branch. The course-group and course lists are refilled only when a high group
-            // or course group is chosen.
+            // that branch. The course-group and course lists are reset to "all" here and refilled
+            // only when a high group or course group is chosen.
             Guid SchoolID = new Guid(ddlSchool.SelectedValue);
             ///// HighGroup DropDownlist 
             ddlHighGrp.DataSource = std.GetHighGroupsList(SchoolID);
@@ -135,6 +135,10 @@ public partial class Admin_PaymentsReport : System.Web.UI.Page
             ddlPaymentTypes.DataBind();
             ddlPaymentTypes.Enabled = true;
             ddlPaymentTypes.Items.Insert(0, new ListItem("همه نوع پرداخت", "-1"));
+            ddlLevelGroup.Items.Clear();
+            ddlLevelGroup.Items.Insert(0, new ListItem("همه گروه های دروس", "-1"));
+            ddlLevel.Items.Clear();
+            ddlLevel.Items.Insert(0, new ListItem("همه دروس", "-1"));
 
            
         }
