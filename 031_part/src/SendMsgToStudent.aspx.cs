@@ -13,6 +13,7 @@ using System.Web.Services;
 using System.Xml.Xsl;
 using System.Xml.XPath;
 using System.Net.NetworkInformation;
+using System.IO;
 
 public partial class Admin_SendMsgToStudent : System.Web.UI.Page
 {
@@ -268,7 +269,14 @@ public partial class Admin_SendMsgToStudent : System.Web.UI.Page
         this.ViewState["ImagePath"] = MyImagePath;
         if (FileUpload1.HasFile)
         {
-            MyImagePath = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + FileUpload1.FileName;
+            string uploadName = Path.GetFileName(FileUpload1.FileName).TrimEnd('.', ' ');
+            if (ClassAttachment.IsServerExecutable(uploadName))
+            {
+                lblmessage.Text = "این نوع فایل پیوست مجاز نیست";
+                errBox2.Visible = true;
+                return;
+            }
+            MyImagePath = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + uploadName;
             FileUpload1.SaveAs(Server.MapPath("../" + MyImagePath));
             this.ViewState["ImagePath"] = MyImagePath;
         }
