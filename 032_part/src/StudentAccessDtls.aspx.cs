@@ -63,7 +63,11 @@ public partial class Admin_StudentAccessDtls : System.Web.UI.Page
                 myConnection.Close();
             }
             catch (Exception e)
-            { }
+            {
+                lblMessage.Text = "خطایی در بارگذاری اطلاعات رخ داده است";
+                lblMessage.ForeColor = System.Drawing.Color.Red;
+                lblMessage.Visible = true;
+            }
         }
     }
 
@@ -149,13 +153,13 @@ public partial class Admin_StudentAccessDtls : System.Web.UI.Page
     }
     /// <summary>
     /// The repeater markup binds the Enable column through this method. A null value, and so a row
-    /// with no stored setting, shows as disabled. DBNull is not null, so Convert.ToBoolean is what
-    /// handles that case.
+    /// with no stored setting, shows as disabled. DBNull is not null, so it is checked alongside
+    /// null.
     /// </summary>
     protected bool GetEnable(object val)
     {
         bool result = false;
-        if (val == null)
+        if (val == null || val == DBNull.Value)
         {
             result = false;
         }
@@ -184,6 +188,7 @@ public partial class Admin_StudentAccessDtls : System.Web.UI.Page
         catch (Exception ex)
         {
             myConnection.Close();
+            throw;
         }
     }
 
@@ -210,6 +215,7 @@ public partial class Admin_StudentAccessDtls : System.Web.UI.Page
             lblMessage.Text = "خطایی در ذخیره سازی رخ داده است";
             lblMessage.ForeColor = System.Drawing.Color.Red;
             lblMessage.Visible = true;
+            throw;
         }
     }
 }
