@@ -207,7 +207,8 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
                             break;
 
                         default:
-                            bSuccess = false;
+                            bSuccess = true;
+                            t_strMessages = "خطا در پردازش رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                             break;
                     }// End switch
                     #endregion
