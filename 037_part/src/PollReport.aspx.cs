@@ -158,6 +158,11 @@ public partial class Admin_PollReport : System.Web.UI.Page
             ddlClassTypes.Enabled = true;
             ddlClassTypes.Items.Insert(0, new ListItem("همه کلاس ها", "-1"));
 
+            ddlLevelGroup.Items.Clear();
+            ddlLevelGroup.Items.Insert(0, new ListItem("همه گروه های دروس", "-1"));
+            ddlLevel.Items.Clear();
+            ddlLevel.Items.Insert(0, new ListItem("همه دروس", "-1"));
+
 
 
         }
