@@ -38,10 +38,12 @@ public partial class Admin_CallBack : System.Web.UI.Page
                 catch (SqlException exp)
                 {
                     lblMessage.Text = @"خطای پایگاه داده";
+                    throw;
                 }
                 catch (Exception Exf)
                 {
                     lblMessage.Text = Exf.Message;
+                    throw;
                 }
                 
 
