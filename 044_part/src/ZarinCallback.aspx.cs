@@ -44,8 +44,8 @@ public partial class Students_ZarinCallback : System.Web.UI.Page
                 Cmd.Parameters.AddWithValue("@OrderID", ViewState["OrederID"]);
                 conn.Open();
                 SqlDataReader dr = Cmd.ExecuteReader();
-                // If the order is not found, the page returns here with the connection still open,
-                // since the close below is skipped.
+                // If the order is not found, the reader and connection are closed and the page
+                // returns here.
                 if (dr.Read())
                 {
                     ViewState["NCode"] = dr["NCode"];
@@ -59,6 +59,8 @@ public partial class Students_ZarinCallback : System.Web.UI.Page
                 {
                     lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                     lblMessage.Visible = true;
+                    dr.Close();
+                    conn.Close();
                     return;
                 }
                 conn.Close();
