@@ -124,9 +124,13 @@ public class Students_ZarinCallbackExam : global::System.Web.UI.Page, System.Web
             } catch (SqlException sqlEx) {
                 lblMessage.Text = "خطاي پايگاه داده: " + sqlEx.Message;
                 lblMessage.Visible = true;
+                connection.Close();
+                return;
             } catch (Exception ex) {
                 lblMessage.Text = ex.Message;
                 lblMessage.Visible = true;
+                connection.Close();
+                return;
             }
             lblMessage.Visible = true;
             connection.Close();
@@ -134,6 +138,7 @@ public class Students_ZarinCallbackExam : global::System.Web.UI.Page, System.Web
             if (this.ViewState["SchoolID"] == DBNull.Value || this.ViewState["RegCode"] == DBNull.Value || this.ViewState["Amount"] == DBNull.Value || this.ViewState["GetID"] == DBNull.Value) {
                 lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                 lblMessage.Visible = true;
+                return;
             }
 
             if (Request.QueryString["Status"].ToString().Equals("OK")) {
