@@ -8,6 +8,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 using System.Web.Configuration;
+using System.IO;
 
 public partial class Teachers_ViewMessage : System.Web.UI.Page
 {
@@ -146,7 +147,15 @@ public partial class Teachers_ViewMessage : System.Web.UI.Page
         ViewState["ImagePath"] = imagePath;
         if (FileUpload1.HasFile)
         {
-            imagePath = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + FileUpload1.FileName;
+            string fileName = Path.GetFileName(FileUpload1.FileName).TrimEnd('.', ' ');
+            if (ClassAttachment.IsServerExecutable(fileName))
+            {
+                lblmessage.Text = "نوع فایل پیوست مجاز نیست";
+                errBox2.Attributes["class"] = "alert alert-danger";
+                errBox2.Visible = true;
+                return;
+            }
+            imagePath = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + fileName;
             FileUpload1.SaveAs(Server.MapPath("../" + imagePath));
             ViewState["ImagePath"] = imagePath;
         }
