@@ -86,7 +86,7 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
             Cnc.Close();
         }
 
-        if (ddlSchool.SelectedValue != null)
+        if (!string.IsNullOrEmpty(ddlSchool.SelectedValue))
         {
 
             // The school value must be a GUID string; the Guid constructor throws otherwise.
@@ -99,11 +99,14 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
             ddlHighGrp.Enabled = true;
 
             // The group list depends on the grade just bound, so grades must be bound first.
-            ddlGroup.DataSource = std.GetGroupsList(SchoolId, Convert.ToInt32(ddlHighGrp.SelectedValue));
-            ddlGroup.DataTextField = "GroupName";
-            ddlGroup.DataValueField = "GroupID";
-            ddlGroup.DataBind();
-            ddlGroup.Enabled = true;
+            if (!string.IsNullOrEmpty(ddlHighGrp.SelectedValue))
+            {
+                ddlGroup.DataSource = std.GetGroupsList(SchoolId, Convert.ToInt32(ddlHighGrp.SelectedValue));
+                ddlGroup.DataTextField = "GroupName";
+                ddlGroup.DataValueField = "GroupID";
+                ddlGroup.DataBind();
+                ddlGroup.Enabled = true;
+            }
 
             ddlTerms.DataSource = std.GetTermList(SchoolId);
             ddlTerms.DataTextField = "TermName";
@@ -111,7 +114,7 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
             ddlTerms.DataBind();
             ddlTerms.Enabled = true;
 
-            if (ddlHighGrp.SelectedValue != null)
+            if (!string.IsNullOrEmpty(ddlHighGrp.SelectedValue))
             {
                 ddlGroup.DataSource = std.GetGroupsList(SchoolId, Convert.ToInt32(ddlHighGrp.SelectedValue));
                 ddlGroup.DataTextField = "GroupName";
@@ -153,11 +156,14 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
             ddlHighGrp.DataBind();
             ddlHighGrp.Enabled = true;
 
-            ddlGroup.DataSource = std.GetGroupsList(SchoolId, Convert.ToInt32(ddlHighGrp.SelectedValue));
-            ddlGroup.DataTextField = "GroupName";
-            ddlGroup.DataValueField = "GroupID";
-            ddlGroup.DataBind();
-            ddlGroup.Enabled = true;
+            if (!string.IsNullOrEmpty(ddlHighGrp.SelectedValue))
+            {
+                ddlGroup.DataSource = std.GetGroupsList(SchoolId, Convert.ToInt32(ddlHighGrp.SelectedValue));
+                ddlGroup.DataTextField = "GroupName";
+                ddlGroup.DataValueField = "GroupID";
+                ddlGroup.DataBind();
+                ddlGroup.Enabled = true;
+            }
 
             ddlTerms.DataSource = std.GetTermList(SchoolId);
             ddlTerms.DataTextField = "TermName";
@@ -165,7 +171,7 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
             ddlTerms.DataBind();
             ddlTerms.Enabled = true;
 
-            if (ddlHighGrp.SelectedValue != null)
+            if (!string.IsNullOrEmpty(ddlHighGrp.SelectedValue))
             {
                 ddlGroup.DataSource = std.GetGroupsList(SchoolId, Convert.ToInt32(ddlHighGrp.SelectedValue));
                 ddlGroup.DataTextField = "GroupName";
@@ -206,6 +212,9 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
             ddlLevelGroup.DataBind();
             ddlLevelGroup.Enabled = true;
             ddlLevelGroup.Items.Insert(0, new ListItem("همه گروه های دروس", "0"));
+
+            ddlLevel.Items.Clear();
+            ddlLevel.Items.Insert(0, new ListItem("همه دروس", "0"));
 
             // Classes depend on grade, term and course, so they are reloaded after the grade
             // changes.
