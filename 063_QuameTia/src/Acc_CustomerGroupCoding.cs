@@ -66,7 +66,7 @@ public class Acc_CustomerGroupCoding
 
     cmd.Parameters.AddWithValue("@CustomerGroupCoding_CustomerGroup_Ref", customerGroupCoding.CustomerGroupCoding_CustomerGroup_Ref);
     cmd.Parameters.AddWithValue("@CustomerGroupCoding_Coding_Ref", customerGroupCoding.CustomerGroupCoding_Coding_Ref);
-    cmd.Parameters.AddWithValue("@CustomerGroupCoding_Branch_Ref", (object)customerGroupCoding.CustomerGroupCoding_Branch_Ref);
+    cmd.Parameters.AddWithValue("@CustomerGroupCoding_Branch_Ref", (object)customerGroupCoding.CustomerGroupCoding_Branch_Ref ?? DBNull.Value);
 
     // The new id comes back as the procedure's RETURN value, not as an output parameter or result
     // set. A procedure that ends without RETURN yields 0, so the id becomes 0.
