@@ -65,7 +65,7 @@ public class Acc_CustomerGroupTafsilyGroup
 
     cmd.Parameters.AddWithValue("@CustomerGroupTafsilyGroup_CustomerGroup_Ref", customerGroupTafsilyGroup.CustomerGroupTafsilyGroup_CustomerGroup_Ref);
     cmd.Parameters.AddWithValue("@CustomerGroupTafsilyGroup_TafsilyGroup_Ref", customerGroupTafsilyGroup.CustomerGroupTafsilyGroup_TafsilyGroup_Ref);
-    cmd.Parameters.AddWithValue("@CustomerGroupTafsilyGroup_Branch_Ref", (object)customerGroupTafsilyGroup.CustomerGroupTafsilyGroup_Branch_Ref);
+    cmd.Parameters.AddWithValue("@CustomerGroupTafsilyGroup_Branch_Ref", (object)customerGroupTafsilyGroup.CustomerGroupTafsilyGroup_Branch_Ref ?? DBNull.Value);
 
     // The new id is taken from the procedure's RETURN value. A procedure that ends without RETURN
     // yields 0, which is then stored as the id.
