@@ -68,7 +68,7 @@ public class Acc_Group
         SqlCommand cmd = new SqlCommand("InsertAcc_Group", cnn);
         cmd.CommandType = CommandType.StoredProcedure;
         cmd.Parameters.AddWithValue("@Group_Company_Ref", group.Group_Company_Ref);
-        cmd.Parameters.AddWithValue("@Group_Parent_Ref", group.Group_Parent_Ref);
+        cmd.Parameters.AddWithValue("@Group_Parent_Ref", (object)group.Group_Parent_Ref ?? DBNull.Value);
         cmd.Parameters.AddWithValue("@Group_Des", group.Group_Des);
         cmd.Parameters.AddWithValue("@Group_Kind", group.Group_Kind);
         // Reads the procedure's RETURN value, not an OUTPUT parameter. SQL Server return values
@@ -152,7 +152,7 @@ public class Acc_Group
         SqlCommand cmd = new SqlCommand("UpdateAcc_Group",cnn);
         cmd.CommandType = CommandType.StoredProcedure;
         cmd.Parameters.AddWithValue("@Group_ID", group.Group_ID);
-        cmd.Parameters.AddWithValue("@Group_Parent_Ref", group.Group_Parent_Ref);
+        cmd.Parameters.AddWithValue("@Group_Parent_Ref", (object)group.Group_Parent_Ref ?? DBNull.Value);
         cmd.Parameters.AddWithValue("@Group_Des", group.Group_Des);
         cmd.Parameters.AddWithValue("@Group_Kind", group.Group_Kind);
         cnn.Open();
