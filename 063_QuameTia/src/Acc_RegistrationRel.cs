@@ -33,7 +33,8 @@ public class Acc_RegistrationRel
     /// </summary>
     public static void  InsertAcc_RegistrationRel(ref Acc_RegistrationRel relation)
     {
-        SqlConnection cnn = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
+        using (SqlConnection cnn = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+        {
         SqlCommand cmd = new SqlCommand("InsertAcc_RegistrationRel", cnn);
         cmd.CommandType = CommandType.StoredProcedure;
         cmd.Parameters.AddWithValue("@RegistrationRel_Registration_Ref", relation.RegistrationRel_Registration_Ref);
@@ -50,6 +51,7 @@ public class Acc_RegistrationRel
         // command completes.
         relation.RegistrationRel_ID = Convert.ToInt64( outputIdParam.Value);
         cnn.Close();
+        }
     }
     
     /// <summary>
@@ -59,7 +61,8 @@ public class Acc_RegistrationRel
        public static bool ExistsAcc_RegistrationRel(Int64 RegistrationRel_Registration_Ref)
        {
            bool result = false;
-           SqlConnection cnn = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
+           using (SqlConnection cnn = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+           {
            SqlCommand cmd = new SqlCommand("ExistsAcc_RegistrationRel", cnn);
            cmd.CommandType = CommandType.StoredProcedure;
            cmd.Parameters.AddWithValue("@RegistrationRel_Registration_Ref", RegistrationRel_Registration_Ref);
@@ -73,6 +76,7 @@ public class Acc_RegistrationRel
 
            dr.Close();
            cnn.Close();
+           }
 
            return result;
        }
