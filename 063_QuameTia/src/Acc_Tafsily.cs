@@ -50,7 +50,7 @@ namespace QuameTia
             SqlCommand myCommand = new SqlCommand("InsertAcc_Tafsily", myConnection);
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@Tafsily_Company_Ref", tafsily.Tafsily_Company_Ref);
-            myCommand.Parameters.AddWithValue("@Tafsily_Branch_Ref", tafsily.Tafsily_Branch_Ref);
+            myCommand.Parameters.AddWithValue("@Tafsily_Branch_Ref", (object)tafsily.Tafsily_Branch_Ref ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Tafsily_TafsilyGroup_Ref", tafsily.Tafsily_TafsilyGroup_Ref);
             myCommand.Parameters.AddWithValue("@Tafsily_Code", tafsily.Tafsily_Code);
             myCommand.Parameters.AddWithValue("@Tafsily_Des", tafsily.Tafsily_Des);
@@ -327,7 +327,7 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
 
             myCommand.Parameters.AddWithValue("@TafsilyGroup_Company_Ref", group.TafsilyGroup_Company_Ref);
-            myCommand.Parameters.AddWithValue("@TafsilyGroup_Branch_Ref", group.TafsilyGroup_Branch_Ref);
+            myCommand.Parameters.AddWithValue("@TafsilyGroup_Branch_Ref", (object)group.TafsilyGroup_Branch_Ref ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@TafsilyGroup_Name", group.TafsilyGroup_Name);
 
             SqlParameter returnParameter = new SqlParameter("@RETURN_VALUE", SqlDbType.BigInt);
