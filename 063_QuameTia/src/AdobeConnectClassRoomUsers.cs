@@ -64,9 +64,12 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@OnlineClass_ID", OnlineClass_ID);
 
             cn.Open();
-            // The reader holds the open connection, so both are closed only after the loop; an
-            // exception while mapping leaves them open.
-            SqlDataReader reader = cmd.ExecuteReader();
+            // The reader holds the open connection, so both are closed in the finally block, also
+            // when an exception is thrown while mapping.
+            SqlDataReader reader = null;
+            try
+            {
+                reader = cmd.ExecuteReader();
             while (reader.Read())
             {
                 AdobeConnectClassRoomUsers AdobeConnectClassRoomUser = new AdobeConnectClassRoomUsers();
@@ -106,8 +109,12 @@ namespace QuameTia
                 if (reader["Student_Code"] != System.DBNull.Value) AdobeConnectClassRoomUser.Student_Code = Convert.ToString(reader["Student_Code"]);
                 AdobeConnectClassRoomUsers.Add(AdobeConnectClassRoomUser);
             }
-            reader.Close();
-            cn.Close();
+            }
+            finally
+            {
+                if (reader != null) reader.Close();
+                cn.Close();
+            }
 
             return AdobeConnectClassRoomUsers;
         }
