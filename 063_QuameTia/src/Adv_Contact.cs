@@ -177,6 +177,10 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@Contact_AdviceDescription", contact.Contact_AdviceDescription);
             cmd.Parameters.AddWithValue("@Contact_Virtual", contact.Contact_Virtual);
 
+            foreach (SqlParameter p in cmd.Parameters)
+                if (p.Value == null)
+                    p.Value = DBNull.Value;
+
             // The procedure's RETURN value is the new key. It is declared BigInt here and
             // converted to long below.
             SqlParameter returnParameter = new SqlParameter("@RETURN_VALUE", SqlDbType.BigInt);
@@ -236,6 +240,9 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@Contact_AdviceTime", contact.Contact_AdviceTime);
             cmd.Parameters.AddWithValue("@Contact_AdviceDescription", contact.Contact_AdviceDescription);
             cmd.Parameters.AddWithValue("@Contact_Virtual", contact.Contact_Virtual);
+            foreach (SqlParameter p in cmd.Parameters)
+                if (p.Value == null)
+                    p.Value = DBNull.Value;
 
             cnn.Open();
             cmd.ExecuteNonQuery();
