@@ -58,6 +58,8 @@ namespace QuameTia
             cmd.Parameters.Add(retval);
 
             cn.Open();
+            try
+            {
             SqlDataReader reader = cmd.ExecuteReader();
             while (reader.Read())
             {
@@ -87,7 +89,11 @@ namespace QuameTia
             // and Convert.ToInt32(null) gives 0.
             reader.Close();
             TotalCount = Convert.ToInt32(retval.Value);
-            cn.Close();
+            }
+            finally
+            {
+                cn.Close();
+            }
 
             return AttachmentReports;
         }
@@ -114,10 +120,16 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@RowCount", RowCount);
             SqlDataAdapter da = new SqlDataAdapter(cmd);
             cn.Open();
+            try
+            {
             // Fill uses the connection that is already open and leaves it open, so the explicit
             // Close is still needed.
             da.Fill(AttachmentReports);
-            cn.Close();
+            }
+            finally
+            {
+                cn.Close();
+            }
 
             return AttachmentReports;
         }
