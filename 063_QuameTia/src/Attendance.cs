@@ -61,8 +61,11 @@ namespace QuameTia
             if (ClassSessions_EndNo != null) cmd.Parameters.AddWithValue("@ClassSessions_EndNo", ClassSessions_EndNo);
             if (Attendance_Registration_Ref != null) cmd.Parameters.AddWithValue("@Attendance_Registration_Ref", Attendance_Registration_Ref);
             
+            SqlDataReader reader = null;
+            try
+            {
             cn.Open();
-            SqlDataReader reader = cmd.ExecuteReader();
+            reader = cmd.ExecuteReader();
             while (reader.Read())
             {
                 Attendance Attendance = new Attendance();
@@ -89,8 +92,12 @@ namespace QuameTia
                 if (reader["ClassSessions_Description"] != DBNull.Value) Attendance.ClassSessions_Description = Convert.ToString(reader["ClassSessions_Description"]);
                 Attendances.Add(Attendance);
             }
-            reader.Close();
-            cn.Close();
+            }
+            finally
+            {
+                if (reader != null) reader.Close();
+                cn.Close();
+            }
 
             return Attendances;
         }
@@ -113,11 +120,17 @@ namespace QuameTia
             if (ClassSessions_EndNo != null) cmd.Parameters.AddWithValue("@ClassSessions_EndNo", ClassSessions_EndNo);
 
             SqlDataAdapter da = new SqlDataAdapter(cmd);
-            cn.Open();
-            // The adapter reuses the connection opened just above and leaves it open; Close
-            // releases it.
-            da.Fill(Attendances);
-            cn.Close();
+            try
+            {
+                cn.Open();
+                // The adapter reuses the connection opened just above and leaves it open; Close
+                // releases it.
+                da.Fill(Attendances);
+            }
+            finally
+            {
+                cn.Close();
+            }
 
             return Attendances;
         }
