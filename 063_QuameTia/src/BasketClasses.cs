@@ -120,8 +120,11 @@ namespace QuameTia
                 cmd.Parameters.AddWithValue("@Basket_Customer_Ref", Basket_Customer_Ref);
             if (Basket_GuestID.HasValue)
                 cmd.Parameters.AddWithValue("@Basket_GuestID", Basket_GuestID);
+            SqlDataReader dr = null;
+            try
+            {
             con.Open();
-            SqlDataReader dr = cmd.ExecuteReader();
+            dr = cmd.ExecuteReader();
             while (dr.Read())
             {
                 QuameTia.BasketClasses ins = new QuameTia.BasketClasses();
@@ -268,10 +271,14 @@ namespace QuameTia
                 // An empty basket returns an empty list, never null.
                 data.Add(ins);
             }
-            // Closing happens only when no exception occurs; a failure while reading leaves the
-            // reader and connection open.
-            dr.Close();
+            }
+            finally
+            {
+            // Closing happens in the finally block, so a failure while reading still closes the
+            // reader and connection.
+            if (dr != null) dr.Close();
             con.Close();
+            }
             return data;
         }
     }
