@@ -38,9 +38,12 @@ namespace QuameTia
                 myCommand.Parameters.AddWithValue("@BranchCourseAccessRel_Branch_Ref", BranchCourseAccessRel_Branch_Ref);
             if (Course_CourseGroup_Ref != null)
                 myCommand.Parameters.AddWithValue("@Course_CourseGroup_Ref", Course_CourseGroup_Ref);
-            // If anything from here on throws, the connection stays open until it is collected.
+            // The reader and connection are closed even if anything from here on throws.
+            SqlDataReader myReader = null;
+            try
+            {
             myConnection.Open();
-            SqlDataReader myReader = myCommand.ExecuteReader();
+            myReader = myCommand.ExecuteReader();
             while (myReader.Read())
             {
                 BranchCourses branchCourses = new BranchCourses();
@@ -56,8 +59,13 @@ namespace QuameTia
                     branchCourses.Branch_LName = Convert.ToString(myReader["Branch_LName"]);
                 values.Add(branchCourses);
             }
-            myReader.Close();
-            myConnection.Close();
+            }
+            finally
+            {
+                if (myReader != null)
+                    myReader.Close();
+                myConnection.Close();
+            }
             return values;
         }
 
@@ -85,12 +93,18 @@ namespace QuameTia
             returnValue.Direction = System.Data.ParameterDirection.ReturnValue;
             myCommand.Parameters.Add(returnValue);
 
+            try
+            {
             myConnection.Open();
             myCommand.ExecuteNonQuery();
             // The return value is only available after ExecuteNonQuery completes. If the procedure
             // returns nothing, this is 0.
             branchCourse.BranchCourseAccessRel_ID = Convert.ToInt64(returnValue.Value);
-            myConnection.Close();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
     }
