@@ -78,7 +78,10 @@ namespace QuameTia
             }
 
             con.Open();
-            SqlDataReader dr = cmd.ExecuteReader();
+            SqlDataReader dr = null;
+            try
+            {
+            dr = cmd.ExecuteReader();
             while (dr.Read())
             {
                 // Each column is looked up by name. If the procedure stops returning any of these
@@ -187,8 +190,15 @@ namespace QuameTia
                 // next.
                 CashDetails.Add(CashDetail);
             }
-            dr.Close();
-            con.Close();
+            }
+            finally
+            {
+                if (dr != null)
+                {
+                    dr.Close();
+                }
+                con.Close();
+            }
 
             return CashDetails;
         }
@@ -210,7 +220,10 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@CashDtl_ID", CashDtl_ID);
 
             con.Open();
-            SqlDataReader dr = cmd.ExecuteReader();
+            SqlDataReader dr = null;
+            try
+            {
+            dr = cmd.ExecuteReader();
             if (dr.Read())
             {
                 // Cash_Department_Ref, UserAccountRel_ID and UserDepartmentRel_ID are not read
@@ -300,8 +313,15 @@ namespace QuameTia
                     CashDetail.Customer_LName = Convert.ToString(dr["Customer_LName"]);
                 }
             }
-            dr.Close();
-            con.Close();
+            }
+            finally
+            {
+                if (dr != null)
+                {
+                    dr.Close();
+                }
+                con.Close();
+            }
 
             return CashDetail;
         }
@@ -325,9 +345,15 @@ namespace QuameTia
 
             SqlDataAdapter da = new SqlDataAdapter(cmd);
             con.Open();
-            // Fill loads every row the procedure returns, not just the first one.
-            da.Fill(dt);
-            con.Close();
+            try
+            {
+                // Fill loads every row the procedure returns, not just the first one.
+                da.Fill(dt);
+            }
+            finally
+            {
+                con.Close();
+            }
 
             return dt;
         }
