@@ -216,8 +216,8 @@ namespace QuameTia
             cash.Cash_ID = Convert.ToInt64(OUT.Value);
             Conn.Close();
 
-            // The SMS is sent after the connection is closed. If it throws, the insert has already
-            // been saved, but the caller still sees the exception.
+            // The SMS is sent after the connection is closed. The insert has already been saved,
+            // and SendSms keeps its own errors from reaching the caller.
             SendSms(cashId: cash.Cash_ID);
         }
         //********************************************************
@@ -1589,6 +1589,8 @@ namespace QuameTia
         //********************************************************
         public static void SendSms(long? cashId = null, long? creditId = null)
         {
+            try
+            {
             // If no row matches, this returns an empty object rather than null, so both branch
             // refs are null and the .Value below throws InvalidOperationException.
             CashPaymentCredit cashPaymentCredit = SelectCashPaymentCredit(Cash_ID: cashId, Credit_ID: creditId);
@@ -1598,8 +1600,8 @@ namespace QuameTia
             long branchId = (cashPaymentCredit.Cash_Branch_Ref ?? cashPaymentCredit.Credit_Branch_Ref).Value;
             long customerId = (cashPaymentCredit.Cash_Customer_Ref ?? cashPaymentCredit.Credit_Customer_Ref).Value;
 
-            // First() throws if the customer has no record in this branch, so the receipt fails
-            // before any template is read.
+            // First() throws if the customer has no record in this branch; the catch below then
+            // ends the method before any template is read, so no receipt is sent.
             var customer = BranchCustomer.SelectBranchCustomer(customerId, branchId).First();
 
             // When no template matches, nothing is sent and the method returns quietly. The row is
@@ -1647,6 +1649,12 @@ namespace QuameTia
                         sms.SendSMS(phone.CustomerPhoneRel_Phone, msg);
                     }
                 }
+            }
+            }
+            catch (Exception)
+            {
+                // The payment row is already saved; a text message that cannot be built or sent
+                // is not reported to the caller.
             }
         }
     }
