@@ -62,15 +62,13 @@ namespace QuameTia
             SqlCommand com = new SqlCommand("InsertPub_ChargePlace", con);
             com.CommandType = CommandType.StoredProcedure;
             com.Parameters.AddWithValue("@ChargePlace_Company_Ref", chargePlace.ChargePlace_Company_Ref);
-            // A null Nullable<long> passed through AddWithValue becomes a C# null value rather
-            // than DBNull.Value, and ADO.NET then treats the parameter as not supplied; the
-            // procedure must give these parameters a default or the call fails when branch, charge
-            // type or parent is empty.
-            com.Parameters.AddWithValue("@ChargePlace_Branch_Ref", chargePlace.ChargePlace_Branch_Ref);
-            com.Parameters.AddWithValue("@ChargePlace_ChargeType_Ref", chargePlace.ChargePlace_ChargeType_Ref);
-            com.Parameters.AddWithValue("@ChargePlace_Parent_Ref", chargePlace.ChargePlace_Parent_Ref);
+            // A null Nullable<long> is sent as DBNull.Value, so an empty branch, charge type or
+            // parent is stored as NULL.
+            com.Parameters.AddWithValue("@ChargePlace_Branch_Ref", (object)chargePlace.ChargePlace_Branch_Ref ?? DBNull.Value);
+            com.Parameters.AddWithValue("@ChargePlace_ChargeType_Ref", (object)chargePlace.ChargePlace_ChargeType_Ref ?? DBNull.Value);
+            com.Parameters.AddWithValue("@ChargePlace_Parent_Ref", (object)chargePlace.ChargePlace_Parent_Ref ?? DBNull.Value);
             com.Parameters.AddWithValue("@ChargePlace_Code", chargePlace.ChargePlace_Code);
-            // A null name has the same effect as the nullable references above: the parameter
+            // A null name is passed as a C# null value rather than DBNull.Value, so the parameter
             // counts as not supplied.
             com.Parameters.AddWithValue("@ChargePlace_Name", chargePlace.ChargePlace_Name);
             com.Parameters.AddWithValue("@ChargePlace_Locked", chargePlace.ChargePlace_Locked);
@@ -120,8 +118,8 @@ namespace QuameTia
             // company or branch, and Locked is not sent either, so an update cannot change the
             // lock flag.
             com.Parameters.AddWithValue("@ChargePlace_ID", chargePlace.ChargePlace_ID);
-            com.Parameters.AddWithValue("@ChargePlace_ChargeType_Ref", chargePlace.ChargePlace_ChargeType_Ref);
-            com.Parameters.AddWithValue("@ChargePlace_Parent_Ref", chargePlace.ChargePlace_Parent_Ref);
+            com.Parameters.AddWithValue("@ChargePlace_ChargeType_Ref", (object)chargePlace.ChargePlace_ChargeType_Ref ?? DBNull.Value);
+            com.Parameters.AddWithValue("@ChargePlace_Parent_Ref", (object)chargePlace.ChargePlace_Parent_Ref ?? DBNull.Value);
             com.Parameters.AddWithValue("@ChargePlace_Code", chargePlace.ChargePlace_Code);
             com.Parameters.AddWithValue("@ChargePlace_Name", chargePlace.ChargePlace_Name);
             com.Parameters.AddWithValue("@ChargePlace_Coll", chargePlace.ChargePlace_Coll);
