@@ -45,6 +45,8 @@ namespace QuameTia
                 cmd.Parameters.AddWithValue("@DiscountType_Active", DiscountType_Active);
             }
             connection.Open();
+            try
+            {
             // Every column read below must be in the procedure's result set; a missing column name
             // makes the indexer throw.
             SqlDataReader reader = cmd.ExecuteReader();
@@ -96,10 +98,13 @@ namespace QuameTia
 
                 myList.Add(newClassDiscount);
             }
-            // These closes only run when nothing above throws, so an exception during the read
-            // leaves the connection open.
+            // The connection is closed in the finally block, which also runs when the read throws.
             reader.Close();
-            connection.Close();
+            }
+            finally
+            {
+                connection.Close();
+            }
             return myList;
         }
 }}
