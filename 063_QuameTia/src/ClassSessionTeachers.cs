@@ -51,10 +51,13 @@ namespace QuameTia
                 sqlCommand_SelectCommand.Parameters.AddWithValue("@ClassSessions_Class_Ref", ClassSessions_Class_Ref);
             }
 
+            SqlDataReader sqlDataReader = null;
+            try
+            {
             sqlConnection_MyConnection.Open();
-            // Any missing column in the result set makes the indexer throw, and the reader and
-            // connection are then left open.
-            SqlDataReader sqlDataReader = sqlCommand_SelectCommand.ExecuteReader();
+            // Any missing column in the result set makes the indexer throw; the reader and
+            // connection are still closed by the finally block.
+            sqlDataReader = sqlCommand_SelectCommand.ExecuteReader();
             while (sqlDataReader.Read())
             {
                 ClassSessionTeachers classSessionTeachers = new ClassSessionTeachers();
@@ -120,8 +123,15 @@ namespace QuameTia
 
                 list.Add(classSessionTeachers);
             }
-            sqlDataReader.Close();
-            sqlConnection_MyConnection.Close();
+            }
+            finally
+            {
+                if (sqlDataReader != null)
+                {
+                    sqlDataReader.Close();
+                }
+                sqlConnection_MyConnection.Close();
+            }
             // Returns an empty list, not null, when no rows match.
             return list;
         }
