@@ -90,6 +90,8 @@ namespace QuameTia
             // The connection opens only after all parameters are added, so it is held just for the
             // read.
             DBConn.Open();
+            try
+            {
             SqlDataReader DBReader = DBComm.ExecuteReader();
             while (DBReader.Read())
             {
@@ -130,7 +132,11 @@ namespace QuameTia
             // The reader is closed before the connection, because a connection cannot be reused
             // while a reader is still open on it.
             DBReader.Close();
+            }
+            finally
+            {
             DBConn.Close();
+            }
             return ClassSessionsList;
         }
 
@@ -166,8 +172,14 @@ namespace QuameTia
             // SqlDataAdapter.Fill leaves it open afterwards, so the Close below is required.
             // Without the Open, Fill would open and close the connection by itself.
             DBConn.Open();
-            DA.Fill(table);
-            DBConn.Close();
+            try
+            {
+                DA.Fill(table);
+            }
+            finally
+            {
+                DBConn.Close();
+            }
             return table;
         }
 
@@ -192,6 +204,8 @@ namespace QuameTia
                 // inclusive of that day is decided by the procedure.
                 DBComm.Parameters.AddWithValue("@ClassSessions_BeginDate", ClassSessions_BeginDate);
             }
+            try
+            {
             if (ClassSessions_EndDate!=null)
             {
                 DBComm.Parameters.AddWithValue("@ClassSessions_EndDate", ClassSessions_EndDate);
@@ -232,7 +246,11 @@ namespace QuameTia
                 ClassSessionsList.Add(ClassSessions);
             }
             DBReader.Close();
+            }
+            finally
+            {
             DBConn.Close();
+            }
             return ClassSessionsList;
         }
 
@@ -256,6 +274,8 @@ namespace QuameTia
             DBComm.CommandType = CommandType.StoredProcedure;
             // The class reference is the only parameter, so no filtering by ID or number is
             // possible here.
+            try
+            {
             DBComm.Parameters.AddWithValue("@ClassSessions_Class_Ref", ClassSessions_Class_Ref);
 
 
@@ -296,7 +316,11 @@ namespace QuameTia
                 ClassSessionsList.Add(ClassSessions);
             }
             DBReader.Close();
+            }
+            finally
+            {
             DBConn.Close();
+            }
             return ClassSessionsList;
         }
 
@@ -317,6 +341,8 @@ namespace QuameTia
             DBComm.Parameters.AddWithValue("@ClassSessionTeacherRel_Teacher_Ref", ClassSessionTeacherRel_Teacher_Ref);
             // Optional date bounds are sent only when set, as in
             // SelectAllTeacherClassSessionsHeld.
+            try
+            {
             if (ClassSessions_BeginDate != null)
             {
                 DBComm.Parameters.AddWithValue("@ClassSessions_BeginDate", ClassSessions_BeginDate);
@@ -360,7 +386,11 @@ namespace QuameTia
                 ClassSessionsList.Add(ClassSessions);
             }
             DBReader.Close();
+            }
+            finally
+            {
             DBConn.Close();
+            }
             return ClassSessionsList;
         }
     }
