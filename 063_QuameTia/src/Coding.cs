@@ -37,8 +37,10 @@ namespace QuameTia
             my_command.Parameters.AddWithValue("@Code_Joz3", Code_Joz3);
             my_command.Parameters.AddWithValue("@Code_Joz4", Code_Joz4);
             my_command.Parameters.AddWithValue("@Code_Joz5", Code_Joz5);
+            SqlDataReader my_reader = null;
+            try
+            {
             my_sql_connection.Open();
-            SqlDataReader my_reader;
             my_reader = my_command.ExecuteReader();
             // Only the first row is read; any further rows the procedure returns are ignored.
             if (my_reader.Read())
@@ -51,10 +53,14 @@ namespace QuameTia
                 if (my_reader["Coding_ID"] != DBNull.Value) { i.Coding_ID = Convert.ToInt64(my_reader["Coding_ID"]); }
                 if (my_reader["Tafsily_ID"] != DBNull.Value) { i.Tafsily_ID = Convert.ToInt64(my_reader["Tafsily_ID"]); }
             }
-            // The reader is closed before the connection; both closes are skipped if Open or
-            // ExecuteReader throws, since there is no using or finally.
-            my_reader.Close();
-            my_sql_connection.Close();
+            }
+            finally
+            {
+                // The reader is closed before the connection; both closes run even if Open,
+                // ExecuteReader or a conversion throws.
+                if (my_reader != null) { my_reader.Close(); }
+                my_sql_connection.Close();
+            }
             return i;
         }
     }
