@@ -85,10 +85,17 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@Account_ID", Account_ID);
             
             myConnection.Open();
-            // Any related rows that prevent the delete surface as a SqlException from this call.
-            // CanDeleteAccount is the way to find that out before trying.
-            Int32 returnID = myCommand.ExecuteNonQuery();
-            myConnection.Close();
+            Int32 returnID;
+            try
+            {
+                // Any related rows that prevent the delete surface as a SqlException from this call.
+                // CanDeleteAccount is the way to find that out before trying.
+                returnID = myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
             return returnID;
         }
         //*******************************
@@ -98,19 +105,18 @@ namespace QuameTia
             SqlCommand myCommand = new SqlCommand("InsertCsh_Account", myConnection);
             myCommand.CommandType = CommandType.StoredProcedure;
             // Insert sends every stored column except Account_ID, Account_Print_ref and
-            // UserAccountRel_ID. Those three are set only by the database or by the selects. The
-            // nullable refs and the open date are passed as they stand, so a missing branch, bank
-            // or date depends on how the procedure handles it.
+            // UserAccountRel_ID. Those three are set only by the database or by the selects. A
+            // missing branch, bank, open date or description is sent as NULL.
             myCommand.Parameters.AddWithValue("@Account_Company_Ref", account.Account_Company_Ref);
-            myCommand.Parameters.AddWithValue("@Account_Branch_Ref", account.Account_Branch_Ref);
-            myCommand.Parameters.AddWithValue("@Account_Bank_Ref", account.Account_Bank_Ref);
+            myCommand.Parameters.AddWithValue("@Account_Branch_Ref", (object)account.Account_Branch_Ref ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Account_Bank_Ref", (object)account.Account_Bank_Ref ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Account_Name", account.Account_Name);
             myCommand.Parameters.AddWithValue("@Account_Number",account.Account_Number);
             myCommand.Parameters.AddWithValue("@Account_BranchName", account.Account_BranchName);
             myCommand.Parameters.AddWithValue("@Account_BranchCode", account.Account_BranchCode);
             myCommand.Parameters.AddWithValue("@Account_FirstAmount", account.Account_FirstAmount);
-            myCommand.Parameters.AddWithValue("@Account_OpenDate", account.Account_OpenDate);
-            myCommand.Parameters.AddWithValue("@Account_Description", account.Account_Description);
+            myCommand.Parameters.AddWithValue("@Account_OpenDate", (object)account.Account_OpenDate ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Account_Description", (object)account.Account_Description ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Account_IsCash", account.Account_IsCash);
             myCommand.Parameters.AddWithValue("@Account_Coll", account.Account_Coll);
             myCommand.Parameters.AddWithValue("@Account_Moein", account.Account_Moein);
