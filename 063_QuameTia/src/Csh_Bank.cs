@@ -46,16 +46,19 @@ namespace QuameTia {
 
             int ReturnValue = 0;
 
-            // Connections are not closed if a call throws, since no using or finally block
-            // surrounds them.
+            // The connection is closed in a finally block, so it is released even if the call
+            // throws.
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
 
             SqlCommand cmd = new SqlCommand("DeleteCsh_Bank", conn);
             cmd.CommandType = System.Data.CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@Bank_ID", Account_ID);
             conn.Open();
-            ReturnValue = cmd.ExecuteNonQuery();
-            conn.Close();
+            try {
+                ReturnValue = cmd.ExecuteNonQuery();
+            } finally {
+                conn.Close();
+            }
             return ReturnValue;
         }
 
@@ -67,10 +70,9 @@ namespace QuameTia {
             cmd.CommandType = System.Data.CommandType.StoredProcedure;
 
             cmd.Parameters.AddWithValue("@Bank_Company_Ref", CashAccount.Bank_Company_Ref);
-            // A null branch passed through AddWithValue is not converted to DBNull here, so a
-            // company-level bank without a branch depends on how the provider and procedure treat
-            // that value.
-            cmd.Parameters.AddWithValue("@Bank_Branch_Ref", CashAccount.Bank_Branch_Ref);
+            // A null branch is converted to DBNull here, so a company-level bank without a branch
+            // reaches the procedure as SQL NULL.
+            cmd.Parameters.AddWithValue("@Bank_Branch_Ref", (object)CashAccount.Bank_Branch_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@Bank_Name", CashAccount.Bank_Name);
 
             SqlParameter id = new SqlParameter("@RETURN_VALUE", SqlDbType.BigInt);
@@ -79,12 +81,15 @@ namespace QuameTia {
 
 
             conn.Open();
+            try {
             cmd.ExecuteNonQuery();
             // The stored procedure's RETURN value is read as the new Bank_ID; it is only available
             // after ExecuteNonQuery completes, so this must follow the execute call. The caller's
             // object is updated in place through the ref parameter.
             CashAccount.Bank_ID = Convert.ToInt64(id.Value);
-            conn.Close();
+            } finally {
+                conn.Close();
+            }
         }
 
         /// <summary>
