@@ -147,8 +147,8 @@ namespace QuameTia
         }
 
         /// <summary>
-        /// Returns 0 when the procedure yields no row; a NULL in the first column makes
-        /// Convert.ToInt64 return 0 as well.
+        /// Returns 0 when the procedure yields no row; a NULL in the first column leaves it
+        /// 0 as well.
         /// </summary>
         public static long SelectCsh_CashDtlMaxRow(long CashDtl_Cash_Ref)
         {
@@ -164,7 +164,7 @@ namespace QuameTia
 
             if (reader.Read())
             {
-                RowNumber = Convert.ToInt64(reader[0]);
+                if (reader[0] != DBNull.Value) { RowNumber = Convert.ToInt64(reader[0]); }
             }
 
             // The reader is not closed first, but closing the connection ends it.
