@@ -166,9 +166,9 @@ cmd.Parameters.AddWithValue("@Credit_Description", credit.Credit_Description);
 
             if (reader.Read())
             {
-                // If the function returns NULL, Convert.ToDecimal turns it into 0, so no credit
+                // If the function returns NULL, CustomerCredit stays 0, so no credit
                 // and a zero balance look the same to the caller.
-                CustomerCredit = Convert.ToDecimal(reader[0]);
+                if (reader[0] != DBNull.Value) { CustomerCredit = Convert.ToDecimal(reader[0]); }
             }
 
             // Closing the connection also ends the open reader.
