@@ -56,7 +56,7 @@ namespace QuameTia
             com.CommandType = CommandType.StoredProcedure;
 
             com.Parameters.AddWithValue("@Gateway_Branch_Ref", gateWay.Gateway_Branch_Ref);
-            com.Parameters.AddWithValue("@Gateway_Department_Ref", gateWay.Gateway_Department_Ref);
+            com.Parameters.AddWithValue("@Gateway_Department_Ref", (object)gateWay.Gateway_Department_Ref ?? DBNull.Value);
             com.Parameters.AddWithValue("@Gateway_GatewayType_Ref", gateWay.Gateway_GatewayType_Ref);
             com.Parameters.AddWithValue("@Gateway_Name", gateWay.Gateway_Name);
             com.Parameters.AddWithValue("@Gateway_Account_Ref", gateWay.Gateway_Account_Ref);
@@ -90,7 +90,7 @@ namespace QuameTia
             com.CommandType = CommandType.StoredProcedure;
 
             com.Parameters.AddWithValue("@Gateway_ID", gateWay.Gateway_ID);
-            com.Parameters.AddWithValue("@Gateway_Department_Ref", gateWay.Gateway_Department_Ref);
+            com.Parameters.AddWithValue("@Gateway_Department_Ref", (object)gateWay.Gateway_Department_Ref ?? DBNull.Value);
             com.Parameters.AddWithValue("@Gateway_Name", gateWay.Gateway_Name);
             com.Parameters.AddWithValue("@Gateway_Account_Ref", gateWay.Gateway_Account_Ref);
             com.Parameters.AddWithValue("@Gateway_Active", gateWay.Gateway_Active);
