@@ -45,7 +45,7 @@ namespace QuameTia
             com.Parameters.AddWithValue("@OnlinePayment_Branch_Ref", onlinePayment.OnlinePayment_Branch_Ref);
             com.Parameters.AddWithValue("@OnlinePayment_Customer_Ref", onlinePayment.OnlinePayment_Customer_Ref);
             com.Parameters.AddWithValue("@OnlinePayment_Gateway_Ref", onlinePayment.OnlinePayment_Gateway_Ref);
-            com.Parameters.AddWithValue("@OnlinePayment_Term_Ref", onlinePayment.OnlinePayment_Term_Ref);
+            com.Parameters.AddWithValue("@OnlinePayment_Term_Ref", (object)onlinePayment.OnlinePayment_Term_Ref ?? DBNull.Value);
             com.Parameters.AddWithValue("@OnlinePayment_Date", onlinePayment.OnlinePayment_Date);
             com.Parameters.AddWithValue("@OnlinePayment_Price", onlinePayment.OnlinePayment_Price);
           
@@ -79,7 +79,7 @@ namespace QuameTia
             
             com.Parameters.AddWithValue("@OnlinePayment_ID", onlinePayment.OnlinePayment_ID);
             com.Parameters.AddWithValue("@OnlinePayment_Confirmed", onlinePayment.OnlinePayment_Confirmed);
-            com.Parameters.AddWithValue("@OnlinePayment_BankRef", onlinePayment.OnlinePayment_BankRef);
+            com.Parameters.AddWithValue("@OnlinePayment_BankRef", (object)onlinePayment.OnlinePayment_BankRef ?? DBNull.Value);
 
             con.Open();
             com.ExecuteNonQuery();
