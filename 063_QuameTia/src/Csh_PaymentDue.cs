@@ -52,14 +52,14 @@ namespace QuameTia
             SqlCommand cmd = new SqlCommand("InsertCsh_PaymentDue", conn);
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@PaymentDue_Term_Ref", paymentDue.PaymentDue_Term_Ref);
-            // A null Registration_Ref or PaymentDate is handed to AddWithValue unchanged; the
+            // A null Registration_Ref or PaymentDate is sent as DBNull.Value; the
             // nullable properties are the only way this class can express "no value" for those
             // columns.
-            cmd.Parameters.AddWithValue("@PaymentDue_Registration_Ref", paymentDue.PaymentDue_Registration_Ref);
+            cmd.Parameters.AddWithValue("@PaymentDue_Registration_Ref", (object)paymentDue.PaymentDue_Registration_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@PaymentDue_Customer_Ref", paymentDue.PaymentDue_Customer_Ref);
             cmd.Parameters.AddWithValue("@PaymentDue_Date", paymentDue.PaymentDue_Date);
             cmd.Parameters.AddWithValue("@PaymentDue_Amount", paymentDue.PaymentDue_Amount);
-            cmd.Parameters.AddWithValue("@PaymentDue_PaymentDate", paymentDue.PaymentDue_PaymentDate);
+            cmd.Parameters.AddWithValue("@PaymentDue_PaymentDate", (object)paymentDue.PaymentDue_PaymentDate ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@PaymentDue_Deferment", paymentDue.PaymentDue_Deferment);
             cmd.Parameters.AddWithValue("@PaymentDue_Penalty", paymentDue.PaymentDue_Penalty);
             // The key comes back as the procedure's RETURN value, not as a result set, so this
@@ -68,11 +68,17 @@ namespace QuameTia
             RETURN_VALUE.Direction = ParameterDirection.ReturnValue;
             cmd.Parameters.Add(RETURN_VALUE);
             conn.Open();
-            cmd.ExecuteNonQuery();
-            // Read before Close, while the command's parameters still hold the value set by
-            // execution.
-            paymentDue.PaymentDue_ID = Convert.ToInt64(RETURN_VALUE.Value);
-            conn.Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+                // Read before Close, while the command's parameters still hold the value set by
+                // execution.
+                paymentDue.PaymentDue_ID = Convert.ToInt64(RETURN_VALUE.Value);
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
 
         /// <summary>
@@ -88,12 +94,18 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@PaymentDue_ID", paymentDue.PaymentDue_ID);
             cmd.Parameters.AddWithValue("@PaymentDue_Date", paymentDue.PaymentDue_Date);
             cmd.Parameters.AddWithValue("@PaymentDue_Amount", paymentDue.PaymentDue_Amount);
-            cmd.Parameters.AddWithValue("@PaymentDue_PaymentDate", paymentDue.PaymentDue_PaymentDate);
+            cmd.Parameters.AddWithValue("@PaymentDue_PaymentDate", (object)paymentDue.PaymentDue_PaymentDate ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@PaymentDue_Deferment", paymentDue.PaymentDue_Deferment);
             cmd.Parameters.AddWithValue("@PaymentDue_Penalty", paymentDue.PaymentDue_Penalty);
             conn.Open();
-            cmd.ExecuteNonQuery();
-            conn.Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
 
         #endregion
