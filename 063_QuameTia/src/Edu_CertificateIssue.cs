@@ -605,7 +605,7 @@ namespace QuameTia
             // it against a one-character value.
             if (Registration_Condition != null)
             {
-                cmd.Parameters.AddWithValue("@Registration_Condition", Registration_Condition);
+                cmd.Parameters.AddWithValue("@Registration_Condition", Registration_Condition.Value.ToString());
             }
             SqlDataAdapter da = new SqlDataAdapter(cmd);
             conn.Open();
