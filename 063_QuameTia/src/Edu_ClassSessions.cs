@@ -92,11 +92,17 @@ namespace QuameTia
             var returnParameter = cmd.Parameters.Add("@RETURN_VALUE", SqlDbType.BigInt);
             returnParameter.Direction = ParameterDirection.ReturnValue;
             //--------------------
-            cnn.Open();
-            cmd.ExecuteNonQuery();
-            //assing identity to return parameter
-            session.ClassSessions_ID = Convert.ToInt64(returnParameter.Value);
-            cnn.Close();
+            try
+            {
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+                //assing identity to return parameter
+                session.ClassSessions_ID = Convert.ToInt64(returnParameter.Value);
+            }
+            finally
+            {
+                cnn.Close();
+            }
         }
 
         /// <summary>
@@ -122,9 +128,15 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@ClassSessions_TeacherConfirmed", session.ClassSessions_TeacherConfirmed);
             cmd.Parameters.AddWithValue("@ClassSessions_StudentConfirmed", session.ClassSessions_StudentConfirmed);
             //--------------------
-            cnn.Open();
-            cmd.ExecuteNonQuery();
-            cnn.Close();
+            try
+            {
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                cnn.Close();
+            }
         }
 
         /// <summary>
@@ -157,9 +169,15 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@ClassSessions_ID", ClassSessions_ID);
             cmd.Parameters.AddWithValue("@ClassSessions_Description", ClassSessions_Description);
             //--------------------
-            cnn.Open();
-            cmd.ExecuteNonQuery();
-            cnn.Close();
+            try
+            {
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                cnn.Close();
+            }
         }
 
         public static void UpdateEdu_ClassSessions_TeacherConfirmed(Int64 ClassSessions_ID, Boolean ClassSessions_TeacherConfirmed)
