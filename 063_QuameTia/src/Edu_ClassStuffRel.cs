@@ -50,10 +50,16 @@ namespace QuameTia
 
             myCommand.Parameters.AddWithValue("@ClassStuffRel_ID", ClassStuffRel_ID);
 
-            myConnection.Open();
             int NumberOfRows;
-            NumberOfRows = myCommand.ExecuteNonQuery();
-            myConnection.Close();
+            try
+            {
+                myConnection.Open();
+                NumberOfRows = myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
 
 
             return NumberOfRows;
@@ -87,10 +93,16 @@ namespace QuameTia
 
             myCommand.Parameters.Add(NewIdParam);
 
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            classStuff.ClassStuffRel_ID = Convert.ToInt64(NewIdParam.Value);
-            myConnection.Close();
+            try
+            {
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                classStuff.ClassStuffRel_ID = Convert.ToInt64(NewIdParam.Value);
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
         /// <summary>
         /// The item can be changed but the class cannot, since ClassStuffRel_Class_Ref is not sent.
@@ -110,9 +122,15 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@ClassStuffRel_Type", classStuff.ClassStuffRel_Type);
             myCommand.Parameters.AddWithValue("@ClassStuffRel_Force", classStuff.ClassStuffRel_Force);
 
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
+            try
+            {
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
 
         }
 
@@ -129,6 +147,8 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@ClassStuffRel_ID", ClassStuffRel_ID);
 
+            try
+            {
             myConnection.Open();
             SqlDataReader myReader = myCommand.ExecuteReader();
             if (myReader.Read())
@@ -176,7 +196,11 @@ namespace QuameTia
                 }
             }
             myReader.Close();
-            myConnection.Close();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
 
 
             return classStuff;
@@ -197,6 +221,8 @@ namespace QuameTia
 
             myCommand.Parameters.AddWithValue("@ClassStuffRel_Class_Ref", ClassStuffRel_Class_Ref);
 
+            try
+            {
             myConnection.Open();
             SqlDataReader myReader = myCommand.ExecuteReader();
 
@@ -245,7 +271,11 @@ namespace QuameTia
                 classStuffList.Add(classStuff);
             }
             myReader.Close();
-            myConnection.Close();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
 
 
             return classStuffList;
