@@ -101,7 +101,7 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
 
             // A null branch means the offering is not tied to one branch.
-            myCommand.Parameters.AddWithValue("@CourseClassTypeRel_Branch_Ref", relation.CourseClassTypeRel_Branch_Ref);
+            myCommand.Parameters.AddWithValue("@CourseClassTypeRel_Branch_Ref", (object)relation.CourseClassTypeRel_Branch_Ref ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@CourseClassTypeRel_Course_Ref", relation.CourseClassTypeRel_Course_Ref);
             myCommand.Parameters.AddWithValue("@CourseClassTypeRel_ClassType_Ref", relation.CourseClassTypeRel_ClassType_Ref);
             myCommand.Parameters.AddWithValue("@CourseClassTypeRel_Salary", relation.CourseClassTypeRel_Salary);
