@@ -54,11 +54,17 @@ namespace QuameTia
             myCommand.Parameters.Add(returnParameter);
 
             myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            // The value is read only after execution finishes, since return parameters are filled
-            // then.
-            prerequisite.CoursePrerequisite_ID = System.Convert.ToInt64(returnParameter.Value);
-            myConnection.Close();
+            try
+            {
+                myCommand.ExecuteNonQuery();
+                // The value is read only after execution finishes, since return parameters are filled
+                // then.
+                prerequisite.CoursePrerequisite_ID = System.Convert.ToInt64(returnParameter.Value);
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
     }
 }
