@@ -48,9 +48,8 @@ namespace QuameTia
 
             cmd.Parameters.AddWithValue("@CourseTeacherRel_Customer_Ref", relation.CourseTeacherRel_Customer_Ref);
             cmd.Parameters.AddWithValue("@CourseTeacherRel_Course_Ref", relation.CourseTeacherRel_Course_Ref);
-            // A null Branch_Ref makes AddWithValue pass a parameter with no value, which a stored
-            // procedure treats as missing rather than NULL unless it declares a default.
-            cmd.Parameters.AddWithValue("@CourseTeacherRel_Branch_Ref", relation.CourseTeacherRel_Branch_Ref);
+            // A null Branch_Ref is sent as DBNull.Value, so the procedure stores NULL.
+            cmd.Parameters.AddWithValue("@CourseTeacherRel_Branch_Ref", (object)relation.CourseTeacherRel_Branch_Ref ?? DBNull.Value);
 
             SqlParameter returnValue = new SqlParameter("@RETURN_VALUE", SqlDbType.BigInt);
             returnValue.Direction = ParameterDirection.ReturnValue;
