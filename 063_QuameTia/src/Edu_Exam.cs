@@ -64,7 +64,7 @@ namespace QuameTia
             SqlCommand cmd = new SqlCommand(@"InsertEdu_Exam", cnn);
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@Exam_Company_Ref", exam.Exam_Company_Ref);
-            cmd.Parameters.AddWithValue("@Exam_Branch_Ref", exam.Exam_Branch_Ref);
+            cmd.Parameters.AddWithValue("@Exam_Branch_Ref", (object)exam.Exam_Branch_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@Exam_Name", exam.Exam_Name);
             cmd.Parameters.AddWithValue("@Exam_LName", exam.Exam_LName);
             cmd.Parameters.AddWithValue("@Exam_ShowFa", exam.Exam_ShowFa);
