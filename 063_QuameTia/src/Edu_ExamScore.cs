@@ -8,8 +8,9 @@ namespace QuameTia
 {
     /// <summary>
     /// Data holder for one scoring component of an exam plus static wrappers that each open their
-    /// own connection, run one stored procedure and close it. Connections are closed only on the
-    /// success path: an exception from Open or Execute skips Close.
+    /// own connection, run one stored procedure and close it. The non-query wrappers close in a
+    /// finally block; the reader wrappers close only on the success path, so an exception from
+    /// Open or Execute there skips Close.
     /// </summary>
     public class Edu_ExamScore
     {
@@ -62,10 +63,16 @@ namespace QuameTia
             SqlCommand myCommand = new SqlCommand("DeleteEdu_ExamScore", myConnection);
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@ExamScore_ID", ExamScore_ID);
-            myConnection.Open();
-            int i = myCommand.ExecuteNonQuery();
-            myConnection.Close();
-            return i;
+            try
+            {
+                myConnection.Open();
+                int i = myCommand.ExecuteNonQuery();
+                return i;
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
@@ -98,12 +105,18 @@ namespace QuameTia
             SqlParameter outPutParameter = new SqlParameter("@RETURN_VALUE", SqlDbType.BigInt);
             outPutParameter.Direction = ParameterDirection.ReturnValue;
             myCommand.Parameters.Add(outPutParameter);
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            // Value is read after ExecuteNonQuery completes; return values are only populated once
-            // the command has finished.
-            score.ExamScore_ID = Convert.ToInt64(outPutParameter.Value);
-            myConnection.Close();
+            try
+            {
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                // Value is read after ExecuteNonQuery completes; return values are only populated once
+                // the command has finished.
+                score.ExamScore_ID = Convert.ToInt64(outPutParameter.Value);
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
@@ -129,9 +142,15 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@ExamScore_Order", score.ExamScore_Order);
             myCommand.Parameters.AddWithValue("@ExamScore_FinalScore", score.ExamScore_FinalScore);
             myCommand.Parameters.AddWithValue("@ExamScore_ShowTranscript", score.ExamScore_ShowTranscript);
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
+            try
+            {
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
@@ -269,10 +288,16 @@ namespace QuameTia
             SqlCommand myCommand = new SqlCommand("DecreaseEdu_ExamScoreOrder", myConnection);
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@ExamScore_ID", ExamScore_ID);
-            myConnection.Open();
-            int i = myCommand.ExecuteNonQuery();
-            myConnection.Close();
-            return i;
+            try
+            {
+                myConnection.Open();
+                int i = myCommand.ExecuteNonQuery();
+                return i;
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         public static int IncreaseEdu_ExamScoreOrder(long ExamScore_ID)
@@ -281,10 +306,16 @@ namespace QuameTia
             SqlCommand myCommand = new SqlCommand("IncreaseEdu_ExamScoreOrder", myConnection);
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@ExamScore_ID", ExamScore_ID);
-            myConnection.Open();
-            int i = myCommand.ExecuteNonQuery();
-            myConnection.Close();
-            return i;
+            try
+            {
+                myConnection.Open();
+                int i = myCommand.ExecuteNonQuery();
+                return i;
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
