@@ -78,9 +78,9 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@FreeExam_Exam_Ref", exam.FreeExam_Exam_Ref);
             cmd.Parameters.AddWithValue("@FreeExam_Name", exam.FreeExam_Name);
             cmd.Parameters.AddWithValue("@FreeExam_Capacity", exam.FreeExam_Capacity);
-            cmd.Parameters.AddWithValue("@FreeExam_Date", exam.FreeExam_Date);
+            cmd.Parameters.AddWithValue("@FreeExam_Date", (object)exam.FreeExam_Date ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@FreeExam_Time", exam.FreeExam_Time);
-            cmd.Parameters.AddWithValue("@FreeExam_ResultDate", exam.FreeExam_ResultDate);
+            cmd.Parameters.AddWithValue("@FreeExam_ResultDate", (object)exam.FreeExam_ResultDate ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@FreeExam_ResultTime", exam.FreeExam_ResultTime);
             cmd.Parameters.AddWithValue("@FreeExam_Address", exam.FreeExam_Address);
             cmd.Parameters.AddWithValue("@FreeExam_Price", exam.FreeExam_Price);
@@ -116,9 +116,9 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@FreeExam_Exam_Ref", exam.FreeExam_Exam_Ref);
             cmd.Parameters.AddWithValue("@FreeExam_Name", exam.FreeExam_Name);
             cmd.Parameters.AddWithValue("@FreeExam_Capacity", exam.FreeExam_Capacity);
-            cmd.Parameters.AddWithValue("@FreeExam_Date", exam.FreeExam_Date);
+            cmd.Parameters.AddWithValue("@FreeExam_Date", (object)exam.FreeExam_Date ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@FreeExam_Time", exam.FreeExam_Time);
-            cmd.Parameters.AddWithValue("@FreeExam_ResultDate", exam.FreeExam_ResultDate);
+            cmd.Parameters.AddWithValue("@FreeExam_ResultDate", (object)exam.FreeExam_ResultDate ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@FreeExam_ResultTime", exam.FreeExam_ResultTime);
             cmd.Parameters.AddWithValue("@FreeExam_Address", exam.FreeExam_Address);
             cmd.Parameters.AddWithValue("@FreeExam_Price", exam.FreeExam_Price);
