@@ -72,14 +72,14 @@ namespace QuameTia
             // not pass them.
             cmd.Parameters.AddWithValue("@FreeExamDtl_FreeExam_Ref", examDetail.FreeExamDtl_FreeExam_Ref);
             cmd.Parameters.AddWithValue("@FreeExamDtl_Customer_Ref", examDetail.FreeExamDtl_Customer_Ref);
-            cmd.Parameters.AddWithValue("@FreeExamDtl_User_Ref", examDetail.FreeExamDtl_User_Ref);
-            cmd.Parameters.AddWithValue("@FreeExamDtl_Course_Ref", examDetail.FreeExamDtl_Course_Ref);
-            cmd.Parameters.AddWithValue("@FreeExamDtl_Supervisor_Ref", examDetail.FreeExamDtl_Supervisor_Ref);
-            cmd.Parameters.AddWithValue("@FreeExamDtl_FreeExamSession_Ref", examDetail.FreeExamDtl_FreeExamSession_Ref);
-            cmd.Parameters.AddWithValue("@FreeExamDtl_Description", examDetail.FreeExamDtl_Description);
+            cmd.Parameters.AddWithValue("@FreeExamDtl_User_Ref", (object)examDetail.FreeExamDtl_User_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@FreeExamDtl_Course_Ref", (object)examDetail.FreeExamDtl_Course_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@FreeExamDtl_Supervisor_Ref", (object)examDetail.FreeExamDtl_Supervisor_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@FreeExamDtl_FreeExamSession_Ref", (object)examDetail.FreeExamDtl_FreeExamSession_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@FreeExamDtl_Description", (object)examDetail.FreeExamDtl_Description ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@FreeExamDtl_Attend", examDetail.FreeExamDtl_Attend);
             cmd.Parameters.AddWithValue("@FreeExamDtl_Date", examDetail.FreeExamDtl_Date);
-            cmd.Parameters.AddWithValue("@FreeExamDtl_AssessmentDate", examDetail.FreeExamDtl_AssessmentDate);
+            cmd.Parameters.AddWithValue("@FreeExamDtl_AssessmentDate", (object)examDetail.FreeExamDtl_AssessmentDate ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@FreeExamDtl_Referral", examDetail.FreeExamDtl_Referral);
             cmd.Parameters.AddWithValue("@FreeExamDtl_Canceled", examDetail.FreeExamDtl_Canceled);
             cmd.Parameters.AddWithValue("@FreeExamDtl_Ok", examDetail.FreeExamDtl_Ok);
@@ -105,13 +105,13 @@ namespace QuameTia
             SqlCommand cmd = new SqlCommand("UpdateEdu_FreeExamDtl", cnn);
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@FreeExamDtl_ID", examDetail.FreeExamDtl_ID);
-            cmd.Parameters.AddWithValue("@FreeExamDtl_Course_Ref", examDetail.FreeExamDtl_Course_Ref);
-            cmd.Parameters.AddWithValue("@FreeExamDtl_Supervisor_Ref", examDetail.FreeExamDtl_Supervisor_Ref);
-            cmd.Parameters.AddWithValue("@FreeExamDtl_FreeExamSession_Ref", examDetail.FreeExamDtl_FreeExamSession_Ref);
-            cmd.Parameters.AddWithValue("@FreeExamDtl_Description", examDetail.FreeExamDtl_Description);
+            cmd.Parameters.AddWithValue("@FreeExamDtl_Course_Ref", (object)examDetail.FreeExamDtl_Course_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@FreeExamDtl_Supervisor_Ref", (object)examDetail.FreeExamDtl_Supervisor_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@FreeExamDtl_FreeExamSession_Ref", (object)examDetail.FreeExamDtl_FreeExamSession_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@FreeExamDtl_Description", (object)examDetail.FreeExamDtl_Description ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@FreeExamDtl_Attend", examDetail.FreeExamDtl_Attend);
             cmd.Parameters.AddWithValue("@FreeExamDtl_Date", examDetail.FreeExamDtl_Date);
-            cmd.Parameters.AddWithValue("@FreeExamDtl_AssessmentDate", examDetail.FreeExamDtl_AssessmentDate);
+            cmd.Parameters.AddWithValue("@FreeExamDtl_AssessmentDate", (object)examDetail.FreeExamDtl_AssessmentDate ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@FreeExamDtl_Referral", examDetail.FreeExamDtl_Referral);
             cmd.Parameters.AddWithValue("@FreeExamDtl_Canceled", examDetail.FreeExamDtl_Canceled);
             cmd.Parameters.AddWithValue("@FreeExamDtl_Salary", examDetail.FreeExamDtl_Salary);
@@ -205,6 +205,7 @@ namespace QuameTia
                 if (reader["FreeExamDtl_User_Ref"] != DBNull.Value) examDetail.FreeExamDtl_User_Ref = Convert.ToInt64(reader["FreeExamDtl_User_Ref"]);
                 if (reader["FreeExamDtl_Course_Ref"] != DBNull.Value) examDetail.FreeExamDtl_Course_Ref = Convert.ToInt64(reader["FreeExamDtl_Course_Ref"]);
                 if (reader["FreeExamDtl_Supervisor_Ref"] != DBNull.Value) examDetail.FreeExamDtl_Supervisor_Ref = Convert.ToInt64(reader["FreeExamDtl_Supervisor_Ref"]);
+                if (reader["FreeExamDtl_FreeExamSession_Ref"] != DBNull.Value) examDetail.FreeExamDtl_FreeExamSession_Ref = Convert.ToInt64(reader["FreeExamDtl_FreeExamSession_Ref"]);
                 if (reader["FreeExamDtl_Description"] != DBNull.Value) examDetail.FreeExamDtl_Description = Convert.ToString(reader["FreeExamDtl_Description"]);
             }
             reader.Close();
