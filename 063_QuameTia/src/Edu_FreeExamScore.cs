@@ -42,9 +42,15 @@ namespace QuameTia
             sqlCommand.Parameters.AddWithValue("@FreeExam_ID", FreeExam_ID);
 
             sqlConnection.Open();
-            int ef = sqlCommand.ExecuteNonQuery();
-            sqlConnection.Close();
-            return ef;
+            try
+            {
+                int ef = sqlCommand.ExecuteNonQuery();
+                return ef;
+            }
+            finally
+            {
+                sqlConnection.Close();
+            }
         }
         /// <summary>
         /// The procedure returns the new identity through its RETURN value. It is copied into
@@ -66,12 +72,18 @@ namespace QuameTia
             sqlCommand.Parameters.Add(returnValue);
 
             sqlConnection.Open();
-            sqlCommand.ExecuteNonQuery();
-            // Read only after ExecuteNonQuery, because the return value is populated only once the
-            // command has run. If the procedure returns no explicit value, SQL Server returns 0,
-            // and that becomes the ID.
-            score.FreeExamScore_ID = Convert.ToInt64(returnValue.Value);
-            sqlConnection.Close();
+            try
+            {
+                sqlCommand.ExecuteNonQuery();
+                // Read only after ExecuteNonQuery, because the return value is populated only once the
+                // command has run. If the procedure returns no explicit value, SQL Server returns 0,
+                // and that becomes the ID.
+                score.FreeExamScore_ID = Convert.ToInt64(returnValue.Value);
+            }
+            finally
+            {
+                sqlConnection.Close();
+            }
         }
         /// <summary>
         /// Changes only the score value. The links to the exam detail and the score definition are
@@ -87,8 +99,14 @@ namespace QuameTia
             sqlCommand.Parameters.AddWithValue("@FreeExamScore_Score", score.FreeExamScore_Score);
 
             sqlConnection.Open();
-            sqlCommand.ExecuteNonQuery();
-            sqlConnection.Close();
+            try
+            {
+                sqlCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                sqlConnection.Close();
+            }
         }
         /// <summary>
         /// Each filter left null is not added as a parameter, so the procedure falls back to its
@@ -109,7 +127,10 @@ namespace QuameTia
             if (FreeExamScore_ExamScore_Ref != null) { sqlCommand.Parameters.AddWithValue("@FreeExamScore_ExamScore_Ref", FreeExamScore_ExamScore_Ref); }
 
             sqlConnection.Open();
-            SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
+            SqlDataReader sqlDataReader = null;
+            try
+            {
+            sqlDataReader = sqlCommand.ExecuteReader();
 
             while (sqlDataReader.Read())
             {
@@ -128,8 +149,12 @@ namespace QuameTia
                 if (sqlDataReader["ExamScore_TopOfScore"] != System.DBNull.Value) { current.ExamScore_TopOfScore = Convert.ToSingle(sqlDataReader["ExamScore_TopOfScore"]); }
                 returnVal.Add(current);
             }
-            sqlDataReader.Close();
-            sqlConnection.Close();
+            }
+            finally
+            {
+                if (sqlDataReader != null) { sqlDataReader.Close(); }
+                sqlConnection.Close();
+            }
             return returnVal;
         }
         /// <summary>
@@ -149,8 +174,14 @@ namespace QuameTia
             // Fill leaves the connection in the state it found it. Because it is opened here, the
             // explicit Close below is what releases it.
             sqlConnection.Open();
-            sqlDataAdapter.Fill(returnVal);
-            sqlConnection.Close();
+            try
+            {
+                sqlDataAdapter.Fill(returnVal);
+            }
+            finally
+            {
+                sqlConnection.Close();
+            }
             return returnVal;
         }
         /// <summary>
@@ -166,9 +197,15 @@ namespace QuameTia
             sqlCommand.Parameters.AddWithValue("@FreeExamScore_ID", FreeExamScore_ID);
             
             sqlConnection.Open();
-            int ef = sqlCommand.ExecuteNonQuery();
-            sqlConnection.Close();
-            return ef;
+            try
+            {
+                int ef = sqlCommand.ExecuteNonQuery();
+                return ef;
+            }
+            finally
+            {
+                sqlConnection.Close();
+            }
         }
 
         #endregion
