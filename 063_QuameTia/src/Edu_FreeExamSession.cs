@@ -87,10 +87,9 @@ namespace QuameTia
             sqlCommand.CommandType = CommandType.StoredProcedure;
 
             sqlCommand.Parameters.AddWithValue("@FreeExamSession_FreeExam_Ref", session.FreeExamSession_FreeExam_Ref);
-            // Room and teacher are nullable. The value is passed through as held, without
-            // conversion.
-            sqlCommand.Parameters.AddWithValue("@FreeExamSession_Room_Ref", session.FreeExamSession_Room_Ref);
-            sqlCommand.Parameters.AddWithValue("@FreeExamSession_Teacher_Ref", session.FreeExamSession_Teacher_Ref);
+            // Room and teacher are nullable. A null value is sent as DBNull.
+            sqlCommand.Parameters.AddWithValue("@FreeExamSession_Room_Ref", (object)session.FreeExamSession_Room_Ref ?? DBNull.Value);
+            sqlCommand.Parameters.AddWithValue("@FreeExamSession_Teacher_Ref", (object)session.FreeExamSession_Teacher_Ref ?? DBNull.Value);
             sqlCommand.Parameters.AddWithValue("@FreeExamSession_Capacity", session.FreeExamSession_Capacity);
             sqlCommand.Parameters.AddWithValue("@FreeExamSession_Date", session.FreeExamSession_Date);
             // Times are passed as the strings held in the object. No format is checked here, so
@@ -98,7 +97,7 @@ namespace QuameTia
             sqlCommand.Parameters.AddWithValue("@FreeExamSession_BeginTime", session.FreeExamSession_BeginTime);
             sqlCommand.Parameters.AddWithValue("@FreeExamSession_EndTime", session.FreeExamSession_EndTime);
             sqlCommand.Parameters.AddWithValue("@FreeExamSession_Status", session.FreeExamSession_Status);
-            sqlCommand.Parameters.AddWithValue("@FreeExamSession_Description", session.FreeExamSession_Description);
+            sqlCommand.Parameters.AddWithValue("@FreeExamSession_Description", (object)session.FreeExamSession_Description ?? DBNull.Value);
             SqlParameter returnValue = new SqlParameter("@RETURN_VALUE", System.Data.SqlDbType.BigInt);
             returnValue.Direction = ParameterDirection.ReturnValue;
             sqlCommand.Parameters.Add(returnValue);
@@ -121,14 +120,14 @@ namespace QuameTia
             sqlCommand.CommandType = CommandType.StoredProcedure;
 
             sqlCommand.Parameters.AddWithValue("@FreeExamSession_ID", session.FreeExamSession_ID);
-            sqlCommand.Parameters.AddWithValue("@FreeExamSession_Room_Ref", session.FreeExamSession_Room_Ref);
-            sqlCommand.Parameters.AddWithValue("@FreeExamSession_Teacher_Ref", session.FreeExamSession_Teacher_Ref);
+            sqlCommand.Parameters.AddWithValue("@FreeExamSession_Room_Ref", (object)session.FreeExamSession_Room_Ref ?? DBNull.Value);
+            sqlCommand.Parameters.AddWithValue("@FreeExamSession_Teacher_Ref", (object)session.FreeExamSession_Teacher_Ref ?? DBNull.Value);
             sqlCommand.Parameters.AddWithValue("@FreeExamSession_Capacity", session.FreeExamSession_Capacity);
             sqlCommand.Parameters.AddWithValue("@FreeExamSession_Date", session.FreeExamSession_Date);
             sqlCommand.Parameters.AddWithValue("@FreeExamSession_BeginTime", session.FreeExamSession_BeginTime);
             sqlCommand.Parameters.AddWithValue("@FreeExamSession_EndTime", session.FreeExamSession_EndTime);
             sqlCommand.Parameters.AddWithValue("@FreeExamSession_Status", session.FreeExamSession_Status);
-            sqlCommand.Parameters.AddWithValue("@FreeExamSession_Description", session.FreeExamSession_Description);
+            sqlCommand.Parameters.AddWithValue("@FreeExamSession_Description", (object)session.FreeExamSession_Description ?? DBNull.Value);
 
             sqlConnection.Open();
             sqlCommand.ExecuteNonQuery();
