@@ -35,10 +35,9 @@ namespace QuameTia
             SqlConnection con = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
             SqlCommand cmd = new SqlCommand("InsertEdu_OnlineClassUser", con);
             cmd.CommandType = CommandType.StoredProcedure;
-            // AddWithValue on a null Nullable may not send DBNull, so a null reference might not
-            // reach the procedure as SQL NULL.
-            cmd.Parameters.AddWithValue("@OnlineClassUser_SkyUser_Ref", onlineClassUser.OnlineClassUser_SkyUser_Ref);
-            cmd.Parameters.AddWithValue("@OnlineClassUser_AdobeConnectUser_Ref", onlineClassUser.OnlineClassUser_AdobeConnectUser_Ref);
+            // A null reference is sent as DBNull so that it reaches the procedure as SQL NULL.
+            cmd.Parameters.AddWithValue("@OnlineClassUser_SkyUser_Ref", (object)onlineClassUser.OnlineClassUser_SkyUser_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@OnlineClassUser_AdobeConnectUser_Ref", (object)onlineClassUser.OnlineClassUser_AdobeConnectUser_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@OnlineClassUser_OnlineClass_Ref", onlineClassUser.OnlineClassUser_OnlineClass_Ref);
             cmd.Parameters.AddWithValue("@OnlineClassUser_Access", onlineClassUser.OnlineClassUser_Access);
             SqlParameter returnValue = new SqlParameter("@RETURN_VALUE", System.Data.SqlDbType.BigInt);
@@ -62,7 +61,7 @@ namespace QuameTia
             SqlCommand cmd = new SqlCommand("UpdateEdu_OnlineClassUser", con);
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@OnlineClassUser_ID", onlineClassUser.OnlineClassUser_ID);
-            cmd.Parameters.AddWithValue("@OnlineClassUser_SkyUser_Ref", onlineClassUser.OnlineClassUser_SkyUser_Ref);
+            cmd.Parameters.AddWithValue("@OnlineClassUser_SkyUser_Ref", (object)onlineClassUser.OnlineClassUser_SkyUser_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@OnlineClassUser_OnlineClass_Ref", onlineClassUser.OnlineClassUser_OnlineClass_Ref);
             cmd.Parameters.AddWithValue("@OnlineClassUser_Access", onlineClassUser.OnlineClassUser_Access);
             con.Open();
