@@ -40,9 +40,16 @@ namespace QuameTia
             SqlCommand cmd = new SqlCommand("DeleteEdu_OrganizationClassRel", con);
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@OrganizationClassRel_ID", OrganizationClassRel_ID);
-            con.Open();
-            int newID = cmd.ExecuteNonQuery(); ;
-            con.Close();
+            int newID;
+            try
+            {
+                con.Open();
+                newID = cmd.ExecuteNonQuery(); ;
+            }
+            finally
+            {
+                con.Close();
+            }
             return newID;
         }
 
@@ -64,10 +71,16 @@ namespace QuameTia
             SqlParameter returnValue = new SqlParameter("@RETURN_VALUE", System.Data.SqlDbType.BigInt);
             returnValue.Direction = System.Data.ParameterDirection.ReturnValue;
             cmd.Parameters.Add(returnValue);
-            con.Open();
-            cmd.ExecuteNonQuery();
-            orgClass.OrganizationClassRel_ID = Convert.ToInt64(returnValue.Value);
-            con.Close();
+            try
+            {
+                con.Open();
+                cmd.ExecuteNonQuery();
+                orgClass.OrganizationClassRel_ID = Convert.ToInt64(returnValue.Value);
+            }
+            finally
+            {
+                con.Close();
+            }
         }
 
         /// <summary>
@@ -85,9 +98,15 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@OrganizationClassRel_CalcType", orgClass.OrganizationClassRel_CalcType);
             cmd.Parameters.AddWithValue("@OrganizationClassRel_Salary", orgClass.OrganizationClassRel_Salary);
             cmd.Parameters.AddWithValue("@OrganizationClassRel_SessionSalary", orgClass.OrganizationClassRel_SessionSalary);
-            con.Open();
-            cmd.ExecuteNonQuery();
-            con.Close();
+            try
+            {
+                con.Open();
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                con.Close();
+            }
         }
 
     }
