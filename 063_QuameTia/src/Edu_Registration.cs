@@ -88,19 +88,18 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@Registration_SessionSalary", registration.Registration_SessionSalary);
             myCommand.Parameters.AddWithValue("@Registration_SessionCount", registration.Registration_SessionCount);
             myCommand.Parameters.AddWithValue("@Registration_Canceled", registration.Registration_Canceled);
-            // A null nullable value is handed to AddWithValue as a plain null, not DBNull.Value.
-            // SqlClient then treats the parameter as not supplied, so the procedure must give it a
-            // default or the call fails. The same applies to the nullable refs below and to null
+            // A null nullable value is handed to AddWithValue as DBNull.Value, so SqlClient sends
+            // it as a database NULL. The same applies to the nullable refs below and to null
             // strings.
-            myCommand.Parameters.AddWithValue("@Registration_CancelDate", registration.Registration_CancelDate);
-            myCommand.Parameters.AddWithValue("@Registration_CancelDesc", registration.Registration_CancelDesc);
+            myCommand.Parameters.AddWithValue("@Registration_CancelDate", (object)registration.Registration_CancelDate ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Registration_CancelDesc", (object)registration.Registration_CancelDesc ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Registration_CancelWage", registration.Registration_CancelWage);
-            myCommand.Parameters.AddWithValue("@Registration_Description", registration.Registration_Description);
+            myCommand.Parameters.AddWithValue("@Registration_Description", (object)registration.Registration_Description ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Registration_Tax", registration.Registration_Tax);
             myCommand.Parameters.AddWithValue("@Registration_ForceTax", registration.Registration_ForceTax);
-            myCommand.Parameters.AddWithValue("@Registration_User_Ref", registration.Registration_User_Ref);
-            myCommand.Parameters.AddWithValue("@Registration_Exam_Ref", registration.Registration_Exam_Ref);
-            myCommand.Parameters.AddWithValue("@Registration_ExamScore_Ref", registration.Registration_ExamScore_Ref);
+            myCommand.Parameters.AddWithValue("@Registration_User_Ref", (object)registration.Registration_User_Ref ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Registration_Exam_Ref", (object)registration.Registration_Exam_Ref ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Registration_ExamScore_Ref", (object)registration.Registration_ExamScore_Ref ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Registration_Score", registration.Registration_Score);
             myCommand.Parameters.AddWithValue("@Registration_Suspended", registration.Registration_Suspended);
             myCommand.Parameters.AddWithValue("@Registration_IsCompany", registration.Registration_IsCompany);
@@ -140,15 +139,15 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@Registration_SessionSalary", registration.Registration_SessionSalary);
             myCommand.Parameters.AddWithValue("@Registration_SessionCount", registration.Registration_SessionCount);
             myCommand.Parameters.AddWithValue("@Registration_Canceled", registration.Registration_Canceled);
-            myCommand.Parameters.AddWithValue("@Registration_CancelDate", registration.Registration_CancelDate);
-            myCommand.Parameters.AddWithValue("@Registration_CancelDesc", registration.Registration_CancelDesc);
+            myCommand.Parameters.AddWithValue("@Registration_CancelDate", (object)registration.Registration_CancelDate ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Registration_CancelDesc", (object)registration.Registration_CancelDesc ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Registration_CancelWage", registration.Registration_CancelWage);
-            myCommand.Parameters.AddWithValue("@Registration_Description", registration.Registration_Description);
+            myCommand.Parameters.AddWithValue("@Registration_Description", (object)registration.Registration_Description ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Registration_Tax", registration.Registration_Tax);
             myCommand.Parameters.AddWithValue("@Registration_ForceTax", registration.Registration_ForceTax);
-            myCommand.Parameters.AddWithValue("@Registration_User_Ref", registration.Registration_User_Ref);
-            myCommand.Parameters.AddWithValue("@Registration_Exam_Ref", registration.Registration_Exam_Ref);
-            myCommand.Parameters.AddWithValue("@Registration_ExamScore_Ref", registration.Registration_ExamScore_Ref);
+            myCommand.Parameters.AddWithValue("@Registration_User_Ref", (object)registration.Registration_User_Ref ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Registration_Exam_Ref", (object)registration.Registration_Exam_Ref ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Registration_ExamScore_Ref", (object)registration.Registration_ExamScore_Ref ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Registration_Score", registration.Registration_Score);
             myCommand.Parameters.AddWithValue("@Registration_Suspended", registration.Registration_Suspended);
             myCommand.Parameters.AddWithValue("@Registration_IsCompany", registration.Registration_IsCompany);
