@@ -27,9 +27,16 @@ public class Edu_TermDepartmentRel
 
         cmd.Parameters.AddWithValue("@TermDepartmentRel_ID", TermDepartmentRel_ID);
 
+        int reval;
         cnn.Open();
-        int reval = cmd.ExecuteNonQuery();
-        cnn.Close();
+        try
+        {
+            reval = cmd.ExecuteNonQuery();
+        }
+        finally
+        {
+            cnn.Close();
+        }
 
         return reval;
     }
@@ -53,10 +60,16 @@ public class Edu_TermDepartmentRel
         prmRETURN_VALUE.Direction = ParameterDirection.ReturnValue;
         cmd.Parameters.Add(prmRETURN_VALUE);
         cnn.Open();
+        try
+        {
         cmd.ExecuteNonQuery();
         // This must run after execution, because the return value is set only then.
         relation.TermDepartmentRel_ID = Convert.ToInt64(prmRETURN_VALUE.Value);
-        cnn.Close();
+        }
+        finally
+        {
+            cnn.Close();
+        }
     }
 
     /// <summary>
@@ -72,8 +85,11 @@ public class Edu_TermDepartmentRel
 
         cmd.Parameters.AddWithValue("@TermDepartmentRel_Term_Ref", TermDepartmentRel_Term_Ref);
         if (TermDepartmentRel_Branch_Ref.HasValue) { cmd.Parameters.AddWithValue("@TermDepartmentRel_Branch_Ref", TermDepartmentRel_Branch_Ref); }
+        SqlDataReader reader = null;
         cnn.Open();
-        SqlDataReader reader = cmd.ExecuteReader();
+        try
+        {
+        reader = cmd.ExecuteReader();
         while (reader.Read())
         {
             Edu_TermDepartmentRel row = new Edu_TermDepartmentRel();
@@ -86,8 +102,12 @@ public class Edu_TermDepartmentRel
             if (reader["Department_Name"] != DBNull.Value) { row.Department_Name = Convert.ToString(reader["Department_Name"]); }
             reval.Add(row);
         }
-        reader.Close();
-        cnn.Close();
+        }
+        finally
+        {
+            if (reader != null) { reader.Close(); }
+            cnn.Close();
+        }
 
         return reval;
     }
