@@ -56,10 +56,16 @@ namespace QuameTia
             SqlParameter RetSp = new SqlParameter("@RETURN_VALUE", System.Data.SqlDbType.BigInt);
             RetSp.Direction = ParameterDirection.ReturnValue;
             cmd.Parameters.Add(RetSp);
-            cnn.Open();
-            cmd.ExecuteNonQuery();
-            transfer.Transfer_ID = Convert.ToInt64(RetSp.Value);
-            cnn.Close();
+            try
+            {
+                cnn.Open();
+                cmd.ExecuteNonQuery();
+                transfer.Transfer_ID = Convert.ToInt64(RetSp.Value);
+            }
+            finally
+            {
+                cnn.Close();
+            }
             
         }
 
@@ -75,21 +81,28 @@ namespace QuameTia
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@Transfer_Registration_Ref", Transfer_Registration_Ref);
            
-            cnn.Open();
-            SqlDataReader odr = cmd.ExecuteReader();
-            while (odr.Read())
+            SqlDataReader odr = null;
+            try
             {
-                Edu_Transfer transfer = new Edu_Transfer();
-                if (odr["Transfer_Date"] != DBNull.Value) transfer.Transfer_Date = Convert.ToDateTime(odr["Transfer_Date"]);
-                if (odr["Transfer_ID"] != DBNull.Value) transfer.Transfer_ID = Convert.ToInt64(odr["Transfer_ID"]);
-                if (odr["Transfer_Registration_Ref"] != DBNull.Value) transfer.Transfer_Registration_Ref = Convert.ToInt64(odr["Transfer_Registration_Ref"]);
-                if (odr["Transfer_Class_Ref"] != DBNull.Value) transfer.Transfer_Class_Ref = Convert.ToInt64(odr["Transfer_Class_Ref"]);
-                if (odr["Transfer_User_Ref"] != DBNull.Value) transfer.Transfer_User_Ref = Convert.ToInt64(odr["Transfer_User_Ref"]);
-                if (odr["Class_Term_Ref"] != DBNull.Value) transfer.Class_Term_Ref = Convert.ToInt64(odr["Class_Term_Ref"]);
-                transfers.Add(transfer);
+                cnn.Open();
+                odr = cmd.ExecuteReader();
+                while (odr.Read())
+                {
+                    Edu_Transfer transfer = new Edu_Transfer();
+                    if (odr["Transfer_Date"] != DBNull.Value) transfer.Transfer_Date = Convert.ToDateTime(odr["Transfer_Date"]);
+                    if (odr["Transfer_ID"] != DBNull.Value) transfer.Transfer_ID = Convert.ToInt64(odr["Transfer_ID"]);
+                    if (odr["Transfer_Registration_Ref"] != DBNull.Value) transfer.Transfer_Registration_Ref = Convert.ToInt64(odr["Transfer_Registration_Ref"]);
+                    if (odr["Transfer_Class_Ref"] != DBNull.Value) transfer.Transfer_Class_Ref = Convert.ToInt64(odr["Transfer_Class_Ref"]);
+                    if (odr["Transfer_User_Ref"] != DBNull.Value) transfer.Transfer_User_Ref = Convert.ToInt64(odr["Transfer_User_Ref"]);
+                    if (odr["Class_Term_Ref"] != DBNull.Value) transfer.Class_Term_Ref = Convert.ToInt64(odr["Class_Term_Ref"]);
+                    transfers.Add(transfer);
+                }
             }
-            odr.Close();
-            cnn.Close();
+            finally
+            {
+                if (odr != null) odr.Close();
+                cnn.Close();
+            }
             return transfers;
         }
         #endregion
