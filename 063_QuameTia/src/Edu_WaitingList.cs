@@ -38,8 +38,8 @@ namespace QuameTia
 		}
 
 		/// <summary>
-		/// Nullable because an entry may name no class type; a null here is passed to the
-		/// procedures as a value with no type, unlike the non-nullable references.
+		/// Nullable because an entry may name no class type; a null here is sent to the
+		/// procedures as DBNull.Value.
 		/// </summary>
 		long? waitingList_ClassType_Ref;
 
@@ -224,9 +224,8 @@ namespace QuameTia
 			dbcommand.CommandType = CommandType.StoredProcedure;
 
 			dbcommand.Parameters.AddWithValue("@WaitingList_Course_Ref", waitingList.WaitingList_Course_Ref);
-			// A null ClassType or Registration reference reaches AddWithValue as a null object
-			// rather than DBNull.Value.
-			dbcommand.Parameters.AddWithValue("@WaitingList_ClassType_Ref", waitingList.WaitingList_ClassType_Ref);
+			// A null ClassType or Registration reference is sent as DBNull.Value.
+			dbcommand.Parameters.AddWithValue("@WaitingList_ClassType_Ref", (object)waitingList.WaitingList_ClassType_Ref ?? DBNull.Value);
 			dbcommand.Parameters.AddWithValue("@WaitingList_Student_Ref", waitingList.WaitingList_Student_Ref);
 			dbcommand.Parameters.AddWithValue("@WaitingList_Branch_Ref", waitingList.WaitingList_Branch_Ref);
 			dbcommand.Parameters.AddWithValue("@WaitingList_Department_Ref", waitingList.WaitingList_Department_Ref);
@@ -242,7 +241,7 @@ namespace QuameTia
 			dbcommand.Parameters.AddWithValue("@WaitingList_Canceled", waitingList.WaitingList_Canceled);
 			dbcommand.Parameters.AddWithValue("@WaitingList_CancelWage", waitingList.WaitingList_CancelWage);
 			dbcommand.Parameters.AddWithValue("@WaitingList_Ok", waitingList.WaitingList_Ok);
-			dbcommand.Parameters.AddWithValue("@WaitingList_Registration_Ref", waitingList.WaitingList_Registration_Ref);
+			dbcommand.Parameters.AddWithValue("@WaitingList_Registration_Ref", (object)waitingList.WaitingList_Registration_Ref ?? DBNull.Value);
 
 			// The new row's ID comes back as the procedure's RETURN value, not as a result set or
 			// output parameter, so the procedure must RETURN it for this to be correct.
@@ -270,7 +269,7 @@ namespace QuameTia
 
 			dbcommand.Parameters.AddWithValue("@WaitingList_ID", waitingList.WaitingList_ID);
 			dbcommand.Parameters.AddWithValue("@WaitingList_Course_Ref", waitingList.WaitingList_Course_Ref);
-			dbcommand.Parameters.AddWithValue("@WaitingList_ClassType_Ref", waitingList.WaitingList_ClassType_Ref);
+			dbcommand.Parameters.AddWithValue("@WaitingList_ClassType_Ref", (object)waitingList.WaitingList_ClassType_Ref ?? DBNull.Value);
 			dbcommand.Parameters.AddWithValue("@WaitingList_Department_Ref", waitingList.WaitingList_Department_Ref);
 			dbcommand.Parameters.AddWithValue("@WaitingList_Term_Ref", waitingList.WaitingList_Term_Ref);
 			dbcommand.Parameters.AddWithValue("@WaitingList_RegDate", waitingList.WaitingList_RegDate);
