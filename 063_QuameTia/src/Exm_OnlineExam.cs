@@ -72,8 +72,8 @@ namespace QuameTia
             SqlCommand cm = new SqlCommand("InsertExm_OnlineExam", cn);
             cm.CommandType = CommandType.StoredProcedure;
             cm.Parameters.AddWithValue("@OnlineExam_Company_Ref", onlineExam.OnlineExam_Company_Ref);
-            cm.Parameters.AddWithValue("@OnlineExam_Branch_Ref", onlineExam.OnlineExam_Branch_Ref);
-            cm.Parameters.AddWithValue("@OnlineExam_Department_Ref", onlineExam.OnlineExam_Department_Ref);
+            cm.Parameters.AddWithValue("@OnlineExam_Branch_Ref", (object)onlineExam.OnlineExam_Branch_Ref ?? System.DBNull.Value);
+            cm.Parameters.AddWithValue("@OnlineExam_Department_Ref", (object)onlineExam.OnlineExam_Department_Ref ?? System.DBNull.Value);
             cm.Parameters.AddWithValue("@OnlineExam_Name", onlineExam.OnlineExam_Name);
             cm.Parameters.AddWithValue("@OnlineExam_Type", onlineExam.OnlineExam_Type);
             cm.Parameters.AddWithValue("@OnlineExam_HoldingType", onlineExam.OnlineExam_HoldingType);
@@ -88,7 +88,7 @@ namespace QuameTia
             cm.Parameters.AddWithValue("@OnlineExam_ShowLevelInReport", onlineExam.OnlineExam_ShowLevelInReport);
             cm.Parameters.AddWithValue("@OnlineExam_PassScore", onlineExam.OnlineExam_PassScore);
             cm.Parameters.AddWithValue("@OnlineExam_FailScore", onlineExam.OnlineExam_FailScore);
-            cm.Parameters.AddWithValue("@OnlineExam_Description", onlineExam.OnlineExam_Description);
+            cm.Parameters.AddWithValue("@OnlineExam_Description", (object)onlineExam.OnlineExam_Description ?? System.DBNull.Value);
             cm.Parameters.AddWithValue("@OnlineExam_Archive", onlineExam.OnlineExam_Archive);
             cm.Parameters.AddWithValue("@OnlineExam_MultiRegiteration", onlineExam.OnlineExam_MultiRegiteration);
 
@@ -343,7 +343,7 @@ namespace QuameTia
             cm.Parameters.AddWithValue("@OnlineExam_ShowLevelInReport", onlineExam.OnlineExam_ShowLevelInReport);
             cm.Parameters.AddWithValue("@OnlineExam_PassScore", onlineExam.OnlineExam_PassScore);
             cm.Parameters.AddWithValue("@OnlineExam_FailScore", onlineExam.OnlineExam_FailScore);
-            cm.Parameters.AddWithValue("@OnlineExam_Description", onlineExam.OnlineExam_Description);
+            cm.Parameters.AddWithValue("@OnlineExam_Description", (object)onlineExam.OnlineExam_Description ?? System.DBNull.Value);
             cm.Parameters.AddWithValue("@OnlineExam_Archive", onlineExam.OnlineExam_Archive);
             cm.Parameters.AddWithValue("@OnlineExam_MultiRegiteration", onlineExam.OnlineExam_MultiRegiteration);
             cn.Open();
