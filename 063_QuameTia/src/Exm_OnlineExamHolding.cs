@@ -60,19 +60,24 @@ namespace QuameTia
             cm.Parameters.AddWithValue("@OnlineExamHolding_OnlineExam_Ref", holding.OnlineExamHolding_OnlineExam_Ref);
             cm.Parameters.AddWithValue("@OnlineExamHolding_BeginDate", holding.OnlineExamHolding_BeginDate);
             cm.Parameters.AddWithValue("@OnlineExamHolding_EndDate", holding.OnlineExamHolding_EndDate);
-            cm.Parameters.AddWithValue("@OnlineExamHolding_ReportDateTime", holding.OnlineExamHolding_ReportDateTime);
-            cm.Parameters.AddWithValue("@OnlineExamHolding_Description", holding.OnlineExamHolding_Description);
+            cm.Parameters.AddWithValue("@OnlineExamHolding_ReportDateTime", (object)holding.OnlineExamHolding_ReportDateTime ?? System.DBNull.Value);
+            cm.Parameters.AddWithValue("@OnlineExamHolding_Description", (object)holding.OnlineExamHolding_Description ?? System.DBNull.Value);
 
             SqlParameter prm = new SqlParameter("@RETURN_VALUE", System.Data.SqlDbType.BigInt);
             prm.Direction = System.Data.ParameterDirection.ReturnValue;
             cm.Parameters.Add(prm);
             cn.Open();
-            cm.ExecuteNonQuery();
-            // The return value is available only after execution, so this read has to follow
-            // ExecuteNonQuery.
-            holding.OnlineExamHolding_ID = System.Convert.ToInt64(prm.Value);
-
-            cn.Close();
+            try
+            {
+                cm.ExecuteNonQuery();
+                // The return value is available only after execution, so this read has to follow
+                // ExecuteNonQuery.
+                holding.OnlineExamHolding_ID = System.Convert.ToInt64(prm.Value);
+            }
+            finally
+            {
+                cn.Close();
+            }
         }
 
         /// <summary>
@@ -183,12 +188,18 @@ namespace QuameTia
             cm.Parameters.AddWithValue("@OnlineExamHolding_ID", holding.OnlineExamHolding_ID);
             cm.Parameters.AddWithValue("@OnlineExamHolding_BeginDate", holding.OnlineExamHolding_BeginDate);
             cm.Parameters.AddWithValue("@OnlineExamHolding_EndDate", holding.OnlineExamHolding_EndDate);
-            cm.Parameters.AddWithValue("@OnlineExamHolding_ReportDateTime", holding.OnlineExamHolding_ReportDateTime);
-            cm.Parameters.AddWithValue("@OnlineExamHolding_Description", holding.OnlineExamHolding_Description);
+            cm.Parameters.AddWithValue("@OnlineExamHolding_ReportDateTime", (object)holding.OnlineExamHolding_ReportDateTime ?? System.DBNull.Value);
+            cm.Parameters.AddWithValue("@OnlineExamHolding_Description", (object)holding.OnlineExamHolding_Description ?? System.DBNull.Value);
             cn.Open();
 
-            cm.ExecuteNonQuery();
-            cn.Close();
+            try
+            {
+                cm.ExecuteNonQuery();
+            }
+            finally
+            {
+                cn.Close();
+            }
         }
 
         /// <summary>
