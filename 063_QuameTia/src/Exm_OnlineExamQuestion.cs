@@ -56,21 +56,21 @@ namespace QuameTia
             SqlCommand sqlcomm = new SqlCommand("InsertExm_OnlineExamQuestion", sqlconn);
             sqlcomm.CommandType = CommandType.StoredProcedure;
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_OnlineExam_Ref", question.OnlineExamQuestion_OnlineExam_Ref);
-            // The two nullable references go to AddWithValue as they are; the type and null
-            // handling of the parameter follow from the value passed.
-            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Question_Ref", question.OnlineExamQuestion_Question_Ref);
-            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Course_Ref", question.OnlineExamQuestion_Course_Ref);
+            // The two nullable references go to AddWithValue with null sent as DBNull; the type
+            // of the parameter follows from the value passed.
+            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Question_Ref", (object)question.OnlineExamQuestion_Question_Ref ?? DBNull.Value);
+            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Course_Ref", (object)question.OnlineExamQuestion_Course_Ref ?? DBNull.Value);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Type", question.OnlineExamQuestion_Type);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Hardness", question.OnlineExamQuestion_Hardness);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Text", question.OnlineExamQuestion_Text);
-            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Picture", question.OnlineExamQuestion_Picture);
-            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Video", question.OnlineExamQuestion_Video);
-            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Audio", question.OnlineExamQuestion_Audio);
+            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Picture", (object)question.OnlineExamQuestion_Picture ?? DBNull.Value);
+            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Video", (object)question.OnlineExamQuestion_Video ?? DBNull.Value);
+            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Audio", (object)question.OnlineExamQuestion_Audio ?? DBNull.Value);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Grade", question.OnlineExamQuestion_Grade);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Penalty", question.OnlineExamQuestion_Penalty);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_NeedTime", question.OnlineExamQuestion_NeedTime);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_AnswerText", question.OnlineExamQuestion_AnswerText);
-            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_AnswerPic", question.OnlineExamQuestion_AnswerPic);
+            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_AnswerPic", (object)question.OnlineExamQuestion_AnswerPic ?? DBNull.Value);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_IsLTR", question.OnlineExamQuestion_IsLTR);
             // A RETURN value in SQL Server is a 32-bit int, so although this parameter is declared
             // BigInt, IDs above Int32.MaxValue cannot arrive through it.
@@ -281,18 +281,18 @@ namespace QuameTia
             // The row is chosen by the ID; an object whose ID is 0, such as one returned for a
             // missing row, matches nothing unless a row has ID 0.
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_ID", question.OnlineExamQuestion_ID);
-            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Course_Ref", question.OnlineExamQuestion_Course_Ref);
+            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Course_Ref", (object)question.OnlineExamQuestion_Course_Ref ?? DBNull.Value);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Type", question.OnlineExamQuestion_Type);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Hardness", question.OnlineExamQuestion_Hardness);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Text", question.OnlineExamQuestion_Text);
-            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Picture", question.OnlineExamQuestion_Picture);
-            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Video", question.OnlineExamQuestion_Video);
-            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Audio", question.OnlineExamQuestion_Audio);
+            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Picture", (object)question.OnlineExamQuestion_Picture ?? DBNull.Value);
+            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Video", (object)question.OnlineExamQuestion_Video ?? DBNull.Value);
+            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Audio", (object)question.OnlineExamQuestion_Audio ?? DBNull.Value);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Grade", question.OnlineExamQuestion_Grade);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_Penalty", question.OnlineExamQuestion_Penalty);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_NeedTime", question.OnlineExamQuestion_NeedTime);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_AnswerText", question.OnlineExamQuestion_AnswerText);
-            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_AnswerPic", question.OnlineExamQuestion_AnswerPic);
+            sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_AnswerPic", (object)question.OnlineExamQuestion_AnswerPic ?? DBNull.Value);
             sqlcomm.Parameters.AddWithValue("@OnlineExamQuestion_IsLTR", question.OnlineExamQuestion_IsLTR);
             sqlconn.Open();
             sqlcomm.ExecuteNonQuery();
