@@ -78,10 +78,10 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@OnlineExamTake_Salary", take.OnlineExamTake_Salary);
             cmd.Parameters.AddWithValue("@OnlineExamTake_Ok", take.OnlineExamTake_Ok);
             cmd.Parameters.AddWithValue("@OnlineExamTake_Canceled", take.OnlineExamTake_Canceled);
-            // A null Description makes AddWithValue send a parameter with no value, which SQL
-            // Server treats as not supplied; the procedure then fails unless it declares a default
-            // for it. Assign DBNull.Value to pass a real NULL.
-            cmd.Parameters.AddWithValue("@OnlineExamTake_Description", take.OnlineExamTake_Description);
+            // A null Description is sent as DBNull.Value, because a parameter with no value is
+            // treated by SQL Server as not supplied, and the procedure would then fail unless it
+            // declares a default for it.
+            cmd.Parameters.AddWithValue("@OnlineExamTake_Description", (object)take.OnlineExamTake_Description ?? DBNull.Value);
 
             SqlParameter retval = new SqlParameter("@RETURN_VALUE", SqlDbType.BigInt);
             retval.Direction = ParameterDirection.ReturnValue;
@@ -370,7 +370,7 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@OnlineExamTake_Salary", take.OnlineExamTake_Salary);
             cmd.Parameters.AddWithValue("@OnlineExamTake_Ok", take.OnlineExamTake_Ok);
             cmd.Parameters.AddWithValue("@OnlineExamTake_Canceled", take.OnlineExamTake_Canceled);
-            cmd.Parameters.AddWithValue("@OnlineExamTake_Description", take.OnlineExamTake_Description);
+            cmd.Parameters.AddWithValue("@OnlineExamTake_Description", (object)take.OnlineExamTake_Description ?? DBNull.Value);
             con.Open();
             cmd.ExecuteNonQuery();
             con.Close();
