@@ -48,10 +48,16 @@ namespace QuameTia
             SqlCommand myCommand = new SqlCommand("DeleteExm_Question", myConnection);
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@Question_ID", Question_ID);
-            myConnection.Open();
-            int lineCount = myCommand.ExecuteNonQuery();
-            myConnection.Close();
-            return lineCount;
+            try
+            {
+                myConnection.Open();
+                int lineCount = myCommand.ExecuteNonQuery();
+                return lineCount;
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
@@ -126,11 +132,9 @@ namespace QuameTia
                 if (reader["Question_NeedTime"] != DBNull.Value) question.Question_NeedTime = Convert.ToInt32(reader["Question_NeedTime"]);
                 if (reader["Question_CreateDate"] != DBNull.Value) question.Question_CreateDate = Convert.ToDateTime(reader["Question_CreateDate"]);
                 if (reader["Question_ModifyDate"] != DBNull.Value) question.Question_ModifyDate = Convert.ToDateTime(reader["Question_ModifyDate"]);
-                // Grade and penalty pass through a single-precision conversion before being stored
-                // in double properties, so a value read here can differ in its low digits from the
-                // value that was written.
-                if (reader["Question_Grade"] != DBNull.Value) question.Question_Grade = Convert.ToSingle(reader["Question_Grade"]);
-                if (reader["Question_Penalty"] != DBNull.Value) question.Question_Penalty = Convert.ToSingle(reader["Question_Penalty"]);
+                // Grade and penalty are read at double precision to match the double properties.
+                if (reader["Question_Grade"] != DBNull.Value) question.Question_Grade = Convert.ToDouble(reader["Question_Grade"]);
+                if (reader["Question_Penalty"] != DBNull.Value) question.Question_Penalty = Convert.ToDouble(reader["Question_Penalty"]);
 
                 if (reader["Question_IsLTR"] != DBNull.Value) question.Question_IsLTR = Convert.ToBoolean(reader["Question_IsLTR"]);
                 if (reader["Question_Confirmed"] != DBNull.Value) question.Question_Confirmed = Convert.ToBoolean(reader["Question_Confirmed"]);
@@ -183,8 +187,8 @@ namespace QuameTia
                 if (reader["Question_NeedTime"] != DBNull.Value) question.Question_NeedTime = Convert.ToInt32(reader["Question_NeedTime"]);
                 if (reader["Question_CreateDate"] != DBNull.Value) question.Question_CreateDate = Convert.ToDateTime(reader["Question_CreateDate"]);
                 if (reader["Question_ModifyDate"] != DBNull.Value) question.Question_ModifyDate = Convert.ToDateTime(reader["Question_ModifyDate"]);
-                if (reader["Question_Grade"] != DBNull.Value) question.Question_Grade = Convert.ToSingle(reader["Question_Grade"]);
-                if (reader["Question_Penalty"] != DBNull.Value) question.Question_Penalty = Convert.ToSingle(reader["Question_Penalty"]);
+                if (reader["Question_Grade"] != DBNull.Value) question.Question_Grade = Convert.ToDouble(reader["Question_Grade"]);
+                if (reader["Question_Penalty"] != DBNull.Value) question.Question_Penalty = Convert.ToDouble(reader["Question_Penalty"]);
 
                 if (reader["Question_IsLTR"] != DBNull.Value) question.Question_IsLTR = Convert.ToBoolean(reader["Question_IsLTR"]);
                 if (reader["Question_Confirmed"] != DBNull.Value) question.Question_Confirmed = Convert.ToBoolean(reader["Question_Confirmed"]);
