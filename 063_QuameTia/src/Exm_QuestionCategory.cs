@@ -37,8 +37,15 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@QuestionCategory_ID", QuestionCategory_ID);
             myConnection.Open();
-            int lineCount = myCommand.ExecuteNonQuery();
-            myConnection.Close();
+            int lineCount;
+            try
+            {
+                lineCount = myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
             return lineCount;
         }
 
@@ -66,10 +73,16 @@ namespace QuameTia
             myCommand.Parameters.Add(_category_ID);
 
             myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            // Read only after execution, when the return value has been filled in.
-            category.QuestionCategory_ID = Convert.ToInt64(_category_ID.Value);
-            myConnection.Close();
+            try
+            {
+                myCommand.ExecuteNonQuery();
+                // Read only after execution, when the return value has been filled in.
+                category.QuestionCategory_ID = Convert.ToInt64(_category_ID.Value);
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
@@ -126,8 +139,14 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@QuestionCategory_Archive", category.QuestionCategory_Archive);
 
             myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
+            try
+            {
+                myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
