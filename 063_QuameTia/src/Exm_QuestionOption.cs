@@ -33,9 +33,16 @@ namespace QuameTia
             SqlCommand command = new SqlCommand("DeleteExm_QuestionOption", connection);
             command.CommandType = CommandType.StoredProcedure;
             command.Parameters.AddWithValue("@QuestionOption_ID", QuestionOption_ID);
-            connection.Open();
-            int rowAffected = command.ExecuteNonQuery();
-            connection.Close();
+            int rowAffected;
+            try
+            {
+                connection.Open();
+                rowAffected = command.ExecuteNonQuery();
+            }
+            finally
+            {
+                connection.Close();
+            }
             return rowAffected;
         }
         /// <summary>
@@ -59,12 +66,18 @@ namespace QuameTia
             SqlParameter parameter = new SqlParameter("@RETURN_VALUE", SqlDbType.BigInt);
             parameter.Direction = ParameterDirection.ReturnValue;
             command.Parameters.Add(parameter);
-            connection.Open();
-            command.ExecuteNonQuery();
-            // The return parameter is read only after ExecuteNonQuery has completed; before that
-            // its Value is not yet filled.
-            option.QuestionOption_ID = Convert.ToInt64(parameter.Value);
-            connection.Close();
+            try
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+                // The return parameter is read only after ExecuteNonQuery has completed; before that
+                // its Value is not yet filled.
+                option.QuestionOption_ID = Convert.ToInt64(parameter.Value);
+            }
+            finally
+            {
+                connection.Close();
+            }
         }
         /// <summary>
         /// Lists every option of one question; an unknown question ID gives an empty list, not
