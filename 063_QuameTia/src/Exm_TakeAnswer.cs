@@ -51,19 +51,25 @@ namespace QuameTia
             command.CommandType = CommandType.StoredProcedure;
             command.Parameters.AddWithValue("@TakeAnswer_OnlineExamTake_Ref", answer.TakeAnswer_OnlineExamTake_Ref);
             command.Parameters.AddWithValue("@TakeAnswer_OnlineExamQuestion_Ref", answer.TakeAnswer_OnlineExamQuestion_Ref);
-            // When the option reference is null, AddWithValue leaves the parameter value null,
-            // which ADO.NET does not send as a database NULL.
-            command.Parameters.AddWithValue("@TakeAnswer_OnlineExamQuestionOption_Ref", answer.TakeAnswer_OnlineExamQuestionOption_Ref);
-            command.Parameters.AddWithValue("@TakeAnswer_AnswerText", answer.TakeAnswer_AnswerText);
+            // When the option reference is null, the parameter is given DBNull.Value, since a null
+            // parameter value is not sent by ADO.NET as a database NULL.
+            command.Parameters.AddWithValue("@TakeAnswer_OnlineExamQuestionOption_Ref", (object)answer.TakeAnswer_OnlineExamQuestionOption_Ref ?? DBNull.Value);
+            command.Parameters.AddWithValue("@TakeAnswer_AnswerText", (object)answer.TakeAnswer_AnswerText ?? DBNull.Value);
             SqlParameter parameter = new SqlParameter("@RETURN_VALUE", SqlDbType.BigInt);
             parameter.Direction = ParameterDirection.ReturnValue;
             command.Parameters.Add(parameter);
             connection.Open();
-            command.ExecuteNonQuery();
-            // Takes the new ID from the procedure's RETURN value, so that procedure must return
-            // the identity.
-            answer.TakeAnswer_ID = Convert.ToInt64(parameter.Value);
-            connection.Close();
+            try
+            {
+                command.ExecuteNonQuery();
+                // Takes the new ID from the procedure's RETURN value, so that procedure must return
+                // the identity.
+                answer.TakeAnswer_ID = Convert.ToInt64(parameter.Value);
+            }
+            finally
+            {
+                connection.Close();
+            }
         }
         /// <summary>
         /// Lists all answers of one exam attempt; an empty attempt gives an empty list.
