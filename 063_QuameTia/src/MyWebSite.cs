@@ -46,7 +46,7 @@ namespace QuameTia
         public MyWebSite() { }
 
         /// <summary>
-        /// This returns the static field, so on a missing row or an error it returns the previous
+        /// This starts from the static field, so on a missing row or an error it returns the previous
         /// company's unit, or 0 (rials) if none was ever read.
         /// </summary>
         public static int GetCompanyMoneyUnit(long Company_ID)
@@ -57,6 +57,7 @@ namespace QuameTia
             MyCommand.CommandType = CommandType.StoredProcedure;
 
             MyCommand.Parameters.AddWithValue("@Company_ID", Company_ID);
+            int Unit = MoneyUnit;
 
             try
             {
@@ -66,7 +67,8 @@ namespace QuameTia
                 {
                     // A NULL in Company_MoneyUnit makes Convert throw, and the catch then keeps
                     // the old value.
-                    MoneyUnit = Convert.ToInt32(myReader["Company_MoneyUnit"]);
+                    Unit = Convert.ToInt32(myReader["Company_MoneyUnit"]);
+                    MoneyUnit = Unit;
                 }
                 myReader.Close();
 
@@ -75,7 +77,7 @@ namespace QuameTia
             {
             }
             finally { MyConnection.Close(); }
-            return MoneyUnit;
+            return Unit;
         }
     }
 }
