@@ -47,9 +47,12 @@ namespace QuameTia
         {
             List<OnlineClass> resultList = new List<OnlineClass>();
 
-            // The connection and reader are closed only on the normal path. If Open, ExecuteReader
-            // or a conversion throws, both stay open until garbage collection.
+            // The connection and reader are closed in the finally block, also when Open,
+            // ExecuteReader or a conversion throws.
             SqlConnection con = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
+            SqlDataReader dreader = null;
+            try
+            {
 
             SqlCommand dcmd = new SqlCommand("SelectAllTeacherOnlineClass", con);
             dcmd.CommandType = CommandType.StoredProcedure;
@@ -62,7 +65,7 @@ namespace QuameTia
 
             con.Open();
 
-            SqlDataReader dreader = dcmd.ExecuteReader();
+            dreader = dcmd.ExecuteReader();
 
             while (dreader.Read())
             {
@@ -141,9 +144,14 @@ namespace QuameTia
                 resultList.Add(item);
             }
 
-            dreader.Close();
+            }
+            finally
+            {
+                if (dreader != null)
+                    dreader.Close();
 
-            con.Close();
+                con.Close();
+            }
 
             return resultList;
         }
