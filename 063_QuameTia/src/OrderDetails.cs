@@ -48,9 +48,9 @@ namespace QuameTia
             dcmd.Parameters.AddWithValue("@OrderDtl_UnitPrice", orderDetail.OrderDtl_UnitPrice);
             dcmd.Parameters.AddWithValue("@OrderDtl_Discount", orderDetail.OrderDtl_Discount);
             // AddWithValue with a null string sends no value, and SQL Server then reports the
-            // parameter as expected but not supplied. A null description therefore makes the call
-            // throw unless the caller sets one.
-            dcmd.Parameters.AddWithValue("@OrderDtl_Description", orderDetail.OrderDtl_Description);
+            // parameter as expected but not supplied. A null description is therefore sent as
+            // DBNull.Value instead.
+            dcmd.Parameters.AddWithValue("@OrderDtl_Description", (object)orderDetail.OrderDtl_Description ?? DBNull.Value);
             dcmd.Parameters.AddWithValue("@OrderDtl_AddedTax", orderDetail.OrderDtl_AddedTax);
 
             // The ReturnValue parameter can sit anywhere in the collection. It is matched by
@@ -87,7 +87,7 @@ namespace QuameTia
             dcmd.Parameters.AddWithValue("@OrderDtl_Count", orderDetail.OrderDtl_Count);
             dcmd.Parameters.AddWithValue("@OrderDtl_UnitPrice", orderDetail.OrderDtl_UnitPrice);
             dcmd.Parameters.AddWithValue("@OrderDtl_Discount", orderDetail.OrderDtl_Discount);
-            dcmd.Parameters.AddWithValue("@OrderDtl_Description", orderDetail.OrderDtl_Description);
+            dcmd.Parameters.AddWithValue("@OrderDtl_Description", (object)orderDetail.OrderDtl_Description ?? DBNull.Value);
             dcmd.Parameters.AddWithValue("@OrderDtl_AddedTax", orderDetail.OrderDtl_AddedTax);
 
             con.Open();
