@@ -81,9 +81,8 @@ namespace QuameTia
             // An empty list, never null, comes back when the filters match nothing.
             List<Orders> lst = new List<Orders>();
 
-            // Conn and Reader are closed only when every step succeeds. An exception from Open,
-            // ExecuteReader or a Convert call skips both Close calls and leaves the connection
-            // open until it is collected.
+            // Conn and Reader are closed in the finally block below, whether or not reading
+            // succeeds.
             SqlConnection Conn = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
             SqlCommand Command = new SqlCommand("SelectAllOrders", Conn);
             Command.CommandType = CommandType.StoredProcedure;
@@ -115,7 +114,10 @@ namespace QuameTia
             }
             Conn.Open();
 
-            SqlDataReader Reader = Command.ExecuteReader();
+            SqlDataReader Reader = null;
+            try
+            {
+                Reader = Command.ExecuteReader();
 
             while (Reader.Read())
             {
@@ -232,9 +234,15 @@ namespace QuameTia
                 lst.Add(r);
             }
 
-            Reader.Close();
-
-            Conn.Close();
+            }
+            finally
+            {
+                if (Reader != null)
+                {
+                    Reader.Close();
+                }
+                Conn.Close();
+            }
 
             return lst;
         }
@@ -278,7 +286,10 @@ namespace QuameTia
             }
             Conn.Open();
 
-            SqlDataReader Reader = Command.ExecuteReader();
+            SqlDataReader Reader = null;
+            try
+            {
+                Reader = Command.ExecuteReader();
 
             // An empty result gives 0. Convert.ToInt32 would throw if the first column held
             // DBNull.
@@ -287,9 +298,15 @@ namespace QuameTia
                 Count = Convert.ToInt32(Reader[0]);
             }
 
-            Reader.Close();
-
-            Conn.Close();
+            }
+            finally
+            {
+                if (Reader != null)
+                {
+                    Reader.Close();
+                }
+                Conn.Close();
+            }
 
             return Count;
         }
@@ -309,10 +326,16 @@ namespace QuameTia
             SqlDataAdapter da = new SqlDataAdapter(Command);
 
             // da.Fill would open and close the connection itself. Because it is opened here, the
-            // explicit Close is needed, and it is skipped if Fill throws.
+            // explicit Close is needed, and it runs in a finally block even if Fill throws.
             Conn.Open();
-            da.Fill(dt);
-            Conn.Close();
+            try
+            {
+                da.Fill(dt);
+            }
+            finally
+            {
+                Conn.Close();
+            }
             return dt;
         }
 
@@ -330,7 +353,10 @@ namespace QuameTia
             Command.Parameters.AddWithValue("@Order_ID", Order_ID);
             Conn.Open();
 
-            SqlDataReader Reader = Command.ExecuteReader();
+            SqlDataReader Reader = null;
+            try
+            {
+                Reader = Command.ExecuteReader();
 
             // Only the first row is read; any further rows the procedure returns are ignored.
             if (Reader.Read())
@@ -439,10 +465,15 @@ namespace QuameTia
                     r.Branch_Name = Convert.ToString(Reader["Branch_Name"]);
                 }
             }
-
-            Reader.Close();
-
-            Conn.Close();
+            }
+            finally
+            {
+                if (Reader != null)
+                {
+                    Reader.Close();
+                }
+                Conn.Close();
+            }
 
             return r;
         }
@@ -461,7 +492,10 @@ namespace QuameTia
             Command.Parameters.AddWithValue("@Order_ID", Order_ID);
             Conn.Open();
 
-            SqlDataReader Reader = Command.ExecuteReader();
+            SqlDataReader Reader = null;
+            try
+            {
+                Reader = Command.ExecuteReader();
 
             // Again, a missing order yields Order_ID 0 with all totals at 0, which looks the same
             // as a paid-up order with no charges.
@@ -501,10 +535,15 @@ namespace QuameTia
                     r.Order_ID = Convert.ToInt64(Reader["Order_ID"]);
                 }
             }
-
-            Reader.Close();
-
-            Conn.Close();
+            }
+            finally
+            {
+                if (Reader != null)
+                {
+                    Reader.Close();
+                }
+                Conn.Close();
+            }
 
             return r;
         }
