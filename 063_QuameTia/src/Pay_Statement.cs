@@ -103,8 +103,8 @@ namespace QuameTia
         
         /// <summary>
         /// Gives the highest statement number in the branch; the next number is usually this value
-        /// plus one (for example, 41 gives 42). An empty result set leaves 0, but a NULL in the
-        /// first column makes Convert.ToInt64 return 0 as well. The reader is not closed explicitly
+        /// plus one (for example, 41 gives 42). An empty result set leaves 0, and a NULL in the
+        /// first column leaves 0 as well. The reader is not closed explicitly
         /// and is released only when the connection closes.
         /// </summary>
         public static Int64 SelectPay_StatementMaxNumber(Int64 Statement_Branch_Ref)
@@ -121,7 +121,8 @@ namespace QuameTia
             SqlDataReader myDataReader = myCommand.ExecuteReader();
             if (myDataReader.Read())
             {
-                retVal = Convert.ToInt64(myDataReader[0]);
+                if (!myDataReader.IsDBNull(0))
+                    retVal = Convert.ToInt64(myDataReader[0]);
             }
             myConnection.Close();
 
