@@ -468,9 +468,9 @@ namespace QuameTia
                 return 0;
             }
 
-            // The helper already adds one to the maximum, and this line adds another. A stored
-            // maximum of 7 therefore gives a Cash_Number of 9.
-            Int64 Cash_Number = Payment.SelectCsh_CashMaxNumber(Cash_Branch_Ref, Year_Ref) + 1;
+            // The helper already adds one to the maximum. A stored
+            // maximum of 7 therefore gives a Cash_Number of 8.
+            Int64 Cash_Number = Payment.SelectCsh_CashMaxNumber(Cash_Branch_Ref, Year_Ref);
 
             // A missing credit charge place is allowed; the receipt is then saved with no charge
             // place.
