@@ -104,9 +104,12 @@ namespace QuameTia
 
             con.Open();
 
+            SqlDataReader dataReader = null;
+            try
+            {
             // Every column named below must exist in the result set; the reader indexer throws for
             // a missing name, so the procedure and this mapping have to change together.
-            SqlDataReader dataReader = command.ExecuteReader();
+            dataReader = command.ExecuteReader();
 
             while (dataReader.Read())
             {
@@ -229,11 +232,15 @@ namespace QuameTia
                 // Rows are added in the order the procedure returns them; no sorting is done here.
                 ls.Add(ci);
             }
-            // Close is reached only if no exception occurs above; a failure during reading leaves
-            // the reader and connection open.
-            dataReader.Close();
+            }
+            finally
+            {
+                // Close is reached whether or not an exception occurs above.
+                if (dataReader != null)
+                    dataReader.Close();
 
-            con.Close();
+                con.Close();
+            }
 
             return ls;
 
@@ -287,8 +294,14 @@ namespace QuameTia
             // Opened explicitly, so Fill leaves the connection open and the following Close is
             // what releases it.
             con.Open();
-            adp.Fill(dt);
-            con.Close();
+            try
+            {
+                adp.Fill(dt);
+            }
+            finally
+            {
+                con.Close();
+            }
 
             return dt;
         }
@@ -312,7 +325,10 @@ namespace QuameTia
 
             con.Open();
 
-            SqlDataReader dataReader = command.ExecuteReader();
+            SqlDataReader dataReader = null;
+            try
+            {
+            dataReader = command.ExecuteReader();
 
             // Only the first row is mapped. Payable, PricePaying and Remained are not read here,
             // so on this path they stay zero even when the procedure returns them.
@@ -418,9 +434,14 @@ namespace QuameTia
                     ci.CustomerBranchRel_Code = Convert.ToString(dataReader["CustomerBranchRel_Code"]);
 
             }
-            dataReader.Close();
+            }
+            finally
+            {
+                if (dataReader != null)
+                    dataReader.Close();
 
-            con.Close();
+                con.Close();
+            }
 
             return ci;
 
@@ -446,8 +467,14 @@ namespace QuameTia
             SqlDataAdapter adp = new SqlDataAdapter(command);
 
             con.Open();
-            adp.Fill(dt);
-            con.Close();
+            try
+            {
+                adp.Fill(dt);
+            }
+            finally
+            {
+                con.Close();
+            }
 
             return dt;
         }
