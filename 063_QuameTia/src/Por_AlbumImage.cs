@@ -31,11 +31,17 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@AlbumImage_ID", AlbumImage_ID);
             myConnection.Open();
-            // This is the server-reported affected-row count. It is -1 when the procedure
-            // suppresses row counts, so it can't be relied on as a found or not-found flag.
-            int f = myCommand.ExecuteNonQuery();
-            myConnection.Close();
-            return f;
+            try
+            {
+                // This is the server-reported affected-row count. It is -1 when the procedure
+                // suppresses row counts, so it can't be relied on as a found or not-found flag.
+                int f = myCommand.ExecuteNonQuery();
+                return f;
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
@@ -57,11 +63,17 @@ namespace QuameTia
 
             myCommand.Parameters.Add(returnValue);
             myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            // The new image ID is read from the procedure's return value after execution and
-            // passed back through the ref argument. It is 0 if the procedure returns nothing.
-            img.AlbumImage_ID = Convert.ToInt64(returnValue.Value);
-            myConnection.Close();
+            try
+            {
+                myCommand.ExecuteNonQuery();
+                // The new image ID is read from the procedure's return value after execution and
+                // passed back through the ref argument. It is 0 if the procedure returns nothing.
+                img.AlbumImage_ID = Convert.ToInt64(returnValue.Value);
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
@@ -78,8 +90,14 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@AlbumImage_Title", img.AlbumImage_Title);
             myCommand.Parameters.AddWithValue("@AlbumImage_Path", img.AlbumImage_Path);
             myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
+            try
+            {
+                myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
@@ -96,7 +114,10 @@ namespace QuameTia
 
             myConnection.Open();
 
-            SqlDataReader myDataReader = myCommand.ExecuteReader();
+            SqlDataReader myDataReader = null;
+            try
+            {
+            myDataReader = myCommand.ExecuteReader();
             while (myDataReader.Read())
             {
                 Por_AlbumImage prog = new Por_AlbumImage();
@@ -110,8 +131,12 @@ namespace QuameTia
                 alphabeticalKeysList.Add(prog);
             }
 
-            myDataReader.Close();
-            myConnection.Close();
+            }
+            finally
+            {
+                if (myDataReader != null) { myDataReader.Close(); }
+                myConnection.Close();
+            }
 
             return alphabeticalKeysList;
         }
@@ -128,7 +153,10 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@AlbumImage_ID", AlbumImage_ID);
             myConnection.Open();
 
-            SqlDataReader myDataReader = myCommand.ExecuteReader();
+            SqlDataReader myDataReader = null;
+            try
+            {
+            myDataReader = myCommand.ExecuteReader();
             if (myDataReader.Read())
             {
                 if (myDataReader["AlbumImage_ID"] != DBNull.Value) { prog.AlbumImage_ID = Convert.ToInt64(myDataReader["AlbumImage_ID"]); }
@@ -136,10 +164,14 @@ namespace QuameTia
                 if (myDataReader["AlbumImage_Title"] != DBNull.Value) { prog.AlbumImage_Title = Convert.ToString(myDataReader["AlbumImage_Title"]); }
                 if (myDataReader["AlbumImage_Path"] != DBNull.Value) { prog.AlbumImage_Path = Convert.ToString(myDataReader["AlbumImage_Path"]); }
             }
-            // The reader is closed before the connection, matching the order used elsewhere in
-            // this library.
-            myDataReader.Close();
-            myConnection.Close();
+            }
+            finally
+            {
+                // The reader is closed before the connection, matching the order used elsewhere in
+                // this library.
+                if (myDataReader != null) { myDataReader.Close(); }
+                myConnection.Close();
+            }
             return prog;
         }
 
