@@ -173,16 +173,15 @@ namespace QuameTia
                 }
                 if (reader["BasketDtl_Salary"] != DBNull.Value)
                 {
-                    // Salary is a decimal property but is read through Convert.ToInt32, so a
-                    // stored value of 12.75 comes back as 13 and anything beyond the Int32 range
-                    // throws.
-                    basketDtl.BasketDtl_Salary = Convert.ToInt32(reader["BasketDtl_Salary"]);
+                    // Salary is a decimal property and is read through Convert.ToDecimal, so a
+                    // stored value of 12.75 comes back as 12.75.
+                    basketDtl.BasketDtl_Salary = Convert.ToDecimal(reader["BasketDtl_Salary"]);
                 }
                 if (reader["BasketDtl_SessionSalary"] != DBNull.Value)
                 {
-                    // The same Int32 conversion rounds the per-session price, for example 4.5
-                    // becomes 4 under banker's rounding.
-                    basketDtl.BasketDtl_SessionSalary = Convert.ToInt32(reader["BasketDtl_SessionSalary"]);
+                    // The same decimal conversion keeps the per-session price, for example 4.5
+                    // stays 4.5.
+                    basketDtl.BasketDtl_SessionSalary = Convert.ToDecimal(reader["BasketDtl_SessionSalary"]);
                 }
                 if (reader["BasketDtl_SessionCount"] != DBNull.Value)
                 {
