@@ -53,9 +53,8 @@ namespace QuameTia
             sqlcom.CommandType = CommandType.StoredProcedure;
             sqlcom.Parameters.AddWithValue("@Contact_Company_Ref", contact.Contact_Company_Ref);
             // Contact_Branch_Ref is nullable; AddWithValue with a C# null adds a parameter with no
-            // value, not DBNull.Value, so the call depends on how the provider and procedure treat
-            // that.
-            sqlcom.Parameters.AddWithValue("@Contact_Branch_Ref", contact.Contact_Branch_Ref);
+            // value, so a null is sent as DBNull.Value instead.
+            sqlcom.Parameters.AddWithValue("@Contact_Branch_Ref", (object)contact.Contact_Branch_Ref ?? DBNull.Value);
             sqlcom.Parameters.AddWithValue("@Contact_FullName", contact.Contact_FullName);
             sqlcom.Parameters.AddWithValue("@Contact_Email", contact.Contact_Email);
             sqlcom.Parameters.AddWithValue("@Contact_Phone", contact.Contact_Phone);
@@ -66,8 +65,8 @@ namespace QuameTia
             sqlcom.Parameters.AddWithValue("@Contact_Answered", contact.Contact_Answered);
             // Contact_AnswerDate and Contact_AnswerText can be null before an answer exists; they
             // go through AddWithValue the same way as the branch reference.
-            sqlcom.Parameters.AddWithValue("@Contact_AnswerDate", contact.Contact_AnswerDate);
-            sqlcom.Parameters.AddWithValue("@Contact_AnswerText", contact.Contact_AnswerText);
+            sqlcom.Parameters.AddWithValue("@Contact_AnswerDate", (object)contact.Contact_AnswerDate ?? DBNull.Value);
+            sqlcom.Parameters.AddWithValue("@Contact_AnswerText", (object)contact.Contact_AnswerText ?? DBNull.Value);
             sqlcom.Parameters.AddWithValue("@Contact_Type", contact.Contact_Type);
             // The procedure's RETURN value carries the new Contact_ID, and this parameter captures
             // it.
@@ -75,11 +74,17 @@ namespace QuameTia
             p.Direction = ParameterDirection.ReturnValue;
             sqlcom.Parameters.Add(p);
             sqlcon.Open();
-            sqlcom.ExecuteNonQuery();
-            // The return value can only be read after ExecuteNonQuery completes. If the procedure
-            // returns no value, Convert.ToInt64 turns a null into 0.
-            contact.Contact_ID = Convert.ToInt64(p.Value);
-            sqlcon.Close();
+            try
+            {
+                sqlcom.ExecuteNonQuery();
+                // The return value can only be read after ExecuteNonQuery completes. If the procedure
+                // returns no value, Convert.ToInt64 turns a null into 0.
+                contact.Contact_ID = Convert.ToInt64(p.Value);
+            }
+            finally
+            {
+                sqlcon.Close();
+            }
         }
 
         /// <summary>
@@ -100,8 +105,8 @@ namespace QuameTia
             sqlcom.Parameters.AddWithValue("@Contact_Date", contact.Contact_Date);
             sqlcom.Parameters.AddWithValue("@Contact_Read", contact.Contact_Read);
             sqlcom.Parameters.AddWithValue("@Contact_Answered", contact.Contact_Answered);
-            sqlcom.Parameters.AddWithValue("@Contact_AnswerDate", contact.Contact_AnswerDate);
-            sqlcom.Parameters.AddWithValue("@Contact_AnswerText", contact.Contact_AnswerText);
+            sqlcom.Parameters.AddWithValue("@Contact_AnswerDate", (object)contact.Contact_AnswerDate ?? DBNull.Value);
+            sqlcom.Parameters.AddWithValue("@Contact_AnswerText", (object)contact.Contact_AnswerText ?? DBNull.Value);
             sqlcom.Parameters.AddWithValue("@Contact_Type", contact.Contact_Type);
             sqlcon.Open();
             sqlcom.ExecuteNonQuery();
