@@ -323,7 +323,7 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
 
     private void BypassCertificateError()
     {
-        ServicePointManager.ServerCertificateValidationCallback += delegate(object sender1, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        ServicePointManager.ServerCertificateValidationCallback = delegate(object sender1, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
             return sslPolicyErrors == SslPolicyErrors.None;
         };
