@@ -402,7 +402,7 @@ public partial class Guest_SamanCallbackWait : System.Web.UI.Page
     private void BypassCertificateError()
     {
         ServicePointManager.ServerCertificateValidationCallback
-            += delegate (object sender1, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+            = delegate (object sender1, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
             {
                 return sslPolicyErrors == SslPolicyErrors.None;
             };
