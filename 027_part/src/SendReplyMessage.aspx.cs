@@ -38,6 +38,11 @@ public partial class Teachers_SendReplyMessage : System.Web.UI.Page
 		
         if (Request.Files.Count > 0 && Request.Files[0].ContentLength > 0)
         {
+            if (ClassAttachment.IsServerExecutable(Request.Files[0].FileName))
+            {
+                Response.Write("<span style='color:red;'>نوع فایل مجاز نیست</span>");
+                return;
+            }
 			ImagePath = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + System.IO.Path.GetFileName(Request.Files[0].FileName);
             Request.Files[0].SaveAs(Server.MapPath("../" + ImagePath));
             ViewState["ImagePath"] = ImagePath;
