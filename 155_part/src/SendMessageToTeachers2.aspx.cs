@@ -43,6 +43,11 @@ public partial class Admin_SendMessageToTeachers2 : System.Web.UI.Page
 
         if (Request.Files.Count > 0)
         {
+            if (ClassAttachment.IsServerExecutable(Request.Files[0].FileName))
+            {
+                Response.Write("<span style='color:red;'>نوع فایل مجاز نیست</span>");
+                return;
+            }
             Image = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + System.IO.Path.GetFileName(Request.Files[0].FileName);
             Request.Files[0].SaveAs(Server.MapPath("../" + Image));
             ViewState["ImagePath"] = Image;
