@@ -227,6 +227,8 @@ namespace Solmedex.Tests
         [Theory]
         [InlineData("/Guest/SaderatCallbackReg.aspx?paymentId={0}&referenceId=77&resultCode=100", "Registration", "تراکنش مورد نظر یافت نشد")]
         [InlineData("/Guest/SaderatCallbackExam.aspx?paymentId={0}&referenceId=77&resultCode=100", "PExamStudents", "تراکنش مورد نظر یافت نشد")]
+        [InlineData("/Guest/SaderatCallbackReg.aspx?paymentId={0}&referenceId={1}&resultCode=100", "Registration", "مبلغ پرداختی با مبلغ سفارش مطابقت ندارد")]
+        [InlineData("/Guest/SaderatCallbackExam.aspx?paymentId={0}&referenceId={1}&resultCode=100", "PExamStudents", "مبلغ پرداختی با مبلغ سفارش مطابقت ندارد")]
         [InlineData("/Guest/SamanCallbackWait.aspx?RefNum=77&ResNum={0}&State=OK", "WaitList", "خريد شما تاييد نگرييد")]
         [InlineData("/Guest/SamanCallbackExam.aspx?RefNum=77&ResNum={0}&State=OK", "PExamStudents", "خريد شما تاييد نگرييد")]
         [InlineData("/Guest/ZarinCallBackWait.aspx?Authority=A1&OrderID={0}&Status=OK", "WaitList", "هيچ نوع عمليات مالي براي اين تراكنش يافت نشد")]
@@ -249,7 +251,16 @@ namespace Solmedex.Tests
             object gateway = WebFormsSite.Scalar("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref) values (@s, 2, 0); select SCOPE_IDENTITY()", ("@s", school));
             object order = WebFormsSite.Scalar("insert into EPayments (SchoolID, TableName, TableKey1, TableKey2, Amount, PayDate, GetID) values (@s, @t, '-900005', '', 125000, @d, @g); select SCOPE_IDENTITY()",
                 ("@s", school), ("@t", table), ("@d", DateTime.Today), ("@g", Convert.ToInt32(gateway)));
-            var page = site.Open(string.Format(path, order));
+            // {1}: a payment of less than the order's amount, which the bank (its stand-in) reports paid.
+            string paid = "";
+            if (path.Contains("{1}"))
+            {
+                var bank = new System.Net.Http.HttpClient();
+                string answer = bank.PostAsync("http://127.0.0.1:8090/", new System.Net.Http.StringContent("<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><MakeToken><amount>1000</amount></MakeToken></s:Body></s:Envelope>", System.Text.Encoding.UTF8, "text/xml")).Result.Content.ReadAsStringAsync().Result;
+                paid = System.Text.RegularExpressions.Regex.Match(answer, "token>(\\d+)<").Groups[1].Value;
+                Assert.StartsWith("paid", bank.GetStringAsync("http://127.0.0.1:8090/bank/control/paid?token=" + paid).Result);
+            }
+            var page = site.Open(string.Format(path, order, paid));
             Assert.Contains(refusal, page.Html);
             Assert.Equal(false, Scalar("select Confirmed from EPayments where OrderID = @o", school, ("@o", Convert.ToInt32(order))));
         }
