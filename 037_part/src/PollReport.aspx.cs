@@ -191,6 +191,8 @@ public partial class Admin_PollReport : System.Web.UI.Page
             ddlLevelGroup.DataBind();
             ddlLevelGroup.Enabled = true;
             ddlLevelGroup.Items.Insert(0, new ListItem("همه گروه های دروس", "-1"));
+            ddlLevel.Items.Clear();
+            ddlLevel.Items.Insert(0, new ListItem("همه دروس", "-1"));
 
 
 
