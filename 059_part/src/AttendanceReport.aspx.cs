@@ -189,6 +189,9 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
                 // reason.
                 ddlLevelGroup.Items.Insert(0, new ListItem("همه گروه های دروس", "0"));
             }
+
+            ddlLevel.Items.Clear();
+            ddlLevel.Items.Insert(0, new ListItem("همه دروس", "0"));
         }
     }
 
