@@ -180,7 +180,8 @@ namespace Solmedex.Controllers
 
                                 default:
                                     {
-                                        error = false;
+                                        error = true;
+                                        errorMsg = "خطا در پردازش رسید دیجیتالی در نتیجه خرید شما تایید نگریید";
                                         break;
                                     }
                             }
