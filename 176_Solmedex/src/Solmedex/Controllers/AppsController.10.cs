@@ -184,7 +184,10 @@ namespace Solmedex.Controllers
                                 err = true;
                                 errStr = "خطا در پردازش رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                                 break;
-                            default: err = false; break;
+                            default:
+                                err = true;
+                                errStr = "خطا در پردازش رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
+                                break;
                         }
                     }
                     catch (Exception)
