@@ -63,6 +63,7 @@ public partial class Guest_SamanCallbackWait : System.Web.UI.Page
             {
                 lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                 lblMessage.Visible = true;
+                myConnection.Close();
                 return;
             }
 
