@@ -85,6 +85,7 @@ public partial class Guest_SamanCallbackExam : System.Web.UI.Page
             {
                 lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                 lblMessage.Visible = true;
+                DBConnection.Close();
                 return;
             }
             DBConnection.Close();
