@@ -80,6 +80,7 @@ public partial class Guest_SaderatCallbackExam : System.Web.UI.Page
             {
                 lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                 lblMessage.Visible = true;
+                cnn.Close();
                 return;
             }
             cnn.Close();
