@@ -66,6 +66,7 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
             {
                 lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                 lblMessage.Visible = true;
+                conn.Close();
                 return;
             }
             conn.Close();
