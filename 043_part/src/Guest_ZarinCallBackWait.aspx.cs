@@ -94,6 +94,7 @@ public class Guest_ZarinCallBackWait : System.Web.UI.Page, System.Web.SessionSta
                 {
                     lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                     lblMessage.Visible = true;
+                    myConnection.Close();
                     return;
                 }
                 myConnection.Close();
