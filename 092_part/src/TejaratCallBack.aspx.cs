@@ -77,6 +77,7 @@ public class Students_TejaratCallBack : System.Web.UI.Page {
             {
                 lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                 lblMessage.Visible = true;
+                conn.Close();
                 return;
             }
 
