@@ -168,6 +168,10 @@ namespace Solmedex.Tests
             page = page.Post("btnReg", new Dictionary<string, string> { ["rbClass_0"] = "rbClass", ["chkAbsents"] = "on", ["pdBeginDate"] = "1403/01/01", ["pdEndDate"] = "1403/01/02" });
             Assert.Equal("1", page.Text("lblCount"));
             Assert.Contains("0099887766", page.Text("attendance"));
+            // A school with no grades yet opens the report too.
+            var empty = new WebFormsSite();
+            empty.SignInAdmin(WebFormsSite.NewSchool(), 105);
+            Assert.Contains("همه دروس", empty.Open("/Admin/AttendanceReport.aspx").Html);
         }
 
         [Theory]
