@@ -414,7 +414,14 @@ public partial class Admin_SendMsgToStudents : System.Web.UI.Page
         ViewState["ImagePath"] = imgPath;
         if (FileUpload1.HasFile)
         {
-            imgPath = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + FileUpload1.FileName;
+            string uploadName = System.IO.Path.GetFileName(FileUpload1.FileName).TrimEnd('.', ' ');
+            if (ClassAttachment.IsServerExecutable(uploadName))
+            {
+                lblmessage.Text = "این نوع فایل پیوست مجاز نیست";
+                errBox2.Visible = true;
+                return;
+            }
+            imgPath = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + uploadName;
             FileUpload1.SaveAs(Server.MapPath("../" + imgPath));
             ViewState["ImagePath"] = imgPath;
         }
