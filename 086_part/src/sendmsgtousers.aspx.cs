@@ -216,7 +216,14 @@ public partial class Teachers_SendMsgToUsers : System.Web.UI.Page
         ViewState["ImagePath"] = mfileName;
         if (FileUpload1.HasFile == true)
         {
-            mfileName = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + FileUpload1.FileName;
+            string uploadName = System.IO.Path.GetFileName(FileUpload1.FileName).TrimEnd('.', ' ');
+            if (ClassAttachment.IsServerExecutable(uploadName))
+            {
+                lblmessage.Text = "این نوع فایل پیوست مجاز نیست";
+                errBox2.Visible = true;
+                return;
+            }
+            mfileName = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + uploadName;
 
             FileUpload1.SaveAs(Server.MapPath(@"../" + mfileName));
             ViewState["ImagePath"] = mfileName;
