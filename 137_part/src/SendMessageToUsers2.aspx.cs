@@ -30,7 +30,13 @@ public partial class Teachers_SendMessageToUsers2 : System.Web.UI.Page
         ViewState["ImagePath"] = ImagePath;
         if (Request.Files.Count > 0 && Request.Files[0].ContentLength > 0)
         {
-            ImagePath = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + System.IO.Path.GetFileName(Request.Files[0].FileName);
+            string uploadName = System.IO.Path.GetFileName(Request.Files[0].FileName).TrimEnd('.', ' ');
+            if (ClassAttachment.IsServerExecutable(uploadName))
+            {
+                Response.Write("این نوع فایل پیوست مجاز نیست");
+                return;
+            }
+            ImagePath = "Images/Attachments/" + DateTimeFunctions.GetNow() + "_" + uploadName;
             Request.Files[0].SaveAs(Server.MapPath("../" + ImagePath));
             ViewState["ImagePath"] = ImagePath;
         }
