@@ -201,6 +201,17 @@ begin
   return 0;
 end $$;
 
+-- UnlockUser: 0 done, 1 user not found. The failure counts start again.
+create function aspnet_Membership_UnlockUser(ApplicationName text, UserName text)
+returns integer language plpgsql as $$
+#variable_conflict use_variable
+begin
+  update aspnet_Membership m set IsLockedOut = false, LastLockoutDate = '1754-01-01', FailedPasswordAttemptCount = 0,
+    FailedPasswordAttemptWindowStart = '1754-01-01', FailedPasswordAnswerAttemptCount = 0,
+    FailedPasswordAnswerAttemptWindowStart = '1754-01-01' where m.UserId = aspnet_UserId(ApplicationName, UserName);
+  return case when found then 0 else 1 end;
+end $$;
+
 -- 0 done, 1 user not found, 7 e-mail taken (UniqueEmail).
 create function aspnet_Membership_UpdateUser(ApplicationName text, UserName text, Email text = null, Comment text = null,
   IsApproved boolean = true, LastLoginDate timestamp = null, LastActivityDate timestamp = null,
