@@ -384,6 +384,11 @@ namespace Solmedex.Tests
             Assert.Contains(name, user.Get("/Branch/Student/RFID/Search?Customer_RFID=R" + code));
             Assert.Contains("<input type=\"checkbox\" data-student value=\"" + id + "\" />", user.Get(page));   // the students shown are ticked; the forms' script joins the ticks into CustomerList
             Assert.Equal("پیام فرستاده شد", user.Send(page, "/Branch/Student/Message", "CustomerList", id.ToString(), "Message_Subject", "S" + code, "Message_Body", "hello"));
+            // Its account locked after failed sign-ins: the list still shows it and the branch saves its row as rendered.
+            using (var db = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            using (var locking = new System.Data.SqlClient.SqlCommand("update aspnet_Membership set IsLockedOut = true where UserId = @p0", db))
+            { locking.Parameters.AddWithValue("@p0", System.Web.Security.Membership.GetUser(name).ProviderUserKey); db.Open(); locking.ExecuteNonQuery(); }
+            Assert.Contains("اطلاعات ثبت شد.", user.Send(page, "/Branch/Student/Register", "=Customer_ID", id.ToString(), "Customer_Description", "locked"));
         });
 
         [Fact]
