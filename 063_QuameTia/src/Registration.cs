@@ -1517,8 +1517,8 @@ namespace QuameTia
             if (Registration_Student_Ref.HasValue) myCommand.Parameters.AddWithValue("@Registration_Student_Ref", Registration_Student_Ref);
             if (Class_Teacher_Ref.HasValue) myCommand.Parameters.AddWithValue("@Class_Teacher_Ref", Class_Teacher_Ref);
             if (Registration_Exam_Ref.HasValue) myCommand.Parameters.AddWithValue("@Registration_Exam_Ref", Registration_Exam_Ref);
-            // The char is passed as a one-character parameter and is only sent when set.
-            if (Registration_Condition.HasValue) myCommand.Parameters.AddWithValue("@Registration_Condition", Registration_Condition);
+            // The char is sent as a one-character string parameter and only when set.
+            if (Registration_Condition.HasValue) myCommand.Parameters.AddWithValue("@Registration_Condition", Registration_Condition.Value.ToString());
             myConnection.Open();
             SqlDataReader myReader = myCommand.ExecuteReader();
             if (myReader.Read())
@@ -1566,7 +1566,7 @@ namespace QuameTia
             if (Registration_Student_Ref.HasValue) myCommand.Parameters.AddWithValue("@Registration_Student_Ref", Registration_Student_Ref);
             if (Class_Teacher_Ref.HasValue) myCommand.Parameters.AddWithValue("@Class_Teacher_Ref", Class_Teacher_Ref);
             if (Registration_Exam_Ref.HasValue) myCommand.Parameters.AddWithValue("@Registration_Exam_Ref", Registration_Exam_Ref);
-            if (Registration_Condition.HasValue) myCommand.Parameters.AddWithValue("@Registration_Condition", Registration_Condition);
+            if (Registration_Condition.HasValue) myCommand.Parameters.AddWithValue("@Registration_Condition", Registration_Condition.Value.ToString());
             myCommand.Parameters.AddWithValue("@PageNo", PageNo);
             myCommand.Parameters.AddWithValue("@RowCount", RowCount);
 
@@ -1763,7 +1763,7 @@ namespace QuameTia
             if (Registration_Student_Ref.HasValue) myCommand.Parameters.AddWithValue("@Registration_Student_Ref", Registration_Student_Ref);
             if (Class_Teacher_Ref.HasValue) myCommand.Parameters.AddWithValue("@Class_Teacher_Ref", Class_Teacher_Ref);
             if (Registration_Exam_Ref.HasValue) myCommand.Parameters.AddWithValue("@Registration_Exam_Ref", Registration_Exam_Ref);
-            if (Registration_Condition.HasValue) myCommand.Parameters.AddWithValue("@Registration_Condition", Registration_Condition);
+            if (Registration_Condition.HasValue) myCommand.Parameters.AddWithValue("@Registration_Condition", Registration_Condition.Value.ToString());
             myCommand.Parameters.AddWithValue("@PageNo", PageNo);
             myCommand.Parameters.AddWithValue("@RowCount", RowCount);
             SqlDataAdapter myDataAdapter = new System.Data.SqlClient.SqlDataAdapter(myCommand);
