@@ -106,7 +106,7 @@ namespace Solmedex.Tests
         /// <summary>A free exam for one: a new applicant made on its page is offered to take it; a customer picked on its page registers, a second
         /// is refused until the first is canceled, the first can't come back; the first is assessed in a course picked on its row (the branch's
         /// assessment search finds it); both takers' scores are entered on the score page (found by its exam) and a part calculated from its formula,
-        /// then deleted; their attendance is ticked; its sessions are made and deleted.</summary>
+        /// then deleted; their attendance is ticked; its sessions are made and deleted; assessed again in a session, the first keeps it.</summary>
         [Fact]
         public void FreeExamKeepsRegistrationsScoresAndSessions() => SignedIn.Run(() =>
         {
@@ -183,6 +183,15 @@ namespace Solmedex.Tests
             Assert.Contains("<td>09:00</td>", html);
             Assert.Contains("<td>09:30</td>", html);
             Assert.DoesNotContain("<td>09:30</td>", user.Get("/Branch/FreeExam/Sessions/DeleteAll/" + id + "?returnUrl=/Branch/FreeExam/Sessions/" + id));
+
+            // Assessed again, a registration held in a session keeps its session.
+            var session = new Edu_FreeExamSession { FreeExamSession_FreeExam_Ref = long.Parse(id), FreeExamSession_Date = DateTime.Now, FreeExamSession_BeginTime = "10:00", FreeExamSession_EndTime = "10:30", FreeExamSession_Description = "" };
+            Edu_FreeExamSession.InsertEdu_FreeExamSession(ref session);
+            var held = Edu_FreeExamDtl.SelectEdu_FreeExamDtl(long.Parse(first));
+            held.FreeExamDtl_FreeExamSession_Ref = session.FreeExamSession_ID;
+            Edu_FreeExamDtl.UpdateEdu_FreeExamDtl(held);
+            Assert.Contains("ارزیابی ثبت شد.", user.Send("/Branch/FreeExam/Details/" + id, "/Details/Assessment", "=FreeExamDtl_ID", first, "FreeExamDtl_AssessmentDate", "1403/02/03"));
+            Assert.Equal(session.FreeExamSession_ID.ToString(), Scalar("select FreeExamDtl_FreeExamSession_Ref from Edu_FreeExamDtl where FreeExamDtl_ID = @p0", long.Parse(first)));
         });
 
         /// <summary>A staff member's message reaches a colleague's inbox, opens, is answered and deleted; one without a recipient is refused.</summary>
