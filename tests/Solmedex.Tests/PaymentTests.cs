@@ -193,6 +193,10 @@ namespace Solmedex.Tests
             Assert.Contains("برای گواهینامه: Level " + user.UserName, user.Send(page, "/Student/Payment/Credit"));
             Assert.Equal(30000, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
             Assert.Contains("مبلغ: 0", user.Get(page));
+            // Two receipts in a row take consecutive cash numbers.
+            long first = Payment.InsertCachAndCredit(1, user.BranchID, null, null, user.CustomerID, "R-7702", 1000, gateway, null);
+            long second = Payment.InsertCachAndCredit(1, user.BranchID, null, null, user.CustomerID, "R-7703", 1000, gateway, null);
+            Assert.Equal(Csh_Cash.SelectCsh_Cash(first).Cash_Number + 1, Csh_Cash.SelectCsh_Cash(second).Cash_Number);
         });
 
         [Fact]
