@@ -388,7 +388,7 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
 
     private void BypassCertificateError()
     {
-        ServicePointManager.ServerCertificateValidationCallback += (sender1, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
+        ServicePointManager.ServerCertificateValidationCallback = (sender1, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
     }
     #endregion
 }

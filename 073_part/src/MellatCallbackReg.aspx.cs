@@ -547,7 +547,7 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
 
     private void BypassCertificateError()
     {
-        ServicePointManager.ServerCertificateValidationCallback += delegate(object sender1,
+        ServicePointManager.ServerCertificateValidationCallback = delegate(object sender1,
                                X509Certificate certificate,
                                X509Chain chain,
                                System.Net.Security.SslPolicyErrors sslPolicyErrors)

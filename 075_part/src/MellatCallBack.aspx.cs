@@ -173,12 +173,11 @@ public partial class Guest_MellatCallBack : System.Web.UI.Page
 
     private void BypassCertificateError()
     {
-        // Each call adds another delegate to this process-wide callback. For a multicast delegate,
-        // the result of the last one added decides. That delegate accepts a certificate only when
+        // Each call sets this process-wide callback again. It accepts a certificate only when
         // there are no policy errors.
-        System.Net.ServicePointManager.ServerCertificateValidationCallback = (System.Net.Security.RemoteCertificateValidationCallback)System.Delegate.Combine(System.Net.ServicePointManager.ServerCertificateValidationCallback, new System.Net.Security.RemoteCertificateValidationCallback(delegate(object sender1, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
+        System.Net.ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(delegate(object sender1, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
         {
             return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
-        }));
+        });
     }
 }

@@ -1230,7 +1230,7 @@ public partial class Students_EPaymentWait : System.Web.UI.Page
 
     private void BypassCertificateError()
     {
-        ServicePointManager.ServerCertificateValidationCallback +=
+        ServicePointManager.ServerCertificateValidationCallback =
         delegate(
             Object sender1,
             System.Security.Cryptography.X509Certificates.X509Certificate certificate,

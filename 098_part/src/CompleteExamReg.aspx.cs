@@ -765,7 +765,7 @@ public partial class Students_CompleteExamReg : System.Web.UI.Page
 
     void BypassCertificateError()
     {
-        ServicePointManager.ServerCertificateValidationCallback +=
+        ServicePointManager.ServerCertificateValidationCallback =
             delegate (
             Object sender1,
             X509Certificate certificate,

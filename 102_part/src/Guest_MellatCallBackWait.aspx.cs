@@ -405,7 +405,7 @@ public class Guest_MellatCallBackWait : System.Web.UI.Page
 
     private void BypassCertificateError()
     {
-        ServicePointManager.ServerCertificateValidationCallback +=
+        ServicePointManager.ServerCertificateValidationCallback =
         delegate
         (
             object sender1,

@@ -405,7 +405,7 @@ public class Students_MellatCallBackWait : System.Web.UI.Page, System.Web.Sessio
     private void BypassCertificateError()
     {
 
-        System.Net.ServicePointManager.ServerCertificateValidationCallback += delegate (object sender1, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
+        System.Net.ServicePointManager.ServerCertificateValidationCallback = delegate (object sender1, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
         {
             return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
         };

@@ -1505,7 +1505,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
     }
     private void BypassCertificateError()
     {
-        ServicePointManager.ServerCertificateValidationCallback += delegate(
+        ServicePointManager.ServerCertificateValidationCallback = delegate(
         Object sender1,
         System.Security.Cryptography.X509Certificates.X509Certificate certificate,
         System.Security.Cryptography.X509Certificates.X509Chain chain,

@@ -908,7 +908,7 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
 	
 	 private void BypassCertificateError()
     {
-        ServicePointManager.ServerCertificateValidationCallback +=
+        ServicePointManager.ServerCertificateValidationCallback =
         delegate(
             Object sender1,
             X509Certificate certificate,

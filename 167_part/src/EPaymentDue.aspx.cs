@@ -803,7 +803,7 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
     private static RemoteCertificateValidationCallback _prevCallback;
     private void BypassCertificateError()
     {
-        ServicePointManager.ServerCertificateValidationCallback +=
+        ServicePointManager.ServerCertificateValidationCallback =
             delegate
             (
                 Object sender1,

@@ -226,7 +226,7 @@ namespace Solmedex.Controllers
 
         public static void BypassCertificateError()
         {
-            ServicePointManager.ServerCertificateValidationCallback +=
+            ServicePointManager.ServerCertificateValidationCallback =
             delegate(
                 Object sender1,
                 X509Certificate certificate,

@@ -246,9 +246,9 @@ namespace Solmedex.Controllers
         }
         private void BypassCertificateError()
         {
-            // The handler is added to the process-wide callback each time this runs. It accepts a
+            // The process-wide callback is set again each time this runs. It accepts a
             // certificate only when there are no policy errors.
-            ServicePointManager.ServerCertificateValidationCallback += delegate (
+            ServicePointManager.ServerCertificateValidationCallback = delegate (
                 object sender1,
                 System.Security.Cryptography.X509Certificates.X509Certificate certificate,
                 System.Security.Cryptography.X509Certificates.X509Chain chain,

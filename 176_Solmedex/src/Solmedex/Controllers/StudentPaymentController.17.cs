@@ -352,8 +352,7 @@ namespace Solmedex.Controllers
         private void BypassCertificateError()
         {
             // The callback accepts a server certificate only when there are no SSL policy errors.
-            // Using += adds one more handler each time this method is called.
-            System.Net.ServicePointManager.ServerCertificateValidationCallback +=
+            System.Net.ServicePointManager.ServerCertificateValidationCallback =
                 delegate (
                     Object sender1,
                     System.Security.Cryptography.X509Certificates.X509Certificate certificate,
