@@ -17,6 +17,10 @@ public partial class Teachers_RegAttachment : System.Web.UI.Page, System.Web.Ses
                         classAttachment = new ClassAttachment();
                         file = this.Request.Files["fileUpload"];
                         if (file != null && file.ContentLength != 0) {
+                            if (ClassAttachment.IsServerExecutable(file.FileName)) {
+                                this.msg = "نوع فایل مجاز نیست";
+                                return;
+                            }
                             schoolId = this.Request.Form["sid"];
                             System.Guid schoolGuid = System.Guid.Parse(schoolId);
                             int classCode = int.Parse(this.Request.Form["cid"]);
