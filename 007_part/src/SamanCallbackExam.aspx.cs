@@ -398,7 +398,10 @@ public partial class Guest_SamanCallbackExam : System.Web.UI.Page
 
     #region Methods
 
-    private static readonly System.Net.Security.RemoteCertificateValidationCallback CertificateCallback =
+    //متد بالاگذاري گواهينامه
+    private void BypassCertificateError()
+    {
+        ServicePointManager.ServerCertificateValidationCallback =
             delegate (
                           object sender1,
                           X509Certificate certificate,
@@ -407,12 +410,6 @@ public partial class Guest_SamanCallbackExam : System.Web.UI.Page
             {
                 return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
             };
-
-    //متد بالاگذاري گواهينامه
-    private void BypassCertificateError()
-    {
-        ServicePointManager.ServerCertificateValidationCallback -= CertificateCallback;
-        ServicePointManager.ServerCertificateValidationCallback += CertificateCallback;
     }
     #endregion
 

@@ -301,11 +301,6 @@ public partial class Admin_Inbox2 : System.Web.UI.Page
                 // message disappears without a redirect.
                 if (Cmd.ExecuteNonQuery() > 0)
                 {
-                    // FillData makes its own connection, so this one is closed before FillData
-                    // replaces it.
-                    Cnc = new SqlConnection(WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString);
-                    Cnc.Open();
-                    Cnc.Close();
                     FillData();
                 }
 

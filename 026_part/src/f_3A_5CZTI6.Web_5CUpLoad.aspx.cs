@@ -28,7 +28,7 @@ public partial class Upload : System.Web.UI.Page
                     {
                         filePath = "Images/Attachments/" + System.IO.Path.GetFileName(Request.Params["newfilename"].ToString());
                     }
-                    if (IsServerExecutable(System.IO.Path.GetFileName(filePath)))
+                    if (ClassAttachment.IsServerExecutable(filePath))
                     {
                         Response.Write("file type is not allowed.");
                         return;
@@ -52,17 +52,5 @@ public partial class Upload : System.Web.UI.Page
         {
             Response.Write("No File Uploaded");
         }
-    }
-
-    private static bool IsServerExecutable(string fileName)
-    {
-        string name = fileName.TrimEnd('.', ' ');
-        if (name.IndexOf(':') >= 0)
-        {
-            return true;
-        }
-        string ext = System.IO.Path.GetExtension(name).ToLowerInvariant();
-        string[] blocked = new string[] { ".aspx", ".asp", ".ashx", ".asmx", ".asax", ".ascx", ".axd", ".asa", ".cer", ".cdx", ".config", ".cshtml", ".vbhtml", ".svc", ".rem", ".soap", ".master", ".php", ".shtml", ".shtm", ".stm", ".exe", ".dll", ".bat", ".cmd", ".cs", ".vb" };
-        return Array.IndexOf(blocked, ext) >= 0;
     }
 }

@@ -98,16 +98,6 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
             ddlHighGrp.DataBind();
             ddlHighGrp.Enabled = true;
 
-            // The group list depends on the grade just bound, so grades must be bound first.
-            if (!string.IsNullOrEmpty(ddlHighGrp.SelectedValue))
-            {
-                ddlGroup.DataSource = std.GetGroupsList(SchoolId, Convert.ToInt32(ddlHighGrp.SelectedValue));
-                ddlGroup.DataTextField = "GroupName";
-                ddlGroup.DataValueField = "GroupID";
-                ddlGroup.DataBind();
-                ddlGroup.Enabled = true;
-            }
-
             ddlTerms.DataSource = std.GetTermList(SchoolId);
             ddlTerms.DataTextField = "TermName";
             ddlTerms.DataValueField = "TermCode";
@@ -155,15 +145,6 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
             ddlHighGrp.DataValueField = "HighGroupID";
             ddlHighGrp.DataBind();
             ddlHighGrp.Enabled = true;
-
-            if (!string.IsNullOrEmpty(ddlHighGrp.SelectedValue))
-            {
-                ddlGroup.DataSource = std.GetGroupsList(SchoolId, Convert.ToInt32(ddlHighGrp.SelectedValue));
-                ddlGroup.DataTextField = "GroupName";
-                ddlGroup.DataValueField = "GroupID";
-                ddlGroup.DataBind();
-                ddlGroup.Enabled = true;
-            }
 
             ddlTerms.DataSource = std.GetTermList(SchoolId);
             ddlTerms.DataTextField = "TermName";
