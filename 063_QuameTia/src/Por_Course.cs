@@ -30,9 +30,16 @@ namespace QuameTia
             SqlCommand sqlcom = new SqlCommand("DeletePor_Course", sqlcon);
             sqlcom.CommandType = CommandType.StoredProcedure;
             sqlcom.Parameters.AddWithValue("@Course_ID", Course_ID);
+            int result;
             sqlcon.Open();
-            int result= sqlcom.ExecuteNonQuery();
-            sqlcon.Close();
+            try
+            {
+                result= sqlcom.ExecuteNonQuery();
+            }
+            finally
+            {
+                sqlcon.Close();
+            }
             return result;
         }
 
@@ -56,9 +63,15 @@ namespace QuameTia
             p.Direction = ParameterDirection.ReturnValue;
             sqlcom.Parameters.Add(p);
             sqlcon.Open();
-            sqlcom.ExecuteNonQuery();
-            course.Course_ID = Convert.ToInt64(p.Value);
-            sqlcon.Close();
+            try
+            {
+                sqlcom.ExecuteNonQuery();
+                course.Course_ID = Convert.ToInt64(p.Value);
+            }
+            finally
+            {
+                sqlcon.Close();
+            }
         }
 
         /// <summary>
@@ -76,8 +89,14 @@ namespace QuameTia
             sqlcom.Parameters.AddWithValue("@Course_Description", course.Course_Description);
             sqlcom.Parameters.AddWithValue("@Course_Active", course.Course_Active);
             sqlcon.Open();
-            sqlcom.ExecuteNonQuery();
-            sqlcon.Close();
+            try
+            {
+                sqlcom.ExecuteNonQuery();
+            }
+            finally
+            {
+                sqlcon.Close();
+            }
         }
 
         /// <summary>
@@ -96,8 +115,11 @@ namespace QuameTia
             {
                 sqlcom.Parameters.AddWithValue("@Course_Active", Course_Active);
             }
+            SqlDataReader reader = null;
             sqlcon.Open();
-            SqlDataReader reader = sqlcom.ExecuteReader();
+            try
+            {
+            reader = sqlcom.ExecuteReader();
             // Returns an empty list when the group has no matching courses. NULL columns keep the
             // property's default value.
             while (reader.Read())
@@ -133,8 +155,12 @@ namespace QuameTia
                 }
                 result.Add(temp);
             }
-            reader.Close();
-            sqlcon.Close();
+            }
+            finally
+            {
+                if (reader != null) reader.Close();
+                sqlcon.Close();
+            }
             return result;
         }
 
@@ -148,8 +174,11 @@ namespace QuameTia
             SqlCommand sqlcom = new SqlCommand("SelectPor_Course", sqlcon);
             sqlcom.CommandType = CommandType.StoredProcedure;
             sqlcom.Parameters.AddWithValue("@Course_ID", Course_ID);
+            SqlDataReader reader = null;
             sqlcon.Open();
-            SqlDataReader reader = sqlcom.ExecuteReader();
+            try
+            {
+            reader = sqlcom.ExecuteReader();
             if (reader.Read())
             {
                 if (reader["Course_Active"] != DBNull.Value)
@@ -181,8 +210,12 @@ namespace QuameTia
                     result.Course_Description = Convert.ToString(reader["Course_Description"]);
                 }
             }
-            reader.Close();
-            sqlcon.Close();
+            }
+            finally
+            {
+                if (reader != null) reader.Close();
+                sqlcon.Close();
+            }
             return result;
         }
 
@@ -197,8 +230,14 @@ namespace QuameTia
             sqlcom.CommandType = CommandType.StoredProcedure;
             sqlcom.Parameters.AddWithValue("@Course_ID", Course_ID);
             sqlcon.Open();
-            sqlcom.ExecuteNonQuery();
-            sqlcon.Close();
+            try
+            {
+                sqlcom.ExecuteNonQuery();
+            }
+            finally
+            {
+                sqlcon.Close();
+            }
         }
     }
 
