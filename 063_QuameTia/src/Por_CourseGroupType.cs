@@ -73,7 +73,7 @@ namespace QuameTia
             com.CommandType = CommandType.StoredProcedure;
 
             com.Parameters.AddWithValue("@CourseGroupType_Company_Ref", type.CourseGroupType_Company_Ref);
-            com.Parameters.AddWithValue("@CourseGroupType_Branch_Ref", type.CourseGroupType_Branch_Ref);
+            com.Parameters.AddWithValue("@CourseGroupType_Branch_Ref", (object)type.CourseGroupType_Branch_Ref ?? DBNull.Value);
             com.Parameters.AddWithValue("@CourseGroupType_Name", type.CourseGroupType_Name);
             com.Parameters.AddWithValue("@CourseGroupType_Active", type.CourseGroupType_Active);
 
