@@ -82,8 +82,8 @@ namespace QuameTia
 
             com.Parameters.AddWithValue("@CourseResource_Course_Ref", resource.CourseResource_Course_Ref);
             com.Parameters.AddWithValue("@CourseResource_Name", resource.CourseResource_Name);
-            com.Parameters.AddWithValue("@CourseResource_Image", resource.CourseResource_Image);
-            com.Parameters.AddWithValue("@CourseResource_Text", resource.CourseResource_Text);
+            com.Parameters.AddWithValue("@CourseResource_Image", (object)resource.CourseResource_Image ?? DBNull.Value);
+            com.Parameters.AddWithValue("@CourseResource_Text", (object)resource.CourseResource_Text ?? DBNull.Value);
             com.Parameters.AddWithValue("@CourseResource_Active", resource.CourseResource_Active);
             com.Parameters.AddWithValue("@CourseResource_Visit", resource.CourseResource_Visit);
 
