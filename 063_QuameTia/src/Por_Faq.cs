@@ -42,10 +42,16 @@ namespace QuameTia
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@Faq_ID", Faq_ID);
 
-            sqlConnection.Open();
-            int rowAffected = cmd.ExecuteNonQuery();
-
-            sqlConnection.Close();
+            int rowAffected;
+            try
+            {
+                sqlConnection.Open();
+                rowAffected = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                sqlConnection.Close();
+            }
             return rowAffected;
         }
 
@@ -72,12 +78,17 @@ namespace QuameTia
             id.Direction = ParameterDirection.ReturnValue;
             cmd.Parameters.Add(id);
 
-            sqlConnection.Open();
+            try
+            {
+                sqlConnection.Open();
 
-            cmd.ExecuteNonQuery();
-            faq.Faq_ID = Convert.ToInt64(id.Value);
-
-            sqlConnection.Close();
+                cmd.ExecuteNonQuery();
+                faq.Faq_ID = Convert.ToInt64(id.Value);
+            }
+            finally
+            {
+                sqlConnection.Close();
+            }
         }
 
         /// <summary>
@@ -95,11 +106,16 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@Faq_Confirmed", faq.Faq_Confirmed);
             cmd.Parameters.AddWithValue("@Faq_Date", faq.Faq_Date);
             cmd.Parameters.AddWithValue("@Faq_Email", faq.Faq_Email);
-            sqlConnection.Open();
+            try
+            {
+                sqlConnection.Open();
 
-            cmd.ExecuteNonQuery();
-
-            sqlConnection.Close();
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                sqlConnection.Close();
+            }
         }
 
         /// <summary>
@@ -116,13 +132,20 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@Faq_Company_Ref", Faq_Company_Ref);
             if (Faq_Branch_Ref != null) { cmd.Parameters.AddWithValue("@Faq_Branch_Ref", Faq_Branch_Ref); };
             if (Faq_Confirmed != null) { cmd.Parameters.AddWithValue("@Faq_Confirmed", Faq_Confirmed); };
-            sqlConnection.Open();
+            SqlDataReader dr = null;
+            try
+            {
+                sqlConnection.Open();
 
-            SqlDataReader dr = cmd.ExecuteReader();
-            if (dr.Read())
-                count = Convert.ToInt32(dr[0]);
-            dr.Close();
-            sqlConnection.Close();
+                dr = cmd.ExecuteReader();
+                if (dr.Read())
+                    count = Convert.ToInt32(dr[0]);
+            }
+            finally
+            {
+                if (dr != null) dr.Close();
+                sqlConnection.Close();
+            }
 
             return count;
         }
@@ -143,27 +166,34 @@ namespace QuameTia
             if (Faq_Confirmed != null) { cmd.Parameters.AddWithValue("@Faq_Confirmed", Faq_Confirmed); };
             cmd.Parameters.AddWithValue("@PageNo", PageNo);
             cmd.Parameters.AddWithValue("@RowCount", RowCount);
-            sqlConnection.Open();
-
-            SqlDataReader dr = cmd.ExecuteReader();
-            while (dr.Read())
+            SqlDataReader dr = null;
+            try
             {
-                Por_Faq tempObject = new Por_Faq();
-                if (dr["Faq_Date"] != System.DBNull.Value) { tempObject.Faq_Date = Convert.ToDateTime(dr["Faq_Date"]); };
-                if (dr["Faq_Confirmed"] != System.DBNull.Value) { tempObject.Faq_Confirmed = Convert.ToBoolean(dr["Faq_Confirmed"]); };
-                // Faq_Company_Ref is not read here, so list items keep 0 for it; use SelectPor_Faq
-                // when it is needed.
-                if (dr["Faq_ID"] != System.DBNull.Value) { tempObject.Faq_ID = Convert.ToInt64(dr["Faq_ID"]); };
-                if (dr["Faq_Branch_Ref"] != System.DBNull.Value) { tempObject.Faq_Branch_Ref = Convert.ToInt64(dr["Faq_Branch_Ref"]); };
-                if (dr["Faq_Question"] != System.DBNull.Value) { tempObject.Faq_Question = Convert.ToString(dr["Faq_Question"]); };
-                if (dr["Faq_Answer"] != System.DBNull.Value) { tempObject.Faq_Answer = Convert.ToString(dr["Faq_Answer"]); };
-                if (dr["Faq_FullName"] != System.DBNull.Value) { tempObject.Faq_FullName = Convert.ToString(dr["Faq_FullName"]); };
-                if (dr["Faq_Email"] != System.DBNull.Value) { tempObject.Faq_Email = Convert.ToString(dr["Faq_Email"]); };
+                sqlConnection.Open();
 
-                myList.Add(tempObject);
+                dr = cmd.ExecuteReader();
+                while (dr.Read())
+                {
+                    Por_Faq tempObject = new Por_Faq();
+                    if (dr["Faq_Date"] != System.DBNull.Value) { tempObject.Faq_Date = Convert.ToDateTime(dr["Faq_Date"]); };
+                    if (dr["Faq_Confirmed"] != System.DBNull.Value) { tempObject.Faq_Confirmed = Convert.ToBoolean(dr["Faq_Confirmed"]); };
+                    // Faq_Company_Ref is not read here, so list items keep 0 for it; use SelectPor_Faq
+                    // when it is needed.
+                    if (dr["Faq_ID"] != System.DBNull.Value) { tempObject.Faq_ID = Convert.ToInt64(dr["Faq_ID"]); };
+                    if (dr["Faq_Branch_Ref"] != System.DBNull.Value) { tempObject.Faq_Branch_Ref = Convert.ToInt64(dr["Faq_Branch_Ref"]); };
+                    if (dr["Faq_Question"] != System.DBNull.Value) { tempObject.Faq_Question = Convert.ToString(dr["Faq_Question"]); };
+                    if (dr["Faq_Answer"] != System.DBNull.Value) { tempObject.Faq_Answer = Convert.ToString(dr["Faq_Answer"]); };
+                    if (dr["Faq_FullName"] != System.DBNull.Value) { tempObject.Faq_FullName = Convert.ToString(dr["Faq_FullName"]); };
+                    if (dr["Faq_Email"] != System.DBNull.Value) { tempObject.Faq_Email = Convert.ToString(dr["Faq_Email"]); };
+
+                    myList.Add(tempObject);
+                }
             }
-            dr.Close();
-            sqlConnection.Close();
+            finally
+            {
+                if (dr != null) dr.Close();
+                sqlConnection.Close();
+            }
 
             return myList;
         }
@@ -178,23 +208,30 @@ namespace QuameTia
             SqlCommand cmd = new SqlCommand("SelectPor_Faq", sqlConnection);
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@Faq_ID", Faq_ID);
-            sqlConnection.Open();
-
-            SqlDataReader dr = cmd.ExecuteReader();
-            if (dr.Read())
+            SqlDataReader dr = null;
+            try
             {
-                if (dr["Faq_Date"] != System.DBNull.Value) { myObject.Faq_Date = Convert.ToDateTime(dr["Faq_Date"]); };
-                if (dr["Faq_Confirmed"] != System.DBNull.Value) { myObject.Faq_Confirmed = Convert.ToBoolean(dr["Faq_Confirmed"]); };
-                if (dr["Faq_ID"] != System.DBNull.Value) { myObject.Faq_ID = Convert.ToInt64(dr["Faq_ID"]); };
-                if (dr["Faq_Company_Ref"] != System.DBNull.Value) { myObject.Faq_Company_Ref = Convert.ToInt64(dr["Faq_Company_Ref"]); };
-                if (dr["Faq_Branch_Ref"] != System.DBNull.Value) { myObject.Faq_Branch_Ref = Convert.ToInt64(dr["Faq_Branch_Ref"]); };
-                if (dr["Faq_Question"] != System.DBNull.Value) { myObject.Faq_Question = Convert.ToString(dr["Faq_Question"]); };
-                if (dr["Faq_Answer"] != System.DBNull.Value) { myObject.Faq_Answer = Convert.ToString(dr["Faq_Answer"]); };
-                if (dr["Faq_FullName"] != System.DBNull.Value) { myObject.Faq_FullName = Convert.ToString(dr["Faq_FullName"]); };
-                if (dr["Faq_Email"] != System.DBNull.Value) { myObject.Faq_Email = Convert.ToString(dr["Faq_Email"]); };
+                sqlConnection.Open();
+
+                dr = cmd.ExecuteReader();
+                if (dr.Read())
+                {
+                    if (dr["Faq_Date"] != System.DBNull.Value) { myObject.Faq_Date = Convert.ToDateTime(dr["Faq_Date"]); };
+                    if (dr["Faq_Confirmed"] != System.DBNull.Value) { myObject.Faq_Confirmed = Convert.ToBoolean(dr["Faq_Confirmed"]); };
+                    if (dr["Faq_ID"] != System.DBNull.Value) { myObject.Faq_ID = Convert.ToInt64(dr["Faq_ID"]); };
+                    if (dr["Faq_Company_Ref"] != System.DBNull.Value) { myObject.Faq_Company_Ref = Convert.ToInt64(dr["Faq_Company_Ref"]); };
+                    if (dr["Faq_Branch_Ref"] != System.DBNull.Value) { myObject.Faq_Branch_Ref = Convert.ToInt64(dr["Faq_Branch_Ref"]); };
+                    if (dr["Faq_Question"] != System.DBNull.Value) { myObject.Faq_Question = Convert.ToString(dr["Faq_Question"]); };
+                    if (dr["Faq_Answer"] != System.DBNull.Value) { myObject.Faq_Answer = Convert.ToString(dr["Faq_Answer"]); };
+                    if (dr["Faq_FullName"] != System.DBNull.Value) { myObject.Faq_FullName = Convert.ToString(dr["Faq_FullName"]); };
+                    if (dr["Faq_Email"] != System.DBNull.Value) { myObject.Faq_Email = Convert.ToString(dr["Faq_Email"]); };
+                }
             }
-            dr.Close();
-            sqlConnection.Close();
+            finally
+            {
+                if (dr != null) dr.Close();
+                sqlConnection.Close();
+            }
 
             return myObject;
         }
