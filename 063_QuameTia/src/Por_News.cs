@@ -57,9 +57,16 @@ namespace QuameTia
             SqlCommand myCommand = new SqlCommand("DeletePor_News", myConection);
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@News_ID", News_ID);
+            int n;
             myConection.Open();
-            int n = myCommand.ExecuteNonQuery();
-            myConection.Close();
+            try
+            {
+                n = myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConection.Close();
+            }
             return n;
         }
         /// <summary>
@@ -73,9 +80,16 @@ namespace QuameTia
             SqlCommand myCommand = new SqlCommand("DecreasePor_NewsOrder", myConection);
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@News_ID", News_ID);
+            int n;
             myConection.Open();
-            int n = myCommand.ExecuteNonQuery();
-            myConection.Close();
+            try
+            {
+                n = myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConection.Close();
+            }
             return n;
         }
 
@@ -88,9 +102,16 @@ namespace QuameTia
             SqlCommand myCommand = new SqlCommand("IncreasePor_NewsOrder", myConection);
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@News_ID", News_ID);
+            int n;
             myConection.Open();
-            int n = myCommand.ExecuteNonQuery();
-            myConection.Close();
+            try
+            {
+                n = myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConection.Close();
+            }
             return n;
         }
         /// <summary>
@@ -126,11 +147,17 @@ namespace QuameTia
             myParameter.Direction = ParameterDirection.ReturnValue;
             myCommand.Parameters.Add(myParameter);
             myConection.Open();
-            myCommand.ExecuteNonQuery();
-            // A return value parameter is only filled once the command has run. This line must
-            // stay after ExecuteNonQuery.
-            news.News_ID = Convert.ToInt64(myParameter.Value);
-            myConection.Close();
+            try
+            {
+                myCommand.ExecuteNonQuery();
+                // A return value parameter is only filled once the command has run. This line must
+                // stay after ExecuteNonQuery.
+                news.News_ID = Convert.ToInt64(myParameter.Value);
+            }
+            finally
+            {
+                myConection.Close();
+            }
         }
 
         /// <summary>
@@ -155,8 +182,14 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@News_MetaDescription", news.News_MetaDescription);
             myCommand.Parameters.AddWithValue("@News_MetaKeyword", news.News_MetaKeyword);
             myConection.Open();
-            myCommand.ExecuteNonQuery();
-            myConection.Close();
+            try
+            {
+                myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConection.Close();
+            }
         }
 
         /// <summary>
@@ -180,15 +213,21 @@ namespace QuameTia
             if (NewsType_ID != null)
                 myCommand.Parameters.AddWithValue("@NewsType_ID", NewsType_ID);
             myConection.Open();
-            SqlDataReader myDataReader = myCommand.ExecuteReader();
-            // Only the first column of the first row is used. If the procedure returns no row, the
-            // count is 0.
-            if (myDataReader.Read())
+            try
             {
-                count = Convert.ToInt32(myDataReader[0]);
+                SqlDataReader myDataReader = myCommand.ExecuteReader();
+                // Only the first column of the first row is used. If the procedure returns no row, the
+                // count is 0.
+                if (myDataReader.Read())
+                {
+                    count = Convert.ToInt32(myDataReader[0]);
+                }
+                myDataReader.Close();
             }
-            myDataReader.Close();
-            myConection.Close();
+            finally
+            {
+                myConection.Close();
+            }
             return count;
         }
         /// <summary>
@@ -212,6 +251,8 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@PageNo", PageNo);
             myCommand.Parameters.AddWithValue("@RowCount", RowCount);
             myConection.Open();
+            try
+            {
             SqlDataReader myDataReader = myCommand.ExecuteReader();
             // Each column is checked for DBNull before conversion. A NULL column therefore leaves
             // the property at its C# default: 0, false, DateTime.MinValue or null. Every column
@@ -258,7 +299,11 @@ namespace QuameTia
                 resultList.Add(news);
             }
             myDataReader.Close();
-            myConection.Close();
+            }
+            finally
+            {
+                myConection.Close();
+            }
             return resultList;
         }
         /// <summary>
@@ -277,6 +322,8 @@ namespace QuameTia
             if (News_Confirmed != null)
                 myCommand.Parameters.AddWithValue("@News_Confirmed", News_Confirmed);
             myConection.Open();
+            try
+            {
             SqlDataReader myDataReader = myCommand.ExecuteReader();
 
             // Only the first row is read. Any further rows from the procedure are ignored.
@@ -318,7 +365,11 @@ namespace QuameTia
                     result.Color = Convert.ToString(myDataReader["Color"]);
             }
             myDataReader.Close();
-            myConection.Close();
+            }
+            finally
+            {
+                myConection.Close();
+            }
             return result;
         }
         /// <summary>
@@ -446,8 +497,14 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@News_ID", News_ID);
             myConection.Open();
-            myCommand.ExecuteNonQuery();
-            myConection.Close();
+            try
+            {
+                myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConection.Close();
+            }
         }
     }
 }
