@@ -37,9 +37,15 @@ namespace QuameTia
             SqlCommand cmd = new SqlCommand("DeletePor_Poll", conn) { CommandType = CommandType.StoredProcedure };
             cmd.Parameters.AddWithValue("@Poll_ID", Poll_ID);
             conn.Open();
-            int x = cmd.ExecuteNonQuery();
-            conn.Close();
-            return x;
+            try
+            {
+                int x = cmd.ExecuteNonQuery();
+                return x;
+            }
+            finally
+            {
+                conn.Close();
+            }
         } 
         #endregion
 
@@ -65,9 +71,15 @@ namespace QuameTia
             id.Direction = System.Data.ParameterDirection.ReturnValue;
             cmd.Parameters.Add(id);
             conn.Open();
-            cmd.ExecuteNonQuery();
-            poll.Poll_ID = Convert.ToInt64(id.Value);
-            conn.Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+                poll.Poll_ID = Convert.ToInt64(id.Value);
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
         #endregion
 
