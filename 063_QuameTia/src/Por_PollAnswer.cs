@@ -49,10 +49,10 @@ namespace QuameTia
             m.CommandType = CommandType.StoredProcedure;
             m.Parameters.AddWithValue("@PollAnswer_Poll_Ref", answer.PollAnswer_Poll_Ref);
             // AddWithValue with a null long? sends no value rather than DB NULL, so an unset
-            // nullable reference can make the call fail for lack of a parameter.
-            m.Parameters.AddWithValue("@PollAnswer_Customer_Ref", answer.PollAnswer_Customer_Ref);
-            m.Parameters.AddWithValue("@PollAnswer_ClassPollRel_Ref", answer.PollAnswer_ClassPollRel_Ref);
-            m.Parameters.AddWithValue("@PollAnswer_Branch_Ref", answer.PollAnswer_Branch_Ref);
+            // nullable reference is passed as DBNull.Value instead.
+            m.Parameters.AddWithValue("@PollAnswer_Customer_Ref", (object)answer.PollAnswer_Customer_Ref ?? DBNull.Value);
+            m.Parameters.AddWithValue("@PollAnswer_ClassPollRel_Ref", (object)answer.PollAnswer_ClassPollRel_Ref ?? DBNull.Value);
+            m.Parameters.AddWithValue("@PollAnswer_Branch_Ref", (object)answer.PollAnswer_Branch_Ref ?? DBNull.Value);
             m.Parameters.AddWithValue("@PollAnswer_Date", answer.PollAnswer_Date);
 
             // A return value is a 32-bit int in SQL Server, so IDs above int range cannot come
