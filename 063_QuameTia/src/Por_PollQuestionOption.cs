@@ -94,11 +94,17 @@ namespace QuameTia
 
             cmd.Parameters.AddWithValue("@PollQuestionOption_ID", PollQuestionOption_ID);
 
-            // If ExecuteNonQuery throws, the Close below is skipped and the connection is left to
-            // the garbage collector.
+            // If ExecuteNonQuery throws, the finally below still closes the connection.
+            int count;
             conn.Open();
-            int count = cmd.ExecuteNonQuery();
-            conn.Close();
+            try
+            {
+                count = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
 
             return count;
         }
@@ -124,11 +130,17 @@ namespace QuameTia
             cmd.Parameters.Add(retval);
 
             conn.Open();
-            cmd.ExecuteNonQuery();
-            // Read after ExecuteNonQuery because output and return parameters are only filled once
-            // the command has finished.
-            option.PollQuestionOption_ID = Convert.ToInt64(retval.Value);
-            conn.Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+                // Read after ExecuteNonQuery because output and return parameters are only filled once
+                // the command has finished.
+                option.PollQuestionOption_ID = Convert.ToInt64(retval.Value);
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
 
         /// <summary>
@@ -146,8 +158,14 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@PollQuestionOption_Active", option.PollQuestionOption_Active);
 
             conn.Open();
-            cmd.ExecuteNonQuery();
-            conn.Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
 
         /// <summary>
@@ -190,27 +208,35 @@ namespace QuameTia
             }
 
             conn.Open();
-            SqlDataReader dr = cmd.ExecuteReader();
-            while (dr.Read())
+            SqlDataReader dr = null;
+            try
             {
-                Por_PollQuestionOption option = new Por_PollQuestionOption();
-                // Columns are read by name, so the procedure's result set must carry all five,
-                // even when their values are NULL.
-                if (dr["PollQuestionOption_Active"] != DBNull.Value)
-                    option.PollQuestionOption_Active = Convert.ToBoolean(dr["PollQuestionOption_Active"]);
-                if (dr["PollQuestionOption_ID"] != DBNull.Value)
-                    option.PollQuestionOption_ID = Convert.ToInt64(dr["PollQuestionOption_ID"]);
-                if (dr["PollQuestionOption_PollQuestion_Ref"] != DBNull.Value)
-                    option.PollQuestionOption_PollQuestion_Ref = Convert.ToInt64(dr["PollQuestionOption_PollQuestion_Ref"]);
-                if (dr["PollQuestionOption_Title"] != DBNull.Value)
-                    option.PollQuestionOption_Title = Convert.ToString(dr["PollQuestionOption_Title"]);
-                // A NULL count leaves the property at 0, the same as no votes.
-                if (dr["PollQuestionOption_Count"] != DBNull.Value)
-                    option.PollQuestionOption_Count = Convert.ToInt32(dr["PollQuestionOption_Count"]);
-                options.Add(option);
+                dr = cmd.ExecuteReader();
+                while (dr.Read())
+                {
+                    Por_PollQuestionOption option = new Por_PollQuestionOption();
+                    // Columns are read by name, so the procedure's result set must carry all five,
+                    // even when their values are NULL.
+                    if (dr["PollQuestionOption_Active"] != DBNull.Value)
+                        option.PollQuestionOption_Active = Convert.ToBoolean(dr["PollQuestionOption_Active"]);
+                    if (dr["PollQuestionOption_ID"] != DBNull.Value)
+                        option.PollQuestionOption_ID = Convert.ToInt64(dr["PollQuestionOption_ID"]);
+                    if (dr["PollQuestionOption_PollQuestion_Ref"] != DBNull.Value)
+                        option.PollQuestionOption_PollQuestion_Ref = Convert.ToInt64(dr["PollQuestionOption_PollQuestion_Ref"]);
+                    if (dr["PollQuestionOption_Title"] != DBNull.Value)
+                        option.PollQuestionOption_Title = Convert.ToString(dr["PollQuestionOption_Title"]);
+                    // A NULL count leaves the property at 0, the same as no votes.
+                    if (dr["PollQuestionOption_Count"] != DBNull.Value)
+                        option.PollQuestionOption_Count = Convert.ToInt32(dr["PollQuestionOption_Count"]);
+                    options.Add(option);
+                }
             }
-            dr.Close();
-            conn.Close();
+            finally
+            {
+                if (dr != null)
+                    dr.Close();
+                conn.Close();
+            }
 
             return options;
         }
@@ -229,20 +255,28 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@PollQuestionOption_ID", PollQuestionOption_ID);
 
             conn.Open();
-            SqlDataReader dr = cmd.ExecuteReader();
-            if (dr.Read())
+            SqlDataReader dr = null;
+            try
             {
-                if (dr["PollQuestionOption_Active"] != DBNull.Value)
-                    option.PollQuestionOption_Active = Convert.ToBoolean(dr["PollQuestionOption_Active"]);
-                if (dr["PollQuestionOption_ID"] != DBNull.Value)
-                    option.PollQuestionOption_ID = Convert.ToInt64(dr["PollQuestionOption_ID"]);
-                if (dr["PollQuestionOption_PollQuestion_Ref"] != DBNull.Value)
-                    option.PollQuestionOption_PollQuestion_Ref = Convert.ToInt64(dr["PollQuestionOption_PollQuestion_Ref"]);
-                if (dr["PollQuestionOption_Title"] != DBNull.Value)
-                    option.PollQuestionOption_Title = Convert.ToString(dr["PollQuestionOption_Title"]);
+                dr = cmd.ExecuteReader();
+                if (dr.Read())
+                {
+                    if (dr["PollQuestionOption_Active"] != DBNull.Value)
+                        option.PollQuestionOption_Active = Convert.ToBoolean(dr["PollQuestionOption_Active"]);
+                    if (dr["PollQuestionOption_ID"] != DBNull.Value)
+                        option.PollQuestionOption_ID = Convert.ToInt64(dr["PollQuestionOption_ID"]);
+                    if (dr["PollQuestionOption_PollQuestion_Ref"] != DBNull.Value)
+                        option.PollQuestionOption_PollQuestion_Ref = Convert.ToInt64(dr["PollQuestionOption_PollQuestion_Ref"]);
+                    if (dr["PollQuestionOption_Title"] != DBNull.Value)
+                        option.PollQuestionOption_Title = Convert.ToString(dr["PollQuestionOption_Title"]);
+                }
             }
-            dr.Close();
-            conn.Close();
+            finally
+            {
+                if (dr != null)
+                    dr.Close();
+                conn.Close();
+            }
 
             return option;
         }
@@ -262,14 +296,22 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@PollQuestionOption_ID", PollQuestionOption_ID);
 
             conn.Open();
-            SqlDataReader dr = cmd.ExecuteReader();
-            if (dr.Read())
+            SqlDataReader dr = null;
+            try
             {
-                // A NULL in that column also becomes an empty string through Convert.ToString.
-                output = Convert.ToString(dr[0]);
+                dr = cmd.ExecuteReader();
+                if (dr.Read())
+                {
+                    // A NULL in that column also becomes an empty string through Convert.ToString.
+                    output = Convert.ToString(dr[0]);
+                }
             }
-            dr.Close();
-            conn.Close();
+            finally
+            {
+                if (dr != null)
+                    dr.Close();
+                conn.Close();
+            }
 
             return output;
         }
