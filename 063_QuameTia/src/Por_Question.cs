@@ -76,9 +76,16 @@ namespace QuameTia
 
             cmd.Parameters.AddWithValue("@Question_ID", Question_ID);
 
-            conn.Open();
-            int count = cmd.ExecuteNonQuery();
-            conn.Close();
+            int count;
+            try
+            {
+                conn.Open();
+                count = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
 
             return count;
         }
