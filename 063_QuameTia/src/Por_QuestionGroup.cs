@@ -80,9 +80,16 @@ namespace QuameTia
 
             cmd.Parameters.AddWithValue("@QuestionGroup_ID", QuestionGroup_ID);
 
+            int count;
             conn.Open();
-            int count = cmd.ExecuteNonQuery();
-            conn.Close();
+            try
+            {
+                count = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
 
             return count;
         }
