@@ -65,8 +65,15 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@QuestionOption_ID", QuestionOption_ID);
 
             conn.Open();
-            int count = cmd.ExecuteNonQuery();
-            conn.Close();
+            int count;
+            try
+            {
+                count = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
 
             return count;
         }
@@ -88,9 +95,15 @@ namespace QuameTia
             cmd.Parameters.Add(retval);
 
             conn.Open();
-            cmd.ExecuteNonQuery();
-            option.QuestionOption_ID = Convert.ToInt64(retval.Value);
-            conn.Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+                option.QuestionOption_ID = Convert.ToInt64(retval.Value);
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
 
         /// <summary>
@@ -106,8 +119,14 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@QuestionOption_Text", option.QuestionOption_Text);
 
             conn.Open();
-            cmd.ExecuteNonQuery();
-            conn.Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
 
         /// <summary>
@@ -123,22 +142,30 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@QuestionOption_Question_Ref", QuestionOption_Question_Ref);
 
             conn.Open();
-            SqlDataReader dr = cmd.ExecuteReader();
-            while (dr.Read())
+            try
             {
-                Por_QuestionOption cons = new Por_QuestionOption();
-                // A NULL column leaves the property at its default instead of throwing in Convert.
-                if (dr["QuestionOption_ID"] != DBNull.Value)
-                    cons.QuestionOption_ID = Convert.ToInt64(dr["QuestionOption_ID"]);
-                if (dr["QuestionOption_Question_Ref"] != DBNull.Value)
-                    cons.QuestionOption_Question_Ref = Convert.ToInt64(dr["QuestionOption_Question_Ref"]);
-                if (dr["QuestionOption_Text"] != DBNull.Value)
-                    cons.QuestionOption_Text = Convert.ToString(dr["QuestionOption_Text"]);
+                using (SqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        Por_QuestionOption cons = new Por_QuestionOption();
+                        // A NULL column leaves the property at its default instead of throwing in Convert.
+                        if (dr["QuestionOption_ID"] != DBNull.Value)
+                            cons.QuestionOption_ID = Convert.ToInt64(dr["QuestionOption_ID"]);
+                        if (dr["QuestionOption_Question_Ref"] != DBNull.Value)
+                            cons.QuestionOption_Question_Ref = Convert.ToInt64(dr["QuestionOption_Question_Ref"]);
+                        if (dr["QuestionOption_Text"] != DBNull.Value)
+                            cons.QuestionOption_Text = Convert.ToString(dr["QuestionOption_Text"]);
 
-                options.Add(cons);
+                        options.Add(cons);
+                    }
+                    dr.Close();
+                }
             }
-            dr.Close();
-            conn.Close();
+            finally
+            {
+                conn.Close();
+            }
 
             return options;
         }
