@@ -49,20 +49,28 @@ namespace QuameTia
             SqlCommand cmd = new SqlCommand("SelectAllPor_QuestionType", conn);
             cmd.CommandType = CommandType.StoredProcedure;
 
-            conn.Open();
-            SqlDataReader dr = cmd.ExecuteReader();
-            while (dr.Read())
+            SqlDataReader dr = null;
+            try
             {
-                Por_QuestionType cons = new Por_QuestionType();
-                if (dr["QuestionType_ID"] != DBNull.Value)
-                    cons.QuestionType_ID = Convert.ToInt64(dr["QuestionType_ID"]);
-                if (dr["QuestionType_Name"] != DBNull.Value)
-                    cons.QuestionType_Name = Convert.ToString(dr["QuestionType_Name"]);
+                conn.Open();
+                dr = cmd.ExecuteReader();
+                while (dr.Read())
+                {
+                    Por_QuestionType cons = new Por_QuestionType();
+                    if (dr["QuestionType_ID"] != DBNull.Value)
+                        cons.QuestionType_ID = Convert.ToInt64(dr["QuestionType_ID"]);
+                    if (dr["QuestionType_Name"] != DBNull.Value)
+                        cons.QuestionType_Name = Convert.ToString(dr["QuestionType_Name"]);
 
-                types.Add(cons);
+                    types.Add(cons);
+                }
             }
-            dr.Close();
-            conn.Close();
+            finally
+            {
+                if (dr != null)
+                    dr.Close();
+                conn.Close();
+            }
 
             return types;
         }
