@@ -21,8 +21,8 @@ namespace QuameTia
         public bool RegSetting_CheckOneRegister { get; set; }
         public bool RegSetting_CheckCoursePrerequisite { get; set; }
         /// <summary>
-        /// This is the only nullable flag. The insert and update calls pass it straight to
-        /// AddWithValue, so a null here is sent as a parameter with no value rather than as DBNull.
+        /// This is the only nullable flag. The insert and update calls send a null here as DBNull,
+        /// so the column is stored as NULL.
         /// </summary>
         public bool? RegSetting_CheckCourseOrder { get; set; }
         public bool RegSetting_CheckClassProperty { get; set; }
@@ -82,7 +82,7 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@RegSetting_CheckPassStatus", setting.RegSetting_CheckPassStatus);
             myCommand.Parameters.AddWithValue("@RegSetting_CheckOneRegister", setting.RegSetting_CheckOneRegister);
             myCommand.Parameters.AddWithValue("@RegSetting_CheckCoursePrerequisite", setting.RegSetting_CheckCoursePrerequisite);
-            myCommand.Parameters.AddWithValue("@RegSetting_CheckCourseOrder", setting.RegSetting_CheckCourseOrder);
+            myCommand.Parameters.AddWithValue("@RegSetting_CheckCourseOrder", (object)setting.RegSetting_CheckCourseOrder ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@RegSetting_CheckClassProperty", setting.RegSetting_CheckClassProperty);
             myCommand.Parameters.AddWithValue("@RegSetting_CheckSex", setting.RegSetting_CheckSex);
             myCommand.Parameters.AddWithValue("@RegSetting_ActiveStdDiscount", setting.RegSetting_ActiveStdDiscount);
@@ -130,7 +130,7 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@RegSetting_CheckPassStatus", setting.RegSetting_CheckPassStatus);
             myCommand.Parameters.AddWithValue("@RegSetting_CheckOneRegister", setting.RegSetting_CheckOneRegister);
             myCommand.Parameters.AddWithValue("@RegSetting_CheckCoursePrerequisite", setting.RegSetting_CheckCoursePrerequisite);
-            myCommand.Parameters.AddWithValue("@RegSetting_CheckCourseOrder", setting.RegSetting_CheckCourseOrder);
+            myCommand.Parameters.AddWithValue("@RegSetting_CheckCourseOrder", (object)setting.RegSetting_CheckCourseOrder ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@RegSetting_CheckClassProperty", setting.RegSetting_CheckClassProperty);
             myCommand.Parameters.AddWithValue("@RegSetting_CheckSex", setting.RegSetting_CheckSex);
             myCommand.Parameters.AddWithValue("@RegSetting_ActiveStdDiscount", setting.RegSetting_ActiveStdDiscount);
