@@ -33,9 +33,16 @@ namespace QuameTia
 
             myCommand.Parameters.AddWithValue("@WaitingTerm_ID", WaitingTerm_ID);
 
-            myConnection.Open();
-            int retValue = myCommand.ExecuteNonQuery();
-            myConnection.Close();
+            int retValue;
+            try
+            {
+                myConnection.Open();
+                retValue = myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
 
             return retValue;
         }
@@ -59,10 +66,16 @@ namespace QuameTia
             System.Data.SqlClient.SqlParameter outputIdParam = new System.Data.SqlClient.SqlParameter("@RETURN_VALUE", System.Data.SqlDbType.BigInt) { Direction = System.Data.ParameterDirection.ReturnValue };
             myCommand.Parameters.Add(outputIdParam);
 
-            myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            term.WaitingTerm_ID = Convert.ToInt64( outputIdParam.Value);
-            myConnection.Close();
+            try
+            {
+                myConnection.Open();
+                myCommand.ExecuteNonQuery();
+                term.WaitingTerm_ID = Convert.ToInt64( outputIdParam.Value);
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
