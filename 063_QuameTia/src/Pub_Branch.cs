@@ -181,11 +181,11 @@ namespace QuameTia
             // is StoredProcedure, parameters are bound by name, so the order of these Add calls
             // does not matter.
             myCommand.Parameters.AddWithValue("@Branch_Company_Ref", branch.Branch_Company_Ref);
-            // These Ref values are nullable. AddWithValue stores whatever value it gets, and a
-            // null value makes the provider treat the parameter as not supplied.
-            myCommand.Parameters.AddWithValue("@Branch_Province_Ref", branch.Branch_Province_Ref);
-            myCommand.Parameters.AddWithValue("@Branch_City_Ref", branch.Branch_City_Ref);
-            myCommand.Parameters.AddWithValue("@Branch_Customer_Ref", branch.Branch_Customer_Ref);
+            // These Ref values are nullable. A null value is sent as DBNull so that the
+            // parameter is supplied and the column is stored as NULL.
+            myCommand.Parameters.AddWithValue("@Branch_Province_Ref", (object)branch.Branch_Province_Ref ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Branch_City_Ref", (object)branch.Branch_City_Ref ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Branch_Customer_Ref", (object)branch.Branch_Customer_Ref ?? DBNull.Value);
             // The string properties are passed as they stand. An unset property is null, and the
             // procedure then decides what happens to that parameter.
             myCommand.Parameters.AddWithValue("@Branch_Code", branch.Branch_Code);
@@ -301,8 +301,8 @@ namespace QuameTia
             // Branch_ID selects the row. If it is 0 or unknown, the procedure matches nothing and
             // no error comes back, because the row count is discarded.
             myCommand.Parameters.AddWithValue("@Branch_ID", branch.Branch_ID);
-            myCommand.Parameters.AddWithValue("@Branch_Province_Ref", branch.Branch_Province_Ref);
-            myCommand.Parameters.AddWithValue("@Branch_City_Ref", branch.Branch_City_Ref);
+            myCommand.Parameters.AddWithValue("@Branch_Province_Ref", (object)branch.Branch_Province_Ref ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Branch_City_Ref", (object)branch.Branch_City_Ref ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Branch_Code", branch.Branch_Code);
             myCommand.Parameters.AddWithValue("@Branch_Name", branch.Branch_Name);
             myCommand.Parameters.AddWithValue("@Branch_LName", branch.Branch_LName);
