@@ -96,11 +96,9 @@ public class Pub_CallerID
         };
 
         cmd.Parameters.AddWithValue("@CallerID_Branch_Ref", callerId.CallerID_Branch_Ref);
-        // A null here is passed as a parameter with a null value, not as DBNull. SqlClient then
-        // treats the parameter as not supplied, so the procedure must give it a default or the
-        // call fails.
-        cmd.Parameters.AddWithValue("@CallerID_Customer_Ref", callerId.CallerID_Customer_Ref);
-        cmd.Parameters.AddWithValue("@CallerID_CustomerPhoneRel_Ref", callerId.CallerID_CustomerPhoneRel_Ref);
+        // A null customer or phone is passed as DBNull, so the procedure stores a database null.
+        cmd.Parameters.AddWithValue("@CallerID_Customer_Ref", (object)callerId.CallerID_Customer_Ref ?? DBNull.Value);
+        cmd.Parameters.AddWithValue("@CallerID_CustomerPhoneRel_Ref", (object)callerId.CallerID_CustomerPhoneRel_Ref ?? DBNull.Value);
         cmd.Parameters.AddWithValue("@CallerID_LineIndex", callerId.CallerID_LineIndex);
         cmd.Parameters.AddWithValue("@CallerID_DeviceIndex", callerId.CallerID_DeviceIndex);
         cmd.Parameters.AddWithValue("@CallerID_PhoneNumber", callerId.CallerID_PhoneNumber);
@@ -145,8 +143,8 @@ public class Pub_CallerID
         cmd.Parameters.AddWithValue("@CallerID_ID", callerId.CallerID_ID);
         cmd.Parameters.AddWithValue("@CallerID_GUID", callerId.CallerID_GUID);
         cmd.Parameters.AddWithValue("@CallerID_Branch_Ref", callerId.CallerID_Branch_Ref);
-        cmd.Parameters.AddWithValue("@CallerID_Customer_Ref", callerId.CallerID_Customer_Ref);
-        cmd.Parameters.AddWithValue("@CallerID_CustomerPhoneRel_Ref", callerId.CallerID_CustomerPhoneRel_Ref);
+        cmd.Parameters.AddWithValue("@CallerID_Customer_Ref", (object)callerId.CallerID_Customer_Ref ?? DBNull.Value);
+        cmd.Parameters.AddWithValue("@CallerID_CustomerPhoneRel_Ref", (object)callerId.CallerID_CustomerPhoneRel_Ref ?? DBNull.Value);
         cmd.Parameters.AddWithValue("@CallerID_LineIndex", callerId.CallerID_LineIndex);
         cmd.Parameters.AddWithValue("@CallerID_DeviceIndex", callerId.CallerID_DeviceIndex);
         cmd.Parameters.AddWithValue("@CallerID_PhoneNumber", callerId.CallerID_PhoneNumber);
