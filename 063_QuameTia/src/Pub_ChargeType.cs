@@ -24,14 +24,14 @@ public class Pub_ChargeType
     {
         List<Pub_ChargeType> chargeTypeList = new();
 
-        SqlConnection con = new(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
+        using SqlConnection con = new(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
         SqlCommand cmd = new("SelectAllPub_ChargeType", con)
         {
             CommandType = CommandType.StoredProcedure
         };
 
         con.Open();
-        SqlDataReader dr = cmd.ExecuteReader();
+        using SqlDataReader dr = cmd.ExecuteReader();
         while (dr.Read())
         {
             Pub_ChargeType chargeType = new();
