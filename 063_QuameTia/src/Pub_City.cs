@@ -32,7 +32,7 @@ namespace QuameTia
 		{
 			List<Pub_City> cityList = new();
 
-			SqlConnection con = new(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
+			using SqlConnection con = new(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
 			SqlCommand cmd = new("SelectAllPub_City", con)
 			{
 				CommandType = System.Data.CommandType.StoredProcedure
@@ -44,7 +44,7 @@ namespace QuameTia
 			}
 
 			con.Open();
-			SqlDataReader dr = cmd.ExecuteReader();
+			using SqlDataReader dr = cmd.ExecuteReader();
 			while (dr.Read())
 			{
 				Pub_City city = new();
