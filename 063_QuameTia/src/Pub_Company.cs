@@ -214,32 +214,31 @@ public char Company_AssetSeparator { get; set; }
             SqlCommand comm = new SqlCommand("UpdatePub_Company", conn);
             comm.CommandType = CommandType.StoredProcedure;
             comm.Parameters.AddWithValue("@Company_ID", company.Company_ID);
-            // AddWithValue with a null string leaves the parameter value null, which SqlClient
-            // treats as not supplied rather than as SQL NULL, so the procedure sees its own
-            // default or reports a missing parameter for every empty text field below.
-            comm.Parameters.AddWithValue("@Company_Name", company.Company_Name);
-            comm.Parameters.AddWithValue("@Company_LName", company.Company_LName);
-            comm.Parameters.AddWithValue("@Company_Code", company.Company_Code);
-            comm.Parameters.AddWithValue("@Company_Phone", company.Company_Phone);
-            comm.Parameters.AddWithValue("@Company_Fax", company.Company_Fax);
-            comm.Parameters.AddWithValue("@Company_EconomicCode", company.Company_EconomicCode);
-            comm.Parameters.AddWithValue("@Company_EMail", company.Company_EMail);
-            comm.Parameters.AddWithValue("@Company_Address", company.Company_Address);
-            comm.Parameters.AddWithValue("@Company_LAddress", company.Company_LAddress);
-            comm.Parameters.AddWithValue("@Company_WebSite", company.Company_WebSite);
-            // A null Int64? boxes to null and follows the same not-supplied rule as the null
-            // strings, so clearing a province or city does not arrive as DBNull.
-            comm.Parameters.AddWithValue("@Company_Province_Ref", company.Company_Province_Ref);
-            comm.Parameters.AddWithValue("@Company_City_Ref", company.Company_City_Ref);
-            comm.Parameters.AddWithValue("@Company_About", company.Company_About);
-            comm.Parameters.AddWithValue("@Company_Manager", company.Company_Manager);
-            comm.Parameters.AddWithValue("@Company_Picture", company.Company_Picture);
-            comm.Parameters.AddWithValue("@Company_Facebook", company.Company_Facebook);
-            comm.Parameters.AddWithValue("@Company_Twitter", company.Company_Twitter);
-            comm.Parameters.AddWithValue("@Company_Instagram", company.Company_Instagram);
-            comm.Parameters.AddWithValue("@Company_Telegram", company.Company_Telegram);
-            comm.Parameters.AddWithValue("@Company_Google", company.Company_Google);
-            comm.Parameters.AddWithValue("@Company_Aparat", company.Company_Aparat);
+            // A null string is sent as DBNull, so the procedure receives SQL NULL for every empty
+            // text field below.
+            comm.Parameters.AddWithValue("@Company_Name", (object)company.Company_Name ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_LName", (object)company.Company_LName ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_Code", (object)company.Company_Code ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_Phone", (object)company.Company_Phone ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_Fax", (object)company.Company_Fax ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_EconomicCode", (object)company.Company_EconomicCode ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_EMail", (object)company.Company_EMail ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_Address", (object)company.Company_Address ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_LAddress", (object)company.Company_LAddress ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_WebSite", (object)company.Company_WebSite ?? DBNull.Value);
+            // A null Int64? is sent as DBNull in the same way, so clearing a province or city
+            // arrives as SQL NULL.
+            comm.Parameters.AddWithValue("@Company_Province_Ref", (object)company.Company_Province_Ref ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_City_Ref", (object)company.Company_City_Ref ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_About", (object)company.Company_About ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_Manager", (object)company.Company_Manager ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_Picture", (object)company.Company_Picture ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_Facebook", (object)company.Company_Facebook ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_Twitter", (object)company.Company_Twitter ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_Instagram", (object)company.Company_Instagram ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_Telegram", (object)company.Company_Telegram ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_Google", (object)company.Company_Google ?? DBNull.Value);
+            comm.Parameters.AddWithValue("@Company_Aparat", (object)company.Company_Aparat ?? DBNull.Value);
             comm.Parameters.AddWithValue("@Company_Latitude", company.Company_Latitude);
             comm.Parameters.AddWithValue("@Company_Longitude", company.Company_Longitude);
             comm.Parameters.AddWithValue("@Company_MoneyUnit", company.Company_MoneyUnit);
@@ -249,7 +248,7 @@ public char Company_AssetSeparator { get; set; }
             // that character when the separator was never loaded.
             comm.Parameters.AddWithValue("@Company_AssetSeparator", company.Company_AssetSeparator);
             comm.Parameters.AddWithValue("@Company_PasswordType", company.Company_PasswordType);
-            comm.Parameters.AddWithValue("@Company_DefaultPassword", company.Company_DefaultPassword);
+            comm.Parameters.AddWithValue("@Company_DefaultPassword", (object)company.Company_DefaultPassword ?? DBNull.Value);
             // Byte values above 100 are not rejected here; any range the percent must keep is left
             // to the procedure or the column.
             comm.Parameters.AddWithValue("@Company_TeacherPaymentPercent", company.Company_TeacherPaymentPercent);
