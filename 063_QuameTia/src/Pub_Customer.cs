@@ -84,9 +84,16 @@ namespace QuameTia
 
 			cmd.Parameters.AddWithValue("@Customer_ID", Customer_ID);
 
+            int res;
             cnn.Open();
-            int res = cmd.ExecuteNonQuery();
-            cnn.Close();
+            try
+            {
+                res = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                cnn.Close();
+            }
 
             return res;
         }
@@ -169,6 +176,8 @@ namespace QuameTia
             cmd.Parameters.Add(rv);
 
             cnn.Open();
+            try
+            {
             cmd.ExecuteNonQuery();
 
             // The procedure's RETURN value carries the new key, and SqlClient fills a ReturnValue
@@ -176,8 +185,11 @@ namespace QuameTia
             // ExecuteNonQuery. The parameter is declared BigInt so the value converts straight to
             // the long Customer_ID.
             customer.Customer_ID = Convert.ToInt64(rv.Value);
-
-            cnn.Close();
+            }
+            finally
+            {
+                cnn.Close();
+            }
         }
         /// <summary>
         /// Customer_RegDate and Customer_Password are never sent here, so this call cannot change
@@ -246,8 +258,14 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@Customer_Children", customer.Customer_Children);
 
             cnn.Open();
-            cmd.ExecuteNonQuery();
-            cnn.Close();
+            try
+            {
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                cnn.Close();
+            }
         }
 			
         /// <summary>
@@ -288,7 +306,10 @@ namespace QuameTia
 
             cnn.Open();
 
-            SqlDataReader reader = cmd.ExecuteReader();
+            SqlDataReader reader = null;
+            try
+            {
+            reader = cmd.ExecuteReader();
             if (reader.Read())
             {
 				// Each column is copied only when it is not DBNull. A NULL in a non-nullable field
@@ -575,10 +596,14 @@ namespace QuameTia
                 // method with the customer. It stays null when no row was found.
                 customer.Customer_Password = "";
             }
+            }
+            finally
+            {
             // The reader is closed before the connection, which ends the result set first.
-            reader.Close();
+            if (reader != null) reader.Close();
 
             cnn.Close();
+            }
 
             return customer;
         }
@@ -623,8 +648,14 @@ namespace QuameTia
             cnn.Open();
             // Fill works with the connection already open and leaves it open, so the explicit
             // Close after it is what releases the connection.
-            da.Fill(dt);
-            cnn.Close();
+            try
+            {
+                da.Fill(dt);
+            }
+            finally
+            {
+                cnn.Close();
+            }
 
             return dt;
         }
@@ -643,7 +674,10 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@UserID", UserID);
 
             cnn.Open();
-            SqlDataReader reader = cmd.ExecuteReader();
+            SqlDataReader reader = null;
+            try
+            {
+            reader = cmd.ExecuteReader();
             if (reader.Read())
             {
 
@@ -651,9 +685,13 @@ namespace QuameTia
                 // strings "True" or "False". A DBNull here throws InvalidCastException.
                 ret = Convert.ToBoolean(reader[0]);
             }
-            reader.Close();
+            }
+            finally
+            {
+            if (reader != null) reader.Close();
 
             cnn.Close();
+            }
 
             return ret;
         }
@@ -676,7 +714,10 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@Customer_ID", Customer_ID);
 
             cnn.Open();
-            SqlDataReader reader = cmd.ExecuteReader();
+            SqlDataReader reader = null;
+            try
+            {
+            reader = cmd.ExecuteReader();
             if (reader.Read())
             {
 
@@ -684,9 +725,13 @@ namespace QuameTia
                 // throws, while a missing row gives false.
                 ret = Convert.ToBoolean(reader[0]);
             }
-            reader.Close();
+            }
+            finally
+            {
+            if (reader != null) reader.Close();
 
             cnn.Close();
+            }
 
             return ret;
         }
@@ -708,7 +753,10 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@Customer_ID", Customer_ID);
 
             cnn.Open();
-            SqlDataReader reader = cmd.ExecuteReader();
+            SqlDataReader reader = null;
+            try
+            {
+            reader = cmd.ExecuteReader();
             if (reader.Read())
             {
 
@@ -717,9 +765,13 @@ namespace QuameTia
                 // taken to mean no result.
                 ret = Convert.ToString(reader[0]);
             }
-            reader.Close();
+            }
+            finally
+            {
+            if (reader != null) reader.Close();
 
             cnn.Close();
+            }
             
             return ret;
         }
