@@ -30,7 +30,7 @@ namespace QuameTia
         private Int64 _CustomerBranchRel_CustomerGroup_Ref;
         /// <summary>
         /// Nullable references map to columns that may hold no value; a null here is passed as a
-        /// parameter with no value set rather than as 0.
+        /// database NULL rather than as 0.
         /// </summary>
         private Nullable<Int64> _CustomerBranchRel_Reagent_Ref;
         private Nullable<Int64> _CustomerBranchRel_Visitor_Ref;
@@ -157,13 +157,11 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@CustomerBranchRel_Customer_Ref", relation.CustomerBranchRel_Customer_Ref);
             cmd.Parameters.AddWithValue("@CustomerBranchRel_Branch_Ref", relation.CustomerBranchRel_Branch_Ref);
             cmd.Parameters.AddWithValue("@CustomerBranchRel_CustomerGroup_Ref", relation.CustomerBranchRel_CustomerGroup_Ref);
-            // AddWithValue with a null Nullable leaves the parameter value null, which ADO.NET
-            // treats as not supplied; the procedure must therefore give these parameters defaults
-            // or the call fails.
-            cmd.Parameters.AddWithValue("@CustomerBranchRel_Reagent_Ref", relation.CustomerBranchRel_Reagent_Ref);
-            cmd.Parameters.AddWithValue("@CustomerBranchRel_Visitor_Ref", relation.CustomerBranchRel_Visitor_Ref);
-            cmd.Parameters.AddWithValue("@CustomerBranchRel_MarketingType_Ref", relation.CustomerBranchRel_MarketingType_Ref);
-            cmd.Parameters.AddWithValue("@CustomerBranchRel_Organization_Ref", relation.CustomerBranchRel_Organization_Ref);
+            // A null Nullable is sent as DBNull.Value so the column is stored as NULL.
+            cmd.Parameters.AddWithValue("@CustomerBranchRel_Reagent_Ref", (object)relation.CustomerBranchRel_Reagent_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@CustomerBranchRel_Visitor_Ref", (object)relation.CustomerBranchRel_Visitor_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@CustomerBranchRel_MarketingType_Ref", (object)relation.CustomerBranchRel_MarketingType_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@CustomerBranchRel_Organization_Ref", (object)relation.CustomerBranchRel_Organization_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@CustomerBranchRel_Kind", relation.CustomerBranchRel_Kind);
             // A null Code is treated the same way as an unset parameter.
             cmd.Parameters.AddWithValue("@CustomerBranchRel_Code", relation.CustomerBranchRel_Code);
@@ -200,10 +198,10 @@ namespace QuameTia
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@CustomerBranchRel_ID", relation.CustomerBranchRel_ID);
             cmd.Parameters.AddWithValue("@CustomerBranchRel_CustomerGroup_Ref", relation.CustomerBranchRel_CustomerGroup_Ref);
-            cmd.Parameters.AddWithValue("@CustomerBranchRel_Reagent_Ref", relation.CustomerBranchRel_Reagent_Ref);
-            cmd.Parameters.AddWithValue("@CustomerBranchRel_Visitor_Ref", relation.CustomerBranchRel_Visitor_Ref);
-            cmd.Parameters.AddWithValue("@CustomerBranchRel_MarketingType_Ref", relation.CustomerBranchRel_MarketingType_Ref);
-            cmd.Parameters.AddWithValue("@CustomerBranchRel_Organization_Ref", relation.CustomerBranchRel_Organization_Ref);
+            cmd.Parameters.AddWithValue("@CustomerBranchRel_Reagent_Ref", (object)relation.CustomerBranchRel_Reagent_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@CustomerBranchRel_Visitor_Ref", (object)relation.CustomerBranchRel_Visitor_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@CustomerBranchRel_MarketingType_Ref", (object)relation.CustomerBranchRel_MarketingType_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@CustomerBranchRel_Organization_Ref", (object)relation.CustomerBranchRel_Organization_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@CustomerBranchRel_Kind", relation.CustomerBranchRel_Kind);
             cmd.Parameters.AddWithValue("@CustomerBranchRel_Code", relation.CustomerBranchRel_Code);
             cmd.Parameters.AddWithValue("@CustomerBranchRel_AccCode", relation.CustomerBranchRel_AccCode);
