@@ -32,9 +32,16 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@CustomerPhoneRel_ID", CustomerPhoneRel_ID);
 
 
-            con.Open();
-            int NumAffected = cmd.ExecuteNonQuery();
-            con.Close();
+            int NumAffected;
+            try
+            {
+                con.Open();
+                NumAffected = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                con.Close();
+            }
             return NumAffected;
         }
 
@@ -50,8 +57,11 @@ namespace QuameTia
             cmd.CommandType = System.Data.CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@CustomerPhoneRel_ID", CustomerPhoneRel_ID);
 
+            System.Data.SqlClient.SqlDataReader rdr = null;
+            try
+            {
             con.Open();
-            System.Data.SqlClient.SqlDataReader rdr = cmd.ExecuteReader();
+            rdr = cmd.ExecuteReader();
 
             // Only the first row is read. Any extra rows from the procedure are ignored.
             if (rdr.Read())
@@ -70,8 +80,13 @@ namespace QuameTia
                     phone.CustomerPhoneRel_Sms = Convert.ToBoolean(rdr["CustomerPhoneRel_Sms"]);
 
             }
-            rdr.Close();
-            con.Close();
+            }
+            finally
+            {
+                if (rdr != null)
+                    rdr.Close();
+                con.Close();
+            }
 
             return phone;
         }
