@@ -30,10 +30,16 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@CustomerTagRel_ID", CustomerTagRel_ID);
 
 
-            con.Open();
-            int NumAffected = cmd.ExecuteNonQuery();
-            con.Close();
-            return NumAffected;
+            try
+            {
+                con.Open();
+                int NumAffected = cmd.ExecuteNonQuery();
+                return NumAffected;
+            }
+            finally
+            {
+                con.Close();
+            }
         }
         #endregion
     }
