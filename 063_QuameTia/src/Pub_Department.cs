@@ -48,10 +48,8 @@ namespace QuameTia
             System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("InsertPub_Department", con);
             cmd.CommandType = System.Data.CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@Department_Company_Ref", department.Department_Company_Ref);
-            // A null branch is passed as a C# null. AddWithValue does not turn that into DBNull,
-            // so the parameter counts as missing, and the procedure's default or an error takes
-            // effect instead of SQL NULL.
-            cmd.Parameters.AddWithValue("@Department_Branch_Ref", department.Department_Branch_Ref);
+            // A null branch is sent as DBNull, so the procedure stores SQL NULL.
+            cmd.Parameters.AddWithValue("@Department_Branch_Ref", (object)department.Department_Branch_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@Department_Name", department.Department_Name);
             cmd.Parameters.AddWithValue("@Department_AccCode", department.Department_AccCode);
             cmd.Parameters.AddWithValue("@Department_ShowPortal", department.Department_ShowPortal);
