@@ -82,7 +82,7 @@ namespace QuameTia
 
             // A null branch is passed through as a null value rather than omitted, so the
             // procedure receives the parameter either way.
-            com.Parameters.AddWithValue("@DiscountType_Branch_Ref",type. DiscountType_Branch_Ref); 
+            com.Parameters.AddWithValue("@DiscountType_Branch_Ref",(object)type. DiscountType_Branch_Ref ?? DBNull.Value); 
 
             com.Parameters.AddWithValue("@DiscountType_Name",type. DiscountType_Name); 
 
@@ -90,7 +90,7 @@ namespace QuameTia
 
             com.Parameters.AddWithValue("@DiscountType_Amount",type. DiscountType_Amount); 
 
-            com.Parameters.AddWithValue("@DiscountType_Description",type. DiscountType_Description); 
+            com.Parameters.AddWithValue("@DiscountType_Description",(object)type. DiscountType_Description ?? DBNull.Value); 
 
             com.Parameters.AddWithValue("@DiscountType_Code",type. DiscountType_Code); 
 
@@ -132,7 +132,7 @@ namespace QuameTia
             // may not round-trip exactly.
             com.Parameters.AddWithValue("@DiscountType_Amount", type.DiscountType_Amount);
 
-            com.Parameters.AddWithValue("@DiscountType_Description", type.DiscountType_Description);
+            com.Parameters.AddWithValue("@DiscountType_Description", (object)type.DiscountType_Description ?? DBNull.Value);
 
             com.Parameters.AddWithValue("@DiscountType_Code", type.DiscountType_Code);
 
