@@ -198,8 +198,8 @@ namespace QuameTia
         }
 
         /// <summary>
-        /// If no row matches, an empty object comes back with ID 0 rather than null. Unlike the
-        /// list read, its dates stay null, so saving that object would throw at the Length check.
+        /// If no row matches, an empty object comes back with ID 0 rather than null. A found row's
+        /// null dates read as empty strings, as in the list read.
         /// </summary>
         public static Pub_EducationHistory SelectPub_EducationHistory(Int64 EducationHistory_ID)
         {
@@ -212,6 +212,8 @@ namespace QuameTia
             SqlDataReader rdr = Cmd.ExecuteReader();
             if (rdr.Read())
             {
+                history.EducationHistory_BeginDate = "";
+                history.EducationHistory_EndDate = "";
                 if (rdr["EducationHistory_BeginDate"] != DBNull.Value)
                 {
                     history.EducationHistory_BeginDate = GlobalFunctions.PersianDate(Convert.ToDateTime(rdr["EducationHistory_BeginDate"]));
