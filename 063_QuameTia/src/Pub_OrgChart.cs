@@ -44,8 +44,8 @@ namespace QuameTia
     c.CommandType = CommandType.StoredProcedure;
     //Add the parameters
     c.Parameters.AddWithValue("@OrgChart_Company_Ref", orgChart.OrgChart_Company_Ref);
-    // A null parent sends no value, so the procedure decides how a top-level node is stored.
-    c.Parameters.AddWithValue("@OrgChart_Parent_Ref", orgChart.OrgChart_Parent_Ref);
+    // A null parent is sent as DBNull, so a top-level node is stored with no parent.
+    c.Parameters.AddWithValue("@OrgChart_Parent_Ref", (object)orgChart.OrgChart_Parent_Ref ?? DBNull.Value);
     c.Parameters.AddWithValue("@OrgChart_Name", orgChart.OrgChart_Name);
     SqlParameter otuput = new SqlParameter("@RETURN_VALUE", SqlDbType.BigInt);
     otuput.Direction = ParameterDirection.ReturnValue;
@@ -69,7 +69,7 @@ namespace QuameTia
     c.Parameters.AddWithValue("@OrgChart_ID", orgChart.OrgChart_ID);
     // Reparenting is not checked here for cycles; a node set under one of its own descendants
     // would give a loop in the tree.
-    c.Parameters.AddWithValue("@OrgChart_Parent_Ref", orgChart.OrgChart_Parent_Ref);
+    c.Parameters.AddWithValue("@OrgChart_Parent_Ref", (object)orgChart.OrgChart_Parent_Ref ?? DBNull.Value);
     c.Parameters.AddWithValue("@OrgChart_Name", orgChart.OrgChart_Name);
     con.Open();
     c.ExecuteNonQuery();
