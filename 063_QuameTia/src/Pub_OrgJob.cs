@@ -26,14 +26,16 @@ namespace QuameTia
         /// </summary>
         public static int DeletePub_OrgJob(long OrgJob_ID)
         {
-            SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
-            SqlCommand myCommand = new SqlCommand("DeletePub_OrgJob", myConnection);
-            myCommand.CommandType = CommandType.StoredProcedure;
-            myCommand.Parameters.AddWithValue("@OrgJob_ID",OrgJob_ID);
-            myConnection.Open();
-            int result =  myCommand.ExecuteNonQuery();
-            myConnection.Close();
-            return result;
+            using (SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            {
+                SqlCommand myCommand = new SqlCommand("DeletePub_OrgJob", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.AddWithValue("@OrgJob_ID",OrgJob_ID);
+                myConnection.Open();
+                int result =  myCommand.ExecuteNonQuery();
+                myConnection.Close();
+                return result;
+            }
         }
         /// <summary>
         /// The new key comes back through the procedure's RETURN value and is written into the
@@ -41,7 +43,8 @@ namespace QuameTia
         /// </summary>
         public static void InsertPub_OrgJob(ref Pub_OrgJob orgJob)
         {
-            SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
+            using (SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString))
+            {
             SqlCommand myCommand = new SqlCommand("InsertPub_OrgJob", myConnection);
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@OrgJob_OrgChart_Ref",orgJob.OrgJob_OrgChart_Ref);
@@ -58,6 +61,7 @@ namespace QuameTia
             myCommand.ExecuteNonQuery();
             orgJob.OrgJob_ID = Convert.ToInt64(outPutParameter.Value);
             myConnection.Close();
+            }
         }
         /// <summary>
         /// Sends every column, including the chart and level references, so the whole row is
