@@ -27,9 +27,15 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@OrgLevel_ID",OrgLevel_ID);
             myConnection.Open();
-            int result =  myCommand.ExecuteNonQuery();
-            myConnection.Close();
-            return result;
+            try
+            {
+                int result =  myCommand.ExecuteNonQuery();
+                return result;
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
         /// <summary>
         /// The new key is taken from the procedure's RETURN value and assigned to the passed
@@ -47,9 +53,15 @@ namespace QuameTia
             outPutParameter.Direction = ParameterDirection.ReturnValue;
             myCommand.Parameters.Add(outPutParameter);
             myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            orgLevel.OrgLevel_ID = Convert.ToInt64(outPutParameter.Value);
-            myConnection.Close();
+            try
+            {
+                myCommand.ExecuteNonQuery();
+                orgLevel.OrgLevel_ID = Convert.ToInt64(outPutParameter.Value);
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
         /// <summary>
         /// Only the ID and name are sent, so this method can rename a level but never move it to
@@ -63,8 +75,14 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@OrgLevel_ID",orgLevel.OrgLevel_ID);
             myCommand.Parameters.AddWithValue("@OrgLevel_Name",orgLevel.OrgLevel_Name);
             myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
+            try
+            {
+                myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
         public static  List<Pub_OrgLevel> SelectAllPub_OrgLevel(long OrgLevel_Company_Ref)
         {
@@ -116,13 +134,19 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@OrgLevel_ID",OrgLevel_ID);
             myConnection.Open();
-            SqlDataReader myReader = myCommand.ExecuteReader();
-            // Only the first row is read. Any further rows or result sets are discarded when the
-            // reader closes.
-            if (myReader.Read())
-                outPut = Convert.ToString(myReader[0]);
-            myReader.Close();
-            myConnection.Close();
+            try
+            {
+                SqlDataReader myReader = myCommand.ExecuteReader();
+                // Only the first row is read. Any further rows or result sets are discarded when the
+                // reader closes.
+                if (myReader.Read())
+                    outPut = Convert.ToString(myReader[0]);
+                myReader.Close();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
             return outPut;
         }
     }
