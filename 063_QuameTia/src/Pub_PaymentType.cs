@@ -35,9 +35,15 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@PaymentType_ID",PaymentType_ID);
             myConnection.Open();
-            int result =  myCommand.ExecuteNonQuery();
-            myConnection.Close();
-            return result;
+            try
+            {
+                int result =  myCommand.ExecuteNonQuery();
+                return result;
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
         /// <summary>
         /// All ten data columns, including Locked, are sent, and the key assigned by the
@@ -65,9 +71,15 @@ namespace QuameTia
             outPutParameter.Direction = ParameterDirection.ReturnValue;
             myCommand.Parameters.Add(outPutParameter);
             myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            type.PaymentType_ID = Convert.ToInt64(outPutParameter.Value);
-            myConnection.Close();
+            try
+            {
+                myCommand.ExecuteNonQuery();
+                type.PaymentType_ID = Convert.ToInt64(outPutParameter.Value);
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
         /// <summary>
         /// Locked is not among the parameters sent here, so this method cannot change the Locked
@@ -89,8 +101,14 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@PaymentType_ExportType",type.PaymentType_ExportType);
             myCommand.Parameters.AddWithValue("@PaymentType_Archive",type.PaymentType_Archive);
             myConnection.Open();
-            myCommand.ExecuteNonQuery();
-            myConnection.Close();
+            try
+            {
+                myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
         public static  List<Pub_PaymentType> SelectAllPub_PaymentType(long PaymentType_Company_Ref,bool? PaymentType_Archive=null)
         {
@@ -104,7 +122,10 @@ namespace QuameTia
             if (PaymentType_Archive != null)
                 myCommand.Parameters.AddWithValue("@PaymentType_Archive", PaymentType_Archive);
             myConnection.Open();
-            SqlDataReader myReader = myCommand.ExecuteReader();
+            SqlDataReader myReader = null;
+            try
+            {
+            myReader = myCommand.ExecuteReader();
             while (myReader.Read())
             {
                 // A NULL column leaves the default (false, 0 or null). So a NULL flag reads the
@@ -156,8 +177,13 @@ namespace QuameTia
                 }
                 types.Add(type);
             }
-            myReader.Close();
-            myConnection.Close();
+            }
+            finally
+            {
+                if (myReader != null)
+                    myReader.Close();
+                myConnection.Close();
+            }
             return types;
 
         }
@@ -173,7 +199,10 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@PaymentType_ID",PaymentType_ID);
             myConnection.Open();
-            SqlDataReader myReader = myCommand.ExecuteReader();
+            SqlDataReader myReader = null;
+            try
+            {
+            myReader = myCommand.ExecuteReader();
             // Only the first row is used. If the procedure returned several, the rest are ignored.
             if (myReader.Read())
             {
@@ -222,8 +251,13 @@ namespace QuameTia
                     type.PaymentType_Name = Convert.ToString(myReader["PaymentType_Name"]);
                 }
             }
-            myReader.Close();
-            myConnection.Close();
+            }
+            finally
+            {
+                if (myReader != null)
+                    myReader.Close();
+                myConnection.Close();
+            }
             return type;
         }
         /// <summary>
@@ -238,11 +272,19 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@PaymentType_ID",PaymentType_ID);
             myConnection.Open();
-            SqlDataReader myReader = myCommand.ExecuteReader();
-            if (myReader.Read())
-                outPut = Convert.ToString(myReader[0]);
-            myReader.Close();
-            myConnection.Close();
+            SqlDataReader myReader = null;
+            try
+            {
+                myReader = myCommand.ExecuteReader();
+                if (myReader.Read())
+                    outPut = Convert.ToString(myReader[0]);
+            }
+            finally
+            {
+                if (myReader != null)
+                    myReader.Close();
+                myConnection.Close();
+            }
             return outPut;
         }
     }
