@@ -40,7 +40,7 @@ namespace QuameTia
             SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
             SqlCommand myCommand = new SqlCommand("InsertPub_PhoneType", myConnection);
             myCommand.CommandType = CommandType.StoredProcedure;
-            myCommand.Parameters.AddWithValue("@PhoneType_Company_Ref",type.PhoneType_Company_Ref);
+            myCommand.Parameters.AddWithValue("@PhoneType_Company_Ref",(object)type.PhoneType_Company_Ref ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@PhoneType_Name",type.PhoneType_Name);
             SqlParameter outPutParameter = new SqlParameter("@RETURN_VALUE", SqlDbType.BigInt);
             outPutParameter.Direction = ParameterDirection.ReturnValue;
