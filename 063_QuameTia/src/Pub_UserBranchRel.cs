@@ -68,11 +68,10 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@UserBranchRel_ID", userBranch.UserBranchRel_ID );
             cmd.Parameters.AddWithValue("@UserBranchRel_User_Ref", userBranch.UserBranchRel_User_Ref );
             cmd.Parameters.AddWithValue("@UserBranchRel_Branch_Ref", userBranch.UserBranchRel_Branch_Ref );
-            // A null Access_Ref leaves the parameter without a value, and SqlClient then omits it
-            // from the call rather than passing NULL; the procedure's default, or an error if it
-            // has none, decides the outcome.
-            cmd.Parameters.AddWithValue("@UserBranchRel_Access_Ref", userBranch.UserBranchRel_Access_Ref );
-            cmd.Parameters.AddWithValue("@UserBranchRel_Permission", userBranch.UserBranchRel_Permission );
+            // A null Access_Ref or Permission is sent as DBNull, so the procedure receives NULL
+            // for that column.
+            cmd.Parameters.AddWithValue("@UserBranchRel_Access_Ref", (object)userBranch.UserBranchRel_Access_Ref ?? DBNull.Value );
+            cmd.Parameters.AddWithValue("@UserBranchRel_Permission", (object)userBranch.UserBranchRel_Permission ?? DBNull.Value );
 
             conn.Open();
             cmd.ExecuteNonQuery();
