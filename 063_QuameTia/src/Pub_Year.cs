@@ -43,8 +43,14 @@ namespace QuameTia
             cmd.Parameters.AddWithValue( "@Year_ID", Year_ID );
 
             conn.Open();
-            returnValue = cmd.ExecuteNonQuery();
-            conn.Close();
+            try
+            {
+                returnValue = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
             return returnValue;
         }
 
