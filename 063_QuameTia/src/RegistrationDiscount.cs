@@ -55,7 +55,10 @@ namespace QuameTia
                 SelectCommand.Parameters.AddWithValue("@UserDiscountRel_User_Ref", UserDiscountRel_User_Ref);
             }
             DBConnection.Open();
-            SqlDataReader DataReader = SelectCommand.ExecuteReader();
+            SqlDataReader DataReader = null;
+            try
+            {
+            DataReader = SelectCommand.ExecuteReader();
             while (DataReader.Read())
             {
                 // Any column that is DBNull is skipped, so its property keeps the type default: 0
@@ -118,10 +121,17 @@ namespace QuameTia
                 }
                 RegistrationDiscountList.Add(RegistrationDiscountSingle);
             }
-            // The reader is closed before the connection. Both are only reached when no exception
-            // was thrown earlier in the method.
-            DataReader.Close();
+            }
+            finally
+            {
+            // The reader is closed before the connection. Both are reached whether or not an
+            // exception was thrown earlier in the method.
+            if (DataReader != null)
+            {
+                DataReader.Close();
+            }
             DBConnection.Close();
+            }
             return RegistrationDiscountList;
         }
         /// <summary>
@@ -144,8 +154,14 @@ namespace QuameTia
             // The connection is opened here, before Fill. Fill leaves an already open connection
             // open, so the explicit Close below is what releases it.
             DBConnection.Open();
-            Adapter.Fill(ResultDT);
-            DBConnection.Close();
+            try
+            {
+                Adapter.Fill(ResultDT);
+            }
+            finally
+            {
+                DBConnection.Close();
+            }
             return ResultDT;
         }
     }
