@@ -178,8 +178,11 @@ namespace QuameTia
             SelectCommand.Parameters.AddWithValue("@Status", Status);
             SelectCommand.Parameters.AddWithValue("@PageNo", PageNo);
             SelectCommand.Parameters.AddWithValue("@RowCount", RowCount);
+            SqlDataReader DataReader = null;
+            try
+            {
             DBConnection.Open();
-            SqlDataReader DataReader = SelectCommand.ExecuteReader();
+            DataReader = SelectCommand.ExecuteReader();
             while (DataReader.Read())
             {
                 var RegistrationFinancialSingle = new RegistrationFinancial();
@@ -483,8 +486,15 @@ namespace QuameTia
                 }
                 RegistrationFinancialList.Add(RegistrationFinancialSingle);
             }
-            DataReader.Close();
-            DBConnection.Close();
+            }
+            finally
+            {
+                if (DataReader != null)
+                {
+                    DataReader.Close();
+                }
+                DBConnection.Close();
+            }
             // A TotalCount of 0 empties the list even if rows were read. For example, rows whose
             // TotalCount column is 0 give back an empty page.
             if (TotalCount == 0)
