@@ -515,6 +515,21 @@ namespace QuameTia
                 if (dr["Registration_OrgSalary"] != DBNull.Value)
                     fm.Registration_OrgSalary = Convert.ToDecimal(dr["Registration_OrgSalary"]);
 
+                if (dr["Registration_Stuff"] != DBNull.Value)
+                    fm.Registration_Stuff = Convert.ToDecimal(dr["Registration_Stuff"]);
+
+                if (dr["Registration_FinalSalary"] != DBNull.Value)
+                    fm.Registration_FinalSalary = Convert.ToDecimal(dr["Registration_FinalSalary"]);
+
+                if (dr["Registration_Remain"] != DBNull.Value)
+                    fm.Registration_Remain = Convert.ToDecimal(dr["Registration_Remain"]);
+
+                if (dr["Registration_Paid"] != DBNull.Value)
+                    fm.Registration_Paid = Convert.ToDecimal(dr["Registration_Paid"]);
+
+                if (dr["Registration_Return"] != DBNull.Value)
+                    fm.Registration_Return = Convert.ToDecimal(dr["Registration_Return"]);
+
                 if (dr["Class_Salary"] != DBNull.Value)
                     fm.Class_Salary = Convert.ToDecimal(dr["Class_Salary"]);
 
@@ -645,6 +660,9 @@ namespace QuameTia
 
                 if (dr["Student_Code"] != DBNull.Value)
                     fm.Student_Code = Convert.ToString(dr["Student_Code"]);
+
+                if (dr["Student_Father"] != DBNull.Value)
+                    fm.Student_Father = Convert.ToString(dr["Student_Father"]);
 
                 if (dr["Student_Picture"] != DBNull.Value)
                     fm.Student_Picture = Convert.ToString(dr["Student_Picture"]);
