@@ -49,14 +49,14 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@Request_Customer_Ref", request.Request_Customer_Ref);
             cmd.Parameters.AddWithValue("@Request_RequestType_Ref", request.Request_RequestType_Ref);
             cmd.Parameters.AddWithValue("@Request_RequestStatus_Ref", request.Request_RequestStatus_Ref);
-            // Request_CompletedUser_Ref and Request_CompletedDate are nullable and are passed as
-            // they stand, so a new request normally goes in with both unset.
-            cmd.Parameters.AddWithValue("@Request_CompletedUser_Ref", request.Request_CompletedUser_Ref);
+            // Request_CompletedUser_Ref and Request_CompletedDate are nullable and an unset value is
+            // sent as a database null, so a new request normally goes in with both unset.
+            cmd.Parameters.AddWithValue("@Request_CompletedUser_Ref", (object)request.Request_CompletedUser_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@Request_Subject", request.Request_Subject);
             cmd.Parameters.AddWithValue("@Request_Date", request.Request_Date);
             cmd.Parameters.AddWithValue("@Request_Body", request.Request_Body);
             cmd.Parameters.AddWithValue("@Request_Priority", request.Request_Priority);
-            cmd.Parameters.AddWithValue("@Request_CompletedDate", request.Request_CompletedDate);
+            cmd.Parameters.AddWithValue("@Request_CompletedDate", (object)request.Request_CompletedDate ?? DBNull.Value);
 
             // The new key comes back as the procedure's RETURN value rather than as a result set,
             // so it must be typed BigInt to match the long Request_ID.
@@ -285,14 +285,14 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@Request_ID", request.Request_ID);
             cmd.Parameters.AddWithValue("@Request_RequestType_Ref", request.Request_RequestType_Ref);
             cmd.Parameters.AddWithValue("@Request_RequestStatus_Ref", request.Request_RequestStatus_Ref);
-            cmd.Parameters.AddWithValue("@Request_CompletedUser_Ref", request.Request_CompletedUser_Ref);
+            cmd.Parameters.AddWithValue("@Request_CompletedUser_Ref", (object)request.Request_CompletedUser_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@Request_Subject", request.Request_Subject);
             cmd.Parameters.AddWithValue("@Request_Date", request.Request_Date);
             cmd.Parameters.AddWithValue("@Request_Body", request.Request_Body);
             cmd.Parameters.AddWithValue("@Request_Priority", request.Request_Priority);
-            // A null completion date or completing user is passed through as it stands, so
-            // clearing them depends on how the procedure treats the parameter.
-            cmd.Parameters.AddWithValue("@Request_CompletedDate", request.Request_CompletedDate);
+            // A null completion date or completing user is sent as a database null, so the
+            // stored value is cleared.
+            cmd.Parameters.AddWithValue("@Request_CompletedDate", (object)request.Request_CompletedDate ?? DBNull.Value);
 
             con.Open();
             cmd.ExecuteNonQuery();
@@ -355,11 +355,12 @@ namespace QuameTia
             cmd.CommandType = CommandType.StoredProcedure;
 
             cmd.Parameters.AddWithValue("@RequestComment_Request_Ref", comment.RequestComment_Request_Ref);
-            cmd.Parameters.AddWithValue("@RequestComment_User_Ref", comment.RequestComment_User_Ref);
+            cmd.Parameters.AddWithValue("@RequestComment_User_Ref", (object)comment.RequestComment_User_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@RequestComment_Date", comment.RequestComment_Date);
             cmd.Parameters.AddWithValue("@RequestComment_Body", comment.RequestComment_Body);
-            // The attachment value is passed through as given and is not checked here.
-            cmd.Parameters.AddWithValue("@RequestComment_File", comment.RequestComment_File);
+            // The attachment value is passed through as given, with null sent as a database null,
+            // and is not checked here.
+            cmd.Parameters.AddWithValue("@RequestComment_File", (object)comment.RequestComment_File ?? DBNull.Value);
 
             SqlParameter retVal = new SqlParameter("@RETURN_VALUE", SqlDbType.BigInt);
             retVal.Direction = ParameterDirection.ReturnValue;
