@@ -18,7 +18,7 @@ namespace QuameTia
         public Int64 Document_Year_Ref { get; set; }
         /// <summary>
         /// The nullable references are optional links. A null here is sent to the procedures as a
-        /// null parameter value, and it is read back as null when the column is NULL.
+        /// database NULL, and it is read back as null when the column is NULL.
         /// </summary>
         public Int64? Document_Storage_Ref { get; set; }
         public Int64 Document_DocumentKind_Ref { get; set; }
@@ -88,21 +88,21 @@ namespace QuameTia
 
             cmd.Parameters.AddWithValue("@Document_Branch_Ref", document.Document_Branch_Ref);
             cmd.Parameters.AddWithValue("@Document_Year_Ref", document.Document_Year_Ref);
-            cmd.Parameters.AddWithValue("@Document_Storage_Ref", document.Document_Storage_Ref);
+            cmd.Parameters.AddWithValue("@Document_Storage_Ref", (object)document.Document_Storage_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@Document_DocumentKind_Ref", document.Document_DocumentKind_Ref);
-            cmd.Parameters.AddWithValue("@Document_Customer_Ref", document.Document_Customer_Ref);
-            cmd.Parameters.AddWithValue("@Document_Department_Ref", document.Document_Department_Ref);
-            cmd.Parameters.AddWithValue("@Document_Term_Ref", document.Document_Term_Ref);
-            cmd.Parameters.AddWithValue("@Document_Registration_Ref", document.Document_Registration_Ref);
-            cmd.Parameters.AddWithValue("@Document_WaitingList_Ref", document.Document_WaitingList_Ref);
-            cmd.Parameters.AddWithValue("@Document_User_Ref", document.Document_User_Ref);
-            cmd.Parameters.AddWithValue("@Document_Document_Ref", document.Document_Document_Ref);
-            cmd.Parameters.AddWithValue("@Document_Order_Ref", document.Document_Order_Ref);
+            cmd.Parameters.AddWithValue("@Document_Customer_Ref", (object)document.Document_Customer_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_Department_Ref", (object)document.Document_Department_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_Term_Ref", (object)document.Document_Term_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_Registration_Ref", (object)document.Document_Registration_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_WaitingList_Ref", (object)document.Document_WaitingList_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_User_Ref", (object)document.Document_User_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_Document_Ref", (object)document.Document_Document_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_Order_Ref", (object)document.Document_Order_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@Document_Kind", document.Document_Kind);
             cmd.Parameters.AddWithValue("@Document_Number", document.Document_Number);
             cmd.Parameters.AddWithValue("@Document_FNumber", document.Document_FNumber);
             cmd.Parameters.AddWithValue("@Document_Date", document.Document_Date);
-            cmd.Parameters.AddWithValue("@Document_Description", document.Document_Description);
+            cmd.Parameters.AddWithValue("@Document_Description", (object)document.Document_Description ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@Document_Cancel", document.Document_Cancel);
             cmd.Parameters.AddWithValue("@Document_Archive", document.Document_Archive);
             cmd.Parameters.AddWithValue("@Document_Fare", document.Document_Fare);
@@ -111,7 +111,7 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@Document_PercDiscount", document.Document_PercDiscount);
             cmd.Parameters.AddWithValue("@Document_ReceiveType", document.Document_ReceiveType);
             cmd.Parameters.AddWithValue("@Document_ReceiveStatus", document.Document_ReceiveStatus);
-            cmd.Parameters.AddWithValue("@Document_TrackingCode", document.Document_TrackingCode);
+            cmd.Parameters.AddWithValue("@Document_TrackingCode", (object)document.Document_TrackingCode ?? DBNull.Value);
             // Document_Ok and Document_FromWeb are only ever sent here and in
             // UpdateStr_Document_Ok. UpdateStr_Document never sends them, so changes made to them
             // on the object before an update are not saved by that method.
@@ -147,21 +147,21 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@Document_ID", document.Document_ID);
             cmd.Parameters.AddWithValue("@Document_Branch_Ref", document.Document_Branch_Ref);
             cmd.Parameters.AddWithValue("@Document_Year_Ref", document.Document_Year_Ref);
-            cmd.Parameters.AddWithValue("@Document_Storage_Ref", document.Document_Storage_Ref);
+            cmd.Parameters.AddWithValue("@Document_Storage_Ref", (object)document.Document_Storage_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@Document_DocumentKind_Ref", document.Document_DocumentKind_Ref);
-            cmd.Parameters.AddWithValue("@Document_Customer_Ref", document.Document_Customer_Ref);
-            cmd.Parameters.AddWithValue("@Document_Department_Ref", document.Document_Department_Ref);
-            cmd.Parameters.AddWithValue("@Document_Term_Ref", document.Document_Term_Ref);
-            cmd.Parameters.AddWithValue("@Document_Registration_Ref", document.Document_Registration_Ref);
-            cmd.Parameters.AddWithValue("@Document_WaitingList_Ref", document.Document_WaitingList_Ref);
-            cmd.Parameters.AddWithValue("@Document_User_Ref", document.Document_User_Ref);
-            cmd.Parameters.AddWithValue("@Document_Document_Ref", document.Document_Document_Ref);
-            cmd.Parameters.AddWithValue("@Document_Order_Ref", document.Document_Order_Ref);
+            cmd.Parameters.AddWithValue("@Document_Customer_Ref", (object)document.Document_Customer_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_Department_Ref", (object)document.Document_Department_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_Term_Ref", (object)document.Document_Term_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_Registration_Ref", (object)document.Document_Registration_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_WaitingList_Ref", (object)document.Document_WaitingList_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_User_Ref", (object)document.Document_User_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_Document_Ref", (object)document.Document_Document_Ref ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@Document_Order_Ref", (object)document.Document_Order_Ref ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@Document_Kind", document.Document_Kind);
             cmd.Parameters.AddWithValue("@Document_Number", document.Document_Number);
             cmd.Parameters.AddWithValue("@Document_FNumber", document.Document_FNumber);
             cmd.Parameters.AddWithValue("@Document_Date", document.Document_Date);
-            cmd.Parameters.AddWithValue("@Document_Description", document.Document_Description);
+            cmd.Parameters.AddWithValue("@Document_Description", (object)document.Document_Description ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@Document_Cancel", document.Document_Cancel);
             cmd.Parameters.AddWithValue("@Document_Archive", document.Document_Archive);
             cmd.Parameters.AddWithValue("@Document_Fare", document.Document_Fare);
@@ -170,7 +170,7 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@Document_PercDiscount", document.Document_PercDiscount);
             cmd.Parameters.AddWithValue("@Document_ReceiveType", document.Document_ReceiveType);
             cmd.Parameters.AddWithValue("@Document_ReceiveStatus", document.Document_ReceiveStatus);
-            cmd.Parameters.AddWithValue("@Document_TrackingCode", document.Document_TrackingCode);
+            cmd.Parameters.AddWithValue("@Document_TrackingCode", (object)document.Document_TrackingCode ?? DBNull.Value);
 
 
             cnn.Open();
