@@ -87,14 +87,14 @@ namespace QuameTia
       command.CommandType = CommandType.StoredProcedure;
 
       command.Parameters.AddWithValue("@DocumentDtl_Document_Ref", documentDetails.DocumentDtl_Document_Ref);
-      command.Parameters.AddWithValue("@DocumentDtl_Storage_Ref", documentDetails.DocumentDtl_Storage_Ref);
-      command.Parameters.AddWithValue("@DocumentDtl_DocumentDtl_Ref", documentDetails.DocumentDtl_DocumentDtl_Ref);
-      command.Parameters.AddWithValue("@DocumentDtl_OrderDtl_Ref", documentDetails.DocumentDtl_OrderDtl_Ref);
+      command.Parameters.AddWithValue("@DocumentDtl_Storage_Ref", (object)documentDetails.DocumentDtl_Storage_Ref ?? DBNull.Value);
+      command.Parameters.AddWithValue("@DocumentDtl_DocumentDtl_Ref", (object)documentDetails.DocumentDtl_DocumentDtl_Ref ?? DBNull.Value);
+      command.Parameters.AddWithValue("@DocumentDtl_OrderDtl_Ref", (object)documentDetails.DocumentDtl_OrderDtl_Ref ?? DBNull.Value);
       command.Parameters.AddWithValue("@DocumentDtl_Stuff_Ref", documentDetails.DocumentDtl_Stuff_Ref);
       command.Parameters.AddWithValue("@DocumentDtl_Count", documentDetails.DocumentDtl_Count);
       command.Parameters.AddWithValue("@DocumentDtl_UnitPrice", documentDetails.DocumentDtl_UnitPrice);
       command.Parameters.AddWithValue("@DocumentDtl_Discount", documentDetails.DocumentDtl_Discount);
-      command.Parameters.AddWithValue("@DocumentDtl_Description", documentDetails.DocumentDtl_Description);
+      command.Parameters.AddWithValue("@DocumentDtl_Description", (object)documentDetails.DocumentDtl_Description ?? DBNull.Value);
       command.Parameters.AddWithValue("@DocumentDtl_AddedTax", documentDetails.DocumentDtl_AddedTax);
       command.Parameters.AddWithValue("@Year_ID", Year_ID);
       // The stored procedure must RETURN the inserted ID, because no output parameter or result
