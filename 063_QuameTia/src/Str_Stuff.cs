@@ -51,9 +51,16 @@ namespace QuameTia
 
             myCommand.Parameters.AddWithValue("@Stuff_ID", Stuff_ID);
             
-            myConnection.Open();
-            Int32 rowsaffected = myCommand.ExecuteNonQuery();
-            myConnection.Close();
+            Int32 rowsaffected;
+            try
+            {
+                myConnection.Open();
+                rowsaffected = myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
 
             return rowsaffected;
         }
@@ -96,6 +103,8 @@ namespace QuameTia
             Stuff_ID.Direction = ParameterDirection.ReturnValue;
             myCommand.Parameters.Add(Stuff_ID);
 
+            try
+            {
             myConnection.Open();
 
             myCommand.ExecuteNonQuery();
@@ -103,7 +112,11 @@ namespace QuameTia
             // The value is read only after ExecuteNonQuery has completed, because output and
             // return parameters are populated only then.
             stuff.Stuff_ID = Convert.ToInt64(Stuff_ID.Value);
-            myConnection.Close();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
@@ -131,11 +144,16 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@Stuff_IsAsset", stuff.Stuff_IsAsset);
 
 
-            myConnection.Open();
+            try
+            {
+                myConnection.Open();
 
-            myCommand.ExecuteNonQuery();
-
-            myConnection.Close();
+                myCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
         }
 
         /// <summary>
@@ -186,6 +204,8 @@ namespace QuameTia
 
 
 
+            try
+            {
             myConnection.Open();
             SqlDataReader myReader = myCommand.ExecuteReader();
             // Stuff_Stock is not read here and stays 0 on every item.
@@ -263,7 +283,11 @@ namespace QuameTia
 
 
             myReader.Close();
-            myConnection.Close();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
 
             return list;
 
@@ -317,6 +341,8 @@ namespace QuameTia
 
 
 
+            try
+            {
             myConnection.Open();
             SqlDataReader myReader = myCommand.ExecuteReader();
             while (myReader.Read())
@@ -403,7 +429,11 @@ namespace QuameTia
 
 
             myReader.Close();
-            myConnection.Close();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
 
             return list;
 
@@ -421,6 +451,8 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@Stuff_ID", Stuff_ID);
 
+            try
+            {
             myConnection.Open();
             SqlDataReader myReader = myCommand.ExecuteReader();
             if (myReader.Read())
@@ -495,7 +527,11 @@ namespace QuameTia
 
 
             myReader.Close();
-            myConnection.Close();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
 
             return stuff;
         }
@@ -517,6 +553,8 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@Storage_ID", Storage_ID);
             myCommand.Parameters.AddWithValue("@Year_ID", Year_ID);
 
+            try
+            {
             myConnection.Open();
             SqlDataReader myReader = myCommand.ExecuteReader();
             if (myReader.Read())
@@ -527,7 +565,11 @@ namespace QuameTia
             }
 
             myReader.Close();
-            myConnection.Close();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
 
             return Count;
         }
@@ -579,6 +621,8 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@Stuff_Code", Stuff_Code);
             myCommand.Parameters.AddWithValue("@Stuff_ID", Stuff_ID);
 
+            try
+            {
             myConnection.Open();
             SqlDataReader myReader = myCommand.ExecuteReader();
             if (myReader.Read())
@@ -589,7 +633,11 @@ namespace QuameTia
             }
 
             myReader.Close();
-            myConnection.Close();
+            }
+            finally
+            {
+                myConnection.Close();
+            }
 
             return Result;
         }
