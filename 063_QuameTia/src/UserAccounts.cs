@@ -46,11 +46,17 @@ namespace QuameTia
             parameter.Direction = ParameterDirection.ReturnValue;
             sqlCmd.Parameters.Add(parameter);
             sqlCon.Open();
-            sqlCmd.ExecuteNonQuery();
-            // The return parameter is only filled after ExecuteNonQuery completes, so this read
-            // must follow it.
-            userAccount.UserAccountRel_ID = Convert.ToInt64(parameter.Value);
-            sqlCon.Close();
+            try
+            {
+                sqlCmd.ExecuteNonQuery();
+                // The return parameter is only filled after ExecuteNonQuery completes, so this read
+                // must follow it.
+                userAccount.UserAccountRel_ID = Convert.ToInt64(parameter.Value);
+            }
+            finally
+            {
+                sqlCon.Close();
+            }
         }
 
         public static void UpdatePub_UserAccountRel(UserAccounts userAccount)
@@ -81,23 +87,30 @@ namespace QuameTia
             if (UserAccountRel_Branch_Ref != null) { sqlCmd.Parameters.AddWithValue("@UserAccountRel_Branch_Ref", UserAccountRel_Branch_Ref); }
             if (Account_Bank_Ref != null) { sqlCmd.Parameters.AddWithValue("@Account_Bank_Ref", Account_Bank_Ref); }
             sqlCon.Open();
-            SqlDataReader dr = sqlCmd.ExecuteReader();
-            while (dr.Read())
+            SqlDataReader dr = null;
+            try
             {
-                UserAccounts s = new UserAccounts();
-                if (dr["UserAccountRel_ID"] != DBNull.Value) { s.UserAccountRel_ID = Convert.ToInt64(dr["UserAccountRel_ID"]); };
-                if (dr["UserAccountRel_User_Ref"] != DBNull.Value) { s.UserAccountRel_User_Ref = Convert.ToInt64(dr["UserAccountRel_User_Ref"]); };
-                if (dr["UserAccountRel_Account_Ref"] != DBNull.Value) { s.UserAccountRel_Account_Ref = Convert.ToInt64(dr["UserAccountRel_Account_Ref"]); };
-                if (dr["UserAccountRel_Branch_Ref"] != DBNull.Value) { s.UserAccountRel_Branch_Ref = Convert.ToInt64(dr["UserAccountRel_Branch_Ref"]); };
-                if (dr["Account_Branch_Ref"] != DBNull.Value) { s.Account_Branch_Ref = Convert.ToInt64(dr["Account_Branch_Ref"]); };
-                // Account_Bank_Ref stays null when the account has no bank.
-                if (dr["Account_Bank_Ref"] != DBNull.Value) { s.Account_Bank_Ref = Convert.ToInt64(dr["Account_Bank_Ref"]); };
-                if (dr["Account_Name"] != DBNull.Value) { s.Account_Name = Convert.ToString(dr["Account_Name"]); };
-                s.isNew = false;
-                UserAccountList.Add(s);
+                dr = sqlCmd.ExecuteReader();
+                while (dr.Read())
+                {
+                    UserAccounts s = new UserAccounts();
+                    if (dr["UserAccountRel_ID"] != DBNull.Value) { s.UserAccountRel_ID = Convert.ToInt64(dr["UserAccountRel_ID"]); };
+                    if (dr["UserAccountRel_User_Ref"] != DBNull.Value) { s.UserAccountRel_User_Ref = Convert.ToInt64(dr["UserAccountRel_User_Ref"]); };
+                    if (dr["UserAccountRel_Account_Ref"] != DBNull.Value) { s.UserAccountRel_Account_Ref = Convert.ToInt64(dr["UserAccountRel_Account_Ref"]); };
+                    if (dr["UserAccountRel_Branch_Ref"] != DBNull.Value) { s.UserAccountRel_Branch_Ref = Convert.ToInt64(dr["UserAccountRel_Branch_Ref"]); };
+                    if (dr["Account_Branch_Ref"] != DBNull.Value) { s.Account_Branch_Ref = Convert.ToInt64(dr["Account_Branch_Ref"]); };
+                    // Account_Bank_Ref stays null when the account has no bank.
+                    if (dr["Account_Bank_Ref"] != DBNull.Value) { s.Account_Bank_Ref = Convert.ToInt64(dr["Account_Bank_Ref"]); };
+                    if (dr["Account_Name"] != DBNull.Value) { s.Account_Name = Convert.ToString(dr["Account_Name"]); };
+                    s.isNew = false;
+                    UserAccountList.Add(s);
+                }
             }
-            dr.Close();
-            sqlCon.Close();
+            finally
+            {
+                if (dr != null) { dr.Close(); }
+                sqlCon.Close();
+            }
             return UserAccountList;
         }
 
@@ -115,15 +128,22 @@ namespace QuameTia
             sqlCmd.Parameters.AddWithValue("@UserAccountRel_Account_Ref", UserAccountRel_Account_Ref);
             sqlCmd.Parameters.AddWithValue("@UserAccountRel_Branch_Ref", UserAccountRel_Branch_Ref);
             sqlCon.Open();
-            SqlDataReader dr = sqlCmd.ExecuteReader();
-            if (dr.Read())
+            SqlDataReader dr = null;
+            try
             {
-                // Convert.ToBoolean accepts bit or numeric values (non-zero is true) but throws on
-                // DBNull.
-                result = Convert.ToBoolean(dr[0]);
+                dr = sqlCmd.ExecuteReader();
+                if (dr.Read())
+                {
+                    // Convert.ToBoolean accepts bit or numeric values (non-zero is true) but throws on
+                    // DBNull.
+                    result = Convert.ToBoolean(dr[0]);
+                }
             }
-            dr.Close();
-            sqlCon.Close();
+            finally
+            {
+                if (dr != null) { dr.Close(); }
+                sqlCon.Close();
+            }
             return result;
         }
     }
