@@ -25,8 +25,11 @@ namespace QuameTia
             // procedure's own default for @UserDiscountRel_User_Ref applies.
             if (UserDiscountRel_User_Ref != null)
                 cmd.Parameters.AddWithValue("@UserDiscountRel_User_Ref", UserDiscountRel_User_Ref);
+            SqlDataReader myReader = null;
+            try
+            {
             cnn.Open();
-            SqlDataReader myReader = cmd.ExecuteReader();
+            myReader = cmd.ExecuteReader();
             while (myReader.Read())
             {
                 // Each column is copied only when it is not DBNull. Skipped value fields stay at
@@ -65,11 +68,15 @@ namespace QuameTia
                     line.DiscountType_Code = Convert.ToString(myReader["DiscountType_Code"]);
                 ls.Add(line);
             }
-            // The reader is closed before the connection. These calls are reached only when no
-            // exception occurs.
-            myReader.Close();
-            cnn.Close();
             return ls;
+            }
+            finally
+            {
+                // The reader is closed before the connection, also when an exception occurs.
+                if (myReader != null)
+                    myReader.Close();
+                cnn.Close();
+            }
         }
         /// <summary>
         /// These properties map one to one to the procedure's column names. Renaming a column on
