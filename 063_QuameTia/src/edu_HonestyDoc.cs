@@ -75,12 +75,12 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@HonestyDoc_Type", honestyDoc.HonestyDoc_Type);
             cmd.Parameters.AddWithValue("@HonestyDoc_Price", honestyDoc.HonestyDoc_Price);
             cmd.Parameters.AddWithValue("@HonestyDoc_Date", honestyDoc.HonestyDoc_Date);
-            cmd.Parameters.AddWithValue("@HonestyDoc_Bank", honestyDoc.HonestyDoc_Bank);
-            cmd.Parameters.AddWithValue("@HonestyDoc_Branch", honestyDoc.HonestyDoc_Branch);
-            cmd.Parameters.AddWithValue("@HonestyDoc_ChequeDate", honestyDoc.HonestyDoc_ChequeDate);
-            cmd.Parameters.AddWithValue("@HonestyDoc_DocNumber", honestyDoc.HonestyDoc_DocNumber);
-            cmd.Parameters.AddWithValue("@HonestyDoc_Description", honestyDoc.HonestyDoc_Description);
-            cmd.Parameters.AddWithValue("@HonestyDoc_ReturnDate", honestyDoc.HonestyDoc_ReturnDate);
+            cmd.Parameters.AddWithValue("@HonestyDoc_Bank", (object)honestyDoc.HonestyDoc_Bank ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@HonestyDoc_Branch", (object)honestyDoc.HonestyDoc_Branch ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@HonestyDoc_ChequeDate", (object)honestyDoc.HonestyDoc_ChequeDate ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@HonestyDoc_DocNumber", (object)honestyDoc.HonestyDoc_DocNumber ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@HonestyDoc_Description", (object)honestyDoc.HonestyDoc_Description ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@HonestyDoc_ReturnDate", (object)honestyDoc.HonestyDoc_ReturnDate ?? DBNull.Value);
 
             // The new ID arrives as the procedure's RETURN value, not through an output parameter
             // or a result set. SQL Server RETURN values are int, so the BigInt type here does not
@@ -115,12 +115,12 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@HonestyDoc_Type", honestyDoc.HonestyDoc_Type);
             cmd.Parameters.AddWithValue("@HonestyDoc_Price", honestyDoc.HonestyDoc_Price);
             cmd.Parameters.AddWithValue("@HonestyDoc_Date", honestyDoc.HonestyDoc_Date);
-            cmd.Parameters.AddWithValue("@HonestyDoc_Bank", honestyDoc.HonestyDoc_Bank);
-            cmd.Parameters.AddWithValue("@HonestyDoc_Branch", honestyDoc.HonestyDoc_Branch);
-            cmd.Parameters.AddWithValue("@HonestyDoc_ChequeDate", honestyDoc.HonestyDoc_ChequeDate);
-            cmd.Parameters.AddWithValue("@HonestyDoc_DocNumber", honestyDoc.HonestyDoc_DocNumber);
-            cmd.Parameters.AddWithValue("@HonestyDoc_Description", honestyDoc.HonestyDoc_Description);
-            cmd.Parameters.AddWithValue("@HonestyDoc_ReturnDate", honestyDoc.HonestyDoc_ReturnDate);
+            cmd.Parameters.AddWithValue("@HonestyDoc_Bank", (object)honestyDoc.HonestyDoc_Bank ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@HonestyDoc_Branch", (object)honestyDoc.HonestyDoc_Branch ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@HonestyDoc_ChequeDate", (object)honestyDoc.HonestyDoc_ChequeDate ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@HonestyDoc_DocNumber", (object)honestyDoc.HonestyDoc_DocNumber ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@HonestyDoc_Description", (object)honestyDoc.HonestyDoc_Description ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@HonestyDoc_ReturnDate", (object)honestyDoc.HonestyDoc_ReturnDate ?? DBNull.Value);
 
             conn.Open();
             cmd.ExecuteNonQuery();
