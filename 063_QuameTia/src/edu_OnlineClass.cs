@@ -65,17 +65,17 @@ namespace QuameTia
 
             cmd.Parameters.AddWithValue("@OnlineClass_Class_Ref", onlineClass.OnlineClass_Class_Ref);
             cmd.Parameters.AddWithValue("@OnlineClass_SkyRoom_ID", onlineClass.OnlineClass_SkyRoom_ID);
-            cmd.Parameters.AddWithValue("@OnlineClass_AdobeConnect_ID", onlineClass.OnlineClass_AdobeConnect_ID);
-            cmd.Parameters.AddWithValue("@OnlineClass_BigBlueButton_ID", onlineClass.OnlineClass_BigBlueButton_ID);
+            cmd.Parameters.AddWithValue("@OnlineClass_AdobeConnect_ID", (object)onlineClass.OnlineClass_AdobeConnect_ID ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@OnlineClass_BigBlueButton_ID", (object)onlineClass.OnlineClass_BigBlueButton_ID ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@OnlineClass_Name", onlineClass.OnlineClass_Name);
             cmd.Parameters.AddWithValue("@OnlineClass_Title", onlineClass.OnlineClass_Title);
             cmd.Parameters.AddWithValue("@OnlineClass_Status", onlineClass.OnlineClass_Status);
-            cmd.Parameters.AddWithValue("@OnlineClass_SessionDuration", onlineClass.OnlineClass_SessionDuration);
+            cmd.Parameters.AddWithValue("@OnlineClass_SessionDuration", (object)onlineClass.OnlineClass_SessionDuration ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@OnlineClass_CreateTime", onlineClass.OnlineClass_CreateTime);
             cmd.Parameters.AddWithValue("@OnlineClass_MaxUsers", onlineClass.OnlineClass_MaxUsers);
             cmd.Parameters.AddWithValue("@OnlineClass_GuestLogin", onlineClass.OnlineClass_GuestLogin);
             cmd.Parameters.AddWithValue("@OnlineClass_OpLoginFirst", onlineClass.OnlineClass_OpLoginFirst);
-            cmd.Parameters.AddWithValue("@OnlineClass_TimeLimit", onlineClass.OnlineClass_TimeLimit);
+            cmd.Parameters.AddWithValue("@OnlineClass_TimeLimit", (object)onlineClass.OnlineClass_TimeLimit ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@OnlineClass_Url", onlineClass.OnlineClass_Url);
             cmd.Parameters.AddWithValue("@OnlineClass_Description", onlineClass.OnlineClass_Description);
             cmd.Parameters.AddWithValue("@OnlineClass_Type", onlineClass.OnlineClass_Type);
@@ -112,11 +112,11 @@ namespace QuameTia
             cmd.Parameters.AddWithValue("@OnlineClass_Name", onlineClass.OnlineClass_Name);
             cmd.Parameters.AddWithValue("@OnlineClass_Title", onlineClass.OnlineClass_Title);
             cmd.Parameters.AddWithValue("@OnlineClass_Status", onlineClass.OnlineClass_Status);
-            cmd.Parameters.AddWithValue("@OnlineClass_SessionDuration", onlineClass.OnlineClass_SessionDuration);
+            cmd.Parameters.AddWithValue("@OnlineClass_SessionDuration", (object)onlineClass.OnlineClass_SessionDuration ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@OnlineClass_MaxUsers", onlineClass.OnlineClass_MaxUsers);
             cmd.Parameters.AddWithValue("@OnlineClass_GuestLogin", onlineClass.OnlineClass_GuestLogin);
             cmd.Parameters.AddWithValue("@OnlineClass_OpLoginFirst", onlineClass.OnlineClass_OpLoginFirst);
-            cmd.Parameters.AddWithValue("@OnlineClass_TimeLimit", onlineClass.OnlineClass_TimeLimit);
+            cmd.Parameters.AddWithValue("@OnlineClass_TimeLimit", (object)onlineClass.OnlineClass_TimeLimit ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@OnlineClass_Url", onlineClass.OnlineClass_Url);
             cmd.Parameters.AddWithValue("@OnlineClass_Description", onlineClass.OnlineClass_Description);
 
