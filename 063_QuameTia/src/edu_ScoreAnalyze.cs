@@ -48,10 +48,10 @@ public class Edu_ScoreAnalyze
 		cmd.Parameters.AddWithValue("@ScoreAnalyze_ExamScore_Ref",analyze.ScoreAnalyze_ExamScore_Ref);
     cmd.Parameters.AddWithValue("@ScoreAnalyze_From", analyze.ScoreAnalyze_From);
     cmd.Parameters.AddWithValue("@ScoreAnalyze_To", analyze.ScoreAnalyze_To);
-    // A null text property raises an error at execution, because AddWithValue with null sends no
-    // value rather than DBNull.
-    cmd.Parameters.AddWithValue("@ScoreAnalyze_FaText", analyze.ScoreAnalyze_FaText);
-    cmd.Parameters.AddWithValue("@ScoreAnalyze_EnText", analyze.ScoreAnalyze_EnText);
+    // A null text property is sent as DBNull, because AddWithValue with null would send no
+    // value at all.
+    cmd.Parameters.AddWithValue("@ScoreAnalyze_FaText", (object)analyze.ScoreAnalyze_FaText ?? DBNull.Value);
+    cmd.Parameters.AddWithValue("@ScoreAnalyze_EnText", (object)analyze.ScoreAnalyze_EnText ?? DBNull.Value);
     cmd.Parameters.AddWithValue("@ScoreAnalyze_Star", analyze.ScoreAnalyze_Star);
 
 		SqlParameter parOut = new SqlParameter("@RETURN_VALUE",SqlDbType.BigInt);
@@ -77,8 +77,8 @@ public class Edu_ScoreAnalyze
 		cmd.Parameters.AddWithValue("@ScoreAnalyze_ID",analyze.ScoreAnalyze_ID);
     cmd.Parameters.AddWithValue("@ScoreAnalyze_From", analyze.ScoreAnalyze_From);
     cmd.Parameters.AddWithValue("@ScoreAnalyze_To", analyze.ScoreAnalyze_To);
-    cmd.Parameters.AddWithValue("@ScoreAnalyze_FaText", analyze.ScoreAnalyze_FaText);
-    cmd.Parameters.AddWithValue("@ScoreAnalyze_EnText", analyze.ScoreAnalyze_EnText);
+    cmd.Parameters.AddWithValue("@ScoreAnalyze_FaText", (object)analyze.ScoreAnalyze_FaText ?? DBNull.Value);
+    cmd.Parameters.AddWithValue("@ScoreAnalyze_EnText", (object)analyze.ScoreAnalyze_EnText ?? DBNull.Value);
     cmd.Parameters.AddWithValue("@ScoreAnalyze_Star", analyze.ScoreAnalyze_Star);
 	
 		con.Open();
