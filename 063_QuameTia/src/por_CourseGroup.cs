@@ -69,9 +69,16 @@ namespace QuameTia
             SqlCommand com = new SqlCommand("DeletePor_CourseGroup", conn);
             com.CommandType = CommandType.StoredProcedure;
             com.Parameters.AddWithValue("@CourseGroup_ID", CourseGroup_ID);
-            conn.Open();
-            int i = com.ExecuteNonQuery();
-            conn.Close();
+            int i;
+            try
+            {
+                conn.Open();
+                i = com.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
             return i;
         }
 
@@ -100,12 +107,18 @@ namespace QuameTia
 
             // The connection must be open before the command runs, and the return value is filled
             // only after ExecuteNonQuery completes.
-            conn.Open();
-            com.ExecuteNonQuery();
-            // This must follow ExecuteNonQuery; before the call the parameter has no value, and
-            // Convert.ToInt64 of null gives 0.
-            group.CourseGroup_ID = Convert.ToInt64(parameter.Value);
-            conn.Close();
+            try
+            {
+                conn.Open();
+                com.ExecuteNonQuery();
+                // This must follow ExecuteNonQuery; before the call the parameter has no value, and
+                // Convert.ToInt64 of null gives 0.
+                group.CourseGroup_ID = Convert.ToInt64(parameter.Value);
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
 
         /// <summary>
@@ -125,9 +138,15 @@ namespace QuameTia
             com.Parameters.AddWithValue("@CourseGroup_Active", group.CourseGroup_Active);
             com.Parameters.AddWithValue("@CourseGroup_Description", group.CourseGroup_Description);
 
-            conn.Open();
-            com.ExecuteNonQuery();
-            conn.Close();
+            try
+            {
+                conn.Open();
+                com.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
 
         /// <summary>
