@@ -234,7 +234,7 @@ namespace TalroVan
                     else
                     {                                                                       //=====================================================Deleted Records Begin-----------
                         string result = "";
-                        result = DeleteDeletedRecords(tableName, CenterID);
+                        result = DeleteDeletedRecords(tableName, CenterID, "/WebResultXMLs/");
                         if (result == "OK")
                             errors += "</br>" + "حذف رکودهای جداول '" + tableName + "' با موفقیت انجام شد";
                         else
@@ -744,8 +744,13 @@ namespace TalroVan
 
         public string DeleteDeletedRecords(string TableName, int CenterID)
         {
+            return DeleteDeletedRecords(TableName, CenterID, "/LocalXMLs/");
+        }
+
+        private string DeleteDeletedRecords(string TableName, int CenterID, string folder)
+        {
             string path = "~/SolmedexData/XMLs" + CenterID;
-            string fileToRead = Server.MapPath(path + "/LocalXMLs/") + TableName + ".xml";
+            string fileToRead = Server.MapPath(path + folder) + TableName + ".xml";
             if (!File.Exists(fileToRead))
                 return TableName + "Does Not Exists";
             XmlDocument doc = new XmlDocument();
