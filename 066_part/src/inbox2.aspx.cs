@@ -158,6 +158,8 @@ public partial class Students_Inbox2 : System.Web.UI.Page
         {
             try
             {
+                if (Cnc != null)
+                    Cnc.Close();
                 Cnc = new SqlConnection(WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString);
                 Cmd = new SqlCommand("SelectAllSentStudentMessages", Cnc);
                 Cmd.CommandType = CommandType.StoredProcedure;
@@ -181,6 +183,8 @@ public partial class Students_Inbox2 : System.Web.UI.Page
         {
         try
         {
+            if (Cnc != null)
+                Cnc.Close();
             Cnc = new SqlConnection(WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString);
             Cmd = new SqlCommand("SelectAllStudentMessages", Cnc);
             Cmd.CommandType = CommandType.StoredProcedure;
