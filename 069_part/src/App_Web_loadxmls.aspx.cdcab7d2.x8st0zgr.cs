@@ -174,12 +174,12 @@ public class LoadXMLs : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
                         keyFV3 = Nd.Attributes["SchoolID"].Value;
                     }                    
                 }
-                if (sent == true)
-                {
-                    DelRecord(TableName, keyFN1, keyFN2, keyFN3, keyFV1, keyFV2, keyFV3);
-                }
                 try
                 {
+                    if (sent == true)
+                    {
+                        DelRecord(TableName, keyFN1, keyFN2, keyFN3, keyFV1, keyFV2, keyFV3);
+                    }
                     conn.Open();
                     cmd.ExecuteNonQuery();
                     lblMessage.ForeColor = System.Drawing.Color.Green;
@@ -220,7 +220,9 @@ public class LoadXMLs : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
             cmd.ExecuteNonQuery();
         }
         catch
-        { }
+        {
+            throw;
+        }
         finally
         {
             conn.Close();
