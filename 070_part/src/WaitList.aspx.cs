@@ -91,7 +91,7 @@ public partial class Students_WaitList : System.Web.UI.Page
         if (cmbLevel.Items.Count > 0)
         {
             MyWebSite myWebSite = new MyWebSite();
-            int LevelID = Convert.ToInt32(cmbLevel.Items[0].Value);
+            int LevelID = Convert.ToInt32(cmbLevel.SelectedValue);
             int LSalary = GetLevelSalary(LevelID);
             txtSalary.Text = mdate.numberToMoney(LSalary.ToString(), true);
             int RegPercent = 0, WaitPercent = 0;
