@@ -134,7 +134,7 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
         if ((ViewState["NCode"] == DBNull.Value) || (ViewState["SchoolID"] == DBNull.Value) || (((ViewState["RegCode"] == DBNull.Value))
             || (ViewState["Amount"] == DBNull.Value) || (ViewState["GetID"] == DBNull.Value)))
         {
-            lblMessage.Text = "اطلاعات این سفارش ناقص می باشد   ref=" + RefId + " -- res=" + ResCode + " -- OrderID=" + ViewState["PayOrderId"].ToString();
+            lblMessage.Text = "اطلاعات این سفارش ناقص می باشد   ref=" + HttpUtility.HtmlEncode(RefId) + " -- res=" + HttpUtility.HtmlEncode(ResCode) + " -- OrderID=" + HttpUtility.HtmlEncode(ViewState["PayOrderId"].ToString());
             lblMessage.Visible = true;
             return;
         }
@@ -172,8 +172,8 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
 
             string AskingCode = "YOUR_ASKING_CODE"; //کد دلخواه حد اکثر 32 کاراکتر
 
-            string data = "{\"Payment\":{\"BankID\": 1 ,\"AskingCode\": \"" + AskingCode + "\"},\"BankParameter\":{\"PayRequest\": null,\"CallBackParam\": {\"RefID\":\"" + RefId + "\",\"ResCode\":\"" + ResCode + "\",\"SaleOrderID\":\"" + SaleOrderId +
-            "\",\"SaleRefrenceID\":\"" + SaleReferenceId + "\",\"CardHolderInfo\":\"" + CardHolderInfo + "\",\"CardHolderPan\":\"" + CardHolderPan +
+            string data = "{\"Payment\":{\"BankID\": 1 ,\"AskingCode\": \"" + AskingCode + "\"},\"BankParameter\":{\"PayRequest\": null,\"CallBackParam\": {\"RefID\":\"" + JsonText(RefId) + "\",\"ResCode\":\"" + JsonText(ResCode) + "\",\"SaleOrderID\":\"" + SaleOrderId +
+            "\",\"SaleRefrenceID\":\"" + JsonText(SaleReferenceId) + "\",\"CardHolderInfo\":\"" + JsonText(CardHolderInfo) + "\",\"CardHolderPan\":\"" + JsonText(CardHolderPan) +
             "\"},\"OrderID\": " + SaleOrderId + ",\"Action\": \"bpVerifyRequest\"}}";
             try
             {
@@ -392,7 +392,9 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
                         std.SendRegNotifyToAdmin(ViewState["SchoolID"].ToString(), ViewState["RegCode"].ToString(), SaleReferenceId.ToString(), ViewState["Amount"].ToString());
 
                         conn.Close();
-                        SettleRequest(terminalCode, user, password);
+                        string SettleReturn = SettleRequest(terminalCode, user, password);
+                        if (SettleReturn != "0")
+                            lblResult.Text = mellatpayment.RetMellatErrorMessage(SettleReturn);
                     }
                     catch (SqlException odbe)
                     {
@@ -430,6 +432,12 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
             return false;
         object expected = (Mellat2Active == "1") ? (object)std.GetKhcaiOrderID(saleOrder) : (object)saleOrder;
         return Convert.ToInt64(expected) == payOrder;
+    }
+
+    private static string JsonText(string value)
+    {
+        string quoted = JsonConvert.ToString(value ?? "");
+        return quoted.Substring(1, quoted.Length - 2);
     }
 
     public int GetMinPaymentCode()
