@@ -186,19 +186,21 @@ public partial class Admin_GuestAccessDtls : System.Web.UI.Page
     /// <summary>
     /// Saving replaces the school's settings: DeleteAll runs first, then one row per information
     /// item is inserted with its checkbox state, so unchecked items are stored as disabled rather
-    /// than left out. Each helper swallows its own exceptions, so a failed step does not stop the
-    /// later ones and the green success text below can overwrite an error message a helper has just
-    /// set.
+    /// than left out. The insert helpers swallow their own exceptions, so a failed insert does not
+    /// stop the later ones, and the green success text below is shown only when no helper has set
+    /// an error message.
     /// </summary>
     protected void btnReg_Click(object sender, EventArgs e)
     {
         try
         {
             Guid SchoolID = new Guid(ddlSchool.SelectedValue);
+            lblMessage.Visible = false;
 
             // Must stay before the inserts; running it afterwards would wipe the rows just written
             // for this school.
-            DeleteAll(SchoolID);
+            if (Repeater3.Items.Count > 0)
+                DeleteAll(SchoolID);
 
             foreach (RepeaterItem item in Repeater3.Items)
             {
@@ -227,9 +229,12 @@ public partial class Admin_GuestAccessDtls : System.Web.UI.Page
                 SaveGuestFields(SchoolID, chkShsh.Checked, chkLFName.Checked, chkLLName.Checked, chkFatherName.Checked, chkBLocation.Checked, chkEmail.Checked, chkTel.Checked, chkMobil.Checked, chkAddress.Checked);
 
             }
-            lblMessage.Text = "تغییرات با موفقیت ذخیره شد";
-            lblMessage.ForeColor = System.Drawing.Color.Green;
-            lblMessage.Visible = true;
+            if (!lblMessage.Visible)
+            {
+                lblMessage.Text = "تغییرات با موفقیت ذخیره شد";
+                lblMessage.ForeColor = System.Drawing.Color.Green;
+                lblMessage.Visible = true;
+            }
         }
         catch
         {
@@ -284,12 +289,12 @@ public partial class Admin_GuestAccessDtls : System.Web.UI.Page
         catch
         {
             cnn.Close();
+            throw;
         }
     }
 
     /// <summary>
-    /// Writes one item's enabled flag; on failure it shows the save error, which the caller may
-    /// later overwrite.
+    /// Writes one item's enabled flag; on failure it shows the save error.
     /// </summary>
     protected void InsertStudentAccessDtls(Guid SchoolID, int ItemID, bool Enable)
     {
