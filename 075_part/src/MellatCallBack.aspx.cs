@@ -34,6 +34,7 @@ public partial class Guest_MellatCallBack : System.Web.UI.Page
 
         if (result == "0")
         {
+            bool recorded = false;
             // The payment is recorded against the exam only when Confirm_EPayments accepts this
             // order and reference pair.
             if (std.Confirm_EPayments(Convert.ToInt32(SaleOrderId), SaleReferenceId))
@@ -66,6 +67,7 @@ public partial class Guest_MellatCallBack : System.Web.UI.Page
 
                     conn.Open();
                     Cmd.ExecuteNonQuery();
+                    recorded = true;
                     lblAuthority.Text = "كد مرجع تراكنش: " + SaleReferenceId;
                     lblResult.Text= "پرداخت شما با موفقيت انجام شد.";
                     conn.Close();
@@ -85,10 +87,14 @@ public partial class Guest_MellatCallBack : System.Web.UI.Page
                 
             }
 
-                // Settlement runs for every verified transaction, even when confirmation or
-                // recording did not succeed. Its return value is ignored, and only an exception
-                // leaves a visible message.
-                SettleRequest();
+                // Settlement runs only once the payment has been confirmed and recorded. A settle
+                // error replaces the success text.
+                if (recorded)
+                {
+                    string settle = SettleRequest();
+                    if (settle != "0")
+                        lblResult.Text = mellatpayment.RetMellatErrorMessage(settle);
+                }
             }
 
             else
