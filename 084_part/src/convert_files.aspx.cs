@@ -73,14 +73,17 @@ public class convert_files : System.Web.UI.Page
                     // 1234 and ".pdf" gives "...042_1234.pdf".
                     fl3 = DateTimeFunctions.GetNow() + DateTime.Now.Millisecond.ToString("000") + "_" + myReader["StdCode"].ToString() + fl4;
                     // The file is moved before the database is updated, so if the update fails the
-                    // disk holds the new name while the row still holds the old one, and the file
-                    // is not counted.
+                    // file is moved back to its old name, and the file is not counted.
                     File.Move(filepath, filepath2 + fl3);
                     // Any error here writes to FailureText, which the final count message then
                     // overwrites.
                     if (UpdateStudentsFiles(fid, fl3))
                     {
                         cnt++;
+                    }
+                    else
+                    {
+                        File.Move(filepath2 + fl3, filepath);
                     }
 
                 }
