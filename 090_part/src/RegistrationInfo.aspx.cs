@@ -32,7 +32,7 @@ public partial class Reseller_RegistrationInfo : System.Web.UI.Page
         ViewState["SchoolID"] = Session["SchoolID"];
 
         GetSchoolRegSetting();
-        GetEPaymentTypeCode();
+        if (!IsPostBack) GetEPaymentTypeCode();
 
 
         if (IsPostBack) return;
@@ -219,7 +219,7 @@ public partial class Reseller_RegistrationInfo : System.Web.UI.Page
     public void FillReqFlds(string NCode, int RegisterCode)
     {
         ViewState["PaymentCode"] = GetMinPaymentCode();
-        PeymentTypeCode = GetEPaymentTypeCode();
+        PeymentTypeCode = int.Parse(ddlType.SelectedValue);
         PaymentDate = DateTime.Now.Date;
 
         string ConnectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
