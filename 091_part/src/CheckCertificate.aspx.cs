@@ -92,8 +92,8 @@ public partial class CheckCertificate : System.Web.UI.Page
         if (Captcha1.UserValidated)
         {
             LoadRegisterLevelsCount(ref NCode, ref CertCode);
-            // Both stay empty when nothing matched and also when the lookup threw, since those
-            // exceptions are swallowed; either way the visitor sees "not found".
+            // Both stay empty when nothing matched; a failed lookup throws instead of reaching
+            // here, so the visitor sees "not found" only for a real miss.
             if ((NCode == "")&&(CertCode == ""))
             {
                 lblMessage.Text = "موردی یافت نشد";
@@ -118,8 +118,8 @@ public partial class CheckCertificate : System.Web.UI.Page
         }
     }
     /// <summary>
-    /// Sets exactly one of NCode or CertCode, or neither when nothing matched or the database call
-    /// failed.
+    /// Sets exactly one of NCode or CertCode, or neither when nothing matched; a failed database
+    /// call throws.
     /// </summary>
     public void LoadRegisterLevelsCount(ref string NCode, ref string CertCode)
     {
@@ -170,9 +170,11 @@ public partial class CheckCertificate : System.Web.UI.Page
         }
         catch (SqlException)
         {
+            throw;
         }
         catch
         {
+            throw;
         }
         finally
         {
