@@ -137,7 +137,7 @@ public class Students_TejaratCallBack : System.Web.UI.Page {
                 if (!String.IsNullOrEmpty(resultCode) && resultCode == "100")
                 {
                     long res = clientTejarat.KicccPaymentsVerification(token, merchantId, referenceNumber, AcceptorCode);
-                    if (res > 0)
+                    if (res > 0 && res == Convert.ToInt64(ViewState["Amount"].ToString()) && invoiceNumber == ViewState["PayOrderId"].ToString())
                     {
                         if (std.Confirm_EPayments(Convert.ToInt32(ViewState["PayOrderId"]), referenceNumber.ToString()))
                         {
