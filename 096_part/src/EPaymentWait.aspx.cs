@@ -91,8 +91,8 @@ public partial class Students_EPaymentWait : System.Web.UI.Page
             if ((ViewState["WaitPercent"] != null) &&
                  (Convert.ToInt32(ViewState["WaitPercent"]) > 0))
             {
-                MinSalary = Convert.ToInt32(ViewState["Amount"]) *
-                             Convert.ToInt32(ViewState["WaitPercent"]) / 100;
+                MinSalary = (int)(Convert.ToInt64(ViewState["Amount"]) *
+                             Convert.ToInt32(ViewState["WaitPercent"]) / 100);
             }
             lblMinSalary.Text = mdate.numberToMoney(MinSalary.ToString(), true);
         }
