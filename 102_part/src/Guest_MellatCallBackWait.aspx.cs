@@ -126,11 +126,19 @@ public class Guest_MellatCallBackWait : System.Web.UI.Page
             SaleReferenceId = Request.Params["SaleReferenceId"];
             CardHolderInfo = Request.Params["CardHolderInfo"];
             CardHolderPan = Request.Params["CardHolderPan"];
+            if (!IsOrderOfSale(SaleOrderId))
+            {
+                lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
+                lblMessage.Visible = true;
+                return;
+            }
 
             string AskingCode = "YOUR_ASKING_CODE";
-            string RequestData = @"{""Payment"":{""BankID"": 1 ,""AskingCode"": """ + AskingCode + @"""},""BankParameter"":{""PayRequest"": null," + @"""CallBackParam"": {""RefID"":""" + RefId + @""",""ResCode"":""" + ResCode +
-                        @""",""SaleOrderID"":""" + SaleOrderId + @""",""SaleRefrenceID"":""" + SaleReferenceId + @""",""CardHolderInfo"":""" + CardHolderInfo +
-                        @""",""CardHolderPan"":""" + CardHolderPan + @"""}," + @"""OrderID"": " + SaleOrderId + @",""Action"": ""bpVerifyRequest""}}";
+            long orderNo;
+            long.TryParse(SaleOrderId, out orderNo);
+            string RequestData = @"{""Payment"":{""BankID"": 1 ,""AskingCode"": """ + JsonEscape(AskingCode) + @"""},""BankParameter"":{""PayRequest"": null," + @"""CallBackParam"": {""RefID"":""" + JsonEscape(RefId) + @""",""ResCode"":""" + JsonEscape(ResCode) +
+                        @""",""SaleOrderID"":""" + JsonEscape(SaleOrderId) + @""",""SaleRefrenceID"":""" + JsonEscape(SaleReferenceId) + @""",""CardHolderInfo"":""" + JsonEscape(CardHolderInfo) +
+                        @""",""CardHolderPan"":""" + JsonEscape(CardHolderPan) + @"""}," + @"""OrderID"": " + orderNo + @",""Action"": ""bpVerifyRequest""}}";
 
             try
             {
@@ -258,6 +266,12 @@ public class Guest_MellatCallBackWait : System.Web.UI.Page
             ResCode = Request.Params["ResCode"];
             SaleOrderId = Request.Params["SaleOrderId"];
             SaleReferenceId = Request.Params["SaleReferenceId"];
+            if (!IsOrderOfSale(SaleOrderId))
+            {
+                lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
+                lblMessage.Visible = true;
+                return;
+            }
 
             string verifyResult = VerifyRequest(terminalID, username, password);
             if (verifyResult == "0")
@@ -331,6 +345,22 @@ public class Guest_MellatCallBackWait : System.Web.UI.Page
                 lblMessage.Visible = true;
             }
         }
+    }
+
+    // سفارشی که در بانک بررسی می شود باید همان سفارشی باشد که پرداخت آن ثبت می شود
+    private bool IsOrderOfSale(string saleOrderId)
+    {
+        long saleOrder;
+        if (!long.TryParse(saleOrderId, out saleOrder))
+            return false;
+        string payOrder = Convert.ToString(ViewState["PayOrderId"]);
+        return saleOrder.ToString() == payOrder || std.GetKhcaiOrderID(saleOrder).ToString() == payOrder;
+    }
+
+    private static string JsonEscape(string value)
+    {
+        string quoted = JsonConvert.ToString(value ?? "");
+        return quoted.Substring(1, quoted.Length - 2);
     }
 
     private int PaymentTypeCode = 0;
