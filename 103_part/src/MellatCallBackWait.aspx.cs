@@ -188,7 +188,9 @@ public class Students_MellatCallBackWait : System.Web.UI.Page, System.Web.Sessio
                         lblResult.Text = "پرداخت شما با موفقيت انجام شد.";
                         std.OK_StudentsWithNCode(this.ViewState["NCode"].ToString(), Guid.Parse(this.ViewState["SchoolID"].ToString()));
                         std.OK_WaitList(System.Convert.ToInt32(this.ViewState["WaitID"]), Guid.Parse(this.ViewState["SchoolID"].ToString()));
-                        SettleRequest(terminalId, kcUsername, kcPassword);
+                        Result = SettleRequest(terminalId, kcUsername, kcPassword);
+                        if (Result != "0")
+                            lblResult.Text = mellatpayment.RetMellatErrorMessage(Result);
                         Conn.Close();
                     }
                     catch (System.Data.SqlClient.SqlException)
@@ -311,6 +313,11 @@ public class Students_MellatCallBackWait : System.Web.UI.Page, System.Web.Sessio
                             lblMessage.Text = MyResult.Messages + @"<br />کد تراکنش: " + MyResult.SaleRefrenceID.ToString();
                             lblMessage.Visible = true;
                         }
+                    }
+                    else
+                    {
+                        lblMessage.Text = MyResult.Messages;
+                        lblMessage.Visible = true;
                     }
                 }
             }
