@@ -80,6 +80,11 @@ public partial class Students_PrintCardEn : System.Web.UI.Page
         {
             GetClassInfo(Convert.ToInt32(ViewState["RegisterCode"]));
 
+            if (ViewState["ClassCode"] == null)
+            {
+                return;
+            }
+
             if (StudentPoll.SelectStudentsClassPollCount(ViewState["NCode"].ToString(), ViewState["SchoolID"].ToString(), null, true, false, int.Parse(ViewState["ClassCode"].ToString())) > 0)
             {
                 ScriptManager.RegisterStartupScript(this, GetType(), "Pop", "alert('شما می بایست در نظرسنجی های کلاس شرکت نمایید');", true);
@@ -89,7 +94,7 @@ public partial class Students_PrintCardEn : System.Web.UI.Page
             GetScores();
         }
 
-        imgStatus.ImageUrl = GetStatusImgPath(ViewState["PassStatus"].ToString());
+        imgStatus.ImageUrl = GetStatusImgPath(Convert.ToString(ViewState["PassStatus"]));
     }
 
     protected void GetScores()
