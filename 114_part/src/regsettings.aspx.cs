@@ -118,14 +118,18 @@ public class Admin_ExamRegSettings : System.Web.UI.Page
             examrescmd.Parameters.AddWithValue("@SchoolID", SchoolID);
             myconnection.Open();
             SqlDataReader datareader = examrescmd.ExecuteReader();
-            // Only the first row is read; with no row the date boxes keep whatever values they
-            // already had.
+            // Only the first row is read; with no row the date boxes are cleared.
             if (datareader.Read())
             {
                 DateTime BeginDate = Convert.ToDateTime(datareader["BeginDate"]);
                 DateTime EndDate = Convert.ToDateTime(datareader["EndDate"]);
                 pdBeginDate.DateValue = BeginDate;
                 pdEndDate.DateValue = EndDate;
+            }
+            else
+            {
+                pdBeginDate.Text = string.Empty;
+                pdEndDate.Text = string.Empty;
             }
             datareader.Close();
         }
