@@ -210,6 +210,11 @@ public class Admin_RegisterStatistic : System.Web.UI.Page,
         {
             Response.Write(e.Message);
         }
+        finally
+        {
+            if (reader != null) reader.Close();
+            if (Cnc != null) Cnc.Close();
+        }
     }
     
     private void FillData() 
