@@ -69,10 +69,13 @@ public partial class Reseller_Registration : System.Web.UI.Page
         ddlHighGrp.DataValueField = "HighGroupID";
         ddlHighGrp.DataBind();
 
-        ddlGroup.DataSource = reseller.GetGroupsList(SchoolID, Convert.ToInt32(ddlHighGrp.SelectedValue), int.Parse(Session["Customer_ID"].ToString()));
-        ddlGroup.DataTextField = "GroupName";
-        ddlGroup.DataValueField = "GroupID";
-        ddlGroup.DataBind();
+        if (ddlHighGrp.Items.Count > 0)
+        {
+            ddlGroup.DataSource = reseller.GetGroupsList(SchoolID, Convert.ToInt32(ddlHighGrp.SelectedValue), int.Parse(Session["Customer_ID"].ToString()));
+            ddlGroup.DataTextField = "GroupName";
+            ddlGroup.DataValueField = "GroupID";
+            ddlGroup.DataBind();
+        }
         if (ddlGroup.Items.Count > 0)
         {
 
@@ -215,7 +218,7 @@ public partial class Reseller_Registration : System.Web.UI.Page
         {
             return;
         }
-        if (ddlLevel.Items.Count > -1)
+        if (ddlLevel.Items.Count > 0)
         {
             LevelID = Convert.ToInt32(ddlLevel.SelectedValue);
         }
@@ -288,7 +291,7 @@ public partial class Reseller_Registration : System.Web.UI.Page
                 System.Int32 levelID = Convert.ToInt32(ddlLevel.Items[0].Value);
                 ViewState["LevelName"] = ddlLevel.Items[0].Text;
 
-                LoadClasses();
+                ddlLevel_SelectedIndexChanged(sender, e);
             }
         }
     }
@@ -298,6 +301,42 @@ public partial class Reseller_Registration : System.Web.UI.Page
         {
             System.Int32 LevelID = Convert.ToInt32(ddlLevel.SelectedValue);
             ViewState["LevelName"] = ddlLevel.SelectedItem.Text;
+
+            SqlConnection cnn = new SqlConnection(
+            WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString);
+
+            SqlCommand cmd = new SqlCommand("GetClassesForRegisterationCountReseller", cnn);
+            cmd.CommandType = CommandType.StoredProcedure;
+            cmd.CommandTimeout = 0;
+            cmd.Parameters.AddWithValue("@TermCode", ViewState["TermCode"]);
+            cmd.Parameters.AddWithValue("@SchoolID", ViewState["SchoolID"]);
+            cmd.Parameters.AddWithValue("@levelID", LevelID);
+            cmd.Parameters.AddWithValue("@ClassType", "");
+            cmd.Parameters.AddWithValue("@SepSex", 1);
+            cmd.Parameters.AddWithValue("@GroupID", ddlGroup.SelectedValue);
+
+            try
+            {
+                cnn.Open();
+                SqlDataReader rd = cmd.ExecuteReader();
+                if (rd.Read())
+                {
+                    if (!rd.IsDBNull(0))
+                    {
+                        ViewState["TotalRecords"] = Convert.ToInt32(rd[0]);
+                    }
+                }
+                rd.Close();
+            }
+            catch (Exception ex)
+            {
+                Response.Write(ex.Message);
+            }
+            finally
+            {
+                cnn.Close();
+            }
+            ViewState["PageIndex"] = 1;
 
             LoadClasses();
         }
