@@ -15,6 +15,7 @@ public partial class Teachers_StudentsAttend : System.Web.UI.Page
     Students std = new Students();
     MyDate mdate = new MyDate();
     Teachers tchr = new Teachers();
+    bool saveFailed = false;
 
 
     protected void Page_Load(object sender, EventArgs e)
@@ -59,6 +60,11 @@ public partial class Teachers_StudentsAttend : System.Web.UI.Page
         {
             LoadTeacherClasses();
             ViewState["SessionInfo"] = GetSessionInfo();
+            if (Repeater1.Items.Count == 0 || ViewState["SessionNo"] == null)
+            {
+                Response.Redirect("~/Teachers/AccessDenied.aspx");
+                return;
+            }
             GetStuedntsInClass();
         }
     }
@@ -312,6 +318,7 @@ public partial class Teachers_StudentsAttend : System.Web.UI.Page
             {
                 Update_PresentAbsent(Convert.ToInt32(hPACode.Value), PresentAbsent, Desc, Deferment);
             }
+            if (saveFailed) break;
 
         }
 
@@ -321,9 +328,12 @@ public partial class Teachers_StudentsAttend : System.Web.UI.Page
             ViewState["SessionInfo"] = GetSessionInfo();
             GetStuedntsInClass();
         }
-        lblMessage.Text = "حضور و غیاب با موفقیت ذخیره شد";
-        lblMessage.ForeColor = Color.Green;
-        lblMessage.Visible = true;
+        if (!saveFailed)
+        {
+            lblMessage.Text = "حضور و غیاب با موفقیت ذخیره شد";
+            lblMessage.ForeColor = Color.Green;
+            lblMessage.Visible = true;
+        }
 
     }
     protected void chkAll_CheckedChanged(object sender, EventArgs e)
@@ -391,10 +401,12 @@ public partial class Teachers_StudentsAttend : System.Web.UI.Page
         }
         catch (System.Data.SqlClient.SqlException EX)
         {
+            saveFailed = true;
             FailureText.Text = "خطای پایگاه داده" + EX.Message;
         }
         catch (Exception EX)
         {
+            saveFailed = true;
             FailureText.Text = EX.Message;
         }
         finally
@@ -435,10 +447,12 @@ public partial class Teachers_StudentsAttend : System.Web.UI.Page
         }
         catch (System.Data.SqlClient.SqlException EX)
         {
+            saveFailed = true;
             FailureText.Text = "خطای پایگاه داده" + EX.Message;
         }
         catch (Exception EX)
         {
+            saveFailed = true;
             FailureText.Text = EX.Message;
         }
         finally
