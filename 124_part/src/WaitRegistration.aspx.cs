@@ -943,8 +943,11 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                                 errBox2.Visible = true;
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            lblmessage.Text = pMsg + "<br />Error: " + ex.Message;
+                            errBox2.Attributes["class"] = "alert alert-danger";
+                            errBox2.Visible = true;
                         }
                     }
 
@@ -978,8 +981,11 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                                 Response.Redirect("Notify.aspx?st=" + Wid + "&wait=" + Wait_ID);
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            lblmessage.Text = pMsg + "<br />Error: " + ex.Message;
+                            errBox2.Attributes["class"] = "alert alert-danger";
+                            errBox2.Visible = true;
                         }
                     }
 
@@ -1065,8 +1071,11 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                                 Response.Redirect("Notify.aspx?st=" + Wid + "&wait=" + Wait_ID);
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            lblmessage.Text = pMsg + "<br />Error: " + ex.Message;
+                            errBox2.Attributes["class"] = "alert alert-danger";
+                            errBox2.Visible = true;
                         }
                     }
 
@@ -1184,8 +1193,11 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                                 errBox2.Visible = true;
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            lblmessage.Text = pMsg + "<br />Error: " + ex.Message;
+                            errBox2.Attributes["class"] = "alert alert-danger";
+                            errBox2.Visible = true;
                         }
                     }
 
@@ -1635,6 +1647,8 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
 
             if (fup != null && hFileTypeID != null && fup.HasFile)
             {
+                if (ClassAttachment.IsServerExecutable(fup.PostedFile.FileName))
+                    continue;
                 var extension = Path.GetExtension(fup.PostedFile.FileName);
                 string filename = DateTimeFunctions.GetNow() + "_" + ViewState["WaitStdCode"].ToString() + "_" + i.ToString() + extension;
                 fup.SaveAs(strMapPath + filename);
