@@ -24,7 +24,10 @@ public partial class Reseller_Login : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         if (IsPostBack)
+        {
+            req = Request.QueryString["req"] ?? "";
             return;
+        }
 
         req = "";
 
@@ -66,7 +69,7 @@ public partial class Reseller_Login : System.Web.UI.Page
 
                 Application["online_users"] = (int)Application["online_users"] + 1;
 
-                if (req == null || req == string.Empty || req == "Logout") 
+                if (req == null || req == string.Empty || req == "Logout" || !IsLocalUrl(req)) 
                 {
                     p = Server.MapPath("~/Reseller/Default.aspx");
                     Response.Redirect("~/Reseller/Default.aspx", false);
@@ -84,6 +87,20 @@ public partial class Reseller_Login : System.Web.UI.Page
             ErrDiv.Attributes["class"] = "errorHandler alert alert-danger";
             StdFailureText.Text  = "خطا! " + e1.Message  + " " + p;
         }
+    }
+    private static bool IsLocalUrl(string url)
+    {
+        if (string.IsNullOrEmpty(url))
+            return false;
+        foreach (char c in url)
+        {
+            if (char.IsControl(c) || c == '\\')
+                return false;
+        }
+        if (url.StartsWith("//"))
+            return false;
+        Uri parsed;
+        return Uri.TryCreate(url, UriKind.Relative, out parsed);
     }
     protected void btnSendPass_Click(object sender, EventArgs e)
     {
