@@ -61,6 +61,8 @@ public class Students_TejaratCallBackDue : System.Web.UI.Page
             {
                 lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                 lblMessage.Visible = true;
+                rd.Close();
+                conn.Close();
                 return;
             }
             conn.Close();
