@@ -245,7 +245,7 @@ public class MyDate
     }
     public string numberToMoney(string input, bool rightToLeft = true)
     {
-        input = moneyToNumber(input);
+        input = moneyToNumber(input).Trim();
         double testdb = Convert.ToDouble(input);
         
         bool dot = false;
