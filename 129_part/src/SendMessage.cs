@@ -68,7 +68,7 @@ public class SendMessage
         message.Priority = System.Net.Mail.MailPriority.High;
 
         SmtpClient client = new SmtpClient();//
-        client.Credentials = new System.Net.NetworkCredential("notify@mailer.example", "<SMTP_PASSWORD>");
+        client.Credentials = new System.Net.NetworkCredential("notify@mailer.example", WebConfigurationManager.AppSettings["ManagerSmtpPassword"]);
         client.Port = 587;
         client.Host = "smtp.gmail.com";
         client.EnableSsl = true;
