@@ -63,6 +63,7 @@ public class Students
                         HttpContext.Current.Response.Cookies.Add(stdcookie);
                         //Sessions
                         HttpContext.Current.Session["SchoolID"] = GetSchoolIDByMelliCode(melliCode);
+                        HttpContext.Current.Session["NCode"] = melliCode;
                         break;
                     }
                 }
@@ -135,6 +136,7 @@ public class Students
                         HttpContext.Current.Response.Cookies.Add(stdcookie);
                         //Sessions
                         HttpContext.Current.Session["SchoolID"] = GetSchoolIDByEmail(EMail);
+                        HttpContext.Current.Session["NCode"] = melliCode;
                         break;
                     }
                 }
@@ -930,7 +932,7 @@ public class Students
     public DataSet GetStudentsInClass()
     {
         HttpContext context = HttpContext.Current;
-        int TermCode = GetCurrentTermCode((Guid)context.Session["SchlCode"]);
+        int TermCode = GetCurrentTermCode(new Guid(context.Session["SchoolID"].ToString()));
         int ClassCode = GetCurrentClassCode();
         string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
         string selectcommand = "Select StdCode,FName +'  '+ LName as FullName From TermClassStudentsView where (ClassCode=@ClassCode)and(TermCode=@TermCode)And(SchlCode=@schlcode)";
@@ -1444,7 +1446,7 @@ public class Students
         {
             return false;            
         }
-        if (HttpContext.Current.Request.Cookies["StdCookie"]["NCode"].ToString()=="")
+        if (HttpContext.Current.Session["NCode"] == null || HttpContext.Current.Session["NCode"].ToString()=="")
         {
             return false;
         }
@@ -1454,7 +1456,7 @@ public class Students
         SqlConnection myConnection = new SqlConnection(connectionString);
         SqlCommand myCommand = new SqlCommand("Update Students Set Password=@Password,Sent=3 where NCode=@NCode", myConnection);
         myCommand.CommandType = CommandType.Text;
-        myCommand.Parameters.AddWithValue("@NCode", HttpContext.Current.Request.Cookies["StdCookie"]["NCode"].ToString());
+        myCommand.Parameters.AddWithValue("@NCode", HttpContext.Current.Session["NCode"].ToString());
         myCommand.Parameters.AddWithValue("@Password", Newpass);
 
         try
