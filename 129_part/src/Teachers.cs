@@ -37,6 +37,7 @@ public class Teachers
             }
             catch
             {
+                throw;
             }
             finally
             {
@@ -228,6 +229,8 @@ public class Teachers
         }
         catch
         {
+            conn.Close();
+            throw;
         }
         conn.Close();
 
@@ -258,6 +261,7 @@ public class Teachers
         }
         catch
         {
+            retVal = false;
         }
         conn.Close();
 
