@@ -29,7 +29,7 @@ public class TelegramConst
     /// Reply keyboard buttons send their label back as plain message text, so handlers matching
     /// this text must use the same characters.
     /// </summary>
-    public const string GuestMenu = "{\"keyboard\": [[\"دوره های آموزشی\"],[\"درباره آموزشگاه\"],[\"اطلاعات تماس\"],[\"منوی اصلی\"]]}";
+    public const string GuestMenu = "{\"keyboard\": [[\"دوره های آموزشی\"],[\"درباره آموزشگاه\"],[\"اطلاعات تماس\"],[\"منوي اصلي\"]]}";
 
     /// <summary>
     /// Labels here must match the Menu_ constants below exactly, including the Arabic yeh and kaf
