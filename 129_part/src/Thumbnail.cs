@@ -38,6 +38,7 @@ public class Thumbnail
             processor.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
             processor.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
             processor.DrawImage(image, 0, 0, width, (width * image.Height) / image.Width);
+            processor.Dispose();
 
 
             string smallImagePath = dirPath + "small_" + fileName;
