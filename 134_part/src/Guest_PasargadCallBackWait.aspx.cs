@@ -175,6 +175,7 @@ public class Guest_PasargadCallBackWait : System.Web.UI.Page
                     Guid SchoolID;
                     Int32 AccountRef;
                     SqlCommand cmd;
+                    bool PaymentSaved = false;
                     try
                     {
                         //آماده سازي پرس و جو با پارامتر و اجراي آن
@@ -199,6 +200,7 @@ public class Guest_PasargadCallBackWait : System.Web.UI.Page
 
                         con.Open();
                         cmd.ExecuteNonQuery();
+                        PaymentSaved = true;
                         con.Close();
                         lblAuthority.Text = "كد مرجع تراكنش: " + ReferenceNumber + "---- " + "کد پیگیری:" + eleTraceNumber.InnerText;
                         if (Session["GuestMsg"] != null)
@@ -222,13 +224,19 @@ public class Guest_PasargadCallBackWait : System.Web.UI.Page
                     {
                         lblMessage.Text = "خطاي پايگاه داده رخ داده است و عملیات برگشت وجه انجام خواهد شد" ;
                         // برگشت وجه
-                        DoRefund(ViewState["PayOrderId"].ToString(), iPaymentDate, MerchantCode, TerminalCode, PrivateKey);
+                        if (!PaymentSaved)
+                            DoRefund(ViewState["PayOrderId"].ToString(), iPaymentDate, MerchantCode, TerminalCode, PrivateKey);
+                        else
+                            lblMessage.Text = "پرداخت شما ثبت شد اما خطاي پايگاه داده رخ داده است";
                     }
                     catch (Exception err)
                     {
                         lblMessage.Text = "خطایی رخ داده است و عملیات برگشت وجه انجام خواهد شد" + err.Message;
                         // برگشت وجه
-                        DoRefund(ViewState["PayOrderId"].ToString(), iPaymentDate, MerchantCode, TerminalCode, PrivateKey);
+                        if (!PaymentSaved)
+                            DoRefund(ViewState["PayOrderId"].ToString(), iPaymentDate, MerchantCode, TerminalCode, PrivateKey);
+                        else
+                            lblMessage.Text = "پرداخت شما ثبت شد اما خطایی رخ داده است: " + err.Message;
                     }
                     lblMessage.Visible = true;
                     con.Close();
@@ -237,8 +245,18 @@ public class Guest_PasargadCallBackWait : System.Web.UI.Page
                 {
                     // برگشت وجه
 
-                    DoRefund(ViewState["PayOrderId"].ToString(), iPaymentDate, MerchantCode, TerminalCode, PrivateKey);
-                    lblMessage.Text = "خطایی رخ داده است و عملیات برگشت وجه رخ خواهد داد.";
+                    bool Refunded = false;
+                    try
+                    {
+                        Refunded = DoRefund(ViewState["PayOrderId"].ToString(), iPaymentDate, MerchantCode, TerminalCode, PrivateKey);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    if (Refunded)
+                        lblMessage.Text = "خطایی رخ داده است و عملیات برگشت وجه رخ خواهد داد.";
+                    else
+                        lblMessage.Text = "خطایی رخ داده است و عملیات برگشت وجه انجام نشد.";
                     lblMessage.Visible = true;
                 }
             }
