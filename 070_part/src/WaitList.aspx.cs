@@ -102,7 +102,7 @@ public partial class Students_WaitList : System.Web.UI.Page
 
             if ((ViewState["WaitPercent"] != null) && (Convert.ToInt32(ViewState["WaitPercent"]) > 0))
             {
-                FSalary = (LSalary * Convert.ToInt32(ViewState["WaitPercent"])) / 100;
+                FSalary = (int)((long)LSalary * Convert.ToInt32(ViewState["WaitPercent"]) / 100);
             }
             lblMinSalary.Text = mdate.numberToMoney(FSalary.ToString(),true);
         }
@@ -231,7 +231,7 @@ public partial class Students_WaitList : System.Web.UI.Page
                int FSalary = 0;
                if ((ViewState["WaitPercent"] != null) && (Convert.ToInt32(ViewState["WaitPercent"]) > 0))
                {
-                   FSalary = (LSalary * Convert.ToInt32(ViewState["WaitPercent"])) / 100;
+                   FSalary = (int)((long)LSalary * Convert.ToInt32(ViewState["WaitPercent"]) / 100);
                }
                lblMinSalary.Text = mdate.numberToMoney(FSalary.ToString(), true);
            }
@@ -286,7 +286,7 @@ public partial class Students_WaitList : System.Web.UI.Page
             int FSalary = 0;
             if ((ViewState["WaitPercent"] != null) && (Convert.ToInt32(ViewState["WaitPercent"]) > 0))
             {
-                FSalary = (LSalary * Convert.ToInt32(ViewState["WaitPercent"])) / 100;
+                FSalary = (int)((long)LSalary * Convert.ToInt32(ViewState["WaitPercent"]) / 100);
             }
             lblMinSalary.Text = mdate.numberToMoney(FSalary.ToString(), true);
         }
