@@ -113,7 +113,7 @@ public partial class Students_Reserve : System.Web.UI.Page
                         int MinSalary = 0;
                         if (ViewState["WaitPercent"] != null && Convert.ToInt32(ViewState["WaitPercent"]) > 0)
                         {
-                            MinSalary = (Salary * Convert.ToInt32(ViewState["WaitPercent"])) / 100;
+                            MinSalary = (int)((long)Salary * Convert.ToInt32(ViewState["WaitPercent"]) / 100);
                         }
                         lblMinSalary.Text = mdate.numberToMoney(MinSalary.ToString(), true);
                     }
@@ -208,7 +208,7 @@ public partial class Students_Reserve : System.Web.UI.Page
             int MinSalary = 0;
             if (ViewState["WaitPercent"] != null && Convert.ToInt32(ViewState["WaitPercent"]) > 0)
             {
-                MinSalary = (Salary * Convert.ToInt32(ViewState["WaitPercent"])) / 100;
+                MinSalary = (int)((long)Salary * Convert.ToInt32(ViewState["WaitPercent"]) / 100);
             }
             lblMinSalary.Text = mdate.numberToMoney(MinSalary.ToString(), true);
         }
@@ -259,7 +259,7 @@ public partial class Students_Reserve : System.Web.UI.Page
             int MinSalary = 0;
             if (ViewState["WaitPercent"] != null && Convert.ToInt32(ViewState["WaitPercent"]) > 0)
             {
-                MinSalary = (Salary * Convert.ToInt32(ViewState["WaitPercent"])) / 100;
+                MinSalary = (int)((long)Salary * Convert.ToInt32(ViewState["WaitPercent"]) / 100);
             }
             lblMinSalary.Text = mdate.numberToMoney(MinSalary.ToString(), true);
         }
