@@ -318,6 +318,9 @@ public class Guest_MellatCallBackWait : System.Web.UI.Page
                         std.OK_WaitList(Convert.ToInt32(ViewState["WaitID"]), Guid.Parse(ViewState["SchoolID"].ToString()));
 
                         cnn.Close();
+                        string settleResult = SettleRequest(terminalID, username, password);
+                        if (settleResult != "0")
+                            lblResult.Text = mellatpayment.RetMellatErrorMessage(settleResult);
                     }
                     catch (SqlException)
                     {
@@ -336,8 +339,6 @@ public class Guest_MellatCallBackWait : System.Web.UI.Page
                     lblMessage.Text = mellatpayment.RetMellatErrorMessage(verifyResult);
                     lblMessage.Visible = true;
                 }
-
-                SettleRequest(terminalID, username, password);
             }
             else
             {
