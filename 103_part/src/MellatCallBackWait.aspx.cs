@@ -226,6 +226,12 @@ public class Students_MellatCallBackWait : System.Web.UI.Page, System.Web.Sessio
             SaleReferenceId = Request.Params["SaleReferenceId"];
             CardHolderInfo = Request.Params["CardHolderInfo"];
             CardHolderPan = Request.Params["CardHolderPan"];
+            if (!IsOrderOfSale(SaleOrderId))
+            {
+                lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
+                lblMessage.Visible = true;
+                return;
+            }
 
             string AskingCode = "YOUR_ASKING_CODE";
             string param = "{\"Payment\":{\"BankID\": 1 ,\"AskingCode\": " + Newtonsoft.Json.JsonConvert.ToString(AskingCode) + "},\"BankParameter\":{\"PayRequest\": null,\"CallBackParam\": {\"RefID\":" + Newtonsoft.Json.JsonConvert.ToString(RefId) + ",\"ResCode\":" + Newtonsoft.Json.JsonConvert.ToString(ResCode) + ",\"SaleOrderID\":" + Newtonsoft.Json.JsonConvert.ToString(SaleOrderId) + ",\"SaleRefrenceID\":" + Newtonsoft.Json.JsonConvert.ToString(SaleReferenceId) + ",\"CardHolderInfo\":" + Newtonsoft.Json.JsonConvert.ToString(CardHolderInfo) + ",\"CardHolderPan\":" + Newtonsoft.Json.JsonConvert.ToString(CardHolderPan) + "},\"OrderID\": " + System.Convert.ToInt64(SaleOrderId).ToString(System.Globalization.CultureInfo.InvariantCulture) + ",\"Action\": \"bpVerifyRequest\"}}";
@@ -336,6 +342,16 @@ public class Students_MellatCallBackWait : System.Web.UI.Page, System.Web.Sessio
                 lblMessage.Visible = true;
             }
         }
+    }
+
+    // سفارشی که در بانک بررسی می شود باید همان سفارشی باشد که پرداخت آن ثبت می شود
+    private bool IsOrderOfSale(string saleOrderId)
+    {
+        long saleOrder;
+        if (!long.TryParse(saleOrderId, out saleOrder))
+            return false;
+        string payOrder = System.Convert.ToString(this.ViewState["PayOrderId"]);
+        return saleOrder.ToString() == payOrder || std.GetKhcaiOrderID(saleOrder).ToString() == payOrder;
     }
 
     public int GetEPaymentTypeCode()
