@@ -77,6 +77,7 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
             {
                 lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                 lblMessage.Visible = true;
+                conn1.Close();
                 return;
             }
             conn1.Close();
