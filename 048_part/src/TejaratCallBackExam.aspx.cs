@@ -62,6 +62,7 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
             {
                 lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                 lblMessage.Visible = true;
+                sqlcon.Close();
                 return;
             }
             sqlcon.Close();
