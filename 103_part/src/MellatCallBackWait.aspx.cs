@@ -91,6 +91,7 @@ public class Students_MellatCallBackWait : System.Web.UI.Page, System.Web.Sessio
             {
                 lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                 lblMessage.Visible = true;
+                Conn.Close();
                 return;
             }
             Conn.Close();
