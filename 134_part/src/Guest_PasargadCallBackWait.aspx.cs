@@ -71,6 +71,7 @@ public class Guest_PasargadCallBackWait : System.Web.UI.Page
             {
                 lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                 lblMessage.Visible = true;
+                conbank.Close();
                 return;
             }
 
