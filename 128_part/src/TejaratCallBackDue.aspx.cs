@@ -116,7 +116,7 @@ public class Students_TejaratCallBackDue : System.Web.UI.Page
                 {
                     long result = PaymentVerify.KicccPaymentsVerification(token, merchantId, referenceId, PIN);
 
-                    if (result > 0)
+                    if (result > 0 && result == Convert.ToInt64(ViewState["Amount"].ToString()) && invoiceNumber == ViewState["PayOrderId"].ToString())
                     {
 
                         if (std.Confirm_EPayments(Convert.ToInt32(ViewState["PayOrderId"]), referenceId.ToString()))
