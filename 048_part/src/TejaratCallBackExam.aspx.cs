@@ -117,7 +117,7 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
                 if (!String.IsNullOrEmpty(ResultCode) && ResultCode == "100")
                 {
                     long RefID = ws_Verify.KicccPaymentsVerification(Token, MerchantID, ReferenceId, PasswordVerify);
-                    if (RefID > 0)
+                    if (RefID > 0 && RefID == Convert.ToInt64(ViewState["Amount"].ToString()) && Authority == ViewState["PayOrderId"].ToString())
                     {
                         if (std.Confirm_EPayments(Convert.ToInt32(ViewState["PayOrderId"]), ReferenceId.ToString()))
                         {
