@@ -641,7 +641,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
             int minSalary = 0;
             if (Convert.ToInt32(ViewState["WaitPercent"]) > 0)
             {
-                minSalary = Convert.ToInt32(ViewState["Salary"]) * Convert.ToInt32(ViewState["WaitPercent"]) / 100;
+                minSalary = (int)(Convert.ToInt64(ViewState["Salary"]) * Convert.ToInt32(ViewState["WaitPercent"]) / 100);
             }
             lblMinSalary.Text = mdate.numberToMoney(minSalary.ToString(), true);
         }
