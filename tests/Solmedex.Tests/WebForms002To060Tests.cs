@@ -237,6 +237,9 @@ namespace Solmedex.Tests
         [InlineData("/Guest/SamanCallbackExam.aspx?RefNum=77&ResNum={0}&State=OK", "PExamStudents", "خريد شما تاييد نگرييد")]
         [InlineData("/Guest/ZarinCallBackWait.aspx?Authority=A1&OrderID={0}&Status=OK", "WaitList", "هيچ نوع عمليات مالي براي اين تراكنش يافت نشد")]
         [InlineData("/Guest/TejaratCallBackExam.aspx?OrderID=999999&InvoiceNumber=999999&referenceId=77&resultCode=100&token=t", "PExamStudents", "اطلاعات این سفارش ناقص می باشد")]
+        [InlineData("/Guest/TejaratCallBackExam.aspx?InvoiceNumber={0}&referenceId={1}&resultCode=100&token={1}", "PExamStudents", "خطای نامشخص")]
+        [InlineData("/Students/TejaratCallBack.aspx?InvoiceNumber={0}&referenceId={1}&resultCode=100&token={1}", "Registration", "خطای نامشخص")]
+        [InlineData("/Students/TejaratCallBackDue.aspx?InvoiceNumber={0}&referenceId={1}&resultCode=100&token={1}", "paymentDueDates", "خطای نامشخص")]
         [InlineData("/Students/SamanCallbackWait.aspx?RefNum=77&ResNum={0}&State=OK", "WaitList", "خريد شما تاييد نگرييد")]
         [InlineData("/Students/ZarinCallback.aspx?Authority=A1&OrderID={0}&Status=OK", "Registration", "هيچ نوع عمليات مالي براي اين تراكنش يافت نشد")]
         [InlineData("/Students/ZarinCallbackExam.aspx?Authority=A1&OrderID={0}&Status=OK", "PExamStudents", "هيچ نوع عمليات مالي براي اين تراكنش يافت نشد")]
@@ -252,7 +255,8 @@ namespace Solmedex.Tests
             WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
             WebFormsSite.Exec("insert into WaitList (WaitID, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
             WebFormsSite.Exec("insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode) values ('-900005', 1, @s, @n)", ("@s", school), ("@n", ncode));
-            object gateway = WebFormsSite.Scalar("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref) values (@s, 2, 0); select SCOPE_IDENTITY()", ("@s", school));
+            WebFormsSite.Exec("insert into PaymentDueDates (paymentDueDatesID, SchoolID, RegisterCode, StdCode, GroupID) select -900005, @s, -900005, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            object gateway = WebFormsSite.Scalar("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref) values (@s, @k, 0); select SCOPE_IDENTITY()", ("@s", school), ("@k", path.Contains("Tejarat") ? 8 : 2));
             object order = WebFormsSite.Scalar("insert into EPayments (SchoolID, TableName, TableKey1, TableKey2, Amount, PayDate, GetID) values (@s, @t, '-900005', '', 125000, @d, @g); select SCOPE_IDENTITY()",
                 ("@s", school), ("@t", table), ("@d", DateTime.Today), ("@g", Convert.ToInt32(gateway)));
             // {1}: a payment of less than the order's amount, which the bank (its stand-in) reports paid.

@@ -848,6 +848,11 @@ namespace Solmedex.Tests
 
                 bank.GetStringAsync("http://127.0.0.1:8090/bank/control/paid?token=" + token).Wait();
                 Assert.Contains("پرداخت شما با موفقيت انجام شد", site.Open(callback).Html);
+
+                // The guest's page confirms the order the bank verified, not another one named in its address.
+                string other = WebFormsSite.Scalar("select Insert_EPayments(@s, 'WaitList', @w, '', 900000, @d, null, 'پرداخت', @g)", ("@s", school), ("@w", wait), ("@d", DateTime.Now), ("@g", gateway)).ToString();
+                Assert.DoesNotContain("پرداخت شما با موفقيت انجام شد", Guest(school).Open(callback.Replace("/Students/", "/Guest/").Replace("OrderID=" + order, "OrderID=" + other)).Html);
+                Assert.False((bool)WebFormsSite.Scalar("select Confirmed from EPayments where OrderID = @o", ("@o", Convert.ToInt32(other))));
             }
             Assert.Equal(300000, Count("select PaymentAmount from WaitList where SchoolID = @s and ConfirmPayment and isOK and ReferenceBank = '123456'", ("@s", school)));
         }
