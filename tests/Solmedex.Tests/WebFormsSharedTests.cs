@@ -18,6 +18,19 @@ public class WebFormsSharedTests
     }
 
     [Fact]
+    public void MoneyIsGroupedByThousandsBeforeThePaymentMark()
+    {
+        Assert.Equal("1,500", new MyDate().numberToMoney("1500"));
+        Assert.Equal("1,500", new MyDate().numberToMoney("1,500 ن"));
+    }
+
+    [Fact]
+    public void GuestMenuSendsTheMainMenuTextItsHandlerMatches()
+    {
+        Assert.Contains("\"" + TelegramConst.Menu_MainMenu + "\"", TelegramConst.GuestMenu);
+    }
+
+    [Fact]
     public void PagerLinksFirstLastAndNearPagesAndRaisesClickWithThePage()
     {
         var pager = new Pelrolor.PagingControl { PageSize = 20, TotalRecord = 1990, CurrentPage = 50 };
