@@ -10,8 +10,19 @@ using System.Data.OleDb;
 public partial class Admin_RegQuestion : System.Web.UI.Page
 {
     protected string msg = "";
+    users usr = new users();
     protected void Page_Load(object sender, EventArgs e)
     {
+        if (Session["username"] == null)
+        {
+            Response.Redirect("~/Login.aspx?Req=~/Admin/Default.aspx");
+            return;
+        }
+        if (!usr.UserAccessPage(Convert.ToInt32(Session["LevelID"].ToString()), 501))
+        {
+            Response.Redirect("~/Admin/AccessDenied.aspx");
+            return;
+        }
         if (!string.IsNullOrEmpty(Request.QueryString["id"]) 
             && !string.IsNullOrEmpty(Request.QueryString["action"]))
         {
