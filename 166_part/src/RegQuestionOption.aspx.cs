@@ -9,8 +9,19 @@ using System.Web.UI.HtmlControls;
 public partial class Admin_RegQuestionOption : System.Web.UI.Page
 {
     protected string msg = "";
+    users usr = new users();
     protected void Page_Load(object sender, EventArgs e)
     {
+        if (Session["username"] == null)
+        {
+            Response.Redirect("~/Login.aspx?Req=~/Admin/Default.aspx");
+            return;
+        }
+        if (!usr.UserAccessPage(Convert.ToInt32(Session["LevelID"].ToString()), 501))
+        {
+            Response.Redirect("~/Admin/AccessDenied.aspx");
+            return;
+        }
         if (!string.IsNullOrEmpty(Request.QueryString["qoid"]) && !string.IsNullOrEmpty(Request.QueryString["action"]))
         {
             if (Request.QueryString["action"] == "reg")
