@@ -255,8 +255,10 @@ namespace Solmedex.Tests
             string ncode = student.SignInStudent(school);
             int classCode = Register(school, ncode);
             var admin = new WebFormsSite();
-            admin.SignInAdmin(school, 502);
+            admin.SignInAdmin(school, 501, 502);
             string name = "نظرسنجی " + Guid.NewGuid();
+            new WebFormsSite().Open("/Admin/RegPoll.aspx?id=0&action=reg&io=true&ispub=false&schlid=" + school + "&txt=" + Uri.EscapeDataString(name));
+            Assert.Null(Value("select QuestionGroup_ID from Por_QuestionGroup where QuestionGroup_Name = @n", ("@n", name)));
 
             var polls = admin.Open("/Admin/" + Regex.Match(admin.Open("/Admin/Default.aspx").Html, "href=\"(DataPolls.aspx)\"").Groups[1].Value).Submit("school");
             polls = polls.Submit("new", new Dictionary<string, string> { ["txt"] = name });
