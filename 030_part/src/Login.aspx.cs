@@ -22,7 +22,11 @@ public partial class Teachers_Login : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        if (IsPostBack) return;
+        if (IsPostBack)
+        {
+            req = Request.QueryString["req"] ?? "";
+            return;
+        }
         req = "";
         if (Request.QueryString["req"] != null && Request.QueryString["req"] != "") req = Request.QueryString["req"];
         if (req == "Logout")
@@ -81,7 +85,7 @@ public partial class Teachers_Login : System.Web.UI.Page
                 if (Application["online_users"] == null) Application["online_users"] = 0;
                 Application["online_users"] = (int)(Application["online_users"]) + 1;
 
-                if (req == null || req == string.Empty || req == "Logout")
+                if (req == null || req == string.Empty || req == "Logout" || !IsLocalUrl(req))
                 {
                     pp = Server.MapPath("~/Teachers/Default.aspx"); Response.Redirect("~/Teachers/Default.aspx",false);
                 }
@@ -99,6 +103,20 @@ public partial class Teachers_Login : System.Web.UI.Page
             ErrDiv.Attributes["class"] = "errorHandler alert alert-danger";
             StdFailureText.Text = "خطا! " + ex.Message + " " + pp;
         }
+    }
+    private static bool IsLocalUrl(string url)
+    {
+        if (string.IsNullOrEmpty(url))
+            return false;
+        foreach (char c in url)
+        {
+            if (char.IsControl(c) || c == '\\')
+                return false;
+        }
+        if (url.StartsWith("//"))
+            return false;
+        Uri parsed;
+        return Uri.TryCreate(url, UriKind.Relative, out parsed);
     }
     protected void btnSendPass_Click(object sender, EventArgs e)
     {
