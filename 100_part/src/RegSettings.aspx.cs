@@ -134,8 +134,8 @@ public class Admin_RegSettings : System.Web.UI.Page
             
             conn.Open();
             SqlDataReader dr = cmd.ExecuteReader();
-            // Only the first row is read. If the school has no settings row, the controls keep
-            // their previous values, including values left from a previously selected branch.
+            // Only the first row is read. If the school has no settings row, the date boxes are
+            // cleared; the checkboxes keep their previous values.
             if (dr.Read())
             {
 
@@ -155,6 +155,11 @@ public class Admin_RegSettings : System.Web.UI.Page
                 chkFreeSalary.Checked = Convert.ToBoolean(dr["FreeSalary"]);
                 chkForcedSentPicture.Checked = Convert.ToBoolean(dr["ForcedSentPicture"]);   
                 chkForcedBuyStuff.Checked = Convert.ToBoolean(dr["ForcedBuyStuff"]);  
+            }
+            else
+            {
+                pdBeginDate.Text = string.Empty;
+                pdEndDate.Text = string.Empty;
             }
             dr.Close();
         }
