@@ -190,6 +190,10 @@ public partial class Admin_StudentsReport : Page
         {
             Response.Write(ex.Message);
         }
+        finally
+        {
+            if (Cnc != null) Cnc.Close();
+        }
     }
     //**************************************************
     private void FillData()
