@@ -248,6 +248,10 @@ public partial class Admin_PaymentsReport : System.Web.UI.Page
         {
             Response.Write(ex.Message);
         }
+        finally
+        {
+            if (Cnc != null) Cnc.Close();
+        }
     }
 
     void FillData()
