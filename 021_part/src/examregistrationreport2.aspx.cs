@@ -166,6 +166,10 @@ public partial class Admin_ExamRegistrationReport2 : System.Web.UI.Page
         {
             Response.Write(ex.Message);
         }
+        finally
+        {
+            if (Cnc != null) Cnc.Close();
+        }
     }
     //--------------------------------------------------------
     private void FillData()
