@@ -136,6 +136,10 @@ public partial class Admin_OnlinePaymentsReport : System.Web.UI.Page
         {
             Response.Write(exp.Message);
         }
+        finally
+        {
+            if (Cnc != null) Cnc.Close();
+        }
     }
 
     private void FillData()
