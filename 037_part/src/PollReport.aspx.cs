@@ -263,6 +263,10 @@ public partial class Admin_PollReport : System.Web.UI.Page
         {
             Response.Write(ex.Message);
         }
+        finally
+        {
+            if (Cnc != null) Cnc.Close();
+        }
     }
 
     private void FillData()
