@@ -205,6 +205,10 @@ public partial class Admin_WaitListReport2 : System.Web.UI.Page
         {
             Response.Write(ex.Message);
         }
+        finally
+        {
+            if (Cnc != null) Cnc.Close();
+        }
     }
 
     private void FillData()
