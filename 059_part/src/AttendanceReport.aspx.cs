@@ -335,6 +335,10 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
         {
             Response.Write(ex.Message);
         }
+        finally
+        {
+            if (Cnc != null) Cnc.Close();
+        }
     }
 
     private void FillData()
