@@ -326,6 +326,10 @@ public class Admin_PollClasses : System.Web.UI.Page, System.Web.SessionState.IRe
         {
             Response.Write(ex.Message);
         }
+        finally
+        {
+            if (Cnc != null) Cnc.Close();
+        }
     }
 
 
