@@ -179,5 +179,9 @@ public partial class Reseller_StudentReport : System.Web.UI.Page
             lblMessage.Visible = true;
             lblMessage.Text = ex.Message;
         }
+        finally
+        {
+            if (Cnc != null) Cnc.Close();
+        }
     }
 }
