@@ -180,6 +180,10 @@ public partial class Reseller_RegisterReport : System.Web.UI.Page
             FailureText.Text = ex.Message;
             return;
         }
+        finally
+        {
+            if (Cnc != null) Cnc.Close();
+        }
     }
     void FillData()
     {
