@@ -108,6 +108,10 @@ public partial class Admin_ConfirmMessages : System.Web.UI.Page
             {
                 Response.Write(ex.Message);
             }
+            finally
+            {
+                if (Cnc != null) Cnc.Close();
+            }
 
         }
 
