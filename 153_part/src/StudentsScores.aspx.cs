@@ -63,6 +63,11 @@ public partial class Teachers_StudentsScores : System.Web.UI.Page
         if (ViewState["ClassCode"] != null && ViewState["TermCode"] != null)
         {
             LoadTeacherClasses();
+            if (Repeater1.Items.Count == 0)
+            {
+                Response.Redirect("~/Teachers/AccessDenied.aspx");
+                return;
+            }
             GetExams();
             GetStuedntsInClass();
             GenerateHeader(-1);
