@@ -416,6 +416,10 @@ namespace Solmedex.Tests
             page.Post("btnReg", new Dictionary<string, string> { ["ctl01_ddlPresentAbsent_0"] = "1" });
             Assert.Equal(1, Count("select PresentAbsent from PresentAbsent where SchoolID = @s and RegisterCode = @r", ("@s", school), ("@r", registration)));
             Assert.Equal(1, Count("select count(*) from PresentAbsent where SchoolID = @s", ("@s", school)));
+
+            var other = new WebFormsSite();
+            other.SignInTeacher(school);
+            Assert.EndsWith("/Teachers/AccessDenied.aspx", other.Open("/Teachers/StudentsAttend.aspx?ClassCode=11&TermCode=7&SessionID=41").Url);
         }
     
         [Fact]
@@ -472,6 +476,8 @@ namespace Solmedex.Tests
             Assert.Contains("ورود ناموفق! لطفا مجدد سعی نمائید", site.Open("/Reseller/Login.aspx").Post("btnStdLogin", new Dictionary<string, string> { ["txtNCode"] = username, ["txtPassword"] = "wrong" }).Html);
             var page = site.Open("/Reseller/Login.aspx").Post("btnStdLogin", new Dictionary<string, string> { ["txtNCode"] = username, ["txtPassword"] = "pass" });
             Assert.EndsWith("/Reseller/Default.aspx", page.Url);
+            page = site.Open("/Reseller/Login.aspx?req=/Reseller/StudentReport.aspx").Post("btnStdLogin", new Dictionary<string, string> { ["txtNCode"] = username, ["txtPassword"] = "pass" });
+            Assert.EndsWith("/Reseller/StudentReport.aspx", page.Url);
             return id;
         }
 
@@ -564,6 +570,7 @@ namespace Solmedex.Tests
         [Theory]
         [InlineData(null)]
         [InlineData("/Students/PrintCardEn.aspx?ECode=1&st=P&clsCode=")]
+        [InlineData("/Students/PrintCardEn.aspx?ECode=1&clsCode=")]
         public void StudentSeesAClassesScoresWithTheChartTable(string card)
         {
             Guid school = School();
