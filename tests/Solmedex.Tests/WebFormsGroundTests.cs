@@ -66,6 +66,9 @@ namespace Solmedex.Tests
             page = site.SignInTeacherAs(school, code, "pass");
             Assert.EndsWith("/Teachers/Default.aspx", page.Url);
             Assert.Equal("علی استاد " + code, page.Text("lblTeacher"));
+
+            page = site.Open("/Teachers/Login.aspx?req=/Teachers/Inbox2.aspx").Post("btnStdLogin", new System.Collections.Generic.Dictionary<string, string> { ["ddlSchool"] = school.ToString(), ["txtNCode"] = code, ["txtPassword"] = "pass" });
+            Assert.EndsWith("/Teachers/Inbox2.aspx", page.Url);
         }
 
         static string Soap(string method, string arguments)
