@@ -35,11 +35,10 @@ namespace QuameTia
             sqlCmd.CommandType = CommandType.StoredProcedure;
             sqlCmd.Parameters.AddWithValue("@UserBranchRel_User_Ref", userBranch.UserBranchRel_User_Ref);
             sqlCmd.Parameters.AddWithValue("@UserBranchRel_Branch_Ref", userBranch.UserBranchRel_Branch_Ref);
-            // AddWithValue with a null Access_Ref or Permission makes a parameter with no value,
-            // which SqlClient does not send; the procedure then needs a default for it, or the
-            // call fails.
-            sqlCmd.Parameters.AddWithValue("@UserBranchRel_Access_Ref", userBranch.UserBranchRel_Access_Ref);
-            sqlCmd.Parameters.AddWithValue("@UserBranchRel_Permission", userBranch.UserBranchRel_Permission);
+            // A null Access_Ref or Permission is sent as DBNull, so the procedure receives NULL
+            // for that column.
+            sqlCmd.Parameters.AddWithValue("@UserBranchRel_Access_Ref", (object)userBranch.UserBranchRel_Access_Ref ?? DBNull.Value);
+            sqlCmd.Parameters.AddWithValue("@UserBranchRel_Permission", (object)userBranch.UserBranchRel_Permission ?? DBNull.Value);
             SqlParameter parameter = new SqlParameter();
             parameter.ParameterName = "@RETURN_VALUE";
             parameter.SqlDbType = SqlDbType.BigInt;
