@@ -47,11 +47,10 @@ namespace QuameTia
             m.CommandType = CommandType.StoredProcedure;
             m.Parameters.AddWithValue("@PollAnswerQuestion_PollAnswer_Ref", answerQuestion.PollAnswerQuestion_PollAnswer_Ref);
             m.Parameters.AddWithValue("@PollAnswerQuestion_PollQuestion_Ref", answerQuestion.PollAnswerQuestion_PollQuestion_Ref);
-            // The option reference is null for text-only answers; a null long? or string is not
-            // sent as DB NULL by AddWithValue, so the procedure needs a default for these
-            // parameters.
-            m.Parameters.AddWithValue("@PollAnswerQuestion_PollQuestionOption_Ref", answerQuestion.PollAnswerQuestion_PollQuestionOption_Ref);
-            m.Parameters.AddWithValue("@PollAnswerQuestion_Text", answerQuestion.PollAnswerQuestion_Text);
+            // The option reference is null for text-only answers, and the text for option answers;
+            // a null is sent as DBNull.Value, since AddWithValue would not send it at all.
+            m.Parameters.AddWithValue("@PollAnswerQuestion_PollQuestionOption_Ref", (object)answerQuestion.PollAnswerQuestion_PollQuestionOption_Ref ?? DBNull.Value);
+            m.Parameters.AddWithValue("@PollAnswerQuestion_Text", (object)answerQuestion.PollAnswerQuestion_Text ?? DBNull.Value);
 
             SqlParameter outIDValue = new SqlParameter("@RETURN_VALUE", SqlDbType.BigInt);
             outIDValue.Direction = ParameterDirection.ReturnValue;
