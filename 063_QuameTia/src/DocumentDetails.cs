@@ -59,14 +59,14 @@ namespace QuameTia
             selectCmd.CommandType = CommandType.StoredProcedure;
 
             selectCmd.Parameters.AddWithValue("@DocumentDtl_Document_Ref", documentDetails.DocumentDtl_Document_Ref);
-            selectCmd.Parameters.AddWithValue("@DocumentDtl_Storage_Ref", documentDetails.DocumentDtl_Storage_Ref);
-            selectCmd.Parameters.AddWithValue("@DocumentDtl_DocumentDtl_Ref", documentDetails.DocumentDtl_DocumentDtl_Ref);
-            selectCmd.Parameters.AddWithValue("@DocumentDtl_OrderDtl_Ref", documentDetails.DocumentDtl_OrderDtl_Ref);
+            selectCmd.Parameters.AddWithValue("@DocumentDtl_Storage_Ref", (object)documentDetails.DocumentDtl_Storage_Ref ?? DBNull.Value);
+            selectCmd.Parameters.AddWithValue("@DocumentDtl_DocumentDtl_Ref", (object)documentDetails.DocumentDtl_DocumentDtl_Ref ?? DBNull.Value);
+            selectCmd.Parameters.AddWithValue("@DocumentDtl_OrderDtl_Ref", (object)documentDetails.DocumentDtl_OrderDtl_Ref ?? DBNull.Value);
             selectCmd.Parameters.AddWithValue("@DocumentDtl_Stuff_Ref", documentDetails.DocumentDtl_Stuff_Ref);
             selectCmd.Parameters.AddWithValue("@DocumentDtl_Count", documentDetails.DocumentDtl_Count);
             selectCmd.Parameters.AddWithValue("@DocumentDtl_UnitPrice", documentDetails.DocumentDtl_UnitPrice);
             selectCmd.Parameters.AddWithValue("@DocumentDtl_Discount", documentDetails.DocumentDtl_Discount);
-            selectCmd.Parameters.AddWithValue("@DocumentDtl_Description", documentDetails.DocumentDtl_Description);
+            selectCmd.Parameters.AddWithValue("@DocumentDtl_Description", (object)documentDetails.DocumentDtl_Description ?? DBNull.Value);
             selectCmd.Parameters.AddWithValue("@DocumentDtl_AddedTax", documentDetails.DocumentDtl_AddedTax);
             selectCmd.Parameters.AddWithValue("@Year_ID", Year_ID);
 
@@ -98,14 +98,14 @@ namespace QuameTia
             selectCmd.CommandType = CommandType.StoredProcedure;
 
             selectCmd.Parameters.AddWithValue("@DocumentDtl_ID", documentDetail.DocumentDtl_ID);
-            selectCmd.Parameters.AddWithValue("@DocumentDtl_Storage_Ref", documentDetail.DocumentDtl_Storage_Ref);
-            selectCmd.Parameters.AddWithValue("@DocumentDtl_DocumentDtl_Ref", documentDetail.DocumentDtl_DocumentDtl_Ref);
-            selectCmd.Parameters.AddWithValue("@DocumentDtl_OrderDtl_Ref", documentDetail.DocumentDtl_OrderDtl_Ref);
+            selectCmd.Parameters.AddWithValue("@DocumentDtl_Storage_Ref", (object)documentDetail.DocumentDtl_Storage_Ref ?? DBNull.Value);
+            selectCmd.Parameters.AddWithValue("@DocumentDtl_DocumentDtl_Ref", (object)documentDetail.DocumentDtl_DocumentDtl_Ref ?? DBNull.Value);
+            selectCmd.Parameters.AddWithValue("@DocumentDtl_OrderDtl_Ref", (object)documentDetail.DocumentDtl_OrderDtl_Ref ?? DBNull.Value);
             selectCmd.Parameters.AddWithValue("@DocumentDtl_Stuff_Ref", documentDetail.DocumentDtl_Stuff_Ref);
             selectCmd.Parameters.AddWithValue("@DocumentDtl_Count", documentDetail.DocumentDtl_Count);
             selectCmd.Parameters.AddWithValue("@DocumentDtl_UnitPrice", documentDetail.DocumentDtl_UnitPrice);
             selectCmd.Parameters.AddWithValue("@DocumentDtl_Discount", documentDetail.DocumentDtl_Discount);
-            selectCmd.Parameters.AddWithValue("@DocumentDtl_Description", documentDetail.DocumentDtl_Description);
+            selectCmd.Parameters.AddWithValue("@DocumentDtl_Description", (object)documentDetail.DocumentDtl_Description ?? DBNull.Value);
             selectCmd.Parameters.AddWithValue("@DocumentDtl_AddedTax", documentDetail.DocumentDtl_AddedTax);
             selectCmd.Parameters.AddWithValue("@Year_ID", Year_ID);
 
