@@ -77,22 +77,20 @@ namespace QuameTia
             myCommand.CommandType = CommandType.StoredProcedure;
 
             myCommand.Parameters.AddWithValue("@Stuff_Company_Ref", stuff.Stuff_Company_Ref);
-            // Stuff_Branch_Ref and Stuff_Parent_Ref are nullable. AddWithValue with a C# null does
-            // not send SQL NULL, so a null here leaves the parameter unset, and the procedure sees
-            // its default or errors if it has none. The string fields below behave the same way
-            // when null.
-            myCommand.Parameters.AddWithValue("@Stuff_Branch_Ref", stuff.Stuff_Branch_Ref);
+            // Stuff_Branch_Ref and Stuff_Parent_Ref are nullable. A null here, and in the optional
+            // string fields below, is sent as SQL NULL.
+            myCommand.Parameters.AddWithValue("@Stuff_Branch_Ref", (object)stuff.Stuff_Branch_Ref ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Stuff_StuffGroup_Ref", stuff.Stuff_StuffGroup_Ref);
-            myCommand.Parameters.AddWithValue("@Stuff_Parent_Ref", stuff.Stuff_Parent_Ref);
+            myCommand.Parameters.AddWithValue("@Stuff_Parent_Ref", (object)stuff.Stuff_Parent_Ref ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Stuff_Code", stuff.Stuff_Code);
             myCommand.Parameters.AddWithValue("@Stuff_Name", stuff.Stuff_Name);
-            myCommand.Parameters.AddWithValue("@Stuff_BarCode", stuff.Stuff_BarCode);
-            myCommand.Parameters.AddWithValue("@Stuff_Picture", stuff.Stuff_Picture);
+            myCommand.Parameters.AddWithValue("@Stuff_BarCode", (object)stuff.Stuff_BarCode ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Stuff_Picture", (object)stuff.Stuff_Picture ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Stuff_IsPublic", stuff.Stuff_IsPublic);
             myCommand.Parameters.AddWithValue("@Stuff_SaleAmount", stuff.Stuff_SaleAmount);
             myCommand.Parameters.AddWithValue("@Stuff_CheckStock", stuff.Stuff_CheckStock);
             myCommand.Parameters.AddWithValue("@Stuff_Archive", stuff.Stuff_Archive);
-            myCommand.Parameters.AddWithValue("@Stuff_Description", stuff.Stuff_Description);
+            myCommand.Parameters.AddWithValue("@Stuff_Description", (object)stuff.Stuff_Description ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Stuff_IsAsset", stuff.Stuff_IsAsset);
 
 
@@ -133,14 +131,14 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@Stuff_StuffGroup_Ref", stuff.Stuff_StuffGroup_Ref);
             myCommand.Parameters.AddWithValue("@Stuff_Code", stuff.Stuff_Code);
             myCommand.Parameters.AddWithValue("@Stuff_Name", stuff.Stuff_Name);
-            myCommand.Parameters.AddWithValue("@Stuff_BarCode", stuff.Stuff_BarCode);
-            myCommand.Parameters.AddWithValue("@Stuff_Picture", stuff.Stuff_Picture);
+            myCommand.Parameters.AddWithValue("@Stuff_BarCode", (object)stuff.Stuff_BarCode ?? DBNull.Value);
+            myCommand.Parameters.AddWithValue("@Stuff_Picture", (object)stuff.Stuff_Picture ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Stuff_IsPublic", stuff.Stuff_IsPublic);
             myCommand.Parameters.AddWithValue("@Stuff_SaleAmount", stuff.Stuff_SaleAmount);
             myCommand.Parameters.AddWithValue("@Stuff_CheckStock", stuff.Stuff_CheckStock);
             myCommand.Parameters.AddWithValue("@Stuff_Archive", stuff.Stuff_Archive);
 
-            myCommand.Parameters.AddWithValue("@Stuff_Description", stuff.Stuff_Description);
+            myCommand.Parameters.AddWithValue("@Stuff_Description", (object)stuff.Stuff_Description ?? DBNull.Value);
             myCommand.Parameters.AddWithValue("@Stuff_IsAsset", stuff.Stuff_IsAsset);
 
 
