@@ -16,6 +16,7 @@ public partial class Teachers_StudentsScores : System.Web.UI.Page
     Students std=new Students();
     MyDate mdate=new MyDate();
     Teachers tchr=new Teachers();
+    bool ScoreSaveFailed = false;
     
 
     protected void Page_Load(object sender, EventArgs e)
@@ -346,6 +347,14 @@ protected void btnReg_Click(object sender, EventArgs e)
 
     }
 
+    if (ScoreSaveFailed)
+    {
+        lblMessage.Text = "خطا در ذخیره نمرات";
+        lblMessage.ForeColor = System.Drawing.Color.Red;
+        lblMessage.Visible = true;
+        return;
+    }
+
     SaveFinalScores();
 
     lblMessage.Text = "نمرات با موفقیت ذخیره شد";
@@ -405,10 +414,12 @@ protected void Insert_Scores(int RegisterCode,double Score,int GroupID,int Score
     }
     catch (SqlException myException)
     {
+        ScoreSaveFailed = true;
         FailureText.Text = "خطای پایگاه داده"  + myException.Message;
     }
     catch (Exception myException)
     {
+        ScoreSaveFailed = true;
         FailureText.Text = myException.Message;
     }
     finally
@@ -454,10 +465,12 @@ protected void Update_Scores(long ScoreCode,double Score)
     }
     catch (SqlException myException)
     {
+        ScoreSaveFailed = true;
         FailureText.Text = "خطای پایگاه داده"  + myException.Message;
     }
     catch (Exception myException)
     {
+        ScoreSaveFailed = true;
         FailureText.Text = myException.Message;
     }
     finally
@@ -866,7 +879,10 @@ protected bool CheckScores()
                 {
                     if (txtScore.Text.Trim() != "")
                     {
-                        Score = Convert.ToDouble(txtScore.Text.Trim());
+                        if (!double.TryParse(txtScore.Text.Trim(), out Score))
+                        {
+                            Score = double.MaxValue;
+                        }
                     }
                 }
 
