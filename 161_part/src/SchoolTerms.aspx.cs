@@ -110,11 +110,15 @@ public partial class Admin_SchoolTerms : System.Web.UI.Page
 
             SqlDataReader dr = objSqlCommand.ExecuteReader();
 
-            // Only the first row is used; if the school has no terms row, the editor keeps
-            // whatever text it already had.
+            // Only the first row is used; if the school has no terms row, the editor is
+            // cleared.
             if (dr.Read())
             {
                 editor1.Text = dr["TermsText"].ToString();
+            }
+            else
+            {
+                editor1.Text = "";
             }
            dr.Close();
             
