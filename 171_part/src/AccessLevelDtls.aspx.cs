@@ -72,6 +72,10 @@ public class Admin_AccessLevelDtls : System.Web.UI.Page
         }
         catch
         {
+            lblMessage.Text = "خطایی در ذخیره سازی رخ داده است";
+            lblMessage.ForeColor = Color.Red;
+            lblMessage.Visible = true;
+            btnReg.Enabled = false;
         }
     }
     protected void chkAll_CheckedChanged(object sender, EventArgs e)
@@ -153,6 +157,7 @@ public class Admin_AccessLevelDtls : System.Web.UI.Page
         catch 
         {
             con.Close();
+            throw;
         }
     }
 
@@ -175,11 +180,12 @@ public class Admin_AccessLevelDtls : System.Web.UI.Page
         catch
         {
             con.Close();
-            // InsertAccessLevelDtls catches its own errors, so btnReg_Click still reaches its
-            // success text and overwrites this error message.
+            // The error is passed on, so btnReg_Click stops its loop and shows its own error
+            // text instead of the success text.
             lblMessage.Text = "خطایی در ذخیره سازی رخ داده است";
             lblMessage.ForeColor = Color.Red;
             lblMessage.Visible = true;
+            throw;
         }
     }
 }
