@@ -69,7 +69,7 @@ public static class CookieSecurityProvider
             aesAlg = new RijndaelManaged();
             aesAlg.Key = key.GetBytes(aesAlg.KeySize / 8);
             aesAlg.IV = key.GetBytes(aesAlg.BlockSize / 8);
-            aesAlg.Padding = PaddingMode.Zeros;
+            aesAlg.Padding = PaddingMode.PKCS7;
             ICryptoTransform decryptor = aesAlg.CreateDecryptor(aesAlg.Key, aesAlg.IV);
 
             using (var msDecrypt = new MemoryStream(Convert.FromBase64String(cipherText)))
