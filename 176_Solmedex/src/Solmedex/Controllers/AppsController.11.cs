@@ -27,6 +27,7 @@ namespace Solmedex.Controllers {
       long? termRef = null;
       decimal amount = 0;
       string successMessage = "";
+      string strToken = "";
 
       // بازيافت اطلاعات سفارش
       SqlConnection conn = new SqlConnection(WebConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
@@ -49,7 +50,7 @@ namespace Solmedex.Controllers {
           gatewayRef = Convert.ToInt64(rstOnlinePayment["OnlinePayment_Gateway_Ref"]);
           DateTime dtp = Convert.ToDateTime(rstOnlinePayment["OnlinePayment_Date"]);
           amount = Convert.ToDecimal(rstOnlinePayment["OnlinePayment_Price"]);
-          string strToken = Convert.ToString(rstOnlinePayment["OnlinePayment_Token"]);
+          strToken = Convert.ToString(rstOnlinePayment["OnlinePayment_Token"]);
           rstOnlinePayment.Close();
           string MoneyUnit = QuameTia.MyWebSite.GetCompanyMoneyUnit(companyRef).ToString();
         }
@@ -88,10 +89,10 @@ namespace Solmedex.Controllers {
       }
 
       using (Tejarat_Verify.VerifyClient client = new Tejarat_Verify.VerifyClient()) {
-        if (!string.IsNullOrEmpty(returnCode) && returnCode == "100") {
+        if (!string.IsNullOrEmpty(returnCode) && returnCode == "100" && uniqueId == strToken) {
           long verifyResult = client.KicccPaymentsVerification(uniqueId, merchantId, verifySign, strTejaratKey);
 
-          if (verifyResult > 0) {
+          if (verifyResult > 0 && verifyResult == (QuameTia.MyWebSite.MoneyUnit == 1 ? amount * 10 : amount)) {
             if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(orderId), true, verifySign)) {
               ViewBag.OrderID = orderId;
               ViewBag.BankRef = verifySign;
@@ -127,7 +128,7 @@ namespace Solmedex.Controllers {
           }
         }
         else {
-          ViewBag.Message = TejaratPayment.RetTejaratErrorMessage(returnCode.ToString());
+          ViewBag.Message = TejaratPayment.RetTejaratErrorMessage(returnCode == "100" ? "" : returnCode.ToString());
           ViewBag.SpanColor = "color-warning";
           ViewBag.CardColor = "card-warning";
           ViewBag.Icon = "fa-check";
