@@ -26,6 +26,7 @@ namespace Solmedex.Controllers
             long? DeptRef = null, TermRef = null;
             decimal Price = 0;
             string oID = "0";
+            string Token = "";
             if ((!string.IsNullOrEmpty(Request.Params["genCode"])) &&
                 (!string.IsNullOrEmpty(Request.Params["Refcode"])) &&
                 (!string.IsNullOrEmpty(Request.Params["Icode"])) &&
@@ -53,7 +54,7 @@ namespace Solmedex.Controllers
                         GatewayID = Convert.ToInt64(dr["OnlinePayment_Gateway_Ref"]);
                         Convert.ToDateTime(dr["OnlinePayment_Date"]);
                         Price = Convert.ToDecimal(dr["OnlinePayment_Price"]);
-                        Convert.ToString(dr["OnlinePayment_Token"]);
+                        Token = Convert.ToString(dr["OnlinePayment_Token"]);
                         dr.Close();
                         string cunit = QuameTia.MyWebSite.GetCompanyMoneyUnit(CompanyID).ToString();
                     }
@@ -94,6 +95,14 @@ namespace Solmedex.Controllers
                         Password = s.Substring(s.LastIndexOf('=') + 1);
                 }
                 string resNum = Request.Params["genCode"];
+                if (!string.Equals(resNum, Token, StringComparison.Ordinal))
+                {
+                    ViewBag.Message = "پرداخت انجام نشد!";
+                    ViewBag.SpanColor = "color-danger";
+                    ViewBag.CardColor = "card-danger";
+                    ViewBag.Icon = "fa-close";
+                    return View("~/Views/Apps/Callback.cshtml");
+                }
                 HttpWebResponse response = (HttpWebResponse)WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/acc/rest/payid/track2/" + Username + "/" + Password + "/" + resNum).GetResponse();
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
