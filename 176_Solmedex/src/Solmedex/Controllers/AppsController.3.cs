@@ -130,6 +130,10 @@ namespace Solmedex.Controllers
 
                 return View("~/Views/Apps/Callback.cshtml");
             }
+            finally
+            {
+                myConnection.Close();
+            }
 
             #region Gateway Properies
             MelliPaymentRequest pr = new MelliPaymentRequest();
