@@ -118,8 +118,8 @@ namespace Solmedex.Controllers
                         ViewBag.Icon = "fa-close";
                         return View("~/Views/Apps/Callback.cshtml");
                     }
-                    // Only reached when a row was found; the not-found and exception returns leave
-                    // the connection to be collected.
+                    // Only reached when a row was found; the finally block closes the connection
+                    // on the not-found and exception returns.
                     cnnDb.Close();
                 }
                 catch (SqlException ex)
@@ -137,6 +137,10 @@ namespace Solmedex.Controllers
                     ViewBag.CardColor = "card-danger";
                     ViewBag.Icon = "fa-close";
                     return View("~/Views/Apps/Callback.cshtml");
+                }
+                finally
+                {
+                    cnnDb.Close();
                 }
                 #endregion
 
