@@ -107,6 +107,10 @@ namespace Solmedex.Controllers
                     ViewBag.Icon = "fa-close";
                     return View("~/Views/Apps/Callback.cshtml");
                 }
+                finally
+                {
+                    objCon.Close();
+                }
                 if (!String.IsNullOrEmpty(Request.QueryString["OrderID"]))
                 {
                     string LoginAccount="";
