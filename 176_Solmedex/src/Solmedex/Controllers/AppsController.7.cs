@@ -74,7 +74,7 @@ namespace Solmedex.Controllers
             string signeddata = System.Convert.ToBase64String(shadata);
 
             System.Net.HttpWebRequest wReq = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(PasargadPayment.PepVerify);
-            string postData = "InvoiceNumber=" + invoiceNumber + "&InvoiceDate=" + invoiceDate + "&MerchantCode=" + merchantCode + "&TerminalCode=" + terminalCode + "&Amount=" + Amount + "&TimeStamp=" + Timestamp + "&Sign=" + signeddata;
+            string postData = "InvoiceNumber=" + invoiceNumber + "&InvoiceDate=" + invoiceDate + "&MerchantCode=" + merchantCode + "&TerminalCode=" + terminalCode + "&Amount=" + Amount + "&TimeStamp=" + HttpUtility.UrlEncode(Timestamp) + "&Sign=" + HttpUtility.UrlEncode(signeddata);
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(postData);
             wReq.Method = "POST";
             wReq.ContentType = "application/x-www-form-urlencoded";
@@ -121,7 +121,7 @@ namespace Solmedex.Controllers
             string signeddata = System.Convert.ToBase64String(shadata);
 
             System.Net.HttpWebRequest wReq = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(PasargadPayment.PepRefund);
-            string postData = " InvoiceNumber =" + invoiceNumber + "&InvoiceDate=" + invoiceDate + "&MerchantCode=" + merchantCode + "&TerminalCode=" + terminalCode + "&Amount=" + Amount + "&action=1004&TimeStamp=" + Timestamp + "&Sign=" + signeddata;
+            string postData = "InvoiceNumber=" + invoiceNumber + "&InvoiceDate=" + invoiceDate + "&MerchantCode=" + merchantCode + "&TerminalCode=" + terminalCode + "&Amount=" + Amount + "&action=1004&TimeStamp=" + HttpUtility.UrlEncode(Timestamp) + "&Sign=" + HttpUtility.UrlEncode(signeddata);
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(postData);
             wReq.Method = "POST";
             wReq.ContentType = "application/x-www-form-urlencoded";
