@@ -86,7 +86,7 @@ namespace Solmedex.Controllers
                     storedToken = Convert.ToString(dr["OnlinePayment_Token"]);
 
                     // Close the reader before the next database call. The connection is closed
-                    // only on this success path.
+                    // in the finally block on every path.
                     dr.Close();
 
                     // Loads the company's money unit for the success message, which reads
@@ -126,6 +126,10 @@ namespace Solmedex.Controllers
                 ViewBag.Icon = "fa-close";
 
                 return View("~/Views/Apps/Callback.cshtml");
+            }
+            finally
+            {
+                con.Close();
             }
 
 
