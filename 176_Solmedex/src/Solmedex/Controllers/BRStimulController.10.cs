@@ -81,7 +81,7 @@ namespace Solmedex.Controllers
 
             DateTime? Document_DateTo = null;
             if (parameters["Document_DateTo"] != "")
-                Document_DateTo = GlobalFunctions.ConvertPersianDateTime(parameters["Document_DateTo"], 23, 23, 59, 996);
+                Document_DateTo = GlobalFunctions.ConvertPersianDateTime(parameters["Document_DateTo"], 23, 59, 59, 996);
 
             int? Coding_CollFrom = null;
             if (parameters["Coding_CollFrom"] != "")
@@ -217,7 +217,7 @@ namespace Solmedex.Controllers
 
             DateTime? Document_DateTo = null;
             if (parameters["Document_DateTo"] != "")
-                Document_DateTo = GlobalFunctions.ConvertPersianDateTime(parameters["Document_DateTo"], 23, 23, 59, 996);
+                Document_DateTo = GlobalFunctions.ConvertPersianDateTime(parameters["Document_DateTo"], 23, 59, 59, 996);
 
             bool Document_Begin = parameters["Document_Begin"] == "on";
             bool Document_Finish = parameters["Document_Finish"] == "on";
