@@ -15,6 +15,7 @@ namespace Solmedex.Controllers
         /// <summary>
         /// نمایش گزارش حضور و غیاب بر اساس شرایط داده شده
         /// </summary>
+        [Authorize(Roles = "Branch")]
         public ActionResult GetAttendanceReport()
         {
             long CompanyID = 0;
@@ -124,6 +125,7 @@ namespace Solmedex.Controllers
         /// <summary>
         /// تابع نمایش گزارش نمرات دانشجویان بر اساس شرایط داده شده
         /// </summary>
+        [Authorize(Roles = "Branch")]
         public ActionResult GetScoreReport()
         {
             long CompanyID = 0;
@@ -224,6 +226,7 @@ namespace Solmedex.Controllers
         /// <summary>
         /// تابع نمایش گزارش نمرات نهایی
         /// </summary>
+        [Authorize(Roles = "Branch")]
         public ActionResult GetFinalScoreReport()
         {
             long CompanyID = 0;
@@ -320,6 +323,7 @@ namespace Solmedex.Controllers
         /// <summary>
         /// تابع نمایش گزارش تخفیف دانشجویان
         /// </summary>
+        [Authorize(Roles = "Branch")]
         public ActionResult GetDiscountReport()
         {
             long CompanyID = 0;
@@ -413,6 +417,7 @@ namespace Solmedex.Controllers
         /// <summary>
         /// تابع نمایش گزارش ریزشی ها
         /// </summary>
+        [Authorize(Roles = "Branch")]
         public ActionResult GetFallReport()
         {
             long CompanyID = 0;
