@@ -23,6 +23,7 @@ namespace Solmedex.Controllers
             ViewBag.GetReport = "GetStudentListReport";
             return View("~/Views/Report.cshtml");
         }
+        [Authorize(Roles = "Branch")]
         public ActionResult GetStudentListReport()
         {
             long CompanyID = 0;
@@ -262,6 +263,7 @@ namespace Solmedex.Controllers
             ViewBag.GetReport = "GetTeacherListReport";
             return View("~/Views/Report.cshtml");
         }
+        [Authorize(Roles = "Branch")]
         public ActionResult GetTeacherListReport()
         {
             long CompanyID = 0;
@@ -377,6 +379,7 @@ namespace Solmedex.Controllers
             ViewBag.GetReport = "GetClassListReport";
             return View("~/Views/Report.cshtml");
         }
+        [Authorize(Roles = "Branch")]
         public ActionResult GetClassListReport()
         {
             long CompanyID = 0;
