@@ -81,7 +81,7 @@ namespace Solmedex.Controllers
             StiDataRelation relation1 = new StiDataRelation("TimeRelation", "ClassTime", "ClassTime",
                 report.Dictionary.DataSources["SelectRegistration"],
                 report.Dictionary.DataSources["SelectAllClassTimes"],
-                new string[] { "Registration_ID" }, new string[] { "ClassTime_Class_Ref" });
+                new string[] { "Registration_Class_Ref" }, new string[] { "ClassTime_Class_Ref" });
             report.Dictionary.RegRelation(relation1, false);
             report.Dictionary.Relations.Add(relation1);
 
