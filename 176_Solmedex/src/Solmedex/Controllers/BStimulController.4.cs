@@ -15,9 +15,11 @@ namespace Solmedex.Controllers
 {
     public partial class BStimulController : Controller
     {
+        [Authorize(Roles = "Branch")]
         public ActionResult GetStatementReport(long ID = 0, string ReportID = "0")
         {
             long CompanyID = 0;
+            long BranchID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
                 HttpCookie authCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
@@ -25,7 +27,7 @@ namespace Solmedex.Controllers
                 if (!string.IsNullOrEmpty(authCookie["CompanyID"]))
                     CompanyID = long.Parse(authCookie["CompanyID"]);
                 if (!string.IsNullOrEmpty(authCookie["BranchID"]))
-                    long.Parse(authCookie["BranchID"]);
+                    BranchID = long.Parse(authCookie["BranchID"]);
             }
 
             StiReport report = new StiReport();
@@ -42,6 +44,8 @@ namespace Solmedex.Controllers
             DataTable dtSelectAllStatementDetails = new DataTable("SelectAllStatementDetails");
             foreach (DataRow dr in dtSelectStatements.Rows)
             {
+                if (Convert.ToInt64(dr["Statement_Branch_Ref"]) != BranchID)
+                    throw new HttpException(404, "Report not found");
                 dtSelectAllStatementDetails.Merge(QuameTia.StatementDetails.SelectAllStatementDetailsDT(Convert.ToInt64(dr["Statement_ID"])));
             }
             report.RegData("SelectAllStatementDetails", dtSelectAllStatementDetails);
@@ -284,16 +288,18 @@ namespace Solmedex.Controllers
             return View("~/Views/Report.cshtml");
         }
 
+        [Authorize(Roles = "Branch")]
         public ActionResult GetFreeExamDetailsReport(long ID = 0, string ReportID = "0")
         {
             long CompanyID = 0;
+            long BranchID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
                 HttpCookie authCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                 if (!string.IsNullOrEmpty(authCookie["CompanyID"]))
                     CompanyID = long.Parse(authCookie["CompanyID"]);
                 if (!string.IsNullOrEmpty(authCookie["BranchID"]))
-                    long.Parse(authCookie["BranchID"]);
+                    BranchID = long.Parse(authCookie["BranchID"]);
             }
 
             StiReport report = new StiReport();
@@ -310,6 +316,8 @@ namespace Solmedex.Controllers
             DataTable dtSelectAllCashPaymentCredit = new DataTable("SelectAllCashPaymentCredit");
             foreach (DataRow dr in dtSelectFreeExamDetails.Rows)
             {
+                if (Convert.ToInt64(dr["FreeExam_Branch_Ref"]) != BranchID)
+                    throw new HttpException(404, "Report not found");
                 dtSelectAllCashPaymentCredit.Merge(QuameTia.CashPaymentCredit.SelectAllCashPaymentCreditDT(null, null, null, null, null, null, null, null, Convert.ToInt64(dr["FreeExamDtl_ID"]), null, null, null, null, null));
             }
             report.RegData("SelectAllCashPaymentCredit", dtSelectAllCashPaymentCredit);
