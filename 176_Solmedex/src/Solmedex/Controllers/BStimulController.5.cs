@@ -7,6 +7,7 @@ namespace Solmedex.Controllers
 {
     public partial class BStimulController : Controller
     {
+        [Authorize(Roles = "Branch")]
         public ActionResult GetESalaryReport(long ID = 0 , string ReportID = "0")
         {
             long CompanyID = 0, BranchID = 0;
@@ -41,6 +42,13 @@ namespace Solmedex.Controllers
             report.Dictionary.DataSources.Clear();
 
             System.Data.DataTable SelectCashPaymentCredit = QuameTia.CashPaymentCredit.SelectCashPaymentCreditDT(ID);
+            foreach (System.Data.DataRow row in SelectCashPaymentCredit.Rows)
+            {
+                if (Convert.ToInt64(row["Payment_Branch_Ref"]) != BranchID)
+                {
+                    return HttpNotFound();
+                }
+            }
             report.RegData("SelectCashPaymentCredit", SelectCashPaymentCredit);
 
             System.Data.DataTable SelectFreeExamDetails = new System.Data.DataTable("SelectFreeExamDetails");
@@ -78,6 +86,7 @@ namespace Solmedex.Controllers
             return View("~/Views/Report.cshtml");
         }
 
+        [Authorize(Roles = "Branch")]
         public ActionResult GetFreeExamDetailsListReport(long ID = 0, string Keyword = "", string ReportID = "0")
         {
             long CompanyID = 0, BranchID = 0;
@@ -114,7 +123,7 @@ namespace Solmedex.Controllers
 
             var AdvKeyword = QuameTia.GlobalFunctions.ArabicToPersian(QuameTia.GlobalFunctions.PersianArabicNumberToEnglish(Keyword));
 
-            System.Data.DataTable SelectAllFreeExamDetails = QuameTia.FreeExamDetails.SelectAllFreeExamDetailsDT(1, int.MaxValue, AdvKeyword, true, ID);
+            System.Data.DataTable SelectAllFreeExamDetails = QuameTia.FreeExamDetails.SelectAllFreeExamDetailsDT(1, int.MaxValue, AdvKeyword, true, ID, FreeExam_Branch_Ref: BranchID);
             report.RegData("SelectAllFreeExamDetails", SelectAllFreeExamDetails);
 
             System.Data.DataTable SelectFreeExams = QuameTia.FreeExams.SelectFreeExamsDT(ID);
