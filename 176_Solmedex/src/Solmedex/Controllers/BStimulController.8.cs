@@ -144,6 +144,7 @@ namespace Solmedex.Controllers
             return View("~/Views/Report.cshtml");
         }
 
+        [Authorize(Roles = "Branch")]
         public ActionResult GetInvoiceReport(long ID = 0, string ReportID = "0")
         {
             long BranchID = 0;
@@ -162,6 +163,7 @@ namespace Solmedex.Controllers
             report.Dictionary.DataSources.Clear();
             //-----------------------------------------
             var Documents = QuameTia.Documents.SelectDocuments(ID);
+            if (Documents.Document_Branch_Ref != BranchID) return HttpNotFound();
             var SelectDocuments = QuameTia.Documents.SelectDocumentsDT(ID);
             report.RegData("SelectDocuments", SelectDocuments);
             //second
@@ -187,6 +189,7 @@ namespace Solmedex.Controllers
             return View("~/Views/Report.cshtml");
         }
 
+        [Authorize(Roles = "Branch")]
         public ActionResult GetOrderReport(long ID = 0, string ReportID = "0")
         {
             long BranchID = 0;
@@ -205,6 +208,7 @@ namespace Solmedex.Controllers
             report.Dictionary.DataSources.Clear();
             //-----------------------------------------
             var Orders = QuameTia.Orders.SelectOrders(ID);
+            if (Orders.Order_Branch_Ref != BranchID) return HttpNotFound();
             var SelectOrders = QuameTia.Orders.SelectOrdersDT(ID);
             report.RegData("SelectOrders", SelectOrders);
             //second
@@ -286,6 +290,7 @@ namespace Solmedex.Controllers
             return View("~/Views/Report.cshtml");
         }
 
+        [Authorize(Roles = "Branch")]
         public ActionResult GetDSalaryReport(long ID = 0, string ReportID = "0")
         {
             long BranchID = 0;
@@ -304,6 +309,8 @@ namespace Solmedex.Controllers
             report.Dictionary.DataSources.Clear();
             //-----------------------------------------
             var SelectCashPaymentCredit = QuameTia.CashPaymentCredit.SelectCashPaymentCreditDT(ID, null);
+            foreach (DataRow row in SelectCashPaymentCredit.Rows)
+                if (Convert.ToInt64(row["Payment_Branch_Ref"]) != BranchID) return HttpNotFound();
             report.RegData("SelectCashPaymentCredit", SelectCashPaymentCredit);
             //second
             var SelectDocuments = new DataTable("SelectDocuments");
