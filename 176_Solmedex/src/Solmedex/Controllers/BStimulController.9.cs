@@ -250,6 +250,7 @@ namespace Solmedex.Controllers
             return View("~/Views/Report.cshtml");
         }
 
+        [Authorize(Roles = "Branch")]
         public ActionResult GetCertificateRequestSalaryReport(long ID = 0, string ReportID = "0")
         {
             long companyID = 0;
@@ -277,6 +278,11 @@ namespace Solmedex.Controllers
             report.Dictionary.DataSources.Clear();
 
             System.Data.DataTable dt = CashPaymentCredit.SelectCashPaymentCreditDT(ID, null);
+            foreach (System.Data.DataRow rw in dt.Select())
+            {
+                if (Convert.ToInt64(rw["Payment_Branch_Ref"]) != branchID)
+                    dt.Rows.Remove(rw);
+            }
             report.RegData("SelectCashPaymentCredit", dt);
 
             System.Data.DataTable dtCertificateRequest = new System.Data.DataTable("SelectEdu_CertificateRequest");
