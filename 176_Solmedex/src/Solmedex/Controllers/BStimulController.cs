@@ -168,6 +168,7 @@ namespace Solmedex.Controllers
             if (ReportID != "0") ViewBag.Language = Pub_Report.SelectPub_Report(long.Parse(ReportID)).Report_Language;
             return View("~/Views/Report.cshtml");
         }
+        [Authorize(Roles = "Branch")]
         public ActionResult GetRegistrationReport(long ID = 0, string ReportID = "0")
         {
             long CompanyID = 0, BranchID = 0;
@@ -185,6 +186,10 @@ namespace Solmedex.Controllers
             report.Dictionary.DataSources.Clear();
 
             DataTable SelectRegistration = QuameTia.Registration.SelectRegistrationDT(ID);
+            foreach (DataRow dr in SelectRegistration.Rows)
+            {
+                if (Convert.ToInt64(dr["Class_Branch_Ref"]) != BranchID) return new HttpStatusCodeResult(403);
+            }
             report.RegData("SelectRegistration", SelectRegistration);
 
             DataTable SelectAllClassTimes = new DataTable("SelectAllClassTimes");
