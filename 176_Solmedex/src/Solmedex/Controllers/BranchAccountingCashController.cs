@@ -71,7 +71,7 @@ namespace Solmedex.Controllers
                         _dt = GlobalFunctions.ConvertPersianDate(Document_Date);
                     if (RegisterType == "New")
                     {
-                        if (year.Year_BeginDate >= _dt || year.Year_EndDate <= _dt)
+                        if (year.Year_BeginDate > _dt || year.Year_EndDate < _dt)
                         {
                             TempData["Error"] = "تاریخ در بازه تعریف شده سال مالی قرار ندارد";
                             return Redirect("/Branch/Result");
