@@ -20,6 +20,25 @@ namespace Solmedex.Controllers
 {
     public class BranchAccountingCodingController : System.Web.Mvc.Controller
     {
+        private long CookieValue(string Key)
+        {
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+
+                if (!string.IsNullOrEmpty(Cookie[Key]))
+                {
+                    return long.Parse(Cookie[Key]);
+                }
+            }
+
+            return 0;
+        }
+
+        private string LocalReturnUrl(string returnUrl)
+        {
+            return Url.IsLocalUrl(returnUrl) ? returnUrl : "/";
+        }
         [System.Web.Mvc.Authorize(Roles = "Branch")]
         public System.Web.Mvc.ActionResult Index()
         {
@@ -175,6 +194,13 @@ namespace Solmedex.Controllers
                     }
                     else
                     {
+                        int YearNo = Pub_Year.SelectPub_Year(YearID).Year_No;
+
+                        if (!Acc_Coding.SelectAllAcc_Coding(CompanyID, YearNo, false, BranchID).Any(c => c.Coding_ID == NewAcc_Coding.Coding_ID))
+                        {
+                            throw new Exception("سرفصل یافت نشد.");
+                        }
+
                         Acc_Coding.UpdateAcc_Coding(NewAcc_Coding);
                     }
 
@@ -228,6 +254,11 @@ namespace Solmedex.Controllers
                 }
 
                 int YearNo = Pub_Year.SelectPub_Year(YearID).Year_No;
+
+                if (!Acc_Coding.SelectAllAcc_Coding(CookieValue("CompanyID"), YearNo, false, CookieValue("BranchID")).Any(c => c.Coding_ID == ID))
+                {
+                    throw new Exception("سرفصل یافت نشد.");
+                }
 
                 Acc_Coding.DeleteAcc_Coding(ID, YearNo);
 
@@ -285,6 +316,11 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!Acc_TafsilyGroup.SelectAllAcc_TafsilyGroup(CookieValue("CompanyID"), CookieValue("BranchID")).Any(g => g.TafsilyGroup_ID == ID))
+                {
+                    throw new Exception("گروه یافت نشد.");
+                }
+
                 string CheckDelete = Acc_TafsilyGroup.CanDeleteTafsilyGroup(ID);
 
                 if (!string.IsNullOrEmpty(CheckDelete))
@@ -402,6 +438,14 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long CompanyID = CookieValue("CompanyID");
+                long BranchID = CookieValue("BranchID");
+
+                if (!Acc_TafsilyGroup.SelectAllAcc_TafsilyGroup(CompanyID, BranchID).Any(g => Acc_Tafsily.SelectAllAcc_Tafsily(g.TafsilyGroup_ID, BranchID).Any(t => t.Tafsily_ID == ID)))
+                {
+                    throw new Exception("تفصیلی یافت نشد.");
+                }
+
                 string CheckDelete = Acc_Tafsily.CanDeleteTafsily(ID);
 
                 if (!string.IsNullOrEmpty(CheckDelete))
@@ -420,7 +464,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(LocalReturnUrl(returnUrl));
         }
 
         [System.Web.Mvc.Authorize(Roles = "Branch")]
@@ -460,7 +504,7 @@ namespace Solmedex.Controllers
                 {
                     TempData["Error"] = "کد تکراری می باشد";
 
-                    return Redirect(returnUrl);
+                    return Redirect(LocalReturnUrl(returnUrl));
                 }
 
                 Acc_Tafsily Acc_Tafsily = new Acc_Tafsily();
@@ -501,7 +545,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(LocalReturnUrl(returnUrl));
         }
 
         [System.Web.Mvc.Authorize(Roles = "Branch")]
