@@ -16,6 +16,25 @@ namespace Solmedex.Controllers
             return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Result");
         }
 
+        private bool OwnsDocument(long documentID)
+        {
+            long cmpID = 0, branchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie authCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(authCookie["CompanyID"]))
+                {
+                    cmpID = long.Parse(authCookie["CompanyID"]);
+                }
+                if (!string.IsNullOrEmpty(authCookie["BranchID"]))
+                {
+                    branchID = long.Parse(authCookie["BranchID"]);
+                }
+            }
+            Acc_Document doc = Acc_Document.SelectAcc_Document(documentID);
+            return doc != null && doc.Document_Company_Ref == cmpID && doc.Document_Branch_Ref == branchID;
+        }
+
         [Authorize(Roles = "Branch")]
         public ActionResult Index()
         {
@@ -96,6 +115,11 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsDocument(ID))
+                {
+                    TempData["Error"] = "سند یافت نشد.";
+                    return RedirectLocal(returnUrl);
+                }
                 Acc_Document.UpdateAcc_Document_Cancel(ID, Document_Cancel);
                 TempData["Message"] = "اطلاعات ثبت شد.";
             }
@@ -167,7 +191,7 @@ namespace Solmedex.Controllers
                 data.Document_Des = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
                 data.Document_Type = int.Parse(Document_Type);
                 data.Document_Date = GlobalFunctions.ConvertPersianDate(Document_Date);
-                if (year.Year_BeginDate >= data.Document_Date || year.Year_EndDate <= data.Document_Date)
+                if (year.Year_BeginDate > data.Document_Date || year.Year_EndDate < data.Document_Date)
                 {
                     TempData["Error"] = "تاریخ در بازه تعریف شده سال مالی قرار ندارد";
                     return RedirectLocal(returnUrl);
@@ -232,7 +256,7 @@ namespace Solmedex.Controllers
                 data.Document_Year_Ref = yearID;
                 data.Document_Year_No = year.Year_No;
                 data.Document_Number = int.Parse(Document_Number);
-                if (year.Year_BeginDate >= data.Document_Date || year.Year_EndDate <= data.Document_Date)
+                if (year.Year_BeginDate > data.Document_Date || year.Year_EndDate < data.Document_Date)
                 {
                     TempData["Error"] = "تاریخ در بازه تعریف شده سال مالی قرار ندارد";
                     return RedirectLocal(returnUrl);
@@ -287,6 +311,11 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsDocument(ID))
+                {
+                    TempData["Error"] = "سند یافت نشد.";
+                    return RedirectLocal(returnUrl);
+                }
                 string s = Acc_Document.CanDeleteDocument(ID);
                 if (!string.IsNullOrEmpty(s))
                 {
@@ -446,6 +475,12 @@ namespace Solmedex.Controllers
         {
             try
             {
+                Acc_DocumentDtl dtl = Acc_DocumentDtl.SelectAcc_DocumentDtl(ID);
+                if (!OwnsDocument((long)dtl.DocumentDtl_Document_Ref))
+                {
+                    TempData["Error"] = "سند یافت نشد.";
+                    return RedirectLocal(returnUrl);
+                }
                 Acc_DocumentDtl.DeleteAcc_DocumentDtl(ID);
                 TempData["Message"] = "آرتیکل حذف شد.";
             }
