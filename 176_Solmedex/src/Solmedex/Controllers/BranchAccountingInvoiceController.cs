@@ -22,6 +22,8 @@ namespace Solmedex.Controllers
         /// existing voucher. It always redirects to the result page.
         /// </summary>
         [Authorize(Roles = "Branch")]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public RedirectResult Register(string Invoice_ID = "0", string RegisterType = "New", string NewDocType = "Group", string Document_Date = "", string Document_Des = "", string Document_Number = "0", string InvoiceTypeInDesc = "")
         {
             try
@@ -77,9 +79,9 @@ namespace Solmedex.Controllers
                     }
                     if (RegisterType == "New")
                     {
-                        // Both year bounds are exclusive, so a date equal to the first or last day
-                        // of the year is rejected.
-                        if (y.Year_BeginDate >= newDate || y.Year_EndDate <= newDate)
+                        // Both year bounds are inclusive, so a date equal to the first or last day
+                        // of the year is accepted.
+                        if (y.Year_BeginDate > newDate || y.Year_EndDate < newDate)
                         {
                             TempData["Error"] = "تاریخ در بازه تعریف شده سال مالی قرار ندارد";
                             return Redirect("/Branch/Result");
