@@ -35,8 +35,9 @@ namespace Solmedex.Controllers
                 // means this month.
                 int Day = Pub_Branch.SelectPub_Branch(BranchID).Branch_PersonelPaymentStartDay;
                 DateTime Date = DateTime.Now;
-                if (Date.Day < Day)
-                    Date = DateTime.Now.AddMonths(-1);
+                System.Globalization.PersianCalendar pc = new System.Globalization.PersianCalendar();
+                if (pc.GetDayOfMonth(Date) < Day)
+                    Date = pc.AddMonths(DateTime.Now, -1);
                 else
                     Date = DateTime.Now;
                 DateTime StartDate = GlobalFunctions.GetPersianStartDate(Date, Day);
@@ -86,9 +87,9 @@ namespace Solmedex.Controllers
                         DocDate = GlobalFunctions.ConvertPersianDate(Document_Date);
                     if (RegisterType == "New")
                     {
-                        // Both ends are exclusive: a date equal to the year's begin or end date is
-                        // rejected.
-                        if (Year.Year_BeginDate >= DocDate || Year.Year_EndDate <= DocDate)
+                        // Both ends are inclusive: a date equal to the year's begin or end date is
+                        // accepted.
+                        if (Year.Year_BeginDate > DocDate || Year.Year_EndDate < DocDate)
                         {
                             TempData["Error"] = "تاریخ در بازه تعریف شده سال مالی قرار ندارد";
                             return Redirect("/Branch/Result");
