@@ -267,6 +267,14 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long BranchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie AuthenticationCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(AuthenticationCookie["BranchID"])) { BranchID = long.Parse(AuthenticationCookie["BranchID"]); }
+                }
+                Adv_Contact FollowContact = Adv_Contact.SelectAdv_Contact(Convert.ToInt64(Adv_Follow.SelectAdv_Follow(ID).Follow_Contact_Ref));
+                if (FollowContact.Contact_Branch_Ref != BranchID) throw new Exception("دسترسی مجاز نیست.");
                 Adv_Follow.DeleteAdv_Follow(ID);
                 TempData["Message"] = "پیگیری حذف شد.";
             }
