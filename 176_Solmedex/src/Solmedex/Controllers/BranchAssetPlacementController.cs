@@ -55,6 +55,20 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long BranchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie myCookie;
+                    myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(myCookie["BranchID"]))
+                    {
+                        BranchID = (long.Parse(myCookie["BranchID"]));
+                    }
+                }
+                if (!Ast_Placement.SelectAllAst_Placement(BranchID).Any(x => x.Placement_ID == ID))
+                {
+                    return Redirect("/Branch/Asset/Placement");
+                }
                 string error = Ast_Placement.CanDeletePlacement(ID);
                 if (!string.IsNullOrEmpty(error))
                 {
@@ -96,6 +110,10 @@ namespace Solmedex.Controllers
 
                 if (Placement_ID != "0")
                 {
+                    if (!Ast_Placement.SelectAllAst_Placement(BranchID).Any(x => x.Placement_ID == pr.Placement_ID))
+                    {
+                        return Redirect("/Branch/Asset/Placement");
+                    }
                     Ast_Placement.UpdateAst_Placement(pr);
                 }
                 else
