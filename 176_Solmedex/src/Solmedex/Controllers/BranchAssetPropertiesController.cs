@@ -44,6 +44,25 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long CompanyID = 0;
+                long BranchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie myCookie;
+                    myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(myCookie["CompanyID"]))
+                    {
+                        CompanyID = (long.Parse(myCookie["CompanyID"]));
+                    }
+                    if (!string.IsNullOrEmpty(myCookie["BranchID"]))
+                    {
+                        BranchID = (long.Parse(myCookie["BranchID"]));
+                    }
+                }
+                if (!Ast_Properties.SelectAllAst_Properties(CompanyID, BranchID).Exists(p => p.Properties_ID == ID))
+                {
+                    return Redirect("/Branch/Asset/Properties");
+                }
                 string error = Ast_Properties.CanDeleteProperties(ID);
                 if (!string.IsNullOrEmpty(error))
                 {
