@@ -142,6 +142,8 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public RedirectResult Register(string AttendanceList = "", string ClassID = "0", string returnUrl = "")
         {
             try
