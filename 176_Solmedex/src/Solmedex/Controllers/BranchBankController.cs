@@ -42,6 +42,24 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long BranchID = 0, CompanyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                    {
+                        CompanyID = long.Parse(cookie["CompanyID"]);
+                    }
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    {
+                        BranchID = long.Parse(cookie["BranchID"]);
+                    }
+                }
+                Csh_Bank existing = Csh_Bank.SelectCsh_Bank(ID);
+                if (existing == null || existing.Bank_Company_Ref != CompanyID || existing.Bank_Branch_Ref != BranchID)
+                {
+                    throw new Exception("اطلاعات یافت نشد.");
+                }
                 string errorMessage = Csh_Bank.CanDeleteBank(ID);
                 if (!string.IsNullOrEmpty(errorMessage))
                 {
@@ -86,6 +104,11 @@ namespace Solmedex.Controllers
                 bank.Bank_Name = QuameTia.GlobalFunctions.ArabicToPersian(QuameTia.GlobalFunctions.PersianArabicNumberToEnglish(Bank_Name));
                 if (Bank_ID != "0")
                 {
+                    Csh_Bank existing = Csh_Bank.SelectCsh_Bank(bank.Bank_ID);
+                    if (existing == null || existing.Bank_Company_Ref != CompanyID || existing.Bank_Branch_Ref != BranchID)
+                    {
+                        throw new Exception("اطلاعات یافت نشد.");
+                    }
                     Csh_Bank.UpdateCsh_Bank(bank);
                 }
                 else
