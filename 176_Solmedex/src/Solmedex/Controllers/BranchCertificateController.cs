@@ -51,6 +51,7 @@ namespace Solmedex.Controllers
             {
                 QuameTia.Edu_Certificate item = new QuameTia.Edu_Certificate();
                 item.Certificate_ID = long.Parse(Certificate_ID);
+                if (Certificate_ID != "0" && !OwnsCertificate(item.Certificate_ID)) throw new Exception("اطلاعات یافت نشد.");
                 item.Certificate_Name = QuameTia.GlobalFunctions.ArabicToPersian(QuameTia.GlobalFunctions.PersianArabicNumberToEnglish(Certificate_Name));
                 item.Certificate_LName = QuameTia.GlobalFunctions.ArabicToPersian(QuameTia.GlobalFunctions.PersianArabicNumberToEnglish(Certificate_LName));
                 item.Certificate_Report_Ref = long.Parse(Certificate_Report_Ref);
@@ -64,7 +65,9 @@ namespace Solmedex.Controllers
                     string dir = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     string Folder = "/Files/" + dir;
                     if (!System.IO.Directory.Exists(Server.MapPath(Folder))) System.IO.Directory.CreateDirectory(Server.MapPath(Folder));
-                    string FileName = "Certificate" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(Certificate_Picture.FileName);
+                    string Extension = (System.IO.Path.GetExtension(Certificate_Picture.FileName) ?? "").ToLowerInvariant();
+                    if (Array.IndexOf(new string[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }, Extension) < 0) throw new Exception("فرمت تصویر مجاز نیست.");
+                    string FileName = "Certificate" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + Extension;
                     Certificate_Picture.SaveAs(Server.MapPath(Folder + "/" + FileName));
                     item.Certificate_Picture = dir + "/" + FileName;
 
@@ -105,6 +108,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsCertificate(ID)) throw new Exception("اطلاعات یافت نشد.");
                 string Result = QuameTia.Edu_Certificate.CanDeleteCertificate(ID);
                 if (!string.IsNullOrEmpty(Result))
                 {
@@ -121,6 +125,23 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return Redirect("/Branch/Certificate");
+        }
+
+        private bool OwnsCertificate(long id)
+        {
+            long CompanyID = 0;
+            long BranchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var mycookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!String.IsNullOrEmpty(mycookie["CompanyID"])) CompanyID = long.Parse(mycookie["CompanyID"]);
+                if (!String.IsNullOrEmpty(mycookie["BranchID"])) BranchID = long.Parse(mycookie["BranchID"]);
+            }
+            foreach (var c in QuameTia.Edu_Certificate.SelectAllEdu_Certificate(CompanyID, BranchID, null))
+            {
+                if (c.Certificate_ID == id) return true;
+            }
+            return false;
         }
 
         private string ResolveFilesPath(string relativePath)
