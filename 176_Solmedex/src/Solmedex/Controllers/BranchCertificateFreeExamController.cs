@@ -160,7 +160,9 @@ namespace Solmedex.Controllers
         {
             try
             {
-                Edu_CertificateIssue.DeleteEdu_CertificateIssue(ID);
+                var o = Edu_CertificateIssue.SelectEdu_CertificateIssue(ID);
+                if (OwnsIssue(o))
+                    Edu_CertificateIssue.DeleteEdu_CertificateIssue(ID);
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
             return RedirectToLocal(returnUrl);
@@ -172,6 +174,8 @@ namespace Solmedex.Controllers
             try
             {
                 var o = Edu_CertificateIssue.SelectEdu_CertificateIssue(long.Parse(CertificateIssue_ID));
+                if (!OwnsIssue(o))
+                    return RedirectToLocal(returnUrl);
                 o.CertificateIssue_DeliveryDate = GlobalFunctions.ConvertPersianDate(CertificateIssue_DeliveryDate);
                 o.CertificateIssue_Description = CertificateIssue_Description;
                 o.CertificateIssue_Number = CertificateIssue_Number;
@@ -260,6 +264,21 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
             return RedirectToLocal(returnUrl);
+        }
+
+        private bool OwnsIssue(Edu_CertificateIssue o)
+        {
+            long cid = 0;
+            long bid = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                    cid = long.Parse(cookie["CompanyID"]);
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    bid = long.Parse(cookie["BranchID"]);
+            }
+            return o != null && o.CertificateIssue_Company_Ref == cid && o.CertificateIssue_Branch_Ref == bid;
         }
 
         private RedirectResult RedirectToLocal(string returnUrl)
