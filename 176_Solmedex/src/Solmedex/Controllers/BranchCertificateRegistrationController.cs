@@ -219,11 +219,36 @@ namespace Solmedex.Controllers
             return PartialView("~/Views/Branch/CertificateIssue/Registration/Data.cshtml", data);
         }
 
+        private bool IsOwnCertificateIssue(Edu_CertificateIssue model)
+        {
+            long CompanyID = 0;
+            long BranchID = 0;
+
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+
+                if (!String.IsNullOrEmpty(myCookie["CompanyID"]))
+                {
+                    CompanyID = long.Parse(myCookie["CompanyID"]);
+                }
+
+                if (!String.IsNullOrEmpty(myCookie["BranchID"]))
+                {
+                    BranchID = long.Parse(myCookie["BranchID"]);
+                }
+            }
+
+            return model != null && model.CertificateIssue_Company_Ref == CompanyID && model.CertificateIssue_Branch_Ref == BranchID;
+        }
+
         [AuthorizeAttribute(Roles = "Branch")]
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = Url.Action("Index");
             try
             {
+                if (!IsOwnCertificateIssue(QuameTia.Edu_CertificateIssue.SelectEdu_CertificateIssue(ID))) throw new UnauthorizedAccessException();
                 QuameTia.Edu_CertificateIssue.DeleteEdu_CertificateIssue(ID);
             }
             catch (Exception ex)
@@ -241,9 +266,11 @@ namespace Solmedex.Controllers
             string CertificateIssue_Description = "",
             string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = Url.Action("Index");
             try
             {
                 Edu_CertificateIssue model = QuameTia.Edu_CertificateIssue.SelectEdu_CertificateIssue(long.Parse(CertificateIssue_ID));
+                if (!IsOwnCertificateIssue(model)) throw new UnauthorizedAccessException();
                 model.CertificateIssue_DeliveryDate = GlobalFunctions.ConvertPersianDate(CertificateIssue_DeliveryDate);
                 model.CertificateIssue_Description = CertificateIssue_Description;
                 model.CertificateIssue_Number = CertificateIssue_Number;
@@ -273,6 +300,7 @@ namespace Solmedex.Controllers
             string CertificateIssue_Description = "",
             string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = Url.Action("Index");
             try
             {
                 long CompanyID = 0;
