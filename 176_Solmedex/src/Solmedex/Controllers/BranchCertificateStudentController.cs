@@ -122,7 +122,22 @@ namespace Solmedex.Controllers
         {
             try
             {
-                Edu_CertificateIssue.DeleteEdu_CertificateIssue(ID);
+                long companyID = 0;
+                long branchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                        companyID = long.Parse(cookie["CompanyID"]);
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                        branchID = long.Parse(cookie["BranchID"]);
+                }
+
+                Edu_CertificateIssue edu_CertificateIssue = Edu_CertificateIssue.SelectEdu_CertificateIssue(ID);
+                if (edu_CertificateIssue != null
+                    && edu_CertificateIssue.CertificateIssue_Company_Ref == companyID
+                    && edu_CertificateIssue.CertificateIssue_Branch_Ref == branchID)
+                    Edu_CertificateIssue.DeleteEdu_CertificateIssue(ID);
             }
             catch (Exception ex)
             {
@@ -140,8 +155,22 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long companyID = 0;
+                long branchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                        companyID = long.Parse(cookie["CompanyID"]);
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                        branchID = long.Parse(cookie["BranchID"]);
+                }
+
                 Edu_CertificateIssue edu_CertificateIssue
                     = Edu_CertificateIssue.SelectEdu_CertificateIssue(long.Parse(CertificateIssue_ID));
+                if (edu_CertificateIssue.CertificateIssue_Company_Ref != companyID
+                    || edu_CertificateIssue.CertificateIssue_Branch_Ref != branchID)
+                    return RedirectToLocal(returnUrl);
                 edu_CertificateIssue.CertificateIssue_DeliveryDate = GlobalFunctions.ConvertPersianDate(CertificateIssue_DeliveryDate);
                 edu_CertificateIssue.CertificateIssue_Description = CertificateIssue_Description;
                 edu_CertificateIssue.CertificateIssue_Number = CertificateIssue_Number;
