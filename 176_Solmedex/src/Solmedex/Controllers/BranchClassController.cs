@@ -137,6 +137,22 @@ namespace Solmedex.Controllers
             returnUrl = LocalUrl(returnUrl);
             try
             {
+                #region User Info
+                long _BranchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie _Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(_Cookie["BranchID"]))
+                        _BranchID = long.Parse(_Cookie["BranchID"]);
+                }
+                #endregion
+
+                Edu_Class _Class = Edu_Class.SelectEdu_Class(ID);
+                if (_Class == null || _Class.Class_Branch_Ref != _BranchID)
+                {
+                    TempData["Error"] = "دسترسی مجاز نیست.";
+                    return Redirect(returnUrl);
+                }
                 string error = Edu_Class.CanDeleteClass(ID);
                 if (!string.IsNullOrEmpty(error))
                     TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + error.Trim(new char[] { '-', ' ' });
