@@ -77,7 +77,7 @@ namespace Solmedex.Controllers
                 {
                     _CourseGroup_ID = long.Parse(CourseGroup_ID);
                 }
-                if(Class_Status != "")
+                if(string.IsNullOrEmpty(Class_Status) == false)
                 {
                     _Class_Status = byte.Parse(Class_Status);
                 }
