@@ -120,6 +120,19 @@ namespace Solmedex.Controllers
             returnUrl = LocalReturnUrl(returnUrl);
             try
             {
+                long BranchID = 0;
+
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                        BranchID = long.Parse(cookie["BranchID"]);
+                }
+
+                if (Classes.SelectClasses(Edu_ClassSessions.SelectEdu_ClassSessions(ID).ClassSessions_Class_Ref).Class_Branch_Ref != BranchID)
+                    return Redirect(returnUrl);
+
                 string errors = Edu_ClassSessions.CanDeleteClassSessions(ID);
 
                 if (!string.IsNullOrEmpty(errors))
@@ -349,6 +362,9 @@ namespace Solmedex.Controllers
 
                 Pub_Branch branch = Pub_Branch.SelectPub_Branch(BranchID);
                 Edu_ClassSessions s = Edu_ClassSessions.SelectEdu_ClassSessions(long.Parse(ClassSessions_ID));
+
+                if (Classes.SelectClasses(s.ClassSessions_Class_Ref).Class_Branch_Ref != BranchID)
+                    return Redirect(returnUrl);
 
                 if (ClassSessions_Status == "1" || ClassSessions_Status == "2") // برگزار شده یا در حال برگزاری
                 {
