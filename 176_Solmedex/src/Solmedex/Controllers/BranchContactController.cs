@@ -250,7 +250,11 @@ namespace Solmedex.Controllers
                     return RedirectToLocal(returnUrl);
                 }
                 if (!string.IsNullOrEmpty(Contact_NCode))
-                    customer = Pub_Customer.SelectPub_Customer(Contact_NCode, CompanyID, null);
+                {
+                    Pub_Customer codeCustomer = Pub_Customer.SelectPub_Customer(Contact_NCode, CompanyID, null);
+                    if (codeCustomer.Customer_ID != 0 || contact.Contact_Customer_Ref == null)
+                        customer = codeCustomer;
+                }
                 if (customer.Customer_ID != contact.Contact_Customer_Ref && contact.Contact_Customer_Ref != null)
                 {
                     TempData["Error"] = "کد ملی قبلاً استفاده شده است";
@@ -547,6 +551,11 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (Adv_Contact.SelectAdv_Contact((long)Adv_Follow.SelectAdv_Follow(ID).Follow_Contact_Ref).Contact_Branch_Ref != GetCookieBranchID())
+                {
+                    TempData["Error"] = "پیگیری یافت نشد.";
+                    return RedirectToLocal(returnUrl);
+                }
                 Adv_Follow.DeleteAdv_Follow(ID);
                 TempData["Message"] = "پیگیری حذف شد.";
             }
@@ -759,6 +768,17 @@ namespace Solmedex.Controllers
             if (Url.IsLocalUrl(returnUrl))
                 return Redirect(returnUrl);
             return Redirect(Url.Action("Index"));
+        }
+
+        private long GetCookieBranchID()
+        {
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    return long.Parse(cookie["BranchID"]);
+            }
+            return 0;
         }
 
         private void InsertCustomerBranchRel(long Customer_ID, long CustomerGroup_ID, long Branch_ID, Adv_Contact contact)
