@@ -56,7 +56,11 @@ namespace Solmedex.Controllers
                 data.ContactStatus_Name = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(ContactStatus_Name));
 
                 if (ContactStatus_ID != "0")
+                {
+                    if (!OwnsContactStatus(data.ContactStatus_ID))
+                        throw new UnauthorizedAccessException("Access denied.");
                     Adv_ContactStatus.UpdateAdv_ContactStatus(data);
+                }
                 else
                 {
                     data.ContactStatus_Company_Ref = companyID;
@@ -107,6 +111,8 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsContactStatus(ID))
+                    throw new UnauthorizedAccessException("Access denied.");
                 Adv_ContactStatus.UpdateAdv_ContactStatus_Archive(new Adv_ContactStatus
                 {
                     ContactStatus_ID = ID,
@@ -120,6 +126,24 @@ namespace Solmedex.Controllers
             }
 
             return Redirect("/Branch/ContactStatus");
+        }
+
+        private bool OwnsContactStatus(long id)
+        {
+            long branchID = 0, companyID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var authCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(authCookie["BranchID"]))
+                    branchID = long.Parse(authCookie["BranchID"]);
+                if (!string.IsNullOrEmpty(authCookie["CompanyID"]))
+                    companyID = long.Parse(authCookie["CompanyID"]);
+            }
+
+            foreach (var item in Adv_ContactStatus.SelectAllAdv_ContactStatus(companyID, branchID))
+                if (item.ContactStatus_ID == id)
+                    return true;
+            return false;
         }
     }
 }
