@@ -292,21 +292,27 @@ namespace Solmedex.Controllers
                 data.Branch_Logo = OldPicture;
                 if (Branch_Logo != null)
                 {
+                    string PicExt = (Path.GetExtension(Branch_Logo.FileName) ?? "").ToLowerInvariant();
+                    if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(PicExt))
+                        throw new Exception("فرمت فایل تصویر مجاز نیست.");
+
                     string NewPicDir = DateTime.Now.Year + "/" + (DateTime.Now.Month < 10 ? "0" : "") + DateTime.Now.Month + "/" + (DateTime.Now.Day < 10 ? "0" : "") + DateTime.Now.Day;
                     string PicDir = "/Files/" + NewPicDir;
 
                     if (!Directory.Exists(Server.MapPath(PicDir)))
                         Directory.CreateDirectory(Server.MapPath(PicDir));
 
-                    string PicName = "Branch" + (DateTime.Now.Hour < 10 ? "0" : "") + DateTime.Now.Hour + (DateTime.Now.Minute < 10 ? "0" : "") + DateTime.Now.Minute + (DateTime.Now.Second < 10 ? "0" : "") + DateTime.Now.Second + (DateTime.Now.Millisecond < 10 ? "0" : "") + DateTime.Now.Millisecond + Path.GetExtension(Branch_Logo.FileName);
+                    string PicName = "Branch" + (DateTime.Now.Hour < 10 ? "0" : "") + DateTime.Now.Hour + (DateTime.Now.Minute < 10 ? "0" : "") + DateTime.Now.Minute + (DateTime.Now.Second < 10 ? "0" : "") + DateTime.Now.Second + (DateTime.Now.Millisecond < 10 ? "0" : "") + DateTime.Now.Millisecond + PicExt;
 
                     Branch_Logo.SaveAs(Server.MapPath(PicDir + "/" + PicName));
 
                     data.Branch_Logo = NewPicDir + "/" + PicName;
 
-                    if (System.IO.File.Exists(Server.MapPath("/Files/" + OldPicture)))
+                    string OldPicPath = Path.GetFullPath(Server.MapPath("/Files/" + OldPicture));
+                    string FilesRoot = Path.GetFullPath(Server.MapPath("/Files")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                    if (OldPicPath.StartsWith(FilesRoot, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(OldPicPath))
                     {
-                        System.IO.File.Delete(Server.MapPath("/Files/" + OldPicture));
+                        System.IO.File.Delete(OldPicPath);
                     }
                 }
 
@@ -469,6 +475,7 @@ namespace Solmedex.Controllers
             return View();
         }
 
+        [Authorize(Roles = "Branch")]
         public ActionResult GetReportTemplate(long ID = 0)
         {
             long companyID = 0;
@@ -487,6 +494,7 @@ namespace Solmedex.Controllers
             return StiMvcDesigner.GetReportResult(report);
         }
 
+        [Authorize(Roles = "Branch")]
         public ActionResult SaveReport(long ID = 0)
         {
             long companyID = 0;
