@@ -88,8 +88,22 @@ namespace Solmedex.Controllers
         {
             try
             {
+                Int64 BranchID = 0;
+                Int64 CompanyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie _CookieSecurity = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(_CookieSecurity["CompanyID"]))
+                        CompanyID = Int64.Parse(_CookieSecurity["CompanyID"]);
+                    if (!string.IsNullOrEmpty(_CookieSecurity["BranchID"]))
+                        BranchID = Int64.Parse(_CookieSecurity["BranchID"]);
+                }
+
+                Edu_CourseGroup _Group = Edu_CourseGroup.SelectEdu_CourseGroup(ID);
                 string CanDelete = Edu_CourseGroup.CanDeleteCourseGroup(ID);
-                if (!string.IsNullOrEmpty(CanDelete))
+                if (_Group == null || _Group.CourseGroup_Company_Ref != CompanyID || (_Group.CourseGroup_Branch_Ref != null && _Group.CourseGroup_Branch_Ref != BranchID))
+                    TempData["Error"] = "دسترسی به این اطلاعات مجاز نیست.";
+                else if (!string.IsNullOrEmpty(CanDelete))
                     TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + CanDelete.Trim(new char[] { '-', ' ' });
                 else
                 {
@@ -99,7 +113,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [Authorize(Roles = "Branch")]
@@ -458,6 +472,10 @@ namespace Solmedex.Controllers
                     string FolderPath = "/Files/" + FilePath;
                     if (!System.IO.Directory.Exists(Server.MapPath(FolderPath)))
                         System.IO.Directory.CreateDirectory(Server.MapPath(FolderPath));
+
+                    string Extension = (System.IO.Path.GetExtension(Course_Picture.FileName) ?? "").ToLowerInvariant();
+                    if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(Extension))
+                        throw new Exception("فرمت فایل مجاز نیست.");
 
                     string FileName = "Course" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(Course_Picture.FileName);
                     Course_Picture.SaveAs(Server.MapPath(FolderPath + "/" + FileName));
