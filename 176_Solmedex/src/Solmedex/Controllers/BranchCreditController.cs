@@ -15,6 +15,18 @@ namespace Solmedex.Controllers
             return Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Result";
         }
 
+        private long CurrentBranchID()
+        {
+            long BranchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!String.IsNullOrEmpty(cookie["BranchID"]))
+                    BranchID = long.Parse(cookie["BranchID"]);
+            }
+            return BranchID;
+        }
+
         #region Credit
         [Authorize(Roles = "Branch")]
         public ActionResult Index()
@@ -91,6 +103,11 @@ namespace Solmedex.Controllers
                 }
 
                 Csh_Credit entity = Csh_Credit.SelectCsh_Credit(long.Parse(Credit_ID));
+                if (entity.Credit_Branch_Ref != CurrentBranchID())
+                {
+                    TempData["Error"] = "امکان ویرایش این اطلاعات وجود ندارد";
+                    return Redirect(LocalReturnUrl(returnUrl));
+                }
                 entity.Credit_Customer_Ref = long.Parse(Credit_Customer_Ref);
                 if (Credit_Department_Ref == "0")
                     entity.Credit_Department_Ref = null;
@@ -126,6 +143,13 @@ namespace Solmedex.Controllers
                 if (Acc_CreditRel.ExistsAcc_CreditRel(ID))
                 {
                     TempData["Error"] = "امکان حذف به دلیل صدور سند حسابداری وجود ندارد";
+                    return Redirect(LocalReturnUrl(returnUrl));
+                }
+
+                Csh_Credit entity = Csh_Credit.SelectCsh_Credit(ID);
+                if (entity == null || entity.Credit_Branch_Ref != CurrentBranchID())
+                {
+                    TempData["Error"] = "امکان حذف این اطلاعات وجود ندارد";
                     return Redirect(LocalReturnUrl(returnUrl));
                 }
 
