@@ -20,8 +20,23 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+                returnUrl = "/";
             try
             {
+                long branchId = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(myCookie["BranchID"]))
+                        branchId = long.Parse(myCookie["BranchID"]);
+                }
+                if (QuameTia.Pub_CustomerBranchRel.SelectPub_CustomerBranchRel(ID).CustomerBranchRel_Branch_Ref != branchId)
+                {
+                    TempData["Error"] = "اطلاعات یافت نشد.";
+                    return Redirect(returnUrl);
+                }
+
                 string res = BranchCustomer.CanDeleteBranchCustomer(ID);
                 if (!string.IsNullOrEmpty(res))
                     TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + res.Trim(new char[] { '-', ' ' });
@@ -135,6 +150,8 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Register(string Customer_ID = "0", string CustomerGroup_ID = "0", string CustomerBranchRel_Kind = "3", string CustomerBranchRel_Code = "", string Customer_FName = "", string Customer_LName = "", string Customer_LFName = "", string Customer_LLName = "", string Customer_NCode = "", string Customer_Description = "", string Customer_Address = "", string Customer_PostalCode = "", string Customer_Email = "", string Customer_Country_Ref = "0", string Customer_Province_Ref = "0", string Customer_City_Ref = "0", string CustomerBranchRel_AccCode = "0", string CustomerBranchRel_ID = "0", string Customer_Username = "", string Customer_Password = "", string Customer_Active = "", string Customer_IsCompany = "0", string Customer_CompanyType = "0", string PhoneList = "[]", string PhoneDelete = "", string OldPicture = "", HttpPostedFileBase Customer_Picture = null, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+                returnUrl = "/";
             try
             {
                 CustomerBranchRel_Code = QuameTia.GlobalFunctions.ArabicToPersian(QuameTia.GlobalFunctions.PersianArabicNumberToEnglish(CustomerBranchRel_Code));
@@ -171,6 +188,12 @@ namespace Solmedex.Controllers
                 if (!string.IsNullOrEmpty(Customer_NCode) && QuameTia.Pub_Customer.ExistsCustomerNCode(CompanyID, Customer_NCode, long.Parse(Customer_ID)))
                 {
                     TempData["Error"] = "کد ملی قبلاً استفاده شده است.";
+                    return Redirect(returnUrl);
+                }
+
+                if ((CustomerBranchRel_Kind == "1") && Pub_CustomerBranchRel.ExistsCustomerCode((byte)1, long.Parse(Customer_ID), CustomerBranchRel_Code, BranchID))
+                {
+                    TempData["Error"] = "کد پرونده قبلاً استفاده شده است.";
                     return Redirect(returnUrl);
                 }
 
@@ -249,6 +272,7 @@ namespace Solmedex.Controllers
                 customer.Customer_Sheba = "";
                 customer.Customer_InsuranceNo = "";
 
+                string storedPicture = customer.Customer_Picture;
                 if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(customer.Customer_Picture) && System.IO.File.Exists(Server.MapPath("/Files/" + customer.Customer_Picture)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + customer.Customer_Picture));
                 customer.Customer_Picture = OldPicture;
@@ -267,12 +291,18 @@ namespace Solmedex.Controllers
                     if (!System.IO.Directory.Exists(Server.MapPath(folder)))
                         System.IO.Directory.CreateDirectory(Server.MapPath(folder));
 
+                    string extension = System.IO.Path.GetExtension(Customer_Picture.FileName).ToLowerInvariant();
+                    if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(extension))
+                    {
+                        TempData["Error"] = "نوع فایل " + Customer_Picture.FileName + " مجاز نیست";
+                        return Redirect(returnUrl);
+                    }
                     counter++;
                     string UploadedFileName = ("Customer" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + counter.ToString("000") + System.IO.Path.GetExtension(Customer_Picture.FileName));
                     Customer_Picture.SaveAs(Server.MapPath(folder + "/" + UploadedFileName));
                     customer.Customer_Picture = baseFolder + "/" + UploadedFileName;
 
-                    if (System.IO.File.Exists(Server.MapPath("/Files/" + OldPicture)))
+                    if (!string.IsNullOrEmpty(OldPicture) && OldPicture == storedPicture && System.IO.File.Exists(Server.MapPath("/Files/" + OldPicture)))
                         System.IO.File.Delete(Server.MapPath("/Files/" + OldPicture));
                 }
 
@@ -292,12 +322,6 @@ namespace Solmedex.Controllers
                 rel.CustomerBranchRel_MarketingType_Ref = null;
                 rel.CustomerBranchRel_Ok = true;
                 rel.CustomerBranchRel_FromWeb = false;
-
-                if ((CustomerBranchRel_Kind == "1") && Pub_CustomerBranchRel.ExistsCustomerCode((byte)1, customer.Customer_ID, CustomerBranchRel_Code, BranchID))
-                {
-                    TempData["Error"] = "کد پرونده قبلاً استفاده شده است.";
-                    return Redirect(returnUrl);
-                }
 
                 if (CustomerBranchRel_ID == "0")
                 {
@@ -608,6 +632,8 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult TafsilyGroupDelete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+                returnUrl = "/";
             try
             {
                 QuameTia.Acc_CustomerGroupTafsilyGroup.DeleteAcc_CustomerGroupTafsilyGroup(ID);
@@ -681,6 +707,8 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult CodingDelete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+                returnUrl = "/";
             try
             {
                 QuameTia.Acc_CustomerGroupCoding.DeleteAcc_CustomerGroupCoding(ID);
