@@ -43,6 +43,23 @@ namespace Solmedex.Controllers
             return View("~/Views/Branch/Department/Index.cshtml", res);
         }
 
+        private bool IsOwnDepartment(long ID)
+        {
+            long CompanyID = 0; long BranchID = 0; long UserID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["UserID"])) UserID = long.Parse(cookie["UserID"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"])) CompanyID = long.Parse(cookie["CompanyID"]);
+                if (!string.IsNullOrEmpty(cookie["BranchID"])) BranchID = long.Parse(cookie["BranchID"]);
+            }
+            foreach (var d in Pub_Department.SelectAllPub_Department(CompanyID, BranchID, UserID))
+            {
+                if (d.Department_ID == ID) return true;
+            }
+            return false;
+        }
+
         [Authorize(Roles = "Branch")]
         public RedirectResult Delete(long ID = 0)
         {
@@ -178,6 +195,7 @@ namespace Solmedex.Controllers
                 }
 
                 //کاربرهای شعبه انتخابی این پایگاه
+                if (!IsOwnDepartment(ID)) throw new Exception("اطلاعات یافت نشد.");
                 var Users = UsersInRoles.SelectAllBranchUsersInRoles(1, int.MaxValue, BranchID, "");
 
                 foreach (var user in Users)
