@@ -72,6 +72,19 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long num = 0L;
+                if (base.Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    {
+                        num = long.Parse(cookie["BranchID"]);
+                    }
+                }
+                if (!Pub_Description.SelectAllPub_Description(num).Exists(d => d.Description_ID == ID))
+                {
+                    return base.Redirect("/Branch/Description");
+                }
                 Pub_Description.DeletePub_Description(ID);
                 base.TempData["Message"] = "اطلاعات حذف شد.";
             }
