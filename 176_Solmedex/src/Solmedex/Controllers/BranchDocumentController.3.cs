@@ -61,6 +61,8 @@ namespace Solmedex.Controllers
                     {
                         model.DetailsList = CashDetails.SelectAllCashDetails(ID, UserID);
 
+                        if (model.DetailsList.Any())
+                        {
                         var MaxRow = model.DetailsList.Max(x => x.CashDtl_Row);
                         var Det = model.DetailsList.Where(x => x.CashDtl_Row == MaxRow).FirstOrDefault();
 
@@ -72,6 +74,7 @@ namespace Solmedex.Controllers
 
                         model.WorkBookList =
                            Csh_WorkBook.SelectAllCsh_WorkBookImportCheque(WorkBookID);
+                        }
                     }
 
                     if (model.Document.Cash_Department_Ref != null)
