@@ -84,6 +84,10 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult WorkBookDelete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+            {
+                returnUrl = "/";
+            }
             try
             {
                 if (Acc_CashRel.ExistsAcc_CashRel(ID, null))
@@ -181,7 +185,13 @@ namespace Solmedex.Controllers
                     {
                         Directory.CreateDirectory(Server.MapPath(FilePath));
                     }
-                    string file = "CashDetails" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(CashDtl_Picture.FileName);
+                    string Extension = (System.IO.Path.GetExtension(CashDtl_Picture.FileName) ?? "").ToLowerInvariant();
+                    if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".pdf" }.Contains(Extension))
+                    {
+                        TempData["Error"] = "فرمت فایل " + CashDtl_Picture.FileName + " مجاز نیست";
+                        return Redirect(returnUrl);
+                    }
+                    string file = "CashDetails" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + Extension;
                     CashDtl_Picture.SaveAs(Server.MapPath(FilePath + "/" + file));
                     Record.CashDtl_Picture = Path + "/" + file;
 
