@@ -79,7 +79,14 @@ namespace Solmedex.Controllers
                 }
                 var data = new Edu_Exam();
                 if (Exam_ID != "0")
+                {
                     data = Edu_Exam.SelectEdu_Exam(long.Parse(Exam_ID));
+                    if (!IsOwnExam(data))
+                    {
+                        TempData["Error"] = "دسترسی به این آزمون مجاز نیست.";
+                        return Redirect("/Branch/Exam");
+                    }
+                }
 
                 data.Exam_Company_Ref = companyID;
                 data.Exam_Branch_Ref = branchID;
@@ -117,6 +124,11 @@ namespace Solmedex.Controllers
             try
             {
                 var data = Edu_Exam.SelectEdu_Exam(long.Parse(Exam_ID));
+                if (!IsOwnExam(data))
+                {
+                    TempData["Error"] = "دسترسی به این آزمون مجاز نیست.";
+                    return Redirect("/Branch/Exam");
+                }
                 data.Exam_Formula = Exam_Formula;
                 data.Exam_FormulaDesc = Exam_FormulaDesc;
                 Edu_Exam.UpdateEdu_Exam(data);
@@ -134,6 +146,11 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!IsOwnExam(Edu_Exam.SelectEdu_Exam(ID)))
+                {
+                    TempData["Error"] = "دسترسی به این آزمون مجاز نیست.";
+                    return Redirect("/Branch/Exam");
+                }
                 var ret = Edu_Exam.CanDeleteExam(ID);
                 if (!string.IsNullOrEmpty(ret))
                     TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + ret.Trim(new char[] { ' ', '-' });
@@ -194,6 +211,12 @@ namespace Solmedex.Controllers
         {
             try
             {
+                var score = Edu_ExamScore.SelectEdu_ExamScore(ID);
+                if (score == null || !IsOwnExam(Edu_Exam.SelectEdu_Exam(score.ExamScore_Exam_Ref)))
+                {
+                    TempData["Error"] = "دسترسی به این آزمون مجاز نیست.";
+                    return RedirectToLocal(returnUrl);
+                }
                 var ret = Edu_ExamScore.CanDeleteExamScore(ID);
                 if (!string.IsNullOrEmpty(ret))
                     TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + ret.Trim(new char[] { ' ', '-' });
@@ -415,6 +438,21 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return RedirectToLocal(returnUrl);
+        }
+
+        private bool IsOwnExam(Edu_Exam exam)
+        {
+            long branchID = 0;
+            long companyID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var cookieVal = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookieVal["CompanyID"]))
+                    companyID = long.Parse(cookieVal["CompanyID"]);
+                if (!string.IsNullOrEmpty(cookieVal["BranchID"]))
+                    branchID = long.Parse(cookieVal["BranchID"]);
+            }
+            return exam != null && exam.Exam_Company_Ref == companyID && (exam.Exam_Branch_Ref == null || exam.Exam_Branch_Ref == branchID);
         }
 
         private RedirectResult RedirectToLocal(string returnUrl)
