@@ -26,6 +26,20 @@ namespace Solmedex.Controllers
             return fullPath;
         }
 
+        private Int64 GetBranchID()
+        {
+            Int64 BranchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookieBranch = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!String.IsNullOrEmpty(cookieBranch["BranchID"]))
+                {
+                    BranchID = Int64.Parse(cookieBranch["BranchID"]);
+                }
+            }
+            return BranchID;
+        }
+
 
 
         #endregion
@@ -63,7 +77,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Index"));
         }
 
         #endregion
@@ -160,11 +174,14 @@ namespace Solmedex.Controllers
             try
             {
                 QuameTia.Edu_File item = QuameTia.Edu_File.SelectEdu_File(Int64.Parse(File_ID));
+                if (File_ID != "0" && item.File_Branch_Ref != GetBranchID())
+                    throw new UnauthorizedAccessException();
+                String storedPath = File_ID != "0" ? item.File_Path : "";
 
                 item.File_ID = Int64.Parse(File_ID);
                 item.File_Name = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(File_Name));
                 item.File_Description = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(File_Description));
-                item.File_Path = OldPath;
+                item.File_Path = storedPath;
                 item.File_FormFile = File_Path;
 
                 if (File_Path != null)
@@ -202,7 +219,7 @@ namespace Solmedex.Controllers
                     item.File_Path = strPath + @"/" + strFileName;
                     item.File_MimeType = System.Web.MimeMapping.GetMimeMapping(Server.MapPath(strServerPath + @"/" + strFileName));
 
-                    String oldFilePath = GetFilesPath(OldPath);
+                    String oldFilePath = String.IsNullOrEmpty(storedPath) ? null : GetFilesPath(storedPath);
                     if (oldFilePath != null && System.IO.File.Exists(oldFilePath))
                     {
                         System.IO.File.Delete(oldFilePath);
