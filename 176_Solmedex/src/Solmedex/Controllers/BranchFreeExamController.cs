@@ -458,7 +458,7 @@ namespace Solmedex.Controllers
                 Edu_FreeExam FreeExam = Edu_FreeExam.SelectEdu_FreeExam(FreeExamDtl.FreeExamDtl_FreeExam_Ref);
                
                 List<CourseStudent> SelectCourseStudentrel = CourseStudent.SelectAllCourseStudent(CompanyID, BranchID, FreeExamDtl.FreeExamDtl_Customer_Ref, FreeExam.FreeExam_Department_Ref);
-                if (SelectCourseStudentrel.Count == 0)
+                if (FreeExamDtl_Course_Ref != "0" && SelectCourseStudentrel.Count == 0)
                 {
                     CourseStudent itemCourseStudentrel = new CourseStudent();
                     itemCourseStudentrel.CourseStudentRel_Course_Ref = long.Parse(FreeExamDtl_Course_Ref);
@@ -466,7 +466,7 @@ namespace Solmedex.Controllers
                     itemCourseStudentrel.CourseStudentRel_Customer_Ref = FreeExamDtl.FreeExamDtl_Customer_Ref;
                     CourseStudent.InsertEdu_CourseStudentRel(ref itemCourseStudentrel);
                 }
-                else
+                else if (FreeExamDtl_Course_Ref != "0")
                 {
                     CourseStudent itemCourseStudentrel = SelectCourseStudentrel.First();
                     itemCourseStudentrel.CourseStudentRel_Course_Ref = long.Parse(FreeExamDtl_Course_Ref);
@@ -617,13 +617,19 @@ namespace Solmedex.Controllers
                                 TempData["Error"] = "حجم فایل " + Cash_Picture.FileName + " از " + Branch.Branch_MaxUploadSize + " مگابایت بیشتر است";
                                 return Redirect(returnUrl);
                             }
+                            string Extension = (System.IO.Path.GetExtension(Cash_Picture.FileName) ?? "").ToLowerInvariant();
+                            if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(Extension))
+                            {
+                                TempData["Error"] = "فرمت فایل " + Cash_Picture.FileName + " مجاز نیست";
+                                return Redirect(returnUrl);
+                            }
                             string Path = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                             string FullPath = "/Files/" + Path;
                             if (!System.IO.Directory.Exists(Server.MapPath(FullPath)))
                             {
                                 System.IO.Directory.CreateDirectory(Server.MapPath(FullPath));
                             }
-                            string FileName = "Cash" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(Cash_Picture.FileName);
+                            string FileName = "Cash" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + Extension;
                             Cash_Picture.SaveAs(Server.MapPath(FullPath + "/" + FileName));
                             model.Cash_Picture = Path + "/" + FileName;
 
