@@ -46,6 +46,24 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long branchId = 0;
+                long companyId = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie authCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(authCookie["CompanyID"]))
+                    {
+                        companyId = long.Parse(authCookie["CompanyID"]);
+                    }
+                    if (!string.IsNullOrEmpty(authCookie["BranchID"]))
+                    {
+                        branchId = long.Parse(authCookie["BranchID"]);
+                    }
+                }
+                if (!OwnsHoliday(companyId, branchId, ID))
+                {
+                    throw new SecurityException("دسترسی مجاز نیست.");
+                }
                 QuameTia.Pub_Holiday.DeletePub_Holiday(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
@@ -88,6 +106,10 @@ namespace Solmedex.Controllers
                 _Pub_Holiday.Holiday_Branch_Ref = branchId;
                 if (Holiday_ID != "0")
                 {
+                    if (!OwnsHoliday(companyId, branchId, _Pub_Holiday.Holiday_ID))
+                    {
+                        throw new SecurityException("دسترسی مجاز نیست.");
+                    }
                     QuameTia.Pub_Holiday.UpdatePub_Holiday(_Pub_Holiday);
                 }
                 else
@@ -101,6 +123,18 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return Redirect("/Branch/Holiday");
+        }
+
+        private static bool OwnsHoliday(long companyId, long branchId, long holidayId)
+        {
+            foreach (Pub_Holiday h in Pub_Holiday.SelectAllPub_Holiday(companyId, branchId))
+            {
+                if (h.Holiday_ID == holidayId)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 }
