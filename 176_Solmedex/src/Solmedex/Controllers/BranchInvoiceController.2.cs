@@ -111,8 +111,21 @@ namespace Solmedex.Controllers
             ViewBag.CanUpdate = true;
             try
             {
-                model = DocumentDetails.SelectAllDocumentDetails(ID);
+                long BranchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    {
+                        BranchID = long.Parse(cookie["BranchID"]);
+                    }
+                }
                 var doc = Str_Document.SelectStr_Document(ID);
+                if (doc.Document_ID > 0 && doc.Document_Branch_Ref != BranchID)
+                {
+                    throw new Exception("دسترسی غیر مجاز");
+                }
+                model = DocumentDetails.SelectAllDocumentDetails(ID);
                 if (doc.Document_ID > 0)
                 {
                     ViewBag.DocumentKind = doc.Document_DocumentKind_Ref;
@@ -143,7 +156,7 @@ namespace Solmedex.Controllers
         {
             try
             {
-                long YearID = 0;
+                long YearID = 0, BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
                     HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
@@ -151,6 +164,16 @@ namespace Solmedex.Controllers
                     {
                         YearID = long.Parse(cookie["YearID"]);
                     }
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    {
+                        BranchID = long.Parse(cookie["BranchID"]);
+                    }
+                }
+
+                if ((DocumentDtl_ID != "0" && Str_Document.SelectStr_Document(Str_DocumentDtl.SelectStr_DocumentDtl(long.Parse(DocumentDtl_ID)).DocumentDtl_Document_Ref).Document_Branch_Ref != BranchID)
+                    || Str_Document.SelectStr_Document(long.Parse(DocumentDtl_Document_Ref)).Document_Branch_Ref != BranchID)
+                {
+                    throw new Exception("دسترسی غیر مجاز");
                 }
 
                 DocumentDetails model = DocumentDetails.SelectDocumentDetails(long.Parse(DocumentDtl_ID));
@@ -187,7 +210,7 @@ namespace Solmedex.Controllers
         {
             try
             {
-                long YearID = 0;
+                long YearID = 0, BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
                     HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
@@ -195,10 +218,18 @@ namespace Solmedex.Controllers
                     {
                         YearID = long.Parse(cookie["YearID"]);
                     }
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    {
+                        BranchID = long.Parse(cookie["BranchID"]);
+                    }
                 }
 
                 long? YearID_Ref = null;
                 Str_Document doc = Str_Document.SelectStr_Document(Str_DocumentDtl.SelectStr_DocumentDtl(ID).DocumentDtl_Document_Ref);
+                if (doc.Document_Branch_Ref != BranchID)
+                {
+                    throw new Exception("دسترسی غیر مجاز");
+                }
                 if (doc.Document_Kind == 1)
                 {
                     YearID_Ref = YearID;
@@ -211,7 +242,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Invoice");
         }
 
         #endregion
