@@ -86,6 +86,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch";
             try
             {
                 long YearID = 0;
@@ -180,6 +181,7 @@ namespace Solmedex.Controllers
             , string Document_WaitingList_Ref = "0", string Document_Discount = "0", string Document_PercDiscount = "0", string Document_Date = "", string Document_Description = "", string Document_FNumber = "0", string Document_Fare = "0", string Document_ReceiveType = "0", string Document_ReceiveStatus = "0", string Document_TrackingCode = ""
             , string Document_Price = "0", string Document_Kind = "0", string DetailsList = "[]", string DetailsDelete = "", string PaymentList = "[]", string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch";
             try
             {
                 if (!CheckDetails(DetailsList, DetailsDelete, Document_Kind == "0")) return Redirect(returnUrl);
