@@ -57,6 +57,7 @@ namespace Solmedex.Controllers
             try
             {
                 string Picture = OldPicture;
+                string OldPicturePath = null;
                 if (Cash_Picture != null)
                 {
                     long BranchID = 0;
@@ -74,19 +75,26 @@ namespace Solmedex.Controllers
                         return Redirect(returnUrl);
                     }
 
+                    string aExtension = System.IO.Path.GetExtension(Cash_Picture.FileName).ToLowerInvariant();
+                    if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }, aExtension) < 0)
+                    {
+                        TempData["Error"] = "فرمت فایل " + Cash_Picture.FileName + " مجاز نیست";
+                        return Redirect(returnUrl);
+                    }
+
                     string RelativePath = DateTime.Now.Year + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     string path = "/Files/" + RelativePath;
 
                     if (!Directory.Exists(Server.MapPath(path)))
                         Directory.CreateDirectory(Server.MapPath(path));
 
-                    string aFileName = "Cash" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(Cash_Picture.FileName);
+                    string aFileName = "Cash" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + aExtension;
 
                     Cash_Picture.SaveAs(Server.MapPath(path + "/" + aFileName));
                     Picture = RelativePath + "/" + aFileName;
-                    string OldPicturePath = MapFilesPath(OldPicture);
-                    if (OldPicturePath != null && System.IO.File.Exists(OldPicturePath))
-                        System.IO.File.Delete(OldPicturePath);
+                    long OldPaymentID = long.Parse(Payment_ID);
+                    if (OldPaymentID != 0)
+                        OldPicturePath = MapFilesPath(CashPaymentCredit.SelectCashPaymentCredit(OldPaymentID, null, null).Cash_Picture);
                 }
                 long? Cash_Department = null;
                 long? Cash_Term = null;
@@ -101,13 +109,17 @@ namespace Solmedex.Controllers
                   string.IsNullOrEmpty(Cash_Number) ? 0: long.Parse(Cash_Number), long.Parse(Cash_PaymentType_Ref), Cash_ChequeDate_Ref,
                   long.Parse(Cash_Account_Ref), Cash_BankName, Cash_BranchName, Cash_ChequeNumber, Cash_RefferenceNumber,
                   Picture, Cash_Description, Cash_Department, Cash_Term))
+                {
                     TempData["Message"] = "سند مالی ثبت شد.";
+                    if (OldPicturePath != null && System.IO.File.Exists(OldPicturePath))
+                        System.IO.File.Delete(OldPicturePath);
+                }
             }
             catch (Exception Err)
             {
                 TempData["Error"] = Err.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
         }
 
         [Authorize(Roles = "Branch")]
