@@ -217,16 +217,16 @@ namespace Solmedex.Controllers
 
                 DateTime OrderDate = GlobalFunctions.ConvertPersianDate(Order_Date);
                 Pub_Year yearRecord = Pub_Year.SelectPub_Year(Year_ID);
-                if (yearRecord.Year_BeginDate >= OrderDate || yearRecord.Year_EndDate <= OrderDate)
+                if (yearRecord.Year_BeginDate > OrderDate || yearRecord.Year_EndDate < OrderDate)
                 {
                     TempData["Error"] = "تاریخ ثبت در بازه تعریف شده سال مالی قرار ندارد";
-                    return Redirect(returnUrl);
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
                 }
 
                 if (yearRecord.Year_StorageEnd == true)
                 {
                     TempData["Error"] = "امکان ثبت یا ویرایش به دلیل بسته شدن سال مالی وجود ندارد";
-                    return Redirect(returnUrl);
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
                 }
 
                 int Tax = Pub_Branch.SelectPub_Branch(Branch_ID).Branch_Tax;
@@ -234,6 +234,10 @@ namespace Solmedex.Controllers
                 if (Order_ID != "0")
                 {
                     objOrder = Str_Order.SelectStr_Order(long.Parse(Order_ID));
+                    if (objOrder.Order_Branch_Ref != Branch_ID)
+                    {
+                        return Redirect("/Branch/Default?returnUrl=" + Request.Url.AbsolutePath);
+                    }
                 }
 
                 objOrder.Order_Branch_Ref = Branch_ID;
@@ -291,7 +295,7 @@ namespace Solmedex.Controllers
                 {
                     foreach (var itemDetail in DetailsDelete.Split(','))
                     {
-                        if (Str_OrderDtl.CanDeleteStr_OrderDtl(long.Parse(itemDetail)))
+                        if (OrderDetails.SelectOrderDetails(long.Parse(itemDetail)).OrderDtl_Order_Ref == objOrder.Order_ID && Str_OrderDtl.CanDeleteStr_OrderDtl(long.Parse(itemDetail)))
                         {
                             Str_OrderDtl.DeleteStr_OrderDtl(long.Parse(itemDetail));
                         }
@@ -305,7 +309,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
         }
 
         [Authorize(Roles = "Branch")]
@@ -368,6 +372,10 @@ namespace Solmedex.Controllers
             try
             {
                 OrderDetails objOrderDetails = OrderDetails.SelectOrderDetails(long.Parse(OrderDtl_ID));
+                if ((OrderDtl_ID != "0" && !OrderBranchOwned(Convert.ToInt64(objOrderDetails.OrderDtl_Order_Ref))) || !OrderBranchOwned(long.Parse(OrderDtl_Order_Ref)))
+                {
+                    return Redirect("/Branch/Default?returnUrl=" + Request.Url.AbsolutePath);
+                }
                 objOrderDetails.OrderDtl_Order_Ref = long.Parse(OrderDtl_Order_Ref);
                 objOrderDetails.OrderDtl_Stuff_Ref = long.Parse(OrderDtl_Stuff_Ref);
                 objOrderDetails.OrderDtl_UnitPrice = decimal.Parse(OrderDtl_UnitPrice);
@@ -396,6 +404,10 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OrderBranchOwned(Convert.ToInt64(OrderDetails.SelectOrderDetails(ID).OrderDtl_Order_Ref)))
+                {
+                    return Redirect("/Branch/Default?returnUrl=" + Request.Url.AbsolutePath);
+                }
                 if (Str_OrderDtl.CanDeleteStr_OrderDtl(ID))
                 {
                     Str_OrderDtl.DeleteStr_OrderDtl(ID);
@@ -410,7 +422,19 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
+        }
+
+        private bool OrderBranchOwned(long Order_ID)
+        {
+            long Branch_ID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var CookieValue = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(CookieValue["BranchID"]))
+                    Branch_ID = long.Parse(CookieValue["BranchID"]);
+            }
+            return Str_Order.SelectStr_Order(Order_ID).Order_Branch_Ref == Branch_ID;
         }
 
         [Authorize(Roles = "Branch")]
