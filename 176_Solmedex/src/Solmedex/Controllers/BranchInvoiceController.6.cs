@@ -23,6 +23,10 @@ namespace Solmedex.Controllers
             ViewBag.OrderID = ID;
             try
             {
+                if (!IsBranchOrder(ID))
+                {
+                    return PartialView("~/Views/Branch/Invoice/Order/Info.cshtml", model);
+                }
                 model.Order = Str_Order.SelectStr_Order(ID);
                 model.OrderDetailList = OrderDetails.SelectAllOrderDetails(ID);
                 model.Prices = Orders.SelectOrderPrices(ID);
@@ -53,6 +57,10 @@ namespace Solmedex.Controllers
                     TempData["Error"] = "امکان حذف به دلیل بسته شدن سال مالی وجود ندارد";
                     return Redirect(GetOrderDeleteReturnUrl(returnUrl));
                 }
+                if (!IsBranchOrder(ID))
+                {
+                    return Redirect(GetOrderDeleteReturnUrl(returnUrl));
+                }
                 if (Str_Order.CanDeleteStr_Order(ID))
                 {
                     Str_Order.DeleteStr_Order(ID);
@@ -73,6 +81,25 @@ namespace Solmedex.Controllers
         private string GetOrderDeleteReturnUrl(string returnUrl)
         {
             return Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("OrderList");
+        }
+
+        private bool IsBranchOrder(long orderID)
+        {
+            long branchID = 0, yearID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var token = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(token["BranchID"]))
+                {
+                    branchID = long.Parse(token["BranchID"]);
+                }
+                if (!string.IsNullOrEmpty(token["YearID"]))
+                {
+                    yearID = long.Parse(token["YearID"]);
+                }
+            }
+            int count = (int)Orders.SelectAllOrdersCount(branchID, yearID, null, null, null);
+            return count > 0 && Orders.SelectAllOrders(1, count, branchID, yearID, null, null, null).Any(o => o.Order_ID == orderID);
         }
 
         [Authorize(Roles = "Branch")]
