@@ -11,6 +11,10 @@ namespace Solmedex.Controllers
     //فاکتور های شعبه «فاکتور و درخواست ها»
     public partial class BranchInvoiceController : Controller
     {
+        private String LocalReturnUrl(String returnUrl)
+        {
+            return Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Result";
+        }
 
         //موجودی
         //ثبت موجودی
@@ -44,7 +48,7 @@ namespace Solmedex.Controllers
                     if (year.Year_BeginDate >= DateTime.Now || year.Year_EndDate <= DateTime.Now)
                     {
                         TempData["Error"] = "تاریخ ثبت در بازه تعریف شده سال مالی قرار ندارد";
-                        return Redirect(returnUrl);
+                        return Redirect(LocalReturnUrl(returnUrl));
                     }
 
                     var stock = new Str_Document();
@@ -102,7 +106,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(LocalReturnUrl(returnUrl));
         }
 
         //حذف موجودی
@@ -118,7 +122,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(LocalReturnUrl(returnUrl));
         }
 
         //انتقال موجودی
@@ -286,13 +290,13 @@ namespace Solmedex.Controllers
                 if (year.Year_BeginDate >= date || year.Year_EndDate <= date)
                 {
                     TempData["Error"] = "تاریخ ثبت در بازه تعریف شده سال مالی قرار ندارد";
-                    return Redirect(returnUrl);
+                    return Redirect(LocalReturnUrl(returnUrl));
                 }
                 //قفل سال مالی
                 if (year.Year_StorageEnd)
                 {
                     TempData["Error"] = "امکان ثبت یا ویرایش به دلیل بسته شدن سال مالی وجود ندارد";
-                    return Redirect(returnUrl);
+                    return Redirect(LocalReturnUrl(returnUrl));
                 }
 
                 //مالیات
@@ -301,13 +305,17 @@ namespace Solmedex.Controllers
                 if (branch.Branch_ID == BranchID)
                 {
                     TempData["Error"] = "برای شعبه مرکزی امکان ثبت درخواست وجود ندارد";
-                    return Redirect(returnUrl);
+                    return Redirect(LocalReturnUrl(returnUrl));
                 }
                 var branchSales = Pub_Branch.SelectPub_Branch(BranchID);
                 Str_Order modelOrder = new Str_Order();
                 if (Order_ID != "0")
                 {
                     modelOrder = Str_Order.SelectStr_Order(Int64.Parse(Order_ID));
+                    if (modelOrder.Order_Customer_Ref != branchSales.Branch_Customer_Ref.Value)
+                    {
+                        return Redirect("/Branch/Default?returnUrl=" + Request.Url.AbsolutePath);
+                    }
                 }
                 modelOrder.Order_Branch_Ref = branch.Branch_ID;
                 modelOrder.Order_Customer_Ref = branchSales.Branch_Customer_Ref.Value;
@@ -372,7 +380,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(LocalReturnUrl(returnUrl));
         }
 
 
