@@ -36,12 +36,14 @@ namespace Solmedex.Controllers
         {
             try
             {
-                long YearID = 0;
+                long YearID = 0, BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
                     HttpCookie Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!String.IsNullOrEmpty(Cookie["YearID"]))
                         YearID = long.Parse(Cookie["YearID"]);
+                    if (!String.IsNullOrEmpty(Cookie["BranchID"]))
+                        BranchID = long.Parse(Cookie["BranchID"]);
                 }
                 QuameTia.Pub_Year Year = QuameTia.Pub_Year.SelectPub_Year(YearID);
                 if (Year.Year_StorageEnd)
@@ -50,7 +52,11 @@ namespace Solmedex.Controllers
                 }
                 else
                 {
-                    if (QuameTia.Str_Order.CanDeleteStr_Order(ID))
+                    QuameTia.Pub_Branch Branch = QuameTia.Pub_Branch.SelectPub_Branch(BranchID);
+                    int OrderCount = Convert.ToInt32(QuameTia.Orders.SelectAllOrdersCount(null, YearID, Branch.Branch_Customer_Ref));
+                    if (OrderCount <= 0 || !QuameTia.Orders.SelectAllOrders(1, OrderCount, null, YearID, Branch.Branch_Customer_Ref).Any(x => x.Order_ID == ID))
+                        TempData["Error"] = "سفارش مورد نظر یافت نشد";
+                    else if (QuameTia.Str_Order.CanDeleteStr_Order(ID))
                     {
                         QuameTia.Str_Order.DeleteStr_Order(ID);
                         TempData["Message"] = "اطلاعات حذف شد";
