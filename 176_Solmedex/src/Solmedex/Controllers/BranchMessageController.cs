@@ -95,6 +95,11 @@ namespace Solmedex.Controllers
                 }
 
                 Pub_MessageUser user = Pub_MessageUser.SelectPub_MessageUser(ID);
+                Guid me = Pub_User.SelectPub_User(UserID, null).User_UserID;
+                if (user.MessageUser_UserID != me && user.Message_UserID != me)
+                {
+                    return PartialView("~/Views/Branch/Message/Show.cshtml", model);
+                }
                 if (!user.MessageUser_IsRead)
                 {
                     Pub_MessageUser.SetMessageRead(user.MessageUser_ID, true);
@@ -341,7 +346,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Index"));
         }
 
         [Authorize(Roles = "Branch")]
@@ -349,13 +354,27 @@ namespace Solmedex.Controllers
         {
             try
             {
-                Pub_MessageUser.DeletePub_MessageUser(ID);
+                long UserID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie Security = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(Security["UserID"]))
+                    {
+                        UserID = long.Parse(Security["UserID"]);
+                    }
+                }
+                Pub_MessageUser messageUser = Pub_MessageUser.SelectPub_MessageUser(ID);
+                Guid me = Pub_User.SelectPub_User(UserID, null).User_UserID;
+                if (messageUser.MessageUser_UserID == me || messageUser.Message_UserID == me)
+                {
+                    Pub_MessageUser.DeletePub_MessageUser(ID);
+                }
             }
             catch (Exception ex)
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Index"));
         }
     }
 }
