@@ -103,6 +103,11 @@ namespace Solmedex.Controllers
 
             try
             {
+                if (!IsOwnExam(ID))
+                {
+                    return PartialView("~/Views/BranchOnlineExam/Answer/Holding.cshtml", List);
+                }
+
                 List = Exm_OnlineExamHolding.SelectAllExm_OnlineExamHolding(ID);
 
                 ViewBag.OnlineExamHoldingID = List.Count > 0 ? List.First().OnlineExamHolding_ID : 0;
@@ -123,6 +128,12 @@ namespace Solmedex.Controllers
 
             try
             {
+                Exm_OnlineExamHolding HoldingObj = Exm_OnlineExamHolding.SelectExm_OnlineExamHolding(ID);
+                if (HoldingObj == null || !IsOwnExam(HoldingObj.OnlineExamHolding_OnlineExam_Ref))
+                {
+                    return PartialView("~/Views/BranchOnlineExam/Answer/Participient.cshtml", List);
+                }
+
                 List = Exm_OnlineExamTake.SelectAllExm_OnlineExamTake(ID);
             }
             catch (Exception ex)
@@ -144,6 +155,11 @@ namespace Solmedex.Controllers
 
                 Exm_OnlineExamHolding HoldingObj = Exm_OnlineExamHolding.SelectExm_OnlineExamHolding(TakeObj.OnlineExamTake_OnlineExamHolding_Ref);
 
+                if (!IsOwnExam(HoldingObj.OnlineExamHolding_OnlineExam_Ref))
+                {
+                    return PartialView("~/Views/BranchOnlineExam/Answer/Data.cshtml", List);
+                }
+
                 List.QuestionList = Exm_OnlineExamQuestion.SelectAllExm_OnlineExamQuestion(HoldingObj.OnlineExamHolding_OnlineExam_Ref);
 
                 List.TakeAnswerList = Exm_TakeAnswer.SelectAllExm_TakeAnswer(ID);
@@ -154,6 +170,36 @@ namespace Solmedex.Controllers
             }
 
             return PartialView("~/Views/BranchOnlineExam/Answer/Data.cshtml", List);
+        }
+
+        private bool IsOwnExam(long OnlineExamID)
+        {
+            long CompanyID = 0;
+            long BranchID = 0;
+
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+
+                if (!String.IsNullOrEmpty(cookie["CompanyID"]))
+                {
+                    CompanyID = Int64.Parse(cookie["CompanyID"]);
+                }
+
+                if (!String.IsNullOrEmpty(cookie["BranchID"]))
+                {
+                    BranchID = Int64.Parse(cookie["BranchID"]);
+                }
+            }
+
+            int TotalRowCount = 0;
+            List<Exm_OnlineExam> ExamList = Exm_OnlineExam.SelectAllExm_OnlineExam(1, pageSize, ref TotalRowCount, CompanyID, 0, BranchID, null, null);
+            if (TotalRowCount > ExamList.Count)
+            {
+                ExamList = Exm_OnlineExam.SelectAllExm_OnlineExam(1, TotalRowCount, ref TotalRowCount, CompanyID, 0, BranchID, null, null);
+            }
+
+            return ExamList.Any(e => e.OnlineExam_ID == OnlineExamID);
         }
 
 
