@@ -145,7 +145,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
         }
 
         [Authorize(Roles = "Branch")]
@@ -162,7 +162,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
         }
 
         [Authorize(Roles = "Branch")]
@@ -255,6 +255,12 @@ namespace Solmedex.Controllers
                             TempData["Error"] = "حجم فایل " + Cash_Picture.FileName + " از " + branch.Branch_MaxUploadSize + " مگابایت بیشتر است";
                             return Redirect(returnUrl);
                         }
+                        var ext = (Path.GetExtension(Cash_Picture.FileName) ?? "").ToLowerInvariant();
+                        if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(ext))
+                        {
+                            TempData["Error"] = "نوع فایل " + Cash_Picture.FileName + " مجاز نیست";
+                            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
+                        }
                         var dir = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                         var baseDir = "/Files/" + dir;
                         //Check for existing folder. If not found, create
@@ -263,7 +269,7 @@ namespace Solmedex.Controllers
                             Directory.CreateDirectory(Server.MapPath(baseDir));
                         }
                         var fileName = "Cash" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00")
-                            + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + Path.GetExtension(Cash_Picture.FileName);
+                            + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + ext;
                         Cash_Picture.SaveAs(Server.MapPath(baseDir + "/" + fileName));
                         cash.Cash_Picture = dir + "/" + fileName;
                     }
@@ -335,7 +341,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
         }
     }
 }
