@@ -54,6 +54,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Delete(Int64 ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = Url.Content("~/");
             try
             {
 
@@ -78,6 +79,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Register(string PersonelPayment_Customer_Ref = "0", string PersonelPayment_FromDate = "", string PersonelPayment_ToDate = "", string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = Url.Content("~/");
             try
             {
                 Int64 BranchID = 0;
@@ -356,6 +358,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult PaymentGroup(string CustomerID = "0", string CustomerGroupID = "0", string FromDate = "", string ToDate = "", string Payment_Date = "", string Payment_Kind = "0", string Cash_PaymentType_Ref = "0", string Cash_ChequeDate = "", string Cash_Account_Ref = "0", string Cash_BankName = "", string Cash_BranchName = "", string Cash_ChequeNumber = "", string Cash_RefferenceNumber = "", string Cash_Description = "", string Cash_Term_Ref = "0", string Cash_Department_Ref = "0", string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = Url.Content("~/");
             Int32 plus = -1;
             try
             {
@@ -516,6 +519,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult PaymentRegister(string Payment_ID = "0", string Payment_PersonelPayment_Ref = "0", string Payment_Price = "0", string Payment_Date = "", string Payment_Kind = "0", string Cash_Number = "", string Cash_PaymentType_Ref = "0", string Cash_ChequeDate = "", string Cash_Account_Ref = "0", string Cash_BankName = "", string Cash_BranchName = "", string Cash_ChequeNumber = "", string Cash_RefferenceNumber = "", string Cash_Description = "", string Cash_Term_Ref = "0", string Cash_Department_Ref = "0", string OldPicture = "", HttpPostedFileBase Cash_Picture = null, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = Url.Content("~/");
             Int32 plus = -1;
             try
             {
@@ -608,6 +612,7 @@ namespace Solmedex.Controllers
                             System.IO.File.Delete(currentPicturePath);
                         }
                     }
+                    string storedPicture = model.Cash_Picture;
                     model.Cash_Picture = OldPicture;
                     if (Cash_Picture != null)
                     {
@@ -617,6 +622,12 @@ namespace Solmedex.Controllers
                             TempData["Error"] = "حجم فایل " + Cash_Picture.FileName + " از " + branch.Branch_MaxUploadSize.ToString() + " مگابایت بیشتر است";
                             return Redirect(returnUrl);
                         }
+                        string ext = (System.IO.Path.GetExtension(Cash_Picture.FileName) ?? "").ToLowerInvariant();
+                        if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(ext))
+                        {
+                            TempData["Error"] = "فرمت فایل " + Cash_Picture.FileName + " مجاز نیست";
+                            return Redirect(returnUrl);
+                        }
                         string dir = System.DateTime.Now.Year.ToString() + "/" + System.DateTime.Now.Month.ToString("00") + "/" + System.DateTime.Now.Day.ToString("00");
                         string path = "/Files/" + dir;
                         if (!System.IO.Directory.Exists(Server.MapPath(path)))
@@ -624,13 +635,13 @@ namespace Solmedex.Controllers
                             System.IO.Directory.CreateDirectory(Server.MapPath(path));
                         }
                         //ذخیره سازی فایل با نام جدید
-                        string fileName = "Cash" + System.DateTime.Now.Hour.ToString("00") + System.DateTime.Now.Minute.ToString("00") + System.DateTime.Now.Second.ToString("00") + System.DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(Cash_Picture.FileName);
+                        string fileName = "Cash" + System.DateTime.Now.Hour.ToString("00") + System.DateTime.Now.Minute.ToString("00") + System.DateTime.Now.Second.ToString("00") + System.DateTime.Now.Millisecond.ToString("000") + ext;
                         Cash_Picture.SaveAs(Server.MapPath(path + "/" + fileName));
                         model.Cash_Picture = dir + "/" + fileName;
 
                         //حذف تصوير قبلی
                         string oldPicturePath = PictureFilePath(OldPicture);
-                        if (System.IO.File.Exists(oldPicturePath)) System.IO.File.Delete(oldPicturePath);
+                        if (OldPicture == storedPicture && System.IO.File.Exists(oldPicturePath)) System.IO.File.Delete(oldPicturePath);
 
                     }
 
@@ -739,6 +750,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult PaymentDelete(Int64 ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = Url.Content("~/");
             try
             {
                 QuameTia.CashPaymentCredit data = QuameTia.CashPaymentCredit.SelectCashPaymentCredit(ID, null, null);
