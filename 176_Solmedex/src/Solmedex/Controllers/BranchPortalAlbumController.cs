@@ -83,7 +83,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
         }
 
         [Authorize(Roles="Branch")]
@@ -196,7 +196,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
         }
 
         [Authorize(Roles = "Branch")]
@@ -218,7 +218,7 @@ namespace Solmedex.Controllers
             {
                 Por_AlbumImage item = Por_AlbumImage.SelectPor_AlbumImage(Int64.Parse(AlbumImage_ID));
                 item.AlbumImage_Title = AlbumImage_Title;
-                item.AlbumImage_Path = OldPicture;
+                string storedPicture = item.AlbumImage_Path;
 
                 if (AlbumImage_Path != null)
                 {
@@ -239,7 +239,7 @@ namespace Solmedex.Controllers
                     AlbumImage_Path.SaveAs(Server.MapPath(pathR + "/" + name));
                     item.AlbumImage_Path = path + "/" + name;
 
-                    string oldFile = Server.MapPath("/Files/" + OldPicture);
+                    string oldFile = Server.MapPath("/Files/" + storedPicture);
 
                     if (IsUnderFiles(oldFile) && System.IO.File.Exists(oldFile))
                     {
@@ -254,7 +254,7 @@ namespace Solmedex.Controllers
             {
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
         }
 
         private bool IsUnderFiles(string physicalPath)
