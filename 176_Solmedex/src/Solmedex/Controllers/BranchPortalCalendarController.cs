@@ -51,6 +51,10 @@ namespace Solmedex.Controllers
             try
             {
                 Por_EduCalendar item = Por_EduCalendar.SelectPor_EduCalendar(ID);
+                if (!BelongsToCurrentBranch(item))
+                {
+                    return Redirect("/Branch/Portal/Calendar");
+                }
                 string imageFile = Server.MapPath("/Files/" + item.EduCalendar_Image);
 
                 if (IsUnderFiles(imageFile) && System.IO.File.Exists(imageFile))
@@ -89,6 +93,19 @@ namespace Solmedex.Controllers
                 item.EduCalendar_Text = EduCalendar_Text;
                 item.EduCalendar_Date = GlobalFunctions.ConvertPersianDate(EduCalendar_Date);
                 item.EduCalendar_Active = (EduCalendar_Active == "on");
+                if (EduCalendar_ID != "0")
+                {
+                    Por_EduCalendar existing = Por_EduCalendar.SelectPor_EduCalendar(item.EduCalendar_ID);
+                    if (!BelongsToCurrentBranch(existing))
+                    {
+                        return Redirect("/Branch/Portal/Calendar");
+                    }
+                    OldPicture = existing.EduCalendar_Image;
+                }
+                else
+                {
+                    OldPicture = "";
+                }
                 item.EduCalendar_Image = OldPicture;
 
                 if (EduCalendar_Image != null)
@@ -101,11 +118,17 @@ namespace Solmedex.Controllers
                         Directory.CreateDirectory(Server.MapPath(pathR));
                     }
 
+                    string extension = (Path.GetExtension(EduCalendar_Image.FileName) ?? "").ToLowerInvariant();
+                    if (extension != ".jpg" && extension != ".jpeg" && extension != ".png" && extension != ".gif" && extension != ".bmp" && extension != ".webp")
+                    {
+                        throw new InvalidOperationException("Invalid image file type.");
+                    }
+
                     string name = "Calendar" + DateTime.Now.Hour.ToString("00") +
                         DateTime.Now.Minute.ToString("00") +
                         DateTime.Now.Second.ToString("00") +
                         DateTime.Now.Millisecond.ToString("000") +
-                        Path.GetExtension(EduCalendar_Image.FileName);
+                        extension;
 
                     EduCalendar_Image.SaveAs(Server.MapPath(pathR + "/" + name));
                     item.EduCalendar_Image = path + "/" + name;
@@ -163,6 +186,29 @@ namespace Solmedex.Controllers
             if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 root += Path.DirectorySeparatorChar;
             return Path.GetFullPath(physicalPath).StartsWith(root, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private bool BelongsToCurrentBranch(Por_EduCalendar item)
+        {
+            long CompanyID = 0;
+            long BranchID = 0;
+
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie decryptedCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+
+                if (!string.IsNullOrEmpty(decryptedCookie["CompanyID"]))
+                {
+                    CompanyID = Int64.Parse(decryptedCookie["CompanyID"]);
+                }
+
+                if (!string.IsNullOrEmpty(decryptedCookie["BranchID"]))
+                {
+                    BranchID = Int64.Parse(decryptedCookie["BranchID"]);
+                }
+            }
+
+            return item != null && item.EduCalendar_Company_Ref == CompanyID && item.EduCalendar_Branch_Ref == BranchID;
         }
     }
 }
