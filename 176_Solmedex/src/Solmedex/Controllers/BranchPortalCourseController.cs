@@ -45,6 +45,21 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long Company = 0, Branch = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    System.Web.HttpCookie authCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+
+                    if (!string.IsNullOrEmpty(authCookie["CompanyID"]))
+                        Company = long.Parse(authCookie["CompanyID"]);
+
+                    if (!string.IsNullOrEmpty(authCookie["BranchID"]))
+                        Branch = long.Parse(authCookie["BranchID"]);
+                }
+
+                if (!Por_CourseGroupType.SelectAllPor_CourseGroupType(Company, Branch).Any(x => x.CourseGroupType_ID == ID))
+                    throw new Exception("دسترسی مجاز نیست.");
+
                 Por_CourseGroupType.DeletePor_CourseGroupType(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
@@ -137,7 +152,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/Course");
         }
 
         [ValidateInput(false)]
@@ -160,6 +175,8 @@ namespace Solmedex.Controllers
                     var pathForSaving = "/Files/" + dirName;
                     if (!System.IO.Directory.Exists(Server.MapPath(pathForSaving))) { System.IO.Directory.CreateDirectory(Server.MapPath(pathForSaving)); }
 
+                    if (!IsAllowedImage(CourseGroup_Image.FileName))
+                        throw new Exception("نوع فایل مجاز نیست.");
                     var FileName = "CourseGroup" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(CourseGroup_Image.FileName);
                     CourseGroup_Image.SaveAs(Server.MapPath(pathForSaving + "/" + FileName));
                     if (!System.IO.Directory.Exists(Server.MapPath(pathForSaving + "/Thumb"))) { System.IO.Directory.CreateDirectory(Server.MapPath(pathForSaving + "/Thumb")); }
@@ -245,6 +262,8 @@ namespace Solmedex.Controllers
                     var pathForSaving = "/Files/" + dirName;
                     if (!System.IO.Directory.Exists(Server.MapPath(pathForSaving))) { System.IO.Directory.CreateDirectory(Server.MapPath(pathForSaving)); }
 
+                    if (!IsAllowedImage(CourseResource_Image.FileName))
+                        throw new Exception("نوع فایل مجاز نیست.");
                     var FileName = "Resource" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(CourseResource_Image.FileName);
                     CourseResource_Image.SaveAs(Server.MapPath(pathForSaving + "/" + FileName));
                     if (!System.IO.Directory.Exists(Server.MapPath(pathForSaving + "/Thumb"))) { System.IO.Directory.CreateDirectory(Server.MapPath(pathForSaving + "/Thumb")); }
@@ -309,7 +328,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/Course");
         }
 
         [ValidateInput(false)]
@@ -332,6 +351,8 @@ namespace Solmedex.Controllers
                     var pathForSaving = "/Files/" + dirName;
                     if (!System.IO.Directory.Exists(Server.MapPath(pathForSaving))) { System.IO.Directory.CreateDirectory(Server.MapPath(pathForSaving)); }
 
+                    if (!IsAllowedImage(Course_Image.FileName))
+                        throw new Exception("نوع فایل مجاز نیست.");
                     var FileName = "Course" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(Course_Image.FileName);
                     Course_Image.SaveAs(Server.MapPath(pathForSaving + "/" + FileName));
                     if (!System.IO.Directory.Exists(Server.MapPath(pathForSaving + "/Thumb"))) { System.IO.Directory.CreateDirectory(Server.MapPath(pathForSaving + "/Thumb")); }
@@ -356,7 +377,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/Course");
         }
 
         private void DeleteFromFiles(string virtualPath)
@@ -365,6 +386,12 @@ namespace Solmedex.Controllers
             var fullPath = System.IO.Path.GetFullPath(Server.MapPath(virtualPath));
             if (fullPath.StartsWith(root, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(fullPath))
                 System.IO.File.Delete(fullPath);
+        }
+
+        private static bool IsAllowedImage(string fileName)
+        {
+            var ext = (System.IO.Path.GetExtension(fileName ?? "") ?? "").ToLowerInvariant();
+            return new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(ext);
         }
     }
 }
