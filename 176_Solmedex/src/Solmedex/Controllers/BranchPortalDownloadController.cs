@@ -77,7 +77,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
         }
 
         [Authorize(Roles = "Branch")]
@@ -122,7 +122,7 @@ namespace Solmedex.Controllers
 
                     HttpPostedFileBase hpf = Request.Files[currentDownload.Download_Path];
 
-                    if (hpf != null && hpf.ContentLength != 0)
+                    if (hpf != null && hpf.ContentLength != 0 && !IsExecutableExtension(hpf.FileName))
                     {
                         string path = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                         string directoryPath = "/Files/" + path;
@@ -164,7 +164,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
         }
 
 
@@ -182,8 +182,9 @@ namespace Solmedex.Controllers
             {
                 Por_Download currentDownload = Por_Download.SelectPor_Download(long.Parse(Download_ID));
                 currentDownload.Download_Title = Download_Title;
+                OldPath = currentDownload.Download_Path;
                 currentDownload.Download_Path = OldPath;
-                if (Download_Path != null)
+                if (Download_Path != null && !IsExecutableExtension(Download_Path.FileName))
                 {
                     string path = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     string directoryPath = "/Files/" + path;
@@ -212,7 +213,7 @@ namespace Solmedex.Controllers
             {
 
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
         }
 
         private string MapFilesPath(string relativePath)
@@ -224,6 +225,16 @@ namespace Solmedex.Controllers
             }
             string fullPath = Path.GetFullPath(Server.MapPath("/Files/" + relativePath));
             return fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase) ? fullPath : null;
+        }
+
+        private static readonly string[] executableExtensions = { ".aspx", ".asp", ".ashx", ".asmx", ".ascx", ".axd", ".asa", ".asax", ".cer", ".cdx",
+            ".config", ".cs", ".vb", ".cshtml", ".vbhtml", ".master", ".svc", ".soap", ".rem", ".xamlx", ".shtml", ".shtm", ".stm", ".htr", ".idc",
+            ".php", ".exe", ".dll", ".bat", ".cmd", ".com", ".ps1", ".vbs", ".hta" };
+
+        private static bool IsExecutableExtension(string fileName)
+        {
+            string name = Path.GetFileName(fileName ?? "").TrimEnd('.', ' ');
+            return name == "" || name.IndexOf(':') >= 0 || Array.IndexOf(executableExtensions, Path.GetExtension(name).ToLowerInvariant()) >= 0;
         }
        
     }
