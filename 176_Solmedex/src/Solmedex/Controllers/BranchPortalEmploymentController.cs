@@ -269,7 +269,7 @@ namespace Solmedex.Controllers
 
                 if (user == null)
                 {
-                    user = Membership.CreateUser(employment.Employment_NCode, employment.Employment_NCode);
+                    user = Membership.CreateUser(employment.Employment_NCode, Membership.GeneratePassword(Membership.MinRequiredPasswordLength, Membership.MinRequiredNonAlphanumericCharacters));
                 }
 
                 if (!string.IsNullOrEmpty(user.Email))
