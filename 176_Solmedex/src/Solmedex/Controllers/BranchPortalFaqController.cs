@@ -57,6 +57,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!BranchOwnsFaq(ID)) { throw new UnauthorizedAccessException(); }
                 Por_Faq.DeletePor_Faq(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
@@ -82,6 +83,7 @@ namespace Solmedex.Controllers
 
                 if (Faq_ID != "0")
                 {
+                    if (!BranchOwnsFaq(newRow.Faq_ID)) { throw new UnauthorizedAccessException(); }
                     Por_Faq.UpdatePor_Faq(newRow);
                 }
                 else
@@ -112,6 +114,25 @@ namespace Solmedex.Controllers
         private string LocalReturnUrl(string returnUrl)
         {
             return Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Index");
+        }
+
+        private bool BranchOwnsFaq(Int64 ID)
+        {
+            Int64 CompanyID = 0;
+            Int64 BranchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookies = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookies["CompanyID"])) { CompanyID = Int64.Parse(cookies["CompanyID"]); }
+                if (!string.IsNullOrEmpty(cookies["BranchID"])) { BranchID = Int64.Parse(cookies["BranchID"]); }
+            }
+            int count = Convert.ToInt32(Por_Faq.SelectAllPor_FaqCount(CompanyID, BranchID, null));
+            if (count <= 0) { return false; }
+            foreach (Por_Faq row in Por_Faq.SelectAllPor_Faq(1, count, CompanyID, BranchID, null))
+            {
+                if (row.Faq_ID == ID) { return true; }
+            }
+            return false;
         }
     }
 }
