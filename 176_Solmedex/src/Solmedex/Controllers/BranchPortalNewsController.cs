@@ -23,6 +23,11 @@ namespace Solmedex.Controllers
             string full = Path.GetFullPath(Server.MapPath("/Files/" + relativePath));
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase) ? full : null;
         }
+        private static bool IsImageFile(string fileName)
+        {
+            string ext = (Path.GetExtension(fileName) ?? "").ToLowerInvariant();
+            return ext == ".jpg" || ext == ".jpeg" || ext == ".png" || ext == ".gif" || ext == ".bmp" || ext == ".webp";
+        }
         // GET: BranchPortalNews
         [Authorize(Roles = "Branch")]
         public ActionResult Index(int PageIndex = 1)
@@ -91,7 +96,7 @@ namespace Solmedex.Controllers
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
             catch (Exception exp) { TempData["Error"] = exp.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/News");
         }
         [Authorize(Roles = "Branch")]
         public RedirectResult IncreaseOrder(long ID = 0, string returnUrl = "")
@@ -101,7 +106,7 @@ namespace Solmedex.Controllers
                 Por_News.IncreasePor_NewsOrder(ID);
             }
             catch (Exception exp) { TempData["Error"] = exp.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/News");
         }
         [Authorize(Roles = "Branch")]
         public RedirectResult DecreaseOrder(long ID = 0, string returnUrl = "")
@@ -111,7 +116,7 @@ namespace Solmedex.Controllers
                 Por_News.DecreasePor_NewsOrder(ID);
             }
             catch (Exception exp) { TempData["Error"] = exp.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/News");
         }
         [Authorize(Roles = "Branch")]
         [ValidateInput(false)]
@@ -140,6 +145,10 @@ namespace Solmedex.Controllers
                     if (!Directory.Exists(Server.MapPath(serverpath)))
                     {
                         Directory.CreateDirectory(Server.MapPath(serverpath));
+                    }
+                    if (!IsImageFile(News_Image.FileName))
+                    {
+                        throw new Exception("فرمت فایل مجاز نیست.");
                     }
                     string filename = "News" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + Path.GetExtension(News_Image.FileName);
                     News_Image.SaveAs(Server.MapPath(serverpath + "/" + filename));
@@ -216,7 +225,7 @@ namespace Solmedex.Controllers
                 TempData["Message"] = "اطلاعات ثبت شد.";
             }
             catch (Exception exp) { TempData["Error"] = exp.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/News");
         }
         [Authorize(Roles = "Branch")]
         public JsonResult Image(long ID = 0)
