@@ -909,7 +909,11 @@ namespace Solmedex.Controllers
                     bool Result = false;
 
                     Edu_OnlineClass OnlineClass = Edu_OnlineClass.SelectEdu_OnlineClass(ID);
-                    if (OnlineClass.OnlineClass_Type == 1)
+                    if (Edu_Class.SelectEdu_Class(OnlineClass.OnlineClass_Class_Ref).Class_Branch_Ref != BranchID)
+                    {
+                        Error = "کلاس یافت نشد";
+                    }
+                    else if (OnlineClass.OnlineClass_Type == 1)
                     {
                         SkyRoom skyRoom = new SkyRoom();
                         skyRoom.APIUrl = Branch.Branch_SkyroomUrl;
