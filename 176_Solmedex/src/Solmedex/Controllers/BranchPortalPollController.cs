@@ -38,6 +38,22 @@ namespace Solmedex.Controllers
             returnUrl = LocalReturnUrl(returnUrl);
             try
             {
+                long CompanyID = 0, BranchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie myCookies = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!String.IsNullOrEmpty(myCookies["CompanyID"]))
+                        CompanyID = Int64.Parse(myCookies["CompanyID"]);
+                    if (!String.IsNullOrEmpty(myCookies["BranchID"]))
+                        BranchID = Int64.Parse(myCookies["BranchID"]);
+                }
+                QuameTia.Por_Poll poll = QuameTia.Por_Poll.SelectPor_Poll(ID);
+                if (poll == null || poll.Poll_Company_Ref != CompanyID || (poll.Poll_Branch_Ref != null && poll.Poll_Branch_Ref != BranchID))
+                {
+                    TempData["Error"] = "امکان حذف این اطلاعات وجود ندارد.";
+                    return Redirect(returnUrl);
+                }
+
                 //بررسی وجود پاسخ در جدول
                 string CheckResult = QuameTia.Por_Poll.CanDeletePoll(ID);
                 if (!String.IsNullOrEmpty(CheckResult))
