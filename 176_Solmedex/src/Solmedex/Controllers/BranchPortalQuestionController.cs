@@ -30,6 +30,27 @@ namespace Solmedex.Controllers
             return View("~/Views/BranchPortal/Question/Index.cshtml", m);
         }
 
+        private List<long> BranchGroupIDs()
+        {
+            long CompanyID = 0, BranchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"])) { CompanyID = long.Parse(cookie["CompanyID"]); }
+                if (!string.IsNullOrEmpty(cookie["BranchID"])) { BranchID = long.Parse(cookie["BranchID"]); }
+            }
+            return QuameTia.Por_QuestionGroup.SelectAllPor_QuestionGroup(CompanyID, BranchID).Select(g => g.QuestionGroup_ID).ToList();
+        }
+
+        private bool OwnsQuestion(long questionID)
+        {
+            foreach (long groupID in BranchGroupIDs())
+            {
+                if (QuameTia.Por_Question.SelectAllPor_Question(groupID).Any(q => q.Question_ID == questionID)) { return true; }
+            }
+            return false;
+        }
+
         [Authorize(Roles = "Branch")]
         public RedirectResult GroupDelete(long ID = 0) 
         {
@@ -67,6 +88,7 @@ namespace Solmedex.Controllers
                 }
                 else
                 {
+                    if (!BranchGroupIDs().Contains(QuestionGroup.QuestionGroup_ID)) { throw new UnauthorizedAccessException(); }
                     QuameTia.Por_QuestionGroup.UpdatePor_QuestionGroup(QuestionGroup);
                 }
                 TempData["Message"] = "اطلاعات ثبت شد.";
@@ -95,11 +117,12 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsQuestion(ID)) { throw new UnauthorizedAccessException(); }
                 QuameTia.Por_Question.DeletePor_Question(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
             catch (Exception exp) { TempData["Error"] = exp.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/Question");
         }
 
         [Authorize(Roles = "Branch")]
@@ -124,7 +147,7 @@ namespace Solmedex.Controllers
                 TempData["Message"] = "اطلاعات ثبت شد.";
             }
             catch (Exception exp) { TempData["Error"] = exp.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/Question");
         }
 
         [Authorize(Roles = "Branch")]
@@ -149,7 +172,7 @@ namespace Solmedex.Controllers
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
             catch (Exception exp) { TempData["Error"] = exp.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/Question");
         }
 
         [Authorize(Roles = "Branch")]
@@ -173,7 +196,7 @@ namespace Solmedex.Controllers
                 TempData["Message"] = "اطلاعات ثبت شد.";
             }
             catch (Exception exp) { TempData["Error"] = exp.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/Question");
         }
     }
 }
