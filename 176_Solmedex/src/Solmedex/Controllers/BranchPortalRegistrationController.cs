@@ -72,7 +72,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex)
             { TempData["Error"] = ex.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Data"));
         }
 
         [Authorize(Roles = "Branch")]
@@ -90,7 +90,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex)
             { TempData["Error"] = ex.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Data"));
         }
 
         #region Setting
