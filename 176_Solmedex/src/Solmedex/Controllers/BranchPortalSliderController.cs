@@ -37,6 +37,8 @@ namespace Solmedex.Controllers
             try
             {
                 Por_Slider Entity = Por_Slider.SelectPor_Slider(ID);
+                if (!IsOwnSlider(Entity))
+                { TempData["Error"] = "اطلاعات یافت نشد."; return Redirect("/Branch/Portal/Slider"); }
                 string ImagePath = ResolveFilePath(Entity.Slider_Image);
                 if (ImagePath != null && System.IO.File.Exists(ImagePath))
                 { System.IO.File.Delete(ImagePath); }
@@ -83,17 +85,27 @@ namespace Solmedex.Controllers
                 Entity.Slider_Link = Slider_Link;
                 Entity.Slider_Image = OldPicture;
                 Entity.Slider_IsVisible = (Slider_IsVisible == "on" ? true : false);
+                Por_Slider Existing = null;
+                if (Slider_ID != "0")
+                {
+                    Existing = Por_Slider.SelectPor_Slider(Entity.Slider_ID);
+                    if (!IsOwnSlider(Existing))
+                    { TempData["Error"] = "اطلاعات یافت نشد."; return Redirect("/Branch/Portal/Slider"); }
+                }
                 if (Slider_Image != null)
                 {
                     string FilePath = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     string FileDir = "/Files/" + FilePath;
                     if (!System.IO.Directory.Exists(Server.MapPath(FileDir)))
                     { System.IO.Directory.CreateDirectory(Server.MapPath(FileDir)); }
+                    string FileExt = System.IO.Path.GetExtension(Slider_Image.FileName).ToLowerInvariant();
+                    if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }, FileExt) < 0)
+                    { TempData["Error"] = "فرمت فایل مجاز نیست."; return Redirect("/Branch/Portal/Slider"); }
                     string FileName = "Slider" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00")
                         + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(Slider_Image.FileName);
                     Slider_Image.SaveAs(Server.MapPath(FileDir + "/" + FileName));
                     Entity.Slider_Image = FilePath + "/" + FileName;
-                    string OldPicturePath = ResolveFilePath(OldPicture);
+                    string OldPicturePath = Existing != null ? ResolveFilePath(Existing.Slider_Image) : null;
                     if (OldPicturePath != null && System.IO.File.Exists(OldPicturePath))
                     { System.IO.File.Delete(OldPicturePath); }
                 }
@@ -129,6 +141,21 @@ namespace Solmedex.Controllers
             { BaseDir += System.IO.Path.DirectorySeparatorChar; }
             string FullPath = System.IO.Path.GetFullPath(Server.MapPath("/Files/" + RelativePath));
             return FullPath.StartsWith(BaseDir, StringComparison.OrdinalIgnoreCase) ? FullPath : null;
+        }
+
+        private bool IsOwnSlider(Por_Slider Entity)
+        {
+            long CompanyID = 0;
+            long BranchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                { CompanyID = long.Parse(cookie["CompanyID"]); }
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                { BranchID = long.Parse(cookie["BranchID"]); }
+            }
+            return Entity != null && Entity.Slider_Company_Ref == CompanyID && Entity.Slider_Branch_Ref == BranchID;
         }
         
     }
