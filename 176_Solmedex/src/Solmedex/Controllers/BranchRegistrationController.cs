@@ -649,7 +649,7 @@ namespace Solmedex.Controllers
                     TempData["Error"] = @"امکان ویرایش به دلیل صدور سند حسابداری وجود ندارد";
                     return Redirect(returnUrl);
                 }
-                var r = new Edu_Registration();
+                var r = Edu_Registration.SelectEdu_Registration(ID);
                 r.Registration_ID = ID;
                 if (Registration_Canceled == false)
                 {
@@ -762,6 +762,12 @@ namespace Solmedex.Controllers
                         if (Cash_Picture.ContentLength > (branch.Branch_MaxUploadSize * 1048576))
                         {
                             TempData["Error"] = @"حجم فایل " + Cash_Picture.FileName + @" از " + branch.Branch_MaxUploadSize + @" مگابایت بیشتر است";
+                            return Redirect(returnUrl);
+                        }
+                        var allowedExtensions = new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".tif", ".tiff", ".webp", ".pdf" };
+                        if (!allowedExtensions.Contains((Path.GetExtension(Cash_Picture.FileName) ?? "").ToLowerInvariant()))
+                        {
+                            TempData["Error"] = @"نوع فایل " + Cash_Picture.FileName + @" مجاز نیست";
                             return Redirect(returnUrl);
                         }
                         var path1 = $"{DateTime.Now.Year}/{DateTime.Now.Month:00}/{DateTime.Now.Day:00}";
