@@ -182,7 +182,7 @@ namespace Solmedex.Controllers
         /// adds separate debit and credit columns. Report_Plan is accepted here but not read.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Class_ClassType_Ref = "0",
+        public ActionResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Class_ClassType_Ref = "0",
                 string Class_Course_Ref = "0", string Course_CourseGroup_Ref = "0", string DocumentDtl_Class_Ref = "0", string DocumentDtl_ChargePlace_Ref = "",
                 string Document_NumberFrom = "", string Document_NumberTo = "", string Document_DateFrom = "", string Document_DateTo = "",
                 string Coding_CollFrom = "", string Coding_CollTo = "", string Coding_MoinFrom = "", string Coding_MoinTo = "",
@@ -308,12 +308,13 @@ namespace Solmedex.Controllers
                     dataStream = DataTableToExcel.Convert(dt, expLst);
                 
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
-            // Any failure in the try block is swallowed, so the download still happens, with
-            // whatever dataStream holds at that point, which is the empty stream created at the
-            // start unless the conversion finished.
+            // Any failure in the try block is shown on the report page, so the download happens
+            // only when the conversion finished.
             return File(dataStream, "application/ms-excel", "Balance.xlsx");
         }
     }
