@@ -436,7 +436,7 @@ namespace Solmedex.Controllers
 
         #region ... Excel ...
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(
+        public ActionResult Excel(
             #region ... Class's parameters ...
             #region ... Class_Department_Ref_Combo_Class ...
             string Class_Department_Ref = "0",
@@ -504,8 +504,7 @@ namespace Solmedex.Controllers
             string Sum_Coding = "")
         #endregion
         {
-            // Created up front so File() below always has a stream to return, even when the try
-            // block fails before the conversion runs.
+            // Created up front and replaced by the generated workbook inside the try block.
             MemoryStream memory = new MemoryStream();
 
             try
@@ -721,12 +720,14 @@ namespace Solmedex.Controllers
                 // workbook.
                 memory = DataTableToExcel.Convert(dtr, NameValueCollection);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
             // The response is always named Book.xlsx and sent with the "application/ms-excel"
-            // content type, whether or not the conversion above succeeded.
+            // content type. It is reached only when the conversion above succeeded.
             return File(memory, "application/ms-excel", "Book.xlsx");
         }
         #endregion
