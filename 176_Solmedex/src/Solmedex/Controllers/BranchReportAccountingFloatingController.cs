@@ -65,7 +65,7 @@ namespace Solmedex.Controllers
 
                 DateTime? _Document_DateTo = null;
                 if (Document_DateTo != "")
-                    _Document_DateTo = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                    _Document_DateTo = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
 
                 // An HTML checkbox posts "on" only when checked, so an absent or empty value means
                 // false.
@@ -137,7 +137,7 @@ namespace Solmedex.Controllers
 
                 DateTime? _Document_DateTo = null;
                 if (Document_DateTo != "")
-                    _Document_DateTo = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                    _Document_DateTo = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
 
                 bool _Document_Begin = Document_Begin == "on" ? true : false;
                 bool _Document_Finish = Document_Finish == "on" ? true : false;
