@@ -161,9 +161,9 @@ namespace Solmedex.Controllers
                     {
                         item["Date"] = GlobalFunctions.PersianDate(Convert.ToDateTime(item["Attendance_Date"]));
                     }
-                    // This tests Attendance_Date, not Attendance_Duration, so a null duration on a
-                    // dated row will make Convert.ToInt32 run on DBNull.
-                    if (item["Attendance_Date"] != DBNull.Value)
+                    // This tests Attendance_Duration, so a null duration leaves the Duration text
+                    // empty.
+                    if (item["Attendance_Duration"] != DBNull.Value)
                     {
                         // Seconds are formatted as hh:mm:ss, for example 3725 becomes "01:02:05".
                         // The hours part is not capped at 24, so 90000 becomes "25:00:00".
