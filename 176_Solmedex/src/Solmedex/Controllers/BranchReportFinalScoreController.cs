@@ -166,10 +166,9 @@ namespace Solmedex.Controllers
         /// long here rather than int.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string Registration_Exam_Ref = "0", string Registration_Condition = "0")
+        public ActionResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string Registration_Exam_Ref = "0", string Registration_Condition = "0")
         {
-            // Any exception in the try block is swallowed, and fs is then still this empty stream,
-            // so the download is an empty Score.xlsx.
+            // Any exception in the try block is shown on the report page instead of a download.
             MemoryStream fs = new MemoryStream();
             try
             {
@@ -277,8 +276,10 @@ namespace Solmedex.Controllers
 
                 fs = DataTableToExcel.Convert(dt, _genes);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             return File(fs, "application/ms-excel", "Score.xlsx");
         }
