@@ -363,7 +363,7 @@ OrderDtl_Stuff_Ref2, Order_Customer_Ref2, Order_DateFrom2, Order_DateTo2, Order_
 
 
         [Authorize(Roles = "Branch")]
-        public FileResult Excel
+        public ActionResult Excel
        (
 
       string Order_Department_Ref = "0",
@@ -657,10 +657,10 @@ OrderDtl_Stuff_Ref2, Order_Customer_Ref2, Order_DateFrom2, Order_DateTo2, Order_
 
             }
 
-            catch
+            catch (Exception ex)
             {
-
-
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
 
