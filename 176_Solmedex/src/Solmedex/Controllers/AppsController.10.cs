@@ -90,6 +90,10 @@ namespace Solmedex.Controllers
                 ViewBag.Icon = "fa-close";
                 return View("~/Views/Apps/Callback.cshtml");
             }
+            finally
+            {
+                con.Close();
+            }
 
             string[] Params = QuameTia.Payment.GetGatewayProp(OnlinePayment_Gateway_Ref).Split('%');
             foreach (string strParam in Params)
