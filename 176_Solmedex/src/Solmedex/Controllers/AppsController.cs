@@ -589,6 +589,7 @@ namespace Solmedex.Controllers
                 {
                     Solmedex.Saderat_GetToken.TokensClient client = new Solmedex.Saderat_GetToken.TokensClient();
                     var response = client.MakeToken(Convert.ToInt64(Price).ToString(), tejtMerchantID, OnlinePaymentID.ToString(), "", "", UrlBankReturn, InfoBuy);
+                    QuameTia.Payment.UpdateOnlinePayment_Token(OnlinePaymentID, response.token);
 
                     #region Response
                     DataPost dataPost = new DataPost();
@@ -637,6 +638,7 @@ namespace Solmedex.Controllers
                     _NameValueCollection.Add("calculationBox", "{rows:[{\"amount\":" + Price + ",\"code\":\"" + CalculateBoxCode + "\"}]}");
                     byte[] _Response = _WebClient.UploadValues(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/acc/rest/payid/gen", _NameValueCollection);
                     string status = System.Text.Encoding.Default.GetString(_Response).Split('/')[0];
+                    QuameTia.Payment.UpdateOnlinePayment_Token(OnlinePaymentID, status);
                     string UrlReturn = UrlBank + "/Apps/Azad?OrderID=" + OnlinePaymentID;
                     string UrlReturnBase64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(UrlReturn));
                     return Redirect(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/#/pay/" + status + "/" + Price + "/" + UrlReturnBase64);
