@@ -109,7 +109,7 @@ namespace Solmedex.Tests
         {
             Guid school = WebFormsSite.NewSchool();
             var site = new WebFormsSite();
-            site.SignInAdmin(school, 14, 10);
+            string username = site.SignInAdmin(school, 14, 10);
             string text = "درباره آموزشگاه " + Guid.NewGuid();
 
             var page = site.Open("/Admin/AboutUs.aspx").Post("btnSave", new Dictionary<string, string> { ["editor1"] = text });
@@ -119,6 +119,11 @@ namespace Solmedex.Tests
             page = site.Open("/Admin/SchoolTerms.aspx").Post("btnSave", new Dictionary<string, string> { ["editor1"] = "قوانین " + text });
             Assert.Equal("با موفقیت ذخیره شد", page.Text("lblMessage"));
             Assert.Equal("قوانین " + text, Value("select TermsText from SchoolTerms where SchoolID = @s", ("@s", school)));
+            Guid other = WebFormsSite.NewSchool();
+            WebFormsSite.Exec("insert into Branches (username, SchoolID) values (@u, @s)", ("@u", username), ("@s", other));
+            page = site.Open("/Admin/SchoolTerms.aspx").Post(null, new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
+            Assert.Equal("قوانین " + text, page.Text("editor1"));
+            Assert.Equal("", page.Post(null, new Dictionary<string, string> { ["ddlSchool"] = other.ToString() }).Text("editor1"));
         }
 
         [Fact]
@@ -377,6 +382,7 @@ namespace Solmedex.Tests
             Assert.Contains("ابتدا دکمه ویرایش نمرات را بزنید", page.Post("btnReg").Html);
             page = page.Post("btnEdit");
             Assert.Contains("سقف نمرات را رعایت نکرده اید", page.Post("btnReg", new Dictionary<string, string> { [Id(page, "txtScore")] = "25" }).Html);
+            Assert.Contains("سقف نمرات را رعایت نکرده اید", page.Post("btnReg", new Dictionary<string, string> { [Id(page, "txtScore")] = "هجده" }).Html);
             page = page.Post("btnReg", new Dictionary<string, string> { [Id(page, "txtScore")] = "18" });
             Assert.Equal("نمرات با موفقیت ذخیره شد", page.Text("lblMessage"));
             Assert.Equal(18m, Value("select Score from Scores where SchoolID = @s and RegisterCode = @r and ScoreTypeCode = 7", ("@s", school), ("@r", classCode + 1)));
