@@ -107,6 +107,10 @@ namespace Solmedex.Controllers
                 ViewBag.Icon = "fa-close";
                 return View("~/Views/Apps/Callback.cshtml");
             }
+            finally
+            {
+                conn.Close();
+            }
 
             String terminalId = "";
             String userName = "";
