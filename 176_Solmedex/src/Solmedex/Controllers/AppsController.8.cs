@@ -114,6 +114,10 @@ namespace Solmedex.Controllers
                             ViewBag.Icon = "fa-close";
                             return View("~/Views/Apps/Callback.cshtml");
                         }
+                        finally
+                        {
+                            Sqlcon.Close();
+                        }
                         string GatewayPgwOrderID = "";
 
                         var _configuration = ConfigurationManager.AppSettings["PgwPay"];
