@@ -106,6 +106,10 @@ namespace Solmedex.Controllers
 
                 return View("~/Views/Apps/Callback.cshtml");
             }
+            finally
+            {
+                conn.Close();
+            }
 
             var xmlDoc = QuameTia.Payment.GetGatewayProp(getnewway);
             string Terminal_ID="";
