@@ -84,6 +84,10 @@ namespace Solmedex.Controllers
                     ViewBag.Icon = "fa-close";
                     return View("~/Views/Apps/Callback.cshtml");
                 }
+                finally
+                {
+                    cnn.Close();
+                }
                 string Username = "";
                 string Password = "";
                 string[] gp = QuameTia.Payment.GetGatewayProp(GatewayID).Split('%');
