@@ -278,7 +278,7 @@ namespace Solmedex.Controllers
                 // arguments so both filter on the same range.
                 DateTime? Document_DateToDateTime = null;
                 if (Document_DateTo != "")
-                    Document_DateToDateTime = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                    Document_DateToDateTime = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
                 #endregion
                 #region ... Coding ...
                 #region ... Coding_Coll_TextBox_Coding ...
@@ -575,7 +575,7 @@ namespace Solmedex.Controllers
                 #region ... Document_Date_ShamsiDate_Document ...
                 DateTime? Document_DateToDateTime = null;
                 if (Document_DateTo != "")
-                    Document_DateToDateTime = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                    Document_DateToDateTime = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
                 #endregion
                 #region ... Coding ...
                 #region ... Coding_Coll_TextBox_Coding ...
