@@ -102,7 +102,7 @@ namespace Solmedex.Controllers
                 // The upper date bound is pushed to the end of its day, so documents dated on the
                 // last selected day still fall inside the range, while the lower bound is taken
                 // from the date alone.
-                if (Document_DateTo != "") _document_DateTo = QuameTia.GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                if (Document_DateTo != "") _document_DateTo = QuameTia.GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
 
                 long? _coding_CollFrom = null;
                 if (Coding_CollFrom != "") _coding_CollFrom = long.Parse(Coding_CollFrom);
@@ -227,7 +227,7 @@ namespace Solmedex.Controllers
                 DateTime? _document_DateFrom = null;
                 if (Document_DateFrom != "") _document_DateFrom = QuameTia.GlobalFunctions.ConvertPersianDate(Document_DateFrom);
                 DateTime? _document_DateTo = null;
-                if (Document_DateTo != "") _document_DateTo = QuameTia.GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                if (Document_DateTo != "") _document_DateTo = QuameTia.GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
 
                 long? _coding_CollFrom = null;
                 if (Coding_CollFrom != "") _coding_CollFrom = long.Parse(Coding_CollFrom);
