@@ -97,7 +97,7 @@ namespace Solmedex.Controllers
                 // The upper date bound is stretched toward the end of that day so that documents
                 // dated later on the last day still fall inside the range. The lower bound is
                 // taken as the plain date.
-                if (Document_DateTo != "") Document_ToDate = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                if (Document_DateTo != "") Document_ToDate = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
 
                 long? Coding_FromCOLL = null;
                 if (Coding_CollFrom != "") Coding_FromCOLL = long.Parse(Coding_CollFrom);
@@ -206,7 +206,7 @@ namespace Solmedex.Controllers
                 DateTime? Document_FromDate = null;
                 if (Document_DateFrom != "") Document_FromDate = GlobalFunctions.ConvertPersianDate(Document_DateFrom);
                 DateTime? Document_ToDate = null;
-                if (Document_DateTo != "") Document_ToDate = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                if (Document_DateTo != "") Document_ToDate = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
                 long? Coding_FromCOLL = null;
                 if (Coding_CollFrom != "") Coding_FromCOLL = long.Parse(Coding_CollFrom);
                 long? Coding_ToCOLL = null;
