@@ -54,7 +54,7 @@ namespace Solmedex.Controllers
                 DateTime? Document_DateFrom_VL = null; if (Document_DateFrom != "") { Document_DateFrom_VL = QuameTia.GlobalFunctions.ConvertPersianDate(Document_DateFrom); }
                 // The end date is widened with the given hour, minute, second and millisecond
                 // parts so entries later on that last day still fall inside the range.
-                DateTime? Document_DateTo_VL = null; if (Document_DateTo != "") { Document_DateTo_VL = QuameTia.GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996); }
+                DateTime? Document_DateTo_VL = null; if (Document_DateTo != "") { Document_DateTo_VL = QuameTia.GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996); }
                 // Only the exact text "on" counts as checked, so a missing or other value leaves
                 // the flag false.
                 bool Begin_VL = Document_Begin == "on";
@@ -106,7 +106,7 @@ namespace Solmedex.Controllers
                 long? Document_Branch_Ref_VL = null; if (Document_Branch_Ref != "0") { Document_Branch_Ref_VL = long.Parse(Document_Branch_Ref); }
                 long? Tafsily_Code_VL = null; if (Tafsily_Code != "") { Tafsily_Code_VL = long.Parse(Tafsily_Code); }
                 DateTime? Document_DateFrom_VL = null; if (Document_DateFrom != "") { Document_DateFrom_VL = QuameTia.GlobalFunctions.ConvertPersianDate(Document_DateFrom); }
-                DateTime? Document_DateTo_VL = null; if (Document_DateTo != "") { Document_DateTo_VL = QuameTia.GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996); }
+                DateTime? Document_DateTo_VL = null; if (Document_DateTo != "") { Document_DateTo_VL = QuameTia.GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996); }
                 bool Begin_VL = Document_Begin == "on";
                 bool Finish_VL = Document_Finish == "on";
                 bool ProfitLoss_VL = Document_ProfitLoss == "on";
