@@ -135,7 +135,7 @@ namespace Solmedex.Controllers
                 // than midnight. Rows stamped later on the "to" day can then still fall inside the
                 // range. Keep the two calls different.
                 if (Document_DateTo != "")
-                    Document_DateTo_Fild = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                    Document_DateTo_Fild = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
 
                 long? Coding_CollFrom_Fild = null;
                 if (Coding_CollFrom != "")
@@ -303,7 +303,7 @@ namespace Solmedex.Controllers
 
                 DateTime? Document_DateTo_Fild = null;
                 if (Document_DateTo != "")
-                    Document_DateTo_Fild = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                    Document_DateTo_Fild = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
 
                 long? Coding_CollFrom_Fild = null;
                 if (Coding_CollFrom != "")
