@@ -140,7 +140,7 @@ namespace Solmedex.Controllers
                 // The end date is given a late time of day, so documents dated later on that same
                 // day still fall inside the range.
                 if (Document_DateTo != "")
-                    Document_DateTo_s = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                    Document_DateTo_s = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
 
                 // An empty bound leaves that side of the account code range open. The same holds
                 // for every From/To pair below.
@@ -335,7 +335,7 @@ namespace Solmedex.Controllers
 
                 DateTime? Document_DateTo_s = null;
                 if (Document_DateTo != "")
-                    Document_DateTo_s = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                    Document_DateTo_s = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
 
                 long? Coding_CollFrom_s = null;
                 if (Coding_CollFrom != "")
