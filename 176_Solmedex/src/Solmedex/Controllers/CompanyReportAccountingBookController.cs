@@ -155,7 +155,7 @@ namespace Solmedex.Controllers
                 // recorded later on that last day inside the range, which a bare midnight bound
                 // would cut off.
                 if (Document_DateTo != "")
-                    _Document_DateTo = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                    _Document_DateTo = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
 
                 // Each account-code level has an optional lower and upper bound. An empty field
                 // leaves that side of the range open.
@@ -354,7 +354,7 @@ namespace Solmedex.Controllers
 
                 DateTime? _Document_DateTo = null;
                 if (Document_DateTo != "")
-                    _Document_DateTo = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 23, 59, 996);
+                    _Document_DateTo = GlobalFunctions.ConvertPersianDateTime(Document_DateTo, 23, 59, 59, 996);
 
                 long? _Coding_CollFrom = null;
                 if (Coding_CollFrom != "")
