@@ -104,7 +104,7 @@ namespace Solmedex.Controllers
                 Document_DateFrom = GlobalFunctions.ConvertPersianDate(values["Document_DateFrom"]);
             DateTime? Document_DateTo = null;
             if (values["Document_DateTo"] != "")
-                Document_DateTo = GlobalFunctions.ConvertPersianDateTime(values["Document_DateTo"], 23, 23, 59, 996);
+                Document_DateTo = GlobalFunctions.ConvertPersianDateTime(values["Document_DateTo"], 23, 59, 59, 996);
             // For the code-range bounds, an empty field leaves that bound open (null). Otherwise
             // it must parse as an int.
             int? Code_CollFrom = null;
@@ -298,7 +298,7 @@ namespace Solmedex.Controllers
                 Document_DateFrom = GlobalFunctions.ConvertPersianDate(values["Document_DateFrom"]);
             DateTime? Document_DateTo = null;
             if (values["Document_DateTo"] != "")
-                Document_DateTo = GlobalFunctions.ConvertPersianDateTime(values["Document_DateTo"], 23, 23, 59, 996);
+                Document_DateTo = GlobalFunctions.ConvertPersianDateTime(values["Document_DateTo"], 23, 59, 59, 996);
             int? Coding_CollFrom = null;
             if (values["Coding_CollFrom"] != "")
                 Coding_CollFrom = int.Parse(values["Coding_CollFrom"]);
@@ -477,7 +477,7 @@ namespace Solmedex.Controllers
                 Document_DateFrom = GlobalFunctions.ConvertPersianDate(values["Document_DateFrom"]);
             DateTime? Document_DateTo = null;
             if (values["Document_DateTo"] != "")
-                Document_DateTo = GlobalFunctions.ConvertPersianDateTime(values["Document_DateTo"], 23, 23, 59, 996);
+                Document_DateTo = GlobalFunctions.ConvertPersianDateTime(values["Document_DateTo"], 23, 59, 59, 996);
             bool Document_Begin = values["Document_Begin"] == "on";
             bool Document_Finish = values["Document_Finish"] == "on";
             // The profit-and-loss flag follows the same checkbox rule: only "on" makes it true.
