@@ -23,6 +23,7 @@ namespace Solmedex.Controllers
             if (ReportID != "0") ViewBag.Language = Pub_Report.SelectPub_Report(long.Parse(ReportID)).Report_Language;
             return View("~/Views/Report.cshtml");
         }
+        [Authorize(Roles = "Branch")]
         public ActionResult GetStudentReport(long ID = 0, string ReportID = "0")
         {
             long CompanyID = 0, BranchID = 0;
@@ -97,6 +98,7 @@ namespace Solmedex.Controllers
             if (ReportID != "0") ViewBag.Language = Pub_Report.SelectPub_Report(long.Parse(ReportID)).Report_Language;
             return View("~/Views/Report.cshtml");
         }
+        [Authorize(Roles = "Branch")]
         public ActionResult GetTeacherReport(long ID = 0, string ReportID = "0")
         {
             long CompanyID = 0, BranchID = 0;
