@@ -125,8 +125,8 @@ namespace Solmedex.Tests
             var user = SignedIn.As(a[0]);
             var coding = new Acc_Coding { Coding_Company_Ref = user.CompanyID, Coding_Branch_Ref = user.BranchID, Coding_ShowCode = new Random(Guid.NewGuid().GetHashCode()).Next(10000, 99999), Coding_ShowDes = "بانک", Coding_Create = 1403 };
             Acc_Coding.InsertAcc_Coding(ref coding);
-            var doc = new Acc_Document { Document_Company_Ref = user.CompanyID, Document_Branch_Ref = user.BranchID, Document_User_Ref = user.UserID, Document_Year_Ref = user.YearID, Document_Year_No = 1403, Document_Date = GlobalFunctions.ConvertPersianDate("1403/02/01"), Document_Des = "", Document_Type = 0 };
-            Acc_Document.InsertAcc_Document(ref doc);
+            var doc = new Acc_Document { Document_Company_Ref = user.CompanyID, Document_Branch_Ref = user.BranchID, Document_User_Ref = user.UserID, Document_Year_Ref = user.YearID, Document_Year_No = 1403, Document_Date = GlobalFunctions.ConvertPersianDateTime("1403/02/01", 23, 40), Document_Des = "", Document_Type = 0 };
+            Acc_Document.InsertAcc_Document(ref doc);   // late in the day, as a registration at 23:40 makes it
             foreach (decimal price in new[] { 1500m, -400m })
             {
                 var line = new Acc_DocumentDtl { DocumentDtl_Document_Ref = doc.Document_ID, DocumentDtl_Coding_Ref = coding.Coding_ID, DocumentDtl_Price = price, DocumentDtl_Des = "" };
@@ -136,6 +136,8 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("class=\"error\"", html);
             Assert.Contains(a[2], html);
             Assert.DoesNotContain(a[2], user.Get(a[1] + "?Document_DateTo=1403/01/15"));
+            Assert.Contains(a[2], user.Get(a[1] + "?Document_DateTo=1403/02/01"));   // the end day's whole day
+            if (a[1].EndsWith("Floating")) Assert.Contains("SelectAllAccountingFloating: 2", user.Get("/BRStimul/GetAccountingFloatingReport?Tafsily_Code=&Document_DateFrom=&Document_DateTo=1403/02/01"));
         }, role, path, total);
 
         [Fact]
