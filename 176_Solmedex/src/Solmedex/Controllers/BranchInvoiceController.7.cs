@@ -287,7 +287,7 @@ namespace Solmedex.Controllers
                 var date = GlobalFunctions.ConvertPersianDate(Order_Date);
 
                 var year = Pub_Year.SelectPub_Year(YearID);
-                if (year.Year_BeginDate >= date || year.Year_EndDate <= date)
+                if (year.Year_BeginDate > date || year.Year_EndDate < date)
                 {
                     TempData["Error"] = "تاریخ ثبت در بازه تعریف شده سال مالی قرار ندارد";
                     return Redirect(LocalReturnUrl(returnUrl));
