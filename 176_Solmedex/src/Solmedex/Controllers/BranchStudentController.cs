@@ -247,6 +247,12 @@ namespace Solmedex.Controllers
                     }
                 }
 
+                if (Pub_CustomerBranchRel.ExistsCustomerCode(1, long.Parse(Customer_ID), CustomerBranchRel_Code, branchId))
+                {
+                    TempData["Error"] = "کد پرونده قبلاً استفاده شده است.";
+                    return Redirect(returnUrl);
+                }
+
                 var user = Membership.GetUser(Customer_Username);
                 if (user == null)
                     user = Membership.CreateUser(Customer_Username, Customer_Password);
@@ -430,11 +436,6 @@ namespace Solmedex.Controllers
                 itemBranchRel.CustomerBranchRel_Ok = true;
                 itemBranchRel.CustomerBranchRel_FromWeb = false;
 
-                if (Pub_CustomerBranchRel.ExistsCustomerCode(1, item.Customer_ID, CustomerBranchRel_Code, branchId))
-                {
-                    TempData["Error"] = "کد پرونده قبلاً استفاده شده است.";
-                    return Redirect(returnUrl);
-                }
                 if (CustomerBranchRel_ID == "0")
                 {
                     if (BranchCustomer.ExistsBranchCustomer(branchId, item.Customer_ID, 1))
