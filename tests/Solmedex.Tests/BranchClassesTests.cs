@@ -335,6 +335,11 @@ namespace Solmedex.Tests
             Assert.Contains(name, after);
             Assert.Contains("کد ملی قبلاً استفاده شده است.", user.Post("/Branch/Student/Register", "Customer_FName", "Ali", "Customer_LName", "Other", "Customer_NCode", code,
                 "Customer_Sex", "1", "Customer_MarriageType", "1", "returnUrl", page));
+            // A file code already used is refused before anything is made: no customer without its branch link.
+            string used = Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(Pub_Customer.SelectPub_Customer(code, 1).Customer_ID).Single().CustomerBranchRel_Code;
+            Assert.Contains("کد پرونده قبلاً استفاده شده است.", user.Post("/Branch/Student/Register", "CustomerBranchRel_Code", used, "Customer_FName", "Ali", "Customer_LName", "Dup", "Customer_NCode", "D" + code,
+                "Customer_Sex", "1", "Customer_MarriageType", "1", "Customer_Username", "D" + name, "Customer_Password", "pass1234", "returnUrl", page));
+            Assert.Equal(0, Pub_Customer.SelectPub_Customer("D" + code, 1).Customer_ID);
             // A field the company requires of the student form (type 1) is required in the branch's form.
             var company = SignedIn.As("Company");
             company.Send("/Company/RequiredFields", "/RequiredFields/Register", "RequiredField_Type", "1", "RequiredField_Field", "Customer_Father");

@@ -146,6 +146,9 @@ namespace Solmedex.Tests
             Edu_CourseGroup.InsertEdu_CourseGroup(ref group);
             var course = new Edu_Course { Course_CourseGroup_Ref = group.CourseGroup_ID, Course_Branch_Ref = user.BranchID, Course_Name = "دوره " + name };
             Edu_Course.InsertEdu_Course(ref course);
+            // Assessed with no course: no course-student row of course 0.
+            Assert.Contains("ارزیابی ثبت شد.", user.Send("/Branch/FreeExam/Details/" + id, "/Details/Assessment", "=FreeExamDtl_ID", first, "FreeExamDtl_Course_Ref", "0", "FreeExamDtl_AssessmentDate", "1403/02/01"));
+            Assert.Equal("0", Scalar("select count(*) from Edu_CourseStudentRel where CourseStudentRel_Course_Ref = 0 and CourseStudentRel_Customer_Ref = (select FreeExamDtl_Customer_Ref from Edu_FreeExamDtl where FreeExamDtl_ID = @p0)", long.Parse(first)));
             html = user.Send("/Branch/FreeExam/Details/" + id, "/Details/Assessment", "=FreeExamDtl_ID", first, "FreeExamDtl_Course_Ref", course.Course_ID.ToString(), "FreeExamDtl_AssessmentDate", "1403/02/02");
             Assert.Contains("ارزیابی ثبت شد.", html);
             Assert.Contains("<option value=\"" + course.Course_ID + "\" selected=\"selected\">دوره " + name, html);

@@ -480,7 +480,7 @@ namespace Solmedex.Tests
             for (int i = 0; i < 2; i++)
             {
                 Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Invoice/Payment/Delete/" + Sql("select max(Payment_ID) from Csh_Payment where Payment_Document_Ref = @p0", document) + "?returnUrl=" + pay)));
-                user.Get("/Branch/Invoice/Detail/Delete/" + Sql("select max(DocumentDtl_ID) from Str_DocumentDtl where DocumentDtl_Document_Ref = @p0", document) + "?returnUrl=/Branch/Invoice");
+                Assert.Equal("کالا حذف شد.", Said(user.Get("/Branch/Invoice/Detail/Delete/" + Sql("select max(DocumentDtl_ID) from Str_DocumentDtl where DocumentDtl_Document_Ref = @p0", document) + (i == 0 ? "?returnUrl=/Branch/Invoice" : ""))));   // the second without a returnUrl
             }
             // The payments' credit and cash went with them: the credit as it was, the cash box empty.
             Assert.DoesNotContain("-300000", user.Get(credits));
@@ -644,6 +644,13 @@ namespace Solmedex.Tests
             long request = Sql("select Order_ID from Str_Order where Order_Customer_Ref = @p0", centre);
             Assert.Equal(2, Sql("select count(*) from Str_OrderDtl where OrderDtl_Order_Ref = @p0", request));
             Assert.Equal("اطلاعات حذف شد", Said(user.Get("/Branch/Invoice/Request/Delete/" + request + "?returnUrl=/Branch/Invoice/Request")));
+            // Dated on the fiscal year's first or last day, an order and a request are in the year.
+            var year = Pub_Year.SelectPub_Year(user.YearID);
+            foreach (string day in new[] { GlobalFunctions.PersianDate(year.Year_BeginDate), GlobalFunctions.PersianDate(year.Year_EndDate) })
+            {
+                Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Order", "/Order/Register", "Order_Customer_Ref", customer.ToString(), "Order_Date", day, "DetailsList", details)));
+                Assert.Equal("اطلاعات ثبت شد.", Said(user.Send("/Branch/Invoice/Request", "/Request/Register", "Order_Date", day, "DetailsList", details)));
+            }
         });
         [Fact]
         public void StockMovesToTheNextYearAndASaleCanBeReturned() => SignedIn.Run(() =>
