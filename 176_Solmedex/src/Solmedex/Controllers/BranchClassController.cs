@@ -174,6 +174,7 @@ namespace Solmedex.Controllers
             returnUrl = LocalUrl(returnUrl);
             try
             {
+                if (!OwnsClass(ID)) throw new Exception("دسترسی مجاز نیست.");
                 Edu_Class.UpdateEdu_Class_Confirmed(ID, Class_Confirmed);
                 TempData["Message"] = "کلاس تائید شد.";
             }
@@ -211,6 +212,7 @@ namespace Solmedex.Controllers
                 Edu_Class edu_Class = new Edu_Class();
                 if (Class_ID != "0")
                 {
+                    if (!OwnsClass(long.Parse(Class_ID))) throw new Exception("دسترسی مجاز نیست.");
                     edu_Class = Edu_Class.SelectEdu_Class(long.Parse(Class_ID));
                     if (int.Parse(Class_Capacity) != edu_Class.Class_Capacity)
                     {
@@ -453,6 +455,7 @@ namespace Solmedex.Controllers
             try
             {
                 #region Validate
+                if (!OwnsClass(long.Parse(ClassTime_Class_Ref))) throw new Exception("دسترسی مجاز نیست.");
                 Edu_Class _Class = Edu_Class.SelectEdu_Class(long.Parse(ClassTime_Class_Ref));
                 if (Pub_Room.SelectPub_Room(long.Parse(ClassTime_Room_Ref)).Room_Capacity < _Class.Class_Capacity)
                 {
@@ -545,6 +548,7 @@ namespace Solmedex.Controllers
             returnUrl = LocalUrl(returnUrl);
             try
             {
+                if (!OwnsClass(long.Parse(ClassDiscountRel_Class_Ref))) throw new Exception("دسترسی مجاز نیست.");
                 #region Register
                 Edu_ClassDiscountRel discount = new Edu_ClassDiscountRel();
                 discount.ClassDiscountRel_ID = long.Parse(ClassDiscountRel_ID);
@@ -639,6 +643,7 @@ namespace Solmedex.Controllers
             returnUrl = LocalUrl(returnUrl);
             try
             {
+                if (!OwnsClass(long.Parse(ClassTeacherRel_Class_Ref))) throw new Exception("دسترسی مجاز نیست.");
                 #region Register
                 Edu_ClassTeacherRel classTeacher = new Edu_ClassTeacherRel();
                 classTeacher.ClassTeacherRel_ID = long.Parse(ClassTeacherRel_ID);
@@ -734,6 +739,7 @@ namespace Solmedex.Controllers
             returnUrl = LocalUrl(returnUrl);
             try
             {
+                if (!OwnsClass(long.Parse(ClassStuffRel_Class_Ref))) throw new Exception("دسترسی مجاز نیست.");
                 #region Register
                 Edu_ClassStuffRel classStuff = new Edu_ClassStuffRel();
                 classStuff.ClassStuffRel_ID = long.Parse(ClassStuffRel_ID);
@@ -777,6 +783,7 @@ namespace Solmedex.Controllers
             returnUrl = LocalUrl(returnUrl);
             try
             {
+                if (!OwnsClass(long.Parse(OrganizationClassRel_Class_Ref))) throw new Exception("دسترسی مجاز نیست.");
                 #region Register
                 Edu_OrganizationClassRel org = new Edu_OrganizationClassRel();
                 org.OrganizationClassRel_ID = long.Parse(OrganizationClassRel_ID);
@@ -820,6 +827,7 @@ namespace Solmedex.Controllers
             returnUrl = LocalUrl(returnUrl);
             try
             {
+                if (!OwnsClass(long.Parse(Class_ID))) throw new Exception("دسترسی مجاز نیست.");
                 string error = Edu_ClassSessions.CanDeleteClassSessionsAll(long.Parse(Class_ID));
                 if (!string.IsNullOrEmpty(error))
                     TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + error.Trim(new char[] { '-', ' ' });
@@ -854,6 +862,7 @@ namespace Solmedex.Controllers
             string error = "";
             try
             {
+                if (!OwnsClass(long.Parse(Class_ID))) throw new Exception("دسترسی مجاز نیست.");
                 Edu_Class _ClassSource = Edu_Class.SelectEdu_Class(long.Parse(Class_ID));
                 Edu_Term _Term = Edu_Term.SelectEdu_Term(long.Parse(Term_ID));
 
@@ -1025,6 +1034,18 @@ namespace Solmedex.Controllers
         #endregion
         #region Member
         int pageSize = 10;//تعداد کلاس در هر صفحه
+        private bool OwnsClass(long ID)
+        {
+            long _BranchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie _Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(_Cookie["BranchID"]))
+                    _BranchID = long.Parse(_Cookie["BranchID"]);
+            }
+            Edu_Class _Class = Edu_Class.SelectEdu_Class(ID);
+            return _Class != null && _Class.Class_Branch_Ref == _BranchID;
+        }
         private string LocalUrl(string url)
         {
             return Url.IsLocalUrl(url) ? url : Url.Action("Index");
