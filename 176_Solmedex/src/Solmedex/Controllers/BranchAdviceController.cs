@@ -70,6 +70,7 @@ namespace Solmedex.Controllers
                 }
 
                 Adv_Contact Data = Adv_Contact.SelectAdv_Contact(ID);
+                if (Data.Contact_Branch_Ref != BranchID) throw new Exception("دسترسی مجاز نیست.");
                 Data.Contact_AdviceTime = "00:00";
                 Data.Contact_AdviceDate = null;
                 Data.Contact_Course_Ref = null;
@@ -178,6 +179,7 @@ namespace Solmedex.Controllers
                 }
 
                 Adv_Contact Data = Adv_Contact.SelectAdv_Contact(long.Parse(Contact_ID));
+                if (Data.Contact_Branch_Ref != BranchID) throw new Exception("دسترسی مجاز نیست.");
                 Data.Contact_AdviceTime = Contact_AdviceTime;
                 if (Contact_AdviceDate == "")
                     Data.Contact_AdviceDate = null;
@@ -224,6 +226,7 @@ namespace Solmedex.Controllers
                 }
 
                 Adv_Contact Data = Adv_Contact.SelectAdv_Contact(long.Parse(Contact_ID));
+                if (Data.Contact_Branch_Ref != BranchID) throw new Exception("دسترسی مجاز نیست.");
                 if (Contact_Department_Ref == "0")
                     Data.Contact_Department_Ref = null;
                 else
@@ -302,16 +305,19 @@ namespace Solmedex.Controllers
         {
             try
             {
-                long UserID = 0;
+                long UserID = 0, BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
                     HttpCookie AuthenticationCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(AuthenticationCookie["UserID"])) { UserID = long.Parse(AuthenticationCookie["UserID"]); }
+                    if (!string.IsNullOrEmpty(AuthenticationCookie["BranchID"])) { BranchID = long.Parse(AuthenticationCookie["BranchID"]); }
                 }
 
                 Adv_Follow Data = new Adv_Follow();
                 if (Follow_ID != "0")
                     Data = Adv_Follow.SelectAdv_Follow(long.Parse(Follow_ID));
+                if ((Follow_ID != "0" && Adv_Contact.SelectAdv_Contact(Data.Follow_Contact_Ref).Contact_Branch_Ref != BranchID)
+                    || Adv_Contact.SelectAdv_Contact(long.Parse(Follow_Contact_Ref)).Contact_Branch_Ref != BranchID) throw new Exception("دسترسی مجاز نیست.");
                 Data.Follow_Contact_Ref = long.Parse(Follow_Contact_Ref);
                 Data.Follow_ContactStatus_Ref = long.Parse(Follow_ContactStatus_Ref);
                 Data.Follow_Description = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Follow_Description));
@@ -413,7 +419,14 @@ namespace Solmedex.Controllers
             string Result = "";
             try
             {
+                long BranchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie AuthenticationCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(AuthenticationCookie["BranchID"])) { BranchID = long.Parse(AuthenticationCookie["BranchID"]); }
+                }
                 Adv_Contact Cnt = Adv_Contact.SelectAdv_Contact(long.Parse(Contact_ID));
+                if (Cnt.Contact_Branch_Ref != BranchID) throw new Exception("دسترسی مجاز نیست.");
 
                 Por_PollAnswer PollAnswer = Por_PollAnswer.SelectPor_PollAnswer(long.Parse(PollAnswer_ID));
                 if (PollAnswer.PollAnswer_ID == 0)
