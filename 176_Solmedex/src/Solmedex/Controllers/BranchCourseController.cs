@@ -125,7 +125,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [Authorize(Roles = "Branch")]
@@ -137,7 +137,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [Authorize(Roles = "Branch")]
@@ -197,7 +197,7 @@ namespace Solmedex.Controllers
                 TempData["Message"] = "اطلاعات ثبت شد.";
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [Authorize(Roles = "Branch")]
@@ -368,7 +368,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         private void DeleteFileInFilesFolder(string relativePath)
@@ -388,7 +388,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [Authorize(Roles = "Branch")]
@@ -400,7 +400,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [ValidateInput(false)]
@@ -507,7 +507,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [Authorize(Roles = "Branch")]
@@ -545,7 +545,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [Authorize(Roles = "Branch")]
@@ -596,7 +596,7 @@ namespace Solmedex.Controllers
                 TempData["Message"] = "اطلاعات ثبت شد.";
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [Authorize(Roles = "Branch")]
@@ -649,7 +649,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [Authorize(Roles = "Branch")]
@@ -695,7 +695,7 @@ namespace Solmedex.Controllers
 
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [Authorize(Roles = "Branch")]
@@ -724,7 +724,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [Authorize(Roles = "Branch")]
@@ -750,7 +750,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Course");
         }
 
         [Authorize(Roles = "Branch")]
