@@ -73,7 +73,7 @@ namespace Solmedex.Tests
             Assert.DoesNotContain(name + "x", html);
         });
 
-        /// <summary>A contact is added, listed, followed up (the list shows its last status and finds it by that status, and by its user picked
+        /// <summary>A contact is added, listed, given a national code, followed up (the list shows its last status and finds it by that status, and by its user picked
         /// from the branch's users, as the advice list offers them) and deleted;
         /// the same mobile again is refused.</summary>
         [Fact]
@@ -86,6 +86,10 @@ namespace Solmedex.Tests
             Assert.Contains("تماس ثبت شد.", html);
             string id = Regex.Match(html, "/Branch/Contact/Delete/(\\d+)").Groups[1].Value;
             Assert.Contains("شماره موبایل تکراری است", user.Send(list, "/Branch/Contact/Register", contact));
+            string code = "1" + new Random().Next(100000000, 999999999);   // its customer has no national code: a new one is taken
+            html = user.Send(list, "/Branch/Contact/Register", "=Contact_ID", id, "Contact_NCode", code);
+            Assert.DoesNotContain("کد ملی قبلاً استفاده شده است", html);
+            Assert.Contains("<td>" + code + "</td>", html);
             var status = new Adv_ContactStatus { ContactStatus_Company_Ref = user.CompanyID, ContactStatus_Branch_Ref = user.BranchID, ContactStatus_Name = "پیگیری " + name };
             Adv_ContactStatus.InsertAdv_ContactStatus(ref status);
             html = user.Send("/Branch/Contact/Follow/Data/" + id, "/Follow/Register", "=Follow_ID", "0", "Follow_ContactStatus_Ref", status.ContactStatus_ID.ToString(),
