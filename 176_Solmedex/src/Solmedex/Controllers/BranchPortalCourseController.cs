@@ -198,7 +198,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/Course");
         }
 
 
@@ -239,7 +239,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/Course");
         }
 
         [ValidateInput(false)]
@@ -285,7 +285,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/Course");
         }
 
 
