@@ -137,6 +137,10 @@ namespace Solmedex.Tests
             Assert.Contains("اطلاعات ثبت شد.", list);
             Assert.Contains(name, list);
             Assert.Contains(name, user.Get("/Home/Branch/" + user.BranchID + "/Calendar/List"));
+            string id = Id(list, "/Branch/Portal/Calendar/Delete/");
+            Insert("update Por_EduCalendar set EduCalendar_Image = '2024/01/01/day.png' where EduCalendar_ID = @p0", long.Parse(id));   // as an uploaded picture
+            Assert.Contains(name + "x", user.Send("/Branch/Portal/Calendar", "/Calendar/Register", "=EduCalendar_ID", id, "EduCalendar_Name", name + "x"));
+            Assert.Contains("2024/01/01/day.png", user.Get("/Home/Branch/" + user.BranchID + "/Calendar/List"));   // kept on an edit without a new picture
         });
 
         [Fact]
