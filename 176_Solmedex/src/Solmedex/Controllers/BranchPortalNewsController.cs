@@ -200,6 +200,10 @@ namespace Solmedex.Controllers
                         {
                             Directory.CreateDirectory(Server.MapPath(serverpath));
                         }
+                        if (!IsImageFile(file.FileName))
+                        {
+                            throw new Exception("فرمت فایل مجاز نیست.");
+                        }
                         counter++;
                         string filename = DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + counter.ToString("000") + Path.GetExtension(file.FileName);
                         file.SaveAs(Server.MapPath(serverpath + "/" + filename));
@@ -249,6 +253,10 @@ namespace Solmedex.Controllers
                     {
                         Directory.CreateDirectory(Server.MapPath(serverpath));
                     }
+                    if (!IsImageFile(NewsImage_Path.FileName))
+                    {
+                        throw new Exception("فرمت فایل مجاز نیست.");
+                    }
                     string filename = "Album" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + Path.GetExtension(NewsImage_Path.FileName);
                     NewsImage_Path.SaveAs(Server.MapPath(serverpath + "/" + filename));
                     pic.NewsImage_Path = folder + "/" + filename;
@@ -262,7 +270,7 @@ namespace Solmedex.Controllers
                 Por_NewsImage.UpdatePor_NewsImage(pic);
             }
             catch (Exception) { }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/News");
         }
     }
 }
