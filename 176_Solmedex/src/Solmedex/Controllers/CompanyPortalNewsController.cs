@@ -23,6 +23,12 @@ namespace Solmedex.Controllers
             return fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase) ? fullPath : null;
         }
 
+        private static bool IsImageFile(string fileName)
+        {
+            string ext = (System.IO.Path.GetExtension(fileName) ?? "").ToLowerInvariant();
+            return ext == ".jpg" || ext == ".jpeg" || ext == ".png" || ext == ".gif" || ext == ".bmp" || ext == ".webp";
+        }
+
         [Authorize(Roles = "Company")]
         public ActionResult Index(int PageIndex = 1)
         {
@@ -99,7 +105,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/News");
         }
 
         [Authorize(Roles = "Company")]
@@ -113,7 +119,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/News");
         }
 
         [Authorize(Roles = "Company")]
@@ -127,7 +133,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/News");
         }
 
         [ValidateInput(false)]
@@ -160,6 +166,10 @@ namespace Solmedex.Controllers
                     if (!System.IO.Directory.Exists(Server.MapPath(FolderPath)))
                     {
                         System.IO.Directory.CreateDirectory(Server.MapPath(FolderPath));
+                    }
+                    if (!IsImageFile(News_Image.FileName))
+                    {
+                        throw new Exception("فرمت فایل مجاز نیست.");
                     }
                     string fileName = "News" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(News_Image.FileName);
                     News_Image.SaveAs(Server.MapPath(FolderPath + "/" + fileName));
@@ -208,6 +218,10 @@ namespace Solmedex.Controllers
                         {
                             System.IO.Directory.CreateDirectory(Server.MapPath(FolderPath));
                         }
+                        if (!IsImageFile(Picture.FileName))
+                        {
+                            throw new Exception("فرمت فایل مجاز نیست.");
+                        }
                         counter++;
                         string fileName = DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + counter.ToString("000") + System.IO.Path.GetExtension(Picture.FileName);
                         Picture.SaveAs(Server.MapPath(FolderPath + "/" + fileName));
@@ -237,7 +251,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/News");
         }
 
         [Authorize(Roles = "Company")]
@@ -265,6 +279,10 @@ namespace Solmedex.Controllers
                     {
                         System.IO.Directory.CreateDirectory(Server.MapPath(FolderPath));
                     }
+                    if (!IsImageFile(NewsImage_Path.FileName))
+                    {
+                        throw new Exception("فرمت فایل مجاز نیست.");
+                    }
                     string fileName = "Album" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(NewsImage_Path.FileName);
                     NewsImage_Path.SaveAs(Server.MapPath(FolderPath + "/" + fileName));
                     model.NewsImage_Path = Folder + "/" + fileName;
@@ -279,7 +297,7 @@ namespace Solmedex.Controllers
             catch (Exception)
             {
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/News");
         }
     }
 }
