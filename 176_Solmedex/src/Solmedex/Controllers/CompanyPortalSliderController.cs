@@ -110,13 +110,19 @@ namespace Solmedex.Controllers
                     {
                         Directory.CreateDirectory(Server.MapPath(dirPath));
                     }
+                    if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }, Path.GetExtension(Slider_Image.FileName).ToLowerInvariant()) < 0)
+                    {
+                        TempData["Error"] = "فرمت فایل مجاز نیست.";
+                        return Redirect("/Company/Portal/Slider");
+                    }
                     string filename = "Slider" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + Path.GetExtension(Slider_Image.FileName);
                     Slider_Image.SaveAs(Server.MapPath(dirPath + "/" + filename));
                     Por_Slider_Item.Slider_Image = subDir + "/" + filename;
 
-                    if (System.IO.File.Exists(Server.MapPath("/Files/" + OldPicture)))
+                    string storedPicture = Slider_ID != "0" ? Por_Slider.SelectPor_Slider(Por_Slider_Item.Slider_ID).Slider_Image : null;
+                    if (!string.IsNullOrEmpty(storedPicture) && System.IO.File.Exists(Server.MapPath("/Files/" + storedPicture)))
                     {
-                        System.IO.File.Delete(Server.MapPath("/Files/" + OldPicture));
+                        System.IO.File.Delete(Server.MapPath("/Files/" + storedPicture));
                     }
                 }
 
