@@ -49,6 +49,8 @@ namespace Solmedex.Controllers
                 if (Record.Document.Cash_ID > 0)
                 {
                     Record.DetailsList = CashDetails.SelectAllCashDetails(ID, UserID);
+                    if (Record.DetailsList.Any())
+                    {
                     long MaxRow = Record.DetailsList.Max(x => x.CashDtl_Row);
                     CashDetails MaxDetails = Record.DetailsList.Where(x => x.CashDtl_Row == MaxRow).FirstOrDefault();
                     long workbookid = MaxDetails.CashDtl_WorkBook_Ref;
@@ -62,6 +64,7 @@ namespace Solmedex.Controllers
                     else
                     {
                         Record.WorkBookList = Csh_WorkBook.SelectAllCsh_WorkBookImportCheque(workbookid);
+                    }
                     }
                 }
                 if (Record.Document.Cash_Department_Ref != null && !UserDepartments.ExistsUserDepartment(UserID, Record.Document.Cash_Department_Ref.Value, BranchID))
