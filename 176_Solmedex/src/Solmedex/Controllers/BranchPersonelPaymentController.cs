@@ -37,7 +37,8 @@ namespace Solmedex.Controllers
                 model.AccountList = QuameTia.Csh_Account.SelectUser_Accounts(CompanyID, BranchID, User.Identity.Name);
                 QuameTia.Pub_Branch branch = QuameTia.Pub_Branch.SelectPub_Branch(BranchID);
                 Int32 startday = branch.Branch_PersonelPaymentStartDay;
-                DateTime day = (DateTime.Now.Day < startday) ? DateTime.Now.AddMonths(-1) : DateTime.Now;
+                System.Globalization.PersianCalendar pc = new System.Globalization.PersianCalendar();
+                DateTime day = (pc.GetDayOfMonth(DateTime.Now) < startday) ? pc.AddMonths(DateTime.Now, -1) : DateTime.Now;
                 DateTime startdate = GlobalFunctions.GetPersianStartDate(day, startday);
                 ViewBag.BeginDate = startdate;
                 ViewBag.EndDate = GlobalFunctions.GetPersianOneMonthLater(startdate);
