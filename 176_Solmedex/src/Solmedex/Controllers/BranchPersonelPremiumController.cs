@@ -43,7 +43,8 @@ namespace Solmedex.Controllers
                 // تعداد روز شروع دوره حقوق و مزایا
                 var PersonelPaymentStartDay = Pub_Branch.SelectPub_Branch(BranchID).Branch_PersonelPaymentStartDay;
                 // محاسبه تشخیص ماه جاري
-                var M_Date = DateTime.Now.Day < PersonelPaymentStartDay ? DateTime.Now.AddMonths(-1) : DateTime.Now;
+                var pc = new System.Globalization.PersianCalendar();
+                var M_Date = pc.GetDayOfMonth(DateTime.Now) < PersonelPaymentStartDay ? pc.AddMonths(DateTime.Now, -1) : DateTime.Now;
                 // محاسبه تاریخ شروع و پایان ماه جاري
                 DateTime CurrentDate = GlobalFunctions.GetPersianStartDate(M_Date, PersonelPaymentStartDay);
                 ViewBag.BeginDate = CurrentDate;
