@@ -51,7 +51,8 @@ namespace Solmedex.Controllers
                 QuameTia.Pub_Branch oBranch = QuameTia.Pub_Branch.SelectPub_Branch(BranchID);
                 int StartDay = oBranch.Branch_PersonelPaymentStartDay;
 
-                DateTime ActiveMonthBegin = DateTime.Now.Day < StartDay ? DateTime.Now.AddMonths(-1) : DateTime.Now; //ماه فعال بودن اطلاعات
+                System.Globalization.PersianCalendar pc = new System.Globalization.PersianCalendar();
+                DateTime ActiveMonthBegin = pc.GetDayOfMonth(DateTime.Now) < StartDay ? pc.AddMonths(DateTime.Now, -1) : DateTime.Now; //ماه فعال بودن اطلاعات
                 DateTime FromDate = QuameTia.GlobalFunctions.GetPersianStartDate(ActiveMonthBegin, StartDay);
                 ViewBag.BeginDate = FromDate;
                 ViewBag.EndDate = QuameTia.GlobalFunctions.GetPersianOneMonthLater(FromDate);
