@@ -195,6 +195,9 @@ namespace Solmedex.Tests
             Assert.Equal(box.Tafsily_ID, edited.DocumentDtl_Tafsily_Ref);
 
             Assert.Contains("تاریخ در بازه تعریف شده سال مالی قرار ندارد", user.Post("/Branch/Accounting/Document/Register", "Document_ID", "0", "Document_Date", "1404/02/01", "Document_Des", "x", "Document_Type", "0", "returnUrl", "/Branch/Result"));
+            var year = Pub_Year.SelectPub_Year(user.YearID);   // the year's first and last days are in it
+            foreach (DateTime day in new[] { year.Year_BeginDate, year.Year_EndDate })
+                Assert.Contains("سند ثبت شد.", user.Post("/Branch/Accounting/Document/Register", "Document_ID", "0", "Document_Date", GlobalFunctions.PersianDate(day), "Document_Des", "x", "Document_Type", "0", "returnUrl", "/Branch/Result"));
         });
 
         [Fact]
@@ -308,6 +311,8 @@ namespace Solmedex.Tests
             Assert.Equal(new[] { box, income }, lines.Select(l => l.DocumentDtl_Coding_Ref));
             Assert.Equal("شهریه", lines[0].DocumentDtl_Des);
             Assert.Contains("سند شماره 7: سند ثبت شده است", user.Post("/Branch/Accounting/Cash/Register", post));
+            post[7] = GlobalFunctions.PersianDate(Pub_Year.SelectPub_Year(user.YearID).Year_EndDate);   // the year's last day is in it
+            Assert.Contains("سند شماره 7: سند ثبت شده است", user.Post("/Branch/Accounting/Cash/Register", post));
         });
 
         [Fact]
@@ -341,6 +346,16 @@ namespace Solmedex.Tests
             Assert.Equal(new[] { wage, fine, payable }, lines.Select(l => l.DocumentDtl_Coding_Ref));
             Assert.Equal(new[] { 1000m, -150m, -850m }, lines.Select(l => l.DocumentDtl_Price));
             Assert.Contains(": سند ثبت شده است", user.Post("/Branch/Accounting/PersonelPayment/Register", post));
+            post[7] = GlobalFunctions.PersianDate(Pub_Year.SelectPub_Year(user.YearID).Year_BeginDate);   // the year's first day is in it
+            Assert.Contains(": سند ثبت شده است", user.Post("/Branch/Accounting/PersonelPayment/Register", post));
+            // The page's default period starts on the branch's start day of this Persian month, or of the one before while
+            // today's Persian day is short of it: a start day the Gregorian day of month puts on the other side of today.
+            var pc = new System.Globalization.PersianCalendar();
+            int today = pc.GetDayOfMonth(DateTime.Now), start = Math.Max(today, DateTime.Now.Day);
+            Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = @p1 where Branch_ID = @p0", b, start);
+            DateTime month = today < start ? pc.AddMonths(DateTime.Now, -1) : DateTime.Now;
+            string from = pc.GetYear(month).ToString("0000") + "/" + pc.GetMonth(month).ToString("00") + "/" + Math.Min(start, pc.GetDaysInMonth(pc.GetYear(month), pc.GetMonth(month))).ToString("00");
+            Assert.Contains("name=\"FromDate\" value=\"" + from + "\"", user.Get("/Branch/Accounting/PersonelPayment"));
         });
 
         [Fact]
@@ -390,14 +405,14 @@ namespace Solmedex.Tests
             Sql("insert into Str_DocumentDtl (DocumentDtl_Document_Ref, DocumentDtl_Count, DocumentDtl_UnitPrice, DocumentDtl_Discount) values (@p0, 2, 500, 100)", invoice);
             Assert.Equal(920m, Documents.SelectDocumentPrices(invoice).Document_FinalPrice);
             Assert.Contains("فروش کتاب", user.Get("/Branch/Accounting/Invoice"));
-            string html = user.Post("/Branch/Accounting/Invoice/Register", "Invoice_ID", invoice.ToString(), "RegisterType", "New", "NewDocType", "Group", "Document_Date", "1403/07/02");
+            string html = user.Send("/Branch/Accounting/Invoice", "/Branch/Accounting/Invoice/Register", "Invoice_ID", invoice.ToString(), "RegisterType", "New", "NewDocType", "Group", "Document_Date", "1403/07/02");
             Assert.Contains("فاکتور فروش کد 41: سرفصل فروش یافت نشد.", html);
             Assert.Equal(0, Acc_DocumentDtl.SelectAllAcc_DocumentDtlCount(Acc_Document.SelectAcc_DocumentByNumber(user.YearID, 1, user.CompanyID, user.BranchID).Document_ID));
             // A charge place of the seeded sale type (ACCTYPE_FREE_EXPORT_CODING) names the sale's codes.
             long sale = Code(user, null, 6, "فروش", user.BranchID), debtor = Code(user, null, 1, "بدهکاران", user.BranchID);
             string type = Pub_ChargeType.SelectAllPub_ChargeType().Single(t => t.ChargeType_LName == "ACCTYPE_FREE_EXPORT_CODING").ChargeType_ID.ToString();
             user.Send("/Branch/ChargePlace", "/Branch/ChargePlace/Register", "ChargePlace_Name", "فروش", "ChargePlace_ChargeType_Ref", type, "ChargePlace_Coll", "6", "ChargePlace_Mutual_Coll", "1");
-            Assert.Contains("فاکتور فروش کد 41: سند ثبت شد", user.Post("/Branch/Accounting/Invoice/Register", "Invoice_ID", invoice.ToString(), "RegisterType", "New", "NewDocType", "Group", "Document_Date", "1403/07/02"));
+            Assert.Contains("فاکتور فروش کد 41: سند ثبت شد", user.Send("/Branch/Accounting/Invoice", "/Branch/Accounting/Invoice/Register", "Invoice_ID", invoice.ToString(), "RegisterType", "New", "NewDocType", "Group", "Document_Date", "1403/07/02"));
             var lines = Acc_DocumentDtl.SelectAllAcc_DocumentDtl(1, 10, Acc_Document.SelectAcc_DocumentByNumber(user.YearID, 2, user.CompanyID, user.BranchID).Document_ID);
             Assert.Equal(new[] { debtor, sale }, lines.Select(l => l.DocumentDtl_Coding_Ref));
             Assert.Equal(new[] { 920m, -920m }, lines.Select(l => l.DocumentDtl_Price));

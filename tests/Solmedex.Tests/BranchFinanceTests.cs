@@ -356,6 +356,14 @@ namespace Solmedex.Tests
             user.Send("/Branch/PersonelPremium?FromDate=1403/01/01&ToDate=1403/12/29", "/Branch/PersonelPremium/Register", "=PersonelPremium_ID", premium.ToString(),
                 "DetailsDelete", string.Join(",", lines.Select(x => x.PersonelPremiumDtl_ID)));   // the edit row's lines, each ticked for deletion
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/PersonelPremium/Delete/" + premium + "?returnUrl=/Branch/PersonelPremium")));
+            // The page's default period starts on the branch's start day of this Persian month, or of the one before while
+            // today's Persian day is short of it: a start day the Gregorian day of month puts on the other side of today.
+            var pc = new System.Globalization.PersianCalendar();
+            int today = pc.GetDayOfMonth(DateTime.Now), start = Math.Max(today, DateTime.Now.Day);
+            Sql("update Pub_Branch set Branch_PersonelPaymentStartDay = @p1 where Branch_ID = @p0", user.BranchID, start);
+            DateTime month = today < start ? pc.AddMonths(DateTime.Now, -1) : DateTime.Now;
+            string from = pc.GetYear(month).ToString("0000") + "/" + pc.GetMonth(month).ToString("00") + "/" + Math.Min(start, pc.GetDaysInMonth(pc.GetYear(month), pc.GetMonth(month))).ToString("00");
+            Assert.Contains("name=\"FromDate\" value=\"" + from + "\"", user.Get("/Branch/PersonelPremium"));
         }, type, begin, end, counted);
         [Fact]
         public void PayIsTheStatementAndPremiumsOfThePeriod() => SignedIn.Run(() =>
@@ -507,6 +515,10 @@ namespace Solmedex.Tests
             Assert.Equal("اطلاعات ثبت شد.", Said(after));
             long row = Sql("select CashDtl_ID from Csh_CashDtl where CashDtl_Cash_Ref = @p0 and CashDtl_Row = 2", cash);
             Assert.Contains("/Branch/Document/WorkBook/Delete/" + row + "?", after);
+            // Another user of the branch has none of its rows: its work-book pages open without an error.
+            var other = SignedIn.As("Branch", user.BranchID);
+            foreach (string kind in new[] { "Bank", "Cash" })
+                Assert.DoesNotContain("class=\"error\"", other.Get("/Branch/Document/" + kind + "/WorkBook/" + cash));
             Assert.Equal("ابتدا عملکرد ها را حذف کنید", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=" + back)));
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Document/WorkBook/Delete/" + row + "?returnUrl=" + back)));
             Assert.Equal("اطلاعات حذف شد.", Said(user.Get("/Branch/Document/Delete/" + cash + "?returnUrl=" + back)));
