@@ -92,10 +92,10 @@ namespace Solmedex.Controllers
                     }
                     if (RegisterType == "New")
                     {
-                        // Both bounds are exclusive, so a date equal to the year's first or last
-                        // day is rejected. Only a new document is checked; an existing document
+                        // Both bounds are inclusive, so a date equal to the year's first or last
+                        // day is accepted. Only a new document is checked; an existing document
                         // keeps its own date.
-                        if (TYear.Year_BeginDate >= DocDate || TYear.Year_EndDate <= DocDate)
+                        if (TYear.Year_BeginDate > DocDate || TYear.Year_EndDate < DocDate)
                         {
                             TempData["Error"] = "تاریخ در بازه تعریف شده سال مالی قرار ندارد";
                             return Redirect("/Branch/Result");
