@@ -86,7 +86,7 @@ namespace Solmedex.Controllers
 
                     if (RegisterType == "New")
                     {
-                        if(Year.Year_BeginDate >= DocDate || Year.Year_EndDate <= DocDate)
+                        if(Year.Year_BeginDate > DocDate || Year.Year_EndDate < DocDate)
                         {
                             TempData["Error"] = "تاریخ در بازه تعریف شده سال مالی قرار ندارد";
                             return Redirect("/Company/Result");
