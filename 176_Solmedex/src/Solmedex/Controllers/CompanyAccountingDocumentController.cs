@@ -171,7 +171,7 @@ namespace Solmedex.Controllers
                 document.Document_Type = Int32.Parse(Document_Type);
                 document.Document_Date = GlobalFunctions.ConvertPersianDate(Document_Date);
 
-                if (year.Year_BeginDate >= document.Document_Date || year.Year_EndDate <= document.Document_Date)
+                if (year.Year_BeginDate > document.Document_Date || year.Year_EndDate < document.Document_Date)
                 {
                     TempData["Error"] = "تاریخ در بازه تعریف شده سال مالی قرار ندارد";
                     return Redirect(LocalUrl(returnUrl));
@@ -245,7 +245,7 @@ namespace Solmedex.Controllers
                 document.Document_Year_No = year.Year_No;
                 document.Document_Number = Int32.Parse(Document_Number);
 
-                if (year.Year_BeginDate >= document.Document_Date || year.Year_EndDate <= document.Document_Date)
+                if (year.Year_BeginDate > document.Document_Date || year.Year_EndDate < document.Document_Date)
                 {
                     TempData["Error"] = "تاریخ در بازه تعریف شده سال مالی قرار ندارد";
                     return Redirect(LocalUrl(returnUrl));
