@@ -62,7 +62,7 @@ namespace Solmedex.Controllers
 
                     if (RegisterType == "New")
                     {
-                        if (py.Year_BeginDate >= dt || py.Year_EndDate <= dt)
+                        if (py.Year_BeginDate > dt || py.Year_EndDate < dt)
                         {
                             TempData["Error"] = "تاریخ در بازه تعریف شده سال مالی قرار ندارد";
                             return Redirect("/Company/Result");
