@@ -67,7 +67,7 @@ namespace Solmedex.Controllers
 
                     if (RegisterType == "New")
                     {
-                        if (objPub_Year.Year_BeginDate >= Document_DateD || objPub_Year.Year_EndDate <= Document_DateD)
+                        if (objPub_Year.Year_BeginDate > Document_DateD || objPub_Year.Year_EndDate < Document_DateD)
                         {
                             TempData["Error"] = "تاریخ در بازه تعریف شده سال مالی قرار ندارد";
                             return Redirect("/Company/Result");
