@@ -95,44 +95,8 @@ public partial class Reseller_Registration : System.Web.UI.Page
         }
         if ((ddlTerms.SelectedIndex > -1) && (ddlLevel.Items.Count > 0))
         {
-            System.Int32 levelID = Convert.ToInt32(ddlLevel.Items[0].Value);
-            ViewState["LevelName"] = ddlLevel.Items[0].Text;
             ViewState["TermCode"] = ddlTerms.SelectedValue;
-
-            SqlConnection cnn = new SqlConnection(
-            WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString);
-
-            SqlCommand cmd = new SqlCommand("GetClassesForRegisterationCountReseller", cnn);
-            cmd.CommandType = CommandType.StoredProcedure;
-            cmd.CommandTimeout = 0;
-            cmd.Parameters.AddWithValue("@TermCode", ViewState["TermCode"]);
-            cmd.Parameters.AddWithValue("@SchoolID", SchoolID);
-            cmd.Parameters.AddWithValue("@levelID", levelID);
-            cmd.Parameters.AddWithValue("@ClassType", "");
-            cmd.Parameters.AddWithValue("@SepSex", 1);
-            cmd.Parameters.AddWithValue("@GroupID", ddlGroup.SelectedValue);
-
-            try
-            {
-                cnn.Open();
-                SqlDataReader rd = cmd.ExecuteReader();
-                if (rd.Read())
-                {
-                    if (!rd.IsDBNull(0))
-                    {
-                        ViewState["TotalRecords"] = Convert.ToInt32(rd[0]);
-                    }
-                }
-                rd.Close();
-                ViewState["PageIndex"] = 1;
-                LoadClasses();
-            }
-            catch (Exception ex)
-            {
-                Response.Write(ex.Message);
-            }
-            cnn.Close();
-
+            ddlLevel_SelectedIndexChanged(null, EventArgs.Empty);
         }
     }
 
@@ -431,44 +395,8 @@ public partial class Reseller_Registration : System.Web.UI.Page
 
         if ((ddlTerms.SelectedIndex > -1) && (ddlLevel.Items.Count > 0))
         {
-            System.Int32 levelID = Convert.ToInt32(ddlLevel.Items[0].Value);
-            ViewState["LevelName"] = ddlLevel.Items[0].Text;
             ViewState["TermCode"] = ddlTerms.SelectedValue;
-
-            SqlConnection cnn = new SqlConnection(
-            WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString);
-
-            SqlCommand cmd = new SqlCommand("GetClassesForRegisterationCountReseller", cnn);
-            cmd.CommandType = CommandType.StoredProcedure;
-            cmd.CommandTimeout = 0;
-            cmd.Parameters.AddWithValue("@TermCode", ViewState["TermCode"]);
-            cmd.Parameters.AddWithValue("@SchoolID", SchoolID);
-            cmd.Parameters.AddWithValue("@levelID", levelID);
-            cmd.Parameters.AddWithValue("@ClassType", "");
-            cmd.Parameters.AddWithValue("@SepSex", 1);
-            cmd.Parameters.AddWithValue("@GroupID", ddlGroup.SelectedValue);
-
-            try
-            {
-                cnn.Open();
-                SqlDataReader rd = cmd.ExecuteReader();
-                if (rd.Read())
-                {
-                    if (!rd.IsDBNull(0))
-                    {
-                        ViewState["TotalRecords"] = Convert.ToInt32(rd[0]);
-                    }
-                }
-                rd.Close();            
-                ViewState["PageIndex"] = 1;
-                LoadClasses();
-            }
-            catch (Exception ex)
-            {
-                Response.Write(ex.Message);
-            }
-            cnn.Close();
-
+            ddlLevel_SelectedIndexChanged(null, EventArgs.Empty);
         }
     }
     private bool isStudentRegisteredInClass(string NCode)
