@@ -74,7 +74,7 @@ namespace Solmedex.Controllers
 
                 string TermID = null;
                 // Here both "" and "0" mean no term filter. The Tag, Sms, Message and Excel
-                // actions treat only "" as no filter and pass "0" on as a term.
+                // actions treat them the same way.
                 if (Class_Term_Ref != "" && Class_Term_Ref != "0")
                     TermID = Class_Term_Ref;
 
@@ -103,11 +103,11 @@ namespace Solmedex.Controllers
                     TeacherID = long.Parse(Class_Teacher_Ref);
 
                 int? SexID = null;
-                if (Class_Sex != "0")
+                if (Class_Sex != "0" && Class_Sex != "")
                     SexID = int.Parse(Class_Sex);
 
                 byte? CustomerSexID = null;
-                if (Customer_Sex != "0")
+                if (Customer_Sex != "0" && Customer_Sex != "")
                     CustomerSexID = byte.Parse(Customer_Sex);
 
                 bool? IsCanceled = null;
@@ -251,7 +251,7 @@ namespace Solmedex.Controllers
                     DepartmentID = long.Parse(Class_Department_Ref);
 
                 string TermID = null;
-                if (Class_Term_Ref != "")
+                if (Class_Term_Ref != "" && Class_Term_Ref != "0")
                     TermID = Class_Term_Ref;
 
                 long? CourseGroupID = null;
@@ -279,11 +279,11 @@ namespace Solmedex.Controllers
                     TeacherID = long.Parse(Class_Teacher_Ref);
 
                 int? SexID = null;
-                if (Class_Sex != "0")
+                if (Class_Sex != "0" && Class_Sex != "")
                     SexID = int.Parse(Class_Sex);
 
                 byte? CustomerSexID = null;
-                if (Customer_Sex != "0")
+                if (Customer_Sex != "0" && Customer_Sex != "")
                     CustomerSexID = byte.Parse(Customer_Sex);
 
                 bool? IsCanceled = null;
@@ -390,7 +390,7 @@ namespace Solmedex.Controllers
                     DepartmentID = long.Parse(Class_Department_Ref);
 
                 string TermID = null;
-                if (Class_Term_Ref != "")
+                if (Class_Term_Ref != "" && Class_Term_Ref != "0")
                     TermID = Class_Term_Ref;
 
                 long? CourseGroupID = null;
@@ -418,11 +418,11 @@ namespace Solmedex.Controllers
                     TeacherID = long.Parse(Class_Teacher_Ref);
 
                 int? SexID = null;
-                if (Class_Sex != "0")
+                if (Class_Sex != "0" && Class_Sex != "")
                     SexID = int.Parse(Class_Sex);
 
                 byte? CustomerSexID = null;
-                if (Customer_Sex != "0")
+                if (Customer_Sex != "0" && Customer_Sex != "")
                     CustomerSexID = byte.Parse(Customer_Sex);
 
                 bool? IsCanceled = null;
@@ -536,7 +536,7 @@ namespace Solmedex.Controllers
                     DepartmentID = long.Parse(Class_Department_Ref);
 
                 string TermID = null;
-                if (Class_Term_Ref != "")
+                if (Class_Term_Ref != "" && Class_Term_Ref != "0")
                     TermID = Class_Term_Ref;
 
                 long? CourseGroupID = null;
@@ -564,11 +564,11 @@ namespace Solmedex.Controllers
                     TeacherID = long.Parse(Class_Teacher_Ref);
 
                 int? SexID = null;
-                if (Class_Sex != "0")
+                if (Class_Sex != "0" && Class_Sex != "")
                     SexID = int.Parse(Class_Sex);
 
                 byte? CustomerSexID = null;
-                if (Customer_Sex != "0")
+                if (Customer_Sex != "0" && Customer_Sex != "")
                     CustomerSexID = byte.Parse(Customer_Sex);
 
                 bool? IsCanceled = null;
@@ -662,7 +662,7 @@ namespace Solmedex.Controllers
                     DepartmentID = long.Parse(Class_Department_Ref);
 
                 string TermID = null;
-                if (Class_Term_Ref != "")
+                if (Class_Term_Ref != "" && Class_Term_Ref != "0")
                     TermID = Class_Term_Ref;
 
                 long? CourseGroupID = null;
@@ -690,11 +690,11 @@ namespace Solmedex.Controllers
                     TeacherID = long.Parse(Class_Teacher_Ref);
 
                 int? SexID = null;
-                if (Class_Sex != "0")
+                if (Class_Sex != "0" && Class_Sex != "")
                     SexID = int.Parse(Class_Sex);
 
                 byte? CustomerSexID = null;
-                if (Customer_Sex != "0")
+                if (Customer_Sex != "0" && Customer_Sex != "")
                     CustomerSexID = byte.Parse(Customer_Sex);
 
                 bool? IsCanceled = null;
