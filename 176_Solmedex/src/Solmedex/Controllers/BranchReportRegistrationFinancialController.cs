@@ -90,8 +90,7 @@ namespace Solmedex.Controllers
                 {
                     department_Ref = long.Parse(Class_Department_Ref);
                 }
-                // Here both "" and "0" mean no term filter. Sms, Message and Excel only treat ""
-                // that way, so a "0" there is passed on as a term value.
+                // Here, as in Sms, Message and Excel, both "" and "0" mean no term filter.
                 string term_Ref = null;
                 if (Class_Term_Ref != "" && Class_Term_Ref != "0")
                 {
@@ -128,12 +127,12 @@ namespace Solmedex.Controllers
                     teacher_Ref = long.Parse(Class_Teacher_Ref);
                 }
                 int? class_Sex = null;
-                if (Class_Sex != "0")
+                if (Class_Sex != "0" && Class_Sex != "")
                 {
                     class_Sex = int.Parse(Class_Sex);
                 }
                 byte? customer_Sex = null;
-                if (Customer_Sex != "0")
+                if (Customer_Sex != "0" && Customer_Sex != "")
                 {
                     customer_Sex = byte.Parse(Customer_Sex);
                 }
@@ -289,7 +288,7 @@ namespace Solmedex.Controllers
                     department_Ref = long.Parse(Class_Department_Ref);
                 }
                 string term_Ref = null;
-                if (Class_Term_Ref != "")
+                if (Class_Term_Ref != "" && Class_Term_Ref != "0")
                 {
                     term_Ref = Class_Term_Ref;
                 }
@@ -324,12 +323,12 @@ namespace Solmedex.Controllers
                     teacher_Ref = long.Parse(Class_Teacher_Ref);
                 }
                 int? class_Sex = null;
-                if (Class_Sex != "0")
+                if (Class_Sex != "0" && Class_Sex != "")
                 {
                     class_Sex = int.Parse(Class_Sex);
                 }
                 byte? customer_Sex = null;
-                if (Customer_Sex != "0")
+                if (Customer_Sex != "0" && Customer_Sex != "")
                 {
                     customer_Sex = byte.Parse(Customer_Sex);
                 }
@@ -441,7 +440,7 @@ namespace Solmedex.Controllers
                     department_Ref = long.Parse(Class_Department_Ref);
                 }
                 string term_Ref = null;
-                if (Class_Term_Ref != "")
+                if (Class_Term_Ref != "" && Class_Term_Ref != "0")
                 {
                     term_Ref = Class_Term_Ref;
                 }
@@ -476,12 +475,12 @@ namespace Solmedex.Controllers
                     teacher_Ref = long.Parse(Class_Teacher_Ref);
                 }
                 int? class_Sex = null;
-                if (Class_Sex != "0")
+                if (Class_Sex != "0" && Class_Sex != "")
                 {
                     class_Sex = int.Parse(Class_Sex);
                 }
                 byte? customer_Sex = null;
-                if (Customer_Sex != "0")
+                if (Customer_Sex != "0" && Customer_Sex != "")
                 {
                     customer_Sex = byte.Parse(Customer_Sex);
                 }
@@ -573,7 +572,7 @@ namespace Solmedex.Controllers
                     department_Ref = long.Parse(Class_Department_Ref);
                 }
                 string term_Ref = null;
-                if (Class_Term_Ref != "")
+                if (Class_Term_Ref != "" && Class_Term_Ref != "0")
                 {
                     term_Ref = Class_Term_Ref;
                 }
@@ -608,12 +607,12 @@ namespace Solmedex.Controllers
                     teacher_Ref = long.Parse(Class_Teacher_Ref);
                 }
                 int? class_Sex = null;
-                if (Class_Sex != "0")
+                if (Class_Sex != "0" && Class_Sex != "")
                 {
                     class_Sex = int.Parse(Class_Sex);
                 }
                 byte? customer_Sex = null;
-                if (Customer_Sex != "0")
+                if (Customer_Sex != "0" && Customer_Sex != "")
                 {
                     customer_Sex = byte.Parse(Customer_Sex);
                 }
