@@ -258,11 +258,11 @@ namespace Solmedex.Controllers
 
         /// <summary>
         /// Builds an .xlsx of every row matching the same filters as Data. Report_Type selects
-        /// totals or line items in the same way. On any failure the catch leaves ms as the empty
-        /// stream created first, and that stream is still sent as Sale.xlsx.
+        /// totals or line items in the same way. On any failure the report page shows the error
+        /// and no file is sent.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Document_DocumentKind_Ref = "3,27", string Document_Department_Ref = "0", string Document_Term_Ref = "0", string Class_Course_Ref = "0", string Document_Storage_Ref = "0", string Stuff_StuffGroup_Ref = "0", string DocumentDtl_Stuff_Ref = "0", string Document_Customer_Ref = "0", string Document_DateFrom = "", string Document_DateTo = "", string Document_NumberFrom = "", string Document_NumberTo = "", string Document_Description = "", string Report_Type = "General", string Invoice_Remain = "")
+        public ActionResult Excel(string Document_DocumentKind_Ref = "3,27", string Document_Department_Ref = "0", string Document_Term_Ref = "0", string Class_Course_Ref = "0", string Document_Storage_Ref = "0", string Stuff_StuffGroup_Ref = "0", string DocumentDtl_Stuff_Ref = "0", string Document_Customer_Ref = "0", string Document_DateFrom = "", string Document_DateTo = "", string Document_NumberFrom = "", string Document_NumberTo = "", string Document_Description = "", string Report_Type = "General", string Invoice_Remain = "")
         {
 
             // Starts empty, so there is always a stream to return, even when nothing below runs.
@@ -411,7 +411,7 @@ namespace Solmedex.Controllers
                         }
                         // Unit price 12.50 with count 4 gives 50.00. Count is converted to Int32,
                         // so a fractional count is rounded before multiplying. A null price or
-                        // count throws, and the export falls to the empty-stream catch.
+                        // count throws, and the export fails.
                         dr["Price"] = Convert.ToDecimal(dr["DocumentDtl_UnitPrice"]) * Convert.ToInt32(dr["DocumentDtl_Count"]);
                     }
 
@@ -435,12 +435,14 @@ namespace Solmedex.Controllers
 
 
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
             // The content type and file name are fixed. The name ends in .xlsx whatever the stream
-            // holds, including the empty stream after a failure.
+            // holds.
             return File(ms, "application/ms-excel", "Sale.xlsx");
         }
     }
