@@ -293,7 +293,7 @@ namespace Solmedex.Controllers
                 foreach (BranchCustomer customer in BranchCustomer.SelectAllBranchCustomerReport(1, int.MaxValue, ref iPageCount, branchId, 1, customerGroupId, customerBranchRelReagentRef, customerBranchRelVisitorRef, customerBranchRelOrganizationRef, customerBranchRelCode, customerBranchRelMarketingTypeRef, customerFName, customerLName, customerBirthDayFrom, customerBirthDayTo, customerSex, customerMarriageType, customerDescription, customerAddress, customerCountryRef, customerReligionRef, customerProvinceRef, customerCityRef, customerRegDateFrom, customerRegDateTo, customerEducationStatus, customerDiplomaRef, customerEducationRef, customerUniversity, customerDiplomaYear, customerAverage, customerJobRef, customerJobPlaceName, customerJobPlaceType, customerJobUnit, customerJobDeanery, customerJobHistory, customerJobEmail, customerJobAddress, customerActive, customerTagRelTagRef, classDepartmentRef, classTermRef, studentHasClass))
                 {
                     var user = Membership.GetUser(customer.Customer_UserID);
-                    if (user != null) customer.Customer_Password = user.GetPassword();
+                    if (user != null) customer.Customer_Password = string.Empty;
 
                     string smsText = Sms_Field.ReplaceFields(smsTypeId, Sms_Text, customer);
                     foreach (CustomerPhone phone in CustomerPhone.SelectAllCustomerPhone(customer.Customer_ID))
@@ -409,7 +409,7 @@ namespace Solmedex.Controllers
                     if (customer.Customer_UserID != Guid.Empty)
                     {
                         var user = Membership.GetUser(customer.Customer_UserID);
-                        if (user != null) customer.Customer_Password = user.GetPassword();
+                        if (user != null) customer.Customer_Password = string.Empty;
 
                         Messages.SendMessage(Sms_Field.ReplaceFields(smsTypeId, Message_Body, customer), companyId, branchId, Message_Subject, Message_Sender_User_UserID, customer.Customer_UserID, Message_Attachment_Ref);
                     }
