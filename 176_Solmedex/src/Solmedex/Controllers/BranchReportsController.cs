@@ -32,13 +32,20 @@ namespace Solmedex.Controllers
                 #endregion
 
                 long _CompanyID = 0;
+                long _BranchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
                     var _WorkLogin = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(_WorkLogin["CompanyID"])) _CompanyID = long.Parse(_WorkLogin["CompanyID"]);
+                    if (!string.IsNullOrEmpty(_WorkLogin["BranchID"])) _BranchID = long.Parse(_WorkLogin["BranchID"]);
                 }
 
                 var _Report = QuameTia.Pub_Report.SelectPub_Report(ID);
+                if (_Report.Report_Company_Ref != _CompanyID || _Report.Report_Branch_Ref != _BranchID || _Report.Report_Locked == true)
+                {
+                    TempData["Error"] = "دسترسی به این گزارش وجود ندارد.";
+                    return Redirect("/Branch/Reports/Data/" + _ReportType);
+                }
                 if (System.IO.File.Exists(Server.MapPath("/Mrt/" + _CompanyID + _Report.Report_File))) System.IO.File.Delete(Server.MapPath("/Mrt/" + _CompanyID + _Report.Report_File));
 
                 _ReportType = _Report.Report_Type.ToString();
@@ -119,6 +126,21 @@ namespace Solmedex.Controllers
 
                 if (Report_ID != "0")
                 {
+                    long _CompanyID = 0;
+                    long _BranchID = 0;
+                    if (Request.Cookies["Solmedex"] != null)
+                    {
+                        var _WorkLogin = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                        if (!string.IsNullOrEmpty(_WorkLogin["CompanyID"])) _CompanyID = long.Parse(_WorkLogin["CompanyID"]);
+                        if (!string.IsNullOrEmpty(_WorkLogin["BranchID"])) _BranchID = long.Parse(_WorkLogin["BranchID"]);
+                    }
+
+                    if (Data.Report_Company_Ref != _CompanyID || Data.Report_Branch_Ref != _BranchID)
+                    {
+                        TempData["Error"] = "دسترسی به این گزارش وجود ندارد.";
+                        return Redirect("/Branch/Reports/Data/" + Report_Type);
+                    }
+
                     Pub_Report.UpdatePub_Report(Data);
                 }
                 else
