@@ -112,6 +112,8 @@ namespace Solmedex.Controllers
             RequestCommentModel Model = new RequestCommentModel();
             try
             {
+                if (!IsBranchRequest(ID))
+                    throw new UnauthorizedAccessException();
                 Model.Data = Req_Request.SelectReq_Request(ID);
                 Model.CommentList = Req_RequestComment.SelectAllReq_RequestComment(ID);
             }
@@ -171,6 +173,8 @@ namespace Solmedex.Controllers
             try
             {
                 Req_RequestRefer Record = new Req_RequestRefer();
+                if (!IsBranchRequest(long.Parse(Request_ID)))
+                    throw new UnauthorizedAccessException();
                 Record.RequestRefer_RequestType_Ref = long.Parse(Request_RequestType_Ref);
                 Record.RequestRefer_Request_Ref = long.Parse(Request_ID);
                 Req_RequestRefer.InsertReq_RequestRefer(ref Record);
@@ -207,6 +211,8 @@ namespace Solmedex.Controllers
                 }
                 //درخواست
                 Req_Request Record = Req_Request.SelectReq_Request(ID);                
+                if (!IsBranchRequest(ID))
+                    throw new UnauthorizedAccessException();
                 Record.Request_RequestStatus_Ref = 5;
                 Record.Request_CompletedUser_Ref = UserID;
                 Record.Request_CompletedDate = DateTime.Now;
@@ -232,6 +238,8 @@ namespace Solmedex.Controllers
             {
                 //درخواست
                 Req_Request Record = Req_Request.SelectReq_Request(ID);
+                if (!IsBranchRequest(ID))
+                    throw new UnauthorizedAccessException();
                 Record.Request_RequestStatus_Ref = 6;
                 //آخرین اقدام گر
                 Record.Request_CompletedUser_Ref = null;
@@ -246,6 +254,17 @@ namespace Solmedex.Controllers
             return RedirectToLocal(returnUrl);
         }
         #endregion
+        private bool IsBranchRequest(long ID)
+        {
+            long BranchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(Cookie["BranchID"]))
+                    BranchID = long.Parse(Cookie["BranchID"]);
+            }
+            return Req_Request.SelectReq_Request(ID).Request_Branch_Ref == BranchID;
+        }
         private RedirectResult RedirectToLocal(string returnUrl)
         {
             if (Url.IsLocalUrl(returnUrl))
