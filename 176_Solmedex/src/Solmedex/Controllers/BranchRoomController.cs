@@ -52,6 +52,15 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long _BranchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var _WorkLogin = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(_WorkLogin["BranchID"])) _BranchID = long.Parse(_WorkLogin["BranchID"]);
+                }
+                if (!Pub_Room.SelectAllPub_Room(_BranchID).Any(r => r.Room_ID == ID))
+                    return Redirect("/Branch/Room");
+
                 #region Check Can Delete
 
                 string Error = QuameTia.Pub_Room.CanDeleteRoom(ID);
@@ -150,7 +159,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Url.IsLocalUrl(returnUrl) ? Redirect(returnUrl) : Redirect("/Branch/Room");
         }
 
         [Authorize(Roles = "Branch")]
@@ -171,7 +180,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Url.IsLocalUrl(returnUrl) ? Redirect(returnUrl) : Redirect("/Branch/Room");
         }
     }
 }
