@@ -235,6 +235,7 @@ namespace Solmedex.Controllers
                                      HttpPostedFileBase Cash_Picture = null,
                                      string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/Salary";
             try
             {
                 long BranchID = 0;
@@ -350,13 +351,19 @@ namespace Solmedex.Controllers
                             return Redirect(returnUrl);
                         }
 
+                        string extension = (System.IO.Path.GetExtension(Cash_Picture.FileName) ?? "").ToLowerInvariant();
+                        if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".pdf" }.Contains(extension))
+                        {
+                            TempData["Error"] = "فرمت فایل " + Cash_Picture.FileName + " مجاز نیست";
+                            return Redirect(returnUrl);
+                        }
                         string filePath = System.DateTime.Now.Year.ToString() + "/" + System.DateTime.Now.Month.ToString("00") + "/" + System.DateTime.Now.Day.ToString("00");
                         string serverPath = "/Files/" + filePath;
                         if (!System.IO.Directory.Exists(Server.MapPath(serverPath)))
                         {
                             System.IO.Directory.CreateDirectory(Server.MapPath(serverPath));
                         }
-                        string fileName = "Cash" + System.DateTime.Now.Hour.ToString("00") + System.DateTime.Now.Minute.ToString("00") + System.DateTime.Now.Second.ToString("00") + System.DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(Cash_Picture.FileName);
+                        string fileName = "Cash" + System.DateTime.Now.Hour.ToString("00") + System.DateTime.Now.Minute.ToString("00") + System.DateTime.Now.Second.ToString("00") + System.DateTime.Now.Millisecond.ToString("000") + extension;
                         Cash_Picture.SaveAs(Server.MapPath(serverPath + "/" + fileName));
                         Payment.Cash_Picture = filePath + "/" + fileName;
                         if (System.IO.File.Exists(MapFilesPath(OldPicture)))
@@ -471,6 +478,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/Salary";
             try
             {
                 QuameTia.CashPaymentCredit Payment = QuameTia.CashPaymentCredit.SelectCashPaymentCredit(ID, null, null);
@@ -829,6 +837,7 @@ namespace Solmedex.Controllers
                                             string HonestyDoc_ReturnDate = "",
                                             string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/Salary";
             try
             {
                 QuameTia.Edu_HonestyDoc honestyDoc = QuameTia.Edu_HonestyDoc.SelectEdu_HonestyDoc(long.Parse(HonestyDoc_ID));
@@ -854,6 +863,7 @@ namespace Solmedex.Controllers
         public RedirectResult HonestyDelete(long ID = 0,
                                          string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/Salary";
             try
             {
                 QuameTia.Edu_HonestyDoc.DeleteEdu_HonestyDoc(ID);
