@@ -160,6 +160,19 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long BranchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var cookies = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookies["BranchID"]))
+                    {
+                        BranchID = long.Parse(cookies["BranchID"]);
+                    }
+                }
+                if (!SmsTemplate.SelectAllSmsTemplate(null, BranchID, null, null).Exists(t => t.Template_ID == ID))
+                {
+                    throw new Exception("Access denied.");
+                }
                 Sms_Template.DeleteSms_Template(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
@@ -199,6 +212,10 @@ namespace Solmedex.Controllers
                 }
                 else
                 {
+                    if (!SmsTemplate.SelectAllSmsTemplate(null, BranchID, null, null).Exists(t => t.Template_ID == sms_Template.Template_ID))
+                    {
+                        throw new Exception("Access denied.");
+                    }
                     Sms_Template.UpdateSms_Template(sms_Template);
                 }
                 TempData["Message"] = "اطلاعات ثبت شد.";
