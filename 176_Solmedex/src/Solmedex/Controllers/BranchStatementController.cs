@@ -155,6 +155,10 @@ namespace Solmedex.Controllers
             string DetailsList = "[]", string DeleteDetails = ""
             , string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+            {
+                returnUrl = Url.Action("Index");
+            }
             try
             {
                 long _branchID = 0;
@@ -243,6 +247,10 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+            {
+                returnUrl = Url.Action("Index");
+            }
             try
             {
                 string DeleteErrors = Pay_Statement.CanDeleteStatement(ID);
