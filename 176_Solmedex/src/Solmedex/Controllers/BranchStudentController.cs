@@ -393,6 +393,11 @@ namespace Solmedex.Controllers
                         TempData["Error"] = "حجم فایل " + Customer_Picture.FileName + " از " + branch.Branch_MaxUploadSize + " مگابایت بیشتر است";
                         return Redirect(returnUrl);
                     }
+                    if (IsServerExecutable(Customer_Picture.FileName))
+                    {
+                        TempData["Error"] = "نوع فایل " + Customer_Picture.FileName + " مجاز نیست";
+                        return Redirect(returnUrl);
+                    }
                     var path = DateTime.Now.Year + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     var absolutePath = "/Files/" + path;
                     if (!System.IO.Directory.Exists(Server.MapPath(absolutePath)))
@@ -632,6 +637,8 @@ namespace Solmedex.Controllers
                     {
                         if (postedFile.ContentLength > (branch.Branch_MaxUploadSize * 1048576))
                             TempData["Error"] += "حجم فایل " + postedFile.FileName + " از " + branch.Branch_MaxUploadSize + " مگابایت بیشتر است\n";
+                        else if (IsServerExecutable(postedFile.FileName))
+                            TempData["Error"] += "نوع فایل " + postedFile.FileName + " مجاز نیست\n";
                         else
                         {
                             if (postedFile.ContentLength == 0)
@@ -674,6 +681,14 @@ namespace Solmedex.Controllers
 
             if (string.IsNullOrEmpty(TempData["Error"].ToString()))
                 TempData["Error"] = null;
+        }
+
+        private static bool IsServerExecutable(string fileName)
+        {
+            var name = Path.GetFileName(fileName ?? "").TrimEnd('.', ' ');
+            var blocked = new[] { ".aspx", ".asp", ".ashx", ".asmx", ".ascx", ".axd", ".asa", ".asax", ".cer", ".cdx", ".config", ".cs", ".vb", ".cshtml", ".vbhtml",
+                ".master", ".svc", ".soap", ".rem", ".xamlx", ".shtml", ".shtm", ".stm", ".htr", ".idc", ".php", ".exe", ".dll", ".bat", ".cmd", ".com", ".ps1", ".vbs", ".hta" };
+            return name.IndexOf(':') >= 0 || blocked.Contains(Path.GetExtension(name).ToLowerInvariant());
         }
 
         private void DeleteUploadedFile(string relativePath)
