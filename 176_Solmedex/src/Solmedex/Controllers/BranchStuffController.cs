@@ -86,6 +86,22 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long branchId = 0;
+                long companyId = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!String.IsNullOrEmpty(cookie["BranchID"]))
+                        branchId = Int64.Parse(cookie["BranchID"]);
+                    if (!String.IsNullOrEmpty(cookie["CompanyID"]))
+                        companyId = Int64.Parse(cookie["CompanyID"]);
+                }
+                var owned = Str_Stuff.SelectStr_Stuff(ID);
+                if (owned == null || owned.Stuff_Company_Ref != companyId || owned.Stuff_Branch_Ref != branchId)
+                {
+                    TempData["Error"] = "دسترسی به این اطلاعات مجاز نیست.";
+                    return Redirect(returnUrl);
+                }
                 var error = Str_Stuff.CanDeleteStuff(ID);
                 if (!string.IsNullOrEmpty(error))
                 {
@@ -153,6 +169,12 @@ namespace Solmedex.Controllers
 
                 if (Stuff_Picture != null)
                 {
+                    var pictureExt = (Path.GetExtension(Stuff_Picture.FileName) ?? "").ToLowerInvariant();
+                    if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(pictureExt))
+                    {
+                        TempData["Error"] = "فرمت فایل تصویر مجاز نیست.";
+                        return Redirect(returnUrl);
+                    }
                     var dirPath = DateTime.Now.Year + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     string dir = "/Files/" + dirPath;
                     if (!System.IO.Directory.Exists(Server.MapPath(dir)))
@@ -241,6 +263,21 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long branchId = 0;
+                long companyId = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!String.IsNullOrEmpty(cookie["CompanyID"]))
+                        companyId = Int64.Parse(cookie["CompanyID"]);
+                    if (!String.IsNullOrEmpty(cookie["BranchID"]))
+                        branchId = Int64.Parse(cookie["BranchID"]);
+                }
+                if (!Str_StuffGroup.SelectAllStr_StuffGroup(companyId, branchId).Any(x => x.StuffGroup_ID == ID))
+                {
+                    TempData["Error"] = "دسترسی به این اطلاعات مجاز نیست.";
+                    return Redirect("/Branch/Stuff/Group/Data");
+                }
                 var error = Str_StuffGroup.CanDeleteStuffGroup(ID);
                 if (!string.IsNullOrEmpty(error))
                 {
