@@ -61,6 +61,26 @@ namespace Solmedex.Controllers
             return this.Url.IsLocalUrl(returnUrl) ? returnUrl : "/";
         }
 
+        private static bool IsExecutableExtension(string fileName)
+        {
+            string[] blocked = { ".aspx", ".asp", ".ashx", ".asmx", ".ascx", ".axd", ".asa", ".asax", ".cer", ".cdx", ".config", ".cs", ".vb", ".cshtml", ".vbhtml",
+                ".master", ".svc", ".soap", ".rem", ".xamlx", ".shtml", ".shtm", ".stm", ".htr", ".idc", ".php", ".exe", ".dll", ".bat", ".cmd", ".com", ".ps1", ".vbs", ".hta" };
+            string name = Path.GetFileName(fileName ?? "").TrimEnd('.', ' ');
+
+            return name.IndexOf(':') >= 0 || blocked.Contains(Path.GetExtension(name).ToLowerInvariant());
+        }
+
+        private void DeletePicture(string picture)
+        {
+            string picturePath = Path.GetFullPath(this.Server.MapPath("/Files/" + picture));
+            string filesRoot = Path.GetFullPath(this.Server.MapPath("/Files/")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+
+            if (picturePath.StartsWith(filesRoot, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(picturePath))
+            {
+                System.IO.File.Delete(picturePath);
+            }
+        }
+
         #endregion
 
         #region -- Data --
@@ -348,6 +368,13 @@ namespace Solmedex.Controllers
                     return this.Redirect(returnUrl);
                 }
 
+                if (Pub_CustomerBranchRel.ExistsCustomerCode((byte)Kind.Akhz, long.Parse(Customer_ID), CustomerBranchRel_Code, branchId))
+                {
+                    this.TempData["Error"] = "کد پرسنلی قبلاً استفاده شده است.";
+
+                    return this.Redirect(returnUrl);
+                }
+
                 MembershipUser aspnetUser = Membership.GetUser(Customer_Username);
 
                 if (aspnetUser == null)
@@ -545,9 +572,11 @@ namespace Solmedex.Controllers
                 pubCustomer.Customer_InsuranceNo = Customer_InsuranceNo;
                 pubCustomer.Customer_Children = byte.Parse(Customer_Children);
 
-                if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(pubCustomer.Customer_Picture) && System.IO.File.Exists(this.Server.MapPath("/Files/" + pubCustomer.Customer_Picture)))
+                string storedPicture = pubCustomer.Customer_Picture;
+
+                if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(storedPicture))
                 {
-                    System.IO.File.Delete(this.Server.MapPath("/Files/" + pubCustomer.Customer_Picture));
+                    this.DeletePicture(storedPicture);
                 }
 
                 pubCustomer.Customer_Picture = OldPicture;
@@ -557,6 +586,13 @@ namespace Solmedex.Controllers
                     if (Customer_Picture.ContentLength > branch.Branch_MaxUploadSize * (1024 * 1024))
                     {
                         this.TempData["Error"] = "حجم فایل " + Customer_Picture.FileName + " از " + branch.Branch_MaxUploadSize + " مگابایت بیشتر است";
+
+                        return this.Redirect(returnUrl);
+                    }
+
+                    if (IsExecutableExtension(Customer_Picture.FileName))
+                    {
+                        this.TempData["Error"] = "نوع فایل " + Customer_Picture.FileName + " مجاز نیست";
 
                         return this.Redirect(returnUrl);
                     }
@@ -577,9 +613,9 @@ namespace Solmedex.Controllers
 
                     pubCustomer.Customer_Picture = folderName + "/" + name;
 
-                    if (System.IO.File.Exists(this.Server.MapPath("/Files/" + OldPicture)))
+                    if (!string.IsNullOrEmpty(storedPicture))
                     {
-                        System.IO.File.Delete(this.Server.MapPath("/Files/" + OldPicture));
+                        this.DeletePicture(storedPicture);
                     }
                 }
 
@@ -604,13 +640,6 @@ namespace Solmedex.Controllers
                 branchRel.CustomerBranchRel_Ok = true;
                 branchRel.CustomerBranchRel_FromWeb = false;
                 
-                if (Pub_CustomerBranchRel.ExistsCustomerCode((byte)Kind.Akhz, pubCustomer.Customer_ID, CustomerBranchRel_Code, branchId))
-                {
-                    this.TempData["Error"] = "کد پرسنلی قبلاً استفاده شده است.";
-
-                    return this.Redirect(returnUrl);
-                }
-
                 if (CustomerBranchRel_ID == "0")
                 {
                     if (BranchCustomer.ExistsBranchCustomer(branchId, pubCustomer.Customer_ID, (byte)Kind.Akhz))
@@ -865,6 +894,10 @@ namespace Solmedex.Controllers
                                 customerAttachment.Attachment_FileName = "";
                                 CustomerAttachment.InsertPub_Attachment(ref customerAttachment);
                             }
+                        }
+                        else if (IsExecutableExtension(postedFile.FileName))
+                        {
+                            this.TempData["Error"] += "نوع فایل " + postedFile.FileName + " مجاز نیست\n";
                         }
                         else
                         {
