@@ -132,6 +132,10 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Register(string Payment_ID = "0", string Payment_Price = "0", string Cash_Term_Ref = "0", string Cash_Department_Ref = "0", string Cash_Customer_Ref = "0", string Cash_PaymentType_Ref = "0", string Payment_PersonelPremiumDtl_Ref = "0", string PremiumType_ID = "0", string PremiumType_TypeCode = "0", string PersonelPremium_Name = "", string Payment_Date = "", string Cash_Number = "", string Cash_ChequeDate = "", string Cash_Account_Ref = "0", string Cash_BankName = "", string Cash_BranchName = "", string Cash_ChequeNumber = "", string Cash_RefferenceNumber = "", string Cash_Description = "", string OldPicture = "", HttpPostedFileBase Cash_Picture = null, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+            {
+                returnUrl = "/Branch/TeacherPayment";
+            }
             try
             {
                 long branchID = 0;
@@ -242,6 +246,10 @@ namespace Solmedex.Controllers
                     {
                         item.Cash_Term_Ref = Int64.Parse(Cash_Term_Ref);
                     }
+                    if (!string.IsNullOrEmpty(OldPicture) && OldPicture != item.Cash_Picture)
+                    {
+                        OldPicture = item.Cash_Picture;
+                    }
                     if (string.IsNullOrEmpty(OldPicture) && !String.IsNullOrEmpty(item.Cash_Picture))
                     {
                         string currentPicturePath = MapFilesPath(item.Cash_Picture);
@@ -259,13 +267,19 @@ namespace Solmedex.Controllers
                             TempData["Error"] = "حجم فایل " + Cash_Picture.FileName + " از " + branch.Branch_MaxUploadSize.ToString() + " مگابایت بیشتر است";
                             return Redirect(returnUrl);
                         }
+                        string extension = (System.IO.Path.GetExtension(Cash_Picture.FileName) ?? "").ToLowerInvariant();
+                        if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(extension))
+                        {
+                            TempData["Error"] = "فرمت فایل " + Cash_Picture.FileName + " مجاز نیست";
+                            return Redirect(returnUrl);
+                        }
                         string postedDirPath = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                         string filePath = "/Files/" + postedDirPath;
                         if (!System.IO.Directory.Exists(Server.MapPath(filePath)))
                         {
                             System.IO.Directory.CreateDirectory(Server.MapPath(filePath));
                         }
-                        string fileName = "Cash" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(Cash_Picture.FileName);
+                        string fileName = "Cash" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + extension;
                         Cash_Picture.SaveAs(Server.MapPath(filePath + "/" + fileName));
                         item.Cash_Picture = (postedDirPath + "/" + fileName);
                         string oldPicturePath = MapFilesPath(OldPicture);
