@@ -42,7 +42,22 @@ namespace Solmedex.Controllers
             List<CustomerPhone> model = new List<CustomerPhone>();
             try
             {
-                model = CustomerPhone.SelectAllCustomerPhone(ID);
+                long BranchID = 0;
+
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie authCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+
+                    if (!string.IsNullOrEmpty(authCookie["BranchID"]))
+                    {
+                        BranchID = long.Parse(authCookie["BranchID"]);
+                    }
+                }
+
+                if (BranchCustomer.SelectBranchCustomer(ID, BranchID, (byte)enumCustomerType.Teacher).Count > 0)
+                {
+                    model = CustomerPhone.SelectAllCustomerPhone(ID);
+                }
             }
             catch (Exception ex)
             {
