@@ -60,8 +60,19 @@ namespace Solmedex.Controllers
         {
             try
             {
-                string ErrorMessage = QuameTia.Edu_Term.CanDeleteTerm(ID);
-                if (!string.IsNullOrEmpty(ErrorMessage)) TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + ErrorMessage.Trim(new char[] { '-', ' ' });
+                long CompanyID = 0;
+                long BranchID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"])) CompanyID = long.Parse(cookie["CompanyID"]);
+                    if (!string.IsNullOrEmpty(cookie["BranchID"])) BranchID = long.Parse(cookie["BranchID"]);
+                }
+                int TermCount = Convert.ToInt32(QuameTia.Edu_Term.SelectAllEdu_TermCount(CompanyID, BranchID));
+                bool TermOwned = TermCount > 0 && QuameTia.Edu_Term.SelectAllEdu_Term(1, TermCount, CompanyID, BranchID).Any(t => t.Term_ID == ID);
+                string ErrorMessage = TermOwned ? QuameTia.Edu_Term.CanDeleteTerm(ID) : "";
+                if (!TermOwned) TempData["Error"] = "ترم یافت نشد.";
+                else if (!string.IsNullOrEmpty(ErrorMessage)) TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + ErrorMessage.Trim(new char[] { '-', ' ' });
                 else
                 {
                     QuameTia.Edu_Term.DeleteEdu_Term(ID);
