@@ -113,8 +113,32 @@ namespace Solmedex.Controllers
             ViewBag.RegistrationID = RegistrationID;
             try
             {
-                mod = Scores.SelectAllScores(long.Parse(ExamID), null, long.Parse(RegistrationID), null, null, null, null, null, null, null, null, null, null
-                    , null, null, true);
+                long BranchID = 0;
+                long UserID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie decryptedCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(decryptedCookie["BranchID"]))
+                    {
+                        BranchID = long.Parse(decryptedCookie["BranchID"]);
+                    }
+                    if (!string.IsNullOrEmpty(decryptedCookie["UserID"]))
+                    {
+                        UserID = long.Parse(decryptedCookie["UserID"]);
+                    }
+                }
+                long? ExamID_p = null;
+                if (ExamID != "0")
+                    ExamID_p = long.Parse(ExamID);
+                long RegID = long.Parse(RegistrationID);
+                var RegCount = QuameTia.Registration.SelectAllRegistrationCount(UserID, null, true, false, false
+                    , null, null, null, null, null, null, null, BranchID, ExamID_p);
+                if (RegCount > 0 && QuameTia.Registration.SelectAllRegistration(1, (int)RegCount, UserID, null, true, false, false
+                    , null, null, null, null, null, null, null, BranchID, ExamID_p).Any(r => r.Registration_ID == RegID))
+                {
+                    mod = Scores.SelectAllScores(long.Parse(ExamID), null, RegID, null, null, null, null, null, null, null, null, null, null
+                        , null, null, true);
+                }
             }
             catch (Exception ex)
             {
