@@ -390,7 +390,7 @@ namespace Solmedex.Controllers
                     #region InsertCustomerDiscount
                     foreach (var discount in CustomerDiscountViewList)
                     {
-                        if (CustomerDiscountList.Contains(discount.CustomerDiscountRel_ID.ToString()))
+                        if (CustomerDiscountList.Split(new char[] { ',' }).Select(x => x.Trim()).Contains(discount.CustomerDiscountRel_ID.ToString()))
                         {
                             var Discount_Value = Convert.ToDecimal(discount.CustomerDiscountRel_Amount);
                             if (discount.DiscountType_Type == 0)
@@ -1028,6 +1028,9 @@ namespace Solmedex.Controllers
                     else
                         Payment.Cash_Term_Ref = long.Parse(Cash_Term_Ref);
 
+                    if (OldPicture != (Payment.Cash_Picture ?? ""))
+                        OldPicture = "";
+
                     if (String.IsNullOrEmpty(OldPicture) && !String.IsNullOrEmpty(Payment.Cash_Picture))
                     {
                         if (System.IO.File.Exists(Server.MapPath("/Files/" + Payment.Cash_Picture)))
@@ -1041,6 +1044,13 @@ namespace Solmedex.Controllers
                         if (Cash_Picture.ContentLength > Branch.Branch_MaxUploadSize * 1048576)
                         {
                             TempData["Error"] = "حجم فایل " + Cash_Picture.FileName + " از " + Branch.Branch_MaxUploadSize.ToString() + " مگابایت بیشتر است";
+                            return Redirect(returnUrl);
+                        }
+
+                        var extension = (Path.GetExtension(Cash_Picture.FileName) ?? "").ToLowerInvariant();
+                        if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".pdf" }.Contains(extension))
+                        {
+                            TempData["Error"] = "نوع فایل " + Cash_Picture.FileName + " مجاز نیست";
                             return Redirect(returnUrl);
                         }
 
