@@ -249,8 +249,8 @@ namespace Solmedex.Controllers
                 department = long.Parse(parameters["Class_Department_Ref"]);
 
             String term = null;
-            // Only an empty value means no term filter here, so "0" is passed through as a term.
-            if (parameters["Class_Term_Ref"] != "")
+            // The term id is passed on as text. Both an empty value and "0" mean no term filter.
+            if (parameters["Class_Term_Ref"] != "" && parameters["Class_Term_Ref"] != "0")
                 term = parameters["Class_Term_Ref"];
 
             long? courseGroup = null;
