@@ -59,6 +59,7 @@ namespace Solmedex.Controllers
             ViewBag.GetReport = "GetStudentListReport";
             return View("~/Views/Report.cshtml");
         }
+        [Authorize(Roles = "Company")]
         public ActionResult GetStudentListReport()
         {
             long CompanyID = 0;
@@ -86,6 +87,7 @@ namespace Solmedex.Controllers
 
             System.Data.DataTable dt = null;
             long Branch_ID = long.Parse(formValues["CustomerBranchRel_Branch_Ref"]);
+            if (Branch_ID != 0 && Pub_Branch.SelectPub_Branch(Branch_ID).Branch_Company_Ref != CompanyID) return new HttpStatusCodeResult(403);
             long? CustomerGroup_ID = null;
             if (formValues["CustomerGroup_ID"] != "0")
             {
@@ -301,6 +303,7 @@ namespace Solmedex.Controllers
             ViewBag.GetReport = "GetTeacherListReport";
             return View("~/Views/Report.cshtml");
         }
+        [Authorize(Roles = "Company")]
         public ActionResult GetTeacherListReport()
         {
             long CompanyID = 0;
@@ -323,6 +326,7 @@ namespace Solmedex.Controllers
             report.Dictionary.Databases.Clear();
             report.Dictionary.DataSources.Clear();
             long Branch_ID = long.Parse(formValues["CustomerBranchRel_Branch_Ref"]);
+            if (Branch_ID != 0 && Pub_Branch.SelectPub_Branch(Branch_ID).Branch_Company_Ref != CompanyID) return new HttpStatusCodeResult(403);
             long? CustomerGroup_ID = null;
             if (formValues["CustomerGroup_ID"] != "0")
             {
