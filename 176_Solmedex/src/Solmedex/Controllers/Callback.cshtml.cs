@@ -18,7 +18,7 @@ namespace Solmedex.Controllers
             try
             {
                 long Branch_Company_Ref = Pub_Branch.SelectPub_Branch(BranchID).Branch_Company_Ref;
-                MyWebSite.GetCompanyMoneyUnit(Branch_Company_Ref);
+                int MoneyUnit = MyWebSite.GetCompanyMoneyUnit(Branch_Company_Ref);
                 string tokenId = Request["token"];
                 string merchantId = Request["merchantId"];
                 string resultCode = Request["resultCode"];
@@ -47,7 +47,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(resultCode) && resultCode == "100")
                     {
                         long status = verify.KicccPaymentsVerification(tokenId, merchantId, referenceId, key);
-                        if (status > 0)
+                        if (status > 0 && status >= (MoneyUnit == 1 ? cop.OnlinePayment_Price * 10 : cop.OnlinePayment_Price))
                         {
                             if (Payment.UpdateOnlinePayment(Convert.ToInt64(invoiceNumber), true, referenceId))
                             {
