@@ -36,11 +36,21 @@ namespace Solmedex.Controllers
             {
                 System.IO.Directory.CreateDirectory(Server.MapPath(FolderPath));
             }
-            string FileName = "Certificate" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + ".pdf";
+            string FileName = "Certificate" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + Guid.NewGuid().ToString("N") + ".pdf";
             StiPdfExportService pdf = new StiPdfExportService();
             pdf.ExportPdf(report, Server.MapPath(FolderPath + "/" + FileName));
 
-            return File(Server.MapPath(FolderPath + "/" + FileName), "application/pdf");
+            string FullPath = Server.MapPath(FolderPath + "/" + FileName);
+            byte[] FileBytes;
+            try
+            {
+                FileBytes = System.IO.File.ReadAllBytes(FullPath);
+            }
+            finally
+            {
+                System.IO.File.Delete(FullPath);
+            }
+            return File(FileBytes, "application/pdf");
         }
         private Stimulsoft.Report.StiReport GetReport(Int64 ID = 0)
         {
