@@ -43,6 +43,11 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!IsOwnAccess(ID))
+                {
+                    return Redirect("/Company/Access");
+                }
+
                 string canDelete = Pub_Access.CanDeleteAccess(ID);
                 if (!string.IsNullOrEmpty(canDelete))
                 {
@@ -77,6 +82,11 @@ namespace Solmedex.Controllers
 
                 if (Access_ID != "0")
                 {
+                    if (!IsOwnAccess(obj.Access_ID))
+                    {
+                        return Redirect("/Company/Access");
+                    }
+
                     Pub_Access.UpdatePub_Access(obj);
                 }
                 else
@@ -105,6 +115,22 @@ namespace Solmedex.Controllers
             }
 
             return Redirect("/Company/Access");
+        }
+
+        private bool IsOwnAccess(long ID)
+        {
+            long CompanyID = 0;
+
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookiesSolmedex = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookiesSolmedex["CompanyID"]))
+                {
+                    CompanyID = long.Parse(cookiesSolmedex["CompanyID"]);
+                }
+            }
+
+            return CompanyID != 0 && Pub_Access.SelectAllPub_Access(CompanyID).Exists(a => a.Access_ID == ID);
         }
         #endregion
     }
