@@ -69,6 +69,17 @@ namespace Solmedex.Controllers
             }
         }
 
+        private bool IsInSubtree(List<Acc_Group> groups, long groupId, long? parentId)
+        {
+            var seen = new HashSet<long>();
+            while (parentId.HasValue && seen.Add(parentId.Value))
+            {
+                if (parentId.Value == groupId) return true;
+                parentId = groups.Where(x => x.Group_ID == parentId.Value).Select(x => x.Group_Parent_Ref).FirstOrDefault();
+            }
+            return false;
+        }
+
         [System.Web.Mvc.Authorize(Roles = "Company")]
         public RedirectResult Register(string Group_ID = "0", string Group_Des = "", string Group_Parent_Ref = "0", string Group_Kind = "Demand")
         {
@@ -109,6 +120,12 @@ namespace Solmedex.Controllers
                     (model.Group_Parent_Ref.HasValue && !companyGroups.Any(x => x.Group_ID == model.Group_Parent_Ref.Value)))
                 {
                     TempData["Error"] = "گروه یافت نشد.";
+                    return Redirect("/Company/Accounting/Group");
+                }
+
+                if (Group_ID != "0" && IsInSubtree(companyGroups, model.Group_ID, model.Group_Parent_Ref))
+                {
+                    TempData["Error"] = "گروه بالاتر نمی تواند خود گروه یا زیرگروه آن باشد.";
                     return Redirect("/Company/Accounting/Group");
                 }
 
