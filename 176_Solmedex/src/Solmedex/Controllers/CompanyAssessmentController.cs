@@ -42,11 +42,33 @@ namespace Solmedex.Controllers
             return View("~/Views/Company/Assessment/Index.cshtml", lstAssessment);
         }
 
+        private bool IsOwnAssessment(long id)
+        {
+            long CompanyID = 0;
+
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookiesSolmedex = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookiesSolmedex["CompanyID"]))
+                {
+                    CompanyID = long.Parse(cookiesSolmedex["CompanyID"]);
+                }
+            }
+
+            return Pay_Assessment.SelectAllPay_Assessment(CompanyID).Any(a => a.Assessment_ID == id);
+        }
+
         [Authorize(Roles = "Company")]
         public RedirectResult Delete(long ID = 0)
         {
             try
             {
+                if (!IsOwnAssessment(ID))
+                {
+                    TempData["Error"] = "اطلاعات یافت نشد.";
+                    return Redirect("/Company/Assessment");
+                }
+
                 string canDelete = Pay_Assessment.CanDeleteAssessment(ID);
                 if (!string.IsNullOrEmpty(canDelete))
                 {
@@ -78,6 +100,12 @@ namespace Solmedex.Controllers
 
                 if (Assessment_ID != "0")
                 {
+                    if (!IsOwnAssessment(obj.Assessment_ID))
+                    {
+                        TempData["Error"] = "اطلاعات یافت نشد.";
+                        return Redirect("/Company/Assessment");
+                    }
+
                     Pay_Assessment.UpdatePay_Assessment(obj);
                 }
                 else
@@ -121,7 +149,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Assessment");
         }
 
         [Authorize(Roles = "Company")]
@@ -172,7 +200,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Assessment/Details/Data");
         }
         #endregion
     }
