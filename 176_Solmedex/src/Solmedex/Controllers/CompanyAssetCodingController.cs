@@ -107,6 +107,10 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsAssetCoding(ID, GetCompanyID()))
+                {
+                    throw new UnauthorizedAccessException("دسترسی به این اطلاعات مجاز نیست.");
+                }
                 string error = Ast_AssetCoding.CanDeleteAssetCoding(ID);
                 if (!String.IsNullOrEmpty(error))
                 {
@@ -122,7 +126,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(SafeReturnUrl(returnUrl));
         }
 
         /// <summary>
@@ -145,9 +149,13 @@ namespace Solmedex.Controllers
                 if (Ast_AssetCoding.ExistsAssetCodingCode(Int64.Parse(AssetCoding_Stuff_Ref), Int64.Parse(AssetCoding_ID), AssetCoding_Code, companyID,null))
                 {
                     TempData["Error"] = "کد قبلاً مورد استفاده قرار گرفته است";
-                    return Redirect(returnUrl);
+                    return Redirect(SafeReturnUrl(returnUrl));
                 }
                 Ast_AssetCoding item = Ast_AssetCoding.SelectAst_AssetCoding(Int64.Parse(AssetCoding_ID));
+                if (AssetCoding_ID != "0" && item.AssetCoding_Company_Ref != companyID)
+                {
+                    throw new UnauthorizedAccessException("دسترسی به این اطلاعات مجاز نیست.");
+                }
                 item.AssetCoding_Stuff_Ref = Int64.Parse(AssetCoding_Stuff_Ref);
                 item.AssetCoding_Code = AssetCoding_Code;
                 item.AssetCoding_Name = AssetCoding_Name;
@@ -190,7 +198,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(SafeReturnUrl(returnUrl));
         }
 
         /// <summary>
@@ -221,6 +229,10 @@ namespace Solmedex.Controllers
             try
             {
                 Ast_CodingImage item = Ast_CodingImage.SelectAst_CodingImage(ID);
+                if (!OwnsAssetCoding(item.CodingImage_AssetCoding_Ref, GetCompanyID()))
+                {
+                    throw new UnauthorizedAccessException("دسترسی به این اطلاعات مجاز نیست.");
+                }
                 if (System.IO.File.Exists(Server.MapPath("/Files/" + item.CodingImage_Path)))
                 {
                     System.IO.File.Delete(Server.MapPath("/Files/" + item.CodingImage_Path));
@@ -232,7 +244,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(SafeReturnUrl(returnUrl));
         }
 
         /// <summary>
@@ -247,6 +259,7 @@ namespace Solmedex.Controllers
                 item.CodingImage_AssetCoding_Ref = Int64.Parse(CodingImage_AssetCoding_Ref);
                 item.CodingImage_Date = GlobalFunctions.ConvertPersianDate(CodingImage_Date);
                 item.CodingImage_Description = CodingImage_Description;
+                OldPicture = item.CodingImage_Path ?? "";   // the stored picture, not the form's
                 item.CodingImage_Path = OldPicture;
 
                 if (CodingImage_Path != null)
@@ -258,12 +271,19 @@ namespace Solmedex.Controllers
                     {
                         Directory.CreateDirectory(Server.MapPath(ClubFolder));
                     }
+                    string extension = Path.GetExtension(CodingImage_Path.FileName).ToLowerInvariant();
+                    if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(extension))
+                    {
+                        throw new ArgumentException("فرمت فایل تصویر مجاز نیست.");
+                    }
                     string fileName = "Asset" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + Path.GetExtension(CodingImage_Path.FileName);
                     CodingImage_Path.SaveAs(Server.MapPath(ClubFolder + "/" + fileName));
                     item.CodingImage_Path = thisDay + "/" + fileName;
-                    if (System.IO.File.Exists(Server.MapPath("/Files/" + OldPicture)))
+                    string filesRoot = Path.GetFullPath(Server.MapPath("/Files")) + Path.DirectorySeparatorChar;
+                    string oldFile = Path.GetFullPath(Server.MapPath("/Files/" + OldPicture));
+                    if (oldFile.StartsWith(filesRoot, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(oldFile))
                     {
-                        System.IO.File.Delete(Server.MapPath("/Files/" + OldPicture));
+                        System.IO.File.Delete(oldFile);
                     }
                 }
                 if (CodingImage_ID == "0")
@@ -282,7 +302,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(SafeReturnUrl(returnUrl));
         }
 
 
@@ -320,7 +340,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(SafeReturnUrl(returnUrl));
         }
 
         /// <summary>
@@ -351,7 +371,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(SafeReturnUrl(returnUrl));
         }
 
         /// <summary>
@@ -388,7 +408,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(SafeReturnUrl(returnUrl));
         }
 
         /// <summary>
@@ -428,7 +448,36 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(SafeReturnUrl(returnUrl));
+        }
+
+        private long GetCompanyID()
+        {
+            long companyID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!String.IsNullOrEmpty(cookie["CompanyID"]))
+                {
+                    companyID = Int64.Parse(cookie["CompanyID"]);
+                }
+            }
+            return companyID;
+        }
+
+        private bool OwnsAssetCoding(long? assetCodingID, long companyID)
+        {
+            if (assetCodingID == null)
+            {
+                return false;
+            }
+            Ast_AssetCoding asset = Ast_AssetCoding.SelectAst_AssetCoding(assetCodingID.Value);
+            return asset != null && asset.AssetCoding_Company_Ref == companyID;
+        }
+
+        private string SafeReturnUrl(string returnUrl)
+        {
+            return Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Index");
         }
 
     }
