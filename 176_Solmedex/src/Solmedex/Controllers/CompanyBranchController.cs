@@ -13,8 +13,20 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Company")]
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+                returnUrl = "/Company/Branch";
             try
             {
+                long CompanyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie ck = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(ck["CompanyID"]))
+                        CompanyID = long.Parse(ck["CompanyID"]);
+                }
+                var branch = Pub_Branch.SelectPub_Branch(ID);
+                if (branch == null || branch.Branch_Company_Ref != CompanyID)
+                    throw new Exception("اطلاعات یافت نشد.");
                 var Message = Pub_Branch.CanDeleteBranch(ID);
                 if (!string.IsNullOrEmpty(Message))
                 {
@@ -116,6 +128,8 @@ namespace Solmedex.Controllers
             string returnUrl = ""
         )
         {
+            if (!Url.IsLocalUrl(returnUrl))
+                returnUrl = "/Company/Branch";
             try
             {
                 Branch_Name = QuameTia.GlobalFunctions.ArabicToPersian(QuameTia.GlobalFunctions.PersianArabicNumberToEnglish(Branch_Name));
@@ -186,7 +200,8 @@ namespace Solmedex.Controllers
                 pl.Branch_Latitude = double.Parse(Branch_Latitude);
                 pl.Branch_Longitude = double.Parse(Branch_Longitude);
                 pl.Branch_Radius = double.Parse(Branch_Radius);
-                pl.Branch_IsDefault = false;
+                if (Branch_ID == "0")
+                    pl.Branch_IsDefault = false;
                 pl.Branch_MaxUploadSize = int.Parse(Branch_MaxUploadSize);
                 pl.Branch_IncludeDiscountInTeacherWork = Branch_IncludeDiscountInTeacherWork == "on";
                 pl.Branch_IncHolidayTeacherPayment = int.Parse(Branch_IncHolidayTeacherPayment);
@@ -217,20 +232,26 @@ namespace Solmedex.Controllers
                 if (!string.IsNullOrEmpty(Branch_BBB_SecKey))
                     pl.Branch_BBB_SecKey = OnlineClassFunctions.Encrypt(Branch_BBB_SecKey);
                 //----------
+                OldPicture = pl.Branch_Logo ?? "";   // the stored logo, not the form's
                 pl.Branch_Logo = OldPicture;
                 if (Branch_Logo != null)
                 {
+                    string logoExt = (System.IO.Path.GetExtension(Branch_Logo.FileName) ?? "").ToLowerInvariant();
+                    if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(logoExt))
+                        throw new Exception("فرمت فایل تصویر مجاز نیست.");
                     string path = System.DateTime.Now.Year.ToString() + "/" + System.DateTime.Now.Month.ToString("00") + "/" + System.DateTime.Now.Day.ToString("00");
                     string FileDirPath = "/Files/" + path;
                     if (!System.IO.Directory.Exists(Server.MapPath(FileDirPath)))
                         System.IO.Directory.CreateDirectory(Server.MapPath(FileDirPath));
 
-                    string picName = "Branch" + System.DateTime.Now.Hour.ToString("00") + System.DateTime.Now.Minute.ToString("00") + System.DateTime.Now.Second.ToString("00") + System.DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(Branch_Logo.FileName);
+                    string picName = "Branch" + System.DateTime.Now.Hour.ToString("00") + System.DateTime.Now.Minute.ToString("00") + System.DateTime.Now.Second.ToString("00") + System.DateTime.Now.Millisecond.ToString("000") + logoExt;
                     Branch_Logo.SaveAs(Server.MapPath(FileDirPath + "/" + picName));
                     pl.Branch_Logo = path + "/" + picName;
 
-                    if (System.IO.File.Exists(Server.MapPath("/Files/" + OldPicture)))
-                        System.IO.File.Delete(Server.MapPath("/Files/" + OldPicture));
+                    string filesRoot = System.IO.Path.GetFullPath(Server.MapPath("/Files")).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
+                    string oldFile = System.IO.Path.GetFullPath(Server.MapPath("/Files/" + OldPicture));
+                    if (oldFile.StartsWith(filesRoot, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(oldFile))
+                        System.IO.File.Delete(oldFile);
                 }
 
                 if (Branch_ID != "0")
