@@ -54,6 +54,11 @@ namespace Solmedex.Controllers
                 obj.Certificate_Picture = OldPicture;
                 if (Certificate_Picture != null)
                 {
+                    string Extension = (Path.GetExtension(Certificate_Picture.FileName) ?? "").ToLowerInvariant();
+                    if (Extension != ".jpg" && Extension != ".jpeg" && Extension != ".png" && Extension != ".gif" && Extension != ".bmp")
+                    {
+                        throw new Exception("فرمت تصویر معتبر نیست.");
+                    }
                     string tmpDate = DateTime.Now.Year.ToString() + '/' + DateTime.Now.Month.ToString("00") + '/' + DateTime.Now.Day.ToString("00");
                     string DirectoryPath = "/Files/" + tmpDate;
                     if (!Directory.Exists(Server.MapPath(DirectoryPath)))
@@ -62,7 +67,7 @@ namespace Solmedex.Controllers
                     }
                     string FileName = "Certificate";
                     FileName = FileName + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") +
-                        Path.GetExtension(Certificate_Picture.FileName);
+                        Extension;
                     Certificate_Picture.SaveAs(Server.MapPath(DirectoryPath + '/' + FileName));
                     obj.Certificate_Picture = tmpDate + '/' + FileName;
                     string OldPicturePath = Path.GetFullPath(Server.MapPath("/Files/" + OldPicture));
