@@ -131,7 +131,8 @@ namespace Solmedex.Controllers
         {
             try
             {
-                Edu_CertificateIssue.DeleteEdu_CertificateIssue(ID);
+                if (Edu_CertificateIssue.SelectEdu_CertificateIssue(ID).CertificateIssue_Company_Ref == CurrentCompanyId())
+                    Edu_CertificateIssue.DeleteEdu_CertificateIssue(ID);
             }
             catch (Exception ex)
             {
@@ -145,6 +146,17 @@ namespace Solmedex.Controllers
             return Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Index");
         }
 
+        private long CurrentCompanyId()
+        {
+            long companyId = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie decodedCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(decodedCookie["CompanyID"])) companyId = long.Parse(decodedCookie["CompanyID"]);
+            }
+            return companyId;
+        }
+
         [Authorize(Roles = "Company")]
         public RedirectResult Deliver(string CertificateIssue_ID = "0", string CertificateIssue_DeliveryDate = "", string CertificateIssue_Number = "", string CertificateIssue_Description = "", string returnUrl = "")
         {
@@ -154,7 +166,8 @@ namespace Solmedex.Controllers
                 cs.CertificateIssue_DeliveryDate = GlobalFunctions.ConvertPersianDate(CertificateIssue_DeliveryDate);
                 cs.CertificateIssue_Description= CertificateIssue_Description;
                 cs.CertificateIssue_Number = CertificateIssue_Number;
-                Edu_CertificateIssue.UpdateEdu_CertificateIssue(cs);
+                if (cs.CertificateIssue_Company_Ref == CurrentCompanyId())
+                    Edu_CertificateIssue.UpdateEdu_CertificateIssue(cs);
             }
             catch (Exception ex)
             {
