@@ -132,7 +132,17 @@ namespace Solmedex.Controllers
         {
             try
             {
-                QuameTia.Edu_CertificateIssue.DeleteEdu_CertificateIssue(ID);
+                long CompanyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie aCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(aCookie["CompanyID"]))
+                        CompanyID = long.Parse(aCookie["CompanyID"]);
+                }
+
+                Edu_CertificateIssue entity = Edu_CertificateIssue.SelectEdu_CertificateIssue(ID);
+                if (entity != null && entity.CertificateIssue_Company_Ref == CompanyID)
+                    QuameTia.Edu_CertificateIssue.DeleteEdu_CertificateIssue(ID);
             }
             catch (Exception ex)
             {
@@ -148,7 +158,17 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long CompanyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie aCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(aCookie["CompanyID"]))
+                        CompanyID = long.Parse(aCookie["CompanyID"]);
+                }
+
                 Edu_CertificateIssue entity = Edu_CertificateIssue.SelectEdu_CertificateIssue(long.Parse(CertificateIssue_ID));
+                if (entity == null || entity.CertificateIssue_Company_Ref != CompanyID)
+                    return Redirect(LocalReturnUrl(returnUrl));
                 entity.CertificateIssue_DeliveryDate = QuameTia.GlobalFunctions.ConvertPersianDate(CertificateIssue_DeliveryDate);
                 entity.CertificateIssue_Description = CertificateIssue_Description;
                 entity.CertificateIssue_Number = CertificateIssue_Number;
