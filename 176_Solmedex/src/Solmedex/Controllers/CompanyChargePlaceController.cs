@@ -206,6 +206,10 @@ namespace Solmedex.Controllers
                     || (info.ChargePlace_Parent_Ref != null && !companyChargePlaces.Any(x => x.ChargePlace_ID == info.ChargePlace_Parent_Ref)))
                     throw new UnauthorizedAccessException();
 
+                // On update the chosen parent may not be the record itself or one of its descendants.
+                if (ChargePlace_ID != "0" && IsSelfOrDescendant(companyChargePlaces, info.ChargePlace_ID, info.ChargePlace_Parent_Ref))
+                    throw new InvalidOperationException("مرکز هزینه بالاتر نمی تواند خود مرکز یا زیرمجموعه آن باشد.");
+
                 if (ChargePlace_ID != "0")
                 {
                     QuameTia.ChargePlaces.UpdatePub_ChargePlace(info);
@@ -231,6 +235,22 @@ namespace Solmedex.Controllers
             }
 
             return Redirect("/Company/ChargePlace");
+        }
+
+        /// <summary>
+        /// Walks up the parent chain from parentId and reports whether it reaches id.
+        /// </summary>
+        private static bool IsSelfOrDescendant(List<QuameTia.ChargePlaces> chargePlaceList, long id, long? parentId)
+        {
+            HashSet<long> seen = new HashSet<long>();
+            while (parentId != null && seen.Add(parentId.Value))
+            {
+                if (parentId.Value == id)
+                    return true;
+                QuameTia.ChargePlaces parent = chargePlaceList.FirstOrDefault(x => x.ChargePlace_ID == parentId.Value);
+                parentId = parent == null ? null : parent.ChargePlace_Parent_Ref;
+            }
+            return false;
         }
 
         /// <summary>
