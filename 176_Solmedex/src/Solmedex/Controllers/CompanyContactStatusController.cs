@@ -60,7 +60,11 @@ namespace Solmedex.Controllers
                 Data.ContactStatus_Name = GlobalFunctions.ArabicToPersian(
                     GlobalFunctions.PersianArabicNumberToEnglish(ContactStatus_Name));
                 if (ContactStatus_ID != "0")
+                {
+                    if (!OwnsContactStatus(long.Parse(ContactStatus_ID)))
+                        throw new UnauthorizedAccessException();
                     Adv_ContactStatus.UpdateAdv_ContactStatus(Data);
+                }
                 else
                 {
                     Data.ContactStatus_Company_Ref = CompanyID;
@@ -86,6 +90,8 @@ namespace Solmedex.Controllers
             try
             {
                 // بازرسی امکان حذف
+                if (!OwnsContactStatus(ID))
+                    throw new UnauthorizedAccessException();
                 var CanDeleteStr = Adv_ContactStatus.CanDeleteContactStatus(ID);
                 if (!string.IsNullOrEmpty(CanDeleteStr))
                     TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " +
@@ -113,6 +119,8 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsContactStatus(ID))
+                    throw new UnauthorizedAccessException();
                 Adv_ContactStatus.UpdateAdv_ContactStatus_Archive(new Adv_ContactStatus()
                 {
                     ContactStatus_ID = ID,
@@ -127,6 +135,19 @@ namespace Solmedex.Controllers
             }
             // انتقال به صفحه مورد نظر
             return Redirect("/Company/ContactStatus");
+        }
+
+        private bool OwnsContactStatus(long ID)
+        {
+            long CompanyID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(Cookie["CompanyID"]))
+                    CompanyID = long.Parse(Cookie["CompanyID"]);
+            }
+            return Adv_ContactStatus.SelectAllAdv_ContactStatus(CompanyID, null, null)
+                .Exists(x => x.ContactStatus_ID == ID);
         }
 
     }
