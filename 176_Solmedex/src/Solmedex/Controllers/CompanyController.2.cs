@@ -101,6 +101,8 @@ namespace Solmedex.Controllers
             Response.Cookies.Add(Cookie2);
 
             // انتقال به صفحه مورد نظر
+            if (!Url.IsLocalUrl(returnUrl))
+                returnUrl = "/Company/Index";
             return Redirect(returnUrl);
         }
 
@@ -144,6 +146,8 @@ namespace Solmedex.Controllers
             {
                 // خواندن اطلاعات مورد نظر
                 var Data = Pub_Company.SelectPub_Company(long.Parse(Company_ID));
+                if (Data.Company_ID != Pub_Company.SelectUser_Company(User.Identity.Name).Company_ID)
+                    return Redirect("/Company/Info");
                 // تنظیم مقدار استان
                 if (Company_Province_Ref == "0")
                     Data.Company_Province_Ref = null;
@@ -199,6 +203,9 @@ namespace Solmedex.Controllers
                 // بارگذاری تصویر جدید
                 if (Company_Picture != null)
                 {
+                    string Ext = System.IO.Path.GetExtension(Company_Picture.FileName).ToLowerInvariant();
+                    if (Ext != ".jpg" && Ext != ".jpeg" && Ext != ".png" && Ext != ".gif" && Ext != ".bmp")
+                        throw new Exception("فرمت تصویر معتبر نیست.");
                     // تنظیم پوشه مورد نظر برای بارگذاری تصویر
                     string ServerPath = DateTime.Now.Year.ToString() + "/" +
                         DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
@@ -214,8 +221,10 @@ namespace Solmedex.Controllers
                     Company_Picture.SaveAs(Server.MapPath(Path + "/" + s2));
                     Data.Company_Picture = ServerPath + "/" + s2;
                     // حذف کردن تصویر قبلی
-                    if (System.IO.File.Exists(Server.MapPath("/Files/" + OldPicture)))
-                        System.IO.File.Delete(Server.MapPath("/Files/" + OldPicture));
+                    string FilesRoot = System.IO.Path.GetFullPath(Server.MapPath("/Files")).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
+                    string OldPath = System.IO.Path.GetFullPath(Server.MapPath("/Files/" + OldPicture));
+                    if (OldPath.StartsWith(FilesRoot, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(OldPath))
+                        System.IO.File.Delete(OldPath);
                 }
                 // به روز رسانی اطلاعات
                 Pub_Company.UpdatePub_Company(Data);
@@ -248,6 +257,7 @@ namespace Solmedex.Controllers
             return View();
         }
 
+        [Authorize(Roles = "Company")]
         public ActionResult GetReportTemplate(long ID = 0)
         {
             // خواندن تنظیمات کوکی
@@ -268,6 +278,7 @@ namespace Solmedex.Controllers
             return Stimulsoft.Report.Mvc.StiMvcDesigner.GetReportResult(report);
         }
 
+        [Authorize(Roles = "Company")]
         public ActionResult SaveReport(long ID = 0)
         {
             // خواندن تنظیمات کوکی
