@@ -48,11 +48,28 @@ namespace Solmedex.Controllers
                 AddCustomerGroup(ref model, groupList, group.CustomerGroup_ID);
             }
         }
+        private bool IsCompanyGroup(long groupID)
+        {
+            long CompanyID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(myCookie["CompanyID"]))
+                {
+                    CompanyID = long.Parse(myCookie["CompanyID"]);
+                }
+            }
+            return Pub_CustomerGroup.SelectAllPub_CustomerGroup(CompanyID).Any(x => x.CustomerGroup_ID == groupID);
+        }
         [Authorize(Roles = "Company")]
         public RedirectResult GroupDelete(long ID = 0)
         {
             try
             {
+                if (!IsCompanyGroup(ID))
+                {
+                    return Redirect("/Company/Customer/Group");
+                }
                 var error = Pub_CustomerGroup.CanDeleteCustomerGroup(ID);
                 if (!string.IsNullOrEmpty(error))
                 {
@@ -80,6 +97,10 @@ namespace Solmedex.Controllers
                 model.CustomerGroup_Name = CustomerGroup_Name;
                 if (CustomerGroup_ID != "0")
                 {
+                    if (!IsCompanyGroup(model.CustomerGroup_ID))
+                    {
+                        return Redirect("/Company/Customer/Group");
+                    }
                     Pub_CustomerGroup.UpdatePub_CustomerGroup(model);
                 }
                 else
@@ -194,7 +215,7 @@ string CustomerGroupTafsilyGroup_TafsilyGroup_Ref = "0")
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Customer/Group");
         }
 
         [Authorize(Roles = "Company")]
@@ -244,7 +265,7 @@ string CustomerGroupCoding_Coding_Ref = "0")
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Customer/Group");
         }
 
         [Authorize(Roles = "Company")]
