@@ -93,6 +93,7 @@ namespace Solmedex.Controllers
                 if (Exam_ID != "0")
                 {
                     Exam = QuameTia.Edu_Exam.SelectEdu_Exam(Int64.Parse(Exam_ID));
+                    if (Exam.Exam_Company_Ref != CompanyID) throw new UnauthorizedAccessException();
                 }
 
                 Exam.Exam_Company_Ref = CompanyID;
@@ -131,6 +132,7 @@ namespace Solmedex.Controllers
             try
             {
                 var Exam = QuameTia.Edu_Exam.SelectEdu_Exam(Int64.Parse(Exam_ID));
+                if (Exam.Exam_Company_Ref != GetCompanyID()) throw new UnauthorizedAccessException();
                 Exam.Exam_Formula = Exam_Formula;
                 Exam.Exam_FormulaDesc = Exam_FormulaDesc;
                 QuameTia.Edu_Exam.UpdateEdu_Exam(Exam);
@@ -148,6 +150,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (QuameTia.Edu_Exam.SelectEdu_Exam(ID).Exam_Company_Ref != GetCompanyID()) throw new UnauthorizedAccessException();
                 string Description = QuameTia.Edu_Exam.CanDeleteExam(ID);
                 if (!string.IsNullOrEmpty(Description))
                 {
@@ -218,6 +221,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (QuameTia.Edu_Exam.SelectEdu_Exam(Convert.ToInt64(QuameTia.Edu_ExamScore.SelectEdu_ExamScore(ID).ExamScore_Exam_Ref)).Exam_Company_Ref != GetCompanyID()) throw new UnauthorizedAccessException();
                 string Description = QuameTia.Edu_ExamScore.CanDeleteExamScore(ID);
                 if (!string.IsNullOrEmpty(Description))
                 {
@@ -447,6 +451,20 @@ namespace Solmedex.Controllers
             return RedirectToLocal(returnUrl);
         }
         #endregion
+
+        private long GetCompanyID()
+        {
+            long CompanyID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie SolmedexCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(SolmedexCookie["CompanyID"]))
+                {
+                    CompanyID = Int64.Parse(SolmedexCookie["CompanyID"]);
+                }
+            }
+            return CompanyID;
+        }
 
         private RedirectResult RedirectToLocal(string returnUrl)
         {
