@@ -38,6 +38,8 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!Pub_Grade.SelectAllPub_Grade(GetCompanyID()).Any(g => g.Grade_ID == ID))
+                    return Redirect("/Company/Grade");
                 string Related_Table = Pub_Grade.CanDeleteGrade(ID);
                 if (!string.IsNullOrEmpty(Related_Table))
                 {
@@ -119,6 +121,9 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long CompanyID = GetCompanyID();
+                if (!Pub_Grade.SelectAllPub_Grade(CompanyID).Any(g => Pub_GradeClassTypeRel.SelectAllPub_GradeClassTypeRel(CompanyID, g.Grade_ID).Any(r => r.GradeClassTypeRel_ID == ID)))
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Grade");
                 Pub_GradeClassTypeRel.DeletePub_GradeClassTypeRel(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
@@ -127,7 +132,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Grade");
         }
         [Authorize(Roles = "Company")]
         public RedirectResult ClassTypeRegister(string GradeClassTypeRel_ID="0", string GradeClassTypeRel_Grade_Ref="0", string GradeClassTypeRel_ClassType_Ref="0", string GradeClassTypeRel_PriceSession= "0", string GradeClassTypeRel_PriceHour= "0", string GradeClassTypeRel_Percent= "0")
@@ -141,6 +146,10 @@ namespace Solmedex.Controllers
                 model.GradeClassTypeRel_PriceSession = decimal.Parse(GradeClassTypeRel_PriceSession);
                 model.GradeClassTypeRel_PriceHour = decimal.Parse(GradeClassTypeRel_PriceHour);
                 model.GradeClassTypeRel_Percent = double.Parse(GradeClassTypeRel_Percent);
+                long CompanyID = GetCompanyID();
+                if (!Pub_Grade.SelectAllPub_Grade(CompanyID).Any(g => g.Grade_ID == model.GradeClassTypeRel_Grade_Ref)
+                    || (GradeClassTypeRel_ID != "0" && !Pub_GradeClassTypeRel.SelectAllPub_GradeClassTypeRel(CompanyID, model.GradeClassTypeRel_Grade_Ref).Any(r => r.GradeClassTypeRel_ID == model.GradeClassTypeRel_ID)))
+                    return Redirect("/Company/Grade/ClassType/" + GradeClassTypeRel_Grade_Ref);
                 if (GradeClassTypeRel_ID != "0")
                 {
                     Pub_GradeClassTypeRel.UpdatePub_GradeClassTypeRel(model);
@@ -156,6 +165,17 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return Redirect("/Company/Grade/ClassType/" + GradeClassTypeRel_Grade_Ref);
+        }
+
+        private long GetCompanyID()
+        {
+            long CompanyID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var CookieDecrypt = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(CookieDecrypt["CompanyID"])) { CompanyID = long.Parse(CookieDecrypt["CompanyID"]); }
+            }
+            return CompanyID;
         }
     }
 }
