@@ -36,8 +36,17 @@ namespace Solmedex.Controllers
         {
             try
             {
-                Pub_Holiday.DeletePub_Holiday(ID);
-                TempData["Message"] = "اطلاعات حذف شد.";
+                long CompanyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var CookieDecrypt = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(CookieDecrypt["CompanyID"])) { CompanyID = long.Parse(CookieDecrypt["CompanyID"]); }
+                }
+                if (Pub_Holiday.SelectAllPub_Holiday(CompanyID).Exists(h => h.Holiday_ID == ID))
+                {
+                    Pub_Holiday.DeletePub_Holiday(ID);
+                    TempData["Message"] = "اطلاعات حذف شد.";
+                }
             }
             catch (Exception ex)
             {
