@@ -70,6 +70,17 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long CompanyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var CookieDecrypt = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(CookieDecrypt["CompanyID"])) { CompanyID = long.Parse(CookieDecrypt["CompanyID"]); }
+                }
+                List<Pub_Job> CompanyJobs = Pub_Job.SelectAllPub_Job(CompanyID);
+                if (!CompanyJobs.Exists(j => j.Job_ID == ID))
+                {
+                    return Redirect("/Company/Jobs");
+                }
                 string Related_Table = Pub_Job.CanDeleteJob(ID);
                 if (!string.IsNullOrEmpty(Related_Table))
                 {
