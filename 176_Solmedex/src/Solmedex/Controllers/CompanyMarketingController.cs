@@ -36,6 +36,16 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long CompanyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var CookieDecrypt = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(CookieDecrypt["CompanyID"])) { CompanyID = long.Parse(CookieDecrypt["CompanyID"]); }
+                }
+                if (!Pub_MarketingType.SelectAllPub_MarketingType(CompanyID).Exists(m => m.MarketingType_ID == ID))
+                {
+                    return Redirect("/Company/Marketing");
+                }
                 string Related_Table = Pub_MarketingType.CanDeleteMarketingType(ID);
                 if (!string.IsNullOrEmpty(Related_Table))
                 {
