@@ -75,7 +75,10 @@ namespace Solmedex.Controllers
                 }
 
 
+                var Owner = Pub_User.SelectPub_User(UserID).User_UserID;
                 Pub_MessageUser Message = Pub_MessageUser.SelectPub_MessageUser(ID);
+                if (Message.MessageUser_UserID != Owner && Message.Message_UserID != Owner)
+                    throw new UnauthorizedAccessException();
                 if (!Message.MessageUser_IsRead)
                     Pub_MessageUser.SetMessageRead(Message.MessageUser_ID, true);
 
@@ -278,20 +281,31 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Index", new { ID = 1 }));
         }
 
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
             try
             {
+                long UserID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie aCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(aCookie["UserID"]))
+                        UserID = long.Parse(aCookie["UserID"]);
+                }
+                var Owner = Pub_User.SelectPub_User(UserID).User_UserID;
+                Pub_MessageUser Message = Pub_MessageUser.SelectPub_MessageUser(ID);
+                if (Message.MessageUser_UserID != Owner && Message.Message_UserID != Owner)
+                    throw new UnauthorizedAccessException();
                 Pub_MessageUser.DeletePub_MessageUser(ID);
             }
             catch (Exception ex)
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Index", new { ID = 1 }));
         }
     }
 }
