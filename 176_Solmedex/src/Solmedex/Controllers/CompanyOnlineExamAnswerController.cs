@@ -83,7 +83,10 @@ namespace Solmedex.Controllers
 
             try
             {
-                ResultList = Exm_OnlineExamHolding.SelectAllExm_OnlineExamHolding(ID);
+                if (IsCompanyExam(ID))
+                {
+                    ResultList = Exm_OnlineExamHolding.SelectAllExm_OnlineExamHolding(ID);
+                }
 
                 ViewBag.OnlineExamHoldingID = ResultList.Count > 0 ? ResultList.First().OnlineExamHolding_ID : 0;
             }
@@ -102,7 +105,11 @@ namespace Solmedex.Controllers
 
             try
             {
-                ResultList = Exm_OnlineExamTake.SelectAllExm_OnlineExamTake(ID);
+                Exm_OnlineExamHolding objH = Exm_OnlineExamHolding.SelectExm_OnlineExamHolding(ID);
+                if (objH != null && IsCompanyExam(objH.OnlineExamHolding_OnlineExam_Ref))
+                {
+                    ResultList = Exm_OnlineExamTake.SelectAllExm_OnlineExamTake(ID);
+                }
             }
             catch (Exception Ex)
             {
@@ -121,8 +128,11 @@ namespace Solmedex.Controllers
             {
                 Exm_OnlineExamHolding objD = Exm_OnlineExamHolding.SelectExm_OnlineExamHolding(Exm_OnlineExamTake.SelectExm_OnlineExamTake(ID).OnlineExamTake_OnlineExamHolding_Ref);
 
-                modMod.QuestionList = Exm_OnlineExamQuestion.SelectAllExm_OnlineExamQuestion(objD.OnlineExamHolding_OnlineExam_Ref);
-                modMod.TakeAnswerList = Exm_TakeAnswer.SelectAllExm_TakeAnswer(ID);
+                if (IsCompanyExam(objD.OnlineExamHolding_OnlineExam_Ref))
+                {
+                    modMod.QuestionList = Exm_OnlineExamQuestion.SelectAllExm_OnlineExamQuestion(objD.OnlineExamHolding_OnlineExam_Ref);
+                    modMod.TakeAnswerList = Exm_TakeAnswer.SelectAllExm_TakeAnswer(ID);
+                }
             }
             catch (Exception Ex)
             {
@@ -130,6 +140,38 @@ namespace Solmedex.Controllers
             }
 
             return PartialView("~/Views/CompanyOnlineExam/Answer/Data.cshtml", modMod);
+        }
+
+        private bool IsCompanyExam(long OnlineExamID)
+        {
+            long Comp_ID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie CookieDecode = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(CookieDecode["CompanyID"]))
+                {
+                    Comp_ID = long.Parse(CookieDecode["CompanyID"]);
+                }
+            }
+            if (Comp_ID <= 0)
+            {
+                return false;
+            }
+
+            int iRowCount = 0;
+            int iPageIndex = 1;
+            int iPageCount = 1;
+            while (iPageIndex <= iPageCount)
+            {
+                List<Exm_OnlineExam> PageList = Exm_OnlineExam.SelectAllExm_OnlineExam(iPageIndex, pageSize, ref iRowCount, Comp_ID, 0, null, null, null);
+                if (PageList.Any(e => e.OnlineExam_ID == OnlineExamID))
+                {
+                    return true;
+                }
+                iPageCount = GlobalFunctions.GetPageCount(iRowCount, pageSize);
+                iPageIndex++;
+            }
+            return false;
         }
     }
 }
