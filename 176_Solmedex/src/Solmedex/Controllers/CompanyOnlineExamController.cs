@@ -332,6 +332,7 @@ namespace Solmedex.Controllers
                         System.IO.File.Delete(Server.MapPath("/Files/" + localExm_OnlineExamQuestion.OnlineExamQuestion_Picture));
                     }
                 }
+                OldPicture = string.IsNullOrEmpty(OldPicture) ? OldPicture : localExm_OnlineExamQuestion.OnlineExamQuestion_Picture;
                 localExm_OnlineExamQuestion.OnlineExamQuestion_Picture = OldPicture;
                 if (OnlineExamQuestion_Picture != null)
                 {
@@ -340,6 +341,10 @@ namespace Solmedex.Controllers
                     if (!System.IO.Directory.Exists(Server.MapPath(filePath)))
                     {
                         System.IO.Directory.CreateDirectory(Server.MapPath(filePath));
+                    }
+                    if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(System.IO.Path.GetExtension(OnlineExamQuestion_Picture.FileName).ToLower()))
+                    {
+                        throw new Exception("فرمت فایل تصویر مجاز نیست.");
                     }
                     string fileName = "Question" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(OnlineExamQuestion_Picture.FileName);
                     OnlineExamQuestion_Picture.SaveAs(Server.MapPath(filePath + "/" + fileName));
@@ -545,6 +550,7 @@ namespace Solmedex.Controllers
                         System.IO.File.Delete(Server.MapPath("/Files/" + localExm_OnlineExamQuestionOption.OnlineExamQuestionOption_Picture));
                     }
                 }
+                OldPicture = string.IsNullOrEmpty(OldPicture) ? OldPicture : localExm_OnlineExamQuestionOption.OnlineExamQuestionOption_Picture;
                 localExm_OnlineExamQuestionOption.OnlineExamQuestionOption_Picture = OldPicture;
                 if (OnlineExamQuestionOption_Picture != null)
                 {
