@@ -60,6 +60,18 @@ namespace Solmedex.Controllers
                     AddOrgChart(ref model, chartList, item.OrgChart_ID);
                 }
             }
+
+            private bool OwnsOrgChart(long id)
+            {
+                long companyId = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                        companyId = long.Parse(cookie["CompanyID"]);
+                }
+                return Pub_OrgChart.SelectAllPub_OrgChart(companyId, null).Any(x => x.OrgChart_ID == id);
+            }
             #endregion
 
               #region Method: Delete
@@ -68,6 +80,8 @@ namespace Solmedex.Controllers
             {
                 try
                 {
+                    if (!OwnsOrgChart(ID))
+                        return Redirect("/Company/OrgChart/Data");
                     string deletekey = Pub_OrgChart.CanDeleteOrgChart(ID);
                     if (!string.IsNullOrEmpty(deletekey))
                     {
@@ -104,6 +118,8 @@ namespace Solmedex.Controllers
 
                     if (OrgChart_ID != "0")
                     {
+                        if (!OwnsOrgChart(orgChart.OrgChart_ID))
+                            return Redirect("/Company/OrgChart/Data");
                         Pub_OrgChart.UpdatePub_OrgChart(orgChart);
                     }
                     else
@@ -153,6 +169,8 @@ namespace Solmedex.Controllers
             [Authorize(Roles = "Company")]
             public RedirectResult OrgJobRegister(string OrgJob_ID = "0", string OrgJob_OrgChart_Ref = "0", string OrgJob_OrgLevel_Ref = "0", string OrgJob_Code = "0", string OrgJob_Name = "", string returnUrl = "")
             {
+                if (!Url.IsLocalUrl(returnUrl))
+                    returnUrl = "/Company/OrgChart/Data";
                 try
                 {
                     Pub_OrgJob orgJob = new Pub_OrgJob();
@@ -185,6 +203,8 @@ namespace Solmedex.Controllers
             [Authorize(Roles = "Company")]
             public RedirectResult OrgJobDelete(long ID = 0, string returnUrl = "")
             {
+                if (!Url.IsLocalUrl(returnUrl))
+                    returnUrl = "/Company/OrgChart/Data";
                 try
                 {
                     Pub_OrgJob.DeletePub_OrgJob(ID);
