@@ -53,6 +53,11 @@ namespace Solmedex.Controllers
 
                 if (PhoneType_ID != "0")
                 {
+                    if (!OwnsPhoneType(type.PhoneType_ID))
+                    {
+                        TempData["Error"] = "دسترسی غیرمجاز.";
+                        return Redirect("/Company/PhoneType");
+                    }
                     Pub_PhoneType.UpdatePub_PhoneType(type);
                 }
                 else
@@ -89,6 +94,12 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsPhoneType(ID))
+                {
+                    TempData["Error"] = "دسترسی غیرمجاز.";
+                    return Redirect("/Company/PhoneType");
+                }
+
                 string deletekey = Pub_PhoneType.CanDeletePhoneType(ID);
                 if (!string.IsNullOrEmpty(deletekey))
                 {
@@ -107,5 +118,19 @@ namespace Solmedex.Controllers
             }
         }
         #endregion
+
+        private bool OwnsPhoneType(long id)
+        {
+            long companyId = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                    companyId = long.Parse(cookie["CompanyID"]);
+            }
+            if (companyId == 0)
+                return false;
+            return Pub_PhoneType.SelectAllPub_PhoneType(companyId, null).Exists(p => p.PhoneType_ID == id);
+        }
     }
 }
