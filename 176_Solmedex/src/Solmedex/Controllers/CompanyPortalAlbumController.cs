@@ -19,6 +19,12 @@ namespace Solmedex.Controllers
             string baseFolder = Path.GetFullPath(Server.MapPath("/Files/")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             return Path.GetFullPath(fullPath).StartsWith(baseFolder, StringComparison.OrdinalIgnoreCase);
         }
+
+        private static bool IsExecutableFile(string fileName)
+        {
+            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
+            return blocked.Contains((Path.GetExtension(fileName) ?? "").Trim().ToLowerInvariant());
+        }
         [Authorize(Roles = "Company")]
         public ActionResult Index(int PageIndex = 1)
         {
@@ -77,6 +83,23 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long ParentCompany = 0;
+
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+
+                    if (!string.IsNullOrEmpty(myCookie["CompanyID"]))
+                    {
+                        ParentCompany = long.Parse(myCookie["CompanyID"]);
+                    }
+                }
+
+                int count = (int)Por_Album.SelectAllPor_AlbumCount(ParentCompany, null, null);
+                if (count == 0 || !Por_Album.SelectAllPor_Album(1, count, ParentCompany, null, null).Any(x => x.Album_ID == ID))
+                {
+                    throw new Exception("دسترسی مجاز نیست.");
+                }
                 Por_Album.DeletePor_Album(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
@@ -84,7 +107,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = e.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/Album");
         }
 
         [Authorize(Roles = "Company")]
@@ -128,7 +151,7 @@ namespace Solmedex.Controllers
                     ia.AlbumImage_Album_Ref = a.Album_ID;
                     HttpPostedFileBase ImageFile = Request.Files[ia.AlbumImage_Path];
 
-                    if (ImageFile != null && ImageFile.ContentLength != 0)
+                    if (ImageFile != null && ImageFile.ContentLength != 0 && !IsExecutableFile(ImageFile.FileName))
                     {
                         string fileFolder = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                         string url = "/Files/" + fileFolder;
@@ -175,7 +198,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = e.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/Album");
         }
 
         [Authorize(Roles = "Company")]
@@ -194,7 +217,7 @@ namespace Solmedex.Controllers
                 a.AlbumImage_Title = AlbumImage_Title;
                 a.AlbumImage_Path = OldPicture;
 
-                if (AlbumImage_Path != null)
+                if (AlbumImage_Path != null && !IsExecutableFile(AlbumImage_Path.FileName))
                 {
                     string fileFolder = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     string url = "/Files/" + fileFolder;
@@ -221,7 +244,7 @@ namespace Solmedex.Controllers
             catch (Exception)
             {
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/Album");
         }
     }
 }
