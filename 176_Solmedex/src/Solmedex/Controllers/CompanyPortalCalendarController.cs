@@ -18,6 +18,20 @@ namespace Solmedex.Controllers
             return Path.GetFullPath(fullPath).StartsWith(baseFolder, StringComparison.OrdinalIgnoreCase);
         }
 
+        private long GetCompanyID()
+        {
+            long ParentCompany = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(myCookie["CompanyID"]))
+                {
+                    ParentCompany = long.Parse(myCookie["CompanyID"]);
+                }
+            }
+            return ParentCompany;
+        }
+
         [Authorize(Roles = "Company")]
         public ActionResult Index()
         {
@@ -52,6 +66,10 @@ namespace Solmedex.Controllers
             try
             {
                 Por_EduCalendar e = Por_EduCalendar.SelectPor_EduCalendar(ID);
+                if (e.EduCalendar_Company_Ref != GetCompanyID())
+                {
+                    throw new Exception("دسترسی مجاز نیست.");
+                }
 
                 string imagePath = Server.MapPath("/Files/" + e.EduCalendar_Image);
                 if (IsInFilesFolder(imagePath) && System.IO.File.Exists(imagePath))
@@ -76,6 +94,10 @@ namespace Solmedex.Controllers
             {
                 Por_EduCalendar a = new Por_EduCalendar();
                 a.EduCalendar_ID = long.Parse(EduCalendar_ID);
+                if (EduCalendar_ID != "0" && Por_EduCalendar.SelectPor_EduCalendar(a.EduCalendar_ID).EduCalendar_Company_Ref != GetCompanyID())
+                {
+                    throw new Exception("دسترسی مجاز نیست.");
+                }
                 a.EduCalendar_Name = EduCalendar_Name;
                 a.EduCalendar_Text = EduCalendar_Text;
                 a.EduCalendar_Date = GlobalFunctions.ConvertPersianDate(EduCalendar_Date);
@@ -84,6 +106,12 @@ namespace Solmedex.Controllers
 
                 if (EduCalendar_Image != null)
                 {
+                    string ext = (Path.GetExtension(EduCalendar_Image.FileName) ?? "").ToLowerInvariant();
+                    if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(ext))
+                    {
+                        TempData["Error"] = "نوع فایل مجاز نیست.";
+                        return Redirect("/Company/Portal/Calendar");
+                    }
                     string fileFolder = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     string url = "/Files/" + fileFolder;
 
