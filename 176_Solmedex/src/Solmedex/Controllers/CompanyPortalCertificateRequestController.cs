@@ -69,6 +69,10 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!IsOwnRequest(ID))
+                {
+                    throw new Exception("دسترسی مجاز نیست.");
+                }
                 QuameTia.Edu_CertificateRequest.DeleteEdu_CertificateRequest(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
@@ -86,6 +90,10 @@ namespace Solmedex.Controllers
             {
                 QuameTia.Edu_CertificateRequest item = new QuameTia.Edu_CertificateRequest();
                 item.CertificateRequest_ID = long.Parse(CertificateRequest_ID);
+                if (!IsOwnRequest(item.CertificateRequest_ID))
+                {
+                    throw new Exception("دسترسی مجاز نیست.");
+                }
                 item.CertificateRequest_Status = byte.Parse(CertificateRequest_Status);
               
                     QuameTia.Edu_CertificateRequest.UpdateEdu_CertificateRequest(item);
@@ -98,6 +106,31 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return Redirect(LocalUrl(returnUrl));
+        }
+
+        private bool IsOwnRequest(long requestID)
+        {
+            long CompanyID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!String.IsNullOrEmpty(myCookie["CompanyID"]))
+                {
+                    CompanyID = long.Parse(myCookie["CompanyID"]);
+                }
+            }
+            if (CompanyID == 0)
+            {
+                return false;
+            }
+            foreach (var r in QuameTia.Edu_CertificateRequest.SelectAllEdu_CertificateRequest(1, int.MaxValue, CompanyID, null, null))
+            {
+                if (r.CertificateRequest_ID == requestID)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private string LocalUrl(string returnUrl)
