@@ -43,6 +43,10 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsGroupType(ID))
+                {
+                    throw new Exception("دسترسی مجاز نیست.");
+                }
                 Por_CourseGroupType.DeletePor_CourseGroupType(ID);
 
                 TempData["Message"] = "اطلاعات حذف شد.";
@@ -67,6 +71,10 @@ namespace Solmedex.Controllers
 
                 if (CourseGroupType_ID != "0")
                 {
+                    if (!OwnsGroupType(info.CourseGroupType_ID))
+                    {
+                        throw new Exception("دسترسی مجاز نیست.");
+                    }
                     Por_CourseGroupType.UpdatePor_CourseGroupType(info);
                 }
                 else
@@ -119,6 +127,10 @@ namespace Solmedex.Controllers
             try
             {
                 var dataInfo = Por_CourseGroup.SelectPor_CourseGroup(ID);
+                if (!OwnsGroupType(dataInfo.CourseGroup_CourseGroupType_Ref))
+                {
+                    throw new Exception("دسترسی مجاز نیست.");
+                }
                 if (FileExistsInFiles("/Files/" + dataInfo.CourseGroup_Image))
                 {
                     System.IO.File.Delete(Server.MapPath("/Files/" + dataInfo.CourseGroup_Image));
@@ -133,7 +145,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/Course");
 
         }
 
@@ -149,6 +161,11 @@ namespace Solmedex.Controllers
                 info.CourseGroup_Name = CourseGroup_Name;
                 info.CourseGroup_CourseGroupType_Ref = long.Parse(CourseGroup_CourseGroupType_Ref);
                 info.CourseGroup_Description = CourseGroup_Description;
+                if (CourseGroup_ID != "0" && (!OwnsGroup(info.CourseGroup_ID) || !OwnsGroupType(info.CourseGroup_CourseGroupType_Ref)))
+                {
+                    throw new Exception("دسترسی مجاز نیست.");
+                }
+                OldPicture = CourseGroup_ID != "0" && !string.IsNullOrEmpty(OldPicture) ? Por_CourseGroup.SelectPor_CourseGroup(info.CourseGroup_ID).CourseGroup_Image : "";
                 info.CourseGroup_Image = OldPicture;
                 info.CourseGroup_Active = CourseGroup_Active == "on";
 
@@ -163,6 +180,10 @@ namespace Solmedex.Controllers
                         Directory.CreateDirectory(Server.MapPath(Path));
                     }
 
+                    if (!IsImageExtension(CourseGroup_Image.FileName))
+                    {
+                        throw new Exception("نوع فایل مجاز نیست.");
+                    }
                     string FileName = "CourseGroup" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(CourseGroup_Image.FileName);
                     CourseGroup_Image.SaveAs(Server.MapPath(Path + "/" + FileName));
 
@@ -202,7 +223,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/Course");
         }
 
         [Authorize(Roles = "Company")]
@@ -229,6 +250,10 @@ namespace Solmedex.Controllers
             try
             {
                 var dataInfo = Por_CourseResource.SelectPor_CourseResource(ID);
+                if (!OwnsCourse(dataInfo.CourseResource_Course_Ref))
+                {
+                    throw new Exception("دسترسی مجاز نیست.");
+                }
                 if (FileExistsInFiles("/Files/" + dataInfo.CourseResource_Image))
                 {
                     System.IO.File.Delete(Server.MapPath("/Files/" + dataInfo.CourseResource_Image));
@@ -243,7 +268,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/Course");
 
         }
 
@@ -259,6 +284,11 @@ namespace Solmedex.Controllers
                 info.CourseResource_Name = CourseResource_Name;
                 info.CourseResource_Course_Ref = long.Parse(CourseResource_Course_Ref);
                 info.CourseResource_Text = CourseResource_Text;
+                if (CourseResource_ID != "0" && !OwnsCourse(Por_CourseResource.SelectPor_CourseResource(info.CourseResource_ID).CourseResource_Course_Ref))
+                {
+                    throw new Exception("دسترسی مجاز نیست.");
+                }
+                OldPicture = CourseResource_ID != "0" && !string.IsNullOrEmpty(OldPicture) ? Por_CourseResource.SelectPor_CourseResource(info.CourseResource_ID).CourseResource_Image : "";
                 info.CourseResource_Image = OldPicture;
                 info.CourseResource_Active = CourseResource_Active == "on";
 
@@ -273,6 +303,10 @@ namespace Solmedex.Controllers
                         Directory.CreateDirectory(Server.MapPath(Path));
                     }
 
+                    if (!IsImageExtension(CourseResource_Image.FileName))
+                    {
+                        throw new Exception("نوع فایل مجاز نیست.");
+                    }
                     string FileName = "Resource" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(CourseResource_Image.FileName);
                     CourseResource_Image.SaveAs(Server.MapPath(Path + "/" + FileName));
 
@@ -312,7 +346,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/Course");
         }
 
 
@@ -343,6 +377,10 @@ namespace Solmedex.Controllers
             try
             {
                 var dataInfo = Por_Course.SelectPor_Course(ID);
+                if (!OwnsGroup(dataInfo.Course_CourseGroup_Ref))
+                {
+                    throw new Exception("دسترسی مجاز نیست.");
+                }
                 if (FileExistsInFiles("/Files/" + dataInfo.Course_Image))
                 {
                     System.IO.File.Delete(Server.MapPath("/Files/" + dataInfo.Course_Image));
@@ -357,7 +395,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/Course");
 
         }
 
@@ -373,6 +411,11 @@ namespace Solmedex.Controllers
                 info.Course_CourseGroup_Ref = long.Parse(Course_CourseGroup_Ref);
                 info.Course_Name = Course_Name;
                 info.Course_Description = Course_Description;
+                if (Course_ID != "0" && !OwnsCourse(info.Course_ID))
+                {
+                    throw new Exception("دسترسی مجاز نیست.");
+                }
+                OldPicture = Course_ID != "0" && !string.IsNullOrEmpty(OldPicture) ? Por_Course.SelectPor_Course(info.Course_ID).Course_Image : "";
                 info.Course_Image = OldPicture;
                 info.Course_Active = Course_Active == "on";
 
@@ -387,6 +430,10 @@ namespace Solmedex.Controllers
                         Directory.CreateDirectory(Server.MapPath(Path));
                     }
 
+                    if (!IsImageExtension(Course_Image.FileName))
+                    {
+                        throw new Exception("نوع فایل مجاز نیست.");
+                    }
                     string FileName = "Course" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(Course_Image.FileName);
                     Course_Image.SaveAs(Server.MapPath(Path + "/" + FileName));
 
@@ -427,7 +474,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/Course");
         }
 
         private bool FileExistsInFiles(string virtualPath)
@@ -435,6 +482,42 @@ namespace Solmedex.Controllers
             string root = System.IO.Path.GetFullPath(Server.MapPath("/Files/")).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
             string full = System.IO.Path.GetFullPath(Server.MapPath(virtualPath));
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(full);
+        }
+
+        private long CurrentCompanyID()
+        {
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                {
+                    return long.Parse(cookie["CompanyID"]);
+                }
+            }
+            return 0;
+        }
+
+        private bool OwnsGroupType(long typeId)
+        {
+            return Por_CourseGroupType.SelectAllPor_CourseGroupType(CurrentCompanyID(), null, null).Any(t => t.CourseGroupType_ID == typeId);
+        }
+
+        private bool OwnsGroup(long groupId)
+        {
+            var group = Por_CourseGroup.SelectPor_CourseGroup(groupId);
+            return group != null && OwnsGroupType(group.CourseGroup_CourseGroupType_Ref);
+        }
+
+        private bool OwnsCourse(long courseId)
+        {
+            var course = Por_Course.SelectPor_Course(courseId);
+            return course != null && OwnsGroup(course.Course_CourseGroup_Ref);
+        }
+
+        private static bool IsImageExtension(string fileName)
+        {
+            string ext = System.IO.Path.GetExtension(fileName ?? "").ToLowerInvariant();
+            return ext == ".jpg" || ext == ".jpeg" || ext == ".png" || ext == ".gif" || ext == ".bmp";
         }
     }
 }
