@@ -167,6 +167,23 @@ namespace Solmedex.Tests
         });
 
         [Fact]
+        public void RegistrationReportsTakeAClearedSexBoxAsNoFilter() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Branch");
+            var student = SignedIn.As("Student", user.BranchID);
+            var cls = new Edu_Class { Class_Branch_Ref = user.BranchID, Class_Title = "S" + user.UserName, Class_BeginDate = DateTime.Now };
+            Edu_Class.InsertEdu_Class(ref cls);
+            var registration = new Edu_Registration { Registration_Class_Ref = cls.Class_ID, Registration_Student_Ref = student.CustomerID, Registration_RegDate = DateTime.Now, Registration_Ok = true, Registration_Description = "", Registration_CancelDesc = "" };
+            Edu_Registration.InsertEdu_Registration(ref registration);
+            foreach (string page in new[] { "/Branch/Report/Registration", "/Branch/Report/RegistrationFinancial" })
+                Assert.Contains("<td>" + cls.Class_Title + "</td>", user.Send(page, "", "Registration_Class_Ref", cls.Class_ID.ToString(), "Class_Sex", "", "Customer_Sex", ""));
+        });
+
+        [Fact]
+        public void SaleExportThatFailsShowsItsErrorOnTheReport() =>
+            SignedIn.Run(() => Assert.Contains("<p class=\"error\">", SignedIn.As("Branch").Get("/Branch/Report/Sale/Excel?Document_NumberFrom=۱۲")));
+
+        [Fact]
         public void ClassReportKeepsItsTeacherTermAndDayPicksInItsExcelAndPrint() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
