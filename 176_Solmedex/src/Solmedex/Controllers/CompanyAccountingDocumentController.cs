@@ -89,6 +89,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsDocument(ID)) throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 QuameTia.Acc_Document.UpdateAcc_Document_Cancel(ID, Document_Cancel);
                 TempData["Message"] = "اطلاعات ثبت شد.";
 
@@ -107,6 +108,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsDocument(ID)) throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 QuameTia.Acc_Document.UpdateAcc_Document_Control(ID, Document_Control);
                 TempData["Message"] = "اطلاعات ثبت شد.";
 
@@ -125,6 +127,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsDocument(ID)) throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 QuameTia.Acc_Document.UpdateAcc_Document_Archive(ID , Document_Archive);
                 TempData["Message"] = "اطلاعات ثبت شد.";
 
@@ -166,6 +169,7 @@ namespace Solmedex.Controllers
                 var year = QuameTia.Pub_Year.SelectPub_Year(YearID);
 
                 Acc_Document document = QuameTia.Acc_Document.SelectAcc_Document(Int64.Parse(Document_ID));
+                if (Document_ID != "0" && document.Document_Company_Ref != CompanyID) throw new UnauthorizedAccessException("دسترسی مجاز نیست");
 
                 document.Document_Des = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
                 document.Document_Type = Int32.Parse(Document_Type);
@@ -303,6 +307,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsDocument(ID)) throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 string deleteResult = QuameTia.Acc_Document.CanDeleteDocument(ID);
                 if (!string.IsNullOrEmpty(deleteResult))
                 {
@@ -390,6 +395,7 @@ namespace Solmedex.Controllers
 
 
                 Acc_DocumentDtl documentDtl = QuameTia.Acc_DocumentDtl.SelectAcc_DocumentDtl(Int64.Parse(DocumentDtl_ID));
+                if ((DocumentDtl_ID != "0" && !OwnsDocument(documentDtl.DocumentDtl_Document_Ref)) || !OwnsDocument(Int64.Parse(DocumentDtl_Document_Ref))) throw new UnauthorizedAccessException("دسترسی مجاز نیست");
 
                 documentDtl.DocumentDtl_Document_Ref = Int64.Parse(DocumentDtl_Document_Ref);
                 documentDtl.DocumentDtl_Coding_Ref = coding.Coding_ID;
@@ -472,6 +478,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsDocument(QuameTia.Acc_DocumentDtl.SelectAcc_DocumentDtl(ID).DocumentDtl_Document_Ref)) throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 QuameTia.Acc_DocumentDtl.DeleteAcc_DocumentDtl(ID);
                 TempData["Message"] = "آرتیکل حذف شد.";
 
@@ -633,6 +640,20 @@ namespace Solmedex.Controllers
         private string LocalUrl(string returnUrl)
         {
             return Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Result";
+        }
+
+        private bool OwnsDocument(long? documentID)
+        {
+            long CompanyID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!String.IsNullOrEmpty(cookie["CompanyID"]))
+                {
+                    CompanyID = Int64.Parse(cookie["CompanyID"]);
+                }
+            }
+            return QuameTia.Acc_Document.SelectAcc_Document(documentID.GetValueOrDefault()).Document_Company_Ref == CompanyID;
         }
     }
 
