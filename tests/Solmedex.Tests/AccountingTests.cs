@@ -376,6 +376,9 @@ namespace Solmedex.Tests
             long incomeCode = NewCode(), debtorCode = NewCode(), income = Code(user, null, incomeCode, "ثبت نام دروس"), debtor = Code(user, null, debtorCode, "شهریه");
             user.Send("/Company/ChargePlace", "/ChargePlace/Register", "ChargePlace_Name", "ثبت نام", "ChargePlace_ChargeType_Ref", register, "ChargePlace_Coll", incomeCode.ToString());
             user.Send("/Company/ChargePlace", "/ChargePlace/Register", "ChargePlace_Name", "شهریه", "ChargePlace_ChargeType_Ref", payment, "ChargePlace_Coll", debtorCode.ToString());
+            // A place chosen as its own parent would drop out of the page's tree: refused.
+            string own = ChargePlaces.SelectAllChargePlaces(user.CompanyID).Last(p => p.ChargePlace_Coll == debtorCode).ChargePlace_ID.ToString();
+            Assert.Contains("مرکز هزینه بالاتر نمی تواند", user.Send("/Company/ChargePlace", "/ChargePlace/Register", "=ChargePlace_ID", own, "ChargePlace_Parent_Ref", own));
             string page = "/Company/Accounting/Registration?Registration_Class_Ref=" + cls.Class_ID, id = registration.Registration_ID.ToString();
             Assert.Contains("name=\"Row_Select\" value=\"" + id + "\"", user.Get(page));
             // Registration_ID: the ticked rows, as the page's script builds it.
