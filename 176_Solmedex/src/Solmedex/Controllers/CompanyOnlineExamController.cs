@@ -362,6 +362,7 @@ namespace Solmedex.Controllers
                         System.IO.File.Delete(Server.MapPath("/Files/" + localExm_OnlineExamQuestion.OnlineExamQuestion_Video));
                     }
                 }
+                OldVideo = string.IsNullOrEmpty(OldVideo) ? OldVideo : localExm_OnlineExamQuestion.OnlineExamQuestion_Video;
                 localExm_OnlineExamQuestion.OnlineExamQuestion_Video = OldVideo;
                 if (OnlineExamQuestion_Video != null)
                 {
@@ -387,6 +388,7 @@ namespace Solmedex.Controllers
                         System.IO.File.Delete(Server.MapPath("/Files/" + localExm_OnlineExamQuestion.OnlineExamQuestion_Audio));
                     }
                 }
+                OldAudio = string.IsNullOrEmpty(OldAudio) ? OldAudio : localExm_OnlineExamQuestion.OnlineExamQuestion_Audio;
                 localExm_OnlineExamQuestion.OnlineExamQuestion_Audio = OldAudio;
                 if (OnlineExamQuestion_Audio != null)
                 {
@@ -412,6 +414,7 @@ namespace Solmedex.Controllers
                         System.IO.File.Delete(Server.MapPath("/Files/" + localExm_OnlineExamQuestion.OnlineExamQuestion_AnswerPic));
                     }
                 }
+                OldAnswerPic = string.IsNullOrEmpty(OldAnswerPic) ? OldAnswerPic : localExm_OnlineExamQuestion.OnlineExamQuestion_AnswerPic;
                 localExm_OnlineExamQuestion.OnlineExamQuestion_AnswerPic = OldAnswerPic;
                 if (OnlineExamQuestion_AnswerPic != null)
                 {
