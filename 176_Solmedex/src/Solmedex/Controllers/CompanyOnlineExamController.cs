@@ -563,6 +563,10 @@ namespace Solmedex.Controllers
                     {
                         System.IO.Directory.CreateDirectory(Server.MapPath(filePath));
                     }
+                    if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(System.IO.Path.GetExtension(OnlineExamQuestionOption_Picture.FileName).ToLower()))
+                    {
+                        throw new Exception("فرمت فایل تصویر مجاز نیست.");
+                    }
                     string fileName = "Option" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(OnlineExamQuestionOption_Picture.FileName);
                     OnlineExamQuestionOption_Picture.SaveAs(Server.MapPath(filePath + "/" + fileName));
                     localExm_OnlineExamQuestionOption.OnlineExamQuestionOption_Picture = folder + "/" + fileName;
