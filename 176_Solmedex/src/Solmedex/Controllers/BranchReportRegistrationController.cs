@@ -639,10 +639,9 @@ namespace Solmedex.Controllers
         /// Builds a spreadsheet of every matching registration, with Persian column headers.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string Class_Sex = "0", string Customer_Sex = "0", string Registration_RegDateFrom = "", string Registration_RegDateTo = "", string Registration_Canceled = "0", string Registration_Suspended = "0", string Customer_Active = "0", string Registration_TopScore = "", string CustomerTagRel_Tag_Ref = "0", string CustomerBranchRel_MarketingType_Ref = "0", string Registration_FromWeb = "0", string Registration_Status = "0", string Registration_User_Ref = "0")
+        public ActionResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string Class_Sex = "0", string Customer_Sex = "0", string Registration_RegDateFrom = "", string Registration_RegDateTo = "", string Registration_Canceled = "0", string Registration_Suspended = "0", string Customer_Active = "0", string Registration_TopScore = "", string CustomerTagRel_Tag_Ref = "0", string CustomerBranchRel_MarketingType_Ref = "0", string Registration_FromWeb = "0", string Registration_Status = "0", string Registration_User_Ref = "0")
         {
-            // If anything below throws, this empty stream is what gets returned, still named
-            // Registration.xlsx.
+            // If anything below throws, the report page shows the error and no file is sent.
             MemoryStream excelStream = new MemoryStream();
             try
             {
@@ -784,9 +783,10 @@ namespace Solmedex.Controllers
                 // The stream returned from the conversion replaces the initial empty one.
                 excelStream = DataTableToExcel.Convert(dt, ColumnNamesList);
             }
-            catch
+            catch (Exception ex)
             {
-                // ignored
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             // The file name ends in .xlsx but the content type is the older ms-excel one, so
             // browsers may rely on the extension when opening it.
