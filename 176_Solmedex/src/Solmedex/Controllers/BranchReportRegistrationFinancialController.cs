@@ -532,7 +532,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0",
+        public ActionResult Excel(string Class_Department_Ref = "0",
             string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0",
             string Class_Course_Ref = "0", string Registration_Class_Ref = "0",
             string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0",
@@ -541,8 +541,7 @@ namespace Solmedex.Controllers
             string CustomerBranchRel_MarketingType_Ref = "0", string Status = "0",
             string Registration_FromWeb = "0")
         {
-            // Created up front so a file is still returned if building the sheet fails. In that
-            // case the download holds whatever the stream contains at that point.
+            // If building the sheet fails, the report page shows the error and no file is sent.
             MemoryStream stream = new MemoryStream();
             try
             {
@@ -698,7 +697,11 @@ namespace Solmedex.Controllers
                 // The headers in dic are used for the sheet built from dt.
                 stream = DataTableToExcel.Convert(dt, dic);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
 
             return File(stream, "application/ms-excel", "RegistrationFinancial.xlsx");
         }
