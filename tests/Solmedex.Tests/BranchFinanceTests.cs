@@ -244,6 +244,12 @@ namespace Solmedex.Tests
             Assert.Contains(code, rows);
             Assert.Equal("کد ملی قبلاً استفاده شده است.", Said(user.Send("/Branch/Teacher", "/Branch/Teacher/Register", teacher)));
             long id = Sql("select Customer_ID from Pub_Customer where Customer_NCode = @p0", code), other = Customer(user, "دیگری " + user.UserName, true);
+            // A personnel code already used is refused before anything is made: no customer or login without its branch link.
+            string dup = NationalCode(), used = Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(id).Single().CustomerBranchRel_Code;
+            Assert.Equal("کد پرسنلی قبلاً استفاده شده است.", Said(user.Send("/Branch/Teacher", "/Branch/Teacher/Register", "CustomerBranchRel_Code", used, "Customer_FName", "Dup",
+                "Customer_LName", user.UserName, "Customer_NCode", dup, "Customer_Username", "t" + dup, "Customer_Password", "pass1234")));
+            Assert.Equal(0, Sql("select count(*) from Pub_Customer where Customer_NCode = @p0", dup));
+            Assert.Null(System.Web.Security.Membership.GetUser("t" + dup));
             Assert.True(CustomerGrade.SelectAllCustomerGrade(id).Single().CustomerGradeRel_Session);
             // The row lists them, each with its delete tick, which the script joins into the ...Delete fields.
             string Ticked(string shown, string list) => System.Text.RegularExpressions.Regex.Match(rows, shown + " حذف <input type=\"checkbox\" data-delete=\"" + list + "\" data-rel=\"(\\d+)\"").Groups[1].Value;
