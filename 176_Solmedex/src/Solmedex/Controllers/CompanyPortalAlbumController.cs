@@ -215,7 +215,7 @@ namespace Solmedex.Controllers
             {
                 Por_AlbumImage a = Por_AlbumImage.SelectPor_AlbumImage(long.Parse(AlbumImage_ID));
                 a.AlbumImage_Title = AlbumImage_Title;
-                a.AlbumImage_Path = OldPicture;
+                OldPicture = a.AlbumImage_Path;   // the stored image, not the form's
 
                 if (AlbumImage_Path != null && !IsExecutableFile(AlbumImage_Path.FileName))
                 {
