@@ -102,6 +102,7 @@ namespace Solmedex.Controllers
                 a.EduCalendar_Text = EduCalendar_Text;
                 a.EduCalendar_Date = GlobalFunctions.ConvertPersianDate(EduCalendar_Date);
                 a.EduCalendar_Active = EduCalendar_Active == "on";
+                OldPicture = EduCalendar_ID != "0" ? Por_EduCalendar.SelectPor_EduCalendar(a.EduCalendar_ID).EduCalendar_Image : "";   // the stored image, not the form's
                 a.EduCalendar_Image = OldPicture;
 
                 if (EduCalendar_Image != null)
