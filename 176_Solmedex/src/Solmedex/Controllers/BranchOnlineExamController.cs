@@ -403,10 +403,15 @@ namespace Solmedex.Controllers
                 entity.OnlineExamQuestion_Penalty = double.Parse(OnlineExamQuestion_Penalty);
                 entity.OnlineExamQuestion_IsLTR = OnlineExamQuestion_IsLTR == "on";
 
+                if (new[] { OnlineExamQuestion_Picture, OnlineExamQuestion_AnswerPic }.Any(f => f != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(f.FileName).ToLower())))
+                    throw new Exception("فرمت فایل تصویر مجاز نیست.");
+                if (new[] { OnlineExamQuestion_Video, OnlineExamQuestion_Audio }.Any(f => f != null && IsExecutableExtension(f.FileName)))
+                    throw new Exception("فرمت فایل مجاز نیست.");
                 if (string.IsNullOrEmpty(OldPicture)
                     && !string.IsNullOrEmpty(entity.OnlineExamQuestion_Picture)
                     && System.IO.File.Exists(Server.MapPath("/Files/" + entity.OnlineExamQuestion_Picture)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + entity.OnlineExamQuestion_Picture));
+                OldPicture = string.IsNullOrEmpty(OldPicture) ? OldPicture : entity.OnlineExamQuestion_Picture;
                 entity.OnlineExamQuestion_Picture = OldPicture;
                 if (OnlineExamQuestion_Picture != null)
                 {
@@ -433,6 +438,7 @@ namespace Solmedex.Controllers
                     && !string.IsNullOrEmpty(entity.OnlineExamQuestion_Video)
                     && System.IO.File.Exists(Server.MapPath("/Files/" + entity.OnlineExamQuestion_Video)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + entity.OnlineExamQuestion_Video));
+                OldVideo = string.IsNullOrEmpty(OldVideo) ? OldVideo : entity.OnlineExamQuestion_Video;
                 entity.OnlineExamQuestion_Video = OldVideo;
                 if (OnlineExamQuestion_Video != null)
                 {
@@ -459,6 +465,7 @@ namespace Solmedex.Controllers
                     && !string.IsNullOrEmpty(entity.OnlineExamQuestion_Audio)
                     && System.IO.File.Exists(Server.MapPath("/Files/" + entity.OnlineExamQuestion_Audio)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + entity.OnlineExamQuestion_Audio));
+                OldAudio = string.IsNullOrEmpty(OldAudio) ? OldAudio : entity.OnlineExamQuestion_Audio;
                 entity.OnlineExamQuestion_Audio = OldAudio;
                 if (OnlineExamQuestion_Audio != null)
                 {
@@ -485,6 +492,7 @@ namespace Solmedex.Controllers
                     && !string.IsNullOrEmpty(entity.OnlineExamQuestion_AnswerPic)
                     && System.IO.File.Exists(Server.MapPath("/Files/" + entity.OnlineExamQuestion_AnswerPic)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + entity.OnlineExamQuestion_AnswerPic));
+                OldAnswerPic = string.IsNullOrEmpty(OldAnswerPic) ? OldAnswerPic : entity.OnlineExamQuestion_AnswerPic;
                 entity.OnlineExamQuestion_AnswerPic = OldAnswerPic;
                 if (OnlineExamQuestion_AnswerPic != null)
                 {
@@ -634,10 +642,13 @@ namespace Solmedex.Controllers
                 entity.OnlineExamQuestionOption_Text = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(OnlineExamQuestionOption_Text));
                 entity.OnlineExamQuestionOption_Feedback = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(OnlineExamQuestionOption_Feedback));
                 entity.OnlineExamQuestionOption_IsAnswer = OnlineExamQuestionOption_IsAnswer == "on";
+                if (OnlineExamQuestionOption_Picture != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(OnlineExamQuestionOption_Picture.FileName).ToLower()))
+                    throw new Exception("فرمت فایل تصویر مجاز نیست.");
                 if (string.IsNullOrEmpty(OldPicture)
                     && !string.IsNullOrEmpty(entity.OnlineExamQuestionOption_Picture)
                     && System.IO.File.Exists(Server.MapPath("/Files/" + entity.OnlineExamQuestionOption_Picture)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + entity.OnlineExamQuestionOption_Picture));
+                OldPicture = string.IsNullOrEmpty(OldPicture) ? OldPicture : entity.OnlineExamQuestionOption_Picture;
                 entity.OnlineExamQuestionOption_Picture = OldPicture;
                 if (OnlineExamQuestionOption_Picture != null)
                 {
@@ -741,5 +752,10 @@ namespace Solmedex.Controllers
             return Redirect(returnUrl);
         }
 
+        private static bool IsExecutableExtension(string fileName)
+        {
+            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
+            return blocked.Contains((Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant());
+        }
     }
 }
