@@ -117,9 +117,14 @@ namespace Solmedex.Controllers
                 model.Question_NeedTime = int.Parse(Question_NeedTime);
                 model.Question_Archive = Question_Archive == "on";
                 model.Question_IsLTR = Question_IsLTR == "on";
+                if (new[] { Question_Picture, Question_AnswerPic }.Any(f => f != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(f.FileName).ToLower())))
+                    throw new Exception("فرمت فایل تصویر مجاز نیست.");
+                if (new[] { Question_Video, Question_Audio }.Any(f => f != null && IsExecutableExtension(f.FileName)))
+                    throw new Exception("فرمت فایل مجاز نیست.");
                 #region Picture
                 if (String.IsNullOrEmpty(OldPicture) && !String.IsNullOrEmpty(model.Question_Picture) && System.IO.File.Exists(Server.MapPath("/Files/" + model.Question_Picture)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + model.Question_Picture));
+                OldPicture = String.IsNullOrEmpty(OldPicture) ? OldPicture : model.Question_Picture;
                 model.Question_Picture = OldPicture;
                 if (Question_Picture != null)
                 {
@@ -138,6 +143,7 @@ namespace Solmedex.Controllers
                 #region Video
                 if (String.IsNullOrEmpty(OldVideo) && !String.IsNullOrEmpty(model.Question_Video) && System.IO.File.Exists(Server.MapPath("/Files/" + model.Question_Video)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + model.Question_Video));
+                OldVideo = String.IsNullOrEmpty(OldVideo) ? OldVideo : model.Question_Video;
                 model.Question_Video = OldVideo;
                 if (Question_Video != null)
                 {
@@ -156,6 +162,7 @@ namespace Solmedex.Controllers
                 #region Audio
                 if (String.IsNullOrEmpty(OldAudio) && !String.IsNullOrEmpty(model.Question_Audio) && System.IO.File.Exists(Server.MapPath("/Files/" + model.Question_Audio)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + model.Question_Audio));
+                OldAudio = String.IsNullOrEmpty(OldAudio) ? OldAudio : model.Question_Audio;
                 model.Question_Audio = OldAudio;
                 if (Question_Audio != null)
                 {
@@ -174,6 +181,7 @@ namespace Solmedex.Controllers
                 #region AnswerPicture
                 if (String.IsNullOrEmpty(OldAnswerPic) && !String.IsNullOrEmpty(model.Question_AnswerPic) && System.IO.File.Exists(Server.MapPath("/Files/" + model.Question_AnswerPic)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + model.Question_AnswerPic));
+                OldAnswerPic = String.IsNullOrEmpty(OldAnswerPic) ? OldAnswerPic : model.Question_AnswerPic;
                 model.Question_AnswerPic = OldAnswerPic;
                 if (Question_AnswerPic != null)
                 {
@@ -397,8 +405,11 @@ namespace Solmedex.Controllers
                 model.QuestionOption_Text = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(QuestionOption_Text));
                 model.QuestionOption_Feedback = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(QuestionOption_Feedback));
                 model.QuestionOption_IsAnswer = QuestionOption_IsAnswer == "on";
+                if (QuestionOption_Picture != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(QuestionOption_Picture.FileName).ToLower()))
+                    throw new Exception("فرمت فایل تصویر مجاز نیست.");
                 if (String.IsNullOrEmpty(OldPicture) && !String.IsNullOrEmpty(model.QuestionOption_Picture) && System.IO.File.Exists(Server.MapPath("/Files/" + model.QuestionOption_Picture)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + model.QuestionOption_Picture));
+                OldPicture = String.IsNullOrEmpty(OldPicture) ? OldPicture : model.QuestionOption_Picture;
                 model.QuestionOption_Picture = OldPicture;
                 if (QuestionOption_Picture != null)
                 {
@@ -428,6 +439,12 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return Redirect(returnUrl);
+        }
+
+        private static bool IsExecutableExtension(string fileName)
+        {
+            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
+            return blocked.Contains((Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant());
         }
     }
 }
