@@ -94,8 +94,13 @@ namespace Solmedex.Controllers
                 model.Question_Archive = Question_Archive == "on";
                 model.Question_IsLTR = Question_IsLTR == "on";
 
+                if (new[] { Question_Picture, Question_AnswerPic }.Any(f => f != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(f.FileName).ToLower())))
+                    throw new Exception("فرمت فایل تصویر مجاز نیست.");
+                if (new[] { Question_Video, Question_Audio }.Any(f => f != null && IsExecutableExtension(f.FileName)))
+                    throw new Exception("فرمت فایل مجاز نیست.");
                 if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(model.Question_Picture) && System.IO.File.Exists(Server.MapPath("/Files/" + model.Question_Picture)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + model.Question_Picture));
+                OldPicture = string.IsNullOrEmpty(OldPicture) ? OldPicture : model.Question_Picture;
                 model.Question_Picture = OldPicture;
                 if (Question_Picture != null)
                 {
@@ -112,6 +117,7 @@ namespace Solmedex.Controllers
 
                 if (string.IsNullOrEmpty(OldVideo) && !string.IsNullOrEmpty(model.Question_Video) && System.IO.File.Exists(Server.MapPath("/Files/" + model.Question_Video)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + model.Question_Video));
+                OldVideo = string.IsNullOrEmpty(OldVideo) ? OldVideo : model.Question_Video;
                 model.Question_Video = OldVideo;
                 if (Question_Video != null)
                 {
@@ -128,6 +134,7 @@ namespace Solmedex.Controllers
 
                 if (string.IsNullOrEmpty(OldAudio) && !string.IsNullOrEmpty(model.Question_Audio) && System.IO.File.Exists(Server.MapPath("/Files/" + model.Question_Audio)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + model.Question_Audio));
+                OldAudio = string.IsNullOrEmpty(OldAudio) ? OldAudio : model.Question_Audio;
                 model.Question_Audio = OldAudio;
                 if (Question_Audio != null)
                 {
@@ -144,6 +151,7 @@ namespace Solmedex.Controllers
 
                 if (string.IsNullOrEmpty(OldAnswerPic) && !string.IsNullOrEmpty(model.Question_AnswerPic) && System.IO.File.Exists(Server.MapPath("/Files/" + model.Question_AnswerPic)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + model.Question_AnswerPic));
+                OldAnswerPic = string.IsNullOrEmpty(OldAnswerPic) ? OldAnswerPic : model.Question_AnswerPic;
                 model.Question_AnswerPic = OldAnswerPic;
                 if (Question_AnswerPic != null)
                 {
@@ -346,8 +354,11 @@ namespace Solmedex.Controllers
                 model.QuestionOption_Feedback = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(QuestionOption_Feedback));
                 model.QuestionOption_IsAnswer = QuestionOption_IsAnswer == "on";
 
+                if (QuestionOption_Picture != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(QuestionOption_Picture.FileName).ToLower()))
+                    throw new Exception("فرمت فایل تصویر مجاز نیست.");
                 if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(model.QuestionOption_Picture) && System.IO.File.Exists(Server.MapPath("/Files/" + model.QuestionOption_Picture)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + model.QuestionOption_Picture));
+                OldPicture = string.IsNullOrEmpty(OldPicture) ? OldPicture : model.QuestionOption_Picture;
                 model.QuestionOption_Picture = OldPicture;
                 if (QuestionOption_Picture != null)
                 {
@@ -375,6 +386,12 @@ namespace Solmedex.Controllers
             }
             catch (Exception exc) { TempData["Error"] = exc.Message; }
             return Redirect(returnUrl);
+        }
+
+        private static bool IsExecutableExtension(string fileName)
+        {
+            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
+            return blocked.Contains((Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant());
         }
     }
 }
