@@ -434,10 +434,15 @@ namespace Solmedex.Controllers
                 model.Course_StudentShowWait = Course_StudentShowWait == "on" ? true : false;
                 model.Course_ShowRegCount = Course_ShowRegCount == "on" ? true : false;
 
+                if (Course_Picture != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(Course_Picture.FileName).ToLower()))
+                {
+                    throw new Exception("فرمت فایل تصویر مجاز نیست.");
+                }
                 if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(model.Course_Picture) && System.IO.File.Exists(Server.MapPath("/Files/" + model.Course_Picture)))
                 {
                     System.IO.File.Delete(Server.MapPath("/Files/" + model.Course_Picture));
                 }
+                OldPicture = string.IsNullOrEmpty(OldPicture) ? OldPicture : model.Course_Picture;
                 model.Course_Picture = OldPicture;
                 if (Course_Picture != null)
                 {
