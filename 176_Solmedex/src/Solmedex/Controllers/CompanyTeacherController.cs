@@ -183,6 +183,12 @@ namespace Solmedex.Controllers
                     return Redirect(returnUrl);
                 }
 
+                if (Customer_Picture != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(Customer_Picture.FileName).ToLower()))
+                {
+                    TempData["Error"] = "نوع فایل " + Customer_Picture.FileName + " مجاز نیست";
+                    return Redirect(returnUrl);
+                }
+
                 MembershipUser user = Membership.GetUser(Customer_Username);
                 if (user == null)
                     user = Membership.CreateUser(Customer_Username, Customer_Password);
@@ -424,6 +430,10 @@ namespace Solmedex.Controllers
                                 tmp.Attachment_FileName = "";
                                 CustomerAttachment.InsertPub_Attachment(ref tmp);
                             }
+                        }
+                        else if (IsExecutableExtension(attach1.FileName))
+                        {
+                            TempData["Error"] += "نوع فایل " + attach1.FileName + " مجاز نیست\n";
                         }
                         else
                         {
@@ -965,6 +975,12 @@ namespace Solmedex.Controllers
         {
             string root = Path.GetFullPath(Server.MapPath("/Files/")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             return Path.GetFullPath(fullPath).StartsWith(root, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static bool IsExecutableExtension(string fileName)
+        {
+            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
+            return blocked.Contains((Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant());
         }
 
         private string GetMaxCode(long branchId)
