@@ -172,6 +172,12 @@ namespace Solmedex.Controllers
                 item.Stuff_CheckStock = Stuff_CheckStock == "on";
                 item.Stuff_IsAsset = Stuff_IsAsset == "on";
 
+                if (Stuff_Picture != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(System.IO.Path.GetExtension(Stuff_Picture.FileName).ToLower()))
+                {
+                    TempData["Error"] = "فرمت فایل تصویر مجاز نیست.";
+                    return Redirect(returnUrl);
+                }
+
                 if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(item.Stuff_Picture))
                 {
                     DeletePictureFile(item.Stuff_Picture);
