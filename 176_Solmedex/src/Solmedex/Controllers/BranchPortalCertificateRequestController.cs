@@ -234,6 +234,11 @@ namespace Solmedex.Controllers
                     else Solmedex.Cash_Department_Ref = Convert.ToInt64(Cash_Department_Ref);
                     if (Cash_Term_Ref == "0") Solmedex.Cash_Term_Ref = null;
                     else Solmedex.Cash_Term_Ref = Convert.ToInt64(Cash_Term_Ref);
+                    if (Cash_Picture != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(Cash_Picture.FileName).ToLower()))
+                    {
+                        TempData["Error"] = "نوع فایل " + Cash_Picture.FileName + " مجاز نیست";
+                        return Redirect(returnUrl);
+                    }
                     //چک کردن وجود فایل در پوشه
                     if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(Solmedex.Cash_Picture))
                     {
