@@ -263,6 +263,9 @@ namespace Solmedex.Controllers
 
                 if (CodingImage_Path != null)
                 {
+                    if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(System.IO.Path.GetExtension(CodingImage_Path.FileName).ToLower()))
+                        throw new Exception("فرمت فایل تصویر مجاز نیست.");
+
                     string mFolder = System.DateTime.Now.Year.ToString() + "/" + System.DateTime.Now.Month.ToString("00") + "/" + System.DateTime.Now.Day.ToString("00");
                     string mPath = "/Files/" + mFolder;
 
