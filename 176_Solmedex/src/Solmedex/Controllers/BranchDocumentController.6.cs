@@ -101,6 +101,11 @@ namespace Solmedex.Controllers
                 c.Cash_PayTo = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_PayTo));
                 c.Cash_For = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_For));
 
+                if (Cash_Picture != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".pdf" }.Contains((System.IO.Path.GetExtension(Cash_Picture.FileName) ?? "").ToLowerInvariant()))
+                {
+                    TempData["Error"] = "فرمت فایل " + Cash_Picture.FileName + " مجاز نیست";
+                    return Redirect(returnUrl);
+                }
                 if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(c.Cash_Picture))
                 {
                     var CurrentPicturePath = GetFilesFullPath(c.Cash_Picture);
