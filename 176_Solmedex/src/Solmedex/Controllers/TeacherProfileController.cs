@@ -240,6 +240,11 @@ namespace Solmedex.Controllers
                         TempData["Error"] = "حجم فایل " + fileUpload.FileName + " از " + l_Branch.Branch_MaxUploadSize + " مگابایت بیشتر است";
                         return Redirect("/Teacher/Attachment");
                     }
+                    if (IsExecutableExtension(fileUpload.FileName))
+                    {
+                        TempData["Error"] = "نوع فایل " + fileUpload.FileName + " مجاز نیست";
+                        return Redirect("/Teacher/Attachment");
+                    }
 
                     var sPath = System.DateTime.Now.Year + "/" + System.DateTime.Now.Month.ToString("00") + "/" + System.DateTime.Now.Day.ToString("00");
                     var sMapPath = "/Files/" + sPath;
@@ -435,6 +440,11 @@ namespace Solmedex.Controllers
                         TempData["Error"] = "حجم فایل " + Customer_Picture.FileName + " از " + l_Branch.Branch_MaxUploadSize + " مگابایت بیشتر است";
                         return Redirect("/Teacher/Profile");
                     }
+                    if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }, System.IO.Path.GetExtension(Customer_Picture.FileName).ToLower()) < 0)
+                    {
+                        TempData["Error"] = "نوع فایل " + Customer_Picture.FileName + " مجاز نیست";
+                        return Redirect("/Teacher/Profile");
+                    }
 
                     var sPath = System.DateTime.Now.Year + "/" + System.DateTime.Now.Month.ToString("00") + "/" + System.DateTime.Now.Day.ToString("00");
                     var sMapPath = "/Files/" + sPath;
@@ -482,5 +492,11 @@ namespace Solmedex.Controllers
             return Redirect("/Teacher/Profile");
         }
         #endregion Profile
+
+        private static bool IsExecutableExtension(string fileName)
+        {
+            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
+            return Array.IndexOf(blocked, (System.IO.Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant()) >= 0;
+        }
     }
 }
