@@ -256,6 +256,11 @@ namespace Solmedex.Controllers
 						TempData["Error"] = "حجم فایل " + fileUpload.FileName + " از " + dataBranch.Branch_MaxUploadSize + " مگابایت بیشتر است";
 						return Redirect("/Student/Attachment");
 					}
+					if (IsExecutableExtension(fileUpload.FileName))
+					{
+						TempData["Error"] = "نوع فایل " + fileUpload.FileName + " مجاز نیست";
+						return Redirect("/Student/Attachment");
+					}
 					string path1 =
 						DateTime.Now.Year + "/"
 						+ DateTime.Now.Month.ToString("00") + "/"
@@ -492,6 +497,11 @@ namespace Solmedex.Controllers
 						TempData["Error"] = "حجم فایل " + Customer_Picture.FileName + " از " + dataBranch.Branch_MaxUploadSize + " مگابایت بیشتر است";
 						return Redirect("/Student/Profile");
 					}
+					if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }, Path.GetExtension(Customer_Picture.FileName).ToLower()) < 0)
+					{
+						TempData["Error"] = "نوع فایل " + Customer_Picture.FileName + " مجاز نیست";
+						return Redirect("/Student/Profile");
+					}
 					string path1 =
 						DateTime.Now.Year + "/"
 						+ DateTime.Now.Month.ToString("00") + "/"
@@ -531,6 +541,12 @@ namespace Solmedex.Controllers
 			}
 
 			return Redirect("/Student/Profile");
+		}
+
+		private static bool IsExecutableExtension(string fileName)
+		{
+			string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
+			return Array.IndexOf(blocked, (Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant()) >= 0;
 		}
 	}
 }
