@@ -42,7 +42,7 @@ public class CertificateExport
         {
             Directory.CreateDirectory(HttpContext.Current.Server.MapPath(Path));
         }
-        var fileName = "Certificate" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + ".pdf";
+        var fileName = "Certificate" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + Guid.NewGuid().ToString("N") + ".pdf";
         pdfExport.ExportPdf(rep, HttpContext.Current.Server.MapPath(Path + "/" + fileName));
         return folderPath + "/" + fileName;
     }
