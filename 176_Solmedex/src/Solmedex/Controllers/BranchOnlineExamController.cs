@@ -405,7 +405,7 @@ namespace Solmedex.Controllers
 
                 if (new[] { OnlineExamQuestion_Picture, OnlineExamQuestion_AnswerPic }.Any(f => f != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(f.FileName).ToLower())))
                     throw new Exception("فرمت فایل تصویر مجاز نیست.");
-                if (new[] { OnlineExamQuestion_Video, OnlineExamQuestion_Audio }.Any(f => f != null && IsExecutableExtension(f.FileName)))
+                if (new[] { OnlineExamQuestion_Video, OnlineExamQuestion_Audio }.Any(f => f != null && ClassAttachment.IsServerExecutable(f.FileName)))
                     throw new Exception("فرمت فایل مجاز نیست.");
                 if (string.IsNullOrEmpty(OldPicture)
                     && !string.IsNullOrEmpty(entity.OnlineExamQuestion_Picture)
@@ -750,12 +750,6 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return Redirect(returnUrl);
-        }
-
-        private static bool IsExecutableExtension(string fileName)
-        {
-            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
-            return blocked.Contains((Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant());
         }
     }
 }

@@ -122,7 +122,7 @@ namespace Solmedex.Controllers
 
                     HttpPostedFileBase hpf = Request.Files[currentDownload.Download_Path];
 
-                    if (hpf != null && hpf.ContentLength != 0 && !IsExecutableExtension(hpf.FileName))
+                    if (hpf != null && hpf.ContentLength != 0 && !ClassAttachment.IsServerExecutable(hpf.FileName))
                     {
                         string path = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                         string directoryPath = "/Files/" + path;
@@ -184,7 +184,7 @@ namespace Solmedex.Controllers
                 currentDownload.Download_Title = Download_Title;
                 OldPath = currentDownload.Download_Path;
                 currentDownload.Download_Path = OldPath;
-                if (Download_Path != null && !IsExecutableExtension(Download_Path.FileName))
+                if (Download_Path != null && !ClassAttachment.IsServerExecutable(Download_Path.FileName))
                 {
                     string path = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     string directoryPath = "/Files/" + path;
@@ -225,16 +225,6 @@ namespace Solmedex.Controllers
             }
             string fullPath = Path.GetFullPath(Server.MapPath("/Files/" + relativePath));
             return fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase) ? fullPath : null;
-        }
-
-        private static readonly string[] executableExtensions = { ".aspx", ".asp", ".ashx", ".asmx", ".ascx", ".axd", ".asa", ".asax", ".cer", ".cdx",
-            ".config", ".cs", ".vb", ".cshtml", ".vbhtml", ".master", ".svc", ".soap", ".rem", ".xamlx", ".shtml", ".shtm", ".stm", ".htr", ".idc",
-            ".php", ".exe", ".dll", ".bat", ".cmd", ".com", ".ps1", ".vbs", ".hta" };
-
-        private static bool IsExecutableExtension(string fileName)
-        {
-            string name = Path.GetFileName(fileName ?? "").TrimEnd('.', ' ');
-            return name == "" || name.IndexOf(':') >= 0 || Array.IndexOf(executableExtensions, Path.GetExtension(name).ToLowerInvariant()) >= 0;
         }
        
     }

@@ -119,7 +119,7 @@ namespace Solmedex.Controllers
                 model.Question_IsLTR = Question_IsLTR == "on";
                 if (new[] { Question_Picture, Question_AnswerPic }.Any(f => f != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(f.FileName).ToLower())))
                     throw new Exception("فرمت فایل تصویر مجاز نیست.");
-                if (new[] { Question_Video, Question_Audio }.Any(f => f != null && IsExecutableExtension(f.FileName)))
+                if (new[] { Question_Video, Question_Audio }.Any(f => f != null && ClassAttachment.IsServerExecutable(f.FileName)))
                     throw new Exception("فرمت فایل مجاز نیست.");
                 #region Picture
                 if (String.IsNullOrEmpty(OldPicture) && !String.IsNullOrEmpty(model.Question_Picture) && System.IO.File.Exists(Server.MapPath("/Files/" + model.Question_Picture)))
@@ -439,12 +439,6 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return Redirect(returnUrl);
-        }
-
-        private static bool IsExecutableExtension(string fileName)
-        {
-            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
-            return blocked.Contains((Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant());
         }
     }
 }

@@ -393,7 +393,7 @@ namespace Solmedex.Controllers
                         TempData["Error"] = "حجم فایل " + Customer_Picture.FileName + " از " + branch.Branch_MaxUploadSize + " مگابایت بیشتر است";
                         return Redirect(returnUrl);
                     }
-                    if (IsServerExecutable(Customer_Picture.FileName))
+                    if (ClassAttachment.IsServerExecutable(Customer_Picture.FileName))
                     {
                         TempData["Error"] = "نوع فایل " + Customer_Picture.FileName + " مجاز نیست";
                         return Redirect(returnUrl);
@@ -637,7 +637,7 @@ namespace Solmedex.Controllers
                     {
                         if (postedFile.ContentLength > (branch.Branch_MaxUploadSize * 1048576))
                             TempData["Error"] += "حجم فایل " + postedFile.FileName + " از " + branch.Branch_MaxUploadSize + " مگابایت بیشتر است\n";
-                        else if (IsServerExecutable(postedFile.FileName))
+                        else if (postedFile.ContentLength != 0 && ClassAttachment.IsServerExecutable(postedFile.FileName))
                             TempData["Error"] += "نوع فایل " + postedFile.FileName + " مجاز نیست\n";
                         else
                         {
@@ -681,14 +681,6 @@ namespace Solmedex.Controllers
 
             if (string.IsNullOrEmpty(TempData["Error"].ToString()))
                 TempData["Error"] = null;
-        }
-
-        private static bool IsServerExecutable(string fileName)
-        {
-            var name = Path.GetFileName(fileName ?? "").TrimEnd('.', ' ');
-            var blocked = new[] { ".aspx", ".asp", ".ashx", ".asmx", ".ascx", ".axd", ".asa", ".asax", ".cer", ".cdx", ".config", ".cs", ".vb", ".cshtml", ".vbhtml",
-                ".master", ".svc", ".soap", ".rem", ".xamlx", ".shtml", ".shtm", ".stm", ".htr", ".idc", ".php", ".exe", ".dll", ".bat", ".cmd", ".com", ".ps1", ".vbs", ".hta" };
-            return name.IndexOf(':') >= 0 || blocked.Contains(Path.GetExtension(name).ToLowerInvariant());
         }
 
         private void DeleteUploadedFile(string relativePath)

@@ -61,15 +61,6 @@ namespace Solmedex.Controllers
             return this.Url.IsLocalUrl(returnUrl) ? returnUrl : "/";
         }
 
-        private static bool IsExecutableExtension(string fileName)
-        {
-            string[] blocked = { ".aspx", ".asp", ".ashx", ".asmx", ".ascx", ".axd", ".asa", ".asax", ".cer", ".cdx", ".config", ".cs", ".vb", ".cshtml", ".vbhtml",
-                ".master", ".svc", ".soap", ".rem", ".xamlx", ".shtml", ".shtm", ".stm", ".htr", ".idc", ".php", ".exe", ".dll", ".bat", ".cmd", ".com", ".ps1", ".vbs", ".hta" };
-            string name = Path.GetFileName(fileName ?? "").TrimEnd('.', ' ');
-
-            return name.IndexOf(':') >= 0 || blocked.Contains(Path.GetExtension(name).ToLowerInvariant());
-        }
-
         private void DeletePicture(string picture)
         {
             string picturePath = Path.GetFullPath(this.Server.MapPath("/Files/" + picture));
@@ -590,7 +581,7 @@ namespace Solmedex.Controllers
                         return this.Redirect(returnUrl);
                     }
 
-                    if (IsExecutableExtension(Customer_Picture.FileName))
+                    if (ClassAttachment.IsServerExecutable(Customer_Picture.FileName))
                     {
                         this.TempData["Error"] = "نوع فایل " + Customer_Picture.FileName + " مجاز نیست";
 
@@ -895,7 +886,7 @@ namespace Solmedex.Controllers
                                 CustomerAttachment.InsertPub_Attachment(ref customerAttachment);
                             }
                         }
-                        else if (IsExecutableExtension(postedFile.FileName))
+                        else if (ClassAttachment.IsServerExecutable(postedFile.FileName))
                         {
                             this.TempData["Error"] += "نوع فایل " + postedFile.FileName + " مجاز نیست\n";
                         }

@@ -326,7 +326,7 @@ namespace Solmedex.Controllers
                 localExm_OnlineExamQuestion.OnlineExamQuestion_IsLTR = OnlineExamQuestion_IsLTR == "on" ? true : false;
                 if (OnlineExamQuestion_AnswerPic != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(System.IO.Path.GetExtension(OnlineExamQuestion_AnswerPic.FileName).ToLower()))
                     throw new Exception("فرمت فایل تصویر مجاز نیست.");
-                if (new[] { OnlineExamQuestion_Video, OnlineExamQuestion_Audio }.Any(f => f != null && IsExecutableExtension(f.FileName)))
+                if (new[] { OnlineExamQuestion_Video, OnlineExamQuestion_Audio }.Any(f => f != null && ClassAttachment.IsServerExecutable(f.FileName)))
                     throw new Exception("فرمت فایل مجاز نیست.");
 
                 if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(localExm_OnlineExamQuestion.OnlineExamQuestion_Picture))
@@ -650,11 +650,5 @@ namespace Solmedex.Controllers
             return Redirect(returnUrl);
         }
         #endregion
-
-        private static bool IsExecutableExtension(string fileName)
-        {
-            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
-            return blocked.Contains((System.IO.Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant());
-        }
     }
 }

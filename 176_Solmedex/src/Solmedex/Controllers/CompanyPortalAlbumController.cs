@@ -19,12 +19,6 @@ namespace Solmedex.Controllers
             string baseFolder = Path.GetFullPath(Server.MapPath("/Files/")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             return Path.GetFullPath(fullPath).StartsWith(baseFolder, StringComparison.OrdinalIgnoreCase);
         }
-
-        private static bool IsExecutableFile(string fileName)
-        {
-            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
-            return blocked.Contains((Path.GetExtension(fileName) ?? "").Trim().ToLowerInvariant());
-        }
         [Authorize(Roles = "Company")]
         public ActionResult Index(int PageIndex = 1)
         {
@@ -151,7 +145,7 @@ namespace Solmedex.Controllers
                     ia.AlbumImage_Album_Ref = a.Album_ID;
                     HttpPostedFileBase ImageFile = Request.Files[ia.AlbumImage_Path];
 
-                    if (ImageFile != null && ImageFile.ContentLength != 0 && !IsExecutableFile(ImageFile.FileName))
+                    if (ImageFile != null && ImageFile.ContentLength != 0 && !ClassAttachment.IsServerExecutable(ImageFile.FileName))
                     {
                         string fileFolder = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                         string url = "/Files/" + fileFolder;
@@ -217,7 +211,7 @@ namespace Solmedex.Controllers
                 a.AlbumImage_Title = AlbumImage_Title;
                 OldPicture = a.AlbumImage_Path;   // the stored image, not the form's
 
-                if (AlbumImage_Path != null && !IsExecutableFile(AlbumImage_Path.FileName))
+                if (AlbumImage_Path != null && !ClassAttachment.IsServerExecutable(AlbumImage_Path.FileName))
                 {
                     string fileFolder = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     string url = "/Files/" + fileFolder;

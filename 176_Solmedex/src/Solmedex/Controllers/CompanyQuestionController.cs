@@ -96,7 +96,7 @@ namespace Solmedex.Controllers
 
                 if (new[] { Question_Picture, Question_AnswerPic }.Any(f => f != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(f.FileName).ToLower())))
                     throw new Exception("فرمت فایل تصویر مجاز نیست.");
-                if (new[] { Question_Video, Question_Audio }.Any(f => f != null && IsExecutableExtension(f.FileName)))
+                if (new[] { Question_Video, Question_Audio }.Any(f => f != null && ClassAttachment.IsServerExecutable(f.FileName)))
                     throw new Exception("فرمت فایل مجاز نیست.");
                 if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(model.Question_Picture) && System.IO.File.Exists(Server.MapPath("/Files/" + model.Question_Picture)))
                     System.IO.File.Delete(Server.MapPath("/Files/" + model.Question_Picture));
@@ -386,12 +386,6 @@ namespace Solmedex.Controllers
             }
             catch (Exception exc) { TempData["Error"] = exc.Message; }
             return Redirect(returnUrl);
-        }
-
-        private static bool IsExecutableExtension(string fileName)
-        {
-            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
-            return blocked.Contains((Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant());
         }
     }
 }

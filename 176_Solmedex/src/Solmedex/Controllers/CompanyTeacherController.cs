@@ -431,7 +431,7 @@ namespace Solmedex.Controllers
                                 CustomerAttachment.InsertPub_Attachment(ref tmp);
                             }
                         }
-                        else if (IsExecutableExtension(attach1.FileName))
+                        else if (ClassAttachment.IsServerExecutable(attach1.FileName))
                         {
                             TempData["Error"] += "نوع فایل " + attach1.FileName + " مجاز نیست\n";
                         }
@@ -975,12 +975,6 @@ namespace Solmedex.Controllers
         {
             string root = Path.GetFullPath(Server.MapPath("/Files/")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             return Path.GetFullPath(fullPath).StartsWith(root, StringComparison.OrdinalIgnoreCase);
-        }
-
-        private static bool IsExecutableExtension(string fileName)
-        {
-            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
-            return blocked.Contains((Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant());
         }
 
         private string GetMaxCode(long branchId)

@@ -256,7 +256,7 @@ namespace Solmedex.Controllers
 						TempData["Error"] = "حجم فایل " + fileUpload.FileName + " از " + dataBranch.Branch_MaxUploadSize + " مگابایت بیشتر است";
 						return Redirect("/Student/Attachment");
 					}
-					if (IsExecutableExtension(fileUpload.FileName))
+					if (ClassAttachment.IsServerExecutable(fileUpload.FileName))
 					{
 						TempData["Error"] = "نوع فایل " + fileUpload.FileName + " مجاز نیست";
 						return Redirect("/Student/Attachment");
@@ -541,12 +541,6 @@ namespace Solmedex.Controllers
 			}
 
 			return Redirect("/Student/Profile");
-		}
-
-		private static bool IsExecutableExtension(string fileName)
-		{
-			string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
-			return Array.IndexOf(blocked, (Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant()) >= 0;
 		}
 	}
 }

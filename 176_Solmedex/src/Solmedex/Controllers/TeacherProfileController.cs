@@ -240,7 +240,7 @@ namespace Solmedex.Controllers
                         TempData["Error"] = "حجم فایل " + fileUpload.FileName + " از " + l_Branch.Branch_MaxUploadSize + " مگابایت بیشتر است";
                         return Redirect("/Teacher/Attachment");
                     }
-                    if (IsExecutableExtension(fileUpload.FileName))
+                    if (ClassAttachment.IsServerExecutable(fileUpload.FileName))
                     {
                         TempData["Error"] = "نوع فایل " + fileUpload.FileName + " مجاز نیست";
                         return Redirect("/Teacher/Attachment");
@@ -492,11 +492,5 @@ namespace Solmedex.Controllers
             return Redirect("/Teacher/Profile");
         }
         #endregion Profile
-
-        private static bool IsExecutableExtension(string fileName)
-        {
-            string[] blocked = { ".aspx", ".asp", ".ascx", ".ashx", ".asmx", ".asax", ".axd", ".svc", ".cshtml", ".vbhtml", ".config", ".cs", ".vb", ".master", ".soap", ".rem", ".shtml", ".shtm", ".stm", ".cer", ".asa", ".php", ".exe", ".dll", ".bat", ".cmd" };
-            return Array.IndexOf(blocked, (System.IO.Path.GetExtension(fileName) ?? "").Split(':')[0].Trim().ToLowerInvariant()) >= 0;
-        }
     }
 }
