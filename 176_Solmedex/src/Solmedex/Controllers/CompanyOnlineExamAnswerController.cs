@@ -153,25 +153,9 @@ namespace Solmedex.Controllers
                     Comp_ID = long.Parse(CookieDecode["CompanyID"]);
                 }
             }
-            if (Comp_ID <= 0)
-            {
-                return false;
-            }
-
-            int iRowCount = 0;
-            int iPageIndex = 1;
-            int iPageCount = 1;
-            while (iPageIndex <= iPageCount)
-            {
-                List<Exm_OnlineExam> PageList = Exm_OnlineExam.SelectAllExm_OnlineExam(iPageIndex, pageSize, ref iRowCount, Comp_ID, 0, null, null, null);
-                if (PageList.Any(e => e.OnlineExam_ID == OnlineExamID))
-                {
-                    return true;
-                }
-                iPageCount = GlobalFunctions.GetPageCount(iRowCount, pageSize);
-                iPageIndex++;
-            }
-            return false;
+            // The Exams page lists the company's exams that no branch holds.
+            Exm_OnlineExam exam = Exm_OnlineExam.SelectExm_OnlineExam(OnlineExamID);
+            return Comp_ID > 0 && exam.OnlineExam_Company_Ref == Comp_ID && exam.OnlineExam_Branch_Ref == null;
         }
     }
 }
