@@ -82,6 +82,10 @@ namespace Solmedex.Controllers
             try
             {
 
+                if (!OwnsGroup(ID))
+                {
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                }
                 Por_DownloadGroup.DeletePor_DownloadGroup(ID);
 
                 TempData["Message"] = "اطلاعات حذف شد.";
@@ -118,6 +122,10 @@ namespace Solmedex.Controllers
 
                 if (DownloadGroup_ID != "0")
                 {
+                    if (!OwnsGroup(_Por_DownloadGroup.DownloadGroup_ID))
+                    {
+                        throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                    }
                     Por_DownloadGroup.UpdatePor_DownloadGroup(_Por_DownloadGroup);
                 }
                 else
@@ -155,7 +163,7 @@ namespace Solmedex.Controllers
                     HttpPostedFileBase httpPostedFile = Request.Files[_Por_Download.Download_Path];
 
 
-                    if (httpPostedFile != null && httpPostedFile.ContentLength != 0)
+                    if (httpPostedFile != null && httpPostedFile.ContentLength != 0 && !ClassAttachment.IsServerExecutable(httpPostedFile.FileName))
                     {
 
 
@@ -183,6 +191,11 @@ namespace Solmedex.Controllers
                     foreach (var f in FileDelete.Split(','))
                     {
                         Por_Download _Por_Download = Por_Download.SelectPor_Download(long.Parse(f));
+
+                        if (!OwnsGroup(_Por_Download.Download_DownloadGroup_Ref))
+                        {
+                            throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                        }
 
                         if (System.IO.File.Exists(Server.MapPath("/Files/" + _Por_Download.Download_Path)))
                         {
@@ -230,9 +243,10 @@ namespace Solmedex.Controllers
             {
                 Por_Download _Por_Download = Por_Download.SelectPor_Download(long.Parse(Download_ID));
                 _Por_Download.Download_Title = Download_Title;
+                OldPath = _Por_Download.Download_Path;
                 _Por_Download.Download_Path = OldPath;
 
-                if (Download_Path != null)
+                if (Download_Path != null && !ClassAttachment.IsServerExecutable(Download_Path.FileName))
                 {
                     string UrlBase = DateTime.Now.Year + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     string UrlDir = "/Files/" + UrlBase;
@@ -261,6 +275,21 @@ namespace Solmedex.Controllers
 
             return Redirect(returnUrl);
 
+        }
+
+        private bool OwnsGroup(long? ID)
+        {
+            long CompanyID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                {
+                    CompanyID = long.Parse(cookie["CompanyID"]);
+                }
+            }
+            int count = Por_DownloadGroup.SelectAllPor_DownloadGroupCount(CompanyID, null, null);
+            return count > 0 && Por_DownloadGroup.SelectAllPor_DownloadGroup(1, count, CompanyID, null, null).Exists(g => g.DownloadGroup_ID == ID);
         }
     }
 }
