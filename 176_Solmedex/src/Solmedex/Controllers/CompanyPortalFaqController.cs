@@ -68,6 +68,10 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsFaq(ID))
+                {
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                }
                 Por_Faq.DeletePor_Faq(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
@@ -75,7 +79,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/Faq");
         }
 
         [ValidateInput(false)]
@@ -97,6 +101,10 @@ namespace Solmedex.Controllers
                 model.Faq_Email = Faq_Email;
                 if (Faq_ID != "0")
                 {
+                    if (!OwnsFaq(model.Faq_ID))
+                    {
+                        throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                    }
                     Por_Faq.UpdatePor_Faq(model);
                 }
                 else
@@ -121,7 +129,21 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/Faq");
+        }
+
+        private bool OwnsFaq(long id)
+        {
+            long company = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(myCookie["CompanyID"]))
+                {
+                    company = Convert.ToInt64(myCookie["CompanyID"]);
+                }
+            }
+            return Por_Faq.SelectPor_Faq(id).Faq_Company_Ref == company;
         }
     }
 }
