@@ -23,6 +23,20 @@ namespace Solmedex.Controllers
             return fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase) ? fullPath : null;
         }
 
+        private long GetCompanyID()
+        {
+            long para = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(myCookie["CompanyID"]))
+                {
+                    para = Convert.ToInt64(myCookie["CompanyID"]);
+                }
+            }
+            return para;
+        }
+
         private static bool IsImageFile(string fileName)
         {
             string ext = (System.IO.Path.GetExtension(fileName) ?? "").ToLowerInvariant();
@@ -92,6 +106,10 @@ namespace Solmedex.Controllers
             try
             {
                 Por_News model = Por_News.SelectPor_News(ID, null);
+                if (model == null || model.News_Company_Ref != GetCompanyID())
+                {
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                }
                 string picturePath = MapFilesPath(model.News_Picture);
                 if (picturePath != null && System.IO.File.Exists(picturePath))
                 {
@@ -149,13 +167,18 @@ namespace Solmedex.Controllers
             {
                 Por_News model = new Por_News();
                 model.News_ID = Convert.ToInt64(News_ID);
+                Por_News oldModel = model.News_ID != 0 ? Por_News.SelectPor_News(model.News_ID, null) : null;
+                if (model.News_ID != 0 && (oldModel == null || oldModel.News_Company_Ref != GetCompanyID()))
+                {
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                }
                 model.News_Title = News_Title;
                 model.News_OverTitle = News_OverTitle;
                 model.News_Body = News_Body;
                 model.News_Description = News_Description;
                 model.News_MetaDescription = News_MetaDescription;
                 model.News_MetaKeyword = News_MetaKeyword;
-                model.News_Picture = OldPicture;
+                model.News_Picture = oldModel != null ? oldModel.News_Picture : "";
                 model.News_NewsType_Ref = Convert.ToInt64(News_NewsType_Ref);
                 model.News_Date = GlobalFunctions.ConvertPersianDate(News_Date);
                 model.News_Confirmed = (News_Confirmed == "on" ? true : false);
@@ -174,7 +197,7 @@ namespace Solmedex.Controllers
                     string fileName = "News" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + System.IO.Path.GetExtension(News_Image.FileName);
                     News_Image.SaveAs(Server.MapPath(FolderPath + "/" + fileName));
                     model.News_Picture = Folder + "/" + fileName;
-                    string oldPicturePath = MapFilesPath(OldPicture);
+                    string oldPicturePath = oldModel != null ? MapFilesPath(oldModel.News_Picture) : null;
                     if (oldPicturePath != null && System.IO.File.Exists(oldPicturePath))
                     {
                         System.IO.File.Delete(oldPicturePath);
@@ -234,9 +257,15 @@ namespace Solmedex.Controllers
 
                 if (!string.IsNullOrEmpty(ImageDelete))
                 {
+                    long companyID = GetCompanyID();
                     foreach (string ID in ImageDelete.Split(','))
                     {
                         Por_NewsImage tblNewsImage = Por_NewsImage.SelectPor_NewsImage(Convert.ToInt64(ID));
+                        Por_News imageNews = Por_News.SelectPor_News(Convert.ToInt64(tblNewsImage.NewsImage_News_Ref), null);
+                        if (imageNews == null || imageNews.News_Company_Ref != companyID)
+                        {
+                            throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                        }
                         string imagePath = MapFilesPath(tblNewsImage.NewsImage_Path);
                         if (imagePath != null && System.IO.File.Exists(imagePath))
                         {
@@ -270,6 +299,7 @@ namespace Solmedex.Controllers
             {
                 Por_NewsImage model = Por_NewsImage.SelectPor_NewsImage(Convert.ToInt64(NewsImage_ID));
                 model.NewsImage_Title = NewsImage_Title;
+                OldPicture = model.NewsImage_Path;
                 model.NewsImage_Path = OldPicture;
                 if (NewsImage_Path != null)
                 {
