@@ -32,6 +32,46 @@ namespace Solmedex.Controllers
             return Url.Action("Index");
         }
 
+        private long CurrentCompanyID()
+        {
+            long Company_ID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie UserCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(UserCookie["CompanyID"]))
+                {
+                    Company_ID = long.Parse(UserCookie["CompanyID"]);
+                }
+            }
+            return Company_ID;
+        }
+
+        private bool OwnsPoll(long? PollID)
+        {
+            if (!PollID.HasValue)
+            {
+                return false;
+            }
+            Por_Poll _Poll = QuameTia.Por_Poll.SelectPor_Poll(PollID.Value);
+            return _Poll != null && _Poll.Poll_Company_Ref == CurrentCompanyID();
+        }
+
+        private bool OwnsQuestion(long? QuestionID)
+        {
+            if (!QuestionID.HasValue)
+            {
+                return false;
+            }
+            Por_PollQuestion _Question = QuameTia.Por_PollQuestion.SelectPor_PollQuestion(QuestionID.Value);
+            return _Question != null && OwnsPoll(_Question.PollQuestion_Poll_Ref);
+        }
+
+        private bool OwnsOption(long OptionID)
+        {
+            Por_PollQuestionOption _Option = QuameTia.Por_PollQuestionOption.SelectPor_PollQuestionOption(OptionID);
+            return _Option != null && OwnsQuestion(_Option.PollQuestionOption_PollQuestion_Ref);
+        }
+
         [Authorize(Roles = "Company")]
         public ActionResult Index(int PageIndex = 1)
         {
@@ -45,6 +85,11 @@ namespace Solmedex.Controllers
             returnUrl = LocalReturnUrl(returnUrl);
             try
             {
+                if (!OwnsPoll(ID))
+                {
+                    TempData["Error"] = "شما به این اطلاعات دسترسی ندارید.";
+                    return Redirect(returnUrl);
+                }
                 string HaveError = Por_Poll.CanDeletePoll(ID);
                 if (!string.IsNullOrEmpty(HaveError))
                 {
@@ -72,6 +117,11 @@ namespace Solmedex.Controllers
                 Por_Poll _Por_Poll = new Por_Poll();
                 if (Poll_ID != "0")
                 {
+                    if (!OwnsPoll(long.Parse(Poll_ID)))
+                    {
+                        TempData["Error"] = "شما به این اطلاعات دسترسی ندارید.";
+                        return Redirect(returnUrl);
+                    }
                     _Por_Poll = QuameTia.Por_Poll.SelectPor_Poll(long.Parse(Poll_ID));
                     if (_Por_Poll.Poll_Title != Poll_Title)
                     {
@@ -161,6 +211,11 @@ namespace Solmedex.Controllers
             returnUrl = LocalReturnUrl(returnUrl);
             try
             {
+                if (!OwnsQuestion(ID))
+                {
+                    TempData["Error"] = "شما به این اطلاعات دسترسی ندارید.";
+                    return Redirect(returnUrl);
+                }
                 string HaveError = QuameTia.Por_PollQuestion.CanDeletePollQuestion(ID);
                 if (!string.IsNullOrEmpty(HaveError))
                 {
@@ -186,6 +241,11 @@ namespace Solmedex.Controllers
             try
             {
                 Por_PollQuestion _Por_PollQuestion = new Por_PollQuestion();
+                if ((PollQuestion_ID != "0" && !OwnsQuestion(long.Parse(PollQuestion_ID))) || !OwnsPoll(long.Parse(PollQuestion_Poll_Ref)))
+                {
+                    TempData["Error"] = "شما به این اطلاعات دسترسی ندارید.";
+                    return Redirect(returnUrl);
+                }
                 if (PollQuestion_ID != "0")
                 {
                     _Por_PollQuestion = QuameTia.Por_PollQuestion.SelectPor_PollQuestion(long.Parse(PollQuestion_ID));
@@ -243,6 +303,11 @@ namespace Solmedex.Controllers
             returnUrl = LocalReturnUrl(returnUrl);
             try
             {
+                if (!OwnsOption(ID))
+                {
+                    TempData["Error"] = "شما به این اطلاعات دسترسی ندارید.";
+                    return Redirect(returnUrl);
+                }
                 string HaveError = QuameTia.Por_PollQuestionOption.CanDeletePollQuestionOption(ID);
                 if (!string.IsNullOrEmpty(HaveError))
                 {
@@ -268,6 +333,11 @@ namespace Solmedex.Controllers
             try
             {
                 Por_PollQuestionOption _Por_PollQuestionOption = new Por_PollQuestionOption();
+                if ((PollQuestionOption_ID != "0" && !OwnsOption(long.Parse(PollQuestionOption_ID))) || !OwnsQuestion(long.Parse(PollQuestionOption_PollQuestion_Ref)))
+                {
+                    TempData["Error"] = "شما به این اطلاعات دسترسی ندارید.";
+                    return Redirect(returnUrl);
+                }
                 if (PollQuestionOption_ID != "0")
                 {
                     _Por_PollQuestionOption = QuameTia.Por_PollQuestionOption.SelectPor_PollQuestionOption(long.Parse(PollQuestionOption_ID));
@@ -330,6 +400,11 @@ namespace Solmedex.Controllers
             ViewBag.PollID = ID;
             try
             {
+                if (!OwnsPoll(ID))
+                {
+                    TempData["Error"] = "شما به این اطلاعات دسترسی ندارید.";
+                    return PartialView("~/Views/CompanyPortal/Poll/Result/Data.cshtml", _PollResultModel);
+                }
                 int _PageIndex = int.Parse(PageIndex);
                 int PageCount = QuameTia.GlobalFunctions.GetPageCount(QuameTia.Por_PollAnswer.SelectAllPor_PollAnswerCount(default(long?), ID, default(long?)), 1);
                 if (_PageIndex > PageCount)
@@ -367,7 +442,10 @@ namespace Solmedex.Controllers
             ViewBag.PollID = ID;
             try
             {
-
+                if (!OwnsPoll(ID))
+                {
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                }
                 _PollResultSummaryModel.PollData = QuameTia.Por_Poll.SelectPor_Poll(ID);
                 _PollResultSummaryModel.PollQuestionList = QuameTia.Por_PollQuestion.SelectAllPor_PollQuestion(ID, default(bool?));
                 _PollResultSummaryModel.PollQuestionOptionList = QuameTia.Por_PollQuestionOption.SelectAllPor_PollQuestionOption(default(long?), ID, default(long?), true, default(long?), default(bool?));
