@@ -61,6 +61,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsRequest(ID)) throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 Por_RequestAgency.DeletePor_RequestAgency(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
@@ -68,7 +69,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/RequestAgency");
         }
 
         [Authorize(Roles = "Company")]
@@ -76,13 +77,14 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsRequest(ID)) throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 Por_RequestAgency.UpdatePor_RequestAgency_Confirmed(new Por_RequestAgency { RequestAgency_ID = ID, RequestAgency_Confirmed = RequestAgency_Confirmed });
             }
             catch (Exception ex)
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Portal/RequestAgency");
         }
 
         [Authorize(Roles = "Company")]
@@ -91,6 +93,7 @@ namespace Solmedex.Controllers
             string result = "1";
             try
             {
+                if (!OwnsRequest(ID)) throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 Por_RequestAgency.UpdatePor_RequestAgency_Read(new Por_RequestAgency { RequestAgency_ID = ID, RequestAgency_Read = true });
             }
             catch (Exception ex)
@@ -98,6 +101,17 @@ namespace Solmedex.Controllers
                 result = ex.Message;
             }
             return Content(result);
+        }
+
+        private bool OwnsRequest(long ID)
+        {
+            if (Request.Cookies["Solmedex"] == null) return false;
+            var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+            if (string.IsNullOrEmpty(cookie["CompanyID"])) return false;
+            long companyRef = long.Parse(cookie["CompanyID"]);
+            int count = Convert.ToInt32(Por_RequestAgency.SelectAllPor_RequestAgencyCount(companyRef));
+            if (count <= 0) return false;
+            return Por_RequestAgency.SelectAllPor_RequestAgency(1, count, companyRef).Exists(x => x.RequestAgency_ID == ID);
         }
     }
 }
