@@ -58,7 +58,7 @@ namespace Solmedex.Controllers
                 }
             }
             catch (Exception exc) { TempData["Error"] = exc.Message; }
-            return Redirect(returnUrl);
+            return Redirect(LocalReturnUrl(returnUrl));
         }
 
         [Authorize(Roles = "Company")]
@@ -77,7 +77,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(sError))
                     {
                         TempData["Error"] = "امکان ویرایش اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + sError.Trim(new char[] { '-', ' ' });
-                        return Redirect(returnUrl);
+                        return Redirect(LocalReturnUrl(returnUrl));
                     }
                     else
                     {
@@ -176,7 +176,7 @@ namespace Solmedex.Controllers
                 TempData["Message"] = "سوال ثبت شد.";
             }
             catch (Exception exc) { TempData["Error"] = exc.Message; }
-            return Redirect(returnUrl);
+            return Redirect(LocalReturnUrl(returnUrl));
         }
 
         [Authorize(Roles = "Company")]
@@ -243,7 +243,7 @@ namespace Solmedex.Controllers
                 }
             }
             catch (Exception exc) { TempData["Error"] = exc.Message; }
-            return Redirect(returnUrl);
+            return Redirect(LocalReturnUrl(returnUrl));
         }
 
         [Authorize(Roles = "Company")]
@@ -279,7 +279,7 @@ namespace Solmedex.Controllers
                 TempData["Message"] = "دسته بندی ثبت شد.";
             }
             catch (Exception exc) { TempData["Error"] = exc.Message; }
-            return Redirect(returnUrl);
+            return Redirect(LocalReturnUrl(returnUrl));
         }
 
         [Authorize(Roles = "Company")]
@@ -336,7 +336,7 @@ namespace Solmedex.Controllers
                 TempData["Message"] = "گزینه حذف شد.";
             }
             catch (Exception exc) { TempData["Error"] = exc.Message; }
-            return Redirect(returnUrl);
+            return Redirect(LocalReturnUrl(returnUrl));
         }
 
         [Authorize(Roles = "Company")]
@@ -385,7 +385,12 @@ namespace Solmedex.Controllers
                 TempData["Message"] = "گزینه ثبت شد.";
             }
             catch (Exception exc) { TempData["Error"] = exc.Message; }
-            return Redirect(returnUrl);
+            return Redirect(LocalReturnUrl(returnUrl));
+        }
+
+        private string LocalReturnUrl(string returnUrl)
+        {
+            return Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Question";
         }
     }
 }
