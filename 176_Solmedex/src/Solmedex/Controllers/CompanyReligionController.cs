@@ -51,20 +51,24 @@ namespace Solmedex.Controllers
                 religion.Religion_ID = long.Parse(Religion_ID);
                 religion.Religion_Name = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Religion_Name));
 
+                long companyId = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                        companyId = long.Parse(cookie["CompanyID"]);
+                }
+                religion.Religion_Company_Ref = companyId;
+                long religionId = religion.Religion_ID;
+
                 if (Religion_ID != "0")
                 {
+                    if (!Pub_Religion.SelectAllPub_Religion(companyId).Exists(r => r.Religion_ID == religionId))
+                        throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                     Pub_Religion.UpdatePub_Religion(religion);
                 }
                 else
                 {
-                    long companyId = 0;
-                    if (Request.Cookies["Solmedex"] != null)
-                    {
-                        HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                        if (!string.IsNullOrEmpty(cookie["CompanyID"]))
-                            companyId = long.Parse(cookie["CompanyID"]);
-                    }
-                    religion.Religion_Company_Ref = companyId;
                     Pub_Religion.InsertPub_Religion(ref religion);
                 }
 
@@ -89,6 +93,16 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long companyId = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                        companyId = long.Parse(cookie["CompanyID"]);
+                }
+                if (!Pub_Religion.SelectAllPub_Religion(companyId).Exists(r => r.Religion_ID == ID))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+
                 string deletekey = Pub_Religion.CanDeleteReligion(ID);
                 if (!string.IsNullOrEmpty(deletekey))
                 {
