@@ -237,14 +237,14 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Document_Branch_Ref = "0", string Class_Department_Ref = "0", string Class_Term_Ref = "0",
+        public ActionResult Excel(string Document_Branch_Ref = "0", string Class_Department_Ref = "0", string Class_Term_Ref = "0",
             string Class_ClassType_Ref = "0", string Class_Course_Ref = "0", string Course_CourseGroup_Ref = "0", string DocumentDtl_Class_Ref = "0",
             string DocumentDtl_ChargePlace_Ref = "", string Document_NumberFrom = "", string Document_NumberTo = "", string Document_DateFrom = "", string Document_DateTo = "",
             string Coding_CollFrom = "", string Coding_CollTo = "", string Coding_MoinFrom = "", string Coding_MoinTo = "", string Coding_Joz1From = "", string Coding_Joz1To = "", string Coding_Joz2From = "", string Coding_Joz2To = "",
             string Coding_Joz3From = "", string Coding_Joz3To = "", string Coding_Joz4From = "", string Coding_Joz4To = "", string Document_Begin = "", string Document_Finish = "", string Report_Plan = "0")
         {
-            // The stream starts empty. If anything in the try block throws, this empty stream is
-            // what gets returned.
+            // The stream starts empty. If anything in the try block throws, the error is shown
+            // on the report page and no file is returned.
             MemoryStream ms = new MemoryStream();
             try
             {
@@ -393,9 +393,10 @@ namespace Solmedex.Controllers
 
                 ms = DataTableToExcel.Convert(dt, headers);
             }
-            catch
+            catch (Exception ex)
             {
-
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
             return File(ms, "application/ms-excel", "Balance.xlsx");
