@@ -266,7 +266,7 @@ namespace Solmedex.Controllers
         /// Builds the workbook from the same filter parsing as Data, but with no paging.
         /// </summary>
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Document_Branch_Ref = "0", string Class_Department_Ref = "0",
+        public ActionResult Excel(string Document_Branch_Ref = "0", string Class_Department_Ref = "0",
                                       string Class_Term_Ref = "0", string Class_ClassType_Ref = "0", string Class_Course_Ref = "0",
                                       string Course_CourseGroup_Ref = "0", string DocumentDtl_Class_Ref = "0", string DocumentDtl_ChargePlace_Ref = "",
                                       string Document_NumberFrom = "", string Document_NumberTo = "", string Document_DateFrom = "",
@@ -276,8 +276,8 @@ namespace Solmedex.Controllers
                                       string Coding_Joz3To = "", string Coding_Joz4From = "", string Coding_Joz4To = "",
                                       string Document_Begin = "", string Document_Finish = "", string Remain_Status = "0", string Report_Plan = "0")
         {
-            // Created before the try block so the return statement always has a stream, even if
-            // building the sheet fails.
+            // Created before the try block so the return statement has a stream to send once the
+            // sheet is built.
             MemoryStream stream = new MemoryStream();
             try
             {
@@ -425,7 +425,11 @@ namespace Solmedex.Controllers
                 columns.Add("Tafsily_Code", "تفصیلی 4");
                 stream = DataTableToExcel.Convert(dt, columns);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
 
             // The file name is always Remain.xlsx, whatever filters were applied.
             return File(stream, "application/ms-excel", "Remain.xlsx");
