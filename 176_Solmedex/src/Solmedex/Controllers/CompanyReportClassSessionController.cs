@@ -26,7 +26,7 @@ namespace Solmedex.Controllers
             String Class_Term_Ref = "0", String Course_CourseGroup_Ref = "0", String Class_Course_Ref = "0", String ClassSessions_Class_Ref = "0",
             String Class_ClassType_Ref = "0", String Class_Teacher_Ref = "0", String ClassSessions_Room_Ref = "0",
             String ClassSessions_Status = "All", String ClassSessions_DateFrom = "", String ClassSessions_DateTo = "",
-            String ClassSessions_BeginTime = "", String ClassSessions_EndTime = "", String ClassSessions_HasDelay = "")
+            String ClassSessions_BeginTime = "", String ClassSessions_EndTime = "", String ClassSessions_HasDelay = "All")
         {
             // Echoes every filter back through ViewBag so the partial view can rebuild its paging
             // links with the same criteria.
@@ -141,8 +141,8 @@ namespace Solmedex.Controllers
                 }
                 Boolean? HasDelay = null;
                 // Anything other than "All" becomes a filter, and only the exact text "True"
-                // counts as true. In Data the default is "", so a call without this field filters
-                // on sessions where HasDelay is false, while Excel defaults to "All".
+                // counts as true. Data and Excel both default to "All", so a call without this
+                // field does not filter on delay.
                 if (ClassSessions_HasDelay != "All")
                 {
                     HasDelay = ClassSessions_HasDelay == "True";
@@ -186,14 +186,14 @@ namespace Solmedex.Controllers
             return View("~/Views/CompanyReport/ClassSession/Index.cshtml");
         }
         [Authorize(Roles = "Company")]
-        public FileResult Excel(String Class_Branch_Ref = "0", String Class_Department_Ref = "0",
+        public ActionResult Excel(String Class_Branch_Ref = "0", String Class_Department_Ref = "0",
             String Class_Term_Ref = "0", String Course_CourseGroup_Ref = "0", String Class_Course_Ref = "0", String ClassSessions_Class_Ref = "0",
             String Class_ClassType_Ref = "0", String Class_Teacher_Ref = "0", String ClassSessions_Room_Ref = "0",
             String ClassSessions_Status = "All", String ClassSessions_DateFrom = "", String ClassSessions_DateTo = "",
             String ClassSessions_BeginTime = "", String ClassSessions_EndTime = "", String ClassSessions_HasDelay = "All")
         {
-            // The empty stream is returned as-is if anything below throws, so a failed export
-            // still downloads a file named Sessions.xlsx.
+            // If anything below throws, the error is shown on the report page and no file is
+            // sent.
             MemoryStream stream = new MemoryStream();
             try
             {
@@ -338,8 +338,10 @@ namespace Solmedex.Controllers
                 // sends.
                 stream = DataTableToExcel.Convert(dt, mappings);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             return File(stream, "application/ms-excel", "Sessions.xlsx");
         }
