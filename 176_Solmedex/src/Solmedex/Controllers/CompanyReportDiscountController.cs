@@ -129,7 +129,7 @@ namespace Solmedex.Controllers
         /// matching row instead of one page.
         /// </summary>
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Class_Branch_Ref = "0",
+        public ActionResult Excel(string Class_Branch_Ref = "0",
             string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0",
             string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0",
             string Registration_Student_Ref = "0", string RegistrationDiscount_DiscountType_Ref = "0",
@@ -209,9 +209,10 @@ namespace Solmedex.Controllers
                 fields.Add("Student_Mobile", "همراه");
                 stream = DataTableToExcel.Convert(dt, fields);
             }
-            catch
+            catch (Exception ex)
             {
-
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             // Named .xlsx while being sent with the application/ms-excel content type.
             return File(stream, "application/ms-excel", "Discount.xlsx");
