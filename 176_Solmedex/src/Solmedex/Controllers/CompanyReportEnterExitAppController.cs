@@ -82,7 +82,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Attendance_Branch_Ref = "0", string Attendance_Customer_Ref = "0", string Attendance_BeginDate = "", string Attendance_EndDate = "")
+        public ActionResult Excel(string Attendance_Branch_Ref = "0", string Attendance_Customer_Ref = "0", string Attendance_BeginDate = "", string Attendance_EndDate = "")
         {
             MemoryStream stream = new MemoryStream();
             try
@@ -132,7 +132,7 @@ namespace Solmedex.Controllers
                     {
                         dr["Date"] = GlobalFunctions.PersianDate(Convert.ToDateTime(dr["Attendance_Date"]));
                     }
-                    if (dr["Attendance_Date"] != DBNull.Value)
+                    if (dr["Attendance_Duration"] != DBNull.Value)
                     {
                         dr["Duration"] = (Convert.ToInt32(dr["Attendance_Duration"]) / 3600).ToString("00") + ":" + (Convert.ToInt32(dr["Attendance_Duration"]) % 3600 / 60).ToString("00") + ":" + (Convert.ToInt32(dr["Attendance_Duration"]) % 60).ToString("00");
                     }
@@ -149,8 +149,10 @@ namespace Solmedex.Controllers
 
                 stream = DataTableToExcel.Convert(dt, nvc);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             return File(stream, "application/ms-excel", "AppAttendance.xlsx");
         }
