@@ -165,11 +165,11 @@ namespace Solmedex.Controllers
         /// paging.
         /// </summary>
         [Authorize(Roles = "Company")]
-        public FileResult Excel(String Class_Branch_Ref = "0", String Class_Department_Ref = "0",
+        public ActionResult Excel(String Class_Branch_Ref = "0", String Class_Department_Ref = "0",
             String Class_Term_Ref = "0", String Course_CourseGroup_Ref = "0", String Class_Course_Ref = "0", String Registration_Class_Ref = "0",
             String Class_ClassType_Ref = "0", String Registration_Student_Ref = "0", String Class_Teacher_Ref = "0", String Registration_Exam_Ref = "0", String Registration_Condition = "0")
         {
-            // Created up front so File always gets a stream, even when the try block fails.
+            // Created up front so File always gets a stream.
             MemoryStream ms = new MemoryStream();
             try
             {
@@ -270,7 +270,12 @@ namespace Solmedex.Controllers
                 // Replaces the empty stream created above with the converted workbook.
                 ms = DataTableToExcel.Convert(dt, HeaderConvention);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                // Show the message on the report page, so no empty file is sent.
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
             return File(ms, "application/ms-excel", "Score.xlsx");
         }
 	}
