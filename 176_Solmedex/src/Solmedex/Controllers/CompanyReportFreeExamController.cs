@@ -163,10 +163,10 @@ namespace Solmedex.Controllers
             return this.View("~/Views/CompanyReport/FreeExam/Index.cshtml");
         }
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string FreeExam_Branch_Ref = "0", string FreeExam_Department_Ref = "0", string FreeExam_Term_Ref = "0", string FreeExam_Exam_Ref = "0", string FreeExamDtl_Customer_Ref = "0", string CustomerBranchRel_Reagent_Ref = "0", string CustomerBranchRel_Visitor_Ref = "0", string FreeExamDtl_Supervisor_Ref = "0", string FreeExamDtl_Referral = "", string CustomerBranchRel_MarketingType_Ref = "0", string FreeExam_DateFrom = "", string FreeExam_DateTo = "", string FreeExamDtl_Assessment = "0", string FreeExamDtl_DateFrom = "", string FreeExamDtl_DateTo = "")
+        public ActionResult Excel(string FreeExam_Branch_Ref = "0", string FreeExam_Department_Ref = "0", string FreeExam_Term_Ref = "0", string FreeExam_Exam_Ref = "0", string FreeExamDtl_Customer_Ref = "0", string CustomerBranchRel_Reagent_Ref = "0", string CustomerBranchRel_Visitor_Ref = "0", string FreeExamDtl_Supervisor_Ref = "0", string FreeExamDtl_Referral = "", string CustomerBranchRel_MarketingType_Ref = "0", string FreeExam_DateFrom = "", string FreeExam_DateTo = "", string FreeExamDtl_Assessment = "0", string FreeExamDtl_DateFrom = "", string FreeExamDtl_DateTo = "")
         {
-            // Created up front so there is always a stream to return. It is replaced by the stream
-            // from DataTableToExcel.Convert when the export succeeds.
+            // Replaced by the stream from DataTableToExcel.Convert when the export succeeds. If it
+            // fails, the report page shows the error and no file is sent.
             MemoryStream stream = new MemoryStream();
             try
             {
@@ -268,8 +268,10 @@ namespace Solmedex.Controllers
 
                 stream = DataTableToExcel.Convert(table, columnMappings);
             }
-            catch
+            catch (Exception ex)
             {
+                this.TempData["Error"] = ex.Message;
+                return this.Redirect(this.Url.Action("Index") + this.Request.Url.Query);
             }
             return this.File((Stream)stream, "application/ms-excel", "FreeExam.xlsx");
         }
