@@ -174,10 +174,10 @@ namespace Solmedex.Controllers
         /// defaults must mean "no filter" in the same way, so the export matches the screen.
         /// </summary>
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Order_Department_Ref = "0", string Order_Branch_Ref = "0", string Order_Term_Ref = "0", string Class_Course_Ref = "0", string Stuff_StuffGroup_Ref = "0", string OrderDtl_Stuff_Ref = "0", string Order_Customer_Ref = "0", string Order_DateFrom = "", string Order_DateTo = "", string Order_NumberFrom = "", string Order_NumberTo = "", string Order_Description = "", string Report_Type = "General", string Invoice_Variety = "0", string Is_Sold = "0")
+        public ActionResult Excel(string Order_Department_Ref = "0", string Order_Branch_Ref = "0", string Order_Term_Ref = "0", string Class_Course_Ref = "0", string Stuff_StuffGroup_Ref = "0", string OrderDtl_Stuff_Ref = "0", string Order_Customer_Ref = "0", string Order_DateFrom = "", string Order_DateTo = "", string Order_NumberFrom = "", string Order_NumberTo = "", string Order_Description = "", string Report_Type = "General", string Invoice_Variety = "0", string Is_Sold = "0")
         {
-            // This stream is replaced by the converter's result on success and is returned as is
-            // otherwise.
+            // This stream is replaced by the converter's result on success; on any failure the
+            // report page shows the error and no file is sent.
             MemoryStream MS = new MemoryStream();
             try
             {
@@ -300,7 +300,11 @@ namespace Solmedex.Controllers
                     MS = DataTableToExcel.Convert(itemList, ColumnHeaders);
                 }
             }
-            catch { }
+            catch (Exception exc)
+            {
+                TempData["Error"] = exc.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
 
             // The file is always named Order.xlsx, whichever report type was chosen.
             return File(MS, "application/ms-excel", "Order.xlsx");
