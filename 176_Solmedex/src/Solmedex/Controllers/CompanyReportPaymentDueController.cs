@@ -97,11 +97,11 @@ namespace Solmedex.Controllers
                     Search_Registration_Student_Ref = long.Parse(Registration_Student_Ref);
 
                 DateTime? Search_PaymentDue_DateFrom = null;
-                if (PaymentDue_DateFrom != "")
+                if (PaymentDue_DateFrom != "" && PaymentDue_DateFrom != "0")
                     Search_PaymentDue_DateFrom = GlobalFunctions.ConvertPersianDate(PaymentDue_DateFrom);
 
                 DateTime? Search_PaymentDue_DateTo = null;
-                if (PaymentDue_DateTo != "")
+                if (PaymentDue_DateTo != "" && PaymentDue_DateTo != "0")
                     Search_PaymentDue_DateTo = GlobalFunctions.ConvertPersianDateTime(PaymentDue_DateTo, 23, 59, 59, 996);
 
                 byte? Search_PaymentDue_Status = null;
@@ -178,7 +178,7 @@ namespace Solmedex.Controllers
         /// Uses the same filters as Data but returns every matching row as an .xlsx download.
         /// </summary>
         [Authorize(Roles = "Company")]
-        public FileResult Excel(
+        public ActionResult Excel(
             string Class_Branch_Ref = "0",
             string Class_Department_Ref = "0",
             string Class_Term_Ref = "0",
@@ -190,8 +190,7 @@ namespace Solmedex.Controllers
             string PaymentDue_DateTo = "",
             string PaymentDue_Status = "")
         {
-            // This is what gets returned if the export throws before the conversion assigns a new
-            // stream.
+            // If the export throws, the report page shows the error and no file is sent.
             MemoryStream memoryStream = new MemoryStream();
             try
             {
@@ -233,11 +232,11 @@ namespace Solmedex.Controllers
                     Search_Registration_Student_Ref = long.Parse(Registration_Student_Ref);
 
                 DateTime? Search_PaymentDue_DateFrom = null;
-                if (PaymentDue_DateFrom != "")
+                if (PaymentDue_DateFrom != "" && PaymentDue_DateFrom != "0")
                     Search_PaymentDue_DateFrom = GlobalFunctions.ConvertPersianDate(PaymentDue_DateFrom);
 
                 DateTime? Search_PaymentDue_DateTo = null;
-                if (PaymentDue_DateTo != "")
+                if (PaymentDue_DateTo != "" && PaymentDue_DateTo != "0")
                     Search_PaymentDue_DateTo = GlobalFunctions.ConvertPersianDateTime(PaymentDue_DateTo, 23, 59, 59, 996);
 
                 byte? Search_PaymentDue_Status = null;
@@ -307,8 +306,10 @@ namespace Solmedex.Controllers
                 memoryStream = DataTableToExcel.Convert
                     (dt, titles);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             return File(memoryStream, "application/ms-excel", "PaymentDue.xlsx");
         }
