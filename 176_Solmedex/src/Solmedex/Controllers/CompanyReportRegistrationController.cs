@@ -102,9 +102,9 @@ namespace Solmedex.Controllers
                 long? Class_Teacher = null;
                 if (Class_Teacher_Ref != "0") Class_Teacher = long.Parse(Class_Teacher_Ref);
                 int? Class_Sex1 = null;
-                if (Class_Sex != "0") Class_Sex1 = int.Parse(Class_Sex);
+                if (Class_Sex != "" && Class_Sex != "0") Class_Sex1 = int.Parse(Class_Sex);
                 byte? Customer_Sex1 = null;
-                if (Customer_Sex != "0") Customer_Sex1 = byte.Parse(Customer_Sex);
+                if (Customer_Sex != "" && Customer_Sex != "0") Customer_Sex1 = byte.Parse(Customer_Sex);
                 // These tri-state filters use "0" for "either", "true" to match true, and any
                 // other value to match false.
                 bool? Registration_Canceled1 = null;
@@ -188,7 +188,7 @@ namespace Solmedex.Controllers
         /// the top-score filter.
         /// </summary>
         [Authorize(Roles = "Company")]
-        public FileResult Excel(
+        public ActionResult Excel(
              string Class_Branch_Ref = "0", string Class_Department_Ref = "0",
                 string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0",
                 string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0",
@@ -201,8 +201,7 @@ namespace Solmedex.Controllers
                 string Registration_FromWeb = "0", string Registration_Status = "0",
                 string Registration_User_Ref = "0")
         {
-            // The stream is created before the try block so File always has something to return.
-            // If the export fails, the response is an empty file.
+            // If the export fails, the report page shows the error and no file is sent.
             MemoryStream ReportStream = new MemoryStream();
             try
             {
@@ -219,8 +218,8 @@ namespace Solmedex.Controllers
                 long? Class_Department = null;
                 if (Class_Department_Ref != "0") Class_Department = long.Parse(Class_Department_Ref);
                 string Class_Term = null;
-                // Unlike Data, only an empty value means "all terms" here.
-                if (Class_Term_Ref != "") Class_Term = Class_Term_Ref;
+                // As in Data, both an empty value and "0" mean "all terms" here.
+                if (Class_Term_Ref != "" && Class_Term_Ref != "0") Class_Term = Class_Term_Ref;
                 long? Course_CourseGroup = null;
                 if (Course_CourseGroup_Ref != "0") Course_CourseGroup = long.Parse(Course_CourseGroup_Ref);
                 long? Class_Course = null;
@@ -234,9 +233,9 @@ namespace Solmedex.Controllers
                 long? Class_Teacher = null;
                 if (Class_Teacher_Ref != "0") Class_Teacher = long.Parse(Class_Teacher_Ref);
                 int? Class_Sex1 = null;
-                if (Class_Sex != "0") Class_Sex1 = int.Parse(Class_Sex);
+                if (Class_Sex != "" && Class_Sex != "0") Class_Sex1 = int.Parse(Class_Sex);
                 byte? Customer_Sex1 = null;
-                if (Customer_Sex != "0") Customer_Sex1 = byte.Parse(Customer_Sex);
+                if (Customer_Sex != "" && Customer_Sex != "0") Customer_Sex1 = byte.Parse(Customer_Sex);
                 bool? Registration_Canceled1 = null;
                 if (Registration_Canceled != "0") Registration_Canceled1 = Registration_Canceled == "true";
                 bool? Registration_Suspended1 = null;
@@ -318,7 +317,11 @@ namespace Solmedex.Controllers
                 fieldList.Add("User_Name","کاربر");
                 ReportStream = DataTableToExcel.Convert(dt, fieldList);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
             // The file name ends in .xlsx, and the content comes from DataTableToExcel.
             return File(ReportStream, "application/ms-excel", "Registration.xlsx");
         }
