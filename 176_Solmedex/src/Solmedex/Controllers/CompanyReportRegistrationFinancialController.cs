@@ -96,13 +96,11 @@ namespace Solmedex.Controllers
                 if (Class_Teacher_Ref != "0")
                     Class_Teacher_RefL = long.Parse(Class_Teacher_Ref);
                 int? Class_SexL = null;
-                // The sex filters default to "", which is not "0", so int.Parse and byte.Parse run
-                // on an empty string and throw. The catch then leaves the model with no list
-                // unless the caller sends "0".
-                if (Class_Sex != "0")
+                // The sex filters default to "", which, like "0", is treated as no filter.
+                if (Class_Sex != "0" && Class_Sex != "")
                     Class_SexL = int.Parse(Class_Sex);
                 byte? Customer_SexL = null;
-                if (Customer_Sex != "0")
+                if (Customer_Sex != "0" && Customer_Sex != "")
                     Customer_SexL = byte.Parse(Customer_Sex);
                 DateTime? Registration_RegDateFromL = null;
                 if (Registration_RegDateFrom != "")
@@ -151,7 +149,7 @@ namespace Solmedex.Controllers
 
 
         [Authorize(Roles = "Company")]
-        public FileResult Excel(
+        public ActionResult Excel(
             string Class_Branch_Ref = "0",
             string Class_Department_Ref = "0",
             string Class_Term_Ref = "0",
@@ -170,8 +168,7 @@ namespace Solmedex.Controllers
             string Registration_FromWeb = "0"
             )
         {
-            // The stream is created up front so File always gets a stream, even when building the
-            // sheet fails.
+            // If building the sheet fails, the report page shows the error and no file is sent.
             MemoryStream ms = new MemoryStream();
             try
             {
@@ -210,10 +207,10 @@ namespace Solmedex.Controllers
                 if (Class_Teacher_Ref != "0")
                     Class_Teacher_RefL = long.Parse(Class_Teacher_Ref);
                 int? Class_SexL = null;
-                if (Class_Sex != "0")
+                if (Class_Sex != "0" && Class_Sex != "")
                     Class_SexL = int.Parse(Class_Sex);
                 byte? Customer_SexL = null;
-                if (Customer_Sex != "0")
+                if (Customer_Sex != "0" && Customer_Sex != "")
                     Customer_SexL = byte.Parse(Customer_Sex);
                 DateTime? Registration_RegDateFromL = null;
                 if (Registration_RegDateFrom != "")
@@ -270,7 +267,7 @@ namespace Solmedex.Controllers
                     // Each payment type's name is used both as the column name and as its header.
                     // Two types with the same name, or one matching an existing column such as
                     // "DetailedPrice", make Columns.Add or views.Add collide and the export falls
-                    // into the empty catch.
+                    // into the catch.
                     dtDataTable.Columns.Add(paymentType.PaymentType_Name, typeof(decimal));
                     views.Add(paymentType.PaymentType_Name, paymentType.PaymentType_Name);
                     foreach (var regId in resultListRegists)
@@ -299,7 +296,11 @@ namespace Solmedex.Controllers
                 // follows the Add calls above.
                 ms = DataTableToExcel.Convert(dtDataTable, views);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
 
             return File(ms, "application/ms-excel", "RegistrationFinancial.xlsx");
         }
