@@ -163,7 +163,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string WaitingList_Branch_Ref = "0", string WaitingList_Department_Ref = "0", string WaitingList_Term_Ref = "0", string Course_CourseGroup_Ref = "0",
+        public ActionResult Excel(string WaitingList_Branch_Ref = "0", string WaitingList_Department_Ref = "0", string WaitingList_Term_Ref = "0", string Course_CourseGroup_Ref = "0",
                                     string WaitingList_Course_Ref = "0", string WaitingList_ClassType_Ref = "0", string WaitingList_Student_Ref = "0", string WaitingList_DateFrom = "",
                                     string WaitingList_DateTo = "", string CustomerBranchRel_MarketingType_Ref = "0", string Status = "0", string WaitingList_Registered = "0", string WaitingList_Referral = "")
         {
@@ -279,7 +279,7 @@ namespace Solmedex.Controllers
                 {
                     // Each payment type becomes a decimal column named by its PaymentType_Name.
                     // Two types with the same name would make Columns.Add throw, and the catch
-                    // below would then return an empty file.
+                    // below would then show the error on the report page.
                     dataTable.Columns.Add(paymentType.PaymentType_Name, Type.GetType("System.Decimal"));
                     // Header text for a payment-type column is the type name itself, because the
                     // name is both the column key and the label.
@@ -307,10 +307,13 @@ namespace Solmedex.Controllers
                 reportGeneralStream = DataTableToExcel.Convert(dataTable, nvc);
 
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
 
-            // On any failure the catch leaves the stream as it was, so the user still gets a
-            // WaitingListFinancial.xlsx, but with no content.
+            // On any failure the report page shows the error and no file is sent.
             return File(reportGeneralStream, "application/ms-excel", "WaitingListFinancial.xlsx");
         }
     }
