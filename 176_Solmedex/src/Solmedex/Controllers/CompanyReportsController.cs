@@ -29,6 +29,7 @@ namespace Solmedex.Controllers
                     }
 
                     QuameTia.Pub_Report material = QuameTia.Pub_Report.SelectPub_Report(ID);
+                    if (material.Report_Company_Ref != companyID) { throw new UnauthorizedAccessException("دسترسی مجاز نیست"); }
                     if (System.IO.File.Exists(Server.MapPath("/Mrt/" + companyID + material.Report_File))) { System.IO.File.Delete(Server.MapPath("/Mrt/" + companyID + material.Report_File)); }
 
                     type = material.Report_Type.ToString();
@@ -79,7 +80,17 @@ namespace Solmedex.Controllers
                 model.Report_ForBranch = (Report_ForBranch == "on");
                 model.Report_Language = Report_Language;
 
-                if (Report_ID != "0") { QuameTia.Pub_Report.UpdatePub_Report(model); }
+                if (Report_ID != "0")
+                {
+                    long ownerID = 0;
+                    if (Request.Cookies["Solmedex"] != null)
+                    {
+                        System.Web.HttpCookie ownerCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                        if (!string.IsNullOrEmpty(ownerCookie["CompanyID"])) { ownerID = long.Parse(ownerCookie["CompanyID"]); }
+                    }
+                    if (model.Report_Company_Ref != ownerID) { throw new UnauthorizedAccessException("دسترسی مجاز نیست"); }
+                    QuameTia.Pub_Report.UpdatePub_Report(model);
+                }
                 else
                 {
                     long companyID = 0;
