@@ -29,6 +29,15 @@ namespace Solmedex.Controllers
                 else
                 {
                     Pub_Customer tmp = Pub_Customer.SelectPub_Customer(null, null, ID, null);
+                    long companyId = 0;
+                    if (Request.Cookies["Solmedex"] != null)
+                    {
+                        HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                        if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                            companyId = long.Parse(cookie["CompanyID"]);
+                    }
+                    if (tmp == null || tmp.Customer_Company_Ref != companyId)
+                        throw new InvalidOperationException("اطلاعات یافت نشد.");
                     string pictureFile = Server.MapPath("/Files/" + tmp.Customer_Picture);
                     if (IsInFilesFolder(pictureFile) && System.IO.File.Exists(pictureFile))
                         System.IO.File.Delete(pictureFile);
@@ -47,7 +56,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
         }
 
         [Authorize(Roles = "Company")]
@@ -180,16 +189,21 @@ namespace Solmedex.Controllers
                 if (Pub_Country.SelectPub_Country(long.Parse(Customer_Country_Ref)).Country_IsMain && !GlobalFunctions.CheckMelliCode(Customer_NCode))
                 {
                     TempData["Error"] = "کد ملی نامعتبر است.";
-                    return Redirect(returnUrl);
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
                 }
 
                 if (Customer_Picture != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(Customer_Picture.FileName).ToLower()))
                 {
                     TempData["Error"] = "نوع فایل " + Customer_Picture.FileName + " مجاز نیست";
-                    return Redirect(returnUrl);
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
                 }
 
                 MembershipUser user = Membership.GetUser(Customer_Username);
+                if (user != null && Pub_Customer.SelectPub_Customer(string.Empty, companyId, long.Parse(Customer_ID), null).Customer_UserID != Guid.Parse(user.ProviderUserKey.ToString()))
+                {
+                    TempData["Error"] = "نام کاربری قبلاً استفاده شده است.";
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
+                }
                 if (user == null)
                     user = Membership.CreateUser(Customer_Username, Customer_Password);
                 else
@@ -348,7 +362,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
         }
 
         private void RegisterExtra(long customerId, string PhoneList, string PhoneDelete, string AttachmentList, string AttachmentDelete, string HistoryList, string HistoryDelete, string GradeList, string GradeDelete)
@@ -548,7 +562,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
         }
 
         [Authorize(Roles = "Company")]
@@ -607,7 +621,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
         }
 
         [Authorize(Roles = "Company")]
@@ -665,7 +679,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
         }
 
         [Authorize(Roles = "Company")]
@@ -722,7 +736,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
         }
 
         [Authorize(Roles = "Company")]
@@ -760,7 +774,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
         }
 
         [Authorize(Roles = "Company")]
@@ -825,7 +839,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
         }
 
         [Authorize(Roles = "Company")]
@@ -878,7 +892,7 @@ namespace Solmedex.Controllers
                 if (Pub_CustomerBranchRel.ExistsCustomerCode((byte)CustomerBranchRelationKind.Teacher, long.Parse(CustomerBranchRel_Customer_Ref), CustomerBranchRel_Code, long.Parse(CustomerBranchRel_Branch_Ref)))
                 {
                     TempData["Error"] = "کد پرسنلی قبلاً استفاده شده است.";
-                    return Redirect(returnUrl);
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
                 }
                 if (CustomerBranchRel_ID != "0")
                     Pub_CustomerBranchRel.UpdatePub_CustomerBranchRel(tmp);
@@ -887,7 +901,7 @@ namespace Solmedex.Controllers
                     if (BranchCustomer.ExistsBranchCustomer(long.Parse(CustomerBranchRel_Branch_Ref), long.Parse(CustomerBranchRel_Customer_Ref), (byte)CustomerBranchRelationKind.Teacher))
                     {
                         TempData["Error"] = "اطلاعات قبلاً در این شعبه ثبت شده است.";
-                        return Redirect(returnUrl);
+                        return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
                     }
 
                     Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref tmp);
@@ -961,7 +975,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Teacher");
         }
 
         [Authorize(Roles = "Company")]
