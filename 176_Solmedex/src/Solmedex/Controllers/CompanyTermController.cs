@@ -55,7 +55,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = e.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Term");
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = e.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Term");
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = e.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Term");
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = e.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Term");
         }
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = e.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Term");
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = e.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Term");
         }
     }
 }
