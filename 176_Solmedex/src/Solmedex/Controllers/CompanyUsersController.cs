@@ -22,12 +22,27 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long Company_ID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var _Cookies = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(_Cookies["CompanyID"]))
+                    {
+                        Company_ID = long.Parse(_Cookies["CompanyID"]);
+                    }
+                }
+                if (Pub_User.SelectPub_User(ID).User_Company_Ref != Company_ID)
+                {
+                    TempData["Error"] = "کاربر متعلق به این شرکت نیست";
+                    return Redirect(SafeReturnUrl(returnUrl));
+                }
+
                 // --- Check Can Delete
                 string Message = Pub_User.CanDeleteUser(ID);
                 if (!string.IsNullOrEmpty(Message))
                 {
                     TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + Message.Trim(new char[] { '-', ' ' });
-                    return Redirect(returnUrl);
+                    return Redirect(SafeReturnUrl(returnUrl));
                 }
 
                 var _MembershipCommon = Membership.GetUser(Pub_User.SelectPub_User(ID).User_UserID);
@@ -42,7 +57,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = e.Message;
             }
-            return new RedirectResult(returnUrl);
+            return new RedirectResult(SafeReturnUrl(returnUrl));
         }
         //--------------------------------------------------------------------------------------------
         [Authorize(Roles = "Company")]
@@ -150,12 +165,18 @@ namespace Solmedex.Controllers
                     }
                 }
 
+                if (User_ID != "0" && Pub_User.SelectPub_User(long.Parse(User_ID)).User_Company_Ref != Company_ID)
+                {
+                    TempData["Error"] = "کاربر متعلق به این شرکت نیست";
+                    return new RedirectResult(SafeReturnUrl(returnUrl));
+                }
+
                 var _MembershipCommon = Membership.GetUser(UserName);
 
                 if (User_ID == "0" && _MembershipCommon != null)
                 {
                     TempData["Error"] = "کاربر با نام کاربری انتخاب شده در سیستم موجود است";
-                    return new RedirectResult(returnUrl);
+                    return new RedirectResult(SafeReturnUrl(returnUrl));
                 }
 
                 if (_MembershipCommon == null)
@@ -209,7 +230,11 @@ namespace Solmedex.Controllers
                 {
                     if (OldPassword != Password)
                     {
-                        _MembershipCommon.ChangePassword(OldPassword, Password);
+                        if (!_MembershipCommon.ChangePassword(OldPassword, Password))
+                        {
+                            TempData["Error"] = "تغییر رمز عبور انجام نشد";
+                            return new RedirectResult(SafeReturnUrl(returnUrl));
+                        }
                     }
                     Pub_User.UpdatePub_User(_Record);
                 }
@@ -332,13 +357,28 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = e.Message;
             }
-            return new RedirectResult(returnUrl);
+            return new RedirectResult(SafeReturnUrl(returnUrl));
         }
         [Authorize(Roles = "Company")]
         public RedirectResult AccessRegister(string User_ID = "0", string Branch_ID = "0", string DepartmentList = "[]", string DepartmentDelete = "", string AccountList = "[]", string AccountDelete = "", string DiscountList = "[]", string DiscountDelete = "", string RequestList = "[]", string RequestDelete = "", string UserBranchRel_Access_Ref = "", string UserBranchRel_Permission = "")
         {
             try
             {
+                long Company_ID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var _Cookies = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(_Cookies["CompanyID"]))
+                    {
+                        Company_ID = long.Parse(_Cookies["CompanyID"]);
+                    }
+                }
+                if (Pub_User.SelectPub_User(long.Parse(User_ID)).User_Company_Ref != Company_ID)
+                {
+                    TempData["Error"] = "کاربر متعلق به این شرکت نیست";
+                    return new RedirectResult("/Company/Result");
+                }
+
                 MemoryStream _MS = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(DepartmentList));
 
 
@@ -559,5 +599,10 @@ namespace Solmedex.Controllers
             return PartialView("~/Views/Company/Users/Search.cshtml", _list);
         }
         #endregion
+
+        private string SafeReturnUrl(string returnUrl)
+        {
+            return Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Users";
+        }
     }
 }
