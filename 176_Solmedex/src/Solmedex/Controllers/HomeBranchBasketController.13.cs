@@ -84,15 +84,19 @@ namespace Solmedex.Controllers
                     //به روز کردن جدول پرداخت های انلاین
                     if (QuameTia.Payment.UpdateOnlinePayment(Int64.Parse(orderId), true, SaleReferenceId))
                     {
+                        // Settlement runs only after the payment row is updated, so money is never
+                        // settled for an order that was not recorded; the credit is inserted only
+                        // once settlement returns "0".
+                        if (MellatSettleRequest(terminalID, user, pass, SaleReferenceId, long.Parse(orderId)) != "0")
+                        {
+                            QuameTia.Payment.UpdateOnlinePayment(Int64.Parse(orderId), false, SaleReferenceId);
+                            ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
+                            return View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                        }
                         //درج وجه نقد
                         if (QuameTia.Payment.InsertCachAndCredit(CompanyId, BranchID, OnlinePayment.OnlinePayment_Department_Ref, OnlinePayment.OnlinePayment_Term_Ref, OnlinePayment.OnlinePayment_Customer_Ref, SaleReferenceId, OnlinePayment.OnlinePayment_Price, OnlinePayment.OnlinePayment_Gateway_Ref, Int64.Parse(orderId)) > 0)
                         {
                             ResultMessage = "پرداخت شما با موفقیت انجام شد و مبلغ " + QuameTia.GlobalFunctions.GetStringMoney(OnlinePayment.OnlinePayment_Price) + " " + QuameTia.MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد" + "<br />" + "شماره پیگیری:" + SaleReferenceId + "<br />";
-                            // Settlement runs only after the payment row is updated and the credit
-                            // is inserted, so money is never settled for an order that was not
-                            // recorded. Its return value is ignored, and a failure here only sets
-                            // TempData["Error"] while the success message is still shown.
-                            MellatSettleRequest(terminalID, user, pass, SaleReferenceId, long.Parse(orderId));
                             // UpdateData receives ResultMessage by reference and may append to it,
                             // so the view message is assigned only after it returns.
                             UpdateData(OnlinePaymentDtlList, OnlinePayment.OnlinePayment_Price , ref ResultMessage, CompanyId, BranchID, OnlinePayment.OnlinePayment_Customer_Ref);
@@ -169,7 +173,7 @@ namespace Solmedex.Controllers
             {
                 BankMellat.PaymentGatewayClient paymentGatewayClient = new BankMellat.PaymentGatewayClient();
                 // A parse or call failure returns an empty string and records the message in
-                // TempData["Error"] instead of throwing, so the caller's success flow continues.
+                // TempData["Error"] instead of throwing, so the caller treats it as a failed settlement.
                 ret = paymentGatewayClient.bpSettleRequest(Int64.Parse(terminalID), user, pass, orderId, orderId, Int64.Parse(SaleReferenceId));
             }
             catch (Exception ex)
