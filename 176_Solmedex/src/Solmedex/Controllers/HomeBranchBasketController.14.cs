@@ -191,6 +191,10 @@ namespace Solmedex.Controllers
                                 sms_fail += "عدم پرداخت مبلغ آزمون: " + freeExamDtl.FreeExam_Name + " - خطا در ثبت پرداخت<br />";
                             }
                         }
+                        else
+                        {
+                            sms_fail += "عدم پرداخت مبلغ آزمون: " + freeExamDtl.FreeExam_Name + "<br />";
+                        }
                         break;
                     case "Csh_Credit":
                         //شارژ اعتبار
