@@ -155,12 +155,13 @@ namespace Solmedex.Controllers
                 }
 
                 MembershipUser aspUser = Membership.GetUser(Customer_NCode);
+                bool isNewUser = aspUser == null;
                 if (aspUser == null)
                 {
                     aspUser = Membership.CreateUser(Customer_NCode, Customer_Pass);
                 }
 
-                if (aspUser.Email != Customer_Email)
+                if (isNewUser && aspUser.Email != Customer_Email)
                 {
                     aspUser.Email = Customer_Email;
                     Membership.UpdateUser(aspUser);
