@@ -158,7 +158,7 @@ namespace Solmedex.Controllers
                 }
                 else
                 {
-                    str22 = string.Format("{0} متاسفانه بانک خرید شما را تایید نکرده است", str12);
+                    str22 = string.Format("{0} متاسفانه بانک خرید شما را تایید نکرده است", HttpUtility.HtmlEncode(str12));
                     flag = true;
                     content = "خرید شما تایید نگشته است";
                 }
