@@ -193,6 +193,10 @@ namespace Solmedex.Controllers
                     {
                         TempData["Error"] = "ظرفیت کلاس تکمیل شده است و ثبت نام جدید قابل انجام نیست.";
                     }
+                    else if (Class.Class_SalaryType == 4 && int.Parse(SessionCount) <= 0)
+                    {
+                        TempData["Error"] = "تعداد جلسات نامعتبر است";
+                    }
                     else
                     {
                         decimal Price = 0, PriceBySessionNo = 0;
