@@ -1006,7 +1006,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = e.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/home/employment");
         }
         #endregion
         #region "RequestAgency"
