@@ -61,9 +61,10 @@ namespace Solmedex.Controllers
                             TempData["Error"] += string.Format("{0} {1}: کد ملی قبلاً استفاده شده است. {2}<br />", HttpUtility.HtmlEncode(cusName), HttpUtility.HtmlEncode(cusLName), HttpUtility.HtmlEncode(cusNCode));
                             continue;
                         }
-                        string cusPassword = "123456";
-                        if (cusNCode.Length > 6 && cusNCode.All(char.IsDigit))
-                            cusPassword = cusNCode.Substring(cusNCode.Length - 6);
+                        // The older site's own password, which the student signs in with there; a random one where it has none.
+                        string cusPassword = dataReader["Password"].ToString();
+                        if (cusPassword.Length < Membership.MinRequiredPasswordLength)
+                            cusPassword = Membership.GeneratePassword(Membership.MinRequiredPasswordLength, Membership.MinRequiredNonAlphanumericCharacters);
 
                         MembershipUser userc = Membership.GetUser(cusNCode);
                         if (userc == null)
