@@ -296,6 +296,9 @@ namespace Solmedex.Controllers
                 }
                 Pub_Branch branch = Pub_Branch.SelectPub_Branch(BranchID);
                 var setting = Por_FreeExamSetting.SelectAllPor_FreeExamSetting(BranchID).FirstOrDefault();
+                if (setting == null || setting.FreeExamSetting_BeginDate > DateTime.Now || setting.FreeExamSetting_EndDate < DateTime.Now
+                    || (setting.FreeExamSetting_PreventDebtor && CustomerDebtDemand.SelectCustomerDebtDemand(customerID, BranchID).Result > 0))
+                    return Redirect("/Student/FreeExam/New");
                 foreach (var item in basket)
                 {
                     long FreeExamID = 0;
