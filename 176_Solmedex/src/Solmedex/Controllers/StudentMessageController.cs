@@ -98,6 +98,10 @@ namespace Solmedex.Controllers
                     }
                 }
                 Pub_MessageUser MessageUser = Pub_MessageUser.SelectPub_MessageUser(ID);
+                Pub_Customer Customer = Pub_Customer.SelectPub_Customer(string.Empty, companyid, customerid, null);
+                if (MessageUser.MessageUser_UserID != Customer.Customer_UserID && MessageUser.Message_UserID != Customer.Customer_UserID)
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                ViewBag.UserID = Customer.Customer_UserID;
 
                 if (!MessageUser.MessageUser_IsRead)
                 {
@@ -135,8 +139,6 @@ namespace Solmedex.Controllers
                 });
 
 
-                Pub_Customer Customer = Pub_Customer.SelectPub_Customer(string.Empty, companyid, customerid, null);
-                ViewBag.UserID = Customer.Customer_UserID;
 
             }
             catch (Exception ex)
@@ -192,6 +194,9 @@ namespace Solmedex.Controllers
                 if (Reply != 0)
                 {
                     Pub_MessageUser MessageUser = Pub_MessageUser.SelectPub_MessageUser(Reply);
+                    Guid Owner = Pub_Customer.SelectPub_Customer(string.Empty, companyid, customerid, null).Customer_UserID;
+                    if (MessageUser.MessageUser_UserID != Owner && MessageUser.Message_UserID != Owner)
+                        throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                     ViewBag.Subject = "پاسخ: " + MessageUser.Message_Subject;
                     ViewBag.Recipients = MessageUser.Message_UserID.ToString();
                     Pub_User User = Pub_User.SelectPub_User(null, MessageUser.Message_UserID);
@@ -345,13 +350,31 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long customerid = 0;
+                long companyid = 0;
+                if (Request.Cookies["SolmedexPortal"] != null)
+                {
+                    HttpCookie SolmedexPortalCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    if (!string.IsNullOrEmpty(SolmedexPortalCookie["Customer_ID"]))
+                    {
+                        customerid = long.Parse(SolmedexPortalCookie["Customer_ID"]);
+                    }
+                    if (!string.IsNullOrEmpty(SolmedexPortalCookie["Company_ID"]))
+                    {
+                        companyid = long.Parse(SolmedexPortalCookie["Company_ID"]);
+                    }
+                }
+                var userid = Pub_Customer.SelectPub_Customer(string.Empty, companyid, customerid, null).Customer_UserID;
+                Pub_MessageUser MessageUser = Pub_MessageUser.SelectPub_MessageUser(ID);
+                if (MessageUser.MessageUser_UserID != userid && MessageUser.Message_UserID != userid)
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 Pub_MessageUser.DeletePub_MessageUser(ID);
             }
             catch (Exception ex)
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Student/Message/" + (byte)Folders.Inbox);
         }
 
         [Authorize(Roles = "Student")]
