@@ -105,9 +105,15 @@ namespace Solmedex.Controllers
                 Pub_Branch branch = Pub_Branch.SelectPub_Branch(Branch_ID);
 
                 Edu_OnlineClass onlineClass = Edu_OnlineClass.SelectEdu_OnlineClass(ID);
+                List<Registration> regs = Registration.SelectAllRegistration(1, int.MaxValue, null, onlineClass.OnlineClass_Class_Ref, true, null, null, Customer_ID);
+                if (regs.Count == 0)
+                {
+                    ViewBag.Error = true;
+                    ViewBag.Message = "اطلاعات اتاق مجازی یافت نشد.";
+                    return View("~/Views/Student/OnlineClass/GoToRoom.cshtml");
+                }
                 if (branch.Branch_OnlineClassPreventDebtor)
                 {
-                    List<Registration> regs = Registration.SelectAllRegistration(1, int.MaxValue, null, onlineClass.OnlineClass_Class_Ref, true, null, null, Customer_ID);
                     foreach (Registration reg in regs)
                     {
                         if (reg.Registration_Remain > 0)
