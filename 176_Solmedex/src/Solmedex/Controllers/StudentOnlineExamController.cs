@@ -124,6 +124,13 @@ namespace Solmedex.Controllers
                     }
                 }
                 QuameTia.Exm_HoldingClassRel hold = QuameTia.Exm_HoldingClassRel.SelectExm_HoldingClassRel(ID);
+                if (!QuameTia.Exm_HoldingClassRel.SelectAllExm_HoldingClassRelForStudent(customerID, branchID).Any(x => x.HoldingClassRel_OnlineExamHolding_Ref == hold.HoldingClassRel_OnlineExamHolding_Ref))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                QuameTia.Exm_OnlineExamTake existing = QuameTia.Exm_OnlineExamTake.SelectAllExm_OnlineExamTake(null, branchID, customerID, null, false).FirstOrDefault(x => x.OnlineExamTake_OnlineExamHolding_Ref == hold.HoldingClassRel_OnlineExamHolding_Ref);
+                if (existing != null && !QuameTia.Exm_OnlineExam.SelectExm_OnlineExam(QuameTia.Exm_OnlineExamHolding.SelectExm_OnlineExamHolding(hold.HoldingClassRel_OnlineExamHolding_Ref).OnlineExamHolding_OnlineExam_Ref).OnlineExam_MultiRegiteration)
+                {
+                    return Redirect("/Student/OnlineExam/" + existing.OnlineExamTake_ID);
+                }
                 QuameTia.Exm_OnlineExamTake take = new QuameTia.Exm_OnlineExamTake();
                 take.OnlineExamTake_Attend = false;
                 take.OnlineExamTake_Branch_Ref = branchID;
@@ -166,6 +173,16 @@ namespace Solmedex.Controllers
                 }
                 QuameTia.Exm_OnlineExamTake take = QuameTia.Exm_OnlineExamTake.SelectExm_OnlineExamTake(long.Parse(OnlineExamTake_ID));
                 if (take.OnlineExamTake_Customer_Ref != customerID || take.OnlineExamTake_Branch_Ref != branchID)
+                {
+                    return Redirect("/Student/OnlineExam/List");
+                }
+                if (take.OnlineExamTake_Finished)
+                {
+                    TempData["Error"] = "در این آزمون قبلاً شرکت کرده اید";
+                    return Redirect("/Student/OnlineExam/List");
+                }
+                QuameTia.Exm_OnlineExamHolding holding = QuameTia.Exm_OnlineExamHolding.SelectExm_OnlineExamHolding(take.OnlineExamTake_OnlineExamHolding_Ref);
+                if (holding.OnlineExamHolding_BeginDate > DateTime.Now || holding.OnlineExamHolding_EndDate < DateTime.Now)
                 {
                     return Redirect("/Student/OnlineExam/List");
                 }
