@@ -76,6 +76,8 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Student")]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public RedirectResult Credit(string ID = "0",
                                      string typ = "",
                                      string Amount = "0",
