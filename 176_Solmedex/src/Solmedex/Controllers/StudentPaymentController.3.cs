@@ -24,6 +24,11 @@ namespace Solmedex.Controllers
         public RedirectResult  Gateway(string ID = "0", string GatewayID = "0", string typ = "", string Amount = "0", string ForceSalary = "0",
             string UserAmount = "0",string PayType="", string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+            {
+                returnUrl = "/Student/Payment/Result";
+            }
+
             try
             {
                 long CustomerId = 0;
@@ -202,7 +207,11 @@ namespace Solmedex.Controllers
                         Csh_OnlinePaymentDtl.InsertCsh_OnlinePaymentDtl(ref item);
                     }
                 }
-                catch { }
+                catch
+                {
+                    TempData["Error"] = "متاسفانه خطایی رخ داده است";
+                    return Redirect(returnUrl);
+                }
 
                 //ملت
                 if (GatewayTyp == 1)
