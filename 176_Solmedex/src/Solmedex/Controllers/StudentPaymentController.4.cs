@@ -76,7 +76,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(resultCode) && resultCode == "100")
                     {
                         var result = client.KicccPaymentsVerification(token, MerchantID, referenceNumber, H_SHA1);
-                        if (result > 0)
+                        if (result > 0 && result == (MyWebSite.MoneyUnit == 1 ? pay.OnlinePayment_Price * 10 : pay.OnlinePayment_Price))
                         {
                             if (Payment.UpdateOnlinePayment(Convert.ToInt64(reservationNumber), true, referenceNumber))
                             {
