@@ -70,7 +70,7 @@ namespace Solmedex.Controllers
 
                             long resultCodeNow = client.KicccPaymentsVerification(token, merchantId, RefID, _GetwayPassWord);
 
-                            if (resultCodeNow > 0)
+                            if (resultCodeNow > 0 && resultCodeNow == (MyWebSite.MoneyUnit == 1 ? _Payment.OnlinePayment_Price * 10 : _Payment.OnlinePayment_Price))
                             {//پرداخت شده
 
                                 if (Payment.UpdateOnlinePayment(System.Convert.ToInt64(InvoiceNumber), true, RefID))
