@@ -116,8 +116,10 @@ namespace Solmedex.Controllers
 				data.CustomerPhoneRel_Sms = CustomerPhoneRel_Sms == "on";
 				if (CustomerPhoneRel_ID == "0")
 					CustomerPhone.InsertPub_CustomerPhoneRel(ref data);
-				else
+				else if (CustomerPhone.SelectAllCustomerPhone(Customer_ID).Exists(p => p.CustomerPhoneRel_ID == data.CustomerPhoneRel_ID))
 					CustomerPhone.UpdatePub_CustomerPhoneRel(data);
+				else
+					throw new UnauthorizedAccessException("دسترسی مجاز نیست");
 				TempData["Message"] = "تلفن ثبت شد";
 			}
 			catch (Exception ex)
@@ -133,6 +135,15 @@ namespace Solmedex.Controllers
 		{
 			try
 			{
+				Int64 Customer_ID = 0;
+				if (Request.Cookies["SolmedexPortal"] != null)
+				{
+					HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+					if (!string.IsNullOrEmpty(myCookie["Customer_ID"]))
+						Customer_ID = Int64.Parse(myCookie["Customer_ID"]);
+				}
+				if (!CustomerPhone.SelectAllCustomerPhone(Customer_ID).Exists(p => p.CustomerPhoneRel_ID == ID))
+					throw new UnauthorizedAccessException("دسترسی مجاز نیست");
 				Pub_CustomerPhoneRel.DeletePub_CustomerPhoneRel(ID);
 				TempData["Message"] = "تلفن حذف شد";
 			}
@@ -200,8 +211,10 @@ namespace Solmedex.Controllers
 				data.EducationHistory_Duration = EducationHistory_Duration;
 				if (EducationHistory_ID == "0")
 					Pub_EducationHistory.InsertPub_EducationHistory(ref data);
-				else
+				else if (Pub_EducationHistory.SelectAllPub_EducationHistory(Customer_ID).Exists(h => h.EducationHistory_ID == data.EducationHistory_ID))
 					Pub_EducationHistory.UpdatePub_EducationHistory(data);
+				else
+					throw new UnauthorizedAccessException("دسترسی مجاز نیست");
 			}
 			catch (Exception ex)
 			{
@@ -215,6 +228,15 @@ namespace Solmedex.Controllers
 		{
 			try
 			{
+				Int64 Customer_ID = 0;
+				if (Request.Cookies["SolmedexPortal"] != null)
+				{
+					HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+					if (!string.IsNullOrEmpty(myCookie["Customer_ID"]))
+						Customer_ID = Int64.Parse(myCookie["Customer_ID"]);
+				}
+				if (!Pub_EducationHistory.SelectAllPub_EducationHistory(Customer_ID).Exists(h => h.EducationHistory_ID == ID))
+					throw new UnauthorizedAccessException("دسترسی مجاز نیست");
 				Pub_EducationHistory.DeletePub_EducationHistory(ID);
 				TempData["Message"] = "سابقه حذف شد";
 			}
@@ -281,7 +303,14 @@ namespace Solmedex.Controllers
 				if (Attachment_ID == "0")
 					CustomerAttachment.InsertPub_Attachment(ref data);
 				else
+				{
+					CustomerAttachment oldData = CustomerAttachment.SelectAllCustomerAttachment(Customer_ID).Find(a => a.Attachment_ID == data.Attachment_ID);
+					if (oldData == null)
+						throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+					if (fileUpload == null)
+						data.Attachment_FileName = oldData.Attachment_FileName;
 					CustomerAttachment.UpdatePub_Attachment(data);
+				}
 			}
 			catch (Exception ex)
 			{
@@ -407,7 +436,7 @@ namespace Solmedex.Controllers
 					(membershipUser).Email = Customer_Email;
 					Membership.UpdateUser(membershipUser);
 				}
-				Pub_Customer data = Pub_Customer.SelectPub_Customer(string.Empty, Company_ID, long.Parse(Customer_ID), null);
+				Pub_Customer data = Pub_Customer.SelectPub_Customer(string.Empty, Company_ID, Customer_ID_Cookie, null);
 				if (data.Customer_ID != 0 && data.Customer_NCode != Customer_NCode)
 				{
 					var membershipUser2 = Membership.GetUser(data.Customer_NCode);
@@ -489,6 +518,7 @@ namespace Solmedex.Controllers
 				data.Customer_IsCompany = false;
 				data.Customer_CompanyType = 0;
 				data.Customer_Barcode = "";
+				OldPicture = data.Customer_Picture ?? "";
 				data.Customer_Picture = OldPicture;
 				if (Customer_Picture != null)
 				{
