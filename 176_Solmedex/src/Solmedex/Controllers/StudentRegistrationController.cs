@@ -53,12 +53,25 @@ namespace Solmedex.Controllers
             return PartialView("~/Views/Student/Registration/Data.cshtml", ItemList);
         }
 
+        private long GetCookieCustomerID()
+        {
+            long CustomerID = 0;
+            if (Request.Cookies["SolmedexPortal"] != null)
+            {
+                var decryptedCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                if (!string.IsNullOrEmpty(decryptedCookie["Customer_ID"])) CustomerID = long.Parse(decryptedCookie["Customer_ID"]);
+            }
+            return CustomerID;
+        }
+
         [Authorize(Roles = "Student")]
         public PartialViewResult Info(long ID = 0)
         {
             RegistrationStudent data = new RegistrationStudent();
 
             try {
+                if (Edu_Registration.SelectEdu_Registration(ID).Registration_Student_Ref != GetCookieCustomerID())
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 data = RegistrationStudent.Portal_SelectStudentRegistration(ID);
             }
             catch(Exception ex)
@@ -78,6 +91,8 @@ namespace Solmedex.Controllers
 
             try
             {
+                if (Edu_Registration.SelectEdu_Registration(ID).Registration_Student_Ref != GetCookieCustomerID())
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 foreach (var item in Str_Document.SelectStr_DocumentRegistration(ID))
                 {
                     ViewBag.DocumentID = item.Document_ID;
@@ -282,6 +297,17 @@ namespace Solmedex.Controllers
                 Classes cls = Classes.SelectClasses(long.Parse(ClassID));
                 Por_RegSetting setting = Por_RegSetting.SelectAllPor_RegSetting(BranchID).FirstOrDefault();
 
+                if (setting.RegSetting_BeginDate > DateTime.Now || setting.RegSetting_EndDate < DateTime.Now)
+                {
+                    TempData["Error"] = "زمان ثبت نام فعال نیست";
+                    return Redirect("/Student/Registration/Basket");
+                }
+                if (setting.RegSetting_PreventDebtorRegister && CustomerDebtDemand.SelectCustomerDebtDemand(CustomerID, BranchID).Result > 0)
+                {
+                    TempData["Error"] = "شما به علت داشتن بدهی قادر به ثبت نام نیستید. لطفا پس از پرداخت بدهی مجدد به این فرم مراجعه فرمایید";
+                    return Redirect("/Student/Registration/Basket");
+                }
+
 
                 if (customer.Customer_Sex==1 && cls.Class_Sex==2 || customer.Customer_Sex == 2 && cls.Class_Sex == 1)
                 {
@@ -385,6 +411,11 @@ namespace Solmedex.Controllers
                     case 4:
                         _SessionSalary = cls.Class_SessionSalary;
                         _SessionCount = int.Parse(SessionCount);
+                        if (_SessionCount <= 0)
+                        {
+                            TempData["Error"] = "تعداد جلسات نامعتبر است";
+                            return Redirect("/Student/Registration/Basket");
+                        }
                         _Salary = _SessionSalary * _SessionCount;
                         break;
                 }
@@ -407,6 +438,18 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long CustomerID = 0;
+                long BranchID = 0;
+
+                if (Request.Cookies["SolmedexPortal"] != null)
+                {
+                    var decryptedCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    if (!string.IsNullOrEmpty(decryptedCookie["Customer_ID"])) CustomerID = long.Parse(decryptedCookie["Customer_ID"]);
+                    if (!string.IsNullOrEmpty(decryptedCookie["Branch_ID"])) BranchID = long.Parse(decryptedCookie["Branch_ID"]);
+                }
+
+                if (!BasketClasses.Portal_SelectBasketClasses(BranchID, CustomerID).Any(x => x.BasketDtl_ID == ID))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 Por_BasketDtl.DeletePor_BasketDtl(ID);
             }
             catch (Exception ex)
@@ -445,6 +488,17 @@ namespace Solmedex.Controllers
                 Pub_Branch branch = Pub_Branch.SelectPub_Branch(BranchID);
                 Por_RegSetting setting = Por_RegSetting.SelectAllPor_RegSetting(BranchID).FirstOrDefault();
                 Str_Storage stStorage = Str_Storage.SelectBranch_DefaultStorage(BranchID);
+
+                if (setting.RegSetting_BeginDate > DateTime.Now || setting.RegSetting_EndDate < DateTime.Now)
+                {
+                    TempData["Error"] = "زمان ثبت نام فعال نیست";
+                    return Redirect("/Student/Registration/New");
+                }
+                if (setting.RegSetting_PreventDebtorRegister && CustomerDebtDemand.SelectCustomerDebtDemand(CustomerID, BranchID).Result > 0)
+                {
+                    TempData["Error"] = "شما به علت داشتن بدهی قادر به ثبت نام نیستید. لطفا پس از پرداخت بدهی مجدد به این فرم مراجعه فرمایید";
+                    return Redirect("/Student/Registration/New");
+                }
 
                 long YearID = Payment.GetCurrentYear(CompanyID);
 
@@ -624,6 +678,8 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (Edu_Registration.SelectEdu_Registration(ID).Registration_Student_Ref != GetCookieCustomerID())
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 string error = Registration.CanDeleteRegistration(ID);
                 if (!string.IsNullOrEmpty(error))
                 {
@@ -650,7 +706,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Index"));
         }
     }
 }
