@@ -72,7 +72,15 @@ namespace Solmedex.Controllers
 
             try
             {
-                Model.Data = Req_Request.SelectReq_Request(ID);
+                long Customer_ID = 0;
+                if (Request.Cookies["SolmedexPortal"] != null)
+                {
+                    System.Web.HttpCookie Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    if (!String.IsNullOrEmpty(Cookie["Customer_ID"])) { Customer_ID = long.Parse(Cookie["Customer_ID"]); }
+                }
+                Req_Request Data = Req_Request.SelectReq_Request(ID);
+                if (Data == null || Data.Request_Customer_Ref != Customer_ID) { throw new UnauthorizedAccessException("دسترسی مجاز نیست"); }
+                Model.Data = Data;
                 Model.CommentList = Req_RequestComment.SelectAllReq_RequestComment(ID);
             }
             catch (Exception exp)
@@ -87,6 +95,15 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long Customer_ID = 0;
+                if (base.Request.Cookies["SolmedexPortal"] != null)
+                {
+                    System.Web.HttpCookie Cookie = CookieSecurityProvider.Decrypt(base.Request.Cookies["SolmedexPortal"]);
+                    if (!String.IsNullOrEmpty(Cookie["Customer_ID"])) { Customer_ID = long.Parse(Cookie["Customer_ID"]); }
+                }
+                Req_Request Owned = Req_Request.SelectReq_Request(long.Parse(RequestComment_Request_Ref));
+                if (Owned == null || Owned.Request_Customer_Ref != Customer_ID) { throw new UnauthorizedAccessException("دسترسی مجاز نیست"); }
+
                 Req_RequestComment RequestComment = new Req_RequestComment();
                 RequestComment.RequestComment_Body = RequestComment_Body;
                 RequestComment.RequestComment_Date = DateTime.Now;
