@@ -153,6 +153,10 @@ namespace Solmedex.Controllers {
                     TempData["Error"] = "شما قبلا در این درس پیش ثبت نام نموده اید";
                     return Redirect("/Student/Waiting/Basket");
                 }
+                if (int.Parse(SessionCount) < 0) {
+                    TempData["Error"] = "تعداد جلسات نامعتبر است";
+                    return Redirect("/Student/Waiting/Basket");
+                }
                 if (!Registrations.IsExistsBasket(null, _Customer_ID, Convert.ToInt64(CourseID), "Edu_WaitingList", _Branch_ID)) {
                     Edu_Course Course = Edu_Course.SelectEdu_Course(long.Parse(CourseID));
                     decimal Salary = Course.Course_Salary;
@@ -176,6 +180,16 @@ namespace Solmedex.Controllers {
         public RedirectResult BasketDelete(long ID = 0)
         {
             try {
+                long _Customer_ID = 0, _Branch_ID = 0;
+                if (Request.Cookies["SolmedexPortal"] != null) {
+                    HttpCookie myAuth = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    if (!string.IsNullOrEmpty(myAuth["Customer_ID"]))
+                        _Customer_ID = long.Parse(myAuth["Customer_ID"]);
+                    if (!string.IsNullOrEmpty(myAuth["Branch_ID"]))
+                        _Branch_ID = long.Parse(myAuth["Branch_ID"]);
+                }
+                if (!BasketWaiting.Portal_SelectBasketWaiting(_Branch_ID, _Customer_ID).Any(x => x.BasketDtl_ID == ID))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 Por_BasketDtl.DeletePor_BasketDtl(ID);
             }
             catch (Exception ex) {
@@ -219,6 +233,14 @@ namespace Solmedex.Controllers {
                     }
                 }
                 Por_WaitSetting Setting = Por_WaitSetting.SelectAllPor_WaitSetting(_Branch_ID).FirstOrDefault();
+                if (Setting.WaitSetting_BeginDate > DateTime.Now || Setting.WaitSetting_EndDate < DateTime.Now) {
+                    TempData["Error"] = "زمان فعال بودن پیش ثبت نام از " + GlobalFunctions.PersianDate(Setting.WaitSetting_BeginDate) + " ساعت " + Setting.WaitSetting_BeginDate.ToString("HH:mm") + " تا " + GlobalFunctions.PersianDate(Setting.WaitSetting_EndDate) + " ساعت " + Setting.WaitSetting_EndDate.ToString("HH:mm") + " می باشد.";
+                    return Redirect("/Student/Waiting/New");
+                }
+                if (Setting.WaitSetting_PreventDebtor && CustomerDebtDemand.SelectCustomerDebtDemand(Customer_ID: _Customer_ID, Branch_ID: _Branch_ID).Result > 0) {
+                    TempData["Error"] = "شما به علت داشتن بدهی قادر به پیش ثبت نام نیستید. لطفا پس از پرداخت بدهی مجدد به این فرم مراجعه فرمایید";
+                    return Redirect("/Student/Waiting/New");
+                }
                 Str_Storage Storage = Str_Storage.SelectBranch_DefaultStorage(_Branch_ID);
                 long Year = Payment.GetCurrentYear(_Company_ID);
                 List<CourseStuff> StuffWaitingList = new List<CourseStuff>();
@@ -316,6 +338,14 @@ namespace Solmedex.Controllers {
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
             try {
+                long _Customer_ID = 0;
+                if (Request.Cookies["SolmedexPortal"] != null) {
+                    HttpCookie myAuth = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    if (!string.IsNullOrEmpty(myAuth["Customer_ID"]))
+                        _Customer_ID = long.Parse(myAuth["Customer_ID"]);
+                }
+                if (Edu_WaitingList.SelectEdu_WaitingList(ID).WaitingList_Student_Ref != _Customer_ID)
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 var Result = WaitingList.CanDeleteWaitingList(ID);
                 if (!string.IsNullOrEmpty(Result)) {
                     TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + Result.Trim('-', ' ');
