@@ -85,6 +85,10 @@ namespace Solmedex.Controllers
 
                 Pub_MessageUser result = Pub_MessageUser.SelectPub_MessageUser(ID);
 
+                Guid Owner = Pub_Customer.SelectPub_Customer(string.Empty, Company_ID, Customer_ID).Customer_UserID;
+                if (result.MessageUser_UserID != Owner && result.Message_UserID != Owner)
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+
                 if (!result.MessageUser_IsRead)
                     Pub_MessageUser.SetMessageRead(result.MessageUser_ID, true);
 
@@ -164,6 +168,9 @@ namespace Solmedex.Controllers
                 if (Reply > 0)
                 {
                     Pub_MessageUser message = Pub_MessageUser.SelectPub_MessageUser(Reply);
+                    Guid Owner = Pub_Customer.SelectPub_Customer(string.Empty, Company_ID, Customer_ID).Customer_UserID;
+                    if (message.MessageUser_UserID != Owner && message.Message_UserID != Owner)
+                        throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                     ViewBag.Subject = "پاسخ: " + message.Message_Subject;
                     ViewBag.Recipients = message.Message_UserID.ToString();
 
@@ -334,6 +341,21 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long Customer_ID = 0, Company_ID = 0;
+
+                if (Request.Cookies["SolmedexPortal"] != null)
+                {
+                    HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    if (!string.IsNullOrEmpty(myCookie["Customer_ID"]))
+                        Customer_ID = long.Parse(myCookie["Customer_ID"]);
+                    if (!string.IsNullOrEmpty(myCookie["Company_ID"]))
+                        Company_ID = long.Parse(myCookie["Company_ID"]);
+                }
+
+                Guid Owner = Pub_Customer.SelectPub_Customer(string.Empty, Company_ID, Customer_ID).Customer_UserID;
+                Pub_MessageUser message = Pub_MessageUser.SelectPub_MessageUser(ID);
+                if (message.MessageUser_UserID != Owner && message.Message_UserID != Owner)
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 Pub_MessageUser.DeletePub_MessageUser(ID);
             }
             catch (Exception ex)
