@@ -109,6 +109,8 @@ namespace Solmedex.Controllers
                 }
                 else
                 {
+                    if (!QuameTia.CustomerPhone.SelectAllCustomerPhone(iCustomer_ID).Exists(p => p.CustomerPhoneRel_ID == Data.CustomerPhoneRel_ID))
+                        throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                     QuameTia.CustomerPhone.UpdatePub_CustomerPhoneRel(Data);
                 }
 
@@ -126,6 +128,17 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long iCustomerID = 0L;
+                if (Request.Cookies["SolmedexPortal"] != null)
+                {
+                    var userInfo = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    if (!string.IsNullOrEmpty(userInfo["Customer_ID"])) iCustomerID = long.Parse(userInfo["Customer_ID"]);
+                }
+                if (!QuameTia.CustomerPhone.SelectAllCustomerPhone(iCustomerID).Exists(p => p.CustomerPhoneRel_ID == ID))
+                {
+                    TempData["Error"] = "تلفن یافت نشد";
+                    return Redirect("/Teacher/Phone");
+                }
                 QuameTia.Pub_CustomerPhoneRel.DeletePub_CustomerPhoneRel(ID);
                 TempData["Message"] = "تلفن حذف شد";
             }
@@ -204,6 +217,17 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long iCustomerID = 0L;
+                if (Request.Cookies["SolmedexPortal"] != null)
+                {
+                    var userInfo = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    if (!string.IsNullOrEmpty(userInfo["Customer_ID"])) iCustomerID = long.Parse(userInfo["Customer_ID"]);
+                }
+                if (!QuameTia.Pub_EducationHistory.SelectAllPub_EducationHistory(iCustomerID).Exists(h => h.EducationHistory_ID == ID))
+                {
+                    TempData["Error"] = "سابقه یافت نشد";
+                    return Redirect("/Teacher/History");
+                }
                 QuameTia.Pub_EducationHistory.DeletePub_EducationHistory(ID);
                 TempData["Message"] = "سابقه حذف شد";
             }
@@ -263,6 +287,11 @@ namespace Solmedex.Controllers
                 }
                 else
                 {
+                    QuameTia.CustomerAttachment Stored = QuameTia.CustomerAttachment.SelectAllCustomerAttachment(iCustomerID).Find(a => a.Attachment_ID == Data.Attachment_ID);
+                    if (Stored == null)
+                        throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                    if (fileUpload == null)
+                        Data.Attachment_FileName = Stored.Attachment_FileName;
                     QuameTia.CustomerAttachment.UpdatePub_Attachment(Data);
                 }
             }
@@ -358,7 +387,7 @@ namespace Solmedex.Controllers
                     System.Web.Security.Membership.UpdateUser(user);
                 }
 
-                QuameTia.Pub_Customer Data = QuameTia.Pub_Customer.SelectPub_Customer(string.Empty, iCompanyID, long.Parse(Customer_ID), null);
+                QuameTia.Pub_Customer Data = QuameTia.Pub_Customer.SelectPub_Customer(string.Empty, iCompanyID, iCustomerID, null);
                 if (Data.Customer_ID != 0 && Data.Customer_NCode != Customer_NCode)
                 {
                     //چون کد ملی آپدیت شده بود، یوزر قبلی را حذف می کنیم
@@ -431,6 +460,7 @@ namespace Solmedex.Controllers
                 Data.Customer_InsuranceNo = Customer_InsuranceNo;
                 Data.Customer_Children = byte.Parse(Customer_Children);
                 Data.Customer_Barcode = "";
+                string sStoredPicture = Data.Customer_Picture;
                 Data.Customer_Picture = OldPicture;
 
                 if (Customer_Picture != null)
@@ -457,7 +487,7 @@ namespace Solmedex.Controllers
                     Customer_Picture.SaveAs(Server.MapPath(sMapPath + "/" + sFileName));
                     Data.Customer_Picture = sPath + "/" + sFileName;
 
-                    if (!string.IsNullOrEmpty(OldPicture))
+                    if (!string.IsNullOrEmpty(OldPicture) && OldPicture == sStoredPicture)
                     {
                         var sFilesRoot = System.IO.Path.GetFullPath(Server.MapPath("/Files/")).TrimEnd('\\', '/') + System.IO.Path.DirectorySeparatorChar;
                         var sOldPicturePath = System.IO.Path.GetFullPath(System.IO.Path.Combine(sFilesRoot, OldPicture.TrimStart('/', '\\')));
