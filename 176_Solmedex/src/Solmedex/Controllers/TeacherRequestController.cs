@@ -61,7 +61,10 @@ namespace Solmedex.Controllers
             RequestCommentModel model = new RequestCommentModel();
             try
             {
-                model.Data = QuameTia.Req_Request.SelectReq_Request(ID);
+                Req_Request _Request = QuameTia.Req_Request.SelectReq_Request(ID);
+                if (_Request != null && !IsOwnRequest(_Request))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                model.Data = _Request;
                 model.CommentList = QuameTia.Req_RequestComment.SelectAllReq_RequestComment(ID);
             }
             catch (Exception ex)
@@ -76,6 +79,10 @@ namespace Solmedex.Controllers
         {
             try
             {
+                Req_Request _Owner = QuameTia.Req_Request.SelectReq_Request(long.Parse(RequestComment_Request_Ref));
+                if (_Owner != null && !IsOwnRequest(_Owner))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+
                 Req_RequestComment comment = new Req_RequestComment();
                 comment.RequestComment_Body = RequestComment_Body;
                 comment.RequestComment_Date = DateTime.Now;
@@ -98,6 +105,20 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return Redirect("/Teacher/Request/Comment/" + RequestComment_Request_Ref);
+        }
+
+        private bool IsOwnRequest(Req_Request request)
+        {
+            long _Customer_ID = 0, _Branch_ID = 0;
+            if (Request.Cookies["SolmedexPortal"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                if (!string.IsNullOrEmpty(cookie["Customer_ID"]))
+                    _Customer_ID = long.Parse(cookie["Customer_ID"]);
+                if (!string.IsNullOrEmpty(cookie["Branch_ID"]))
+                    _Branch_ID = long.Parse(cookie["Branch_ID"]);
+            }
+            return request.Request_Customer_Ref == _Customer_ID && request.Request_Branch_Ref == _Branch_ID;
         }
 
         [Authorize(Roles = "Teacher")]
