@@ -74,6 +74,10 @@ namespace Solmedex.Controllers
 				}
 				else
 				{
+					if (Edu_TeacherTime.SelectEdu_TeacherTime(TeacherTime.TeacherTime_ID).TeacherTime_Teacher_Ref != Customer_ID)
+					{
+						throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+					}
 					Edu_TeacherTime.UpdateEdu_TeacherTime(TeacherTime);
 				}
                 this.TempData["Message"] = "برنامه زمانی ثبت شد";
@@ -90,6 +94,10 @@ namespace Solmedex.Controllers
 		{
 			try
 			{
+				if (Edu_TeacherTime.SelectEdu_TeacherTime(ID).TeacherTime_Teacher_Ref != CurrentCustomerID())
+				{
+					throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+				}
 				Edu_TeacherTime.DeleteEdu_TeacherTime(ID);
 				this.TempData["Message"] = "برنامه زمانی حذف شد";
 			}
@@ -135,6 +143,10 @@ namespace Solmedex.Controllers
 		{
 			try
 			{
+				if (!OwnsDetail(ID, CurrentCustomerID()))
+				{
+					throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+				}
 				Edu_TeacherTimeDtl.DeleteEdu_TeacherTimeDtl(ID);
 				this.TempData["Message"] = "برنامه زمانی حذف شد";
 			}
@@ -142,7 +154,7 @@ namespace Solmedex.Controllers
 			{
 				this.TempData["Error"] = Exp.Message;
 			}
-			if (!String.IsNullOrEmpty(returnUrl) && !Url.IsLocalUrl(returnUrl))
+			if (String.IsNullOrEmpty(returnUrl) || !Url.IsLocalUrl(returnUrl))
 			{
 				returnUrl = "/Teacher/Time";
 			}
@@ -159,12 +171,21 @@ namespace Solmedex.Controllers
 				TeacherTimeDtl.TeacherTimeDtl_EndTime = TeacherTimeDtl_EndTime;
 				TeacherTimeDtl.TeacherTimeDtl_Day = byte.Parse(TeacherTimeDtl_Day);
 				TeacherTimeDtl.TeacherTimeDtl_TeacherTime_Ref = Int64.Parse(TeacherTimeDtl_TeacherTime_Ref);
+				Int64 Customer_ID = CurrentCustomerID();
+				if (Edu_TeacherTime.SelectEdu_TeacherTime(TeacherTimeDtl.TeacherTimeDtl_TeacherTime_Ref).TeacherTime_Teacher_Ref != Customer_ID)
+				{
+					throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+				}
 				if (TeacherTimeDtl_ID == "0")
 				{
 					Edu_TeacherTimeDtl.InsertEdu_TeacherTimeDtl(ref TeacherTimeDtl);
 				}
 				else
 				{
+					if (!OwnsDetail(TeacherTimeDtl.TeacherTimeDtl_ID, Customer_ID))
+					{
+						throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+					}
 					Edu_TeacherTimeDtl.UpdateEdu_TeacherTimeDtl(TeacherTimeDtl);
 				}
                 this.TempData["Message"] = "برنامه زمانی ثبت شد";
@@ -175,6 +196,32 @@ namespace Solmedex.Controllers
 			}
 
 			return Redirect("/Teacher/Time/Details/"+ TeacherTimeDtl_TeacherTime_Ref);
+		}
+		private Int64 CurrentCustomerID()
+		{
+			if (this.Request.Cookies["SolmedexPortal"] != null)
+			{
+				HttpCookie Cookie = CookieSecurityProvider.Decrypt(this.Request.Cookies["SolmedexPortal"]);
+				if (!String.IsNullOrEmpty(Cookie["Customer_ID"]))
+				{
+					return Int64.Parse(Cookie["Customer_ID"]);
+				}
+			}
+			return 0;
+		}
+		private Boolean OwnsDetail(Int64 Dtl_ID, Int64 Customer_ID)
+		{
+			foreach (Edu_TeacherTime Time in Edu_TeacherTime.SelectAllEdu_TeacherTime(Customer_ID))
+			{
+				foreach (Edu_TeacherTimeDtl Dtl in Edu_TeacherTimeDtl.SelectAllEdu_TeacherTimeDtl(Time.TeacherTime_ID))
+				{
+					if (Dtl.TeacherTimeDtl_ID == Dtl_ID)
+					{
+						return true;
+					}
+				}
+			}
+			return false;
 		}
 
 		#endregion
