@@ -46,6 +46,10 @@ namespace Solmedex.Controllers
             {
                 //delete image
                 Por_Slider Por_Slider_Item = Por_Slider.SelectPor_Slider(ID);
+                if (Por_Slider_Item.Slider_Company_Ref != GetCompanyRef())
+                {
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                }
                 if (System.IO.File.Exists(Server.MapPath("/Files/" + Por_Slider_Item.Slider_Image)))
                 {
                     System.IO.File.Delete(Server.MapPath("/Files/" + Por_Slider_Item.Slider_Image));
@@ -99,8 +103,17 @@ namespace Solmedex.Controllers
                 Por_Slider_Item.Slider_ID = long.Parse(Slider_ID);
                 Por_Slider_Item.Slider_Title = Slider_Title;
                 Por_Slider_Item.Slider_Link = Slider_Link;
-                Por_Slider_Item.Slider_Image = OldPicture;
+                Por_Slider_Item.Slider_Image = "";
                 Por_Slider_Item.Slider_IsVisible = Slider_IsVisible == "on";
+                if (Slider_ID != "0")
+                {
+                    Por_Slider Stored_Item = Por_Slider.SelectPor_Slider(Por_Slider_Item.Slider_ID);
+                    if (Stored_Item.Slider_Company_Ref != GetCompanyRef())
+                    {
+                        throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                    }
+                    Por_Slider_Item.Slider_Image = Stored_Item.Slider_Image;
+                }
 
                 if (Slider_Image != null)
                 {
@@ -155,6 +168,20 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return Redirect("/Company/Portal/Slider");
+        }
+
+        private long GetCompanyRef()
+        {
+            long Slider_Company_Ref = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                {
+                    Slider_Company_Ref = long.Parse(cookie["CompanyID"]);
+                }
+            }
+            return Slider_Company_Ref;
         }
     }
 }
