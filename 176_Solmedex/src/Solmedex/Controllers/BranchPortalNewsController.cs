@@ -153,7 +153,7 @@ namespace Solmedex.Controllers
                     string filename = "News" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + Path.GetExtension(News_Image.FileName);
                     News_Image.SaveAs(Server.MapPath(serverpath + "/" + filename));
                     News.News_Picture = folder + "/" + filename;
-                    string oldPath = MapFilesPath(OldPicture);
+                    string oldPath = News_ID != "0" ? MapFilesPath(Por_News.SelectPor_News(News.News_ID).News_Picture) : null;
                     if (oldPath != null && System.IO.File.Exists(oldPath))
                     {
                         System.IO.File.Delete(oldPath);
@@ -244,6 +244,7 @@ namespace Solmedex.Controllers
             {
                 Por_NewsImage pic = Por_NewsImage.SelectPor_NewsImage(long.Parse(NewsImage_ID));
                 pic.NewsImage_Title = NewsImage_Title;
+                OldPicture = pic.NewsImage_Path;
                 pic.NewsImage_Path = OldPicture;
                 if (NewsImage_Path != null)
                 {
