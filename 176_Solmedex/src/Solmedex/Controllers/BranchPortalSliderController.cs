@@ -83,7 +83,7 @@ namespace Solmedex.Controllers
                 Entity.Slider_ID = long.Parse(Slider_ID);
                 Entity.Slider_Title = Slider_Title;
                 Entity.Slider_Link = Slider_Link;
-                Entity.Slider_Image = OldPicture;
+                Entity.Slider_Image = "";
                 Entity.Slider_IsVisible = (Slider_IsVisible == "on" ? true : false);
                 Por_Slider Existing = null;
                 if (Slider_ID != "0")
@@ -91,6 +91,7 @@ namespace Solmedex.Controllers
                     Existing = Por_Slider.SelectPor_Slider(Entity.Slider_ID);
                     if (!IsOwnSlider(Existing))
                     { TempData["Error"] = "اطلاعات یافت نشد."; return Redirect("/Branch/Portal/Slider"); }
+                    Entity.Slider_Image = Existing.Slider_Image;
                 }
                 if (Slider_Image != null)
                 {
