@@ -217,6 +217,10 @@ namespace Solmedex.Tests
             HttpResponseMessage got = NewGuest().GetAsync("/HomeDownload/GetFile/" + file.Download_ID).Result;
             Assert.Equal(SignedIn.Site + "/Files/" + file.Download_Path, got.RequestMessage.RequestUri.ToString());
             Assert.Equal(1, Por_Download.SelectPor_Download(file.Download_ID).Download_Count);
+            var other = new Por_DownloadGroup { DownloadGroup_Company_Ref = 2, DownloadGroup_Name = Name("Forms"), DownloadGroup_Active = true };
+            Por_DownloadGroup.InsertPor_DownloadGroup(ref other);   // another company's group is not deleted
+            Assert.Contains("دسترسی مجاز نیست", company.Get("/Company/Portal/Download/Delete/" + other.DownloadGroup_ID + "?returnUrl=/Company/Portal/Download"));
+            Assert.Contains(Por_DownloadGroup.SelectAllPor_DownloadGroup(1, 1000, 2, null, null), g => g.DownloadGroup_ID == other.DownloadGroup_ID);
         });
 
         [Fact]
@@ -350,6 +354,10 @@ namespace Solmedex.Tests
             company.Send("/Company/Portal/Slider", "/Slider/Register", "=Slider_ID", firstID.ToString());
             home = Guest("/");                                           // moved up, and an edit keeps its place
             Assert.True(home.IndexOf(first) < home.IndexOf(second));
+            var other = new Por_Slider { Slider_Company_Ref = 2, Slider_Title = Name("Slide"), Slider_Link = "", Slider_Image = "" };
+            Por_Slider.InsertPor_Slider(ref other);                      // another company's slider is not deleted
+            Assert.Contains("دسترسی مجاز نیست", company.Get("/Company/Portal/Slider/Delete/" + other.Slider_ID));
+            Assert.Equal(other.Slider_Title, Por_Slider.SelectPor_Slider(other.Slider_ID).Slider_Title);
         });
 
         // ---- The public site
