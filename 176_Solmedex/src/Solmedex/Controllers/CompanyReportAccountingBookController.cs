@@ -267,7 +267,7 @@ namespace Solmedex.Controllers
         /// user sees on screen.
         /// </summary>
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Document_Branch_Ref = "0"
+        public ActionResult Excel(string Document_Branch_Ref = "0"
             , string Class_Department_Ref = "0"
             , string Class_Term_Ref = "0"
             , string Class_ClassType_Ref = "0"
@@ -450,11 +450,13 @@ namespace Solmedex.Controllers
                 nc.Add("Tafsily_Code", "تفصیلی 4");
                 os = DataTableToExcel.Convert(dt, nc);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
-            // If anything in the try block throws, os is still the empty stream created at the
-            // start. The response is then an empty Book.xlsx and no error message is set.
+            // If anything in the try block throws, the error is shown on the report page and
+            // no file is sent.
             return File(os, "application/ms-excel", "Book.xlsx");
         }
     }
