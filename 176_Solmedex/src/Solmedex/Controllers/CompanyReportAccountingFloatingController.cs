@@ -88,7 +88,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Document_Branch_Ref = "0", string Tafsily_Code = "", string Document_DateFrom = "", string Document_DateTo = "", string Document_Begin = "", string Document_Finish = "", string Document_ProfitLoss = "")
+        public ActionResult Excel(string Document_Branch_Ref = "0", string Tafsily_Code = "", string Document_DateFrom = "", string Document_DateTo = "", string Document_Begin = "", string Document_Finish = "", string Document_ProfitLoss = "")
         {
             var ms = new MemoryStream();
             try
@@ -155,9 +155,12 @@ namespace Solmedex.Controllers
 
                 ms = DataTableToExcel.Convert(dt, CN);
             }
-            catch { }
-            // An exception anywhere above is swallowed, and the stream is still returned as a
-            // file, whatever it holds at that point.
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
+            // An exception anywhere above is shown on the report page, and no file is sent.
             return File(ms, "application/ms-excel", "Floating.xlsx");
         }
 
