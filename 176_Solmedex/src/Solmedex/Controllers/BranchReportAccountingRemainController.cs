@@ -169,10 +169,10 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Class_ClassType_Ref = "0", string Class_Course_Ref = "0", string Course_CourseGroup_Ref = "0", string DocumentDtl_Class_Ref = "0", string DocumentDtl_ChargePlace_Ref = "", string Document_NumberFrom = "", string Document_NumberTo = "", string Document_DateFrom = "", string Document_DateTo = "", string Coding_CollFrom = "", string Coding_CollTo = "", string Coding_MoinFrom = "", string Coding_MoinTo = "", string Coding_Joz1From = "", string Coding_Joz1To = "", string Coding_Joz2From = "", string Coding_Joz2To = "", string Coding_Joz3From = "", string Coding_Joz3To = "", string Coding_Joz4From = "", string Coding_Joz4To = "", string Document_Begin = "", string Document_Finish = "", string Remain_Status = "0", string Report_Plan = "0")
+        public ActionResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Class_ClassType_Ref = "0", string Class_Course_Ref = "0", string Course_CourseGroup_Ref = "0", string DocumentDtl_Class_Ref = "0", string DocumentDtl_ChargePlace_Ref = "", string Document_NumberFrom = "", string Document_NumberTo = "", string Document_DateFrom = "", string Document_DateTo = "", string Coding_CollFrom = "", string Coding_CollTo = "", string Coding_MoinFrom = "", string Coding_MoinTo = "", string Coding_Joz1From = "", string Coding_Joz1To = "", string Coding_Joz2From = "", string Coding_Joz2To = "", string Coding_Joz3From = "", string Coding_Joz3To = "", string Coding_Joz4From = "", string Coding_Joz4To = "", string Document_Begin = "", string Document_Finish = "", string Remain_Status = "0", string Report_Plan = "0")
         {
-            // The stream starts out empty so that a failure anywhere below still returns a file
-            // response, only with no workbook content.
+            // The stream starts out empty; a failure anywhere below is shown on the report page
+            // instead of a file.
             MemoryStream stream = new MemoryStream();
             try
             {
@@ -245,7 +245,7 @@ namespace Solmedex.Controllers
                 foreach (DataRow dr in excelTable.Rows)
                 {
                     // This assumes every row has a DocumentDtl_Price that converts to decimal. A
-                    // DBNull or a non-numeric value throws and falls into the empty catch.
+                    // DBNull or a non-numeric value throws and falls into the catch.
                     dr["Price"] = GlobalFunctions.GetStringMoney(Convert.ToDecimal(dr["DocumentDtl_Price"]));
                 }
 
@@ -262,7 +262,11 @@ namespace Solmedex.Controllers
                 excelColumns.Add("Tafsily_Code", "تفصیلی 4");
                 stream = DataTableToExcel.Convert(excelTable, excelColumns);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
 
             // The name says .xlsx, but the MIME type given is the older ms-excel one. Browsers
             // mostly rely on the file name.
