@@ -239,7 +239,7 @@ namespace Solmedex.Controllers
         /// with no paging.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0",
+        public ActionResult Excel(string Class_Department_Ref = "0",
                                         string Class_Term_Ref = "0",
                                         string Course_CourseGroup_Ref = "0",
                                         string Class_Course_Ref = "0",
@@ -387,11 +387,13 @@ namespace Solmedex.Controllers
                 // The stream returned by the converter replaces the empty one.
                 stream = DataTableToExcel.Convert(dt, column_mappings);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
-            // When any step above throws, the stream is still the empty one created at the start.
-            // The download then goes out as a file with no content, not as an error page.
+            // When any step above throws, the error is shown on the report page and no file
+            // is sent.
             return File(stream, "application/ms-excel", "Sessions.xlsx");
         }
     }
