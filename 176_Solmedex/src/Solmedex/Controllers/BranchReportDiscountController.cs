@@ -153,7 +153,7 @@ namespace Solmedex.Controllers
 
 
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0", string RegistrationDiscount_DiscountType_Ref = "0", string DiscountType_Type = "0")
+        public ActionResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0", string RegistrationDiscount_DiscountType_Ref = "0", string DiscountType_Type = "0")
         {
             System.IO.MemoryStream fileMem = new System.IO.MemoryStream();
             try
@@ -247,11 +247,13 @@ namespace Solmedex.Controllers
                 // every step succeeded.
                 fileMem = DataTableToExcel.Convert(dt, nameValueCol);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
-            // If anything above threw, the catch does nothing and the user still downloads
-            // Discount.xlsx, but it is empty.
+            // If anything above threw, the error is shown on the report page and no file is
+            // sent.
             return File(fileMem, "application/ms-excel", "Discount.xlsx");
 
         }
