@@ -99,11 +99,10 @@ namespace Solmedex.Controllers
 
         /// <summary>
         /// Same filters as Data, but the rows are written to a spreadsheet. Any exception is
-        /// swallowed here, so the download still happens, built from whatever stream exists at that
-        /// point (an empty one if the failure came before conversion).
+        /// shown on the report page, and no file is sent.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(
+        public ActionResult Excel(
             string Attendance_Customer_Ref = "0", string Attendance_BeginDate = "", string Attendance_EndDate = ""
             )
         {
@@ -187,8 +186,10 @@ namespace Solmedex.Controllers
 
                 memoryStream = DataTableToExcel.Convert(DT, Columns);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
             return File(memoryStream, "application/ms-excel", "AppAttendance.xlsx");
