@@ -107,7 +107,7 @@ namespace Solmedex.Controllers
             return View("~/Views/BranchReport/AccountingFloating/Index.cshtml");
         }
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Tafsily_Code = "", string Document_DateFrom = "", string Document_DateTo = "", string Document_Begin = "", string Document_Finish = "", string Document_ProfitLoss = "")
+        public ActionResult Excel(string Tafsily_Code = "", string Document_DateFrom = "", string Document_DateTo = "", string Document_Begin = "", string Document_Finish = "", string Document_ProfitLoss = "")
         {
             // If any later step throws, this stream is still what is returned.
             MemoryStream stream = new MemoryStream();
@@ -196,9 +196,10 @@ namespace Solmedex.Controllers
                 stream = DataTableToExcel.Convert(Data, Col);
 
             }
-            catch
+            catch (Exception ex)
             {
-
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             return File(stream, "application/ms-excel", "Floating.xlsx");
         }
