@@ -151,6 +151,8 @@ namespace Solmedex.Tests
             var branch = SignedIn.As("Branch", teacher.BranchID);   // the branch pays part of it, as its pay page does: a cash and its payment
             using (var book = new ClosedXML.Excel.XLWorkbook(branch.Client.GetAsync("/Branch/Report/EnterExitApp/Excel").Result.Content.ReadAsStreamAsync().Result))
                 Assert.Contains(book.Worksheet(1).CellsUsed(), c => c.GetString() == teacher.UserName);   // the branch's enter/exit export lists the entry, its duration not known yet
+            using (var book = new ClosedXML.Excel.XLWorkbook(SignedIn.As("Company").Client.GetAsync("/Company/Report/EnterExitApp/Excel?Attendance_Branch_Ref=" + teacher.BranchID).Result.Content.ReadAsStreamAsync().Result))
+                Assert.Contains(book.Worksheet(1).CellsUsed(), c => c.GetString() == teacher.UserName);   // and so does the company's
             var paid = new CashPaymentCredit { Cash_Branch_Ref = teacher.BranchID, Cash_Year_Ref = branch.YearID, Cash_User_Ref = branch.UserID, Cash_Customer_Ref = teacher.CustomerID, Cash_Number = 1,
                 Cash_DocNumber = "1", Cash_RegDate = DateTime.Now, Cash_Date = DateTime.Now, Cash_Price = 1000000, Cash_Kind = 0, Cash_Cancel = false, Payment_PersonelPayment_Ref = pay };
             CashPaymentCredit.InsertCashPaymentPersonelPayment(ref paid);
