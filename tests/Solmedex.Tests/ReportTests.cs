@@ -181,7 +181,11 @@ namespace Solmedex.Tests
 
         [Fact]
         public void SaleExportThatFailsShowsItsErrorOnTheReport() =>
-            SignedIn.Run(() => Assert.Contains("<p class=\"error\">", SignedIn.As("Branch").Get("/Branch/Report/Sale/Excel?Document_NumberFrom=۱۲")));
+            SignedIn.Run(() =>
+            {
+                Assert.Contains("<p class=\"error\">", SignedIn.As("Branch").Get("/Branch/Report/Sale/Excel?Document_NumberFrom=۱۲"));
+                Assert.Contains("<p class=\"error\">", SignedIn.As("Company").Get("/Company/Report/Accounting/Balance/Excel?Document_NumberFrom=۱۲"));
+            });
 
         [Fact]
         public void ClassReportKeepsItsTeacherTermAndDayPicksInItsExcelAndPrint() => SignedIn.Run(() =>
