@@ -356,7 +356,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(String FreeExam_Department_Ref = "0", String FreeExam_Term_Ref = "0", String FreeExam_Exam_Ref = "0", String FreeExamDtl_Customer_Ref = "0", String CustomerBranchRel_Reagent_Ref = "0", String CustomerBranchRel_Visitor_Ref = "0", String FreeExamDtl_Supervisor_Ref = "0", String FreeExamDtl_Referral = "", String CustomerBranchRel_MarketingType_Ref = "0", String FreeExam_DateFrom = "", String FreeExam_DateTo = "", String FreeExamDtl_Assessment = "0", String FreeExamDtl_DateFrom = "", String FreeExamDtl_DateTo = "")
+        public ActionResult Excel(String FreeExam_Department_Ref = "0", String FreeExam_Term_Ref = "0", String FreeExam_Exam_Ref = "0", String FreeExamDtl_Customer_Ref = "0", String CustomerBranchRel_Reagent_Ref = "0", String CustomerBranchRel_Visitor_Ref = "0", String FreeExamDtl_Supervisor_Ref = "0", String FreeExamDtl_Referral = "", String CustomerBranchRel_MarketingType_Ref = "0", String FreeExam_DateFrom = "", String FreeExam_DateTo = "", String FreeExamDtl_Assessment = "0", String FreeExamDtl_DateFrom = "", String FreeExamDtl_DateTo = "")
         {
             MemoryStream result = new MemoryStream();
             try
@@ -455,7 +455,11 @@ namespace Solmedex.Controllers
                 // The result replaces the empty stream created at the start.
                 result = DataTableToExcel.Convert(dt, Columns);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
             // The stream is handed to the FileResult, which writes it to the response.
             return File(result, "application/ms-excel", "FreeExam.xlsx");
         }
