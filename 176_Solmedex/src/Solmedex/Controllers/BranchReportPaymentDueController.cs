@@ -452,11 +452,11 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0",
+        public ActionResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0",
       string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0",
       string Registration_Student_Ref = "0", string PaymentDue_DateFrom = "", string PaymentDue_DateTo = "", string PaymentDue_Status = "")
         {
-            // If the export fails, this empty stream is what the user downloads.
+            // If the export fails, the report page shows the error and no file is sent.
             MemoryStream stream = new MemoryStream();
             try
             {
@@ -582,12 +582,12 @@ namespace Solmedex.Controllers
 
                 stream = DataTableToExcel.Convert(Education_Registrations, Alias);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
-            // A failure inside the try block is swallowed, so the caller always gets a file with
-            // this name, possibly empty.
             return File(stream, "application/ms-excel", "PaymentDue.xlsx");
         }
     }
