@@ -421,7 +421,7 @@ namespace Solmedex.Controllers
             return Content("پیام فرستاده شد");
         }
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string CustomerGroup_ID = "0", string CustomerBranchRel_Reagent_Ref = "0", string CustomerBranchRel_Visitor_Ref = "0", string CustomerBranchRel_Organization_Ref = "0", string CustomerBranchRel_Code = "", string CustomerBranchRel_MarketingType_Ref = "0", string Customer_FName = "", string Customer_LName = "", string Customer_BirthDayFrom = "", string Customer_BirthDayTo = "", string Customer_Sex = "0", string Customer_MarriageType = "0", string Customer_Description = "", string Customer_Address = "", string Customer_Country_Ref = "0", string Customer_Religion_Ref = "0", string Customer_Province_Ref = "0", string Customer_City_Ref = "0", string Customer_RegDateFrom = "", string Customer_RegDateTo = "", string Customer_Education_Status = "0", string Customer_Diploma_Ref = "0", string Customer_Education_Ref = "0", string Customer_University = "", string Customer_DiplomaYear = "", string Customer_Average = "", string Customer_Job_Ref = "0", string Customer_JobPlaceName = "", string Customer_JobPlaceType = "", string Customer_JobUnit = "", string Customer_JobDeanery = "", string Customer_JobHistory = "", string Customer_JobEmail = "", string Customer_JobAddress = "", string Customer_Active = "0", string CustomerTagRel_Tag_Ref = "0", string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Student_HasClass = "0", string Message_Body = "", string Message_Subject = "")
+        public ActionResult Excel(string CustomerGroup_ID = "0", string CustomerBranchRel_Reagent_Ref = "0", string CustomerBranchRel_Visitor_Ref = "0", string CustomerBranchRel_Organization_Ref = "0", string CustomerBranchRel_Code = "", string CustomerBranchRel_MarketingType_Ref = "0", string Customer_FName = "", string Customer_LName = "", string Customer_BirthDayFrom = "", string Customer_BirthDayTo = "", string Customer_Sex = "0", string Customer_MarriageType = "0", string Customer_Description = "", string Customer_Address = "", string Customer_Country_Ref = "0", string Customer_Religion_Ref = "0", string Customer_Province_Ref = "0", string Customer_City_Ref = "0", string Customer_RegDateFrom = "", string Customer_RegDateTo = "", string Customer_Education_Status = "0", string Customer_Diploma_Ref = "0", string Customer_Education_Ref = "0", string Customer_University = "", string Customer_DiplomaYear = "", string Customer_Average = "", string Customer_Job_Ref = "0", string Customer_JobPlaceName = "", string Customer_JobPlaceType = "", string Customer_JobUnit = "", string Customer_JobDeanery = "", string Customer_JobHistory = "", string Customer_JobEmail = "", string Customer_JobAddress = "", string Customer_Active = "0", string CustomerTagRel_Tag_Ref = "0", string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Student_HasClass = "0", string Message_Body = "", string Message_Subject = "")
         {
             var stream = new System.IO.MemoryStream();
             try
@@ -550,7 +550,11 @@ namespace Solmedex.Controllers
                 dcList.Add("Job_Name", "شغل");
                 stream = DataTableToExcel.Convert(dtData, dcList);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
 
             return File(stream, "application/ms-excel", "Students.xlsx");
         }
