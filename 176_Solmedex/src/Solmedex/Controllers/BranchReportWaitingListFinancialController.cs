@@ -506,7 +506,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(
+        public ActionResult Excel(
         string WaitingList_Department_Ref = "0",
         string WaitingList_Term_Ref = "0",
         string Course_CourseGroup_Ref = "0",
@@ -648,7 +648,7 @@ namespace Solmedex.Controllers
 
                 // One decimal column per payment type of the company, named and headed by the
                 // type's name. Two types with the same name would make Columns.Add throw, and the
-                // catch below would then return the stream as it stood.
+                // catch below would then show the error on the report page.
                 foreach (var paymentType in Pub_PaymentType.SelectAllPub_PaymentType(companyId, false))
                 {
                     drTable.Columns.Add(paymentType.PaymentType_Name, Type.GetType("System.Decimal"));
@@ -680,7 +680,11 @@ namespace Solmedex.Controllers
                 stream = DataTableToExcel.Convert(drTable, headers);
 
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
             return File(stream, "application/ms-excel", "WaitingListFinancial.xlsx");
         }
 
