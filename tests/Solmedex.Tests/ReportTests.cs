@@ -177,6 +177,9 @@ namespace Solmedex.Tests
             Edu_Registration.InsertEdu_Registration(ref registration);
             foreach (string page in new[] { "/Branch/Report/Registration", "/Branch/Report/RegistrationFinancial" })
                 Assert.Contains("<td>" + cls.Class_Title + "</td>", user.Send(page, "", "Registration_Class_Ref", cls.Class_ID.ToString(), "Class_Sex", "", "Customer_Sex", ""));
+            var company = SignedIn.As("Company", user.BranchID);   // the company's twins of both reports
+            foreach (string page in new[] { "/Company/Report/Registration", "/Company/Report/RegistrationFinancial" })
+                Assert.Contains("<td>" + cls.Class_Title + "</td>", company.Send(page, "", "Registration_Class_Ref", cls.Class_ID.ToString(), "Class_Sex", "", "Customer_Sex", ""));
         });
 
         [Fact]
@@ -185,6 +188,7 @@ namespace Solmedex.Tests
             {
                 Assert.Contains("<p class=\"error\">", SignedIn.As("Branch").Get("/Branch/Report/Sale/Excel?Document_NumberFrom=۱۲"));
                 Assert.Contains("<p class=\"error\">", SignedIn.As("Company").Get("/Company/Report/Accounting/Balance/Excel?Document_NumberFrom=۱۲"));
+                Assert.Contains("<p class=\"error\">", SignedIn.As("Company").Get("/Company/Report/Order/Excel?Order_NumberFrom=۱۲"));
             });
 
         [Fact]
