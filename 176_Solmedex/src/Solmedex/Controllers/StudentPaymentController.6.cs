@@ -203,7 +203,7 @@ namespace Solmedex.Controllers
                 }
                 else
                 {
-                    errorMsg = string.Format("{0} متاسفانه بانک خرید شما را تایید نکرده است", State);
+                    errorMsg = string.Format("{0} متاسفانه بانک خرید شما را تایید نکرده است", HttpUtility.HtmlEncode(State));
                     error = true;
                     refnumber = "خرید شما تایید نگشته است";
                     string Error = string.Format("دیگر معتبر نیست {0} شماره خرید", ResNum);
