@@ -324,7 +324,7 @@ namespace Solmedex.Tests
             string old = ConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
             using (var con = new SqlConnection(old))
             {
-                var com = new SqlCommand("insert into Students (StdCode, GroupID, SchoolID, NCode, FName, LName, Mobil) values (@c, 1, @s, @n, 'Reza', @l, '09121111111')", con);
+                var com = new SqlCommand("insert into Students (StdCode, GroupID, SchoolID, NCode, FName, LName, Mobil, Password) values (@c, 1, @s, @n, 'Reza', @l, '09121111111', 'rz2580')", con);
                 com.Parameters.AddWithValue("@c", ncode);
                 com.Parameters.AddWithValue("@s", Guid.NewGuid());
                 com.Parameters.AddWithValue("@n", ncode);
@@ -336,6 +336,9 @@ namespace Solmedex.Tests
             string html = user.Post("/Import/Student", "SourceConnection", old);
             Assert.True(Pub_Customer.ExistsCustomerNCode(user.CompanyID, ncode, 0), Regex.Match(html, "class=\"error\">([^<]*)").Value);
             Assert.NotNull(System.Web.Security.Membership.GetUser(ncode));
+            // The student signs in with the older site's password, not with the last digits of the national code.
+            Assert.True(System.Web.Security.Membership.ValidateUser(ncode, "rz2580"));
+            Assert.False(System.Web.Security.Membership.ValidateUser(ncode, ncode.Substring(ncode.Length - 6)));
             Assert.Contains("کد ملی قبلاً استفاده شده است. " + ncode, user.Post("/Import/Student", "SourceConnection", old));
         });
     }
