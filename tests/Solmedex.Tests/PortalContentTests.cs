@@ -42,6 +42,7 @@ namespace Solmedex.Tests
             HttpContext.Current = context;
             var controller = new T();
             controller.ControllerContext = new ControllerContext(new HttpContextWrapper(context), new RouteData(), controller);
+            controller.Url = new UrlHelper(controller.ControllerContext.RequestContext);   // as MVC gives it: a redirect checks its address
             return controller;
         }
 
