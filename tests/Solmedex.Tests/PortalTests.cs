@@ -125,6 +125,9 @@ namespace Solmedex.Tests
             string thread = user.Send("/" + a[0] + "/Request/Comment/" + id, "/Request/Comment/Register", "RequestComment_Body", "Please");
             Assert.Matches("(?s)href=\"/Home/LogOut\".*پاسخ ثبت شد", thread);
             Assert.Contains("<td>Please</td>", thread);
+            string foreign = SignedIn.As(a[0], user.BranchID).Get("/" + a[0] + "/Request/Comment/" + id);   // another user of the branch, by the same address
+            Assert.Contains("دسترسی مجاز نیست", foreign);
+            Assert.DoesNotContain("Sunday", foreign);
         }, role);
 
         [Fact]
@@ -137,6 +140,8 @@ namespace Solmedex.Tests
             string details = teacher.Send("/Teacher/Time/Details/" + id, "/Teacher/Time/Details/Register", "TeacherTimeDtl_BeginTime", "08:00", "TeacherTimeDtl_EndTime", "12:00");
             Assert.Matches("(?s)href=\"/Home/LogOut\".*<td>08:00</td>", details);
             Assert.DoesNotContain("<td>08:00</td>", teacher.Get(WebUtility.HtmlDecode(Regex.Match(details, "href=\"([^\"]*/Teacher/Time/Details/Delete/[^\"]*)\"").Groups[1].Value)));
+            details = teacher.Send("/Teacher/Time/Details/" + id, "/Teacher/Time/Details/Register", "TeacherTimeDtl_BeginTime", "14:00", "TeacherTimeDtl_EndTime", "16:00");
+            Assert.Contains("برنامه زمانی حذف شد", teacher.Get(Regex.Match(details, "href=\"([^\"?]*/Teacher/Time/Details/Delete/\\d+)").Groups[1].Value));   // without a return address: back to the times
             Assert.Contains("شما ابتدا باید ورود داشته باشید", teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "1"));
             Assert.Contains("ورود ثبت شد.", teacher.Send("/Teacher/EnterExit", "/Teacher/EnterExit/Register"));
             string again = teacher.Post("/Teacher/EnterExit/Register", "Attendance_Kind", "0");
