@@ -212,7 +212,7 @@ namespace Solmedex.Tests
             string back = "/Student/Payment/" + registration + "?typ=reg";
             Assert.Contains("پرداخت شهریه ثبت نام", user.Get(back));
             Func<string, string> pay = userAmount => user.Send(back, "/Student/Payment/Credit", "UserAmount", userAmount);
-            Assert.Contains("مبلغ 0 می باشد", user.Post("/Student/Payment/Credit", "ID", registration.ToString(), "typ", "reg", "Amount", "0", "UserAmount", "100000", "returnUrl", back));
+            Assert.Contains("مبلغ 0 می باشد", user.Send(back, "/Student/Payment/Credit", "Amount", "0", "UserAmount", "100000"));
             Assert.Contains("مبلغ وارد شده بیشتر از اعتبار شماست!", pay("250000"));
             Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", pay("50000"));
             string done = pay("200000");
