@@ -75,6 +75,7 @@ namespace Solmedex.Controllers
                 }
 
                 total_cost = double.Parse(Onlinepayment.OnlinePayment_Price.ToString());
+                if (Money_Unit == "1") total_cost *= 10;
                 bool error = false;
                 string errorMsg = string.Empty;
 
