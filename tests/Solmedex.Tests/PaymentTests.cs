@@ -101,6 +101,17 @@ namespace Solmedex.Tests
             long gateway = Gateway(user.BranchID, int.Parse(a[0]));
             PaysOnlyWhenPaid(user.Client, () => Submit(user.Client, "/Student/Payment/Credit/Increase", "/Student/Payment/Gateway", "UserAmount", "50000", "GatewayID", gateway.ToString()),
                 () => Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID), 50000);
+            if (a[1] == "Tejarat" || a[1] == "Saderat")
+            {
+                // A paid payment of 1000 brought back with the number of an order of 50000 does not pay that order.
+                var bank = new HttpClient();
+                string token = Regex.Match(bank.PostAsync(Bank + "/", new StringContent("<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><MakeToken><amount>1000</amount></MakeToken></s:Body></s:Envelope>", System.Text.Encoding.UTF8, "text/xml")).Result.Content.ReadAsStringAsync().Result, "token>(\\d+)<").Groups[1].Value;
+                Assert.StartsWith("paid", bank.GetStringAsync(Bank + "/bank/control/paid?token=" + token).Result);
+                decimal before = Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID);
+                long order = Payment.InsertOnlinePayment(user.BranchID, user.CustomerID, gateway, 50000);
+                Assert.DoesNotContain(Done, user.Get("/Student/Payment/" + a[1] + "?token=" + token + "&merchantId=10&resultCode=100&InvoiceNumber=" + order + "&referenceId=" + token));
+                Assert.Equal(before, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
+            }
         }, type, bank);
 
         [Theory]
