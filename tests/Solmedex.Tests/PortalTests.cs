@@ -241,6 +241,13 @@ namespace Solmedex.Tests
             string basket = student.Get("/Student/FreeExam/Basket/Register/" + exam.FreeExam_ID);
             Assert.Matches("(?s)href=\"/Home/LogOut\".*آزمون به سبد ثبت نام اضافه شد", basket);
             Assert.Contains("این آزمون به سبد ثبت نام افزوده شده است", student.Get("/Student/FreeExam/Basket/Register/" + exam.FreeExam_ID));
+            // Out of the registration window, Register sends the student back to New and registers nothing.
+            setting.FreeExamSetting_EndDate = DateTime.Now.AddHours(-1);
+            Por_FreeExamSetting.UpdatePor_FreeExamSetting(setting);
+            Assert.Equal("/Student/FreeExam/New", student.Client.GetAsync("/Student/FreeExam/Register").Result.RequestMessage.RequestUri.PathAndQuery);
+            Assert.DoesNotContain("Placement", student.Get("/Student/FreeExam"));
+            setting.FreeExamSetting_EndDate = DateTime.Now.AddDays(1);
+            Por_FreeExamSetting.UpdatePor_FreeExamSetting(setting);
             var paid = student.Client.GetAsync("/Student/FreeExam/Register").Result.RequestMessage.RequestUri.PathAndQuery;
             Assert.StartsWith("/Student/Payment/", paid);
             Assert.EndsWith("?typ=exam", paid);
