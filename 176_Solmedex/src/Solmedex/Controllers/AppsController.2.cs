@@ -147,21 +147,20 @@ namespace Solmedex.Controllers
                 {
                     ViewBag.OrderID = saleOrderId;
                     ViewBag.BankRef = saleReferenceId;
-                    // Settlement with the bank happens only after this insert reports at least one
-                    // row. If the insert fails, the page says the amount will be returned to the
-                    // customer.
-                    if (QuameTia.Payment.InsertCachAndCredit(companyId, branchid, oligarchy, gradeId, customerid, saleReferenceId, paymentPrice, gatewayid, Convert.ToInt64(saleOrderId)) > 0)
+                    // Settlement with the bank comes before the credit ("0" is the bank's success
+                    // code). If settlement or the insert fails, the order is not paid and the page says
+                    // the amount will be returned to the customer.
+                    message = SettleRequest(terminalId, userName, password, saleOrderId, saleReferenceId);
+                    if (message != "0")
                     {
-                        // A settle error replaces the success text ("0" is the bank's success code). The
-                        // page still shows the success styling.
-                        message = SettleRequest(terminalId, userName, password, saleOrderId, saleReferenceId);
-                        if (string.IsNullOrEmpty(message) || message == "0")
-                        {
-                            // N0 prints the amount with no decimals and with group separators from
-                            // the current culture, so 1250000 becomes "1,250,000" under an
-                            // invariant-style culture.
-                            message = "پرداخت شما با موفقیت انجام شد و مبلغ " + paymentPrice.ToString("N0") + " " + QuameTia.MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد. شماره پیگیری:" + saleReferenceId;
-                        }
+                        QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(saleOrderId), false, saleReferenceId);
+                    }
+                    if (message == "0" && QuameTia.Payment.InsertCachAndCredit(companyId, branchid, oligarchy, gradeId, customerid, saleReferenceId, paymentPrice, gatewayid, Convert.ToInt64(saleOrderId)) > 0)
+                    {
+                        // N0 prints the amount with no decimals and with group separators from
+                        // the current culture, so 1250000 becomes "1,250,000" under an
+                        // invariant-style culture.
+                        message = "پرداخت شما با موفقیت انجام شد و مبلغ " + paymentPrice.ToString("N0") + " " + QuameTia.MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد. شماره پیگیری:" + saleReferenceId;
                         ViewBag.SpanColor = "color-success";
                         ViewBag.CardColor = "card-success";
                         ViewBag.Icon = "fa-check";
