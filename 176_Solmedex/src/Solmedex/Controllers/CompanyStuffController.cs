@@ -104,6 +104,19 @@ namespace Solmedex.Controllers
                 else
                 {
                     Str_Stuff OldItem = Str_Stuff.SelectStr_Stuff(ID);
+                    long CompanyID = 0;
+                    if (Request.Cookies["Solmedex"] != null)
+                    {
+                        System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                        if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                        {
+                            CompanyID = long.Parse(cookie["CompanyID"]);
+                        }
+                    }
+                    if (OldItem.Stuff_Company_Ref != CompanyID)
+                    {
+                        throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                    }
                     DeletePictureFile(OldItem.Stuff_Picture);
 
                     Str_Stuff.DeleteStr_Stuff(ID);
@@ -115,7 +128,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Stuff");
         }
 
         [Authorize(Roles = "Company")]
@@ -151,13 +164,17 @@ namespace Solmedex.Controllers
                 if (Str_Stuff.ExistsStuffCode(Stuff_Code, long.Parse(Stuff_ID), CompanyID, null))
                 {
                     TempData["Error"] = "کد کالا تکراری است";
-                    return Redirect(returnUrl);
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Stuff");
                 }
 
                 Str_Stuff item = new Str_Stuff();
                 if (Stuff_ID != "0")
                 {
                     item = Str_Stuff.SelectStr_Stuff(long.Parse(Stuff_ID));
+                    if (item.Stuff_Company_Ref != CompanyID)
+                    {
+                        throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                    }
                 }
 
                 item.Stuff_ID = long.Parse(Stuff_ID);
@@ -175,7 +192,7 @@ namespace Solmedex.Controllers
                 if (Stuff_Picture != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(System.IO.Path.GetExtension(Stuff_Picture.FileName).ToLower()))
                 {
                     TempData["Error"] = "فرمت فایل تصویر مجاز نیست.";
-                    return Redirect(returnUrl);
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Stuff");
                 }
 
                 if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(item.Stuff_Picture))
@@ -183,6 +200,7 @@ namespace Solmedex.Controllers
                     DeletePictureFile(item.Stuff_Picture);
                 }
 
+                OldPicture = string.IsNullOrEmpty(OldPicture) ? OldPicture : item.Stuff_Picture;
                 item.Stuff_Picture = OldPicture;
 
                 if (Stuff_Picture != null)
@@ -220,7 +238,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Company/Stuff");
         }
 
         private void DeletePictureFile(string relativePath)
@@ -283,6 +301,20 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long CompanyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                    {
+                        CompanyID = long.Parse(cookie["CompanyID"]);
+                    }
+                }
+                if (!Str_StuffGroup.SelectAllStr_StuffGroup(CompanyID, null, null).Any(x => x.StuffGroup_ID == ID))
+                {
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
+                }
+
                 string Temp = Str_StuffGroup.CanDeleteStuffGroup(ID);
                 if (!string.IsNullOrEmpty(Temp))
                 {
