@@ -368,6 +368,13 @@ namespace Solmedex.Controllers
 
                 MembershipUser aspnetUser = Membership.GetUser(Customer_Username);
 
+                if (aspnetUser != null && Pub_Customer.SelectPub_Customer(string.Empty, companyId, long.Parse(Customer_ID), null).Customer_UserID != Guid.Parse(aspnetUser.ProviderUserKey.ToString()))
+                {
+                    this.TempData["Error"] = "نام کاربری قبلاً استفاده شده است.";
+
+                    return this.Redirect(returnUrl);
+                }
+
                 if (aspnetUser == null)
                 {
                     aspnetUser = Membership.CreateUser(Customer_Username, Customer_Password);
