@@ -48,7 +48,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Users");
         }
 
         [Authorize(Roles = "Branch")]
@@ -162,11 +162,16 @@ namespace Solmedex.Controllers
                         Branch_ID = long.Parse(Cookie["BranchID"]);
                     }
                 }
+                if (User_ID != "0" && QuameTia.Pub_User.SelectPub_User(long.Parse(User_ID), null).User_Company_Ref != Company_ID)
+                {
+                    TempData["Error"] = "کاربر متعلق به این شرکت نیست";
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Users");
+                }
                 MembershipUser aspnetUser = System.Web.Security.Membership.GetUser(UserName);
                 if (User_ID == "0" && aspnetUser != null)
                 {
                     TempData["Error"] = "کاربر با نام کاربری انتخاب شده در سیستم موجود است";
-                    return Redirect(returnUrl);
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Users");
                 }
 
                 if (aspnetUser == null)
@@ -209,8 +214,11 @@ namespace Solmedex.Controllers
                 Pub_User.User_UserID = Guid.Parse(aspnetUser.ProviderUserKey.ToString());
                 if (User_ID != "0")
                 {
-                    if (OldPassword != Password)
-                        aspnetUser.ChangePassword(OldPassword, Password);
+                    if (OldPassword != Password && !aspnetUser.ChangePassword(OldPassword, Password))
+                    {
+                        TempData["Error"] = "تغییر رمز عبور انجام نشد";
+                        return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Users");
+                    }
                     QuameTia.Pub_User.UpdatePub_User(Pub_User);
                 }
                 else
@@ -361,7 +369,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Users");
         }
 
         [Authorize(Roles = "Branch")]
