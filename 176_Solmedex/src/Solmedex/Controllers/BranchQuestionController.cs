@@ -66,7 +66,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Question");
         }
         [Authorize(Roles = "Branch")]
         public RedirectResult Register(string Question_ID = "0",
@@ -104,7 +104,7 @@ namespace Solmedex.Controllers
                     if (!String.IsNullOrEmpty(Error))
                     {
                         TempData["Error"] = "امکان ویرایش اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + Error.Trim(new char[] { '-', ' ' });
-                        return Redirect(returnUrl);
+                        return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Question");
                     }
                     model = Exm_Question.SelectExm_Question(long.Parse(Question_ID));
                 }
@@ -210,7 +210,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Question");
         }
         [Authorize(Roles = "Branch")]
         public PartialViewResult Select(long ID = 0)
@@ -286,7 +286,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Question");
         }
         [Authorize(Roles = "Branch")]
         public RedirectResult CategoryRegister(string QuestionCategory_ID = "0", string QuestionCategory_Parent_Ref = "0", string QuestionCategory_Department_Ref = "0", string QuestionCategory_Name = "", string QuestionCategory_Archive = "", string returnUrl = "")
@@ -323,7 +323,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Question");
         }
         [Authorize(Roles = "Branch")]
         public PartialViewResult CategoryComboBox(long ID = 0, string All = "No", string AllText = "همه", string ControlID = "QuestionCategory")
@@ -385,7 +385,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Question");
         }
         [Authorize(Roles = "Branch")]
         public RedirectResult OptionRegister(string QuestionOption_ID = "0",
@@ -438,7 +438,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Question");
         }
     }
 }
