@@ -100,7 +100,7 @@ namespace Solmedex.Controllers
                 if (owned == null || owned.Stuff_Company_Ref != companyId || owned.Stuff_Branch_Ref != branchId)
                 {
                     TempData["Error"] = "دسترسی به این اطلاعات مجاز نیست.";
-                    return Redirect(returnUrl);
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Stuff");
                 }
                 var error = Str_Stuff.CanDeleteStuff(ID);
                 if (!string.IsNullOrEmpty(error))
@@ -120,7 +120,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Stuff");
         }
 
         [Authorize(Roles = "Branch")]
@@ -142,7 +142,7 @@ namespace Solmedex.Controllers
                 if (Str_Stuff.ExistsStuffCode(Stuff_Code, long.Parse(Stuff_ID), companyId, branchId))
                 {
                     TempData["Error"] = "کد کالا تکراری است";
-                    return Redirect(returnUrl);
+                    return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Stuff");
                 }
 
 
@@ -150,6 +150,8 @@ namespace Solmedex.Controllers
 
                 if (Stuff_ID != "0")
                     model = Str_Stuff.SelectStr_Stuff(Int64.Parse(Stuff_ID));
+                if (Stuff_ID != "0" && (model.Stuff_Company_Ref != companyId || model.Stuff_Branch_Ref != branchId))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
 
                 model.Stuff_ID = Int64.Parse(Stuff_ID);
                 model.Stuff_StuffGroup_Ref = long.Parse(Stuff_StuffGroup_Ref);
@@ -165,6 +167,7 @@ namespace Solmedex.Controllers
                 if (String.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(model.Stuff_Picture))
                     DeletePicture(model.Stuff_Picture);
 
+                OldPicture = String.IsNullOrEmpty(OldPicture) ? OldPicture : model.Stuff_Picture;
                 model.Stuff_Picture = OldPicture;
 
                 if (Stuff_Picture != null)
@@ -173,7 +176,7 @@ namespace Solmedex.Controllers
                     if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(pictureExt))
                     {
                         TempData["Error"] = "فرمت فایل تصویر مجاز نیست.";
-                        return Redirect(returnUrl);
+                        return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Stuff");
                     }
                     var dirPath = DateTime.Now.Year + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     string dir = "/Files/" + dirPath;
@@ -203,7 +206,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return Redirect(returnUrl);
+            return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Stuff");
 
         }
 
