@@ -143,6 +143,9 @@ namespace Solmedex.Tests
             long relation = UserBranches.SelectAllUserBranches(added.User_ID)[0].UserBranchRel_ID;
             user.Post("/Company/Users/Register", "User_ID", added.User_ID.ToString(), "UserName", name, "User_FName", "Reza", "IsApproved", "on",
                 "BranchDelete", relation.ToString(), "returnUrl", "/Company/Users");
+            // A wrong current password leaves the password and says so.
+            Assert.Contains("تغییر رمز عبور انجام نشد", user.Post("/Company/Users/Register", "User_ID", added.User_ID.ToString(), "UserName", name, "User_FName", "Reza", "IsApproved", "on",
+                "OldPassword", "wrong999", "Password", "other999", "returnUrl", "/Company/Users"));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Company/Users/Delete/" + added.User_ID + "?returnUrl=/Company/Users"));
             Assert.Null(Membership.GetUser(name));
         });
@@ -317,6 +320,11 @@ namespace Solmedex.Tests
             Assert.Contains("کد کالا تکراری است", user.Post("/Company/Stuff/Register", "Stuff_StuffGroup_Ref", group.StuffGroup_ID.ToString(), "Stuff_Name", "Other",
                 "Stuff_Code", stuff.Stuff_Code, "Stuff_SaleAmount", "1", "returnUrl", "/Company/Stuff"));
             Assert.Contains("کاربر با نام کاربری انتخاب شده در سیستم موجود است", user.Post("/Company/Users/Register", "UserName", user.UserName, "Password", "pass1234", "returnUrl", "/Company/Users"));
+            // A new teacher given a branch clerk's username is refused; the clerk's password stays.
+            var clerk = SignedIn.As("Branch");
+            Assert.Contains("نام کاربری قبلاً استفاده شده است.", user.Post("/Company/Teacher/Register", "Customer_FName", "Mina", "Customer_LName", clerk.UserName, "Customer_Sex", "2",
+                "Customer_MarriageType", "1", "Customer_Username", clerk.UserName, "Customer_Password", "other999", "returnUrl", "/Company/Teacher"));
+            Assert.True(Membership.ValidateUser(clerk.UserName, "pass1234"));
         });
 
         [Fact]
