@@ -278,6 +278,12 @@ namespace Solmedex.Tests
             Assert.Matches("(?s)href=\"/Home/LogOut\".*کلاس به سبد ثبت نام اضافه شد", basket);
             Assert.Contains("<td>1000</td>", basket);
             Assert.Contains("این کلاس به سبد ثبت نام افزوده شده است.", student.Send("/Student/Registration/New", "/Student/Registration/Basket/Register", row));
+            setting.RegSetting_EndDate = DateTime.Now.AddMinutes(-1);   // the window has closed since the class was added
+            Por_RegSetting.UpdatePor_RegSetting(setting);
+            Assert.Contains("زمان فعال بودن ثبت نام", student.Send("/Student/Registration/Basket", "/Student/Registration/Register"));
+            Assert.DoesNotContain("Starter A", student.Get("/Student/Registration"));
+            setting.RegSetting_EndDate = DateTime.Now.AddDays(1);
+            Por_RegSetting.UpdatePor_RegSetting(setting);
             student.Send("/Student/Registration/Basket", "/Student/Registration/Register");
             Assert.Contains("Starter A", student.Get("/Student/Registration"));
             Assert.Contains("ثبت نام قبلاً انجام شده است.", student.Send("/Student/Registration/New", "/Student/Registration/Basket/Register", row));
@@ -368,6 +374,7 @@ namespace Solmedex.Tests
             Assert.Contains("پایان آزمون", student.Send("/Student/OnlineExam/" + takeID, "/Student/OnlineExam/Answer", "AnswerList", answers));
             Assert.Contains("پاسخ شما ثبت شد", student.Send("/Student/OnlineExam/" + takeID, "/Student/OnlineExam/Answer", "AnswerList", answers, "Finished", "on"));
             Assert.Contains("در این آزمون قبلاً شرکت کرده اید", student.Get("/Student/OnlineExam/" + takeID));
+            Assert.Contains("در این آزمون قبلاً شرکت کرده اید", student.Get("/Student/OnlineExam/Take/" + held.HoldingClassRel_ID));   // no second take
         });
 
         [Theory]
