@@ -184,7 +184,7 @@ namespace Solmedex.Controllers
         /// filter rules as the on-screen report.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Cash_Department_Ref = "0", string Cash_Term_Ref = "0", string Cash_Account_Ref = "0", string Cash_Customer_Ref = "0", string Cash_PaymentType_Ref = "", string CashDtl_DateFrom = "", string CashDtl_DateTo = "", string Cash_NumberFrom = "", string Cash_NumberTo = "")
+        public ActionResult Excel(string Cash_Department_Ref = "0", string Cash_Term_Ref = "0", string Cash_Account_Ref = "0", string Cash_Customer_Ref = "0", string Cash_PaymentType_Ref = "", string CashDtl_DateFrom = "", string CashDtl_DateTo = "", string Cash_NumberFrom = "", string Cash_NumberTo = "")
         {
             MemoryStream ms = new MemoryStream();
             try
@@ -291,8 +291,10 @@ namespace Solmedex.Controllers
                 namedValues.Add("Cash_Remain", "مانده");
                 ms = DataTableToExcel.Convert(dt, namedValues);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             // The content type given is the older Excel one while the file name ends in .xlsx; the
             // browser chooses how to open it from these two values.
