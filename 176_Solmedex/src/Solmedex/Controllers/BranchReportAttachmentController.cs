@@ -348,10 +348,10 @@ namespace Solmedex.Controllers
         }
 
         [System.Web.Mvc.Authorize(Roles = "Branch")]
-        public FileResult Excel(string CustomerBranchRel_CustomerGroup_Ref = "0", string Attachment_AttachmentType_Ref = "0", string Customer_RegDateFrom = "", string Customer_RegDateTo = "")
+        public ActionResult Excel(string CustomerBranchRel_CustomerGroup_Ref = "0", string Attachment_AttachmentType_Ref = "0", string Customer_RegDateFrom = "", string Customer_RegDateTo = "")
         {
-            // This is created before the try block so that a file, possibly empty, is still
-            // returned if the export throws. The empty catch below hides the cause of any failure.
+            // This stream is replaced by the converter's result on success; on any failure the report
+            // page shows the error and no file is sent.
             MemoryStream ms = new MemoryStream();
             try
             {
@@ -413,7 +413,11 @@ namespace Solmedex.Controllers
 
                 ms = DataTableToExcel.Convert(dt, Columns);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
             return File(ms, "application/ms-excel", "Attachment.xlsx");
         }
     }
