@@ -302,7 +302,7 @@ namespace Solmedex.Controllers
         /// headings.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Class_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string ClassSessions_DateFrom = "", string ClassSessions_DateTo = "", string Attendance_Status = "0", string Registration_Suspended = "0")
+        public ActionResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Class_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string ClassSessions_DateFrom = "", string ClassSessions_DateTo = "", string Attendance_Status = "0", string Registration_Suspended = "0")
         {
             MemoryStream ms = new MemoryStream();
             try
@@ -366,11 +366,12 @@ namespace Solmedex.Controllers
 
                 ms = DataTableToExcel.Convert(dt, Columns);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
-            // If building the sheet fails, the empty stream created above is returned under the
-            // same file name.
+            // If building the sheet fails, the report page shows the error and no file is sent.
             return File(ms, "application/ms-excel", "Attendance.xlsx");
         }
     }
