@@ -303,11 +303,11 @@ namespace Solmedex.Controllers
         }
 
         /// <summary>
-        /// Builds an Excel file from the same filters as Data, without paging. Any failure yields
-        /// an empty stream that is still sent as Classes.xlsx.
+        /// Builds an Excel file from the same filters as Data, without paging. Any failure shows its
+        /// error on the report page instead of a file.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(
+        public ActionResult Excel(
             string Class_Department_Ref = "0",
             string Class_Term_Ref = "0",
             string Course_CourseGroup_Ref = "0",
@@ -333,8 +333,7 @@ namespace Solmedex.Controllers
             string Class_Sex = "0"
             )
         {
-            // Created up front so that File always has a stream to return, even when the
-            // conversion below never runs.
+            // Replaced by the converter's result below; on any failure the report page shows the error.
             MemoryStream stream = new MemoryStream();
             try
             {
@@ -512,14 +511,17 @@ namespace Solmedex.Controllers
                 nameValue.Add("Class_Description", "توضیحات");
                 nameValue.Add("Class_Times", "جلسات");
 
-                // This replaces the empty stream created above. If the conversion throws, the
-                // empty stream is what gets returned.
+                // This replaces the empty stream created above. If the conversion throws, the report page
+                // shows the error.
                 stream = DataTableToExcel.Convert(dt, nameValue);
 
             }
-            catch { }
-            // Always served with the ms-excel MIME type and the name Classes.xlsx, including on
-            // the failure path.
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
+            // Always served with the ms-excel MIME type and the name Classes.xlsx.
             return File(stream, "application/ms-excel", "Classes.xlsx");
         }
     }
