@@ -183,10 +183,9 @@ namespace Solmedex.Controllers
         /// in Data and must stay in step with it.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Class_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string Class_Closed = "0", string Class_Suspend = "0", string Class_BeginDate = "", string Class_EndDate = "")
+        public ActionResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Class_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string Class_Closed = "0", string Class_Suspend = "0", string Class_BeginDate = "", string Class_EndDate = "")
         {
-            // If anything below fails, this empty stream is still returned, so the user receives
-            // an empty file instead of an error.
+            // If anything below fails, the report page shows the error instead of a file.
             MemoryStream stream = new MemoryStream();
             try
             {
@@ -335,8 +334,10 @@ namespace Solmedex.Controllers
                 collection.Add("Class_PaymentPrice", "آموزانه قابل پرداخت");
                 stream = DataTableToExcel.Convert(dt, collection);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             // The "application/ms-excel" content type is sent with an .xlsx file name whatever
             // DataTableToExcel produced.
