@@ -124,9 +124,9 @@ namespace Solmedex.Controllers
 
         #region Excel
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Class_ClassType_Ref = "0", string Registration_RegDateFrom = "", string Registration_RegDateTo = "")
+        public ActionResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Class_ClassType_Ref = "0", string Registration_RegDateFrom = "", string Registration_RegDateTo = "")
         {
-            // The stream starts empty, so an empty file is returned if any step below throws.
+            // The stream starts empty; if any step below throws, the report page shows the error.
             MemoryStream ms = new MemoryStream();
             try
             {
@@ -193,7 +193,11 @@ namespace Solmedex.Controllers
 
                 ms = DataTableToExcel.Convert(dt, col);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
             return File(ms, "application/ms-excel", "Course.xlsx");
         }
         #endregion
