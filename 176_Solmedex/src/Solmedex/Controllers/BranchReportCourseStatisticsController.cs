@@ -139,7 +139,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0",
+        public ActionResult Excel(string Class_Department_Ref = "0",
                                         string Class_Term_Ref = "0",
                                         string Course_CourseGroup_Ref = "0",
                                         string Class_Course_Ref = "0",
@@ -147,8 +147,7 @@ namespace Solmedex.Controllers
                                         string Registration_RegDateFrom = "",
                                         string Registration_RegDateTo = "")
         {
-            // Created before the try so a stream always exists to return even when building the
-            // workbook fails.
+            // Replaced by the workbook below; if building it fails, the report page shows the error.
             MemoryStream ms = new MemoryStream();
             try
             {
@@ -207,12 +206,14 @@ namespace Solmedex.Controllers
                 columns.Add("FromWeb_Count"     , "اینترنتی");
                 ms = DataTableToExcel.Convert(dt, columns);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
-            // If anything above throws, the empty catch leaves ms as the fresh empty stream and
-            // the user receives a zero-length Course.xlsx rather than an error.
+            // If anything above throws, the catch returns to the report page with the error instead of a
+            // file.
             return File(ms, "application/ms-excel", "Course.xlsx");
 
         }
