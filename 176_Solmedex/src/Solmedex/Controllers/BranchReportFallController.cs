@@ -624,10 +624,10 @@ namespace Solmedex.Controllers
         /// <param name="Class_Teacher_Ref2">استاد2</param>
         /// <returns>جدول</returns>
         [AuthorizeAttribute(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref1 = "0", string Class_Term_Ref1 = "0", string Course_CourseGroup_Ref1 = "0", string Class_Course_Ref1 = "0", string Registration_Class_Ref1 = "0", string Class_ClassType_Ref1 = "0", string Class_Teacher_Ref1 = "0", string Class_Department_Ref2 = "0", string Class_Term_Ref2 = "0", string Course_CourseGroup_Ref2 = "0", string Class_Course_Ref2 = "0", string Registration_Class_Ref2 = "0", string Class_ClassType_Ref2 = "0", string Class_Teacher_Ref2 = "0")
+        public ActionResult Excel(string Class_Department_Ref1 = "0", string Class_Term_Ref1 = "0", string Course_CourseGroup_Ref1 = "0", string Class_Course_Ref1 = "0", string Registration_Class_Ref1 = "0", string Class_ClassType_Ref1 = "0", string Class_Teacher_Ref1 = "0", string Class_Department_Ref2 = "0", string Class_Term_Ref2 = "0", string Course_CourseGroup_Ref2 = "0", string Class_Course_Ref2 = "0", string Registration_Class_Ref2 = "0", string Class_ClassType_Ref2 = "0", string Class_Teacher_Ref2 = "0")
         {
-            // The stream is created before the try, so any failure still returns a file: it is an
-            // empty stream under the same name and type.
+            // The stream is replaced by the converter's result; any failure returns to the report page
+            // with its error instead of a file.
             var mResult = new MemoryStream();
             try
             {
@@ -766,9 +766,10 @@ namespace Solmedex.Controllers
                 // This replaces the empty stream only when the conversion completes.
                 mResult = DataTableToExcel.Convert(StudentsDT, Source);
             }
-            catch
+            catch (Exception ex)
             {
-
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             return File(mResult, "application/ms-excel", "Fall.xlsx");
         }
