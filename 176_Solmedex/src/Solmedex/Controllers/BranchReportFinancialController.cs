@@ -379,7 +379,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Cash_Department_Ref = "0", 
+        public ActionResult Excel(string Cash_Department_Ref = "0", 
             string Cash_Term_Ref = "0", 
             string Course_CourseGroup_Ref = "0", 
             string Class_Course_Ref = "0", 
@@ -571,8 +571,8 @@ namespace Solmedex.Controllers
                 dt.Columns.Add("ChequeDate", System.Type.GetType("System.String"));
                 // Kind, Date and ChequeDate were added empty above, so only these three are filled
                 // per row. Kind is "پرداخت" when Payment_Kind is 0 and "دریافت" for any other
-                // value. A null Payment_Kind makes Convert.ToByte return 0, while DBNull throws
-                // and empties the whole export.
+                // value. A null Payment_Kind makes Convert.ToByte return 0, while DBNull throws and fails
+                // the whole export.
                 foreach (System.Data.DataRow dr in dt.Rows)
                 {
                     dr["Kind"] = Convert.ToByte(dr["Payment_Kind"]) == (byte)0 ? "پرداخت" : "دریافت";
@@ -607,18 +607,18 @@ namespace Solmedex.Controllers
                 nvc.Add("Cash_PayTo", "در وجه");
                 nvc.Add("Cash_Description", "شرح");
 
-                // Replaces the empty stream created above. If anything before this line throws,
-                // the bare catch swallows it and the empty stream is still returned as the file.
+                // Replaces the empty stream created above. If anything before this line throws, the catch
+                // returns to the report page with the error.
                 Excel = DataTableToExcel.Convert(dt, nvc);
             }
-            catch
+            catch (Exception ex)
             {
-
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
-            // The content type is the old Excel one while the name ends in .xlsx. On failure the
-            // user gets a zero-length Financial.xlsx with no message, because TempData is not set
-            // here.
+            // The content type is the old Excel one while the name ends in .xlsx. On failure the report
+            // page shows the error instead.
             return File(Excel, "application/ms-excel", "Financial.xlsx");
         }
     }
