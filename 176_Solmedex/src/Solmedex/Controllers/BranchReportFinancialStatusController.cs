@@ -109,12 +109,12 @@ namespace Solmedex.Controllers
         }
 
         /// <summary>
-        /// The spreadsheet version of Data. Failures are swallowed, and the file is built from the
-        /// stream that exists at that point, which is empty if the failure came before conversion.
+        /// The spreadsheet version of Data. A failure returns to the report page with its error
+        /// instead of a file.
         /// CompanyID is read here but not passed to the query.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(
+        public ActionResult Excel(
            string Customer_ID = "0",
            string Department_ID = "0",
            string Term_ID = "0",
@@ -205,8 +205,10 @@ namespace Solmedex.Controllers
                 memoryStream = DataTableToExcel.Convert(DT, Columns);
 
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
             return File(memoryStream, "application/ms-excel", "FinancialStatus.xlsx");
