@@ -260,14 +260,14 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Department_ID = "0"
+        public ActionResult Excel(string Department_ID = "0"
             , string Term_ID = "0"
             , string CustomerGroup_ID = "0"
             , string BeginDate = "", string EndDate = ""
             , string Status = "0")
         {
-            // The stream is created up front so a file result is always returned; if building the
-            // sheet throws, the download is an empty stream.
+            // The stream is replaced by the converted sheet; if building it throws, the report page
+            // shows the error.
             MemoryStream ms = new MemoryStream();
             try
             {
@@ -309,8 +309,10 @@ namespace Solmedex.Controllers
 
                 ms = DataTableToExcel.Convert(dt, NameMatches);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             return File(ms, "application/ms-excel", "FinancialStatus.xlsx");
         }
