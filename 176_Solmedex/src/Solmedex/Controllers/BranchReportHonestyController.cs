@@ -488,7 +488,7 @@ namespace Solmedex.Controllers
 
 
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Class_Course_Ref = "0", string Course_CourseGroup_Ref = "0", string Registration_Class_Ref = "0", string Registration_Student_Ref = "0",
+        public ActionResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Class_Course_Ref = "0", string Course_CourseGroup_Ref = "0", string Registration_Class_Ref = "0", string Registration_Student_Ref = "0",
             string HonestyDoc_DateFrom = "", string HonestyDoc_DateTo = "", string HonestyDoc_PriceFrom = "", string HonestyDoc_PriceTo = "", string HonestyDoc_ReturnDateFrom = "", string HonestyDoc_ReturnDateTo = "", string HonestyDoc_Status = "", string Registration_HasHonestyDoc = "")
         {
             System.IO.MemoryStream result = new System.IO.MemoryStream();
@@ -622,16 +622,18 @@ namespace Solmedex.Controllers
                 columnNames.Add("Student_Mobile", "موبایل");
 
 
-                // The stream from the converter replaces the empty one. If anything above throws,
-                // the empty stream is still returned as the file.
+                // The stream from the converter replaces the empty one. If anything above throws, the report
+                // page shows the error instead.
                 result = DataTableToExcel.Convert(dataTable, columnNames);
 
 
 
 
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
             // The file is always named Honesty.xlsx, whatever filters were used.
