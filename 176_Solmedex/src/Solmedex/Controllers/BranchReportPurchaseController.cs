@@ -345,7 +345,7 @@ namespace Solmedex.Controllers
         /// paging.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(
+        public ActionResult Excel(
             string Document_Department_Ref = "0",
             string Document_Term_Ref = "0",
             string Document_Storage_Ref = "0",
@@ -363,7 +363,8 @@ namespace Solmedex.Controllers
         {
 
 
-            // This starts empty, so a failed export still returns a file, just an empty one.
+            // This is replaced by the converter's result; a failed export shows its error on the report
+            // page.
             MemoryStream mStream = new MemoryStream();
 
             try
@@ -520,8 +521,8 @@ namespace Solmedex.Controllers
                     nvc.Add("Document_Description", "توضیحات");
 
 
-                    // The stream from the converter replaces the empty one created at the start.
-                    // If anything before this throws, the empty stream is what gets returned.
+                    // The stream from the converter replaces the empty one created at the start. If anything
+                    // before this throws, the report page shows the error.
                     mStream = DataTableToExcel.Convert(dt, nvc);
 
                 }
@@ -585,9 +586,10 @@ namespace Solmedex.Controllers
                     mStream = DataTableToExcel.Convert(dt, nvc);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             // The file is always sent as Purchase.xlsx with this content type, whatever report
             // type was chosen.
