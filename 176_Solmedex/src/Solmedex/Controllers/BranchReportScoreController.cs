@@ -174,10 +174,9 @@ namespace Solmedex.Controllers
         /// company and branch from the cookie.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string Score_Exam_Ref = "0", string Score_ExamScore_Ref = "0")
+        public ActionResult Excel(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string Score_Exam_Ref = "0", string Score_ExamScore_Ref = "0")
         {
-            // If anything in the try fails, this empty stream is what gets sent. The download is
-            // still named Score.xlsx but holds no data.
+            // If anything in the try fails, the report page shows the error and no Score.xlsx is sent.
             MemoryStream buff = new MemoryStream();
             try
             {
@@ -277,8 +276,10 @@ namespace Solmedex.Controllers
 
                 buff = DataTableToExcel.Convert(ScoresTable, nvc);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             return File(buff, "application/ms-excel", "Score.xlsx");
         }
