@@ -121,7 +121,7 @@ namespace Solmedex.Controllers
             return View("~/Views/BranchReport/Stuff/Index.cshtml");
         }
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string Document_Storage_Ref = "0", string Stuff_StuffGroup_Ref = "0", string DocumentDtl_Stuff_Ref = "0"
+        public ActionResult Excel(string Document_Storage_Ref = "0", string Stuff_StuffGroup_Ref = "0", string DocumentDtl_Stuff_Ref = "0"
             , string Document_Customer_Ref = "0", string Document_DateFrom = "", string Document_DateTo = "", string Stuff_Archive = "0", string Stuff_Flow = "0", string Stuff_Stock = "0")
         {
             var mem = new MemoryStream();
@@ -189,9 +189,12 @@ namespace Solmedex.Controllers
                 format.Add("StuffRemaind", "موجودی");
                 mem = DataTableToExcel.Convert(dt, format);
             }
-            catch { }
-            // If anything above threw, the empty stream created at the start is returned, so the
-            // user still gets a file named Stock.xlsx.
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
+            // If anything above threw, the report page shows the error instead of a Stock.xlsx.
             return File(mem, "application/ms-excel", "Stock.xlsx");
         }
     }
