@@ -404,7 +404,7 @@ namespace Solmedex.Controllers
         /// Downloads the filtered teachers as a spreadsheet with display-ready columns.
         /// </summary>
         [System.Web.Mvc.AuthorizeAttribute(Roles = "Branch")]
-        public FileResult Excel(string CustomerGroup_ID = "0", string CustomerBranchRel_Code = "", string Customer_FName = "", string Customer_LName = "", string Customer_MarriageType = "0", string Customer_Country_Ref = "0", 
+        public ActionResult Excel(string CustomerGroup_ID = "0", string CustomerBranchRel_Code = "", string Customer_FName = "", string Customer_LName = "", string Customer_MarriageType = "0", string Customer_Country_Ref = "0", 
             string Customer_Religion_Ref = "0", string Customer_Diploma_Ref = "0", string Customer_BirthDay = "", string Customer_MarriageDate = "", string Customer_Active = "0", string Teacher_HasClass = "0", string Course_Department_Ref = "0", string CourseTeacherRel_Course_Ref = "0")
         {
             // The stream is made before the try block, so the return below always has a stream to
@@ -511,12 +511,13 @@ namespace Solmedex.Controllers
                 headers.Add(@"Customer_Description", "شرح");
                 ms = DataTableToExcel.Convert(dt, headers);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
-            // If anything above throws, the empty stream made at the start is still returned under
-            // the same file name.
+            // If anything above throws, the report page shows the error instead of the file.
             return File(ms, "application/ms-excel", "Teachers.xlsx");
         }
     }
