@@ -436,10 +436,10 @@ namespace Solmedex.Controllers
         /// Exports every row matching the Data filters to an Excel file with Persian headers.
         /// </summary>
         [Authorize(Roles = "Branch")]
-        public FileResult Excel(string WaitingList_Department_Ref = "0", string WaitingList_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string WaitingList_Course_Ref = "0", string WaitingList_ClassType_Ref = "0", string WaitingList_Student_Ref = "0", string CustomerBranchRel_Reagent_Ref = "0", string CustomerBranchRel_Visitor_Ref = "0", string WaitingList_Referral = "", string CustomerBranchRel_MarketingType_Ref = "0", string WaitingList_RegDateFrom = "", string WaitingList_RegDateTo = "", string WaitingList_DateFrom = "", string WaitingList_DateTo = "", string WaitingList_Registered = "0")
+        public ActionResult Excel(string WaitingList_Department_Ref = "0", string WaitingList_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string WaitingList_Course_Ref = "0", string WaitingList_ClassType_Ref = "0", string WaitingList_Student_Ref = "0", string CustomerBranchRel_Reagent_Ref = "0", string CustomerBranchRel_Visitor_Ref = "0", string WaitingList_Referral = "", string CustomerBranchRel_MarketingType_Ref = "0", string WaitingList_RegDateFrom = "", string WaitingList_RegDateTo = "", string WaitingList_DateFrom = "", string WaitingList_DateTo = "", string WaitingList_Registered = "0")
         {
-            // The stream is created before the try, so a failure anywhere below still returns a
-            // file, built from this empty stream.
+            // The stream is replaced by the converter's result; a failure anywhere below returns to the
+            // report page with its error.
             MemoryStream stream = new MemoryStream();
 
             try
@@ -540,10 +540,14 @@ namespace Solmedex.Controllers
 
                 stream = DataTableToExcel.Convert(dtPaymentRecords, nvc);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
 
 
-            // The download is always named WaitingList.xlsx, whether or not the export succeeded.
+            // The download is always named WaitingList.xlsx.
             return File(stream, "application/ms-excel", "WaitingList.xlsx");
         }
     }
