@@ -181,13 +181,13 @@ namespace Solmedex.Controllers
 
         /// <summary>
         /// Builds the same filtered report as Data, but for download. There is no paging, and a
-        /// failure still returns a file.
+        /// failure returns to the report page with its error.
         /// </summary>
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Cash_Branch_Ref = "0", string Cash_Department_Ref = "0", string Cash_Term_Ref = "0", string Cash_Account_Ref = "0", string Cash_Customer_Ref = "0", string Cash_PaymentType_Ref = "", string CashDtl_DateFrom = "", string CashDtl_DateTo = "", string Cash_NumberFrom = "", string Cash_NumberTo = "")
+        public ActionResult Excel(string Cash_Branch_Ref = "0", string Cash_Department_Ref = "0", string Cash_Term_Ref = "0", string Cash_Account_Ref = "0", string Cash_Customer_Ref = "0", string Cash_PaymentType_Ref = "", string CashDtl_DateFrom = "", string CashDtl_DateTo = "", string Cash_NumberFrom = "", string Cash_NumberTo = "")
         {
 
-            // If anything below throws, this empty stream is what gets downloaded.
+            // If anything below throws, the report page shows the error instead of a download.
             MemoryStream file = new MemoryStream();
             try
             {
@@ -292,8 +292,10 @@ namespace Solmedex.Controllers
                 FieldList.Add("Cash_Remain", "مانده");
                 file = DataTableToExcel.Convert(GetData, FieldList);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             // The file name and MIME type are fixed, whatever the filters are.
             return File(file, "application/ms-excel", "Account.xlsx");
