@@ -252,15 +252,15 @@ namespace Solmedex.Controllers
         /// headings and Persian-calendar dates.
         /// </summary>
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Class_Branch_Ref = "0", string Class_Department_Ref = "0",
+        public ActionResult Excel(string Class_Branch_Ref = "0", string Class_Department_Ref = "0",
             string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Class_ClassType_Ref = "0",
             string Class_Teacher_Ref = "0", string ClassTime_Room_Ref = "0", string ClassTime_Day = "0", string Class_BeginDateFrom = "",
             string Class_BeginDateTo = "", string Class_EndDateFrom = "", string Class_EndDateTo = "", string Class_ExamDateFrom = "", string Class_ExamDateTo = "",
             string Class_CapacityFrom = "", string Class_CapacityTo = "", string Class_SessionCountFrom = "", string Class_SessionCountTo = "", string ClassTime_BeginTime = "", string ClassTime_EndTime = "",
             string Class_Closed = "0", string Class_Suspend = "0", string Class_Sex = "0")
         {
-            // The stream starts empty. If any step in the try block fails, the empty catch keeps
-            // it, and the client gets an empty file under the same name with no error shown.
+            // The stream starts empty. If any step in the try block fails, the report page shows the
+            // error and no file is sent.
             var stream = new MemoryStream();
 
             try
@@ -469,7 +469,11 @@ namespace Solmedex.Controllers
                 // table.
                 stream = DataTableToExcel.Convert(_datatable, collection);
             }
-            catch{ }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
 
             // The file is always named Classes.xlsx, whatever filters were used, and is sent as
             // application/ms-excel.
