@@ -167,10 +167,10 @@ namespace Solmedex.Controllers
             return View("~/Views/CompanyReport/ClassFinancial/Index.cshtml");
         }
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Class_Branch_Ref = "0", string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Class_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string Class_Closed = "0", string Class_Suspend = "0", string Class_BeginDate = "", string Class_EndDate = "")
+        public ActionResult Excel(string Class_Branch_Ref = "0", string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Class_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string Class_Closed = "0", string Class_Suspend = "0", string Class_BeginDate = "", string Class_EndDate = "")
         {
-            // This stream is returned as-is if anything below throws, because the catch is empty;
-            // the user then downloads an empty ClassFinancial.xlsx instead of seeing an error.
+            // This stream is replaced by the converter's result; if anything below throws, the report
+            // page shows the error instead of a file.
             MemoryStream Excel = new MemoryStream();
             try
             {
@@ -313,7 +313,11 @@ namespace Solmedex.Controllers
                 Excel = DataTableToExcel.Convert(dt, nvc);
 
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
             // The "application/ms-excel" content type is paired with a file name ending in .xlsx.
             return File(Excel, "application/ms-excel", "ClassFinancial.xlsx");
         }
