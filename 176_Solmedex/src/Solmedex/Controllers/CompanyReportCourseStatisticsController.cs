@@ -185,7 +185,7 @@ namespace Solmedex.Controllers
         /// Data but without paging.
         /// </summary>
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Class_Branch_Ref = "0"
+        public ActionResult Excel(string Class_Branch_Ref = "0"
                         , string Class_Department_Ref = "0"
                         , string Class_Term_Ref = "0"
                         , string Course_CourseGroup_Ref = "0"
@@ -196,8 +196,8 @@ namespace Solmedex.Controllers
             )
         {
 
-            // The stream is created before the try block so that a file result is still returned,
-            // with no content, when building the data fails.
+            // The stream is replaced by the converter's result; when building the data fails, the report
+            // page shows the error.
             MemoryStream ms = new MemoryStream(); 
             // CompanyID and the filters are derived exactly as in Data, so the export covers the
             // same rows as all pages of the on-screen report.
@@ -283,8 +283,10 @@ namespace Solmedex.Controllers
 
                 ms = DataTableToExcel.Convert(data, columnMappings);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             return File(ms, "application/ms-excel", "Course.xlsx");
         }
