@@ -175,7 +175,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Class_Branch_Ref1 = "0", string Class_Department_Ref1 = "0", string Class_Term_Ref1 = "0", string Course_CourseGroup_Ref1 = "0", string Class_Course_Ref1 = "0", string Registration_Class_Ref1 = "0", string Class_ClassType_Ref1 = "0", string Class_Teacher_Ref1 = "0",
+        public ActionResult Excel(string Class_Branch_Ref1 = "0", string Class_Department_Ref1 = "0", string Class_Term_Ref1 = "0", string Course_CourseGroup_Ref1 = "0", string Class_Course_Ref1 = "0", string Registration_Class_Ref1 = "0", string Class_ClassType_Ref1 = "0", string Class_Teacher_Ref1 = "0",
             string Class_Branch_Ref2 = "0", string Class_Department_Ref2 = "0", string Class_Term_Ref2 = "0", string Course_CourseGroup_Ref2 = "0", string Class_Course_Ref2 = "0", string Registration_Class_Ref2 = "0", string Class_ClassType_Ref2 = "0", string Class_Teacher_Ref2 = "0")
         {
             MemoryStream stream = new MemoryStream();
@@ -289,16 +289,18 @@ namespace Solmedex.Controllers
                 h.Add("Student_Phone", "تلفن");
                 h.Add("Student_Mobile", "موبایل");
 
-                // Replaces the empty stream created above. If anything before this throws, the
-                // empty stream is what gets returned.
+                // Replaces the empty stream created above. If anything before this throws, the report page
+                // shows the error.
                 stream = DataTableToExcel.Convert(dt, h);
 
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
-            // A file named Fall.xlsx is always returned, even when the export failed, in which
-            // case it has no content.
+            // A file named Fall.xlsx is returned when the export succeeds; on failure the report page
+            // shows the error.
             return File(stream, "application/ms-excel", "Fall.xlsx");
         }
     }
