@@ -397,11 +397,10 @@ namespace Solmedex.Controllers
         /// screen.
         /// </summary>
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Payment_Branch_Ref = "0", string Cash_Department_Ref = "0", string Cash_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Payment_Customer_Ref = "0", string CustomerBranchRel_CustomerGroup_Ref = "0", string Cash_ChargePlace_Ref = "", string Cash_Account_Ref = "0", string Cash_PaymentType_Ref = "", string Cash_User_Ref = "0", string Cash_NumberFrom = "", string Cash_NumberTo = "", string Cash_DocNumberFrom = "", string Cash_DocNumberTo = "", string Cash_RegDateFrom = "", string Cash_RegDateTo = "", string CashDtl_DateFrom = "", string CashDtl_DateTo = "", string Payment_DateFrom = "", string Payment_DateTo = "", string Payment_PriceFrom = "", string Payment_PriceTo = "", string Cash_ChequeDateFrom = "", string Cash_ChequeDateTo = "", string Payment_Kind = "", string Is_Charge = "", string Cash_Cancel = "0", string CashDtl_WorkBook_Ref = "0", string Class_Closed = "0", string Keyword = "" , string Include_Transfer = "True")
+        public ActionResult Excel(string Payment_Branch_Ref = "0", string Cash_Department_Ref = "0", string Cash_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Payment_Customer_Ref = "0", string CustomerBranchRel_CustomerGroup_Ref = "0", string Cash_ChargePlace_Ref = "", string Cash_Account_Ref = "0", string Cash_PaymentType_Ref = "", string Cash_User_Ref = "0", string Cash_NumberFrom = "", string Cash_NumberTo = "", string Cash_DocNumberFrom = "", string Cash_DocNumberTo = "", string Cash_RegDateFrom = "", string Cash_RegDateTo = "", string CashDtl_DateFrom = "", string CashDtl_DateTo = "", string Payment_DateFrom = "", string Payment_DateTo = "", string Payment_PriceFrom = "", string Payment_PriceTo = "", string Cash_ChequeDateFrom = "", string Cash_ChequeDateTo = "", string Payment_Kind = "", string Is_Charge = "", string Cash_Cancel = "0", string CashDtl_WorkBook_Ref = "0", string Class_Closed = "0", string Keyword = "" , string Include_Transfer = "True")
         {
             
-            // Starts as an empty stream so a file result is still returned when building the sheet
-            // fails.
+            // Starts as an empty stream; when building the sheet fails, the report page shows the error.
             System.IO.MemoryStream file = new System.IO.MemoryStream();
 
             try
@@ -667,9 +666,10 @@ namespace Solmedex.Controllers
 
                 file = DataTableToExcel.Convert(dt, conversion);
             }
-            catch
+            catch (Exception ex)
             {
-
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
             return File(file, "application/ms-excel", "Financial.xlsx");
