@@ -255,7 +255,7 @@ namespace Solmedex.Controllers
         
 
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Class_Branch_Ref = "0",
+        public ActionResult Excel(string Class_Branch_Ref = "0",
             string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Class_Course_Ref = "0", string Course_CourseGroup_Ref = "0",
             string Registration_Class_Ref = "0", string Registration_Student_Ref = "0",
             string HonestyDoc_DateFrom = "", string HonestyDoc_DateTo = "",
@@ -263,9 +263,8 @@ namespace Solmedex.Controllers
             string HonestyDoc_ReturnDateFrom = "", string HonestyDoc_ReturnDateTo = "",
             string HonestyDoc_Status = "", string Registration_HasHonestyDoc = "")
         {
-            // Created before the try so that File always has a stream to send. If anything fails,
-            // the catch leaves this empty stream in place and the user downloads an empty
-            // Honesty.xlsx with no error shown.
+            // Replaced by the converter's result. If anything fails, the report page shows the error and
+            // no file is sent.
             MemoryStream memoryStream = new MemoryStream();
             try
             {
@@ -443,8 +442,11 @@ namespace Solmedex.Controllers
 
                 memoryStream = DataTableToExcel.Convert(dt, Headers);
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
 
             return File(memoryStream, "application/ms-excel", "Honesty.xlsx");
         }
