@@ -171,10 +171,10 @@ namespace Solmedex.Controllers
         private int pageSize = 10;
 
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Document_Branch_Ref = "0", string Document_Department_Ref = "0", string Document_Term_Ref = "0", string Document_Storage_Ref = "0", string Stuff_StuffGroup_Ref = "0", string DocumentDtl_Stuff_Ref = "0", string Document_Customer_Ref = "0", string Document_DateFrom = "", string Document_DateTo = "", string Document_NumberFrom = "", string Document_NumberTo = "", string Document_Description = "", string Report_Type = "General", string Invoice_Remain = "")
+        public ActionResult Excel(string Document_Branch_Ref = "0", string Document_Department_Ref = "0", string Document_Term_Ref = "0", string Document_Storage_Ref = "0", string Stuff_StuffGroup_Ref = "0", string DocumentDtl_Stuff_Ref = "0", string Document_Customer_Ref = "0", string Document_DateFrom = "", string Document_DateTo = "", string Document_NumberFrom = "", string Document_NumberTo = "", string Document_Description = "", string Report_Type = "General", string Invoice_Remain = "")
         {
-            // The stream starts empty, so if any step below fails, the download is still sent but
-            // contains nothing.
+            // The stream starts empty; if any step below fails, the report page shows the error instead
+            // of a download.
             MemoryStream ms = new MemoryStream();
             try
             {
@@ -281,8 +281,8 @@ namespace Solmedex.Controllers
                     {
                         if (row["Document_Date"] != DBNull.Value)
                             row["Date"] = GlobalFunctions.PersianDate(Convert.ToDateTime(row["Document_Date"]));
-                        // A null unit price or count fails this conversion, and the catch below
-                        // then yields an empty file.
+                        // A null unit price or count fails this conversion, and the catch below then shows the error
+                        // on the report page.
                         row["Price"] = Convert.ToDecimal(row["DocumentDtl_UnitPrice"]) * Convert.ToInt32(row["DocumentDtl_Count"]);
                     }
 
@@ -304,7 +304,11 @@ namespace Solmedex.Controllers
                     ms = DataTableToExcel.Convert(data, coll);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
 
             // The response always carries the same file name, whichever report type was exported.
             return File(ms, "application/ms-excel", "Purchase.xlsx");
