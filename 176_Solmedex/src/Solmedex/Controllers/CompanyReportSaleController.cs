@@ -302,7 +302,7 @@ namespace Solmedex.Controllers
             return View("~/Views/CompanyReport/Sale/Index.cshtml");
         }
         [Authorize(Roles = "Company")]
-        public FileResult Excel(
+        public ActionResult Excel(
             String Document_Branch_Ref = "0",
             String Document_DocumentKind_Ref = "3,27",
             String Document_Department_Ref = "0",
@@ -321,8 +321,7 @@ namespace Solmedex.Controllers
             String Invoice_Remain=""
             )
         {
-            // Starts as an empty stream so a failure still returns a file, which will be empty,
-            // instead of an error page.
+            // Starts as an empty stream; a failure shows its error on the report page instead of a file.
             MemoryStream memoryStrame = new MemoryStream();
             try
             {
@@ -344,8 +343,8 @@ namespace Solmedex.Controllers
 				long? _Document_Branch_Ref = null;
 				if (Document_Branch_Ref != "0")
 				{
-				   // long.Parse is used here where Data uses Convert.ToInt64; both throw on
-				   // non-numeric text, which the catch below absorbs.
+				   // long.Parse is used here where Data uses Convert.ToInt64; both throw on non-numeric text,
+				   // which the catch below shows on the report page.
 				   _Document_Branch_Ref = long.Parse(Document_Branch_Ref);
 				}
 				long? _Document_Department_Ref = null;
@@ -523,8 +522,10 @@ namespace Solmedex.Controllers
 
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
             // The file is always named Sale.xlsx, whichever report type was exported.
             return File(memoryStrame, "application/ms-excel", "Sale.xlsx");
