@@ -111,10 +111,10 @@ namespace Solmedex.Controllers
             return View("~/Views/CompanyReport/Score/Index.cshtml");
         }
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Class_Branch_Ref = "0", string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string Score_Exam_Ref = "0", string Score_ExamScore_Ref = "0")
+        public ActionResult Excel(string Class_Branch_Ref = "0", string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_Course_Ref = "0", string Registration_Class_Ref = "0", string Class_ClassType_Ref = "0", string Registration_Student_Ref = "0", string Class_Teacher_Ref = "0", string Score_Exam_Ref = "0", string Score_ExamScore_Ref = "0")
         {
-            // The stream starts empty, so a failure in the try block still returns a file named
-            // Score.xlsx, with no content.
+            // The stream starts empty; a failure in the try block shows its error on the report page
+            // instead of Score.xlsx.
             MemoryStream stream = new MemoryStream();
             try
             {
@@ -180,7 +180,11 @@ namespace Solmedex.Controllers
                 ColumnTitles.Add("ExamScore_TopOfScore", "سقف");
                 stream = DataTableToExcel.Convert(dt, ColumnTitles);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
             return File(stream, "application/ms-excel", "Score.xlsx");
         }
     }
