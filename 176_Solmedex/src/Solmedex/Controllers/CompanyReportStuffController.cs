@@ -166,7 +166,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string Stuff_Branch_Ref = "0", string Document_Storage_Ref = "0", string Stuff_StuffGroup_Ref = "0", string DocumentDtl_Stuff_Ref = "0", string Document_Customer_Ref = "0", string Document_DateFrom = "",
+        public ActionResult Excel(string Stuff_Branch_Ref = "0", string Document_Storage_Ref = "0", string Stuff_StuffGroup_Ref = "0", string DocumentDtl_Stuff_Ref = "0", string Document_Customer_Ref = "0", string Document_DateFrom = "",
         string Document_DateTo = "", string Stuff_Archive = "0", string Stuff_Flow = "0", string Stuff_Stock = "0")
         {
             MemoryStream ms = new MemoryStream();
@@ -261,14 +261,14 @@ namespace Solmedex.Controllers
 
                 ms = DataTableToExcel.Convert(dt, NVC);
             }
-            catch
+            catch (Exception ex)
             {
-
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
-            // On any failure above, the empty catch leaves ms as the empty stream made at the
-            // start, so the user still receives a Stock.xlsx download with no content instead of
-            // an error page.
+            // On any failure above, the catch returns to the report page with the error instead of a
+            // Stock.xlsx download.
             FileResult result = File(ms, "application/ms-excel", "Stock.xlsx");
             return result;
         }
