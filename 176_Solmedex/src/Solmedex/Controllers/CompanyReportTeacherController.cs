@@ -143,7 +143,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string CustomerBranchRel_Branch_Ref = "0", string CustomerGroup_ID = "0", string CustomerBranchRel_Code = "", string Customer_FName = "",
+        public ActionResult Excel(string CustomerBranchRel_Branch_Ref = "0", string CustomerGroup_ID = "0", string CustomerBranchRel_Code = "", string Customer_FName = "",
             string Customer_LName = "", string Customer_MarriageType = "0", string Customer_Country_Ref = "0", string Customer_Religion_Ref = "0", string Customer_Diploma_Ref = "0", string Customer_BirthDay = "",
             string Customer_MarriageDate = "", string Customer_Active = "0", string Teacher_HasClass = "0", string Course_Department_Ref = "0", string CourseTeacherRel_Course_Ref = "0")
         {
@@ -233,8 +233,10 @@ namespace Solmedex.Controllers
                 Columns.Add("Customer_Description", "شرح");
                 ms = DataTableToExcel.Convert(WebServiceBaseList, Columns);
             }
-            catch
+            catch (Exception ex)
             {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
 
             return File(ms, "application/ms-excel", "Teachers.xlsx");
