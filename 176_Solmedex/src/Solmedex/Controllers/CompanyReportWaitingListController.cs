@@ -192,14 +192,13 @@ namespace Solmedex.Controllers
             return View("~/Views/CompanyReport/WaitingList/Index.cshtml");
         }
         [Authorize(Roles = "Company")]
-        public FileResult Excel(string WaitingList_Branch_Ref = "0", string WaitingList_Department_Ref = "0", string WaitingList_Term_Ref = "0",
+        public ActionResult Excel(string WaitingList_Branch_Ref = "0", string WaitingList_Department_Ref = "0", string WaitingList_Term_Ref = "0",
             string Course_CourseGroup_Ref = "0", string WaitingList_Course_Ref = "0", string WaitingList_ClassType_Ref = "0",
             string WaitingList_Student_Ref = "0", string CustomerBranchRel_Reagent_Ref = "0", string CustomerBranchRel_Visitor_Ref = "0",
             string WaitingList_Referral = "", string CustomerBranchRel_MarketingType_Ref = "0", string WaitingList_RegDateFrom = "", string WaitingList_RegDateTo = "",
             string WaitingList_DateFrom = "", string WaitingList_DateTo = "", string WaitingList_Registered = "0")
         {
-            // If anything below fails the empty stream is returned, giving an empty download
-            // rather than an error page.
+            // If anything below fails, the report page shows the error instead of a download.
             MemoryStream ms = new MemoryStream();
             try
             {
@@ -332,7 +331,11 @@ namespace Solmedex.Controllers
                 dr1.Add("WaitingList_Description", "شرح");
                 ms = DataTableToExcel.Convert(dt, dr1);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
+            }
             // The file name has an .xlsx extension while the content type given is
             // application/ms-excel.
             return File(ms, "application/ms-excel", "WaitingList.xlsx");
