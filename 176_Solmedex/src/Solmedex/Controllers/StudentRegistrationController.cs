@@ -297,16 +297,9 @@ namespace Solmedex.Controllers
                 Classes cls = Classes.SelectClasses(long.Parse(ClassID));
                 Por_RegSetting setting = Por_RegSetting.SelectAllPor_RegSetting(BranchID).FirstOrDefault();
 
-                if (setting.RegSetting_BeginDate > DateTime.Now || setting.RegSetting_EndDate < DateTime.Now)
-                {
-                    TempData["Error"] = "زمان ثبت نام فعال نیست";
-                    return Redirect("/Student/Registration/Basket");
-                }
-                if (setting.RegSetting_PreventDebtorRegister && CustomerDebtDemand.SelectCustomerDebtDemand(CustomerID, BranchID).Result > 0)
-                {
-                    TempData["Error"] = "شما به علت داشتن بدهی قادر به ثبت نام نیستید. لطفا پس از پرداخت بدهی مجدد به این فرم مراجعه فرمایید";
-                    return Redirect("/Student/Registration/Basket");
-                }
+                if (setting.RegSetting_BeginDate > DateTime.Now || setting.RegSetting_EndDate < DateTime.Now
+                    || (setting.RegSetting_PreventDebtorRegister && CustomerDebtDemand.SelectCustomerDebtDemand(CustomerID, BranchID).Result > 0))
+                    return Redirect("/Student/Registration/New");   // New says why
 
 
                 if (customer.Customer_Sex==1 && cls.Class_Sex==2 || customer.Customer_Sex == 2 && cls.Class_Sex == 1)
@@ -489,16 +482,9 @@ namespace Solmedex.Controllers
                 Por_RegSetting setting = Por_RegSetting.SelectAllPor_RegSetting(BranchID).FirstOrDefault();
                 Str_Storage stStorage = Str_Storage.SelectBranch_DefaultStorage(BranchID);
 
-                if (setting.RegSetting_BeginDate > DateTime.Now || setting.RegSetting_EndDate < DateTime.Now)
-                {
-                    TempData["Error"] = "زمان ثبت نام فعال نیست";
-                    return Redirect("/Student/Registration/New");
-                }
-                if (setting.RegSetting_PreventDebtorRegister && CustomerDebtDemand.SelectCustomerDebtDemand(CustomerID, BranchID).Result > 0)
-                {
-                    TempData["Error"] = "شما به علت داشتن بدهی قادر به ثبت نام نیستید. لطفا پس از پرداخت بدهی مجدد به این فرم مراجعه فرمایید";
-                    return Redirect("/Student/Registration/New");
-                }
+                if (setting.RegSetting_BeginDate > DateTime.Now || setting.RegSetting_EndDate < DateTime.Now
+                    || (setting.RegSetting_PreventDebtorRegister && CustomerDebtDemand.SelectCustomerDebtDemand(CustomerID, BranchID).Result > 0))
+                    return Redirect("/Student/Registration/New");   // New says why
 
                 long YearID = Payment.GetCurrentYear(CompanyID);
 

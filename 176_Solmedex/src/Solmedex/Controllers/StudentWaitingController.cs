@@ -233,14 +233,9 @@ namespace Solmedex.Controllers {
                     }
                 }
                 Por_WaitSetting Setting = Por_WaitSetting.SelectAllPor_WaitSetting(_Branch_ID).FirstOrDefault();
-                if (Setting.WaitSetting_BeginDate > DateTime.Now || Setting.WaitSetting_EndDate < DateTime.Now) {
-                    TempData["Error"] = "زمان فعال بودن پیش ثبت نام از " + GlobalFunctions.PersianDate(Setting.WaitSetting_BeginDate) + " ساعت " + Setting.WaitSetting_BeginDate.ToString("HH:mm") + " تا " + GlobalFunctions.PersianDate(Setting.WaitSetting_EndDate) + " ساعت " + Setting.WaitSetting_EndDate.ToString("HH:mm") + " می باشد.";
-                    return Redirect("/Student/Waiting/New");
-                }
-                if (Setting.WaitSetting_PreventDebtor && CustomerDebtDemand.SelectCustomerDebtDemand(Customer_ID: _Customer_ID, Branch_ID: _Branch_ID).Result > 0) {
-                    TempData["Error"] = "شما به علت داشتن بدهی قادر به پیش ثبت نام نیستید. لطفا پس از پرداخت بدهی مجدد به این فرم مراجعه فرمایید";
-                    return Redirect("/Student/Waiting/New");
-                }
+                if (Setting.WaitSetting_BeginDate > DateTime.Now || Setting.WaitSetting_EndDate < DateTime.Now
+                    || (Setting.WaitSetting_PreventDebtor && CustomerDebtDemand.SelectCustomerDebtDemand(Customer_ID: _Customer_ID, Branch_ID: _Branch_ID).Result > 0))
+                    return Redirect("/Student/Waiting/New");   // New says why
                 Str_Storage Storage = Str_Storage.SelectBranch_DefaultStorage(_Branch_ID);
                 long Year = Payment.GetCurrentYear(_Company_ID);
                 List<CourseStuff> StuffWaitingList = new List<CourseStuff>();
