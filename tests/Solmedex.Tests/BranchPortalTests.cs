@@ -52,6 +52,10 @@ namespace Solmedex.Tests
             Assert.Contains(title + "x", user.Send("/Branch/Portal/News", "/News/Register", "=News_ID", id, "News_Title", title + "x"));
             Assert.Equal("n/news.png", Por_News.SelectPor_News(long.Parse(id)).News_Picture);
             Assert.Contains(title + "x", user.Get("/Home/Branch/" + user.BranchID + "/Blog/1/1"));
+            var other = new Por_News { News_Company_Ref = 2, News_NewsType_Ref = 1, News_Title = Name("News"), News_OverTitle = "", News_Picture = "", News_Body = "", News_Date = DateTime.Now, News_Description = "", News_MetaDescription = "", News_MetaKeyword = "" };
+            Por_News.InsertPor_News(ref other);   // another company's news is not deleted
+            Assert.Contains("دسترسی مجاز نیست", user.Get("/Branch/Portal/News/Delete/" + other.News_ID + "?returnUrl=/Branch/Portal/News"));
+            Assert.Equal(other.News_Title, Por_News.SelectPor_News(other.News_ID).News_Title);
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/News/Delete/" + id + "?returnUrl=/Branch/Portal/News"));
             Assert.Empty(Por_News.SelectAllPor_News(1, 100, 1, user.BranchID));
         });

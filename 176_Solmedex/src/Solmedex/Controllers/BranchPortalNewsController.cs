@@ -87,6 +87,8 @@ namespace Solmedex.Controllers
             try
             {
                 Por_News News = Por_News.SelectPor_News(ID);
+                if (!IsOwnNews(News))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 string picturePath = MapFilesPath(News.News_Picture);
                 if (picturePath != null && System.IO.File.Exists(picturePath))
                 {
@@ -122,19 +124,22 @@ namespace Solmedex.Controllers
         [ValidateInput(false)]
         public RedirectResult Register(string News_ID = "0", string News_Title = "", string News_OverTitle = "", string News_Body = "", string News_Date = "", string News_Confirmed = "",
                                             string News_Description = "", string News_NewsType_Ref = "0", string News_MetaDescription = "", string News_MetaKeyword = "", string ImageList = "[]", string ImageDelete = "",
-                                            string returnUrl = "", string OldPicture = "", HttpPostedFileBase News_Image = null)
+                                            string returnUrl = "", HttpPostedFileBase News_Image = null)
         {
             try
             {
                 Por_News News = new Por_News();
                 News.News_ID = long.Parse(News_ID);
+                Por_News Stored = News_ID != "0" ? Por_News.SelectPor_News(News.News_ID) : null;
+                if (News_ID != "0" && !IsOwnNews(Stored))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 News.News_Title = News_Title;
                 News.News_OverTitle = News_OverTitle;
                 News.News_Body = News_Body;
                 News.News_Description = News_Description;
                 News.News_MetaDescription = News_MetaDescription;
                 News.News_MetaKeyword = News_MetaKeyword;
-                News.News_Picture = OldPicture;
+                News.News_Picture = Stored != null ? Stored.News_Picture : "";
                 News.News_NewsType_Ref = long.Parse(News_NewsType_Ref);
                 News.News_Date = GlobalFunctions.ConvertPersianDate(News_Date);
                 News.News_Confirmed = (News_Confirmed == "on");
@@ -153,7 +158,7 @@ namespace Solmedex.Controllers
                     string filename = "News" + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") + Path.GetExtension(News_Image.FileName);
                     News_Image.SaveAs(Server.MapPath(serverpath + "/" + filename));
                     News.News_Picture = folder + "/" + filename;
-                    string oldPath = News_ID != "0" ? MapFilesPath(Por_News.SelectPor_News(News.News_ID).News_Picture) : null;
+                    string oldPath = Stored != null ? MapFilesPath(Stored.News_Picture) : null;
                     if (oldPath != null && System.IO.File.Exists(oldPath))
                     {
                         System.IO.File.Delete(oldPath);
@@ -217,6 +222,8 @@ namespace Solmedex.Controllers
                     foreach (var item in ImageDelete.Split(','))
                     {
                         Por_NewsImage pic = Por_NewsImage.SelectPor_NewsImage(long.Parse(item));
+                        if (!IsOwnNews(Por_News.SelectPor_News(pic.NewsImage_News_Ref)))
+                            throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                         string picPath = MapFilesPath(pic.NewsImage_Path);
                         if (picPath != null && System.IO.File.Exists(picPath))
                         {
@@ -245,7 +252,6 @@ namespace Solmedex.Controllers
                 Por_NewsImage pic = Por_NewsImage.SelectPor_NewsImage(long.Parse(NewsImage_ID));
                 pic.NewsImage_Title = NewsImage_Title;
                 OldPicture = pic.NewsImage_Path;
-                pic.NewsImage_Path = OldPicture;
                 if (NewsImage_Path != null)
                 {
                     string folder = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
@@ -272,6 +278,21 @@ namespace Solmedex.Controllers
             }
             catch (Exception) { }
             return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Portal/News");
+        }
+
+        private bool IsOwnNews(Por_News News)
+        {
+            long CompanyID = 0;
+            long BranchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                { CompanyID = long.Parse(cookie["CompanyID"]); }
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                { BranchID = long.Parse(cookie["BranchID"]); }
+            }
+            return News != null && News.News_Company_Ref == CompanyID && News.News_Branch_Ref == BranchID;
         }
     }
 }
