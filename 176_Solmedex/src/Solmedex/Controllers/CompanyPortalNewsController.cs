@@ -161,7 +161,7 @@ namespace Solmedex.Controllers
             string News_Date = "", string News_Confirmed = "", string News_Description = "", string News_NewsType_Ref = "0",
             string News_MetaDescription = "", string News_MetaKeyword = "",
             string ImageList = "[]", string ImageDelete = "", string returnUrl = "",
-            string OldPicture = "", HttpPostedFileBase News_Image = null)
+            HttpPostedFileBase News_Image = null)
         {
             try
             {
@@ -300,7 +300,6 @@ namespace Solmedex.Controllers
                 Por_NewsImage model = Por_NewsImage.SelectPor_NewsImage(Convert.ToInt64(NewsImage_ID));
                 model.NewsImage_Title = NewsImage_Title;
                 OldPicture = model.NewsImage_Path;
-                model.NewsImage_Path = OldPicture;
                 if (NewsImage_Path != null)
                 {
                     string Folder = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");

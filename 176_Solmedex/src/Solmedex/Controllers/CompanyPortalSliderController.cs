@@ -95,7 +95,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Company")]
-        public RedirectResult Register(string Slider_ID = "0", string Slider_Title = "", string Slider_Link = "", string Slider_IsVisible = "", string OldPicture = "", HttpPostedFileBase Slider_Image = null)
+        public RedirectResult Register(string Slider_ID = "0", string Slider_Title = "", string Slider_Link = "", string Slider_IsVisible = "", HttpPostedFileBase Slider_Image = null)
         {
             try
             {
