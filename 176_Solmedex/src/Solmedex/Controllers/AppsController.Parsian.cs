@@ -125,7 +125,7 @@ namespace Solmedex.Controllers
 
                     // A status of 0 is the only value treated as a completed card payment. Any
                     // other status is shown as not done, without contacting the bank.
-                    if (Status == (short)0)
+                    if (Status == 0)
                     {
                         // The bank's token must match the token stored with the order before
                         // confirmation is attempted, so a callback carrying another order's token

@@ -129,10 +129,10 @@ namespace Solmedex.Controllers
                             }
                         }
                         var PayirGateway = new Payment_payir();
-                        Payir_Parameters Res = JsonConvert.DeserializeObject<Payir_Parameters>(PayirGateway.verify(GatewayPgwOrderID,Request.Form["transId"].ToString()));
+                        Payir_Parameters Res = JsonConvert.DeserializeObject<Payir_Parameters>(PayirGateway.verify(GatewayPgwOrderID,Request.Form["transId"]));
                         if(Res.status==1)
                         {
-                            var RecivedOrder = Request.Form["transId"].ToString();
+                            var RecivedOrder = Request.Form["transId"];
                             if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(OrderID), true, RecivedOrder))
                             {
                                 ViewBag.OrderID = OrderID;

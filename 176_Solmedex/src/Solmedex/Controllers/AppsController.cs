@@ -81,7 +81,7 @@ namespace Solmedex.Controllers
             #region MELLAT
             if (PgwType == 1)
             {
-                if (Convert.ToInt32(MyWebSite.MoneyUnit) == 1)
+                if (MyWebSite.MoneyUnit == 1)
                 {
                     Price = Price * 10;
                 }
@@ -135,7 +135,7 @@ namespace Solmedex.Controllers
             #region Saman
             if (PgwType == 2)
             {
-                if (Convert.ToInt32(MyWebSite.MoneyUnit) == 1)
+                if (MyWebSite.MoneyUnit == 1)
                 {
                     Price = Price * 10;
                 }
@@ -173,7 +173,7 @@ namespace Solmedex.Controllers
             #region Parsian
             if (PgwType == 3)
             {
-                if (Convert.ToInt32(MyWebSite.MoneyUnit) == 1)
+                if (MyWebSite.MoneyUnit == 1)
                 {
                     Price = Price * 10;
                 }
@@ -249,7 +249,7 @@ namespace Solmedex.Controllers
             #region Saderat
             if (PgwType == 4)
             {
-                if (Convert.ToInt32(MyWebSite.MoneyUnit) == 1)
+                if (MyWebSite.MoneyUnit == 1)
                 {
                     Price = Price * 10;
                 }
@@ -305,7 +305,7 @@ namespace Solmedex.Controllers
                     ServicePointManager.Expect100Continue = false;
 
                     var amountBuy = Convert.ToInt32(Price);
-                    if (Convert.ToInt32(MyWebSite.MoneyUnit) == 0)
+                    if (MyWebSite.MoneyUnit == 0)
                     {
                         amountBuy = Convert.ToInt32(Price) / 10;
                     }
@@ -328,7 +328,7 @@ namespace Solmedex.Controllers
             #region Meli
             if (PgwType == 8)
             {
-                if (Convert.ToInt32(MyWebSite.MoneyUnit) == 1) Price = Price * 10;
+                if (MyWebSite.MoneyUnit == 1) Price = Price * 10;
                 MelliPaymentRequest paymentRequest = new MelliPaymentRequest();
                 if (Request.Url != null)
                     paymentRequest.ReturnUrl = String.Format("{0}://{1}/{2}/Melli", Request.Url.Scheme, Request.Url.Authority, "Apps");
@@ -399,7 +399,7 @@ namespace Solmedex.Controllers
             #region MelliIdentity
             if (PgwType == 10)
             {
-                if (Convert.ToInt32(MyWebSite.MoneyUnit) == 1) Price = Price * 10;
+                if (MyWebSite.MoneyUnit == 1) Price = Price * 10;
                 MelliPaymentRequestByIdentity paymentRequest = new MelliPaymentRequestByIdentity();
                 if (Request.Url != null)
                     paymentRequest.ReturnUrl = String.Format("{0}://{1}/{2}/MelliIdentity", Request.Url.Scheme, Request.Url.Authority, "Apps");
@@ -472,7 +472,7 @@ namespace Solmedex.Controllers
             #region Payir
             if (PgwType == 9)
             {
-                if (Convert.ToInt32(MyWebSite.MoneyUnit) == 1)
+                if (MyWebSite.MoneyUnit == 1)
                 {
                     Price = Price * 10;
                 }
@@ -512,7 +512,7 @@ namespace Solmedex.Controllers
             #region Pasargad
             if (PgwType == 6)
             {
-                if (Convert.ToInt32(MyWebSite.MoneyUnit) == 1)
+                if (MyWebSite.MoneyUnit == 1)
                 {
                     Price = Price * 10;
                 }
@@ -568,7 +568,7 @@ namespace Solmedex.Controllers
             #region Tejarat
             if (PgwType == 7)
             {
-                if (Convert.ToInt32(MyWebSite.MoneyUnit) == 1)
+                if (MyWebSite.MoneyUnit == 1)
                 {
                     Price = Price * 10;
                 }
@@ -611,7 +611,7 @@ namespace Solmedex.Controllers
             #region Azad
             if (PgwType == 11)
             {
-                if (Convert.ToInt32(MyWebSite.MoneyUnit) == 1) Price = Price * 10;
+                if (MyWebSite.MoneyUnit == 1) Price = Price * 10;
 
                 string Username = "";
                 string Password = "";
@@ -654,7 +654,7 @@ namespace Solmedex.Controllers
             #region Sepehr
             if (PgwType == 12)
             {
-                if (Convert.ToInt32(MyWebSite.MoneyUnit) == 1) Price = Price * 10;
+                if (MyWebSite.MoneyUnit == 1) Price = Price * 10;
                 var terminalId = "";
 
 
