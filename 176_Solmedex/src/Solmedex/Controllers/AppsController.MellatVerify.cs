@@ -26,9 +26,7 @@ namespace Solmedex.Controllers
                 PaymentGatewayClient objbpPaymentGateway = new PaymentGatewayClient();
                 // The same SaleOrderId goes into both order-id parameters. A non-numeric or
                 // out-of-range id makes long.Parse throw, and that lands in the catch below.
-                var verifyResult = objbpPaymentGateway.bpVerifyRequest(long.Parse(terminalID), user, pass, long.Parse(SaleOrderId), long.Parse(SaleOrderId), long.Parse(SaleReferenceId));
-
-                return verifyResult;
+                return objbpPaymentGateway.bpVerifyRequest(long.Parse(terminalID), user, pass, long.Parse(SaleOrderId), long.Parse(SaleOrderId), long.Parse(SaleReferenceId));
             }
             catch (Exception ex)
             {

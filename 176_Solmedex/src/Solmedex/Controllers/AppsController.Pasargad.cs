@@ -123,23 +123,17 @@ namespace Solmedex.Controllers
             string[] strKeys = QuameTia.Payment.GetGatewayProp(OnlinePayment_Gateway_Ref).Split(sep);
             foreach (string strKey in strKeys)
             {
-                int i1 = strKey.IndexOf("TerminalCode");
-                if (i1 >= 0)
+                if (strKey.IndexOf("TerminalCode") >= 0)
                 {
-                    int i2 = strKey.LastIndexOf('=');
-                    TerminalCode = strKey.Substring(i2 + 1);
+                    TerminalCode = strKey.Substring(strKey.LastIndexOf('=') + 1);
                 }
-                int i3 = strKey.IndexOf("MerchantCode");
-                if (i3 >= 0)
+                if (strKey.IndexOf("MerchantCode") >= 0)
                 {
-                    int i4 = strKey.LastIndexOf('=');
-                    MerchantCode = strKey.Substring(i4 + 1);
+                    MerchantCode = strKey.Substring(strKey.LastIndexOf('=') + 1);
                 }
-                int i5 = strKey.IndexOf("PrivateKey");
-                if (i5 >= 0)
+                if (strKey.IndexOf("PrivateKey") >= 0)
                 {
-                    int i6 = strKey.IndexOf('=');
-                    PrivateKey = strKey.Substring(i6 + 1);
+                    PrivateKey = strKey.Substring(strKey.IndexOf('=') + 1);
                 }
             }
 

@@ -41,8 +41,7 @@ namespace Solmedex.Controllers
             System.Net.WebResponse wResp = wReq.GetResponse();
             System.IO.Stream respStream = wResp.GetResponseStream();
             System.IO.StreamReader reader = new System.IO.StreamReader(respStream);
-            string respText = reader.ReadToEnd();
-            return respText;
+            return reader.ReadToEnd();
         }
 
         bool VerifyPayment(string invoiceNumber, string invoiceDate, string PrivateKey, string merchantCode, string terminalCode, decimal onlinePaymentPrice)
