@@ -36,8 +36,8 @@ namespace Solmedex.Controllers
             string resCode = HttpContext.Request.Params["ResCode"];
             string saleOrderId = HttpContext.Request.Params["SaleOrderId"];
             string saleReferenceId = HttpContext.Request.Params["SaleReferenceId"];
-            Int64? oligarchy = null;
-            Int64? gradeId = null;
+            Int64? departmentId = null;
+            Int64? termId = null;
             // Retrieve the connection string from the Web.config file
             string connectionString = WebConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString;
 
@@ -58,11 +58,11 @@ namespace Solmedex.Controllers
                     // they are passed as null to the cash and credit insert.
                     if(dr["OnlinePayment_Department_Ref"] != DBNull.Value)
                     {
-                        oligarchy = Convert.ToInt64(dr["OnlinePayment_Department_Ref"]);
+                        departmentId = Convert.ToInt64(dr["OnlinePayment_Department_Ref"]);
                     }
                     if(dr["OnlinePayment_Term_Ref"] != DBNull.Value)
                     {
-                        gradeId = Convert.ToInt64(dr["OnlinePayment_Term_Ref"]);
+                        termId = Convert.ToInt64(dr["OnlinePayment_Term_Ref"]);
                     }
                     
                     // These columns are read without null checks. A null value throws here and is
@@ -155,7 +155,7 @@ namespace Solmedex.Controllers
                     {
                         QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(saleOrderId), false, saleReferenceId);
                     }
-                    if (message == "0" && QuameTia.Payment.InsertCachAndCredit(companyId, branchid, oligarchy, gradeId, customerid, saleReferenceId, paymentPrice, gatewayid, Convert.ToInt64(saleOrderId)) > 0)
+                    if (message == "0" && QuameTia.Payment.InsertCachAndCredit(companyId, branchid, departmentId, termId, customerid, saleReferenceId, paymentPrice, gatewayid, Convert.ToInt64(saleOrderId)) > 0)
                     {
                         // N0 prints the amount with no decimals and with group separators from
                         // the current culture, so 1250000 becomes "1,250,000" under an
