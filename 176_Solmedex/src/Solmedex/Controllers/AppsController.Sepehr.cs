@@ -24,19 +24,19 @@ namespace Solmedex.Controllers
             ViewBag.CardColor = "card-danger";
             ViewBag.Icon = "fa-close";
 
-            long bid = 0;
-            long cuid = 0;
-            long coid = 0;
-            long getnewway;
+            long branchId = 0;
+            long customerId = 0;
+            long companyId = 0;
+            long gatewayId;
 
-            long? dp = null;
-            long? sp = null;
+            long? departmentId = null;
+            long? termId = null;
             decimal amount = 0;
 
             string mess = "";
 
-            string rescode = Request.Params["tracenumber"];
-            string gateref = Request.Params["invoiceid"];
+            string traceNumber = Request.Params["tracenumber"];
+            string orderId = Request.Params["invoiceid"];
             string responsecode = Request.Params["respcode"];
 
             string token = Request.Params["digitalreceipt"];
@@ -46,32 +46,32 @@ namespace Solmedex.Controllers
             {
 
              
-                SqlCommand cmdtax = new SqlCommand("Portal_SelectOnlinePayment", conn) { CommandType = CommandType.StoredProcedure };
-                cmdtax.Parameters.AddWithValue("@OnlinePayment_ID", gateref);
+                SqlCommand cmd = new SqlCommand("Portal_SelectOnlinePayment", conn) { CommandType = CommandType.StoredProcedure };
+                cmd.Parameters.AddWithValue("@OnlinePayment_ID", orderId);
 
                 conn.Open();
 
-                SqlDataReader rd = cmdtax.ExecuteReader();
+                SqlDataReader rd = cmd.ExecuteReader();
 
                 if (rd.Read())
                 {
                     if (rd["OnlinePayment_Department_Ref"] != DBNull.Value)
-                        dp = Convert.ToInt64(rd["OnlinePayment_Department_Ref"]);
+                        departmentId = Convert.ToInt64(rd["OnlinePayment_Department_Ref"]);
 
                     if (rd["OnlinePayment_Term_Ref"] != DBNull.Value)
-                        sp = Convert.ToInt64(rd["OnlinePayment_Term_Ref"]);
+                        termId = Convert.ToInt64(rd["OnlinePayment_Term_Ref"]);
 
-                    bid = Convert.ToInt64(rd["OnlinePayment_Branch_Ref"]);
-                    cuid = Convert.ToInt64(rd["OnlinePayment_Customer_Ref"]);
-                    coid = Convert.ToInt64(rd["Branch_Company_Ref"]);
-                    getnewway = Convert.ToInt64(rd["OnlinePayment_Gateway_Ref"]);
+                    branchId = Convert.ToInt64(rd["OnlinePayment_Branch_Ref"]);
+                    customerId = Convert.ToInt64(rd["OnlinePayment_Customer_Ref"]);
+                    companyId = Convert.ToInt64(rd["Branch_Company_Ref"]);
+                    gatewayId = Convert.ToInt64(rd["OnlinePayment_Gateway_Ref"]);
 
                     DateTime fdate = Convert.ToDateTime(rd["OnlinePayment_Date"]);
                     amount = Convert.ToDecimal(rd["OnlinePayment_Price"]);
                     string onlinepaymenttoken = Convert.ToString(rd["OnlinePayment_Token"]);
 
                     rd.Close();
-                    MyWebSite.GetCompanyMoneyUnit(coid);
+                    MyWebSite.GetCompanyMoneyUnit(companyId);
 
                 }
                 else
@@ -111,16 +111,16 @@ namespace Solmedex.Controllers
                 conn.Close();
             }
 
-            var xmlDoc = QuameTia.Payment.GetGatewayProp(getnewway);
+            var gatewayProp = QuameTia.Payment.GetGatewayProp(gatewayId);
             string Terminal_ID="";
-            string comm = "";
+            string merchantId = "";
 
-            string[] datas = xmlDoc.Split('%');
+            string[] datas = gatewayProp.Split('%');
             for (int i = 0; i < datas.Length; i++)
             {
                 if (datas[i].IndexOf("MerchantID") >= 0)
                 {
-                    comm = datas[i].Substring(datas[i].LastIndexOf('=') + 1);
+                    merchantId = datas[i].Substring(datas[i].LastIndexOf('=') + 1);
                 }
                 if (datas[i].IndexOf("TerminalID") >= 0)
                 {
@@ -179,16 +179,16 @@ namespace Solmedex.Controllers
 
             if (!errb)
             {
-                if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(gateref), true, rescode))
+                if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(orderId), true, traceNumber))
                 {
 
-                    ViewBag.OrderID = gateref;
-                    ViewBag.ReferenceID = rescode;
+                    ViewBag.OrderID = orderId;
+                    ViewBag.ReferenceID = traceNumber;
 
-                    if (QuameTia.Payment.InsertCachAndCredit(coid, bid, dp, sp, cuid, rescode, amount, getnewway, Convert.ToInt64(gateref)) > 0)
+                    if (QuameTia.Payment.InsertCachAndCredit(companyId, branchId, departmentId, termId, customerId, traceNumber, amount, gatewayId, Convert.ToInt64(orderId)) > 0)
                     {
                         mess = "پرداخت شما با موفقیت انجام شد و مبلغ " + amount + " " + MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد";
-                        mess += "<br />شماره پیگیری:" + rescode + "<br />";
+                        mess += "<br />شماره پیگیری:" + traceNumber + "<br />";
                         ViewBag.SpanColor = "color-success";
                         ViewBag.CardColor = "card-success";
                         ViewBag.Icon = "fa-check";
@@ -232,7 +232,7 @@ namespace Solmedex.Controllers
         {
             ServicePointManager.ServerCertificateValidationCallback =
             delegate(
-                Object sender1,
+                Object sender,
                 X509Certificate certificate,
                 X509Chain chain,
                 SslPolicyErrors sslPolicyErrors){
