@@ -49,7 +49,7 @@ namespace Solmedex.Controllers
                 // token must stay unaltered between here and the encryption.
                 byte[] Data = System.Text.Encoding.UTF8.GetBytes(purchaseResult.Token);
 
-                var Num = purchaseResult.OrderId;
+                var orderId = purchaseResult.OrderId;
                 long BranchId = 0;
                 long CustomerId = 0;
                 long CompanyId = 0;
@@ -66,8 +66,8 @@ namespace Solmedex.Controllers
                     SqlCommand cmdDb = new SqlCommand("Portal_SelectOnlinePayment", cnnDb);
                     cmdDb.CommandType = CommandType.StoredProcedure;
                     // OrderId from the query string is passed straight in as the payment id;
-                    // Convert.ToInt64(Num) later throws if it is not numeric.
-                    cmdDb.Parameters.AddWithValue("@OnlinePayment_ID", Num);
+                    // Convert.ToInt64(orderId) later throws if it is not numeric.
+                    cmdDb.Parameters.AddWithValue("@OnlinePayment_ID", orderId);
                     cnnDb.Open();
                     SqlDataReader dr = cmdDb.ExecuteReader();
                     if (dr.Read())
@@ -106,7 +106,7 @@ namespace Solmedex.Controllers
                         // Neither of these calls' results is used in this method;
                         // GetCompanyMoneyUnit runs before MoneyUnitText is read in the success
                         // message.
-                        QuameTia.Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(Convert.ToInt64(Num));
+                        QuameTia.Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(Convert.ToInt64(orderId));
                         dr.Close();
                         QuameTia.MyWebSite.GetCompanyMoneyUnit(CompanyId);
                     }
@@ -173,14 +173,14 @@ namespace Solmedex.Controllers
                 var tdes = SymmetricAlgorithm.Create("TripleDes");
                 tdes.Mode = CipherMode.ECB;
                 tdes.Padding = PaddingMode.PKCS7;
-                string hashdata = null;
+                string signData = null;
                 // Output length is the token length rounded up to the next 8-byte block; for
                 // example a 20-byte token gives 24 bytes, 32 Base64 characters.
-                hashdata = Convert.ToBase64String(tdes.CreateEncryptor(Convert.FromBase64String(requestData.TerminalKey), new byte[8]).TransformFinalBlock(Data, 0, Data.Length));
+                signData = Convert.ToBase64String(tdes.CreateEncryptor(Convert.FromBase64String(requestData.TerminalKey), new byte[8]).TransformFinalBlock(Data, 0, Data.Length));
 
                 var verifyData = new MelliBeforeVerify();
                 verifyData.Token = purchaseResult.Token;
-                verifyData.SignData = hashdata;
+                verifyData.SignData = signData;
 
                 var url = string.Format("{0}/api/v0/Advice/Verify", MelliPayment.SadadSite);
                 var json = Newtonsoft.Json.JsonConvert.SerializeObject(verifyData);
@@ -209,14 +209,14 @@ namespace Solmedex.Controllers
                             // The payment is marked paid before the credit is added; if the credit
                             // insert fails the payment stays marked paid and only an error is
                             // shown.
-                            if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(Num), true, resultData.RetrivalRefNo))
+                            if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(orderId), true, resultData.RetrivalRefNo))
                             {
-                                ViewBag.OrderID = Num;
+                                ViewBag.OrderID = orderId;
                                 ViewBag.BankRef = resultData.RetrivalRefNo;
 
 
                                 //*******انتقال پول به اعتبار مشتری******//
-                                if (QuameTia.Payment.InsertCachAndCredit(CompanyId, BranchId, DepartmentId, TermId, CustomerId, resultData.RetrivalRefNo, Mablagh, GateWayId, Convert.ToInt64(Num)) > 0)
+                                if (QuameTia.Payment.InsertCachAndCredit(CompanyId, BranchId, DepartmentId, TermId, CustomerId, resultData.RetrivalRefNo, Mablagh, GateWayId, Convert.ToInt64(orderId)) > 0)
                                 {
                                     // Amount is formatted with N0, so no decimals appear, using
                                     // thousands separators from the current culture.
