@@ -41,7 +41,7 @@ namespace Solmedex.Controllers
             long? TermID = null;
             decimal paymentValue = 0;
             string Message = "";
-            string Hkey = "";
+            string storedToken = "";
             // OrderID is tested on the query string, but the value used for the lookup comes from
             // the posted form. When the query string has no OrderID, nothing is checked and the
             // default failure styling is rendered with no message.
@@ -73,7 +73,7 @@ namespace Solmedex.Controllers
                         // This stored token is what the callback's Token is checked against. It is
                         // read as text and compared with Token.ToString(), so any difference in
                         // formatting fails the match.
-                        Hkey = Convert.ToString(rds["OnlinePayment_Token"]);  //عبارت منحصر بفرد
+                        storedToken = Convert.ToString(rds["OnlinePayment_Token"]);  //عبارت منحصر بفرد
                         // The reader is closed before the company lookup, while the connection
                         // stays open until after the if/else.
                         rds.Close();
@@ -130,7 +130,7 @@ namespace Solmedex.Controllers
                         // The bank's token must match the token stored with the order before
                         // confirmation is attempted, so a callback carrying another order's token
                         // is rejected. The comparison is ordinal on the token's decimal text.
-                        if (String.Equals(Token.ToString(), Hkey, StringComparison.Ordinal) && ParsianPayment.ConfirmPayment(Token, LoginAccount))
+                        if (String.Equals(Token.ToString(), storedToken, StringComparison.Ordinal) && ParsianPayment.ConfirmPayment(Token, LoginAccount))
                         {
                             // The order is marked paid before the credit is inserted. If the
                             // credit insert then returns zero or less, the order stays marked paid
