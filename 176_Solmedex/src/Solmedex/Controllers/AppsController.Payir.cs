@@ -34,7 +34,7 @@ namespace Solmedex.Controllers
             long GatewayRef = 0;
             long? DepartmentRef = null;
             long? TermRef = null;
-            decimal MoneyMony = 0;
+            decimal Price = 0;
             string Result = "";
             try
             { 
@@ -79,13 +79,13 @@ namespace Solmedex.Controllers
                                 CustomerRef = Convert.ToInt64(dtr["OnlinePayment_Customer_Ref"]);
                                 CompanyRef = Convert.ToInt64(dtr["Branch_Company_Ref"]);
                                 GatewayRef = Convert.ToInt64(dtr["OnlinePayment_Gateway_Ref"]);
-                                DateTime MonyDate = Convert.ToDateTime(dtr["OnlinePayment_Date"]);
-                                MoneyMony = Convert.ToDecimal(dtr["OnlinePayment_Price"]);
-                                string us = Convert.ToString(dtr["OnlinePayment_Token"]);
+                                DateTime PaymentDate = Convert.ToDateTime(dtr["OnlinePayment_Date"]);
+                                Price = Convert.ToDecimal(dtr["OnlinePayment_Price"]);
+                                string Token = Convert.ToString(dtr["OnlinePayment_Token"]);
 
                                 dtr.Close();
 
-                                string MonyUnit = MyWebSite.GetCompanyMoneyUnit(CompanyRef).ToString();
+                                string MoneyUnit = MyWebSite.GetCompanyMoneyUnit(CompanyRef).ToString();
                             }
                             else
                             {
@@ -118,18 +118,18 @@ namespace Solmedex.Controllers
                         {
                             Sqlcon.Close();
                         }
-                        string GatewayPgwOrderID = "";
+                        string PayirApi = "";
 
-                        var _configuration = ConfigurationManager.AppSettings["PgwPay"];
+                        var PgwPay = ConfigurationManager.AppSettings["PgwPay"];
                         foreach (var item in QuameTia.Payment.GetGatewayProp(GatewayRef).Split('%'))
                         {
                             if (item.IndexOf("Payir_API") >= 0)
                             {
-                                GatewayPgwOrderID = item.Substring(item.LastIndexOf('=') + 1);
+                                PayirApi = item.Substring(item.LastIndexOf('=') + 1);
                             }
                         }
                         var PayirGateway = new Payment_payir();
-                        Payir_Parameters Res = JsonConvert.DeserializeObject<Payir_Parameters>(PayirGateway.verify(GatewayPgwOrderID,Request.Form["transId"]));
+                        Payir_Parameters Res = JsonConvert.DeserializeObject<Payir_Parameters>(PayirGateway.verify(PayirApi,Request.Form["transId"]));
                         if(Res.status==1)
                         {
                             var RecivedOrder = Request.Form["transId"];
@@ -137,9 +137,9 @@ namespace Solmedex.Controllers
                             {
                                 ViewBag.OrderID = OrderID;
                                 ViewBag.BankRef = RecivedOrder;
-                                if (QuameTia.Payment.InsertCachAndCredit(CompanyRef, BranchRef, DepartmentRef, TermRef, CustomerRef, RecivedOrder, MoneyMony, GatewayRef, Convert.ToInt64(OrderID)) > 0)
+                                if (QuameTia.Payment.InsertCachAndCredit(CompanyRef, BranchRef, DepartmentRef, TermRef, CustomerRef, RecivedOrder, Price, GatewayRef, Convert.ToInt64(OrderID)) > 0)
                                 {
-                                    Result = "پرداخت شما با موفقیت انجام شد و مبلغ " + MoneyMony.ToString("N0") + " " + MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد. شماره پیگیری:" + RecivedOrder;
+                                    Result = "پرداخت شما با موفقیت انجام شد و مبلغ " + Price.ToString("N0") + " " + MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد. شماره پیگیری:" + RecivedOrder;
                                     ViewBag.SpanColor = "color-success";
                                     ViewBag.CardColor = "card-success";
                                     ViewBag.Icon = "fa-check";
