@@ -81,7 +81,7 @@ namespace Solmedex.Controllers
                     customerRef = Convert.ToInt64(dr["OnlinePayment_Customer_Ref"]);
                     companyRef = Convert.ToInt64(dr["Branch_Company_Ref"]);
                     gatewayRef = Convert.ToInt64(dr["OnlinePayment_Gateway_Ref"]);
-                    DateTime Now = Convert.ToDateTime(dr["OnlinePayment_Date"]);
+                    DateTime paymentDate = Convert.ToDateTime(dr["OnlinePayment_Date"]);
                     price = Convert.ToDecimal(dr["OnlinePayment_Price"]);
                     storedToken = Convert.ToString(dr["OnlinePayment_Token"]);
 
@@ -139,9 +139,9 @@ namespace Solmedex.Controllers
             // The settings are '%'-separated entries. For an entry such as "MerchantID=abc", the
             // value after the last '=' is "abc". An entry containing both names sets both values,
             // and a later match overwrites an earlier one.
-            string pGetGatewayProp = QuameTia.Payment.GetGatewayProp(gatewayRef);
+            string gatewayProp = QuameTia.Payment.GetGatewayProp(gatewayRef);
 
-            string[] GatewayPropLst = pGetGatewayProp.Split('%');
+            string[] GatewayPropLst = gatewayProp.Split('%');
             foreach (string s in GatewayPropLst)
             {
                 if (s.IndexOf("MerchantID") >= 0)
