@@ -16,18 +16,18 @@ namespace Solmedex.Controllers {
       ViewBag.CardColor = "card-danger";
       ViewBag.Icon = "fa-close";
 
-      string uniqueId = Request["token"];
+      string token = Request["token"];
       string merchantId = Request["merchantId"];
-      string returnCode = Request["resultCode"];
+      string resultCode = Request["resultCode"];
       string orderId = Request["InvoiceNumber"];
-      string verifySign = Request["referenceId"];
+      string referenceId = Request["referenceId"];
 
       long branchRef = 0, customerRef = 0, companyRef = 0, gatewayRef = 0;
       long? departmentRef = null;
       long? termRef = null;
       decimal amount = 0;
       string successMessage = "";
-      string strToken = "";
+      string storedToken = "";
 
       // بازيافت اطلاعات سفارش
       SqlConnection conn = new SqlConnection(WebConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
@@ -48,9 +48,9 @@ namespace Solmedex.Controllers {
           customerRef = Convert.ToInt64(rstOnlinePayment["OnlinePayment_Customer_Ref"]);
           companyRef = Convert.ToInt64(rstOnlinePayment["Branch_Company_Ref"]);
           gatewayRef = Convert.ToInt64(rstOnlinePayment["OnlinePayment_Gateway_Ref"]);
-          DateTime dtp = Convert.ToDateTime(rstOnlinePayment["OnlinePayment_Date"]);
+          DateTime paymentDate = Convert.ToDateTime(rstOnlinePayment["OnlinePayment_Date"]);
           amount = Convert.ToDecimal(rstOnlinePayment["OnlinePayment_Price"]);
-          strToken = Convert.ToString(rstOnlinePayment["OnlinePayment_Token"]);
+          storedToken = Convert.ToString(rstOnlinePayment["OnlinePayment_Token"]);
           rstOnlinePayment.Close();
           string MoneyUnit = QuameTia.MyWebSite.GetCompanyMoneyUnit(companyRef).ToString();
         }
@@ -89,18 +89,18 @@ namespace Solmedex.Controllers {
       }
 
       using (Tejarat_Verify.VerifyClient client = new Tejarat_Verify.VerifyClient()) {
-        if (!string.IsNullOrEmpty(returnCode) && returnCode == "100" && uniqueId == strToken) {
-          long verifyResult = client.KicccPaymentsVerification(uniqueId, merchantId, verifySign, strTejaratKey);
+        if (!string.IsNullOrEmpty(resultCode) && resultCode == "100" && token == storedToken) {
+          long verifyResult = client.KicccPaymentsVerification(token, merchantId, referenceId, strTejaratKey);
 
           if (verifyResult > 0 && verifyResult == (QuameTia.MyWebSite.MoneyUnit == 1 ? amount * 10 : amount)) {
-            if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(orderId), true, verifySign)) {
+            if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(orderId), true, referenceId)) {
               ViewBag.OrderID = orderId;
-              ViewBag.BankRef = verifySign;
+              ViewBag.BankRef = referenceId;
               if (QuameTia.Payment.InsertCachAndCredit(companyRef, branchRef, departmentRef, termRef,
-                customerRef, verifySign, amount, gatewayRef, Convert.ToInt64(orderId)) > 0) {
+                customerRef, referenceId, amount, gatewayRef, Convert.ToInt64(orderId)) > 0) {
                 successMessage = "پرداخت شما با موفقیت انجام شد و مبلغ "
                   + amount.ToString("N0") + " " + QuameTia.MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد. شماره پیگیری:"
-                  + verifySign;
+                  + referenceId;
                 ViewBag.SpanColor = "color-success";
                 ViewBag.CardColor = "card-success";
                 ViewBag.Icon = "fa-check";
@@ -128,7 +128,7 @@ namespace Solmedex.Controllers {
           }
         }
         else {
-          ViewBag.Message = TejaratPayment.RetTejaratErrorMessage(returnCode == "100" ? "" : returnCode.ToString());
+          ViewBag.Message = TejaratPayment.RetTejaratErrorMessage(resultCode == "100" ? "" : resultCode.ToString());
           ViewBag.SpanColor = "color-warning";
           ViewBag.CardColor = "card-warning";
           ViewBag.Icon = "fa-check";
