@@ -83,9 +83,9 @@ namespace Solmedex.Controllers
                     }
                     conn.Close();
                 }
-                catch (SqlException sex)
+                catch (SqlException sqlEx)
                 {
-                    ViewBag.Message = "خطاي پايگاه داده: " + sex.Message;
+                    ViewBag.Message = "خطاي پايگاه داده: " + sqlEx.Message;
                     ViewBag.SpanColor = "color-danger";
                     ViewBag.CardColor = "card-danger";
                     ViewBag.Icon = "fa-close";
