@@ -125,7 +125,7 @@ namespace Solmedex.Controllers
                 System.Net.ServicePointManager.Expect100Continue = false;
                 ZarinPal.ZarinPal Z = ZarinPal.ZarinPal.Get();
                 Z.DisableSandboxMode();
-                if (MyWebSite.MoneyUnit == 0)
+                if (MyWebSite.MoneyUnit == (int)MoneyUnitTypes.Riyal)
                 {
                     am = am / 10;
                 }

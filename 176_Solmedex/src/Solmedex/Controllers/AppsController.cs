@@ -305,7 +305,7 @@ namespace Solmedex.Controllers
                     ServicePointManager.Expect100Continue = false;
 
                     var amountBuy = Convert.ToInt32(Price);
-                    if (MyWebSite.MoneyUnit == 0)
+                    if (MyWebSite.MoneyUnit == (int)MoneyUnitTypes.Riyal)
                     {
                         amountBuy = Convert.ToInt32(Price) / 10;
                     }
