@@ -32,10 +32,10 @@ namespace Solmedex.Controllers
             long gatewayid = 0;
             DateTime paymentDate = DateTime.Now;
             Decimal paymentPrice = 0;
-            string refId = HttpContext.Request.Params["RefId"];
-            string resCode = HttpContext.Request.Params["ResCode"];
-            string saleOrderId = HttpContext.Request.Params["SaleOrderId"];
-            string saleReferenceId = HttpContext.Request.Params["SaleReferenceId"];
+            string refId = Request.Params["RefId"];
+            string resCode = Request.Params["ResCode"];
+            string saleOrderId = Request.Params["SaleOrderId"];
+            string saleReferenceId = Request.Params["SaleReferenceId"];
             Int64? departmentId = null;
             Int64? termId = null;
             // Retrieve the connection string from the Web.config file

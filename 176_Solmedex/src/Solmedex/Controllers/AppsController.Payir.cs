@@ -60,14 +60,14 @@ namespace Solmedex.Controllers
                             dtr = CmdorderID.ExecuteReader();
                             if (dtr.Read())
                             {
-                                if ((dtr["OnlinePayment_Department_Ref"] != DBNull.Value))
+                                if (dtr["OnlinePayment_Department_Ref"] != DBNull.Value)
                                 {
 
 
                                     DepartmentRef = Convert.ToInt64(dtr["OnlinePayment_Department_Ref"]);
                                 }
 
-                                if ((dtr["OnlinePayment_Term_Ref"] != DBNull.Value))
+                                if (dtr["OnlinePayment_Term_Ref"] != DBNull.Value)
                                 {
 
 

@@ -22,7 +22,7 @@ namespace Solmedex.Controllers
             ViewBag.GetReport = "GetCallerIDReport";
             if (ReportID != "0")
             {
-                this.ViewBag.Language = Pub_Report.SelectPub_Report(long.Parse(ReportID)).Report_Language;
+                ViewBag.Language = Pub_Report.SelectPub_Report(long.Parse(ReportID)).Report_Language;
             }
             return View("~/Views/Report.cshtml");
         }
@@ -31,9 +31,9 @@ namespace Solmedex.Controllers
 
             long pub_companyid = 0;
             long pub_branchid = 0;
-            if ((this.Request.Cookies["Solmedex"] != null))
+            if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie aCookie = CookieSecurityProvider.Decrypt(this.Request.Cookies["Solmedex"]);
+                HttpCookie aCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                 if (!String.IsNullOrEmpty(aCookie["CompanyID"]))
                 {
                     pub_companyid = long.Parse(aCookie["CompanyID"]);
@@ -80,7 +80,7 @@ namespace Solmedex.Controllers
             report.RegData("SelectPub_Branch", SelectPub_BranchDT);
 
             report.Dictionary.Synchronize();
-            report.Dictionary.Variables["RootUrl"].Value = this.Request.Url.ToString().Replace(this.Request.RawUrl.ToString(), "");
+            report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
             return StiMvcViewer.GetReportResult(report);
         }
 
