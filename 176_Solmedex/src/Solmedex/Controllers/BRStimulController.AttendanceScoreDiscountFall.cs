@@ -23,14 +23,14 @@ namespace Solmedex.Controllers
 
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie cronline = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!String.IsNullOrEmpty(cronline["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!String.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(cronline["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
-                if (!String.IsNullOrEmpty(cronline["BranchID"]))
+                if (!String.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(cronline["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
             }
 
@@ -133,14 +133,14 @@ namespace Solmedex.Controllers
 
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie cronline = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!String.IsNullOrEmpty(cronline["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!String.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(cronline["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
-                if (!String.IsNullOrEmpty(cronline["BranchID"]))
+                if (!String.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(cronline["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
             }
 
@@ -234,14 +234,14 @@ namespace Solmedex.Controllers
 
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie cronline = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!String.IsNullOrEmpty(cronline["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!String.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(cronline["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
-                if (!String.IsNullOrEmpty(cronline["BranchID"]))
+                if (!String.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(cronline["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
             }
 
@@ -331,14 +331,14 @@ namespace Solmedex.Controllers
 
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie cronline = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!String.IsNullOrEmpty(cronline["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!String.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(cronline["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
-                if (!String.IsNullOrEmpty(cronline["BranchID"]))
+                if (!String.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(cronline["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
             }
 
@@ -425,14 +425,14 @@ namespace Solmedex.Controllers
 
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie cronline = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!String.IsNullOrEmpty(cronline["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!String.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(cronline["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
-                if (!String.IsNullOrEmpty(cronline["BranchID"]))
+                if (!String.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(cronline["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
             }
 

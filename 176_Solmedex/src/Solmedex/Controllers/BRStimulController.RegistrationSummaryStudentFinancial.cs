@@ -21,16 +21,16 @@ namespace Solmedex.Controllers
 
             if (Request.Cookies["Solmedex"] != null)
             {
-                var Cookiexx = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
-                if (!string.IsNullOrEmpty(Cookiexx["CompanyID"]))
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyId = long.Parse(Cookiexx["CompanyID"]);
+                    CompanyId = long.Parse(cookie["CompanyID"]);
                 }
 
-                if (!string.IsNullOrEmpty(Cookiexx["BranchID"]))
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchId = long.Parse(Cookiexx["BranchID"]);
+                    BranchId = long.Parse(cookie["BranchID"]);
                 }
             }
 
@@ -284,16 +284,16 @@ namespace Solmedex.Controllers
 
             if (Request.Cookies["Solmedex"] != null)
             {
-                var Cookiexx = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
-                if (!string.IsNullOrEmpty(Cookiexx["CompanyID"]))
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyId = long.Parse(Cookiexx["CompanyID"]);
+                    CompanyId = long.Parse(cookie["CompanyID"]);
                 }
 
-                if (!string.IsNullOrEmpty(Cookiexx["BranchID"]))
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchId = long.Parse(Cookiexx["BranchID"]);
+                    BranchId = long.Parse(cookie["BranchID"]);
                 }
             }
 

@@ -30,14 +30,14 @@ namespace Solmedex.Controllers
             long BranchID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie TestCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(TestCookie["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(TestCookie["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
-                if (!string.IsNullOrEmpty(TestCookie["BranchID"]))
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(TestCookie["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
             }
             NameValueCollection form = StiMvcViewer.GetFormValues();
@@ -270,14 +270,14 @@ namespace Solmedex.Controllers
             long BranchID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie TestCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(TestCookie["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(TestCookie["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
-                if (!string.IsNullOrEmpty(TestCookie["BranchID"]))
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(TestCookie["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
             }
             NameValueCollection form = StiMvcViewer.GetFormValues();
@@ -386,14 +386,14 @@ namespace Solmedex.Controllers
             long BranchID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie TestCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(TestCookie["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(TestCookie["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
-                if (!string.IsNullOrEmpty(TestCookie["BranchID"]))
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(TestCookie["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
             }
             NameValueCollection form = StiMvcViewer.GetFormValues();

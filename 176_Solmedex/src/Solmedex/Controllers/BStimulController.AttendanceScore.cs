@@ -28,20 +28,20 @@ namespace Solmedex.Controllers
             long UserID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie Cooki = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(Cooki["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(Cooki["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
 
-                if (!string.IsNullOrEmpty(Cooki["BranchID"]))
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(Cooki["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
 
-                if (!string.IsNullOrEmpty(Cooki["UserID"]))
+                if (!string.IsNullOrEmpty(cookie["UserID"]))
                 {
-                    UserID = long.Parse(Cooki["UserID"]);
+                    UserID = long.Parse(cookie["UserID"]);
                 }
             }
 
@@ -258,20 +258,20 @@ namespace Solmedex.Controllers
             long UserID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie Cooki = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(Cooki["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(Cooki["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
 
-                if (!string.IsNullOrEmpty(Cooki["BranchID"]))
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(Cooki["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
 
-                if (!string.IsNullOrEmpty(Cooki["UserID"]))
+                if (!string.IsNullOrEmpty(cookie["UserID"]))
                 {
-                    UserID = long.Parse(Cooki["UserID"]);
+                    UserID = long.Parse(cookie["UserID"]);
                 }
             }
 

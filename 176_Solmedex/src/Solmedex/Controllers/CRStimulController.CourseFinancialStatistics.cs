@@ -23,10 +23,10 @@ namespace Solmedex.Controllers
             long CompanyID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie SendMyCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(SendMyCookie["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(SendMyCookie["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
             }
 
@@ -133,10 +133,10 @@ string Class_Branch_Ref = "0",
             long CompanyID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie SendMyCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(SendMyCookie["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(SendMyCookie["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
             }
 
@@ -266,10 +266,10 @@ string Class_Branch_Ref = "0",
             long CompanyID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie SendMyCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(SendMyCookie["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(SendMyCookie["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
             }
 

@@ -65,11 +65,11 @@ namespace Solmedex.Controllers
             long CompanyID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie ck;
-                ck = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(ck["CompanyID"]))
+                HttpCookie cookie;
+                cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(ck["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
             }
             // Retrieve form values
@@ -309,11 +309,11 @@ namespace Solmedex.Controllers
             long CompanyID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie ck;
-                ck = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(ck["CompanyID"]))
+                HttpCookie cookie;
+                cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(ck["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
             }
             // Retrieve form values
@@ -429,11 +429,11 @@ namespace Solmedex.Controllers
             long CompanyID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie ck;
-                ck = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(ck["CompanyID"]))
+                HttpCookie cookie;
+                cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(ck["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
             }
             // Retrieve form values
