@@ -67,11 +67,11 @@ namespace Solmedex.Controllers
             }
             #endregion
 
-            var adapters = AttachmentReport.SelectAllAttachmentReportDT(1, int.MaxValue, BranchID, CustomerGroupRef, AttachmentTypeRef, RegDateFrom, RegDateTo);
-            report.RegData("SelectAllAttachmentReport", adapters);
+            var dt = AttachmentReport.SelectAllAttachmentReportDT(1, int.MaxValue, BranchID, CustomerGroupRef, AttachmentTypeRef, RegDateFrom, RegDateTo);
+            report.RegData("SelectAllAttachmentReport", dt);
 
-            var adapters_1 = Pub_Branch.SelectPub_BranchDT(BranchID);
-            report.RegData("SelectPub_Branch", adapters_1);
+            var dtBranch = Pub_Branch.SelectPub_BranchDT(BranchID);
+            report.RegData("SelectPub_Branch", dtBranch);
 
             report.Dictionary.Synchronize();
 
@@ -263,11 +263,11 @@ namespace Solmedex.Controllers
             var Finish = reportOptions["Document_Finish"] == "on" ? true : false;
 
             #endregion
-            var adapters = AccountingReport.SelectAllAccountingBookDT(1, int.MaxValue, YearID, BranchID, Class_Department_Ref, Class_Term_Ref, Class_ClassType_Ref, Class_Course_Ref, Course_CourseGroup_Ref, DocumentDtl_Class_Ref, DocumentDtl_ChargePlace_Ref, Document_NumberFrom, Document_NumberTo, Document_DateFrom, Document_DateTo, Coding_CollFrom, Coding_CollTo, Coding_MoinFrom, Coding_MoinTo, Coding_Joz1From, Coding_Joz1To, Coding_Joz2From, Coding_Joz2To, Coding_Joz3From, Coding_Joz3To, Coding_Joz4From, Coding_Joz4To, begin, Finish, reportOptions["Sum_Coding"] == "on" ? true : false);
-            report.RegData("SelectAllAccountingBook", adapters);
+            var dt = AccountingReport.SelectAllAccountingBookDT(1, int.MaxValue, YearID, BranchID, Class_Department_Ref, Class_Term_Ref, Class_ClassType_Ref, Class_Course_Ref, Course_CourseGroup_Ref, DocumentDtl_Class_Ref, DocumentDtl_ChargePlace_Ref, Document_NumberFrom, Document_NumberTo, Document_DateFrom, Document_DateTo, Coding_CollFrom, Coding_CollTo, Coding_MoinFrom, Coding_MoinTo, Coding_Joz1From, Coding_Joz1To, Coding_Joz2From, Coding_Joz2To, Coding_Joz3From, Coding_Joz3To, Coding_Joz4From, Coding_Joz4To, begin, Finish, reportOptions["Sum_Coding"] == "on" ? true : false);
+            report.RegData("SelectAllAccountingBook", dt);
 
-            var adapters_1 = Pub_Branch.SelectPub_BranchDT(BranchID);
-            report.RegData("SelectPub_Branch", adapters_1);
+            var dtBranch = Pub_Branch.SelectPub_BranchDT(BranchID);
+            report.RegData("SelectPub_Branch", dtBranch);
 
             report.Dictionary.Synchronize();
 
@@ -470,11 +470,11 @@ namespace Solmedex.Controllers
             var Finish = reportOptions["Document_Finish"] == "on" ? true : false;
 
             #endregion
-            var adapters = AccountingReport.SelectAllAccountingRemainDT(1, int.MaxValue, YearID, BranchID, Class_Department_Ref, Class_Term_Ref, Class_ClassType_Ref, Class_Course_Ref, Course_CourseGroup_Ref, DocumentDtl_Class_Ref, DocumentDtl_ChargePlace_Ref, Document_NumberFrom, Document_NumberTo, Document_DateFrom, Document_DateTo, Coding_CollFrom, Coding_CollTo, Coding_MoinFrom, Coding_MoinTo, Coding_Joz1From, Coding_Joz1To, Coding_Joz2From, Coding_Joz2To, Coding_Joz3From, Coding_Joz3To, Coding_Joz4From, Coding_Joz4To, begin, Finish, byte.Parse(reportOptions["Remain_Status"]));
-            report.RegData("SelectAllAccountingRemain", adapters);
+            var dt = AccountingReport.SelectAllAccountingRemainDT(1, int.MaxValue, YearID, BranchID, Class_Department_Ref, Class_Term_Ref, Class_ClassType_Ref, Class_Course_Ref, Course_CourseGroup_Ref, DocumentDtl_Class_Ref, DocumentDtl_ChargePlace_Ref, Document_NumberFrom, Document_NumberTo, Document_DateFrom, Document_DateTo, Coding_CollFrom, Coding_CollTo, Coding_MoinFrom, Coding_MoinTo, Coding_Joz1From, Coding_Joz1To, Coding_Joz2From, Coding_Joz2To, Coding_Joz3From, Coding_Joz3To, Coding_Joz4From, Coding_Joz4To, begin, Finish, byte.Parse(reportOptions["Remain_Status"]));
+            report.RegData("SelectAllAccountingRemain", dt);
 
-            var adapters_1 = Pub_Branch.SelectPub_BranchDT(BranchID);
-            report.RegData("SelectPub_Branch", adapters_1);
+            var dtBranch = Pub_Branch.SelectPub_BranchDT(BranchID);
+            report.RegData("SelectPub_Branch", dtBranch);
 
             report.Dictionary.Synchronize();
 

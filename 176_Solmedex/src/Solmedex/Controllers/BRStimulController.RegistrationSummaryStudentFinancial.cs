@@ -238,9 +238,9 @@ namespace Solmedex.Controllers
 
             }
 
-            DataTable E_Users = QuameTia.GlobalFunctions.ConvertToDataTable(FinalList, "SelectAllRegistrationFinancialReport");
+            DataTable resultDT = QuameTia.GlobalFunctions.ConvertToDataTable(FinalList, "SelectAllRegistrationFinancialReport");
 
-            report.RegData("SelectAllRegistrationFinancialReport", E_Users);
+            report.RegData("SelectAllRegistrationFinancialReport", resultDT);
             DataTable Pub_PaymentType = QuameTia.GlobalFunctions.ConvertToDataTable(typeData, "SelectAllPub_PaymentType");
             report.RegData("SelectAllPub_PaymentType", Pub_PaymentType);
 
@@ -466,9 +466,9 @@ namespace Solmedex.Controllers
 
             }
 
-            DataTable E_Users = QuameTia.GlobalFunctions.ConvertToDataTable(FinalList, "SelectAllRegistrationFinancialReport");
+            DataTable resultDT = QuameTia.GlobalFunctions.ConvertToDataTable(FinalList, "SelectAllRegistrationFinancialReport");
 
-            report.RegData("SelectAllRegistrationFinancialReport", E_Users);
+            report.RegData("SelectAllRegistrationFinancialReport", resultDT);
             DataTable Pub_PaymentType = QuameTia.GlobalFunctions.ConvertToDataTable(typeData, "SelectAllPub_PaymentType");
             report.RegData("SelectAllPub_PaymentType", Pub_PaymentType);
 

@@ -153,7 +153,7 @@ namespace Solmedex.Controllers
             int RNumber = 1, RRowsPerPage = int.MaxValue;
             // The year id, not the company id, is what the query receives as its session company.
             long SessionCompany = YearID;
-            dynamic dataset1 = AccountingReport.SelectAllAccountingRemainDT(RNumber,
+            dynamic dtRemain = AccountingReport.SelectAllAccountingRemainDT(RNumber,
                 RRowsPerPage,
                 SessionCompany,
                 Document_Branch_Ref,
@@ -185,10 +185,10 @@ namespace Solmedex.Controllers
                 byte.Parse(values["Remain_Status"]));
             // The name given to RegData must match the data source name used inside the .mrt,
             // because the template's own sources were cleared above.
-            report.RegData("SelectAllAccountingRemain", dataset1);
+            report.RegData("SelectAllAccountingRemain", dtRemain);
 
-            dynamic dataset2 = Pub_Company.SelectPub_CompanyDT(CompanyID);
-            report.RegData("SelectPub_Company", dataset2);
+            dynamic dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
+            report.RegData("SelectPub_Company", dtCompany);
 
             // همگام سازی متغیرها در گزارش
             report.Dictionary.Synchronize();
@@ -340,7 +340,7 @@ namespace Solmedex.Controllers
             bool Document_Finish = values["Document_Finish"] == "on";
             int RNumber = 1, RRowsPerPage = int.MaxValue;
             long SessionCompany = YearID;
-            dynamic dataset1 = AccountingReport.SelectAllAccountingBalanceDT(RNumber,
+            dynamic dtBalance = AccountingReport.SelectAllAccountingBalanceDT(RNumber,
                 RRowsPerPage,
                 SessionCompany,
                 Document_Branch_Ref,
@@ -369,11 +369,11 @@ namespace Solmedex.Controllers
                 Coding_Joz4To,
                 Document_Begin,
                 Document_Finish);
-            report.RegData("SelectAllAccountingBalance", dataset1);
+            report.RegData("SelectAllAccountingBalance", dtBalance);
 
             // This requires the balance query to return a DataTable. Any other type makes dt null,
             // and the grouping below throws.
-            var dt = dataset1 as DataTable;
+            var dt = dtBalance as DataTable;
             // Any plan value outside "1" to "6" falls back to grouping by the Coding_CodeColl
             // level.
             var columnGroup = "Coding_CodeColl";
@@ -413,8 +413,8 @@ namespace Solmedex.Controllers
             // neither total. Both totals are formatted with thousands separators and no decimals.
             report.Dictionary.Variables["demand"].Value = (balanceEnumerable.Where(x => x.Data < 0).Sum(y => y.Data) * -1).ToString("N0");
 
-            dynamic dataset2 = Pub_Company.SelectPub_CompanyDT(CompanyID);
-            report.RegData("SelectPub_Company", dataset2);
+            dynamic dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
+            report.RegData("SelectPub_Company", dtCompany);
 
             // همگام سازی متغیرها در گزارش
             report.Dictionary.Synchronize();
@@ -484,7 +484,7 @@ namespace Solmedex.Controllers
             bool Document_ProfitLoss = values["Document_ProfitLoss"] == "on";
             int RNumber = 1, RRowsPerPage = int.MaxValue;
             long SessionCompany = YearID;
-            dynamic dataset1 = AccountingReport.SelectAllAccountingFloatingDT(RNumber,
+            dynamic dtFloating = AccountingReport.SelectAllAccountingFloatingDT(RNumber,
                 RRowsPerPage,
                 SessionCompany,
                 Document_Branch_Ref,
@@ -494,10 +494,10 @@ namespace Solmedex.Controllers
                 Document_Begin,
                 Document_Finish,
                 Document_ProfitLoss);
-            report.RegData("SelectAllAccountingFloating", dataset1);
+            report.RegData("SelectAllAccountingFloating", dtFloating);
 
-            dynamic dataset2 = Pub_Company.SelectPub_CompanyDT(CompanyID);
-            report.RegData("SelectPub_Company", dataset2);
+            dynamic dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
+            report.RegData("SelectPub_Company", dtCompany);
 
             // همگام سازی متغیرها در گزارش
             report.Dictionary.Synchronize();

@@ -56,10 +56,10 @@ namespace Solmedex.Controllers
                 Attendance_EndDate = GlobalFunctions.ConvertPersianDateTime(values["Attendance_EndDate"], 23, 59, 59, 996);
             }
 
-            var query_SelectAllApp_AttendanceReport = QuameTia.App_Attendance.SelectAllApp_AttendanceReportDT(Company_ID, Attendance_Branch_Ref, Attendance_Customer_Ref, Attendance_BeginDate, Attendance_EndDate);
-            report.RegData("SelectAllApp_AttendanceReport", query_SelectAllApp_AttendanceReport);
-            var query_SelectPub_Company = QuameTia.Pub_Company.SelectPub_CompanyDT(Company_ID);
-            report.RegData("SelectPub_Company", query_SelectPub_Company);
+            var dt = QuameTia.App_Attendance.SelectAllApp_AttendanceReportDT(Company_ID, Attendance_Branch_Ref, Attendance_Customer_Ref, Attendance_BeginDate, Attendance_EndDate);
+            report.RegData("SelectAllApp_AttendanceReport", dt);
+            var dtCompany = QuameTia.Pub_Company.SelectPub_CompanyDT(Company_ID);
+            report.RegData("SelectPub_Company", dtCompany);
             report.Dictionary.Synchronize();
             report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
             return Stimulsoft.Report.Mvc.StiMvcViewer.GetReportResult(report);

@@ -398,8 +398,8 @@ namespace Solmedex.Controllers
             }
 
             //Register Data
-            DataTable ReportData1 = StuffStock.SelectAllStuffStockDT(1, int.MaxValue, CompanyID, YearID, BranchID, StorageID, StuffGroupID, StuffID, CustomerID, DateFrom, DateTo, Archive, Flow, Stock);
-            Report.RegData("SelectAllStuffStock", ReportData1);
+            DataTable dt = StuffStock.SelectAllStuffStockDT(1, int.MaxValue, CompanyID, YearID, BranchID, StorageID, StuffGroupID, StuffID, CustomerID, DateFrom, DateTo, Archive, Flow, Stock);
+            Report.RegData("SelectAllStuffStock", dt);
 
             //Register Data           
             DataTable CompanyData = Pub_Company.SelectPub_CompanyDT(CompanyID);
@@ -503,8 +503,8 @@ namespace Solmedex.Controllers
             }
 
             //Register Data
-            DataTable ReportData1 = AccountReport.SelectAllAccountReportDT(1, int.MaxValue, CompanyID, BranchID, DepartmentID, TermID, AccountID, CustomerID, PaymentType, DateFrom, DateTo, NumberFrom, NumberTo);
-            Report.RegData("SelectAllAccountReport", ReportData1);
+            DataTable dt = AccountReport.SelectAllAccountReportDT(1, int.MaxValue, CompanyID, BranchID, DepartmentID, TermID, AccountID, CustomerID, PaymentType, DateFrom, DateTo, NumberFrom, NumberTo);
+            Report.RegData("SelectAllAccountReport", dt);
 
             //Register Data           
             DataTable CompanyData = Pub_Company.SelectPub_CompanyDT(CompanyID);

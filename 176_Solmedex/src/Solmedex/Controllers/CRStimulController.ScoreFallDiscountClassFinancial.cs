@@ -79,8 +79,8 @@ namespace Solmedex.Controllers
                                                              Class_Teacher_Ref, Score_Exam_Ref, Score_ExamScore_Ref);
             report.RegData("SelectAllScoresReport", res);
 
-            DataTable res1 = Pub_Company.SelectPub_CompanyDT(CompanyID);
-            report.RegData("SelectPub_Company", res1);
+            DataTable dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
+            report.RegData("SelectPub_Company", dtCompany);
 
             report.Dictionary.Synchronize();
             report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
@@ -166,8 +166,8 @@ namespace Solmedex.Controllers
                                                              Class_Teacher_Ref, Registration_Exam_Ref, Registration_Condition);
             report.RegData("SelectAllFinalScoreReport", res);
 
-            DataTable res1 = Pub_Company.SelectPub_CompanyDT(CompanyID);
-            report.RegData("SelectPub_Company", res1);
+            DataTable dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
+            report.RegData("SelectPub_Company", dtCompany);
 
             report.Dictionary.Synchronize();
             report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
@@ -275,8 +275,8 @@ namespace Solmedex.Controllers
                                                              Registration_Class_Ref2, Class_ClassType_Ref2, Class_Teacher_Ref2);
             report.RegData("SelectAllFallReport", res);
 
-            DataTable res1 = Pub_Company.SelectPub_CompanyDT(CompanyID);
-            report.RegData("SelectPub_Company", res1);
+            DataTable dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
+            report.RegData("SelectPub_Company", dtCompany);
 
             report.Dictionary.Synchronize();
             report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
@@ -358,8 +358,8 @@ namespace Solmedex.Controllers
                                                              RegistrationDiscount_DiscountType_Ref, DiscountType_Type);
             report.RegData("SelectAllDiscountReport", res);
 
-            DataTable res1 = Pub_Company.SelectPub_CompanyDT(CompanyID);
-            report.RegData("SelectPub_Company", res1);
+            DataTable dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
+            report.RegData("SelectPub_Company", dtCompany);
 
             report.Dictionary.Synchronize();
             report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
@@ -454,8 +454,8 @@ namespace Solmedex.Controllers
                                                              Class_Teacher_Ref, Class_Closed, Class_Suspend, Class_BeginDate, Class_EndDate);
             report.RegData("SelectAllClassFinancialReport", res);
 
-            DataTable res1 = Pub_Company.SelectPub_CompanyDT(CompanyID);
-            report.RegData("SelectPub_Company", res1);
+            DataTable dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
+            report.RegData("SelectPub_Company", dtCompany);
 
             report.Dictionary.Synchronize();
             report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
