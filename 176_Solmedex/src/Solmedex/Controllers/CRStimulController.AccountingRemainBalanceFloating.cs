@@ -48,8 +48,8 @@ namespace Solmedex.Controllers
             if (Request.Cookies["Solmedex"] != null)
             {
                 HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty((myCookie)["CompanyID"])) CompanyID = long.Parse((myCookie)["CompanyID"]);
-                if (!string.IsNullOrEmpty((myCookie)["YearID"])) YearID = long.Parse((myCookie)["YearID"]);
+                if (!string.IsNullOrEmpty(myCookie["CompanyID"])) CompanyID = long.Parse(myCookie["CompanyID"]);
+                if (!string.IsNullOrEmpty(myCookie["YearID"])) YearID = long.Parse(myCookie["YearID"]);
             }
 
 
@@ -150,12 +150,10 @@ namespace Solmedex.Controllers
             bool Document_Finish = values["Document_Finish"] == "on";
             // Row 1 with int.MaxValue rows per page asks the paged query for every row in a single
             // page.
-            int RNumber = 1, RRowsPerPage = int.MaxValue;
             // The year id, not the company id, is what the query receives as its session company.
-            long SessionCompany = YearID;
-            dynamic dtRemain = AccountingReport.SelectAllAccountingRemainDT(RNumber,
-                RRowsPerPage,
-                SessionCompany,
+            DataTable dtRemain = AccountingReport.SelectAllAccountingRemainDT(1,
+                int.MaxValue,
+                YearID,
                 Document_Branch_Ref,
                 Class_Department_Ref,
                 Class_Term_Ref,
@@ -187,7 +185,7 @@ namespace Solmedex.Controllers
             // because the template's own sources were cleared above.
             report.RegData("SelectAllAccountingRemain", dtRemain);
 
-            dynamic dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
+            DataTable dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
             report.RegData("SelectPub_Company", dtCompany);
 
             // همگام سازی متغیرها در گزارش
@@ -247,8 +245,8 @@ namespace Solmedex.Controllers
             if (Request.Cookies["Solmedex"] != null)
             {
                 HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty((myCookie)["CompanyID"])) CompanyID = long.Parse((myCookie)["CompanyID"]);
-                if (!string.IsNullOrEmpty((myCookie)["YearID"])) YearID = long.Parse((myCookie)["YearID"]);
+                if (!string.IsNullOrEmpty(myCookie["CompanyID"])) CompanyID = long.Parse(myCookie["CompanyID"]);
+                if (!string.IsNullOrEmpty(myCookie["YearID"])) YearID = long.Parse(myCookie["YearID"]);
             }
 
 
@@ -338,11 +336,9 @@ namespace Solmedex.Controllers
 
             bool Document_Begin = values["Document_Begin"] == "on";
             bool Document_Finish = values["Document_Finish"] == "on";
-            int RNumber = 1, RRowsPerPage = int.MaxValue;
-            long SessionCompany = YearID;
-            dynamic dtBalance = AccountingReport.SelectAllAccountingBalanceDT(RNumber,
-                RRowsPerPage,
-                SessionCompany,
+            DataTable dtBalance = AccountingReport.SelectAllAccountingBalanceDT(1,
+                int.MaxValue,
+                YearID,
                 Document_Branch_Ref,
                 Class_Department_Ref,
                 Class_Term_Ref,
@@ -371,9 +367,6 @@ namespace Solmedex.Controllers
                 Document_Finish);
             report.RegData("SelectAllAccountingBalance", dtBalance);
 
-            // This requires the balance query to return a DataTable. Any other type makes dt null,
-            // and the grouping below throws.
-            var dt = dtBalance as DataTable;
             // Any plan value outside "1" to "6" falls back to grouping by the Coding_CodeColl
             // level.
             var columnGroup = "Coding_CodeColl";
@@ -404,7 +397,7 @@ namespace Solmedex.Controllers
 
             // Prices are signed and are netted per code first, so debits and credits of one
             // account cancel before that account is classed as a debtor or a creditor.
-            var balanceEnumerable = dt.Rows.OfType<DataRow>().GroupBy(r => r[columnGroup]).Select(g => new { Key = g.Key, Data = g.Sum(x => Convert.ToDecimal(x["DocumentDtl_Price"])) });
+            var balanceEnumerable = dtBalance.Rows.OfType<DataRow>().GroupBy(r => r[columnGroup]).Select(g => new { Key = g.Key, Data = g.Sum(x => Convert.ToDecimal(x["DocumentDtl_Price"])) });
             // Only codes with a positive net count toward debt. For example, nets of +500, -200
             // and +100 give debt 600.
             report.Dictionary.Variables["debt"].Value = balanceEnumerable.Where(x => x.Data > 0).Sum(y => y.Data).ToString("N0");
@@ -413,7 +406,7 @@ namespace Solmedex.Controllers
             // neither total. Both totals are formatted with thousands separators and no decimals.
             report.Dictionary.Variables["demand"].Value = (balanceEnumerable.Where(x => x.Data < 0).Sum(y => y.Data) * -1).ToString("N0");
 
-            dynamic dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
+            DataTable dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
             report.RegData("SelectPub_Company", dtCompany);
 
             // همگام سازی متغیرها در گزارش
@@ -450,8 +443,8 @@ namespace Solmedex.Controllers
             if (Request.Cookies["Solmedex"] != null)
             {
                 HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty((myCookie)["CompanyID"])) CompanyID = long.Parse((myCookie)["CompanyID"]);
-                if (!string.IsNullOrEmpty((myCookie)["YearID"])) YearID = long.Parse((myCookie)["YearID"]);
+                if (!string.IsNullOrEmpty(myCookie["CompanyID"])) CompanyID = long.Parse(myCookie["CompanyID"]);
+                if (!string.IsNullOrEmpty(myCookie["YearID"])) YearID = long.Parse(myCookie["YearID"]);
             }
 
 
@@ -482,11 +475,9 @@ namespace Solmedex.Controllers
             bool Document_Finish = values["Document_Finish"] == "on";
             // The profit-and-loss flag follows the same checkbox rule: only "on" makes it true.
             bool Document_ProfitLoss = values["Document_ProfitLoss"] == "on";
-            int RNumber = 1, RRowsPerPage = int.MaxValue;
-            long SessionCompany = YearID;
-            dynamic dtFloating = AccountingReport.SelectAllAccountingFloatingDT(RNumber,
-                RRowsPerPage,
-                SessionCompany,
+            DataTable dtFloating = AccountingReport.SelectAllAccountingFloatingDT(1,
+                int.MaxValue,
+                YearID,
                 Document_Branch_Ref,
                 Tafsily_Code,
                 Document_DateFrom,
@@ -496,7 +487,7 @@ namespace Solmedex.Controllers
                 Document_ProfitLoss);
             report.RegData("SelectAllAccountingFloating", dtFloating);
 
-            dynamic dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
+            DataTable dtCompany = Pub_Company.SelectPub_CompanyDT(CompanyID);
             report.RegData("SelectPub_Company", dtCompany);
 
             // همگام سازی متغیرها در گزارش
