@@ -213,13 +213,13 @@ namespace Solmedex.Controllers
                     if (!Directory.Exists(Server.MapPath(Path)))
                         Directory.CreateDirectory(Server.MapPath(Path));
                     // ایجاد نام تصادفی
-                    string s2 = "Company" +
+                    string PicName = "Company" +
                         DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") +
                         DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("000") +
                         System.IO.Path.GetExtension(Company_Picture.FileName);
                     // ذخیره کردن تصویر
-                    Company_Picture.SaveAs(Server.MapPath(Path + "/" + s2));
-                    Data.Company_Picture = ServerPath + "/" + s2;
+                    Company_Picture.SaveAs(Server.MapPath(Path + "/" + PicName));
+                    Data.Company_Picture = ServerPath + "/" + PicName;
                     // حذف کردن تصویر قبلی
                     string FilesRoot = System.IO.Path.GetFullPath(Server.MapPath("/Files")).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
                     string OldPath = System.IO.Path.GetFullPath(Server.MapPath("/Files/" + OldPicture));
