@@ -231,11 +231,11 @@ namespace Solmedex.Controllers
             try
             {
 
-                Edu_CertificateIssue Edu_CertificateIssue1 = Edu_CertificateIssue.SelectEdu_CertificateIssue(long.Parse(CertificateIssue_ID));
-                Edu_CertificateIssue1.CertificateIssue_DeliveryDate = GlobalFunctions.ConvertPersianDate(CertificateIssue_DeliveryDate);
-                Edu_CertificateIssue1.CertificateIssue_Description = CertificateIssue_Description;
-                Edu_CertificateIssue1.CertificateIssue_Number = CertificateIssue_Number;
-                Edu_CertificateIssue.UpdateEdu_CertificateIssue(Edu_CertificateIssue1);
+                Edu_CertificateIssue certificateIssue = Edu_CertificateIssue.SelectEdu_CertificateIssue(long.Parse(CertificateIssue_ID));
+                certificateIssue.CertificateIssue_DeliveryDate = GlobalFunctions.ConvertPersianDate(CertificateIssue_DeliveryDate);
+                certificateIssue.CertificateIssue_Description = CertificateIssue_Description;
+                certificateIssue.CertificateIssue_Number = CertificateIssue_Number;
+                Edu_CertificateIssue.UpdateEdu_CertificateIssue(certificateIssue);
 
 
             }
@@ -349,23 +349,23 @@ namespace Solmedex.Controllers
                                                                       , ClassID, ClassTypeID, StudentID
                                                                       , TeacherID, ExamID, Condition);
 
-                foreach (Registration Registration1 in Registrations)
+                foreach (Registration registration in Registrations)
                 {
-                    Edu_CertificateIssue Edu_CertificateIssue1 = new Edu_CertificateIssue();
-                    Edu_CertificateIssue1.CertificateIssue_Branch_Ref = null;
-                    Edu_CertificateIssue1.CertificateIssue_Certificate_Ref = long.Parse(Certificate_ID);
-                    Edu_CertificateIssue1.CertificateIssue_Company_Ref = companyID;
-                    Edu_CertificateIssue1.CertificateIssue_Customer_Ref = Registration1.Registration_Student_Ref;
-                    Edu_CertificateIssue1.CertificateIssue_Date = DateTime.Now;
-                    Edu_CertificateIssue1.CertificateIssue_DeliveryDate = null;
-                    Edu_CertificateIssue1.CertificateIssue_Description = CertificateIssue_Description;
-                    Edu_CertificateIssue1.CertificateIssue_FreeExamDtl_Ref = null;
-                    Edu_CertificateIssue1.CertificateIssue_Number = CertificateNumber;
-                    Edu_CertificateIssue1.CertificateIssue_Registration_Ref = Registration1.Registration_ID;
-                    Edu_CertificateIssue.InsertEdu_CertificateIssue(ref Edu_CertificateIssue1);
+                    Edu_CertificateIssue certificateIssue = new Edu_CertificateIssue();
+                    certificateIssue.CertificateIssue_Branch_Ref = null;
+                    certificateIssue.CertificateIssue_Certificate_Ref = long.Parse(Certificate_ID);
+                    certificateIssue.CertificateIssue_Company_Ref = companyID;
+                    certificateIssue.CertificateIssue_Customer_Ref = registration.Registration_Student_Ref;
+                    certificateIssue.CertificateIssue_Date = DateTime.Now;
+                    certificateIssue.CertificateIssue_DeliveryDate = null;
+                    certificateIssue.CertificateIssue_Description = CertificateIssue_Description;
+                    certificateIssue.CertificateIssue_FreeExamDtl_Ref = null;
+                    certificateIssue.CertificateIssue_Number = CertificateNumber;
+                    certificateIssue.CertificateIssue_Registration_Ref = registration.Registration_ID;
+                    Edu_CertificateIssue.InsertEdu_CertificateIssue(ref certificateIssue);
 
-                    Edu_CertificateIssue1.CertificateIssue_PDFFile = CertificateExport.CreatePDF(Edu_CertificateIssue1.CertificateIssue_ID);
-					Edu_CertificateIssue.UpdateEdu_CertificateIssue(Edu_CertificateIssue1);
+                    certificateIssue.CertificateIssue_PDFFile = CertificateExport.CreatePDF(certificateIssue.CertificateIssue_ID);
+					Edu_CertificateIssue.UpdateEdu_CertificateIssue(certificateIssue);
 					
                     CertificateNumber = Regex.Replace(CertificateNumber, @"\d+",
                                                                m => (decimal.Parse(m.Value) + 1).ToString("F0"));
