@@ -15,18 +15,18 @@ namespace Solmedex.Controllers
             long CompanyID = 0, BranchID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie persianCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(persianCookie["CompanyID"]))
-                    CompanyID = long.Parse(persianCookie["CompanyID"]);
-                if (!string.IsNullOrEmpty(persianCookie["BranchID"]))
-                    BranchID = long.Parse(persianCookie["BranchID"]);
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                    CompanyID = long.Parse(cookie["CompanyID"]);
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    BranchID = long.Parse(cookie["BranchID"]);
             }
 
             var form = Stimulsoft.Report.Mvc.StiMvcViewer.GetFormValues();
-            var mr = new Stimulsoft.Report.StiReport();
-            mr.Load(Server.MapPath("~/Mrt/" + CompanyID + "/BRStimul/WaitingListFinancial.mrt"));
-            mr.Dictionary.Databases.Clear();
-            mr.Dictionary.DataSources.Clear();
+            var report = new Stimulsoft.Report.StiReport();
+            report.Load(Server.MapPath("~/Mrt/" + CompanyID + "/BRStimul/WaitingListFinancial.mrt"));
+            report.Dictionary.Databases.Clear();
+            report.Dictionary.DataSources.Clear();
 
             long? department_Ref = null;
             if (form["WaitingList_Department_Ref"] != "0") department_Ref = long.Parse(form["WaitingList_Department_Ref"]);
@@ -51,8 +51,8 @@ namespace Solmedex.Controllers
             byte? _Referral = null;
             if (form["WaitingList_Referral"] != "") _Referral = byte.Parse(form["WaitingList_Referral"]);
 
-            var count_ = 0;
-            var WaitingListFinancialAllRecords = QuameTia.WaitingListFinancial.SelectAllWaitingListFinancialReport(1, int.MaxValue, ref count_
+            var recordCount = 0;
+            var WaitingListFinancialAllRecords = QuameTia.WaitingListFinancial.SelectAllWaitingListFinancialReport(1, int.MaxValue, ref recordCount
                                                            , CompanyID
                                                            , BranchID
                                                            , department_Ref
@@ -96,17 +96,17 @@ namespace Solmedex.Controllers
                 foreach (var type in paymentTypes)
                 {
                     var payments = WaitingListFinancialAllRecords.Where(x => x.WaitingList_ID == waitId && x.Cash_PaymentType_Ref == type.PaymentType_ID);
-                    decimal sum_ = new decimal();
+                    decimal sum = new decimal();
                     if (payments.Count() > 0)
                     {
-                        sum_ = payments.Sum(x => x.DetailedPrice);
+                        sum = payments.Sum(x => x.DetailedPrice);
                     }
-                    tbDetails.Rows.Add(new object[] { waitId, type.PaymentType_ID, sum_ });
+                    tbDetails.Rows.Add(new object[] { waitId, type.PaymentType_ID, sum });
                     foreach (DataRow row in tbTotalPrices.Rows)
                     {
                         if (Convert.ToInt64(row["Cash_PaymentType_Ref"]) == type.PaymentType_ID)
                         {
-                            row["TotalPrice"] = Convert.ToDecimal(row["TotalPrice"]) + sum_;
+                            row["TotalPrice"] = Convert.ToDecimal(row["TotalPrice"]) + sum;
                         }
                     }
                 }
@@ -114,31 +114,31 @@ namespace Solmedex.Controllers
             }
 
             var tbWaitingListFinancialAllRecords = GlobalFunctions.ConvertToDataTable<WaitingListFinancial>(LastWaitList, "SelectAllWaitingListFinancialReport");
-            mr.RegData("SelectAllWaitingListFinancialReport", tbWaitingListFinancialAllRecords);
+            report.RegData("SelectAllWaitingListFinancialReport", tbWaitingListFinancialAllRecords);
 
             var tbPub_PaymentTypeRecords = GlobalFunctions.ConvertToDataTable<Pub_PaymentType>(paymentTypes, "SelectAllPub_PaymentType");
-            mr.RegData("SelectAllPub_PaymentType", tbPub_PaymentTypeRecords);
+            report.RegData("SelectAllPub_PaymentType", tbPub_PaymentTypeRecords);
 
-            mr.RegData("StudentPrices", tbDetails);
-            mr.RegData("TotalPrices", tbTotalPrices);
+            report.RegData("StudentPrices", tbDetails);
+            report.RegData("TotalPrices", tbTotalPrices);
 
 
 
             var tbBranchRecords = Pub_Branch.SelectPub_BranchDT(BranchID);
-            mr.RegData("SelectPub_Branch", tbBranchRecords);
+            report.RegData("SelectPub_Branch", tbBranchRecords);
 
-            mr.Dictionary.Synchronize();
+            report.Dictionary.Synchronize();
 
-            var relation = new Stimulsoft.Report.Dictionary.StiDataRelation("StudentPriceRelation", "WaitingListStudentPrice", "WaitingListStudentPrice", mr.Dictionary.DataSources["SelectAllWaitingListFinancialReport"], mr.Dictionary.DataSources["StudentPrices"], new string[] { "WaitingList_ID" }, new string[] { "WaitingList_ID" });
+            var relation = new Stimulsoft.Report.Dictionary.StiDataRelation("StudentPriceRelation", "WaitingListStudentPrice", "WaitingListStudentPrice", report.Dictionary.DataSources["SelectAllWaitingListFinancialReport"], report.Dictionary.DataSources["StudentPrices"], new string[] { "WaitingList_ID" }, new string[] { "WaitingList_ID" });
 
-            mr.Dictionary.RegRelation(relation, false);
-            mr.Dictionary.Relations.Add(relation);
-            mr.Dictionary.Synchronize();
+            report.Dictionary.RegRelation(relation, false);
+            report.Dictionary.Relations.Add(relation);
+            report.Dictionary.Synchronize();
 
-            mr.Dictionary.Variables["PaymentTypeCount"].Value = tbPub_PaymentTypeRecords.Rows.Count.ToString();
+            report.Dictionary.Variables["PaymentTypeCount"].Value = tbPub_PaymentTypeRecords.Rows.Count.ToString();
 
-            mr.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
-            return Stimulsoft.Report.Mvc.StiMvcViewer.GetReportResult(mr);
+            report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
+            return Stimulsoft.Report.Mvc.StiMvcViewer.GetReportResult(report);
         }
 
 
@@ -170,17 +170,17 @@ namespace Solmedex.Controllers
             long CompanyID = 0, BranchID = 0, YearID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie persianCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(persianCookie["CompanyID"]))
-                    CompanyID = long.Parse(persianCookie["CompanyID"]);
-                if (!string.IsNullOrEmpty(persianCookie["BranchID"]))
-                    BranchID = long.Parse(persianCookie["BranchID"]);
-                if (!string.IsNullOrEmpty(persianCookie["YearID"]))
-                    YearID = long.Parse(persianCookie["YearID"]);
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                    CompanyID = long.Parse(cookie["CompanyID"]);
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    BranchID = long.Parse(cookie["BranchID"]);
+                if (!string.IsNullOrEmpty(cookie["YearID"]))
+                    YearID = long.Parse(cookie["YearID"]);
             }
 
             var form = Stimulsoft.Report.Mvc.StiMvcViewer.GetFormValues();
-            var mr = new Stimulsoft.Report.StiReport();
+            var report = new Stimulsoft.Report.StiReport();
 
             long? department_Ref = null;
             if (form["Document_Department_Ref"] != "0") department_Ref = long.Parse(form["Document_Department_Ref"]);
@@ -211,9 +211,9 @@ namespace Solmedex.Controllers
 
             if (form["Report_Type"] == "General")
             {
-                mr.Load(Server.MapPath("~/Mrt/" + CompanyID + "/BRStimul/Invoice.mrt"));
-                mr.Dictionary.Databases.Clear();
-                mr.Dictionary.DataSources.Clear();
+                report.Load(Server.MapPath("~/Mrt/" + CompanyID + "/BRStimul/Invoice.mrt"));
+                report.Dictionary.Databases.Clear();
+                report.Dictionary.DataSources.Clear();
                 var tbAllrecords = DocumentReport.SelectAllDocumentReportDT(1
                                                                             , int.MaxValue
                                                                             , CompanyID
@@ -233,14 +233,14 @@ namespace Solmedex.Controllers
                                                                             , numberTo
                                                                             , description
                                                                             , invoice_Remain);
-                mr.RegData("SelectAllDocumentReport", tbAllrecords);
-                mr.Dictionary.Variables["ReportTitle"].Value = "گزارش فاکتورهای فروش";
+                report.RegData("SelectAllDocumentReport", tbAllrecords);
+                report.Dictionary.Variables["ReportTitle"].Value = "گزارش فاکتورهای فروش";
             }
             else
             {
-                mr.Load(Server.MapPath("~/Mrt/" + CompanyID + "/BRStimul/InvoiceDetails.mrt"));
-                mr.Dictionary.Databases.Clear();
-                mr.Dictionary.DataSources.Clear();
+                report.Load(Server.MapPath("~/Mrt/" + CompanyID + "/BRStimul/InvoiceDetails.mrt"));
+                report.Dictionary.Databases.Clear();
+                report.Dictionary.DataSources.Clear();
                 var tbAllrecords = DocumentDetailsReport.SelectAllDocumentDetailsReportDT(1
                                                                                           , int.MaxValue
                                                                                           , CompanyID
@@ -259,17 +259,17 @@ namespace Solmedex.Controllers
                                                                                           , numberFrom
                                                                                           , numberTo
                                                                                           , description);
-                mr.RegData("SelectAllDocumentDetailsReport", tbAllrecords);
-                mr.Dictionary.Variables["ReportTitle"].Value = "گزارش اقلام فاکتورهای فروش";
+                report.RegData("SelectAllDocumentDetailsReport", tbAllrecords);
+                report.Dictionary.Variables["ReportTitle"].Value = "گزارش اقلام فاکتورهای فروش";
             }
 
             var tbBranchRecords = Pub_Branch.SelectPub_BranchDT(BranchID);
-            mr.RegData("SelectPub_Branch", tbBranchRecords);
+            report.RegData("SelectPub_Branch", tbBranchRecords);
 
-            mr.Dictionary.Synchronize();
-            mr.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
+            report.Dictionary.Synchronize();
+            report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
 
-            return Stimulsoft.Report.Mvc.StiMvcViewer.GetReportResult(mr);
+            return Stimulsoft.Report.Mvc.StiMvcViewer.GetReportResult(report);
         }
         #endregion
 
@@ -296,17 +296,17 @@ namespace Solmedex.Controllers
             long CompanyID = 0, BranchID = 0, YearID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie persianCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(persianCookie["CompanyID"]))
-                    CompanyID = long.Parse(persianCookie["CompanyID"]);
-                if (!string.IsNullOrEmpty(persianCookie["BranchID"]))
-                    BranchID = long.Parse(persianCookie["BranchID"]);
-                if (!string.IsNullOrEmpty(persianCookie["YearID"]))
-                    YearID = long.Parse(persianCookie["YearID"]);
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                    CompanyID = long.Parse(cookie["CompanyID"]);
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    BranchID = long.Parse(cookie["BranchID"]);
+                if (!string.IsNullOrEmpty(cookie["YearID"]))
+                    YearID = long.Parse(cookie["YearID"]);
             }
 
             var form = Stimulsoft.Report.Mvc.StiMvcViewer.GetFormValues();
-            var mr = new Stimulsoft.Report.StiReport();
+            var report = new Stimulsoft.Report.StiReport();
 
 
             long? department_Ref = null;
@@ -336,9 +336,9 @@ namespace Solmedex.Controllers
 
             if (form["Report_Type"] == "General")
             {
-                mr.Load(Server.MapPath("~/Mrt/" + CompanyID + "/BRStimul/Invoice.mrt"));
-                mr.Dictionary.Databases.Clear();
-                mr.Dictionary.DataSources.Clear();
+                report.Load(Server.MapPath("~/Mrt/" + CompanyID + "/BRStimul/Invoice.mrt"));
+                report.Dictionary.Databases.Clear();
+                report.Dictionary.DataSources.Clear();
                 var tbAllrecords = DocumentReport.SelectAllDocumentReportDT(1
                                                                             , int.MaxValue
                                                                             , CompanyID
@@ -358,14 +358,14 @@ namespace Solmedex.Controllers
                                                                             , numberTo
                                                                             , description
                                                                             , invoice_Remain);
-                mr.RegData("SelectAllDocumentReport", tbAllrecords);
-                mr.Dictionary.Variables["ReportTitle"].Value = "گزارش فاکتورهای خرید";
+                report.RegData("SelectAllDocumentReport", tbAllrecords);
+                report.Dictionary.Variables["ReportTitle"].Value = "گزارش فاکتورهای خرید";
             }
             else
             {
-                mr.Load(Server.MapPath("~/Mrt/" + CompanyID + "/BRStimul/InvoiceDetails.mrt"));
-                mr.Dictionary.Databases.Clear();
-                mr.Dictionary.DataSources.Clear();
+                report.Load(Server.MapPath("~/Mrt/" + CompanyID + "/BRStimul/InvoiceDetails.mrt"));
+                report.Dictionary.Databases.Clear();
+                report.Dictionary.DataSources.Clear();
                 var tbAllrecords = DocumentDetailsReport.SelectAllDocumentDetailsReportDT(1
                                                                                           , int.MaxValue
                                                                                           , CompanyID
@@ -384,17 +384,17 @@ namespace Solmedex.Controllers
                                                                                           , numberFrom
                                                                                           , numberTo
                                                                                           , description);
-                mr.RegData("SelectAllDocumentDetailsReport", tbAllrecords);
-                mr.Dictionary.Variables["ReportTitle"].Value = "گزارش اقلام فاکتورهای خرید";
+                report.RegData("SelectAllDocumentDetailsReport", tbAllrecords);
+                report.Dictionary.Variables["ReportTitle"].Value = "گزارش اقلام فاکتورهای خرید";
             }
 
             var tbBranchRecords = Pub_Branch.SelectPub_BranchDT(BranchID);
-            mr.RegData("SelectPub_Branch", tbBranchRecords);
+            report.RegData("SelectPub_Branch", tbBranchRecords);
 
-            mr.Dictionary.Synchronize();
-            mr.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
+            report.Dictionary.Synchronize();
+            report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
 
-            return Stimulsoft.Report.Mvc.StiMvcViewer.GetReportResult(mr);
+            return Stimulsoft.Report.Mvc.StiMvcViewer.GetReportResult(report);
         }
         #endregion
 
