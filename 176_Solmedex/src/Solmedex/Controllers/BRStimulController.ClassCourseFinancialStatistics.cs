@@ -16,16 +16,16 @@ namespace Solmedex.Controllers
             long BranchID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie Credentials = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
-                if (!string.IsNullOrEmpty(Credentials["CompanyID"]))
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(Credentials["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
 
-                if (!string.IsNullOrEmpty(Credentials["BranchID"]))
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(Credentials["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
             }
 
@@ -106,16 +106,16 @@ namespace Solmedex.Controllers
             long BranchID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie Credentials = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
-                if (!string.IsNullOrEmpty(Credentials["CompanyID"]))
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(Credentials["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
 
-                if (!string.IsNullOrEmpty(Credentials["BranchID"]))
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(Credentials["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
             }
 
@@ -178,16 +178,16 @@ namespace Solmedex.Controllers
             long BranchID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie Credentials = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
-                if (!string.IsNullOrEmpty(Credentials["CompanyID"]))
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(Credentials["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
 
-                if (!string.IsNullOrEmpty(Credentials["BranchID"]))
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(Credentials["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
             }
 
@@ -256,16 +256,16 @@ namespace Solmedex.Controllers
             long BranchID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie Credentials = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
-                if (!string.IsNullOrEmpty(Credentials["CompanyID"]))
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    CompanyID = long.Parse(Credentials["CompanyID"]);
+                    CompanyID = long.Parse(cookie["CompanyID"]);
                 }
 
-                if (!string.IsNullOrEmpty(Credentials["BranchID"]))
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
                 {
-                    BranchID = long.Parse(Credentials["BranchID"]);
+                    BranchID = long.Parse(cookie["BranchID"]);
                 }
             }
 
