@@ -167,8 +167,8 @@ namespace Solmedex.Controllers
             report.Dictionary.Databases.Clear();
             report.Dictionary.DataSources.Clear();
 
-            QuameTia.PersonelPayment Obj = QuameTia.PersonelPayment.SelectPersonelPayment(ID);
-            DataTable dtSelectPersonelPayment = QuameTia.GlobalFunctions.ConvertToDataTable<QuameTia.PersonelPayment>(new List<QuameTia.PersonelPayment> { Obj }, "SelectPersonelPayment");
+            QuameTia.PersonelPayment objPersonelPayment = QuameTia.PersonelPayment.SelectPersonelPayment(ID);
+            DataTable dtSelectPersonelPayment = QuameTia.GlobalFunctions.ConvertToDataTable<QuameTia.PersonelPayment>(new List<QuameTia.PersonelPayment> { objPersonelPayment }, "SelectPersonelPayment");
             report.RegData("SelectPersonelPayment", dtSelectPersonelPayment);
 
             DataTable dtSelectAllPersonelPaymentsDetails = QuameTia.GlobalFunctions.ConvertToDataTable<QuameTia.PersonelPaymentsDetails>(QuameTia.PersonelPaymentsDetails.SelectAllPersonelPaymentsDetails(ID), "SelectAllPersonelPaymentsDetails");
@@ -183,9 +183,9 @@ namespace Solmedex.Controllers
 
             report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
 
-            report.Dictionary.Variables["Increase"].Value = QuameTia.GlobalFunctions.GetStringMoney(Obj.PersonelPayments_SumPremium);
-            report.Dictionary.Variables["Decrease"].Value = QuameTia.GlobalFunctions.GetStringMoney(Obj.PersonelPayments_SumDeficit);
-            report.Dictionary.Variables["Total"].Value = QuameTia.GlobalFunctions.GetStringMoney(Obj.PersonelPayments_SumPremium - Obj.PersonelPayments_SumDeficit);
+            report.Dictionary.Variables["Increase"].Value = QuameTia.GlobalFunctions.GetStringMoney(objPersonelPayment.PersonelPayments_SumPremium);
+            report.Dictionary.Variables["Decrease"].Value = QuameTia.GlobalFunctions.GetStringMoney(objPersonelPayment.PersonelPayments_SumDeficit);
+            report.Dictionary.Variables["Total"].Value = QuameTia.GlobalFunctions.GetStringMoney(objPersonelPayment.PersonelPayments_SumPremium - objPersonelPayment.PersonelPayments_SumDeficit);
 
             return StiMvcViewer.GetReportResult(report);
         }
