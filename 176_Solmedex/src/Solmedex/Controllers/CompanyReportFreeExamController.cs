@@ -102,46 +102,46 @@ namespace Solmedex.Controllers
                 long? CustomerBranchRel_MarketingType_Ref1 = new long?();
                 if (CustomerBranchRel_MarketingType_Ref != "0")
                     CustomerBranchRel_MarketingType_Ref1 = new long?(long.Parse(CustomerBranchRel_MarketingType_Ref));
-                DateTime? nullable1 = new DateTime?();
+                DateTime? FreeExam_DateFrom1 = new DateTime?();
                 if (FreeExam_DateFrom != "")
-                    nullable1 = new DateTime?(GlobalFunctions.ConvertPersianDate(FreeExam_DateFrom));
-                DateTime? nullable2 = new DateTime?();
+                    FreeExam_DateFrom1 = new DateTime?(GlobalFunctions.ConvertPersianDate(FreeExam_DateFrom));
+                DateTime? FreeExam_DateTo1 = new DateTime?();
                 // The upper bound is set to 23:59:59.996 on the chosen day, so records from any
                 // time on that last day still match. Without it the bound would be midnight and
                 // would leave out the whole final day.
                 if (FreeExam_DateTo != "")
-                    nullable2 = new DateTime?(GlobalFunctions.ConvertPersianDateTime(FreeExam_DateTo, 23, 59, 59, 996));
-                bool? nullable3 = new bool?();
+                    FreeExam_DateTo1 = new DateTime?(GlobalFunctions.ConvertPersianDateTime(FreeExam_DateTo, 23, 59, 59, 996));
+                bool? FreeExamDtl_Assessment1 = new bool?();
                 // "0" means no assessment filter. Any other value becomes true only when it is
                 // exactly "true". So "True" or "1" filters for false.
                 if (FreeExamDtl_Assessment != "0")
-                    nullable3 = new bool?(FreeExamDtl_Assessment == "true");
-                DateTime? nullable4 = new DateTime?();
+                    FreeExamDtl_Assessment1 = new bool?(FreeExamDtl_Assessment == "true");
+                DateTime? FreeExamDtl_DateFrom1 = new DateTime?();
                 if (FreeExamDtl_DateFrom != "")
-                    nullable4 = new DateTime?(GlobalFunctions.ConvertPersianDate(FreeExamDtl_DateFrom));
-                DateTime? nullable5 = new DateTime?();
+                    FreeExamDtl_DateFrom1 = new DateTime?(GlobalFunctions.ConvertPersianDate(FreeExamDtl_DateFrom));
+                DateTime? FreeExamDtl_DateTo1 = new DateTime?();
                 // Same end-of-day rule as the exam date range, applied here to the
                 // registration-date range.
                 if (FreeExamDtl_DateTo != "")
-                    nullable5 = new DateTime?(GlobalFunctions.ConvertPersianDateTime(FreeExamDtl_DateTo, 23, 59, 59, 996));
+                    FreeExamDtl_DateTo1 = new DateTime?(GlobalFunctions.ConvertPersianDateTime(FreeExamDtl_DateTo, 23, 59, 59, 996));
 
                 int pageIndex = PageIndex;
                 // The count query takes the same filter arguments as the page query. Keep the two
                 // argument lists identical, or the page count will not match the rows. With 25
                 // matching rows and a page size of 10, the count comes out as 3 pages, if
                 // GetPageCount rounds up.
-                int val2 = GlobalFunctions.GetPageCount(FreeExamDetails.SelectAllFreeExamDetailsReportCount(CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, nullable1, nullable2, nullable3, nullable4, nullable5, new float?(), new float?()), this.pageSize);
+                int pageCount = GlobalFunctions.GetPageCount(FreeExamDetails.SelectAllFreeExamDetailsReportCount(CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, new float?(), new float?()), this.pageSize);
                 // An index past the last page is pulled back to the last page. Do this clamp
                 // before the lower-bound check. With zero results the count is 0, so this sets the
                 // index to 0, and the next check then lifts it to 1.
-                if (pageIndex > val2)
-                    pageIndex = val2;
+                if (pageIndex > pageCount)
+                    pageIndex = pageCount;
                 if (pageIndex <= 0)
                     pageIndex = 1;
                 // The two trailing empty float arguments leave those ranges unfiltered. The same
                 // holds in the count and export queries.
-                freeExamDetailsList = FreeExamDetails.SelectAllFreeExamDetailsReport(pageIndex, this.pageSize, CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, nullable1, nullable2, nullable3, nullable4, nullable5, new float?(), new float?());
-                ViewBag.PageCount = val2;
+                freeExamDetailsList = FreeExamDetails.SelectAllFreeExamDetailsReport(pageIndex, this.pageSize, CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, new float?(), new float?());
+                ViewBag.PageCount = pageCount;
                 ViewBag.PageIndex = pageIndex;
             }
             catch (Exception ex)
@@ -211,25 +211,25 @@ namespace Solmedex.Controllers
                 long? CustomerBranchRel_MarketingType_Ref1 = new long?();
                 if (CustomerBranchRel_MarketingType_Ref != "0")
                     CustomerBranchRel_MarketingType_Ref1 = new long?(long.Parse(CustomerBranchRel_MarketingType_Ref));
-                DateTime? nullable1 = new DateTime?();
+                DateTime? FreeExam_DateFrom1 = new DateTime?();
                 if (FreeExam_DateFrom != "")
-                    nullable1 = new DateTime?(GlobalFunctions.ConvertPersianDate(FreeExam_DateFrom));
-                DateTime? nullable2 = new DateTime?();
+                    FreeExam_DateFrom1 = new DateTime?(GlobalFunctions.ConvertPersianDate(FreeExam_DateFrom));
+                DateTime? FreeExam_DateTo1 = new DateTime?();
                 if (FreeExam_DateTo != "")
-                    nullable2 = new DateTime?(GlobalFunctions.ConvertPersianDateTime(FreeExam_DateTo, 23, 59, 59, 996));
-                bool? nullable3 = new bool?();
+                    FreeExam_DateTo1 = new DateTime?(GlobalFunctions.ConvertPersianDateTime(FreeExam_DateTo, 23, 59, 59, 996));
+                bool? FreeExamDtl_Assessment1 = new bool?();
                 if (FreeExamDtl_Assessment != "0")
-                    nullable3 = new bool?(FreeExamDtl_Assessment == "true");
-                DateTime? nullable4 = new DateTime?();
+                    FreeExamDtl_Assessment1 = new bool?(FreeExamDtl_Assessment == "true");
+                DateTime? FreeExamDtl_DateFrom1 = new DateTime?();
                 if (FreeExamDtl_DateFrom != "")
-                    nullable4 = new DateTime?(GlobalFunctions.ConvertPersianDate(FreeExamDtl_DateFrom));
-                DateTime? nullable5 = new DateTime?();
+                    FreeExamDtl_DateFrom1 = new DateTime?(GlobalFunctions.ConvertPersianDate(FreeExamDtl_DateFrom));
+                DateTime? FreeExamDtl_DateTo1 = new DateTime?();
                 if (FreeExamDtl_DateTo != "")
-                    nullable5 = new DateTime?(GlobalFunctions.ConvertPersianDateTime(FreeExamDtl_DateTo, 23, 59, 59, 996));
+                    FreeExamDtl_DateTo1 = new DateTime?(GlobalFunctions.ConvertPersianDateTime(FreeExamDtl_DateTo, 23, 59, 59, 996));
                
                 // Asking for page 1 with int.MaxValue rows per page pulls every matching row into
                 // one table for the export.
-                System.Data.DataTable table = FreeExamDetails.SelectAllFreeExamDetailsReportDT(1, int.MaxValue, CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, nullable1, nullable2, nullable3, nullable4, nullable5, new float?(), new float?());
+                System.Data.DataTable table = FreeExamDetails.SelectAllFreeExamDetailsReportDT(1, int.MaxValue, CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, new float?(), new float?());
                 table.TableName = "FreeExam";
                 // These are added as separate string columns because the Persian dates are text.
                 // They cannot be written into the source date columns.
