@@ -149,9 +149,9 @@ namespace Solmedex.Controllers
                 // Every failure ends here, including bad numbers, bad dates and the count or page
                 // queries. The view then gets an empty list with PageCount and PageIndex at 0. The
                 // message goes to TempData for the next request to show.
-                this.TempData["Error"] = (object)ex.Message;
+                this.TempData["Error"] = ex.Message;
             }
-            return this.PartialView("~/Views/CompanyReport/FreeExam/Data.cshtml", (object)freeExamDetailsList);
+            return this.PartialView("~/Views/CompanyReport/FreeExam/Data.cshtml", freeExamDetailsList);
         }
         [Authorize(Roles = "Company")]
         public ActionResult Index(int PageIndex = 1)
@@ -240,11 +240,11 @@ namespace Solmedex.Controllers
                 {
                     // A null date leaves the matching text column as DBNull, so the cell is empty.
                     if (row["FreeExam_Date"] != DBNull.Value)
-                        row["ExamDate"] = (object)GlobalFunctions.PersianDate(Convert.ToDateTime(row["FreeExam_Date"]));
+                        row["ExamDate"] = GlobalFunctions.PersianDate(Convert.ToDateTime(row["FreeExam_Date"]));
                     if (row["FreeExamDtl_Date"] != DBNull.Value)
-                        row["RegDate"] = (object)GlobalFunctions.PersianDate(Convert.ToDateTime(row["FreeExamDtl_Date"]));
+                        row["RegDate"] = GlobalFunctions.PersianDate(Convert.ToDateTime(row["FreeExamDtl_Date"]));
                     if (row["FreeExamDtl_AssessmentDate"] != DBNull.Value)
-                        row["AssessmentDate"] = (object)GlobalFunctions.PersianDate(Convert.ToDateTime(row["FreeExamDtl_AssessmentDate"]));
+                        row["AssessmentDate"] = GlobalFunctions.PersianDate(Convert.ToDateTime(row["FreeExamDtl_AssessmentDate"]));
                 }
 
                 // The keys must match column names in the table exactly. This includes the three
@@ -273,7 +273,7 @@ namespace Solmedex.Controllers
                 this.TempData["Error"] = ex.Message;
                 return this.Redirect(this.Url.Action("Index") + this.Request.Url.Query);
             }
-            return this.File((Stream)stream, "application/ms-excel", "FreeExam.xlsx");
+            return this.File(stream, "application/ms-excel", "FreeExam.xlsx");
         }
     }
 }
