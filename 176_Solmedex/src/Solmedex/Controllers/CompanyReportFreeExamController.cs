@@ -61,9 +61,9 @@ namespace Solmedex.Controllers
                 // With no cookie, or no CompanyID in it, the value stays 0 and the queries run
                 // with CompanyID 0.
                 long CompanyID = 0L;
-                if (this.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cookie = CookieSecurityProvider.Decrypt(this.Request.Cookies["Solmedex"]);
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                         CompanyID = long.Parse(cookie["CompanyID"]);
                 }
@@ -130,7 +130,7 @@ namespace Solmedex.Controllers
                 // argument lists identical, or the page count will not match the rows. With 25
                 // matching rows and a page size of 10, the count comes out as 3 pages, if
                 // GetPageCount rounds up.
-                int pageCount = GlobalFunctions.GetPageCount(FreeExamDetails.SelectAllFreeExamDetailsReportCount(CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, new float?(), new float?()), this.pageSize);
+                int pageCount = GlobalFunctions.GetPageCount(FreeExamDetails.SelectAllFreeExamDetailsReportCount(CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, new float?(), new float?()), pageSize);
                 // An index past the last page is pulled back to the last page. Do this clamp
                 // before the lower-bound check. With zero results the count is 0, so this sets the
                 // index to 0, and the next check then lifts it to 1.
@@ -140,7 +140,7 @@ namespace Solmedex.Controllers
                     pageIndex = 1;
                 // The two trailing empty float arguments leave those ranges unfiltered. The same
                 // holds in the count and export queries.
-                freeExamDetailsList = FreeExamDetails.SelectAllFreeExamDetailsReport(pageIndex, this.pageSize, CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, new float?(), new float?());
+                freeExamDetailsList = FreeExamDetails.SelectAllFreeExamDetailsReport(pageIndex, pageSize, CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, new float?(), new float?());
                 ViewBag.PageCount = pageCount;
                 ViewBag.PageIndex = pageIndex;
             }
@@ -149,18 +149,18 @@ namespace Solmedex.Controllers
                 // Every failure ends here, including bad numbers, bad dates and the count or page
                 // queries. The view then gets an empty list with PageCount and PageIndex at 0. The
                 // message goes to TempData for the next request to show.
-                this.TempData["Error"] = ex.Message;
+                TempData["Error"] = ex.Message;
             }
-            return this.PartialView("~/Views/CompanyReport/FreeExam/Data.cshtml", freeExamDetailsList);
+            return PartialView("~/Views/CompanyReport/FreeExam/Data.cshtml", freeExamDetailsList);
         }
         [Authorize(Roles = "Company")]
         public ActionResult Index(int PageIndex = 1)
         {
             // Index only renders the filter page. Results are loaded separately through Data with
             // the chosen filters.
-            this.ViewBag.PageIndex = PageIndex;
-            this.ViewBag.GroupID = 0;
-            return this.View("~/Views/CompanyReport/FreeExam/Index.cshtml");
+            ViewBag.PageIndex = PageIndex;
+            ViewBag.GroupID = 0;
+            return View("~/Views/CompanyReport/FreeExam/Index.cshtml");
         }
         [Authorize(Roles = "Company")]
         public ActionResult Excel(string FreeExam_Branch_Ref = "0", string FreeExam_Department_Ref = "0", string FreeExam_Term_Ref = "0", string FreeExam_Exam_Ref = "0", string FreeExamDtl_Customer_Ref = "0", string CustomerBranchRel_Reagent_Ref = "0", string CustomerBranchRel_Visitor_Ref = "0", string FreeExamDtl_Supervisor_Ref = "0", string FreeExamDtl_Referral = "", string CustomerBranchRel_MarketingType_Ref = "0", string FreeExam_DateFrom = "", string FreeExam_DateTo = "", string FreeExamDtl_Assessment = "0", string FreeExamDtl_DateFrom = "", string FreeExamDtl_DateTo = "")
@@ -173,9 +173,9 @@ namespace Solmedex.Controllers
                 long CompanyID = 0L;
                 // The company comes from the same encrypted cookie as in Data, with the same
                 // fallback to 0.
-                if (this.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cookie = CookieSecurityProvider.Decrypt(this.Request.Cookies["Solmedex"]);
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                         CompanyID = long.Parse(cookie["CompanyID"]);
                 }
@@ -270,10 +270,10 @@ namespace Solmedex.Controllers
             }
             catch (Exception ex)
             {
-                this.TempData["Error"] = ex.Message;
-                return this.Redirect(this.Url.Action("Index") + this.Request.Url.Query);
+                TempData["Error"] = ex.Message;
+                return Redirect(Url.Action("Index") + Request.Url.Query);
             }
-            return this.File(stream, "application/ms-excel", "FreeExam.xlsx");
+            return File(stream, "application/ms-excel", "FreeExam.xlsx");
         }
     }
 }
