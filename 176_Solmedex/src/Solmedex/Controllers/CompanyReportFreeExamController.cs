@@ -69,68 +69,68 @@ namespace Solmedex.Controllers
                 }
                 // The value "0" means no filter and maps to null. Any other value must parse as a
                 // long, or long.Parse throws and the whole request falls to the catch.
-                long? FreeExam_Branch_Ref1 = new long?();
+                long? FreeExam_Branch_Ref1 = null;
                 if (FreeExam_Branch_Ref != "0")
-                    FreeExam_Branch_Ref1 = new long?(long.Parse(FreeExam_Branch_Ref));
-                long? FreeExam_Department_Ref1 = new long?();
+                    FreeExam_Branch_Ref1 = long.Parse(FreeExam_Branch_Ref);
+                long? FreeExam_Department_Ref1 = null;
                 if (FreeExam_Department_Ref != "0")
-                    FreeExam_Department_Ref1 = new long?(long.Parse(FreeExam_Department_Ref));
-                long? FreeExam_Term_Ref1 = new long?();
+                    FreeExam_Department_Ref1 = long.Parse(FreeExam_Department_Ref);
+                long? FreeExam_Term_Ref1 = null;
                 if (FreeExam_Term_Ref != "0")
-                    FreeExam_Term_Ref1 = new long?(long.Parse(FreeExam_Term_Ref));
-                long? FreeExam_Exam_Ref1 = new long?();
+                    FreeExam_Term_Ref1 = long.Parse(FreeExam_Term_Ref);
+                long? FreeExam_Exam_Ref1 = null;
                 if (FreeExam_Exam_Ref != "0")
-                    FreeExam_Exam_Ref1 = new long?(long.Parse(FreeExam_Exam_Ref));
-                long? FreeExamDtl_Customer_Ref1 = new long?();
+                    FreeExam_Exam_Ref1 = long.Parse(FreeExam_Exam_Ref);
+                long? FreeExamDtl_Customer_Ref1 = null;
                 if (FreeExamDtl_Customer_Ref != "0")
-                    FreeExamDtl_Customer_Ref1 = new long?(long.Parse(FreeExamDtl_Customer_Ref));
-                long? CustomerBranchRel_Reagent_Ref1 = new long?();
+                    FreeExamDtl_Customer_Ref1 = long.Parse(FreeExamDtl_Customer_Ref);
+                long? CustomerBranchRel_Reagent_Ref1 = null;
                 if (CustomerBranchRel_Reagent_Ref != "0")
-                    CustomerBranchRel_Reagent_Ref1 = new long?(long.Parse(CustomerBranchRel_Reagent_Ref));
-                long? CustomerBranchRel_Visitor_Ref1 = new long?();
+                    CustomerBranchRel_Reagent_Ref1 = long.Parse(CustomerBranchRel_Reagent_Ref);
+                long? CustomerBranchRel_Visitor_Ref1 = null;
                 if (CustomerBranchRel_Visitor_Ref != "0")
-                    CustomerBranchRel_Visitor_Ref1 = new long?(long.Parse(CustomerBranchRel_Visitor_Ref));
-                long? FreeExamDtl_Supervisor_Ref1 = new long?();
+                    CustomerBranchRel_Visitor_Ref1 = long.Parse(CustomerBranchRel_Visitor_Ref);
+                long? FreeExamDtl_Supervisor_Ref1 = null;
                 if (FreeExamDtl_Supervisor_Ref != "0")
-                    FreeExamDtl_Supervisor_Ref1 = new long?(long.Parse(FreeExamDtl_Supervisor_Ref));
-                byte? FreeExamDtl_Referral1 = new byte?();
+                    FreeExamDtl_Supervisor_Ref1 = long.Parse(FreeExamDtl_Supervisor_Ref);
+                byte? FreeExamDtl_Referral1 = null;
                 // Referral is the one filter whose "not set" value is the empty string, not "0",
                 // so "0" is a real referral value that filters. byte.Parse throws on anything
                 // outside 0 to 255 or on text that is not a number. The throw is caught below.
                 if (FreeExamDtl_Referral != "")
-                    FreeExamDtl_Referral1 = new byte?(byte.Parse(FreeExamDtl_Referral));
-                long? CustomerBranchRel_MarketingType_Ref1 = new long?();
+                    FreeExamDtl_Referral1 = byte.Parse(FreeExamDtl_Referral);
+                long? CustomerBranchRel_MarketingType_Ref1 = null;
                 if (CustomerBranchRel_MarketingType_Ref != "0")
-                    CustomerBranchRel_MarketingType_Ref1 = new long?(long.Parse(CustomerBranchRel_MarketingType_Ref));
-                DateTime? FreeExam_DateFrom1 = new DateTime?();
+                    CustomerBranchRel_MarketingType_Ref1 = long.Parse(CustomerBranchRel_MarketingType_Ref);
+                DateTime? FreeExam_DateFrom1 = null;
                 if (FreeExam_DateFrom != "")
-                    FreeExam_DateFrom1 = new DateTime?(GlobalFunctions.ConvertPersianDate(FreeExam_DateFrom));
-                DateTime? FreeExam_DateTo1 = new DateTime?();
+                    FreeExam_DateFrom1 = GlobalFunctions.ConvertPersianDate(FreeExam_DateFrom);
+                DateTime? FreeExam_DateTo1 = null;
                 // The upper bound is set to 23:59:59.996 on the chosen day, so records from any
                 // time on that last day still match. Without it the bound would be midnight and
                 // would leave out the whole final day.
                 if (FreeExam_DateTo != "")
-                    FreeExam_DateTo1 = new DateTime?(GlobalFunctions.ConvertPersianDateTime(FreeExam_DateTo, 23, 59, 59, 996));
-                bool? FreeExamDtl_Assessment1 = new bool?();
+                    FreeExam_DateTo1 = GlobalFunctions.ConvertPersianDateTime(FreeExam_DateTo, 23, 59, 59, 996);
+                bool? FreeExamDtl_Assessment1 = null;
                 // "0" means no assessment filter. Any other value becomes true only when it is
                 // exactly "true". So "True" or "1" filters for false.
                 if (FreeExamDtl_Assessment != "0")
-                    FreeExamDtl_Assessment1 = new bool?(FreeExamDtl_Assessment == "true");
-                DateTime? FreeExamDtl_DateFrom1 = new DateTime?();
+                    FreeExamDtl_Assessment1 = FreeExamDtl_Assessment == "true";
+                DateTime? FreeExamDtl_DateFrom1 = null;
                 if (FreeExamDtl_DateFrom != "")
-                    FreeExamDtl_DateFrom1 = new DateTime?(GlobalFunctions.ConvertPersianDate(FreeExamDtl_DateFrom));
-                DateTime? FreeExamDtl_DateTo1 = new DateTime?();
+                    FreeExamDtl_DateFrom1 = GlobalFunctions.ConvertPersianDate(FreeExamDtl_DateFrom);
+                DateTime? FreeExamDtl_DateTo1 = null;
                 // Same end-of-day rule as the exam date range, applied here to the
                 // registration-date range.
                 if (FreeExamDtl_DateTo != "")
-                    FreeExamDtl_DateTo1 = new DateTime?(GlobalFunctions.ConvertPersianDateTime(FreeExamDtl_DateTo, 23, 59, 59, 996));
+                    FreeExamDtl_DateTo1 = GlobalFunctions.ConvertPersianDateTime(FreeExamDtl_DateTo, 23, 59, 59, 996);
 
                 int pageIndex = PageIndex;
                 // The count query takes the same filter arguments as the page query. Keep the two
                 // argument lists identical, or the page count will not match the rows. With 25
                 // matching rows and a page size of 10, the count comes out as 3 pages, if
                 // GetPageCount rounds up.
-                int pageCount = GlobalFunctions.GetPageCount(FreeExamDetails.SelectAllFreeExamDetailsReportCount(CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, new float?(), new float?()), pageSize);
+                int pageCount = GlobalFunctions.GetPageCount(FreeExamDetails.SelectAllFreeExamDetailsReportCount(CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, null, null), pageSize);
                 // An index past the last page is pulled back to the last page. Do this clamp
                 // before the lower-bound check. With zero results the count is 0, so this sets the
                 // index to 0, and the next check then lifts it to 1.
@@ -140,7 +140,7 @@ namespace Solmedex.Controllers
                     pageIndex = 1;
                 // The two trailing empty float arguments leave those ranges unfiltered. The same
                 // holds in the count and export queries.
-                freeExamDetailsList = FreeExamDetails.SelectAllFreeExamDetailsReport(pageIndex, pageSize, CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, new float?(), new float?());
+                freeExamDetailsList = FreeExamDetails.SelectAllFreeExamDetailsReport(pageIndex, pageSize, CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, null, null);
                 ViewBag.PageCount = pageCount;
                 ViewBag.PageIndex = pageIndex;
             }
@@ -181,55 +181,55 @@ namespace Solmedex.Controllers
                 }
                 // The filter parsing repeats Data's rules exactly. A change to one must be made in
                 // both, or the export will differ from the on-screen report.
-                long? FreeExam_Branch_Ref1 = new long?();
+                long? FreeExam_Branch_Ref1 = null;
                 if (FreeExam_Branch_Ref != "0")
-                    FreeExam_Branch_Ref1 = new long?(long.Parse(FreeExam_Branch_Ref));
-                long? FreeExam_Department_Ref1 = new long?();
+                    FreeExam_Branch_Ref1 = long.Parse(FreeExam_Branch_Ref);
+                long? FreeExam_Department_Ref1 = null;
                 if (FreeExam_Department_Ref != "0")
-                    FreeExam_Department_Ref1 = new long?(long.Parse(FreeExam_Department_Ref));
-                long? FreeExam_Term_Ref1 = new long?();
+                    FreeExam_Department_Ref1 = long.Parse(FreeExam_Department_Ref);
+                long? FreeExam_Term_Ref1 = null;
                 if (FreeExam_Term_Ref != "0")
-                    FreeExam_Term_Ref1 = new long?(long.Parse(FreeExam_Term_Ref));
-                long? FreeExam_Exam_Ref1 = new long?();
+                    FreeExam_Term_Ref1 = long.Parse(FreeExam_Term_Ref);
+                long? FreeExam_Exam_Ref1 = null;
                 if (FreeExam_Exam_Ref != "0")
-                    FreeExam_Exam_Ref1 = new long?(long.Parse(FreeExam_Exam_Ref));
-                long? FreeExamDtl_Customer_Ref1 = new long?();
+                    FreeExam_Exam_Ref1 = long.Parse(FreeExam_Exam_Ref);
+                long? FreeExamDtl_Customer_Ref1 = null;
                 if (FreeExamDtl_Customer_Ref != "0")
-                    FreeExamDtl_Customer_Ref1 = new long?(long.Parse(FreeExamDtl_Customer_Ref));
-                long? CustomerBranchRel_Reagent_Ref1 = new long?();
+                    FreeExamDtl_Customer_Ref1 = long.Parse(FreeExamDtl_Customer_Ref);
+                long? CustomerBranchRel_Reagent_Ref1 = null;
                 if (CustomerBranchRel_Reagent_Ref != "0")
-                    CustomerBranchRel_Reagent_Ref1 = new long?(long.Parse(CustomerBranchRel_Reagent_Ref));
-                long? CustomerBranchRel_Visitor_Ref1 = new long?();
+                    CustomerBranchRel_Reagent_Ref1 = long.Parse(CustomerBranchRel_Reagent_Ref);
+                long? CustomerBranchRel_Visitor_Ref1 = null;
                 if (CustomerBranchRel_Visitor_Ref != "0")
-                    CustomerBranchRel_Visitor_Ref1 = new long?(long.Parse(CustomerBranchRel_Visitor_Ref));
-                long? FreeExamDtl_Supervisor_Ref1 = new long?();
+                    CustomerBranchRel_Visitor_Ref1 = long.Parse(CustomerBranchRel_Visitor_Ref);
+                long? FreeExamDtl_Supervisor_Ref1 = null;
                 if (FreeExamDtl_Supervisor_Ref != "0")
-                    FreeExamDtl_Supervisor_Ref1 = new long?(long.Parse(FreeExamDtl_Supervisor_Ref));
-                byte? FreeExamDtl_Referral1 = new byte?();
+                    FreeExamDtl_Supervisor_Ref1 = long.Parse(FreeExamDtl_Supervisor_Ref);
+                byte? FreeExamDtl_Referral1 = null;
                 if (FreeExamDtl_Referral != "")
-                    FreeExamDtl_Referral1 = new byte?(byte.Parse(FreeExamDtl_Referral));
-                long? CustomerBranchRel_MarketingType_Ref1 = new long?();
+                    FreeExamDtl_Referral1 = byte.Parse(FreeExamDtl_Referral);
+                long? CustomerBranchRel_MarketingType_Ref1 = null;
                 if (CustomerBranchRel_MarketingType_Ref != "0")
-                    CustomerBranchRel_MarketingType_Ref1 = new long?(long.Parse(CustomerBranchRel_MarketingType_Ref));
-                DateTime? FreeExam_DateFrom1 = new DateTime?();
+                    CustomerBranchRel_MarketingType_Ref1 = long.Parse(CustomerBranchRel_MarketingType_Ref);
+                DateTime? FreeExam_DateFrom1 = null;
                 if (FreeExam_DateFrom != "")
-                    FreeExam_DateFrom1 = new DateTime?(GlobalFunctions.ConvertPersianDate(FreeExam_DateFrom));
-                DateTime? FreeExam_DateTo1 = new DateTime?();
+                    FreeExam_DateFrom1 = GlobalFunctions.ConvertPersianDate(FreeExam_DateFrom);
+                DateTime? FreeExam_DateTo1 = null;
                 if (FreeExam_DateTo != "")
-                    FreeExam_DateTo1 = new DateTime?(GlobalFunctions.ConvertPersianDateTime(FreeExam_DateTo, 23, 59, 59, 996));
-                bool? FreeExamDtl_Assessment1 = new bool?();
+                    FreeExam_DateTo1 = GlobalFunctions.ConvertPersianDateTime(FreeExam_DateTo, 23, 59, 59, 996);
+                bool? FreeExamDtl_Assessment1 = null;
                 if (FreeExamDtl_Assessment != "0")
-                    FreeExamDtl_Assessment1 = new bool?(FreeExamDtl_Assessment == "true");
-                DateTime? FreeExamDtl_DateFrom1 = new DateTime?();
+                    FreeExamDtl_Assessment1 = FreeExamDtl_Assessment == "true";
+                DateTime? FreeExamDtl_DateFrom1 = null;
                 if (FreeExamDtl_DateFrom != "")
-                    FreeExamDtl_DateFrom1 = new DateTime?(GlobalFunctions.ConvertPersianDate(FreeExamDtl_DateFrom));
-                DateTime? FreeExamDtl_DateTo1 = new DateTime?();
+                    FreeExamDtl_DateFrom1 = GlobalFunctions.ConvertPersianDate(FreeExamDtl_DateFrom);
+                DateTime? FreeExamDtl_DateTo1 = null;
                 if (FreeExamDtl_DateTo != "")
-                    FreeExamDtl_DateTo1 = new DateTime?(GlobalFunctions.ConvertPersianDateTime(FreeExamDtl_DateTo, 23, 59, 59, 996));
+                    FreeExamDtl_DateTo1 = GlobalFunctions.ConvertPersianDateTime(FreeExamDtl_DateTo, 23, 59, 59, 996);
                
                 // Asking for page 1 with int.MaxValue rows per page pulls every matching row into
                 // one table for the export.
-                System.Data.DataTable table = FreeExamDetails.SelectAllFreeExamDetailsReportDT(1, int.MaxValue, CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, new float?(), new float?());
+                System.Data.DataTable table = FreeExamDetails.SelectAllFreeExamDetailsReportDT(1, int.MaxValue, CompanyID, FreeExam_Branch_Ref1, FreeExam_Department_Ref1, FreeExam_Term_Ref1, FreeExam_Exam_Ref1, FreeExamDtl_Customer_Ref1, CustomerBranchRel_Reagent_Ref1, CustomerBranchRel_Visitor_Ref1, FreeExamDtl_Supervisor_Ref1, FreeExamDtl_Referral1, CustomerBranchRel_MarketingType_Ref1, FreeExam_DateFrom1, FreeExam_DateTo1, FreeExamDtl_Assessment1, FreeExamDtl_DateFrom1, FreeExamDtl_DateTo1, null, null);
                 table.TableName = "FreeExam";
                 // These are added as separate string columns because the Persian dates are text.
                 // They cannot be written into the source date columns.
