@@ -27,9 +27,9 @@ namespace Solmedex.Controllers
                 // comes back for id 0, so every ownership check below fails.
                 long companyId = 0;
                 #region ### استخراج اطلاعات کوکی ###
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cooky = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cooky = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cooky["CompanyID"]))
                         companyId = long.Parse(cooky["CompanyID"]);
@@ -76,9 +76,9 @@ namespace Solmedex.Controllers
             {
                 long companyId = 0;
                 #region ### استخراج اطلاعات کوکی ###
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cooky = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cooky = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cooky["CompanyID"]))
                         companyId = long.Parse(cooky["CompanyID"]);
@@ -150,9 +150,9 @@ namespace Solmedex.Controllers
             {
                 long companyId = 0;
                 #region ### استخراج اطلاعات کوکی ###
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cooky = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cooky = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cooky["CompanyID"]))
                         companyId = long.Parse(cooky["CompanyID"]);
@@ -271,9 +271,9 @@ namespace Solmedex.Controllers
             {
                 long companyId = 0;
                 #region ### استخراج اطلاعات کوکی ###
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cooky = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cooky = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cooky["CompanyID"]))
                         companyId = long.Parse(cooky["CompanyID"]);

@@ -25,9 +25,9 @@ namespace Solmedex.Controllers
                 // any company matches.
                 long companyId = 0;
                 #region ### استخراج اطلاعات کوکی ###
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cooky = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cooky = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cooky["CompanyID"]))
                         companyId = long.Parse(cooky["CompanyID"]);
@@ -74,9 +74,9 @@ namespace Solmedex.Controllers
             {
                 long companyId = 0;
                 #region ### استخراج اطلاعات کوکی ###
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cooky = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cooky = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cooky["CompanyID"]))
                         companyId = long.Parse(cooky["CompanyID"]);
@@ -122,9 +122,9 @@ namespace Solmedex.Controllers
 
                 long companyId = 0;
                 #region ### استخراج اطلاعات کوکی ###
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cooky = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cooky = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cooky["CompanyID"]))
                         companyId = long.Parse(cooky["CompanyID"]);
@@ -168,9 +168,9 @@ namespace Solmedex.Controllers
             {
                 long companyId = 0;
                 #region ### استخراج اطلاعات کوکی ###
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cooky = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cooky = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cooky["CompanyID"]))
                         companyId = long.Parse(cooky["CompanyID"]);

@@ -60,9 +60,9 @@ namespace Solmedex.Controllers
                 // With no cookie or no CompanyID in it, CompanyID stays 0 and is still passed to
                 // the queries.
                 long CompanyID = 0;
-                if (this.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    var authCK = CookieSecurityProvider.Decrypt(this.Request.Cookies["Solmedex"]);
+                    var authCK = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(authCK["CompanyID"]))
                         CompanyID = long.Parse(authCK["CompanyID"]);
                 }
@@ -173,9 +173,9 @@ namespace Solmedex.Controllers
             try
             {
                 long CompanyID = 0;
-                if (this.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    var authCK = CookieSecurityProvider.Decrypt(this.Request.Cookies["Solmedex"]);
+                    var authCK = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(authCK["CompanyID"]))
                         CompanyID = long.Parse(authCK["CompanyID"]);
                 }

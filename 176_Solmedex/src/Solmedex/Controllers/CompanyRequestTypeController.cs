@@ -25,9 +25,9 @@ namespace Solmedex.Controllers
                 // Stays 0 without a valid cookie, and then no record matches.
                 long companyId = 0;
                 #region ### استخراج اطلاعات کوکی ###
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cooky = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cooky = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cooky["CompanyID"]))
                         companyId = long.Parse(cooky["CompanyID"]);
@@ -61,9 +61,9 @@ namespace Solmedex.Controllers
             {
                 long companyId = 0;
                 #region ### استخراج اطلاعات کوکی ###
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cooky = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cooky = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cooky["CompanyID"]))
                         companyId = long.Parse(cooky["CompanyID"]);
@@ -112,9 +112,9 @@ namespace Solmedex.Controllers
             {
                 long companyId = 0;
                 #region ### استخراج اطلاعات کوکی ###
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cooky = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cooky = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
                     if (!string.IsNullOrEmpty(cooky["CompanyID"]))
                         companyId = long.Parse(cooky["CompanyID"]);

@@ -92,7 +92,7 @@ namespace Solmedex.Controllers
                 string _Keyword = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Keyword));
 
                 int _PageIndex = PageIndex;
-                int _PageCount = GlobalFunctions.GetPageCount(UsersInRoles.SelectAllCompanyUsersInRolesCount(Company_ID, "branch", _Keyword, User_ID), this.pageSize);
+                int _PageCount = GlobalFunctions.GetPageCount(UsersInRoles.SelectAllCompanyUsersInRolesCount(Company_ID, "branch", _Keyword, User_ID), pageSize);
                 if (_PageIndex > _PageCount)
                 {
                     _PageIndex = _PageCount;
@@ -102,7 +102,7 @@ namespace Solmedex.Controllers
                     _PageIndex = 1;
                 }
 
-                _list = UsersInRoles.SelectAllCompanyUsersInRoles(_PageIndex, this.pageSize, Company_ID, "branch", _Keyword, User_ID);
+                _list = UsersInRoles.SelectAllCompanyUsersInRoles(_PageIndex, pageSize, Company_ID, "branch", _Keyword, User_ID);
 
 
                 ViewBag.PageCount = _PageCount;
@@ -575,7 +575,7 @@ namespace Solmedex.Controllers
                 string _Keyword = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Keyword));
 
                 int _PageIndex = PageIndex;
-                int _PageCount = GlobalFunctions.GetPageCount(UsersInRoles.SelectAllCompanyUsersInRolesCount(Company_ID, "branch", _Keyword, _IsApproved: true), this.pageSize);
+                int _PageCount = GlobalFunctions.GetPageCount(UsersInRoles.SelectAllCompanyUsersInRolesCount(Company_ID, "branch", _Keyword, _IsApproved: true), pageSize);
                 if (_PageIndex > _PageCount)
                 {
                     _PageIndex = _PageCount;
@@ -585,7 +585,7 @@ namespace Solmedex.Controllers
                     _PageIndex = 1;
                 }
 
-                _list = UsersInRoles.SelectAllCompanyUsersInRoles(_PageIndex, this.pageSize, Company_ID, "branch", _Keyword, _IsApproved: true);
+                _list = UsersInRoles.SelectAllCompanyUsersInRoles(_PageIndex, pageSize, Company_ID, "branch", _Keyword, _IsApproved: true);
 
 
                 ViewBag.PageCount = _PageCount;
