@@ -67,7 +67,7 @@ namespace Solmedex.Controllers
                 }
                 int _pageIndex = PageIndex;
                 int pageCount = GlobalFunctions.GetPageCount(QuameTia.Acc_Document.SelectAllAcc_DocumentCount(CompanyID, YearID, null, Keyword), pageSize);
-                if (_pageIndex > pageCount) { _pageIndex = (int)pageCount; }
+                if (_pageIndex > pageCount) { _pageIndex = pageCount; }
                 if (_pageIndex <= 0) { _pageIndex = 1; }
 
                 documentList = QuameTia.Acc_Document.SelectAllAcc_Document(_pageIndex, pageSize, CompanyID, YearID, null, Keyword);
@@ -448,7 +448,7 @@ namespace Solmedex.Controllers
             {
                 int _pageIndex = PageIndex;
                 int pageCount = GlobalFunctions.GetPageCount(QuameTia.Acc_DocumentDtl.SelectAllAcc_DocumentDtlCount(ID), pageSize);
-                if (_pageIndex > pageCount) { _pageIndex = (int)pageCount; }
+                if (_pageIndex > pageCount) { _pageIndex = pageCount; }
                 if (_pageIndex <= 0) { _pageIndex = 1; }
 
                 documentDtlList = QuameTia.Acc_DocumentDtl.SelectAllAcc_DocumentDtl(_pageIndex, pageSize , ID);

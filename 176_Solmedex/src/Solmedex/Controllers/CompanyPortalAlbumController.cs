@@ -89,7 +89,7 @@ namespace Solmedex.Controllers
                     }
                 }
 
-                int count = (int)Por_Album.SelectAllPor_AlbumCount(ParentCompany, null, null);
+                int count = Por_Album.SelectAllPor_AlbumCount(ParentCompany, null, null);
                 if (count == 0 || !Por_Album.SelectAllPor_Album(1, count, ParentCompany, null, null).Any(x => x.Album_ID == ID))
                 {
                     throw new Exception("دسترسی مجاز نیست.");

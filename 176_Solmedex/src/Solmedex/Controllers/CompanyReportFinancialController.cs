@@ -86,9 +86,9 @@ namespace Solmedex.Controllers
                 {
                     //Get Cookie
                     HttpCookie Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!String.IsNullOrEmpty((string)Cookie["CompanyID"]))
+                    if (!String.IsNullOrEmpty(Cookie["CompanyID"]))
                     {
-                        CompanyID = long.Parse((string)Cookie["CompanyID"]);
+                        CompanyID = long.Parse(Cookie["CompanyID"]);
                     }
                 }
 
@@ -373,9 +373,9 @@ namespace Solmedex.Controllers
                 {
                     //Get Cookie
                     HttpCookie Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!String.IsNullOrEmpty((string)Cookie["CompanyID"]))
+                    if (!String.IsNullOrEmpty(Cookie["CompanyID"]))
                     {
-                        CompanyID = long.Parse((string)Cookie["CompanyID"]);
+                        CompanyID = long.Parse(Cookie["CompanyID"]);
                     }
                 }
 
@@ -413,9 +413,9 @@ namespace Solmedex.Controllers
                 {
                     //Get Cookie
                     HttpCookie Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!String.IsNullOrEmpty((string)Cookie["CompanyID"]))
+                    if (!String.IsNullOrEmpty(Cookie["CompanyID"]))
                     {
-                        CompanyID = long.Parse((string)Cookie["CompanyID"]);
+                        CompanyID = long.Parse(Cookie["CompanyID"]);
                     }
                 }
 
