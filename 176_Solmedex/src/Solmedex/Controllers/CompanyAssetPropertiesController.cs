@@ -29,7 +29,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception Ex)
             {
-                TempData["Error"] = Ex.Message.ToString();
+                TempData["Error"] = Ex.Message;
             }
 
             return View("~/Views/CompanyAsset/Properties.cshtml", ResultList);
@@ -53,7 +53,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception Ex)
             {
-                TempData["Error"] = Ex.Message.ToString();
+                TempData["Error"] = Ex.Message;
 
             }
 
@@ -96,7 +96,7 @@ namespace Solmedex.Controllers
             }
             catch (Exception Ex)
             {
-                TempData["Error"] = Ex.Message.ToString();
+                TempData["Error"] = Ex.Message;
 
             }
 
