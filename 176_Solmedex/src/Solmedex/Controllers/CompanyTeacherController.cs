@@ -378,8 +378,8 @@ namespace Solmedex.Controllers
             Pub_Company company = Pub_Company.SelectPub_Company(companyId);
             MemoryStream stream1 = new MemoryStream(Encoding.UTF8.GetBytes(PhoneList));
             DataContractJsonSerializer ser1 = new DataContractJsonSerializer(typeof(List<CustomerPhone>));
-            var obj1 = ser1.ReadObject(stream1) as List<CustomerPhone>;
-            foreach (var item1 in obj1)
+            var lstCustomerPhone = ser1.ReadObject(stream1) as List<CustomerPhone>;
+            foreach (var item1 in lstCustomerPhone)
             {
                 CustomerPhone tmp = item1;
                 tmp.CustomerPhoneRel_Customer_Ref = customerId;
@@ -401,8 +401,8 @@ namespace Solmedex.Controllers
             //History
             stream1 = new MemoryStream(Encoding.UTF8.GetBytes(HistoryList));
             ser1 = new DataContractJsonSerializer(typeof(List<Pub_EducationHistory>));
-            var obj11 = ser1.ReadObject(stream1) as List<Pub_EducationHistory>;
-            foreach (var item1 in obj11)
+            var lstEducationHistory = ser1.ReadObject(stream1) as List<Pub_EducationHistory>;
+            foreach (var item1 in lstEducationHistory)
             {
                 Pub_EducationHistory tmp = item1;
                 tmp.EducationHistory_Customer_Ref = customerId;
@@ -427,8 +427,8 @@ namespace Solmedex.Controllers
                 Directory.CreateDirectory(Server.MapPath(path));
             stream1 = new MemoryStream(Encoding.UTF8.GetBytes(AttachmentList));
             ser1 = new DataContractJsonSerializer(typeof(List<CustomerAttachment>));
-            var obj2 = ser1.ReadObject(stream1) as List<CustomerAttachment>;
-            foreach (var item1 in obj2)
+            var lstCustomerAttachment = ser1.ReadObject(stream1) as List<CustomerAttachment>;
+            foreach (var item1 in lstCustomerAttachment)
             {
                 if (item1.isNew)
                 {
@@ -481,8 +481,8 @@ namespace Solmedex.Controllers
             //Grade
             stream1 = new MemoryStream(Encoding.UTF8.GetBytes(GradeList));
             ser1 = new DataContractJsonSerializer(typeof(List<CustomerGrade>));
-            var obj3 = ser1.ReadObject(stream1) as List<CustomerGrade>;
-            foreach (var item1 in obj3)
+            var lstCustomerGrade = ser1.ReadObject(stream1) as List<CustomerGrade>;
+            foreach (var item1 in lstCustomerGrade)
             {
                 CustomerGrade tmp = item1;
                 tmp.CustomerGradeRel_Teacher_Ref = customerId;
@@ -910,8 +910,8 @@ namespace Solmedex.Controllers
                 //org level
                 MemoryStream stream1 = new MemoryStream(Encoding.UTF8.GetBytes(OrgLevelList));
                 DataContractJsonSerializer ser1 = new DataContractJsonSerializer(typeof(List<Pub_CustomerOrgLevelRel>));
-                var obj1 = ser1.ReadObject(stream1) as List<Pub_CustomerOrgLevelRel>;
-                foreach (var item1 in obj1)
+                var lstCustomerOrgLevelRel = ser1.ReadObject(stream1) as List<Pub_CustomerOrgLevelRel>;
+                foreach (var item1 in lstCustomerOrgLevelRel)
                 {
                     Pub_CustomerOrgLevelRel tmp1 = item1;
                     tmp1.CustomerOrgLevelRel_Branch_Ref = long.Parse(CustomerBranchRel_Branch_Ref);
