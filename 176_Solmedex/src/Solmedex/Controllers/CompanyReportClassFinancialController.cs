@@ -57,82 +57,82 @@ namespace Solmedex.Controllers
                 // Every filter arrives as a string where "0" means "no filter" and becomes null;
                 // any other value must parse as a long, or long.Parse throws and the catch below
                 // turns it into an error message with an empty list.
-                long? cls1 = null;
+                long? Class_Branch_Reff = null;
                 if (Class_Branch_Ref != "0")
                 {
-                    cls1 = long.Parse(Class_Branch_Ref);
+                    Class_Branch_Reff = long.Parse(Class_Branch_Ref);
                 }
-                long? cls2 = null;
+                long? Class_Department_Reff = null;
                 if (Class_Department_Ref != "0")
                 {
-                    cls2 = long.Parse(Class_Department_Ref);
+                    Class_Department_Reff = long.Parse(Class_Department_Ref);
                 }
-                long? cls3 = null;
+                long? Class_Term_Reff = null;
                 if (Class_Term_Ref != "0")
                 {
-                    cls3 = long.Parse(Class_Term_Ref);
+                    Class_Term_Reff = long.Parse(Class_Term_Ref);
                 }
-                long? cls4 = null;
+                long? Course_CourseGroup_Reff = null;
                 if (Course_CourseGroup_Ref != "0")
                 {
-                    cls4 = long.Parse(Course_CourseGroup_Ref);
+                    Course_CourseGroup_Reff = long.Parse(Course_CourseGroup_Ref);
                 }
-                long? cls5 = null;
+                long? Class_Course_Reff = null;
                 if (Class_Course_Ref != "0")
                 {
-                    cls5 = long.Parse(Class_Course_Ref);
+                    Class_Course_Reff = long.Parse(Class_Course_Ref);
                 }
-                long? cls6 = null;
+                long? Class_ClassType_Reff = null;
                 if (Class_ClassType_Ref != "0")
                 {
-                    cls6 = long.Parse(Class_ClassType_Ref);
+                    Class_ClassType_Reff = long.Parse(Class_ClassType_Ref);
                 }
-                long? res1 = null;
+                long? Registration_Class_Reff = null;
                 if (Registration_Class_Ref != "0")
                 {
-                    res1 = long.Parse(Registration_Class_Ref);
+                    Registration_Class_Reff = long.Parse(Registration_Class_Ref);
                 }
-                long? res2 = null;
+                long? Registration_Student_Reff = null;
                 if (Registration_Student_Ref != "0")
                 {
-                    res2 = long.Parse(Registration_Student_Ref);
+                    Registration_Student_Reff = long.Parse(Registration_Student_Ref);
                 }
-                long? res3 = null;
+                long? Class_Teacher_Reff = null;
                 if (Class_Teacher_Ref != "0")
                 {
-                    res3 = long.Parse(Class_Teacher_Ref);
+                    Class_Teacher_Reff = long.Parse(Class_Teacher_Ref);
                 }
-                bool? res4 = null;
+                bool? Class_Closedd = null;
                 if (Class_Closed != "0")
                 {
                     // Only the exact lowercase "true" gives true; "True", "1" or any other non-"0"
                     // value filters for false.
-                    res4 = Class_Closed == "true" ? true : false;
+                    Class_Closedd = Class_Closed == "true" ? true : false;
                 }
-                bool? res5 = null;
+                bool? Class_Suspendd = null;
                 if (Class_Suspend != "0")
                 {
-                    res5 = Class_Suspend == "true" ? true : false;
+                    Class_Suspendd = Class_Suspend == "true" ? true : false;
                 }
-                DateTime? res6 = null;
+                DateTime? Class_BeginDatee = null;
                 if (Class_BeginDate != "")
                 {
                     // The begin date takes the converter's default time of day, while the end date
                     // is pushed to 23:59:59.996 so the whole last day is inside the range. An
                     // empty string means no bound; whitespace is not treated as empty.
-                    res6 = GlobalFunctions.ConvertPersianDate(Class_BeginDate);
+                    Class_BeginDatee = GlobalFunctions.ConvertPersianDate(Class_BeginDate);
                 }
-                DateTime? res7 = null;
+                DateTime? Class_EndDatee = null;
                 if (Class_EndDate != "")
                 {
-                    res7 = GlobalFunctions.ConvertPersianDateTime(Class_EndDate, 23, 59, 59, 996);
+                    Class_EndDatee = GlobalFunctions.ConvertPersianDateTime(Class_EndDate, 23, 59, 59, 996);
                 }
 
                 int CurPageIndex = PageIndex;
                 // The count query takes the same filters as the page query, so PageCount matches
                 // the rows that SelectAllClassFinancialReport can return. For example, 23 rows at
                 // 10 per page should give 3 pages if GetPageCount rounds up.
-                int PageCount = GlobalFunctions.GetPageCount(ClassFinancial.SelectAllClassFinancialReportCount(CompanyRef, cls1, cls2, cls3, cls4, cls5, cls6, res1, res2, res3, res4, res5, res6, res7), pageSize);
+                int PageCount = GlobalFunctions.GetPageCount(ClassFinancial.SelectAllClassFinancialReportCount(CompanyRef, Class_Branch_Reff, Class_Department_Reff, Class_Term_Reff, Course_CourseGroup_Reff, Class_Course_Reff, Class_ClassType_Reff, Registration_Class_Reff, Registration_Student_Reff, Class_Teacher_Reff, Class_Closedd, Class_Suspendd, Class_BeginDatee, Class_EndDatee), pageSize);
                 // A PageIndex past the end is pulled back to the last page. When there are no
                 // rows, PageCount can be 0; that makes the index 0 here, and the next check lifts
                 // it to 1.
@@ -146,7 +146,7 @@ namespace Solmedex.Controllers
                 {
                     CurPageIndex = 1;
                 }
-                lstClassFinancial = ClassFinancial.SelectAllClassFinancialReport(CurPageIndex, pageSize, CompanyRef, cls1, cls2, cls3, cls4, cls5, cls6, res1, res2, res3, res4, res5, res6, res7);
+                lstClassFinancial = ClassFinancial.SelectAllClassFinancialReport(CurPageIndex, pageSize, CompanyRef, Class_Branch_Reff, Class_Department_Reff, Class_Term_Reff, Course_CourseGroup_Reff, Class_Course_Reff, Class_ClassType_Reff, Registration_Class_Reff, Registration_Student_Reff, Class_Teacher_Reff, Class_Closedd, Class_Suspendd, Class_BeginDatee, Class_EndDatee);
                 ViewBag.PageCount = PageCount;
                 ViewBag.PageIndex = CurPageIndex;
 
@@ -183,75 +183,75 @@ namespace Solmedex.Controllers
                         CompanyRef = long.Parse(cookie["CompanyID"]);
                     }
                 }
-                long? cls1 = null;
+                long? Class_Branch_Reff = null;
                 if (Class_Branch_Ref != "0")
                 {
-                    cls1 = long.Parse(Class_Branch_Ref);
+                    Class_Branch_Reff = long.Parse(Class_Branch_Ref);
                 }
-                long? cls2 = null;
+                long? Class_Department_Reff = null;
                 if (Class_Department_Ref != "0")
                 {
-                    cls2 = long.Parse(Class_Department_Ref);
+                    Class_Department_Reff = long.Parse(Class_Department_Ref);
                 }
-                long? cls3 = null;
+                long? Class_Term_Reff = null;
                 if (Class_Term_Ref != "0")
                 {
-                    cls3 = long.Parse(Class_Term_Ref);
+                    Class_Term_Reff = long.Parse(Class_Term_Ref);
                 }
-                long? cls4 = null;
+                long? Course_CourseGroup_Reff = null;
                 if (Course_CourseGroup_Ref != "0")
                 {
-                    cls4 = long.Parse(Course_CourseGroup_Ref);
+                    Course_CourseGroup_Reff = long.Parse(Course_CourseGroup_Ref);
                 }
-                long? cls5 = null;
+                long? Class_Course_Reff = null;
                 if (Class_Course_Ref != "0")
                 {
-                    cls5 = long.Parse(Class_Course_Ref);
+                    Class_Course_Reff = long.Parse(Class_Course_Ref);
                 }
-                long? cls6 = null;
+                long? Class_ClassType_Reff = null;
                 if (Class_ClassType_Ref != "0")
                 {
-                    cls6 = long.Parse(Class_ClassType_Ref);
+                    Class_ClassType_Reff = long.Parse(Class_ClassType_Ref);
                 }
-                long? res1 = null;
+                long? Registration_Class_Reff = null;
                 if (Registration_Class_Ref != "0")
                 {
-                    res1 = long.Parse(Registration_Class_Ref);
+                    Registration_Class_Reff = long.Parse(Registration_Class_Ref);
                 }
-                long? res2 = null;
+                long? Registration_Student_Reff = null;
                 if (Registration_Student_Ref != "0")
                 {
-                    res2 = long.Parse(Registration_Student_Ref);
+                    Registration_Student_Reff = long.Parse(Registration_Student_Ref);
                 }
-                long? res3 = null;
+                long? Class_Teacher_Reff = null;
                 if (Class_Teacher_Ref != "0")
                 {
-                    res3 = long.Parse(Class_Teacher_Ref);
+                    Class_Teacher_Reff = long.Parse(Class_Teacher_Ref);
                 }
-                bool? res4 = null;
+                bool? Class_Closedd = null;
                 if (Class_Closed != "0")
                 {
-                    res4 = Class_Closed == "true" ? true : false;
+                    Class_Closedd = Class_Closed == "true" ? true : false;
                 }
-                bool? res5 = null;
+                bool? Class_Suspendd = null;
                 if (Class_Suspend != "0")
                 {
-                    res5 = Class_Suspend == "true" ? true : false;
+                    Class_Suspendd = Class_Suspend == "true" ? true : false;
                 }
-                DateTime? res6 = null;
+                DateTime? Class_BeginDatee = null;
                 if (Class_BeginDate != "")
                 {
-                    res6 = GlobalFunctions.ConvertPersianDate(Class_BeginDate);
+                    Class_BeginDatee = GlobalFunctions.ConvertPersianDate(Class_BeginDate);
                 }
-                DateTime? res7 = null;
+                DateTime? Class_EndDatee = null;
                 if (Class_EndDate != "")
                 {
-                    res7 = GlobalFunctions.ConvertPersianDateTime(Class_EndDate, 23, 59, 59, 996);
+                    Class_EndDatee = GlobalFunctions.ConvertPersianDateTime(Class_EndDate, 23, 59, 59, 996);
                 }
 
                 // Page 1 with int.MaxValue as the page size asks for all matching rows in one
                 // table, with the same filter parsing as Data.
-                DataTable dt = ClassFinancial.SelectAllClassFinancialReportDT(1, int.MaxValue, CompanyRef, cls1, cls2, cls3, cls4, cls5, cls6, res1, res2, res3, res4, res5, res6, res7);
+                DataTable dt = ClassFinancial.SelectAllClassFinancialReportDT(1, int.MaxValue, CompanyRef, Class_Branch_Reff, Class_Department_Reff, Class_Term_Reff, Course_CourseGroup_Reff, Class_Course_Reff, Class_ClassType_Reff, Registration_Class_Reff, Registration_Student_Reff, Class_Teacher_Reff, Class_Closedd, Class_Suspendd, Class_BeginDatee, Class_EndDatee);
                 dt.TableName = "Classes";
 
                 // The dates and payment type are added as separate string columns holding the
