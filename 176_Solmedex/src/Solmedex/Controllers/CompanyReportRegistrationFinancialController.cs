@@ -245,31 +245,31 @@ namespace Solmedex.Controllers
 
                 var paymentTypes = Pub_PaymentType.SelectAllPub_PaymentType(CompanyID, false);
 
-                var views = new System.Collections.Specialized.NameValueCollection();
-                views.Add("Branch_Name", "شعبه");
-                views.Add("Student_FName", "نام");
-                views.Add("Student_LName", "نام خانوادگی");
-                views.Add("Registration_Class_Ref", "کد");
-                views.Add("Course_Name", "دوره");
-                views.Add("Class_Property", "شناسه");
-                views.Add("Class_Title", "عنوان");
-                views.Add("Registration_Salary", "شهریه");
-                views.Add("Registration_Stuff", "اقلام");
-                views.Add("Registration_Discount", "تخفیف");
-                views.Add("ForceTax", "تکلیفی");
-                views.Add("Tax", "مالیات");
-                views.Add("Registration_FinalSalary", "قابل پرداخت");
-                views.Add("Registration_Remain", "مانده");
-                views.Add("Registration_Return", "عودتی");
-                views.Add("DetailedPrice", "اعتباری");
+                var columnMappings = new System.Collections.Specialized.NameValueCollection();
+                columnMappings.Add("Branch_Name", "شعبه");
+                columnMappings.Add("Student_FName", "نام");
+                columnMappings.Add("Student_LName", "نام خانوادگی");
+                columnMappings.Add("Registration_Class_Ref", "کد");
+                columnMappings.Add("Course_Name", "دوره");
+                columnMappings.Add("Class_Property", "شناسه");
+                columnMappings.Add("Class_Title", "عنوان");
+                columnMappings.Add("Registration_Salary", "شهریه");
+                columnMappings.Add("Registration_Stuff", "اقلام");
+                columnMappings.Add("Registration_Discount", "تخفیف");
+                columnMappings.Add("ForceTax", "تکلیفی");
+                columnMappings.Add("Tax", "مالیات");
+                columnMappings.Add("Registration_FinalSalary", "قابل پرداخت");
+                columnMappings.Add("Registration_Remain", "مانده");
+                columnMappings.Add("Registration_Return", "عودتی");
+                columnMappings.Add("DetailedPrice", "اعتباری");
                 foreach (var paymentType in paymentTypes)
                 {
                     // Each payment type's name is used both as the column name and as its header.
                     // Two types with the same name, or one matching an existing column such as
-                    // "DetailedPrice", make Columns.Add or views.Add collide and the export falls
+                    // "DetailedPrice", make Columns.Add or columnMappings.Add collide and the export falls
                     // into the catch.
                     dtDataTable.Columns.Add(paymentType.PaymentType_Name, typeof(decimal));
-                    views.Add(paymentType.PaymentType_Name, paymentType.PaymentType_Name);
+                    columnMappings.Add(paymentType.PaymentType_Name, paymentType.PaymentType_Name);
                     foreach (var regId in resultListRegists)
                     {
                         // A registration with no row for this payment type gets 0 in that column,
@@ -292,9 +292,9 @@ namespace Solmedex.Controllers
                     }
                 }
 
-                // Only columns listed in views are given the Persian headers; the mapping order
+                // Only columns listed in columnMappings are given the Persian headers; the mapping order
                 // follows the Add calls above.
-                ms = DataTableToExcel.Convert(dtDataTable, views);
+                ms = DataTableToExcel.Convert(dtDataTable, columnMappings);
             }
             catch (Exception ex)
             {

@@ -313,23 +313,23 @@ namespace Solmedex.Controllers
                 }
 
                 //تبدیل به NameValueCollection
-                System.Collections.Specialized.NameValueCollection dr1 = new System.Collections.Specialized.NameValueCollection();
+                System.Collections.Specialized.NameValueCollection columnMappings = new System.Collections.Specialized.NameValueCollection();
                 // Keys are the DataTable column names and values are the Persian headers; a key
                 // with no matching column name gets no data.
-                dr1.Add("Branch_Name", "شعبه");
-                dr1.Add("Customer_FName", "نام");
-                dr1.Add("Customer_LName", "نام خانوادگی");
-                dr1.Add("Customer_NCode", "کد ملی");
-                dr1.Add("Course_Name", "دوره");
-                dr1.Add("Date", "تاریخ");
-                dr1.Add("WaitingList_Salary", "شهریه");
-                dr1.Add("WaitingList_Discount", "تخفیف");
-                dr1.Add("WaitingList_Stuff", "اقلام");
-                dr1.Add("WaitingList_FinalSalary", "قابل پرداخت");
-                dr1.Add("WaitingList_Remain", "مانده");
-                dr1.Add("Term_Name", "ترم");
-                dr1.Add("WaitingList_Description", "شرح");
-                ms = DataTableToExcel.Convert(dt, dr1);
+                columnMappings.Add("Branch_Name", "شعبه");
+                columnMappings.Add("Customer_FName", "نام");
+                columnMappings.Add("Customer_LName", "نام خانوادگی");
+                columnMappings.Add("Customer_NCode", "کد ملی");
+                columnMappings.Add("Course_Name", "دوره");
+                columnMappings.Add("Date", "تاریخ");
+                columnMappings.Add("WaitingList_Salary", "شهریه");
+                columnMappings.Add("WaitingList_Discount", "تخفیف");
+                columnMappings.Add("WaitingList_Stuff", "اقلام");
+                columnMappings.Add("WaitingList_FinalSalary", "قابل پرداخت");
+                columnMappings.Add("WaitingList_Remain", "مانده");
+                columnMappings.Add("Term_Name", "ترم");
+                columnMappings.Add("WaitingList_Description", "شرح");
+                ms = DataTableToExcel.Convert(dt, columnMappings);
             }
             catch (Exception ex)
             {
