@@ -76,7 +76,7 @@ namespace Solmedex.Controllers
                         if (NewDocType == "Group")
                         {
                             objAcc_Document.Document_Des = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
-                            objAcc_Document.Document_Type = 0;
+                            objAcc_Document.Document_Type = (int)Acc_Document.TypeEnum.Temporary;
                             objAcc_Document.Document_Date = Document_DateD;
                             objAcc_Document.Document_Company_Ref = CompanyID;
                             objAcc_Document.Document_Branch_Ref = null;
@@ -130,7 +130,7 @@ namespace Solmedex.Controllers
                                 if (RegisterType == "New" && NewDocType != "Group")
                                 {
                                     objAcc_Document.Document_Des = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
-                                    objAcc_Document.Document_Type = 0;
+                                    objAcc_Document.Document_Type = (int)Acc_Document.TypeEnum.Temporary;
                                     objAcc_Document.Document_Date = Document_DateD;
                                     objAcc_Document.Document_Company_Ref = CompanyID;
                                     objAcc_Document.Document_Branch_Ref = null;

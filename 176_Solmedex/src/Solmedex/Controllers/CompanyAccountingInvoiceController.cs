@@ -71,7 +71,7 @@ namespace Solmedex.Controllers
                         if (NewDocType == "Group")
                         {
                             doc.Document_Des = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
-                            doc.Document_Type = 0;
+                            doc.Document_Type = (int)Acc_Document.TypeEnum.Temporary;
                             doc.Document_Date = dt;
                             doc.Document_Company_Ref = company_id;
                             doc.Document_Branch_Ref = null;
@@ -141,7 +141,7 @@ namespace Solmedex.Controllers
                                     if (RegisterType == "New" && NewDocType != "Group")
                                     {
                                         doc.Document_Des = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
-                                        doc.Document_Type = 0;
+                                        doc.Document_Type = (int)Acc_Document.TypeEnum.Temporary;
                                         doc.Document_Date = dt;
                                         doc.Document_Company_Ref = company_id;
                                         doc.Document_Branch_Ref = null;
@@ -252,7 +252,7 @@ namespace Solmedex.Controllers
                                         if (RegisterType == "New" && NewDocType != "Group")
                                         {
                                             doc.Document_Des = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
-                                            doc.Document_Type = 0;
+                                            doc.Document_Type = (int)Acc_Document.TypeEnum.Temporary;
                                             doc.Document_Date = dt;
                                             doc.Document_Company_Ref = company_id;
                                             doc.Document_Branch_Ref = null;

@@ -95,7 +95,7 @@ namespace Solmedex.Controllers
                         {
                             #region سند
                             Document.Document_Des = QuameTia.GlobalFunctions.ArabicToPersian(QuameTia.GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
-                            Document.Document_Type = 0;
+                            Document.Document_Type = (int)Acc_Document.TypeEnum.Temporary;
                             Document.Document_Date = DocDate;
                             Document.Document_Company_Ref = Company_ID;
                             Document.Document_Branch_Ref = null;
@@ -331,7 +331,7 @@ namespace Solmedex.Controllers
                                         {
                                             #region سند
                                             Document.Document_Des = QuameTia.GlobalFunctions.ArabicToPersian(QuameTia.GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
-                                            Document.Document_Type = 0;
+                                            Document.Document_Type = (int)Acc_Document.TypeEnum.Temporary;
                                             Document.Document_Date = DocDate;
                                             Document.Document_Company_Ref = Company_ID;
                                             Document.Document_Branch_Ref = null;
