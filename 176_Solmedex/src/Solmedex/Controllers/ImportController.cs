@@ -38,7 +38,7 @@ namespace Solmedex.Controllers
                         branchID = Int64.Parse(cookie["BranchID"]);
                 }
                 Int64 customerGroupStudent = Pub_CustomerGroup.SelectAllPub_CustomerGroup(companyID, branchID, null).Where(x => x.CustomerGroup_Kind == 1).FirstOrDefault().CustomerGroup_ID;
-                var code = Pub_CustomerBranchRel.SelectCustomerMaxCode(branchID, 1);
+                var code = Pub_CustomerBranchRel.SelectCustomerMaxCode(branchID, Pub_CustomerBranchRel.Student);
                 if (string.IsNullOrEmpty(code)) code = "1";
                 conn.Open();
                 SqlDataReader dataReader = sqlcmd.ExecuteReader();
@@ -191,7 +191,7 @@ namespace Solmedex.Controllers
                     objCusb.CustomerBranchRel_CustomerGroup_Ref = customerGroupStudent;
                     objCusb.CustomerBranchRel_Customer_Ref = objCus.Customer_ID;
                     objCusb.CustomerBranchRel_Branch_Ref = branchID;
-                    objCusb.CustomerBranchRel_Kind = 1;
+                    objCusb.CustomerBranchRel_Kind = Pub_CustomerBranchRel.Student;
                     objCusb.CustomerBranchRel_Code = code;
                     objCusb.CustomerBranchRel_AccCode = 0L;
                     objCusb.CustomerBranchRel_Reagent_Ref = null;
