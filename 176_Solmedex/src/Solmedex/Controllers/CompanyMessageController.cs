@@ -263,7 +263,7 @@ namespace Solmedex.Controllers
                         Pub_MessageUser MessageUser = new Pub_MessageUser();
                         MessageUser.MessageUser_Branch_Ref = null;
                         MessageUser.MessageUser_Company_Ref = CompanyID;
-                        MessageUser.MessageUser_Folder = 1;
+                        MessageUser.MessageUser_Folder = (byte)Folders.Inbox;
                         MessageUser.MessageUser_IsRead = false;
                         MessageUser.MessageUser_Message_Ref = Message.Message_ID;
                         MessageUser.MessageUser_UserID = Guid.Parse(r);
