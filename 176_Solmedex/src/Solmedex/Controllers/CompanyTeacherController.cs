@@ -826,7 +826,7 @@ namespace Solmedex.Controllers
                     Pub_CustomerBranchRel tmp = Pub_CustomerBranchRel.SelectPub_CustomerBranchRel(ID);
 
                     Pub_CustomerBranchRel.DeletePub_CustomerBranchRel(ID);
-                    if (Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(tmp.CustomerBranchRel_Customer_Ref).Where(x => x.CustomerBranchRel_Kind == 2).Count() == 0)
+                    if (Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(tmp.CustomerBranchRel_Customer_Ref).Where(x => x.CustomerBranchRel_Kind == (byte)CustomerBranchRelationKind.Teacher).Count() == 0)
                     {
                         Pub_Customer cust = Pub_Customer.SelectPub_Customer(string.Empty, null, tmp.CustomerBranchRel_Customer_Ref, null);
                         if (System.Web.Security.Roles.IsUserInRole(cust.Customer_NCode, "Teacher"))

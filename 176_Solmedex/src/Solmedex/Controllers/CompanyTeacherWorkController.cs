@@ -33,7 +33,7 @@ namespace Solmedex.Controllers
                     }
                 }
                 var totalCount = 0;
-                result = BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref totalCount, companyId, CustomerBranchRel_Kind: "2", OrgLevel_Type: 3).GroupBy(x => x.Customer_ID).Select(y => y.First()).ToList();
+                result = BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref totalCount, companyId, CustomerBranchRel_Kind: "2", OrgLevel_Type: (byte)OrgLevelTypeEnum.Teacher).GroupBy(x => x.Customer_ID).Select(y => y.First()).ToList();
                 var branch = Pub_Branch.SelectPub_Branch(Pub_Branch.SelectPub_BranchDefault(companyId).Branch_ID);
                 var startDay = branch.Branch_PersonelPaymentStartDay;
                 var startDate = DateTime.Now.Day < startDay ? DateTime.Now.AddMonths(-1) : DateTime.Now;
@@ -176,7 +176,7 @@ namespace Solmedex.Controllers
                 var personelPremiumDtl_Date = GlobalFunctions.ConvertPersianDate(PersonelPremiumDtl_Date);
                 var branchId = Pub_Branch.SelectPub_BranchDefault(companyId).Branch_ID;
                 var totalCount = 0;
-                foreach (var customer in BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref totalCount, companyId, branchId, CustomerBranchRel_Kind: "2", OrgLevel_Type: 3).GroupBy(x => x.Customer_ID).Select(y => y.First()))
+                foreach (var customer in BranchCustomer.SelectAllBranchCustomer(1, int.MaxValue, ref totalCount, companyId, branchId, CustomerBranchRel_Kind: "2", OrgLevel_Type: (byte)OrgLevelTypeEnum.Teacher).GroupBy(x => x.Customer_ID).Select(y => y.First()))
                 {
                     var count = ClassSessionsReport.SelectAllClassSessionsReportCount(
                         Branch_Company_Ref: companyId,
