@@ -188,10 +188,10 @@ namespace Solmedex.Controllers
                         ClassSessions_DateTo: classSessions_EndDate);
                     if (count > 0)
                     {
-                        var id1 = CreatePersonelPremiumDtl(companyId, branchId, 11, PersonelPremium_Name, customer.Customer_ID, personelPremiumDtl_Date, 0, 0, 0);
-                        var id2 = CreatePersonelPremiumDtl(companyId, branchId, 29, PersonelPremium_Name, customer.Customer_ID, personelPremiumDtl_Date, 0, 0, 0);
-                        var id3 = CreatePersonelPremiumDtl(companyId, branchId, 30, PersonelPremium_Name, customer.Customer_ID, personelPremiumDtl_Date, 0, 0, 0);
-                        Pay_TeacherWork.CalculateTeacherWork(id1, id2, id3, companyId, customer.Customer_ID, null, class_Department_Ref, class_Term_Ref, classSessions_BeginDate, classSessions_EndDate);
+                        var workPersonelPremiumDtlId = CreatePersonelPremiumDtl(companyId, branchId, 11, PersonelPremium_Name, customer.Customer_ID, personelPremiumDtl_Date, 0, 0, 0);
+                        var countPersonelPremiumDtlId = CreatePersonelPremiumDtl(companyId, branchId, 29, PersonelPremium_Name, customer.Customer_ID, personelPremiumDtl_Date, 0, 0, 0);
+                        var hourPersonelPremiumDtlId = CreatePersonelPremiumDtl(companyId, branchId, 30, PersonelPremium_Name, customer.Customer_ID, personelPremiumDtl_Date, 0, 0, 0);
+                        Pay_TeacherWork.CalculateTeacherWork(workPersonelPremiumDtlId, countPersonelPremiumDtlId, hourPersonelPremiumDtlId, companyId, customer.Customer_ID, null, class_Department_Ref, class_Term_Ref, classSessions_BeginDate, classSessions_EndDate);
                         TempData["Message"] += customer.Customer_FName + " " + customer.Customer_LName + ": اطلاعات ثبت شد.\n";
                     }
                 }
@@ -226,7 +226,7 @@ namespace Solmedex.Controllers
                 var personelPremium_Name = GlobalFunctions.PersianMonth(persianDate.GetMonth(personelPremiumDtl_Date)) + " " + persianDate.GetYear(personelPremiumDtl_Date);
                 var branchId = Pub_Branch.SelectPub_BranchDefault(companyId).Branch_ID;
 
-                var id1 = CreatePersonelPremiumDtl(companyId, branchId, 11, PersonelPremium_Name, long.Parse(PersonelPremiumDtl_Customer_Ref), personelPremiumDtl_Date, 0, 0, decimal.Parse(TotalPrice));
+                var workPersonelPremiumDtlId = CreatePersonelPremiumDtl(companyId, branchId, 11, PersonelPremium_Name, long.Parse(PersonelPremiumDtl_Customer_Ref), personelPremiumDtl_Date, 0, 0, decimal.Parse(TotalPrice));
 
                 var stream = new MemoryStream(Encoding.UTF8.GetBytes(TeacherWorkList));
                 var TeacherWorkEntityList = new DataContractJsonSerializer(typeof(List<Pay_TeacherWork>)).ReadObject(stream) as List<Pay_TeacherWork>;
@@ -239,8 +239,8 @@ namespace Solmedex.Controllers
                     totalMinute = totalMinute + x.TeacherWork_Minute;
                 }
 
-                var id2 = CreatePersonelPremiumDtl(companyId, branchId, 29, "تعداد جلسات " + personelPremium_Name, long.Parse(PersonelPremiumDtl_Customer_Ref), personelPremiumDtl_Date, 0, 0, totalSessionCount);
-                var id3 = CreatePersonelPremiumDtl(companyId, branchId, 30, "ساعات جلسات " + personelPremium_Name, long.Parse(PersonelPremiumDtl_Customer_Ref), personelPremiumDtl_Date, totalMinute / 60, totalMinute % 60, 0);
+                var countPersonelPremiumDtlId = CreatePersonelPremiumDtl(companyId, branchId, 29, "تعداد جلسات " + personelPremium_Name, long.Parse(PersonelPremiumDtl_Customer_Ref), personelPremiumDtl_Date, 0, 0, totalSessionCount);
+                var hourPersonelPremiumDtlId = CreatePersonelPremiumDtl(companyId, branchId, 30, "ساعات جلسات " + personelPremium_Name, long.Parse(PersonelPremiumDtl_Customer_Ref), personelPremiumDtl_Date, totalMinute / 60, totalMinute % 60, 0);
 
                 var stream2 = new MemoryStream(Encoding.UTF8.GetBytes(TeacherWorkClassSessionRelList));
                 var TeacherWorkClassSessionRelEntityList = new DataContractJsonSerializer(typeof(List<Pay_TeacherWorkClassSessionRel>)).ReadObject(stream2) as List<Pay_TeacherWorkClassSessionRel>;
@@ -249,9 +249,9 @@ namespace Solmedex.Controllers
                 {
                     var teacherWorkId = entity.TeacherWork_ID;
                     var teacherWork = entity;
-                    teacherWork.TeacherWork_PersonelPremiumDtl_Ref = id1;
-                    teacherWork.TeacherWork_Count_PersonelPremiumDtl_Ref = id2;
-                    teacherWork.TeacherWork_Hour_PersonelPremiumDtl_Ref = id3;
+                    teacherWork.TeacherWork_PersonelPremiumDtl_Ref = workPersonelPremiumDtlId;
+                    teacherWork.TeacherWork_Count_PersonelPremiumDtl_Ref = countPersonelPremiumDtlId;
+                    teacherWork.TeacherWork_Hour_PersonelPremiumDtl_Ref = hourPersonelPremiumDtlId;
                     teacherWork.TeacherWork_Hour = teacherWork.TeacherWork_Minute / 60;
                     teacherWork.TeacherWork_Minute = teacherWork.TeacherWork_Minute % 60;
                     Pay_TeacherWork.InsertPay_TeacherWork(ref teacherWork);
