@@ -269,8 +269,7 @@ namespace Solmedex.Controllers
 
             // On any failure above, the catch returns to the report page with the error instead of a
             // Stock.xlsx download.
-            FileResult result = File(ms, "application/ms-excel", "Stock.xlsx");
-            return result;
+            return File(ms, "application/ms-excel", "Stock.xlsx");
         }
 
 
