@@ -98,7 +98,7 @@ namespace Solmedex.Controllers
 
             report.Dictionary.Synchronize();
 
-            report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
+            report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl, "");
 
             return StiMvcViewer.GetReportResult(report);
         }
@@ -220,7 +220,7 @@ namespace Solmedex.Controllers
 
             report.Dictionary.Synchronize();
 
-            report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
+            report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl, "");
 
             return StiMvcViewer.GetReportResult(report);
         }
@@ -283,7 +283,7 @@ namespace Solmedex.Controllers
             report.RegData("SelectPub_Company", SelectPub_Company);
 
             report.Dictionary.Synchronize();
-            report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
+            report.Dictionary.Variables["RootUrl"].Value = Request.Url.ToString().Replace(Request.RawUrl, "");
 
             return StiMvcViewer.GetReportResult(report);
         }

@@ -83,7 +83,7 @@ namespace Solmedex.Controllers
             }
 
             report.Dictionary.Synchronize();
-            ((Stimulsoft.Report.Components.StiExpression)(report.Dictionary.Variables["RootUrl"])).Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
+            ((Stimulsoft.Report.Components.StiExpression)(report.Dictionary.Variables["RootUrl"])).Value = Request.Url.ToString().Replace(Request.RawUrl, "");
             return report;
         }
         public ActionResult Registration(string Class_Department_Ref = "0", string Class_Term_Ref = "0", string Course_CourseGroup_Ref = "0", string Class_ClassType_Ref = "0", string Class_Course_Ref = "0",
@@ -176,7 +176,7 @@ namespace Solmedex.Controllers
             report.RegData("SelectPub_Branch", bdt);
 
             report.Dictionary.Synchronize();
-            ((Stimulsoft.Report.Components.StiExpression)(report.Dictionary.Variables["RootUrl"])).Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
+            ((Stimulsoft.Report.Components.StiExpression)(report.Dictionary.Variables["RootUrl"])).Value = Request.Url.ToString().Replace(Request.RawUrl, "");
             return StiMvcViewer.GetReportResult(report);
         }
         public ActionResult FreeExam(string FreeExam_Department_Ref = "0", string FreeExam_Term_Ref = "0", string FreeExam_Exam_Ref = "0",
@@ -271,7 +271,7 @@ namespace Solmedex.Controllers
             report.RegData("SelectPub_Branch", bdt);
 
             report.Dictionary.Synchronize();
-            ((Stimulsoft.Report.Components.StiExpression)(report.Dictionary.Variables["RootUrl"])).Value = Request.Url.ToString().Replace(Request.RawUrl.ToString(), "");
+            ((Stimulsoft.Report.Components.StiExpression)(report.Dictionary.Variables["RootUrl"])).Value = Request.Url.ToString().Replace(Request.RawUrl, "");
             return StiMvcViewer.GetReportResult(report);
         }
         public ActionResult ExportReport()
