@@ -41,14 +41,14 @@ namespace Solmedex.Controllers
             long yearID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie httpCookieBodyPart = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(httpCookieBodyPart["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    companyID = long.Parse(httpCookieBodyPart["CompanyID"]);
+                    companyID = long.Parse(cookie["CompanyID"]);
                 }
-                if (!string.IsNullOrEmpty(httpCookieBodyPart["YearID"]))
+                if (!string.IsNullOrEmpty(cookie["YearID"]))
                 {
-                    yearID = long.Parse(httpCookieBodyPart["YearID"]);
+                    yearID = long.Parse(cookie["YearID"]);
                 }
 
             }
@@ -135,14 +135,14 @@ namespace Solmedex.Controllers
             long yearID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie httpCookieBodyPart = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(httpCookieBodyPart["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    companyID = long.Parse(httpCookieBodyPart["CompanyID"]);
+                    companyID = long.Parse(cookie["CompanyID"]);
                 }
-                if (!string.IsNullOrEmpty(httpCookieBodyPart["YearID"]))
+                if (!string.IsNullOrEmpty(cookie["YearID"]))
                 {
-                    yearID = long.Parse(httpCookieBodyPart["YearID"]);
+                    yearID = long.Parse(cookie["YearID"]);
                 }
 
             }
@@ -245,14 +245,14 @@ namespace Solmedex.Controllers
             long yearID = 0;
             if (Request.Cookies["Solmedex"] != null)
             {
-                HttpCookie httpCookieBodyPart = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                if (!string.IsNullOrEmpty(httpCookieBodyPart["CompanyID"]))
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                 {
-                    companyID = long.Parse(httpCookieBodyPart["CompanyID"]);
+                    companyID = long.Parse(cookie["CompanyID"]);
                 }
-                if (!string.IsNullOrEmpty(httpCookieBodyPart["YearID"]))
+                if (!string.IsNullOrEmpty(cookie["YearID"]))
                 {
-                    yearID = long.Parse(httpCookieBodyPart["YearID"]);
+                    yearID = long.Parse(cookie["YearID"]);
                 }
 
             }

@@ -53,10 +53,10 @@ namespace Solmedex.Controllers
                 // CompanyID value is missing.
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie request = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!string.IsNullOrEmpty(request["CompanyID"]))
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                     {
-                        CompanyID = long.Parse(request["CompanyID"].ToString());
+                        CompanyID = long.Parse(cookie["CompanyID"].ToString());
                     }
                 }
                 long? Class_Branch_RefInt = null;
@@ -176,10 +176,10 @@ namespace Solmedex.Controllers
                 long CompanyID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie request = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!string.IsNullOrEmpty(request["CompanyID"]))
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                     {
-                        CompanyID = long.Parse(request["CompanyID"].ToString());
+                        CompanyID = long.Parse(cookie["CompanyID"].ToString());
                     }
                 }
                 long? Class_Branch_RefInt = null;

@@ -73,12 +73,12 @@ namespace Solmedex.Controllers
 
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cookies = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!string.IsNullOrEmpty(cookies["CompanyID"]))
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                     {
                         // long.Parse throws on a malformed CompanyID; the catch below turns that
                         // into an error message and an empty list.
-                        Company_Ref = long.Parse(cookies["CompanyID"]);
+                        Company_Ref = long.Parse(cookie["CompanyID"]);
                     }
                 }
 
@@ -272,10 +272,10 @@ namespace Solmedex.Controllers
 
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cookies = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!string.IsNullOrEmpty(cookies["CompanyID"]))
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                     {
-                        Company_Ref = long.Parse(cookies["CompanyID"]);
+                        Company_Ref = long.Parse(cookie["CompanyID"]);
                     }
                 }
 

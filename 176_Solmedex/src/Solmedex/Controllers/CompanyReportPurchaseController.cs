@@ -48,10 +48,10 @@ namespace Solmedex.Controllers
                 long YearID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie Solmedex = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
-                    if (!String.IsNullOrEmpty(Solmedex["CompanyID"])) CompanyID = long.Parse(Solmedex["CompanyID"]);
-                    if (!String.IsNullOrEmpty(Solmedex["YearID"])) YearID = long.Parse(Solmedex["YearID"]);
+                    if (!String.IsNullOrEmpty(cookie["CompanyID"])) CompanyID = long.Parse(cookie["CompanyID"]);
+                    if (!String.IsNullOrEmpty(cookie["YearID"])) YearID = long.Parse(cookie["YearID"]);
                 }
 
                 long? Branch_Ref = null;
@@ -182,10 +182,10 @@ namespace Solmedex.Controllers
                 long YearID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie Solmedex = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
 
-                    if (!String.IsNullOrEmpty(Solmedex["CompanyID"])) CompanyID = long.Parse(Solmedex["CompanyID"]);
-                    if (!String.IsNullOrEmpty(Solmedex["YearID"])) YearID = long.Parse(Solmedex["YearID"]);
+                    if (!String.IsNullOrEmpty(cookie["CompanyID"])) CompanyID = long.Parse(cookie["CompanyID"]);
+                    if (!String.IsNullOrEmpty(cookie["YearID"])) YearID = long.Parse(cookie["YearID"]);
                 }
 
                 long? Branch_Ref = null;

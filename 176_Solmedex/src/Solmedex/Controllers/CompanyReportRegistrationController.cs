@@ -74,9 +74,9 @@ namespace Solmedex.Controllers
                 long CompanyRef = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    var coockies = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!string.IsNullOrEmpty(coockies["CompanyID"]))
-                        CompanyRef = long.Parse(coockies["CompanyID"]);
+                    var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                        CompanyRef = long.Parse(cookie["CompanyID"]);
                 }
 
                 // Each "_Ref" parameter uses "0" to mean "no filter". It becomes null so the query
@@ -208,9 +208,9 @@ namespace Solmedex.Controllers
                 long CompanyRef = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    var coockies = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!string.IsNullOrEmpty(coockies["CompanyID"]))
-                        CompanyRef = long.Parse(coockies["CompanyID"]);
+                    var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                        CompanyRef = long.Parse(cookie["CompanyID"]);
                 }
 
                 long? Class_Branch = null;

@@ -73,14 +73,14 @@ namespace Solmedex.Controllers
                 // string. Without the cookie both stay 0 and the query runs with those zeros.
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cookies = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!String.IsNullOrEmpty(cookies["CompanyID"]))
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!String.IsNullOrEmpty(cookie["CompanyID"]))
                     {
-                        CompanyID = long.Parse(cookies["CompanyID"]);
+                        CompanyID = long.Parse(cookie["CompanyID"]);
                     }
-					if (!String.IsNullOrEmpty(cookies["YearID"]))
+					if (!String.IsNullOrEmpty(cookie["YearID"]))
                     {
-                        YearID = long.Parse(cookies["YearID"]);
+                        YearID = long.Parse(cookie["YearID"]);
                     }
 				}
 				// "0" is the "no filter" value posted by the drop-downs; it becomes null so the
@@ -330,14 +330,14 @@ namespace Solmedex.Controllers
 
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cookies = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!String.IsNullOrEmpty(cookies["CompanyID"]))
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!String.IsNullOrEmpty(cookie["CompanyID"]))
                     {
-                        CompanyID = long.Parse(cookies["CompanyID"]);
+                        CompanyID = long.Parse(cookie["CompanyID"]);
                     }
-					if (!String.IsNullOrEmpty(cookies["YearID"]))
+					if (!String.IsNullOrEmpty(cookie["YearID"]))
                     {
-                        YearID = long.Parse(cookies["YearID"]);
+                        YearID = long.Parse(cookie["YearID"]);
                     }
 				}
 				long? _Document_Branch_Ref = null;
