@@ -35,15 +35,15 @@ namespace Solmedex.Controllers
                     HttpCookie Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(Cookie["CompanyID"]))
                     {
-                        Company_ID = long.Parse(Cookie["CompanyID"].ToString());
+                        Company_ID = long.Parse(Cookie["CompanyID"]);
                     }
                     if (!string.IsNullOrEmpty(Cookie["UserID"]))
                     {
-                        User_ID = long.Parse(Cookie["UserID"].ToString());
+                        User_ID = long.Parse(Cookie["UserID"]);
                     }
                     if (!string.IsNullOrEmpty(Cookie["YearID"]))
                     {
-                        Year_ID = long.Parse(Cookie["YearID"].ToString());
+                        Year_ID = long.Parse(Cookie["YearID"]);
                     }
                 }
                 #endregion
@@ -549,7 +549,7 @@ namespace Solmedex.Controllers
                     HttpCookie Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(Cookie["CompanyID"]))
                     {
-                        Company_ID = long.Parse(Cookie["CompanyID"].ToString());
+                        Company_ID = long.Parse(Cookie["CompanyID"]);
                     }
                 }
                 int nPageSize = int.Parse(PageSize);

@@ -56,7 +56,7 @@ namespace Solmedex.Controllers
                     HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                     {
-                        CompanyID = long.Parse(cookie["CompanyID"].ToString());
+                        CompanyID = long.Parse(cookie["CompanyID"]);
                     }
                 }
                 long? Class_Branch_RefInt = null;
@@ -179,7 +179,7 @@ namespace Solmedex.Controllers
                     HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["CompanyID"]))
                     {
-                        CompanyID = long.Parse(cookie["CompanyID"].ToString());
+                        CompanyID = long.Parse(cookie["CompanyID"]);
                     }
                 }
                 long? Class_Branch_RefInt = null;
