@@ -145,7 +145,7 @@ namespace Solmedex.Controllers
                 model.PhoneTypeList = Pub_PhoneType.SelectAllPub_PhoneType(companyId, true);
                 model.BranchList = Pub_Branch.SelectAllPub_Branch(1, int.MaxValue, companyId);
                 model.GradeList = Pub_Grade.SelectAllPub_Grade(companyId);
-                model.RequiredFieldList = Pub_RequiredField.SelectAllPub_RequiredField(companyId, (byte)2);
+                model.RequiredFieldList = Pub_RequiredField.SelectAllPub_RequiredField(companyId, (byte)RequiredForm.Model);
                 ViewBag.TeacherOrgLevelID = model.OrgLevelList.First(x => x.OrgLevel_Type == (byte)OrgLevelTypeEnum.Teacher).OrgLevel_ID;
             }
             catch (Exception ex)
