@@ -317,7 +317,7 @@ namespace Solmedex.Controllers
                 customerItem.Customer_RegDate = DateTime.Now;
                 customerItem.Customer_IsCompany = false;
                 customerItem.Customer_Active = (Customer_Active == "on");
-                customerItem.Customer_CompanyType = 0;
+                customerItem.Customer_CompanyType = (byte)CompanyType.Noe_1;
                 customerItem.Customer_RFID = "";
                 customerItem.Customer_Barcode = "";
                 customerItem.Customer_Picture = OldPicture;

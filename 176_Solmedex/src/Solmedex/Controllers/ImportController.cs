@@ -112,7 +112,7 @@ namespace Solmedex.Controllers
                     objCus.Customer_IsTeacher = false;
                     objCus.Customer_RegDate = DateTime.Now;
                     objCus.Customer_IsCompany = false;
-                    objCus.Customer_CompanyType = 0;
+                    objCus.Customer_CompanyType = (byte)CompanyType.Noe_1;
                     objCus.Customer_Average = "";
                     objCus.Customer_RFID = "";
                     objCus.Customer_Barcode ="";
