@@ -105,8 +105,8 @@ namespace Solmedex.Controllers
 
             try
             {
-                Exm_OnlineExamHolding objH = Exm_OnlineExamHolding.SelectExm_OnlineExamHolding(ID);
-                if (objH != null && IsCompanyExam(objH.OnlineExamHolding_OnlineExam_Ref))
+                Exm_OnlineExamHolding holding = Exm_OnlineExamHolding.SelectExm_OnlineExamHolding(ID);
+                if (holding != null && IsCompanyExam(holding.OnlineExamHolding_OnlineExam_Ref))
                 {
                     ResultList = Exm_OnlineExamTake.SelectAllExm_OnlineExamTake(ID);
                 }
@@ -122,16 +122,16 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Company")]
         public PartialViewResult Data(long ID = 0)
         {
-            OnlineExamAnswerDataModel modMod = new OnlineExamAnswerDataModel();
+            OnlineExamAnswerDataModel model = new OnlineExamAnswerDataModel();
 
             try
             {
-                Exm_OnlineExamHolding objD = Exm_OnlineExamHolding.SelectExm_OnlineExamHolding(Exm_OnlineExamTake.SelectExm_OnlineExamTake(ID).OnlineExamTake_OnlineExamHolding_Ref);
+                Exm_OnlineExamHolding holding = Exm_OnlineExamHolding.SelectExm_OnlineExamHolding(Exm_OnlineExamTake.SelectExm_OnlineExamTake(ID).OnlineExamTake_OnlineExamHolding_Ref);
 
-                if (IsCompanyExam(objD.OnlineExamHolding_OnlineExam_Ref))
+                if (IsCompanyExam(holding.OnlineExamHolding_OnlineExam_Ref))
                 {
-                    modMod.QuestionList = Exm_OnlineExamQuestion.SelectAllExm_OnlineExamQuestion(objD.OnlineExamHolding_OnlineExam_Ref);
-                    modMod.TakeAnswerList = Exm_TakeAnswer.SelectAllExm_TakeAnswer(ID);
+                    model.QuestionList = Exm_OnlineExamQuestion.SelectAllExm_OnlineExamQuestion(holding.OnlineExamHolding_OnlineExam_Ref);
+                    model.TakeAnswerList = Exm_TakeAnswer.SelectAllExm_TakeAnswer(ID);
                 }
             }
             catch (Exception Ex)
@@ -139,7 +139,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = Ex.Message;
             }
 
-            return PartialView("~/Views/CompanyOnlineExam/Answer/Data.cshtml", modMod);
+            return PartialView("~/Views/CompanyOnlineExam/Answer/Data.cshtml", model);
         }
 
         private bool IsCompanyExam(long OnlineExamID)

@@ -70,27 +70,27 @@ namespace Solmedex.Controllers
 
             try
             {
-                Por_Page Perser = new Por_Page();
+                Por_Page page = new Por_Page();
                 if (Page_ID != "0")
                 {
-                    Perser = Por_Page.SelectPor_Page(long.Parse(Page_ID));
-                    if (Perser == null || Perser.Page_Company_Ref != GetLoginCompanyID())
+                    page = Por_Page.SelectPor_Page(long.Parse(Page_ID));
+                    if (page == null || page.Page_Company_Ref != GetLoginCompanyID())
                     {
                         return Redirect("/Company/Portal/Page");
                     }
 
                 }
 
-                Perser.Page_Title = Page_Title;
-                Perser.Page_MetaDescription = Page_MetaDescription;
-                Perser.Page_MetaKeyword = Page_MetaKeyword;
-                Perser.Page_Body = Page_Body;
-                Perser.Page_Active = Page_Active == "on";
+                page.Page_Title = Page_Title;
+                page.Page_MetaDescription = Page_MetaDescription;
+                page.Page_MetaKeyword = Page_MetaKeyword;
+                page.Page_Body = Page_Body;
+                page.Page_Active = Page_Active == "on";
 
 
                 if (Page_ID != "0")
                 {
-                    Por_Page.UpdatePor_Page(Perser);
+                    Por_Page.UpdatePor_Page(page);
                 }
                 else
                 {
@@ -108,12 +108,12 @@ namespace Solmedex.Controllers
                     }
                     #endregion
 
-                    Perser.Page_Alias = "";
-                    Perser.Page_IsStatic = false;
-                    Perser.Page_Company_Ref = CompanyID;
-                    Perser.Page_Branch_Ref = null;
-                    Perser.Page_Visit = 0;
-                    Por_Page.InsertPor_Page(ref Perser);
+                    page.Page_Alias = "";
+                    page.Page_IsStatic = false;
+                    page.Page_Company_Ref = CompanyID;
+                    page.Page_Branch_Ref = null;
+                    page.Page_Visit = 0;
+                    Por_Page.InsertPor_Page(ref page);
                 }
 
                 TempData["Message"] = "اطلاعات ثبت شد.";
