@@ -254,25 +254,25 @@ namespace Solmedex.Controllers
 
                 // Page 1 with Int32.MaxValue rows returns the whole filtered result as a single
                 // page.
-                var GetData = QuameTia.AccountReport.SelectAllAccountReportDT(1, Int32.MaxValue, CompanyID, tCash_Branch_Ref, tCash_Department_Ref, tCash_Term_Ref, tCash_Account_Ref, tCash_Customer_Ref, tCash_PaymentType_Ref, tCashDtl_DateFrom, tCashDtl_DateTo, tCash_NumberFrom, tCash_NumberTo);
+                var dt = QuameTia.AccountReport.SelectAllAccountReportDT(1, Int32.MaxValue, CompanyID, tCash_Branch_Ref, tCash_Department_Ref, tCash_Term_Ref, tCash_Account_Ref, tCash_Customer_Ref, tCash_PaymentType_Ref, tCashDtl_DateFrom, tCashDtl_DateTo, tCash_NumberFrom, tCash_NumberTo);
 
 
                 // The table name is set before conversion.
-                GetData.TableName = "Account";
+                dt.TableName = "Account";
 
 
 
                 // A text column for the Persian form of CashDtl_Date. Rows with a null date keep
                 // DBNull and export blank.
-                GetData.Columns.Add("Date", typeof(System.String));
-                foreach (System.Data.DataRow row in GetData.Rows)
+                dt.Columns.Add("Date", typeof(System.String));
+                foreach (System.Data.DataRow row in dt.Rows)
                 {
                     if (row["CashDtl_Date"] != DBNull.Value)
                     {
                         row["Date"] = QuameTia.GlobalFunctions.PersianDate(Convert.ToDateTime(row["CashDtl_Date"]));
                     }
                 }
-                // The keys must match column names in GetData, and each value is the Persian
+                // The keys must match column names in dt, and each value is the Persian
                 // heading shown for that column. The columns are added in display order.
                 System.Collections.Specialized.NameValueCollection FieldList = new System.Collections.Specialized.NameValueCollection();
                 FieldList.Add("RowNumber", "ردیف");
@@ -290,7 +290,7 @@ namespace Solmedex.Controllers
                 FieldList.Add("Cash_Debt", "بدهکار");
                 FieldList.Add("Cash_Demand", "بستانکار");
                 FieldList.Add("Cash_Remain", "مانده");
-                file = DataTableToExcel.Convert(GetData, FieldList);
+                file = DataTableToExcel.Convert(dt, FieldList);
             }
             catch (Exception ex)
             {

@@ -321,13 +321,13 @@ namespace Solmedex.Controllers
                     PageIndex = 1;
                 }
 
-                TotalPayment middleResult = new TotalPayment();
+                TotalPayment totalPayment = new TotalPayment();
                 // Include_Transfer is matched against "True" with exact case, so "true" or any
-                // other value excludes transfers. middleResult is filled by reference with the
+                // other value excludes transfers. totalPayment is filled by reference with the
                 // total row count and the kind totals for the whole filtered set, not just this
                 // page.
-                List = CashPaymentCredit.SelectAllCashPaymentCreditReport(PageIndex, pageSize, ref middleResult, CompanyID, parsePayment_Branch_Ref, parseCash_Department_Ref, parseCash_Term_Ref, parseCourse_CourseGroup_Ref, parseClass_Course_Ref, parseRegistration_Class_Ref, parseClass_ClassType_Ref, parsePayment_Customer_Ref, parseCustomerBranchRel_CustomerGroup_Ref, parseCash_ChargePlace_Ref, parseCash_Account_Ref, parseCash_PaymentType_Ref, parseCash_User_Ref, parseCash_NumberFrom, parseCash_NumberTo, parseCash_DocNumberFrom, parseCash_DocNumberTo, parseCash_RegDateFrom, parseCash_RegDateTo, parseCashDtl_DateFrom, parseCashDtl_DateTo, parsePayment_DateFrom, parsePayment_DateTo, parsePayment_PriceFrom, parsePayment_PriceTo, parseCash_ChequeDateFrom, parseCash_ChequeDateTo, parsePayment_Kind, parseIs_Charge, parseCash_Cancel, parseCashDtl_WorkBook_Ref, parseClass_Closed, parseKeyword , Include_Transfer == "True" ? true : false);
-                int PageCount = GlobalFunctions.GetPageCount(middleResult.TotalCount, pageSize);
+                List = CashPaymentCredit.SelectAllCashPaymentCreditReport(PageIndex, pageSize, ref totalPayment, CompanyID, parsePayment_Branch_Ref, parseCash_Department_Ref, parseCash_Term_Ref, parseCourse_CourseGroup_Ref, parseClass_Course_Ref, parseRegistration_Class_Ref, parseClass_ClassType_Ref, parsePayment_Customer_Ref, parseCustomerBranchRel_CustomerGroup_Ref, parseCash_ChargePlace_Ref, parseCash_Account_Ref, parseCash_PaymentType_Ref, parseCash_User_Ref, parseCash_NumberFrom, parseCash_NumberTo, parseCash_DocNumberFrom, parseCash_DocNumberTo, parseCash_RegDateFrom, parseCash_RegDateTo, parseCashDtl_DateFrom, parseCashDtl_DateTo, parsePayment_DateFrom, parsePayment_DateTo, parsePayment_PriceFrom, parsePayment_PriceTo, parseCash_ChequeDateFrom, parseCash_ChequeDateTo, parsePayment_Kind, parseIs_Charge, parseCash_Cancel, parseCashDtl_WorkBook_Ref, parseClass_Closed, parseKeyword , Include_Transfer == "True" ? true : false);
+                int PageCount = GlobalFunctions.GetPageCount(totalPayment.TotalCount, pageSize);
                 // A page past the end is pulled back to the last page and the query runs again for
                 // that page. For example, PageIndex 7 with PageCount 3 re-queries page 3.
                 // PageCount 0 means no rows matched, so PageIndex is kept and the empty list is
@@ -335,16 +335,16 @@ namespace Solmedex.Controllers
                 if (PageIndex > PageCount && PageCount > 0)
                 {
                     PageIndex = PageCount;
-                    List = CashPaymentCredit.SelectAllCashPaymentCreditReport(PageIndex, pageSize, ref middleResult, CompanyID, parsePayment_Branch_Ref, parseCash_Department_Ref, parseCash_Term_Ref, parseCourse_CourseGroup_Ref, parseClass_Course_Ref, parseRegistration_Class_Ref, parseClass_ClassType_Ref, parsePayment_Customer_Ref, parseCustomerBranchRel_CustomerGroup_Ref, parseCash_ChargePlace_Ref, parseCash_Account_Ref, parseCash_PaymentType_Ref, parseCash_User_Ref, parseCash_NumberFrom, parseCash_NumberTo, parseCash_DocNumberFrom, parseCash_DocNumberTo, parseCash_RegDateFrom, parseCash_RegDateTo, parseCashDtl_DateFrom, parseCashDtl_DateTo, parsePayment_DateFrom, parsePayment_DateTo, parsePayment_PriceFrom, parsePayment_PriceTo, parseCash_ChequeDateFrom, parseCash_ChequeDateTo, parsePayment_Kind, parseIs_Charge, parseCash_Cancel, parseCashDtl_WorkBook_Ref, parseClass_Closed, parseKeyword , Include_Transfer == "True" ? true : false);
+                    List = CashPaymentCredit.SelectAllCashPaymentCreditReport(PageIndex, pageSize, ref totalPayment, CompanyID, parsePayment_Branch_Ref, parseCash_Department_Ref, parseCash_Term_Ref, parseCourse_CourseGroup_Ref, parseClass_Course_Ref, parseRegistration_Class_Ref, parseClass_ClassType_Ref, parsePayment_Customer_Ref, parseCustomerBranchRel_CustomerGroup_Ref, parseCash_ChargePlace_Ref, parseCash_Account_Ref, parseCash_PaymentType_Ref, parseCash_User_Ref, parseCash_NumberFrom, parseCash_NumberTo, parseCash_DocNumberFrom, parseCash_DocNumberTo, parseCash_RegDateFrom, parseCash_RegDateTo, parseCashDtl_DateFrom, parseCashDtl_DateTo, parsePayment_DateFrom, parsePayment_DateTo, parsePayment_PriceFrom, parsePayment_PriceTo, parseCash_ChequeDateFrom, parseCash_ChequeDateTo, parsePayment_Kind, parseIs_Charge, parseCash_Cancel, parseCashDtl_WorkBook_Ref, parseClass_Closed, parseKeyword , Include_Transfer == "True" ? true : false);
                 }
 
                 ViewBag.PageCount = PageCount;
                 ViewBag.PageIndex = PageIndex;
-                ViewBag.TotalKind1Price = middleResult.TotalKind1Price;
-                ViewBag.TotalKind0Price = middleResult.TotalKind0Price;
+                ViewBag.TotalKind1Price = totalPayment.TotalKind1Price;
+                ViewBag.TotalKind0Price = totalPayment.TotalKind0Price;
                 // The net total is received minus paid, so it goes negative when payments exceed
                 // receipts. For example, 5,000 received and 2,000 paid give 3,000.
-                ViewBag.TotalPrice = middleResult.TotalKind1Price - middleResult.TotalKind0Price;
+                ViewBag.TotalPrice = totalPayment.TotalKind1Price - totalPayment.TotalKind0Price;
             }
             catch (Exception ex)
             {

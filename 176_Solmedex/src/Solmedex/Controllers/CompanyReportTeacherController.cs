@@ -16,7 +16,7 @@ namespace Solmedex.Controllers
             string Customer_LName = "", string Customer_MarriageType = "0", string Customer_Country_Ref = "0", string Customer_Religion_Ref = "0", string Customer_Diploma_Ref = "0", string Customer_BirthDay = "",
             string Customer_MarriageDate = "", string Customer_Active = "0", string Teacher_HasClass = "0", string Course_Department_Ref = "0", string CourseTeacherRel_Course_Ref = "0")
         {
-            List<BranchCustomer> WebServiceBaseList = new List<BranchCustomer>();
+            List<BranchCustomer> teacherList = new List<BranchCustomer>();
             ViewBag.CustomerBranchRel_Branch_Ref = CustomerBranchRel_Branch_Ref;
             ViewBag.CustomerGroup_ID = CustomerGroup_ID;
             ViewBag.CustomerBranchRel_Code = CustomerBranchRel_Code;
@@ -94,12 +94,12 @@ namespace Solmedex.Controllers
                 if (CPageIndex <= 0)
                     CPageIndex = 1;
                 int CPageCount = 0;
-                WebServiceBaseList = BranchCustomer.SelectAllTeacherReport(CPageIndex, pageSize, ref CPageCount, Customer_BranchID, 2, GroupID, BranchCode, Customer_FullName, Customer_Father, MarriageType, Customer_Country_RefID, Customer_Religion_RefID, Customer_Diploma_RefID, Customer_BirthDay1, Customer_MarriageDate1, Customer_Active1, BranchCustomer_IsTeacher, Course_Department_RefID, CourseTeacherRel_Course_RefID);
+                teacherList = BranchCustomer.SelectAllTeacherReport(CPageIndex, pageSize, ref CPageCount, Customer_BranchID, 2, GroupID, BranchCode, Customer_FullName, Customer_Father, MarriageType, Customer_Country_RefID, Customer_Religion_RefID, Customer_Diploma_RefID, Customer_BirthDay1, Customer_MarriageDate1, Customer_Active1, BranchCustomer_IsTeacher, Course_Department_RefID, CourseTeacherRel_Course_RefID);
                 int PageCount = GlobalFunctions.GetPageCount(CPageCount, pageSize);
                 if (CPageIndex > PageCount && PageCount > 0)
                 {
                     CPageIndex = PageCount;
-                    WebServiceBaseList = BranchCustomer.SelectAllTeacherReport(CPageIndex, pageSize, ref CPageCount, Customer_BranchID, 2, GroupID, BranchCode, Customer_FullName, Customer_Father, MarriageType, Customer_Country_RefID, Customer_Religion_RefID, Customer_Diploma_RefID, Customer_BirthDay1, Customer_MarriageDate1, Customer_Active1, BranchCustomer_IsTeacher, Course_Department_RefID, CourseTeacherRel_Course_RefID);
+                    teacherList = BranchCustomer.SelectAllTeacherReport(CPageIndex, pageSize, ref CPageCount, Customer_BranchID, 2, GroupID, BranchCode, Customer_FullName, Customer_Father, MarriageType, Customer_Country_RefID, Customer_Religion_RefID, Customer_Diploma_RefID, Customer_BirthDay1, Customer_MarriageDate1, Customer_Active1, BranchCustomer_IsTeacher, Course_Department_RefID, CourseTeacherRel_Course_RefID);
                 }
                 ViewBag.PageCount = PageCount;
                 ViewBag.PageIndex = CPageIndex;
@@ -109,7 +109,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return PartialView("~/Views/CompanyReport/Teacher/Data.cshtml", WebServiceBaseList);
+            return PartialView("~/Views/CompanyReport/Teacher/Data.cshtml", teacherList);
         }
 
         [Authorize(Roles = "Company")]
@@ -202,12 +202,12 @@ namespace Solmedex.Controllers
                 if (CourseTeacherRel_Course_Ref != "0")
                     CourseTeacherRel_Course_RefID = long.Parse(CourseTeacherRel_Course_Ref);
 
-                DataTable WebServiceBaseList = BranchCustomer.SelectAllTeacherReportDT(Customer_BranchID, 2, GroupID, BranchCode, Customer_FullName, Customer_Father, MarriageType, Customer_Country_RefID, Customer_Religion_RefID, Customer_Diploma_RefID, Customer_BirthDay1, Customer_MarriageDate1, Customer_Active1, BranchCustomer_IsTeacher, Course_Department_RefID, CourseTeacherRel_Course_RefID);
-                WebServiceBaseList.TableName = "Teachers";
-                WebServiceBaseList.Columns.Add("Birthday", Type.GetType("System.String"));
-                WebServiceBaseList.Columns.Add("Sex", Type.GetType("System.String"));
-                WebServiceBaseList.Columns.Add("MarriageType", Type.GetType("System.String"));
-                foreach (DataRow dr in WebServiceBaseList.Rows)
+                DataTable dt = BranchCustomer.SelectAllTeacherReportDT(Customer_BranchID, 2, GroupID, BranchCode, Customer_FullName, Customer_Father, MarriageType, Customer_Country_RefID, Customer_Religion_RefID, Customer_Diploma_RefID, Customer_BirthDay1, Customer_MarriageDate1, Customer_Active1, BranchCustomer_IsTeacher, Course_Department_RefID, CourseTeacherRel_Course_RefID);
+                dt.TableName = "Teachers";
+                dt.Columns.Add("Birthday", Type.GetType("System.String"));
+                dt.Columns.Add("Sex", Type.GetType("System.String"));
+                dt.Columns.Add("MarriageType", Type.GetType("System.String"));
+                foreach (DataRow dr in dt.Rows)
                 {
                     if (dr["Customer_BirthDay"] != DBNull.Value)
                         dr["Birthday"] = GlobalFunctions.PersianDate(Convert.ToDateTime(dr["Customer_BirthDay"]));
@@ -231,7 +231,7 @@ namespace Solmedex.Controllers
                 Columns.Add("MarriageType", "وضعیت تاهل");
                 Columns.Add("Customer_Address", "آدرس");
                 Columns.Add("Customer_Description", "شرح");
-                ms = DataTableToExcel.Convert(WebServiceBaseList, Columns);
+                ms = DataTableToExcel.Convert(dt, Columns);
             }
             catch (Exception ex)
             {

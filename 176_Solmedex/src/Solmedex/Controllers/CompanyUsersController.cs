@@ -45,10 +45,10 @@ namespace Solmedex.Controllers
                     return Redirect(SafeReturnUrl(returnUrl));
                 }
 
-                var _MembershipCommon = Membership.GetUser(Pub_User.SelectPub_User(ID).User_UserID);
+                var _MembershipUser = Membership.GetUser(Pub_User.SelectPub_User(ID).User_UserID);
                 if (Pub_User.DeletePub_User(ID) > 0)
                 {
-                    Membership.DeleteUser(_MembershipCommon.UserName);
+                    Membership.DeleteUser(_MembershipUser.UserName);
                 }
 
                 TempData["Message"] = "اطلاعات حذف شد.";
@@ -171,34 +171,34 @@ namespace Solmedex.Controllers
                     return new RedirectResult(SafeReturnUrl(returnUrl));
                 }
 
-                var _MembershipCommon = Membership.GetUser(UserName);
+                var _MembershipUser = Membership.GetUser(UserName);
 
-                if (User_ID == "0" && _MembershipCommon != null)
+                if (User_ID == "0" && _MembershipUser != null)
                 {
                     TempData["Error"] = "کاربر با نام کاربری انتخاب شده در سیستم موجود است";
                     return new RedirectResult(SafeReturnUrl(returnUrl));
                 }
 
-                if (_MembershipCommon == null)
+                if (_MembershipUser == null)
                 {
-                    _MembershipCommon = Membership.CreateUser(UserName, Password);
+                    _MembershipUser = Membership.CreateUser(UserName, Password);
                 }
 
-                if (User_Email != _MembershipCommon.Email)
+                if (User_Email != _MembershipUser.Email)
                 {
-                    _MembershipCommon.Email = User_Email;
-                    Membership.UpdateUser(_MembershipCommon);
+                    _MembershipUser.Email = User_Email;
+                    Membership.UpdateUser(_MembershipUser);
                 }
 
-                if (!Roles.IsUserInRole(_MembershipCommon.UserName, "Branch"))
+                if (!Roles.IsUserInRole(_MembershipUser.UserName, "Branch"))
                 {
-                    Roles.AddUserToRole(_MembershipCommon.UserName, "Branch");
+                    Roles.AddUserToRole(_MembershipUser.UserName, "Branch");
                 }
 
-                if ((IsApproved == "on" && _MembershipCommon.IsApproved == false) || (IsApproved != "on" && _MembershipCommon.IsApproved == true))
+                if ((IsApproved == "on" && _MembershipUser.IsApproved == false) || (IsApproved != "on" && _MembershipUser.IsApproved == true))
                 {
-                    _MembershipCommon.IsApproved = (IsApproved == "on");
-                    Membership.UpdateUser(_MembershipCommon);
+                    _MembershipUser.IsApproved = (IsApproved == "on");
+                    Membership.UpdateUser(_MembershipUser);
                 }
 
                 //Update User
@@ -223,14 +223,14 @@ namespace Solmedex.Controllers
                 {
                     _Record.User_Customer_Ref = long.Parse(User_Customer_Ref);
                 }
-                _Record.User_UserID = Guid.Parse(_MembershipCommon.ProviderUserKey.ToString());
+                _Record.User_UserID = Guid.Parse(_MembershipUser.ProviderUserKey.ToString());
 
 
                 if (User_ID != "0")
                 {
                     if (OldPassword != Password)
                     {
-                        if (!_MembershipCommon.ChangePassword(OldPassword, Password))
+                        if (!_MembershipUser.ChangePassword(OldPassword, Password))
                         {
                             TempData["Error"] = "تغییر رمز عبور انجام نشد";
                             return new RedirectResult(SafeReturnUrl(returnUrl));
@@ -250,31 +250,31 @@ namespace Solmedex.Controllers
                 //Users In Roles
                 if (CompanyUser == "on")
                 {
-                    if (!Roles.IsUserInRole(_MembershipCommon.UserName, "Company"))
+                    if (!Roles.IsUserInRole(_MembershipUser.UserName, "Company"))
                     {
-                        Roles.AddUserToRole(_MembershipCommon.UserName, "Company");
+                        Roles.AddUserToRole(_MembershipUser.UserName, "Company");
                     }
                 }
                 else
                 {
-                    if (Roles.IsUserInRole(_MembershipCommon.UserName, "Company"))
+                    if (Roles.IsUserInRole(_MembershipUser.UserName, "Company"))
                     {
-                        Roles.RemoveUserFromRole(_MembershipCommon.UserName, "Company");
+                        Roles.RemoveUserFromRole(_MembershipUser.UserName, "Company");
                     }
                 }
 
                 if (AdminUser == "on")
                 {
-                    if (!Roles.IsUserInRole(_MembershipCommon.UserName, "Admin"))
+                    if (!Roles.IsUserInRole(_MembershipUser.UserName, "Admin"))
                     {
-                        Roles.AddUserToRole(_MembershipCommon.UserName, "Admin");
+                        Roles.AddUserToRole(_MembershipUser.UserName, "Admin");
                     }
                 }
                 else
                 {
-                    if (Roles.IsUserInRole(_MembershipCommon.UserName, "Admin"))
+                    if (Roles.IsUserInRole(_MembershipUser.UserName, "Admin"))
                     {
-                        Roles.RemoveUserFromRole(_MembershipCommon.UserName, "Admin");
+                        Roles.RemoveUserFromRole(_MembershipUser.UserName, "Admin");
                     }
                 }
 
