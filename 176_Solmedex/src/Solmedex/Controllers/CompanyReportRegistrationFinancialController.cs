@@ -116,17 +116,17 @@ namespace Solmedex.Controllers
                 if (Registration_FromWeb != "0")
                     Registration_FromWebL = Registration_FromWeb == "true" ? true : false;
                 // PageIndex 0 or below is treated as page 1.
-                var pad = PageIndex; if (pad <= 0) pad = 1;
+                var pageIndex = PageIndex; if (pageIndex <= 0) pageIndex = 1;
                 int TotalRows = 0;
-                model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pad, pageSize, ref TotalRows, CompanyID, Class_Branch_RefL, Class_Department_RefL, Class_Term_RefL, Course_CourseGroup_RefL, Class_Course_RefL, Registration_Class_RefL, Class_ClassType_RefL, Registration_Student_RefL, Class_Teacher_RefL, Class_SexL,
+                model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pageIndex, pageSize, ref TotalRows, CompanyID, Class_Branch_RefL, Class_Department_RefL, Class_Term_RefL, Course_CourseGroup_RefL, Class_Course_RefL, Registration_Class_RefL, Class_ClassType_RefL, Registration_Student_RefL, Class_Teacher_RefL, Class_SexL,
                     Customer_SexL, Registration_RegDateFromL, Registration_RegDateToL, CustomerBranchRel_MarketingType_RefL, byte.Parse(Status), Registration_FromWebL);
                 int pageCount = GlobalFunctions.GetPageCount(TotalRows, pageSize);
                 // A requested page past the end is clamped to the last page and queried again, so
                 // the view never shows an empty page while rows exist. When pageCount is 0 the
                 // page stays as asked and the empty list is kept.
-                if ((pad > pageCount) && pageCount > 0) { pad = pageCount; model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pad, pageSize, ref TotalRows, CompanyID, Class_Branch_RefL, Class_Department_RefL, Class_Term_RefL, Course_CourseGroup_RefL, Class_Course_RefL, Registration_Class_RefL, Class_ClassType_RefL, Registration_Student_RefL, Class_Teacher_RefL, Class_SexL, Customer_SexL, Registration_RegDateFromL, Registration_RegDateToL, CustomerBranchRel_MarketingType_RefL, byte.Parse(Status), Registration_FromWebL); }
+                if ((pageIndex > pageCount) && pageCount > 0) { pageIndex = pageCount; model.RegistrationList = RegistrationFinancial.SelectAllRegistrationFinancialReport(pageIndex, pageSize, ref TotalRows, CompanyID, Class_Branch_RefL, Class_Department_RefL, Class_Term_RefL, Course_CourseGroup_RefL, Class_Course_RefL, Registration_Class_RefL, Class_ClassType_RefL, Registration_Student_RefL, Class_Teacher_RefL, Class_SexL, Customer_SexL, Registration_RegDateFromL, Registration_RegDateToL, CustomerBranchRel_MarketingType_RefL, byte.Parse(Status), Registration_FromWebL); }
                 ViewBag.PageCount = pageCount;
-                ViewBag.PageIndex = pad;
+                ViewBag.PageIndex = pageIndex;
                 // The view needs the payment types as well to lay out one amount column per type.
                 model.PaymentTypeList = Pub_PaymentType.SelectAllPub_PaymentType(CompanyID, false);
             }
