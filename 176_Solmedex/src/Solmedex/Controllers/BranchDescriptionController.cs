@@ -15,9 +15,9 @@ namespace Solmedex.Controllers
             try
             {
                 long num = 0L;
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cookie = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                     {
                         num = long.Parse(cookie["BranchID"]);
@@ -27,9 +27,9 @@ namespace Solmedex.Controllers
             }
             catch (Exception exception)
             {
-                base.TempData["Error"] = exception.Message;
+                TempData["Error"] = exception.Message;
             }
-            return base.View("~/Views/Branch/Description/Index.cshtml", list);
+            return View("~/Views/Branch/Description/Index.cshtml", list);
         }
 
         [Authorize(Roles="Branch")]
@@ -38,9 +38,9 @@ namespace Solmedex.Controllers
             try
             {
                 long num = 0L;
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cookie = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                     {
                         num = long.Parse(cookie["BranchID"]);
@@ -58,13 +58,13 @@ namespace Solmedex.Controllers
                 {
                     Pub_Description.InsertPub_Description(ref description);
                 }
-                base.TempData["Message"] = "اطلاعات ثبت شد.";
+                TempData["Message"] = "اطلاعات ثبت شد.";
             }
             catch (Exception exception)
             {
-                base.TempData["Error"] = exception.Message;
+                TempData["Error"] = exception.Message;
             }
-            return base.Redirect("/Branch/Description");
+            return Redirect("/Branch/Description");
         }
 
         [Authorize(Roles="Branch")]
@@ -73,9 +73,9 @@ namespace Solmedex.Controllers
             try
             {
                 long num = 0L;
-                if (base.Request.Cookies["Solmedex"] != null)
+                if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie cookie = CookieSecurityProvider.Decrypt(base.Request.Cookies["Solmedex"]);
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                     {
                         num = long.Parse(cookie["BranchID"]);
@@ -83,16 +83,16 @@ namespace Solmedex.Controllers
                 }
                 if (!Pub_Description.SelectAllPub_Description(num).Exists(d => d.Description_ID == ID))
                 {
-                    return base.Redirect("/Branch/Description");
+                    return Redirect("/Branch/Description");
                 }
                 Pub_Description.DeletePub_Description(ID);
-                base.TempData["Message"] = "اطلاعات حذف شد.";
+                TempData["Message"] = "اطلاعات حذف شد.";
             }
             catch (Exception exception)
             {
-                base.TempData["Error"] = exception.Message;
+                TempData["Error"] = exception.Message;
             }
-            return base.Redirect("/Branch/Description");
+            return Redirect("/Branch/Description");
         }
     }
 }
