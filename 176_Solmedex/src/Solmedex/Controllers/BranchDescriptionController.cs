@@ -14,16 +14,16 @@ namespace Solmedex.Controllers
             List<Pub_Description> list = new List<Pub_Description>();
             try
             {
-                long num = 0L;
+                long branchId = 0L;
                 if (Request.Cookies["Solmedex"] != null)
                 {
                     HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                     {
-                        num = long.Parse(cookie["BranchID"]);
+                        branchId = long.Parse(cookie["BranchID"]);
                     }
                 }
-                list = Pub_Description.SelectAllPub_Description(num);
+                list = Pub_Description.SelectAllPub_Description(branchId);
             }
             catch (Exception exception)
             {
@@ -37,19 +37,19 @@ namespace Solmedex.Controllers
         {
             try
             {
-                long num = 0L;
+                long branchId = 0L;
                 if (Request.Cookies["Solmedex"] != null)
                 {
                     HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                     {
-                        num = long.Parse(cookie["BranchID"]);
+                        branchId = long.Parse(cookie["BranchID"]);
                     }
                 }
                 Pub_Description description = new Pub_Description();
                 description.Description_ID = int.Parse(Description_ID);
                 description.Description_Text = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Description_Text));
-                description.Description_Branch_Ref = num;
+                description.Description_Branch_Ref = branchId;
                 if (Description_ID != "0")
                 {
                     Pub_Description.UpdatePub_Description(description);
@@ -72,16 +72,16 @@ namespace Solmedex.Controllers
         {
             try
             {
-                long num = 0L;
+                long branchId = 0L;
                 if (Request.Cookies["Solmedex"] != null)
                 {
                     HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                     {
-                        num = long.Parse(cookie["BranchID"]);
+                        branchId = long.Parse(cookie["BranchID"]);
                     }
                 }
-                if (!Pub_Description.SelectAllPub_Description(num).Exists(d => d.Description_ID == ID))
+                if (!Pub_Description.SelectAllPub_Description(branchId).Exists(d => d.Description_ID == ID))
                 {
                     return Redirect("/Branch/Description");
                 }
