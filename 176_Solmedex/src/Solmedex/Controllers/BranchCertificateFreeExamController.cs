@@ -237,10 +237,10 @@ namespace Solmedex.Controllers
                 if (FreeExamDtl_ScoreTo != "")
                     ScoreT = float.Parse(FreeExamDtl_ScoreTo);
                 string number = "1";
-                var num = Edu_CertificateIssue.SelectCertificateMaxNumber(cid);
-                if (!string.IsNullOrEmpty(num))
+                var maxNumber = Edu_CertificateIssue.SelectCertificateMaxNumber(cid);
+                if (!string.IsNullOrEmpty(maxNumber))
                 {
-                    number = System.Text.RegularExpressions.Regex.Replace(num, @"\d+", m => (decimal.Parse(m.Value) + 1).ToString("F0"));
+                    number = System.Text.RegularExpressions.Regex.Replace(maxNumber, @"\d+", m => (decimal.Parse(m.Value) + 1).ToString("F0"));
                 }
                 foreach (var freeexam in FreeExamDetails.SelectAllFreeExamDetailsReport(1, int.MaxValue, cid, bid, departmentid, termid, examid, customerid, courseid, lessonid, teacherid, gender, empid, ExamDateF, ExamDateT, IsCoorganizer, RegDateF, RegDateT, ScoreF, ScoreT))
                 {
