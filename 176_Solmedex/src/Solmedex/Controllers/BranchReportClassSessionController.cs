@@ -69,11 +69,11 @@ namespace Solmedex.Controllers
                 // parameters. Without the cookie both stay 0.
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie CookieStudent = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!string.IsNullOrEmpty(CookieStudent["CompanyID"]))
-                        companyID = long.Parse(CookieStudent["CompanyID"]);
-                    if (!string.IsNullOrEmpty(CookieStudent["BranchID"]))
-                        branchID = long.Parse(CookieStudent["BranchID"]);
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                        companyID = long.Parse(cookie["CompanyID"]);
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                        branchID = long.Parse(cookie["BranchID"]);
                 }
 
                 // "0" means no filter for every id parameter and becomes null. Any other value
@@ -218,9 +218,9 @@ namespace Solmedex.Controllers
                 long branchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie CookieStudent = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!string.IsNullOrEmpty(CookieStudent["BranchID"]))
-                        branchID = long.Parse(CookieStudent["BranchID"]);
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                        branchID = long.Parse(cookie["BranchID"]);
                 }
 
                 // Branch 0 is passed when no cookie is present.
@@ -263,11 +263,11 @@ namespace Solmedex.Controllers
                 long branchID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
-                    HttpCookie CookieStudent = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
-                    if (!string.IsNullOrEmpty(CookieStudent["CompanyID"]))
-                        companyID = long.Parse(CookieStudent["CompanyID"]);
-                    if (!string.IsNullOrEmpty(CookieStudent["BranchID"]))
-                        branchID = long.Parse(CookieStudent["BranchID"]);
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                        companyID = long.Parse(cookie["CompanyID"]);
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                        branchID = long.Parse(cookie["BranchID"]);
                 }
 
                 // This parsing must stay in step with Data so that the list and the spreadsheet
