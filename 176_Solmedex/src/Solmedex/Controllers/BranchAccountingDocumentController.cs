@@ -476,7 +476,7 @@ namespace Solmedex.Controllers
             try
             {
                 Acc_DocumentDtl dtl = Acc_DocumentDtl.SelectAcc_DocumentDtl(ID);
-                if (!OwnsDocument((long)dtl.DocumentDtl_Document_Ref))
+                if (!OwnsDocument(dtl.DocumentDtl_Document_Ref))
                 {
                     TempData["Error"] = "سند یافت نشد.";
                     return RedirectLocal(returnUrl);

@@ -551,7 +551,7 @@ namespace Solmedex.Controllers
         {
             try
             {
-                if (Adv_Contact.SelectAdv_Contact((long)Adv_Follow.SelectAdv_Follow(ID).Follow_Contact_Ref).Contact_Branch_Ref != GetCookieBranchID())
+                if (Adv_Contact.SelectAdv_Contact(Adv_Follow.SelectAdv_Follow(ID).Follow_Contact_Ref).Contact_Branch_Ref != GetCookieBranchID())
                 {
                     TempData["Error"] = "پیگیری یافت نشد.";
                     return RedirectToLocal(returnUrl);

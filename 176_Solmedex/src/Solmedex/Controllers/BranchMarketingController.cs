@@ -27,7 +27,7 @@ namespace Solmedex.Controllers
                 }
 
                 marketings = Pub_MarketingType.SelectAllPub_MarketingType(
-                    (long)companyId, (long)branchId);
+                    companyId, branchId);
             }
             catch (Exception ex) { TempData["Error"] = ex.Message; }
             return View("~/Views/Branch/Marketing/Index.cshtml",marketings);
@@ -70,8 +70,8 @@ namespace Solmedex.Controllers
                 var marketing = new Pub_MarketingType();
                 marketing.MarketingType_ID = Convert.ToInt64(MarketingType_ID);
                 marketing.MarketingType_Name = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(MarketingType_Name)).Trim(new char[] { ',', ' ' });
-                marketing.MarketingType_Company_Ref = (long)companyId;
-                marketing.MarketingType_Branch_Ref = (long)branchId;
+                marketing.MarketingType_Company_Ref = companyId;
+                marketing.MarketingType_Branch_Ref = branchId;
 
                 if (MarketingType_ID != "0")
                     Pub_MarketingType.UpdatePub_MarketingType(marketing);

@@ -133,7 +133,7 @@ namespace Solmedex.Controllers
                 long RegID = long.Parse(RegistrationID);
                 var RegCount = QuameTia.Registration.SelectAllRegistrationCount(UserID, null, true, false, false
                     , null, null, null, null, null, null, null, BranchID, ExamID_p);
-                if (RegCount > 0 && QuameTia.Registration.SelectAllRegistration(1, (int)RegCount, UserID, null, true, false, false
+                if (RegCount > 0 && QuameTia.Registration.SelectAllRegistration(1, RegCount, UserID, null, true, false, false
                     , null, null, null, null, null, null, null, BranchID, ExamID_p).Any(r => r.Registration_ID == RegID))
                 {
                     mod = Scores.SelectAllScores(long.Parse(ExamID), null, RegID, null, null, null, null, null, null, null, null, null, null
