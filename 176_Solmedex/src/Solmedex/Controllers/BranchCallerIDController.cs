@@ -217,7 +217,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(theCookie["BranchID"])) { BranchID = long.Parse(theCookie["BranchID"]); }
                 }
 
-                if (BranchCustomer.SelectBranchCustomer(ID, BranchID, 1).Count > 0)
+                if (BranchCustomer.SelectBranchCustomer(ID, BranchID, (byte)CustomerType.Student).Count > 0)
                 {
                     item.CallerID_Customer_Ref = ID;
                 }

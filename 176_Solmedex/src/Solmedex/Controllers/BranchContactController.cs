@@ -328,12 +328,12 @@ namespace Solmedex.Controllers
                     var customerBranchRelList = BranchCustomer.SelectBranchCustomer(customer.Customer_ID, BranchID);
                     if (customerBranchRelList.Count > 0)
                     {
-                        if (customerBranchRelList.Where(x => x.CustomerBranchRel_Kind == 1).Count() > 0)
-                            customerBranchRel = Pub_CustomerBranchRel.SelectPub_CustomerBranchRel(customerBranchRelList.Where(x => x.CustomerBranchRel_Kind == 1).First().CustomerBranchRel_ID);
+                        if (customerBranchRelList.Where(x => x.CustomerBranchRel_Kind == (byte)CustomerType.Student).Count() > 0)
+                            customerBranchRel = Pub_CustomerBranchRel.SelectPub_CustomerBranchRel(customerBranchRelList.Where(x => x.CustomerBranchRel_Kind == (byte)CustomerType.Student).First().CustomerBranchRel_ID);
                         else if (customerBranchRelList.Where(x => x.CustomerBranchRel_Kind == 3).Count() > 0)
                             customerBranchRel = Pub_CustomerBranchRel.SelectPub_CustomerBranchRel(customerBranchRelList.Where(x => x.CustomerBranchRel_Kind == 3).First().CustomerBranchRel_ID);
-                        else if (customerBranchRelList.Where(x => x.CustomerBranchRel_Kind == 2).Count() > 0)
-                            customerBranchRel = Pub_CustomerBranchRel.SelectPub_CustomerBranchRel(customerBranchRelList.Where(x => x.CustomerBranchRel_Kind == 2).First().CustomerBranchRel_ID);
+                        else if (customerBranchRelList.Where(x => x.CustomerBranchRel_Kind == (byte)CustomerBranchRelationKind.Teacher).Count() > 0)
+                            customerBranchRel = Pub_CustomerBranchRel.SelectPub_CustomerBranchRel(customerBranchRelList.Where(x => x.CustomerBranchRel_Kind == (byte)CustomerBranchRelationKind.Teacher).First().CustomerBranchRel_ID);
                     }
                 }
                 else

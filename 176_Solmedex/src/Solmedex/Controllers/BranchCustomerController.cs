@@ -98,7 +98,7 @@ namespace Solmedex.Controllers
                 ViewBag.PageCount = pageCount;
                 ViewBag.PageIndex = pageIndex;
 
-                string code = QuameTia.Pub_CustomerBranchRel.SelectCustomerMaxCode(branchId, (byte)1);
+                string code = QuameTia.Pub_CustomerBranchRel.SelectCustomerMaxCode(branchId, (byte)CustomerType.Student);
                 if (!string.IsNullOrEmpty(code))
                     ViewBag.NewStudentCode = Regex.Replace(code, @"\d+", m => (decimal.Parse(m.Value) + 1).ToString("F0"));
 
@@ -191,7 +191,7 @@ namespace Solmedex.Controllers
                     return Redirect(returnUrl);
                 }
 
-                if ((CustomerBranchRel_Kind == "1") && Pub_CustomerBranchRel.ExistsCustomerCode((byte)1, long.Parse(Customer_ID), CustomerBranchRel_Code, BranchID))
+                if ((CustomerBranchRel_Kind == "1") && Pub_CustomerBranchRel.ExistsCustomerCode((byte)CustomerType.Student, long.Parse(Customer_ID), CustomerBranchRel_Code, BranchID))
                 {
                     TempData["Error"] = "کد پرونده قبلاً استفاده شده است.";
                     return Redirect(returnUrl);

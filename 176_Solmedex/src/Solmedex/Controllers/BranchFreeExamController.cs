@@ -1472,17 +1472,17 @@ namespace Solmedex.Controllers
                     BranchCustomer BranchCustomer = new BranchCustomer();
                     if (Customer.Count > 0)
                     {
-                        if (Customer.Where(x => x.CustomerBranchRel_Kind == 1).Count() > 0)
+                        if (Customer.Where(x => x.CustomerBranchRel_Kind == (byte)CustomerType.Student).Count() > 0)
                         {
-                            BranchCustomer = Customer.Where(x => x.CustomerBranchRel_Kind == 1).First();
+                            BranchCustomer = Customer.Where(x => x.CustomerBranchRel_Kind == (byte)CustomerType.Student).First();
                         }
                         else if (Customer.Where(x => x.CustomerBranchRel_Kind == 3).Count() > 0)
                         {
                             BranchCustomer = Customer.Where(x => x.CustomerBranchRel_Kind == 3).First();
                         }
-                        else if (Customer.Where(x => x.CustomerBranchRel_Kind == 2).Count() > 0)
+                        else if (Customer.Where(x => x.CustomerBranchRel_Kind == (byte)CustomerBranchRelationKind.Teacher).Count() > 0)
                         {
-                            BranchCustomer = Customer.Where(x => x.CustomerBranchRel_Kind == 2).First();
+                            BranchCustomer = Customer.Where(x => x.CustomerBranchRel_Kind == (byte)CustomerBranchRelationKind.Teacher).First();
                         }
                         return Json(BranchCustomer, JsonRequestBehavior.DenyGet);
                     }

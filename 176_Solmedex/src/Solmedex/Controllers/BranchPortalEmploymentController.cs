@@ -347,7 +347,7 @@ namespace Solmedex.Controllers
                 item.CustomerBranchRel_CustomerGroup_Ref = CustomerGroup_ID;
                 item.CustomerBranchRel_Customer_Ref = customer.Customer_ID;
                 item.CustomerBranchRel_Branch_Ref = Branch_ID;
-                item.CustomerBranchRel_Kind = 2;
+                item.CustomerBranchRel_Kind = (byte)CustomerBranchRelationKind.Teacher;
                 item.CustomerBranchRel_Code = code;
                 item.CustomerBranchRel_AccCode = 0;
                 item.CustomerBranchRel_Reagent_Ref = null;

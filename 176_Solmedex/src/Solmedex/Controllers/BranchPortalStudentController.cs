@@ -86,7 +86,7 @@ namespace Solmedex.Controllers
                     QuameTia.Pub_CustomerBranchRel Rel = QuameTia.Pub_CustomerBranchRel.SelectPub_CustomerBranchRel(ID);
                     QuameTia.Pub_CustomerBranchRel.DeletePub_CustomerBranchRel(ID);
 
-                    if (QuameTia.Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(Rel.CustomerBranchRel_Customer_Ref).Count(x => x.CustomerBranchRel_Kind == 1) == 0)
+                    if (QuameTia.Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(Rel.CustomerBranchRel_Customer_Ref).Count(x => x.CustomerBranchRel_Kind == (byte)QuameTia.CustomerType.Student) == 0)
                     {
                         var Customer = QuameTia.Pub_Customer.SelectPub_Customer(string.Empty, null, Rel.CustomerBranchRel_Customer_Ref, null);
                         if (Roles.IsUserInRole(Customer.Customer_NCode, "Student")) Roles.RemoveUserFromRole(Customer.Customer_NCode, "Student");

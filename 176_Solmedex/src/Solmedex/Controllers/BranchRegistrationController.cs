@@ -87,7 +87,7 @@ namespace Solmedex.Controllers
                         ViewBag.CourseID = nextCourse.Course_ID;
                         ViewBag.CourseGroupID = nextCourse.Course_CourseGroup_Ref;
                     }
-                    var student = BranchCustomer.SelectBranchCustomer(long.Parse(StudentID), branchId, 1).First();
+                    var student = BranchCustomer.SelectBranchCustomer(long.Parse(StudentID), branchId, (byte)CustomerType.Student).First();
                     model.StudentList.Add(student);
                 }
             }
@@ -243,7 +243,7 @@ namespace Solmedex.Controllers
                 foreach (var StudentID in StudentList.Split(','))
                 {
                     var canRegisterCourse = false;
-                    var student = BranchCustomer.SelectBranchCustomer(long.Parse(StudentID), branchId, 1).First();
+                    var student = BranchCustomer.SelectBranchCustomer(long.Parse(StudentID), branchId, (byte)CustomerType.Student).First();
                     if ((student.Customer_Sex == 1 && cls.Class_Sex == 2) || (student.Customer_Sex == 2 && cls.Class_Sex == 1))
                     {
                         TempData["Error"] += $@"{student.Customer_FName} {student.Customer_LName}: مغایرت در جنسیت." + "\n";

@@ -29,7 +29,7 @@ namespace Solmedex.Controllers
                 {
                     var customerBranchRel = Pub_CustomerBranchRel.SelectPub_CustomerBranchRel(ID);
                     Pub_CustomerBranchRel.DeletePub_CustomerBranchRel(ID);
-                    if (Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(customerBranchRel.CustomerBranchRel_Customer_Ref).Count(x => x.CustomerBranchRel_Kind == 1) == 0)
+                    if (Pub_CustomerBranchRel.SelectAllPub_CustomerBranchRel(customerBranchRel.CustomerBranchRel_Customer_Ref).Count(x => x.CustomerBranchRel_Kind == (byte)CustomerType.Student) == 0)
                     {
                         var customer = Pub_Customer.SelectPub_Customer(string.Empty, new long?(), new long?(customerBranchRel.CustomerBranchRel_Customer_Ref), new Guid?());
                         if (Roles.IsUserInRole(customer.Customer_NCode, "Student"))
@@ -119,7 +119,7 @@ namespace Solmedex.Controllers
 
         private string GetMaxCode(long branchId)
         {
-            string code = Pub_CustomerBranchRel.SelectCustomerMaxCode(branchId, 1);
+            string code = Pub_CustomerBranchRel.SelectCustomerMaxCode(branchId, (byte)CustomerType.Student);
             if (string.IsNullOrEmpty(code))
                 code = "1";
             else
@@ -247,7 +247,7 @@ namespace Solmedex.Controllers
                     }
                 }
 
-                if (Pub_CustomerBranchRel.ExistsCustomerCode(1, long.Parse(Customer_ID), CustomerBranchRel_Code, branchId))
+                if (Pub_CustomerBranchRel.ExistsCustomerCode((byte)CustomerType.Student, long.Parse(Customer_ID), CustomerBranchRel_Code, branchId))
                 {
                     TempData["Error"] = "کد پرونده قبلاً استفاده شده است.";
                     return Redirect(returnUrl);
@@ -294,7 +294,7 @@ namespace Solmedex.Controllers
                 }
 
                 var itemBranchRel = Pub_CustomerBranchRel.SelectPub_CustomerBranchRel(long.Parse(CustomerBranchRel_ID));
-                if (itemBranchRel.CustomerBranchRel_Kind != 1)
+                if (itemBranchRel.CustomerBranchRel_Kind != (byte)CustomerType.Student)
                     sendSmsForDefaultPassword = true;
 
                 item.Customer_UserID = Guid.Parse(user.ProviderUserKey.ToString());
@@ -419,7 +419,7 @@ namespace Solmedex.Controllers
                 itemBranchRel.CustomerBranchRel_CustomerGroup_Ref = long.Parse(CustomerGroup_ID);
                 itemBranchRel.CustomerBranchRel_Customer_Ref = item.Customer_ID;
                 itemBranchRel.CustomerBranchRel_Branch_Ref = branchId;
-                itemBranchRel.CustomerBranchRel_Kind = 1;
+                itemBranchRel.CustomerBranchRel_Kind = (byte)CustomerType.Student;
                 itemBranchRel.CustomerBranchRel_Code = CustomerBranchRel_Code;
                 itemBranchRel.CustomerBranchRel_AccCode = long.Parse(CustomerBranchRel_AccCode);
                 if (CustomerBranchRel_Reagent_Ref == "0")
@@ -443,7 +443,7 @@ namespace Solmedex.Controllers
 
                 if (CustomerBranchRel_ID == "0")
                 {
-                    if (BranchCustomer.ExistsBranchCustomer(branchId, item.Customer_ID, 1))
+                    if (BranchCustomer.ExistsBranchCustomer(branchId, item.Customer_ID, (byte)CustomerType.Student))
                     {
                         TempData["Error"] = "اطلاعات قبلاً در این شعبه ثبت شده است.";
                         return Redirect(returnUrl);
@@ -772,7 +772,7 @@ namespace Solmedex.Controllers
             var templates = SmsTemplate.SelectAllSmsTemplate(5, branchId, true);
             if (templates.Count > 0)
             {
-                var branchCustomer = BranchCustomer.SelectBranchCustomer(customer.Customer_ID, branchId, 1).First();
+                var branchCustomer = BranchCustomer.SelectBranchCustomer(customer.Customer_ID, branchId, (byte)CustomerType.Student).First();
                 var template = templates.First();
                 var smsText = Sms_Field.ReplaceFields(5, template.Template_Text, branchCustomer);
                 var objSms = new Sms(branchId);
@@ -808,7 +808,7 @@ namespace Solmedex.Controllers
 
                 foreach (var strCustomerId in customerIds)
                 {
-                    var branchCustomer = BranchCustomer.SelectBranchCustomer(long.Parse(strCustomerId), branchId, 1).First();
+                    var branchCustomer = BranchCustomer.SelectBranchCustomer(long.Parse(strCustomerId), branchId, (byte)CustomerType.Student).First();
                     var smsText = Sms_Field.ReplaceFields(5, Sms_Text, branchCustomer);
                     foreach (var phone in CustomerPhone.SelectAllCustomerPhone(branchCustomer.Customer_ID))
                     {
@@ -853,7 +853,7 @@ namespace Solmedex.Controllers
 
                 foreach (var strCustomerId in customerIds)
                 {
-                    var branchCustomer = BranchCustomer.SelectBranchCustomer(long.Parse(strCustomerId), branchId, 1).First();
+                    var branchCustomer = BranchCustomer.SelectBranchCustomer(long.Parse(strCustomerId), branchId, (byte)CustomerType.Student).First();
                     if (branchCustomer.Customer_UserID != Guid.Empty)
                         Messages.SendMessage(Sms_Field.ReplaceFields(5, Message_Body, branchCustomer), companyId, branchId, Message_Subject, aspnetUserId, branchCustomer.Customer_UserID, messageFiles);
                 }

@@ -35,7 +35,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(_Cookie["BranchID"])) BranchID = long.Parse(_Cookie["BranchID"]);
                 }
 
-                objectBranchSearch.CustomerList = BranchCustomer.SelectBranchCustomer(ID, BranchID, 1);
+                objectBranchSearch.CustomerList = BranchCustomer.SelectBranchCustomer(ID, BranchID, (byte)CustomerType.Student);
                 objectBranchSearch.ReportList = Pub_Report.SelectAllPub_Report(CompanyID, BranchID, null, Report_ForBranch: true);
             }
             catch (Exception ex)

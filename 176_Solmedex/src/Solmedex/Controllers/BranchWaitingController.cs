@@ -628,11 +628,11 @@ namespace Solmedex.Controllers
                     var Eligible = false;
                     var CurrentWaitingList = WaitingList.SelectWaitingList(long.Parse(waitingList_ID));
                     var Student = new BranchCustomer();
-                    var StudentList = BranchCustomer.SelectBranchCustomer(CurrentWaitingList.WaitingList_Student_Ref, BranchID, 1);
+                    var StudentList = BranchCustomer.SelectBranchCustomer(CurrentWaitingList.WaitingList_Student_Ref, BranchID, (byte)CustomerType.Student);
                     if (StudentList.Count > 0)
                         Student = StudentList.First();
 
-                    if (Student.CustomerBranchRel_Kind != 1)
+                    if (Student.CustomerBranchRel_Kind != (byte)CustomerType.Student)
                     {
                         TempData["Error"] += Student.Customer_FName + " " + Student.Customer_LName + ": تشکیل پرونده انجام نشده است.\n";
                     }
@@ -1548,12 +1548,12 @@ namespace Solmedex.Controllers
                     var Student = new BranchCustomer();
                     if (StudentList.Count > 0)
                     {
-                        if (StudentList.Where(x => x.CustomerBranchRel_Kind == 1).Count() > 0)
-                            Student = StudentList.Where(x => x.CustomerBranchRel_Kind == 1).First();
+                        if (StudentList.Where(x => x.CustomerBranchRel_Kind == (byte)CustomerType.Student).Count() > 0)
+                            Student = StudentList.Where(x => x.CustomerBranchRel_Kind == (byte)CustomerType.Student).First();
                         else if (StudentList.Where(x => x.CustomerBranchRel_Kind == 3).Count() > 0)
                             Student = StudentList.Where(x => x.CustomerBranchRel_Kind == 3).First();
-                        else if (StudentList.Where(x => x.CustomerBranchRel_Kind == 2).Count() > 0)
-                            Student = StudentList.Where(x => x.CustomerBranchRel_Kind == 2).First();
+                        else if (StudentList.Where(x => x.CustomerBranchRel_Kind == (byte)CustomerBranchRelationKind.Teacher).Count() > 0)
+                            Student = StudentList.Where(x => x.CustomerBranchRel_Kind == (byte)CustomerBranchRelationKind.Teacher).First();
 
                         return Json(Student, JsonRequestBehavior.AllowGet);
                     }
