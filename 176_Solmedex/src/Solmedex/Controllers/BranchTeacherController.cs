@@ -255,7 +255,7 @@ namespace Solmedex.Controllers
                 customer.AttachmentTypeList = Pub_AttachmentType.SelectAllPub_AttachmentType(companyId, null, true, null, null);
                 customer.OrgLevelList = Pub_OrgLevel.SelectAllPub_OrgLevel(companyId);
                 customer.PhoneTypeList = Pub_PhoneType.SelectAllPub_PhoneType(companyId, true);
-                customer.FieldList = Sms_Field.SelectAllSms_Field(3);
+                customer.FieldList = Sms_Field.SelectAllSms_Field((long)Sms_TypeDB.enumSms_Type.Teacher);
                 customer.GradeList = Pub_Grade.SelectAllPub_Grade(companyId);
                 customer.RequiredFieldList = Pub_RequiredField.SelectAllPub_RequiredField(companyId, (byte)RequiredForm.Model);
                 customer.ReportList = Pub_Report.SelectAllPub_Report(companyId, branchId, null, true);
@@ -1494,7 +1494,7 @@ namespace Solmedex.Controllers
                 {
                     BranchCustomer customer = BranchCustomer.SelectBranchCustomer(long.Parse(item), branchId, (byte)Kind.Akhz).First();
                     
-                    string text = Sms_Field.ReplaceFields(3, Sms_Text, customer);
+                    string text = Sms_Field.ReplaceFields((long)Sms_TypeDB.enumSms_Type.Teacher, Sms_Text, customer);
 
                     foreach (CustomerPhone phone in CustomerPhone.SelectAllCustomerPhone(customer.Customer_ID))
                     {
@@ -1569,7 +1569,7 @@ namespace Solmedex.Controllers
 
                     if (customer.Customer_UserID != Guid.Empty)
                     {
-                        Messages.SendMessage(Sms_Field.ReplaceFields(3, Message_Body, customer), companyId, branchId, Message_Subject, senderGuid, customer.Customer_UserID, attachments);
+                        Messages.SendMessage(Sms_Field.ReplaceFields((long)Sms_TypeDB.enumSms_Type.Teacher, Message_Body, customer), companyId, branchId, Message_Subject, senderGuid, customer.Customer_UserID, attachments);
                     }
                 }
             }
