@@ -28,7 +28,7 @@ namespace Solmedex.Controllers
             ViewBag.PageIndex = 0;
             try
             {
-                long companyROWGUID = 0;
+                long CompanyID = 0;
                 long BranchID = 0;
                 long UserID = 0;
                 if (Request.Cookies["Solmedex"] != null)
@@ -36,7 +36,7 @@ namespace Solmedex.Controllers
                     HttpCookie Security = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(Security["CompanyID"]))
                     {
-                        companyROWGUID = long.Parse(Security["CompanyID"]);
+                        CompanyID = long.Parse(Security["CompanyID"]);
                     }
                     if (!string.IsNullOrEmpty(Security["BranchID"]))
                     {
@@ -51,7 +51,7 @@ namespace Solmedex.Controllers
 
                 int pageSize = 10;
                 int CurrentPage = PageIndex;
-                int PageCount = GlobalFunctions.GetPageCount(Pub_MessageUser.SelectAllPub_MessageUserCount(user.User_UserID, ID, companyROWGUID, null, null), pageSize);
+                int PageCount = GlobalFunctions.GetPageCount(Pub_MessageUser.SelectAllPub_MessageUserCount(user.User_UserID, ID, CompanyID, null, null), pageSize);
                 if (CurrentPage > PageCount)
                 {
                     CurrentPage = PageCount;
@@ -60,7 +60,7 @@ namespace Solmedex.Controllers
                 {
                     CurrentPage = 1;
                 }
-                messageUserList = Pub_MessageUser.SelectAllPub_MessageUser(CurrentPage, pageSize, user.User_UserID, ID, companyROWGUID, null, null);
+                messageUserList = Pub_MessageUser.SelectAllPub_MessageUser(CurrentPage, pageSize, user.User_UserID, ID, CompanyID, null, null);
                 ViewBag.PageCount = PageCount;
                 ViewBag.PageIndex = CurrentPage;
                 ViewBag.MessageUserID = messageUserList.Count > 0 ? messageUserList.First().MessageUser_ID : 0;
@@ -79,14 +79,14 @@ namespace Solmedex.Controllers
             ViewBag.UserID = 0;
             try
             {
-                long companyROWGUID = 0;
+                long CompanyID = 0;
                 long UserID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
                     HttpCookie Security = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(Security["CompanyID"]))
                     {
-                        companyROWGUID = long.Parse(Security["CompanyID"]);
+                        CompanyID = long.Parse(Security["CompanyID"]);
                     }
                     if (!string.IsNullOrEmpty(Security["UserID"]))
                     {
@@ -155,7 +155,7 @@ namespace Solmedex.Controllers
             List<UsersInRoles> RecipientList = new List<UsersInRoles>();
             try
             {
-                long companyROWGUID = 0;
+                long CompanyID = 0;
                 long BranchID = 0;
                 long UserID = 0;
                 if (Request.Cookies["Solmedex"] != null)
@@ -163,7 +163,7 @@ namespace Solmedex.Controllers
                     HttpCookie Security = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(Security["CompanyID"]))
                     {
-                        companyROWGUID = long.Parse(Security["CompanyID"]);
+                        CompanyID = long.Parse(Security["CompanyID"]);
                     }
                     if (!string.IsNullOrEmpty(Security["BranchID"]))
                     {
@@ -189,7 +189,7 @@ namespace Solmedex.Controllers
                     Pub_User User = Pub_User.SelectPub_User(null, Message.Message_UserID);
                     if (User.User_ID == 0)
                     {
-                        Pub_Customer Customer = Pub_Customer.SelectPub_Customer(string.Empty, companyROWGUID, null, Message.Message_UserID);
+                        Pub_Customer Customer = Pub_Customer.SelectPub_Customer(string.Empty, CompanyID, null, Message.Message_UserID);
                         if (Customer.Customer_ID != 0)
                         {
                             ViewBag.RecipientName = Customer.Customer_FName + " " + Customer.Customer_LName;
@@ -232,7 +232,7 @@ namespace Solmedex.Controllers
         {
             try
             {
-                long companyROWGUID = 0;
+                long CompanyID = 0;
                 long BranchID = 0;
                 long UserID = 0;
                 if (Request.Cookies["Solmedex"] != null)
@@ -240,7 +240,7 @@ namespace Solmedex.Controllers
                     HttpCookie Security = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(Security["CompanyID"]))
                     {
-                        companyROWGUID = long.Parse(Security["CompanyID"]);
+                        CompanyID = long.Parse(Security["CompanyID"]);
                     }
                     if (!string.IsNullOrEmpty(Security["BranchID"]))
                     {
@@ -262,7 +262,7 @@ namespace Solmedex.Controllers
                 {
                     Pub_Message message = new Pub_Message();
                     message.Message_Body = Message_Body;
-                    message.Message_Company_Ref = companyROWGUID;
+                    message.Message_Company_Ref = CompanyID;
                     message.Message_Date = DateTime.Now;
                     message.Message_Subject = Message_Subject;
                     message.Message_UserID = Pub_User.SelectPub_User(UserID, null).User_UserID;
@@ -293,7 +293,7 @@ namespace Solmedex.Controllers
                                 PostedFile.SaveAs(Server.MapPath(AbsolutePath + "/" + filename));
                                 filename = Now + "/" + filename;
                                 Pub_MessageFile messageFile = new Pub_MessageFile();
-                                messageFile.MessageFile_Company_Ref = companyROWGUID;
+                                messageFile.MessageFile_Company_Ref = CompanyID;
                                 messageFile.MessageFile_FileName = filename;
                                 messageFile.MessageFile_Size = PostedFile.ContentLength;
                                 Pub_MessageFile.InsertPub_MessageFile(ref messageFile);
@@ -323,7 +323,7 @@ namespace Solmedex.Controllers
                     {
                         Pub_MessageUser user = new Pub_MessageUser();
                         user.MessageUser_Branch_Ref = BranchID;
-                        user.MessageUser_Company_Ref = companyROWGUID;
+                        user.MessageUser_Company_Ref = CompanyID;
                         user.MessageUser_Folder = 1;
                         user.MessageUser_IsRead = false;
                         user.MessageUser_Message_Ref = message.Message_ID;
