@@ -11,7 +11,7 @@ namespace Solmedex.Controllers
     public class BranchMessageController : Controller
     {
         [Authorize(Roles = "Branch")]
-        public ActionResult Index(byte ID = 1, int PageIndex = 1)
+        public ActionResult Index(byte ID = (byte)Folders.Inbox, int PageIndex = 1)
         {
             ViewBag.Folder = ID;
             ViewBag.PageIndex = PageIndex;
@@ -19,7 +19,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
-        public PartialViewResult Data(byte ID = 1, int PageIndex = 1)
+        public PartialViewResult Data(byte ID = (byte)Folders.Inbox, int PageIndex = 1)
         {
             List<Pub_MessageUser> messageUserList = new List<Pub_MessageUser>();
             ViewBag.Folder = ID;
@@ -324,7 +324,7 @@ namespace Solmedex.Controllers
                         Pub_MessageUser user = new Pub_MessageUser();
                         user.MessageUser_Branch_Ref = BranchID;
                         user.MessageUser_Company_Ref = CompanyID;
-                        user.MessageUser_Folder = 1;
+                        user.MessageUser_Folder = (byte)Folders.Inbox;
                         user.MessageUser_IsRead = false;
                         user.MessageUser_Message_Ref = message.Message_ID;
                         user.MessageUser_UserID = Guid.Parse(i);
