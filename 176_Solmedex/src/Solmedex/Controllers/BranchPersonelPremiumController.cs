@@ -110,11 +110,11 @@ namespace Solmedex.Controllers
                 bool mInclude = true;
                 if (OrgLevelType == "3")
                 {
-                    mOrgLevelType = 3;
+                    mOrgLevelType = (byte)OrgLevelTypeEnum.Teacher;
                 }
                 else if (OrgLevelType == "-3")
                 {
-                    mOrgLevelType = 3;
+                    mOrgLevelType = (byte)OrgLevelTypeEnum.Teacher;
                     mInclude = false;
                 }
                 long? mEmployTypeID = null;
