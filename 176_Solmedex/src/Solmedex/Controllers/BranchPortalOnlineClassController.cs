@@ -242,7 +242,7 @@ namespace Solmedex.Controllers
                         }
 
                         string Error = "";
-                        if (OnlineClass.OnlineClass_Type == 1)
+                        if (OnlineClass.OnlineClass_Type == (int)OnlineClassKinds.SkyRoom)
                         {
                             SkyRoom skyRoom = new SkyRoom();
                             skyRoom.APIUrl = Branch.Branch_SkyroomUrl;
@@ -307,7 +307,7 @@ namespace Solmedex.Controllers
                                 }
                             }
                         }
-                        else if (OnlineClass.OnlineClass_Type == 2)
+                        else if (OnlineClass.OnlineClass_Type == (int)OnlineClassKinds.AdobeConnect)
                         {
                             SolmedexAC ac = OnlineClassFunctions.LoginToACServerAsAdmin(Branch, ref Error);
                             if (string.IsNullOrEmpty(Error))
@@ -449,7 +449,7 @@ namespace Solmedex.Controllers
                         }
 
                         string Error = "";
-                        if (OnlineClass.OnlineClass_Type == 1)
+                        if (OnlineClass.OnlineClass_Type == (int)OnlineClassKinds.SkyRoom)
                         {
                             SkyRoom skyRoom = new SkyRoom();
                             skyRoom.APIUrl = Branch.Branch_SkyroomUrl;
@@ -515,7 +515,7 @@ namespace Solmedex.Controllers
                                 }
                             }
                         }
-                        else if (OnlineClass.OnlineClass_Type == 2)
+                        else if (OnlineClass.OnlineClass_Type == (int)OnlineClassKinds.AdobeConnect)
                         {
                             SolmedexAC ac = OnlineClassFunctions.LoginToACServerAsAdmin(Branch, ref Error);
                             if (string.IsNullOrEmpty(Error))
@@ -792,7 +792,7 @@ namespace Solmedex.Controllers
                     string _Url = "";
                     string URL = "";
 
-                    if (OnlineClass.OnlineClass_Type == 1)
+                    if (OnlineClass.OnlineClass_Type == (int)OnlineClassKinds.SkyRoom)
                     {
                         SkyRoom skyRoom = new SkyRoom();
                         skyRoom.APIUrl = Branch.Branch_SkyroomUrl;
@@ -830,7 +830,7 @@ namespace Solmedex.Controllers
                             TempData["Message"] = "اتاق مجازی با شناسه " + sky_room.id + " بروز شد";
                         }
                     }
-                    else if (OnlineClass.OnlineClass_Type == 2)
+                    else if (OnlineClass.OnlineClass_Type == (int)OnlineClassKinds.AdobeConnect)
                     {
                         SolmedexAC ac = OnlineClassFunctions.LoginToACServerAsAdmin(Branch, ref Error);
 
@@ -913,14 +913,14 @@ namespace Solmedex.Controllers
                     {
                         Error = "کلاس یافت نشد";
                     }
-                    else if (OnlineClass.OnlineClass_Type == 1)
+                    else if (OnlineClass.OnlineClass_Type == (int)OnlineClassKinds.SkyRoom)
                     {
                         SkyRoom skyRoom = new SkyRoom();
                         skyRoom.APIUrl = Branch.Branch_SkyroomUrl;
                         skyRoom.APIkey = Branch.Branch_SkyroomAPI;
                         Result = skyRoom.DeleteRoom(OnlineClass.OnlineClass_SkyRoom_ID, ref Error);
                     }
-                    else if (OnlineClass.OnlineClass_Type == 2)
+                    else if (OnlineClass.OnlineClass_Type == (int)OnlineClassKinds.AdobeConnect)
                     {
                         SolmedexAC ac = OnlineClassFunctions.LoginToACServerAsAdmin(Branch, ref Error);
                         if (string.IsNullOrEmpty(Error))
@@ -928,7 +928,7 @@ namespace Solmedex.Controllers
                             Result = ac.DeleteMetting(OnlineClass.OnlineClass_AdobeConnect_ID, ref Error);
                         }
                     }
-                    else if (OnlineClass.OnlineClass_Type == 3)
+                    else if (OnlineClass.OnlineClass_Type == (int)OnlineClassKinds.BigBlueButton)
                     {
                         Result = true;
                     }
@@ -978,7 +978,7 @@ namespace Solmedex.Controllers
                     bool Result = false;
                     if (OnlineClass.OnlineClass_ID > 0)
                     {
-                        if (OnlineClass.OnlineClass_Type == 1)
+                        if (OnlineClass.OnlineClass_Type == (int)OnlineClassKinds.SkyRoom)
                         {
                             SkyRoom sky = new SkyRoom();
                             sky.APIUrl = Branch.Branch_SkyroomUrl;
@@ -988,7 +988,7 @@ namespace Solmedex.Controllers
 
                             Result = sky.RemoveRoomUsers(OnlineClass.OnlineClass_SkyRoom_ID, SkyUser.SkyUser_User_ID, ref Error);
                         }
-                        else if (OnlineClass.OnlineClass_Type == 2)
+                        else if (OnlineClass.OnlineClass_Type == (int)OnlineClassKinds.AdobeConnect)
                         {
                             QuameTia.Pub_AdobeConnectUser ACUser = QuameTia.Pub_AdobeConnectUser.SelectPub_AdobeConnectUser(AdobeConnectUser_ID: OnlineClassUser.OnlineClassUser_AdobeConnectUser_Ref);
                             SolmedexAC ac = OnlineClassFunctions.LoginToACServerAsAdmin(Branch, ref Error);
