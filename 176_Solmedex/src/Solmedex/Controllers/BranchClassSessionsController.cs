@@ -140,7 +140,7 @@ namespace Solmedex.Controllers
                     TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + errors.Trim('-', ' ');
                     return Redirect(returnUrl);
                 }
-                else if (Edu_ClassSessions.SelectEdu_ClassSessions(ID).ClassSessions_Status != 0)
+                else if (Edu_ClassSessions.SelectEdu_ClassSessions(ID).ClassSessions_Status != (int)ClassEvents.WaitingForHolding)
                 {
                     TempData["Error"] = "جلسه باید در وضعیت 'منتظر برگزاری' باشد";
                     return Redirect(returnUrl);
@@ -169,7 +169,7 @@ namespace Solmedex.Controllers
                     TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + errors.Trim('-', ' ');
                     return Redirect(returnUrl);
                 }
-                else if (ClassSessions.SelectAllClassSessions(ID).Where(x => x.ClassSessions_Status != 0).Count() > 0)
+                else if (ClassSessions.SelectAllClassSessions(ID).Where(x => x.ClassSessions_Status != (int)ClassEvents.WaitingForHolding).Count() > 0)
                 {
                     TempData["Error"] = "همه جلسات باید در وضعیت 'منتظر برگزاری' باشند";
                     return Redirect(returnUrl);
@@ -622,7 +622,7 @@ namespace Solmedex.Controllers
                                         Edu_ClassSessions s = new Edu_ClassSessions();
                                         s.ClassSessions_No = c + 1;
                                         s.ClassSessions_Room_Ref = time.ClassTime_Room_Ref;
-                                        s.ClassSessions_Status = 0;
+                                        s.ClassSessions_Status = (int)ClassEvents.WaitingForHolding;
                                         s.ClassSessions_Delay = 0;
                                         s.ClassSessions_SessionSalary = cls.Class_SessionSalary;
                                         s.ClassSessions_Description = "";
