@@ -79,7 +79,7 @@ namespace Solmedex.Controllers
                         if (NewDocType == "Group")
                         {
                             _doc.Document_Des = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
-                            _doc.Document_Type = 0;
+                            _doc.Document_Type = (int)Acc_Document.TypeEnum.Temporary;
                             _doc.Document_Date = _dt;
                             _doc.Document_Company_Ref = CompanyID;
                             _doc.Document_Branch_Ref = BranchID;
@@ -121,7 +121,7 @@ namespace Solmedex.Controllers
                                 if (RegisterType == "New" && NewDocType != "Group")
                                 {
                                     _doc.Document_Des = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
-                                    _doc.Document_Type = 0;
+                                    _doc.Document_Type = (int)Acc_Document.TypeEnum.Temporary;
                                     _doc.Document_Date = _dt;
                                     _doc.Document_Company_Ref = CompanyID;
                                     _doc.Document_Branch_Ref = BranchID;

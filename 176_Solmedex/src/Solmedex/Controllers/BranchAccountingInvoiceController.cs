@@ -91,7 +91,7 @@ namespace Solmedex.Controllers
                         if (NewDocType == "Group")
                         {
                             doc.Document_Des = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
-                            doc.Document_Type = 0;
+                            doc.Document_Type = (int)Acc_Document.TypeEnum.Temporary;
                             doc.Document_Date = newDate;
                             doc.Document_Company_Ref = companyID;
                             doc.Document_Branch_Ref = branchID;
@@ -193,7 +193,7 @@ namespace Solmedex.Controllers
                             if (RegisterType == "New" && NewDocType != "Group")
                             {
                                 doc.Document_Des = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
-                                doc.Document_Type = 0;
+                                doc.Document_Type = (int)Acc_Document.TypeEnum.Temporary;
                                 doc.Document_Date = newDate;
                                 doc.Document_Company_Ref = companyID;
                                 doc.Document_Branch_Ref = branchID;
@@ -321,7 +321,7 @@ namespace Solmedex.Controllers
                             if (RegisterType == "New" && NewDocType != "Group")
                             {
                                 doc.Document_Des = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Document_Des));
-                                doc.Document_Type = 0;
+                                doc.Document_Type = (int)Acc_Document.TypeEnum.Temporary;
                                 doc.Document_Date = newDate;
                                 doc.Document_Company_Ref = companyID;
                                 doc.Document_Branch_Ref = branchID;
