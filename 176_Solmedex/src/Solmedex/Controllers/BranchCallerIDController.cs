@@ -296,7 +296,7 @@ namespace Solmedex.Controllers
                 _customer.Customer_Active = true;
                 _customer.Customer_IsCompany = false;
                 _customer.Customer_IsTeacher = false;
-                _customer.Customer_CompanyType = 0;
+                _customer.Customer_CompanyType = (byte)CompanyType.Noe_1;
                 _customer.Customer_RFID = "";
                 _customer.Customer_Barcode = "";
                 _customer.Customer_Picture = "";

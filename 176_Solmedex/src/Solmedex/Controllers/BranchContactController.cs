@@ -366,7 +366,7 @@ namespace Solmedex.Controllers
                     customer.Customer_IsTeacher = false;
                     customer.Customer_RegDate = DateTime.Now;
                     customer.Customer_IsCompany = false;
-                    customer.Customer_CompanyType = 0;
+                    customer.Customer_CompanyType = (byte)CompanyType.Noe_1;
                     customer.Customer_Barcode = "";
                     customer.Customer_RFID = "";
                     customer.Customer_Picture = "";
@@ -719,7 +719,7 @@ namespace Solmedex.Controllers
                     customer.Customer_Active = true;
                     customer.Customer_IsCompany = false;
                     customer.Customer_IsTeacher = false;
-                    customer.Customer_CompanyType = 0;
+                    customer.Customer_CompanyType = (byte)CompanyType.Noe_1;
                     customer.Customer_RFID = "";
                     customer.Customer_Barcode = "";
                     customer.Customer_Picture = "";

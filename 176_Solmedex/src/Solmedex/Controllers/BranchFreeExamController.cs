@@ -1538,7 +1538,7 @@ namespace Solmedex.Controllers
                     Model.Customer_Active = true;
                     Model.Customer_IsCompany = false;
                     Model.Customer_IsTeacher = false;
-                    Model.Customer_CompanyType = 0;
+                    Model.Customer_CompanyType = (byte)CompanyType.Noe_1;
                     Model.Customer_RFID = "";
                     Model.Customer_Barcode = "";
                     Model.Customer_Picture = "";

@@ -324,7 +324,7 @@ namespace Solmedex.Controllers
                 customer.Customer_RegDate = DateTime.Now;
                 customer.Customer_IsCompany = false;
                 customer.Customer_Active = true;
-                customer.Customer_CompanyType = 0;
+                customer.Customer_CompanyType = (byte)CompanyType.Noe_1;
                 customer.Customer_RFID = "";
                 customer.Customer_Barcode = "";
                 customer.Customer_Picture = "";

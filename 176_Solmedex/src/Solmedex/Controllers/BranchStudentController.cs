@@ -369,7 +369,7 @@ namespace Solmedex.Controllers
                 item.Customer_RegDate = DateTime.Now;
                 item.Customer_IsCompany = false;
                 item.Customer_Active = (Customer_Active == "on");
-                item.Customer_CompanyType = 0;
+                item.Customer_CompanyType = (byte)CompanyType.Noe_1;
                 item.Customer_RFID = Customer_RFID;
                 item.Customer_Barcode = "";
                 item.Customer_Bank = "";

@@ -1609,7 +1609,7 @@ namespace Solmedex.Controllers
                     Customer.Customer_Active = true;
                     Customer.Customer_IsCompany = false;
                     Customer.Customer_IsTeacher = false;
-                    Customer.Customer_CompanyType = 0;
+                    Customer.Customer_CompanyType = (byte)CompanyType.Noe_1;
                     Customer.Customer_RFID = "";
                     Customer.Customer_Barcode = "";
                     Customer.Customer_Picture = "";
