@@ -520,7 +520,7 @@ namespace Solmedex.Controllers
 
                     if (CustomerGroup_Parent_Ref != "0")
                         group.CustomerGroup_Parent_Ref = int.Parse(CustomerGroup_Parent_Ref);
-                    group.CustomerGroup_Kind = 0;
+                    group.CustomerGroup_Kind = (byte)CustomerGroupKind.Physical;
 
                     QuameTia.Pub_CustomerGroup.InsertPub_CustomerGroup(ref group);
                 }
