@@ -377,7 +377,7 @@ namespace Solmedex.Controllers
                             {
                                 if (!selectedCustomerDiscounts.Contains(d.CustomerDiscountRel_ID.ToString())) continue;
                                 var value = Convert.ToDecimal(d.CustomerDiscountRel_Amount);
-                                if (d.DiscountType_Type == 0) value = (decimal.Parse(Registration_Salary) * (Convert.ToDecimal(d.CustomerDiscountRel_Amount))) / 100;
+                                if (d.DiscountType_Type == (byte)Structures.DiscountType.Percent) value = (decimal.Parse(Registration_Salary) * (Convert.ToDecimal(d.CustomerDiscountRel_Amount))) / 100;
                                 if (!Edu_RegistrationDiscount.CanInsertEdu_RegistrationDiscount(r.Registration_ID
                                     , d.CustomerDiscountRel_DiscountType_Ref, value, 0)) break;
                                 var discount = new Edu_RegistrationDiscount();
@@ -392,7 +392,7 @@ namespace Solmedex.Controllers
                                 if (string.IsNullOrEmpty(x)) continue;
                                 var d = Pub_DiscountType.SelectPub_DiscountType(Convert.ToInt64(x));
                                 var value = Convert.ToDecimal(d.DiscountType_Amount);
-                                if (d.DiscountType_Type == 0) value = (decimal.Parse(Registration_Salary) * (Convert.ToDecimal(d.DiscountType_Amount))) / 100;
+                                if (d.DiscountType_Type == (byte)Structures.DiscountType.Percent) value = (decimal.Parse(Registration_Salary) * (Convert.ToDecimal(d.DiscountType_Amount))) / 100;
                                 if (!Edu_RegistrationDiscount.CanInsertEdu_RegistrationDiscount(r.Registration_ID
                                     , d.DiscountType_ID, value, 0)) break;
                                 var discount = new Edu_RegistrationDiscount();
@@ -405,7 +405,7 @@ namespace Solmedex.Controllers
                             foreach (var c in classDiscounts)
                             {
                                 var value = Convert.ToDecimal(c.ClassDiscountRel_Amount);
-                                if (c.DiscountType_Type == 0) value = (decimal.Parse(Registration_Salary) * (Convert.ToDecimal(c.ClassDiscountRel_Amount))) / 100;
+                                if (c.DiscountType_Type == (byte)Structures.DiscountType.Percent) value = (decimal.Parse(Registration_Salary) * (Convert.ToDecimal(c.ClassDiscountRel_Amount))) / 100;
                                 if (!Edu_RegistrationDiscount.CanInsertEdu_RegistrationDiscount(r.Registration_ID
                                     , c.ClassDiscountRel_DiscountType_Ref, value, 0)) break;
                                 var discount = new Edu_RegistrationDiscount();

@@ -393,7 +393,7 @@ namespace Solmedex.Controllers
                         if (CustomerDiscountList.Split(new char[] { ',' }).Select(x => x.Trim()).Contains(discount.CustomerDiscountRel_ID.ToString()))
                         {
                             var Discount_Value = Convert.ToDecimal(discount.CustomerDiscountRel_Amount);
-                            if (discount.DiscountType_Type == 0)
+                            if (discount.DiscountType_Type == (byte)Structures.DiscountType.Percent)
                                 Discount_Value = decimal.Parse(WaitingList_Salary) * Convert.ToDecimal(discount.CustomerDiscountRel_Amount) / 100;
 
                             if (Edu_WaitingListDiscount.CanInsertEdu_WaitingListDiscount(WaitingList.WaitingList_ID, discount.CustomerDiscountRel_DiscountType_Ref, Discount_Value, 0))
@@ -416,7 +416,7 @@ namespace Solmedex.Controllers
                         {
                             var _Discount = Pub_DiscountType.SelectPub_DiscountType(long.Parse(discount));
                             var Discount_Value = Convert.ToDecimal(_Discount.DiscountType_Amount);
-                            if (_Discount.DiscountType_Type == 0)
+                            if (_Discount.DiscountType_Type == (byte)Structures.DiscountType.Percent)
                                 Discount_Value = decimal.Parse(WaitingList_Salary) * Convert.ToDecimal(_Discount.DiscountType_Amount) / 100;
                             if (Edu_WaitingListDiscount.CanInsertEdu_WaitingListDiscount(WaitingList.WaitingList_ID, _Discount.DiscountType_ID, Discount_Value, 0))
                             {
@@ -790,7 +790,7 @@ namespace Solmedex.Controllers
                             foreach (var discount in CDList)
                             {
                                 var Discount_Value = Convert.ToDecimal(discount.ClassDiscountRel_Amount);
-                                if (discount.DiscountType_Type == 0)
+                                if (discount.DiscountType_Type == (byte)Structures.DiscountType.Percent)
                                     Discount_Value = decimal.Parse(Registration_Salary) * Convert.ToDecimal(discount.ClassDiscountRel_Amount) / 100;
                                 if (!Edu_RegistrationDiscount.CanInsertEdu_RegistrationDiscount(Registration.Registration_ID, discount.ClassDiscountRel_DiscountType_Ref, Discount_Value, 0))
                                     break;
