@@ -432,7 +432,7 @@ namespace Solmedex.Controllers
                                     document.Document_Term_Ref = cls.Class_Term_Ref;
                                     document.Document_Registration_Ref = r.Registration_ID;
                                     document.Document_Archive = true;
-                                    document.Document_DocumentKind_Ref = 27;
+                                    document.Document_DocumentKind_Ref = (long)DocumentKind.Sale;
                                     document.Document_Cancel = false;
                                     document.Document_Date = DateTime.Now;
                                     document.Document_Description = "";
@@ -445,7 +445,7 @@ namespace Solmedex.Controllers
                                     document.Document_TrackingCode = "";
                                     document.Document_Ok = true;
                                     document.Document_FromWeb = false;
-                                    document.Document_Number = Str_Document.SelectStr_DocumentMaxNumber(yearId, 27, branchId) + 1;
+                                    document.Document_Number = Str_Document.SelectStr_DocumentMaxNumber(yearId, (long)DocumentKind.Sale, branchId) + 1;
                                     Str_Document.InsertStr_Document(ref document);
                                     var stream1 = new MemoryStream(Encoding.UTF8.GetBytes(StuffList));
                                     var ser = new DataContractJsonSerializer(typeof(List<Str_DocumentDtl>));
@@ -1153,7 +1153,7 @@ namespace Solmedex.Controllers
                         document.Document_Storage_Ref = defaultStorage.Storage_ID;
                         document.Document_Registration_Ref = registration.Registration_ID;
                         document.Document_Archive = true;
-                        document.Document_DocumentKind_Ref = 27;
+                        document.Document_DocumentKind_Ref = (long)DocumentKind.Sale;
                         document.Document_Department_Ref = cls.Class_Department_Ref;
                         document.Document_Term_Ref = cls.Class_Term_Ref;
                         document.Document_Cancel = false;
@@ -1168,7 +1168,7 @@ namespace Solmedex.Controllers
                         document.Document_TrackingCode = "";
                         document.Document_Ok = true;
                         document.Document_FromWeb = false;
-                        document.Document_Number = Str_Document.SelectStr_DocumentMaxNumber(yearId, 27, branchId) + 1;
+                        document.Document_Number = Str_Document.SelectStr_DocumentMaxNumber(yearId, (long)DocumentKind.Sale, branchId) + 1;
                         Str_Document.InsertStr_Document(ref document);
                         documentId = document.Document_ID;
                     }

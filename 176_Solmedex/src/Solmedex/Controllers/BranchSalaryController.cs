@@ -645,7 +645,7 @@ namespace Solmedex.Controllers
                         document.Document_Department_Ref = _class.Class_Department_Ref;
                         document.Document_Term_Ref = _class.Class_Term_Ref;
                         document.Document_Archive = true;
-                        document.Document_DocumentKind_Ref = 27;
+                        document.Document_DocumentKind_Ref = (long)DocumentKind.Sale;
                         document.Document_Cancel = false;
                         document.Document_Date = System.DateTime.Now;
                         document.Document_Description = "";
@@ -658,7 +658,7 @@ namespace Solmedex.Controllers
                         document.Document_TrackingCode = "";
                         document.Document_Ok = true;
                         document.Document_FromWeb = false;
-                        document.Document_Number = QuameTia.Str_Document.SelectStr_DocumentMaxNumber(YearID, 27, BranchID, null) + 1;
+                        document.Document_Number = QuameTia.Str_Document.SelectStr_DocumentMaxNumber(YearID, (long)DocumentKind.Sale, BranchID, null) + 1;
                         QuameTia.Str_Document.InsertStr_Document(ref document);
                         _document = document.Document_ID;
                     }
