@@ -440,8 +440,8 @@ namespace Solmedex.Controllers
                                     document.Document_Fare = 0;
                                     document.Document_Prepayment = 0;
                                     document.Document_PercDiscount = 0;
-                                    document.Document_ReceiveType = 0;
-                                    document.Document_ReceiveStatus = 0;
+                                    document.Document_ReceiveType = (byte)Structures.ReceiveType.DirectAccount;
+                                    document.Document_ReceiveStatus = (byte)Structures.ReceiveStatus.NoReceive;
                                     document.Document_TrackingCode = "";
                                     document.Document_Ok = true;
                                     document.Document_FromWeb = false;
@@ -1163,8 +1163,8 @@ namespace Solmedex.Controllers
                         document.Document_Fare = 0;
                         document.Document_Prepayment = 0;
                         document.Document_PercDiscount = 0;
-                        document.Document_ReceiveType = 0;
-                        document.Document_ReceiveStatus = 0;
+                        document.Document_ReceiveType = (byte)Structures.ReceiveType.DirectAccount;
+                        document.Document_ReceiveStatus = (byte)Structures.ReceiveStatus.NoReceive;
                         document.Document_TrackingCode = "";
                         document.Document_Ok = true;
                         document.Document_FromWeb = false;

@@ -459,8 +459,8 @@ namespace Solmedex.Controllers
                             Document.Document_Fare = 0;
                             Document.Document_Prepayment = 0;
                             Document.Document_PercDiscount = 0;
-                            Document.Document_ReceiveType = 0;
-                            Document.Document_ReceiveStatus = 0;
+                            Document.Document_ReceiveType = (byte)Structures.ReceiveType.DirectAccount;
+                            Document.Document_ReceiveStatus = (byte)Structures.ReceiveStatus.NoReceive;
                             Document.Document_TrackingCode = "";
                             Document.Document_Ok = true;
                             Document.Document_FromWeb = false;
@@ -1353,8 +1353,8 @@ namespace Solmedex.Controllers
                         Document.Document_Fare = 0;
                         Document.Document_Prepayment = 0;
                         Document.Document_PercDiscount = 0;
-                        Document.Document_ReceiveType = 0;
-                        Document.Document_ReceiveStatus = 0;
+                        Document.Document_ReceiveType = (byte)Structures.ReceiveType.DirectAccount;
+                        Document.Document_ReceiveStatus = (byte)Structures.ReceiveStatus.NoReceive;
                         Document.Document_TrackingCode = "";
                         Document.Document_Ok = true;
                         Document.Document_FromWeb = false;
