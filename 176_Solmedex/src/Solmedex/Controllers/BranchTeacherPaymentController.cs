@@ -175,7 +175,7 @@ namespace Solmedex.Controllers
                         premium.PersonelPremium_Date = premiumDate;
                         premium.PersonelPremium_Name = PersonelPremium_Name;
                         premium.PersonelPremium_PremiumType_Ref = Int64.Parse(PremiumType_ID);
-                        premium.PersonelPremium_Type = 0;
+                        premium.PersonelPremium_Type = (byte)PersonelPremiumType.Systematic;
                         Pay_PersonelPremium.InsertPay_PersonelPremium(ref premium);
                     }
                 }

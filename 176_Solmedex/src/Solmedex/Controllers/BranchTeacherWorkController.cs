@@ -146,7 +146,7 @@ namespace Solmedex.Controllers
                 oPay_PersonelPremium.PersonelPremium_PremiumType_Ref = QuameTia.Pay_PremiumType.SelectPay_PremiumType(null,
                                                                                                                        PremiumType_TypeCode,
                                                                                                                        companyId).PremiumType_ID;
-                oPay_PersonelPremium.PersonelPremium_Type = 0;
+                oPay_PersonelPremium.PersonelPremium_Type = (byte)QuameTia.PersonelPremiumType.Systematic;
                 QuameTia.Pay_PersonelPremium.InsertPay_PersonelPremium(ref oPay_PersonelPremium);
             }
 
