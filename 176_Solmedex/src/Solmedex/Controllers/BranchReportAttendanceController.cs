@@ -58,36 +58,36 @@ namespace Solmedex.Controllers
 
                 // "0" means "no filter" and becomes null. Any other value must parse as a long,
                 // otherwise the catch below reports the error.
-                long? Class_Department_Refubi = null; if (Class_Department_Ref != "0") { Class_Department_Refubi = long.Parse(Class_Department_Ref); }
-                long? Class_Term_Refubi = null; if (Class_Term_Ref != "0") { Class_Term_Refubi = long.Parse(Class_Term_Ref); }
-                long? Course_CourseGroup_Refubi = null; if (Course_CourseGroup_Ref != "0") { Course_CourseGroup_Refubi = long.Parse(Course_CourseGroup_Ref); }
-                long? Class_Course_Refubi = null; if (Class_Course_Ref != "0") { Class_Course_Refubi = long.Parse(Class_Course_Ref); }
-                long? Class_ClassType_Refubi = null; if (Class_ClassType_Ref != "0") { Class_ClassType_Refubi = long.Parse(Class_ClassType_Ref); }
-                long? Registration_Class_Refubi = null; if (Registration_Class_Ref != "0") { Registration_Class_Refubi = long.Parse(Registration_Class_Ref); }
-                long? Registration_Student_Refubi = null; if (Registration_Student_Ref != "0") { Registration_Student_Refubi = long.Parse(Registration_Student_Ref); }
-                long? Class_Teacher_Refubi = null; if (Class_Teacher_Ref != "0") { Class_Teacher_Refubi = long.Parse(Class_Teacher_Ref); }
-                DateTime? ClassSessions_DateFromubi = null; if (ClassSessions_DateFrom != "") { ClassSessions_DateFromubi = GlobalFunctions.ConvertPersianDate(ClassSessions_DateFrom); }
+                long? _Class_Department_Ref = null; if (Class_Department_Ref != "0") { _Class_Department_Ref = long.Parse(Class_Department_Ref); }
+                long? _Class_Term_Ref = null; if (Class_Term_Ref != "0") { _Class_Term_Ref = long.Parse(Class_Term_Ref); }
+                long? _Course_CourseGroup_Ref = null; if (Course_CourseGroup_Ref != "0") { _Course_CourseGroup_Ref = long.Parse(Course_CourseGroup_Ref); }
+                long? _Class_Course_Ref = null; if (Class_Course_Ref != "0") { _Class_Course_Ref = long.Parse(Class_Course_Ref); }
+                long? _Class_ClassType_Ref = null; if (Class_ClassType_Ref != "0") { _Class_ClassType_Ref = long.Parse(Class_ClassType_Ref); }
+                long? _Registration_Class_Ref = null; if (Registration_Class_Ref != "0") { _Registration_Class_Ref = long.Parse(Registration_Class_Ref); }
+                long? _Registration_Student_Ref = null; if (Registration_Student_Ref != "0") { _Registration_Student_Ref = long.Parse(Registration_Student_Ref); }
+                long? _Class_Teacher_Ref = null; if (Class_Teacher_Ref != "0") { _Class_Teacher_Ref = long.Parse(Class_Teacher_Ref); }
+                DateTime? _ClassSessions_DateFrom = null; if (ClassSessions_DateFrom != "") { _ClassSessions_DateFrom = GlobalFunctions.ConvertPersianDate(ClassSessions_DateFrom); }
                 // The upper date bound is pushed to 23:59:59.996 on the chosen day, so sessions
                 // held at any time that day still match. For example, a session at 18:30 on the
                 // "to" date is included, but it would be excluded if the bound were midnight.
-                DateTime? ClassSessions_DateToubi = null; if (ClassSessions_DateTo != "") { ClassSessions_DateToubi = GlobalFunctions.ConvertPersianDateTime(ClassSessions_DateTo, 23, 59, 59, 996); }
+                DateTime? _ClassSessions_DateTo = null; if (ClassSessions_DateTo != "") { _ClassSessions_DateTo = GlobalFunctions.ConvertPersianDateTime(ClassSessions_DateTo, 23, 59, 59, 996); }
                 // The status filter must fit in a byte (0–255); "0" disables it, so status 0
                 // itself cannot be filtered on.
-                byte? Attendance_Statusubi = null; if (Attendance_Status != "0") { Attendance_Statusubi = byte.Parse(Attendance_Status); }
+                byte? _Attendance_Status = null; if (Attendance_Status != "0") { _Attendance_Status = byte.Parse(Attendance_Status); }
                 // "0" leaves the suspended filter off. "true" filters on suspended, and any other
                 // value filters on not suspended.
-                bool? Registration_Suspendedubi = null; if (Registration_Suspended != "0") { Registration_Suspendedubi = Registration_Suspended == "true" ? true : false; }
+                bool? _Registration_Suspended = null; if (Registration_Suspended != "0") { _Registration_Suspended = Registration_Suspended == "true" ? true : false; }
 
                 // The total count is fetched first so the requested page can be clamped before the
                 // page of rows is loaded.
-                int smCount = AttendanceReport.SelectAllAttendanceReportCount(CompanyID, BranchID, Class_Department_Refubi, Class_Term_Refubi, Course_CourseGroup_Refubi, Class_Course_Refubi, Class_ClassType_Refubi, Registration_Class_Refubi, Registration_Student_Refubi, Class_Teacher_Refubi, ClassSessions_DateFromubi, ClassSessions_DateToubi, Attendance_Statusubi, Registration_Suspendedubi);
+                int smCount = AttendanceReport.SelectAllAttendanceReportCount(CompanyID, BranchID, _Class_Department_Ref, _Class_Term_Ref, _Course_CourseGroup_Ref, _Class_Course_Ref, _Class_ClassType_Ref, _Registration_Class_Ref, _Registration_Student_Ref, _Class_Teacher_Ref, _ClassSessions_DateFrom, _ClassSessions_DateTo, _Attendance_Status, _Registration_Suspended);
                 int lastPage = GlobalFunctions.GetPageCount(smCount, pageSize);
                 // Clamping to the last page first, then raising to 1, keeps PageIndex at 1 when
                 // there are no rows and lastPage is 0 or less.
                 if (PageIndex > lastPage) { PageIndex = lastPage; }
                 if (PageIndex <= 0) { PageIndex = 1; }
 
-                AttendanceReportList = AttendanceReport.SelectAllAttendanceReport(PageIndex, pageSize, CompanyID, BranchID, Class_Department_Refubi, Class_Term_Refubi, Course_CourseGroup_Refubi, Class_Course_Refubi, Class_ClassType_Refubi, Registration_Class_Refubi, Registration_Student_Refubi, Class_Teacher_Refubi, ClassSessions_DateFromubi, ClassSessions_DateToubi, Attendance_Statusubi, Registration_Suspendedubi);
+                AttendanceReportList = AttendanceReport.SelectAllAttendanceReport(PageIndex, pageSize, CompanyID, BranchID, _Class_Department_Ref, _Class_Term_Ref, _Course_CourseGroup_Ref, _Class_Course_Ref, _Class_ClassType_Ref, _Registration_Class_Ref, _Registration_Student_Ref, _Class_Teacher_Ref, _ClassSessions_DateFrom, _ClassSessions_DateTo, _Attendance_Status, _Registration_Suspended);
 
                 ViewBag.PageCount = lastPage;
                 ViewBag.PageIndex = PageIndex;
@@ -156,24 +156,24 @@ namespace Solmedex.Controllers
                     DestinationList = PhoneTypeList.Split(new char[] { ',' });
                 }
 
-                long? Class_Department_Refubi = null; if (Class_Department_Ref != "0") { Class_Department_Refubi = long.Parse(Class_Department_Ref); }
-                long? Class_Term_Refubi = null; if (Class_Term_Ref != "0") { Class_Term_Refubi = long.Parse(Class_Term_Ref); }
-                long? Course_CourseGroup_Refubi = null; if (Course_CourseGroup_Ref != "0") { Course_CourseGroup_Refubi = long.Parse(Course_CourseGroup_Ref); }
-                long? Class_Course_Refubi = null; if (Class_Course_Ref != "0") { Class_Course_Refubi = long.Parse(Class_Course_Ref); }
-                long? Class_ClassType_Refubi = null; if (Class_ClassType_Ref != "0") { Class_ClassType_Refubi = long.Parse(Class_ClassType_Ref); }
-                long? Registration_Class_Refubi = null; if (Registration_Class_Ref != "0") { Registration_Class_Refubi = long.Parse(Registration_Class_Ref); }
-                long? Registration_Student_Refubi = null; if (Registration_Student_Ref != "0") { Registration_Student_Refubi = long.Parse(Registration_Student_Ref); }
-                long? Class_Teacher_Refubi = null; if (Class_Teacher_Ref != "0") { Class_Teacher_Refubi = long.Parse(Class_Teacher_Ref); }
-                DateTime? ClassSessions_DateFromubi = null; if (ClassSessions_DateFrom != "") { ClassSessions_DateFromubi = GlobalFunctions.ConvertPersianDate(ClassSessions_DateFrom); }
+                long? _Class_Department_Ref = null; if (Class_Department_Ref != "0") { _Class_Department_Ref = long.Parse(Class_Department_Ref); }
+                long? _Class_Term_Ref = null; if (Class_Term_Ref != "0") { _Class_Term_Ref = long.Parse(Class_Term_Ref); }
+                long? _Course_CourseGroup_Ref = null; if (Course_CourseGroup_Ref != "0") { _Course_CourseGroup_Ref = long.Parse(Course_CourseGroup_Ref); }
+                long? _Class_Course_Ref = null; if (Class_Course_Ref != "0") { _Class_Course_Ref = long.Parse(Class_Course_Ref); }
+                long? _Class_ClassType_Ref = null; if (Class_ClassType_Ref != "0") { _Class_ClassType_Ref = long.Parse(Class_ClassType_Ref); }
+                long? _Registration_Class_Ref = null; if (Registration_Class_Ref != "0") { _Registration_Class_Ref = long.Parse(Registration_Class_Ref); }
+                long? _Registration_Student_Ref = null; if (Registration_Student_Ref != "0") { _Registration_Student_Ref = long.Parse(Registration_Student_Ref); }
+                long? _Class_Teacher_Ref = null; if (Class_Teacher_Ref != "0") { _Class_Teacher_Ref = long.Parse(Class_Teacher_Ref); }
+                DateTime? _ClassSessions_DateFrom = null; if (ClassSessions_DateFrom != "") { _ClassSessions_DateFrom = GlobalFunctions.ConvertPersianDate(ClassSessions_DateFrom); }
                 // The end of the range is taken as the last moment of the chosen day, the same as
                 // in Data, so SMS recipients match the listed rows.
-                DateTime? ClassSessions_DateToubi = null; if (ClassSessions_DateTo != "") { ClassSessions_DateToubi = GlobalFunctions.ConvertPersianDateTime(ClassSessions_DateTo, 23, 59, 59, 996); }
-                byte? Attendance_Statusubi = null; if (Attendance_Status != "0") { Attendance_Statusubi = byte.Parse(Attendance_Status); }
-                bool? Registration_Suspendedubi = null; if (Registration_Suspended != "0") { Registration_Suspendedubi = Registration_Suspended == "true" ? true : false; }
+                DateTime? _ClassSessions_DateTo = null; if (ClassSessions_DateTo != "") { _ClassSessions_DateTo = GlobalFunctions.ConvertPersianDateTime(ClassSessions_DateTo, 23, 59, 59, 996); }
+                byte? _Attendance_Status = null; if (Attendance_Status != "0") { _Attendance_Status = byte.Parse(Attendance_Status); }
+                bool? _Registration_Suspended = null; if (Registration_Suspended != "0") { _Registration_Suspended = Registration_Suspended == "true" ? true : false; }
 
                 // Page 1 with int.MaxValue as the size fetches every matching row in one call, so
                 // each student's full absence history is available for the summary.
-                var AttendanceReportList = AttendanceReport.SelectAllAttendanceReport(1, int.MaxValue, CompanyID, BranchID, Class_Department_Refubi, Class_Term_Refubi, Course_CourseGroup_Refubi, Class_Course_Refubi, Class_ClassType_Refubi, Registration_Class_Refubi, Registration_Student_Refubi, Class_Teacher_Refubi, ClassSessions_DateFromubi, ClassSessions_DateToubi, Attendance_Statusubi, Registration_Suspendedubi);
+                var AttendanceReportList = AttendanceReport.SelectAllAttendanceReport(1, int.MaxValue, CompanyID, BranchID, _Class_Department_Ref, _Class_Term_Ref, _Course_CourseGroup_Ref, _Class_Course_Ref, _Class_ClassType_Ref, _Registration_Class_Ref, _Registration_Student_Ref, _Class_Teacher_Ref, _ClassSessions_DateFrom, _ClassSessions_DateTo, _Attendance_Status, _Registration_Suspended);
                 // The rows come one per session, so they are grouped by registration, and each
                 // registration receives exactly one SMS per matching phone, however many sessions
                 // it has.
@@ -249,22 +249,22 @@ namespace Solmedex.Controllers
                 long[] FileIDs = Messages.InsertMessageFiles(Request.Files, Server, CompanyID, ref Message);
                 if (!string.IsNullOrEmpty(Message)) { TempData["Error"] = Message; }
 
-                long? Class_Department_Refubi = null; if (Class_Department_Ref != "0") { Class_Department_Refubi = long.Parse(Class_Department_Ref); }
-                long? Class_Term_Refubi = null; if (Class_Term_Ref != "0") { Class_Term_Refubi = long.Parse(Class_Term_Ref); }
-                long? Course_CourseGroup_Refubi = null; if (Course_CourseGroup_Ref != "0") { Course_CourseGroup_Refubi = long.Parse(Course_CourseGroup_Ref); }
-                long? Class_Course_Refubi = null; if (Class_Course_Ref != "0") { Class_Course_Refubi = long.Parse(Class_Course_Ref); }
-                long? Class_ClassType_Refubi = null; if (Class_ClassType_Ref != "0") { Class_ClassType_Refubi = long.Parse(Class_ClassType_Ref); }
-                long? Registration_Class_Refubi = null; if (Registration_Class_Ref != "0") { Registration_Class_Refubi = long.Parse(Registration_Class_Ref); }
-                long? Registration_Student_Refubi = null; if (Registration_Student_Ref != "0") { Registration_Student_Refubi = long.Parse(Registration_Student_Ref); }
-                long? Class_Teacher_Refubi = null; if (Class_Teacher_Ref != "0") { Class_Teacher_Refubi = long.Parse(Class_Teacher_Ref); }
-                DateTime? ClassSessions_DateFromubi = null; if (ClassSessions_DateFrom != "") { ClassSessions_DateFromubi = GlobalFunctions.ConvertPersianDate(ClassSessions_DateFrom); }
+                long? _Class_Department_Ref = null; if (Class_Department_Ref != "0") { _Class_Department_Ref = long.Parse(Class_Department_Ref); }
+                long? _Class_Term_Ref = null; if (Class_Term_Ref != "0") { _Class_Term_Ref = long.Parse(Class_Term_Ref); }
+                long? _Course_CourseGroup_Ref = null; if (Course_CourseGroup_Ref != "0") { _Course_CourseGroup_Ref = long.Parse(Course_CourseGroup_Ref); }
+                long? _Class_Course_Ref = null; if (Class_Course_Ref != "0") { _Class_Course_Ref = long.Parse(Class_Course_Ref); }
+                long? _Class_ClassType_Ref = null; if (Class_ClassType_Ref != "0") { _Class_ClassType_Ref = long.Parse(Class_ClassType_Ref); }
+                long? _Registration_Class_Ref = null; if (Registration_Class_Ref != "0") { _Registration_Class_Ref = long.Parse(Registration_Class_Ref); }
+                long? _Registration_Student_Ref = null; if (Registration_Student_Ref != "0") { _Registration_Student_Ref = long.Parse(Registration_Student_Ref); }
+                long? _Class_Teacher_Ref = null; if (Class_Teacher_Ref != "0") { _Class_Teacher_Ref = long.Parse(Class_Teacher_Ref); }
+                DateTime? _ClassSessions_DateFrom = null; if (ClassSessions_DateFrom != "") { _ClassSessions_DateFrom = GlobalFunctions.ConvertPersianDate(ClassSessions_DateFrom); }
                 // The end of the range is taken as the last moment of the chosen day, the same as
                 // in Data, so message recipients match the listed rows.
-                DateTime? ClassSessions_DateToubi = null; if (ClassSessions_DateTo != "") { ClassSessions_DateToubi = GlobalFunctions.ConvertPersianDateTime(ClassSessions_DateTo, 23, 59, 59, 996); }
-                byte? Attendance_Statusubi = null; if (Attendance_Status != "0") { Attendance_Statusubi = byte.Parse(Attendance_Status); }
-                bool? Registration_Suspendedubi = null; if (Registration_Suspended != "0") { Registration_Suspendedubi = Registration_Suspended == "true" ? true : false; }
+                DateTime? _ClassSessions_DateTo = null; if (ClassSessions_DateTo != "") { _ClassSessions_DateTo = GlobalFunctions.ConvertPersianDateTime(ClassSessions_DateTo, 23, 59, 59, 996); }
+                byte? _Attendance_Status = null; if (Attendance_Status != "0") { _Attendance_Status = byte.Parse(Attendance_Status); }
+                bool? _Registration_Suspended = null; if (Registration_Suspended != "0") { _Registration_Suspended = Registration_Suspended == "true" ? true : false; }
 
-                var AttendanceReportList = AttendanceReport.SelectAllAttendanceReport(1, int.MaxValue, CompanyID, BranchID, Class_Department_Refubi, Class_Term_Refubi, Course_CourseGroup_Refubi, Class_Course_Refubi, Class_ClassType_Refubi, Registration_Class_Refubi, Registration_Student_Refubi, Class_Teacher_Refubi, ClassSessions_DateFromubi, ClassSessions_DateToubi, Attendance_Statusubi, Registration_Suspendedubi);
+                var AttendanceReportList = AttendanceReport.SelectAllAttendanceReport(1, int.MaxValue, CompanyID, BranchID, _Class_Department_Ref, _Class_Term_Ref, _Course_CourseGroup_Ref, _Class_Course_Ref, _Class_ClassType_Ref, _Registration_Class_Ref, _Registration_Student_Ref, _Class_Teacher_Ref, _ClassSessions_DateFrom, _ClassSessions_DateTo, _Attendance_Status, _Registration_Suspended);
                 foreach (var regId in AttendanceReportList.GroupBy(x => x.Attendance_Registration_Ref).Select(g => g.Key).ToList())
                 {
                     var c = AttendanceReportList.Where(x => x.Attendance_Registration_Ref == regId).First();
@@ -315,22 +315,22 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(cook["BranchID"])) { BranchID = long.Parse(cook["BranchID"]); }
                 }
 
-                long? Class_Department_Refubi = null; if (Class_Department_Ref != "0") { Class_Department_Refubi = long.Parse(Class_Department_Ref); }
-                long? Class_Term_Refubi = null; if (Class_Term_Ref != "0") { Class_Term_Refubi = long.Parse(Class_Term_Ref); }
-                long? Course_CourseGroup_Refubi = null; if (Course_CourseGroup_Ref != "0") { Course_CourseGroup_Refubi = long.Parse(Course_CourseGroup_Ref); }
-                long? Class_Course_Refubi = null; if (Class_Course_Ref != "0") { Class_Course_Refubi = long.Parse(Class_Course_Ref); }
-                long? Class_ClassType_Refubi = null; if (Class_ClassType_Ref != "0") { Class_ClassType_Refubi = long.Parse(Class_ClassType_Ref); }
-                long? Registration_Class_Refubi = null; if (Registration_Class_Ref != "0") { Registration_Class_Refubi = long.Parse(Registration_Class_Ref); }
-                long? Registration_Student_Refubi = null; if (Registration_Student_Ref != "0") { Registration_Student_Refubi = long.Parse(Registration_Student_Ref); }
-                long? Class_Teacher_Refubi = null; if (Class_Teacher_Ref != "0") { Class_Teacher_Refubi = long.Parse(Class_Teacher_Ref); }
-                DateTime? ClassSessions_DateFromubi = null; if (ClassSessions_DateFrom != "") { ClassSessions_DateFromubi = GlobalFunctions.ConvertPersianDate(ClassSessions_DateFrom); }
+                long? _Class_Department_Ref = null; if (Class_Department_Ref != "0") { _Class_Department_Ref = long.Parse(Class_Department_Ref); }
+                long? _Class_Term_Ref = null; if (Class_Term_Ref != "0") { _Class_Term_Ref = long.Parse(Class_Term_Ref); }
+                long? _Course_CourseGroup_Ref = null; if (Course_CourseGroup_Ref != "0") { _Course_CourseGroup_Ref = long.Parse(Course_CourseGroup_Ref); }
+                long? _Class_Course_Ref = null; if (Class_Course_Ref != "0") { _Class_Course_Ref = long.Parse(Class_Course_Ref); }
+                long? _Class_ClassType_Ref = null; if (Class_ClassType_Ref != "0") { _Class_ClassType_Ref = long.Parse(Class_ClassType_Ref); }
+                long? _Registration_Class_Ref = null; if (Registration_Class_Ref != "0") { _Registration_Class_Ref = long.Parse(Registration_Class_Ref); }
+                long? _Registration_Student_Ref = null; if (Registration_Student_Ref != "0") { _Registration_Student_Ref = long.Parse(Registration_Student_Ref); }
+                long? _Class_Teacher_Ref = null; if (Class_Teacher_Ref != "0") { _Class_Teacher_Ref = long.Parse(Class_Teacher_Ref); }
+                DateTime? _ClassSessions_DateFrom = null; if (ClassSessions_DateFrom != "") { _ClassSessions_DateFrom = GlobalFunctions.ConvertPersianDate(ClassSessions_DateFrom); }
                 // The end of the range is taken as the last moment of the chosen day, the same as
                 // in Data, so the exported rows match the on-screen list.
-                DateTime? ClassSessions_DateToubi = null; if (ClassSessions_DateTo != "") { ClassSessions_DateToubi = GlobalFunctions.ConvertPersianDateTime(ClassSessions_DateTo, 23, 59, 59, 996); }
-                byte? Attendance_Statusubi = null; if (Attendance_Status != "0") { Attendance_Statusubi = byte.Parse(Attendance_Status); }
-                bool? Registration_Suspendedubi = null; if (Registration_Suspended != "0") { Registration_Suspendedubi = Registration_Suspended == "true" ? true : false; }
+                DateTime? _ClassSessions_DateTo = null; if (ClassSessions_DateTo != "") { _ClassSessions_DateTo = GlobalFunctions.ConvertPersianDateTime(ClassSessions_DateTo, 23, 59, 59, 996); }
+                byte? _Attendance_Status = null; if (Attendance_Status != "0") { _Attendance_Status = byte.Parse(Attendance_Status); }
+                bool? _Registration_Suspended = null; if (Registration_Suspended != "0") { _Registration_Suspended = Registration_Suspended == "true" ? true : false; }
 
-                DataTable dt = AttendanceReport.SelectAllAttendanceReportDT(1, int.MaxValue, CompanyID, BranchID, Class_Department_Refubi, Class_Term_Refubi, Course_CourseGroup_Refubi, Class_Course_Refubi, Class_ClassType_Refubi, Registration_Class_Refubi, Registration_Student_Refubi, Class_Teacher_Refubi, ClassSessions_DateFromubi, ClassSessions_DateToubi, Attendance_Statusubi, Registration_Suspendedubi);
+                DataTable dt = AttendanceReport.SelectAllAttendanceReportDT(1, int.MaxValue, CompanyID, BranchID, _Class_Department_Ref, _Class_Term_Ref, _Course_CourseGroup_Ref, _Class_Course_Ref, _Class_ClassType_Ref, _Registration_Class_Ref, _Registration_Student_Ref, _Class_Teacher_Ref, _ClassSessions_DateFrom, _ClassSessions_DateTo, _Attendance_Status, _Registration_Suspended);
                 dt.TableName = "Attendance";
                 // Date and Status are added as text columns and filled per row, because the raw
                 // columns hold a DateTime and a status code.
