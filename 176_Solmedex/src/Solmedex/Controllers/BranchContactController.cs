@@ -378,7 +378,7 @@ namespace Solmedex.Controllers
                 }
                 if (customerBranchRel.CustomerBranchRel_ID == 0)
                 {
-                    long customerGroupId = Pub_CustomerGroup.SelectAllPub_CustomerGroup(CompanyID, BranchID, null).Where(x => x.CustomerGroup_Kind == 1).FirstOrDefault().CustomerGroup_ID;
+                    long customerGroupId = Pub_CustomerGroup.SelectAllPub_CustomerGroup(CompanyID, BranchID, null).Where(x => x.CustomerGroup_Kind == Pub_CustomerGroup.Student).FirstOrDefault().CustomerGroup_ID;
                     string code = Pub_CustomerBranchRel.SelectCustomerMaxCode(BranchID, 3);
                     if (!string.IsNullOrEmpty(code))
                     {
