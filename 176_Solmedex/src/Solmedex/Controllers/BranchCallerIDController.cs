@@ -251,7 +251,7 @@ namespace Solmedex.Controllers
                 {
                     _code = System.Text.RegularExpressions.Regex.Replace(_code, @"\d+", m => (decimal.Parse(m.Value) + 1).ToString("F0"));
                 }
-                long _kindfrom = Pub_CustomerGroup.SelectAllPub_CustomerGroup(CompanyID, BranchID, null).Where(x => x.CustomerGroup_Kind == 3).First().CustomerGroup_ID;
+                long _customerGroupId = Pub_CustomerGroup.SelectAllPub_CustomerGroup(CompanyID, BranchID, null).Where(x => x.CustomerGroup_Kind == 3).First().CustomerGroup_ID;
 
                 Pub_Customer _customer = new Pub_Customer();
                 _customer.Customer_Company_Ref = CompanyID;
@@ -308,7 +308,7 @@ namespace Solmedex.Controllers
                 Pub_Customer.InsertPub_Customer(ref _customer);
 
                 Pub_CustomerBranchRel _customerbranchrel = new Pub_CustomerBranchRel();
-                _customerbranchrel.CustomerBranchRel_CustomerGroup_Ref = _kindfrom;
+                _customerbranchrel.CustomerBranchRel_CustomerGroup_Ref = _customerGroupId;
                 _customerbranchrel.CustomerBranchRel_Customer_Ref = _customer.Customer_ID;
                 _customerbranchrel.CustomerBranchRel_Branch_Ref = BranchID;
                 _customerbranchrel.CustomerBranchRel_Kind = 3;
