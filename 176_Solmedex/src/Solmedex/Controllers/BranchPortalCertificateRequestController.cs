@@ -106,12 +106,12 @@ namespace Solmedex.Controllers
         {
             try
             {
-                var Solmedex = new Edu_CertificateRequest()
+                var request = new Edu_CertificateRequest()
                 {
                     CertificateRequest_ID = long.Parse(CertificateRequest_ID),
                     CertificateRequest_Status = byte.Parse(CertificateRequest_Status)
                 };
-                QuameTia.Edu_CertificateRequest.UpdateEdu_CertificateRequest(Solmedex);
+                QuameTia.Edu_CertificateRequest.UpdateEdu_CertificateRequest(request);
                 TempData["Message"] = "اطلاعات ویرایش شد.";
             }
             catch (Exception ex)
@@ -188,67 +188,67 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(coo["UserID"])) UserID = long.Parse(coo["UserID"]);
                 }
                 var Certificate = QuameTia.Edu_CertificateRequest.SelectEdu_CertificateRequest(long.Parse(Payment_CertificateRequest_Ref));
-                CashPaymentCredit Solmedex = new CashPaymentCredit();
-                if (Payment_ID != "0") Solmedex = QuameTia.CashPaymentCredit.SelectCashPaymentCredit(long.Parse(Payment_ID));
+                CashPaymentCredit model = new CashPaymentCredit();
+                if (Payment_ID != "0") model = QuameTia.CashPaymentCredit.SelectCashPaymentCredit(long.Parse(Payment_ID));
                 string ChargePlaceType = "ACCTYPE_CERTIFICATE";
                 if (Payment_Kind == "0") ChargePlaceType = "ACCTYPE_RETCERTIFICATE";
                 QuameTia.ChargePlaces ChargePlaces = QuameTia.ChargePlaces.SelectChargePlaces(CompanyID, BranchID, ChargePlaceType);
                 if (Cash_PaymentType_Ref != "0")
                 {
-                    if (string.IsNullOrEmpty(Cash_Number)) Solmedex.Cash_Number = QuameTia.Csh_Cash.SelectCsh_CashMaxNumber(BranchID, YearID) + 1;
+                    if (string.IsNullOrEmpty(Cash_Number)) model.Cash_Number = QuameTia.Csh_Cash.SelectCsh_CashMaxNumber(BranchID, YearID) + 1;
                     else
                     {
-                        if (QuameTia.Csh_Cash.ExistsCashNumber(Solmedex.Cash_ID ?? 0, long.Parse(Cash_Number), BranchID, YearID))
+                        if (QuameTia.Csh_Cash.ExistsCashNumber(model.Cash_ID ?? 0, long.Parse(Cash_Number), BranchID, YearID))
                         {
                             TempData["Error"] = "شماره سند قبلاً استفاده شده است";
                             return Redirect(returnUrl);
                         }
-                        else Solmedex.Cash_Number = long.Parse(Cash_Number);
+                        else model.Cash_Number = long.Parse(Cash_Number);
                     }
                     QuameTia.Pub_PaymentType PaymentType = QuameTia.Pub_PaymentType.SelectPub_PaymentType(long.Parse(Cash_PaymentType_Ref));
-                    Solmedex.Cash_Branch_Ref = BranchID;
-                    Solmedex.Cash_Account_Ref = long.Parse(Cash_Account_Ref);
-                    Solmedex.Cash_Archive = true;
-                    Solmedex.Cash_BankName = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_BankName));
-                    Solmedex.Cash_BranchName = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_BranchName));
-                    Solmedex.Cash_RefferenceNumber = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_RefferenceNumber));
-                    Solmedex.Cash_ChequeNumber = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_ChequeNumber));
-                    QuameTia.Csh_Cash.CheckCashChequeNumber(Solmedex.Cash_ID ?? 0, BranchID, Solmedex.Cash_ChequeNumber);
-                    Solmedex.Cash_Cancel = false;
-                    if (!string.IsNullOrEmpty(Cash_ChequeDate)) Solmedex.Cash_ChequeDate = GlobalFunctions.ConvertPersianDate(Cash_ChequeDate);
-                    Solmedex.Cash_Date = GlobalFunctions.ConvertPersianDate(Payment_Date);
-                    Solmedex.Cash_Description = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_Description));
-                    Solmedex.Cash_Barat = "";
-                    Solmedex.Cash_For = "";
-                    Solmedex.Cash_Kind = System.Convert.ToByte(Payment_Kind);
-                    Solmedex.Cash_PaymentType_Ref = Convert.ToInt64(Cash_PaymentType_Ref);
-                    Solmedex.Cash_PayTo = "";
-                    Solmedex.Cash_Price = decimal.Parse(Payment_Price);
-                    Solmedex.Cash_Type = PaymentType.PaymentType_Type;
-                    Solmedex.Cash_User_Ref = UserID;
-                    Solmedex.Cash_Wage = 0;
-                    Solmedex.Payment_CertificateRequest_Ref = Convert.ToInt64(Payment_CertificateRequest_Ref);
-                    Solmedex.Payment_IsReturn = false;
-                    Solmedex.Payment_IsDue = false;
-                    if (Cash_Department_Ref == "0") Solmedex.Cash_Department_Ref = null;
-                    else Solmedex.Cash_Department_Ref = Convert.ToInt64(Cash_Department_Ref);
-                    if (Cash_Term_Ref == "0") Solmedex.Cash_Term_Ref = null;
-                    else Solmedex.Cash_Term_Ref = Convert.ToInt64(Cash_Term_Ref);
+                    model.Cash_Branch_Ref = BranchID;
+                    model.Cash_Account_Ref = long.Parse(Cash_Account_Ref);
+                    model.Cash_Archive = true;
+                    model.Cash_BankName = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_BankName));
+                    model.Cash_BranchName = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_BranchName));
+                    model.Cash_RefferenceNumber = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_RefferenceNumber));
+                    model.Cash_ChequeNumber = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_ChequeNumber));
+                    QuameTia.Csh_Cash.CheckCashChequeNumber(model.Cash_ID ?? 0, BranchID, model.Cash_ChequeNumber);
+                    model.Cash_Cancel = false;
+                    if (!string.IsNullOrEmpty(Cash_ChequeDate)) model.Cash_ChequeDate = GlobalFunctions.ConvertPersianDate(Cash_ChequeDate);
+                    model.Cash_Date = GlobalFunctions.ConvertPersianDate(Payment_Date);
+                    model.Cash_Description = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Cash_Description));
+                    model.Cash_Barat = "";
+                    model.Cash_For = "";
+                    model.Cash_Kind = System.Convert.ToByte(Payment_Kind);
+                    model.Cash_PaymentType_Ref = Convert.ToInt64(Cash_PaymentType_Ref);
+                    model.Cash_PayTo = "";
+                    model.Cash_Price = decimal.Parse(Payment_Price);
+                    model.Cash_Type = PaymentType.PaymentType_Type;
+                    model.Cash_User_Ref = UserID;
+                    model.Cash_Wage = 0;
+                    model.Payment_CertificateRequest_Ref = Convert.ToInt64(Payment_CertificateRequest_Ref);
+                    model.Payment_IsReturn = false;
+                    model.Payment_IsDue = false;
+                    if (Cash_Department_Ref == "0") model.Cash_Department_Ref = null;
+                    else model.Cash_Department_Ref = Convert.ToInt64(Cash_Department_Ref);
+                    if (Cash_Term_Ref == "0") model.Cash_Term_Ref = null;
+                    else model.Cash_Term_Ref = Convert.ToInt64(Cash_Term_Ref);
                     if (Cash_Picture != null && !new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(Path.GetExtension(Cash_Picture.FileName).ToLower()))
                     {
                         TempData["Error"] = "نوع فایل " + Cash_Picture.FileName + " مجاز نیست";
                         return Redirect(returnUrl);
                     }
                     //چک کردن وجود فایل در پوشه
-                    if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(Solmedex.Cash_Picture))
+                    if (string.IsNullOrEmpty(OldPicture) && !string.IsNullOrEmpty(model.Cash_Picture))
                     {
-                        string CurrentPicturePath = Server.MapPath("/Files/" + Solmedex.Cash_Picture);
+                        string CurrentPicturePath = Server.MapPath("/Files/" + model.Cash_Picture);
                         if (IsInFilesFolder(CurrentPicturePath) && System.IO.File.Exists(CurrentPicturePath))
                         {
                             System.IO.File.Delete(CurrentPicturePath);
                         }
                     }
-                    Solmedex.Cash_Picture = OldPicture;
+                    model.Cash_Picture = OldPicture;
                     if (Cash_Picture != null)
                     {
                         Pub_Branch oBranch = Pub_Branch.SelectPub_Branch(BranchID);
@@ -270,7 +270,7 @@ namespace Solmedex.Controllers
                             System.DateTime.Now.Millisecond.ToString("000") +
                             Path.GetExtension(Cash_Picture.FileName);
                         Cash_Picture.SaveAs(Server.MapPath(PicturePath + @"/" + FileName));
-                        Solmedex.Cash_Picture = PicturePath_dir + @"/" + FileName;
+                        model.Cash_Picture = PicturePath_dir + @"/" + FileName;
                         //حذف فایل قبلی
                         string OldPicturePath = Server.MapPath("/Files/" + OldPicture);
                         if (IsInFilesFolder(OldPicturePath) && System.IO.File.Exists(OldPicturePath))
@@ -287,35 +287,35 @@ namespace Solmedex.Controllers
                             MaxDocNumber = Regex.Replace(MaxDocNumber, @"\d+", m => (Decimal.Parse(m.Value) + Decimal.One).ToString("F0"));
                         }
                         else MaxDocNumber = "1";
-                        Solmedex.Cash_DocNumber = MaxDocNumber;
-                        Solmedex.Cash_RegDate = DateTime.Now;
-                        Solmedex.Cash_Customer_Ref = Certificate.CertificateRequest_Student_Ref;
-                        Solmedex.Cash_ChargePlace_Ref = ChargePlaces.ChargePlace_ID;
-                        Solmedex.Cash_Year_Ref = YearID;
-                        Solmedex.Cash_Coll = 0;
-                        Solmedex.Cash_Moin = 0;
-                        Solmedex.Cash_Joz1 = 0;
-                        Solmedex.Cash_Joz2 = 0;
-                        Solmedex.Cash_Joz3 = 0;
-                        Solmedex.Cash_Joz4 = 0;
-                        Solmedex.Cash_Joz5 = 0;
-                        Solmedex.Cash_PayTo_Coll = 0;
-                        Solmedex.Cash_PayTo_Moin = 0;
-                        Solmedex.Cash_PayTo_Joz1 = 0;
-                        Solmedex.Cash_PayTo_Joz2 = 0;
-                        Solmedex.Cash_PayTo_Joz3 = 0;
-                        Solmedex.Cash_PayTo_Joz4 = 0;
-                        Solmedex.Cash_PayTo_Joz5 = 0;
-                        QuameTia.CashPaymentCredit.InsertCashPaymentCertificateRequest(ref Solmedex);
+                        model.Cash_DocNumber = MaxDocNumber;
+                        model.Cash_RegDate = DateTime.Now;
+                        model.Cash_Customer_Ref = Certificate.CertificateRequest_Student_Ref;
+                        model.Cash_ChargePlace_Ref = ChargePlaces.ChargePlace_ID;
+                        model.Cash_Year_Ref = YearID;
+                        model.Cash_Coll = 0;
+                        model.Cash_Moin = 0;
+                        model.Cash_Joz1 = 0;
+                        model.Cash_Joz2 = 0;
+                        model.Cash_Joz3 = 0;
+                        model.Cash_Joz4 = 0;
+                        model.Cash_Joz5 = 0;
+                        model.Cash_PayTo_Coll = 0;
+                        model.Cash_PayTo_Moin = 0;
+                        model.Cash_PayTo_Joz1 = 0;
+                        model.Cash_PayTo_Joz2 = 0;
+                        model.Cash_PayTo_Joz3 = 0;
+                        model.Cash_PayTo_Joz4 = 0;
+                        model.Cash_PayTo_Joz5 = 0;
+                        QuameTia.CashPaymentCredit.InsertCashPaymentCertificateRequest(ref model);
                     }
                     else
                     {
-                        if (QuameTia.Acc_CashRel.ExistsAcc_CashRel(null, Solmedex.Cash_ID))
+                        if (QuameTia.Acc_CashRel.ExistsAcc_CashRel(null, model.Cash_ID))
                         {
                             TempData["Error"] = "امکان ویرایش به دلیل صدور سند حسابداری وجود ندارد";
                             return Redirect(returnUrl);
                         }
-                        QuameTia.CashPaymentCredit.UpdateCashPayment(Solmedex);
+                        QuameTia.CashPaymentCredit.UpdateCashPayment(model);
                     }
                 }
                 else
@@ -323,40 +323,40 @@ namespace Solmedex.Controllers
                     if (Payment_Kind == "1")
                     {
                         if (QuameTia.Csh_Credit.fncGetCustomerCredit(Certificate.CertificateRequest_Student_Ref, BranchID) <
-                            (decimal.Parse(Payment_Price) - Solmedex.Payment_Price))
+                            (decimal.Parse(Payment_Price) - model.Payment_Price))
                         {
                             TempData["Error"] = "اعتبار کافی نیست";
                             return Redirect(returnUrl);
                         }
                     }
-                    Solmedex.Credit_Branch_Ref = BranchID;
-                    Solmedex.Credit_Customer_Ref = Certificate.CertificateRequest_Student_Ref;
-                    Solmedex.Credit_Price = decimal.Parse(Payment_Price);
-                    if (Payment_Kind == "1") Solmedex.Credit_Price *= credit;
-                    Solmedex.Credit_Date = GlobalFunctions.ConvertPersianDate(Payment_Date);
-                    if (Cash_Department_Ref == "0") Solmedex.Credit_Department_Ref = null;
-                    else Solmedex.Credit_Department_Ref = Convert.ToInt64(Cash_Department_Ref);
-                    if (Cash_Term_Ref == "0") Solmedex.Credit_Term_Ref = null;
-                    else Solmedex.Credit_Term_Ref = Convert.ToInt64(Cash_Term_Ref);
-                    Solmedex.Credit_Year_Ref = YearID;
-                    Solmedex.Credit_ChargePlace_Ref = ChargePlaces.ChargePlace_ID;
-                    Solmedex.Credit_User_Ref = UserID;
-                    Solmedex.Credit_Description = Cash_Description;
-                    Solmedex.Payment_CertificateRequest_Ref = Convert.ToInt64(Payment_CertificateRequest_Ref);
-                    Solmedex.Payment_IsReturn = false;
-                    Solmedex.Payment_IsDue = false;
+                    model.Credit_Branch_Ref = BranchID;
+                    model.Credit_Customer_Ref = Certificate.CertificateRequest_Student_Ref;
+                    model.Credit_Price = decimal.Parse(Payment_Price);
+                    if (Payment_Kind == "1") model.Credit_Price *= credit;
+                    model.Credit_Date = GlobalFunctions.ConvertPersianDate(Payment_Date);
+                    if (Cash_Department_Ref == "0") model.Credit_Department_Ref = null;
+                    else model.Credit_Department_Ref = Convert.ToInt64(Cash_Department_Ref);
+                    if (Cash_Term_Ref == "0") model.Credit_Term_Ref = null;
+                    else model.Credit_Term_Ref = Convert.ToInt64(Cash_Term_Ref);
+                    model.Credit_Year_Ref = YearID;
+                    model.Credit_ChargePlace_Ref = ChargePlaces.ChargePlace_ID;
+                    model.Credit_User_Ref = UserID;
+                    model.Credit_Description = Cash_Description;
+                    model.Payment_CertificateRequest_Ref = Convert.ToInt64(Payment_CertificateRequest_Ref);
+                    model.Payment_IsReturn = false;
+                    model.Payment_IsDue = false;
                     if (Payment_ID == "0")
                     {
-                        QuameTia.CashPaymentCredit.InsertCreditPaymentCertificateRequest(ref Solmedex);
+                        QuameTia.CashPaymentCredit.InsertCreditPaymentCertificateRequest(ref model);
                     }
                     else
                     {
-                        if (QuameTia.Acc_CreditRel.ExistsAcc_CreditRel(Solmedex.Credit_ID.Value))
+                        if (QuameTia.Acc_CreditRel.ExistsAcc_CreditRel(model.Credit_ID.Value))
                         {
                             TempData["Error"] = "امکان ویرایش به دلیل صدور سند حسابداری وجود ندارد";
                             return Redirect(returnUrl);
                         }
-                        QuameTia.CashPaymentCredit.UpdateCreditPayment(Solmedex);
+                        QuameTia.CashPaymentCredit.UpdateCreditPayment(model);
                     }
                 }
                 TempData["Message"] = "سند مالی ثبت شد.";
