@@ -761,7 +761,7 @@ namespace Solmedex.Controllers
 
                     Data.Employment_Company_Ref = CompanyID;
 
-                    Data.Employment_Country_Ref = (long)int.Parse(Employment_Country_Ref);
+                    Data.Employment_Country_Ref = int.Parse(Employment_Country_Ref);
 
                     Data.Employment_Type = int.Parse(Employment_Type);
 

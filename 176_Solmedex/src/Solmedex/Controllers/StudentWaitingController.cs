@@ -67,7 +67,7 @@ namespace Solmedex.Controllers {
                         _Company_ID = long.Parse(myAuth["Company_ID"]);
                 }
                 ViewBag.CompanyID = _Company_ID;
-                _List = Por_WaitingTerm.SelectAllPor_WaitingTerm((long)_Branch_ID);
+                _List = Por_WaitingTerm.SelectAllPor_WaitingTerm(_Branch_ID);
                 List<Por_WaitSetting> SettingList = Por_WaitSetting.SelectAllPor_WaitSetting(WaitSetting_Branch_Ref: _Branch_ID);
                 if (SettingList.Count > 0) {
                     Por_WaitSetting Setting = SettingList.First();
