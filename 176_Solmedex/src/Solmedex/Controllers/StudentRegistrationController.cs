@@ -638,10 +638,10 @@ namespace Solmedex.Controllers
                     {
                         Sms sms = new Sms(BranchID);
 
-                        foreach (var item2 in CustomerPhone.SelectAllCustomerPhone(CustomerID))
+                        foreach (var phone in CustomerPhone.SelectAllCustomerPhone(CustomerID))
                         {
-                            if (item2.CustomerPhoneRel_Sms)
-                                sms.SendSMS(item2.CustomerPhoneRel_Phone,
+                            if (phone.CustomerPhoneRel_Sms)
+                                sms.SendSMS(phone.CustomerPhoneRel_Phone,
                                     "ثبت نام شما در دوره " + cs.Course_Name
                                     + " انجام شد. کد کلاس: " + cls.Class_ID);
                         }
@@ -680,11 +680,11 @@ namespace Solmedex.Controllers
 
                     TempData["Message"] = "ثبت نام حذف شد.";
 
-                    var error2 = "";
-                    OnlineClassFunctions.SynchClass(classID, ref error2);
-                    if (!string.IsNullOrEmpty(error2))
+                    var onlineClassError = "";
+                    OnlineClassFunctions.SynchClass(classID, ref onlineClassError);
+                    if (!string.IsNullOrEmpty(onlineClassError))
                     {
-                        TempData["Error"] = "خطا در بروز رسانی کلاس آنلاین: " + error2;
+                        TempData["Error"] = "خطا در بروز رسانی کلاس آنلاین: " + onlineClassError;
                     }
                 }
             }
