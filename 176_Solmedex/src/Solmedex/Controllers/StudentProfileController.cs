@@ -46,19 +46,19 @@ namespace Solmedex.Controllers
 				model.ReligionList = Pub_Religion.SelectAllPub_Religion(Company_ID);
 				model.RequiredFieldList = Pub_RequiredField.SelectAllPub_RequiredField(Company_ID, 1);
 				ViewBag.CityID = model.Data.Customer_City_Ref ?? 0;
-				string str = "";
+				string reqAttachment = "";
 				foreach (var item in model.AttachmentTypeList)
 				{
-					string at = item.AttachmentType_Name;
+					string typeName = item.AttachmentType_Name;
 					if (item.AttachmentType_ForceForPersonnel)
 					{
-						if (str == "")
-							str = at;
+						if (reqAttachment == "")
+							reqAttachment = typeName;
 						else
-							str += " و " + at;
+							reqAttachment += " و " + typeName;
 					}
 				}
-				ViewBag.ReqAttachment = str;
+				ViewBag.ReqAttachment = reqAttachment;
 			}
 			catch (Exception ex)
 			{
