@@ -283,21 +283,21 @@ namespace Solmedex.Controllers
 						TempData["Error"] = "نوع فایل " + fileUpload.FileName + " مجاز نیست";
 						return Redirect("/Student/Attachment");
 					}
-					string path1 =
+					string folderPath =
 						DateTime.Now.Year + "/"
 						+ DateTime.Now.Month.ToString("00") + "/"
 						+ DateTime.Now.Day.ToString("00");
-					string path2 = "/Files/" + path1;
-					if (!Directory.Exists(Server.MapPath(path2)))
-						Directory.CreateDirectory(Server.MapPath(path2));
+					string folder = "/Files/" + folderPath;
+					if (!Directory.Exists(Server.MapPath(folder)))
+						Directory.CreateDirectory(Server.MapPath(folder));
 					string fileName =
 						DateTime.Now.Hour.ToString("00")
 						+ DateTime.Now.Minute.ToString("00")
 						+ DateTime.Now.Second.ToString("00")
 						+ DateTime.Now.Millisecond.ToString("000")
 						+ Path.GetExtension(fileUpload.FileName);
-					fileUpload.SaveAs(Server.MapPath(path2 + "/" + fileName));
-					data.Attachment_FileName = path1 + "/" + fileName;
+					fileUpload.SaveAs(Server.MapPath(folder + "/" + fileName));
+					data.Attachment_FileName = folderPath + "/" + fileName;
 				}
 
 				if (Attachment_ID == "0")
@@ -532,13 +532,13 @@ namespace Solmedex.Controllers
 						TempData["Error"] = "نوع فایل " + Customer_Picture.FileName + " مجاز نیست";
 						return Redirect("/Student/Profile");
 					}
-					string path1 =
+					string folderPath =
 						DateTime.Now.Year + "/"
 						+ DateTime.Now.Month.ToString("00") + "/"
 						+ DateTime.Now.Day.ToString("00");
-					string path2 = "/Files/" + path1;
-					if (!Directory.Exists(Server.MapPath(path2)))
-						Directory.CreateDirectory(Server.MapPath(path2));
+					string folder = "/Files/" + folderPath;
+					if (!Directory.Exists(Server.MapPath(folder)))
+						Directory.CreateDirectory(Server.MapPath(folder));
 					string fileName =
 						"Student"
 						+ DateTime.Now.Hour.ToString("00")
@@ -546,8 +546,8 @@ namespace Solmedex.Controllers
 						+ DateTime.Now.Second.ToString("00")
 						+ DateTime.Now.Millisecond.ToString("000")
 						+ Path.GetExtension(Customer_Picture.FileName);
-					Customer_Picture.SaveAs(Server.MapPath(path2 + "/" + fileName));
-					data.Customer_Picture = path1 + "/" + fileName;
+					Customer_Picture.SaveAs(Server.MapPath(folder + "/" + fileName));
+					data.Customer_Picture = folderPath + "/" + fileName;
 					string filesRoot = Path.GetFullPath(Server.MapPath("/Files/")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 					string oldPicturePath = Path.GetFullPath(Server.MapPath("/Files/" + OldPicture));
 					if (oldPicturePath.StartsWith(filesRoot, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(oldPicturePath))
