@@ -431,9 +431,9 @@ namespace Solmedex.Controllers
 				}
 
 				var membershipUser = Membership.GetUser(Customer_NCode);
-				if ((membershipUser).Email != Customer_Email)
+				if (membershipUser.Email != Customer_Email)
 				{
-					(membershipUser).Email = Customer_Email;
+					membershipUser.Email = Customer_Email;
 					Membership.UpdateUser(membershipUser);
 				}
 				Pub_Customer data = Pub_Customer.SelectPub_Customer(string.Empty, Company_ID, Customer_ID_Cookie, null);
@@ -442,12 +442,12 @@ namespace Solmedex.Controllers
 					var membershipUser2 = Membership.GetUser(data.Customer_NCode);
 					if (membershipUser2 != null)
 					{
-						QuameTia.Pub_Message.UpdateMessageUserId(Guid.Parse((membershipUser2).ProviderUserKey.ToString()), Guid.Parse((membershipUser).ProviderUserKey.ToString()));
-						if (QuameTia.Pub_Customer.CanDeleteAspnetUser(Guid.Parse((membershipUser2).ProviderUserKey.ToString())))
-							Membership.DeleteUser((membershipUser2).UserName, true);
+						QuameTia.Pub_Message.UpdateMessageUserId(Guid.Parse(membershipUser2.ProviderUserKey.ToString()), Guid.Parse(membershipUser.ProviderUserKey.ToString()));
+						if (QuameTia.Pub_Customer.CanDeleteAspnetUser(Guid.Parse(membershipUser2.ProviderUserKey.ToString())))
+							Membership.DeleteUser(membershipUser2.UserName, true);
 					}
 				}
-				data.Customer_UserID = Guid.Parse((membershipUser).ProviderUserKey.ToString());
+				data.Customer_UserID = Guid.Parse(membershipUser.ProviderUserKey.ToString());
 				data.Customer_Company_Ref = Company_ID;
 				data.Customer_FName = Customer_FName;
 				data.Customer_LName = Customer_LName;
