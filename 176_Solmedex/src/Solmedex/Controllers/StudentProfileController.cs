@@ -439,12 +439,12 @@ namespace Solmedex.Controllers
 				Pub_Customer data = Pub_Customer.SelectPub_Customer(string.Empty, Company_ID, Customer_ID_Cookie, null);
 				if (data.Customer_ID != 0 && data.Customer_NCode != Customer_NCode)
 				{
-					var membershipUser2 = Membership.GetUser(data.Customer_NCode);
-					if (membershipUser2 != null)
+					var oldMembershipUser = Membership.GetUser(data.Customer_NCode);
+					if (oldMembershipUser != null)
 					{
-						QuameTia.Pub_Message.UpdateMessageUserId(Guid.Parse(membershipUser2.ProviderUserKey.ToString()), Guid.Parse(membershipUser.ProviderUserKey.ToString()));
-						if (QuameTia.Pub_Customer.CanDeleteAspnetUser(Guid.Parse(membershipUser2.ProviderUserKey.ToString())))
-							Membership.DeleteUser(membershipUser2.UserName, true);
+						QuameTia.Pub_Message.UpdateMessageUserId(Guid.Parse(oldMembershipUser.ProviderUserKey.ToString()), Guid.Parse(membershipUser.ProviderUserKey.ToString()));
+						if (QuameTia.Pub_Customer.CanDeleteAspnetUser(Guid.Parse(oldMembershipUser.ProviderUserKey.ToString())))
+							Membership.DeleteUser(oldMembershipUser.UserName, true);
 					}
 				}
 				data.Customer_UserID = Guid.Parse(membershipUser.ProviderUserKey.ToString());
