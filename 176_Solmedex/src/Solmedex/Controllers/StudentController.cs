@@ -99,13 +99,13 @@ namespace Solmedex.Controllers
                         currentUser.ChangePassword(OldPassword, NewPassword);
                         TempData["Message"] = "رمز عبور تغییر کرد";
 
-                        string recMessage = "";
-                        string recMsgErrorMessage = "";
-                        OnlineClassFunctions.UpdateCustomerData(Branch_ID, Customer_ID, ref recMessage, ref recMsgErrorMessage);
-                        if (!string.IsNullOrEmpty(recMessage))
-                            TempData["Error"] = "خطا هنگام به روز رسانی کاربر اسکای روم: " + recMessage;
-                        if (!string.IsNullOrEmpty(recMsgErrorMessage))
-                            TempData["Error"] = "خطا هنگام به روز رسانی کاربر ادوبی کانکت: " + recMsgErrorMessage;
+                        string skyroomError = "";
+                        string connectError = "";
+                        OnlineClassFunctions.UpdateCustomerData(Branch_ID, Customer_ID, ref skyroomError, ref connectError);
+                        if (!string.IsNullOrEmpty(skyroomError))
+                            TempData["Error"] = "خطا هنگام به روز رسانی کاربر اسکای روم: " + skyroomError;
+                        if (!string.IsNullOrEmpty(connectError))
+                            TempData["Error"] = "خطا هنگام به روز رسانی کاربر ادوبی کانکت: " + connectError;
                     }
                     else
                     {

@@ -555,13 +555,13 @@ namespace Solmedex.Controllers
 				}
 
 				Pub_Customer.UpdatePub_Customer(data);
-				string eErrMessage1 = "";
-				string eErrMessage2 = "";
-				OnlineClassFunctions.UpdateCustomerData(dataBranch, data, ref eErrMessage1, ref eErrMessage2);
-				if (!string.IsNullOrEmpty(eErrMessage1))
-					TempData["Error"] = "خطا هنگام به روز رسانی کاربر اسکای روم: " + eErrMessage1;
-				if (!string.IsNullOrEmpty(eErrMessage2))
-					TempData["Error"] = "خطا هنگام به روز رسانی کاربر ادوبی کانکت: " + eErrMessage2;
+				string skyroomError = "";
+				string connectError = "";
+				OnlineClassFunctions.UpdateCustomerData(dataBranch, data, ref skyroomError, ref connectError);
+				if (!string.IsNullOrEmpty(skyroomError))
+					TempData["Error"] = "خطا هنگام به روز رسانی کاربر اسکای روم: " + skyroomError;
+				if (!string.IsNullOrEmpty(connectError))
+					TempData["Error"] = "خطا هنگام به روز رسانی کاربر ادوبی کانکت: " + connectError;
 
 				TempData["Message"] = "اطلاعات ثبت شد.";
 			}
