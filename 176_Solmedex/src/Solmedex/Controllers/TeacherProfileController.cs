@@ -391,15 +391,15 @@ namespace Solmedex.Controllers
                 if (Data.Customer_ID != 0 && Data.Customer_NCode != Customer_NCode)
                 {
                     //چون کد ملی آپدیت شده بود، یوزر قبلی را حذف می کنیم
-                    System.Web.Security.MembershipUser user2 = System.Web.Security.Membership.GetUser(Data.Customer_NCode);
-                    if (user2 != null)
+                    System.Web.Security.MembershipUser oldUser = System.Web.Security.Membership.GetUser(Data.Customer_NCode);
+                    if (oldUser != null)
                     {
                         //ابتدا پیغام هایی که ارسال یا دریافت نموده را ویرایش می کنیم تا به کاربر جدید تخصیص یابند
-                        QuameTia.Pub_Message.UpdateMessageUserId(Guid.Parse(user2.ProviderUserKey.ToString()), Guid.Parse(user.ProviderUserKey.ToString()));
+                        QuameTia.Pub_Message.UpdateMessageUserId(Guid.Parse(oldUser.ProviderUserKey.ToString()), Guid.Parse(user.ProviderUserKey.ToString()));
 
-                        if (QuameTia.Pub_Customer.CanDeleteAspnetUser(Guid.Parse(user2.ProviderUserKey.ToString())))
+                        if (QuameTia.Pub_Customer.CanDeleteAspnetUser(Guid.Parse(oldUser.ProviderUserKey.ToString())))
                         {
-                            System.Web.Security.Membership.DeleteUser(user2.UserName, true);
+                            System.Web.Security.Membership.DeleteUser(oldUser.UserName, true);
                         }
                     }
                 }
