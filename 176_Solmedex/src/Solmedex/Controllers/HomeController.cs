@@ -435,15 +435,15 @@ namespace Solmedex.Controllers
                 }
                 else
                 {
-                    MembershipUser user1;
-                    user1 = Membership.GetUser();
-                    if (user1.GetPassword() != OldPassword)
+                    MembershipUser currentUser;
+                    currentUser = Membership.GetUser();
+                    if (currentUser.GetPassword() != OldPassword)
                     {
                         TempData["Error"] = "رمز فعلی اشتباه وارد شده است";
                     }
                     else
                     {
-                        user1.ChangePassword(OldPassword, NewPassword);
+                        currentUser.ChangePassword(OldPassword, NewPassword);
                         TempData["Message"] = "رمز عبور تغییر کرد";
                     }
                 }
@@ -470,24 +470,24 @@ namespace Solmedex.Controllers
             {
                 if (ModelState.IsValid)
                 {
-                    MembershipUser user1;
-                    user1 = Membership.GetUser(UserName);
-                    if (user1 == null)
+                    MembershipUser user;
+                    user = Membership.GetUser(UserName);
+                    if (user == null)
                     {
                         TempData["Error"] = "نام کاربری وارد شده در سیستم موجود نیست";
                     }
                     else
                     {
                         string Body = "";
-                        Pub_User UserInfo = Pub_User.SelectPub_User(null, Guid.Parse(user1.ProviderUserKey.ToString()));
+                        Pub_User UserInfo = Pub_User.SelectPub_User(null, Guid.Parse(user.ProviderUserKey.ToString()));
                         if (UserInfo.User_ID > 0 && !string.IsNullOrEmpty(UserInfo.User_Mobile))
                         {
                             Pub_Company CompanyInfo = Pub_Company.SelectPub_Company(UserInfo.User_Company_Ref);
-                            Body = "رمز عبور شما در " + CompanyInfo.Company_Name + ": " + user1.GetPassword();
-                            if (!string.IsNullOrEmpty(user1.Email))
+                            Body = "رمز عبور شما در " + CompanyInfo.Company_Name + ": " + user.GetPassword();
+                            if (!string.IsNullOrEmpty(user.Email))
                             {
                                 Email email = new Email();
-                                email.SendEmail(user1.Email, Body, "رمز عبور");
+                                email.SendEmail(user.Email, Body, "رمز عبور");
                                 TempData["Message"] = "رمز عبور به آدرس ایمیل شما فرستاده شد";
                             }
                             Sms MySms = new Sms(Pub_Branch.SelectPub_BranchDefault(CompanyInfo.Company_ID).Branch_ID);
@@ -497,11 +497,11 @@ namespace Solmedex.Controllers
                                 TempData["Message"] = TempData["Message"] + "<br />" + "رمز عبور پیامک شد";
                             }
                         }
-                        Pub_Customer CustomerInfo = Pub_Customer.SelectPub_Customer(string.Empty, null, null, Guid.Parse(user1.ProviderUserKey.ToString()));
+                        Pub_Customer CustomerInfo = Pub_Customer.SelectPub_Customer(string.Empty, null, null, Guid.Parse(user.ProviderUserKey.ToString()));
                         if (CustomerInfo.Customer_ID > 0)
                         {
                             Pub_Company CompanyInfo = Pub_Company.SelectPub_Company(CustomerInfo.Customer_Company_Ref);
-                            Body = "رمز عبور شما در " + CompanyInfo.Company_Name + ": " + user1.GetPassword();
+                            Body = "رمز عبور شما در " + CompanyInfo.Company_Name + ": " + user.GetPassword();
                             if (!string.IsNullOrEmpty(CustomerInfo.Customer_Email))
                             {
                                 Email email = new Email();
@@ -522,7 +522,7 @@ namespace Solmedex.Controllers
                             }
                         }
                     }
-                    if (user1 != null && string.IsNullOrEmpty(TempData["Message"].ToString()))
+                    if (user != null && string.IsNullOrEmpty(TempData["Message"].ToString()))
                     {
                         TempData["Message"] = null;
                         TempData["Error"] = "رمز ارسال نشد";
