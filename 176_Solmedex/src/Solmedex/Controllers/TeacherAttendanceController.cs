@@ -56,9 +56,9 @@ namespace Solmedex.Controllers
         {
             try
             {
-                MemoryStream stream1 = new MemoryStream(Encoding.UTF8.GetBytes(AttendanceList));
+                MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(AttendanceList));
                 DataContractJsonSerializer ser = new DataContractJsonSerializer(typeof(List<Edu_Attendance>));
-                List<Edu_Attendance> Items = ser.ReadObject(stream1) as List<Edu_Attendance>;
+                List<Edu_Attendance> Items = ser.ReadObject(stream) as List<Edu_Attendance>;
                 foreach (Edu_Attendance item in Items)
                 {
                     Edu_Attendance Item = item;
