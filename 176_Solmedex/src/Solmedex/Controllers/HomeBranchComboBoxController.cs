@@ -95,7 +95,6 @@ namespace Solmedex.Controllers
             try
             {
                 long CompanyID = Pub_Branch.SelectPub_Branch(BranchID).Branch_Company_Ref;
-                Nullable<long> BranchID1 = BranchID;
                 Nullable<long> GroupParentID = null;
                 // Zero means no parent filter, so all matching groups of the branch are returned,
                 // not only children of group 0.
@@ -105,7 +104,7 @@ namespace Solmedex.Controllers
                 Nullable<bool> Disable = null;
                 Nullable<bool> Visible = null;
                 Nullable<bool> Activated = true;
-                _Edu_CourseGroup = Edu_CourseGroup.SelectAllEdu_CourseGroup(CompanyID, BranchID1, GroupParentID, null, HaveCourse, Disable, Visible, Activated);
+                _Edu_CourseGroup = Edu_CourseGroup.SelectAllEdu_CourseGroup(CompanyID, BranchID, GroupParentID, null, HaveCourse, Disable, Visible, Activated);
 
                 // The first group's ID is exposed, presumably so the view can preselect it and
                 // load its courses; with an empty list it stays 0.
@@ -133,7 +132,6 @@ namespace Solmedex.Controllers
             try
             {
                 long CompanyID = Pub_Branch.SelectPub_Branch(BranchID).Branch_Company_Ref;
-                Nullable<long> BranchID1 = BranchID;
                 Nullable<long> DepartmentCourse = null;
                 Nullable<long> CourseGroup = null;
                 // The flags are fixed for this page: Nazari false, Amali true and Activated true,
@@ -152,7 +150,7 @@ namespace Solmedex.Controllers
                     CourseGroup = GroupID;
 
 
-                _Edu_Course = Edu_Course.SelectAllEdu_Course(CompanyID, BranchID1, DepartmentCourse, CourseGroup, Nazari, Amali, Besyaar_Amali, SakhtAfzar, Activated);
+                _Edu_Course = Edu_Course.SelectAllEdu_Course(CompanyID, BranchID, DepartmentCourse, CourseGroup, Nazari, Amali, Besyaar_Amali, SakhtAfzar, Activated);
             }
             catch (SqlException)
             {
