@@ -25,12 +25,10 @@ public class CertificateExport
         rep.Dictionary.Databases.Clear();
         rep.Dictionary.DataSources.Clear();
         rep.RegData("SelectEdu_CertificateIssue", dt);
-        var dt1 = QuameTia.Pub_Company.SelectPub_CompanyDT(CompanyID);
-        rep.RegData("SelectPub_Company", dt1);
+        rep.RegData("SelectPub_Company", QuameTia.Pub_Company.SelectPub_CompanyDT(CompanyID));
         if (BranchID != 0)
         {
-            var dt2 = QuameTia.Pub_Branch.SelectPub_BranchDT(BranchID);
-            rep.RegData("SelectPub_Branch", dt2);
+            rep.RegData("SelectPub_Branch", QuameTia.Pub_Branch.SelectPub_BranchDT(BranchID));
         }
         rep.Dictionary.Synchronize();
         rep.Dictionary.Variables["RootUrl"].Value = HttpContext.Current.Request.Url.ToString().Replace(HttpContext.Current.Request.RawUrl.ToString(), "");
