@@ -73,7 +73,7 @@ namespace Solmedex.Controllers
                 ViewBag.CourseName = cls.Course_Name;
                 ViewBag.TermName = cls.Term_Name;
 
-                ViewBag.AdobeConnect = classes.Count(x => x.OnlineClass_Type == 2) > 0;
+                ViewBag.AdobeConnect = classes.Count(x => x.OnlineClass_Type == (int)OnlineClassKinds.AdobeConnect) > 0;
             }
             catch (Exception ex)
             {
@@ -127,7 +127,7 @@ namespace Solmedex.Controllers
 
                 string ErrorMessage = "";
 
-                if (onlineClass.OnlineClass_Type == 1)
+                if (onlineClass.OnlineClass_Type == (int)OnlineClassKinds.SkyRoom)
                 {
                     //Skyroom
                     SkyRoom sr = new SkyRoom();
@@ -173,7 +173,7 @@ namespace Solmedex.Controllers
                         ViewBag.Message = "اطلاعات کاربری یافت نشد.";
                     }
                 }
-                else if (onlineClass.OnlineClass_Type == 2)
+                else if (onlineClass.OnlineClass_Type == (int)OnlineClassKinds.AdobeConnect)
                 {
                     //AdobeConnect
                     Pub_AdobeConnectUser adUser = Pub_AdobeConnectUser.SelectPub_AdobeConnectUser(null, Customer_ID);
@@ -226,7 +226,7 @@ namespace Solmedex.Controllers
                         ViewBag.Message = "اطلاعات کاربری یافت نشد.";
                     }
                 }
-                else if (onlineClass.OnlineClass_Type == 3)
+                else if (onlineClass.OnlineClass_Type == (int)OnlineClassKinds.BigBlueButton)
                 {
                     //BigBlueButton
                     string LoginUrl = "#";

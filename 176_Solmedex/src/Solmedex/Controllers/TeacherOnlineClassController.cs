@@ -56,7 +56,7 @@ namespace Solmedex.Controllers
             try
             {
                 OnlineClasses = Edu_OnlineClass.SelectAllEdu_OnlineClass(ID, 1);
-                ViewBag.AdobeConnect = OnlineClasses.Count(x => x.OnlineClass_Type == 2) > 0;
+                ViewBag.AdobeConnect = OnlineClasses.Count(x => x.OnlineClass_Type == (int)OnlineClassKinds.AdobeConnect) > 0;
             }
             catch (Exception ex)
             {
@@ -90,7 +90,7 @@ namespace Solmedex.Controllers
                 Edu_OnlineClass OnlineClassInfo = Edu_OnlineClass.SelectEdu_OnlineClass(ID);
                 string HttpMessage = "";
 
-                if (OnlineClassInfo.OnlineClass_Type == 1)
+                if (OnlineClassInfo.OnlineClass_Type == (int)OnlineClassKinds.SkyRoom)
                 {
                     SkyRoom SR = new SkyRoom();
                     SR.APIUrl = BrInfo.Branch_SkyroomUrl;
@@ -124,7 +124,7 @@ namespace Solmedex.Controllers
                         ViewBag.Message = "اطلاعات کاربری یافت نشد.";
                     }
                 }
-                else if (OnlineClassInfo.OnlineClass_Type == 2)
+                else if (OnlineClassInfo.OnlineClass_Type == (int)OnlineClassKinds.AdobeConnect)
                 {
                     Pub_AdobeConnectUser ACUserInfo = Pub_AdobeConnectUser.SelectPub_AdobeConnectUser(null, Customer_ID);
                     if (ACUserInfo.AdobeConnectUser_ID > 0)
@@ -168,7 +168,7 @@ namespace Solmedex.Controllers
                         ViewBag.Message = "اطلاعات کاربری یافت نشد.";
                     }
                 }
-                else if (OnlineClassInfo.OnlineClass_Type == 3)
+                else if (OnlineClassInfo.OnlineClass_Type == (int)OnlineClassKinds.BigBlueButton)
                 {//بیگ بلو باتن
                     string URL = "#";
                     if (OnlineClassInfo.OnlineClass_ID > 0)
