@@ -11,7 +11,7 @@ namespace Solmedex.Controllers
     public class TeacherMessageController : Controller
     {
         [Authorize(Roles = "Teacher")]
-        public ActionResult Index(byte ID = 1, int PageIndex = 1)
+        public ActionResult Index(byte ID = (byte)Folders.Inbox, int PageIndex = 1)
         {
             ViewBag.Folder = ID;
             ViewBag.PageIndex = PageIndex;
@@ -20,7 +20,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Teacher")]
-        public PartialViewResult Data(byte ID = 1, int PageIndex = 1)
+        public PartialViewResult Data(byte ID = (byte)Folders.Inbox, int PageIndex = 1)
         {
             List<Pub_MessageUser> resultList = new List<Pub_MessageUser>();
             ViewBag.Folder = ID;
@@ -312,7 +312,7 @@ namespace Solmedex.Controllers
                         Pub_MessageUser messageUser = new Pub_MessageUser();
                         messageUser.MessageUser_Branch_Ref = Branch_ID;
                         messageUser.MessageUser_Company_Ref = Company_ID;
-                        messageUser.MessageUser_Folder = 1;
+                        messageUser.MessageUser_Folder = (byte)Folders.Inbox;
                         messageUser.MessageUser_IsRead = false;
                         messageUser.MessageUser_Message_Ref = message.Message_ID;
                         messageUser.MessageUser_UserID = Guid.Parse(recipient);
@@ -333,7 +333,7 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
 
-            return Redirect("/Teacher/Message/2");
+            return Redirect("/Teacher/Message/" + (byte)Folders.SentItems);
         }
 
         [Authorize(Roles = "Teacher")]
