@@ -574,7 +574,7 @@ namespace Solmedex.Controllers
                         doc.Document_Department_Ref = cls.Class_Department_Ref;
                         doc.Document_Term_Ref = cls.Class_Term_Ref;
                         doc.Document_Archive = true;
-                        doc.Document_DocumentKind_Ref = 27;
+                        doc.Document_DocumentKind_Ref = (long)DocumentKind.Sale;
                         doc.Document_Cancel = false;
                         doc.Document_Date = DateTime.Now;
                         doc.Document_Description = "";

@@ -274,7 +274,7 @@ namespace Solmedex.Controllers {
                         Document.Document_Storage_Ref = Storage.Storage_ID;
                         Document.Document_WaitingList_Ref = cls.WaitingList_ID;
                         Document.Document_Archive = true;
-                        Document.Document_DocumentKind_Ref = 27;
+                        Document.Document_DocumentKind_Ref = (long)DocumentKind.Sale;
                         Document.Document_Cancel = false;
                         Document.Document_Date = DateTime.Now;
                         Document.Document_Description = "";
@@ -282,14 +282,14 @@ namespace Solmedex.Controllers {
                         Document.Document_Fare = 0;
                         Document.Document_Prepayment = 0;
                         Document.Document_PercDiscount = 0;
-                        Document.Document_ReceiveType = 0;
-                        Document.Document_ReceiveStatus = 0;
+                        Document.Document_ReceiveType = (byte)Structures.ReceiveType.DirectAccount;
+                        Document.Document_ReceiveStatus = (byte)Structures.ReceiveStatus.NoReceive;
                         Document.Document_TrackingCode = "";
                         Document.Document_Ok = Setting.WaitSetting_StudentOK;
                         Document.Document_FromWeb = true;
                         Document.Document_Number =
                             Str_Document.SelectStr_DocumentMaxNumber(Year,
-                                                                     27,
+                                                                     (long)DocumentKind.Sale,
                                                                      _Branch_ID) + 1;
                         Str_Document.InsertStr_Document(ref Document);
                         foreach (var item in StuffRegister) {
