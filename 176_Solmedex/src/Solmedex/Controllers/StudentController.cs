@@ -47,7 +47,7 @@ namespace Solmedex.Controllers
                 data.DebtDemand = CustomerDebtDemand.SelectCustomerDebtDemand(Customer_ID, Branch_ID);
                 ViewBag.RegistrationCount = Registration.SelectAllRegistrationCount(Registration_Student_Ref: Customer_ID, Class_Branch_Ref: Branch_ID);
                 ViewBag.WaitingCount = WaitingList.SelectAllWaitingListCount("", WaitingList_Student_Ref: Customer_ID, WaitingList_Branch_Ref: Branch_ID);
-                ViewBag.MoneyUnit = Pub_Company.SelectPub_Company(Company_ID).Company_MoneyUnit == 0 ? "ريال" : "تومان";
+                ViewBag.MoneyUnit = Pub_Company.SelectPub_Company(Company_ID).Company_MoneyUnit == (byte)MoneyUnitTypes.Riyal ? "ريال" : "تومان";
 
 
                 List<CustomerPhone> dataCP = CustomerPhone.SelectAllCustomerPhone(Customer_ID);

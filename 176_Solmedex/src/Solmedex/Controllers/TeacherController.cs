@@ -40,7 +40,7 @@ namespace Solmedex.Controllers
                 bc = BranchCustomer.SelectBranchCustomer(customer_id, branch_id, 2).FirstOrDefault();
                 ViewBag.Credit = Csh_Credit.fncGetCustomerCredit(customer_id, branch_id);
                 ViewBag.ClassCount = Classes.SelectAllClassesCount(company_id, null, branch_id, null, null, null, null, null, customer_id, null, false, false, null, null, null);
-                ViewBag.MoneyUnit = Pub_Company.SelectPub_Company(company_id).Company_MoneyUnit == 0 ? "ريال" : "تومان";
+                ViewBag.MoneyUnit = Pub_Company.SelectPub_Company(company_id).Company_MoneyUnit == (byte)MoneyUnitTypes.Riyal ? "ريال" : "تومان";
                 var customerPhones = CustomerPhone.SelectAllCustomerPhone(customer_id);
                 if (customerPhones.Where(x => x.CustomerPhoneRel_PhoneType_Ref == 1).Count() > 0)
                     ViewBag.Phone = customerPhones.Where(x => x.CustomerPhoneRel_PhoneType_Ref == 1).First().CustomerPhoneRel_Phone;
