@@ -516,7 +516,7 @@ namespace Solmedex.Controllers
 				else
 					data.Customer_City_Ref = long.Parse(Customer_City_Ref);
 				data.Customer_IsCompany = false;
-				data.Customer_CompanyType = 0;
+				data.Customer_CompanyType = (byte)CompanyType.Noe_1;
 				data.Customer_Barcode = "";
 				OldPicture = data.Customer_Picture ?? "";
 				data.Customer_Picture = OldPicture;

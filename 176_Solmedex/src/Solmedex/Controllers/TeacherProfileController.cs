@@ -452,7 +452,7 @@ namespace Solmedex.Controllers
                 if (Customer_City_Ref == "0") Data.Customer_City_Ref = null;
                 else Data.Customer_City_Ref = long.Parse(Customer_City_Ref);
                 Data.Customer_IsCompany = false;
-                Data.Customer_CompanyType = 0; //شخصيت حقیقی
+                Data.Customer_CompanyType = (byte)CompanyType.Noe_1; //شخصيت حقیقی
                 Data.Customer_Bank = Customer_Bank;
                 Data.Customer_AccountNo = Customer_AccountNo;
                 Data.Customer_CardNo = Customer_CardNo;
