@@ -37,7 +37,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         branchID = Int64.Parse(cookie["BranchID"]);
                 }
-                Int64 customerGroupStudent = Pub_CustomerGroup.SelectAllPub_CustomerGroup(companyID, branchID, null).Where(x => x.CustomerGroup_Kind == 1).FirstOrDefault().CustomerGroup_ID;
+                Int64 customerGroupStudent = Pub_CustomerGroup.SelectAllPub_CustomerGroup(companyID, branchID, null).Where(x => x.CustomerGroup_Kind == Pub_CustomerGroup.Student).FirstOrDefault().CustomerGroup_ID;
                 var code = Pub_CustomerBranchRel.SelectCustomerMaxCode(branchID, Pub_CustomerBranchRel.Student);
                 if (string.IsNullOrEmpty(code)) code = "1";
                 conn.Open();

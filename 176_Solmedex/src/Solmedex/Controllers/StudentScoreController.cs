@@ -171,7 +171,7 @@ namespace Solmedex.Controllers
 
                 #region Data
                 Data.Data = RegistrationStudent.Portal_SelectStudentRegistration(Registration_ID: ID);
-                Data.Student = BranchCustomer.SelectBranchCustomer(Customer_ID: Customer_ID, Branch_ID: Branch_ID, CustomerBranchRel_Kind: 1).First();
+                Data.Student = BranchCustomer.SelectBranchCustomer(Customer_ID: Customer_ID, Branch_ID: Branch_ID, CustomerBranchRel_Kind: Pub_CustomerBranchRel.Student).First();
                 Data.Branch = Pub_Branch.SelectPub_Branch(Branch_ID: Branch_ID);
                 Data.Exam = Edu_Exam.SelectEdu_Exam(Exam_ID: long.Parse(ExamID));
                 Data.ScoreList = ScoresStudent.Portal_SelectAllScores(
