@@ -39,7 +39,7 @@ namespace Solmedex.Controllers
                 if (pageIndex <= 0)
                     pageIndex = 1;
                 int allCount = 0;
-                Products = BranchCustomer.SelectAllBranchCustomer(pageIndex, pageSize, ref allCount, companyID, BranchID, CustomerBranchRel_Ok: true, CustomerBranchRel_Kind: "2", OrgLevel_Type: 3);
+                Products = BranchCustomer.SelectAllBranchCustomer(pageIndex, pageSize, ref allCount, companyID, BranchID, CustomerBranchRel_Ok: true, CustomerBranchRel_Kind: "2", OrgLevel_Type: (byte)OrgLevelType.Teacher);
                 int pageCount = GlobalFunctions.GetPageCount(allCount, pageSize);
                 // When the requested page is past the end, show the last page instead and fetch
                 // again; a pageCount of 0 means no teachers, so page 1 is kept with the empty
@@ -47,7 +47,7 @@ namespace Solmedex.Controllers
                 if (pageIndex > pageCount && pageCount > 0)
                 {
                     pageIndex = pageCount;
-                    Products = BranchCustomer.SelectAllBranchCustomer(pageIndex, pageSize, ref allCount, companyID, BranchID, CustomerBranchRel_Ok: true, CustomerBranchRel_Kind: "2", OrgLevel_Type: 3);
+                    Products = BranchCustomer.SelectAllBranchCustomer(pageIndex, pageSize, ref allCount, companyID, BranchID, CustomerBranchRel_Ok: true, CustomerBranchRel_Kind: "2", OrgLevel_Type: (byte)OrgLevelType.Teacher);
                 }
                 ViewBag.PageCount = pageCount;
                 ViewBag.PageIndex = pageIndex;
