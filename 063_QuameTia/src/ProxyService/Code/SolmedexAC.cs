@@ -251,11 +251,11 @@ namespace ProxyService.Code
                 Init();
             string str = string.Empty;
             error = string.Empty;
-            ConnectADP detail1 = new ConnectADP(Settings.ServiceURL, SessionInfo);
+            ConnectADP detail = new ConnectADP(Settings.ServiceURL, SessionInfo);
 
             // The new folder is created under the folder the server reports for the current
             // session, so this should run after AdminLogin or UserLogin has set SessionInfo.
-            string strOutPut = detail1.GetUserMeetingFolderID();
+            string strOutPut = detail.GetUserMeetingFolderID();
             MeetingDetail meetingDetail;
             ApiStatus status = Api.MeetingCreate(new MeetingUpdateItem()
             {
@@ -323,7 +323,7 @@ namespace ProxyService.Code
             meetingUpdateItem.Name = roomName;
             // The cleaned path is computed up front because it is both sent to the server and, on
             // success, handed back to the caller through UrlPath.
-            string str1 = Helper.ClearUrl(roomLName);
+            string roomUrlPath = Helper.ClearUrl(roomLName);
             meetingUpdateItem.MeetingItemType = SCOtype.meeting;
             meetingUpdateItem.ScoId = meetingId;
             // FolderId is left null so the update call edits the existing room in place instead of
@@ -337,11 +337,11 @@ namespace ProxyService.Code
                 // The URL path is changed through a separate call after the name update, so a room
                 // can end up renamed while keeping its old address; that case is reported through
                 // UrlPath and the return value of the permission step.
-                string urlOutput = detail.UpdateMeetingUrl(meetingId, str1);
+                string urlOutput = detail.UpdateMeetingUrl(meetingId, roomUrlPath);
 
                 if (urlOutput.ToUpper() == "OK")
                 {
-                    UrlPath = str1;
+                    UrlPath = roomUrlPath;
                     error = string.Empty;
                 }
                 else
@@ -471,16 +471,16 @@ namespace ProxyService.Code
                     // Nodes without a child "sco" are skipped; for the rest the sco-id attribute
                     // must parse as a long, otherwise long.Parse throws and the whole listing
                     // fails rather than skipping one item.
-                    long result = long.Parse(node.SelectSingleNode("sco").Attributes["sco-id"].Value);
-                    string innerText1 = node.SelectSingleNode("sco/name").InnerText;
-                    string innerText2 = node.SelectSingleNode("sco/url-path").InnerText;
-                    string innerText3 = node.SelectSingleNode("sco/duration").InnerText;
+                    long recId = long.Parse(node.SelectSingleNode("sco").Attributes["sco-id"].Value);
+                    string name = node.SelectSingleNode("sco/name").InnerText;
+                    string urlPath = node.SelectSingleNode("sco/url-path").InnerText;
+                    string duration = node.SelectSingleNode("sco/duration").InnerText;
                     acRecordingList.Add(new ACRecording()
                     {
-                        RecId = result,
-                        Name = innerText1,
-                        UrlPath = innerText2,
-                        Duration = innerText3
+                        RecId = recId,
+                        Name = name,
+                        UrlPath = urlPath,
+                        Duration = duration
                     });
                 }
             }
@@ -495,19 +495,19 @@ namespace ProxyService.Code
             {
                 if (node.SelectSingleNode("sco") != null)
                 {
-                    long result = long.Parse(node.SelectSingleNode("sco").Attributes["sco-id"].Value);
-                    string innerText1 = node.SelectSingleNode("sco/name").InnerText;
+                    long recId = long.Parse(node.SelectSingleNode("sco").Attributes["sco-id"].Value);
+                    string name = node.SelectSingleNode("sco/name").InnerText;
                     // Unlike GetAllRecording, each link gets the current session appended so a
                     // portal user can open the recording without signing in again; an empty
                     // session yields a bare "?session=" suffix.
-                    string innerText2 = node.SelectSingleNode("sco/url-path").InnerText + "?session=" + SessionInfo;
-                    string innerText3 = node.SelectSingleNode("sco/duration").InnerText;
+                    string urlPath = node.SelectSingleNode("sco/url-path").InnerText + "?session=" + SessionInfo;
+                    string duration = node.SelectSingleNode("sco/duration").InnerText;
                     acRecordingList.Add(new ACRecording()
                     {
-                        RecId = result,
-                        Name = innerText1,
-                        UrlPath = innerText2,
-                        Duration = innerText3
+                        RecId = recId,
+                        Name = name,
+                        UrlPath = urlPath,
+                        Duration = duration
                     });
                 }
             }
