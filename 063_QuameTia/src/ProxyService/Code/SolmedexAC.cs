@@ -329,8 +329,7 @@ namespace ProxyService.Code
             // FolderId is left null so the update call edits the existing room in place instead of
             // moving it; the room is located by ScoId alone.
             meetingUpdateItem.FolderId = null;
-            MeetingUpdateItem metting = meetingUpdateItem;
-            ApiStatus status = Api.MeetingUpdate(metting);
+            ApiStatus status = Api.MeetingUpdate(meetingUpdateItem);
             if (status.Code == StatusCodes.ok)
             {
                 ConnectADP detail = new ConnectADP(Settings.ServiceURL, SessionInfo);
