@@ -35,7 +35,7 @@ namespace ProxyService.Code
         {
             if (Api == null)
                 Init();
-            bool flag = false;
+            bool loggedIn = false;
             error = string.Empty;
             // A service account login is done first, then the user info call supplies the session
             // token that later ConnectADP and MyPovider calls rely on.
@@ -47,21 +47,21 @@ namespace ProxyService.Code
                     // SessionInfo is only set when both steps succeed, so IsLogedin stays false
                     // after a partial login.
                     SessionInfo = userInfo.SessionInfo;
-                    flag = true;
+                    loggedIn = true;
                 }
                 else
                     error = "خطایی در دریافت اطلاعات کاربر رخ داده است";
             }
             else
                 error = "ورود کاربر به ادوبی کانکت مقدور نمی باشد";
-            return flag;
+            return loggedIn;
         }
 
         public string CreateUserGroup(string GroupName, ref string error)
         {
             if (Api == null)
                 Init();
-            string str = string.Empty;
+            string groupId = string.Empty;
             error = string.Empty;
             Principal principal = new Principal();
             // HasChildren marks the principal as a group that can hold members; the returned
@@ -73,17 +73,17 @@ namespace ProxyService.Code
                 HasChildren = true
             }, out principal);
             if (status.Code == StatusCodes.ok)
-                str = principal.PrincipalId;
+                groupId = principal.PrincipalId;
             else
                 error = "متاسفانه خطایی در ایجاد گروه کاربران رخ داده است.علت:" + status.SubCode;
-            return str;
+            return groupId;
         }
 
         public bool UserLogin(string username, string password, ref string error)
         {
             if (Api == null)
                 Init();
-            bool flag = false;
+            bool loggedIn = false;
             error = string.Empty;
             // Same two-step flow as AdminLogin, but with the given credentials, so later calls act
             // with this user's rights.
@@ -94,14 +94,14 @@ namespace ProxyService.Code
                 if (userInfo.Code == StatusCodes.ok)
                 {
                     SessionInfo = userInfo.SessionInfo;
-                    flag = true;
+                    loggedIn = true;
                 }
                 else
                     error = "خطایی در دریافت اطلاعات کاربر رخ داده است. علت:" + userInfo.SubCode;
             }
             else
                 error = "ورود کاربر به ادوبی کانکت مقدور نمی باشد. علت:" + loginStatus.SubCode;
-            return flag;
+            return loggedIn;
         }
 
         public string GetUserId(string username)
@@ -123,7 +123,7 @@ namespace ProxyService.Code
         {
             if (Api == null)
                 Init();
-            bool flag = false;
+            bool exists = false;
             error = string.Empty;
             MyPovider mpovider = new MyPovider(Settings, SessionInfo);
             // The login is sent as an exact-match filter, so any returned principal element means
@@ -138,19 +138,19 @@ namespace ProxyService.Code
             {
                 // XPath parse or navigation problems are turned into a false result with a message
                 // instead of an exception.
-                flag = (response.ResultDocument.XPathSelectElements("//principal-list/principal").Any());
+                exists = (response.ResultDocument.XPathSelectElements("//principal-list/principal").Any());
             }
             catch
             {
                 error = "خطایی در بررسی وجود کاربر رخ داده است";
                 return false;
             }
-            return flag;
+            return exists;
         }
 
         public string CreateUser(string firstName, string lastName, string userName, string password, ref string error)
         {
-            string str = string.Empty;
+            string userId = string.Empty;
             error = string.Empty;
             if (Api == null)
                 Init();
@@ -159,7 +159,7 @@ namespace ProxyService.Code
             if (string.IsNullOrEmpty(UserGroupID))
             {
                 error = "گروه برای کاربران ایجاد نشده است";
-                return str;
+                return userId;
             }
             Principal principal = new Principal();
             if (Api.PrincipalUpdate(new PrincipalSetup()
@@ -175,81 +175,81 @@ namespace ProxyService.Code
             {
                 // The id is returned even if adding to the group then fails; in that case the user
                 // exists on the server but is outside the group, and error is non-empty.
-                str = principal.PrincipalId;
+                userId = principal.PrincipalId;
                 if (Api.PrincipalGroupMembershipUpdate(UserGroupID, principal.PrincipalId, true).Code != StatusCodes.ok)
                     error = "خطایی در تعیین گروه کاربر رخ داده است";
             }
             else
                 error = "متاسفانه خطایی در ایجاد کاربر رخ داده است";
-            return str;
+            return userId;
         }
 
         public bool UpdateUser(string userId, string firstName, string lastName, string userName, ref string error)
         {
             if (Api == null)
                 Init();
-            bool flag = false;
+            bool updated = false;
             error = string.Empty;
             ConnectADP detail = new ConnectADP(Settings.ServiceURL, SessionInfo);
             string strOutPut = detail.UpdateUser(userId, firstName, lastName, userName);
             // ConnectADP reports success as the text "OK"; the comparison ignores case, and any
             // other text is passed through as the reason.
             if (strOutPut.ToUpper() == "OK")
-                flag = true;
+                updated = true;
             else
                 error = "متاسفانه خطایی در ویرایش کاربر رخ داده است. علت: " + strOutPut;
-            return flag;
+            return updated;
         }
 
         public bool UpdateUserPwd(string userId, string oldPass, string newPass, ref string error)
         {
             if (Api == null)
                 Init();
-            bool flag = false;
+            bool updated = false;
             error = string.Empty;
             ConnectADP detail = new ConnectADP(Settings.ServiceURL, SessionInfo);
             string strOutPut = detail.UpdateUserPassword(userId, oldPass, newPass);
             if (strOutPut.ToUpper() == "OK")
-                flag = true;
+                updated = true;
             else
                 error = "متاسفانه خطایی در ویرایش کاربر رخ داده است. علت: " + strOutPut;
-            return flag;
+            return updated;
         }
 
         public bool PutUserInGroupManually(string groupId, string userId, ref string error)
         {
             if (Api == null)
                 Init();
-            bool flag = false;
+            bool added = false;
             error = string.Empty;
             if (Api.PrincipalGroupMembershipUpdate(groupId, userId, true).Code == StatusCodes.ok)
-                flag = true;
+                added = true;
             else
                 error = "متاسفانه خطایی در تغییر رمز کاربر رخ داده است";
-            return flag;
+            return added;
         }
 
         public bool DeleteUser(string userId, ref string error)
         {
             if (Api == null)
                 Init();
-            bool flag = false;
+            bool deleted = false;
             error = string.Empty;
             if (Api.PrincipalDelete(new string[1]
             {
                 userId
             }).Code == StatusCodes.ok)
-                flag = true;
+                deleted = true;
             else
                 error = "متاسفانه خطایی حذف کاربر رخ داده است";
-            return flag;
+            return deleted;
         }
 
         public string CreateMeetingsFolder(string folderName, ref string error)
         {
             if (Api == null)
                 Init();
-            string str = string.Empty;
+            string folderId = string.Empty;
             error = string.Empty;
             ConnectADP detail = new ConnectADP(Settings.ServiceURL, SessionInfo);
 
@@ -273,21 +273,21 @@ namespace ProxyService.Code
                 return meetingDetail.ScoId;
             }
             error = "متاسفانه فولدر ساخته نشد. علت: " + status.SubCode;
-            return str;
+            return folderId;
         }
 
         public string CreateMetting(string roomName, string roomLName, bool GuestCanLogin, ref string UrlPath, ref string error)
         {
             if (Api == null)
                 Init();
-            string str = string.Empty;
+            string meetingId = string.Empty;
             error = string.Empty;
             // Rooms are always created inside MeetingFolderID; without it no request is sent and
             // an empty id is returned.
             if (string.IsNullOrEmpty(MeetingFolderID))
             {
                 error = "پوشه نگهداری اتاق های مجازی ایجاد نشده است";
-                return str;
+                return meetingId;
             }
             MeetingDetail meetingDetail;
             ApiStatus status = Api.MeetingCreate(new MeetingUpdateItem()
@@ -299,7 +299,7 @@ namespace ProxyService.Code
             }, out meetingDetail);
             if (status.Code == StatusCodes.ok)
             {
-                str = meetingDetail.ScoId;
+                meetingId = meetingDetail.ScoId;
                 UrlPath = meetingDetail.UrlPath;
                 ConnectADP detail = new ConnectADP(Settings.ServiceURL, SessionInfo);
                 // Guest access is set in a second request after the room exists, so a failure here
@@ -310,14 +310,14 @@ namespace ProxyService.Code
             }
             else
                 error = "متاسفانه اتاق مجازی ساخته نشد. علت: " + status.SubCode;
-            return str;
+            return meetingId;
         }
 
         public bool UpdateMetting(string meetingId, string roomName, string roomLName, bool GuestCanLogin, ref string UrlPath, ref string error)
         {
             if (Api == null)
                 Init();
-            bool flag = false;
+            bool updated = false;
             error = string.Empty;
             MeetingUpdateItem meetingUpdateItem = new MeetingUpdateItem();
             meetingUpdateItem.Name = roomName;
@@ -355,7 +355,7 @@ namespace ProxyService.Code
                 string strOutPut = detail.UpdateMeetingPermission(meetingId, GuestCanLogin);
                 if (strOutPut.ToUpper() == "OK")
                 {
-                    flag = true;
+                    updated = true;
                 }
                 else
                 {
@@ -364,25 +364,25 @@ namespace ProxyService.Code
             }
             else
                 error = "متاسفانه خطایی در ویرایش اتاق مجازی رخ داد. علت: " + status.SubCode;
-            return flag;
+            return updated;
         }
 
         public bool DeleteMetting(string meetingId, ref string error)
         {
             if (Api == null)
                 Init();
-            bool flag = false;
+            bool deleted = false;
             error = string.Empty;
             ConnectADP detail = new ConnectADP(Settings.ServiceURL, SessionInfo);
             string strOutPut = detail.DeleteSco(meetingId);
             if (strOutPut.ToUpper() == "OK")
             {
                 error = string.Empty;
-                flag = true;
+                deleted = true;
             }
             else
                 error = "متاسفانه اتاق مجازی حذف نشد. علت: " + strOutPut;
-            return flag;
+            return deleted;
         }
 
         public MeetingDetail GetMeetingInfo(string meetingId, ref string error)
@@ -400,46 +400,46 @@ namespace ProxyService.Code
         {
             if (Api == null)
                 Init();
-            bool flag = false;
+            bool added = false;
             error = string.Empty;
             // Hosts get host rights, everyone else view rights; calling again for the same user
             // replaces the earlier permission.
             ApiStatus status = Api.PermissionsUpdate(meetingId, userId, isHost ? PermissionId.host : PermissionId.view);
             if (status.Code == StatusCodes.ok)
-                flag = true;
+                added = true;
             else
                 error = "متاسفانه خطایی در تخصیص کاربر به اتاق رخ داده است. علت: " + status.SubCode;
-            return flag;
+            return added;
         }
 
         public bool RemoveUserFromRoom(string meetingId, string userId, ref string error)
         {
             if (Api == null)
                 Init();
-            bool flag = false;
+            bool removed = false;
             error = string.Empty;
             // The remove permission clears this principal's entry on the room, so it falls back to
             // whatever the room grants everyone.
             ApiStatus status = Api.PermissionsUpdate(meetingId, userId, PermissionId.remove);
             if (status.Code == StatusCodes.ok)
-                flag = true;
+                removed = true;
             else
                 error = "متاسفانه خطایی در حذف کاربر از اتاق رخ داده است. علت: " + status.SubCode;
-            return flag;
+            return removed;
         }
 
         public string GetMeetingUrl(string meetingId, ref string error)
         {
             if (Api == null)
                 Init();
-            string str = "";
+            string url = "";
             error = string.Empty;
             MeetingDetailStatus meetingDetail = Api.GetMeetingDetail(meetingId);
             if (meetingDetail.Code == StatusCodes.ok)
-                str = meetingDetail.Result.FullUrl + "?session=" + SessionInfo;
+                url = meetingDetail.Result.FullUrl + "?session=" + SessionInfo;
             else
                 error = "متاسفانه خطایی در دریافت آدرس اتاق رخ داد. علت: " + meetingDetail.SubCode;
-            return str;
+            return url;
         }
 
         public bool IsLogedin()
@@ -453,10 +453,10 @@ namespace ProxyService.Code
                 Init();
             // SessionInfo is only cleared when the server confirms logout; on failure the old
             // token is kept and IsLogedin still returns true.
-            bool flag = Api.Logout();
-            if (flag)
+            bool loggedOut = Api.Logout();
+            if (loggedOut)
                 SessionInfo = string.Empty;
-            return flag;
+            return loggedOut;
         }
 
         public List<ACRecording> GetAllRecording(string meetingId)
