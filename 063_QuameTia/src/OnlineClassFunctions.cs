@@ -16,10 +16,10 @@ namespace QuameTia
                 {
                     if (string.IsNullOrEmpty(branch.Branch_AC_UserGroupID))
                     {
-                        var cust = Pub_Company.SelectPub_Company(branch.Branch_Company_Ref);
+                        var company = Pub_Company.SelectPub_Company(branch.Branch_Company_Ref);
 
-                        var groupname = "Grp" + cust.Company_CustomerNo + "-" + branch.Branch_ID;
-                        string groupid = acapi.CreateUserGroup(groupname, ref error);
+                        var groupName = "Grp" + company.Company_CustomerNo + "-" + branch.Branch_ID;
+                        string groupid = acapi.CreateUserGroup(groupName, ref error);
                         if (!string.IsNullOrEmpty(groupid) && string.IsNullOrEmpty(error))
                         {
                             branch.Branch_AC_UserGroupID = groupid;
@@ -30,10 +30,10 @@ namespace QuameTia
 
                     if (string.IsNullOrEmpty(branch.Branch_AC_MeetingFolderID))
                     {
-                        var cust1 = Pub_Company.SelectPub_Company(branch.Branch_Company_Ref);
+                        var company = Pub_Company.SelectPub_Company(branch.Branch_Company_Ref);
 
-                        var folderame = "Folder" + cust1.Company_CustomerNo + "-" + branch.Branch_ID;
-                        string folder = acapi.CreateMeetingsFolder(folderame, ref error);
+                        var folderName = "Folder" + company.Company_CustomerNo + "-" + branch.Branch_ID;
+                        string folder = acapi.CreateMeetingsFolder(folderName, ref error);
                         if (!string.IsNullOrEmpty(folder) && string.IsNullOrEmpty(error))
                         {
                             branch.Branch_AC_MeetingFolderID = folder;
