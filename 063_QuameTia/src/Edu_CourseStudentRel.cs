@@ -33,7 +33,7 @@ namespace QuameTia
 
             cmd.Parameters.AddWithValue("@CourseStudentRel_ID", CourseStudentRel_ID);
             cn.Open();
-            int resultInt32 = (int)cmd.ExecuteNonQuery();
+            int resultInt32 = cmd.ExecuteNonQuery();
             cn.Close();
             return resultInt32;
         }

@@ -43,7 +43,7 @@ namespace QuameTia
 
             cmd.Parameters.AddWithValue("@CourseStuffRel_ID", CourseStuffRel_ID);
             cn.Open();
-            int resultInt32 = (int)cmd.ExecuteNonQuery();
+            int resultInt32 = cmd.ExecuteNonQuery();
             cn.Close();
             return resultInt32;
         }

@@ -34,7 +34,7 @@ namespace QuameTia
 
             cmd.Parameters.AddWithValue("@CourseTeacherRel_ID", CourseTeacherRel_ID);
             cn.Open();
-            int resultInt32 = (int)cmd.ExecuteNonQuery();
+            int resultInt32 = cmd.ExecuteNonQuery();
             cn.Close();
             return resultInt32;
         }

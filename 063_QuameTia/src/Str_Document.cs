@@ -71,7 +71,7 @@ namespace QuameTia
             cnn.Open();
             // The connection is closed only after this call returns, so the count has to be
             // captured before Close.
-            Int32 Document_Remain = (Int32)cmd.ExecuteNonQuery();
+            Int32 Document_Remain = cmd.ExecuteNonQuery();
             cnn.Close();
             return Document_Remain;
         }
