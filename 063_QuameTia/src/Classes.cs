@@ -961,9 +961,9 @@ Nullable<Int32> Class_Sex = null
             // Times are passed as strings exactly as given, so their text format must be one the
             // procedure can compare or convert.
             if(ClassTime_BeginTime!=null){
-            DBCommand.Parameters.AddWithValue("@ClassTime_BeginTime", (string)ClassTime_BeginTime);}
+            DBCommand.Parameters.AddWithValue("@ClassTime_BeginTime", ClassTime_BeginTime);}
             if(ClassTime_EndTime!=null){
-            DBCommand.Parameters.AddWithValue("@ClassTime_EndTime", (string)ClassTime_EndTime);}
+            DBCommand.Parameters.AddWithValue("@ClassTime_EndTime", ClassTime_EndTime);}
       if (Class_Closed != null)
       {
           DBCommand.Parameters.AddWithValue("@Class_Closed", Class_Closed);
@@ -1073,9 +1073,9 @@ Nullable<Int32> Class_Sex= null
             if(ClassTime_Day!=null){
             DBCommand.Parameters.AddWithValue("@ClassTime_Day", (byte)ClassTime_Day);}
             if(ClassTime_BeginTime!=null){
-            DBCommand.Parameters.AddWithValue("@ClassTime_BeginTime", (string)ClassTime_BeginTime);}
+            DBCommand.Parameters.AddWithValue("@ClassTime_BeginTime", ClassTime_BeginTime);}
             if(ClassTime_EndTime!=null){
-            DBCommand.Parameters.AddWithValue("@ClassTime_EndTime", (string)ClassTime_EndTime);}
+            DBCommand.Parameters.AddWithValue("@ClassTime_EndTime", ClassTime_EndTime);}
       if (Class_Closed != null)
       {
           DBCommand.Parameters.AddWithValue("@Class_Closed", Class_Closed);
@@ -1405,9 +1405,9 @@ Nullable<Int32> Class_Sex = null
             if(ClassTime_Day!=null){
             DBCommand.Parameters.AddWithValue("@ClassTime_Day", (byte)ClassTime_Day);}
             if(ClassTime_BeginTime!=null){
-            DBCommand.Parameters.AddWithValue("@ClassTime_BeginTime", (string)ClassTime_BeginTime);}
+            DBCommand.Parameters.AddWithValue("@ClassTime_BeginTime", ClassTime_BeginTime);}
             if(ClassTime_EndTime!=null){
-            DBCommand.Parameters.AddWithValue("@ClassTime_EndTime", (string)ClassTime_EndTime);}
+            DBCommand.Parameters.AddWithValue("@ClassTime_EndTime", ClassTime_EndTime);}
       if (Class_Closed != null)
       {
           DBCommand.Parameters.AddWithValue("@Class_Closed", Class_Closed);
