@@ -53,9 +53,8 @@ namespace QuameTia
             SqlConnection Conn = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
             SqlCommand Cmd = new SqlCommand("SelectAllAccountReportCount", Conn);
             Cmd.CommandType = System.Data.CommandType.StoredProcedure;
-            // The company is the only required filter; the cast to object makes AddWithValue take
-            // the value as a plain object.
-            Cmd.Parameters.AddWithValue("@Branch_Company_Ref", (object)Branch_Company_Ref);
+            // The company is the only required filter.
+            Cmd.Parameters.AddWithValue("@Branch_Company_Ref", Branch_Company_Ref);
 
             // A null filter is not sent at all, so the procedure's default for that parameter
             // applies and the filter is skipped; passing a value narrows the result.
@@ -100,7 +99,7 @@ namespace QuameTia
             SqlConnection Conn = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
             SqlCommand Cmd = new SqlCommand("SelectAllAccountReport", Conn);
             Cmd.CommandType = System.Data.CommandType.StoredProcedure;
-            Cmd.Parameters.AddWithValue("@Branch_Company_Ref", (object)Branch_Company_Ref);
+            Cmd.Parameters.AddWithValue("@Branch_Company_Ref", Branch_Company_Ref);
 
             if (Cash_Branch_Ref != null) Cmd.Parameters.AddWithValue("@Cash_Branch_Ref", Cash_Branch_Ref);
             if (Cash_Department_Ref != null) Cmd.Parameters.AddWithValue("@Cash_Department_Ref", Cash_Department_Ref);
@@ -168,7 +167,7 @@ namespace QuameTia
             SqlConnection Conn = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString);
             SqlCommand Cmd = new SqlCommand("SelectAllAccountReport", Conn);
             Cmd.CommandType = System.Data.CommandType.StoredProcedure;
-            Cmd.Parameters.AddWithValue("@Branch_Company_Ref", (object)Branch_Company_Ref);
+            Cmd.Parameters.AddWithValue("@Branch_Company_Ref", Branch_Company_Ref);
 
             if (Cash_Branch_Ref != null) Cmd.Parameters.AddWithValue("@Cash_Branch_Ref", Cash_Branch_Ref);
             if (Cash_Department_Ref != null) Cmd.Parameters.AddWithValue("@Cash_Department_Ref", Cash_Department_Ref);

@@ -31,8 +31,8 @@ namespace QuameTia
             myCommand.Parameters.AddWithValue("@OnlinePayment_Branch_Ref", Branch_ID);
             myCommand.Parameters.AddWithValue("@OnlinePayment_Customer_Ref", Customer_ID);
             myCommand.Parameters.AddWithValue("@OnlinePayment_Gateway_Ref", Gateway_ID);
-            myCommand.Parameters.AddWithValue("@OnlinePayment_Department_Ref", (object)Department_ID);
-            myCommand.Parameters.AddWithValue("@OnlinePayment_Term_Ref", (object)Term_ID);
+            myCommand.Parameters.AddWithValue("@OnlinePayment_Department_Ref", Department_ID);
+            myCommand.Parameters.AddWithValue("@OnlinePayment_Term_Ref", Term_ID);
 
             myCommand.Parameters.AddWithValue("@OnlinePayment_Date", DateTime.Now);
             myCommand.Parameters.AddWithValue("@OnlinePayment_Price", Price);
@@ -504,13 +504,13 @@ namespace QuameTia
 
             myCommand.Parameters.AddWithValue("@Cash_Branch_Ref", Cash_Branch_Ref);
             myCommand.Parameters.AddWithValue("@Cash_Year_Ref", Year_Ref);
-            myCommand.Parameters.AddWithValue("@Cash_Department_Ref", (object)Cash_Department_Ref);
-            myCommand.Parameters.AddWithValue("@Cash_Term_Ref", (object)Cash_Term_Ref);
+            myCommand.Parameters.AddWithValue("@Cash_Department_Ref", Cash_Department_Ref);
+            myCommand.Parameters.AddWithValue("@Cash_Term_Ref", Cash_Term_Ref);
             myCommand.Parameters.AddWithValue("@Cash_Customer_Ref", Cash_Customer_Ref);
             myCommand.Parameters.AddWithValue("@Cash_Account_Ref", Account_Ref);
             myCommand.Parameters.AddWithValue("@Cash_PaymentType_Ref", PaymentType_Ref);
-            myCommand.Parameters.AddWithValue("@Cash_ChargePlace_Ref", (object)Cash_ChargePlace_Ref);
-            myCommand.Parameters.AddWithValue("@Cash_OnlinePayment_Ref", (object)OnlinePayment_ID);
+            myCommand.Parameters.AddWithValue("@Cash_ChargePlace_Ref", Cash_ChargePlace_Ref);
+            myCommand.Parameters.AddWithValue("@Cash_OnlinePayment_Ref", OnlinePayment_ID);
 
             myCommand.Parameters.AddWithValue("@Cash_Number", Cash_Number);
             myCommand.Parameters.AddWithValue("@Cash_DocNumber", Cash_DocNumber);
@@ -608,11 +608,11 @@ namespace QuameTia
                 
                 myCommand.Parameters.AddWithValue("@Credit_Branch_Ref", Branch_ID);
                 myCommand.Parameters.AddWithValue("@Credit_Year_Ref", Year_Ref);
-                myCommand.Parameters.AddWithValue("@Credit_Department_Ref", (object)Department_ID);
-                myCommand.Parameters.AddWithValue("@Credit_Term_Ref", (object)Term_ID);
+                myCommand.Parameters.AddWithValue("@Credit_Department_Ref", Department_ID);
+                myCommand.Parameters.AddWithValue("@Credit_Term_Ref", Term_ID);
                 myCommand.Parameters.AddWithValue("@Credit_Customer_Ref", Customer_ID);
-                myCommand.Parameters.AddWithValue("@Credit_Cash_Ref", (object)Chash_Ref);
-                myCommand.Parameters.AddWithValue("@Credit_ChargePlace_Ref", (object)ChargePlace_Ref);
+                myCommand.Parameters.AddWithValue("@Credit_Cash_Ref", Chash_Ref);
+                myCommand.Parameters.AddWithValue("@Credit_ChargePlace_Ref", ChargePlace_Ref);
                 myCommand.Parameters.AddWithValue("@Credit_Date", DateTime.Now);
                 myCommand.Parameters.AddWithValue("@Credit_Price", Price);
                 myCommand.Parameters.AddWithValue("@Credit_Description", "");
@@ -698,11 +698,11 @@ namespace QuameTia
 
                 myCommand.Parameters.AddWithValue("@Credit_Branch_Ref", Branch_ID);
                 myCommand.Parameters.AddWithValue("@Credit_Year_Ref", Year_Ref);
-                myCommand.Parameters.AddWithValue("@Credit_Department_Ref", (object)Department_ID);
-                myCommand.Parameters.AddWithValue("@Credit_Term_Ref", (object)Term_ID);
+                myCommand.Parameters.AddWithValue("@Credit_Department_Ref", Department_ID);
+                myCommand.Parameters.AddWithValue("@Credit_Term_Ref", Term_ID);
                 myCommand.Parameters.AddWithValue("@Credit_Customer_Ref", Customer_ID);
-                myCommand.Parameters.AddWithValue("@Credit_Cash_Ref", (object)Chash_Ref);
-                myCommand.Parameters.AddWithValue("@Credit_ChargePlace_Ref", (object)ChargePlace_Ref);
+                myCommand.Parameters.AddWithValue("@Credit_Cash_Ref", Chash_Ref);
+                myCommand.Parameters.AddWithValue("@Credit_ChargePlace_Ref", ChargePlace_Ref);
                 myCommand.Parameters.AddWithValue("@Credit_Date", DateTime.Now);
                 myCommand.Parameters.AddWithValue("@Credit_Price", Price);
                 myCommand.Parameters.AddWithValue("@Credit_Description", "");
@@ -777,11 +777,11 @@ namespace QuameTia
 
                 myCommand.Parameters.AddWithValue("@Credit_Branch_Ref", Branch_ID);
                 myCommand.Parameters.AddWithValue("@Credit_Year_Ref", Year_Ref);
-                myCommand.Parameters.AddWithValue("@Credit_Department_Ref", (object)Department_ID);
-                myCommand.Parameters.AddWithValue("@Credit_Term_Ref", (object)Term_ID);
+                myCommand.Parameters.AddWithValue("@Credit_Department_Ref", Department_ID);
+                myCommand.Parameters.AddWithValue("@Credit_Term_Ref", Term_ID);
                 myCommand.Parameters.AddWithValue("@Credit_Customer_Ref", Customer_ID);
-                myCommand.Parameters.AddWithValue("@Credit_Cash_Ref", (object)Chash_Ref);
-                myCommand.Parameters.AddWithValue("@Credit_ChargePlace_Ref", (object)ChargePlace_Ref);
+                myCommand.Parameters.AddWithValue("@Credit_Cash_Ref", Chash_Ref);
+                myCommand.Parameters.AddWithValue("@Credit_ChargePlace_Ref", ChargePlace_Ref);
                 myCommand.Parameters.AddWithValue("@Credit_Date", DateTime.Now);
                 myCommand.Parameters.AddWithValue("@Credit_Price", Price);
                 myCommand.Parameters.AddWithValue("@Credit_Description", "");
@@ -858,8 +858,8 @@ namespace QuameTia
                 myCommand.Parameters.AddWithValue("@Credit_Branch_Ref", Branch_ID);
                 myCommand.Parameters.AddWithValue("@Credit_Year_Ref", Year_Ref);
                 myCommand.Parameters.AddWithValue("@Credit_Customer_Ref", Customer_ID);
-                myCommand.Parameters.AddWithValue("@Credit_Cash_Ref", (object)Chash_Ref);
-                myCommand.Parameters.AddWithValue("@Credit_ChargePlace_Ref", (object)ChargePlace_Ref);
+                myCommand.Parameters.AddWithValue("@Credit_Cash_Ref", Chash_Ref);
+                myCommand.Parameters.AddWithValue("@Credit_ChargePlace_Ref", ChargePlace_Ref);
                 myCommand.Parameters.AddWithValue("@Credit_Date", DateTime.Now);
                 myCommand.Parameters.AddWithValue("@Credit_Price", Price);
                 myCommand.Parameters.AddWithValue("@Credit_Description", "");
