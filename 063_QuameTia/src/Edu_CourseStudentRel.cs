@@ -33,9 +33,9 @@ namespace QuameTia
 
             cmd.Parameters.AddWithValue("@CourseStudentRel_ID", CourseStudentRel_ID);
             cn.Open();
-            int resultInt32 = cmd.ExecuteNonQuery();
+            int result = cmd.ExecuteNonQuery();
             cn.Close();
-            return resultInt32;
+            return result;
         }
 
 

@@ -43,9 +43,9 @@ namespace QuameTia
 
             cmd.Parameters.AddWithValue("@CourseStuffRel_ID", CourseStuffRel_ID);
             cn.Open();
-            int resultInt32 = cmd.ExecuteNonQuery();
+            int result = cmd.ExecuteNonQuery();
             cn.Close();
-            return resultInt32;
+            return result;
         }
 
 

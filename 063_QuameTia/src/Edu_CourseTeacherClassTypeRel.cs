@@ -45,11 +45,11 @@ namespace QuameTia
             cn.Open();
             // ExecuteNonQuery returns the rows affected as reported by the procedure, so 0 means
             // no row had this ID, and it can be -1 if the procedure sets NOCOUNT on.
-            int resultInt32 = cmd.ExecuteNonQuery();
+            int result = cmd.ExecuteNonQuery();
             // The connection is only closed on success; an exception from Open or the query skips
             // this line.
             cn.Close();
-            return resultInt32;
+            return result;
         }
 
 

@@ -34,9 +34,9 @@ namespace QuameTia
 
             cmd.Parameters.AddWithValue("@CourseTeacherRel_ID", CourseTeacherRel_ID);
             cn.Open();
-            int resultInt32 = cmd.ExecuteNonQuery();
+            int result = cmd.ExecuteNonQuery();
             cn.Close();
-            return resultInt32;
+            return result;
         }
 
 
