@@ -62,8 +62,7 @@ public class SolmedexBBB
 
     public string JoinToMeeting(string meetingId, string fullName, string password, bool redirect = true)
     {
-        string retUrl = BBB.Join(meetingId, fullName, password, redirect);
-        return retUrl; 
+        return BBB.Join(meetingId, fullName, password, redirect);
     }
 
 
@@ -89,8 +88,7 @@ public class SolmedexBBB
     {
         // Appends the guest flag after the generated join URL, so it is always the last query
         // parameter.
-        string retUrl = this.BBB.Join(meetingId, fullName, attendeePass, true) + "&guest=true";
-        return retUrl;
+        return this.BBB.Join(meetingId, fullName, attendeePass, true) + "&guest=true";
     }
 
     public GetRecordingsResponse GetMeetingRecords(string meetingId)
