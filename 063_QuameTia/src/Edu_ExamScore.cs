@@ -66,8 +66,7 @@ namespace QuameTia
             try
             {
                 myConnection.Open();
-                int i = myCommand.ExecuteNonQuery();
-                return i;
+                return myCommand.ExecuteNonQuery();
             }
             finally
             {
@@ -291,8 +290,7 @@ namespace QuameTia
             try
             {
                 myConnection.Open();
-                int i = myCommand.ExecuteNonQuery();
-                return i;
+                return myCommand.ExecuteNonQuery();
             }
             finally
             {
@@ -309,8 +307,7 @@ namespace QuameTia
             try
             {
                 myConnection.Open();
-                int i = myCommand.ExecuteNonQuery();
-                return i;
+                return myCommand.ExecuteNonQuery();
             }
             finally
             {

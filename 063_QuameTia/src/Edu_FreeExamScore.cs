@@ -44,8 +44,7 @@ namespace QuameTia
             sqlConnection.Open();
             try
             {
-                int ef = sqlCommand.ExecuteNonQuery();
-                return ef;
+                return sqlCommand.ExecuteNonQuery();
             }
             finally
             {
@@ -199,8 +198,7 @@ namespace QuameTia
             sqlConnection.Open();
             try
             {
-                int ef = sqlCommand.ExecuteNonQuery();
-                return ef;
+                return sqlCommand.ExecuteNonQuery();
             }
             finally
             {

@@ -51,8 +51,7 @@ namespace QuameTia
             try
             {
                 myConnection.Open();
-                int lineCount = myCommand.ExecuteNonQuery();
-                return lineCount;
+                return myCommand.ExecuteNonQuery();
             }
             finally
             {

@@ -35,8 +35,7 @@ namespace QuameTia
             {
                 // This is the server-reported affected-row count. It is -1 when the procedure
                 // suppresses row counts, so it can't be relied on as a found or not-found flag.
-                int f = myCommand.ExecuteNonQuery();
-                return f;
+                return myCommand.ExecuteNonQuery();
             }
             finally
             {

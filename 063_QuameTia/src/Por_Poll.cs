@@ -39,8 +39,7 @@ namespace QuameTia
             conn.Open();
             try
             {
-                int x = cmd.ExecuteNonQuery();
-                return x;
+                return cmd.ExecuteNonQuery();
             }
             finally
             {

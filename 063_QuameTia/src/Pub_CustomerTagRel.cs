@@ -33,8 +33,7 @@ namespace QuameTia
             try
             {
                 con.Open();
-                int NumAffected = cmd.ExecuteNonQuery();
-                return NumAffected;
+                return cmd.ExecuteNonQuery();
             }
             finally
             {

@@ -29,8 +29,7 @@ namespace QuameTia
             myConnection.Open();
             try
             {
-                int result =  myCommand.ExecuteNonQuery();
-                return result;
+                return myCommand.ExecuteNonQuery();
             }
             finally
             {
