@@ -18,7 +18,7 @@ namespace RaltaNia
                 scheduler.Start().GetAwaiter().GetResult();
                 foreach (Pub_Company company in Pub_Company.SelectAllPub_Company())
                 {
-                    foreach (Pub_Branch branch in Pub_Branch.SelectAllPub_Branch(1, 0x7fffffff, company.Company_ID))
+                    foreach (Pub_Branch branch in Pub_Branch.SelectAllPub_Branch(1, int.MaxValue, company.Company_ID))
                     {
                         if (branch.Branch_AdminSms)
                         {
