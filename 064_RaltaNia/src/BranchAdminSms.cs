@@ -30,7 +30,7 @@ public class BranchAdminSms : IJob
             var newRegisterCount = courseStatisticsList.Sum(x => x.New_Count);
             var oldRegisterCount = courseStatisticsList.Sum(x => x.Old_Count);
             var waitingListCount = WaitingList.SelectAllWaitingListReportCount(branch.Branch_Company_Ref, branchId, null, null, null, null, null, null, null, null, null, null, today, now, null, null, false);
-            var cashDetail = CashPaymentCredit.SelectAllCashPaymentCreditReportCount(branch.Branch_Company_Ref, branchId, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, today, now, null, null, null, null, (byte)1, null, false, null, null, null, false);
+            var cashDetail = CashPaymentCredit.SelectAllCashPaymentCreditReportCount(branch.Branch_Company_Ref, branchId, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, today, now, null, null, null, null, (byte)CashKind.Income, null, false, null, null, null, false);
             var newRgisterPrice = Csh_Payment.SelectNewRegistrationPaymentPrice(branchId, today, now);
             // The total registration line adds new, old and waiting-list counts. The line after it
             // repeats only the new count.
