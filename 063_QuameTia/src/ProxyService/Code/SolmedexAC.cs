@@ -28,7 +28,7 @@ namespace ProxyService.Code
         {
             if (Settings == null)
                 return;
-            Api = new AdobeConnectXmlAPI((ICommunicationProvider)new HttpCommunicationProvider(), Settings);
+            Api = new AdobeConnectXmlAPI(new HttpCommunicationProvider(), Settings);
         }
 
         public bool AdminLogin(ref string error)
