@@ -21,8 +21,8 @@ public partial class Admin_SendMsgToTeachers : System.Web.UI.Page
             return;
         }
 
-        int id = Convert.ToInt32(Session["LevelID"].ToString());
-        if (!usr.UserAccessPage(id, 305))
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
+        if (!usr.UserAccessPage(LevelID, 305))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;

@@ -32,8 +32,8 @@ public partial class Admin_StudentsReport : Page
 
         // The session LevelID is the value checked against page 101. A missing LevelID throws
         // here, because only username is checked above.
-        int _UserId = Convert.ToInt32(Session["LevelID"].ToString());
-        if (!usr.UserAccessPage(_UserId , 101))
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
+        if (!usr.UserAccessPage(LevelID , 101))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;

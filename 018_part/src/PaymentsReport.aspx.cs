@@ -27,10 +27,10 @@ public partial class Admin_PaymentsReport : System.Web.UI.Page
             return;
         }
         // LevelID is read without a null check, so it must be set in the same session as username.
-        int RoleID = Convert.ToInt32(Session["LevelID"].ToString());
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
         // 102 is this page's ID in the access check. A failed check sends the user away before any
         // list is filled.
-        if (!usr.UserAccessPage(RoleID, 102))
+        if (!usr.UserAccessPage(LevelID, 102))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;

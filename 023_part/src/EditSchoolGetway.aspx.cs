@@ -21,8 +21,8 @@ public partial class Admin_EditSchoolGetway : System.Web.UI.Page
         // The return values after Response.Redirect are needed only if the redirect does not end
         // the request; they keep the rest of the page from running.
         if (Session["username"] == null) { Response.Redirect("~/Login.aspx?Req=~/Admin/Default.aspx"); return; }
-        int UsrLvlID = Convert.ToInt32(Session["LevelID"].ToString());
-        if (!usr.UserAccessPage(UsrLvlID, 4)) { Response.Redirect("~/Admin/AccessDenied.aspx"); return; }
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
+        if (!usr.UserAccessPage(LevelID, 4)) { Response.Redirect("~/Admin/AccessDenied.aspx"); return; }
         // On postbacks the lists and selections come back from view state, so reloading here would
         // overwrite the user's choices.
         if (IsPostBack) { return; }

@@ -33,9 +33,9 @@ public partial class Admin_OnlinePaymentsReport : System.Web.UI.Page
             return;
         }
 
-        int intLevelID = Convert.ToInt32(Session["LevelID"].ToString());
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
         // Access is checked for the user's level on every request, including postbacks.
-        if (!usr.UserAccessPage(intLevelID, 102))
+        if (!usr.UserAccessPage(LevelID, 102))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;

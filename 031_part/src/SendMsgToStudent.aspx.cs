@@ -43,8 +43,8 @@ public partial class Admin_SendMsgToStudent : System.Web.UI.Page
             Response.Redirect("~/Login.aspx?Req=~/Admin/Default.aspx");
             return;
         }
-        int levelid = Convert.ToInt32(Session["LevelID"].ToString());
-        if (!usr.UserAccessPage(levelid, 304))
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
+        if (!usr.UserAccessPage(LevelID, 304))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;

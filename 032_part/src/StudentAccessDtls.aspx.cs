@@ -22,8 +22,8 @@ public partial class Admin_StudentAccessDtls : System.Web.UI.Page
             return;
         }
         // This throws if LevelID is missing from the session while username is present.
-        int EducationStageID = Convert.ToInt32(Session["LevelID"].ToString());
-        if (!usr.UserAccessPage(EducationStageID, 3))
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
+        if (!usr.UserAccessPage(LevelID, 3))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;

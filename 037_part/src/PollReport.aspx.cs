@@ -30,10 +30,10 @@ public partial class Admin_PollReport : System.Web.UI.Page
         }
         // LevelID is read without a null check; the session is assumed to hold it whenever
         // username is set.
-        Int32 uid = Convert.ToInt32(Session["LevelID"].ToString());
+        Int32 LevelID = Convert.ToInt32(Session["LevelID"].ToString());
         // Page 503 is this report's access id; users whose level lacks it are sent away before any
         // data loads.
-        if (!usr.UserAccessPage(uid, 503))
+        if (!usr.UserAccessPage(LevelID, 503))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;

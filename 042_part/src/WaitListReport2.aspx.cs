@@ -25,9 +25,9 @@ public partial class Admin_WaitListReport2 : System.Web.UI.Page
             Response.Redirect("~/Login.aspx?Req=~/Admin/Default.aspx");
             return;
         }
-        int intLevelId = Convert.ToInt32(Session["LevelID"].ToString());
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
 
-        if (!usr.UserAccessPage(intLevelId, 402))
+        if (!usr.UserAccessPage(LevelID, 402))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;

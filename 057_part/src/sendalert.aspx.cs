@@ -19,10 +19,9 @@ public partial class Admin_SendAlert : System.Web.UI.Page
             return;
         }
 
-        // The value passed as UserID is the session's level, not a user id; if LevelID is missing
-        // while username is set, this line throws.
-        int UserID = Convert.ToInt32(Session["LevelID"].ToString());
-        if (!usr.UserAccessPage(UserID, 303))
+        // If LevelID is missing while username is set, this line throws.
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
+        if (!usr.UserAccessPage(LevelID, 303))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;

@@ -29,9 +29,9 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
 
         // LevelID is expected in the session whenever username is, since the check above only
         // tests username.
-        int UserLevelID = Convert.ToInt32(Session["LevelID"].ToString());
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
         // 105 is the access code this page checks for the user's level.
-        if (!usr.UserAccessPage(UserLevelID, 105))
+        if (!usr.UserAccessPage(LevelID, 105))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;

@@ -37,8 +37,8 @@ public partial class Admin_StudentsMessages : System.Web.UI.Page
         }
         // Session["LevelID"] is assumed set whenever "username" is; if it is missing, ToString
         // throws here.
-        int UserLevel = Convert.ToInt32(Session["LevelID"].ToString());
-        if (!usr.UserAccessPage(UserLevel, 301))
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
+        if (!usr.UserAccessPage(LevelID, 301))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;

@@ -26,8 +26,8 @@ public partial class Admin_GuestAccessDtls : System.Web.UI.Page
         }
 
         // Access requires the page id 9 to be allowed for the user's level.
-        int Lvl = Convert.ToInt32(Session["LevelID"].ToString());
-        if (!(usr.UserAccessPage(Lvl, 9)))
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
+        if (!(usr.UserAccessPage(LevelID, 9)))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;

@@ -53,8 +53,8 @@ public class Admin_PollClasses : System.Web.UI.Page, System.Web.SessionState.IRe
 
         // LevelID is expected in session whenever username is; 502 is this page's code in the
         // access check.
-        int UserGrp = Convert.ToInt32(Session["LevelID"].ToString());
-        if (!usr.UserAccessPage(UserGrp, 502))
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
+        if (!usr.UserAccessPage(LevelID, 502))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;
