@@ -20,8 +20,8 @@ public partial class Admin_UsersList : System.Web.UI.Page
             // This assumes LevelID is set whenever username is. If LevelID is missing, ToString
             // throws here.
             int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
-            Boolean fl = usr.UserAccessPage(LevelID, 2);
-            if (fl == false)
+            Boolean hasAccess = usr.UserAccessPage(LevelID, 2);
+            if (hasAccess == false)
             {
                 Response.Redirect("~/Admin/AccessDenied.aspx");
             }

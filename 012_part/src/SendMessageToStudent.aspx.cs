@@ -23,9 +23,9 @@ public partial class Admin_SendMessageToStudent : System.Web.UI.Page
             Response.Write("<span style='color:red;'>لطفا مجدد وارد سامانه شوید</span>");
             return;
         }
-        users userX = new users();
+        users usr = new users();
         int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
-        if (!userX.UserAccessPage(LevelID, 303))
+        if (!usr.UserAccessPage(LevelID, 303))
         {
             Response.Write("<span style='color:red;'>شما دسترسی به این امکان را ندارید</span>");
             // Clearing the panel hides the page's controls, leaving only the denial notice.

@@ -33,13 +33,13 @@ public partial class Admin_Inbox2 : System.Web.UI.Page
             Response.Write("<span style='color:red;'>لطفا مجدد وارد سامانه شوید</span>");
             return;
         }
-        users Users = new users();
+        users usr = new users();
         // Assumes LevelID was stored in Session alongside username; if it is missing, ToString
         // throws before the access check.
         int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
         // 301 is the access code this page checks; without it the panel is hidden and nothing is
         // queried.
-        if (Users.UserAccessPage(LevelID, 301) == false)
+        if (usr.UserAccessPage(LevelID, 301) == false)
         {
             Response.Write("<span style='color:red;'>شما دسترسی به مشاهده پیام ها را ندارید</span>");
             pnlAll.Visible = false;

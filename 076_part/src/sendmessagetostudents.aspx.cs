@@ -22,9 +22,9 @@ public partial class Admin_SendMessageToStudents : System.Web.UI.Page
             return;
         }
         //بررسی وضعیت مجوز دسترسی به صفحه
-        users u = new users();
+        users usr = new users();
         int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
-        if (u.UserAccessPage(LevelID, 304) == false)
+        if (usr.UserAccessPage(LevelID, 304) == false)
         {
             Response.Write("<span style='color:red;'>شما دسترسی به این امکان را ندارید</span>");
             // Clears the panel's content so a user without access gets only the message.
