@@ -317,9 +317,7 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
 
     public Int32 GetMinPaymentCode()
     {
-        Int32 result = 0;
-        result = std.GetLastTableID("WPayments");
-        return result;
+        return std.GetLastTableID("WPayments");
     }
 
     private void BypassCertificateError()

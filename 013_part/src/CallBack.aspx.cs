@@ -117,9 +117,7 @@ public class Students_CallBack : System.Web.UI.Page, System.Web.SessionState.IRe
     }
     public int GetMinPaymentCode()
     {
-        int minPaymentCode = -1;
-        minPaymentCode = std.GetLastTableID("WPayments");
-        return minPaymentCode;
+        return std.GetLastTableID("WPayments");
     }
 
     public void FillReqFlds(string NCode, int RegisterCode)

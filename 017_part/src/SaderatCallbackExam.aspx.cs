@@ -335,9 +335,7 @@ public partial class Guest_SaderatCallbackExam : System.Web.UI.Page
 
     public int GetMinPaymentCode()
     {
-        int Code = 0;
-        Code = std.GetLastTableID("WPayments");
-        return Code;
+        return std.GetLastTableID("WPayments");
     }
 
     void BypassCertificateError()

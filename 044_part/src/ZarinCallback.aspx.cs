@@ -225,11 +225,7 @@ public partial class Students_ZarinCallback : System.Web.UI.Page
     }
     public int GetMinPaymentCode()
     {
-        int AccountCode = -1;
-        // Returns whatever GetLastTableID gives for WPayments; the -1 is kept only if that call
-        // does not assign.
-        AccountCode = std.GetLastTableID("WPayments");
-        return AccountCode;
+        return std.GetLastTableID("WPayments");
     }
     public void FillReqFlds(string NCode, int RegisterCode)
     {

@@ -188,9 +188,7 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
 
     public int GetMinPaymentCode()
     {
-        int i = -1;
-        i = std.GetLastTableID("WPayments");
-        return i;
+        return std.GetLastTableID("WPayments");
     }
 
     public void FillReqFlds(string NCode, int RegisterCode)

@@ -370,9 +370,7 @@ public partial class Students_WaitList : System.Web.UI.Page
 
     public int GetMinWaitID()
     {
-        int ID = 0;
-        ID = std.GetLastTableID("WWaitList");
-        return ID;
+        return std.GetLastTableID("WWaitList");
     }
 
     public int GetEPaymentTypeCode()

@@ -442,9 +442,7 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
 
     public int GetMinPaymentCode()
     {
-        int minCode = -1;
-        minCode = std.GetLastTableID("WPayments");
-        return minCode;
+        return std.GetLastTableID("WPayments");
     }
 
     // پر کردن مقادیر دیگر جدول پرداخت ها از روی کد ملی و سال تحصیلی از روی جدول ثبت نام دانش آموزان

@@ -210,11 +210,7 @@ public partial class Reseller_RegistrationInfo : System.Web.UI.Page
     #region public method
     public int GetMinPaymentCode()
     {
-        int MaxCode = 0;
-
-        MaxCode = std.GetLastTableID("WPayments");
-
-        return MaxCode;
+        return std.GetLastTableID("WPayments");
     }
     public void FillReqFlds(string NCode, int RegisterCode)
     {
