@@ -54,7 +54,7 @@ public class Students_CallBack : System.Web.UI.Page, System.Web.SessionState.IRe
                 conn.Open();
                 bool Recorded = Convert.ToInt32(Chk.ExecuteScalar()) > 0;
                 conn.Close();
-                if (Status == 0 && !Recorded)
+                if (Status == (byte)FENRERASolmedex.PgwStatus.pgwSuccessful && !Recorded)
                 {
                     Guid SchoolID = new System.Guid(Session["SchoolID"].ToString());
                     Guid WebID = Guid.NewGuid();

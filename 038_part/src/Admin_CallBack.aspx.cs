@@ -49,7 +49,7 @@ public partial class Admin_CallBack : System.Web.UI.Page
 
                 this.lblMessage.Text = ((FENRERASolmedex.PgwStatus)resultCode).ToString();
 
-                if (resultCode == 0)
+                if (resultCode == (byte)FENRERASolmedex.PgwStatus.pgwSuccessful)
                 {
                     FillReqFlds ( Session["NCode"].ToString() , Convert.ToInt32( Session["RegCode"].ToString()) );
                     

@@ -128,7 +128,7 @@ public partial class Students_EPayment : System.Web.UI.Page
                 string callbackPage = WebConfigurationManager.AppSettings["callbackPage"];
                 string pgwPage = WebConfigurationManager.AppSettings["pgwPage"];
                 fenrera.PinPaymentRequest(WebConfigurationManager.AppSettings["loginAccount"], amount, PayOrderId, callbackPage, ref token, ref status);
-                if (status == 0)
+                if (status == (byte)FENRERASolmedex.PgwStatus.pgwSuccessful)
                 {
                     Session["authority"] = token.ToString();
                     Response.Redirect(pgwPage + "?au=" + token.ToString(), true);
