@@ -93,8 +93,8 @@ public partial class Guest_SamanCallbackWait : System.Web.UI.Page
         #region set MerchantID and SEPPass
         if (this.ViewState["GetID"] != null)
         {
-            string[] strLicenseKey = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"])).Split('%');
-            foreach (string prop in strLicenseKey)
+            string[] gatewayProps = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"])).Split('%');
+            foreach (string prop in gatewayProps)
             {
                 if (prop.IndexOf("MerchantID") >= 0)
                 {
