@@ -158,13 +158,13 @@ public partial class Guest_SamanCallbackExam : System.Web.UI.Page
                     //وضعیت تائید پرداخت ارسال گردیده را از بانک دریافت نموده و در متغیر چاپ نمایش می دهیم
                     retVal = srv.verifyTransaction(t_strRefNum, MerchantID);
 
-                    double num = retVal;
-                    if (num > 0)
+                    double resultCase = retVal;
+                    if (resultCase > 0)
                     {
-                        num = 1;
+                        resultCase = 1;
                     }
 
-                    switch (((int)num))
+                    switch (((int)resultCase))
                     {
                         case 1:
                             if (retVal < t_lAmount)
