@@ -144,8 +144,8 @@ public class Students_MelliCallbackWait : System.Web.UI.Page
             // Set the mode and padding used for the algorithm
             alg.Mode = CipherMode.ECB;
             alg.Padding = PaddingMode.PKCS7;
-            var dec = alg.CreateEncryptor(Convert.FromBase64String(paymentRequest.MerchantKey), new byte[8]);
-            var sign = Convert.ToBase64String(dec.TransformFinalBlock(data, 0, data.Length));
+            var encryptor = alg.CreateEncryptor(Convert.FromBase64String(paymentRequest.MerchantKey), new byte[8]);
+            var sign = Convert.ToBase64String(encryptor.TransformFinalBlock(data, 0, data.Length));
 
             var beforeVerify = new MelliBeforeVerify();
             beforeVerify.Token = result.Token;
@@ -167,8 +167,8 @@ public class Students_MelliCallbackWait : System.Web.UI.Page
 
             using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
             {
-                string obj2 = streamReader.ReadToEnd();
-                VerifyResultData paymentResponse = JsonConvert.DeserializeObject<VerifyResultData>(obj2);
+                string responseJson = streamReader.ReadToEnd();
+                VerifyResultData paymentResponse = JsonConvert.DeserializeObject<VerifyResultData>(responseJson);
 
                 if (paymentResponse != null)
                 {
@@ -177,14 +177,12 @@ public class Students_MelliCallbackWait : System.Web.UI.Page
                         // Verify previous operation
                         if (std.Confirm_EPayments(Convert.ToInt32(this.ViewState["PayOrderId"]), paymentResponse.RetrivalRefNo))
                         {
-                            string connectionString3 = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].
-                                 ConnectionString;
-                            conn = new SqlConnection(connectionString3);
+                            conn = new SqlConnection(connectionString);
                             try
                             {
 
-                                Guid sch = new Guid(this.ViewState["SchoolID"].ToString());
-                                int AccID = std.GetAccountIDForGetway(sch, Convert.ToInt32(this.ViewState["GetID"]));
+                                Guid schoolId = new Guid(this.ViewState["SchoolID"].ToString());
+                                int AccID = std.GetAccountIDForGetway(schoolId, Convert.ToInt32(this.ViewState["GetID"]));
 
                                 PaymentTypeCode = GetEPaymentTypeCode();
                                 DocNumber = paymentResponse.RetrivalRefNo;
