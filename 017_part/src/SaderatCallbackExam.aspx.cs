@@ -126,11 +126,11 @@ public partial class Guest_SaderatCallbackExam : System.Web.UI.Page
             {
                 case "100":
                     BypassCertificateError();
-                    verifyRequest vres = new verifyRequest();
-                    vres.merchantId = MerchantID;
-                    vres.referenceNumber = RefNum;
-                    MerchantService ms = new MerchantService();
-                    long t_long_verifyResult = ms.verify(vres);
+                    verifyRequest request = new verifyRequest();
+                    request.merchantId = MerchantID;
+                    request.referenceNumber = RefNum;
+                    MerchantService service = new MerchantService();
+                    long t_long_verifyResult = service.verify(request);
                     if (t_long_verifyResult >= 0 && t_long_verifyResult == (long)t_lAmount)
                     {
                         t_boolIsError = false;
