@@ -90,15 +90,15 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
             return;
         }
 
-        string at = "";
-        string[] ap = (myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]))).Split('%');
+        string merchantId = "";
+        string[] props = (myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]))).Split('%');
 
-        foreach (string item in ap)
+        foreach (string item in props)
         {
             if (item.IndexOf("MerchantID") >= 0)
             {
 
-                at = item.Substring(item.LastIndexOf('=') + 1);
+                merchantId = item.Substring(item.LastIndexOf('=') + 1);
 
             }
         }// End loop for each item
@@ -108,8 +108,8 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
 
         BypassCertificateError();
 
-        SEP2.PaymentIFBinding p = new SEP2.PaymentIFBinding();
-        bool bSuccess = false;
+        SEP2.PaymentIFBinding proxy = new SEP2.PaymentIFBinding();
+        bool isError = false;
 
         string t_strMessages = string.Empty;
 
@@ -122,7 +122,7 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
 
             if (t_strRefNum.Equals(string.Empty))
             {
-                bSuccess = true;
+                isError = true;
                 t_strMessages = "گويا خريد شما توسط بانک تاييد شده است اما رسيد ديجيتالي شما تاييد نگشت";
                 t_strResNum = "مشکلي در فرايند رزرو خريد شما پيش آمده است";
             }
@@ -132,10 +132,10 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
                 {
                     #region "تاييد تراکنش مالي"
 
-                    string t_strTermID = at;  // پذيرنده
+                    string t_strTermID = merchantId;  // پذيرنده
                     BypassCertificateError();
 
-                    t_tVerResult = p.verifyTransaction(t_strRefNum, t_strTermID);//RefNum
+                    t_tVerResult = proxy.verifyTransaction(t_strRefNum, t_strTermID);//RefNum
 
                     switch ((int)(t_tVerResult > 0 ? 1 : t_tVerResult))
                     {
@@ -143,72 +143,72 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
                             if (t_tVerResult < t_lAmount) // -----در بین چند خطا تنها به همین خطا در رابطه با مبلغ توجه می شود
                             {
                                 t_strMessages = "مبلغ انتقالي کمتر از مبلغ کل فاکتور ميباشد";
-                                bSuccess = true;
+                                isError = true;
                             }
                             else if (t_tVerResult.Equals(t_lAmount))
                             {
-                                bSuccess = false;
+                                isError = false;
                                 t_strMessages = "بانک صحت رسيد ديجيتالي شما را تصديق نمود. فرايند خريد تکميل گشت"; /// بسيار عالي تراکنش موفقيت آميز بود
                             }
                             else if (t_tVerResult > t_lAmount)
                             {
-                                bSuccess = false;
+                                isError = false;
                                 t_strMessages = string.Format("خريد شما تاييد و نهايي گشت اما مبلغ انتقالي {0} ريال بيش از مبلغ خريد ميباشد", t_tVerResult.ToString());
                             }
                             break;
 
                         case -1:
-                            bSuccess = true;
+                            isError = true;
                             t_strMessages = "بروز خطا درهنگام بررسي صحت رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                             break;
 
                         case -2:
-                            bSuccess = true;
+                            isError = true;
                             t_strMessages = "بروز خطا در هنگام تاييد رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                             break;
 
                         case -3:
-                            bSuccess = true;
+                            isError = true;
                             t_strMessages = "خطا در پردازش رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                             break;
 
                         case -4:
-                            bSuccess = true;
+                            isError = true;
                             t_strMessages = "خطاي دروني سيستم درهنگام بررسي صحت رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                             break;
 
                         case -5:
-                            bSuccess = true;
+                            isError = true;
                             t_strMessages = "خطاي دروني سيستم درهنگام بررسي صحت رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                             break;
 
                         case -7:
-                            bSuccess = true;
+                            isError = true;
                             t_strMessages = "خطا در پردازش رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                             break;
 
                         case -8:
-                            bSuccess = true;
+                            isError = true;
                             t_strMessages = "خطا در پردازش رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                             break;
 
                         case -9:
-                            bSuccess = true;
+                            isError = true;
                             t_strMessages = "خطا در پردازش رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                             break;
 
                         case -10:
-                            bSuccess = true;
+                            isError = true;
                             t_strMessages = "خطا در پردازش رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                             break;
 
                         case -11:
-                            bSuccess = true;
+                            isError = true;
                             t_strMessages = "خطا در پردازش رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                             break;
 
                         default:
-                            bSuccess = true;
+                            isError = true;
                             t_strMessages = "خطا در پردازش رسيد ديجيتالي در نتيجه خريد شما تاييد نگرييد";
                             break;
                     }// End switch
@@ -216,7 +216,7 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
                 }
                 catch (Exception exp)
                 {
-                    bSuccess = true;
+                    isError = true;
                     t_strMessages = "سرور بانک براي تاييد رسيد ديجيتالي در دسترس نيست<br><br><div dir ='ltr' align='left'>" + exp.Message + "</div>";
                 }
 
@@ -224,12 +224,12 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
 
             if (t_strRefNum.Equals(string.Empty))
             {
-                bSuccess = true;
+                isError = true;
                 t_strMessages = "گويا فرايند انتقال وجه با موفقيت انجام شده است اما فرايند تاييد رسيد ديجيتالي با خطا مواجه گشت";
                 t_strRefNum = "مشکلي در خريد شما پيش آمده است";
             }
 
-            if (bSuccess) // ---------------خطا-------------------------------------
+            if (isError) // ---------------خطا-------------------------------------
             {
                 message = string.Format("<P><font color=\"#DD0000\">{0}{1}</font></P>", t_strMessages, HttpUtility.HtmlEncode(Status));
             }
@@ -243,7 +243,7 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
         else
         {
             t_strMessages = string.Format("{0} متاسفانه بانک خريد شما را تاييد نکرده است", HttpUtility.HtmlEncode(Status));
-            bSuccess = true;
+            isError = true;
             t_strRefNum = "خريد شما تاييد نگشته است";
             t_strResNum = string.Format("ديگر معتبر نيست {0} شماره خريد", ResNum);
             message = string.Format("<P><font color=\"#ff3300\">{0}</font></P>", t_strMessages);
@@ -257,11 +257,11 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
         if (ResNum.Equals(string.Empty))
         {
             sResult = "خطا در برقراری ارتباط با بانک";
-            bSuccess = false;
+            isError = false;
         }
         else
         {
-            if (bSuccess == false)
+            if (isError == false)
             {
                 if (std.Confirm_EPayments(Convert.ToInt32(ResNum), RefNum))
                 {
@@ -272,8 +272,7 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
                     {
                         Guid SchoolID = new Guid(ViewState["SchoolID"].ToString());
                         int Acc_ID = std.GetAccountIDForGetway(SchoolID, Convert.ToInt32(ViewState["GetID"]));
-                        int GetTypeCode = GetEPaymentTypeCode();
-                        string res_num = ResNum;
+                        int paymentTypeCode = GetEPaymentTypeCode();
 
                         int AmntPayment = Convert.ToInt32(ViewState["Amount"].ToString());
 
@@ -283,8 +282,8 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
                         Cmd.Parameters.AddWithValue("@SchoolID", ViewState["SchoolID"]);
                         Cmd.Parameters.AddWithValue("@ReferenceBank", ResNum);
                         Cmd.Parameters.AddWithValue("@ConfirmPayment", 1);
-                        Cmd.Parameters.AddWithValue("@PaymentTypeCode", GetTypeCode);
-                        Cmd.Parameters.AddWithValue("@DocNumber", res_num);
+                        Cmd.Parameters.AddWithValue("@PaymentTypeCode", paymentTypeCode);
+                        Cmd.Parameters.AddWithValue("@DocNumber", ResNum);
                         Cmd.Parameters.AddWithValue("@Description", Description);
                         Cmd.Parameters.AddWithValue("@PaymentAmount", AmntPayment);
                         Cmd.Parameters.AddWithValue("@Account_Ref", Acc_ID);
@@ -359,7 +358,7 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
     public int GetEPaymentTypeCode()
     {
         string Connstring = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        int PaymentCode = 0;
+        int PaymentTypeCode = 0;
         conn = new SqlConnection(Connstring);
         SqlCommand Cmd = new SqlCommand("Select PeymentTypeCode From PaymentTypes Where (EPayment = 1) And (SchoolID=@SchoolID) ", conn);
         Cmd.CommandType = CommandType.Text;
@@ -370,7 +369,7 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
             SqlDataReader myReader = Cmd.ExecuteReader();
             if (myReader.Read())
             {
-                PaymentCode = myReader.GetInt32(0);
+                PaymentTypeCode = myReader.GetInt32(0);
             }
             myReader.Close();
         }
@@ -379,7 +378,7 @@ public partial class Students_SamanCallbackWait : System.Web.UI.Page
         {
             conn.Close();
         }
-        return PaymentCode;
+        return PaymentTypeCode;
     }
 
     #region "BypassCertificateError"
