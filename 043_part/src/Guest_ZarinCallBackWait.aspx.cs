@@ -129,12 +129,12 @@ public class Guest_ZarinCallBackWait : System.Web.UI.Page, System.Web.SessionSta
             {
                 if (ViewState["GetID"] != null)
                 {
-                    string PrMer = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                    string gatewayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
                     // The gateway properties are '%'-separated pairs. MerchantID keeps whatever
                     // follows the last '=' of the first matching item, and a later matching item
                     // overwrites it. If none matches, it stays empty.
-                    string[] PrMer2 = PrMer.Split('%');
-                    foreach (string item in PrMer2)
+                    string[] props = gatewayProps.Split('%');
+                    foreach (string item in props)
                     {
                         if (item.IndexOf("MerchantID") >= 0)
                         {
@@ -173,7 +173,7 @@ public class Guest_ZarinCallBackWait : System.Web.UI.Page, System.Web.SessionSta
                         {
                             // Looked up before the insert because it becomes @Account_Ref, the
                             // account this payment is booked to.
-                            int IntPayType = std.GetAccountIDForGetway(SchoolID, Convert.ToInt32(ViewState["GetID"]));
+                            int accountRef = std.GetAccountIDForGetway(SchoolID, Convert.ToInt32(ViewState["GetID"]));
 
 
                             // Returns 0 when the school has no e-payment type or the query fails,
@@ -192,7 +192,7 @@ public class Guest_ZarinCallBackWait : System.Web.UI.Page, System.Web.SessionSta
                             myCommand.Parameters.AddWithValue("@DocNumber", DocNumber);
                             myCommand.Parameters.AddWithValue("@Description", "پرداخت اینترنتی پیش ثبت نام");
                             myCommand.Parameters.AddWithValue("@PaymentAmount", PaymentAmount);
-                            myCommand.Parameters.AddWithValue("@Account_Ref", IntPayType);
+                            myCommand.Parameters.AddWithValue("@Account_Ref", accountRef);
 
                             myConnection.Open();
                             myCommand.ExecuteNonQuery();
@@ -274,7 +274,7 @@ public class Guest_ZarinCallBackWait : System.Web.UI.Page, System.Web.SessionSta
             return 0;
 
         string ConnectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        int GetPaynmentTypeCode = 0;
+        int paymentTypeCode = 0;
 
         using (SqlConnection Connetion = new SqlConnection(ConnectionString))
         using (SqlCommand Command = new SqlCommand("Select PeymentTypeCode From PaymentTypes Where (EPayment = 1) And (SchoolID=@SchoolID) ", Connetion))
@@ -289,7 +289,7 @@ public class Guest_ZarinCallBackWait : System.Web.UI.Page, System.Web.SessionSta
                 {
                     // GetInt32 requires the column to be a non-null int. Otherwise it throws, and
                     // the catch leaves the result at 0.
-                    GetPaynmentTypeCode = dr.GetInt32(0);
+                    paymentTypeCode = dr.GetInt32(0);
                 }
                 dr.Close();
             }
@@ -303,6 +303,6 @@ public class Guest_ZarinCallBackWait : System.Web.UI.Page, System.Web.SessionSta
 
         }
 
-        return GetPaynmentTypeCode;
+        return paymentTypeCode;
     }
 }
