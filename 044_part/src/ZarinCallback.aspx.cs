@@ -93,42 +93,39 @@ public partial class Students_ZarinCallback : System.Web.UI.Page
                         // The gateway properties are a '%'-separated list of name=value pairs; the
                         // text after the last '=' in the entry containing MerchantID is taken. If
                         // no entry matches, MerchantID stays empty.
-                        string GetProp = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                        char[] sep = new char[1];
-                        sep[0] = '%';
-                        string[] strs = GetProp.Split(sep);
-                        foreach (string str in strs)
+                        string gatewayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                        string[] props = gatewayProps.Split('%');
+                        foreach (string prop in props)
                         {
-                            if (str.IndexOf("MerchantID") >= 0)
+                            if (prop.IndexOf("MerchantID") >= 0)
                             {
-                                MerchantID = str.Substring(str.LastIndexOf('=') + 1);
+                                MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
                             }
                         }
                     }
 
                     int Amount = 0;
-                    string Desc = ViewState["OrederID"].ToString();
+                    string orderId = ViewState["OrederID"].ToString();
                     Guid SchoolID = Guid.Parse(ViewState["SchoolID"].ToString());
-                    // Despite its name, this holds the order amount read from the stored order,
-                    // not the registration code; it is only used to derive the verification amount
-                    // below.
-                    int RegCode = Convert.ToInt32(ViewState["Amount"].ToString());
+                    // The order amount read from the stored order; it is only used to derive the
+                    // verification amount below.
+                    int totalAmount = Convert.ToInt32(ViewState["Amount"].ToString());
                     // Turns off the Expect: 100-continue header for outgoing web service requests
                     // from this process before calling the gateway.
                     System.Net.ServicePointManager.Expect100Continue = false;
 
 
-                    zarinpal.PaymentGatewayImplementationService zp = new zarinpal.PaymentGatewayImplementationService();
+                    zarinpal.PaymentGatewayImplementationService gateway = new zarinpal.PaymentGatewayImplementationService();
                     // The gateway is verified against the stored amount divided by ten, so the
                     // stored value and the gateway use different units; 250000 stored is verified
                     // as 25000. Integer division drops any remainder, so 250005 also verifies as
                     // 25000.
-                    Amount = RegCode / 10;
+                    Amount = totalAmount / 10;
 
                     // Verification must happen before anything is recorded: only a status of 100
                     // leads to saving the payment, and any other code is turned into a message by
                     // ZarinError.
-                    int Status = zp.PaymentVerification(MerchantID, Request.QueryString["Authority"].ToString(), Amount, out RefID);
+                    int Status = gateway.PaymentVerification(MerchantID, Request.QueryString["Authority"].ToString(), Amount, out RefID);
 
                     if (Status == 100)
                     {
@@ -137,13 +134,12 @@ public partial class Students_ZarinCallback : System.Web.UI.Page
                         // payment row is inserted; if this returns false, the payer is told the
                         // payment succeeded but was not registered, and nothing further is
                         // written.
-                        if (std.Confirm_EPayments(Convert.ToInt32(Desc), RefID.ToString()))
+                        if (std.Confirm_EPayments(Convert.ToInt32(orderId), RefID.ToString()))
                         {
-                            string connectionString1 = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-                            conn = new SqlConnection(connectionString1);
+                            conn = new SqlConnection(connectionString);
                             try
                             {
-                                Guid strSchoolCode = new Guid(ViewState["SchoolID"].ToString());
+                                Guid schoolId = new Guid(ViewState["SchoolID"].ToString());
                                 Guid MyWebID = Guid.NewGuid();
                                 // FillReqFlds must run before the insert parameters are built,
                                 // because it sets PaymentCode in ViewState and the SchlCode,
@@ -170,7 +166,7 @@ public partial class Students_ZarinCallback : System.Web.UI.Page
                                 Cmd.Parameters.AddWithValue("@ReferenceBank", RefID.ToString());
                                 Cmd.Parameters.AddWithValue("@ConfirmPayment", 1);
                                 Cmd.Parameters.AddWithValue("@FromWeb", 1);
-                                Cmd.Parameters.AddWithValue("@Account_Ref", std.GetAccountIDForGetway(strSchoolCode, Convert.ToInt32(ViewState["GetID"])));
+                                Cmd.Parameters.AddWithValue("@Account_Ref", std.GetAccountIDForGetway(schoolId, Convert.ToInt32(ViewState["GetID"])));
                                 Cmd.Parameters.AddWithValue("@WebID", MyWebID);
                                 conn.Open();
                                 Cmd.ExecuteNonQuery();
