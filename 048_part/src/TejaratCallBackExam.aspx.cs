@@ -44,11 +44,11 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
         SqlConnection sqlcon = new SqlConnection(strProvider);
         try
         {
-            SqlCommand Cmdm = new SqlCommand("GetStdInfoByOrderID", sqlcon);
-            Cmdm.CommandType = CommandType.StoredProcedure ;
-            Cmdm.Parameters.AddWithValue("@OrderID", ViewState["PayOrderId"]);
+            SqlCommand command = new SqlCommand("GetStdInfoByOrderID", sqlcon);
+            command.CommandType = CommandType.StoredProcedure ;
+            command.Parameters.AddWithValue("@OrderID", ViewState["PayOrderId"]);
             sqlcon.Open();
-            SqlDataReader rd = Cmdm.ExecuteReader();
+            SqlDataReader rd = command.ExecuteReader();
             if (rd.Read())
             {
                 ViewState["NCode"] = rd["NCode"];
@@ -102,12 +102,12 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
         {
             string PasswordVerify = "";
 
-            string[] Params = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
-            foreach (string s1 in Params)
+            string[] props = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
+            foreach (string prop in props)
             {
-                if (s1.IndexOf("SHA1") >= 0)
+                if (prop.IndexOf("SHA1") >= 0)
                 {
-                    PasswordVerify = s1.Substring(s1.LastIndexOf('=') + 1);
+                    PasswordVerify = prop.Substring(prop.LastIndexOf('=') + 1);
                 }
             }
 
@@ -116,8 +116,8 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
             {
                 if (!String.IsNullOrEmpty(ResultCode) && ResultCode == "100")
                 {
-                    long RefID = ws_Verify.KicccPaymentsVerification(Token, MerchantID, ReferenceId, PasswordVerify);
-                    if (RefID > 0 && RefID == Convert.ToInt64(ViewState["Amount"].ToString()) && Authority == ViewState["PayOrderId"].ToString())
+                    long verifyResult = ws_Verify.KicccPaymentsVerification(Token, MerchantID, ReferenceId, PasswordVerify);
+                    if (verifyResult > 0 && verifyResult == Convert.ToInt64(ViewState["Amount"].ToString()) && Authority == ViewState["PayOrderId"].ToString())
                     {
                         if (std.Confirm_EPayments(Convert.ToInt32(ViewState["PayOrderId"]), ReferenceId.ToString()))
                         {
@@ -127,7 +127,7 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
                             {
                                 PeymentTypeCode = GetEPaymentTypeCode();
 
-                                Guid SchoolG = new Guid(ViewState["SchoolID"].ToString());
+                                Guid schoolId = new Guid(ViewState["SchoolID"].ToString());
                                 Cmd = new SqlCommand("SetExamPayment", sqlcon);
                                 Cmd.CommandType = CommandType.StoredProcedure;
                                 Cmd.Parameters.AddWithValue("@StdCode", ViewState["RegCode"]);
@@ -139,7 +139,7 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
                                 Cmd.Parameters.AddWithValue("@ConfirmPayment", true);
                                 Cmd.Parameters.AddWithValue("@Description", Description);
                                 Cmd.Parameters.AddWithValue("@PaymentDate", DateTime.Now.Date);
-                                Cmd.Parameters.AddWithValue("@Account_Ref", std.GetAccountIDForGetway(SchoolG, Convert.ToInt32(ViewState["GetID"])));
+                                Cmd.Parameters.AddWithValue("@Account_Ref", std.GetAccountIDForGetway(schoolId, Convert.ToInt32(ViewState["GetID"])));
 
                                 sqlcon.Open();
                                 Cmd.ExecuteNonQuery();
@@ -165,7 +165,7 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
                     }
                     else
                     {
-                        lblMessage.Text = TejaratPayment.RetTejaratErrorMessage(RefID.ToString());
+                        lblMessage.Text = TejaratPayment.RetTejaratErrorMessage(verifyResult.ToString());
                         lblMessage.Visible = true;
                         return;
                     }
@@ -173,7 +173,7 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
                 }
                 else
                 {
-                    lblMessage.Text = TejaratPayment.RetTejaratErrorMessage(Convert.ToString(ResultCode));
+                    lblMessage.Text = TejaratPayment.RetTejaratErrorMessage(ResultCode);
                     lblMessage.Visible = true;
                     return;
                 }
