@@ -117,13 +117,13 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
             }
             conn.Close();
         }
-        catch (SqlException odbe)
+        catch (SqlException sqlEx)
         {
-            lblMessage.Text = "خطاي پايگاه داده: " + odbe.Message;
+            lblMessage.Text = "خطاي پايگاه داده: " + sqlEx.Message;
         }
-        catch (Exception e1)
+        catch (Exception ex)
         {
-            lblMessage.Text = e1.Message;
+            lblMessage.Text = ex.Message;
         }
         lblMessage.Visible = true;
         conn.Close();
@@ -147,9 +147,9 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
                 ViewState["GetwayType"] = myweb.GetSchoolGetwayType(Convert.ToInt32(ViewState["GetID"]));
             }
         }
-        catch (Exception eee)
+        catch (Exception ex)
         {
-            lblMessage.Text = "خطایی رخ داده است: " + eee.Message + "--" + ViewState["GetID"].ToString() + "--" + ViewState["PayOrderId"].ToString();
+            lblMessage.Text = "خطایی رخ داده است: " + ex.Message + "--" + ViewState["GetID"].ToString() + "--" + ViewState["PayOrderId"].ToString();
             lblMessage.Visible = true;
             return;
         }
@@ -200,8 +200,7 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
                             {
                                 // ثبت پرداخت در جدول پرداخت ها
                                 //فهمیدن کد صندوق
-                                String ConnectionString2 = ConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-                                conn = new SqlConnection(ConnectionString2);
+                                conn = new SqlConnection(ConnectionString);
                                 try
                                 {
                                     Guid sid = new Guid(ViewState["SchoolID"].ToString());
@@ -253,13 +252,13 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
 
                                     conn.Close();
                                 }
-                                catch (SqlException odbe)
+                                catch (SqlException sqlEx)
                                 {
                                     lblMessage.Text = "خطاي پايگاه داده";
                                 }
-                                catch (Exception e1)
+                                catch (Exception ex)
                                 {
-                                    lblMessage.Text = e1.Message;
+                                    lblMessage.Text = ex.Message;
                                 }
                                 lblMessage.Visible = true;
                                 conn.Close();
@@ -295,7 +294,7 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
                 {
                     joResponse = ex.Message;
                 }
-                lblMessage.Text = joResponse.ToString();
+                lblMessage.Text = joResponse;
                 lblMessage.Visible = true;
             }
         }
@@ -307,20 +306,20 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
             string user = "";
             string password = "";
             //در اینجا باید کد ترمینال یوزر و پسورد از جدول استخراج شود
-            string[] sProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
-            foreach (string s in sProps)
+            string[] props = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
+            foreach (string prop in props)
             {
-                if (s.IndexOf("TerminalID") >= 0)
+                if (prop.IndexOf("TerminalID") >= 0)
                 {
-                    terminalCode = s.Substring(s.LastIndexOf('=') + 1);
+                    terminalCode = prop.Substring(prop.LastIndexOf('=') + 1);
                 }
-                if (s.IndexOf("Username") >= 0)
+                if (prop.IndexOf("Username") >= 0)
                 {
-                    user = s.Substring(s.LastIndexOf('=') + 1);
+                    user = prop.Substring(prop.LastIndexOf('=') + 1);
                 }
-                if (s.IndexOf("Password") >= 0)
+                if (prop.IndexOf("Password") >= 0)
                 {
-                    password = s.Substring(s.LastIndexOf('=') + 1);
+                    password = prop.Substring(prop.LastIndexOf('=') + 1);
                 }
             }
             RefId = Request.Params["RefId"];
@@ -340,8 +339,7 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
                 {
                     // ثبت پرداخت در جدول پرداخت ها
                     //فهمیدن کد صندوق
-                    String ConnectionString2 = ConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-                    conn = new SqlConnection(ConnectionString2);
+                    conn = new SqlConnection(ConnectionString);
                     try
                     {
                         Guid sid = new Guid(ViewState["SchoolID"].ToString());
@@ -396,13 +394,13 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
                         if (SettleReturn != "0")
                             lblResult.Text = mellatpayment.RetMellatErrorMessage(SettleReturn);
                     }
-                    catch (SqlException odbe)
+                    catch (SqlException sqlEx)
                     {
-                        lblMessage.Text = "خطاي پايگاه داده" + odbe.Message;
+                        lblMessage.Text = "خطاي پايگاه داده" + sqlEx.Message;
                     }
-                    catch (Exception e1)
+                    catch (Exception ex)
                     {
-                        lblMessage.Text = e1.Message;
+                        lblMessage.Text = ex.Message;
                     }
                     lblMessage.Visible = true;
                     conn.Close();
@@ -475,13 +473,13 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
             }
             myReader.Close();
         }
-        catch (SqlException odbe)
+        catch (SqlException sqlEx)
         {
-            lblMessage.Text = "خطای پایگاه داده" + odbe.Message;
+            lblMessage.Text = "خطای پایگاه داده" + sqlEx.Message;
         }
-        catch (Exception e1)
+        catch (Exception ex)
         {
-            lblMessage.Text = e1.Message;
+            lblMessage.Text = ex.Message;
         }
         finally
         {
@@ -508,7 +506,7 @@ public partial class Guest_MellatCallbackReg : System.Web.UI.Page
             }
             myReader.Close();
         }
-        catch(Exception e3)
+        catch(Exception)
         {
 
         }
