@@ -86,13 +86,13 @@ public partial class Admin_CallBack : System.Web.UI.Page
                 lblMessage.Text = "Failure!!!";
             }
         }
-        catch (SqlException e1)
+        catch (SqlException sqlEx)
         {
-            lblMessage.Text = @"خطاي پايگاه داده" + e1.Message ;
+            lblMessage.Text = @"خطاي پايگاه داده" + sqlEx.Message ;
         }
-        catch (Exception e2)
+        catch (Exception ex)
         {
-            lblMessage.Text = e2.Message;
+            lblMessage.Text = ex.Message;
         }
         lblMessage.Visible = true;
         conn.Close();
