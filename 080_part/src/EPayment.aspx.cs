@@ -64,9 +64,9 @@ public partial class Students_EPayment : System.Web.UI.Page
         {
             FailureText.Text = "خطای پایگاه داده" + ex.Message;
         }
-        catch (Exception ex1)
+        catch (Exception ex)
         {
-            FailureText.Text = ex1.Message;
+            FailureText.Text = ex.Message;
         }
         finally
         {
@@ -105,9 +105,9 @@ public partial class Students_EPayment : System.Web.UI.Page
                     lblmessage.Text = mellatpayment.RetMellatErrorMessage(strFirstSplit[0]);
                 }
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                lblmessage.Text = "Error: " + ex1.Message;
+                lblmessage.Text = "Error: " + ex.Message;
             }
         }
         //--------------------- Mellat payment end ---------------------   

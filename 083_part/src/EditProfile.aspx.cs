@@ -168,11 +168,11 @@ public partial class Students_EditProfile : System.Web.UI.Page
                 reader.Close();
 
             }
-            catch (System.Data.SqlClient.SqlException ex1)
+            catch (System.Data.SqlClient.SqlException sqlEx)
             {
 
                 lblMessage.ForeColor = System.Drawing.Color.Red;
-                lblMessage.Text = "خطای پایگاه داده:" + ex1.Message;
+                lblMessage.Text = "خطای پایگاه داده:" + sqlEx.Message;
                 lblMessage.Visible = true;
 
             }
@@ -378,11 +378,11 @@ public partial class Students_EditProfile : System.Web.UI.Page
 
 
         }
-        catch (System.Data.SqlClient.SqlException ex1)
+        catch (System.Data.SqlClient.SqlException sqlEx)
         {
 
             lblMessage.ForeColor = System.Drawing.Color.Red;
-            lblMessage.Text = "خطای پایگاه داده:" + ex1.Message;
+            lblMessage.Text = "خطای پایگاه داده:" + sqlEx.Message;
             lblMessage.Visible = true;
 
         }
