@@ -172,7 +172,7 @@ public partial class Guest_RegisterExamSession : System.Web.UI.Page
         double MinID = GetMinStdCode();
 
         int epTypeCode = GetEPaymentTypeCode();
-        DateTime date1 = DateTime.Now.Date;
+        DateTime TodayDate = DateTime.Now.Date;
 
 
         string ConStr = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
@@ -191,7 +191,7 @@ public partial class Guest_RegisterExamSession : System.Web.UI.Page
             myCMD.Parameters.AddWithValue("@FName", txtFName.Text);
             myCMD.Parameters.AddWithValue("@LName", txtLname.Text);
             myCMD.Parameters.AddWithValue("@NCode", txtNCode.Text);
-            myCMD.Parameters.AddWithValue("@RegisterDate", date1);
+            myCMD.Parameters.AddWithValue("@RegisterDate", TodayDate);
             myCMD.Parameters.AddWithValue("@Sent", 3);
             myCMD.Parameters.AddWithValue("@Phone", txtTel.Text);
             myCMD.Parameters.AddWithValue("@Tel", txtMobile.Text);
