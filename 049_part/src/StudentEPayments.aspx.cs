@@ -31,17 +31,17 @@ public partial class Students_StudentEPayments : System.Web.UI.Page
     public void GetAllEPaymentRows(string NCode)
     {
         string connectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        SqlConnection SqlConnection1 = new SqlConnection(connectionString);
+        SqlConnection connection = new SqlConnection(connectionString);
         try
         {
-            SqlCommand SqlCommand1 = new SqlCommand("GetAllEPayments", SqlConnection1);
-            SqlCommand1.CommandType = CommandType.StoredProcedure;
-            SqlCommand1.CommandTimeout = 0;
-            SqlCommand1.Parameters.AddWithValue("@NCode", NCode);
-            SqlCommand1.Parameters.AddWithValue("@SchoolID", ViewState["SchoolID"]);
-            SqlConnection1.Open();
+            SqlCommand command = new SqlCommand("GetAllEPayments", connection);
+            command.CommandType = CommandType.StoredProcedure;
+            command.CommandTimeout = 0;
+            command.Parameters.AddWithValue("@NCode", NCode);
+            command.Parameters.AddWithValue("@SchoolID", ViewState["SchoolID"]);
+            connection.Open();
             SqlDataReader reader;
-            reader = SqlCommand1.ExecuteReader();
+            reader = command.ExecuteReader();
             Repeater2.DataSource = reader;
             Repeater2.DataBind();
             reader.Close();
@@ -56,7 +56,7 @@ public partial class Students_StudentEPayments : System.Web.UI.Page
         }
         finally
         {
-            SqlConnection1.Close();
+            connection.Close();
         }
     }
 }
