@@ -34,19 +34,19 @@ public partial class Teachers_Message : System.Web.UI.Page
     {
         string sqlConStr = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
         SqlConnection oConn = new SqlConnection(sqlConStr);
-        SqlCommand cmd1 = new SqlCommand("SelectOneTchrMessage", oConn);
-        cmd1.CommandType = CommandType.StoredProcedure;
-        cmd1.Parameters.AddWithValue("@MessageID", msgID);
-        cmd1.Parameters.AddWithValue("@MessageType", msgType);
+        SqlCommand cmd = new SqlCommand("SelectOneTchrMessage", oConn);
+        cmd.CommandType = CommandType.StoredProcedure;
+        cmd.Parameters.AddWithValue("@MessageID", msgID);
+        cmd.Parameters.AddWithValue("@MessageType", msgType);
         if (ViewState["sent"] != null)
-            cmd1.Parameters.AddWithValue("@Sent", ViewState["sent"]);
+            cmd.Parameters.AddWithValue("@Sent", ViewState["sent"]);
         else
-            cmd1.Parameters.AddWithValue("@Sent", 0);
+            cmd.Parameters.AddWithValue("@Sent", 0);
 
         try
         {
             oConn.Open();
-            SqlDataReader dr = cmd1.ExecuteReader();
+            SqlDataReader dr = cmd.ExecuteReader();
             if (dr.Read())
             {
                 lblSubject.Text = dr["MessageSubject"].ToString();
@@ -93,13 +93,13 @@ public partial class Teachers_Message : System.Web.UI.Page
     {
         string sqlConStr = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
         SqlConnection oConn = new SqlConnection(sqlConStr);
-        SqlCommand cmd1 = new SqlCommand("MessagesAsRead", oConn);
-        cmd1.CommandType = CommandType.StoredProcedure;
-        cmd1.Parameters.AddWithValue("@MessageID", msgID);
+        SqlCommand cmd = new SqlCommand("MessagesAsRead", oConn);
+        cmd.CommandType = CommandType.StoredProcedure;
+        cmd.Parameters.AddWithValue("@MessageID", msgID);
         try
         {
             oConn.Open();
-            cmd1.ExecuteNonQuery();
+            cmd.ExecuteNonQuery();
         }
         catch
         {

@@ -212,17 +212,17 @@ public partial class Students_Inbox2 : System.Web.UI.Page
         {
             int i = Convert.ToInt32(e.CommandArgument);
 
-            string Server = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-            SqlConnection myConnection = new SqlConnection(Server);
+            string connectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+            SqlConnection myConnection = new SqlConnection(connectionString);
 
             try
             {
-                SqlCommand myCommand1 = new SqlCommand("DeleteMessages", myConnection);
-                myCommand1.CommandType = CommandType.StoredProcedure;
-                myCommand1.Parameters.AddWithValue("@MessageID", e.CommandArgument);
+                SqlCommand myCommand = new SqlCommand("DeleteMessages", myConnection);
+                myCommand.CommandType = CommandType.StoredProcedure;
+                myCommand.Parameters.AddWithValue("@MessageID", e.CommandArgument);
 
                 myConnection.Open();
-                int result = myCommand1.ExecuteNonQuery();
+                int result = myCommand.ExecuteNonQuery();
                 if (result > 0)
                 {
                     Cnc = new SqlConnection(WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString);

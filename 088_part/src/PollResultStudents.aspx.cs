@@ -223,40 +223,40 @@ public partial class Admin_PollResultStudents : System.Web.UI.Page
                         // The label is hidden for option questions so only the option list
                         // appears.
                         lblAnswerText.Visible = false;
-                        SqlCommand Cmd01 = new SqlCommand("SelectAllStudentQuestionOptionVote", Conn);
-                        Cmd01.CommandType = CommandType.StoredProcedure;
-                        Cmd01.Parameters.AddWithValue("@PollClassAssign_ID", ViewState["PollClassAssign_ID"]);
-                        Cmd01.Parameters.AddWithValue("@Question_ID", hQuestion_ID.Value);
-                        Cmd01.Parameters.AddWithValue("@NCode", hNCode.Value);
+                        SqlCommand Cmd = new SqlCommand("SelectAllStudentQuestionOptionVote", Conn);
+                        Cmd.CommandType = CommandType.StoredProcedure;
+                        Cmd.Parameters.AddWithValue("@PollClassAssign_ID", ViewState["PollClassAssign_ID"]);
+                        Cmd.Parameters.AddWithValue("@Question_ID", hQuestion_ID.Value);
+                        Cmd.Parameters.AddWithValue("@NCode", hNCode.Value);
 
                         Conn.Open();
 
-                        SqlDataReader r = Cmd01.ExecuteReader();
-                        rptrChild.DataSource = r;
+                        SqlDataReader reader = Cmd.ExecuteReader();
+                        rptrChild.DataSource = reader;
                         rptrChild.DataBind();
 
-                        r.Close();
+                        reader.Close();
                     }
                     else
                     {
-                        SqlCommand Cmd01 = new SqlCommand("SelectAllStudentQuestionOptionText", Conn);
-                        Cmd01.CommandType = CommandType.StoredProcedure;
-                        Cmd01.Parameters.AddWithValue("@PollClassAssign_ID", ViewState["PollClassAssign_ID"]);
-                        Cmd01.Parameters.AddWithValue("@Question_ID", hQuestion_ID.Value);
-                        Cmd01.Parameters.AddWithValue("@NCode", hNCode.Value);
+                        SqlCommand Cmd = new SqlCommand("SelectAllStudentQuestionOptionText", Conn);
+                        Cmd.CommandType = CommandType.StoredProcedure;
+                        Cmd.Parameters.AddWithValue("@PollClassAssign_ID", ViewState["PollClassAssign_ID"]);
+                        Cmd.Parameters.AddWithValue("@Question_ID", hQuestion_ID.Value);
+                        Cmd.Parameters.AddWithValue("@NCode", hNCode.Value);
 
                         Conn.Open();
 
-                        SqlDataReader r = Cmd01.ExecuteReader();
+                        SqlDataReader reader = Cmd.ExecuteReader();
 
                         // Only the first row's first column is shown as the written answer; with
                         // no row the label keeps its markup state.
-                        if (r.Read())
+                        if (reader.Read())
                         {
-                            lblAnswerText.Text = r[0].ToString();
+                            lblAnswerText.Text = reader[0].ToString();
                             lblAnswerText.Visible = true;
                         }
-                        r.Close();
+                        reader.Close();
                     }
 
 
