@@ -255,8 +255,8 @@ public partial class Teachers_Inbox2 : System.Web.UI.Page
         if (e.CommandName == "delMsg")
         {
             int MessageID = Convert.ToInt32(e.CommandArgument);
-            string MyConnection = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-            SqlConnection cnn = new SqlConnection(MyConnection);
+            string connectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+            SqlConnection cnn = new SqlConnection(connectionString);
 
             try
             {
@@ -271,9 +271,9 @@ public partial class Teachers_Inbox2 : System.Web.UI.Page
                     FillData();
                 }
             }
-            catch (Exception tw)
+            catch (Exception ex)
             {
-                FailureText.Text = "خطای پایگاه داده:" + tw.Message;
+                FailureText.Text = "خطای پایگاه داده:" + ex.Message;
             }
             cnn.Close();
         }

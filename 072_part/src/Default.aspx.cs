@@ -58,15 +58,15 @@ public partial class Guest_Default : System.Web.UI.Page
         // Postbacks skip the access checks and the database read below.
         if (IsPostBack) return;
 
-        Guid gSchoolID1 = Guid.Parse(ViewState["SchoolID"].ToString()); 
+        Guid schoolId = Guid.Parse(ViewState["SchoolID"].ToString()); 
         // Each link is hidden only when GuestAccessPage returns false for its number: 1 for the
         // waiting list, 2 for registration.
-        if (!usr.GuestAccessPage(gSchoolID1, 1))
+        if (!usr.GuestAccessPage(schoolId, 1))
         {
             btnWait.Visible = false;
         }
 
-        if (!usr.GuestAccessPage(gSchoolID1, 2))
+        if (!usr.GuestAccessPage(schoolId, 2))
         {
             btnReg.Visible = false;
         }
@@ -78,8 +78,8 @@ public partial class Guest_Default : System.Web.UI.Page
 
     protected void GetSchoolInfo()
     {
-        string connection = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        SqlConnection conn = new SqlConnection(connection);
+        string connectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        SqlConnection conn = new SqlConnection(connectionString);
         try
         {
             String SQLSelect = "Select * From Schools where (SchoolID=@SchoolID)";

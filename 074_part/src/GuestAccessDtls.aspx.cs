@@ -59,8 +59,8 @@ public partial class Admin_GuestAccessDtls : System.Web.UI.Page
         {
             try
             {
-                string str = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-                SqlConnection cnn = new SqlConnection(str);
+                string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+                SqlConnection cnn = new SqlConnection(connectionString);
 
                 SqlCommand cmd = new SqlCommand("SelectAllGuestAccessDtlsView", cnn);
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -91,8 +91,8 @@ public partial class Admin_GuestAccessDtls : System.Web.UI.Page
         {
             try
             {
-                string str = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-                SqlConnection cnn = new SqlConnection(str);
+                string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+                SqlConnection cnn = new SqlConnection(connectionString);
 
                 SqlCommand cmd = new SqlCommand("SelectGuestFields", cnn);
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -131,8 +131,8 @@ public partial class Admin_GuestAccessDtls : System.Web.UI.Page
     /// </summary>
     protected void SelectBranches()
     {
-        string str = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        SqlConnection cnn = new SqlConnection(str);
+        string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        SqlConnection cnn = new SqlConnection(connectionString);
 
         try
         {
@@ -270,8 +270,8 @@ public partial class Admin_GuestAccessDtls : System.Web.UI.Page
     /// </summary>
     protected void DeleteAll(Guid SchoolID)
     {
-        string str = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        SqlConnection cnn = new SqlConnection(str);
+        string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        SqlConnection cnn = new SqlConnection(connectionString);
 
         try
         {
@@ -298,8 +298,8 @@ public partial class Admin_GuestAccessDtls : System.Web.UI.Page
     /// </summary>
     protected void InsertStudentAccessDtls(Guid SchoolID, int ItemID, bool Enable)
     {
-        string str = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        SqlConnection cnn = new SqlConnection(str);
+        string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        SqlConnection cnn = new SqlConnection(connectionString);
 
         try
         {
@@ -327,8 +327,8 @@ public partial class Admin_GuestAccessDtls : System.Web.UI.Page
 
     protected void SaveGuestFields(Guid SchoolID, bool Shsh, bool LFName, bool LLName, bool FatherName, bool BLocation, bool Email, bool Tel, bool Mobil, bool Address)
     {
-        string str = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        SqlConnection cnn = new SqlConnection(str);
+        string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        SqlConnection cnn = new SqlConnection(connectionString);
 
         try
         {
