@@ -25,9 +25,9 @@ public partial class Teachers_SendReplyMessage : System.Web.UI.Page
         ViewState["SchoolID"] = SchoolID;
                 
         int RecCount = 0;
-        int StdCount = 0;
-        int TchCount = 0;
-        int PrntCount = 0;
+        int HighGroupID = 0;
+        int GroupID = 0;
+        int CustomerID = 0;
         string RecipientCode = "";
 
 
@@ -58,7 +58,7 @@ public partial class Teachers_SendReplyMessage : System.Web.UI.Page
 
             if (ViewState["typ"].ToString() == "2")
             {
-                std.GetStdFieldsByMelliCode(Recipients, ViewState["SchoolID"].ToString(), ref RecipientCode, ref StdCount, ref TchCount, ref PrntCount);
+                std.GetStdFieldsByMelliCode(Recipients, ViewState["SchoolID"].ToString(), ref RecipientCode, ref HighGroupID, ref GroupID, ref CustomerID);
             }
             else
             {

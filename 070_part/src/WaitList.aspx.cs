@@ -25,8 +25,8 @@ public partial class Students_WaitList : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        int HGID = 0, GID = 0, dEducType = 0;
-        string FullName = "";
+        int HGID = 0, GID = 0, CustomerID = 0;
+        string StdCode = "";
 
         if (Request.Cookies["StdCookie"] == null)
         {
@@ -71,10 +71,10 @@ public partial class Students_WaitList : System.Web.UI.Page
             LoadWaitLevels(ViewState["NCode"].ToString());
             lblCurrTerm.Text = GetCurrentTermName();
             GetOpenTerms();
-            std.GetStdFieldsByMelliCode(ViewState["NCode"].ToString(), ViewState["SchoolID"].ToString(), ref FullName, ref HGID, ref GID, ref dEducType);
+            std.GetStdFieldsByMelliCode(ViewState["NCode"].ToString(), ViewState["SchoolID"].ToString(), ref StdCode, ref HGID, ref GID, ref CustomerID);
             ViewState["HGID"] = HGID;
             ViewState["GID"] = GID;
-            ViewState["SCode"] = FullName;
+            ViewState["SCode"] = StdCode;
             cmbLevelGroups.DataSource = std.GetLevelGroupsList(SchoolID, HGID, 0, false, false);
             cmbLevelGroups.DataTextField = "LevelGrpName";
             cmbLevelGroups.DataValueField = "LevelGrpID";
@@ -300,14 +300,14 @@ public partial class Students_WaitList : System.Web.UI.Page
     protected void btnReg_Click(object sender, EventArgs e)
     {
         Guid WebID = Guid.NewGuid();
-        int GID = 0, HGID = 0, dEducType = 0;
+        int GID = 0, HGID = 0, CustomerID = 0;
         string StdCode = "";
         WaitID = GetMinWaitID();
         PeymentTypeCode = GetEPaymentTypeCode();
         RegisterDate = DateTime.Now.Date;
         SchlCode = std.GetSchlCodeBySchoolID(Guid.Parse(ViewState["SchoolID"].ToString()));
         std.GetStdFieldsByMelliCode(ViewState["NCode"].ToString(), ViewState["SchoolID"].ToString(), ref StdCode, ref HGID,
-            ref GID, ref dEducType);
+            ref GID, ref CustomerID);
         string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
         SqlConnection cnnItems = new SqlConnection(connectionString);
         SqlCommand cmdLItems;
