@@ -28,7 +28,7 @@ public partial class Admin_PollResult : System.Web.UI.Page
 
             if (!IsPostBack)
             {
-                Int64 FarzandID = 0;
+                Int64 PollClassAssign_ID = 0;
                 // Defaults are set before the ID check so the markup finds a value even when no ID
                 // is given or no assignment matches it.
                 ViewState["ClassCode"] = "0";
@@ -38,19 +38,19 @@ public partial class Admin_PollResult : System.Web.UI.Page
 
                 if (!string.IsNullOrEmpty(Request.QueryString["ID"]))
                 {
-                    FarzandID = Int64.Parse(Request.QueryString["ID"]);
-                    ViewState["PollClassAssign_ID"] = FarzandID;
-                    Por_PollClassAssign Obj = Por_PollClassAssign.SelectPor_PollClassAssign(FarzandID);
+                    PollClassAssign_ID = Int64.Parse(Request.QueryString["ID"]);
+                    ViewState["PollClassAssign_ID"] = PollClassAssign_ID;
+                    Por_PollClassAssign ClassAssign = Por_PollClassAssign.SelectPor_PollClassAssign(PollClassAssign_ID);
                     // An id of zero or less is treated as no matching assignment, leaving the
                     // defaults and an empty question list.
-                    if (Obj.PollClassAssign_ID > 0)
+                    if (ClassAssign.PollClassAssign_ID > 0)
                     {
-                        Por_QuestionGroup oGroup = Por_QuestionGroup.SelectPor_QuestionGroup(Obj.PollClassAssign_Poll_Ref);
+                        Por_QuestionGroup oGroup = Por_QuestionGroup.SelectPor_QuestionGroup(ClassAssign.PollClassAssign_Poll_Ref);
                         ViewState["QuestionGroup_Name"] = oGroup.QuestionGroup_Name;
-                        ViewState["ClassCode"] = Obj.PollClassAssign_Class_Ref;
-                        ViewState["QuestionGroup_ID"] = Obj.PollClassAssign_Poll_Ref;
-                        SelectClass(Obj.PollClassAssign_Class_Ref, Obj.PollClassAssign_SchoolID.ToString());
-                        rptrQuestions.DataSource = Por_Question.SelectAllPor_Question(Obj.PollClassAssign_Poll_Ref);
+                        ViewState["ClassCode"] = ClassAssign.PollClassAssign_Class_Ref;
+                        ViewState["QuestionGroup_ID"] = ClassAssign.PollClassAssign_Poll_Ref;
+                        SelectClass(ClassAssign.PollClassAssign_Class_Ref, ClassAssign.PollClassAssign_SchoolID.ToString());
+                        rptrQuestions.DataSource = Por_Question.SelectAllPor_Question(ClassAssign.PollClassAssign_Poll_Ref);
                         rptrQuestions.DataBind();
                     }
                 }
@@ -71,16 +71,16 @@ public partial class Admin_PollResult : System.Web.UI.Page
         try
         {
             myconnection.Open();
-            SqlDataReader rsemp = mycommand.ExecuteReader();
+            SqlDataReader reader = mycommand.ExecuteReader();
             // Only the first row is used; if none comes back, the class fields keep their empty
             // defaults.
-            if (rsemp.Read())
+            if (reader.Read())
             {
-                ViewState["ClassTitle"] = rsemp["ClassTitle"].ToString();
-                ViewState["LevelName"] = rsemp["LevelName"].ToString();
-                ViewState["TeacherName"] = rsemp["TeacherName"].ToString();
+                ViewState["ClassTitle"] = reader["ClassTitle"].ToString();
+                ViewState["LevelName"] = reader["LevelName"].ToString();
+                ViewState["TeacherName"] = reader["TeacherName"].ToString();
             }
-            rsemp.Close();
+            reader.Close();
         }
         catch
         {
@@ -115,13 +115,13 @@ public partial class Admin_PollResult : System.Web.UI.Page
                 mycommand.Parameters.AddWithValue("@PollClassAssign_ID", ViewState["PollClassAssign_ID"]);
                 mycommand.Parameters.AddWithValue("@Question_ID", hQuestion_ID.Value);
                 myconnection.Open();
-                SqlDataReader rsemp = mycommand.ExecuteReader();
+                SqlDataReader reader = mycommand.ExecuteReader();
                 // The repeater reads the open SqlDataReader during DataBind, so the connection
                 // must stay open until binding ends; closing the reader before DataBind would
                 // leave the option list empty.
-                rptrChild.DataSource = rsemp;
+                rptrChild.DataSource = reader;
                 rptrChild.DataBind();
-                rsemp.Close();
+                reader.Close();
             }
             catch (SqlException)
             {
