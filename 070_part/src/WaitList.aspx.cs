@@ -462,7 +462,7 @@ public partial class Students_WaitList : System.Web.UI.Page
                }
                if (e.CommandName == "delReg")
                {
-                   int CountRun = Convert.ToInt32(e.CommandArgument);
+                   int selectedWaitID = Convert.ToInt32(e.CommandArgument);
 
                    string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
                    SqlConnection cnnItems = new SqlConnection(connectionString);
