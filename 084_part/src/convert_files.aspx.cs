@@ -38,32 +38,32 @@ public class convert_files : System.Web.UI.Page
             myConnection.Open();
             SqlDataReader myReader = myCommand.ExecuteReader();
             string filepath = "";
-            string fl2 = "";
-            string fl3 = "";
-            string Directory = ""; 
+            string fileName = "";
+            string newFileName = "";
+            string studentFolder = ""; 
             int fid = 0;
             // Braces are stripped from the selected school value so it can serve as a folder name
             // under StudentsFiles.
-            string ss = ddlSchool.SelectedValue.Replace("{", "");
-            ss = ss.Replace("}", "");
+            string schoolFolder = ddlSchool.SelectedValue.Replace("{", "");
+            schoolFolder = schoolFolder.Replace("}", "");
             int cnt = 0;
-            string filepath2="";
+            string folderPath="";
             while (myReader.Read())
             {
                 fid=Convert.ToInt32(myReader["FileID"].ToString());
                 // Each student's folder is named StdCode_GroupID, matching the join on GroupID and
                 // StdWebID.
-                Directory = myReader["StdCode"].ToString() + "_" + myReader["GroupID"].ToString();
-                fl2 = myReader["FileName"].ToString();
-                filepath2="~\\StudentsFiles\\" + ss + "\\" + Directory + "\\";
-                filepath2 = Server.MapPath(filepath2);
+                studentFolder = myReader["StdCode"].ToString() + "_" + myReader["GroupID"].ToString();
+                fileName = myReader["FileName"].ToString();
+                folderPath="~\\StudentsFiles\\" + schoolFolder + "\\" + studentFolder + "\\";
+                folderPath = Server.MapPath(folderPath);
 
-                filepath = "~\\StudentsFiles\\" + ss + "\\" + Directory + "\\" + fl2;
+                filepath = "~\\StudentsFiles\\" + schoolFolder + "\\" + studentFolder + "\\" + fileName;
                 filepath = Server.MapPath(filepath); 
                 // Rows whose file is absent on disk are skipped silently and not counted.
                 if (File.Exists(filepath))
                 {
-                    string fl4=Path.GetExtension(filepath);
+                    string extension=Path.GetExtension(filepath);
                     // The pause makes consecutive files get distinct timestamps, so two files of
                     // the same student in one folder don't collide on the same new name; removing
                     // it risks File.Move throwing because the target exists.
@@ -71,19 +71,19 @@ public class convert_files : System.Web.UI.Page
                     // New name is the GetNow() text, the current millisecond padded to three
                     // digits, "_", the student code and the original extension, e.g. a StdCode of
                     // 1234 and ".pdf" gives "...042_1234.pdf".
-                    fl3 = DateTimeFunctions.GetNow() + DateTime.Now.Millisecond.ToString("000") + "_" + myReader["StdCode"].ToString() + fl4;
+                    newFileName = DateTimeFunctions.GetNow() + DateTime.Now.Millisecond.ToString("000") + "_" + myReader["StdCode"].ToString() + extension;
                     // The file is moved before the database is updated, so if the update fails the
                     // file is moved back to its old name, and the file is not counted.
-                    File.Move(filepath, filepath2 + fl3);
+                    File.Move(filepath, folderPath + newFileName);
                     // Any error here writes to FailureText, which the final count message then
                     // overwrites.
-                    if (UpdateStudentsFiles(fid, fl3))
+                    if (UpdateStudentsFiles(fid, newFileName))
                     {
                         cnt++;
                     }
                     else
                     {
-                        File.Move(filepath2 + fl3, filepath);
+                        File.Move(folderPath + newFileName, filepath);
                     }
 
                 }
@@ -141,7 +141,7 @@ public class convert_files : System.Web.UI.Page
 
     protected bool UpdateStudentsFiles(int FileID, string FileName)
     {
-        bool bl = false;
+        bool updated = false;
         string conString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
         SqlConnection myConnection = new SqlConnection(conString);
         try
@@ -156,7 +156,7 @@ public class convert_files : System.Web.UI.Page
             myCommand.Parameters.AddWithValue("@FileID", FileID);
             myCommand.Parameters.AddWithValue("@FileName", FileName);
             myConnection.Open();
-            if (myCommand.ExecuteNonQuery() > 0) bl = true;
+            if (myCommand.ExecuteNonQuery() > 0) updated = true;
 
         }
         catch (SqlException SQLex)
@@ -171,7 +171,7 @@ public class convert_files : System.Web.UI.Page
         {
             myConnection.Close();
         }
-        return bl;
+        return updated;
     }
 
 }
