@@ -36,8 +36,8 @@ public class LoadXMLs : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
             lblMessage.Text = "Files Extracted Successfully.";
         }
 
-        string fileName = Server.MapPath("~\\XMLs\\ExtractFiles");
-        string[] txtList = System.IO.Directory.GetFiles(fileName);
+        string directory = Server.MapPath("~\\XMLs\\ExtractFiles");
+        string[] txtList = System.IO.Directory.GetFiles(directory);
         int i = 0;
 
         foreach (string f in txtList)
@@ -80,8 +80,8 @@ public class LoadXMLs : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
     }
     protected void InsertData()
     {
-        string fn = Server.MapPath("~\\XMLs\\ExtractFiles");
-        string[] txtList = System.IO.Directory.GetFiles(fn);
+        string directory = Server.MapPath("~\\XMLs\\ExtractFiles");
+        string[] txtList = System.IO.Directory.GetFiles(directory);
         foreach (string f in txtList)
         {
             string filename = System.IO.Path.GetFileName(f);
@@ -186,8 +186,7 @@ public class LoadXMLs : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
                 }
                 catch (SqlException er)
                 {
-                    string err = "داده های جدول " + HttpUtility.HtmlEncode(TableName) + " دارای خطا می باشد: </br>" + HttpUtility.HtmlEncode(er.Message);
-                    return err;
+                    return "داده های جدول " + HttpUtility.HtmlEncode(TableName) + " دارای خطا می باشد: </br>" + HttpUtility.HtmlEncode(er.Message);
                 }
                 finally
                 {
@@ -203,11 +202,11 @@ public class LoadXMLs : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
         string connStr = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
         SqlConnection conn = new SqlConnection(connStr);         
         string comm;
-        string fl;
-        fl = "(" + QuoteName(key1) + "=@" + key1 + ") And (" + QuoteName(key3) + "=@" + key3 + ")" ;
+        string filter;
+        filter = "(" + QuoteName(key1) + "=@" + key1 + ") And (" + QuoteName(key3) + "=@" + key3 + ")" ;
         if (key2 != "")
-            fl = fl + " And (" + QuoteName(key2) + "=@" + key2 + ")";
-        comm = "Delete From " + QuoteName(TblName) + " where " + fl;
+            filter = filter + " And (" + QuoteName(key2) + "=@" + key2 + ")";
+        comm = "Delete From " + QuoteName(TblName) + " where " + filter;
         try
         {
             SqlCommand cmd = new SqlCommand(comm, conn);
@@ -279,10 +278,10 @@ public class LoadXMLs : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
                 keyFV3 = "";
                 string SchID;
                 string tbl;
-                string Strng;
+                string keyValues;
                 SchID = Nd.Attributes["SchoolID"].Value;
                 tbl = Nd.Attributes["TblName"].Value;
-                Strng = Nd.Attributes["KeyFields"].Value + ";" + SchID;
+                keyValues = Nd.Attributes["KeyFields"].Value + ";" + SchID;
                 SqlCommand cmd = new SqlCommand("getpk", conn);
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddWithValue("@TblName", tbl);
@@ -308,7 +307,7 @@ public class LoadXMLs : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
                     Count = Count + 1;
                 }
                 rdr.Close();
-                string[] values = Strng.Split(';');
+                string[] values = keyValues.Split(';');
                 Count = 1;
                 foreach (var value in values)
                 {
@@ -331,8 +330,7 @@ public class LoadXMLs : System.Web.UI.Page, System.Web.SessionState.IRequiresSes
                 }
                 catch (SqlException er)
                 {
-                    string err = "داده های جدول " + HttpUtility.HtmlEncode(TableName) + " دارای خطا می باشد: </br>" + HttpUtility.HtmlEncode(er.Message);
-                    return err;
+                    return "داده های جدول " + HttpUtility.HtmlEncode(TableName) + " دارای خطا می باشد: </br>" + HttpUtility.HtmlEncode(er.Message);
                 }
                 finally
                 {
