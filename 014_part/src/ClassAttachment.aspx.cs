@@ -30,7 +30,7 @@ public class Teachers_ClassAttachment : System.Web.UI.Page
                 // read these values without repeating the checks.
                 this.ViewState["SchoolID"] = SchoolID;
                 this.ViewState["TeacherCode"] = Session["TeacherCode"];
-                if (tchr.TeacherAccessPage(SchoolID, Convert.ToInt16(11)) == false)
+                if (tchr.TeacherAccessPage(SchoolID, 11) == false)
                 {
                     Response.Redirect("~/Teachers/AccessDenied.aspx");
                 }
@@ -63,8 +63,7 @@ public class Teachers_ClassAttachment : System.Web.UI.Page
         {
 
 
-            SqlCommand cmd = new SqlCommand();
-            cmd = new SqlCommand("GetTeacherClasses", connection);
+            SqlCommand cmd = new SqlCommand("GetTeacherClasses", connection);
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.CommandTimeout = 0;
             cmd.Parameters.AddWithValue("@TeacherCode", this.ViewState["TeacherCode"].ToString());

@@ -23,8 +23,7 @@ public class Teachers_DataAttachment : System.Web.UI.Page, System.Web.SessionSta
             {
                 // int.Parse and Guid.Parse throw on malformed cid or sid; the empty catch then
                 // swallows it, so the repeater is never bound and shows nothing.
-                List<ClassAttachment> objAttachmnetList = ClassAttachment.SelectAllClassAttachment(int.Parse(Request.QueryString["cid"]), Guid.Parse(Request.QueryString["sid"]), null);
-                rptrAttachment.DataSource = objAttachmnetList;
+                rptrAttachment.DataSource = ClassAttachment.SelectAllClassAttachment(int.Parse(Request.QueryString["cid"]), Guid.Parse(Request.QueryString["sid"]), null);
                 rptrAttachment.DataBind();
             }
             catch
