@@ -55,15 +55,15 @@ public partial class Teachers_DeleteMessages : System.Web.UI.Page
 		try
 		{
 			// defining Command
-			SqlCommand objSelect = new SqlCommand("DeleteMessages", objConnection);
-			objSelect.CommandType = CommandType.StoredProcedure;
-			objSelect.Parameters.AddWithValue("@MessageID", ID);
+			SqlCommand objCommand = new SqlCommand("DeleteMessages", objConnection);
+			objCommand.CommandType = CommandType.StoredProcedure;
+			objCommand.Parameters.AddWithValue("@MessageID", ID);
 
 			// Open
 			objConnection.Open();
 
 			// Performing Delete
-			objSelect.ExecuteNonQuery();
+			objCommand.ExecuteNonQuery();
 		}
 		catch
 		{ }
@@ -78,15 +78,15 @@ public partial class Teachers_DeleteMessages : System.Web.UI.Page
 		try
 		{
 			// defining Command
-			SqlCommand objSelect = new SqlCommand("DeleteSentMessage", objConnection);
-			objSelect.CommandType = CommandType.StoredProcedure;
-			objSelect.Parameters.AddWithValue("@MessageID", ID);
+			SqlCommand objCommand = new SqlCommand("DeleteSentMessage", objConnection);
+			objCommand.CommandType = CommandType.StoredProcedure;
+			objCommand.Parameters.AddWithValue("@MessageID", ID);
 
 			// Open
 			objConnection.Open();
 
 			// Performing Delete
-			objSelect.ExecuteNonQuery();
+			objCommand.ExecuteNonQuery();
 		}
 		catch
 		{ }

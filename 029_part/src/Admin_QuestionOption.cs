@@ -20,15 +20,15 @@ public class Admin_QuestionOption : System.Web.UI.Page, System.Web.SessionState.
             // number reaches the lookup.
             long Question_ID = long.Parse(Request.QueryString["id"]);
 
-            Por_Question obj = Por_Question.SelectPor_Question(Question_ID);
+            Por_Question question = Por_Question.SelectPor_Question(Question_ID);
 
             // A Question_ID of zero or less is treated as no matching question; the label and list
             // then stay unbound.
-            if (obj.Question_ID > 0)
+            if (question.Question_ID > 0)
             {
-                lblQuestion.Text = obj.Question_Text;
+                lblQuestion.Text = question.Question_Text;
 
-                rptrQuestionOption.DataSource = Por_QuestionOption.SelectAllPor_QuestionOption(obj.Question_ID);
+                rptrQuestionOption.DataSource = Por_QuestionOption.SelectAllPor_QuestionOption(question.Question_ID);
                 rptrQuestionOption.DataBind();
             }
 
