@@ -62,22 +62,22 @@ public partial class Teachers_Login : System.Web.UI.Page
     }
     protected void btnStdLogin_Click(object sender, EventArgs e)
     {
-        bool va = false;
+        bool isValid = false;
         System.Guid guid = new System.Guid(ddlSchool.SelectedValue);
-        string pp = "";
+        string defaultPagePath = "";
         try
         {
             if (txtNCode.Value.IndexOf("@") > 0)
             {
-                va = tchr.verifyTeacherPasswordByEmail(txtNCode.Value.Trim(), txtPassword.Value, guid);
+                isValid = tchr.verifyTeacherPasswordByEmail(txtNCode.Value.Trim(), txtPassword.Value, guid);
             }
             else
             {
-                va = tchr.verifyTeacherPassword(txtNCode.Value.Trim(), txtPassword.Value, guid);
+                isValid = tchr.verifyTeacherPassword(txtNCode.Value.Trim(), txtPassword.Value, guid);
             }
 
 
-            if (va == true)
+            if (isValid == true)
             {
                 Session["TeacherCode"] = txtNCode.Value.Trim();
                 Session["ok"] = "yes";
@@ -87,7 +87,7 @@ public partial class Teachers_Login : System.Web.UI.Page
 
                 if (req == null || req == string.Empty || req == "Logout" || !IsLocalUrl(req))
                 {
-                    pp = Server.MapPath("~/Teachers/Default.aspx"); Response.Redirect("~/Teachers/Default.aspx",false);
+                    defaultPagePath = Server.MapPath("~/Teachers/Default.aspx"); Response.Redirect("~/Teachers/Default.aspx",false);
                 }
                 else
                     Response.Redirect(req);
@@ -101,7 +101,7 @@ public partial class Teachers_Login : System.Web.UI.Page
         catch (Exception ex)
         {
             ErrDiv.Attributes["class"] = "errorHandler alert alert-danger";
-            StdFailureText.Text = "خطا! " + ex.Message + " " + pp;
+            StdFailureText.Text = "خطا! " + ex.Message + " " + defaultPagePath;
         }
     }
     private static bool IsLocalUrl(string url)
