@@ -244,9 +244,9 @@ public partial class Admin_SendMsgToStudent : System.Web.UI.Page
     protected void chkAll_CheckedChanged(object sender, EventArgs e)
     {
         bool hasChecked = false;
-        CheckBox hasCheck = (CheckBox)Repeater1.Controls[0].FindControl("chkAll");
-        if (hasCheck != null)
-            hasChecked = hasCheck.Checked;
+        CheckBox chkAll = (CheckBox)Repeater1.Controls[0].FindControl("chkAll");
+        if (chkAll != null)
+            hasChecked = chkAll.Checked;
 
         foreach (RepeaterItem item in Repeater1.Items)
         {
