@@ -182,7 +182,7 @@ public partial class Admin_StudentAccessDtls : System.Web.UI.Page
             myCommand.CommandType = CommandType.StoredProcedure;
             myCommand.Parameters.AddWithValue("@SchoolID", SchoolID);
             myConnection.Open();
-            SqlDataReader dr2 = myCommand.ExecuteReader();
+            myCommand.ExecuteReader();
             myConnection.Close();
         }
         catch (Exception ex)
@@ -206,7 +206,7 @@ public partial class Admin_StudentAccessDtls : System.Web.UI.Page
             myCommand.Parameters.AddWithValue("@ItemID", ItemID);
             myCommand.Parameters.AddWithValue("@Enable", Enable);
             myConnection.Open();
-            SqlDataReader dr2 = myCommand.ExecuteReader();
+            myCommand.ExecuteReader();
             myConnection.Close();
         }
         catch (Exception ex)
