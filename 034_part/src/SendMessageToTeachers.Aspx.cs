@@ -45,8 +45,8 @@ public partial class Students_SendMessageToTeachers : System.Web.UI.Page
             return;
         }
 
-        Guid g = new Guid(ViewState["SchoolID"].ToString());
-        if (!std.StudentAccessPage(g, 19))
+        Guid SchoolID = new Guid(ViewState["SchoolID"].ToString());
+        if (!std.StudentAccessPage(SchoolID, 19))
         {
             Response.Write("<span style='color:red;'>شما دسترسی به این امکان را ندارید</span>");
             this.pnlAll.InnerHtml = "";

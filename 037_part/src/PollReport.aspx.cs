@@ -76,9 +76,9 @@ public partial class Admin_PollReport : System.Web.UI.Page
             thisReader.Close();
 
         }
-        catch (SqlException sex)
+        catch (SqlException sqlEx)
         {
-            FailureText.Text = "خطای پایگاه داده" + sex.Message;
+            FailureText.Text = "خطای پایگاه داده" + sqlEx.Message;
         }
         catch (Exception ex)
         {
