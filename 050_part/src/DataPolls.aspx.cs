@@ -44,14 +44,14 @@ public class Admin_Polls_DataPolls : System.Web.UI.Page, IRequiresSessionState
     {
       // Guid.Parse throws FormatException when sid is present but not a valid GUID; only a missing
       // or empty sid is skipped.
-      List<Por_QuestionGroup> objQuestionGroup = Por_QuestionGroup.SelectAllQuestionGroup(Guid.Parse(Request.QueryString["sid"]), null);
+      List<Por_QuestionGroup> QuestionGroups = Por_QuestionGroup.SelectAllQuestionGroup(Guid.Parse(Request.QueryString["sid"]), null);
 
-      if(objQuestionGroup.Count > 0)
+      if(QuestionGroups.Count > 0)
       {
         // Only the first group's identifier is kept.
-        ViewState["QuestionGroup_ID"] = objQuestionGroup[0].QuestionGroup_ID;
+        ViewState["QuestionGroup_ID"] = QuestionGroups[0].QuestionGroup_ID;
       }
-      rptrPolls.DataSource = objQuestionGroup;
+      rptrPolls.DataSource = QuestionGroups;
       rptrPolls.DataBind();
     }
 
