@@ -76,9 +76,9 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
         {
             FailureText.Text = "خطای پایگاه داده" + ex.Message;
         }
-        catch (Exception eR)
+        catch (Exception ex)
         {
-            FailureText.Text = eR.Message;
+            FailureText.Text = ex.Message;
         }
         finally
         {
@@ -421,9 +421,9 @@ public partial class Admin_AttendanceReport : System.Web.UI.Page
             Cnc.Open();
             FillData();
         }
-        catch (Exception eX)
+        catch (Exception ex)
         {
-            Response.Write(eX.Message);
+            Response.Write(ex.Message);
         }
         Cnc.Close();
     }

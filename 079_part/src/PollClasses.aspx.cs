@@ -79,12 +79,12 @@ public class Admin_PollClasses : System.Web.UI.Page, System.Web.SessionState.IRe
             sqlComm.CommandType = System.Data.CommandType.StoredProcedure;
             sqlComm.Parameters.AddWithValue("@username", Session["username"]);
             conn.Open();
-            SqlDataReader r = sqlComm.ExecuteReader();
+            SqlDataReader reader = sqlComm.ExecuteReader();
             ddlSchool.DataValueField = "SchoolID";
             ddlSchool.DataTextField = "SchoolName";
-            ddlSchool.DataSource = r;
+            ddlSchool.DataSource = reader;
             ddlSchool.DataBind();
-            r.Close();
+            reader.Close();
         }
         catch (System.Data.SqlClient.SqlException SQLexc)
         {
