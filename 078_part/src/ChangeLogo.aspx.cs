@@ -117,17 +117,17 @@ public partial class Admin_ChangeLogo : System.Web.UI.Page
         // Stays empty when no file is chosen, so saving without a file still calls
         // UpdateSchoolLogo with an empty logo.
         string logo = "";
-        string f = "";
+        string fileName = "";
         if (ddlSchool.SelectedIndex == -1)
             return;
         if (FileUpload1.HasFile)
         {
-            f = Path.GetFileName(FileUpload1.FileName);
-            if (!IsImageFileName(f))
+            fileName = Path.GetFileName(FileUpload1.FileName);
+            if (!IsImageFileName(fileName))
                 return;
             // Logo is stored as a path relative to the site root; Server.MapPath("../" + logo)
             // resolves it from this Admin folder, so both must change together.
-            logo = "Images/" + f;
+            logo = "Images/" + fileName;
             // An upload with the same file name overwrites the existing image, which every school
             // using that logo then shows.
             FileUpload1.SaveAs(Server.MapPath("../" + logo));
