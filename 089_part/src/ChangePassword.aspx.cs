@@ -8,7 +8,7 @@ using System.Web.UI.WebControls;
 
 public partial class Reseller_ChangePassword : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 {
-    Reseller usr = new Reseller();
+    Reseller reseller = new Reseller();
 
 
 
@@ -36,7 +36,7 @@ public partial class Reseller_ChangePassword : System.Web.UI.Page, System.Web.Se
         {
             // Customer_ID comes from the session set at login. A false result from the store gets
             // the same generic error whatever the cause, including a wrong current password.
-            if (usr.ChangePassword(Convert.ToInt32(Session["Customer_ID"]), this.CurrentPassword.Text, this.NewPassword.Text))
+            if (reseller.ChangePassword(Convert.ToInt32(Session["Customer_ID"]), this.CurrentPassword.Text, this.NewPassword.Text))
             {
                 this.lblMessage.Text = "رمز شما با موفقیت تغییر یافت";
                 this.lblMessage.ForeColor = System.Drawing.Color.Green;

@@ -145,7 +145,7 @@ public partial class Reseller_RegistrationInfo : System.Web.UI.Page
         SqlConnection conn = new SqlConnection(ConnectionString);
         try
         {
-            Guid myInvID = new Guid(ViewState["SchoolID"].ToString());
+            Guid schoolId = new Guid(ViewState["SchoolID"].ToString());
 
             Guid webID = Guid.NewGuid();
             FillReqFlds(ViewState["NCode"].ToString(), Convert.ToInt32(ViewState["RegCode"].ToString()));
