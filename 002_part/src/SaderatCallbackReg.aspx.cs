@@ -55,32 +55,32 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
         ViewState["PayOrderID"] = ResNum;
 
         #region علامت گذاری پرداخت اینترنتی
-        string s1 = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        SqlConnection conn1 = new SqlConnection(s1);
+        string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        SqlConnection connection = new SqlConnection(connectionString);
         try
         {
-            SqlCommand cmd1 = new SqlCommand("GetStdInfoByOrderID", conn1);
-            cmd1.CommandType = CommandType.StoredProcedure;
-            cmd1.Parameters.AddWithValue("@OrderID", ResNum);
-            conn1.Open();
-            SqlDataReader reader1 = cmd1.ExecuteReader();
-            if (reader1.Read())
+            SqlCommand command = new SqlCommand("GetStdInfoByOrderID", connection);
+            command.CommandType = CommandType.StoredProcedure;
+            command.Parameters.AddWithValue("@OrderID", ResNum);
+            connection.Open();
+            SqlDataReader reader = command.ExecuteReader();
+            if (reader.Read())
             {
-                ViewState["NCode"] = reader1["NCode"];
-                ViewState["SchoolID"] = reader1["SchoolID"];
-                ViewState["RegCode"] = reader1["RegisterCode"];
-                ViewState["Amount"] = reader1["Amount"];
-                ViewState["GetID"] = reader1["GetID"];
-                reader1.Close();
+                ViewState["NCode"] = reader["NCode"];
+                ViewState["SchoolID"] = reader["SchoolID"];
+                ViewState["RegCode"] = reader["RegisterCode"];
+                ViewState["Amount"] = reader["Amount"];
+                ViewState["GetID"] = reader["GetID"];
+                reader.Close();
             }
             else
             {
                 lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
                 lblMessage.Visible = true;
-                conn1.Close();
+                connection.Close();
                 return;
             }
-            conn1.Close();
+            connection.Close();
         }
         catch (SqlException ex)
         {
@@ -91,7 +91,7 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
             lblMessage.Text = ex.Message;
         }
         lblMessage.Visible = true;
-        conn1.Close();
+        connection.Close();
 
         if (ViewState["NCode"] == null || ViewState["SchoolID"] == null || ViewState["RegCode"] == null || ViewState["Amount"] == null || ViewState["GetID"] == null)
         {
@@ -118,7 +118,7 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
         }
 
         t_lAmount = double.Parse(ViewState["Amount"].ToString());
-        bool f = true;
+        bool isError = true;
         string message = string.Empty;
 
         if (Status == "100")
@@ -134,30 +134,30 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
 
                 if (result >= 0 && result == t_lAmount)
                 {
-                    f = false;
+                    isError = false;
                     message = "تراکنش پرداخت شما با موفقیت انجام شد";
                 }
 
-                else if (result >= 0) { f = true; message = "مبلغ پرداختی با مبلغ سفارش مطابقت ندارد"; }
+                else if (result >= 0) { isError = true; message = "مبلغ پرداختی با مبلغ سفارش مطابقت ندارد"; }
 
-                else if (result == -20) { f = true; message = "وجود کاراکترهای غیر مجاز در درخواست"; }
+                else if (result == -20) { isError = true; message = "وجود کاراکترهای غیر مجاز در درخواست"; }
 
-                else if (result == -30) { f = true; message = "تراکنش قبلا برگشت خورده است"; }
+                else if (result == -30) { isError = true; message = "تراکنش قبلا برگشت خورده است"; }
 
-                else if (result == -50) { f = true; message = "طول رشته درخواست غیر مجاز است"; }
+                else if (result == -50) { isError = true; message = "طول رشته درخواست غیر مجاز است"; }
 
-                else if (result == -51) { f = true; message = "خطا در درخواست"; }
+                else if (result == -51) { isError = true; message = "خطا در درخواست"; }
 
-                else if (result == -80) { f = true; message = "تراکنش مورد نظر یافت نشد"; }
+                else if (result == -80) { isError = true; message = "تراکنش مورد نظر یافت نشد"; }
 
-                else if (result == -81) { f = true; message = "خطای داخلی بانک"; }
+                else if (result == -81) { isError = true; message = "خطای داخلی بانک"; }
 
-                else if (result == -90) { f = true; message = "تراکنش قبلا تائید شده است"; }
+                else if (result == -90) { isError = true; message = "تراکنش قبلا تائید شده است"; }
 
             }
             catch (Exception ex)
             {
-                f = true;
+                isError = true;
                 message = "خطایی رخ داده است: " + ex.Message;
             }
         }
@@ -165,19 +165,19 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
         {
             switch (Status)
             {
-                case "110": f = true; message = "انصراف دارنده کارت"; break;
-                case "120": f = true; message = "موجودی حساب کافی نیست"; break;
-                case "130": f = true; message = "اطلاعات کارت اشتباه است"; break;
-                case "131": f = true; message = "رمز کارت اشتباه است"; break;
-                case "132": f = true; message = "کارت مسدود شده است"; break;
-                case "133": f = true; message = "کارت منقضی شده است"; break;
-                case "140": f = true; message = "زمان مورد نظر به پایان رسیده است"; break;
-                case "150": f = true; message = "خطای داخلی بانک"; break;
-                case "160": f = true; message = "خطا در اطلاعات CVV2 یا ExpDate"; break;
-                case "166": f = true; message = "بانک صادر کننده کارت شما مجوز انجام تراکنش را صادر نکرده است"; break;
-                case "200": f = true; message = "مبلغ تراکنش بیشتر از سقف مجاز برای هر تراکنش است"; break;
-                case "201": f = true; message = "مبلغ تراکنش بیشتر از سقف مجاز در روز است"; break;
-                case "202": f = true; message = "مبلغ تراکنش بیشتر از سقف مجاز در ماه است"; break;
+                case "110": isError = true; message = "انصراف دارنده کارت"; break;
+                case "120": isError = true; message = "موجودی حساب کافی نیست"; break;
+                case "130": isError = true; message = "اطلاعات کارت اشتباه است"; break;
+                case "131": isError = true; message = "رمز کارت اشتباه است"; break;
+                case "132": isError = true; message = "کارت مسدود شده است"; break;
+                case "133": isError = true; message = "کارت منقضی شده است"; break;
+                case "140": isError = true; message = "زمان مورد نظر به پایان رسیده است"; break;
+                case "150": isError = true; message = "خطای داخلی بانک"; break;
+                case "160": isError = true; message = "خطا در اطلاعات CVV2 یا ExpDate"; break;
+                case "166": isError = true; message = "بانک صادر کننده کارت شما مجوز انجام تراکنش را صادر نکرده است"; break;
+                case "200": isError = true; message = "مبلغ تراکنش بیشتر از سقف مجاز برای هر تراکنش است"; break;
+                case "201": isError = true; message = "مبلغ تراکنش بیشتر از سقف مجاز در روز است"; break;
+                case "202": isError = true; message = "مبلغ تراکنش بیشتر از سقف مجاز در ماه است"; break;
                 default: break;
             }
         }
@@ -185,11 +185,11 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
         if (ResNum.Equals(string.Empty))
         {
             message = "خطا در برقراری ارتباط با بانک";
-            f = true;
+            isError = true;
         }
         else
         {
-            if (f == false)
+            if (isError == false)
             {
                 if (std.Confirm_EPayments(Convert.ToInt32(ResNum), RefNum))
                 {
