@@ -196,8 +196,7 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
 
                     #region ثبت پرداخت آنلاین
 
-                    string s = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-                    SqlConnection conn = new SqlConnection(s);
+                    SqlConnection conn = new SqlConnection(connectionString);
 
                     try
                     {
@@ -289,9 +288,9 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
         {
             return 0;
         }
-        string s = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
         Int32 result = 0;
-        SqlConnection conn = new SqlConnection(s);
+        SqlConnection conn = new SqlConnection(connectionString);
         SqlCommand cmd = new SqlCommand("Select PeymentTypeCode From PaymentTypes Where (EPayment = 1) And (SchoolID=@SchoolID) ", conn);
         cmd.CommandType = CommandType.Text;
         cmd.Parameters.AddWithValue("@SchoolID", ViewState["SchoolID"]);
@@ -338,8 +337,8 @@ public partial class Guest_SaderatCallbackReg : System.Web.UI.Page
         //'stdCode'                 از طریق گرفتن کد ملی و کد ثبت نام بدست می آوریم
         //'TermCode'                از طریق گرفتن کد ملی و کد ثبت نام بدست می آوریم
 
-        string s = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        SqlConnection conn = new SqlConnection(s);
+        string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        SqlConnection conn = new SqlConnection(connectionString);
         SqlCommand cmd;
         SqlDataReader reader;
         try
