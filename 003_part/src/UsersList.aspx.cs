@@ -59,8 +59,8 @@ public partial class Admin_UsersList : System.Web.UI.Page
             {
                 // After binding, the first branch is selected. new Guid throws FormatException if
                 // SchoolID is not a GUID, and the general catch below shows that message.
-                Guid n = new Guid(ddlSchool.SelectedValue);
-                SelectAllUsers(n);
+                Guid SchoolID = new Guid(ddlSchool.SelectedValue);
+                SelectAllUsers(SchoolID);
             }
             Sdr.Close();
         }
@@ -111,8 +111,8 @@ public partial class Admin_UsersList : System.Web.UI.Page
         // SelectedIndex is -1 when the drop-down has no items.
         if (ddlSchool.SelectedIndex > -1)
         {
-            Guid st = new Guid(ddlSchool.SelectedValue);
-            SelectAllUsers(st);
+            Guid SchoolID = new Guid(ddlSchool.SelectedValue);
+            SelectAllUsers(SchoolID);
         }
     }
     protected void rptr_ItemCommand(object source, RepeaterCommandEventArgs e)
@@ -132,8 +132,8 @@ public partial class Admin_UsersList : System.Web.UI.Page
                 // leaves the page as it was, with no message.
                 if (ComSql.ExecuteNonQuery() > 0)
                 {
-                    Guid st = new Guid(ddlSchool.SelectedValue);
-                    SelectAllUsers(st);
+                    Guid SchoolID = new Guid(ddlSchool.SelectedValue);
+                    SelectAllUsers(SchoolID);
                 }
             }
             catch (Exception ex)
