@@ -1,5 +1,5 @@
-// The gateway status enum of the FENRERA service reference (namespace FENRERASolmedex), which the first commit
-// lacks: the pages cast the returned status byte to it, 0 being success.
+// The gateway status enum of the FENRERA service reference (namespace FENRERASolmedex): the pages cast the
+// returned status byte to it, 0 being success.
 namespace FENRERASolmedex
 {
     public enum PgwStatus
