@@ -24,23 +24,23 @@ public partial class Teachers_RegAttachment : System.Web.UI.Page, System.Web.Ses
                             schoolId = this.Request.Form["sid"];
                             System.Guid schoolGuid = System.Guid.Parse(schoolId);
                             int classCode = int.Parse(this.Request.Form["cid"]);
-                            System.String[] VirtualPathDynamicTempRoot = new System.String[] {        
+                            System.String[] dirPathParts = new System.String[] {        
                                 "/ClassAttachments/",  
                                 schoolGuid.ToString(),
                                 "/cls",
                                 classCode.ToString()};
-                            dirPath = System.String.Concat(VirtualPathDynamicTempRoot);
+                            dirPath = System.String.Concat(dirPathParts);
                             if (!System.IO.Directory.Exists(this.Server.MapPath(dirPath))) {
                                 System.IO.Directory.CreateDirectory(this.Server.MapPath(dirPath));
                             }
-                            System.String[] VirtualPathDynamicTempRoot1 = new System.String[] {        
+                            System.String[] fileNameParts = new System.String[] {        
                                 "file_",  
                                 System.DateTime.Now.Hour.ToString("00"),
                                 System.DateTime.Now.Minute.ToString("00"),
                                 System.DateTime.Now.Second.ToString("00"),
                                 System.DateTime.Now.Millisecond.ToString("00"),
                                 System.IO.Path.GetExtension(file.FileName)};
-                            fileName = System.String.Concat(VirtualPathDynamicTempRoot1);
+                            fileName = System.String.Concat(fileNameParts);
                             file.SaveAs(this.Server.MapPath(System.String.Concat(dirPath, "/", fileName)));
                             classAttachment.ClassAttachment_Path = System.String.Concat("cls", classCode.ToString(), "/", fileName);
                             classAttachment.ClassAttachment_ID = long.Parse(this.Request.Form["id"]);
