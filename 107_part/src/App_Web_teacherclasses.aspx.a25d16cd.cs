@@ -33,8 +33,8 @@ public class Teachers_TeacherClasses : System.Web.UI.Page, System.Web.SessionSta
         this.GetTerms(SchoolID);
         // With no terms bound, no class list is loaded and the repeater stays empty.
         if ((this.ddlTerms.Items.Count > 0)) {
-            // Session["SchoolID"] is unboxed straight to Guid here, while line 30 parses its
-            // string form, so this cast holds only if the session stores a Guid itself. If the
+            // Session["SchoolID"] is unboxed straight to Guid here, while SchoolID above is parsed
+            // from its string form, so this cast holds only if the session stores a Guid itself. If the
             // returned term code is not among the bound items, setting SelectedValue throws.
             int tcode = std.GetCurrentTermCode(((System.Guid)(Session["SchoolID"])));
             this.ddlTerms.SelectedValue = tcode.ToString();
@@ -63,12 +63,12 @@ public class Teachers_TeacherClasses : System.Web.UI.Page, System.Web.SessionSta
             // as a fixed value, never a chosen class.
             sqlCmd.Parameters.AddWithValue("@ClassCode", 0);
             sqlConn.Open();
-            System.Data.SqlClient.SqlDataReader objDataReader1 = sqlCmd.ExecuteReader();
+            System.Data.SqlClient.SqlDataReader classesReader = sqlCmd.ExecuteReader();
             // The repeater is bound to the open reader, so DataBind must finish, including the
             // nested query in Repeater1_ItemDataBound for every row, before the reader is closed.
-            this.Repeater1.DataSource = objDataReader1;
+            this.Repeater1.DataSource = classesReader;
             this.Repeater1.DataBind();
-            objDataReader1.Close();
+            classesReader.Close();
         }
         catch (System.Data.SqlClient.SqlException SqlExc) {
             this.FailureText.Text = ("خطای پایگاه داده" + SqlExc.Message);
@@ -106,10 +106,10 @@ public class Teachers_TeacherClasses : System.Web.UI.Page, System.Web.SessionSta
                 sqlCmd.Parameters.AddWithValue("@ClassCode", lblClassCode.Text);
                 sqlCmd.Parameters.AddWithValue("@SchoolID", Session["SchoolID"]);
                 sqlConn.Open();
-                System.Data.SqlClient.SqlDataReader objDataReader2 = sqlCmd.ExecuteReader();
-                Repeater2.DataSource = objDataReader2;
+                System.Data.SqlClient.SqlDataReader timesReader = sqlCmd.ExecuteReader();
+                Repeater2.DataSource = timesReader;
                 Repeater2.DataBind();
-                objDataReader2.Close();
+                timesReader.Close();
             }
             catch (System.Data.SqlClient.SqlException SqlExc) {
                 // A failure on one row overwrites FailureText, so only the last row's error stays
