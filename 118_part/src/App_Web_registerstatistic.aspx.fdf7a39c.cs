@@ -65,10 +65,10 @@ public class Admin_RegisterStatistic : System.Web.UI.Page,
             Response.Redirect("~/Login.aspx?Req=~/Admin/Default.aspx");
             return;
         }
-        int iUserType = Convert.ToInt32(Session["LevelID"].ToString());
+        int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
         // Page access id 104 controls who may open this report; users whose level lacks it are
         // sent away before any data loads.
-        if (!usr.UserAccessPage(iUserType, 104))
+        if (!usr.UserAccessPage(LevelID, 104))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;
@@ -132,10 +132,10 @@ public class Admin_RegisterStatistic : System.Web.UI.Page,
         {
             // A branch value must parse as a Guid; the placeholder parses to Guid.Empty, so
             // picking it still reloads the lists below.
-            Guid iSchoolID = new System.Guid(ddlSchool.SelectedValue);
+            Guid SchoolID = new System.Guid(ddlSchool.SelectedValue);
 
             //High Groups 
-            ddlHighGrp.DataSource = std.GetHighGroupsList(iSchoolID);
+            ddlHighGrp.DataSource = std.GetHighGroupsList(SchoolID);
             ddlHighGrp.DataTextField = "HighGroupName";
             ddlHighGrp.DataValueField = "HighGroupID";
             ddlHighGrp.DataBind();
@@ -143,7 +143,7 @@ public class Admin_RegisterStatistic : System.Web.UI.Page,
             ddlHighGrp.Items.Insert(0, new System.Web.UI.WebControls.ListItem("همه گروه ها", "-1"));
 
             //Groups
-            ddlGroup.DataSource = std.GetGroupsList(iSchoolID, Convert.ToInt32(ddlHighGrp.SelectedValue));
+            ddlGroup.DataSource = std.GetGroupsList(SchoolID, Convert.ToInt32(ddlHighGrp.SelectedValue));
             ddlGroup.DataTextField = "GroupName";
             ddlGroup.DataValueField = "GroupID";
             ddlGroup.DataBind();
@@ -151,7 +151,7 @@ public class Admin_RegisterStatistic : System.Web.UI.Page,
             ddlGroup.Items.Insert(0, new System.Web.UI.WebControls.ListItem("همه مقاطع", "-1"));
 
             //Terms
-            ddlTerms.DataSource = std.GetTermList(iSchoolID);
+            ddlTerms.DataSource = std.GetTermList(SchoolID);
             ddlTerms.DataTextField = "TermName";
             ddlTerms.DataValueField = "TermCode";
             ddlTerms.DataBind();
@@ -159,7 +159,7 @@ public class Admin_RegisterStatistic : System.Web.UI.Page,
             ddlTerms.Items.Insert(0, new System.Web.UI.WebControls.ListItem("همه ترم ها", "-1"));
 
             //Teachers
-            ddlTeachers.DataSource = std.GetTeachersList(iSchoolID, "");
+            ddlTeachers.DataSource = std.GetTeachersList(SchoolID, "");
             ddlTeachers.DataTextField = "TeacherFullName";
             ddlTeachers.DataValueField = "TeacherCode";
             ddlTeachers.DataBind();
@@ -167,7 +167,7 @@ public class Admin_RegisterStatistic : System.Web.UI.Page,
             ddlTeachers.Items.Insert(0, new System.Web.UI.WebControls.ListItem("همه اساتید", "-1"));
 
             //Class Types
-            ddlClassTypes.DataSource = std.GetClassTypes(iSchoolID);
+            ddlClassTypes.DataSource = std.GetClassTypes(SchoolID);
             ddlClassTypes.DataValueField = "ClassTypeID";
             ddlClassTypes.DataTextField = "ClassTypeName";
             ddlClassTypes.DataBind();
@@ -179,9 +179,9 @@ public class Admin_RegisterStatistic : System.Web.UI.Page,
     {
         if (ddlHighGrp.SelectedValue != null)
         {
-            Guid iSchoolID = new System.Guid(ddlSchool.SelectedValue);
+            Guid SchoolID = new System.Guid(ddlSchool.SelectedValue);
             //Groups
-            ddlGroup.DataSource = std.GetGroupsList(iSchoolID, Convert.ToInt32(ddlHighGrp.SelectedValue));
+            ddlGroup.DataSource = std.GetGroupsList(SchoolID, Convert.ToInt32(ddlHighGrp.SelectedValue));
             ddlGroup.DataTextField = "GroupName";
             ddlGroup.DataValueField = "GroupID";
             ddlGroup.DataBind();
