@@ -22,10 +22,10 @@ public partial class Admin_Settings : System.Web.UI.Page
         else
         {
             // Assumes LevelID is set whenever username is; if it is missing, ToString throws.
-            int iGpId = Convert.ToInt32(Session["LevelID"].ToString());
+            int LevelID = Convert.ToInt32(Session["LevelID"].ToString());
             // 11 is the page id checked against the user's level; the return stops further
             // processing even though Redirect normally ends the response.
-            if (!usr.UserAccessPage(iGpId, 11))
+            if (!usr.UserAccessPage(LevelID, 11))
             {
                 Response.Redirect("~/Admin/AccessDenied.aspx");
                 return;

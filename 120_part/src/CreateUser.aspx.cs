@@ -23,11 +23,11 @@ public partial class Admin_CreateUser : System.Web.UI.Page
             return;
         }
         //   CONDITION OF Page AccessLevel 
-        int flag = System.Convert.ToInt32(Session["LevelID"].ToString());
+        int LevelID = System.Convert.ToInt32(Session["LevelID"].ToString());
 
         // Access is decided by the session's level ID and page code 2; any other result redirects
         // away before any data is loaded.
-        if (!usr.UserAccessPage(flag, 2))
+        if (!usr.UserAccessPage(LevelID, 2))
         {
             Response.Redirect("~/Admin/AccessDenied.aspx");
             return;
