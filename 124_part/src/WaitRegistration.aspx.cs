@@ -1430,8 +1430,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
             MyCommand.Parameters.AddWithValue("@ConfirmPayment", false);
             MyCommand.Parameters.AddWithValue("@WebID", WaitWebID);
             MyConnection.Open();
-            int num = MyCommand.ExecuteNonQuery();
-            if (num > 0)
+            if (MyCommand.ExecuteNonQuery() > 0)
             {
                 std.SendWaitNotifyEmail(ViewState["LevelName"].ToString(), txtFName.Text.Trim() + " " + txtLName.Text.Trim());
                 ViewState["WaitWebID"] = WaitWebID;
