@@ -904,12 +904,12 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                     if (ViewState["GetwayType"].ToString() == "5")//زرین پال
                     {
                         string MerchantID = "";
-                        string Url1 = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                        string[] Urls = Url1.Split('%');
-                        foreach (string url in Urls)
+                        string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                        string[] Props = GetwayProps.Split('%');
+                        foreach (string prop in Props)
                         {
-                            if (url.IndexOf("MerchantID") >= 0)
-                                MerchantID = url.Substring(url.LastIndexOf('=') + 1);
+                            if (prop.IndexOf("MerchantID") >= 0)
+                                MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
                         }
                         try
                         {
@@ -954,12 +954,12 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                     if (ViewState["GetwayType"].ToString() == "2")
                     {
                         string MerchantID = "";
-                        string Url1 = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                        string[] Urls = Url1.Split('%');
-                        foreach (string url in Urls)
+                        string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                        string[] Props = GetwayProps.Split('%');
+                        foreach (string prop in Props)
                         {
-                            if (url.IndexOf("MerchantID") >= 0)
-                                MerchantID = url.Substring(url.LastIndexOf('=') + 1);
+                            if (prop.IndexOf("MerchantID") >= 0)
+                                MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
                         }
                         try
                         {
@@ -994,16 +994,16 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                         string TerminalId = "";
                         string UserName = "";
                         string UserPassword = "";
-                        string Url1 = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                        string[] Urls = Url1.Split('%');
-                        foreach (string url in Urls)
+                        string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                        string[] Props = GetwayProps.Split('%');
+                        foreach (string prop in Props)
                         {
-                            if (url.IndexOf("TerminalID") >= 0)
-                                TerminalId = url.Substring(url.LastIndexOf('=') + 1);
-                            if (url.IndexOf("Username") >= 0)
-                                UserName = url.Substring(url.LastIndexOf('=') + 1);
-                            if (url.IndexOf("Password") >= 0)
-                                UserPassword = url.Substring(url.LastIndexOf('=') + 1);
+                            if (prop.IndexOf("TerminalID") >= 0)
+                                TerminalId = prop.Substring(prop.LastIndexOf('=') + 1);
+                            if (prop.IndexOf("Username") >= 0)
+                                UserName = prop.Substring(prop.LastIndexOf('=') + 1);
+                            if (prop.IndexOf("Password") >= 0)
+                                UserPassword = prop.Substring(prop.LastIndexOf('=') + 1);
                         }
 
                         try
@@ -1044,12 +1044,12 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                     if (ViewState["GetwayType"].ToString() == "4")// صادرات
                     {
                         string MerchantID = "";
-                        string Url1 = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                        string[] Urls = Url1.Split('%');
-                        foreach (string url in Urls)
+                        string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                        string[] Props = GetwayProps.Split('%');
+                        foreach (string prop in Props)
                         {
-                            if (url.IndexOf("MerchantID") >= 0)
-                                MerchantID = url.Substring(url.LastIndexOf('=') + 1);
+                            if (prop.IndexOf("MerchantID") >= 0)
+                                MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
                         }
                         try
                         {
@@ -1207,16 +1207,16 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                         string Terminal = "";
                         string Pkey = "";
                         string callbackUrl = PasargadPayment.PasargadcallbackPageGuestWait;
-                        string Url = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                        string[] Urls = Url.Split('%');
-                        foreach (string url in Urls)
+                        string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                        string[] Props = GetwayProps.Split('%');
+                        foreach (string prop in Props)
                         {
-                            if (url.IndexOf("TerminalCode") >= 0)
-                                Terminal = url.Substring(url.LastIndexOf('=') + 1);
-                            if (url.IndexOf("MerchantCode") >= 0)
-                                MerchantID = url.Substring(url.LastIndexOf('=') + 1);
-                            if (url.IndexOf("PrivateKey") >= 0)
-                                Pkey = url.Substring(url.IndexOf('=') + 1);
+                            if (prop.IndexOf("TerminalCode") >= 0)
+                                Terminal = prop.Substring(prop.LastIndexOf('=') + 1);
+                            if (prop.IndexOf("MerchantCode") >= 0)
+                                MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
+                            if (prop.IndexOf("PrivateKey") >= 0)
+                                Pkey = prop.Substring(prop.IndexOf('=') + 1);
                         }
 
                         try
@@ -1263,12 +1263,12 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                     {
                         string MerchantID = "";
                         string CallBackUrl = TejaratPayment.TejaratcallbackPageGuestWait;
-                        string Url = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                        string[] Urls = Url.Split('%');
-                        foreach (string url in Urls)
+                        string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                        string[] Props = GetwayProps.Split('%');
+                        foreach (string prop in Props)
                         {
-                            if (url.IndexOf("MerchantID") >= 0)
-                                MerchantID = url.Substring(url.LastIndexOf('=') + 1);
+                            if (prop.IndexOf("MerchantID") >= 0)
+                                MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
                         }
 
                         try
@@ -1310,16 +1310,16 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                         if (Request.Url != null)
                             PostParams.ReturnUrl = String.Format("{0}://{1}/{2}/MelliCallbackWait.aspx", Request.Url.Scheme, Request.Url.Authority, "Guest");
 
-                        string Url1 = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                        string[] Urls = Url1.Split('%');
-                        foreach (string url in Urls)
+                        string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                        string[] Props = GetwayProps.Split('%');
+                        foreach (string prop in Props)
                         {
-                            if (url.IndexOf("MerchantID") >= 0)
-                                PostParams.MerchantId = url.Substring(url.LastIndexOf('=') + 1);
-                            if (url.IndexOf("TerminalID") >= 0)
-                                PostParams.TerminalId = url.Substring(url.LastIndexOf('=') + 1);
-                            if (url.IndexOf("MerchantKey") >= 0)
-                                PostParams.MerchantKey = url.Substring(url.IndexOf('=') + 1);
+                            if (prop.IndexOf("MerchantID") >= 0)
+                                PostParams.MerchantId = prop.Substring(prop.LastIndexOf('=') + 1);
+                            if (prop.IndexOf("TerminalID") >= 0)
+                                PostParams.TerminalId = prop.Substring(prop.LastIndexOf('=') + 1);
+                            if (prop.IndexOf("MerchantKey") >= 0)
+                                PostParams.MerchantKey = prop.Substring(prop.IndexOf('=') + 1);
                         }
                         try
                         {
