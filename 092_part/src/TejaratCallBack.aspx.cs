@@ -120,14 +120,13 @@ public class Students_TejaratCallBack : System.Web.UI.Page {
             #region Tejarat
             string AcceptorCode="";
 
-            string InputString1 = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-            char[] splitter1 = { '%' };
-            string[] Imputs1 = InputString1.Split(splitter1);
-            foreach (string Input1Param in Imputs1)
+            string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+            string[] Props = GetwayProps.Split('%');
+            foreach (string prop in Props)
             {
-                if (Input1Param.IndexOf("SHA1") >= 0)
+                if (prop.IndexOf("SHA1") >= 0)
                 {
-                    AcceptorCode = Input1Param.Substring(Input1Param.LastIndexOf('=') + 1);
+                    AcceptorCode = prop.Substring(prop.LastIndexOf('=') + 1);
                 }
             }
 
