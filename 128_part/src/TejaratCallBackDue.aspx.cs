@@ -92,7 +92,7 @@ public class Students_TejaratCallBackDue : System.Web.UI.Page
             string PIN = "";
             string MerchantID = "";
             string GetProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-            string[] MyGetProps = GetProps.Split(Convert.ToChar('%'));
+            string[] MyGetProps = GetProps.Split('%');
             foreach (string MyItem in MyGetProps)
             {
                 if ((MyItem.IndexOf("MerchantID") >= 0))
