@@ -91,17 +91,17 @@ public class Students_TejaratCallBackDue : System.Web.UI.Page
         {
             string PIN = "";
             string MerchantID = "";
-            string GetProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-            string[] MyGetProps = GetProps.Split('%');
-            foreach (string MyItem in MyGetProps)
+            string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+            string[] Props = GetwayProps.Split('%');
+            foreach (string prop in Props)
             {
-                if ((MyItem.IndexOf("MerchantID") >= 0))
+                if ((prop.IndexOf("MerchantID") >= 0))
                 {
-                    MerchantID = MyItem.Substring(MyItem.LastIndexOf('=') + 1);
+                    MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
                 }
-                if ((MyItem.IndexOf("SHA1") >= 0))
+                if ((prop.IndexOf("SHA1") >= 0))
                 {
-                    PIN = MyItem.Substring(MyItem.LastIndexOf('=') + 1);
+                    PIN = prop.Substring(prop.LastIndexOf('=') + 1);
                 }
 
             }
