@@ -112,17 +112,17 @@ public class Guest_PasargadCallBackWait : System.Web.UI.Page
         {
             String TerminalCode = "", MerchantCode = "", PrivateKey = "";
 
-            string GetProp = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+            string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
             
-            string[] getways = GetProp.Split('%');
-            foreach(string str in getways)
+            string[] Props = GetwayProps.Split('%');
+            foreach(string prop in Props)
             {
-                if (str.IndexOf("TerminalCode") >= 0)
-                    TerminalCode = str.Substring(str.LastIndexOf('=') + 1);
-                if (str.IndexOf("MerchantCode") >= 0)
-                    MerchantCode = str.Substring(str.LastIndexOf('=') + 1);
-                if (str.IndexOf("PrivateKey") >= 0)
-                    PrivateKey = str.Substring(str.IndexOf('=') + 1);
+                if (prop.IndexOf("TerminalCode") >= 0)
+                    TerminalCode = prop.Substring(prop.LastIndexOf('=') + 1);
+                if (prop.IndexOf("MerchantCode") >= 0)
+                    MerchantCode = prop.Substring(prop.LastIndexOf('=') + 1);
+                if (prop.IndexOf("PrivateKey") >= 0)
+                    PrivateKey = prop.Substring(prop.IndexOf('=') + 1);
             }
 
 
