@@ -125,23 +125,23 @@ public class Students_MellatCallBackWait : System.Web.UI.Page, System.Web.Sessio
             string terminalId = "";
             string kcUsername = "";
             string kcPassword = "";
-            string[] getInfo = myweb.GetGetwayProp(System.Convert.ToInt32(this.ViewState["GetID"])).Split('%');
-            foreach (string cString in getInfo)
+            string[] Props = myweb.GetGetwayProp(System.Convert.ToInt32(this.ViewState["GetID"])).Split('%');
+            foreach (string prop in Props)
             {
 
-                if (cString.IndexOf("TerminalID") >= 0)
+                if (prop.IndexOf("TerminalID") >= 0)
                 {
-                    terminalId = cString.Substring(cString.LastIndexOf('=') + 1);
+                    terminalId = prop.Substring(prop.LastIndexOf('=') + 1);
 
                 }
-                if (cString.IndexOf("Username") >= 0)
+                if (prop.IndexOf("Username") >= 0)
                 {
-                    kcUsername = cString.Substring(cString.LastIndexOf('=') + 1);
+                    kcUsername = prop.Substring(prop.LastIndexOf('=') + 1);
 
                 }
-                if (cString.IndexOf("Password") >= 0)
+                if (prop.IndexOf("Password") >= 0)
                 {
-                    kcPassword = cString.Substring(cString.LastIndexOf('=') + 1);
+                    kcPassword = prop.Substring(prop.LastIndexOf('=') + 1);
 
                 }
             }
