@@ -358,7 +358,7 @@ public class Students_MellatCallBackWait : System.Web.UI.Page, System.Web.Sessio
     public int GetEPaymentTypeCode()
     {
         string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        int XyValue = 0;
+        int paymentTypeCode = 0;
         System.Data.SqlClient.SqlConnection myConnection = new System.Data.SqlClient.SqlConnection(connectionString);
         System.Data.SqlClient.SqlCommand myCommand = new System.Data.SqlClient.SqlCommand("Select PeymentTypeCode From PaymentTypes Where (EPayment = 1) And (SchoolID=@SchoolID) ", myConnection);
         myCommand.CommandType = CommandType.Text;
@@ -370,7 +370,7 @@ public class Students_MellatCallBackWait : System.Web.UI.Page, System.Web.Sessio
             System.Data.SqlClient.SqlDataReader myDataReader = myCommand.ExecuteReader();
             if (myDataReader.Read())
             {
-                XyValue = System.Convert.ToInt32(myDataReader.GetInt32(0));
+                paymentTypeCode = System.Convert.ToInt32(myDataReader.GetInt32(0));
             }
             myDataReader.Close();
 
@@ -384,7 +384,7 @@ public class Students_MellatCallBackWait : System.Web.UI.Page, System.Web.Sessio
             //  Close Connection
             myConnection.Close();
         }
-        return XyValue;
+        return paymentTypeCode;
 
     }
 
