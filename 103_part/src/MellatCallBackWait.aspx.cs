@@ -334,7 +334,7 @@ public class Students_MellatCallBackWait : System.Web.UI.Page, System.Web.Sessio
                 if (exc.Response != null)
                 {
                     var result = new System.IO.StreamReader(exc.Response.GetResponseStream()).ReadToEnd();
-                    lblMessage.Text = result.ToString();
+                    lblMessage.Text = result;
                 }
                 else
                 {
@@ -370,7 +370,7 @@ public class Students_MellatCallBackWait : System.Web.UI.Page, System.Web.Sessio
             System.Data.SqlClient.SqlDataReader myDataReader = myCommand.ExecuteReader();
             if (myDataReader.Read())
             {
-                paymentTypeCode = System.Convert.ToInt32(myDataReader.GetInt32(0));
+                paymentTypeCode = myDataReader.GetInt32(0);
             }
             myDataReader.Close();
 
