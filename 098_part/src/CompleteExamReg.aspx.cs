@@ -162,13 +162,13 @@ public partial class Students_CompleteExamReg : System.Web.UI.Page
             {
 
                 string MerchantID = "";
-                string[] GetwayProp = mWEBSITE.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
+                string[] Props = mWEBSITE.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
 
-                foreach (string S in GetwayProp)
+                foreach (string prop in Props)
                 {
 
-                    if (S.IndexOf("MerchantID") >= 0)
-                        MerchantID = S.Substring(S.LastIndexOf('=') + 1);
+                    if (prop.IndexOf("MerchantID") >= 0)
+                        MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
 
                 }
 
@@ -232,17 +232,17 @@ public partial class Students_CompleteExamReg : System.Web.UI.Page
 
 
                 string Terminal = "", UserName = "", Password = "";
-                string[] GetwayProp = mWEBSITE.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
+                string[] Props = mWEBSITE.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
 
-                foreach (string S in GetwayProp)
+                foreach (string prop in Props)
                 {
 
-                    if (S.IndexOf("TerminalID") >= 0)
-                        Terminal = S.Substring(S.LastIndexOf('=') + 1);
-                    if (S.IndexOf("Username") >= 0)
-                        UserName = S.Substring(S.LastIndexOf('=') + 1);
-                    if (S.IndexOf("Password") >= 0)
-                        Password = S.Substring(S.LastIndexOf('=') + 1);
+                    if (prop.IndexOf("TerminalID") >= 0)
+                        Terminal = prop.Substring(prop.LastIndexOf('=') + 1);
+                    if (prop.IndexOf("Username") >= 0)
+                        UserName = prop.Substring(prop.LastIndexOf('=') + 1);
+                    if (prop.IndexOf("Password") >= 0)
+                        Password = prop.Substring(prop.LastIndexOf('=') + 1);
 
                 }
 
@@ -297,15 +297,15 @@ public partial class Students_CompleteExamReg : System.Web.UI.Page
 
 
                 string Merchant = "", Password = "";
-                string[] GetwayProp = mWEBSITE.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
+                string[] Props = mWEBSITE.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
 
-                foreach (string S in GetwayProp)
+                foreach (string prop in Props)
                 {
 
-                    if (S.IndexOf("MerchantID") >= 0)
-                        Merchant = S.Substring(S.LastIndexOf('=') + 1);
-                    if (S.IndexOf("Password") >= 0)
-                        Password = S.Substring(S.LastIndexOf('=') + 1);
+                    if (prop.IndexOf("MerchantID") >= 0)
+                        Merchant = prop.Substring(prop.LastIndexOf('=') + 1);
+                    if (prop.IndexOf("Password") >= 0)
+                        Password = prop.Substring(prop.LastIndexOf('=') + 1);
 
                 }
 
@@ -343,15 +343,15 @@ public partial class Students_CompleteExamReg : System.Web.UI.Page
 
 
                 string Merchant = "", Password = "";
-                string[] GetwayProp = mWEBSITE.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
+                string[] Props = mWEBSITE.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
 
-                foreach (string S in GetwayProp)
+                foreach (string prop in Props)
                 {
 
-                    if (S.IndexOf("MerchantID") >= 0)
-                        Merchant = S.Substring(S.LastIndexOf('=') + 1);
-                    if (S.IndexOf("Password") >= 0)
-                        Password = S.Substring(S.LastIndexOf('=') + 1);
+                    if (prop.IndexOf("MerchantID") >= 0)
+                        Merchant = prop.Substring(prop.LastIndexOf('=') + 1);
+                    if (prop.IndexOf("Password") >= 0)
+                        Password = prop.Substring(prop.LastIndexOf('=') + 1);
 
                 }
 
@@ -538,15 +538,15 @@ public partial class Students_CompleteExamReg : System.Web.UI.Page
 
 
                 string Merchant = "", Password = "";
-                string[] GetwayProp = mWEBSITE.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
+                string[] Props = mWEBSITE.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
 
-                foreach (string S in GetwayProp)
+                foreach (string prop in Props)
                 {
 
-                    if (S.IndexOf("MerchantID") >= 0)
-                        Merchant = S.Substring(S.LastIndexOf('=') + 1);
-                    if (S.IndexOf("SHA1") >= 0)
-                        Password = S.Substring(S.LastIndexOf('=') + 1);
+                    if (prop.IndexOf("MerchantID") >= 0)
+                        Merchant = prop.Substring(prop.LastIndexOf('=') + 1);
+                    if (prop.IndexOf("SHA1") >= 0)
+                        Password = prop.Substring(prop.LastIndexOf('=') + 1);
 
                 }
 
@@ -612,16 +612,16 @@ public partial class Students_CompleteExamReg : System.Web.UI.Page
 
 
 
-                string[] GetwayProp = mWEBSITE.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
+                string[] Props = mWEBSITE.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
 
-                foreach (string S in GetwayProp)
+                foreach (string prop in Props)
                 {
-                    if (S.IndexOf("MerchantID") >= 0)
-                        telorditem.MerchantId = S.Substring(S.LastIndexOf('=') + 1);
-                    if (S.IndexOf("TerminalID") >= 0)
-                        telorditem.TerminalId = S.Substring(S.LastIndexOf('=') + 1);
-                    if (S.IndexOf("MerchantKey") >= 0)
-                        telorditem.MerchantKey = S.Substring(S.IndexOf('=') + 1);
+                    if (prop.IndexOf("MerchantID") >= 0)
+                        telorditem.MerchantId = prop.Substring(prop.LastIndexOf('=') + 1);
+                    if (prop.IndexOf("TerminalID") >= 0)
+                        telorditem.TerminalId = prop.Substring(prop.LastIndexOf('=') + 1);
+                    if (prop.IndexOf("MerchantKey") >= 0)
+                        telorditem.MerchantKey = prop.Substring(prop.IndexOf('=') + 1);
 
                 }
 
