@@ -295,13 +295,13 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
 			if (ViewState["GetwayType"].ToString() == "5")
 			{
 				MerchantID = "";
-                string Prop=myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
-                string[] arrProp=Prop.Split('%');
-                foreach (string itm in arrProp)
+                string GetwayProps=myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
+                string[] Props=GetwayProps.Split('%');
+                foreach (string prop in Props)
                 {
-                    if (itm.IndexOf("MerchantID")>=0)
+                    if (prop.IndexOf("MerchantID")>=0)
                     {
-                        MerchantID=itm.Substring(itm.LastIndexOf('=') + 1);
+                        MerchantID=prop.Substring(prop.LastIndexOf('=') + 1);
                     }
                 }
 				try
@@ -357,21 +357,21 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
                 string TerminalID = "";
                 string UserName = "";
                 string Password = "";
-                string Prop = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
-                string[] arrProp = Prop.Split('%');
-                foreach (string itm in arrProp)
+                string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
+                string[] Props = GetwayProps.Split('%');
+                foreach (string prop in Props)
                 {
-                    if (itm.IndexOf("TerminalID") >= 0)
+                    if (prop.IndexOf("TerminalID") >= 0)
                     {
-                        TerminalID = itm.Substring(itm.LastIndexOf('=') + 1);
+                        TerminalID = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (itm.IndexOf("Username") >= 0)
+                    if (prop.IndexOf("Username") >= 0)
                     {
-                        UserName = itm.Substring(itm.LastIndexOf('=') + 1);
+                        UserName = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (itm.IndexOf("Password") >= 0)
+                    if (prop.IndexOf("Password") >= 0)
                     {
-                        Password = itm.Substring(itm.LastIndexOf('=') + 1);
+                        Password = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
                 }
                 try
@@ -422,17 +422,17 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
             if (ViewState["GetwayType"].ToString() == "4")
             {
                 MerchantID = "";
-                string Prop = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
-                string[] arrProp = Prop.Split('%');
-                foreach (string itm in arrProp)
+                string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
+                string[] Props = GetwayProps.Split('%');
+                foreach (string prop in Props)
                 {
-                    if (itm.IndexOf("MerchantID") >= 0)
+                    if (prop.IndexOf("MerchantID") >= 0)
                     {
-                        MerchantID = itm.Substring(itm.LastIndexOf('=') + 1);
+                        MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (itm.IndexOf("Password") >= 0)
+                    if (prop.IndexOf("Password") >= 0)
                     {
-                        string Toman = itm.Substring(itm.LastIndexOf('=') + 1);
+                        string Toman = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
                 }
                 try
@@ -534,13 +534,13 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
             if (ViewState["GetwayType"].ToString() == "2")
             {
                 MerchantID = "";
-                string Prop = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
-                string[] arrProp = Prop.Split('%');
-                foreach (string itm in arrProp)
+                string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
+                string[] Props = GetwayProps.Split('%');
+                foreach (string prop in Props)
                 {
-                    if (itm.IndexOf("MerchantID") >= 0)
+                    if (prop.IndexOf("MerchantID") >= 0)
                     {
-                        MerchantID = itm.Substring(itm.LastIndexOf('=') + 1);
+                        MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
                 }
                 try
@@ -673,21 +673,21 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
 				string MerchantCode="";
 				string PrivateKey="";
                 string PasargadCallBack = PasargadPayment.PasargadcallbackPage;
-                string Prop = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
-                string[] arrProp = Prop.Split('%');
-                foreach (string itm in arrProp)
+                string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
+                string[] Props = GetwayProps.Split('%');
+                foreach (string prop in Props)
                 {
-                    if (itm.IndexOf("TerminalCode") >= 0)
+                    if (prop.IndexOf("TerminalCode") >= 0)
                     {
-                        TerminalCode = itm.Substring(itm.LastIndexOf('=') + 1);
+                        TerminalCode = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (itm.IndexOf("MerchantCode") >= 0)
+                    if (prop.IndexOf("MerchantCode") >= 0)
                     {
-                        MerchantCode = itm.Substring(itm.LastIndexOf('=') + 1);
+                        MerchantCode = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (itm.IndexOf("PrivateKey") >= 0)
+                    if (prop.IndexOf("PrivateKey") >= 0)
                     {
-						PrivateKey= itm.Substring(itm.IndexOf('=') + 1);
+						PrivateKey= prop.Substring(prop.IndexOf('=') + 1);
                     }
 					
                 }
@@ -748,17 +748,17 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
 				MerchantID = "";
 				string SHA1Key = "";
 				string TejaratCallBack = TejaratPayment.TejaratcallbackPage;
-				string Prop = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
-				string[] arrProp = Prop.Split('%');
-				foreach (string itm in arrProp)
+				string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
+				string[] Props = GetwayProps.Split('%');
+				foreach (string prop in Props)
 				{
-					if (itm.IndexOf("MerchantID") >= 0)
+					if (prop.IndexOf("MerchantID") >= 0)
 					{
-						MerchantID = itm.Substring(itm.LastIndexOf('=') + 1);
+						MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
 					}
-					if (itm.IndexOf("SHA1") >= 0)
+					if (prop.IndexOf("SHA1") >= 0)
 					{
-						SHA1Key=itm.Substring(itm.LastIndexOf('=') + 1);
+						SHA1Key=prop.Substring(prop.LastIndexOf('=') + 1);
 					}
 				}
 
@@ -813,21 +813,21 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
 						string.Format(
 						"{0}://{1}/{2}/MelliCallback.aspx", Request.Url.Scheme, Request.Url.Authority, "Students");
 				}
-				string Prop = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
-				string[] arrProp = Prop.Split('%');
-				foreach (string itm in arrProp)
+				string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(this.ViewState["GetID"]));
+				string[] Props = GetwayProps.Split('%');
+				foreach (string prop in Props)
 				{
-					if (itm.IndexOf("MerchantID") >= 0)
+					if (prop.IndexOf("MerchantID") >= 0)
 					{
-						request.MerchantId = itm.Substring(itm.LastIndexOf('=') + 1);
+						request.MerchantId = prop.Substring(prop.LastIndexOf('=') + 1);
 					}
-					if (itm.IndexOf("TerminalID") >= 0)
+					if (prop.IndexOf("TerminalID") >= 0)
 					{
-						request.TerminalId = itm.Substring(itm.LastIndexOf('=') + 1);
+						request.TerminalId = prop.Substring(prop.LastIndexOf('=') + 1);
 					}
-					if (itm.IndexOf("MerchantKey") >= 0)
+					if (prop.IndexOf("MerchantKey") >= 0)
 					{
-						request.MerchantKey = itm.Substring(itm.IndexOf('=') + 1);
+						request.MerchantKey = prop.Substring(prop.IndexOf('=') + 1);
 					}
 				}
 
