@@ -193,13 +193,13 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
             {
                 string MerchantID = "";
 
-                string GetGetwayProp = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                string[] parts = GetGetwayProp.Split('%');
-                foreach (string part in parts)
+                string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                string[] Props = GetwayProps.Split('%');
+                foreach (string prop in Props)
                 {
-                    if (part.IndexOf("MerchantID") >= 0)
+                    if (prop.IndexOf("MerchantID") >= 0)
                     {
-                        MerchantID = part.Substring(part.LastIndexOf('=') + 1);
+                        MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
 
                 }
@@ -257,21 +257,21 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
                 string MellatUsername = "";
                 string MellatPassword = "";
 
-                string GetGetwayProp = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                string[] parts = GetGetwayProp.Split('%');
-                foreach (string part in parts)
+                string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                string[] Props = GetwayProps.Split('%');
+                foreach (string prop in Props)
                 {
-                    if (part.IndexOf("TerminalID") >= 0)
+                    if (prop.IndexOf("TerminalID") >= 0)
                     {
-                        MellatTerminalID = part.Substring(part.LastIndexOf('=') + 1);
+                        MellatTerminalID = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (part.IndexOf("Username") >= 0)
+                    if (prop.IndexOf("Username") >= 0)
                     {
-                        MellatUsername = part.Substring(part.LastIndexOf('=') + 1);
+                        MellatUsername = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (part.IndexOf("Password") >= 0)
+                    if (prop.IndexOf("Password") >= 0)
                     {
-                        MellatPassword = part.Substring(part.LastIndexOf('=') + 1);
+                        MellatPassword = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
 
                 }
@@ -327,21 +327,21 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
                 string PasargadprivateKey = "";
                 string PasargadcallbackPage = PasargadPayment.PasargadcallbackPageDue;
 
-                string GetGetwayProp = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                string[] parts = GetGetwayProp.Split('%');
-                foreach (string part in parts)
+                string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                string[] Props = GetwayProps.Split('%');
+                foreach (string prop in Props)
                 {
-                    if (part.IndexOf("TerminalCode") >= 0)
+                    if (prop.IndexOf("TerminalCode") >= 0)
                     {
-                        PasargadTerminalCode = part.Substring(part.LastIndexOf('=') + 1);
+                        PasargadTerminalCode = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (part.IndexOf("MerchantCode") >= 0)
+                    if (prop.IndexOf("MerchantCode") >= 0)
                     {
-                        PasargadMerchantCode = part.Substring(part.LastIndexOf('=') + 1);
+                        PasargadMerchantCode = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (part.IndexOf("PrivateKey") >= 0)
+                    if (prop.IndexOf("PrivateKey") >= 0)
                     {
-                        PasargadprivateKey = part.Substring(part.IndexOf('=') + 1);
+                        PasargadprivateKey = prop.Substring(prop.IndexOf('=') + 1);
                     }
                 }
 
@@ -400,13 +400,13 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
             {
                 string MerchantID = "";
 
-                string GetGetwayProp = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                string[] parts = GetGetwayProp.Split('%');
-                foreach (string part in parts)
+                string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                string[] Props = GetwayProps.Split('%');
+                foreach (string prop in Props)
                 {
-                    if (part.IndexOf("MerchantID") >= 0)
+                    if (prop.IndexOf("MerchantID") >= 0)
                     {
-                        MerchantID = part.Substring(part.LastIndexOf('=') + 1);
+                        MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
 
                 }
@@ -444,17 +444,17 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
                 string MerchantID = "";
                 string Password = "";
 
-                string GetGetwayProp = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                string[] parts = GetGetwayProp.Split('%');
-                foreach (string part in parts)
+                string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                string[] Props = GetwayProps.Split('%');
+                foreach (string prop in Props)
                 {
-                    if (part.IndexOf("MerchantID") >= 0)
+                    if (prop.IndexOf("MerchantID") >= 0)
                     {
-                        MerchantID = part.Substring(part.LastIndexOf('=') + 1);
+                        MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (part.IndexOf("Password") >= 0)
+                    if (prop.IndexOf("Password") >= 0)
                     {
-                        Password = part.Substring(part.LastIndexOf('=') + 1);
+                        Password = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
 
                 }
@@ -643,17 +643,17 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
 
 
                 string callBackURl = TejaratPayment.TejaratcallbackPageDue;
-                string GetGetwayProp = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                string[] parts = GetGetwayProp.Split('%');
-                foreach (string part in parts)
+                string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                string[] Props = GetwayProps.Split('%');
+                foreach (string prop in Props)
                 {
-                    if (part.IndexOf("MerchantID") >= 0)
+                    if (prop.IndexOf("MerchantID") >= 0)
                     {
-                        MerchantID = part.Substring(part.LastIndexOf('=') + 1);
+                        MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (part.IndexOf("SHA1") >= 0)
+                    if (prop.IndexOf("SHA1") >= 0)
                     {
-                        SHA1 = part.Substring(part.LastIndexOf('=') + 1);
+                        SHA1 = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
 
                 }
@@ -706,21 +706,21 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
                 }
 
 
-                string GetGetwayProp = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
-                string[] parts = GetGetwayProp.Split('%');
-                foreach (string part in parts)
+                string GetwayProps = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"]));
+                string[] Props = GetwayProps.Split('%');
+                foreach (string prop in Props)
                 {
-                    if (part.IndexOf("MerchantID") >= 0)
+                    if (prop.IndexOf("MerchantID") >= 0)
                     {
-                        Request.MerchantId = part.Substring(part.LastIndexOf('=') + 1);
+                        Request.MerchantId = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (part.IndexOf("TerminalID") >= 0)
+                    if (prop.IndexOf("TerminalID") >= 0)
                     {
-                        Request.TerminalId = part.Substring(part.LastIndexOf('=') + 1);
+                        Request.TerminalId = prop.Substring(prop.LastIndexOf('=') + 1);
                     }
-                    if (part.IndexOf("MerchantKey") >= 0)
+                    if (prop.IndexOf("MerchantKey") >= 0)
                     {
-                        Request.MerchantKey = part.Substring(part.IndexOf('=') + 1);
+                        Request.MerchantKey = prop.Substring(prop.IndexOf('=') + 1);
                     }
 
                 }
