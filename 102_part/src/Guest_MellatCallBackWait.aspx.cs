@@ -243,22 +243,22 @@ public class Guest_MellatCallBackWait : System.Web.UI.Page
             string terminalID = "";
             string username = "";
             string password = "";
-            string[] arrProp = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
-            foreach (string strProp in arrProp)
+            string[] Props = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
+            foreach (string prop in Props)
             {
-                if (strProp.IndexOf("TerminalID") >= 0)
+                if (prop.IndexOf("TerminalID") >= 0)
                 {
-                    terminalID = strProp.Substring(strProp.LastIndexOf('=') + 1);
+                    terminalID = prop.Substring(prop.LastIndexOf('=') + 1);
                 }
 
-                if (strProp.IndexOf("Username") >= 0)
+                if (prop.IndexOf("Username") >= 0)
                 {
-                    username = strProp.Substring(strProp.LastIndexOf('=') + 1);
+                    username = prop.Substring(prop.LastIndexOf('=') + 1);
                 }
 
-                if (strProp.IndexOf("Password") >= 0)
+                if (prop.IndexOf("Password") >= 0)
                 {
-                    password = strProp.Substring(strProp.LastIndexOf('=') + 1);
+                    password = prop.Substring(prop.LastIndexOf('=') + 1);
                 }
             }
 
