@@ -706,15 +706,15 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
 					std.SetNewCookie(this.ViewState["NCode"].ToString(), this.ViewState["SchoolID"].ToString(), "yes", "", ""
 						, this.ViewState["RegCode"].ToString(), this.ViewState["Amount"].ToString()
 						, this.PayOrderId.ToString(), "0", "");
-					String date = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-					String str = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
+					String timeStamp = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
+					String invoiceDate = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
 
 
 					RSACryptoServiceProvider provider = new RSACryptoServiceProvider();
 					provider.FromXmlString(PrivateKey);
 
-					String strData = "#" + MerchantCode + "#" + TerminalCode + "#" + this.PayOrderId.ToString() + "#" + str + "#" + this.ViewState["Amount"].ToString() +
-						"#" + PasargadCallBack + "#1003#" + date + "#";
+					String strData = "#" + MerchantCode + "#" + TerminalCode + "#" + this.PayOrderId.ToString() + "#" + invoiceDate + "#" + this.ViewState["Amount"].ToString() +
+						"#" + PasargadCallBack + "#1003#" + timeStamp + "#";
 
 
 					byte[] data = provider.SignData(Encoding.UTF8.GetBytes(strData), new SHA1CryptoServiceProvider());
@@ -728,10 +728,10 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
 					post.AddKey("amount", this.ViewState["Amount"].ToString());
 					post.AddKey("redirectAddress", PasargadCallBack);
 					post.AddKey("invoiceNumber", this.PayOrderId.ToString());
-					post.AddKey("invoiceDate", str);
+					post.AddKey("invoiceDate", invoiceDate);
 					post.AddKey("action", "1003");
 					post.AddKey("sign", sign);
-					post.AddKey("timeStamp", date);
+					post.AddKey("timeStamp", timeStamp);
 					post.Post();
 				}
 				catch (Exception exc)
