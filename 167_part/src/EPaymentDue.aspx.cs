@@ -89,9 +89,9 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
 
     public void GetPaymentDue(int DueID)
     {
-        string str = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        string connectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
 
-        SqlConnection conn = new SqlConnection(str);
+        SqlConnection conn = new SqlConnection(connectionString);
 
         try
         {
@@ -134,9 +134,9 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
 
     public void GetLevelGrpID(int DueID)
     {
-        string str = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        string connectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
         ViewState["LevelGrpID"] = 0;
-        SqlConnection conn = new SqlConnection(str);
+        SqlConnection conn = new SqlConnection(connectionString);
 
         try
         {
@@ -502,9 +502,9 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
                                  , "", "", ViewState["RegCode"].ToString(), ViewState["Amount"].ToString(), PayOrderId.ToString(), ViewState["DueID"].ToString(), "");
 
 
-                string str = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+                string connectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
 
-                SqlConnection conn = new SqlConnection(str);
+                SqlConnection conn = new SqlConnection(connectionString);
 
                 try
                 {
@@ -827,11 +827,11 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
     public string GetSchoolGetways()
     {
         string kind = "";
-        string str = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        string connectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
 
 
 
-        SqlConnection conn = new SqlConnection(str);
+        SqlConnection conn = new SqlConnection(connectionString);
 
         SqlCommand cmd = new SqlCommand("GetSchoolGetways", conn);
         cmd.CommandType = CommandType.StoredProcedure;
