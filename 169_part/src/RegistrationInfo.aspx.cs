@@ -70,16 +70,16 @@ public partial class Students_RegistrationInfo : System.Web.UI.Page
     /// </summary>
     protected void GetSchoolRegSetting()
     {
-        string con = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        SqlConnection c = new SqlConnection(con);
+        string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        SqlConnection conn = new SqlConnection(connectionString);
         try
         {
-            SqlCommand cmd = new SqlCommand("GetSchoolRegSettings", c);
+            SqlCommand cmd = new SqlCommand("GetSchoolRegSettings", conn);
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.CommandTimeout = 0;
             cmd.Parameters.AddWithValue("@SchoolID", ViewState["SchoolID"]);
             
-            c.Open();
+            conn.Open();
             SqlDataReader r = cmd.ExecuteReader();
 
             if (r.Read())
@@ -103,7 +103,7 @@ public partial class Students_RegistrationInfo : System.Web.UI.Page
 
         finally
         {
-            c.Close();
+            conn.Close();
         }
     }
 
@@ -117,13 +117,13 @@ public partial class Students_RegistrationInfo : System.Web.UI.Page
     {
         int Remain = 0;
 
-        string con = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
-        SqlConnection c = new SqlConnection(con);
+        string connectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        SqlConnection conn = new SqlConnection(connectionString);
         try
         {
             SqlCommand cmd = new SqlCommand("Select IsNull(Remain , 0) as Remain,MinSalary From RegisterReportView " +
                                             " where (NCode=@NCode) And (RegisterCode=@RegisterCode) and (SchoolID=@SchoolID) " +
-                                            "order by ClassCode Desc" , c);
+                                            "order by ClassCode Desc" , conn);
             cmd.CommandType = CommandType.Text;
             cmd.CommandTimeout = 0;
 
@@ -131,7 +131,7 @@ public partial class Students_RegistrationInfo : System.Web.UI.Page
             cmd.Parameters.AddWithValue("@SchoolID", ViewState["SchoolID"]);
             cmd.Parameters.AddWithValue("@RegisterCode", RegisterCode);
             
-            c.Open();
+            conn.Open();
             SqlDataReader r = cmd.ExecuteReader();
 
             if (r.Read())
@@ -155,7 +155,7 @@ public partial class Students_RegistrationInfo : System.Web.UI.Page
 
         finally
         {
-            c.Close();
+            conn.Close();
         }
         return Remain;
     }
