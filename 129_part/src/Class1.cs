@@ -254,12 +254,12 @@ public class MyDate
         if(testdb<0)
             input=input.Remove(0,1);
 
-        string[] str;
-        str = new string[2] { "", "" };
+        string[] parts;
+        parts = new string[2] { "", "" };
         if (input.Contains('.'))
         {
-            str = input.Split('.');
-            input = str[0];
+            parts = input.Split('.');
+            input = parts[0];
             dot = true;
         }
         string tempstr = "";
@@ -279,7 +279,7 @@ public class MyDate
             returnStr += tempstr[i];
         }
         if (dot)
-            returnStr = returnStr + "." + str[1];
+            returnStr = returnStr + "." + parts[1];
         // In right-to-left layout the minus is appended at the end, so "-1500" becomes "1,500-".
         // Otherwise it is put in front: "-1,500".
         if (testdb < 0)
