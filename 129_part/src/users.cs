@@ -51,7 +51,7 @@ public class users
 
     public bool verifypassword(string un, string pwd)
     {
-        bool tt = false;
+        bool verified = false;
 
         String cs = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
         SqlConnection conn = new SqlConnection(cs);
@@ -73,7 +73,7 @@ public class users
 
                 String hashedPasswordAndSalt =
                      System.Web.Security.FormsAuthentication.HashPasswordForStoringInConfigFile(passwordAndSalt, "SHA1");
-                tt = hashedPasswordAndSalt.Equals(userpassword);
+                verified = hashedPasswordAndSalt.Equals(userpassword);
             }
         }
         catch (Exception ex)
@@ -85,7 +85,7 @@ public class users
 
             conn.Close();
         }
-        return tt;
+        return verified;
     }
     public bool isexistuser(string username)
     {
