@@ -30,7 +30,7 @@ public partial class Students_Scores : System.Web.UI.Page
        ViewState["SchoolID"] = Request.Cookies["StdCookie"]["SchoolID"].ToString();
        
        Guid guidSchoolID = new Guid(ViewState["SchoolID"].ToString());
-       if (std.StudentAccessPage(guidSchoolID, Math.Abs(10)) == false) { Response.Redirect("~/Students/AccessDenied.aspx"); return; }
+       if (std.StudentAccessPage(guidSchoolID, 10) == false) { Response.Redirect("~/Students/AccessDenied.aspx"); return; }
 
        
         
