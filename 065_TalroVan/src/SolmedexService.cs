@@ -339,7 +339,7 @@ namespace TalroVan
             string sPathName;
             StreamWriter sw;
 
-            string msg = System.DateTime.Now.ToShortDateString().ToString() + " " + System.DateTime.Now.ToLongTimeString().ToString() + " ==> ";
+            string msg = System.DateTime.Now.ToShortDateString() + " " + System.DateTime.Now.ToLongTimeString() + " ==> ";
             sPathName = Server.MapPath("~/SolmedexData/ServiceLog_" + CenterID + ".txt");
             sw = new StreamWriter(sPathName, true);
             sw.WriteLine(msg + sErrMsg);
