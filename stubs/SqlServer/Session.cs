@@ -350,7 +350,7 @@ class Session
             else if (type == typeof(decimal))
             {
                 c.Type = TdsType.DecimalN;
-                c.Scale = (byte)Math.Min(28, rows.Select(x => x[i] is decimal d ? (int)d.Scale : 0).DefaultIfEmpty(0).Max());
+                c.Scale = (byte)Math.Min(28, rows.Select(x => x[i] is decimal d ? d.Scale : 0).DefaultIfEmpty(0).Max());
             }
             else if (type == typeof(DateTime) || type == typeof(DateOnly))
             {

@@ -155,7 +155,7 @@ namespace Solmedex.Tests
             Assert.Contains("شماره سند مالی قبلاً استفاده شده است", user.Send("/Branch/Document/Receive/Money", "/Branch/Document/Receive/Money", "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_DocNumber", Csh_Cash.SelectCsh_Cash(cash).Cash_DocNumber, "Cash_Date", "1403/02/01"));
             Assert.Equal(7, Csh_Cash.SelectCsh_Cash(cash).Cash_Number);
             user.Post("/Branch/Document/Register/" + cash, "Cash_ID", cash.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Price", "600000", "Cash_Number", "8", "Cash_Date", "1403/02/02", "returnUrl", "/Branch/Document/Cash");
-            Assert.Equal(new[] { 8m, 600000m }, new[] { (decimal)Csh_Cash.SelectCsh_Cash(cash).Cash_Number, Csh_Cash.SelectCsh_Cash(cash).Cash_Price });
+            Assert.Equal(new[] { 8m, 600000m }, new[] { Csh_Cash.SelectCsh_Cash(cash).Cash_Number, Csh_Cash.SelectCsh_Cash(cash).Cash_Price });
             var cheque = new Csh_Cash { Cash_Branch_Ref = user.BranchID, Cash_Year_Ref = user.YearID, Cash_Number = 9, Cash_Date = DateTime.Now, Cash_RegDate = DateTime.Now, Cash_ChequeNumber = "C" + user.UserName };
             Csh_Cash.InsertCsh_Cash(ref cheque, 3, false);
             Assert.Contains("شماره چک قبلاً استفاده شده است", Said(user.Post("/Branch/Document/Register/" + cash, "Cash_ID", cash.ToString(), "Cash_Account_Ref", box.ToString(), "Cash_Price", "1", "Cash_Number", "8",

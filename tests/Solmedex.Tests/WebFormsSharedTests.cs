@@ -39,7 +39,7 @@ public class WebFormsSharedTests
         pager.DataLoad();
         var links = pager.Controls.OfType<LinkButton>().ToList();
         var expected = new[] { 1, 45, 46, 47, 48, 49, 51, 52, 53, 54, 55, 100 }.Select(p => p.ToString());
-        Assert.Equal(expected, links.Select(l => (string)l.CommandArgument));
+        Assert.Equal(expected, links.Select(l => l.CommandArgument));
         ((IPostBackEventHandler)links[2]).RaisePostBackEvent("");
         Assert.Equal("46", clicked);
 
