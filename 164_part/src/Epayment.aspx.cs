@@ -859,8 +859,8 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
 						TripleDes.Mode = System.Security.Cryptography.CipherMode.ECB;
 						TripleDes.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
 						var Encryptor = TripleDes.CreateEncryptor(System.Convert.FromBase64String(request.MerchantKey), new byte[8]);
-						string SginDate = System.Convert.ToBase64String(Encryptor.TransformFinalBlock(sign, 0, sign.Length));
-						request.SignData = SginDate;
+						string signData = System.Convert.ToBase64String(Encryptor.TransformFinalBlock(sign, 0, sign.Length));
+						request.SignData = signData;
 						string URL = string.Format("{0}/api/v0/Request/PaymentRequest", MelliPayment.SadadSite);
 						string data = JsonConvert.SerializeObject(request);
 
