@@ -466,8 +466,7 @@ namespace TalroVan
                 try
                 {
                     myConnection.Open();
-                    int c = myCommand.ExecuteNonQuery();
-                    if (c > 0)
+                    if (myCommand.ExecuteNonQuery() > 0)
                     {
                         count++;
 
