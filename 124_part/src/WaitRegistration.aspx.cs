@@ -913,7 +913,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                         }
                         try
                         {
-                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text).ToString()), DateTime.Now.Date, "بانک: زرین پال\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
+                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text)), DateTime.Now.Date, "بانک: زرین پال\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
                             std.SetNewGuestCookie(ViewState["NCode"].ToString(), SchoolID.ToString(), "yes", ViewState["WaitStdCode"].ToString(), "", "", ViewState["Amount"].ToString(), PayOrderId.ToString(), "", "", ViewState["WaitID"].ToString(), ddlGetWays.SelectedValue);
 
                             System.Net.ServicePointManager.Expect100Continue = false;
@@ -964,7 +964,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                         try
                         {
                             ViewState["Amount"] = mdate.moneyToNumber(txtPayment.Text);
-                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text).ToString()), DateTime.Now.Date, "بانک: پارسیان\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
+                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text)), DateTime.Now.Date, "بانک: پارسیان\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
                             std.SetNewGuestCookie(ViewState["NCode"].ToString(), SchoolID.ToString(), "yes", ViewState["WaitStdCode"].ToString(), "", "", ViewState["Amount"].ToString(), PayOrderId.ToString(), "", "", ViewState["WaitID"].ToString(), ddlGetWays.SelectedValue);
                             BypassCertificateError();
                             if (PayOrderId > 0)
@@ -1009,7 +1009,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                         try
                         {
                             ViewState["Amount"] = mdate.moneyToNumber(txtPayment.Text);
-                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text).ToString()), DateTime.Now.Date, "بانک: ملت\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
+                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text)), DateTime.Now.Date, "بانک: ملت\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
                             std.SetNewGuestCookie(ViewState["NCode"].ToString(), SchoolID.ToString(), "yes", ViewState["WaitStdCode"].ToString(), "", "", ViewState["Amount"].ToString(), PayOrderId.ToString(), "", "", ViewState["WaitID"].ToString(), ddlGetWays.SelectedValue);
                             string MyDate = mellatpayment.SetDefaultDate();
                             string MyTime = mellatpayment.SetDefaultTime();
@@ -1053,7 +1053,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                         }
                         try
                         {
-                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text).ToString()), DateTime.Now.Date, "بانک: صادرات\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
+                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text)), DateTime.Now.Date, "بانک: صادرات\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
                             std.SetNewGuestCookie(ViewState["NCode"].ToString(), SchoolID.ToString(), "yes", ViewState["WaitStdCode"].ToString(), "", "", ViewState["Amount"].ToString(), PayOrderId.ToString(), "", "", ViewState["WaitID"].ToString(), ddlGetWays.SelectedValue);
                             BypassCertificateError();
 
@@ -1081,7 +1081,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
 
                     if (ViewState["GetwayType"].ToString() == "3")
                     {
-                        PayOrderId = std.Insert_EPayments(SchoolID, "Registration", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text).ToString()), DateTime.Now.Date, "بانک: سامان\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
+                        PayOrderId = std.Insert_EPayments(SchoolID, "Registration", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text)), DateTime.Now.Date, "بانک: سامان\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
                         std.SetNewGuestCookie(ViewState["NCode"].ToString(), SchoolID.ToString(), "yes", ViewState["WaitStdCode"].ToString(), "", "", ViewState["Amount"].ToString(), PayOrderId.ToString(), "", "", ViewState["WaitID"].ToString(), ddlGetWays.SelectedValue);
                         string conStr = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
                         SqlConnection con = new SqlConnection(conStr);
@@ -1117,7 +1117,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                     {
                         try
                         {
-                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text).ToString()), DateTime.Now.Date, "بانک: ملت ورژن 3\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
+                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text)), DateTime.Now.Date, "بانک: ملت ورژن 3\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
                             std.SetNewGuestCookie(ViewState["NCode"].ToString(), SchoolID.ToString(), "yes", ViewState["WaitStdCode"].ToString(), "", "", ViewState["Amount"].ToString(), PayOrderId.ToString(), "", "", ViewState["WaitID"].ToString(), ddlGetWays.SelectedValue);
 
                             Session["PayOrderId"] = PayOrderId;
@@ -1222,7 +1222,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                         try
                         {
                             PayOrderId = 0;
-                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text).ToString()), DateTime.Now.Date, "بانک: پاسارگاد\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
+                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text)), DateTime.Now.Date, "بانک: پاسارگاد\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
                             std.SetNewGuestCookie(ViewState["NCode"].ToString(), SchoolID.ToString(), "yes", ViewState["WaitStdCode"].ToString(), "", "", ViewState["Amount"].ToString(), PayOrderId.ToString(), "", "", ViewState["WaitID"].ToString(), ddlGetWays.SelectedValue);
                             string utcDate = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
                             string InvoiceDate = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
@@ -1274,7 +1274,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                         try
                         {
                             PayOrderId = 0;
-                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text).ToString()), DateTime.Now.Date, "بانک: تجارت\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
+                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text)), DateTime.Now.Date, "بانک: تجارت\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
                             std.SetNewGuestCookie(ViewState["NCode"].ToString(), SchoolID.ToString(), "yes", ViewState["WaitStdCode"].ToString(), "", "", ViewState["Amount"].ToString(), PayOrderId.ToString(), "", "", ViewState["WaitID"].ToString(), ddlGetWays.SelectedValue);
 
                             if (PayOrderId > 0)
@@ -1324,7 +1324,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
                         try
                         {
                             PayOrderId = 0;
-                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text).ToString()), DateTime.Now.Date, "بانک: سداد\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
+                            PayOrderId = std.Insert_EPayments(SchoolID, "WaitList", ViewState["WaitID"].ToString(), "", int.Parse(mdate.moneyToNumber(txtPayment.Text)), DateTime.Now.Date, "بانک: سداد\r\nقیمت محصول", "پرداخت اینترنتی پیش ثبت نام", int.Parse(ViewState["GetID"].ToString()));
                             std.SetNewGuestCookie(ViewState["NCode"].ToString(), SchoolID.ToString(), "yes", ViewState["WaitStdCode"].ToString(), "", "", ViewState["Amount"].ToString(), PayOrderId.ToString(), "", "", ViewState["WaitID"].ToString(), ddlGetWays.SelectedValue);
 
                             if (PayOrderId > 0)
