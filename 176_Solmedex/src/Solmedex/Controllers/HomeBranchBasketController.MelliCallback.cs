@@ -19,20 +19,20 @@ namespace Solmedex.Controllers
         public ActionResult Melli(long BranchID = 0)
         {
             TempData["BranchID"] = BranchID;
-            base.ViewBag.SpanColor = "color-danger";
-            base.ViewBag.CardColor = "card-danger";
-            base.ViewBag.Icon = "fa-close";
+            ViewBag.SpanColor = "color-danger";
+            ViewBag.CardColor = "card-danger";
+            ViewBag.Icon = "fa-close";
             try
             {
                 long branchCompany_Company_Ref = Pub_Branch.SelectPub_Branch(BranchID).Branch_Company_Ref;
                 long cmpID = branchCompany_Company_Ref;
                 MyWebSite.GetCompanyMoneyUnit(cmpID);
-                if (base.Request.Params["token"] != null && base.Request.Params["ResCode"] != null && base.Request.Params["OrderId"] != null)
+                if (Request.Params["token"] != null && Request.Params["ResCode"] != null && Request.Params["OrderId"] != null)
                 {
                     PurchaseResult purchaseResult = new PurchaseResult();
-                    purchaseResult.OrderId = base.Request.Params["OrderId"];
-                    purchaseResult.ResCode = base.Request.Params["ResCode"];
-                    purchaseResult.Token = base.Request.Params["token"];
+                    purchaseResult.OrderId = Request.Params["OrderId"];
+                    purchaseResult.ResCode = Request.Params["ResCode"];
+                    purchaseResult.Token = Request.Params["token"];
                     byte[] bytes = Encoding.UTF8.GetBytes(purchaseResult.Token);
                     long num = long.Parse(purchaseResult.OrderId);
                     Csh_OnlinePayment orderInfo = Csh_OnlinePayment.Portal_SelectOnlinePayment(num);
@@ -85,8 +85,8 @@ namespace Solmedex.Controllers
                             {
                                 if (Payment.UpdateOnlinePayment(num, true, verifyResultData.RetrivalRefNo))
                                 {
-                                    base.ViewBag.OrderID = num.ToString();
-                                    base.ViewBag.ReferenceID = verifyResultData.RetrivalRefNo;
+                                    ViewBag.OrderID = num.ToString();
+                                    ViewBag.ReferenceID = verifyResultData.RetrivalRefNo;
                                     long fisrtDebtEntryRef = Payment.InsertCachAndCredit(branchCompany_Company_Ref, BranchID, orderInfo.OnlinePayment_Department_Ref, orderInfo.OnlinePayment_Term_Ref, orderInfo.OnlinePayment_Customer_Ref, verifyResultData.RetrivalRefNo, orderInfo.OnlinePayment_Price, orderInfo.OnlinePayment_Gateway_Ref, new long?(num));
                                     if (fisrtDebtEntryRef > 0L)
                                     {
@@ -101,52 +101,52 @@ namespace Solmedex.Controllers
                                             "<br />"
                                         });
                                         UpdateData(paymendtails, orderInfo.OnlinePayment_Price, ref message, branchCompany_Company_Ref, BranchID, orderInfo.OnlinePayment_Customer_Ref);
-                                        base.ViewBag.Message = message;
-                                        return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                                        ViewBag.Message = message;
+                                        return View("~/Views/HomeBranch/Basket/Callback.cshtml");
                                     }
-                                    base.ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
-                                    base.ViewBag.SpanColor = "color-danger";
-                                    base.ViewBag.CardColor = "card-danger";
-                                    base.ViewBag.Icon = "fa-close";
-                                    return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                                    ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
+                                    ViewBag.SpanColor = "color-danger";
+                                    ViewBag.CardColor = "card-danger";
+                                    ViewBag.Icon = "fa-close";
+                                    return View("~/Views/HomeBranch/Basket/Callback.cshtml");
                                 }
                                 else
                                 {
-                                    base.ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
-                                    base.ViewBag.SpanColor = "color-danger";
-                                    base.ViewBag.CardColor = "card-danger";
-                                    base.ViewBag.Icon = "fa-close";
-                                    return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                                    ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
+                                    ViewBag.SpanColor = "color-danger";
+                                    ViewBag.CardColor = "card-danger";
+                                    ViewBag.Icon = "fa-close";
+                                    return View("~/Views/HomeBranch/Basket/Callback.cshtml");
                                 }
                             }
                             else
                             {
-                                base.ViewBag.Message = verifyResultData.Description;
-                                base.ViewBag.SpanColor = "color-danger";
-                                base.ViewBag.CardColor = "card-danger";
-                                base.ViewBag.Icon = "fa-close";
-                                return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                                ViewBag.Message = verifyResultData.Description;
+                                ViewBag.SpanColor = "color-danger";
+                                ViewBag.CardColor = "card-danger";
+                                ViewBag.Icon = "fa-close";
+                                return View("~/Views/HomeBranch/Basket/Callback.cshtml");
                             }
                         }
                     }
                 }
                 else
                 {
-                    base.ViewBag.Message = "خطایی رخ داده است و عملیات برگشت وجه رخ خواهد داد";
-                    base.ViewBag.SpanColor = "color-danger";
-                    base.ViewBag.CardColor = "card-danger";
-                    base.ViewBag.Icon = "fa-close";
+                    ViewBag.Message = "خطایی رخ داده است و عملیات برگشت وجه رخ خواهد داد";
+                    ViewBag.SpanColor = "color-danger";
+                    ViewBag.CardColor = "card-danger";
+                    ViewBag.Icon = "fa-close";
                 }
             }
             catch (SqlException)
             {
-                base.TempData["Error"] = "Database Error";
+                TempData["Error"] = "Database Error";
             }
             catch(Exception ex)
             {
-                base.TempData["Error"] = ex.Message;
+                TempData["Error"] = ex.Message;
             }
-            return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+            return View("~/Views/HomeBranch/Basket/Callback.cshtml");
         }
     }
 }

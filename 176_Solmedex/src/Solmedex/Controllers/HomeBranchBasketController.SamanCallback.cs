@@ -17,10 +17,10 @@ namespace Solmedex.Controllers
     {
         public ActionResult Saman(long BranchID = 0L)
         {
-            base.TempData["BranchID"] = BranchID;
-            base.ViewBag.SpanColor = "color-danger";
-            base.ViewBag.CardColor = "card-danger";
-            base.ViewBag.Icon = "fa-close";
+            TempData["BranchID"] = BranchID;
+            ViewBag.SpanColor = "color-danger";
+            ViewBag.CardColor = "card-danger";
+            ViewBag.Icon = "fa-close";
             string str = "";
             try
             {
@@ -29,9 +29,9 @@ namespace Solmedex.Controllers
                 double num2 = 0.0;
                 string content = string.Empty;
                 new SamanPayment();
-                string str10 = base.Request.Params["RefNum"];
-                string id = base.Request.Params["ResNum"];
-                string str12 = base.Request.Params["State"];
+                string str10 = Request.Params["RefNum"];
+                string id = Request.Params["ResNum"];
+                string str12 = Request.Params["State"];
                 Csh_OnlinePayment mainObject = Csh_OnlinePayment.Portal_SelectOnlinePayment(long.Parse(id));
                 List<Csh_OnlinePaymentDtl> source = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(long.Parse(id));
                 string merchantID = "";
@@ -166,59 +166,59 @@ namespace Solmedex.Controllers
                 {
                     str22 = "خطا در برقراری ارتباط با بانک";
                     flag = true;
-                    base.ViewBag.Message = str22;
-                    base.ViewBag.SpanColor = "color-danger";
-                    base.ViewBag.CardColor = "card-danger";
-                    base.ViewBag.Icon = "fa-close";
+                    ViewBag.Message = str22;
+                    ViewBag.SpanColor = "color-danger";
+                    ViewBag.CardColor = "card-danger";
+                    ViewBag.Icon = "fa-close";
                 }
                 else if (!flag)
                 {
                     if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(id), true, str10))
                     {
-                        base.ViewBag.OrderID = id;
-                        base.ViewBag.ReferenceID = str10;
+                        ViewBag.OrderID = id;
+                        ViewBag.ReferenceID = str10;
                         if (QuameTia.Payment.InsertCachAndCredit(num, BranchID, mainObject.OnlinePayment_Department_Ref, mainObject.OnlinePayment_Term_Ref, mainObject.OnlinePayment_Customer_Ref, str10, mainObject.OnlinePayment_Price, mainObject.OnlinePayment_Gateway_Ref, new long?(Convert.ToInt64(id))) > 0L)
                         {
                             str = "پرداخت شما با موفقیت انجام شد و مبلغ " + QuameTia.GlobalFunctions.GetStringMoney(mainObject.OnlinePayment_Price) + " " + QuameTia.MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد<br />شماره پیگیری:" + str10 + "<br />";
-                            this.UpdateData(source, mainObject.OnlinePayment_Price, ref str, num, BranchID, mainObject.OnlinePayment_Customer_Ref);
-                            base.ViewBag.Message = str;
+                            UpdateData(source, mainObject.OnlinePayment_Price, ref str, num, BranchID, mainObject.OnlinePayment_Customer_Ref);
+                            ViewBag.Message = str;
                         }
                         else
                         {
-                            base.ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
-                            base.ViewBag.SpanColor = "color-danger";
-                            base.ViewBag.CardColor = "card-danger";
-                            base.ViewBag.Icon = "fa-close";
-                            return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                            ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
+                            ViewBag.SpanColor = "color-danger";
+                            ViewBag.CardColor = "card-danger";
+                            ViewBag.Icon = "fa-close";
+                            return View("~/Views/HomeBranch/Basket/Callback.cshtml");
                         }
                     }
                     else
                     {
-                        base.ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
-                        base.ViewBag.SpanColor = "color-danger";
-                        base.ViewBag.CardColor = "card-danger";
-                        base.ViewBag.Icon = "fa-close";
-                        return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                        ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
+                        ViewBag.SpanColor = "color-danger";
+                        ViewBag.CardColor = "card-danger";
+                        ViewBag.Icon = "fa-close";
+                        return View("~/Views/HomeBranch/Basket/Callback.cshtml");
                     }
                 }
                 else
                 {
-                    base.ViewBag.Message = str22;
-                    base.ViewBag.SpanColor = "color-danger";
-                    base.ViewBag.CardColor = "card-danger";
-                    base.ViewBag.Icon = "fa-close";
-                    return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                    ViewBag.Message = str22;
+                    ViewBag.SpanColor = "color-danger";
+                    ViewBag.CardColor = "card-danger";
+                    ViewBag.Icon = "fa-close";
+                    return View("~/Views/HomeBranch/Basket/Callback.cshtml");
                 }
             }
             catch (SqlException)
             {
-                base.TempData["Error"] = "Database Error";
+                TempData["Error"] = "Database Error";
             }
             catch (Exception exception)
             {
-                base.TempData["Error"] = exception.Message;
+                TempData["Error"] = exception.Message;
             }
-            return base.View("~/Views/HomeBranch/Basket/Callback.cshtml");
+            return View("~/Views/HomeBranch/Basket/Callback.cshtml");
         }
     }
 }

@@ -85,7 +85,7 @@ namespace Solmedex.Controllers
                     bool checkOnlinePayment = QuameTia.Payment.UpdateOnlinePayment(long.Parse(orderId), true, saleReferenceId);
                     if (checkOnlinePayment)
                     {
-                        string settleMessage = this.MellatSettleRequest(terminalID, username, password, saleReferenceId, long.Parse(orderId));
+                        string settleMessage = MellatSettleRequest(terminalID, username, password, saleReferenceId, long.Parse(orderId));
                         if (settleMessage != "0")
                         { QuameTia.Payment.UpdateOnlinePayment(long.Parse(orderId), false, saleReferenceId); ViewBag.Message = mellatPayment.RetMellatErrorMessage(settleMessage); ViewBag.SpanColor = "color-danger"; ViewBag.CardColor = "card-danger"; ViewBag.Icon = "fa-close"; return View("~/Views/Student/Payment/Callback.cshtml"); }
                         long checkCash = QuameTia.Payment.InsertCachAndCredit(companyId, branchId, onlinePayment.OnlinePayment_Department_Ref, onlinePayment.OnlinePayment_Term_Ref, customerId, saleReferenceId, onlinePayment.OnlinePayment_Price, onlinePayment.OnlinePayment_Gateway_Ref, long.Parse(orderId));

@@ -73,13 +73,13 @@ namespace Solmedex.Controllers
                                 #region فعال سازی پرداخت
                                 UpdateData(dtl, online.OnlinePayment_Price, ref Message);
 
-                                this.ViewBag.Message = Message;
+                                ViewBag.Message = Message;
 
                                 #endregion
                             }
                             else
                             {
-                                this.ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
+                                ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
                                 ViewBag.SpanColor = "color-danger";
                                 ViewBag.CardColor = "card-danger";
                                 ViewBag.Icon = "fa-close";
@@ -88,7 +88,7 @@ namespace Solmedex.Controllers
                         }
                         else
                         {
-                            this.ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
+                            ViewBag.Message = "متاسفانه خطایی در ثبت پرداخت رخ داده است";
                             ViewBag.SpanColor = "color-danger";
                             ViewBag.CardColor = "card-danger";
                             ViewBag.Icon = "fa-close";
@@ -97,7 +97,7 @@ namespace Solmedex.Controllers
                     }
                     else
                     {
-                        this.ViewBag.Message = "تراکنش ناموفق! " + global::Zarin.ZarinError(validateResult.Status);
+                        ViewBag.Message = "تراکنش ناموفق! " + global::Zarin.ZarinError(validateResult.Status);
                         ViewBag.SpanColor = "color-danger";
                         ViewBag.CardColor = "card-danger";
                         ViewBag.Icon = "fa-close";
