@@ -15,7 +15,7 @@ namespace Solmedex.Controllers
 
     public partial class HomeBranchBasketController : Controller
     {
-        public ActionResult Saman(long BranchID = 0L)
+        public ActionResult Saman(long BranchID = 0)
         {
             TempData["BranchID"] = BranchID;
             ViewBag.SpanColor = "color-danger";
@@ -28,14 +28,13 @@ namespace Solmedex.Controllers
                 QuameTia.MyWebSite.GetCompanyMoneyUnit(CompanyID);
                 double total_cost = 0.0;
                 string refnumber = string.Empty;
-                new SamanPayment();
                 string RefNum = Request.Params["RefNum"];
                 string ResNum = Request.Params["ResNum"];
                 string State = Request.Params["State"];
                 Csh_OnlinePayment OnlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(long.Parse(ResNum));
                 List<Csh_OnlinePaymentDtl> OnlinePaymentDtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(long.Parse(ResNum));
                 string merchantID = "";
-                foreach (string item in QuameTia.Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref).Split(new char[] { '%' }))
+                foreach (string item in QuameTia.Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref).Split('%'))
                 {
                     if (item.IndexOf("MerchantID") >= 0)
                     {
@@ -59,15 +58,8 @@ namespace Solmedex.Controllers
                     {
                         try
                         {
-                            string password = merchantID;
-                            RetVal = VerifyPayment.verifyTransaction(refnumber, password);
-                            double num5 = RetVal;
-                            if (num5 > 0.0)
-                            {
-                                num5 = 1.0;
-                            }
-                            int resultCode = (int)num5;
-                            switch (resultCode)
+                            RetVal = VerifyPayment.verifyTransaction(refnumber, merchantID);
+                            switch ((int)(RetVal > 0 ? 1 : RetVal))
                             {
                                 case 1:
                                     if (RetVal < total_cost)
@@ -177,7 +169,7 @@ namespace Solmedex.Controllers
                     {
                         ViewBag.OrderID = ResNum;
                         ViewBag.ReferenceID = RefNum;
-                        if (QuameTia.Payment.InsertCachAndCredit(CompanyID, BranchID, OnlinePayment.OnlinePayment_Department_Ref, OnlinePayment.OnlinePayment_Term_Ref, OnlinePayment.OnlinePayment_Customer_Ref, RefNum, OnlinePayment.OnlinePayment_Price, OnlinePayment.OnlinePayment_Gateway_Ref, new long?(Convert.ToInt64(ResNum))) > 0L)
+                        if (QuameTia.Payment.InsertCachAndCredit(CompanyID, BranchID, OnlinePayment.OnlinePayment_Department_Ref, OnlinePayment.OnlinePayment_Term_Ref, OnlinePayment.OnlinePayment_Customer_Ref, RefNum, OnlinePayment.OnlinePayment_Price, OnlinePayment.OnlinePayment_Gateway_Ref, Convert.ToInt64(ResNum)) > 0)
                         {
                             message = "پرداخت شما با موفقیت انجام شد و مبلغ " + QuameTia.GlobalFunctions.GetStringMoney(OnlinePayment.OnlinePayment_Price) + " " + QuameTia.MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد<br />شماره پیگیری:" + RefNum + "<br />";
                             UpdateData(OnlinePaymentDtl, OnlinePayment.OnlinePayment_Price, ref message, CompanyID, BranchID, OnlinePayment.OnlinePayment_Customer_Ref);
