@@ -24,8 +24,8 @@ namespace Solmedex.Controllers
             ViewBag.Icon = "fa-close";
             try
             {
-                long branchCompany_Company_Ref = Pub_Branch.SelectPub_Branch(BranchID).Branch_Company_Ref;
-                long cmpID = branchCompany_Company_Ref;
+                long BranchCompanyRef = Pub_Branch.SelectPub_Branch(BranchID).Branch_Company_Ref;
+                long cmpID = BranchCompanyRef;
                 MyWebSite.GetCompanyMoneyUnit(cmpID);
                 if (Request.Params["token"] != null && Request.Params["ResCode"] != null && Request.Params["OrderId"] != null)
                 {
@@ -34,28 +34,28 @@ namespace Solmedex.Controllers
                     purchaseResult.ResCode = Request.Params["ResCode"];
                     purchaseResult.Token = Request.Params["token"];
                     byte[] bytes = Encoding.UTF8.GetBytes(purchaseResult.Token);
-                    long num = long.Parse(purchaseResult.OrderId);
-                    Csh_OnlinePayment orderInfo = Csh_OnlinePayment.Portal_SelectOnlinePayment(num);
-                    List<Csh_OnlinePaymentDtl> paymendtails = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(num);
+                    long OnlinePayment_Ref = long.Parse(purchaseResult.OrderId);
+                    Csh_OnlinePayment OnlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(OnlinePayment_Ref);
+                    List<Csh_OnlinePaymentDtl> OnlinePaymentDtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(OnlinePayment_Ref);
                     string message = "";
-                    string[] array = Payment.GetGatewayProp(orderInfo.OnlinePayment_Gateway_Ref).Split(new char[]
+                    string[] array = Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref).Split(new char[]
                     {
                         '%'
                     });
                     MelliPaymentRequest melliPaymentRequest = new MelliPaymentRequest();
-                    foreach (string text in array)
+                    foreach (string item in array)
                     {
-                        if (text.IndexOf("MerchantID") >= 0)
+                        if (item.IndexOf("MerchantID") >= 0)
                         {
-                            melliPaymentRequest.MerchantId = text.Substring(text.LastIndexOf('=') + 1);
+                            melliPaymentRequest.MerchantId = item.Substring(item.LastIndexOf('=') + 1);
                         }
-                        if (text.IndexOf("TerminalID") >= 0)
+                        if (item.IndexOf("TerminalID") >= 0)
                         {
-                            melliPaymentRequest.TerminalId = text.Substring(text.LastIndexOf('=') + 1);
+                            melliPaymentRequest.TerminalId = item.Substring(item.LastIndexOf('=') + 1);
                         }
-                        if (text.IndexOf("MerchantKey") >= 0)
+                        if (item.IndexOf("MerchantKey") >= 0)
                         {
-                            melliPaymentRequest.MerchantKey = text.Substring(text.IndexOf('=') + 1);
+                            melliPaymentRequest.MerchantKey = item.Substring(item.IndexOf('=') + 1);
                         }
                     }
                     SymmetricAlgorithm algorithm = SymmetricAlgorithm.Create("TripleDes");
@@ -67,13 +67,13 @@ namespace Solmedex.Controllers
                     melliBeforeVerify.Token = purchaseResult.Token;
                     melliBeforeVerify.SignData = signData;
                     string url = string.Format("{0}/api/v0/Advice/Verify", MelliPayment.SadadSite);
-                    string value = Newtonsoft.Json.JsonConvert.SerializeObject(melliBeforeVerify);
+                    string jsonSendData = Newtonsoft.Json.JsonConvert.SerializeObject(melliBeforeVerify);
                     HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
                     httpWebRequest.ContentType = "application/json; charset=utf-8";
                     httpWebRequest.Method = "POST";
                     using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                     {
-                        streamWriter.Write(value);
+                        streamWriter.Write(jsonSendData);
                         streamWriter.Flush();
                     }
                     using (StreamReader streamReader = new StreamReader(((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream()))
@@ -83,24 +83,24 @@ namespace Solmedex.Controllers
                         {
                             if (verifyResultData.ResCode == "0")
                             {
-                                if (Payment.UpdateOnlinePayment(num, true, verifyResultData.RetrivalRefNo))
+                                if (Payment.UpdateOnlinePayment(OnlinePayment_Ref, true, verifyResultData.RetrivalRefNo))
                                 {
-                                    ViewBag.OrderID = num.ToString();
+                                    ViewBag.OrderID = OnlinePayment_Ref.ToString();
                                     ViewBag.ReferenceID = verifyResultData.RetrivalRefNo;
-                                    long fisrtDebtEntryRef = Payment.InsertCachAndCredit(branchCompany_Company_Ref, BranchID, orderInfo.OnlinePayment_Department_Ref, orderInfo.OnlinePayment_Term_Ref, orderInfo.OnlinePayment_Customer_Ref, verifyResultData.RetrivalRefNo, orderInfo.OnlinePayment_Price, orderInfo.OnlinePayment_Gateway_Ref, new long?(num));
+                                    long fisrtDebtEntryRef = Payment.InsertCachAndCredit(BranchCompanyRef, BranchID, OnlinePayment.OnlinePayment_Department_Ref, OnlinePayment.OnlinePayment_Term_Ref, OnlinePayment.OnlinePayment_Customer_Ref, verifyResultData.RetrivalRefNo, OnlinePayment.OnlinePayment_Price, OnlinePayment.OnlinePayment_Gateway_Ref, new long?(OnlinePayment_Ref));
                                     if (fisrtDebtEntryRef > 0L)
                                     {
                                         message = string.Concat(new string[]
                                         {
                                             "پرداخت شما با موفقیت انجام شد و مبلغ ",
-                                            QuameTia.GlobalFunctions.GetStringMoney(orderInfo.OnlinePayment_Price),
+                                            QuameTia.GlobalFunctions.GetStringMoney(OnlinePayment.OnlinePayment_Price),
                                             " ",
                                             MyWebSite.MoneyUnitText,
                                             " به اعتبار شما افزوده شد<br />شماره پیگیری:",
                                             verifyResultData.RetrivalRefNo,
                                             "<br />"
                                         });
-                                        UpdateData(paymendtails, orderInfo.OnlinePayment_Price, ref message, branchCompany_Company_Ref, BranchID, orderInfo.OnlinePayment_Customer_Ref);
+                                        UpdateData(OnlinePaymentDtl, OnlinePayment.OnlinePayment_Price, ref message, BranchCompanyRef, BranchID, OnlinePayment.OnlinePayment_Customer_Ref);
                                         ViewBag.Message = message;
                                         return View("~/Views/HomeBranch/Basket/Callback.cshtml");
                                     }
