@@ -25,8 +25,7 @@ namespace Solmedex.Controllers
             try
             {
                 long BranchCompanyRef = Pub_Branch.SelectPub_Branch(BranchID).Branch_Company_Ref;
-                long cmpID = BranchCompanyRef;
-                MyWebSite.GetCompanyMoneyUnit(cmpID);
+                MyWebSite.GetCompanyMoneyUnit(BranchCompanyRef);
                 if (Request.Params["token"] != null && Request.Params["ResCode"] != null && Request.Params["OrderId"] != null)
                 {
                     PurchaseResult purchaseResult = new PurchaseResult();
@@ -38,12 +37,8 @@ namespace Solmedex.Controllers
                     Csh_OnlinePayment OnlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(OnlinePayment_Ref);
                     List<Csh_OnlinePaymentDtl> OnlinePaymentDtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(OnlinePayment_Ref);
                     string message = "";
-                    string[] array = Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref).Split(new char[]
-                    {
-                        '%'
-                    });
                     MelliPaymentRequest melliPaymentRequest = new MelliPaymentRequest();
-                    foreach (string item in array)
+                    foreach (string item in Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref).Split('%'))
                     {
                         if (item.IndexOf("MerchantID") >= 0)
                         {
@@ -87,8 +82,8 @@ namespace Solmedex.Controllers
                                 {
                                     ViewBag.OrderID = OnlinePayment_Ref.ToString();
                                     ViewBag.ReferenceID = verifyResultData.RetrivalRefNo;
-                                    long fisrtDebtEntryRef = Payment.InsertCachAndCredit(BranchCompanyRef, BranchID, OnlinePayment.OnlinePayment_Department_Ref, OnlinePayment.OnlinePayment_Term_Ref, OnlinePayment.OnlinePayment_Customer_Ref, verifyResultData.RetrivalRefNo, OnlinePayment.OnlinePayment_Price, OnlinePayment.OnlinePayment_Gateway_Ref, new long?(OnlinePayment_Ref));
-                                    if (fisrtDebtEntryRef > 0L)
+                                    long fisrtDebtEntryRef = Payment.InsertCachAndCredit(BranchCompanyRef, BranchID, OnlinePayment.OnlinePayment_Department_Ref, OnlinePayment.OnlinePayment_Term_Ref, OnlinePayment.OnlinePayment_Customer_Ref, verifyResultData.RetrivalRefNo, OnlinePayment.OnlinePayment_Price, OnlinePayment.OnlinePayment_Gateway_Ref, OnlinePayment_Ref);
+                                    if (fisrtDebtEntryRef > 0)
                                     {
                                         message = string.Concat(new string[]
                                         {
