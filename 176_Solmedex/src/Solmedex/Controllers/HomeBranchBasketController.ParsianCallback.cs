@@ -34,14 +34,14 @@ namespace Solmedex.Controllers
                     List<Csh_OnlinePaymentDtl> onlinePaymentDtls
                         = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(long.Parse(orderId));
                     string PinCode = "";
-                    foreach (string current in QuameTia.Payment.GetGatewayProp(onlinePayment.OnlinePayment_Gateway_Ref).Split(new char[]
+                    foreach (string item in QuameTia.Payment.GetGatewayProp(onlinePayment.OnlinePayment_Gateway_Ref).Split(new char[]
                     {
                         '%'
                     }))
                     {
-                        if (current.IndexOf("loginAccount") >= 0)
+                        if (item.IndexOf("loginAccount") >= 0)
                         {
-                            PinCode = current.Substring(current.LastIndexOf('=') + 1);
+                            PinCode = item.Substring(item.LastIndexOf('=') + 1);
                         }
                     }
 

@@ -45,9 +45,9 @@ namespace Solmedex.Controllers
                         List<Csh_OnlinePaymentDtl> FinOnlinePaymentDtl_lst = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(Int64.Parse(CallBack_OnlinePayment_ID));
                         string PayirPgw_Api = ConfigurationManager.AppSettings["PgwPay"];
                         string pgw_api = "";
-                        foreach (string item1 in Payment.GetGatewayProp(FinOnlinePayment_obj.OnlinePayment_Gateway_Ref).Split('%'))
+                        foreach (string item in Payment.GetGatewayProp(FinOnlinePayment_obj.OnlinePayment_Gateway_Ref).Split('%'))
                         {
-                            if (item1.IndexOf("Payir_API") >= 0) { pgw_api = item1.Substring(item1.LastIndexOf('=') + 1); }
+                            if (item.IndexOf("Payir_API") >= 0) { pgw_api = item.Substring(item.LastIndexOf('=') + 1); }
                         }
 
                         Payment_payir pay = new Payment_payir();

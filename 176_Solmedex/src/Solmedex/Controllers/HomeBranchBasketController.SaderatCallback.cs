@@ -37,12 +37,12 @@ namespace Solmedex.Controllers
                         SHA1 = _Param.Substring(_Param.LastIndexOf('=') + 1);
                     }
                 }
-                using (var client1 = new Solmedex.Saderat_Verify.VerifyClient())
+                using (var client = new Solmedex.Saderat_Verify.VerifyClient())
                 {
                     if (!string.IsNullOrEmpty(resultCode) && resultCode == "100")
                     {
                         var verifyResult =
-                            client1.KicccPaymentsVerification(Token, merchantId, referenceId, SHA1);
+                            client.KicccPaymentsVerification(Token, merchantId, referenceId, SHA1);
                         if (verifyResult > 0)
                         {
                             if (Payment.UpdateOnlinePayment(Convert.ToInt64(InvoiceNumber), true, referenceId))

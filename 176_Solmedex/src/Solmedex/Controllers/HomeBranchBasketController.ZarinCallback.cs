@@ -50,12 +50,12 @@ namespace Solmedex.Controllers
                     // Gateway settings are '%'-separated items. The text after the last '=' of the
                     // item containing "MerchantID" becomes the merchant ID. If several items
                     // match, the last one wins.
-                    foreach (var TempItem in QuameTia.Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref).Split('%'))
+                    foreach (var item in QuameTia.Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref).Split('%'))
                     {
-                        var tempMerchantIndex = TempItem.IndexOf("MerchantID");
+                        var tempMerchantIndex = item.IndexOf("MerchantID");
                         if (tempMerchantIndex >= 0)
                         {
-                            MerchantID = TempItem.Substring(TempItem.LastIndexOf('=') + 1);
+                            MerchantID = item.Substring(item.LastIndexOf('=') + 1);
                         }
                     }
 
