@@ -25,12 +25,12 @@ namespace Solmedex.Controllers
                 MyWebSite.GetCompanyMoneyUnit(CompanyID);
 
                 String TraceNumber = Request.Params["tracenumber"];
-                String RefNum = Request.Params["invoiceid"];
-                String ResNum = Request.Params["respcode"];
+                String InvoiceID = Request.Params["invoiceid"];
+                String RespCode = Request.Params["respcode"];
                 String digitalReceipt = Request.Params["digitalreceipt"];
 
-                Csh_OnlinePayment onl = Csh_OnlinePayment.Portal_SelectOnlinePayment(long.Parse(RefNum));
-                List<Csh_OnlinePaymentDtl> Dtls = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(long.Parse(RefNum));
+                Csh_OnlinePayment onl = Csh_OnlinePayment.Portal_SelectOnlinePayment(long.Parse(InvoiceID));
+                List<Csh_OnlinePaymentDtl> Dtls = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(long.Parse(InvoiceID));
 
                 String Summary = "";
 
@@ -47,7 +47,7 @@ namespace Solmedex.Controllers
 
                 bool Err = true;
                 string Message = string.Empty;
-                switch (ResNum)
+                switch (RespCode)
                 {
                     case "0":
                         SepehrIPG.FunctionRequest request = new SepehrIPG.FunctionRequest();
@@ -85,16 +85,16 @@ namespace Solmedex.Controllers
 
                 if (!Err)
                 {
-                    if (Payment.UpdateOnlinePayment(Convert.ToInt64(RefNum), true, TraceNumber) == true)
+                    if (Payment.UpdateOnlinePayment(Convert.ToInt64(InvoiceID), true, TraceNumber) == true)
                     {
-                        ViewBag.OrderID = RefNum;
+                        ViewBag.OrderID = InvoiceID;
                         ViewBag.ReferenceID = TraceNumber;
 
 
                         if (Payment.InsertCachAndCredit(CompanyID, BranchID, onl.OnlinePayment_Department_Ref,
                             onl.OnlinePayment_Term_Ref,
                             onl.OnlinePayment_Customer_Ref, TraceNumber,
-                            onl.OnlinePayment_Price, onl.OnlinePayment_Gateway_Ref, Convert.ToInt64(RefNum)) > 0)
+                            onl.OnlinePayment_Price, onl.OnlinePayment_Gateway_Ref, Convert.ToInt64(InvoiceID)) > 0)
                         {
                             Summary = "پرداخت شما با موفقیت انجام شد و مبلغ " + GlobalFunctions.GetStringMoney(onl.OnlinePayment_Price) + " " + MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد<br />شماره پیگیری:" + TraceNumber + "<br />";
                             UpdateData(Dtls, onl.OnlinePayment_Price, ref Summary, CompanyID, BranchID, onl.OnlinePayment_Customer_Ref);
