@@ -32,7 +32,7 @@ namespace Solmedex.Controllers
                     purchaseResult.OrderId = Request.Params["OrderId"];
                     purchaseResult.ResCode = Request.Params["ResCode"];
                     purchaseResult.Token = Request.Params["token"];
-                    byte[] bytes = Encoding.UTF8.GetBytes(purchaseResult.Token);
+                    byte[] plainData = Encoding.UTF8.GetBytes(purchaseResult.Token);
                     long OnlinePayment_Ref = long.Parse(purchaseResult.OrderId);
                     Csh_OnlinePayment OnlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(OnlinePayment_Ref);
                     List<Csh_OnlinePaymentDtl> OnlinePaymentDtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(OnlinePayment_Ref);
@@ -56,7 +56,7 @@ namespace Solmedex.Controllers
                     SymmetricAlgorithm algorithm = SymmetricAlgorithm.Create("TripleDes");
                     algorithm.Mode = CipherMode.ECB;
                     algorithm.Padding = PaddingMode.PKCS7;
-                    string signData = Convert.ToBase64String(algorithm.CreateEncryptor(Convert.FromBase64String(melliPaymentRequest.MerchantKey), new byte[8]).TransformFinalBlock(bytes, 0, bytes.Length));
+                    string signData = Convert.ToBase64String(algorithm.CreateEncryptor(Convert.FromBase64String(melliPaymentRequest.MerchantKey), new byte[8]).TransformFinalBlock(plainData, 0, plainData.Length));
                     MelliBeforeVerify melliBeforeVerify = new MelliBeforeVerify();
 
                     melliBeforeVerify.Token = purchaseResult.Token;

@@ -36,20 +36,20 @@ if(Request.Params["token"]==null || Request.Params["ResCode"]==null || Request.P
   ViewBag.Icon = "fa-close";   
   return View("~/Views/HomeBranch/Basket/Callback.cshtml");
   }
-PurchaseResult Data = new PurchaseResult(); 
-Data.OrderId = Request.Params["OrderId"];
-Data.ResCode = Request.Params["ResCode"];
-Data.Token = Request.Params["token"];
-byte[] TDSToByte = Encoding.UTF8.GetBytes(Data.Token);
+PurchaseResult purchaseResult = new PurchaseResult(); 
+purchaseResult.OrderId = Request.Params["OrderId"];
+purchaseResult.ResCode = Request.Params["ResCode"];
+purchaseResult.Token = Request.Params["token"];
+byte[] plainData = Encoding.UTF8.GetBytes(purchaseResult.Token);
 
 
 // OrderId carries the online payment id. A non-numeric value makes long.Parse throw, and the
 // general catch below handles it.
-long OnlinePayment_Ref = long.Parse(Data.OrderId);
+long OnlinePayment_Ref = long.Parse(purchaseResult.OrderId);
 Csh_OnlinePayment OnlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(OnlinePayment_Ref);
 List<Csh_OnlinePaymentDtl> OnlinePaymentDtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(OnlinePayment_Ref);
 string output = "";
-MelliPaymentRequest Data2 = new MelliPaymentRequest();
+MelliPaymentRequest melliPaymentRequest = new MelliPaymentRequest();
 string GatewayProp = Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref);
 // Gateway properties arrive as one string of name=value pairs separated by '%'. A name is matched
 // by substring, so the first match is not the only one taken: a later item containing the same
@@ -57,13 +57,13 @@ string GatewayProp = Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_
 foreach (var item in GatewayProp.Split('%'))
 {
  if(item.IndexOf("MerchantID") >=0)
- Data2.MerchantId = item.Substring(item.LastIndexOf('=') + 1);
+ melliPaymentRequest.MerchantId = item.Substring(item.LastIndexOf('=') + 1);
  if(item.IndexOf("TerminalID") >=0)
-  Data2.TerminalId = item.Substring(item.LastIndexOf('=') + 1);
+  melliPaymentRequest.TerminalId = item.Substring(item.LastIndexOf('=') + 1);
  // MerchantKey is cut at the first '=' because a Base64 value can end in '=' padding. MerchantID
  // and TerminalID use the last '='.
  if(item.IndexOf("MerchantKey") >=0)
-  Data2.MerchantKey = item.Substring(item.IndexOf('=') + 1);
+  melliPaymentRequest.MerchantKey = item.Substring(item.IndexOf('=') + 1);
 }
 System.Security.Cryptography.SymmetricAlgorithm authSymm;
 authSymm = System.Security.Cryptography.SymmetricAlgorithm.Create("TripleDes");
@@ -72,11 +72,11 @@ authSymm.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
 
 // The merchant key is Base64 and decodes to the Triple DES key. ECB mode does not use the IV, so
 // the 8-byte array only fills the parameter. The signature is the token encrypted with that key.
-System.Security.Cryptography.ICryptoTransform encryptorAuth = authSymm.CreateEncryptor(System.Convert.FromBase64String(Data2.MerchantKey), new byte[8]);
+System.Security.Cryptography.ICryptoTransform encryptorAuth = authSymm.CreateEncryptor(System.Convert.FromBase64String(melliPaymentRequest.MerchantKey), new byte[8]);
 
-string SignData = System.Convert.ToBase64String(encryptorAuth.TransformFinalBlock(TDSToByte, 0, TDSToByte.Length));
+string SignData = System.Convert.ToBase64String(encryptorAuth.TransformFinalBlock(plainData, 0, plainData.Length));
 MelliBeforeVerify BeforeVerify = new MelliBeforeVerify();
-BeforeVerify.Token = Data.Token;
+BeforeVerify.Token = purchaseResult.Token;
 BeforeVerify.SignData = SignData;
 string url = string.Format(@"{0}/api/v0/Advice/Verify", MelliPayment.SadadSite);
 string jsonSendData = JsonConvert.SerializeObject(BeforeVerify);
