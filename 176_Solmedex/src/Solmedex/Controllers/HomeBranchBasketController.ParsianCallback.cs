@@ -34,10 +34,7 @@ namespace Solmedex.Controllers
                     List<Csh_OnlinePaymentDtl> onlinePaymentDtls
                         = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(long.Parse(orderId));
                     string PinCode = "";
-                    foreach (string item in QuameTia.Payment.GetGatewayProp(onlinePayment.OnlinePayment_Gateway_Ref).Split(new char[]
-                    {
-                        '%'
-                    }))
+                    foreach (string item in QuameTia.Payment.GetGatewayProp(onlinePayment.OnlinePayment_Gateway_Ref).Split('%'))
                     {
                         if (item.IndexOf("loginAccount") >= 0)
                         {

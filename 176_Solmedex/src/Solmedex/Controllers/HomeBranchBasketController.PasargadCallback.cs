@@ -24,17 +24,16 @@ namespace Solmedex.Controllers
             {
                 long CompanyID = Pub_Branch.SelectPub_Branch(BranchID).Branch_Company_Ref;
                 MyWebSite.GetCompanyMoneyUnit(CompanyID);
-                string mShFactorNumber = Request.QueryString["iN"];
+                string InvoiceNumber = Request.QueryString["iN"];
                 string invoice_date = Request.QueryString["iD"];
                 string tref = Request.QueryString["tref"];
-                string InvoiceNumber = mShFactorNumber;
                 Csh_OnlinePayment sCsh_OnlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(long.Parse(InvoiceNumber));
                 List<Csh_OnlinePaymentDtl> lstCsh_OnlinePaymentDtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(long.Parse(InvoiceNumber));
                 string terminalId = "";
                 string merchantId = "";
                 string privateKey = "";
 
-                string[] gatewayPropArray = Payment.GetGatewayProp(sCsh_OnlinePayment.OnlinePayment_Gateway_Ref).Split(Convert.ToChar("%"));
+                string[] gatewayPropArray = Payment.GetGatewayProp(sCsh_OnlinePayment.OnlinePayment_Gateway_Ref).Split('%');
                 for (int j = 0; j <= gatewayPropArray.Length - 1; j++)
                 {
                     if (gatewayPropArray[j].IndexOf("TerminalCode") >= 0)

@@ -52,10 +52,10 @@ namespace Solmedex.Controllers
 
                         Payment_payir pay = new Payment_payir();
                         Payir_Parameters result;
-                        result = Newtonsoft.Json.JsonConvert.DeserializeObject<Payir_Parameters>(pay.verify(pgw_api, Request.Form["transId"].ToString()));
+                        result = Newtonsoft.Json.JsonConvert.DeserializeObject<Payir_Parameters>(pay.verify(pgw_api, Request.Form["transId"]));
                         if (result.status == 1)
                         {
-                            string RefID = Request.Form["transId"].ToString();
+                            string RefID = Request.Form["transId"];
                             if (Payment.UpdateOnlinePayment(Convert.ToInt64(CallBack_OnlinePayment_ID), true, RefID))
                             {
                                 ViewBag.OrderID = CallBack_OnlinePayment_ID;

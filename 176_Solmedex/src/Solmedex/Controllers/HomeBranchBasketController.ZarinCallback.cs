@@ -52,8 +52,7 @@ namespace Solmedex.Controllers
                     // match, the last one wins.
                     foreach (var item in QuameTia.Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref).Split('%'))
                     {
-                        var tempMerchantIndex = item.IndexOf("MerchantID");
-                        if (tempMerchantIndex >= 0)
+                        if (item.IndexOf("MerchantID") >= 0)
                         {
                             MerchantID = item.Substring(item.LastIndexOf('=') + 1);
                         }
