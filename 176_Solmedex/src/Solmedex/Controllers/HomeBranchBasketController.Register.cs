@@ -701,7 +701,7 @@ namespace Solmedex.Controllers
                     string UserName = "";
                     string UserPassword = "";
 
-                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split(Convert.ToChar("%"));
+                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split('%');
                     foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("TerminalID") >= 0)
@@ -731,7 +731,7 @@ namespace Solmedex.Controllers
 
                         string msgOUTPUT = objBpPayRequest.bpPayRequest(Convert.ToInt64(TerminalId), UserName, UserPassword, _OrderID, Convert.ToInt64(UsePrice), CurrentDate, CurrentTime, "", CallBackUrl + "/Home/Branch/" + BranchID + "/Basket/Mellat?OrderID=" + _OrderID.ToString(), 0);
 
-                        string[] ValOfMsg = msgOUTPUT.Split(Convert.ToChar(","));
+                        string[] ValOfMsg = msgOUTPUT.Split(',');
                         if (ValOfMsg[0] == "0")
                         {
                             DataPost data = new DataPost
@@ -766,7 +766,7 @@ namespace Solmedex.Controllers
 
                     string MerchantID = "";
 
-                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split(Convert.ToChar("%"));
+                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split('%');
                     foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("MerchantID") >= 0)
@@ -808,7 +808,7 @@ namespace Solmedex.Controllers
 
                     string _UserName = "";
 
-                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split(Convert.ToChar("%"));
+                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split('%');
                     foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("loginAccount") >= 0)
@@ -875,7 +875,7 @@ namespace Solmedex.Controllers
 
                     string UserName = "";
                     string CallBackUrl1 = CallBackUrl + "/Home/Branch/" + BranchID + "/Basket/Saderat";
-                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split(Convert.ToChar("%"));
+                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split('%');
                     foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("MerchantID") >= 0)
@@ -911,7 +911,7 @@ namespace Solmedex.Controllers
                 {
                     string MerchantID = "";
 
-                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split(Convert.ToChar("%"));
+                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split('%');
                     foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("MerchantID") >= 0)
@@ -957,7 +957,7 @@ namespace Solmedex.Controllers
                     string PrivateKey = "";
                     string RedirectAddress = CallBackUrl + "/Home/Branch/" + BranchID + "/Basket/Pasargad";
 
-                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split(Convert.ToChar("%"));
+                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split('%');
                     foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("TerminalCode") >= 0)
@@ -1016,7 +1016,7 @@ namespace Solmedex.Controllers
 
                     string UserName = "";
                     string CallBackUrl1 = CallBackUrl + "/Home/Branch/" + BranchID + "/Basket/Tejarat";
-                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split(Convert.ToChar("%"));
+                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split('%');
                     foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("MerchantID") >= 0)
@@ -1059,7 +1059,7 @@ namespace Solmedex.Controllers
                         myData.ReturnUrl = String.Format("{0}://{1}/{2}/{3}/{4}/{5}/Melli", Request.Url.Scheme, Request.Url.Authority, "Home", "Branch", BranchID, "Basket");
                     }
 
-                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split(Convert.ToChar("%"));
+                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split('%');
                     foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("MerchantID") >= 0)
@@ -1140,7 +1140,7 @@ namespace Solmedex.Controllers
                         myData.ReturnUrl = String.Format("{0}://{1}/{2}/{3}/{4}/{5}/MelliIdentity", Request.Url.Scheme, Request.Url.Authority, "Home", "Branch", BranchID, "Basket");
                     }
 
-                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split(Convert.ToChar("%"));
+                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split('%');
                     foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("MerchantID") >= 0)
@@ -1216,7 +1216,7 @@ namespace Solmedex.Controllers
                     string APIkey = "";
                     string PaymentPay = System.Configuration.ConfigurationManager.AppSettings["PgwPay"];
 
-                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split(Convert.ToChar("%"));
+                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split('%');
                     foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("Payir_API") >= 0)
@@ -1257,7 +1257,7 @@ namespace Solmedex.Controllers
                     string UnitCode = "";
                     string CalculateBoxCode = "";
 
-                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split(Convert.ToChar("%"));
+                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split('%');
                     foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("Username") >= 0)
@@ -1314,7 +1314,7 @@ namespace Solmedex.Controllers
                     string UserName = "";
                     string TerminalId = "";
 
-                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split(Convert.ToChar("%"));
+                    string[] GatewayProps = Payment.GetGatewayProp(Int64.Parse(GatewayID)).Split('%');
                     foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("MerchantID") >= 0)
