@@ -354,17 +354,17 @@ namespace Solmedex.Controllers
                         #region Class Discounts
                         var classDiscounts = ClassDiscount.SelectAllClassDiscount(cls.Class_ID, null, true);
 
-                        foreach (ClassDiscount item2 in classDiscounts)
+                        foreach (ClassDiscount classDiscount in classDiscounts)
                         {
-                            decimal _Value = Convert.ToDecimal(item2.ClassDiscountRel_Amount);
-                            if (item2.DiscountType_Type == 0)
+                            decimal _Value = Convert.ToDecimal(classDiscount.ClassDiscountRel_Amount);
+                            if (classDiscount.DiscountType_Type == 0)
                             {
-                                _Value = (reg.Registration_Salary * Convert.ToDecimal(item2.ClassDiscountRel_Amount) / 100);
+                                _Value = (reg.Registration_Salary * Convert.ToDecimal(classDiscount.ClassDiscountRel_Amount) / 100);
                             }
 
                             Edu_RegistrationDiscount _regDis = new Edu_RegistrationDiscount();
                             _regDis.RegistrationDiscount_Registration_Ref = reg.Registration_ID;
-                            _regDis.RegistrationDiscount_DiscountType_Ref = item2.ClassDiscountRel_DiscountType_Ref;
+                            _regDis.RegistrationDiscount_DiscountType_Ref = classDiscount.ClassDiscountRel_DiscountType_Ref;
                             _regDis.RegistrationDiscount_Value = _Value;
                             _regDis.RegistrationDiscount_Desc = "";
                             Edu_RegistrationDiscount.InsertEdu_RegistrationDiscount(ref _regDis);
