@@ -134,13 +134,13 @@ namespace Solmedex.Controllers
                         // A due with no registration falls back to id 0. Its department, term and
                         // course name then come from whatever that lookup returns.
                         long regRef = due.PaymentDue_Registration_Ref==null?0:due.PaymentDue_Registration_Ref.Value;
-                        QuameTia.Registration seR = QuameTia.Registration.SelectRegistration(regRef);
+                        QuameTia.Registration ocReg = QuameTia.Registration.SelectRegistration(regRef);
                         if (onlinePaymentPrice >= regPrice && regPrice > 0)
                         {
                             // The final true tells this call the entry is for an instalment, not
                             // the class fee itself.
-                            reg_id = QuameTia.Payment.InsertCreditPaymentRegistration(companyId, branchId, seR.Class_Department_Ref
-                                , seR.Class_Term_Ref
+                            reg_id = QuameTia.Payment.InsertCreditPaymentRegistration(companyId, branchId, ocReg.Class_Department_Ref
+                                , ocReg.Class_Term_Ref
                                 , customerId
                                 , decimal.MinusOne * regPrice
                                 , null
@@ -149,18 +149,18 @@ namespace Solmedex.Controllers
                             {
                                 onlinePaymentPrice -= regPrice;
                                 long credit_number = QuameTia.Csh_Credit.SelectCsh_Credit(reg_id).Credit_Number;
-                                sms_ok += "پرداخت مبلغ " + regPrice.ToString("N0") + "برای قسط: " + seR.Course_Name + " شماره:" + credit_number + "<br />";
+                                sms_ok += "پرداخت مبلغ " + regPrice.ToString("N0") + "برای قسط: " + ocReg.Course_Name + " شماره:" + credit_number + "<br />";
                                 sucessPay += regPrice;
                                 QuameTia.Csh_OnlinePaymentDtl.UpdateCsh_OnlinePaymentDtl(item.OnlinePaymentDtl_ID, true);
                             }
                             else
                             {
-                                sms_fail += "عدم پرداخت قسط: " + seR.Course_Name + " - خطا در ثبت پرداخت" + "<br />";
+                                sms_fail += "عدم پرداخت قسط: " + ocReg.Course_Name + " - خطا در ثبت پرداخت" + "<br />";
                             }
                         }
                         else
                         {
-                            sms_fail += "عدم پرداخت قسط: " + seR.Course_Name + "<br />";
+                            sms_fail += "عدم پرداخت قسط: " + ocReg.Course_Name + "<br />";
                         }
                         break;
                     case "Edu_FreeExamDtl":

@@ -209,15 +209,15 @@ namespace Solmedex.Controllers
                    amount= ocPayment.PaymentDue_Amount;
                     // A due with no registration reference falls back to ID zero. The registration
                     // looked up with that ID is still used for the insert.
-                    Int64 idStudent = ocPayment.PaymentDue_Registration_Ref.HasValue
+                    Int64 regRef = ocPayment.PaymentDue_Registration_Ref.HasValue
                         ? ocPayment.PaymentDue_Registration_Ref.Value
                         : 0;
-                    Registration ocReg = Registration.SelectRegistration(idStudent);
+                    Registration ocReg = Registration.SelectRegistration(regRef);
                     // If the price is too small for an instalment, the item is reported as failed,
                     // which is unlike the exam and certificate cases.
                     if (price >= amount && amount > 0)
                     {
-                        InsertCreditID = Payment.InsertCreditPaymentRegistration(companyId, branchId, ocReg.Class_Department_Ref, ocReg.Class_Term_Ref, ocReg.Registration_Student_Ref, amount * -1, null, idStudent,true);
+                        InsertCreditID = Payment.InsertCreditPaymentRegistration(companyId, branchId, ocReg.Class_Department_Ref, ocReg.Class_Term_Ref, ocReg.Registration_Student_Ref, amount * -1, null, regRef,true);
                         if (InsertCreditID > 0)
                         {
                             price = price - amount;
