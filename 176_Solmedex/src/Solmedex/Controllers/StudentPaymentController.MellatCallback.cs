@@ -70,11 +70,11 @@ namespace Solmedex.Controllers
                 string terminalID = "";
                 string username = "";
                 string password = "";
-                foreach (string obj in arrProp)
+                foreach (string item in arrProp)
                 {
-                    if (obj.IndexOf("TerminalID") >= 0) terminalID = obj.Substring(obj.LastIndexOf('=') + 1);
-                    if (obj.IndexOf("Username") >= 0) username = obj.Substring(obj.LastIndexOf('=') + 1);
-                    if (obj.IndexOf("Password") >= 0) password = obj.Substring(obj.LastIndexOf('=') + 1);
+                    if (item.IndexOf("TerminalID") >= 0) terminalID = item.Substring(item.LastIndexOf('=') + 1);
+                    if (item.IndexOf("Username") >= 0) username = item.Substring(item.LastIndexOf('=') + 1);
+                    if (item.IndexOf("Password") >= 0) password = item.Substring(item.LastIndexOf('=') + 1);
                 }
                 #endregion استخراج اطلاعات بانک
 

@@ -55,11 +55,11 @@ namespace Solmedex.Controllers
                     List<Csh_OnlinePaymentDtl> _PaymentDtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(Int64.Parse(InvoiceNumber));
                     string _GetwayPassWord = "";
                     //معلوم کردن رمز
-                    foreach (string str in (Payment.GetGatewayProp(_Payment.OnlinePayment_Gateway_Ref)).Split('%'))
+                    foreach (string item in (Payment.GetGatewayProp(_Payment.OnlinePayment_Gateway_Ref)).Split('%'))
                     {
-                        if (str.IndexOf("SHA1") >= 0)
+                        if (item.IndexOf("SHA1") >= 0)
                         {
-                            _GetwayPassWord = str.Substring(str.LastIndexOf('=') + 1);
+                            _GetwayPassWord = item.Substring(item.LastIndexOf('=') + 1);
                         }
                     }
 

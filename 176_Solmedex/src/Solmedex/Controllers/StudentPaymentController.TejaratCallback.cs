@@ -25,18 +25,18 @@ namespace Solmedex.Controllers
                 ///کاربر
                 if (Request.Cookies["SolmedexPortal"] != null)
                 {
-                    HttpCookie cookie1 = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
-                    if (!string.IsNullOrEmpty(cookie1["Customer_ID"]))
+                    HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    if (!string.IsNullOrEmpty(cookie["Customer_ID"]))
                     {
-                        customerID = Int64.Parse(cookie1["Customer_ID"]);
+                        customerID = Int64.Parse(cookie["Customer_ID"]);
                     }
-                    if (!string.IsNullOrEmpty(cookie1["Branch_ID"]))
+                    if (!string.IsNullOrEmpty(cookie["Branch_ID"]))
                     {
-                        branchID = Int64.Parse(cookie1["Branch_ID"]);
+                        branchID = Int64.Parse(cookie["Branch_ID"]);
                     }
-                    if (!string.IsNullOrEmpty(cookie1["Company_ID"]))
+                    if (!string.IsNullOrEmpty(cookie["Company_ID"]))
                     {
-                        companyID = Int64.Parse(cookie1["Company_ID"]);
+                        companyID = Int64.Parse(cookie["Company_ID"]);
                     }
 
 
