@@ -22,7 +22,7 @@ namespace Solmedex.Controllers
                 string _Message = "";
                 try
                 {
-                    long _MyID = 0;
+                    long _Customer_ID = 0;
                     long _Branch_ID = 0;
                     long _Company_ID = 0;
                     //خوانده در کوکی
@@ -31,7 +31,7 @@ namespace Solmedex.Controllers
                         HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
                         if (!string.IsNullOrEmpty(myCookie["Customer_ID"]))
                         {
-                            _MyID = long.Parse(myCookie["Customer_ID"]);
+                            _Customer_ID = long.Parse(myCookie["Customer_ID"]);
                         }
                         if (!string.IsNullOrEmpty(myCookie["Branch_ID"]))
                         {
@@ -77,7 +77,7 @@ namespace Solmedex.Controllers
                                 {
                                     ViewBag.OrderID = InvoiceNumber;
                                     ViewBag.ReferenceID = RefID;
-                                    if (Payment.InsertCachAndCredit(_Company_ID, _Branch_ID, _Payment.OnlinePayment_Department_Ref, _Payment.OnlinePayment_Term_Ref, _MyID, RefID, _Payment.OnlinePayment_Price, _Payment.OnlinePayment_Gateway_Ref, Convert.ToInt64(InvoiceNumber)) > 0)
+                                    if (Payment.InsertCachAndCredit(_Company_ID, _Branch_ID, _Payment.OnlinePayment_Department_Ref, _Payment.OnlinePayment_Term_Ref, _Customer_ID, RefID, _Payment.OnlinePayment_Price, _Payment.OnlinePayment_Gateway_Ref, Convert.ToInt64(InvoiceNumber)) > 0)
                                     {
 
                                         _Message = "پرداخت شما با موفقیت انجام شد و مبلغ " + GlobalFunctions.GetStringMoney(_Payment.OnlinePayment_Price) + " " + MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد" + "<br />" + "شماره پیگیری:" + RefID + "<br />";
