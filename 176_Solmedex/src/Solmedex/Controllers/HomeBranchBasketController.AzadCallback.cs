@@ -54,8 +54,8 @@ namespace Solmedex.Controllers
                             result = streamReader.ReadToEnd();
                         }
                         httpResponse.Close();
-                        var deserializedUser = JsonConvert.DeserializeObject<AzadConfirmData>(result);
-                        if (deserializedUser.isPayed == true)
+                        var confirmData = JsonConvert.DeserializeObject<AzadConfirmData>(result);
+                        if (confirmData.isPayed == true)
                         {
                             if (Payment.UpdateOnlinePayment(System.Convert.ToInt64(querystring), true, Request.Params["Refcode"]) == true)
                             {

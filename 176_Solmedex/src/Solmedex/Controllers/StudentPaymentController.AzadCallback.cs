@@ -50,11 +50,11 @@ namespace Solmedex.Controllers
                     List<Csh_OnlinePaymentDtl> OnlinePayment_Dtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(long.Parse(PaymentID));
                     string MyUserName = "";
                     string MyPassword = "";
-                    string[] Result = Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref).Split(new string[] { "%" }, StringSplitOptions.None);
-                    foreach (var CC in Result)
+                    string[] GatewayProps = Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref).Split(new string[] { "%" }, StringSplitOptions.None);
+                    foreach (var item in GatewayProps)
                     {
-                        if (CC.IndexOf("Username") >= 0) MyUserName = CC.Substring(CC.LastIndexOf('=') + 1);
-                        if (CC.IndexOf("Password") >= 0) MyPassword = CC.Substring(CC.LastIndexOf('=') + 1);
+                        if (item.IndexOf("Username") >= 0) MyUserName = item.Substring(item.LastIndexOf('=') + 1);
+                        if (item.IndexOf("Password") >= 0) MyPassword = item.Substring(item.LastIndexOf('=') + 1);
                     }
 
                     string genCode = Request.Params["genCode"];
@@ -64,9 +64,9 @@ namespace Solmedex.Controllers
                     {
                         string strResult = new StreamReader(webresponse.GetResponseStream(), Encoding.GetEncoding("utf-8")).ReadToEnd(); webresponse.Close();
 
-                        AzadConfirmData x = JsonConvert.DeserializeObject<AzadConfirmData>(strResult);
+                        AzadConfirmData confirmData = JsonConvert.DeserializeObject<AzadConfirmData>(strResult);
 
-                        if (x.isPayed)
+                        if (confirmData.isPayed)
                         {
                             if (Payment.UpdateOnlinePayment(System.Convert.ToInt64(PaymentID), true, Request.Params["Refcode"]))
                             {
