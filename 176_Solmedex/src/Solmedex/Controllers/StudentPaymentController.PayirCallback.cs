@@ -53,18 +53,18 @@ namespace Solmedex.Controllers
                             }
                         }
 
-                        string transID = Request.Form["transId"].ToString();
+                        string transID = Request.Form["transId"];
 
                         var payment = new Payment_payir();
                         var result = Newtonsoft.Json.JsonConvert.DeserializeObject<Payir_Parameters>(payment.verify(token, transID));
 
                         if (result.status == 1)
                         {
-                            string referenceID = Request.Form["transId"].ToString();
+                            string referenceID = Request.Form["transId"];
                             if (QuameTia.Payment.UpdateOnlinePayment(System.Convert.ToInt64(qsOrderID), true, referenceID))
                             {
                                 ViewBag.OrderID = qsOrderID;
-                                ViewBag.ReferenceID = referenceID.ToString();
+                                ViewBag.ReferenceID = referenceID;
 
 
                                 long creditID = QuameTia.Payment.InsertCachAndCredit(companyID, branchID, onlinepayment.OnlinePayment_Department_Ref, onlinepayment.OnlinePayment_Term_Ref, customerID, referenceID, onlinepayment.OnlinePayment_Price, onlinepayment.OnlinePayment_Gateway_Ref, System.Convert.ToInt64(qsOrderID));
