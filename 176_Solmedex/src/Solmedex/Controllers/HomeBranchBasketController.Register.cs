@@ -243,7 +243,7 @@ namespace Solmedex.Controllers
                     customer.Customer_RegDate = DateTime.Now;
                     customer.Customer_IsCompany = false;
                     customer.Customer_Active = true;
-                    customer.Customer_CompanyType = 0;
+                    customer.Customer_CompanyType = (byte)CompanyType.Noe_1;
                     customer.Customer_RFID = "";
                     customer.Customer_Barcode = "";
                     customer.Customer_Picture = "";
@@ -357,7 +357,7 @@ namespace Solmedex.Controllers
                         foreach (ClassDiscount classDiscount in classDiscounts)
                         {
                             decimal _Value = Convert.ToDecimal(classDiscount.ClassDiscountRel_Amount);
-                            if (classDiscount.DiscountType_Type == 0)
+                            if (classDiscount.DiscountType_Type == (int)Structures.DiscountType.Percent)
                             {
                                 _Value = (reg.Registration_Salary * Convert.ToDecimal(classDiscount.ClassDiscountRel_Amount) / 100);
                             }
@@ -386,7 +386,7 @@ namespace Solmedex.Controllers
                             _Document.Document_Department_Ref = cls.Class_Department_Ref;
                             _Document.Document_Term_Ref = cls.Class_Term_Ref;
                             _Document.Document_Archive = true;
-                            _Document.Document_DocumentKind_Ref = 27;//فروش
+                            _Document.Document_DocumentKind_Ref = (long)DocumentKind.Sale;//فروش
                             _Document.Document_Cancel = false;
                             _Document.Document_Date = DateTime.Now;
                             _Document.Document_Description = "";
@@ -394,12 +394,12 @@ namespace Solmedex.Controllers
                             _Document.Document_Fare = 0;
                             _Document.Document_Prepayment = 0;
                             _Document.Document_PercDiscount = 0;
-                            _Document.Document_ReceiveType = 0;
-                            _Document.Document_ReceiveStatus = 0;
+                            _Document.Document_ReceiveType = (byte)Structures.ReceiveType.DirectAccount;
+                            _Document.Document_ReceiveStatus = (byte)Structures.ReceiveStatus.NoReceive;
                             _Document.Document_TrackingCode = "";
                             _Document.Document_Ok = RegSetting.RegSetting_GuestOK;
                             _Document.Document_FromWeb = true;
-                            _Document.Document_Number = Str_Document.SelectStr_DocumentMaxNumber(MyYear, 27, BranchID, null) + 1;
+                            _Document.Document_Number = Str_Document.SelectStr_DocumentMaxNumber(MyYear, (long)DocumentKind.Sale, BranchID, null) + 1;
                             Str_Document.InsertStr_Document(ref _Document);
                             #endregion
 
@@ -407,7 +407,7 @@ namespace Solmedex.Controllers
                             foreach (Edu_ClassStuffRel classStuff in myClassStuffRels)
                             {
                                 int _Count = 1;
-                                if (classStuff.ClassStuffRel_Type == 1)
+                                if (classStuff.ClassStuffRel_Type == (byte)Structures.ClassStuffRelType.Session)
                                 {
                                     _Count = reg.Registration_SessionCount;
                                 }
@@ -506,7 +506,7 @@ namespace Solmedex.Controllers
                             _Document.Document_Storage_Ref = Storage.Storage_ID;
                             _Document.Document_WaitingList_Ref = wait.WaitingList_ID;
                             _Document.Document_Archive = true;
-                            _Document.Document_DocumentKind_Ref = 27;//فروش
+                            _Document.Document_DocumentKind_Ref = (long)DocumentKind.Sale;//فروش
                             _Document.Document_Cancel = false;
                             _Document.Document_Date = DateTime.Now;
                             _Document.Document_Description = "";
@@ -514,12 +514,12 @@ namespace Solmedex.Controllers
                             _Document.Document_Fare = 0;
                             _Document.Document_Prepayment = 0;
                             _Document.Document_PercDiscount = 0;
-                            _Document.Document_ReceiveType = 0;
-                            _Document.Document_ReceiveStatus = 0;
+                            _Document.Document_ReceiveType = (byte)Structures.ReceiveType.DirectAccount;
+                            _Document.Document_ReceiveStatus = (byte)Structures.ReceiveStatus.NoReceive;
                             _Document.Document_TrackingCode = "";
                             _Document.Document_Ok = WaitSetting.WaitSetting_GuestOK;
                             _Document.Document_FromWeb = true;
-                            _Document.Document_Number = Str_Document.SelectStr_DocumentMaxNumber(MyYear, 27, BranchID, null) + 1;
+                            _Document.Document_Number = Str_Document.SelectStr_DocumentMaxNumber(MyYear, (long)DocumentKind.Sale, BranchID, null) + 1;
                             Str_Document.InsertStr_Document(ref _Document);
                             #endregion
 
@@ -922,7 +922,7 @@ namespace Solmedex.Controllers
                     try
                     {
                         int _Amount = Convert.ToInt32(UsePrice);
-                        if (MyWebSite.MoneyUnit == 0)
+                        if (MyWebSite.MoneyUnit == (int)MoneyUnitTypes.Riyal)
                             _Amount = _Amount / 10;
 
                         ZarinPal.ZarinPal zarinpal = ZarinPal.ZarinPal.Get();

@@ -67,7 +67,7 @@ namespace Solmedex.Controllers
                     zrp.DisableSandboxMode();
                     // With MoneyUnit 0, the stored price is divided by 10 before verification; for
                     // example, 500000 becomes 50000. Integer division drops any remainder.
-                    if (MyWebSite.MoneyUnit == 0)
+                    if (MyWebSite.MoneyUnit == (int)MoneyUnitTypes.Riyal)
                         Amount = Amount / 10;
                     ZarinPal.PaymentVerification pv = new ZarinPal.PaymentVerification(MerchantID, Amount, QS_Authority);
                     ZarinPal.VerificationResponse vResponse = zrp.InvokePaymentVerification(pv);
