@@ -58,7 +58,7 @@ namespace Solmedex.Controllers
                 ViewBag.BranchName = QuameTia.Pub_Branch.SelectPub_Branch(BranchID).Branch_Name;
 
                 //=========================================
-                if (MyWebSite.MoneyUnit != 0)
+                if (MyWebSite.MoneyUnit != (int)MoneyUnitTypes.Riyal)
                 {
                     ViewBag.MinPayment = "1,000 تومان";
                 }

@@ -428,7 +428,7 @@ namespace Solmedex.Controllers
                         ServicePointManager.Expect100Continue = false;
 
                         int _Amt = Convert.ToInt32(usAmount);
-                        if(MyWebSite.MoneyUnit==0)
+                        if(MyWebSite.MoneyUnit==(int)MoneyUnitTypes.Riyal)
                         {
                        _Amt = Convert.ToInt32(usAmount)/10;
 			
