@@ -17,9 +17,9 @@ namespace Solmedex.Controllers
     {
         public ActionResult Saman()
         {
-            var spanColor = ViewBag.SpanColor = "color-danger";
-            var cardColor = ViewBag.CardColor = "card-danger";
-            var iconColor = ViewBag.Icon = "fa-close";
+            ViewBag.SpanColor = "color-danger";
+            ViewBag.CardColor = "card-danger";
+            ViewBag.Icon = "fa-close";
 
             string message = "";
             try
@@ -51,11 +51,8 @@ namespace Solmedex.Controllers
                 string Money_Unit = QuameTia.MyWebSite.GetCompanyMoneyUnit(CompanyID).ToString();
 
                 double total_cost = 0;
-                string StrTotalCost = string.Empty;
                 string MerchantID = string.Empty;
-                string Gateway = string.Empty;
 
-                SamanPayment Saman = new SamanPayment();
                 
                 string RefNum = Request.Params["RefNum"];
                 string ResNum = Request.Params["ResNum"];
@@ -207,8 +204,6 @@ namespace Solmedex.Controllers
                     errorMsg = string.Format("{0} متاسفانه بانک خرید شما را تایید نکرده است", HttpUtility.HtmlEncode(State));
                     error = true;
                     refnumber = "خرید شما تایید نگشته است";
-                    string Error = string.Format("دیگر معتبر نیست {0} شماره خرید", ResNum);
-                    string Result = string.Format("<P><font color=\"#ff3300\">{0}</font></P>", errorMsg);
 
                 }
 
