@@ -61,8 +61,8 @@ namespace Solmedex.Controllers
                 QuameTia.Csh_OnlinePayment Onlinepayment = QuameTia.Csh_OnlinePayment.Portal_SelectOnlinePayment(Int64.Parse(ResNum));
                 List<QuameTia.Csh_OnlinePaymentDtl> OnlinepaymentDtl = QuameTia.Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(Int64.Parse(ResNum));
 
-                string Gatewayrevolution = QuameTia.Payment.GetGatewayProp(Onlinepayment.OnlinePayment_Gateway_Ref);
-                String[] parts = Gatewayrevolution.Split('%');
+                string gatewayProp = QuameTia.Payment.GetGatewayProp(Onlinepayment.OnlinePayment_Gateway_Ref);
+                String[] parts = gatewayProp.Split('%');
                 foreach(String item in parts)
                 {
                     if (item.IndexOf("MerchantID") >= 0)
