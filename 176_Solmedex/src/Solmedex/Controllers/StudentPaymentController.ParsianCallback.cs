@@ -49,17 +49,17 @@ namespace Solmedex.Controllers
                 {
                     QuameTia.Csh_OnlinePayment cOnlinePayment = QuameTia.Csh_OnlinePayment.Portal_SelectOnlinePayment(long.Parse(OrderId));
                     List<QuameTia.Csh_OnlinePaymentDtl> list = QuameTia.Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(long.Parse(OrderId));
-                    string req= "";
+                    string PinCode= "";
                    
-                    string[] Gateway = QuameTia.Payment.GetGatewayProp(cOnlinePayment.OnlinePayment_Gateway_Ref).Split('%');
-                    foreach (string item in Gateway)
+                    string[] GatewayProps = QuameTia.Payment.GetGatewayProp(cOnlinePayment.OnlinePayment_Gateway_Ref).Split('%');
+                    foreach (string item in GatewayProps)
                     {
                         if (item.IndexOf("loginAccount") >= 0)
-                            req = item.Substring(item.LastIndexOf('=') + 1);
+                            PinCode = item.Substring(item.LastIndexOf('=') + 1);
                     }
                     if (status == 0)
                     {
-                        if (ParsianPayment.ConfirmPayment(Token, req))
+                        if (ParsianPayment.ConfirmPayment(Token, PinCode))
                         {
                             if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(OrderId), true, Token.ToString()))
                             {

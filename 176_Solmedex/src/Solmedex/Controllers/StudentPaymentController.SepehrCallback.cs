@@ -69,8 +69,8 @@ namespace Solmedex.Controllers
                         SepehrIPG.FunctionRequest _Request = new SepehrIPG.FunctionRequest();
                         _Request.DigitalReceipt = _digitalreceipt;
                         _Request.Tid = long.Parse(_TerminalID);
-                        SepehrIPG.IpgClient _K = new SepehrIPG.IpgClient();
-                        SepehrIPG.FunctionResponse _Result = _K.Advice(_Request);
+                        SepehrIPG.IpgClient _Client = new SepehrIPG.IpgClient();
+                        SepehrIPG.FunctionResponse _Result = _Client.Advice(_Request);
                         if (_Result.Status.ToUpper() == "OK")
                         {
                             IsError = false;
