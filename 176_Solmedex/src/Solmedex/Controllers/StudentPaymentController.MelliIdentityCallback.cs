@@ -49,14 +49,14 @@ namespace Solmedex.Controllers
                     return View("~/Views/Student/Payment/Callback.cshtml");
                 }
 
-                PurchaseResult _returnCode = new PurchaseResult();
-                _returnCode.OrderId = Request.Params["OrderId"];
-                _returnCode.ResCode = Request.Params["ResCode"];
-                _returnCode.Token = Request.Params["token"];
+                PurchaseResult purchaseResult = new PurchaseResult();
+                purchaseResult.OrderId = Request.Params["OrderId"];
+                purchaseResult.ResCode = Request.Params["ResCode"];
+                purchaseResult.Token = Request.Params["token"];
 
-                byte[] resultByte = System.Text.Encoding.UTF8.GetBytes(_returnCode.Token);
+                byte[] plainData = System.Text.Encoding.UTF8.GetBytes(purchaseResult.Token);
 
-                var OrderID = Int64.Parse(_returnCode.OrderId);
+                var OrderID = Int64.Parse(purchaseResult.OrderId);
                 Csh_OnlinePayment _Csh_OnlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(OrderID);
                 List<Csh_OnlinePaymentDtl> _Csh_OnlinePaymentDtlList = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(OrderID);
                 string message = "";
@@ -81,10 +81,10 @@ namespace Solmedex.Controllers
                 mCSP.Mode = CipherMode.ECB;
                 mCSP.Padding = PaddingMode.PKCS7;
 
-                var encrypted = Convert.ToBase64String(mCSP.CreateEncryptor(Convert.FromBase64String(melliInfo.TerminalKey), new Byte[8]).TransformFinalBlock(resultByte, 0, resultByte.Length));
+                var encrypted = Convert.ToBase64String(mCSP.CreateEncryptor(Convert.FromBase64String(melliInfo.TerminalKey), new Byte[8]).TransformFinalBlock(plainData, 0, plainData.Length));
 
                 var reqdata = new MelliBeforeVerify();
-                reqdata.Token = _returnCode.Token;
+                reqdata.Token = purchaseResult.Token;
                 reqdata.SignData = encrypted;
 
                 var webAddress = string.Format("{0}/api/v0/Advice/Verify", MelliPayment.SadadSite);

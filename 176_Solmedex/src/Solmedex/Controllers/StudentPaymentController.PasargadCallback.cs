@@ -21,10 +21,10 @@ namespace Solmedex.Controllers
             {
                 if (Request.Cookies["SolmedexPortal"] != null)
                 {
-                    var coki = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
-                    if (!string.IsNullOrEmpty(coki["Customer_ID"])) customerID = long.Parse(coki["Customer_ID"]);
-                    if (!string.IsNullOrEmpty(coki["Branch_ID"])) branchID = long.Parse(coki["Branch_ID"]);
-                    if (!string.IsNullOrEmpty(coki["Company_ID"])) companyID = long.Parse(coki["Company_ID"]);
+                    var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    if (!string.IsNullOrEmpty(cookie["Customer_ID"])) customerID = long.Parse(cookie["Customer_ID"]);
+                    if (!string.IsNullOrEmpty(cookie["Branch_ID"])) branchID = long.Parse(cookie["Branch_ID"]);
+                    if (!string.IsNullOrEmpty(cookie["Company_ID"])) companyID = long.Parse(cookie["Company_ID"]);
                 }
                 var companyMony = MyWebSite.GetCompanyMoneyUnit(companyID);
 
@@ -33,20 +33,20 @@ namespace Solmedex.Controllers
                 var transactionReferenceId = Request.QueryString["tref"];
 
                 var onlinePaymentReferanceId = invoiceNumber;
-                var onlinePaymentDetail = Csh_OnlinePayment.Portal_SelectOnlinePayment(long.Parse(onlinePaymentReferanceId));
+                var onlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(long.Parse(onlinePaymentReferanceId));
                 var listDtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(long.Parse(onlinePaymentReferanceId));
                 var terminalId = "";
                 var merchantCode = "";
                 var xmlPrivateKey = "";
 
-                foreach (var data in Payment.GetGatewayProp(onlinePaymentDetail.OnlinePayment_Gateway_Ref).Split('%'))
+                foreach (var item in Payment.GetGatewayProp(onlinePayment.OnlinePayment_Gateway_Ref).Split('%'))
                 {
-                    if (data.IndexOf("TerminalCode") >= 0)
-                        terminalId = data.Substring(data.LastIndexOf('=') + 1);
-                    if (data.IndexOf("MerchantCode") >= 0)
-                        merchantCode = data.Substring(data.LastIndexOf('=') + 1);
-                    if (data.IndexOf("PrivateKey") >= 0)
-                        xmlPrivateKey = data.Substring(data.IndexOf('=') + 1);
+                    if (item.IndexOf("TerminalCode") >= 0)
+                        terminalId = item.Substring(item.LastIndexOf('=') + 1);
+                    if (item.IndexOf("MerchantCode") >= 0)
+                        merchantCode = item.Substring(item.LastIndexOf('=') + 1);
+                    if (item.IndexOf("PrivateKey") >= 0)
+                        xmlPrivateKey = item.Substring(item.IndexOf('=') + 1);
                 }
                 var result = PasargadReadPaymentResult();
                 if (result == "")
@@ -75,16 +75,16 @@ namespace Solmedex.Controllers
                         ViewBag.OrderID = onlinePaymentReferanceId;
                         ViewBag.ReferenceID = referancNumber;
 
-                        var insertedCashID = Payment.InsertCachAndCredit(companyID, branchID, onlinePaymentDetail.OnlinePayment_Department_Ref, onlinePaymentDetail.OnlinePayment_Term_Ref,
-                            customerID, referancNumber, onlinePaymentDetail.OnlinePayment_Price,
-                            onlinePaymentDetail.OnlinePayment_Gateway_Ref, System.Convert.ToInt64(onlinePaymentReferanceId));
+                        var insertedCashID = Payment.InsertCachAndCredit(companyID, branchID, onlinePayment.OnlinePayment_Department_Ref, onlinePayment.OnlinePayment_Term_Ref,
+                            customerID, referancNumber, onlinePayment.OnlinePayment_Price,
+                            onlinePayment.OnlinePayment_Gateway_Ref, System.Convert.ToInt64(onlinePaymentReferanceId));
                         if (insertedCashID > 0)
                         {
-                            message = "پرداخت شما با موفقیت انجام شد و مبلغ " + GlobalFunctions.GetStringMoney(onlinePaymentDetail.OnlinePayment_Price) + " " + MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد" + @"<br />" +
+                            message = "پرداخت شما با موفقیت انجام شد و مبلغ " + GlobalFunctions.GetStringMoney(onlinePayment.OnlinePayment_Price) + " " + MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد" + @"<br />" +
                                 "شماره پیگیری:" + referancNumber + "<br />";
 
-                            PasargadVerifyPayment(onlinePaymentReferanceId, invoiceDate, onlinePaymentDetail.OnlinePayment_Price, xmlPrivateKey, merchantCode, terminalId);
-                            UpdateData(listDtl, onlinePaymentDetail.OnlinePayment_Price, ref message);
+                            PasargadVerifyPayment(onlinePaymentReferanceId, invoiceDate, onlinePayment.OnlinePayment_Price, xmlPrivateKey, merchantCode, terminalId);
+                            UpdateData(listDtl, onlinePayment.OnlinePayment_Price, ref message);
 
                             ViewBag.Message = message;
                         }
