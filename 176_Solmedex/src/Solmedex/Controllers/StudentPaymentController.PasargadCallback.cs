@@ -32,9 +32,8 @@ namespace Solmedex.Controllers
                 var invoiceDate = Request.QueryString["iD"];
                 var transactionReferenceId = Request.QueryString["tref"];
 
-                var onlinePaymentReferanceId = invoiceNumber;
-                var onlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(long.Parse(onlinePaymentReferanceId));
-                var listDtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(long.Parse(onlinePaymentReferanceId));
+                var onlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(long.Parse(invoiceNumber));
+                var listDtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(long.Parse(invoiceNumber));
                 var terminalId = "";
                 var merchantCode = "";
                 var xmlPrivateKey = "";
@@ -70,20 +69,20 @@ namespace Solmedex.Controllers
                 {
                     var referancNumber = xnlReferenceNumber.InnerText;
 
-                    if (Payment.UpdateOnlinePayment(System.Convert.ToInt64(onlinePaymentReferanceId), true, referancNumber))
+                    if (Payment.UpdateOnlinePayment(System.Convert.ToInt64(invoiceNumber), true, referancNumber))
                     {
-                        ViewBag.OrderID = onlinePaymentReferanceId;
+                        ViewBag.OrderID = invoiceNumber;
                         ViewBag.ReferenceID = referancNumber;
 
                         var insertedCashID = Payment.InsertCachAndCredit(companyID, branchID, onlinePayment.OnlinePayment_Department_Ref, onlinePayment.OnlinePayment_Term_Ref,
                             customerID, referancNumber, onlinePayment.OnlinePayment_Price,
-                            onlinePayment.OnlinePayment_Gateway_Ref, System.Convert.ToInt64(onlinePaymentReferanceId));
+                            onlinePayment.OnlinePayment_Gateway_Ref, System.Convert.ToInt64(invoiceNumber));
                         if (insertedCashID > 0)
                         {
                             message = "پرداخت شما با موفقیت انجام شد و مبلغ " + GlobalFunctions.GetStringMoney(onlinePayment.OnlinePayment_Price) + " " + MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد" + @"<br />" +
                                 "شماره پیگیری:" + referancNumber + "<br />";
 
-                            PasargadVerifyPayment(onlinePaymentReferanceId, invoiceDate, onlinePayment.OnlinePayment_Price, xmlPrivateKey, merchantCode, terminalId);
+                            PasargadVerifyPayment(invoiceNumber, invoiceDate, onlinePayment.OnlinePayment_Price, xmlPrivateKey, merchantCode, terminalId);
                             UpdateData(listDtl, onlinePayment.OnlinePayment_Price, ref message);
 
                             ViewBag.Message = message;
