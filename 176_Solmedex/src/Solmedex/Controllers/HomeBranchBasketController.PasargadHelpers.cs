@@ -44,14 +44,14 @@ namespace Solmedex.Controllers
             // even, so 1500.5 becomes 1500 and 1501.5 becomes 1502.
             string amount = Convert.ToInt64(invoicePrice).ToString();
             string timeStamp = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-            var xmlDoc = new RSACryptoServiceProvider();
-            xmlDoc.FromXmlString(PrivateKey);
+            var rsaCsp = new RSACryptoServiceProvider();
+            rsaCsp.FromXmlString(PrivateKey);
             // The signed text takes the fields in this order, each wrapped by #, and must match
             // the posted values exactly, e.g. "#m#t#12#d#1500#ts#".
             string data = "#" + merchantCode + "#" + terminalCode + "#" + invoiceNumber +
                           "#" + invoiceDate + "#" + amount + "#" + timeStamp + "#";
-            var signMassage = xmlDoc.SignData(Encoding.UTF8.GetBytes(data), new SHA1CryptoServiceProvider());
-            string data2 = Convert.ToBase64String(signMassage);
+            var signMassage = rsaCsp.SignData(Encoding.UTF8.GetBytes(data), new SHA1CryptoServiceProvider());
+            string sign = Convert.ToBase64String(signMassage);
 
             var request = (HttpWebRequest)WebRequest.Create(PasargadPayment.PepVerify);
             string rd = "InvoiceNumber=" + invoiceNumber +
@@ -60,7 +60,7 @@ namespace Solmedex.Controllers
                         "&TerminalCode=" + terminalCode +
                         "&Amount=" + amount +
                         "&TimeStamp=" + timeStamp +
-                        "&Sign=" + data2;
+                        "&Sign=" + sign;
             byte[] sentData = Encoding.UTF8.GetBytes(rd);
 
             request.Method = "POST";
@@ -73,14 +73,14 @@ namespace Solmedex.Controllers
             var reader = new StreamReader(respons.GetResponseStream());
             string result = reader.ReadToEnd();
 
-            var xmlDoc2 = new XmlDocument();
+            var doc = new XmlDocument();
             // Clearing the resolver stops the gateway's reply from pulling in external entities or
             // DTDs while it is parsed.
-            xmlDoc2.XmlResolver = null;
-            xmlDoc2.LoadXml(result);
+            doc.XmlResolver = null;
+            doc.LoadXml(result);
             // A reply with no result element makes SelectSingleNode return null and this line
             // throws; text other than true or false throws a FormatException.
-            return Convert.ToBoolean(xmlDoc2.SelectSingleNode("//result").InnerText);
+            return Convert.ToBoolean(doc.SelectSingleNode("//result").InnerText);
         }
 
         private bool PasargadDoRefund(string invoiceNumber, string invoiceDate, decimal invoicePrice, string PrivateKey,
@@ -91,15 +91,15 @@ namespace Solmedex.Controllers
             // The timestamp here must be the same string sent as TimeStamp below, because the
             // gateway rebuilds the signed text from the posted fields; it is taken once for that
             // reason.
-            var xmlDoc = new RSACryptoServiceProvider();
-            xmlDoc.FromXmlString(PrivateKey);
+            var rsaCsp = new RSACryptoServiceProvider();
+            rsaCsp.FromXmlString(PrivateKey);
             // Field order and the # separators are part of the signed text, so changing either
             // breaks the signature. The action code 1004 is signed here and also posted as action,
             // and the two must match.
             string data = "#" + merchantCode + "#" + terminalCode + "#" + invoiceNumber + "#" +
                           invoiceDate + "#" + amount + "#1004#" + timeStamp + "#";
-            var signMassage = xmlDoc.SignData(Encoding.UTF8.GetBytes(data), new SHA1CryptoServiceProvider());
-            string data2 = Convert.ToBase64String(signMassage);
+            var signMassage = rsaCsp.SignData(Encoding.UTF8.GetBytes(data), new SHA1CryptoServiceProvider());
+            string sign = Convert.ToBase64String(signMassage);
 
             var request = (HttpWebRequest)WebRequest.Create(PasargadPayment.PepRefund);
             string rd = "InvoiceNumber=" + invoiceNumber +
@@ -109,7 +109,7 @@ namespace Solmedex.Controllers
                         "&Amount=" + amount +
                         "&action=1004" +
                         "&TimeStamp=" + timeStamp +
-                        "&Sign=" + data2;
+                        "&Sign=" + sign;
             byte[] sentData = Encoding.UTF8.GetBytes(rd);
 
             request.Method = "POST";
@@ -122,10 +122,10 @@ namespace Solmedex.Controllers
             var reader = new StreamReader(respons.GetResponseStream());
             string result = reader.ReadToEnd();
 
-            var xmlDoc2 = new XmlDocument();
-            xmlDoc2.XmlResolver = null;
-            xmlDoc2.LoadXml(result);
-            return Convert.ToBoolean(xmlDoc2.SelectSingleNode("//result").InnerText);
+            var doc = new XmlDocument();
+            doc.XmlResolver = null;
+            doc.LoadXml(result);
+            return Convert.ToBoolean(doc.SelectSingleNode("//result").InnerText);
         }
     }
 }
