@@ -31,7 +31,7 @@ namespace Solmedex.Controllers
                         userId = long.Parse(authTicket["UserID"]);
                 }
 
-                var year = Pub_Year.SelectPub_Year((long)yearId);
+                var year = Pub_Year.SelectPub_Year(yearId);
                 if (year.Year_BeginDate >= DateTime.Now || year.Year_EndDate <= DateTime.Now)
                 {
                     TempData["Error"] = "تاریخ ثبت در بازه تعریف شده سال مالی قرار ندارد";
@@ -47,7 +47,7 @@ namespace Solmedex.Controllers
 
                 }
 
-                var BranchDefault = Pub_Branch.SelectPub_BranchDefault((long)companyId);
+                var BranchDefault = Pub_Branch.SelectPub_BranchDefault(companyId);
                 var document = Str_Document.SelectStr_Document(long.Parse(Document_ID));
 
                 Str_Document myDocument = new Str_Document();
@@ -57,7 +57,7 @@ namespace Solmedex.Controllers
                 myDocument.Document_DocumentKind_Ref = 9;
                 myDocument.Document_Year_Ref = yearId;
                 myDocument.Document_User_Ref = userId;
-                myDocument.Document_Kind = (byte)1;
+                myDocument.Document_Kind = 1;
                 myDocument.Document_Prepayment = 0;
                 myDocument.Document_Discount = document.Document_Discount;
                 myDocument.Document_PercDiscount = document.Document_PercDiscount;
@@ -72,7 +72,7 @@ namespace Solmedex.Controllers
                 myDocument.Document_Archive = true;
                 myDocument.Document_Ok = true;
                 myDocument.Document_FromWeb = false;
-                myDocument.Document_Number = Str_Document.SelectStr_DocumentMaxNumber((long)yearId, 9L, (long)branchId, (long)long.Parse(Storage_ID)) + 1;
+                myDocument.Document_Number = Str_Document.SelectStr_DocumentMaxNumber(yearId, 9, branchId, long.Parse(Storage_ID)) + 1;
 
                 Str_Document.InsertStr_Document(ref myDocument);
 
