@@ -98,7 +98,7 @@ namespace Solmedex.Controllers
                     yearID = long.Parse(token["YearID"]);
                 }
             }
-            int count = (int)Orders.SelectAllOrdersCount(branchID, yearID, null, null, null);
+            int count = Orders.SelectAllOrdersCount(branchID, yearID, null, null, null);
             return count > 0 && Orders.SelectAllOrders(1, count, branchID, yearID, null, null, null).Any(o => o.Order_ID == orderID);
         }
 
