@@ -23,19 +23,19 @@ namespace Solmedex.Controllers
 
             try
             {
-                long LocationID = 0;
+                long UserID = 0;
                 if (Request.Cookies["Solmedex"] != null)
                 {
                     var aCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(aCookie["UserID"]))
-                        LocationID = long.Parse(aCookie["UserID"]);
+                        UserID = long.Parse(aCookie["UserID"]);
                     if (!string.IsNullOrEmpty(aCookie["CompanyID"]))
                         ViewBag.PaymentTypeList = Pub_PaymentType.SelectAllPub_PaymentType(long.Parse(aCookie["CompanyID"]), false);
                 }
                 Str_Document Document = Str_Document.SelectStr_Document(ID);
                 if (Document.Document_ID != 0)
                 {
-                    PaymentList = CashPaymentCredit.SelectAllCashPaymentCredit(null, null, null, null, null, null, ID, null, null, null, null, null, null, null, LocationID);
+                    PaymentList = CashPaymentCredit.SelectAllCashPaymentCredit(null, null, null, null, null, null, ID, null, null, null, null, null, null, null, UserID);
                     ViewBag.StudentCredit = Csh_Credit.fncGetCustomerCredit((long)Document.Document_Customer_Ref, Document.Document_Branch_Ref);
                     ViewBag.Remain = GlobalFunctions.GetStringMoney(Str_Document.fncGetRemainDocument(ID));
                     ViewBag.Kind = (Document.Document_Kind == 0 ? 1 : 0);
