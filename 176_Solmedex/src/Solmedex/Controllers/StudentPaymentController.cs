@@ -19,7 +19,7 @@ namespace Solmedex.Controllers
         public ActionResult Index(string ID = "", string typ = "")
         {
 
-            List<Csh_Gateway> Gateway = new List<Csh_Gateway>();
+            List<Csh_Gateway> Gateways = new List<Csh_Gateway>();
 
 
             ViewBag.ID = ID;
@@ -79,36 +79,36 @@ namespace Solmedex.Controllers
 
                             foreach (string ItemID in IDs)
                             {
-                                var query = Registration.SelectRegistration(long.Parse(ItemID));
-                                var query1 = RegistrationPrices.SelectRegistrationPrices(long.Parse(ItemID));
-                                var class1 = Edu_Class.SelectEdu_Class(query.Registration_Class_Ref);
+                                var registration = Registration.SelectRegistration(long.Parse(ItemID));
+                                var registrationPrices = RegistrationPrices.SelectRegistrationPrices(long.Parse(ItemID));
+                                var cls = Edu_Class.SelectEdu_Class(registration.Registration_Class_Ref);
 
 
-                                string item = "<div>کد کلاس: " + query.Registration_Class_Ref + " دوره: " + query.Course_Name + "</div>";
+                                string item = "<div>کد کلاس: " + registration.Registration_Class_Ref + " دوره: " + registration.Course_Name + "</div>";
                                 ViewBag.For += item;
-                                decimal ForceSalary1 = class1.Class_ForceSalary;
-                                decimal PaidAmount1 = query1.Registration_FinalSalary - query1.Registration_Remain;
-                                decimal Amount1 = ForceSalary1 - PaidAmount1;
-                                if (Amount1 < 0)
+                                decimal ForceSalary = cls.Class_ForceSalary;
+                                decimal PaidAmount = registrationPrices.Registration_FinalSalary - registrationPrices.Registration_Remain;
+                                decimal Amount = ForceSalary - PaidAmount;
+                                if (Amount < 0)
                                 {
-                                    Amount1 = 0;
+                                    Amount = 0;
                                 }
-                                if (Amount1 > query1.Registration_Remain)
+                                if (Amount > registrationPrices.Registration_Remain)
                                 {
-                                    Amount1 = query1.Registration_Remain;
+                                    Amount = registrationPrices.Registration_Remain;
                                 }
-                                if (!ViewBag.ManualPayment && Amount1 == 0)
+                                if (!ViewBag.ManualPayment && Amount == 0)
                                 {
-                                    Amount1 = query1.Registration_Remain;
+                                    Amount = registrationPrices.Registration_Remain;
                                 }
-                                decimal xx = Amount1;
+                                decimal xx = Amount;
 
                                 ViewBag.ForceSalary += xx;
 
-                                xx = query1.Registration_Remain;
+                                xx = registrationPrices.Registration_Remain;
                                 ViewBag.Amount += xx;
                             }
-                            Gateway = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
+                            Gateways = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
                         }
                         break;
                     case "wait":
@@ -125,33 +125,33 @@ namespace Solmedex.Controllers
 
                             foreach (string ItemID in IDs)
                             {
-                                var wait1 = WaitingList.SelectWaitingList(long.Parse(ItemID));
-                                var course1 = Edu_Course.SelectEdu_Course(wait1.WaitingList_Course_Ref);
+                                var wait = WaitingList.SelectWaitingList(long.Parse(ItemID));
+                                var course = Edu_Course.SelectEdu_Course(wait.WaitingList_Course_Ref);
 
-                                string item = "<div>دوره: " + course1.Course_Name + "</div>";
+                                string item = "<div>دوره: " + course.Course_Name + "</div>";
                                 ViewBag.For += item;
-                                decimal ForceSalary = course1.Course_ForceSalary;
-                                decimal PaidAmount = wait1.WaitingList_FinalSalary - wait1.WaitingList_Remain;
+                                decimal ForceSalary = course.Course_ForceSalary;
+                                decimal PaidAmount = wait.WaitingList_FinalSalary - wait.WaitingList_Remain;
                                 decimal Amount = ForceSalary - PaidAmount;
                                 if (Amount < 0)
                                 {
                                     Amount = 0;
                                 }
-                                if (Amount > wait1.WaitingList_Remain)
+                                if (Amount > wait.WaitingList_Remain)
                                 {
-                                    Amount = wait1.WaitingList_Remain;
+                                    Amount = wait.WaitingList_Remain;
                                 }
                                 if (!ViewBag.ManualPayment && Amount == 0)
                                 {
-                                    Amount = wait1.WaitingList_Remain;
+                                    Amount = wait.WaitingList_Remain;
                                 }
                                 decimal xx = Amount;
                                 ViewBag.ForceSalary += xx;
 
-                                xx = wait1.WaitingList_Remain;
+                                xx = wait.WaitingList_Remain;
                                 ViewBag.Amount += xx;
                             }
-                            Gateway = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
+                            Gateways = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
                         }
                         break;
                     case "due":
@@ -162,18 +162,18 @@ namespace Solmedex.Controllers
                             ViewBag.ReturnUrl = "/Student/Payment/" + ID + "?typ=due";
                             foreach (string ItemID in IDs)
                             {
-                                var PaymentDue1 = Csh_PaymentDue.SelectCsh_PaymentDue(long.Parse(ItemID));
-                                var query = Registration.SelectRegistration(PaymentDue1.PaymentDue_Registration_Ref.Value);
+                                var paymentDue = Csh_PaymentDue.SelectCsh_PaymentDue(long.Parse(ItemID));
+                                var registration = Registration.SelectRegistration(paymentDue.PaymentDue_Registration_Ref.Value);
 
-                                string item = "<div>کد کلاس: " + query.Registration_Class_Ref + " دوره: " + query.Course_Name + "</div>";
+                                string item = "<div>کد کلاس: " + registration.Registration_Class_Ref + " دوره: " + registration.Course_Name + "</div>";
                                 ViewBag.For += item;
-                                decimal xx = PaymentDue1.PaymentDue_PaymentDate != null ? 0 : PaymentDue1.PaymentDue_Amount;
+                                decimal xx = paymentDue.PaymentDue_PaymentDate != null ? 0 : paymentDue.PaymentDue_Amount;
                                 ViewBag.ForceSalary += xx;
 
-                                xx = PaymentDue1.PaymentDue_PaymentDate != null ? 0 : PaymentDue1.PaymentDue_Amount;
+                                xx = paymentDue.PaymentDue_PaymentDate != null ? 0 : paymentDue.PaymentDue_Amount;
                                 ViewBag.Amount += xx;
                             }
-                            Gateway = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
+                            Gateways = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
                         }
                         break;
                     case "exam":
@@ -190,17 +190,17 @@ namespace Solmedex.Controllers
 
                             foreach (string ItemID in IDs)
                             {
-                                var ex1 = FreeExamDetails.SelectFreeExamDetails(long.Parse(ItemID));
+                                var examDetail = FreeExamDetails.SelectFreeExamDetails(long.Parse(ItemID));
 
-                                string item = "<div>آزمون آزاد: " + ex1.FreeExam_Name + " آزمون: " + ex1.Exam_Name + "</div>";
+                                string item = "<div>آزمون آزاد: " + examDetail.FreeExam_Name + " آزمون: " + examDetail.Exam_Name + "</div>";
                                 ViewBag.For += item;
-                                decimal Amount = ex1.FreeExamDtl_Remain;
+                                decimal Amount = examDetail.FreeExamDtl_Remain;
                                 ViewBag.ForceSalary += Amount;
 
-                                Amount = ex1.FreeExamDtl_Remain;
+                                Amount = examDetail.FreeExamDtl_Remain;
                                 ViewBag.Amount += Amount;
                             }
-                            Gateway = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
+                            Gateways = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
                         }
                         break;
                     case "cert":
@@ -211,17 +211,17 @@ namespace Solmedex.Controllers
                             ViewBag.ReturnUrl = "/Student/Payment/" + ID + "?typ=cert";
                             foreach (string ItemID in IDs)
                             {
-                                var ce1 = Edu_CertificateRequest.SelectEdu_CertificateRequest(long.Parse(ItemID));
+                                var certificateRequest = Edu_CertificateRequest.SelectEdu_CertificateRequest(long.Parse(ItemID));
 
-                                string item = "<div>گواهینامه: " + ce1.Certificate_Name + "</div>";
+                                string item = "<div>گواهینامه: " + certificateRequest.Certificate_Name + "</div>";
                                 ViewBag.For += item;
-                                decimal Amount = ce1.CertificateRequest_Remain;
+                                decimal Amount = certificateRequest.CertificateRequest_Remain;
                                 ViewBag.ForceSalary += Amount;
 
-                                Amount = ce1.CertificateRequest_Remain;
+                                Amount = certificateRequest.CertificateRequest_Remain;
                                 ViewBag.Amount += Amount;
                             }
-                            Gateway = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
+                            Gateways = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
                         }
                         break;
                     case "credit":
@@ -238,7 +238,7 @@ namespace Solmedex.Controllers
             {
                 TempData["Error"] = ex.Message;
             }
-            return View("~/Views/Student/Payment/Index.cshtml", Gateway);
+            return View("~/Views/Student/Payment/Index.cshtml", Gateways);
         }
     }
 }
