@@ -101,12 +101,9 @@ namespace Solmedex.Controllers
                                 {
                                     Amount = registrationPrices.Registration_Remain;
                                 }
-                                decimal xx = Amount;
+                                ViewBag.ForceSalary += Amount;
 
-                                ViewBag.ForceSalary += xx;
-
-                                xx = registrationPrices.Registration_Remain;
-                                ViewBag.Amount += xx;
+                                ViewBag.Amount += registrationPrices.Registration_Remain;
                             }
                             Gateways = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
                         }
@@ -145,11 +142,9 @@ namespace Solmedex.Controllers
                                 {
                                     Amount = wait.WaitingList_Remain;
                                 }
-                                decimal xx = Amount;
-                                ViewBag.ForceSalary += xx;
+                                ViewBag.ForceSalary += Amount;
 
-                                xx = wait.WaitingList_Remain;
-                                ViewBag.Amount += xx;
+                                ViewBag.Amount += wait.WaitingList_Remain;
                             }
                             Gateways = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
                         }
@@ -167,11 +162,9 @@ namespace Solmedex.Controllers
 
                                 string item = "<div>کد کلاس: " + registration.Registration_Class_Ref + " دوره: " + registration.Course_Name + "</div>";
                                 ViewBag.For += item;
-                                decimal xx = paymentDue.PaymentDue_PaymentDate != null ? 0 : paymentDue.PaymentDue_Amount;
-                                ViewBag.ForceSalary += xx;
+                                ViewBag.ForceSalary += paymentDue.PaymentDue_PaymentDate != null ? 0 : paymentDue.PaymentDue_Amount;
 
-                                xx = paymentDue.PaymentDue_PaymentDate != null ? 0 : paymentDue.PaymentDue_Amount;
-                                ViewBag.Amount += xx;
+                                ViewBag.Amount += paymentDue.PaymentDue_PaymentDate != null ? 0 : paymentDue.PaymentDue_Amount;
                             }
                             Gateways = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
                         }
@@ -194,11 +187,9 @@ namespace Solmedex.Controllers
 
                                 string item = "<div>آزمون آزاد: " + examDetail.FreeExam_Name + " آزمون: " + examDetail.Exam_Name + "</div>";
                                 ViewBag.For += item;
-                                decimal Amount = examDetail.FreeExamDtl_Remain;
-                                ViewBag.ForceSalary += Amount;
+                                ViewBag.ForceSalary += examDetail.FreeExamDtl_Remain;
 
-                                Amount = examDetail.FreeExamDtl_Remain;
-                                ViewBag.Amount += Amount;
+                                ViewBag.Amount += examDetail.FreeExamDtl_Remain;
                             }
                             Gateways = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
                         }
@@ -215,11 +206,9 @@ namespace Solmedex.Controllers
 
                                 string item = "<div>گواهینامه: " + certificateRequest.Certificate_Name + "</div>";
                                 ViewBag.For += item;
-                                decimal Amount = certificateRequest.CertificateRequest_Remain;
-                                ViewBag.ForceSalary += Amount;
+                                ViewBag.ForceSalary += certificateRequest.CertificateRequest_Remain;
 
-                                Amount = certificateRequest.CertificateRequest_Remain;
-                                ViewBag.Amount += Amount;
+                                ViewBag.Amount += certificateRequest.CertificateRequest_Remain;
                             }
                             Gateways = Csh_Gateway.Portal_SelectAllBranchGateway(Branch_ID, 0);
                         }
