@@ -273,9 +273,9 @@ namespace Solmedex.Controllers
                 }
 
 
-                MemoryStream x1 = new MemoryStream(Encoding.UTF8.GetBytes(DetailsList));
+                MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(DetailsList));
                 DataContractJsonSerializer ser = new DataContractJsonSerializer(typeof(List<OrderDetails>));
-                var DetailsNewList = ser.ReadObject(x1) as List<OrderDetails>;
+                var DetailsNewList = ser.ReadObject(ms) as List<OrderDetails>;
                 foreach (var itemDetail in DetailsNewList)
                 {
                     OrderDetails objOrderDtl = itemDetail;
@@ -290,7 +290,7 @@ namespace Solmedex.Controllers
                         OrderDetails.UpdateStr_OrderDtl(objOrderDtl);
                     }
                 }
-                x1.Close();
+                ms.Close();
                 if (!string.IsNullOrEmpty(DetailsDelete))
                 {
                     foreach (var itemDetail in DetailsDelete.Split(','))
