@@ -128,7 +128,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public PartialViewResult Stuff(string StorageID = "0", string IsAsset = "")
         {
-            List<Str_Stuff> item = new List<Str_Stuff>();
+            List<Str_Stuff> stuffList = new List<Str_Stuff>();
             try
             {
                 long CompanyID = 0;
@@ -145,18 +145,18 @@ namespace Solmedex.Controllers
                 bool? IsAssetB = null;
                 if (StorageID != "0") StorageRef = long.Parse(StorageID);
                 if (!string.IsNullOrEmpty(IsAsset)) IsAssetB = IsAsset == "true";
-                item = Str_Stuff.SelectAllBranchStuff(CompanyID, BranchID, YearID, StorageRef, false, null, IsAssetB);
+                stuffList = Str_Stuff.SelectAllBranchStuff(CompanyID, BranchID, YearID, StorageRef, false, null, IsAssetB);
             }
             catch (Exception ex)
             {
                 TempData["Error"] = ex.Message;
             }
-            return PartialView("~/Views/Branch/Invoice/Stuff.cshtml", item);
+            return PartialView("~/Views/Branch/Invoice/Stuff.cshtml", stuffList);
         }
         [Authorize(Roles = "Branch")]
         public PartialViewResult CompanyStuff()
         {
-            List<Str_Stuff> item = new List<Str_Stuff>();
+            List<Str_Stuff> stuffList = new List<Str_Stuff>();
             try
             {
                 long CompanyID = 0;
@@ -165,13 +165,13 @@ namespace Solmedex.Controllers
                     var authTicket = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(authTicket["CompanyID"])) CompanyID = long.Parse(authTicket["CompanyID"]);
                 }
-                item = Str_Stuff.SelectAllStr_Stuff(CompanyID, null, null, null, false);
+                stuffList = Str_Stuff.SelectAllStr_Stuff(CompanyID, null, null, null, false);
             }
             catch (Exception ex)
             {
                 TempData["Error"] = ex.Message;
             }
-            return PartialView("~/Views/Branch/Invoice/Stuff.cshtml", item);
+            return PartialView("~/Views/Branch/Invoice/Stuff.cshtml", stuffList);
         }
         #endregion
 
@@ -207,67 +207,67 @@ namespace Solmedex.Controllers
                     TempData["Error"] = "امکان ثبت یا ویرایش به دلیل بسته شدن سال مالی وجود ندارد";
                     return Redirect(returnUrl);
                 }
-                Str_Document item = new Str_Document();
+                Str_Document document = new Str_Document();
                 if (Document_ID != "0")
                 {
-                    item = Str_Document.SelectStr_Document(long.Parse(Document_ID));
-                    if (item == null || item.Document_Branch_Ref != BranchID)
+                    document = Str_Document.SelectStr_Document(long.Parse(Document_ID));
+                    if (document == null || document.Document_Branch_Ref != BranchID)
                     {
                         TempData["Error"] = "امکان ثبت یا ویرایش وجود ندارد";
                         return Redirect(returnUrl);
                     }
                 }
-                item.Document_Branch_Ref = BranchID;
-                item.Document_Storage_Ref = long.Parse(Document_Storage_Ref);
-                item.Document_Customer_Ref = long.Parse(Document_Customer_Ref);
-                item.Document_DocumentKind_Ref = long.Parse(Document_DocumentKind_Ref);
-                item.Document_Year_Ref = YearID;
-                item.Document_User_Ref = UserID;
-                if (Document_Department_Ref == "0") item.Document_Department_Ref = null; else item.Document_Department_Ref = long.Parse(Document_Department_Ref);
-                if (Document_Term_Ref == "0") item.Document_Term_Ref = null; else item.Document_Term_Ref = long.Parse(Document_Term_Ref);
-                if (Document_Registration_Ref == "0") item.Document_Registration_Ref = null; else item.Document_Registration_Ref = long.Parse(Document_Registration_Ref);
-                if (Document_WaitingList_Ref == "0") item.Document_WaitingList_Ref = null; else item.Document_WaitingList_Ref = long.Parse(Document_WaitingList_Ref);
-                item.Document_Kind = byte.Parse(Document_Kind);
-                item.Document_Prepayment = 0;
-                item.Document_PercDiscount = int.Parse(Document_PercDiscount);
-                item.Document_Discount = decimal.Parse(Document_Discount);
-                item.Document_Date = Date;
-                item.Document_Description = Document_Description.PersianArabicNumberToEnglish().ArabicToPersian();
-                item.Document_FNumber = long.Parse(Document_FNumber);
-                item.Document_Fare = decimal.Parse(Document_Fare);
-                item.Document_ReceiveType = byte.Parse(Document_ReceiveType);
-                item.Document_ReceiveStatus = byte.Parse(Document_ReceiveStatus);
-                item.Document_TrackingCode = Document_TrackingCode;
+                document.Document_Branch_Ref = BranchID;
+                document.Document_Storage_Ref = long.Parse(Document_Storage_Ref);
+                document.Document_Customer_Ref = long.Parse(Document_Customer_Ref);
+                document.Document_DocumentKind_Ref = long.Parse(Document_DocumentKind_Ref);
+                document.Document_Year_Ref = YearID;
+                document.Document_User_Ref = UserID;
+                if (Document_Department_Ref == "0") document.Document_Department_Ref = null; else document.Document_Department_Ref = long.Parse(Document_Department_Ref);
+                if (Document_Term_Ref == "0") document.Document_Term_Ref = null; else document.Document_Term_Ref = long.Parse(Document_Term_Ref);
+                if (Document_Registration_Ref == "0") document.Document_Registration_Ref = null; else document.Document_Registration_Ref = long.Parse(Document_Registration_Ref);
+                if (Document_WaitingList_Ref == "0") document.Document_WaitingList_Ref = null; else document.Document_WaitingList_Ref = long.Parse(Document_WaitingList_Ref);
+                document.Document_Kind = byte.Parse(Document_Kind);
+                document.Document_Prepayment = 0;
+                document.Document_PercDiscount = int.Parse(Document_PercDiscount);
+                document.Document_Discount = decimal.Parse(Document_Discount);
+                document.Document_Date = Date;
+                document.Document_Description = Document_Description.PersianArabicNumberToEnglish().ArabicToPersian();
+                document.Document_FNumber = long.Parse(Document_FNumber);
+                document.Document_Fare = decimal.Parse(Document_Fare);
+                document.Document_ReceiveType = byte.Parse(Document_ReceiveType);
+                document.Document_ReceiveStatus = byte.Parse(Document_ReceiveStatus);
+                document.Document_TrackingCode = Document_TrackingCode;
                 if (Document_ID != "0")
                 {
-                    if (Acc_InvoiceRel.ExistsAcc_InvoiceRel(item.Document_ID))
+                    if (Acc_InvoiceRel.ExistsAcc_InvoiceRel(document.Document_ID))
                     {
                         TempData["Error"] = "امکان ویرایش به دلیل صدور سند حسابداری وجود ندارد";
                         return Redirect(returnUrl);
                     }
-                    Str_Document.UpdateStr_Document(item);
+                    Str_Document.UpdateStr_Document(document);
                 }
                 else
                 {
-                    item.Document_Cancel = false;
-                    item.Document_Archive = false;
-                    item.Document_Ok = true;
-                    item.Document_FromWeb = false;
+                    document.Document_Cancel = false;
+                    document.Document_Archive = false;
+                    document.Document_Ok = true;
+                    document.Document_FromWeb = false;
                     long? StorageIdNullable = null;
                     if (Document_Kind == "1")
                     {
                         StorageIdNullable = long.Parse(Document_Storage_Ref);
                     }
-                    item.Document_Number = Str_Document.SelectStr_DocumentMaxNumber(YearID, long.Parse(Document_DocumentKind_Ref), BranchID, StorageIdNullable) + 1;
-                    Str_Document.InsertStr_Document(ref item);
+                    document.Document_Number = Str_Document.SelectStr_DocumentMaxNumber(YearID, long.Parse(Document_DocumentKind_Ref), BranchID, StorageIdNullable) + 1;
+                    Str_Document.InsertStr_Document(ref document);
                 }
                 var stream = new MemoryStream(Encoding.UTF8.GetBytes(DetailsList));
-                List<DocumentDetails> List = (new DataContractJsonSerializer(typeof(List<DocumentDetails>)).ReadObject(stream) as List<DocumentDetails>);
-                foreach (var subitem in List)
+                List<DocumentDetails> Details = (new DataContractJsonSerializer(typeof(List<DocumentDetails>)).ReadObject(stream) as List<DocumentDetails>);
+                foreach (var subitem in Details)
                 {
                     var detail = subitem;
-                    detail.DocumentDtl_Document_Ref = item.Document_ID;
-                    detail.DocumentDtl_Description = item.Document_Description.PersianArabicNumberToEnglish().ArabicToPersian();
+                    detail.DocumentDtl_Document_Ref = document.Document_ID;
+                    detail.DocumentDtl_Description = document.Document_Description.PersianArabicNumberToEnglish().ArabicToPersian();
                     if (detail.DocumentDtl_OrderDtl_Ref == 0) detail.DocumentDtl_OrderDtl_Ref = null;
                     DocumentDetails.InsertStr_DocumentDtl(ref detail, YearID);
                 }
@@ -282,16 +282,16 @@ namespace Solmedex.Controllers
                     }
                 }
                 stream = new MemoryStream(Encoding.UTF8.GetBytes(PaymentList));
-                List<CashPaymentCredit> List2 = (new DataContractJsonSerializer(typeof(List<CashPaymentCredit>)).ReadObject(stream) as List<CashPaymentCredit>);
-                foreach (var subitem in List2)
+                List<CashPaymentCredit> Payments = (new DataContractJsonSerializer(typeof(List<CashPaymentCredit>)).ReadObject(stream) as List<CashPaymentCredit>);
+                foreach (var subitem in Payments)
                 {
-                    RegisterPayment(0, item.Document_ID, subitem.Payment_Price, subitem.Payment_Date, subitem.Payment_Kind, subitem.Cash_Number == null ? 0 : subitem.Cash_Number.Value
+                    RegisterPayment(0, document.Document_ID, subitem.Payment_Price, subitem.Payment_Date, subitem.Payment_Kind, subitem.Cash_Number == null ? 0 : subitem.Cash_Number.Value
                         , subitem.Cash_PaymentType_Ref.Value, subitem.Cash_ChequeDate, subitem.Cash_Account_Ref.Value, subitem.Cash_BankName, subitem.Cash_BranchName, subitem.Cash_ChequeNumber
                         , subitem.Cash_RefferenceNumber, subitem.Cash_Picture, subitem.Cash_Description, subitem.Cash_Department_Ref, subitem.Cash_Term_Ref);
                 }
                 stream.Close();
                 TempData["Message"] = "اطلاعات ثبت شد.";
-                TempData["DocumentID"] = item.Document_ID;
+                TempData["DocumentID"] = document.Document_ID;
             }
             catch (Exception ex)
             {
