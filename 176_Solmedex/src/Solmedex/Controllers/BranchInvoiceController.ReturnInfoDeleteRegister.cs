@@ -274,11 +274,10 @@ namespace Solmedex.Controllers
                 stream.Close();
                 if (!string.IsNullOrEmpty(DetailsDelete))
                 {
-                    string[] IDs = DetailsDelete.Split(new char[] { ',' });
+                    string[] IDs = DetailsDelete.Split(',');
                     foreach (string ID in IDs)
                     {
-                        long DID = long.Parse(ID);
-                        Str_DocumentDtl.DeleteStr_DocumentDtl(DID, null);
+                        Str_DocumentDtl.DeleteStr_DocumentDtl(long.Parse(ID), null);
                     }
                 }
                 stream = new MemoryStream(Encoding.UTF8.GetBytes(PaymentList));
