@@ -65,7 +65,7 @@ namespace Solmedex.Controllers
                     c.Cash_Number = long.Parse(Cash_Number);
                 }
 
-                var d = QuameTia.Pub_PaymentType.SelectPub_PaymentType(c.Cash_PaymentType_Ref);
+                var PaymentType = QuameTia.Pub_PaymentType.SelectPub_PaymentType(c.Cash_PaymentType_Ref);
                 if (Cash_ChargePlace_Ref == "0")
                     c.Cash_ChargePlace_Ref = null;
                 else
