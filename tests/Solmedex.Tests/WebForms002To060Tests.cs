@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Solmedex.Tests
 {
-    /// <summary>The older site's pages (admin lists, messages, attendance, polls, gateways, bank callbacks), over HTTP as their users run them.</summary>
+    /// <summary>The older site's pages of parts 002-060, over HTTP as their users run them.</summary>
     public class WebForms002To060Tests
     {
         static object Scalar(string sql, Guid school, params (string, object)[] more)

@@ -7,7 +7,7 @@ using Xunit;
 namespace Solmedex.Tests
 {
     /// <summary>
-    /// The older site's pages (the waiting list, reservations, registration settings, the students'
+    /// The older site's pages of parts 066-128 (the waiting list, reservations, registration settings, the students'
     /// summary and scores, the teachers' classes and attendance, the resellers' reports, the admin's lists), each
     /// opened and posted over HTTP as its user, through WebFormsSite.
     /// </summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Solmedex.Tests
 {
-    /// <summary>The older site's pages (access levels, about us, contacts, gateways, polls, scores, invoices, placement exams), over HTTP against the site that ./run.sh test starts.</summary>
+    /// <summary>The older site's pages of parts 130 to 175, over HTTP against the site that ./run.sh test starts.</summary>
     public class WebForms130To175Tests
     {
         static object Value(string sql, params (string, object)[] p) => WebFormsSite.Scalar(sql, p);
