@@ -8,6 +8,11 @@ public partial class Admin_Message : System.Web.UI.Page
 {
     protected void Page_Load(object sender, EventArgs e)
     {
+        if (Session["username"] == null)
+        {
+            Response.Write("<span style='color:red;'>لطفا مجدد وارد سامانه شوید</span>");
+            return;
+        }
 
         int id = int.Parse(Request.QueryString["ID"]);
         int typ = int.Parse(Request.QueryString["TypeID"]);
@@ -21,7 +26,8 @@ public partial class Admin_Message : System.Web.UI.Page
 
         //------- set reaede
 
-        if (ViewState["sent"] != null && ViewState["sent"].ToString() == "0")
+        // SchoolID is set only when the message was found and is the administrator's own.
+        if (ViewState["sent"] != null && ViewState["sent"].ToString() == "0" && ViewState["SchoolID"] != null)
         {
             SetReadedMsg(id);
         }
@@ -45,7 +51,9 @@ public partial class Admin_Message : System.Web.UI.Page
             {
                 myCon.Open();
                 SqlDataReader myRead = myCom.ExecuteReader();
-                if (myRead.Read())
+                // Received messages are the recipient's, sent ones the sender's.
+                string owner = (ViewState["sent"] == null || ViewState["sent"].ToString() == "0") ? "RecipientCode" : "SenderCode";
+                if (myRead.Read() && myRead[owner].ToString() == Session["username"].ToString())
                 {
                     lblSubject.Text = Server.HtmlEncode(myRead["MessageSubject"].ToString());
                     ViewState["MessageBody"] = myRead["MessageBody"].ToString();

@@ -13,6 +13,11 @@ public partial class Teachers_DeleteMessages : System.Web.UI.Page
 {
 	protected void Page_Load(object sender, EventArgs e)
 	{
+		if ((Session["TeacherCode"] == null) || (Session["SchoolID"] == null))
+		{
+			Response.Redirect("~/Teachers/Login.aspx");
+			return;
+		}
 		string IDList = Request.Params["IDList"];
 		string DestURL = Request.Params["ReturnURL"];
 		string sent = Request.QueryString["sent"];
@@ -21,6 +26,8 @@ public partial class Teachers_DeleteMessages : System.Web.UI.Page
 		{	
 			string[] val = IDList.Split(',');
 			for (int i=0; i<val.Length; i++){
+				if (!OwnMessage(int.Parse(val[i]), sent == "0" ? "RecipientCode" : "SenderCode"))
+					continue;
 				if (sent == "0")
 					DelMessagee(int.Parse(val[i]));
 				else
@@ -45,6 +52,27 @@ public partial class Teachers_DeleteMessages : System.Web.UI.Page
 		int colon = url.IndexOf(':');
 		int delim = url.IndexOfAny(new char[] { '/', '?', '#' });
 		return colon < 0 || (delim >= 0 && delim < colon);
+	}
+
+	// The message is the signed-in teacher's: received by them (RecipientCode) or sent by them (SenderCode).
+	private bool OwnMessage(int ID, string owner)
+	{
+		string connectionString = WebConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+		SqlConnection objConnection = new SqlConnection(connectionString);
+		bool own = false;
+		try
+		{
+			SqlCommand objCommand = new SqlCommand("SELECT COUNT(*) FROM Messages WHERE MessageID=@MessageID AND SchoolID=@SchoolID AND " + owner + "=@TeacherCode", objConnection);
+			objCommand.Parameters.AddWithValue("@MessageID", ID);
+			objCommand.Parameters.AddWithValue("@SchoolID", Session["SchoolID"]);
+			objCommand.Parameters.AddWithValue("@TeacherCode", Session["TeacherCode"]);
+			objConnection.Open();
+			own = Convert.ToInt32(objCommand.ExecuteScalar()) > 0;
+		}
+		catch
+		{ }
+		objConnection.Close();
+		return own;
 	}
 
 	private void DelMessagee(int ID)

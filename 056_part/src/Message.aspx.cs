@@ -13,6 +13,11 @@ public partial class Teachers_Message : System.Web.UI.Page
 {
      protected void Page_Load(object sender, EventArgs e)
     {
+        if ((Session["TeacherCode"] == null) || (Session["SchoolID"] == null))
+        {
+            Response.Redirect("~/Teachers/Login.aspx");
+            return;
+        }
         int readedMsgID = int.Parse(Request.QueryString["ID"]);
         int msgType = int.Parse(Request.QueryString["TypeID"]);
         ViewState["Typ"] = msgType;
@@ -26,7 +31,8 @@ public partial class Teachers_Message : System.Web.UI.Page
         ViewState["ReplyCode"] = "";
         GetMsgInfo(readedMsgID, msgType);
 
-        if (ViewState["sent"] != null && ViewState["sent"].ToString() == "0")
+        // Attachment is set only when the message was found and is the teacher's own.
+        if (ViewState["sent"] != null && ViewState["sent"].ToString() == "0" && ViewState["Attachment"] != null)
             SetReadedMsg(readedMsgID);
 
     }
@@ -47,7 +53,9 @@ public partial class Teachers_Message : System.Web.UI.Page
         {
             oConn.Open();
             SqlDataReader dr = cmd.ExecuteReader();
-            if (dr.Read())
+            // Received messages are the recipient's, sent ones the sender's.
+            string owner = (ViewState["sent"] == null || ViewState["sent"].ToString() == "0") ? "RecipientCode" : "SenderCode";
+            if (dr.Read() && dr[owner].ToString() == Session["TeacherCode"].ToString() && dr["SchoolID"].ToString() == Session["SchoolID"].ToString())
             {
                 lblSubject.Text = dr["MessageSubject"].ToString();
                 ViewState["MessageBody"] = dr["MessageBody"].ToString().Replace(Environment.NewLine, "<br />");

@@ -13,6 +13,11 @@ public partial class Students_Message : System.Web.UI.Page
 {
     protected void Page_Load(object sender, EventArgs e)
     {
+        if (Request.Cookies["StdCookie"] == null)
+        {
+            Response.Write("<span style='color:red;'>لطفا مجدد وارد سامانه شوید</span>");
+            return;
+        }
 
         int MessageID = int.Parse(Request.QueryString["ID"]);
         int Typ = int.Parse(Request.QueryString["TypeID"]);
@@ -24,7 +29,8 @@ public partial class Students_Message : System.Web.UI.Page
             return;
         ViewState["ReplyCode"] = "";
         GetMsgInfo(MessageID, Typ);
-        if (ViewState["sent"] != null && ViewState["sent"].ToString() == "0")
+        // SchoolID is set only when the message was found and is the student's own.
+        if (ViewState["sent"] != null && ViewState["sent"].ToString() == "0" && ViewState["SchoolID"] != null)
             SetReadedMsg(MessageID);
     }
     #region Task&Function
@@ -46,7 +52,9 @@ public partial class Students_Message : System.Web.UI.Page
         {
             SolmedexConnection.Open();
             SqlDataReader msgInfo = getMessageInfo.ExecuteReader();
-            if (msgInfo.Read())
+            // Received messages are the recipient's, sent ones the sender's.
+            string owner = (ViewState["sent"] == null || ViewState["sent"].ToString() == "0") ? "RecipientNCode" : "SenderNCode";
+            if (msgInfo.Read() && msgInfo[owner].ToString() == Request.Cookies["StdCookie"]["NCode"] && msgInfo["SchoolID"].ToString() == Request.Cookies["StdCookie"]["SchoolID"])
             {
                 lblSubject.Text = msgInfo["MessageSubject"].ToString();
                 ViewState["MessageBody"] = msgInfo["MessageBody"].ToString();

@@ -13,6 +13,12 @@ public partial class Admin_DeleteMessages : System.Web.UI.Page
 {
     protected void Page_Load(object sender, EventArgs e)
     {
+        if (Session["username"] == null)
+        {
+            Response.Redirect("~/Login.aspx?Req=" + "~/Admin/Default.aspx");
+            return;
+        }
+
         String ID = Request.Params["IDList"];
 
         string ReturnURL = Request.Params["ReturnURL"];
@@ -27,6 +33,8 @@ public partial class Admin_DeleteMessages : System.Web.UI.Page
 
             for (int i = 0; i < messagesIDs.Length; i++)
             {
+                if (!OwnMessage(Int32.Parse(messagesIDs[i]), sent == "0" ? "RecipientCode" : "SenderCode"))
+                    continue;
                 if (sent == "0")
                 {
                     if (deleteFlag == "1")
@@ -61,6 +69,27 @@ public partial class Admin_DeleteMessages : System.Web.UI.Page
         }
         return (target.Scheme == Uri.UriSchemeHttp || target.Scheme == Uri.UriSchemeHttps)
             && string.Equals(target.Host, Request.Url.Host, StringComparison.OrdinalIgnoreCase);
+    }
+    // The message is the signed-in administrator's: received by them (RecipientCode) or sent by them (SenderCode).
+    private bool OwnMessage(int ID, string owner)
+    {
+        string connectionString = System.Configuration.ConfigurationManager.ConnectionStrings["SolmedexConnection"].ConnectionString;
+        SqlConnection myConnection = new SqlConnection(connectionString);
+        bool own = false;
+        try
+        {
+            SqlCommand myCommand = new SqlCommand("SELECT COUNT(*) FROM Messages WHERE MessageID=@MessageID AND " + owner + "=@username", myConnection);
+            myCommand.Parameters.AddWithValue("@MessageID", ID);
+            myCommand.Parameters.AddWithValue("@username", Session["username"]);
+            myConnection.Open();
+            own = Convert.ToInt32(myCommand.ExecuteScalar()) > 0;
+        }
+        catch (Exception)
+        {
+
+        }
+        myConnection.Close();
+        return own;
     }
     private void DelMessagee(int ID)
     {

@@ -305,6 +305,12 @@ namespace Solmedex.Tests
             int toAdmin = Convert.ToInt32(Scalar("select MessageID from Messages where SchoolID = @s and RecipientCode = @u", school, ("@u", username)));
 
             Assert.Contains("جلسه", teacher.Open("/Teachers/Inbox2.aspx?typ=4").Text("messages"));
+            var visitor = new WebFormsSite();
+            Assert.DoesNotContain("فردا", visitor.Open("/Teachers/Message.aspx?ID=" + toTeacher + "&TypeID=4&sent=0").Html);
+            Assert.DoesNotContain("باشه", visitor.Open("/Admin/Message.aspx?ID=" + toAdmin + "&TypeID=4&sent=0").Html);
+            visitor.Open("/Teachers/DeleteMessages.aspx?sent=0&IDList=" + toTeacher + "&ReturnURL=/Teachers/Inbox2.aspx");
+            teacher.Open("/Teachers/DeleteMessages.aspx?sent=0&IDList=" + toAdmin + "&ReturnURL=/Teachers/Inbox2.aspx");
+            Assert.Equal(0, Convert.ToInt32(Scalar("select count(*) from Messages where SchoolID = @s and (Readed = 1 or Deleted = 1)", school)));
             var page = teacher.Open("/Teachers/Message.aspx?ID=" + toTeacher + "&TypeID=4&sent=0");
             Assert.Equal("فردا", page.Text("body"));
             Assert.Equal(true, Scalar("select Readed from Messages where MessageID = @i", school, ("@i", toTeacher)));

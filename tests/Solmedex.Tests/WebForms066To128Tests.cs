@@ -656,6 +656,10 @@ namespace Solmedex.Tests
             var inbox = site.Open("/Students/Inbox2.aspx");
             string link = System.Text.RegularExpressions.Regex.Match(inbox.Html, "href='(Message.aspx[^']*)'").Groups[1].Value;
             Assert.Equal("Message.aspx?ID=" + message + "&amp;TypeID=3&amp;sent=0", link);
+            var other = new WebFormsSite();
+            Student(other, school);
+            Assert.DoesNotContain("کلاس فردا", other.Open("/Students/" + WebUtility.HtmlDecode(link)).Html);
+            Assert.False((bool)WebFormsSite.Scalar("select Readed from Messages where MessageID = @m", ("@m", message)));
             var page = site.Open("/Students/" + WebUtility.HtmlDecode(link));
             Assert.Equal("کلاس فردا", page.Text("lblSubject"));
             Assert.Contains("کلاس فردا برگزار نمی شود", page.Html);

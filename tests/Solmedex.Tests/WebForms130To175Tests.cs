@@ -311,6 +311,8 @@ namespace Solmedex.Tests
             int id = Convert.ToInt32(Value("select MessageID from Messages where MessageSubject = @t and RecipientCode = @u", ("@t", subject), ("@u", username)));
             var inbox = admin.Open("/Admin/" + System.Net.WebUtility.HtmlDecode(Regex.Match(admin.Open("/Admin/Default.aspx").Html, "href=\"(Inbox2.aspx[^\"]*)\"").Groups[1].Value));
             Assert.Equal("x", admin.Open("/Admin/" + System.Net.WebUtility.HtmlDecode(Regex.Match(inbox.Html, "href='(Message.aspx[^']*)'>" + subject).Groups[1].Value)).Text("body"));
+            new WebFormsSite().Open("/Admin/DeleteMessages.aspx?sent=0&IDList=" + id + "&ReturnURL=" + Uri.EscapeDataString("/Admin/Default.aspx"));
+            Assert.Equal(false, Value("select Deleted from Messages where MessageID = @m", ("@m", id)));
             var page = admin.Open("/Admin/DeleteMessages.aspx?sent=0&IDList=" + id + "&ReturnURL=" + Uri.EscapeDataString("/Admin/Default.aspx"));
             Assert.EndsWith("/Admin/Default.aspx", page.Url);
             Assert.Equal(true, Value("select Deleted from Messages where MessageID = @m", ("@m", id)));
