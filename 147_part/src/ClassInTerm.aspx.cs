@@ -13,6 +13,12 @@ public class Admin_ClassInTerm : System.Web.UI.Page, System.Web.SessionState.IRe
 	private string TeacherCode = "";
 	protected void Page_Load(object sender, EventArgs e)
 	{
+		if (Session["username"] == null)
+		{
+			Response.Redirect("~/Login.aspx?Req=" + "~/Admin/Default.aspx");
+			return;
+		}
+
 		SchoolID = Request.QueryString["schoolid"];
 		TermCode = Request.QueryString["termcode"];
 		TeacherCode = Request.QueryString["teachercode"];

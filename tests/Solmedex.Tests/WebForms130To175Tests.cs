@@ -328,6 +328,7 @@ namespace Solmedex.Tests
             var admin = new WebFormsSite();
             admin.SignInAdmin(school);
             Assert.Contains("ترم پاییز", admin.Open("/Admin/ClassInTerm.aspx?teachercode=&schoolid=" + school + "&termcode=" + classCode).Html);
+            Assert.DoesNotContain("ترم پاییز", new WebFormsSite().Open("/Admin/ClassInTerm.aspx?teachercode=&schoolid=" + school + "&termcode=" + classCode).Html);
             Assert.Contains("<td>" + classCode + "</td>", student.Open("/Students/SendMessageToStudents.aspx").Html);
         }
 
