@@ -468,6 +468,7 @@ public partial class Students_EPaymentWait : System.Web.UI.Page
 
                     if (Status == 100)
                     {
+                        std.Update_EPayments_Token(PayOrderId, authority);
                         // سرويس قوي تر فعال است يا نه
                         if (ConfigurationManager.AppSettings["EnableZarinGate"] != null && ConfigurationManager.AppSettings["EnableZarinGate"] == "1")
                         {

@@ -191,6 +191,7 @@ public partial class Students_CompleteExamReg : System.Web.UI.Page
 
                     if (Status == 100)
                     {
+                        std.Update_EPayments_Token(PayOrderId, Authority);
                         if (WebConfigurationManager.AppSettings["EnableZarinGate"] != null &&
                             WebConfigurationManager.AppSettings["EnableZarinGate"] == "1")
                         {
@@ -562,6 +563,7 @@ public partial class Students_CompleteExamReg : System.Web.UI.Page
                         Tejarat_GetToken.tokenResponse tResponse;
 
                         tResponse = tclient.MakeToken(ViewState["ExamCost"].ToString(), Merchant, PayOrderId.ToString(), "", "", callbackPage, "پرداخت اینترنتی هزینه آزمون");
+                        std.Update_EPayments_Token(PayOrderId, tResponse.token);
 
 
 

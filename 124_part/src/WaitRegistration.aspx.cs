@@ -926,6 +926,7 @@ public partial class Guest_WaitRegistration : System.Web.UI.Page
 
                             if (status == 100)
                             {
+                                std.Update_EPayments_Token(PayOrderId, authority);
                                 if (System.Web.Configuration.WebConfigurationManager.AppSettings["EnableZarinGate"] != null && System.Web.Configuration.WebConfigurationManager.AppSettings["EnableZarinGate"] == "1")
                                 {
                                     Response.Redirect(Zarin.ZarinGetway + authority + "/ZarinGat");

@@ -329,6 +329,7 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
 
 					if (status == 100)
 					{   //successfull
+						std.Update_EPayments_Token(this.PayOrderId, url);
 
                         if ((WebConfigurationManager.AppSettings["EnableZarinGate"] != null) && (WebConfigurationManager.AppSettings["EnableZarinGate"] == "1"))
                         {
@@ -785,6 +786,7 @@ public class Students_EPayment : System.Web.UI.Page, System.Web.SessionState.IRe
 						Tejarat_GetToken.tokenResponse response = client.MakeToken(this.ViewState["Amount"].ToString(), MerchantID,
 							this.PayOrderId.ToString(), "", "",
 							TejaratCallBack, "پرداخت اینترنتی شهریه");
+						std.Update_EPayments_Token(this.PayOrderId, response.token);
 						DataPost post = new DataPost();
 						post.Url = TejaratPayment.TejaratSite;
 						post.FormName = "form11";

@@ -674,6 +674,7 @@ public partial class Students_EPaymentDue : System.Web.UI.Page
                     {
                         var ws = new Tejarat_GetToken.TokensClient();
                         Tejarat_GetToken.tokenResponse tr = ws.MakeToken(ViewState["Amount"].ToString(), MerchantID, PayOrderId.ToString(), "", "", callBackURl, "پرداخت اینترنتی قسط");
+                        std.Update_EPayments_Token(PayOrderId, tr.token);
 
                         // form post
                         DataPost post = new DataPost();

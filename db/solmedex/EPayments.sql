@@ -31,10 +31,10 @@ returns table (TableKey1 text) language sql as $$
 $$;
 
 -- The bank callbacks: the order's student (NCode), school, paid row (RegisterCode), amount and gateway; DueRegCode an
--- instalment's registration.
+-- instalment's registration; Token the bank's authority or token that the payment page stored for the order.
 create function GetStdInfoByOrderID(OrderID int)
-returns table (NCode text, SchoolID uuid, RegisterCode text, Amount int, GetID int, DueRegCode int) language sql as $$
-  select coalesce(e.NCode, s.NCode), e.SchoolID, e.RegisterCode, e.Amount, e.GetID, d.RegisterCode from EPaymentsView e
+returns table (NCode text, SchoolID uuid, RegisterCode text, Amount int, GetID int, DueRegCode int, Token text) language sql as $$
+  select coalesce(e.NCode, s.NCode), e.SchoolID, e.RegisterCode, e.Amount, e.GetID, d.RegisterCode, e.Token from EPaymentsView e
   left join PaymentDueDates d on e.TableName = 'paymentDueDates' and d.paymentDueDatesID::text = e.TableKey1 and d.SchoolID = e.SchoolID
   left join Students s on s.StdCode = d.StdCode and s.GroupID = d.GroupID and s.SchoolID = d.SchoolID
   where e.OrderID = $1
