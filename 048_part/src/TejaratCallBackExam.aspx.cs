@@ -105,6 +105,10 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
             string[] props = myweb.GetGetwayProp(Convert.ToInt32(ViewState["GetID"])).Split('%');
             foreach (string prop in props)
             {
+                if (prop.IndexOf("MerchantID") >= 0)
+                {
+                    MerchantID = prop.Substring(prop.LastIndexOf('=') + 1);
+                }
                 if (prop.IndexOf("SHA1") >= 0)
                 {
                     PasswordVerify = prop.Substring(prop.LastIndexOf('=') + 1);

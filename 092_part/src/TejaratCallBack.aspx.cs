@@ -124,6 +124,10 @@ public class Students_TejaratCallBack : System.Web.UI.Page {
             string[] Props = GetwayProps.Split('%');
             foreach (string prop in Props)
             {
+                if (prop.IndexOf("MerchantID") >= 0)
+                {
+                    merchantId = prop.Substring(prop.LastIndexOf('=') + 1);
+                }
                 if (prop.IndexOf("SHA1") >= 0)
                 {
                     AcceptorCode = prop.Substring(prop.LastIndexOf('=') + 1);
