@@ -88,6 +88,7 @@ public class Guest_ZarinCallBackWait : System.Web.UI.Page, System.Web.SessionSta
                     ViewState["WaitID"] = myReader["RegisterCode"];
                     ViewState["Amount"] = myReader["Amount"];
                     ViewState["GetID"] = myReader["GetID"];
+                    ViewState["Token"] = myReader["Token"];
                     myReader.Close();
                 }
                 else
@@ -123,9 +124,10 @@ public class Guest_ZarinCallBackWait : System.Web.UI.Page, System.Web.SessionSta
                 return;
             }
 
-            // Only a Status of exactly "OK" leads to verification. Any other value is shown
-            // HTML-encoded because it comes straight from the query string.
-            if (Request.QueryString["Status"].ToString().Equals("OK"))
+            // Only a Status of exactly "OK", with the Authority stored for this order, leads to
+            // verification. Any other Status is shown HTML-encoded because it comes straight from
+            // the query string.
+            if (Request.QueryString["Status"].ToString().Equals("OK") && Request.QueryString["Authority"] == ViewState["Token"].ToString())
             {
                 if (ViewState["GetID"] != null)
                 {

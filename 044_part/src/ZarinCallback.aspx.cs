@@ -53,6 +53,7 @@ public partial class Students_ZarinCallback : System.Web.UI.Page
                     ViewState["RegCode"] = dr["RegisterCode"];
                     ViewState["Amount"] = dr["Amount"];
                     ViewState["GetID"] = dr["GetID"];
+                    ViewState["Token"] = dr["Token"];
                     dr.Close();
                 }
                 else
@@ -84,9 +85,10 @@ public partial class Students_ZarinCallback : System.Web.UI.Page
             }
             else
             {
-                // Any Status other than exactly "OK" is treated as a cancelled or failed payment
-                // and the gateway is not asked to verify.
-                if (Request.QueryString["Status"].ToString().Equals("OK"))
+                // Any Status other than exactly "OK", or an Authority other than the one stored
+                // for this order, is treated as a cancelled or failed payment and the gateway is
+                // not asked to verify.
+                if (Request.QueryString["Status"].ToString().Equals("OK") && Request.QueryString["Authority"] == ViewState["Token"].ToString())
                 {
                     if (ViewState["GetID"] != null)
                     {

@@ -56,6 +56,7 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
                 ViewState["RegCode"] = rd["RegisterCode"];
                 ViewState["Amount"] = rd["Amount"];
                 ViewState["GetID"] = rd["GetID"];
+                ViewState["Token"] = rd["Token"];
                 rd.Close() ;
             }
             else
@@ -121,7 +122,7 @@ public partial class Guest_TejaratCallBackExam : System.Web.UI.Page
                 if (!String.IsNullOrEmpty(ResultCode) && ResultCode == "100")
                 {
                     long verifyResult = ws_Verify.KicccPaymentsVerification(Token, MerchantID, ReferenceId, PasswordVerify);
-                    if (verifyResult > 0 && verifyResult == Convert.ToInt64(ViewState["Amount"].ToString()) && Authority == ViewState["PayOrderId"].ToString())
+                    if (verifyResult > 0 && verifyResult == Convert.ToInt64(ViewState["Amount"].ToString()) && Authority == ViewState["PayOrderId"].ToString() && Token == ViewState["Token"].ToString())
                     {
                         if (std.Confirm_EPayments(Convert.ToInt32(ViewState["PayOrderId"]), ReferenceId.ToString()))
                         {

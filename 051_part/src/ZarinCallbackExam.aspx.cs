@@ -113,6 +113,7 @@ public class Students_ZarinCallbackExam : global::System.Web.UI.Page, System.Web
                     this.ViewState["RegCode"] = reader["RegisterCode"];
                     this.ViewState["Amount"] = reader["Amount"];
                     this.ViewState["GetID"] = reader["GetID"];
+                    this.ViewState["Token"] = reader["Token"];
                     reader.Close();
                 } else {
                     lblMessage.Text = "اطلاعات این سفارش ناقص می باشد";
@@ -141,7 +142,7 @@ public class Students_ZarinCallbackExam : global::System.Web.UI.Page, System.Web
                 return;
             }
 
-            if (Request.QueryString["Status"].ToString().Equals("OK")) {
+            if (Request.QueryString["Status"].ToString().Equals("OK") && Request.QueryString["Authority"] == this.ViewState["Token"].ToString()) {
                 // Without a GetID the merchant id stays empty and verification is sent with it
                 // as-is.
                 if (this.ViewState["GetID"] != null) {

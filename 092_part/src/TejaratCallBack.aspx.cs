@@ -71,6 +71,7 @@ public class Students_TejaratCallBack : System.Web.UI.Page {
                 ViewState["RegCode"] = dr["RegisterCode"];
                 ViewState["Amount"] = dr["Amount"];
                 ViewState["GetID"] = dr["GetID"];
+                ViewState["Token"] = dr["Token"];
                 dr.Close();
             }
             else
@@ -140,7 +141,7 @@ public class Students_TejaratCallBack : System.Web.UI.Page {
                 if (!String.IsNullOrEmpty(resultCode) && resultCode == "100")
                 {
                     long res = clientTejarat.KicccPaymentsVerification(token, merchantId, referenceNumber, AcceptorCode);
-                    if (res > 0 && res == Convert.ToInt64(ViewState["Amount"].ToString()) && invoiceNumber == ViewState["PayOrderId"].ToString())
+                    if (res > 0 && res == Convert.ToInt64(ViewState["Amount"].ToString()) && invoiceNumber == ViewState["PayOrderId"].ToString() && token == ViewState["Token"].ToString())
                     {
                         if (std.Confirm_EPayments(Convert.ToInt32(ViewState["PayOrderId"]), referenceNumber.ToString()))
                         {

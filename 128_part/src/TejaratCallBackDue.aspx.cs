@@ -56,6 +56,7 @@ public class Students_TejaratCallBackDue : System.Web.UI.Page
                 ViewState["Amount"] = rd["Amount"];
                 ViewState["GetID"] = rd["GetID"];
                 ViewState["RegCode"] = rd["DueRegCode"];
+                ViewState["Token"] = rd["Token"];
                 rd.Close();
             } else
             {
@@ -116,7 +117,7 @@ public class Students_TejaratCallBackDue : System.Web.UI.Page
                 {
                     long result = PaymentVerify.KicccPaymentsVerification(token, merchantId, referenceId, PIN);
 
-                    if (result > 0 && result == Convert.ToInt64(ViewState["Amount"].ToString()) && invoiceNumber == ViewState["PayOrderId"].ToString())
+                    if (result > 0 && result == Convert.ToInt64(ViewState["Amount"].ToString()) && invoiceNumber == ViewState["PayOrderId"].ToString() && token == ViewState["Token"].ToString())
                     {
 
                         if (std.Confirm_EPayments(Convert.ToInt32(ViewState["PayOrderId"]), referenceId.ToString()))

@@ -268,9 +268,49 @@ namespace Solmedex.Tests
                 paid = System.Text.RegularExpressions.Regex.Match(answer, "token>(\\d+)<").Groups[1].Value;
                 Assert.StartsWith("paid", bank.GetStringAsync("http://127.0.0.1:8090/bank/control/paid?token=" + paid).Result);
             }
+            // The token or authority the callback brings is the one the payment page stored with the order.
+            WebFormsSite.Exec("update EPayments set Token = @k where OrderID = @o", ("@k", path.Contains("{1}") ? paid : "A1"), ("@o", Convert.ToInt32(order)));
             var page = site.Open(string.Format(path, order, paid));
             Assert.Contains(refusal, page.Html);
             Assert.Equal(false, Scalar("select Confirmed from EPayments where OrderID = @o", school, ("@o", Convert.ToInt32(order))));
+        }
+
+        [Theory]
+        [InlineData("/Guest/ZarinCallBackWait.aspx?Authority={1}&OrderID={0}&Status=OK", "WaitList")]
+        [InlineData("/Students/ZarinCallback.aspx?Authority={1}&OrderID={0}&Status=OK", "Registration")]
+        [InlineData("/Students/ZarinCallbackExam.aspx?Authority={1}&OrderID={0}&Status=OK", "PExamStudents")]
+        [InlineData("/Guest/TejaratCallBackExam.aspx?InvoiceNumber={0}&referenceId={1}&resultCode=100&token={1}", "PExamStudents")]
+        [InlineData("/Students/TejaratCallBack.aspx?InvoiceNumber={0}&referenceId={1}&resultCode=100&token={1}", "Registration")]
+        [InlineData("/Students/TejaratCallBackDue.aspx?InvoiceNumber={0}&referenceId={1}&resultCode=100&token={1}", "paymentDueDates")]
+        public void BankCallbacksConfirmAPaidPaymentOnlyForTheOrderItWasMadeFor(string path, string table)
+        {
+            Guid school = WebFormsSite.NewSchool();
+            var site = new WebFormsSite();
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            if (path.StartsWith("/Students/")) site.SignInStudentAs(ncode, "pass");
+            else site.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into WaitList (WaitID, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode) values ('-900005', 1, @s, @n)", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into PaymentDueDates (paymentDueDatesID, SchoolID, RegisterCode, StdCode, GroupID) select -900005, @s, -900005, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            object gateway = WebFormsSite.Scalar("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref) values (@s, @k, 0); select SCOPE_IDENTITY()", ("@s", school), ("@k", path.Contains("Tejarat") ? 8 : 2));
+            var orders = new int[2];
+            for (int i = 0; i < 2; i++)
+                orders[i] = Convert.ToInt32(WebFormsSite.Scalar("insert into EPayments (SchoolID, TableName, TableKey1, TableKey2, Amount, PayDate, GetID) values (@s, @t, '-900005', '', 125000, @d, @g); select SCOPE_IDENTITY()",
+                    ("@s", school), ("@t", table), ("@d", DateTime.Today), ("@g", Convert.ToInt32(gateway))));
+            // The first order's payment, of the amount both orders have: started at the bank, its token stored with that order
+            // as its payment page does, and paid.
+            var bank = new System.Net.Http.HttpClient();
+            string start = path.Contains("Tejarat") ? "<MakeToken><amount>125000</amount></MakeToken>" : "<PaymentRequest><Amount>12500</Amount></PaymentRequest>";
+            string answer = bank.PostAsync("http://127.0.0.1:8090/", new System.Net.Http.StringContent("<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>" + start + "</s:Body></s:Envelope>", System.Text.Encoding.UTF8, "text/xml")).Result.Content.ReadAsStringAsync().Result;
+            string token = System.Text.RegularExpressions.Regex.Match(answer, "(?:token|Authority)>(\\d+)<").Groups[1].Value;
+            WebFormsSite.Exec("update EPayments set Token = @k where OrderID = @o", ("@k", token), ("@o", orders[0]));
+            Assert.StartsWith("paid", bank.GetStringAsync("http://127.0.0.1:8090/bank/control/paid?token=" + token).Result);
+
+            site.Open(string.Format(path, orders[1], token));
+            Assert.Equal(false, Scalar("select Confirmed from EPayments where OrderID = @o", school, ("@o", orders[1])));
+            site.Open(string.Format(path, orders[0], token));
+            Assert.Equal(true, Scalar("select Confirmed from EPayments where OrderID = @o", school, ("@o", orders[0])));
         }
 
         [Theory]
