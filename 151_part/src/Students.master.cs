@@ -20,6 +20,13 @@ public partial class Students_MasterPage : System.Web.UI.MasterPage
 
     protected void Page_Init(object sender, EventArgs e)
     {
+        // The student is the one this session signed in, not whoever the cookie names (the content pages read the cookie before this Page_Load)
+        HttpCookie stdCookie = Request.Cookies["StdCookie"];
+        if (stdCookie != null && (stdCookie["NCode"] != Convert.ToString(Session["NCode"]) || stdCookie["SchoolID"] != Convert.ToString(Session["SchoolID"])))
+        {
+            Response.Redirect("~/Students/Login.aspx");
+        }
+
         // The code below helps to protect against XSRF attacks
         var requestCookie = Request.Cookies[AntiXsrfTokenKey];
         Guid requestCookieGuidValue;

@@ -442,6 +442,20 @@ namespace Solmedex.Tests
         }
 
         [Fact]
+        public void AStudentWhoseCookieNamesAnotherStudentSeesNoneOfItsFees()
+        {
+            var site = new WebFormsSite();
+            Guid school = WebFormsSite.NewSchool();
+            string other = WebFormsSite.NewStudent(school, "pass");
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID, ClassCode, FinalSalary) select -900010, @s, StdCode, GroupID, 71, 700000 from Students where NCode = @n", ("@s", school), ("@n", other));
+            string ncode = site.SignInStudent(school);
+            site.Cookie("StdCookie", site.Cookie("StdCookie").Replace("NCode=" + ncode, "NCode=" + other));
+            var page = site.Open("/Students/StudentSalary.aspx");
+            Assert.DoesNotContain("700000", page.Html);
+            Assert.Contains("/Students/Login.aspx", page.Url);
+        }
+
+        [Fact]
         public void AttachmentsOptionsPollsAndTheCenterShowWhatTheDatabaseHolds()
         {
             Guid school = WebFormsSite.NewSchool();

@@ -42,10 +42,11 @@ namespace Solmedex.Tests
         static readonly Random Rnd = new Random();
 
         readonly HttpClient client;
+        readonly CookieContainer cookies = new CookieContainer();
 
         public WebFormsSite()
         {
-            client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true });
+            client = new HttpClient(new HttpClientHandler { CookieContainer = cookies, AllowAutoRedirect = true });
             // Mono's browser list takes a request without a user agent for a browser without cookies.
             client.DefaultRequestHeaders.UserAgent.ParseAdd("Mozilla/5.0 (X11; Linux x86_64; rv:120.0) Gecko/20100101 Firefox/120.0");
         }
@@ -188,6 +189,10 @@ namespace Solmedex.Tests
                 return result;
             }
         }
+
+        /// <summary>The value of the browser's cookie of that name; Cookie(name, value) changes it as a user edits it.</summary>
+        public string Cookie(string name) => cookies.GetCookies(new Uri(Root))[name]?.Value;
+        public void Cookie(string name, string value) => cookies.Add(new Uri(Root), new Cookie(name, value));
 
         /// <summary>GETs a page of the site (a path such as "/Admin/Default.aspx").</summary>
         public Page Open(string path) => Send(new HttpRequestMessage(HttpMethod.Get, Root + path));
