@@ -57,7 +57,7 @@ public partial class Students_Registration : System.Web.UI.Page
         }
         ViewState["NCode"] = Request.Cookies["StdCookie"]["NCode"].ToString();
         ViewState["SchoolID"] = Request.Cookies["StdCookie"]["SchoolID"].ToString();
-        ViewState["Sx"] = Request.Cookies["StdCookie"]["Sx"].ToString();
+        ViewState["Sx"] = std.GetStudentSex(ViewState["NCode"].ToString());
 
         if (!IsPostBack)
         {

@@ -515,6 +515,14 @@ namespace Solmedex.Tests
             page = site.Open("/Students/" + Regex.Match(page.Html, "href='(RegInvoice.aspx[^']*)'").Groups[1].Value);
             Assert.Contains("سطح یک", page.Html);
             Assert.Equal("800000", page.Text("Remain"));
+
+            // A school that keeps the sexes apart lists the student's own kind of class, whatever its cookie says.
+            WebFormsSite.Exec("update SchoolRegSettings set SepSex = true where SchoolID = @s", ("@s", school));
+            WebFormsSite.Exec("insert into ClassTypes (ClassTypeID, SchoolID, ClassTypeName) values (1, @s, N'پسرانه')", ("@s", school));
+            WebFormsSite.Exec("insert into Classes (ClassCode, SchoolID, TermCode, LevelCode, ClassTypeID, ClassTitle, Capacity) values (@k, @s, @c, @c, 1, @t, 10)",
+                ("@k", code + 3), ("@s", school), ("@c", code), ("@t", "کلاس " + (code + 3)));
+            site.Cookie("StdCookie", site.Cookie("StdCookie").Replace("Sx=1", "Sx=0"));
+            Assert.DoesNotContain("کلاس " + (code + 3), site.Open("/Students/Registration.aspx").Html);
         }
     }
 }
