@@ -112,6 +112,18 @@ namespace Solmedex.Tests
                 Assert.DoesNotContain(Done, user.Get("/Student/Payment/" + a[1] + "?token=" + token + "&merchantId=10&resultCode=100&InvoiceNumber=" + order + "&referenceId=" + token));
                 Assert.Equal(before, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
             }
+            if (a[1] == "Pasargad")
+            {
+                // A paid payment of 1000 brought back with the number of an order of 50000: the bank does not verify that order, and no callback pays it.
+                var bank = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+                string id = Regex.Match(bank.PostAsync(Bank + "/pepsite", new FormUrlEncodedContent(new Dictionary<string, string> { ["invoiceNumber"] = "0", ["amount"] = "1000", ["redirectAddress"] = Bank + "/" })).Result.Content.ReadAsStringAsync().Result, "/bank/return/(\\d+)").Groups[1].Value;
+                string tref = Regex.Match(bank.GetAsync(Bank + "/bank/return/" + id).Result.Headers.Location.ToString(), "tref=(\\d+)").Groups[1].Value;
+                Assert.StartsWith("paid", bank.GetStringAsync(Bank + "/bank/control/paid?token=" + tref).Result);
+                decimal before = Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID);
+                foreach (string callback in new[] { "/Student/Payment/Pasargad", "/Apps/Pasargad", "/Home/Branch/" + user.BranchID + "/Basket/Pasargad" })
+                    Assert.DoesNotContain(Done, user.Get(callback + "?iN=" + Payment.InsertOnlinePayment(user.BranchID, user.CustomerID, gateway, 50000) + "&iD=1403/01/01&tref=" + tref));
+                Assert.Equal(before, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
+            }
         }, type, bank);
 
         [Theory]

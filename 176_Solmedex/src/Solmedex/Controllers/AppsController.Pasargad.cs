@@ -158,7 +158,7 @@ namespace Solmedex.Controllers
             XmlElement XmlReferenceNumber = (XmlElement)XmlDoc.SelectSingleNode("//referenceNumber");
 
 
-            if (Convert.ToBoolean(XmlResult.InnerText))
+            if (Convert.ToBoolean(XmlResult.InnerText) && VerifyPayment(iN.ToString(), iD, PrivateKey, MerchantCode, TerminalCode, OnlinePayment_Price))
             {
                 string BankRef = XmlReferenceNumber.InnerText;
 
@@ -181,8 +181,6 @@ namespace Solmedex.Controllers
                         ) > 0)
                     {
                         StoreMessage = "پرداخت شما با موفقیت انجام شد و مبلغ " + OnlinePayment_Price.ToString("N0") + " " + QuameTia.MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد. شماره پیگیری:" + BankRef + "<br />";
-
-                        VerifyPayment(iN.ToString(), iD, PrivateKey, MerchantCode, TerminalCode, OnlinePayment_Price);
 
 
 

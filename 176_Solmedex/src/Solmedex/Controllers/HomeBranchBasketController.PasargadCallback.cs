@@ -57,7 +57,7 @@ namespace Solmedex.Controllers
                 XmlElement xResult = (XmlElement)doc.SelectSingleNode("//result");
                 XmlElement xTraceNumber = (XmlElement)doc.SelectSingleNode("//traceNumber");
                 XmlElement xReferenceNumber = (XmlElement)doc.SelectSingleNode("//referenceNumber");
-                if (Convert.ToBoolean(xResult.InnerText))
+                if (Convert.ToBoolean(xResult.InnerText) && PasargadVerifyPayment(InvoiceNumber, invoice_date, sCsh_OnlinePayment.OnlinePayment_Price, privateKey, merchantId, terminalId))
                 {
                     string refId = xReferenceNumber.InnerText;
                     if (Payment.UpdateOnlinePayment(Convert.ToInt64(InvoiceNumber), true, refId))
@@ -67,7 +67,6 @@ namespace Solmedex.Controllers
                         if (Payment.InsertCachAndCredit(CompanyID, BranchID, sCsh_OnlinePayment.OnlinePayment_Department_Ref, sCsh_OnlinePayment.OnlinePayment_Term_Ref, sCsh_OnlinePayment.OnlinePayment_Customer_Ref, refId, sCsh_OnlinePayment.OnlinePayment_Price, sCsh_OnlinePayment.OnlinePayment_Gateway_Ref, Convert.ToInt64(InvoiceNumber)) > 0)
                         {
                             Message = "پرداخت شما با موفقیت انجام شد و مبلغ " + GlobalFunctions.GetStringMoney(sCsh_OnlinePayment.OnlinePayment_Price) + " " + MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد<br />شماره پیگیری:" + refId + "<br />";
-                            PasargadVerifyPayment(InvoiceNumber, invoice_date, sCsh_OnlinePayment.OnlinePayment_Price, privateKey, merchantId, terminalId);
                             UpdateData(lstCsh_OnlinePaymentDtl, sCsh_OnlinePayment.OnlinePayment_Price, ref Message, CompanyID, BranchID, sCsh_OnlinePayment.OnlinePayment_Customer_Ref);
                             ViewBag.Message = Message;
                         }

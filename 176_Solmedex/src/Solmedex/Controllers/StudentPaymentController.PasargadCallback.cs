@@ -65,7 +65,7 @@ namespace Solmedex.Controllers
                 var xnlTraceNumber = (XmlElement)xmlDoc.SelectSingleNode("//traceNumber");
                 var xnlReferenceNumber = (XmlElement)xmlDoc.SelectSingleNode("//referenceNumber"); // شماره پیگیری بانک که به عنوان شماره پیگیری بازگشت داده می شود
 
-                if (System.Convert.ToBoolean(xnlResult.InnerText) == true)
+                if (System.Convert.ToBoolean(xnlResult.InnerText) == true && PasargadVerifyPayment(invoiceNumber, invoiceDate, onlinePayment.OnlinePayment_Price, xmlPrivateKey, merchantCode, terminalId))
                 {
                     var referancNumber = xnlReferenceNumber.InnerText;
 
@@ -82,7 +82,6 @@ namespace Solmedex.Controllers
                             message = "پرداخت شما با موفقیت انجام شد و مبلغ " + GlobalFunctions.GetStringMoney(onlinePayment.OnlinePayment_Price) + " " + MyWebSite.MoneyUnitText + " به اعتبار شما افزوده شد" + @"<br />" +
                                 "شماره پیگیری:" + referancNumber + "<br />";
 
-                            PasargadVerifyPayment(invoiceNumber, invoiceDate, onlinePayment.OnlinePayment_Price, xmlPrivateKey, merchantCode, terminalId);
                             UpdateData(listDtl, onlinePayment.OnlinePayment_Price, ref message);
 
                             ViewBag.Message = message;
