@@ -284,9 +284,11 @@ namespace Solmedex.Tests
         public void SettingsAreKept() => SignedIn.Run(() =>
         {
             var user = SignedIn.As("Branch");
-            string html = user.Post("/Branch/Accounting/Setting/Register", "Storage_Coll", "1", "Storage_Moin", "13", "CostOf_Coll", "8");
+            string html = user.Send("/Branch/Accounting/Setting", "/Branch/Accounting/Setting/Register", "Storage_Coll", "1", "Storage_Moin", "13", "CostOf_Coll", "8");
             Assert.Contains("تنظیمات ذخیره شد", html);
             Assert.Contains("value=\"13\"", html);
+            // A link to the save (a GET) changes nothing.
+            user.Client.GetAsync("/Branch/Accounting/Setting/Register?Storage_Coll=5").Wait();
             var setting = AccountingSetting.SelectAccountingSetting(user.CompanyID, user.BranchID);
             Assert.Equal(new long[] { 1, 13, 8 }, new[] { setting.Storage_Coll, setting.Storage_Moin, setting.CostOf_Coll });
         });

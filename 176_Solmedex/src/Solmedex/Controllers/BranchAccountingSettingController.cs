@@ -55,6 +55,8 @@ namespace Solmedex.Controllers
         /// defaults to "" so a field the form leaves out counts as blank rather than null.
         /// </summary>
         [Authorize(Roles = "Branch")]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public RedirectResult Register(string GainLoss_Coll = "", string GainLoss_Moin = "", string GainLoss_Joz = "", string GainLoss_T1 = "", string GainLoss_T2 = "", string GainLoss_T3 = "", string GainLoss_T4 = "",
             string Tumped_Coll = "", string Tumped_Moin = "", string Tumped_Joz = "", string Tumped_T1 = "", string Tumped_T2 = "", string Tumped_T3 = "", string Tumped_T4 = "",
             string Storage_Coll = "", string Storage_Moin = "", string Storage_Joz = "", string Storage_T1 = "", string Storage_T2 = "", string Storage_T3 = "", string Storage_T4 = "",
