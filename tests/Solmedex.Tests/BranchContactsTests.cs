@@ -75,7 +75,7 @@ namespace Solmedex.Tests
 
         /// <summary>A contact is added, listed, given a national code, followed up (the list shows its last status and finds it by that status, and by its user picked
         /// from the branch's users, as the advice list offers them) and deleted;
-        /// the same mobile again is refused.</summary>
+        /// the same mobile again is refused; another branch's user can neither change nor delete it, nor can a link to its delete.</summary>
         [Fact]
         public void ContactIsFollowedAndDeleted() => SignedIn.Run(() =>
         {
@@ -102,7 +102,14 @@ namespace Solmedex.Tests
             Assert.Contains("<option value=\"" + user.UserID + "\" selected=\"selected\">", html);
             Assert.Contains("<td>" + name + "</td>", html);
             Assert.Contains("<option value=\"" + user.UserID + "\">", user.Get("/Branch/Advice"));
-            html = user.Get("/Branch/Contact/Delete/" + id + "?returnUrl=" + Uri.EscapeDataString(list));
+            user.Client.GetAsync("/Branch/Contact/Delete/" + id).Wait();
+            var other = SignedIn.As("Branch");
+            string token = Regex.Match(other.Send("/Branch/Contact", "/Branch/Contact/Register", "Contact_FName", name, "Contact_LName", "Sadr", "Contact_Mobile", "09121110009"),
+                "__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
+            foreach (string action in new[] { "Register", "Advice/Register", "Student/Register", "Follow/Register", "Delete/" + id })
+                Assert.Contains("دسترسی مجاز نیست", other.Post("/Branch/Contact/" + action, "Contact_ID", id, "Follow_Contact_Ref", id, "Follow_ContactStatus_Ref", status.ContactStatus_ID.ToString(),
+                    "Follow_Date", "1403/01/12", "Follow_Time", "11:00", "__RequestVerificationToken", token));
+            html = user.Send(list, "/Branch/Contact/Delete/" + id + "?");
             Assert.Contains("تماس حذف شد.", html);
             Assert.DoesNotContain("<td>" + name + "</td>", html);
         });

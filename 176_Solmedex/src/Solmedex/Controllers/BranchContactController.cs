@@ -55,10 +55,13 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
             try
             {
+                if (Adv_Contact.SelectAdv_Contact(ID).Contact_Branch_Ref != GetCookieBranchID()) throw new Exception("دسترسی مجاز نیست.");
                 Adv_Contact.DeleteAdv_Contact(ID);
 
                 TempData["Message"] = "تماس حذف شد.";
@@ -236,6 +239,7 @@ namespace Solmedex.Controllers
 
                 if (Contact_ID != "0")
                     contact = Adv_Contact.SelectAdv_Contact(long.Parse(Contact_ID));
+                if (Contact_ID != "0" && contact.Contact_Branch_Ref != BranchID) throw new Exception("دسترسی مجاز نیست.");
                 if (contact.Contact_Customer_Ref != null)
                     customer = Pub_Customer.SelectPub_Customer(string.Empty, null, contact.Contact_Customer_Ref.Value);
 
@@ -511,6 +515,7 @@ namespace Solmedex.Controllers
                 #endregion
 
                 Adv_Contact contact = Adv_Contact.SelectAdv_Contact(long.Parse(Contact_ID));
+                if (contact.Contact_Branch_Ref != BranchID) throw new Exception("دسترسی مجاز نیست.");
                 contact.Contact_AdviceTime = Contact_AdviceTime;
                 if (Contact_AdviceDate == "")
                     contact.Contact_AdviceDate = null;
@@ -596,6 +601,9 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(cookie["UserID"]))
                         UserID = long.Parse(cookie["UserID"]);
                 }
+                if (Adv_Contact.SelectAdv_Contact(long.Parse(Follow_Contact_Ref)).Contact_Branch_Ref != GetCookieBranchID()
+                    || Follow_ID != "0" && Adv_Contact.SelectAdv_Contact(Adv_Follow.SelectAdv_Follow(long.Parse(Follow_ID)).Follow_Contact_Ref).Contact_Branch_Ref != GetCookieBranchID())
+                    throw new Exception("دسترسی مجاز نیست.");
 
                 Adv_Follow follow = new Adv_Follow();
                 if (Follow_ID != "0")
@@ -669,6 +677,7 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(cookie["BranchID"]))
                         BranchID = long.Parse(cookie["BranchID"]);
                 }
+                if (contact.Contact_Branch_Ref != BranchID) throw new Exception("دسترسی مجاز نیست.");
 
                 if (!string.IsNullOrEmpty(Customer_NCode))
                     customer = Pub_Customer.SelectPub_Customer(Customer_NCode, CompanyID, null);
