@@ -247,18 +247,10 @@ namespace Solmedex.Tests
         [InlineData("/Students/CallBack.aspx?au=abc&rs=OK", "Registration", "Failure!!!")]
         public void BankCallbacksRefuseAnUnpaidOrUnknownOrder(string path, string table, string refusal)
         {
-            Guid school = WebFormsSite.NewSchool();
             var site = new WebFormsSite();
-            string ncode = WebFormsSite.NewStudent(school, "pass");
-            if (path.StartsWith("/Students/")) site.SignInStudentAs(ncode, "pass");
-            else site.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
-            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
-            WebFormsSite.Exec("insert into WaitList (WaitID, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
-            WebFormsSite.Exec("insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode) values ('-900005', 1, @s, @n)", ("@s", school), ("@n", ncode));
-            WebFormsSite.Exec("insert into PaymentDueDates (paymentDueDatesID, SchoolID, RegisterCode, StdCode, GroupID) select -900005, @s, -900005, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
-            object gateway = WebFormsSite.Scalar("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref) values (@s, @k, 0); select SCOPE_IDENTITY()", ("@s", school), ("@k", path.Contains("Tejarat") ? 8 : 2));
+            int gateway = NewCallbackSchool(site, path, out Guid school);
             object order = WebFormsSite.Scalar("insert into EPayments (SchoolID, TableName, TableKey1, TableKey2, Amount, PayDate, GetID) values (@s, @t, '-900005', '', 125000, @d, @g); select SCOPE_IDENTITY()",
-                ("@s", school), ("@t", table), ("@d", DateTime.Today), ("@g", Convert.ToInt32(gateway)));
+                ("@s", school), ("@t", table), ("@d", DateTime.Today), ("@g", gateway));
             // {1}: a payment of less than the order's amount, which the bank (its stand-in) reports paid.
             string paid = "";
             if (path.Contains("{1}"))
@@ -275,6 +267,21 @@ namespace Solmedex.Tests
             Assert.Equal(false, Scalar("select Confirmed from EPayments where OrderID = @o", school, ("@o", Convert.ToInt32(order))));
         }
 
+        /// <summary>A school whose student (signed in, or on the site as the school's guest) has a row numbered -900005 in each
+        /// table a bank callback pays, and the school's gateway of the path's bank, whose id it returns.</summary>
+        static int NewCallbackSchool(WebFormsSite site, string path, out Guid school)
+        {
+            school = WebFormsSite.NewSchool();
+            string ncode = WebFormsSite.NewStudent(school, "pass");
+            if (path.StartsWith("/Students/")) site.SignInStudentAs(ncode, "pass");
+            else site.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
+            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into WaitList (WaitID, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode) values ('-900005', 1, @s, @n)", ("@s", school), ("@n", ncode));
+            WebFormsSite.Exec("insert into PaymentDueDates (paymentDueDatesID, SchoolID, RegisterCode, StdCode, GroupID) select -900005, @s, -900005, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
+            return Convert.ToInt32(WebFormsSite.Scalar("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref) values (@s, @k, 0); select SCOPE_IDENTITY()", ("@s", school), ("@k", path.Contains("Tejarat") ? 8 : 2)));
+        }
+
         [Theory]
         [InlineData("/Guest/ZarinCallBackWait.aspx?Authority={1}&OrderID={0}&Status=OK", "WaitList")]
         [InlineData("/Students/ZarinCallback.aspx?Authority={1}&OrderID={0}&Status=OK", "Registration")]
@@ -284,20 +291,12 @@ namespace Solmedex.Tests
         [InlineData("/Students/TejaratCallBackDue.aspx?InvoiceNumber={0}&referenceId={1}&resultCode=100&token={1}", "paymentDueDates")]
         public void BankCallbacksConfirmAPaidPaymentOnlyForTheOrderItWasMadeFor(string path, string table)
         {
-            Guid school = WebFormsSite.NewSchool();
             var site = new WebFormsSite();
-            string ncode = WebFormsSite.NewStudent(school, "pass");
-            if (path.StartsWith("/Students/")) site.SignInStudentAs(ncode, "pass");
-            else site.Open("/Default.aspx").Post("btnGuest", new Dictionary<string, string> { ["ddlSchool"] = school.ToString() });
-            WebFormsSite.Exec("insert into Registration (RegisterCode, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
-            WebFormsSite.Exec("insert into WaitList (WaitID, SchoolID, StdCode, GroupID) select -900005, @s, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
-            WebFormsSite.Exec("insert into PExamStudents (StdCode, PlacementExamCode, SchoolID, NCode) values ('-900005', 1, @s, @n)", ("@s", school), ("@n", ncode));
-            WebFormsSite.Exec("insert into PaymentDueDates (paymentDueDatesID, SchoolID, RegisterCode, StdCode, GroupID) select -900005, @s, -900005, StdCode, GroupID from Students where NCode = @n", ("@s", school), ("@n", ncode));
-            object gateway = WebFormsSite.Scalar("insert into SchoolGetways (SchoolID, GetwayID, Account_Ref) values (@s, @k, 0); select SCOPE_IDENTITY()", ("@s", school), ("@k", path.Contains("Tejarat") ? 8 : 2));
+            int gateway = NewCallbackSchool(site, path, out Guid school);
             var orders = new int[2];
             for (int i = 0; i < 2; i++)
                 orders[i] = Convert.ToInt32(WebFormsSite.Scalar("insert into EPayments (SchoolID, TableName, TableKey1, TableKey2, Amount, PayDate, GetID) values (@s, @t, '-900005', '', 125000, @d, @g); select SCOPE_IDENTITY()",
-                    ("@s", school), ("@t", table), ("@d", DateTime.Today), ("@g", Convert.ToInt32(gateway))));
+                    ("@s", school), ("@t", table), ("@d", DateTime.Today), ("@g", gateway)));
             // The first order's payment, of the amount both orders have: started at the bank, its token stored with that order
             // as its payment page does, and paid.
             var bank = new System.Net.Http.HttpClient();
