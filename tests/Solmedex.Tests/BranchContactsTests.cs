@@ -59,7 +59,8 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("class=\"error\"", html);
         }, new[] { page, nameField }.Concat(fields).ToArray());
 
-        /// <summary>A department the branch adds gives its user access to it; renamed, then deleted with that access.</summary>
+        /// <summary>A department the branch adds gives its user access to it; renamed, then deleted with that access through its row's form;
+        /// another branch's user can neither rename nor delete it, nor can a link to its delete.</summary>
         [Fact]
         public void DepartmentIsAddedRenamedAndDeletedWithItsAccess() => SignedIn.Run(() =>
         {
@@ -68,7 +69,13 @@ namespace Solmedex.Tests
             string html = user.Send("/Branch/Department", "/Branch/Department/Register", "Department_Name", name);
             string id = Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), "/Branch/Department/Delete/(\\d+)").Groups[1].Value;
             Assert.Contains(name + "x", user.Send("/Branch/Department", "/Branch/Department/Register", "=Department_ID", id, "Department_Name", name + "x"));
-            html = user.Get("/Branch/Department/Delete/" + id);
+            user.Client.GetAsync("/Branch/Department/Delete/" + id).Wait();
+            var other = SignedIn.As("Branch");
+            string token = Regex.Match(other.Send("/Branch/Department", "/Branch/Department/Register", "Department_Name", name), "__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
+            foreach (string action in new[] { "Register", "Delete/" + id })
+                Assert.Contains("دسترسی مجاز نیست", other.Post("/Branch/Department/" + action, "Department_ID", id, "Department_Name", name + "y", "__RequestVerificationToken", token));
+            Assert.Contains("<td>" + name + "x</td>", user.Get("/Branch/Department"));
+            html = user.Send("/Branch/Department", "/Branch/Department/Delete/" + id);
             Assert.Contains("اطلاعات حذف شد.", html);
             Assert.DoesNotContain(name + "x", html);
         });

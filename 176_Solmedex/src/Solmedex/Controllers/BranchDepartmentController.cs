@@ -61,10 +61,13 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public RedirectResult Delete(long ID = 0)
         {
             try
             {
+                if (!IsOwnDepartment(ID)) throw new Exception("دسترسی مجاز نیست.");
                 string exp = Pub_Department.CanDeleteDepartment(ID);
                 if (!string.IsNullOrEmpty(exp))
                 {
@@ -100,6 +103,7 @@ namespace Solmedex.Controllers
                 //ویرایش یا افزودن
                 if (Department_ID != "0")
                 {
+                    if (!IsOwnDepartment(res.Department_ID)) throw new Exception("دسترسی مجاز نیست.");
                     Pub_Department.UpdatePub_Department(res);
                 }
                 else
