@@ -38,7 +38,8 @@ namespace Solmedex.Tests
             return listener;
         }
 
-        /// <summary>A branch list page: add a row through its form, see it, rename it, delete it through its row's link.</summary>
+        /// <summary>A branch list page: add a row through its form, see it, rename it, delete it through its row's link (Marketing: its row's form,
+        /// and another branch's user can neither rename nor delete it, nor can a link to its delete).</summary>
         [Theory]
         [InlineData("/Branch/ContactStatus", "ContactStatus_Name")]
         [InlineData("/Branch/Description", "Description_Text")]
@@ -54,7 +55,16 @@ namespace Solmedex.Tests
             string id = Regex.Match(html.Substring(html.IndexOf("<td>" + name + "</td>")), page_ + "/Delete/(\\d+)").Groups[1].Value;
             html = user.Send(page_, page_ + "/Register", "=" + idField, id, a[1], name + "x");
             Assert.Contains(name + "x", html);
-            html = user.Get(page_ + "/Delete/" + id);
+            if (page_ == "/Branch/Marketing")
+            {
+                user.Client.GetAsync(page_ + "/Delete/" + id).Wait();
+                var other = SignedIn.As("Branch");
+                string token = Regex.Match(other.Send(page_, page_ + "/Register", a[1], name), "__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
+                foreach (string action in new[] { "/Register", "/Delete/" + id })
+                    Assert.Contains("دسترسی مجاز نیست", other.Post(page_ + action, idField, id, a[1], name + "y", "__RequestVerificationToken", token));
+                Assert.Contains("<td>" + name + "x</td>", user.Get(page_));
+            }
+            html = page_ == "/Branch/Marketing" ? user.Send(page_, page_ + "/Delete/" + id) : user.Get(page_ + "/Delete/" + id);
             Assert.DoesNotContain(name, html);
             Assert.DoesNotContain("class=\"error\"", html);
         }, new[] { page, nameField }.Concat(fields).ToArray());

@@ -34,10 +34,25 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public RedirectResult Delete(long ID = 0)
         {
             try
             {
+                long branchId = 0, companyId = 0;
+
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var authTicket = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(authTicket["BranchID"]))
+                        branchId = Convert.ToInt64(authTicket["BranchID"]);
+                    if (!string.IsNullOrEmpty(authTicket["CompanyID"]))
+                        companyId = Convert.ToInt64(authTicket["CompanyID"]);
+                }
+
+                if (!Pub_MarketingType.SelectAllPub_MarketingType(companyId, branchId).Exists(m => m.MarketingType_ID == ID))
+                    throw new Exception("دسترسی مجاز نیست.");
                 string CanDelete = Pub_MarketingType.CanDeleteMarketingType(ID);
                 if (!string.IsNullOrEmpty(CanDelete))
                     TempData["Error"] = "امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد: " + CanDelete.Trim(new char[] { '-', ' ' });
@@ -73,6 +88,8 @@ namespace Solmedex.Controllers
                 marketing.MarketingType_Company_Ref = companyId;
                 marketing.MarketingType_Branch_Ref = branchId;
 
+                if (MarketingType_ID != "0" && !Pub_MarketingType.SelectAllPub_MarketingType(companyId, branchId).Exists(m => m.MarketingType_ID == marketing.MarketingType_ID))
+                    throw new Exception("دسترسی مجاز نیست.");
                 if (MarketingType_ID != "0")
                     Pub_MarketingType.UpdatePub_MarketingType(marketing);
                 else
