@@ -251,6 +251,11 @@ namespace Solmedex.Tests
             Assert.Equal("1", user.Get("/Branch/Portal/Contact/Read/" + contact.Contact_ID));
             Assert.True(Por_Contact.SelectPor_Contact(contact.Contact_ID).Contact_Read);
             Assert.Contains("<td>Welcome</td>", user.Send("/Branch/Portal/Contact?Type=1", "/Branch/Portal/Contact/Register", "=Contact_ID", contact.Contact_ID.ToString(), "Contact_AnswerText", "Welcome"));
+            var other = SignedIn.As("Branch");   // another branch's user neither reads, answers nor deletes it
+            Assert.Equal("دسترسی مجاز نیست.", other.Get("/Branch/Portal/Contact/Read/" + contact.Contact_ID));
+            foreach (string action in new[] { "Register", "Delete/" + contact.Contact_ID })
+                Assert.Contains("دسترسی مجاز نیست", other.Post("/Branch/Portal/Contact/" + action, "Contact_ID", contact.Contact_ID.ToString(), "Contact_AnswerText", "Bye", "returnUrl", "/Branch/Portal/Contact"));
+            Assert.Equal("Welcome", Por_Contact.SelectPor_Contact(contact.Contact_ID).Contact_AnswerText);
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/Contact/Delete/" + contact.Contact_ID + "?returnUrl=/Branch/Portal/Contact"));
             Assert.Equal(0, Por_Contact.SelectPor_Contact(contact.Contact_ID).Contact_ID);
         });

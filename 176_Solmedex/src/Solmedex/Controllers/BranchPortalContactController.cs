@@ -60,6 +60,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (Por_Contact.SelectPor_Contact(ID).Contact_Branch_Ref != GetCookieBranchID()) throw new Exception("دسترسی مجاز نیست.");
                 Por_Contact.DeletePor_Contact(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
@@ -76,6 +77,7 @@ namespace Solmedex.Controllers
             string txtMessage = "1";
             try
             {
+                if (Por_Contact.SelectPor_Contact(ID).Contact_Branch_Ref != GetCookieBranchID()) throw new Exception("دسترسی مجاز نیست.");
                 Por_Contact _l = new Por_Contact();
                 _l.Contact_ID = ID;
                 _l.Contact_Read = true;
@@ -95,6 +97,7 @@ namespace Solmedex.Controllers
             try
             {
                 Por_Contact _l = Por_Contact.SelectPor_Contact(Int64.Parse(Contact_ID));
+                if (_l.Contact_Branch_Ref != GetCookieBranchID()) throw new Exception("دسترسی مجاز نیست.");
                 if (!String.IsNullOrEmpty(_l.Contact_Email) && !String.IsNullOrEmpty(Contact_AnswerText))
                 {
                     MailMessage _message = new MailMessage();
@@ -119,6 +122,17 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Index"));
+        }
+
+        private long GetCookieBranchID()
+        {
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    return long.Parse(cookie["BranchID"]);
+            }
+            return 0;
         }
     }
 }
