@@ -434,6 +434,10 @@ namespace Solmedex.Tests
             long confirmed = entry(first), deleted = entry(second);
             string page = user.Get("/Branch/Portal/WaitingList");
             Assert.Contains(first, page);
+            var other = SignedIn.As("Branch");   // another branch's user neither confirms nor deletes them
+            foreach (string action in new[] { "Ok/", "Delete/" })
+                Assert.Contains("دسترسی مجاز نیست", other.Get("/Branch/Portal/WaitingList/" + action + deleted + "?returnUrl=/Branch/Portal/WaitingList"));
+            Assert.Contains(second, user.Get("/Branch/Portal/WaitingList"));   // the list shows the unconfirmed only
             page = user.Get("/Branch/Portal/WaitingList/Ok/" + confirmed + "?returnUrl=/Branch/Portal/WaitingList");
             Assert.Contains("پیش ثبت نام تائید شد.", page);
             Assert.DoesNotContain(first, page);

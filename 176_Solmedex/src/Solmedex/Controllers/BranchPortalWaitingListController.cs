@@ -69,6 +69,13 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long Branch_Ref = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var Encrypt = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(Encrypt["BranchID"])) Branch_Ref = long.Parse(Encrypt["BranchID"]);
+                }
+                if (QuameTia.Edu_WaitingList.SelectEdu_WaitingList(ID).WaitingList_Branch_Ref != Branch_Ref) throw new Exception("دسترسی مجاز نیست.");
                 var CanDelete = QuameTia.WaitingList.CanDeleteWaitingList(ID);
                 if (!string.IsNullOrEmpty(CanDelete))
                 {
@@ -96,6 +103,13 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long Branch_Ref = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var Encrypt = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(Encrypt["BranchID"])) Branch_Ref = long.Parse(Encrypt["BranchID"]);
+                }
+                if (QuameTia.Edu_WaitingList.SelectEdu_WaitingList(ID).WaitingList_Branch_Ref != Branch_Ref) throw new Exception("دسترسی مجاز نیست.");
                 QuameTia.Edu_WaitingList.UpdateEdu_WaitingList_Ok(ID, true);
                 TempData["Message"] = "پیش ثبت نام تائید شد.";
             }
