@@ -214,6 +214,10 @@ namespace Solmedex.Tests
             Assert.Contains("به علت استفاده در محاسبه حقوق، حکم غیر قابل تغییر است", user.Send(page, "/Branch/Statement/Register", "=Statement_ID", id.ToString()));
             Assert.Contains("امکان حذف اطلاعات به علت استفاده در عملیات های دیگر وجود ندارد", user.Get("/Branch/Statement/Delete/" + id + "?returnUrl=/Branch/Statement"));
             Sql("delete from Pay_PersonelPayments where PersonelPayments_ID = @p0", payment);
+            var other = SignedIn.As("Branch");   // another branch's user neither changes nor deletes it
+            foreach (string action in new[] { "Register", "Delete/" + id })
+                Assert.Contains("دسترسی مجاز نیست", other.Post("/Branch/Statement/" + action, "Statement_ID", id.ToString(), "Statement_Number", "13", "Statement_FromDate", "1403/01/01", "Statement_ToDate", "1403/12/29", "returnUrl", "/Branch/Statement"));
+            Assert.Contains("حکم " + user.UserName, user.Get("/Branch/Statement/Data/" + staff));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Statement/Delete/" + id + "?returnUrl=/Branch/Statement"));
         });
         /// <summary>A valid national code (its check digit computed), different on each call.</summary>

@@ -172,6 +172,7 @@ namespace Solmedex.Controllers
                     }
                 }
 
+                if (Statement_ID != "0" && Statements.SelectStatementsDT(long.Parse(Statement_ID)).Select("Statement_Branch_Ref = " + _branchID).Length == 0) throw new Exception("دسترسی مجاز نیست.");
                 if (Pay_Statement.ExistsStatementNumber(_branchID, long.Parse(Statement_ID), int.Parse(Statement_Number)))
                 {
                     TempData["Error"] = "شماره حکم قبلاً استفاده شده است";
@@ -253,6 +254,18 @@ namespace Solmedex.Controllers
             }
             try
             {
+                long _branchID = 0;
+
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var Security_ = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(Security_["BranchID"]))
+                    {
+                        _branchID = long.Parse(Security_["BranchID"]);
+                    }
+                }
+
+                if (Statements.SelectStatementsDT(ID).Select("Statement_Branch_Ref = " + _branchID).Length == 0) throw new Exception("دسترسی مجاز نیست.");
                 string DeleteErrors = Pay_Statement.CanDeleteStatement(ID);
                 if (!string.IsNullOrEmpty(DeleteErrors))
                 {
