@@ -228,7 +228,8 @@ namespace Solmedex.Tests
             Assert.Empty(Edu_CertificateIssue.SelectAllEdu_CertificateIssue(student.Customer_ID, 1));
         });
 
-        /// <summary>A class picked on the registrations' page: its students get the certificate, shown under the registration and delivered.</summary>
+        /// <summary>A class picked on the registrations' page: its students get the certificate, shown under the registration and delivered;
+        /// another company's certificate is neither changed nor deleted.</summary>
         [Fact]
         public void RegisteredStudentsGetCertificates() => SignedIn.Run(() =>
         {
@@ -244,6 +245,11 @@ namespace Solmedex.Tests
             Assert.Contains(certificate.Certificate_Name, user.Send(page, "/Registration/Issue", "Certificate_ID", certificate.Certificate_ID.ToString()));
             Assert.Single(Edu_CertificateIssue.SelectAllEdu_CertificateIssue(student.CustomerID, 1, null, registration.Registration_ID));
             Assert.Contains("<td>7078</td>", user.Send("/Company/Certificate/Registration/Data/" + registration.Registration_ID, "/Deliver", "CertificateIssue_Number", "7078"));
+            var other = new Edu_Certificate { Certificate_Company_Ref = 2, Certificate_Name = NewName() };
+            Edu_Certificate.InsertEdu_Certificate(ref other);   // another company's certificate is neither changed nor deleted
+            Assert.Contains("دسترسی مجاز نیست", user.Post("/Company/Certificate/Register", "Certificate_ID", other.Certificate_ID.ToString(), "Certificate_Name", "Mine"));
+            Assert.Contains("دسترسی مجاز نیست", user.Get("/Company/Certificate/Delete/" + other.Certificate_ID));
+            Assert.Equal(other.Certificate_Name, Edu_Certificate.SelectEdu_Certificate(other.Certificate_ID).Certificate_Name);
         });
 
         /// <summary>A charge place under another: the parent can't go while the child is there.</summary>

@@ -45,6 +45,7 @@ namespace Solmedex.Controllers
             {
                 Edu_Certificate obj = new Edu_Certificate();
                 obj.Certificate_ID = long.Parse(Certificate_ID);
+                if (Certificate_ID != "0" && !OwnsCertificate(obj.Certificate_ID)) throw new UnauthorizedAccessException("دسترسی مجاز نیست.");
                 obj.Certificate_Name = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Certificate_Name));
                 obj.Certificate_LName = GlobalFunctions.ArabicToPersian(GlobalFunctions.PersianArabicNumberToEnglish(Certificate_LName));
                 obj.Certificate_Report_Ref = long.Parse(Certificate_Report_Ref);
@@ -110,6 +111,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!OwnsCertificate(ID)) throw new UnauthorizedAccessException("دسترسی مجاز نیست.");
                 var obj = Edu_Certificate.CanDeleteCertificate(ID);
                 if (!string.IsNullOrEmpty(obj))
                 {
@@ -126,6 +128,20 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return Redirect("/Company/Certificate");
+        }
+
+        private bool OwnsCertificate(long id)
+        {
+            long CompanyID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie CookieValue = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(CookieValue["CompanyID"]))
+                {
+                    CompanyID = long.Parse(CookieValue["CompanyID"]);
+                }
+            }
+            return Edu_Certificate.SelectEdu_Certificate(id).Certificate_Company_Ref == CompanyID;
         }
     }
 }
