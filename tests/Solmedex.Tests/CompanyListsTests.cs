@@ -229,7 +229,7 @@ namespace Solmedex.Tests
         });
 
         /// <summary>A class picked on the registrations' page: its students get the certificate, shown under the registration and delivered;
-        /// another company's certificate is neither changed nor deleted.</summary>
+        /// another company's certificate and certificate issue are neither changed nor deleted.</summary>
         [Fact]
         public void RegisteredStudentsGetCertificates() => SignedIn.Run(() =>
         {
@@ -250,6 +250,11 @@ namespace Solmedex.Tests
             Assert.Contains("دسترسی مجاز نیست", user.Post("/Company/Certificate/Register", "Certificate_ID", other.Certificate_ID.ToString(), "Certificate_Name", "Mine"));
             Assert.Contains("دسترسی مجاز نیست", user.Get("/Company/Certificate/Delete/" + other.Certificate_ID));
             Assert.Equal(other.Certificate_Name, Edu_Certificate.SelectEdu_Certificate(other.Certificate_ID).Certificate_Name);
+            var issue = new Edu_CertificateIssue { CertificateIssue_Company_Ref = 2, CertificateIssue_Certificate_Ref = other.Certificate_ID, CertificateIssue_Number = "7079", CertificateIssue_Date = DateTime.Now };
+            Edu_CertificateIssue.InsertEdu_CertificateIssue(ref issue);   // nor is its certificate issue
+            Assert.Contains("دسترسی مجاز نیست", user.Post("/Company/Certificate/Registration/Deliver", "CertificateIssue_ID", issue.CertificateIssue_ID.ToString(), "CertificateIssue_DeliveryDate", "1403/02/01", "CertificateIssue_Number", "1", "returnUrl", page));
+            Assert.Contains("دسترسی مجاز نیست", user.Get("/Company/Certificate/Registration/Delete/" + issue.CertificateIssue_ID + "?returnUrl=" + Uri.EscapeDataString(page)));
+            Assert.Equal("7079", Edu_CertificateIssue.SelectEdu_CertificateIssue(issue.CertificateIssue_ID).CertificateIssue_Number);
         });
 
         /// <summary>A charge place under another: the parent can't go while the child is there.</summary>

@@ -209,6 +209,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (Edu_CertificateIssue.SelectEdu_CertificateIssue(ID).CertificateIssue_Company_Ref != long.Parse(CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"])["CompanyID"])) throw new UnauthorizedAccessException("دسترسی مجاز نیست.");
                 Edu_CertificateIssue.DeleteEdu_CertificateIssue(ID);
             }
             catch (Exception ex)
@@ -232,6 +233,7 @@ namespace Solmedex.Controllers
             {
 
                 Edu_CertificateIssue certificateIssue = Edu_CertificateIssue.SelectEdu_CertificateIssue(long.Parse(CertificateIssue_ID));
+                if (certificateIssue.CertificateIssue_Company_Ref != long.Parse(CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"])["CompanyID"])) throw new UnauthorizedAccessException("دسترسی مجاز نیست.");
                 certificateIssue.CertificateIssue_DeliveryDate = GlobalFunctions.ConvertPersianDate(CertificateIssue_DeliveryDate);
                 certificateIssue.CertificateIssue_Description = CertificateIssue_Description;
                 certificateIssue.CertificateIssue_Number = CertificateIssue_Number;
