@@ -308,7 +308,7 @@ namespace Solmedex.Tests
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/PremiumType/Delete/" + premiumID));
         });
 
-        /// <summary>Employment steps of an org level keep their order, move up and down, and hold their level.</summary>
+        /// <summary>Employment steps of an org level keep their order, move up and down, and hold their level (not another company's).</summary>
         [Fact]
         public void EmploymentTrendMovesUpAndDown() => SignedIn.Run(() =>
         {
@@ -322,6 +322,10 @@ namespace Solmedex.Tests
             Assert.Equal(first + "," + second, order());
             long id = Pub_EmploymentTrend.SelectAllPub_EmploymentTrend(1).Single(x => x.EmploymentTrend_Title == second).EmploymentTrend_ID;
             user.Get("/Company/EmploymentTrend/DecreaseOrder/" + id);
+            Assert.Equal(second + "," + first, order());
+            var other = new Pub_OrgLevel { OrgLevel_Company_Ref = 2, OrgLevel_Name = NewName() };
+            Pub_OrgLevel.InsertPub_OrgLevel(ref other);   // a step is not moved under another company's level
+            Assert.Contains("اطلاعات یافت نشد", user.Send("/Company/EmploymentTrend", "/EmploymentTrend/Register", "=EmploymentTrend_ID", id.ToString(), "EmploymentTrend_OrgLevel_Ref", other.OrgLevel_ID.ToString()));
             Assert.Equal(second + "," + first, order());
             Assert.Contains("امکان حذف اطلاعات", user.Get("/Company/OrgLevel/Delete/" + level.OrgLevel_ID));
         });

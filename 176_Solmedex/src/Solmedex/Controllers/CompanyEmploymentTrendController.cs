@@ -93,6 +93,10 @@ namespace Solmedex.Controllers
                 employmentTrend.EmploymentTrend_OrgLevel_Ref = long.Parse(EmploymentTrend_OrgLevel_Ref);
                 employmentTrend.EmploymentTrend_Title = EmploymentTrend_Title;
                 employmentTrend.EmploymentTrend_Archive = EmploymentTrend_Archive == "on";
+                if (!Pub_OrgLevel.SelectAllPub_OrgLevel(GetCompanyID()).Any(l => l.OrgLevel_ID == employmentTrend.EmploymentTrend_OrgLevel_Ref))
+                {
+                    throw new InvalidOperationException("اطلاعات یافت نشد.");
+                }
                 if (EmploymentTrend_ID == "0")
                 {
                     Pub_EmploymentTrend.InsertPub_EmploymentTrend(ref employmentTrend);
