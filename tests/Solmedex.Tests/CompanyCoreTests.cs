@@ -188,13 +188,17 @@ namespace Solmedex.Tests
             // A field the company requires of the teacher form (type 2) is required there.
             Assert.Contains("<td>شماره بیمه</td>", user.Send("/Company/RequiredFields", "/RequiredFields/Register", "=RequiredField_Type", "2", "RequiredField_Field", "Customer_InsuranceNo"));
             string after = user.Send("/Company/Teacher", "/Company/Teacher/Register", "Customer_FName", "Mina", "Customer_LName", name, "Customer_Sex", "2",
-                "Customer_Username", name, "Customer_Password", "pass1234");
+                "Customer_NCode", "N" + name, "Customer_Username", name, "Customer_Password", "pass1234");
             Assert.Contains("اطلاعات ثبت شد.", after);
             Assert.DoesNotContain("<p class=\"error\">", after);
             Assert.Contains("name=\"Customer_InsuranceNo\" required=\"required\"", after);
             user.Get("/Company/RequiredFields/Delete/" + Pub_RequiredField.SelectAllPub_RequiredField(1, 2).Find(f => f.RequiredField_Field == "Customer_InsuranceNo").RequiredField_ID);
             Assert.True(Roles.IsUserInRole(name, "Teacher"));
             long teacher = Pub_Customer.SelectPub_Customer(null, 1, Customer_UserID: (Guid)Membership.GetUser(name).ProviderUserKey).Customer_ID;
+            // Looked up by national code, the teacher comes back without the password.
+            string found = user.Get("/Company/Customer/Exists/N" + name);
+            Assert.Contains("\"Customer_ID\":" + teacher + ",", found);
+            Assert.Contains("\"Customer_Password\":\"\"", found);
             // The search form's branch is the one a teacher is added to; the group list is that branch's, at its teachers' group.
             var level = new Pub_OrgLevel { OrgLevel_Company_Ref = 1, OrgLevel_Name = "Level " + user.UserName };
             Pub_OrgLevel.InsertPub_OrgLevel(ref level);

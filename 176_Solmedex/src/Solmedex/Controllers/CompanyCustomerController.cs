@@ -282,11 +282,6 @@ string CustomerGroupCoding_Coding_Ref = "0")
             }
             Pub_Customer model = Pub_Customer.SelectPub_Customer(NCode, CompanyID);
             model.Customer_Password = "";
-            MembershipUser user = Membership.GetUser(model.Customer_UserID);
-            if (user != null)
-            {
-                model.Customer_Password = user.GetPassword();
-            }
             return Json(model, JsonRequestBehavior.AllowGet);
         }
         [Authorize(Roles = "Company")]
