@@ -283,6 +283,10 @@ namespace Solmedex.Tests
             long id = Por_Page.SelectAllPor_Page(1).Single(p => p.Page_Title == title).Page_ID;
             Assert.Contains("Terms text", Guest("/Home/CPage/" + id));
             Assert.Equal(1, Por_Page.SelectPor_Page(id).Page_Visit);
+            foreach (string link in new[] { "/Company/Portal/Page/Register?Page_ID=" + id + "&Page_Title=Linked", "/Company/Portal/Page/Delete/" + id })
+                company.Client.GetAsync(link).Wait();                        // a link (a GET) neither changes nor deletes the page
+            Assert.Equal(title, Por_Page.SelectPor_Page(id).Page_Title);
+            Assert.DoesNotContain(title, company.Send("/Company/Portal/Page", "/Page/Delete/" + id));
         });
 
         [Fact]

@@ -41,6 +41,8 @@ namespace Solmedex.Controllers
 
         // حذف صفحات ثابت
         [Authorize(Roles = "Company")]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public RedirectResult Delete(long ID = 0)
         {
             try
@@ -65,6 +67,8 @@ namespace Solmedex.Controllers
         // ثبت صفحات ثابت
         [ValidateInput(false)]
         [Authorize(Roles = "Company")]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public RedirectResult Register(string Page_ID = "0", string Page_Title = "", string Page_MetaDescription = "", string Page_MetaKeyword = "", string Page_Body = "", string Page_Active = "")
         {
 
