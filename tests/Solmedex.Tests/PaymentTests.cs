@@ -315,6 +315,9 @@ namespace Solmedex.Tests
             Assert.Contains("name=\"ForceSalary\" value=\"200000", items);
             Assert.Contains("<input type=\"checkbox\" data-stuff=\"ClassStuffList\" value=\"" + book.ClassStuffRel_ID + "\" />", items);   // the class's stuff is ticked, not typed
             string delete = Regex.Match(items, "href=\"([^\"]*/Basket/Delete/[0-9]+)\"").Groups[1].Value;
+            // Another guest's delete leaves the line in this guest's basket.
+            Guest().GetAsync(delete).Wait();
+            Assert.Contains("<td>ثبت نام</td>", WebUtility.HtmlDecode(guest.GetStringAsync(basket).Result));
             Assert.DoesNotContain("<td>ثبت نام</td>", WebUtility.HtmlDecode(guest.GetStringAsync(delete).Result));
             // A placement exam, from the branch's exam list.
             var exam = new Edu_FreeExam { FreeExam_Branch_Ref = branch.Branch_ID, FreeExam_Term_Ref = cls.Class_Term_Ref, FreeExam_Name = "تعیین سطح", FreeExam_Capacity = 10,

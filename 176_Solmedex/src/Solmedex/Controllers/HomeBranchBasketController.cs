@@ -108,6 +108,8 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!BasketItem.Portal_SelectAllBasketItems(BranchID, false, GetGuestID(), null).Any(x => x.BasketDtl_ID == ID))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 Por_BasketDtl.DeletePor_BasketDtl(ID);
             }
             catch (SqlException)
