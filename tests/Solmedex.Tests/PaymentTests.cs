@@ -314,6 +314,8 @@ namespace Solmedex.Tests
             Assert.Contains("<td>پیش ثبت نام</td>", items);
             Assert.Contains("name=\"ForceSalary\" value=\"200000", items);
             Assert.Contains("<input type=\"checkbox\" data-stuff=\"ClassStuffList\" value=\"" + book.ClassStuffRel_ID + "\" />", items);   // the class's stuff is ticked, not typed
+            // The least payment is the basket's own, whatever the form sends.
+            Assert.Contains("مبلغ وارد شده کمتر از حداقل پرداخت است!", Through(guest, Submit(guest, basket, "/Basket/Register", "UserAmount", "1000", "ForceSalary", "1000"), false));
             string delete = Regex.Match(items, "href=\"([^\"]*/Basket/Delete/[0-9]+)\"").Groups[1].Value;
             // Another guest's delete leaves the line in this guest's basket.
             Guest().GetAsync(delete).Wait();

@@ -132,8 +132,8 @@ namespace Solmedex.Controllers
                 //پرداخت اینترنتی
                 string Notes = "پرداخت اینترنتی";
 
-                decimal Price = Convert.ToDecimal(Amount);
-                decimal ForcePrice = Convert.ToDecimal(ForceSalary);
+                decimal Price = items.Sum(x => x.Item_Salary);
+                decimal ForcePrice = items.Sum(x => x.Item_ForceSalary);
                 decimal UsePrice;
 
                 if (!Decimal.TryParse(UserAmount, out UsePrice))
