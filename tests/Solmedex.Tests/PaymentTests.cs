@@ -124,6 +124,22 @@ namespace Solmedex.Tests
                     Assert.DoesNotContain(Done, user.Get(callback + "?iN=" + Payment.InsertOnlinePayment(user.BranchID, user.CustomerID, gateway, 50000) + "&iD=1403/01/01&tref=" + tref));
                 Assert.Equal(before, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
             }
+            if (a[1] == "Melli" || a[1] == "MelliIdentity" || a[1] == "Payir" || a[1] == "Azad")
+            {
+                // A paid payment of 1000 brought back with the number of an order of 50000: its token is not that order's, and no callback pays it.
+                var bank = new HttpClient();
+                Func<string, string, string> start = (path, content) => bank.PostAsync(Bank + path, new StringContent(content, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+                string token = a[1] == "Azad" ? start("/acc/rest/payid/gen", "amount=1000").Split('/')[0]
+                    : Regex.Match(a[1] == "Payir" ? start("/payment/send", "amount=1000") : start("/request/paymentrequest", "{\"Amount\":1000}"), "(?:Token|transId)\":\"(\\d+)").Groups[1].Value;
+                Assert.StartsWith("paid", bank.GetStringAsync(Bank + "/bank/control/paid?token=" + token).Result);
+                decimal before = Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID);
+                foreach (string callback in new[] { "/Student/Payment/", "/Apps/", "/Home/Branch/" + user.BranchID + "/Basket/" })
+                {
+                    string back = callback + a[1] + "?OrderID=" + Payment.InsertOnlinePayment(user.BranchID, user.CustomerID, gateway, 50000);
+                    Assert.DoesNotContain(Done, a[1] == "Payir" ? user.Post(back, "transId", token) : user.Get(back + "&token=" + token + "&ResCode=0&genCode=" + token + "&Refcode=" + token + "&Icode=" + token));
+                }
+                Assert.Equal(before, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
+            }
         }, type, bank);
 
         [Theory]

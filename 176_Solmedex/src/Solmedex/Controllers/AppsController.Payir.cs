@@ -82,6 +82,12 @@ namespace Solmedex.Controllers
                                 DateTime PaymentDate = Convert.ToDateTime(dtr["OnlinePayment_Date"]);
                                 Price = Convert.ToDecimal(dtr["OnlinePayment_Price"]);
                                 string Token = Convert.ToString(dtr["OnlinePayment_Token"]);
+                                if (Token != Request.Form["transId"])
+                                {
+                                    dtr.Close();
+                                    ViewBag.Message = "اطلاعات پرداخت شما ناقص است به همین علت پرداخت انجام نشد";
+                                    return View("~/Views/Apps/Callback.cshtml");
+                                }
 
                                 dtr.Close();
 

@@ -493,6 +493,7 @@ namespace Solmedex.Controllers
 
                     if (response.status == 1)
                     {
+                        QuameTia.Payment.UpdateOnlinePayment_Token(OnlinePaymentID, response.transId);
                         return Redirect(gate + response.transId);
                     }
                     else

@@ -55,7 +55,7 @@ namespace Solmedex.Controllers
                         }
                         httpResponse.Close();
                         var confirmData = JsonConvert.DeserializeObject<AzadConfirmData>(result);
-                        if (confirmData.isPayed == true)
+                        if (confirmData.isPayed == true && Icode == OnlinePayment.OnlinePayment_Token)
                         {
                             if (Payment.UpdateOnlinePayment(System.Convert.ToInt64(querystring), true, Request.Params["Refcode"]) == true)
                             {

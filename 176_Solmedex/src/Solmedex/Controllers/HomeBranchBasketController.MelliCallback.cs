@@ -36,6 +36,11 @@ namespace Solmedex.Controllers
                     long OnlinePayment_Ref = long.Parse(purchaseResult.OrderId);
                     Csh_OnlinePayment OnlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(OnlinePayment_Ref);
                     List<Csh_OnlinePaymentDtl> OnlinePaymentDtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(OnlinePayment_Ref);
+                    if (purchaseResult.Token != OnlinePayment.OnlinePayment_Token)
+                    {
+                        ViewBag.Message = "خطایی رخ داده است و عملیات برگشت وجه رخ خواهد داد";
+                        return View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                    }
                     string message = "";
                     MelliPaymentRequest melliPaymentRequest = new MelliPaymentRequest();
                     foreach (string item in Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref).Split('%'))

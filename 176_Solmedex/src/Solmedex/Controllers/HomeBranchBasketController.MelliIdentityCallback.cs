@@ -48,6 +48,12 @@ byte[] plainData = Encoding.UTF8.GetBytes(purchaseResult.Token);
 long OnlinePayment_Ref = long.Parse(purchaseResult.OrderId);
 Csh_OnlinePayment OnlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(OnlinePayment_Ref);
 List<Csh_OnlinePaymentDtl> OnlinePaymentDtl = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(OnlinePayment_Ref);
+// Only the token kept for this order at its payment is verified for it.
+if (purchaseResult.Token != OnlinePayment.OnlinePayment_Token)
+{
+  ViewBag.Message = "خطایی رخ داده است و عملیات برگشت وجه رخ خواهد داد";
+  return View("~/Views/HomeBranch/Basket/Callback.cshtml");
+}
 string output = "";
 MelliPaymentRequest melliPaymentRequest = new MelliPaymentRequest();
 string GatewayProp = Payment.GetGatewayProp(OnlinePayment.OnlinePayment_Gateway_Ref);

@@ -50,6 +50,11 @@ namespace Solmedex.Controllers
                             if (item.IndexOf("Payir_API") >= 0) { pgw_api = item.Substring(item.LastIndexOf('=') + 1); }
                         }
 
+                        if (Request.Form["transId"] != FinOnlinePayment_obj.OnlinePayment_Token)
+                        {
+                            ViewBag.Message = "اطلاعات پرداخت شما ناقص است به همین علت پرداخت انجام نشد";
+                            return View("~/Views/HomeBranch/Basket/Callback.cshtml");
+                        }
                         Payment_payir pay = new Payment_payir();
                         Payir_Parameters result;
                         result = Newtonsoft.Json.JsonConvert.DeserializeObject<Payir_Parameters>(pay.verify(pgw_api, Request.Form["transId"]));

@@ -1231,6 +1231,7 @@ namespace Solmedex.Controllers
 
                         if (parameters.status == 1)
                         {
+                            Payment.UpdateOnlinePayment_Token(_OrderID, parameters.transId);
                             return Redirect(PaymentPay + parameters.transId);
                         }
                         else
@@ -1293,6 +1294,7 @@ namespace Solmedex.Controllers
 
                         byte[] responseArray = wc.UploadValues(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/acc/rest/payid/gen", addresses);
                         string Token = System.Text.Encoding.Default.GetString(responseArray).Split('/')[0];
+                        Payment.UpdateOnlinePayment_Token(_OrderID, Token);
                         string RetUrl2 = CallBackUrl + "/Home/Branch/" + BranchID + "/Basket/Azad?OrderID=" + _OrderID.ToString();
                         string RetUrl3 = Convert.ToBase64String(Encoding.UTF8.GetBytes(RetUrl2));
 

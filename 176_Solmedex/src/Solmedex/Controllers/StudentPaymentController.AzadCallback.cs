@@ -66,7 +66,7 @@ namespace Solmedex.Controllers
 
                         AzadConfirmData confirmData = JsonConvert.DeserializeObject<AzadConfirmData>(strResult);
 
-                        if (confirmData.isPayed)
+                        if (confirmData.isPayed && genCode == OnlinePayment.OnlinePayment_Token)
                         {
                             if (Payment.UpdateOnlinePayment(System.Convert.ToInt64(PaymentID), true, Request.Params["Refcode"]))
                             {

@@ -746,6 +746,7 @@ namespace Solmedex.Controllers
 
                         if (output.status == 1)
                         {
+                            QuameTia.Payment.UpdateOnlinePayment_Token(OnlinePaymentID, output.transId);
                             return Redirect(_ParseUrl + output.transId);
                         }
                         else
@@ -796,6 +797,7 @@ namespace Solmedex.Controllers
 
                         byte[] response = wc.UploadValues(System.Configuration.ConfigurationManager.AppSettings["AzadSite"] + "/acc/rest/payid/gen", val);
                         string payId = Encoding.Default.GetString(response).Split('/')[0];
+                        QuameTia.Payment.UpdateOnlinePayment_Token(OnlinePaymentID, payId);
 
                         string azadReturnUrl = _CallBackUrl + "/Student/Payment/Azad?OrderID=" + OnlinePaymentID.ToString();
                         var encodedUrl = Convert.ToBase64String(Encoding.UTF8.GetBytes(azadReturnUrl));

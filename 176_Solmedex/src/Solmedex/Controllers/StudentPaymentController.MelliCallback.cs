@@ -53,6 +53,11 @@ namespace Solmedex.Controllers
                     long orderId = long.Parse(purchaseResult.OrderId);
                     QuameTia.Csh_OnlinePayment onlinePayment = QuameTia.Csh_OnlinePayment.Portal_SelectOnlinePayment(orderId);
                     List<Csh_OnlinePaymentDtl> onlineDetail = QuameTia.Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(orderId);
+                    if (purchaseResult.Token != onlinePayment.OnlinePayment_Token)
+                    {
+                        ViewBag.Message = "خطایی رخ داده است و عملیات برگشت وجه رخ خواهد داد";
+                        return View("~/Views/Student/Payment/Callback.cshtml");
+                    }
                     string resultMessage = "";
                     MelliPaymentRequest melliPaymentRequest = new MelliPaymentRequest();
                     string details = QuameTia.Payment.GetGatewayProp(onlinePayment.OnlinePayment_Gateway_Ref);

@@ -59,6 +59,11 @@ namespace Solmedex.Controllers
                 var OrderID = Int64.Parse(purchaseResult.OrderId);
                 Csh_OnlinePayment _Csh_OnlinePayment = Csh_OnlinePayment.Portal_SelectOnlinePayment(OrderID);
                 List<Csh_OnlinePaymentDtl> _Csh_OnlinePaymentDtlList = Csh_OnlinePaymentDtl.SelectAllCsh_OnlinePaymentDtl(OrderID);
+                if (purchaseResult.Token != _Csh_OnlinePayment.OnlinePayment_Token)
+                {
+                    ViewBag.Message = "خطایی رخ داده است و عملیات برگشت وجه رخ خواهد داد";
+                    return View("~/Views/Student/Payment/Callback.cshtml");
+                }
                 string message = "";
 
                 var melliGatewayInfo = Payment.GetGatewayProp(_Csh_OnlinePayment.OnlinePayment_Gateway_Ref);

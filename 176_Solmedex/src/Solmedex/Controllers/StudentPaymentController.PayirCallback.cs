@@ -54,6 +54,11 @@ namespace Solmedex.Controllers
                         }
 
                         string transID = Request.Form["transId"];
+                        if (transID != onlinepayment.OnlinePayment_Token)
+                        {
+                            ViewBag.Message = "اطلاعات پرداخت شما ناقص است به همین علت پرداخت انجام نشد";
+                            return View("~/Views/Student/Payment/Callback.cshtml");
+                        }
 
                         var payment = new Payment_payir();
                         var result = Newtonsoft.Json.JsonConvert.DeserializeObject<Payir_Parameters>(payment.verify(token, transID));
