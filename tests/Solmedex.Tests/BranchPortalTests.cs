@@ -111,6 +111,11 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("class=\"error\"", user.Get(page));   // the partials leave their errors to the next page
             // The stand-in runs no meeting: a student can't enter before the teacher has begun.
             Assert.Contains("کلاس در حال برگزاری نیست.", user.Get("/Branch/Portal/BigBlueButton/Enter?ParticipentType=S&ParticipentName=Sara&OnlineClassID=" + online.OnlineClass_ID));
+            // The teacher's link enters as the meeting's moderator: the class's own branch is sent on to the meeting, a visitor or another branch is refused.
+            string teacher = "/Branch/Portal/BigBlueButton/Enter?ParticipentType=T&ParticipentName=Ali&OnlineClassID=" + online.OnlineClass_ID;
+            Assert.DoesNotContain("دسترسی مجاز نیست.", System.Net.WebUtility.HtmlDecode(user.Client.GetAsync(teacher).Result.Content.ReadAsStringAsync().Result));
+            Assert.Contains("دسترسی مجاز نیست.", SignedIn.As("Branch").Get(teacher));
+            Assert.Contains("دسترسی مجاز نیست.", System.Net.WebUtility.HtmlDecode(new System.Net.Http.HttpClient { BaseAddress = new Uri(SignedIn.Site) }.GetStringAsync(teacher).Result));
             Assert.Contains("اتاق مجازی حذف شد", user.Get("/Branch/Portal/OnlineClass/Delete/" + online.OnlineClass_ID + "?returnUrl=/Branch/Portal/OnlineClass"));
             Assert.Empty(Edu_OnlineClass.SelectAllEdu_OnlineClass(OnlineClass_Class_Ref: cls.Class_ID));
         });

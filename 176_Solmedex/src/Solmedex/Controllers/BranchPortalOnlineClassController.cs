@@ -1175,7 +1175,20 @@ namespace Solmedex.Controllers
 
             if (ParticipentType.ToLower() == "t")
             {
-                if (bBB.GetMeetingInfo(MeetingID.ToString(), TeacherPW) == null)
+                long BranchID = 0;
+                if (User.IsInRole("Branch") && Request.Cookies["Solmedex"] != null)
+                {
+                    System.Web.HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(myCookie["BranchID"]))
+                    {
+                        BranchID = long.Parse(myCookie["BranchID"]);
+                    }
+                }
+                if (C.Class_Branch_Ref != BranchID)
+                {
+                    Error = "دسترسی مجاز نیست.";
+                }
+                else if (bBB.GetMeetingInfo(MeetingID.ToString(), TeacherPW) == null)
                 {
                     string CalBackURL = Request.Url.GetLeftPart(UriPartial.Authority);
                     if(!bBB.CreateMeeting(MeetingID.ToString(), OC.OnlineClass_Name, StudentPW, TeacherPW, CalBackURL, ref Error))
