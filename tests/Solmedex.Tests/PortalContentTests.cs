@@ -465,6 +465,18 @@ namespace Solmedex.Tests
         // ---- The branch portals
 
         [Fact]
+        public void BranchCustomerOfANationalCodeIsAnsweredOnlyToThatCustomer() => SignedIn.Run(() =>
+        {
+            var user = SignedIn.As("Student");
+            var self = Pub_Customer.SelectPub_Customer(string.Empty, null, user.CustomerID);
+            self.Customer_NCode = user.UserName;
+            Pub_Customer.UpdatePub_Customer(self);
+            string path = "/Home/Branch/" + user.BranchID + "/Customer/" + user.UserName;
+            Assert.Contains("\"Customer_FName\":\"Sara\"", user.Get(path));
+            Assert.Contains("\"Customer_ID\":0,", Guest(path));   // a visitor: as a code that no customer has
+        });
+
+        [Fact]
         public void BranchHomeShowsItsAboutSlidersAndCounts() => SignedIn.Run(() =>
         {
             long branch = NewBranch();

@@ -272,7 +272,8 @@ namespace Solmedex.Controllers
             {
                 List<BranchCustomer> Data = BranchCustomer.SelectBranchCustomerByNCode(NCode, CompanyID, BranchID, null);
 
-                if (Data.Count > 0)
+                // a public page: only the signed-in visitor's own record is answered, another's is not found
+                if (Data.Count > 0 && User.Identity.IsAuthenticated && Equals(Data.First().Customer_UserID, System.Web.Security.Membership.GetUser()?.ProviderUserKey))
                     Customer = Data.First();
             }
 
