@@ -684,6 +684,11 @@ namespace Solmedex.Tests
                 user.Post("/Branch/Invoice/Register", "Document_Storage_Ref", storage.ToString(), "Document_Customer_Ref", Customer(user, user.UserName).ToString(), "Document_DocumentKind_Ref", kind.ToString(), "Document_Date", "1403/02/10",
                     "Document_Kind", line[0], "DetailsList", "[{\"isNew\":true,\"DocumentDtl_Stuff_Ref\":" + stuff + ",\"DocumentDtl_Storage_Ref\":" + storage + ",\"DocumentDtl_Count\":" + line[1] + ",\"DocumentDtl_UnitPrice\":250000}]", "returnUrl", "/Branch/Invoice");
             long sale = Sql("select Document_ID from Str_Document where Document_Branch_Ref = @p0 and Document_Kind = 0", user.BranchID);
+            // The sale sent again with the purchase's line among the lines to delete: the purchase keeps its line.
+            long bought = Sql("select DocumentDtl_ID from Str_DocumentDtl d join Str_Document m on m.Document_ID = d.DocumentDtl_Document_Ref where m.Document_Branch_Ref = @p0 and m.Document_Kind = 1", user.BranchID);
+            user.Post("/Branch/Invoice/Register", "Document_ID", sale.ToString(), "Document_Storage_Ref", storage.ToString(), "Document_Customer_Ref", Customer(user, user.UserName).ToString(), "Document_DocumentKind_Ref", kind.ToString(),
+                "Document_Date", "1403/02/10", "DetailsDelete", bought.ToString(), "returnUrl", "/Branch/Invoice");
+            Assert.Equal(1, Sql("select count(*) from Str_DocumentDtl where DocumentDtl_ID = @p0", bought));
             Assert.Contains("کتاب " + user.UserName, user.Get("/Branch/Invoice/Return/" + sale));
             var next = new Pub_Year { Year_Company_Ref = user.CompanyID, Year_No = 1404, Year_BeginDate = new DateTime(2025, 3, 21), Year_EndDate = new DateTime(2026, 3, 21) };
             Pub_Year.InsertPub_Year(ref next);

@@ -277,7 +277,8 @@ namespace Solmedex.Controllers
                     string[] IDs = DetailsDelete.Split(',');
                     foreach (string ID in IDs)
                     {
-                        Str_DocumentDtl.DeleteStr_DocumentDtl(long.Parse(ID), null);
+                        if (DocumentDetails.SelectDocumentDetails(long.Parse(ID)).DocumentDtl_Document_Ref == document.Document_ID)
+                            Str_DocumentDtl.DeleteStr_DocumentDtl(long.Parse(ID), null);
                     }
                 }
                 stream = new MemoryStream(Encoding.UTF8.GetBytes(PaymentList));
