@@ -776,6 +776,11 @@ namespace Solmedex.Tests
             string said = Said(user.Post("/Branch/TeacherWork/RegisterAll", "ClassSessions_BeginDate", "1403/02/01", "ClassSessions_EndDate", "1403/02/31", "PersonelPremium_Name", "آموزانه", "PersonelPremiumDtl_Date", "1403/02/31", "returnUrl", "/Branch/TeacherWork"));
             Assert.Equal("Reza " + user.UserName + ": اطلاعات ثبت شد.", said.Trim());
             Assert.Equal(400000, Sql("select TeacherWork_PayPrice from Pay_TeacherWork where TeacherWork_Teacher_Ref = @p0", teacher));
+            // The class's sessions the teacher held, from its row's link; another branch's user is shown none of them.
+            Sql("insert into Edu_ClassSessionTeacherRel (ClassSessionTeacherRel_ClassSessions_Ref, ClassSessionTeacherRel_Teacher_Ref) select ClassSessions_ID, @p1 from Edu_ClassSessions where ClassSessions_Class_Ref = @p0", cls, teacher);
+            string sessions = "/Branch/TeacherWork/Sessions?ClassID=" + cls + "&CustomerID=" + teacher;
+            Assert.Contains("1403/02/12", user.Get(sessions));
+            Assert.DoesNotContain("1403/02/12", SignedIn.As("Branch").Get(sessions));
         });
     }
 }

@@ -419,8 +419,19 @@ namespace Solmedex.Controllers
 
             try
             {
+                long BranchID = 0;
                 DateTime? filterClassSessions_BeginDate = null;
                 DateTime? filterClassSessions_EndDate = null;
+
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    HttpCookie oCookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(oCookie["BranchID"]))
+                        BranchID = long.Parse(oCookie["BranchID"]);
+                }
+
+                if (QuameTia.Classes.SelectClasses(long.Parse(ClassID)).Class_Branch_Ref != BranchID)
+                    return PartialView("~/Views/Branch/TeacherWork/Sessions.cshtml", model);
 
                 if (!string.IsNullOrEmpty(FromDate))
                     filterClassSessions_BeginDate = QuameTia.GlobalFunctions.ConvertPersianDate(FromDate);
