@@ -119,6 +119,10 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult WorkBookRegister(string CashDtl_ID = "0", string CashDtl_Cash_Ref = "0", string CashDtl_WorkBook_Ref = "0", string CashDtl_Account_Ref = "0", string CashDtl_Transfer_Customer_Ref = "0", string CashDtl_Transfer_ChargePlace_Ref = "0", string CashDtl_Date = "", string OldPicture = "", HttpPostedFileBase CashDtl_Picture = null, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+            {
+                returnUrl = "/";
+            }
             try
             {
                 if (Acc_CashRel.ExistsAcc_CashRel(null, long.Parse(CashDtl_Cash_Ref)))
@@ -228,6 +232,10 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+            {
+                returnUrl = "/";
+            }
             try
             {
                 string errors = Csh_Cash.CanDeleteCsh_Cash(ID);
@@ -284,6 +292,10 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Cancel(long ID = 0, bool Cash_Cancel = false, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+            {
+                returnUrl = "/";
+            }
             try
             {
                 if (Acc_CashRel.ExistsAcc_CashRel(null, ID))
@@ -304,6 +316,10 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Archive(long ID = 0, bool Cash_Archive = false, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+            {
+                returnUrl = "/";
+            }
             try
             {
                 Csh_Cash.Archive_Cash(ID, Cash_Archive);
@@ -319,6 +335,10 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Confirm(long ID = 0, bool Cash_Confirmed = false, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl))
+            {
+                returnUrl = "/";
+            }
             try
             {
                 Csh_Cash.Confirm_Cash(ID, Cash_Confirmed);

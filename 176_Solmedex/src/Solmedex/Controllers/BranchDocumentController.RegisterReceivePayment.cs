@@ -43,6 +43,10 @@ namespace Solmedex.Controllers
             string returnUrl = ""
             )
         {
+            if (!Url.IsLocalUrl(returnUrl))
+            {
+                returnUrl = "/";
+            }
             try
             {
                 if (QuameTia.Acc_CashRel.ExistsAcc_CashRel(null, long.Parse(Cash_ID)))
