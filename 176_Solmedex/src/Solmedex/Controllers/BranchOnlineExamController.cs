@@ -85,6 +85,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/OnlineExam";
             try
             {
                 #region Validation
@@ -133,6 +134,7 @@ namespace Solmedex.Controllers
              , string OnlineExam_Archive = ""
              , string returnUrl = "/Branch/OnlineExam/Data")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/OnlineExam";
             try
             {
                 #region Authentication
@@ -217,6 +219,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult HoldingDelete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/OnlineExam";
             try
             {
                 #region Validation
@@ -255,6 +258,7 @@ namespace Solmedex.Controllers
              , string OnlineExamHolding_Description = ""
              , string returnUrl = "/Branch/OnlineExam/Data")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/OnlineExam";
             try
             {
                 #region Server Side Validation
@@ -324,6 +328,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult QuestionDelete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/OnlineExam";
             try
             {
                 #region Validation
@@ -386,6 +391,7 @@ namespace Solmedex.Controllers
              , HttpPostedFileBase OnlineExamQuestion_AnswerPic = null
              , string returnUrl = "/Branch/OnlineExam/Question/Data")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/OnlineExam";
             try
             {
                 #region Server Side Validation
@@ -591,6 +597,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult OptionDelete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/OnlineExam";
             try
             {
                 #region Validation
@@ -632,6 +639,7 @@ namespace Solmedex.Controllers
              , HttpPostedFileBase OnlineExamQuestionOption_Picture = null
              , string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/OnlineExam";
             try
             {
                 #region Server Side Validation
@@ -712,6 +720,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult ClassDelete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/OnlineExam";
             try
             {
                 #region Delete
@@ -733,6 +742,7 @@ namespace Solmedex.Controllers
              , string HoldingClassRel_Class_Ref = "0"
              , string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = "/Branch/OnlineExam";
             try
             {
                 #region Insert
