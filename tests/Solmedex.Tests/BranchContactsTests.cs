@@ -38,7 +38,7 @@ namespace Solmedex.Tests
             return listener;
         }
 
-        /// <summary>A branch list page: add a row through its form, see it, rename it, delete it through its row's link (Marketing: its row's form,
+        /// <summary>A branch list page: add a row through its form, see it, rename it, delete it through its row's link (Marketing: its row's form, on the page's first load with a row after it,
         /// and another branch's user can neither rename nor delete it, nor can a link to its delete).</summary>
         [Theory]
         [InlineData("/Branch/ContactStatus", "ContactStatus_Name")]
@@ -63,8 +63,9 @@ namespace Solmedex.Tests
                 foreach (string action in new[] { "/Register", "/Delete/" + id })
                     Assert.Contains("دسترسی مجاز نیست", other.Post(page_ + action, idField, id, a[1], name + "y", "__RequestVerificationToken", token));
                 Assert.Contains("<td>" + name + "x</td>", user.Get(page_));
+                user.Post(page_ + "/Register", a[1], NewName());   // a row after it: its form deletes it on the page's first load too
             }
-            html = page_ == "/Branch/Marketing" ? user.Send(page_, page_ + "/Delete/" + id) : user.Get(page_ + "/Delete/" + id);
+            html = page_ == "/Branch/Marketing" ? SignedIn.As("Branch", user.BranchID).Send(page_, page_ + "/Delete/" + id) : user.Get(page_ + "/Delete/" + id);
             Assert.DoesNotContain(name, html);
             Assert.DoesNotContain("class=\"error\"", html);
         }, new[] { page, nameField }.Concat(fields).ToArray());
