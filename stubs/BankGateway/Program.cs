@@ -295,7 +295,7 @@ static class Gateway
                 break;
             case "Advice":
                 pay = Find(A("DigitalReceipt"));
-                answer = R(P(name + "Result", M("Message", Paid(pay) ? "تراکنش تایید شد" : "تراکنش ناموفق"), M("Status", Paid(pay) ? "OK" : "NOK")));
+                answer = R(P(name + "Result", M("Message", Paid(pay) ? "تراکنش تایید شد" : "تراکنش ناموفق"), M("ReturnId", Paid(pay) ? pay.Amount : -1), M("Status", Paid(pay) ? "OK" : "NOK")));
                 break;
             case "PaymentRequest":
                 pay = Start("zarin", "", A("Amount"), A("CallbackURL"));

@@ -142,7 +142,7 @@ namespace Solmedex.Controllers
                         request.Tid = long.Parse(Terminal_ID);
                         Solmedex.SepehrIPG.IpgClient Sep = new Solmedex.SepehrIPG.IpgClient();
                         var response = Sep.Advice(request);
-                        if (response.Status.ToUpper() == "OK")
+                        if (response.Status.ToUpper() == "OK" && response.ReturnId == Convert.ToInt64(QuameTia.MyWebSite.MoneyUnit == 1 ? amount * 10 : amount).ToString())
                         {
                             errb = false;
                             errm = response.Message;

@@ -55,7 +55,7 @@ namespace Solmedex.Controllers
                         request.Tid = long.Parse(TerminalID) ;
                         SepehrIPG.IpgClient client = new SepehrIPG.IpgClient();
                         SepehrIPG.FunctionResponse response = client.Advice(request);
-                        if(response.Status.ToUpper() == "OK")
+                        if(response.Status.ToUpper() == "OK" && response.ReturnId == Convert.ToInt64(MyWebSite.MoneyUnit == 1 ? onl.OnlinePayment_Price * 10 : onl.OnlinePayment_Price).ToString())
                         {
                             Err = false;
                             Message = response.Message;

@@ -71,7 +71,7 @@ namespace Solmedex.Controllers
                         _Request.Tid = long.Parse(_TerminalID);
                         SepehrIPG.IpgClient _Client = new SepehrIPG.IpgClient();
                         SepehrIPG.FunctionResponse _Result = _Client.Advice(_Request);
-                        if (_Result.Status.ToUpper() == "OK")
+                        if (_Result.Status.ToUpper() == "OK" && _Result.ReturnId == Convert.ToInt64(QuameTia.MyWebSite.MoneyUnit == 1 ? _Row.OnlinePayment_Price * 10 : _Row.OnlinePayment_Price).ToString())
                         {
                             IsError = false;
                             _ErrorMessage = _Result.Message;

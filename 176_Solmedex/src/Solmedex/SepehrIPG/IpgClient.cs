@@ -14,6 +14,8 @@ namespace Solmedex.SepehrIPG
     public partial class FunctionResponse
     {
         [DataMember] public string Message { get; set; }
+        // The amount the bank confirms, when Status is OK.
+        [DataMember] public string ReturnId { get; set; }
         [DataMember] public string Status { get; set; }
     }
 
