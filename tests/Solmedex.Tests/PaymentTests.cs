@@ -140,17 +140,18 @@ namespace Solmedex.Tests
                 }
                 Assert.Equal(before, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
             }
-            if (a[1] == "Sepehr")
+            if (a[1] == "Parsian" || a[1] == "Sepehr")
             {
-                // A paid payment of 1000 brought back with the number of an order of 50000: the bank confirms 1000, and no callback pays it.
+                // A paid payment of 1000 brought back with the number of an order of 50000: its token is not that order's (Parsian), the bank confirms 1000 (Sepehr), and no callback pays it.
                 var bank = new HttpClient();
-                string token = Regex.Match(bank.PostAsync(Bank + "/", new StringContent("<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><GetToken><Amount>1000</Amount></GetToken></s:Body></s:Envelope>", System.Text.Encoding.UTF8, "text/xml")).Result.Content.ReadAsStringAsync().Result, "[Tt]oken>(\\d+)<").Groups[1].Value;
+                string call = a[1] == "Parsian" ? "SalePaymentRequest" : "GetToken";
+                string token = Regex.Match(bank.PostAsync(Bank + "/", new StringContent("<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><" + call + "><Amount>1000</Amount></" + call + "></s:Body></s:Envelope>", System.Text.Encoding.UTF8, "text/xml")).Result.Content.ReadAsStringAsync().Result, "[Tt]oken>(\\d+)<").Groups[1].Value;
                 Assert.StartsWith("paid", bank.GetStringAsync(Bank + "/bank/control/paid?token=" + token).Result);
                 decimal before = Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID);
                 foreach (string callback in new[] { "/Student/Payment/", "/Apps/", "/Home/Branch/" + user.BranchID + "/Basket/" })
                 {
                     string order = Payment.InsertOnlinePayment(user.BranchID, user.CustomerID, gateway, 50000).ToString();
-                    Assert.DoesNotContain(Done, user.Post(callback + a[1] + "?OrderID=" + order, "invoiceid", order, "respcode", "0", "digitalreceipt", token, "tracenumber", token));
+                    Assert.DoesNotContain(Done, user.Post(callback + a[1] + "?OrderID=" + order, "Token", token, "OrderId", order, "status", "0", "RRN", token, "invoiceid", order, "respcode", "0", "digitalreceipt", token, "tracenumber", token));
                 }
                 Assert.Equal(before, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
             }

@@ -44,7 +44,7 @@ namespace Solmedex.Controllers
 
                     if (status == 0)
                     {
-                        if (ParsianPayment.ConfirmPayment(token, PinCode))
+                        if (token.ToString() == onlinePayment.OnlinePayment_Token && ParsianPayment.ConfirmPayment(token, PinCode))
                         {
                             if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(orderId), true, token.ToString()))
                             {

@@ -59,7 +59,7 @@ namespace Solmedex.Controllers
                     }
                     if (status == 0)
                     {
-                        if (ParsianPayment.ConfirmPayment(Token, PinCode))
+                        if (Token.ToString() == cOnlinePayment.OnlinePayment_Token && ParsianPayment.ConfirmPayment(Token, PinCode))
                         {
                             if (QuameTia.Payment.UpdateOnlinePayment(Convert.ToInt64(OrderId), true, Token.ToString()))
                             {
