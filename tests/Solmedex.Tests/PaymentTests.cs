@@ -108,8 +108,8 @@ namespace Solmedex.Tests
                 string token = Regex.Match(bank.PostAsync(Bank + "/", new StringContent("<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><MakeToken><amount>1000</amount></MakeToken></s:Body></s:Envelope>", System.Text.Encoding.UTF8, "text/xml")).Result.Content.ReadAsStringAsync().Result, "token>(\\d+)<").Groups[1].Value;
                 Assert.StartsWith("paid", bank.GetStringAsync(Bank + "/bank/control/paid?token=" + token).Result);
                 decimal before = Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID);
-                long order = Payment.InsertOnlinePayment(user.BranchID, user.CustomerID, gateway, 50000);
-                Assert.DoesNotContain(Done, user.Get("/Student/Payment/" + a[1] + "?token=" + token + "&merchantId=10&resultCode=100&InvoiceNumber=" + order + "&referenceId=" + token));
+                foreach (string callback in new[] { "/Student/Payment/", "/Home/Branch/" + user.BranchID + "/Basket/" })
+                    Assert.DoesNotContain(Done, user.Get(callback + a[1] + "?token=" + token + "&merchantId=10&resultCode=100&InvoiceNumber=" + Payment.InsertOnlinePayment(user.BranchID, user.CustomerID, gateway, 50000) + "&referenceId=" + token));
                 Assert.Equal(before, Csh_Credit.fncGetCustomerCredit(user.CustomerID, user.BranchID));
             }
             if (a[1] == "Pasargad")

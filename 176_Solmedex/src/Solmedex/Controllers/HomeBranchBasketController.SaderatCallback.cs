@@ -43,7 +43,7 @@ namespace Solmedex.Controllers
                     {
                         var verifyResult =
                             client.KicccPaymentsVerification(Token, merchantId, referenceId, SHA1);
-                        if (verifyResult > 0)
+                        if (verifyResult > 0 && verifyResult == (MyWebSite.MoneyUnit == 1 ? _Csh_OnlinePayment.OnlinePayment_Price * 10 : _Csh_OnlinePayment.OnlinePayment_Price))
                         {
                             if (Payment.UpdateOnlinePayment(Convert.ToInt64(InvoiceNumber), true, referenceId))
                             {
