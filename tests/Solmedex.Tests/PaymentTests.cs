@@ -292,6 +292,9 @@ namespace Solmedex.Tests
             Assert.Contains("انگلیسی", user.Get("/Student/PaymentDue"));
             string dues = "/Student/PaymentDue?ID=" + registration;
             Assert.Contains("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", user.Get(dues));
+            string foreign = SignedIn.As("Student", user.BranchID).Get(dues);   // another student of the branch, by the same address
+            Assert.Contains("دسترسی مجاز نیست", foreign);
+            Assert.DoesNotContain("?typ=due", foreign);
             Assert.Contains("پرداخت اقساط", user.Get("/Student/Payment/" + due.PaymentDue_ID + "?typ=due"));
             string done = user.Send("/Student/Payment/" + due.PaymentDue_ID + "?typ=due", "/Student/Payment/Credit");
             Assert.Contains("پرداخت مبلغ 120,000 برای قسط کلاس کد: " + classId, done);

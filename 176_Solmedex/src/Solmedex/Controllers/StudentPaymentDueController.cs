@@ -64,6 +64,8 @@ namespace Solmedex.Controllers
                     if (!string.IsNullOrEmpty(PIN["Branch_ID"])) BranchID = long.Parse(PIN["Branch_ID"]);
                 }
 
+                if (QuameTia.Edu_Registration.SelectEdu_Registration(ID).Registration_Student_Ref != CustomerID)
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 Model.Data = QuameTia.RegistrationStudent.Portal_SelectStudentRegistration(ID, null);
                 Model.PaymentDueList = QuameTia.Csh_PaymentDue.SelectAllCsh_PaymentDue(null, ID, null);
 
