@@ -41,6 +41,13 @@ namespace Solmedex.Tests
             string transcript = student.Get(Regex.Match(list, "href=\"(/Student/Score/Transcript[^\"]*)\"").Groups[1].Value);
             Assert.Matches(@"<td>Writing</td>\s*<td>20</td>\s*<td>17</td>", transcript);
             Assert.Contains("قبول", transcript);
+            var other = SignedIn.As("Student", teacher.BranchID);   // another student of the branch, by the same addresses
+            foreach (string path in new[] { "/Student/Score/" + school.RegistrationID + "?ExamID=" + school.ExamID, "/Student/Score/Transcript/" + school.RegistrationID + "?ExamID=" + school.ExamID })
+            {
+                string foreign = other.Get(path);
+                Assert.Contains("دسترسی مجاز نیست", foreign);
+                Assert.DoesNotContain("<td>17</td>", foreign);
+            }
             Assert.Contains("href=\"/Home/LogOut\"", teacher.Get(WebUtility.HtmlDecode(Regex.Match(after, "href=\"([^\"]*/Teacher/Score/Delete[^\"]*)\"").Groups[1].Value)));   // back on the class's score page, in the site's frame
             Assert.DoesNotContain("value=\"17\"", teacher.Get(page));
             Assert.DoesNotContain("قبول", student.Get("/Student/Score"));

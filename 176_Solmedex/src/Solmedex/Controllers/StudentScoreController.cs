@@ -11,6 +11,17 @@ namespace Solmedex.Controllers
 {
     public class StudentScoreController : Controller
     {
+        private long GetCookieCustomerID()
+        {
+            long Customer_ID = 0;
+            if (Request.Cookies["SolmedexPortal"] != null)
+            {
+                HttpCookie myCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                if (!string.IsNullOrEmpty(myCookie["Customer_ID"])) { Customer_ID = long.Parse(myCookie["Customer_ID"]); }
+            }
+            return Customer_ID;
+        }
+
         #region Index
         [Authorize(Roles = "Student")]
         public ActionResult Index()
@@ -65,6 +76,8 @@ namespace Solmedex.Controllers
             StudentFinalScoreModel Data = new StudentFinalScoreModel();
             try
             {
+                if (Edu_Registration.SelectEdu_Registration(ID).Registration_Student_Ref != GetCookieCustomerID())
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 Data.Data = RegistrationStudent.Portal_SelectStudentRegistration(Registration_ID: ID);
                 Data.ScoreList = ScoresStudent.Portal_SelectAllScores(
                     Score_Exam_Ref: Data.Data.Registration_Exam_Ref,
@@ -88,6 +101,8 @@ namespace Solmedex.Controllers
             ViewBag.ExamID = 0;
             try
             {
+                if (Edu_Registration.SelectEdu_Registration(ID).Registration_Student_Ref != GetCookieCustomerID())
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 Data.Data = RegistrationStudent.Portal_SelectStudentRegistration(Registration_ID: ID);
                 Data.ExamList = Edu_Exam.Portal_SelectAllOtherExam(Registration_ID: ID, Exam_ID: Data.Data.Registration_Exam_Ref.HasValue ? Data.Data.Registration_Exam_Ref.Value : 0);
                 ViewBag.ExamID = Data.ExamList.Count > 0 ? Data.ExamList.First().Exam_ID : 0;
@@ -110,6 +125,8 @@ namespace Solmedex.Controllers
             ViewBag.PassStatus = "";
             try
             {
+                if (Edu_Registration.SelectEdu_Registration(ID).Registration_Student_Ref != GetCookieCustomerID())
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 ListData = ScoresStudent.Portal_SelectAllScores(
                     Score_Exam_Ref: long.Parse(ExamID),
                     Score_ExamScore_Ref: null,
@@ -155,6 +172,9 @@ namespace Solmedex.Controllers
                     }
                 }
                 #endregion
+
+                if (Edu_Registration.SelectEdu_Registration(ID).Registration_Student_Ref != Customer_ID)
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
 
                 #region Settings
                 var lstSettings = Por_RegSetting.SelectAllPor_RegSetting(RegSetting_Branch_Ref: Branch_ID);
