@@ -171,7 +171,12 @@ namespace Solmedex.Tests
             string slip = teacher.Get("/Teacher/PersonelPayment");
             Assert.Matches("<td>3000000</td>\\s*<td>1000000</td>\\s*<td>2000000</td>", slip);
             Assert.Contains("href=\"/Home/LogOut\"", teacher.Get(Regex.Match(slip, "href=\"([^\"]*/PersonelPayment/Details/[^\"]*)\"").Groups[1].Value));
-            Assert.Contains("<td>تایید</td>", teacher.Get(Regex.Match(slip, "href=\"([^\"]*/Confirm/[^\"]*Confirmed=1)\"").Groups[1].Value));
+            var other = SignedIn.As("Teacher", teacher.BranchID);   // another teacher of the branch, by this slip's ID in his own slip's form
+            Sql("insert into Pay_PersonelPayments (PersonelPayments_Customer_Ref, PersonelPayments_Statement_Ref, PersonelPayments_FromDate, PersonelPayments_ToDate, PersonelPayments_PricePayding)"
+                + " values (@p0, @p1, now(), now(), 5000) returning PersonelPayments_ID", other.CustomerID, statement.Statement_ID);
+            Assert.Contains("دسترسی مجاز نیست.", other.Get("/Teacher/PersonelPayment/Details/" + pay));
+            Assert.Contains("دسترسی مجاز نیست.", other.Send("/Teacher/PersonelPayment", "Confirmed=2", "ID", pay.ToString()));
+            Assert.Contains("<td>تایید</td>", teacher.Send("/Teacher/PersonelPayment", "Confirmed=1"));
         });
 
         /// <summary>SQL text on DefaultConnection (values as @p0, @p1, …): the first column of the first row.</summary>

@@ -48,6 +48,8 @@ namespace Solmedex.Controllers
             try
             {
                 _PersonelPaymentDetailsModel.Data = PersonelPayment.SelectPersonelPayment(ID);
+                if (_PersonelPaymentDetailsModel.Data.PersonelPayments_Customer_Ref != CurrentCustomerID())
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست.");
                 _PersonelPaymentDetailsModel.DetailsList = PersonelPaymentsDetails.SelectAllPersonelPaymentsDetails(ID);
             }
             catch (Exception ex)
@@ -57,10 +59,14 @@ namespace Solmedex.Controllers
             return PartialView("~/Views/Teacher/PersonelPayment/Details.cshtml", _PersonelPaymentDetailsModel);
         }
         [Authorize(Roles = "Teacher")]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public RedirectResult Confirm(long ID = 0, string Confirmed = "0")
         {
             try
             {
+                if (PersonelPayment.SelectPersonelPayment(ID).PersonelPayments_Customer_Ref != CurrentCustomerID())
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست.");
                 Byte _Confirmed = Byte.Parse(Confirmed);
                 Pay_PersonelPayments.UpdatePay_PersonelPayments_TeacherConfirmed(ID, _Confirmed, "");
             }
@@ -69,6 +75,17 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return Redirect("/Teacher/PersonelPayment");
+        }
+
+        private long CurrentCustomerID()
+        {
+            if (Request.Cookies["SolmedexPortal"] != null)
+            {
+                HttpCookie Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                if (!string.IsNullOrEmpty(Cookie["Customer_ID"]))
+                    return long.Parse(Cookie["Customer_ID"]);
+            }
+            return 0;
         }
     }
 }
