@@ -230,6 +230,9 @@ namespace Solmedex.Tests
             var joined = teacher.Client.GetAsync("/Teacher/OnlineClass/GoToRoom/" + room.OnlineClass_ID).Result.RequestMessage.RequestUri.ToString();
             Assert.Contains("/join?fullName=Sara", joined);
             Assert.Contains("checksum=", joined);
+            var other = SignedIn.As("Teacher", teacher.BranchID);   // another teacher of the branch, by the same class and room
+            Assert.DoesNotContain("Room A", other.Get("/Teacher/OnlineClass/Room/" + school.ClassID));
+            Assert.Contains("دسترسی مجاز نیست.", other.Get("/Teacher/OnlineClass/GoToRoom/" + room.OnlineClass_ID));
             Assert.Contains("Starter A", student.Get("/Student/OnlineClass"));
             Assert.Matches("(?s)href=\"/Home/LogOut\".*Room A", student.Get("/Student/OnlineClass/Rooms/" + school.ClassID));
             Assert.Contains("در حال برگزاری نیست.", student.Get("/Student/OnlineClass/GoToRoom/" + room.OnlineClass_ID));

@@ -55,6 +55,8 @@ namespace Solmedex.Controllers
             ViewBag.AdobeConnect = false;
             try
             {
+                if (!ClassTeachers.SelectAllClassTeachers(ID).Any(x => x.ClassTeacherRel_Teacher_Ref == CurrentCustomerID()))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست.");
                 OnlineClasses = Edu_OnlineClass.SelectAllEdu_OnlineClass(ID, 1);
                 ViewBag.AdobeConnect = OnlineClasses.Count(x => x.OnlineClass_Type == (int)OnlineClassKinds.AdobeConnect) > 0;
             }
@@ -88,6 +90,8 @@ namespace Solmedex.Controllers
 
                 Pub_Branch BrInfo = Pub_Branch.SelectPub_Branch(Branch_ID);
                 Edu_OnlineClass OnlineClassInfo = Edu_OnlineClass.SelectEdu_OnlineClass(ID);
+                if (!ClassTeachers.SelectAllClassTeachers(OnlineClassInfo.OnlineClass_Class_Ref).Any(x => x.ClassTeacherRel_Teacher_Ref == Customer_ID))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست.");
                 string HttpMessage = "";
 
                 if (OnlineClassInfo.OnlineClass_Type == (int)OnlineClassKinds.SkyRoom)
@@ -302,6 +306,17 @@ namespace Solmedex.Controllers
                 TempData["Error"] = ex.Message;
             }
             return PartialView("~/Views/Teacher/OnlineClass/BBBRecord.cshtml", recordings);
+        }
+
+        private long CurrentCustomerID()
+        {
+            if (Request.Cookies["SolmedexPortal"] != null)
+            {
+                HttpCookie PortalCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                if (!string.IsNullOrEmpty(PortalCookie["Customer_ID"]))
+                    return long.Parse(PortalCookie["Customer_ID"]);
+            }
+            return 0;
         }
 
     }
