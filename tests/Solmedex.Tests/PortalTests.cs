@@ -88,11 +88,17 @@ namespace Solmedex.Tests
             string list = "[{\"Attendance_ID\":0,\"Attendance_Registration_Ref\":" + school.RegistrationID + ",\"Attendance_ClassSessions_Ref\":"
                 + school.SessionID + ",\"Attendance_Status\":2,\"Attendance_Description\":\"late bus\"}]";
             Assert.Matches("(?s)href=\"/Home/LogOut\".*حضور و غیاب ثبت شد\\.", teacher.Send(page, "/Teacher/Attendance/Register", "AttendanceList", list));   // the result page, in the site's frame
+            var other = SignedIn.As("Teacher", teacher.BranchID);   // another teacher of the branch, by the same session, registration and record
+            Assert.DoesNotContain("Sara " + student.UserName, other.Get(page));
+            long record = Attendance.SelectAllAttendance(school.ClassID, school.SessionID)[0].Attendance_ID;
+            Assert.Contains("دسترسی مجاز نیست.", other.Post("/Teacher/Attendance/Register", "AttendanceList", list.Replace("late bus", "moved")));
+            Assert.Contains("دسترسی مجاز نیست.", other.Post("/Teacher/Attendance/Register", "AttendanceList", list.Replace("\"Attendance_ID\":0", "\"Attendance_ID\":" + record).Replace("late bus", "moved")));
             foreach (string row in new[] { "Class/Info/" + school.ClassID, "Class/Time/" + school.ClassID, "Class/Session/" + school.ClassID, "Registration/Info/" + school.RegistrationID, "Registration/Stuff/" + school.RegistrationID })
                 Assert.Contains("href=\"/Home/LogOut\"", student.Get("/Student/" + row));   // the registration row's pages open in the site's frame
             string seen = student.Get("/Student/Attendance/" + school.RegistrationID);
             Assert.Contains("<td>غایب</td>", seen);
             Assert.Contains("late bus", seen);
+            Assert.DoesNotContain("moved", seen);
         });
 
         [Fact]

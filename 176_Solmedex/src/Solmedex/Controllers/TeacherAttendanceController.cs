@@ -2,6 +2,7 @@ using QuameTia;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization.Json;
 using System.Text;
 using System.Web;
@@ -41,6 +42,8 @@ namespace Solmedex.Controllers
             TeacherAttendanceDataModel model = new TeacherAttendanceDataModel();
             try
             {
+                if (!IsOwnSession(ID, long.Parse(SessionID)))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست.");
                 model.AttendanceList = Attendance.SelectAllAttendance(ID, long.Parse(SessionID));
                 model.RegistrationList = Registration.SelectAllRegistration(1, int.MaxValue, null, ID, true, false, false);
             }
@@ -62,6 +65,11 @@ namespace Solmedex.Controllers
                 foreach (Edu_Attendance item in Items)
                 {
                     Edu_Attendance Item = item;
+                    long Class_ID = Edu_ClassSessions.SelectEdu_ClassSessions(Item.Attendance_ClassSessions_Ref).ClassSessions_Class_Ref;
+                    if (!IsOwnSession(Class_ID, Item.Attendance_ClassSessions_Ref)
+                        || (Item.Attendance_ID == 0 ? Edu_Registration.SelectEdu_Registration(Item.Attendance_Registration_Ref).Registration_Class_Ref != Class_ID
+                            : !Attendance.SelectAllAttendance(Class_ID, Item.Attendance_ClassSessions_Ref).Any(x => x.Attendance_ID == Item.Attendance_ID)))
+                        throw new UnauthorizedAccessException("دسترسی مجاز نیست.");
                     if (Item.Attendance_ID == 0)
                         Edu_Attendance.InsertEdu_Attendance(ref Item);
                     else
@@ -76,6 +84,18 @@ namespace Solmedex.Controllers
             }
 
             return Redirect("/Teacher/Result");
+        }
+
+        private bool IsOwnSession(long Class_ID, long ClassSessions_ID)
+        {
+            long _Customer_ID = 0;
+            if (Request.Cookies["SolmedexPortal"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                if (!string.IsNullOrEmpty(cookie["Customer_ID"]))
+                    _Customer_ID = long.Parse(cookie["Customer_ID"]);
+            }
+            return ClassSessions.SelectAllTeacherClassSessionsNoStatus(Class_ID, _Customer_ID).Any(x => x.ClassSessions_ID == ClassSessions_ID);
         }
     }
 }
