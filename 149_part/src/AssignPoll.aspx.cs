@@ -9,8 +9,19 @@ using System.Web.UI.WebControls.WebParts;
 public partial class Admin_AssignPoll : System.Web.UI.Page
 {
     protected string message = "";
+    users usr = new users();
     protected void Page_Load(object sender, EventArgs e)
     {
+        if (Session["username"] == null)
+        {
+            Response.Redirect("~/Login.aspx?Req=~/Admin/Default.aspx");
+            return;
+        }
+        if (!usr.UserAccessPage(Convert.ToInt32(Session["LevelID"].ToString()), 502))
+        {
+            Response.Redirect("~/Admin/AccessDenied.aspx");
+            return;
+        }
         int i = 0;
         if (!String.IsNullOrEmpty(Request.QueryString["sid"]) && !String.IsNullOrEmpty(Request.QueryString["clsList"]) && !String.IsNullOrEmpty(Request.QueryString["pid"]))
         {

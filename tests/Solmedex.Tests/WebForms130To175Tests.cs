@@ -278,6 +278,8 @@ namespace Solmedex.Tests
             page = admin.Open("/Admin/" + Regex.Match(page.Html, "href=\"(QuestionOption.aspx[^\"]*)\"").Groups[1].Value).Submit("new", new Dictionary<string, string> { ["txt"] = "بله" });
             Assert.Contains("بله", page.Text("options"));
             long option = Convert.ToInt64(Value("select QuestionOption_ID from Por_QuestionOption where QuestionOption_Question_Ref = @q", ("@q", question)));
+            new WebFormsSite().Open("/Admin/AssignPoll.aspx?sid=" + school + "&pid=" + poll + "&clsList=" + classCode);
+            Assert.Null(Value("select PollClassAssign_ID from Por_PollClassAssign where PollClassAssign_Poll_Ref = @p", ("@p", poll)));
             page = admin.Open("/Admin/PollClasses.aspx").Post("btnReg").Submit("assign", new Dictionary<string, string> { ["clsList"] = classCode.ToString(), ["frcReg"] = "true" });
             Assert.Equal("نظرسنجی به 1 تخصیص داده شد", page.Text("msg"));
             Assert.Contains(name, admin.Open("/Admin/ClassPoll.aspx?cid=" + classCode + "&sid=" + school).Html);
