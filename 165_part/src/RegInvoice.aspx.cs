@@ -140,6 +140,14 @@ public partial class Students_RegInvoice : System.Web.UI.Page
             comm.Parameters.AddWithValue("@RegisterCode", ViewState["RegCode"]);
 
             conn.Open();
+            // Only the student's own registration is shown.
+            SqlCommand own = new SqlCommand("Select count(*) From RegisterReportView " +
+                                            "where (NCode=@NCode) And (RegisterCode=@RegisterCode) And (SchoolID=@SchoolID)", conn);
+            own.Parameters.AddWithValue("@NCode", ViewState["NCode"].ToString());
+            own.Parameters.AddWithValue("@RegisterCode", Convert.ToInt32(ViewState["RegCode"]));
+            own.Parameters.AddWithValue("@SchoolID", ViewState["SchoolID"]);
+            if (Convert.ToInt32(own.ExecuteScalar()) == 0)
+                return;
             SqlDataReader reader = comm.ExecuteReader();
             if (reader.Read())
             {

@@ -412,6 +412,9 @@ namespace Solmedex.Tests
             Assert.Equal("{اتاق ۳}", page.Text("lbl01"));
             Assert.Contains("D-77", page.Html);
             Assert.Equal("350000", page.Text("Remain"));
+            var other = new WebFormsSite();
+            other.SignInStudent(school);
+            Assert.DoesNotContain("D-77", other.Open("/Students/RegInvoice.aspx?ID=" + (classCode + 1)).Html);
         }
 
         [Fact]
