@@ -50,7 +50,10 @@ public partial class Students_Poll : System.Web.UI.Page
                 PollClassAssign_ID = long.Parse(Request.QueryString["ID"]);
                 ViewState["PollClassAssign_ID"] = PollClassAssign_ID;
                 Por_PollClassAssign Por_PollClassAssign = Por_PollClassAssign.SelectPor_PollClassAssign(PollClassAssign_ID);
-                if (Por_PollClassAssign.PollClassAssign_ID > 0)
+                // Only a poll given to a class of the student's own school that the student is registered in.
+                if (Por_PollClassAssign.PollClassAssign_ID > 0
+                    && Por_PollClassAssign.PollClassAssign_SchoolID == Guid.Parse(ViewState["SchoolID"].ToString())
+                    && StudentPoll.SelectStudentsClassPollCount(ViewState["NCode"].ToString(), ViewState["SchoolID"].ToString(), null, null, null, Por_PollClassAssign.PollClassAssign_Class_Ref) > 0)
                 {
                     Por_QuestionGroup Por_QuestionGroup = Por_QuestionGroup.SelectPor_QuestionGroup(Por_PollClassAssign.PollClassAssign_Poll_Ref);
                     ViewState["QuestionGroup_Name"] = Por_QuestionGroup.QuestionGroup_Name;
@@ -161,6 +164,9 @@ public partial class Students_Poll : System.Web.UI.Page
     }
     protected void btnReg_Click(object sender, EventArgs e)
     {
+        // QuestionGroup_ID is set only when Page_Load showed the poll as the student's own.
+        if (ViewState["QuestionGroup_ID"] == null)
+            return;
         if (StudentPoll.StudentsVotedClassPoll(
             ViewState["NCode"].ToString(), 
             ViewState["SchoolID"].ToString(), 

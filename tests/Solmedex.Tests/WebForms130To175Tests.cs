@@ -286,6 +286,12 @@ namespace Solmedex.Tests
             Assert.Equal("این نظرسنجی استفاده شده است", admin.Open("/Admin/" + System.Net.WebUtility.HtmlDecode(Regex.Match(polls.Html, "href=\"(RegPoll.aspx\\?action=del[^\"]*)\"").Groups[1].Value)).Text("msg"));
 
             long assign = Convert.ToInt64(Value("select PollClassAssign_ID from Por_PollClassAssign where PollClassAssign_Poll_Ref = @p", ("@p", poll)));
+            var other = new WebFormsSite();
+            string otherNcode = other.SignInStudent(school);
+            page = other.Open("/Students/Poll.aspx?ID=" + assign);
+            Assert.DoesNotContain("کلاس خوب بود؟", page.Html);
+            page.Post("btnReg");
+            Assert.Null(Value("select PollAnswer_ID from Por_PollAnswer where PollAnswer_NCode = @n", ("@n", otherNcode)));
             page = student.Open("/Students/Poll.aspx?ID=" + assign);
             Assert.Contains("کلاس خوب بود؟", page.Html);
             page = page.Post("btnReg", new Dictionary<string, string> { [Id(page, "rbOptionList")] = option.ToString() });
