@@ -389,6 +389,9 @@ namespace Solmedex.Tests
             WebFormsSite.Exec("insert into Exams (ExamCode, SchoolID, ExamName) values (1, @s, N'پایان ترم')", ("@s", school));
             WebFormsSite.Exec("insert into ExamScores (ScoreCode, SchoolID, ExamCode, ScoreName, SumInField, Ordering, MaxScore) values (7, @s, 1, 'Speaking', 0, 1, 20)", ("@s", school));
 
+            var other = new WebFormsSite();
+            other.SignInTeacher(school);
+            Assert.Contains("/Teachers/AccessDenied.aspx", other.Open("/Teachers/StudentsScores.aspx?ClassCode=" + classCode + "&TermCode=" + classCode).Url);
             var page = teacher.Open("/Teachers/StudentsScores.aspx?ClassCode=" + classCode + "&TermCode=" + classCode);
             Assert.Contains("ابتدا دکمه ویرایش نمرات را بزنید", page.Post("btnReg").Html);
             page = page.Post("btnEdit");
