@@ -43,7 +43,7 @@ public class SolmedexMessage
 
             //Set Properties of web request
             oRequest.Method = "POST";
-            String PostData = "Username=SMS_USERNAME&Password=SMS_PASSWORD&From=SMS_SENDER_NUMBER&To=" + HttpUtility.UrlEncode(mobile) + "&Text=" + HttpUtility.UrlEncode(message);
+            String PostData = "Username=" + WebConfigurationManager.AppSettings["SmsUsername"] + "&Password=" + WebConfigurationManager.AppSettings["SmsPassword"] + "&From=" + WebConfigurationManager.AppSettings["SmsFrom"] + "&To=" + HttpUtility.UrlEncode(mobile) + "&Text=" + HttpUtility.UrlEncode(message);
             byte[] ByteArray = System.Text.Encoding.UTF8.GetBytes(PostData);
             oRequest.ContentType = "application/x-www-form-urlencoded";
             oRequest.ContentLength = ByteArray.Length;
