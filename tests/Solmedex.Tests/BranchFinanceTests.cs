@@ -76,6 +76,11 @@ namespace Solmedex.Tests
             long account = Sql("select Account_ID from Csh_Account where Account_Bank_Ref = @p0", bank);
             Assert.Contains("جاری " + user.UserName, user.Send("/Branch/Bank", "/Branch/Bank/Account/Register", "=Account_ID", account.ToString(), "Account_Number", "N" + user.UserName));
             Assert.Contains("N" + user.UserName, user.Get("/Branch/Bank/Account/Data/" + bank));
+            var other = SignedIn.As("Branch");   // another branch's user can neither change, share nor delete the account
+            Assert.Equal("اطلاعات یافت نشد.", Said(other.Send("/Branch/Bank/Account/Data/0", "/Branch/Bank/Account/Register", "Account_ID", account.ToString(), "Account_Number", "X")));
+            Assert.Equal("اطلاعات یافت نشد.", Said(other.Get("/Branch/Bank/Access/" + account)));
+            Assert.Equal("اطلاعات یافت نشد.", Said(other.Get("/Branch/Bank/Account/Delete/" + account + "?returnUrl=/Branch/Bank")));
+            Assert.Contains("N" + user.UserName, user.Get("/Branch/Bank/Account/Data/" + bank));
             long box = CashBox(user, "صندوق " + user.UserName);
             Assert.Contains("صندوق " + user.UserName, user.Get("/Branch/Bank/Account/Data/0"));
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Bank/Account/Delete/" + box + "?returnUrl=/Branch/Bank"));

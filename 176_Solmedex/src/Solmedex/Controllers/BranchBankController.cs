@@ -129,6 +129,24 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long BranchID = 0, CompanyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"]))
+                    {
+                        CompanyID = long.Parse(cookie["CompanyID"]);
+                    }
+                    if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    {
+                        BranchID = long.Parse(cookie["BranchID"]);
+                    }
+                }
+                Csh_Account existing = Csh_Account.SelectCsh_Account(ID);
+                if (existing.Account_Company_Ref != CompanyID || existing.Account_Branch_Ref != BranchID)
+                {
+                    throw new Exception("اطلاعات یافت نشد.");
+                }
                 string errorMessage = Csh_Account.CanDeleteAccount(ID);
                 if (!string.IsNullOrEmpty(errorMessage))
                 {
@@ -292,6 +310,11 @@ namespace Solmedex.Controllers
                 account.Account_Archive = Account_Archive == "on";
                 if (Account_ID != "0")
                 {
+                    Csh_Account existing = Csh_Account.SelectCsh_Account(account.Account_ID);
+                    if (existing.Account_Company_Ref != CompanyID || existing.Account_Branch_Ref != BranchID)
+                    {
+                        throw new Exception("اطلاعات یافت نشد.");
+                    }
                     Csh_Account.UpdateCsh_Account(account);
                 }
                 else
@@ -325,6 +348,10 @@ namespace Solmedex.Controllers
                     {
                         BranchID = long.Parse(cookie["BranchID"]);
                     }
+                }
+                if (Csh_Account.SelectCsh_Account(ID).Account_Branch_Ref != BranchID)
+                {
+                    throw new Exception("اطلاعات یافت نشد.");
                 }
                 foreach (UsersInRoles user in UsersInRoles.SelectAllBranchUsersInRoles(1, int.MaxValue, BranchID, "", null))
                 {
