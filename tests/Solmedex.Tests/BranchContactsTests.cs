@@ -464,6 +464,8 @@ namespace Solmedex.Tests
             Assert.Contains(phone, html);
             Assert.Contains("<td>" + name + "</td>", user.Get(Regex.Match(html, "/Branch/Student/Search/\\d+").Value));
             string id = Regex.Match(html, "/Branch/CallerID/Delete/(\\d+)").Groups[1].Value;
+            Assert.Contains("دسترسی مجاز نیست", SignedIn.As("Branch").Get("/Branch/CallerID/Delete/" + id + "?returnUrl=/Branch/CallerID"));   // not another branch's user
+            Assert.Contains(phone, user.Get("/Branch/CallerID?Keyword=" + phone));
             html = user.Get("/Branch/CallerID/Delete/" + id + "?returnUrl=/Branch/CallerID");
             Assert.DoesNotContain(phone, html);
         });

@@ -191,6 +191,15 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long BranchID = 0;
+                HttpCookie theCookie = this.Request.Cookies["Solmedex"];
+                if (theCookie != null)
+                {
+                    theCookie = CookieSecurityProvider.Decrypt(theCookie);
+                    if (!string.IsNullOrEmpty(theCookie["BranchID"])) { BranchID = long.Parse(theCookie["BranchID"]); }
+                }
+
+                if (!Pub_CallerID.SelectAllPub_CallerID(1, int.MaxValue, BranchID).Any(x => x.CallerID_ID == ID)) throw new Exception("دسترسی مجاز نیست.");
                 Pub_CallerID.DeletePub_CallerID(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
