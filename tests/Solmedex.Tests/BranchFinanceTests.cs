@@ -520,6 +520,11 @@ namespace Solmedex.Tests
             long bank = Sql("select Bank_ID from Csh_Bank where Bank_Branch_Ref = @p0", user.BranchID);
             user.Send("/Branch/Bank/Account/Data/" + bank, "/Branch/Bank/Account/Register", "Account_Name", "جاری " + user.UserName);
             long account = Sql("select Account_ID from Csh_Account where Account_Bank_Ref = @p0", bank);
+            // A picture of a kind the document's edit refuses is refused here too (the branch takes uploads up to 1 MB).
+            Sql("update Pub_Branch set Branch_MaxUploadSize = 1 where Branch_ID = @p0", user.BranchID);
+            var form = new System.Net.Http.MultipartFormDataContent { { new System.Net.Http.StringContent(account.ToString()), "Cash_Account_Ref" }, { new System.Net.Http.StringContent("1403/02/01"), "Cash_Date" },
+                { new System.Net.Http.ByteArrayContent(System.Text.Encoding.ASCII.GetBytes("note")), "Cash_Picture", "a.txt" } };
+            Assert.Equal("فرمت فایل a.txt مجاز نیست", Said(System.Net.WebUtility.HtmlDecode(user.Client.PostAsync("/Branch/Document/Receive/Cheque", form).Result.Content.ReadAsStringAsync().Result)));
             Assert.Equal("دریافت چک ثبت شد", Said(user.Send("/Branch/Document/Receive/Cheque", "/Branch/Document/Receive/Cheque", "Cash_Account_Ref", account.ToString(), "Cash_Price", "2000000", "Cash_Date", "1403/02/01",
                 "Cash_ChequeDate", "1403/03/01", "Cash_ChequeNumber", "Q" + user.UserName, "Cash_Description", "چک " + user.UserName)));
             Assert.Contains("چک " + user.UserName, user.Get("/Branch/Document/Bank?ReportType=2"));

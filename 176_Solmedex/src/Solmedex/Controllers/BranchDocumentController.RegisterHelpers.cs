@@ -66,6 +66,11 @@ namespace Solmedex.Controllers
                 TempData["Error"] = "حجم فایل " + Cash_Picture.FileName + " از " + branch.Branch_MaxUploadSize + " مگابایت بیشتر است";
                 return false;
             }
+            if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".pdf" }, (System.IO.Path.GetExtension(Cash_Picture.FileName) ?? "").ToLowerInvariant()) < 0)
+            {
+                TempData["Error"] = "فرمت فایل " + Cash_Picture.FileName + " مجاز نیست";
+                return false;
+            }
             var Folder_Year_Month = DateTime.Now.Year + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
             var dir = "/Files/" + Folder_Year_Month;
             if (!System.IO.Directory.Exists(Server.MapPath(dir)))
