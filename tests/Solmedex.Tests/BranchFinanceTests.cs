@@ -699,6 +699,11 @@ namespace Solmedex.Tests
             user.Post("/Branch/Invoice/Register", "Document_ID", sale.ToString(), "Document_Storage_Ref", storage.ToString(), "Document_Customer_Ref", Customer(user, user.UserName).ToString(), "Document_DocumentKind_Ref", kind.ToString(),
                 "Document_Date", "1403/02/10", "DetailsDelete", bought.ToString(), "returnUrl", "/Branch/Invoice");
             Assert.Equal(1, Sql("select count(*) from Str_DocumentDtl where DocumentDtl_ID = @p0", bought));
+            var other = SignedIn.As("Branch");   // another branch's user neither changes nor deletes the purchase's line
+            foreach (string action in new[] { "Register", "Delete/" + bought })
+                Assert.Contains("دسترسی غیر مجاز", other.Post("/Branch/Invoice/Stock/" + action, "DocumentDtl_ID", bought.ToString(), "DocumentDtl_Document_Ref", Sql("select DocumentDtl_Document_Ref from Str_DocumentDtl where DocumentDtl_ID = @p0", bought).ToString(),
+                    "DocumentDtl_Count", "1", "returnUrl", "/Branch/Invoice/Stock"));
+            Assert.Equal(5, Sql("select DocumentDtl_Count from Str_DocumentDtl where DocumentDtl_ID = @p0", bought));
             Assert.Contains("کتاب " + user.UserName, user.Get("/Branch/Invoice/Return/" + sale));
             var next = new Pub_Year { Year_Company_Ref = user.CompanyID, Year_No = 1404, Year_BeginDate = new DateTime(2025, 3, 21), Year_EndDate = new DateTime(2026, 3, 21) };
             Pub_Year.InsertPub_Year(ref next);

@@ -16,6 +16,21 @@ namespace Solmedex.Controllers
             return Url.IsLocalUrl(returnUrl) ? returnUrl : "/Branch/Result";
         }
 
+        //سند از شعبه کاربر است
+        private bool IsBranchDocument(long documentID)
+        {
+            long BranchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                {
+                    BranchID = Int64.Parse(cookie["BranchID"]);
+                }
+            }
+            return Str_Document.SelectStr_Document(documentID).Document_Branch_Ref == BranchID;
+        }
+
         //موجودی
         //ثبت موجودی
         [Authorize(Roles = "Branch")]
@@ -24,6 +39,10 @@ namespace Solmedex.Controllers
             try
             {
                 var DocumentID = Int64.Parse(DocumentDtl_Document_Ref);
+                if ((DocumentID != 0 && !IsBranchDocument(DocumentID)) || (DocumentDtl_ID != "0" && !IsBranchDocument(Str_DocumentDtl.SelectStr_DocumentDtl(Int64.Parse(DocumentDtl_ID)).DocumentDtl_Document_Ref)))
+                {
+                    throw new Exception("دسترسی غیر مجاز");
+                }
                 if (DocumentID == 0)
                 {
                     long YearID = 0, UserID = 0, BranchID = 0;
@@ -115,7 +134,10 @@ namespace Solmedex.Controllers
         {
             try
             {
-
+                if (!IsBranchDocument(Str_DocumentDtl.SelectStr_DocumentDtl(ID).DocumentDtl_Document_Ref))
+                {
+                    throw new Exception("دسترسی غیر مجاز");
+                }
                 Str_DocumentDtl.DeleteStr_DocumentDtl(ID);
             }
             catch (Exception ex)
