@@ -142,6 +142,18 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public JsonResult Details(long ID = 0)
         {
+            long _branchID = 0;
+
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                var Security_ = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(Security_["BranchID"]))
+                {
+                    _branchID = long.Parse(Security_["BranchID"]);
+                }
+            }
+
+            if (Statements.SelectStatementsDT(ID).Select("Statement_Branch_Ref = " + _branchID).Length == 0) return Json("دسترسی مجاز نیست.", JsonRequestBehavior.AllowGet);
             List<StatementDetails> objStatementDetailsList = StatementDetails.SelectAllStatementDetails(ID);
             return Json(objStatementDetailsList, JsonRequestBehavior.AllowGet);
         }
