@@ -393,11 +393,14 @@ namespace Solmedex.Tests
             long statement = Sql("select Statement_ID from Pay_Statement where Statement_Customer_Ref = @p0", staff), line = Sql("select StatementDtl_ID from Pay_StatementDtl where StatementDtl_Statement_Ref = @p0 and StatementDtl_PremiumType_Ref = @p1", statement, basic);
             items = "[{\"isNew\":false,\"StatementDtl_ID\":" + line + ",\"StatementDtl_Payment\":5000000},{\"isNew\":false,\"StatementDtl_ID\":" + (line + 1) + ",\"StatementDtl_Payment\":500000}]";   // the edit row's own lines
             Assert.Equal("اطلاعات ثبت شد.", Said(user.Send(page, "/Branch/Statement/Register", "=Statement_ID", statement.ToString(), "DetailsList", items)));
-            var other = SignedIn.As("Branch");   // another branch's user does not read the statement's lines
+            var other = SignedIn.As("Branch");   // another branch's user reads neither the statement's lines nor the premium's, and neither deletes nor changes the premium
             Assert.Contains("5000000", user.Get("/Branch/Statement/Details/" + statement));
             Assert.Contains("دسترسی مجاز نیست", other.Get("/Branch/Statement/Details/" + statement));
             long premium = Sql("insert into Pay_PersonelPremium (PersonelPremium_Branch_Ref, PersonelPremium_PremiumType_Ref, PersonelPremium_Name, PersonelPremium_Date) values (@p0, @p1, 'پاداش', '2024-04-25') returning PersonelPremium_ID", user.BranchID, basic);
+            Assert.Contains("دسترسی مجاز نیست", other.Get("/Branch/PersonelPremium/Delete/" + premium + "?returnUrl=/Branch/PersonelPremium"));
             Sql("insert into Pay_PersonelPremiumDtl (PersonelPremiumDtl_PersonelPremium_Ref, PersonelPremiumDtl_Customer_Ref, PersonelPremiumDtl_Price) values (@p0, @p1, 50000)", premium, staff);
+            Assert.Contains("دسترسی مجاز نیست", other.Post("/Branch/PersonelPremium/Register", "PersonelPremium_ID", premium.ToString(), "PersonelPremium_PremiumType_Ref", basic.ToString(), "PersonelPremium_Date", "1403/02/05", "returnUrl", "/Branch/PersonelPremium"));
+            Assert.DoesNotContain("50000", other.Get("/Branch/PersonelPremium/Details/" + premium));
             Assert.Equal("حقوق محاسبه شد.", Said(user.Send("/Branch/PersonelPayment", "/Branch/PersonelPayment/Register", "PersonelPayment_Customer_Ref", staff.ToString(), "PersonelPayment_FromDate", "1403/02/01", "PersonelPayment_ToDate", "1403/03/01")));
             long pay = Sql("select PersonelPayments_ID from Pay_PersonelPayments where PersonelPayments_Customer_Ref = @p0", staff);
             Assert.Equal(4550000, Sql("select PersonelPayments_PricePayding from Pay_PersonelPayments where PersonelPayments_ID = @p0", pay));

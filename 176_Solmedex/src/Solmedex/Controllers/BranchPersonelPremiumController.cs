@@ -132,6 +132,7 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public JsonResult Details(long ID = 0, string CustomerID = "0")
         {
+            if (!IsBranchPremium(ID)) return Json("دسترسی مجاز نیست.", JsonRequestBehavior.AllowGet);
             long? mCustomerID = null;
             if (CustomerID != "0") { mCustomerID = long.Parse(CustomerID); }
             List<PersonelPremiumDetails> DetailsList = PersonelPremiumDetails.SelectAllPersonelPremiumDetails(ID, mCustomerID);
@@ -143,6 +144,7 @@ namespace Solmedex.Controllers
             MemoryStream stream = new MemoryStream();
             try
             {
+                if (!IsBranchPremium(ID)) throw new Exception("دسترسی مجاز نیست.");
                 long? mCustomerID = null;
                 if (CustomerID != "0") { mCustomerID = long.Parse(CustomerID); }
                 PersonelPremiums mdl = PersonelPremiums.SelectPersonelPremiums(ID);
@@ -237,6 +239,7 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!IsBranchPremium(ID)) throw new Exception("دسترسی مجاز نیست.");
                 string DeleteMemo = Pay_PersonelPremium.CanDeletePersonelPremium(ID);
                 if (!string.IsNullOrEmpty(DeleteMemo))
                 {
@@ -258,6 +261,19 @@ namespace Solmedex.Controllers
         {
             return Url.IsLocalUrl(returnUrl) ? returnUrl : Url.Action("Index");
         }
+        private bool IsBranchPremium(long ID)
+        {
+            long BranchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie mycookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(mycookie["BranchID"]))
+                {
+                    BranchID = long.Parse(mycookie["BranchID"]);
+                }
+            }
+            return PersonelPremiums.SelectPersonelPremiums(ID).PersonelPremium_Branch_Ref == BranchID;
+        }
         [Authorize(Roles = "Branch")]
         public RedirectResult Register(string PersonelPremium_ID = "0", string PersonelPremium_PremiumType_Ref = "0", string PersonelPremium_Type = "0", string PersonelPremium_Name = "", string PersonelPremium_Date = "", string DetailsList = "[]", string DetailsDelete = "", string returnUrl = "")
         {
@@ -272,6 +288,7 @@ namespace Solmedex.Controllers
                         BranchID = long.Parse(mycookie["BranchID"]);
                     }
                 }
+                if (PersonelPremium_ID != "0" && !IsBranchPremium(long.Parse(PersonelPremium_ID))) throw new Exception("دسترسی مجاز نیست.");
                 Pay_PremiumType PremiumType = Pay_PremiumType.SelectPay_PremiumType(long.Parse(PersonelPremium_PremiumType_Ref));
                 // ثبت اطلاعات هدر 
                 Pay_PersonelPremium Premium = new Pay_PersonelPremium
