@@ -175,7 +175,12 @@ namespace Solmedex.Tests
             string id = Id(list, "/Branch/Portal/Album/Delete/");
             Assert.Contains(album + "x", user.Send("/Branch/Portal/Album", "/Album/Register", "=Album_ID", id, "Album_Name", album + "x"));
             Assert.Contains(album + "x", user.Get("/Home/Branch/" + user.BranchID + "/Album/1"));
-            Assert.DoesNotContain(album, user.Get("/Branch/Portal/Album/Delete/" + id + "?returnUrl=/Branch/Portal/Album"));
+            var other = SignedIn.As("Branch");   // another branch's user neither changes it nor, with its own page's token, deletes it
+            string token = Regex.Match(other.Send("/Branch/Portal/Album", "/Album/Register", "Album_Name", Name("Album")), "__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
+            Assert.Contains("دسترسی مجاز نیست", other.Post("/Branch/Portal/Album/Register", "Album_ID", id, "Album_Name", "Taken", "returnUrl", "/Branch/Portal/Album"));
+            Assert.Contains("دسترسی مجاز نیست", other.Post("/Branch/Portal/Album/Delete/" + id, "__RequestVerificationToken", token, "returnUrl", "/Branch/Portal/Album"));
+            Assert.Contains(album + "x", user.Get("/Branch/Portal/Album"));
+            Assert.DoesNotContain(album, user.Send("/Branch/Portal/Album", "/Album/Delete/" + id + "?"));
             list = user.Send("/Branch/Portal/Download", "/Download/Register", "DownloadGroup_Name", group, "DownloadGroup_Active", "on");
             Assert.Contains("اطلاعات ثبت شد.", list);
             Assert.Contains(group, list);

@@ -70,10 +70,13 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Branch")]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
             try
             {
+                if (Por_Album.SelectPor_Album(ID).Album_Branch_Ref != GetCookieBranchID()) throw new Exception("دسترسی مجاز نیست.");
                 Por_Album.DeletePor_Album(ID);
 
                 TempData["Message"] = "اطلاعات حذف شد.";
@@ -101,6 +104,7 @@ namespace Solmedex.Controllers
 
                 if (Album_ID != "0")
                 {
+                    if (Por_Album.SelectPor_Album(Item.Album_ID).Album_Branch_Ref != GetCookieBranchID()) throw new Exception("دسترسی مجاز نیست.");
                     Por_Album.UpdatePor_Album(Item);
                 }
                 else
@@ -255,6 +259,17 @@ namespace Solmedex.Controllers
             }
 
             return Redirect(Url.IsLocalUrl(returnUrl) ? returnUrl : "/");
+        }
+
+        private long GetCookieBranchID()
+        {
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(cookie["BranchID"]))
+                    return long.Parse(cookie["BranchID"]);
+            }
+            return 0;
         }
 
         private bool IsUnderFiles(string physicalPath)
