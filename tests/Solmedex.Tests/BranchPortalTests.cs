@@ -425,6 +425,10 @@ namespace Solmedex.Tests
             page = user.Send("/Branch/Portal/CertificateRequest/Payment/" + request.CertificateRequest_ID, "/Payment/Register", "Payment_Price", "50000", "Payment_Kind", "1");
             Assert.Contains("اعتبار کافی نیست", page);
             Assert.Contains("مانده: 50,000", page);
+            var other = SignedIn.As("Branch");   // another branch's user changes and deletes nothing
+            Assert.Contains("دسترسی مجاز نیست", other.Post("/Branch/Portal/CertificateRequest/Register", "CertificateRequest_ID", request.CertificateRequest_ID.ToString(), "CertificateRequest_Status", "1", "returnUrl", "/Branch/Portal/CertificateRequest"));
+            Assert.Contains("دسترسی مجاز نیست", other.Get("/Branch/Portal/CertificateRequest/Delete/" + request.CertificateRequest_ID + "?returnUrl=/Branch/Portal/CertificateRequest"));
+            Assert.Equal(2, Edu_CertificateRequest.SelectEdu_CertificateRequest(request.CertificateRequest_ID).CertificateRequest_Status);
             Assert.Contains("اطلاعات حذف شد.", user.Get("/Branch/Portal/CertificateRequest/Delete/" + request.CertificateRequest_ID + "?returnUrl=/Branch/Portal/CertificateRequest"));
         });
 
@@ -637,6 +641,8 @@ namespace Solmedex.Tests
                 "Cash_Account_Ref", BranchFinanceTests.CashBox(user, Name("Box")).ToString()));
             Assert.Contains("مانده: 15,000", user.Get(list));   // paid, the form's kind
             long payment = Insert("select Payment_ID from Csh_Payment where Payment_CertificateRequest_Ref = @p0", request.CertificateRequest_ID);
+            Assert.Contains("دسترسی مجاز نیست", SignedIn.As("Branch").Get("/Branch/Portal/CertificateRequest/Payment/Delete/" + payment + "?returnUrl=/Branch/Portal/CertificateRequest"));   // not another branch's user
+            Assert.Contains("مانده: 15,000", user.Get(list));
             Assert.DoesNotContain("35000", user.Get("/Branch/Portal/CertificateRequest/Payment/Delete/" + payment + "?returnUrl=" + list));
         });
 

@@ -21,6 +21,17 @@ namespace Solmedex.Controllers
             return Path.GetFullPath(physicalPath).StartsWith(baseDir, StringComparison.OrdinalIgnoreCase);
         }
         //------------------------------------
+        private bool IsOwnRequest(long ID)
+        {
+            long BranchID = 0;
+            if (Request.Cookies["Solmedex"] != null)
+            {
+                HttpCookie coo = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                if (!string.IsNullOrEmpty(coo["BranchID"])) BranchID = long.Parse(coo["BranchID"]);
+            }
+            return BranchID != 0 && QuameTia.Edu_CertificateRequest.SelectEdu_CertificateRequest(ID).CertificateRequest_Branch_Ref == BranchID;
+        }
+        //------------------------------------
         [Authorize(Roles = "Branch")]
         public ActionResult Index(int PageIndex = 1, string CertificateID = "0")
         {
@@ -86,8 +97,10 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = Url.Action("Index");
             try
             {
+                if (!IsOwnRequest(ID)) throw new Exception("دسترسی مجاز نیست.");
                 QuameTia.Edu_CertificateRequest.DeleteEdu_CertificateRequest(ID);
                 TempData["Message"] = "اطلاعات حذف شد.";
             }
@@ -104,8 +117,10 @@ namespace Solmedex.Controllers
             string CertificateRequest_Status = "0",
             string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = Url.Action("Index");
             try
             {
+                if (!IsOwnRequest(long.Parse(CertificateRequest_ID))) throw new Exception("دسترسی مجاز نیست.");
                 var request = new Edu_CertificateRequest()
                 {
                     CertificateRequest_ID = long.Parse(CertificateRequest_ID),
@@ -139,6 +154,7 @@ namespace Solmedex.Controllers
                     HttpCookie coo = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
                     if (!string.IsNullOrEmpty(coo["UserID"])) UserID = long.Parse(coo["UserID"]);
                 }
+                if (!IsOwnRequest(ID)) throw new Exception("دسترسی مجاز نیست.");
                 QuameTia.Edu_CertificateRequest Certificate = QuameTia.Edu_CertificateRequest.SelectEdu_CertificateRequest(ID);
                 PaymentList = QuameTia.CashPaymentCredit.SelectAllCashPaymentCredit(
                     Payment_CertificateRequest_Ref:ID, User_ID:UserID);
@@ -174,6 +190,7 @@ namespace Solmedex.Controllers
             HttpPostedFileBase Cash_Picture = null,
             string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = Url.Action("Index");
             int credit = -1;
 
             try
@@ -190,6 +207,7 @@ namespace Solmedex.Controllers
                 var Certificate = QuameTia.Edu_CertificateRequest.SelectEdu_CertificateRequest(long.Parse(Payment_CertificateRequest_Ref));
                 CashPaymentCredit model = new CashPaymentCredit();
                 if (Payment_ID != "0") model = QuameTia.CashPaymentCredit.SelectCashPaymentCredit(long.Parse(Payment_ID));
+                if (!IsOwnRequest(long.Parse(Payment_CertificateRequest_Ref)) || (Payment_ID != "0" && model.Payment_CertificateRequest_Ref != long.Parse(Payment_CertificateRequest_Ref))) throw new Exception("دسترسی مجاز نیست.");
                 string ChargePlaceType = "ACCTYPE_CERTIFICATE";
                 if (Payment_Kind == "0") ChargePlaceType = "ACCTYPE_RETCERTIFICATE";
                 QuameTia.ChargePlaces ChargePlaces = QuameTia.ChargePlaces.SelectChargePlaces(CompanyID, BranchID, ChargePlaceType);
@@ -371,10 +389,12 @@ namespace Solmedex.Controllers
         [Authorize(Roles = "Branch")]
         public RedirectResult PaymentDelete(long ID = 0, string returnUrl = "")
         {
+            if (!Url.IsLocalUrl(returnUrl)) returnUrl = Url.Action("Index");
             try
             {
                 var Payment = QuameTia.CashPaymentCredit.SelectCashPaymentCredit(ID,
                     Cash_ID: null,Credit_ID : null);
+                if (!IsOwnRequest(Payment.Payment_CertificateRequest_Ref ?? 0)) throw new Exception("دسترسی مجاز نیست.");
                 if (Payment.Credit_ID != null)
                 {
                     if (QuameTia.Acc_CreditRel.ExistsAcc_CreditRel(Payment.Credit_ID.Value))
