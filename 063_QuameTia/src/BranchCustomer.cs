@@ -387,7 +387,7 @@ namespace QuameTia
             Nullable<long> Customer_Education_Ref = null, string Customer_University = null, string Customer_DiplomaYear = null,
             string Customer_Average = null, Nullable<long> Customer_Job_Ref = null, string Customer_JobPlaceName = null, string Customer_JobPlaceType = null, string Customer_JobUnit = null,
             string Customer_JobDeanery = null, string Customer_JobHistory = null, string Customer_JobEmail = null, string Customer_JobAddress = null, Nullable<Boolean> Customer_Active = null,
-            Nullable<long> CustomerTagRel_Tag_Ref = null, Nullable<long> Class_Department_Ref = null, Nullable<long> Class_Term_Ref = null, Nullable<bool> Student_HasClass = null
+            Nullable<long> CustomerTagRel_Tag_Ref = null, Nullable<long> Class_Department_Ref = null, Nullable<long> Class_Term_Ref = null, Nullable<bool> Student_HasClass = null, Nullable<long> Branch_Company_Ref = null
             )
         {
             List<BranchCustomer> BranchCustomerList = new List<BranchCustomer>();
@@ -475,6 +475,8 @@ namespace QuameTia
                 com.Parameters.AddWithValue("@Class_Term_Ref", Class_Term_Ref);
             if (Student_HasClass != null)
                 com.Parameters.AddWithValue("@Student_HasClass", Student_HasClass);
+            if (Branch_Company_Ref != null)
+                com.Parameters.AddWithValue("@Branch_Company_Ref", Branch_Company_Ref);
             com.Parameters.AddWithValue("@PageNo", PageNo);
             com.Parameters.AddWithValue("@RowCount", RowCount);
             con.Open();
@@ -581,7 +583,7 @@ namespace QuameTia
             Nullable<long> Customer_Education_Ref = null, string Customer_University = null, string Customer_DiplomaYear = null,
             string Customer_Average = null, Nullable<long> Customer_Job_Ref = null, string Customer_JobPlaceName = null, string Customer_JobPlaceType = null, string Customer_JobUnit = null, string Customer_JobDeanery = null,
             string Customer_JobHistory = null, string Customer_JobEmail = null, string Customer_JobAddress = null, Nullable<Boolean> Customer_Active = null,
-            Nullable<long> CustomerTagRel_Tag_Ref = null, Nullable<long> Class_Department_Ref = null, Nullable<long> Class_Term_Ref = null, Nullable<bool> Student_HasClass = null
+            Nullable<long> CustomerTagRel_Tag_Ref = null, Nullable<long> Class_Department_Ref = null, Nullable<long> Class_Term_Ref = null, Nullable<bool> Student_HasClass = null, Nullable<long> Branch_Company_Ref = null
             )
         {
             DataTable BranchCustomerTable = new DataTable("SelectAllBranchCustomerReport");
@@ -669,6 +671,8 @@ namespace QuameTia
                 com.Parameters.AddWithValue("@Class_Term_Ref", Class_Term_Ref);
             if (Student_HasClass != null)
                 com.Parameters.AddWithValue("@Student_HasClass", Student_HasClass);
+            if (Branch_Company_Ref != null)
+                com.Parameters.AddWithValue("@Branch_Company_Ref", Branch_Company_Ref);
             com.Parameters.AddWithValue("@PageNo", 1);
             com.Parameters.AddWithValue("@RowCount", Int32.MaxValue);
             SqlDataAdapter myAdapter = new SqlDataAdapter(com);

@@ -53,7 +53,8 @@ returns setof Pub_Customer_View language sql as $$
 
 -- The student report (and its count): CustomerTagRel_Tag_Ref keeps the customers with that tag; Class_Department_Ref and
 -- Class_Term_Ref those registered (not cancelled) in a class of the branch of that department and term, Student_HasClass
--- true those registered in one (of the department and term, when given), false those who are not.
+-- true those registered in one (of the department and term, when given), false those who are not; Branch_Company_Ref
+-- (the report, as the company's report sends it) keeps the customers of that company's branches.
 create function SelectAllBranchCustomerReportCount(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Kind tinyint = null, CustomerGroup_ID bigint = null,
   CustomerBranchRel_Reagent_Ref bigint = null, CustomerBranchRel_Visitor_Ref bigint = null,
   CustomerBranchRel_Organization_Ref bigint = null, CustomerBranchRel_Code text = null,
@@ -124,14 +125,15 @@ create function SelectAllBranchCustomerReport(CustomerBranchRel_Branch_Ref bigin
   Customer_JobUnit text = null, Customer_JobDeanery text = null, Customer_JobHistory text = null,
   Customer_JobEmail text = null, Customer_JobAddress text = null, Customer_Active boolean = null,
   CustomerTagRel_Tag_Ref bigint = null, Class_Department_Ref bigint = null, Class_Term_Ref bigint = null,
-  Student_HasClass boolean = null, PageNo integer = null, RowCount integer = null)
+  Student_HasClass boolean = null, PageNo integer = null, RowCount integer = null, Branch_Company_Ref bigint = null)
 returns setof Pub_Customer_View language sql as $$
   select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Pub_Customer_View v
   where exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = v.Customer_ID
       and ($1 is null or $1 = 0 or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
       and ($3 is null or r.CustomerBranchRel_CustomerGroup_Ref = $3) and ($4 is null or r.CustomerBranchRel_Reagent_Ref = $4)
       and ($5 is null or r.CustomerBranchRel_Visitor_Ref = $5) and ($6 is null or r.CustomerBranchRel_Organization_Ref = $6)
-      and ($7 is null or $7 = '' or r.CustomerBranchRel_Code = $7) and ($8 is null or r.CustomerBranchRel_MarketingType_Ref = $8))
+      and ($7 is null or $7 = '' or r.CustomerBranchRel_Code = $7) and ($8 is null or r.CustomerBranchRel_MarketingType_Ref = $8)
+      and ($44 is null or r.CustomerBranchRel_Branch_Ref in (select b.Branch_ID from Pub_Branch b where b.Branch_Company_Ref = $44)))
     and ($9 is null or $9 = '' or v.Customer_FName like '%' || $9 || '%')
     and ($10 is null or $10 = '' or v.Customer_LName like '%' || $10 || '%')
     and ($11 is null or v.Customer_BirthDay >= $11)

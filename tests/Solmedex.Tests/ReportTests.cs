@@ -80,6 +80,15 @@ namespace Solmedex.Tests
             Assert.Contains("<option value=\"" + marketing.MarketingType_ID + "\" selected=\"selected\">M" + user.UserName + "</option>", html);
             Assert.Contains("<td>Referred" + user.UserName + "</td>", html);
             Assert.DoesNotContain("<td>Picked" + user.UserName + "</td>", html);
+            // another company's branch and its students are not reported, by that branch nor by «همه»
+            var branch = new Pub_Branch { Branch_Company_Ref = 2, Branch_Name = "Other " + user.UserName };
+            Pub_Branch.InsertPub_Branch(ref branch);
+            var outsider = new Pub_Customer { Customer_Company_Ref = 2, Customer_FName = "Nima", Customer_LName = "Outside" + user.UserName, Customer_Active = true, Customer_RegDate = DateTime.Now };
+            Pub_Customer.InsertPub_Customer(ref outsider);
+            var outside = new Pub_CustomerBranchRel { CustomerBranchRel_Customer_Ref = outsider.Customer_ID, CustomerBranchRel_Branch_Ref = branch.Branch_ID, CustomerBranchRel_Kind = 1 };
+            Pub_CustomerBranchRel.InsertPub_CustomerBranchRel(ref outside);
+            Assert.DoesNotContain("<td>Outside" + user.UserName + "</td>", user.Get("/Company/Report/Student?CustomerBranchRel_Branch_Ref=" + branch.Branch_ID + "&Customer_LName=Outside" + user.UserName));
+            Assert.DoesNotContain("<td>Outside" + user.UserName + "</td>", user.Send("/Company/Report/Student", "", "Customer_LName", "Outside" + user.UserName));
             // «کلاس دارد»: the student registered in the class, not the referred one
             html = user.Send("/Company/Report/Student", "", "Customer_LName", user.UserName, "Student_HasClass", "true");
             Assert.Contains("<td>Picked" + user.UserName + "</td>", html);
