@@ -193,6 +193,10 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("<p class=\"error\">", after);
             Assert.Contains("name=\"Customer_InsuranceNo\" required=\"required\"", after);
             user.Get("/Company/RequiredFields/Delete/" + Pub_RequiredField.SelectAllPub_RequiredField(1, 2).Find(f => f.RequiredField_Field == "Customer_InsuranceNo").RequiredField_ID);
+            var other = new Pub_RequiredField { RequiredField_Company_Ref = 2, RequiredField_Type = 2, RequiredField_Field = "Customer_InsuranceNo" };
+            Pub_RequiredField.InsertPub_RequiredField(ref other);   // another company's field is not deleted
+            Assert.Contains("دسترسی مجاز نیست", user.Get("/Company/RequiredFields/Delete/" + other.RequiredField_ID));
+            Assert.Contains(Pub_RequiredField.SelectAllPub_RequiredField(2, 2), f => f.RequiredField_ID == other.RequiredField_ID);
             Assert.True(Roles.IsUserInRole(name, "Teacher"));
             long teacher = Pub_Customer.SelectPub_Customer(null, 1, Customer_UserID: (Guid)Membership.GetUser(name).ProviderUserKey).Customer_ID;
             // Looked up by national code, the teacher comes back without the password.

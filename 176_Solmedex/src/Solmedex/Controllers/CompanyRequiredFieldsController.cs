@@ -53,6 +53,14 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long companyID = 0;
+                if (Request.Cookies["Solmedex"] != null)
+                {
+                    System.Web.HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["Solmedex"]);
+                    if (!string.IsNullOrEmpty(cookie["CompanyID"])) { companyID = long.Parse(cookie["CompanyID"]); }
+                }
+
+                if (!QuameTia.Pub_RequiredField.SelectAllPub_RequiredField(companyID, null).Exists(f => f.RequiredField_ID == ID)) { throw new Exception("دسترسی مجاز نیست."); }
                 QuameTia.Pub_RequiredField.DeletePub_RequiredField(ID);
             }
             catch (Exception err) { TempData["Error"] = err.Message; }
