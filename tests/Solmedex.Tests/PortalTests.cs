@@ -99,6 +99,14 @@ namespace Solmedex.Tests
             Assert.Contains("<td>غایب</td>", seen);
             Assert.Contains("late bus", seen);
             Assert.DoesNotContain("moved", seen);
+            string confirm = WebUtility.HtmlDecode(Regex.Match(seen, "href=\"(/Student/Attendance/Confirm/" + school.SessionID + "[^\"]*)\"").Groups[1].Value);
+            Assert.Contains("<td>True</td>", student.Get(confirm));   // the student confirms the session by its row's link
+            var stranger = SignedIn.As("Student", teacher.BranchID);   // another student of the branch, by the same registration and session
+            string foreign = stranger.Get("/Student/Attendance/" + school.RegistrationID);
+            Assert.Contains("دسترسی مجاز نیست", foreign);
+            Assert.DoesNotContain("late bus", foreign);
+            Assert.Contains("دسترسی مجاز نیست", stranger.Get(confirm.Replace("Confirmed=False", "Confirmed=True")));   // its link as the owner now sees it
+            Assert.True(Edu_ClassSessions.SelectEdu_ClassSessions(school.SessionID).ClassSessions_StudentConfirmed);
         });
 
         [Fact]

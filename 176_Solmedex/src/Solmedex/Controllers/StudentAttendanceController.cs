@@ -60,6 +60,8 @@ namespace Solmedex.Controllers
                     if (!String.IsNullOrEmpty(Cookie["Customer_ID"])) { Customer_ID = long.Parse(Cookie["Customer_ID"]); }
                 }
                 Edu_Registration Registration = Edu_Registration.SelectEdu_Registration(ID);
+                if (Registration.Registration_Student_Ref != Customer_ID)
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 Model.AttendanceList = QuameTia.Attendance.SelectAllAttendance(Registration.Registration_Class_Ref, null, null, null, ID);
                 Model.ClassSessionList = QuameTia.ClassSessions.SelectAllClassSessions(Registration.Registration_Class_Ref, null, null, null);
             }
@@ -75,6 +77,14 @@ namespace Solmedex.Controllers
         {
             try
             {
+                long Customer_ID = 0;
+                if (Request.Cookies["SolmedexPortal"] != null)
+                {
+                    System.Web.HttpCookie Cookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                    if (!String.IsNullOrEmpty(Cookie["Customer_ID"])) { Customer_ID = long.Parse(Cookie["Customer_ID"]); }
+                }
+                if (QuameTia.Registration.SelectAllRegistration(1, int.MaxValue, Registration_Class_Ref: Edu_ClassSessions.SelectEdu_ClassSessions(ID).ClassSessions_Class_Ref, Registration_Student_Ref: Customer_ID).Count == 0)
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 bool ConfirmedValue = Confirmed.ToLower() != "true";
                 Edu_ClassSessions.UpdateEdu_ClassSessions_StudentConfirmed(ID, ConfirmedValue);
             }
