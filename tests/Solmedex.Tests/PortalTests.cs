@@ -101,12 +101,21 @@ namespace Solmedex.Tests
             Assert.DoesNotContain("moved", seen);
             string confirm = WebUtility.HtmlDecode(Regex.Match(seen, "href=\"(/Student/Attendance/Confirm/" + school.SessionID + "[^\"]*)\"").Groups[1].Value);
             Assert.Contains("<td>True</td>", student.Get(confirm));   // the student confirms the session by its row's link
-            var stranger = SignedIn.As("Student", teacher.BranchID);   // another student of the branch, by the same registration and session
+            var stranger = SignedIn.As("Student", teacher.BranchID);   // another student of the branch, by the same registration, session and its content
             string foreign = stranger.Get("/Student/Attendance/" + school.RegistrationID);
             Assert.Contains("دسترسی مجاز نیست", foreign);
             Assert.DoesNotContain("late bus", foreign);
             Assert.Contains("دسترسی مجاز نیست", stranger.Get(confirm.Replace("Confirmed=False", "Confirmed=True")));   // its link as the owner now sees it
             Assert.True(Edu_ClassSessions.SelectEdu_ClassSessions(school.SessionID).ClassSessions_StudentConfirmed);
+            var file = new Edu_File { File_Branch_Ref = teacher.BranchID, File_Name = "Notes " + student.UserName, File_Path = "notes.pdf", File_MimeType = "application/pdf", File_Description = "" };
+            Edu_File.InsertEdu_File(ref file);
+            var shared = new Edu_ClassSessionFile { ClassSessionFile_ClassSessions_Ref = school.SessionID, ClassSessionFile_File_Ref = file.File_ID, ClassSessionFile_Active = true, ClassSessionFile_CanDownload = true };
+            Edu_ClassSessionFile.InsertEdu_ClassSessionFile(ref shared);
+            Assert.Matches("(?s)محتوای Starter A.*Notes " + student.UserName, student.Get("/Student/Content/Sessions/" + school.RegistrationID));
+            foreign = stranger.Get("/Student/Content/Sessions/" + school.RegistrationID);
+            Assert.Contains("دسترسی مجاز نیست", foreign);
+            Assert.DoesNotContain("Notes ", foreign);
+            Assert.DoesNotContain("Notes ", stranger.Get("/Student/Content/File/" + school.SessionID));
         });
 
         [Fact]

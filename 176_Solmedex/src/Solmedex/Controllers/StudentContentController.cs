@@ -65,6 +65,20 @@ namespace Solmedex.Controllers
              StudentClassContentSessionsModel Model = new StudentClassContentSessionsModel();
              try
              {
+                 long CustomerID = 0;
+
+                 if (Request.Cookies["SolmedexPortal"] != null)
+                 {
+                     HttpCookie aCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+
+                     if (!String.IsNullOrEmpty(aCookie["Customer_ID"]))
+                     {
+                         CustomerID = long.Parse(aCookie["Customer_ID"]);
+                     }
+                 }
+
+                 if (QuameTia.Edu_Registration.SelectEdu_Registration(ID).Registration_Student_Ref != CustomerID)
+                     throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                  Model.Data = QuameTia.RegistrationStudent.Portal_SelectStudentRegistration(ID, null);
                  Model.SessionList = QuameTia.ClassSessions.Portal_SelectAllClassSessionsWithEduContent(Model.Data.Registration_Class_Ref);
              }
@@ -75,15 +89,23 @@ namespace Solmedex.Controllers
              return View("~/Views/Student/Content/Sessions.cshtml", Model);
          }
 
+         [Authorize(Roles = "Student")]
          public PartialViewResult Files(long ID = 0)
          {
              List<QuameTia.Edu_ClassSessionFile> lst = new List<QuameTia.Edu_ClassSessionFile>();
              ViewBag.RootPath = "/Files/";
              try
              {
+                 long CustomerID = 0;
+
                  if (Request.Cookies["SolmedexPortal"] != null)
                  {
                      HttpCookie aCookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+
+                     if (!String.IsNullOrEmpty(aCookie["Customer_ID"]))
+                     {
+                         CustomerID = long.Parse(aCookie["Customer_ID"]);
+                     }
 
                      if (!String.IsNullOrEmpty(aCookie["RootPath"]))
                      {
@@ -91,6 +113,8 @@ namespace Solmedex.Controllers
                      }
                  }
 
+                 if (QuameTia.Registration.SelectAllRegistration(1, int.MaxValue, Registration_Class_Ref: QuameTia.Edu_ClassSessions.SelectEdu_ClassSessions(ID).ClassSessions_Class_Ref, Registration_Student_Ref: CustomerID).Count == 0)
+                     throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                  lst = QuameTia.Edu_ClassSessionFile.SelectAllEdu_ClassSessionFile(ID, true);
              }
              catch (Exception ex)
