@@ -263,6 +263,9 @@ namespace Solmedex.Tests
             Payment.InsertCachAndCredit(1, user.BranchID, null, null, user.CustomerID, "R-1", 200000, gateway, null);
             Assert.Contains("انگلیسی", user.Get("/Student/Payment/Class"));
             Assert.Contains("مانده: 300000", user.Get("/Student/Payment/Class?ID=" + registration));
+            string foreign = SignedIn.As("Student", user.BranchID).Get("/Student/Payment/Class?ID=" + registration);   // another student of the branch, by the same address
+            Assert.Contains("دسترسی مجاز نیست", foreign);
+            Assert.DoesNotContain("مانده: 300000", foreign);
             string back = "/Student/Payment/" + registration + "?typ=reg";
             Assert.Contains("پرداخت شهریه ثبت نام", user.Get(back));
             Func<string, string> pay = userAmount => user.Send(back, "/Student/Payment/Credit", "UserAmount", userAmount);

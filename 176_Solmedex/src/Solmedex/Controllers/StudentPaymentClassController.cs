@@ -78,6 +78,8 @@ namespace Solmedex.Controllers
                         Branch_ID = long.Parse(_Cookie["Branch_ID"]);
                     }
                 }
+                if (Edu_Registration.SelectEdu_Registration(ID).Registration_Student_Ref != Customer_ID)
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست");
                 _Model.Data = RegistrationStudent.Portal_SelectStudentRegistration(ID, null);
                 _Model.PaymentList = CashPaymentCredit.SelectAllCashPaymentCredit(null, null,null, ID,null,null,null,null,null,null,null,null,null,null,null);
                 ViewBag.Credit = Csh_Credit.fncGetCustomerCredit(Customer_ID, Branch_ID);
