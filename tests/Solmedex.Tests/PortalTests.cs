@@ -24,6 +24,11 @@ namespace Solmedex.Tests
             Assert.Contains("<td>Starter A</td>", held);
             foreach (string row in new[] { "Class/Time", "Class/Sessions", "Class/Registrations", "Class/Work", "OnlineClass/Room" })
                 Assert.Contains("href=\"/Home/LogOut\"", teacher.Get("/Teacher/" + row + "/" + school.ClassID));   // the class row's pages open in the site's frame
+            var stranger = SignedIn.As("Teacher", teacher.BranchID);   // another teacher of the branch, by the class's first session
+            Assert.Contains("دسترسی مجاز نیست.", stranger.Get("/Teacher/Class/Sessions/Confirm/" + school.SessionID));
+            Assert.Contains("دسترسی مجاز نیست.", stranger.Post("/Teacher/Class/Sessions/Description", "ClassSessions_ID", school.SessionID.ToString(), "ClassSessions_Description", "moved"));
+            Assert.False(Edu_ClassSessions.SelectEdu_ClassSessions(school.SessionID).ClassSessions_TeacherConfirmed);
+            Assert.Contains("value=\"on time\"", teacher.Send("/Teacher/Class/Sessions/" + school.ClassID, "Description", "=ClassSessions_ID", school.SessionID.ToString(), "ClassSessions_Description", "on time"));
             string menu = teacher.Get("/Teacher/Score");   // from the menu: the classes, each with its own exams
             Assert.Contains("href=\"/Teacher/Score/" + school.ClassID + "\"", menu);
             Assert.DoesNotContain("name=\"ExamID\"", menu);

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Web;
 using System.Web.Mvc;
 
 using QuameTia;
@@ -118,6 +120,8 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!IsOwnSession(ID))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست.");
                 bool TeacherConfirmed = Confirmed.ToLower() == "true"? false: true;
 
                 Edu_ClassSessions.UpdateEdu_ClassSessions_TeacherConfirmed(ID, TeacherConfirmed);
@@ -135,6 +139,8 @@ namespace Solmedex.Controllers
         {
             try
             {
+                if (!IsOwnSession(ClassSessions_ID))
+                    throw new UnauthorizedAccessException("دسترسی مجاز نیست.");
                 Edu_ClassSessions.UpdateEdu_ClassSessions_Description(ClassSessions_ID, ClassSessions_Description);
             }
             catch (Exception ex)
@@ -143,6 +149,19 @@ namespace Solmedex.Controllers
             }
 
             return Redirect(IsOwnUrl(returnUrl) ? returnUrl : Url.Action("Index"));
+        }
+
+        private bool IsOwnSession(long ClassSessions_ID)
+        {
+            long _Customer_ID = 0;
+            if (Request.Cookies["SolmedexPortal"] != null)
+            {
+                HttpCookie cookie = CookieSecurityProvider.Decrypt(Request.Cookies["SolmedexPortal"]);
+                if (!string.IsNullOrEmpty(cookie["Customer_ID"]))
+                    _Customer_ID = long.Parse(cookie["Customer_ID"]);
+            }
+            long Class_ID = Edu_ClassSessions.SelectEdu_ClassSessions(ClassSessions_ID).ClassSessions_Class_Ref;
+            return ClassSessions.SelectAllTeacherClassSessionsNoStatus(Class_ID, _Customer_ID).Any(x => x.ClassSessions_ID == ClassSessions_ID);
         }
 
         private bool IsOwnUrl(string url)
