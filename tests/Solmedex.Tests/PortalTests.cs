@@ -142,6 +142,12 @@ namespace Solmedex.Tests
             Assert.Contains("value=\"" + teacherKey + "\"", student.Get("/Student/Message/New?Reply=" + id));
             student.Send("/Student/Message/New?Reply=" + id, "/Student/Message/Register", "Message_Subject", "Done", "Message_Body", "Sent");
             Assert.Matches("(?s)href=\"/Home/LogOut\".*Done", teacher.Get("/Teacher/Message"));
+            teacher.Client.GetAsync("/Teacher/Message/Delete/" + Regex.Match(teacher.Get("/Teacher/Message"), "/Teacher/Message/Show/(\\d+)").Groups[1].Value).Wait();   // a bare link, as another site's page could make
+            student.Client.GetAsync("/Student/Message/Delete/" + id).Wait();
+            Assert.Contains("Done", teacher.Get("/Teacher/Message"));
+            Assert.Contains("Homework", student.Get("/Student/Message"));
+            Assert.DoesNotContain("Done", teacher.Send("/Teacher/Message", "/Teacher/Message/Delete"));   // the row's delete button
+            Assert.DoesNotContain("Homework", student.Send("/Student/Message", "/Student/Message/Delete"));
             Assert.Contains("گیرنده را مشخص کنید", student.Send("/Student/Message/New", "/Student/Message/Register", "Message_Subject", "Nobody"));
         });
 

@@ -346,6 +346,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Student")]
+        [HttpPost, ValidateAntiForgeryToken]
         public RedirectResult Delete(long ID = 0, string returnUrl = "")
         {
             try

@@ -337,6 +337,7 @@ namespace Solmedex.Controllers
         }
 
         [Authorize(Roles = "Teacher")]
+        [HttpPost, ValidateAntiForgeryToken]
         public RedirectResult Delete(long ID = 0, string returnUrl="")
         {
             try
