@@ -33,6 +33,11 @@ public partial class Teachers_ViewMessage : System.Web.UI.Page
     #region Event Handlers
     protected void Page_Load(object sender, EventArgs e)
     {
+        if ((Session["TeacherCode"] == null) || (Session["SchoolID"] == null))
+        {
+            Response.Redirect("~/Teachers/Login.aspx");
+            return;
+        }
         if (Page.IsPostBack)
             return;
 
@@ -52,7 +57,9 @@ public partial class Teachers_ViewMessage : System.Web.UI.Page
         if ((ViewState["ID"] != null) && (ViewState["Typ"] != null))
         {
             GetMsgInfo();
-            SetReadedMsg();
+            // Attachment is set only when the message was found and is the teacher's own.
+            if (ViewState["Attachment"] != null)
+                SetReadedMsg();
         }
     }
 
@@ -72,7 +79,8 @@ public partial class Teachers_ViewMessage : System.Web.UI.Page
             cn.Open();
 
             SqlDataReader dr = cmd.ExecuteReader();
-            if (dr.Read())
+            // The page shows received messages: the recipient's only.
+            if (dr.Read() && dr["RecipientCode"].ToString() == Session["TeacherCode"].ToString() && dr["SchoolID"].ToString() == Session["SchoolID"].ToString())
             {
                 lblSubject.Text = dr["MessageSubject"].ToString();
                 txtSubject.Text = dr["MessageSubject"].ToString();

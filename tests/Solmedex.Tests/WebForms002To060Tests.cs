@@ -417,6 +417,11 @@ namespace Solmedex.Tests
 
             object id = WebFormsSite.Scalar("insert into Messages (SchoolID, MessageSubject, MessageBody, MessageDate, SenderNCode, RecipientCode, MessageType) values (@s, 'سوال', 'تمرین سه؟', @d, @n, @t, 2); select SCOPE_IDENTITY()",
                 ("@s", school), ("@d", DateTime.Now), ("@n", ncode), ("@t", code));
+            var other = new WebFormsSite();   // a visitor not signed in, then another teacher of the school
+            Assert.DoesNotContain("تمرین سه؟", other.Open("/Teachers/ViewMessage.aspx?ID=" + id + "&Typ=2").Html);
+            other.SignInTeacher(school);
+            Assert.DoesNotContain("تمرین سه؟", other.Open("/Teachers/ViewMessage.aspx?ID=" + id + "&Typ=2").Html);
+            Assert.Equal(false, Scalar("select Readed from Messages where MessageID = @i", school, ("@i", id)));
             var page = teacher.Open("/Teachers/ViewMessage.aspx?ID=" + id + "&Typ=2");
             Assert.Equal("تمرین سه؟", page.Text("body"));
             Assert.Equal("پیام با موفقیت ارسال شد", page.Post("btnSend", new Dictionary<string, string> { ["txtBody"] = "صفحه ده" }).Text("lblmessage"));
