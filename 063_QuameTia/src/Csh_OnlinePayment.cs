@@ -67,8 +67,8 @@ namespace QuameTia
 
 
         /// <summary>
-        /// Only the confirmation flag and bank reference are changed, by ID. Price, date and
-        /// gateway stay as inserted.
+        /// Only the confirmation flag and bank reference are changed, by ID, and only when the flag
+        /// differs. Price, date and gateway stay as inserted.
         /// </summary>
         public static void UpdateCsh_OnlinePayment(Csh_OnlinePayment onlinePayment)
         {

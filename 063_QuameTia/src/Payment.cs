@@ -51,9 +51,10 @@ namespace QuameTia
         }
 
         /// <summary>
-        /// Sets the confirmed flag and the bank reference on an existing online payment. It returns
-        /// true only if at least one row was affected. Every exception is swallowed, so a missing
-        /// row and a database failure both return false.
+        /// Sets the confirmed flag and the bank reference on an existing online payment whose flag
+        /// differs. It returns true only if at least one row was affected, so a payment already
+        /// confirmed is not confirmed (and credited) again. Every exception is swallowed, so a
+        /// missing row and a database failure both return false.
         /// </summary>
         public static bool UpdateOnlinePayment(Int64 OnlinePayment_ID, bool Confirmed, string BankRef)
         {

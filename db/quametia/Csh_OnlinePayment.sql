@@ -19,10 +19,13 @@ returns bigint language sql as $$
   values ($1, $2, $3, $4, $5, $6, $7)
   returning OnlinePayment_ID $$;
 
+-- A payment is confirmed once: the update takes effect only when it changes the flag, and returns the row it changed,
+-- so a callback sent again changes none and its caller credits nothing; Mellat's failed settle still sets it back to false.
 create function UpdateCsh_OnlinePayment(OnlinePayment_ID bigint = null, OnlinePayment_Confirmed boolean = null, OnlinePayment_BankRef text = null)
-returns void language sql as $$
+returns setof bigint language sql as $$
   update Csh_OnlinePayment set OnlinePayment_Confirmed = $2, OnlinePayment_BankRef = $3
-  where OnlinePayment_ID = $1 $$;
+  where OnlinePayment_ID = $1 and OnlinePayment_Confirmed is distinct from $2
+  returning OnlinePayment_ID $$;
 
 create function Portal_SelectOnlinePayment(OnlinePayment_ID bigint = null)
 returns setof Csh_OnlinePayment_View language sql as $$

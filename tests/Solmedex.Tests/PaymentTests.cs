@@ -62,9 +62,15 @@ namespace Solmedex.Tests
                     Assert.StartsWith("paid", client.GetStringAsync(Bank + "/bank/control/paid").Result);
                 var fields = Regex.Matches(form.Groups[1].Value, "<input[^>]*name=\"([^\"]*)\"[^>]*value=\"([^\"]*)\"").Cast<Match>()
                     .Select(m => new KeyValuePair<string, string>(m.Groups[1].Value, m.Groups[1].Value == "hash" ? at.Fragment : WebUtility.HtmlDecode(m.Groups[2].Value)));
-                response = client.PostAsync(new Uri(at, action), new FormUrlEncodedContent(fields)).Result;
+                Uri to = new Uri(at, action);
+                response = client.PostAsync(to, new FormUrlEncodedContent(fields)).Result;
+                Uri back = response.RequestMessage.RequestUri;
+                Again = back == to ? (Func<HttpResponseMessage>)(() => client.PostAsync(to, new FormUrlEncodedContent(fields)).Result) : () => client.GetAsync(back).Result;
             }
         }
+
+        /// <summary>The last request Through sent (at the end, the bank's return to the site's callback), sent again as a browser's reload sends it.</summary>
+        static Func<HttpResponseMessage> Again;
 
         /// <summary>Sends the page's form to the action as rendered (its inputs), with the given fields (name, value, …) set: the response, for Through.</summary>
         static HttpResponseMessage Submit(HttpClient client, string page, string action, params string[] fields)
@@ -89,6 +95,10 @@ namespace Solmedex.Tests
             Assert.Equal(before, credit());
             string done = Through(client, start(), true);
             Assert.True(done.Contains(Done), done.Substring(Math.Max(0, done.IndexOf("</nav>"))));
+            Assert.Equal(before + paid, credit());
+            // The same callback sent again (a reload of its page) shows no success and pays nothing more.
+            string again = WebUtility.HtmlDecode(Again().Content.ReadAsStringAsync().Result);
+            Assert.False(again.Contains(Done), again.Substring(Math.Max(0, again.IndexOf("</nav>"))));
             Assert.Equal(before + paid, credit());
         }
 
