@@ -143,7 +143,7 @@ namespace Solmedex.Controllers
                     Img.AlbumImage_Album_Ref = Item.Album_ID;
 
                     HttpPostedFileBase Cover = Request.Files[Img.AlbumImage_Path];
-                    if (Cover != null && Cover.ContentLength > 0)
+                    if (Cover != null && Cover.ContentLength > 0 && !ClassAttachment.IsServerExecutable(Cover.FileName))
                     {
                         path = DateTime.Now.Year.ToString() + "/" +
                                 DateTime.Now.Month.ToString("00") + "/" +
@@ -224,7 +224,7 @@ namespace Solmedex.Controllers
                 item.AlbumImage_Title = AlbumImage_Title;
                 string storedPicture = item.AlbumImage_Path;
 
-                if (AlbumImage_Path != null)
+                if (AlbumImage_Path != null && !ClassAttachment.IsServerExecutable(AlbumImage_Path.FileName))
                 {
                     var path = DateTime.Now.Year.ToString() + "/" + DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00");
                     string pathR = "/Files/" + path;
