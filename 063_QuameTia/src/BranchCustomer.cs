@@ -1115,7 +1115,7 @@ namespace QuameTia
             string CustomerBranchRel_Code = null, string Customer_FName = null, string Customer_LName = null, Nullable<byte> Customer_MarriageType = null,
             Nullable<long> Customer_Country_Ref = null, Nullable<long> Customer_Religion_Ref = null, Nullable<long> Customer_Diploma_Ref = null,
             string Customer_BirthDay = null, string Customer_MarriageDate = null, Nullable<Boolean> Customer_Active = null, Nullable<Boolean> Teacher_HasClass = null,
-            Nullable<long> Course_Department_Ref = null, Nullable<long> CourseTeacherRel_Course_Ref = null
+            Nullable<long> Course_Department_Ref = null, Nullable<long> CourseTeacherRel_Course_Ref = null, Nullable<long> Branch_Company_Ref = null
             )
         {
             List<BranchCustomer> BranchCustomerList = new List<BranchCustomer>();
@@ -1154,6 +1154,8 @@ namespace QuameTia
                 com.Parameters.AddWithValue("@Course_Department_Ref", Course_Department_Ref);
             if (CourseTeacherRel_Course_Ref != null)
                 com.Parameters.AddWithValue("@CourseTeacherRel_Course_Ref", CourseTeacherRel_Course_Ref);
+            if (Branch_Company_Ref != null)
+                com.Parameters.AddWithValue("@Branch_Company_Ref", Branch_Company_Ref);
             com.Parameters.AddWithValue("@PageNo", PageNo);
             com.Parameters.AddWithValue("@RowCount", RowCount);
             con.Open();
@@ -1254,7 +1256,7 @@ namespace QuameTia
             string CustomerBranchRel_Code = null, string Customer_FName = null, string Customer_LName = null, Nullable<byte> Customer_MarriageType = null,
             Nullable<long> Customer_Country_Ref = null, Nullable<long> Customer_Religion_Ref = null, Nullable<long> Customer_Diploma_Ref = null,
             string Customer_BirthDay = null, string Customer_MarriageDate = null, Nullable<Boolean> Customer_Active = null, Nullable<Boolean> Teacher_HasClass = null,
-            Nullable<long> Course_Department_Ref = null, Nullable<long> CourseTeacherRel_Course_Ref = null
+            Nullable<long> Course_Department_Ref = null, Nullable<long> CourseTeacherRel_Course_Ref = null, Nullable<long> Branch_Company_Ref = null
             )
         {
             DataTable BranchCustomerTable = new DataTable("SelectAllTeacherReport");
@@ -1293,6 +1295,8 @@ namespace QuameTia
                 com.Parameters.AddWithValue("@Course_Department_Ref", Course_Department_Ref);
             if (CourseTeacherRel_Course_Ref != null)
                 com.Parameters.AddWithValue("@CourseTeacherRel_Course_Ref", CourseTeacherRel_Course_Ref);
+            if (Branch_Company_Ref != null)
+                com.Parameters.AddWithValue("@Branch_Company_Ref", Branch_Company_Ref);
             com.Parameters.AddWithValue("@PageNo", 1);
             com.Parameters.AddWithValue("@RowCount", Int32.MaxValue);
             SqlDataAdapter myAdapter = new SqlDataAdapter(com);

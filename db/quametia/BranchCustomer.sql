@@ -194,7 +194,8 @@ returns setof Pub_Customer_View language sql as $$
   order by v.Customer_ID $$;
 
 -- The teacher report (and its count): Teacher_HasClass true keeps the teachers of a class of the branch, false the others;
--- Course_Department_Ref and CourseTeacherRel_Course_Ref those who teach a course of that department, that course.
+-- Course_Department_Ref and CourseTeacherRel_Course_Ref those who teach a course of that department, that course; Branch_Company_Ref
+-- (the report, as the company's report sends it) keeps the teachers of that company's branches.
 create function SelectAllTeacherReportCount(CustomerBranchRel_Branch_Ref bigint = null, CustomerBranchRel_Kind tinyint = null, CustomerGroup_ID bigint = null,
   CustomerBranchRel_Code text = null, Customer_FName text = null, Customer_LName text = null,
   Customer_MarriageType tinyint = null, Customer_Country_Ref bigint = null, Customer_Religion_Ref bigint = null,
@@ -222,12 +223,13 @@ create function SelectAllTeacherReport(CustomerBranchRel_Branch_Ref bigint = nul
   Customer_MarriageType tinyint = null, Customer_Country_Ref bigint = null, Customer_Religion_Ref bigint = null,
   Customer_Diploma_Ref bigint = null, Customer_BirthDay text = null, Customer_MarriageDate text = null,
   Customer_Active boolean = null, Teacher_HasClass boolean = null, Course_Department_Ref bigint = null,
-  CourseTeacherRel_Course_Ref bigint = null, PageNo integer = null, RowCount integer = null)
+  CourseTeacherRel_Course_Ref bigint = null, PageNo integer = null, RowCount integer = null, Branch_Company_Ref bigint = null)
 returns setof Pub_Customer_View language sql as $$
   select (jsonb_populate_record(v, jsonb_build_object('totalcount', count(*) over ()))).* from Pub_Customer_View v
   where exists (select 1 from Pub_CustomerBranchRel r where r.CustomerBranchRel_Customer_Ref = v.Customer_ID
       and ($1 is null or $1 = 0 or r.CustomerBranchRel_Branch_Ref = $1) and ($2 is null or r.CustomerBranchRel_Kind = $2)
-      and ($3 is null or r.CustomerBranchRel_CustomerGroup_Ref = $3) and ($4 is null or $4 = '' or r.CustomerBranchRel_Code = $4))
+      and ($3 is null or r.CustomerBranchRel_CustomerGroup_Ref = $3) and ($4 is null or $4 = '' or r.CustomerBranchRel_Code = $4)
+      and ($19 is null or r.CustomerBranchRel_Branch_Ref in (select b.Branch_ID from Pub_Branch b where b.Branch_Company_Ref = $19)))
     and ($5 is null or $5 = '' or v.Customer_FName like '%' || $5 || '%')
     and ($6 is null or $6 = '' or v.Customer_LName like '%' || $6 || '%')
     and ($7 is null or v.Customer_MarriageType = $7)

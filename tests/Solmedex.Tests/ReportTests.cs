@@ -44,6 +44,14 @@ namespace Solmedex.Tests
             Assert.Contains("<td>" + teacher.UserName + "</td>", html);
             // sent again as rendered (as the Excel and print buttons send it), the filter keeps the branch it searched
             Assert.DoesNotContain("<td>" + teacher.UserName + "</td>", user.Send("/Company/Report/Teacher?CustomerBranchRel_Branch_Ref=" + user.BranchID + "&Customer_LName=" + teacher.UserName, ""));
+            Assert.Contains("<td>" + teacher.UserName + "</td>", user.Send("/Company/Report/Teacher", "", "Customer_LName", teacher.UserName));
+            // another company's branch and its teachers are not reported, by that branch nor by «همه», nor printed
+            var branch = new Pub_Branch { Branch_Company_Ref = 2, Branch_Name = "Other " + user.UserName };
+            Pub_Branch.InsertPub_Branch(ref branch);
+            var outsider = SignedIn.As("Teacher", branch.Branch_ID);
+            Assert.DoesNotContain("<td>" + outsider.UserName + "</td>", user.Get("/Company/Report/Teacher?CustomerBranchRel_Branch_Ref=" + branch.Branch_ID + "&Customer_LName=" + outsider.UserName));
+            Assert.DoesNotContain("<td>" + outsider.UserName + "</td>", user.Send("/Company/Report/Teacher", "", "Customer_LName", outsider.UserName));
+            Assert.Contains("SelectAllTeacherReport: 0", user.Get("/CRStimul/GetTeacherListReport?CustomerBranchRel_Branch_Ref=0&CustomerGroup_ID=0&CustomerBranchRel_Code=&Customer_FName=&Customer_LName=" + outsider.UserName + "&Customer_MarriageType=0&Customer_Country_Ref=0&Customer_Religion_Ref=0&Customer_Diploma_Ref=0&Customer_BirthDay=&Customer_MarriageDate=&Customer_Active=0&Teacher_HasClass=0&Course_Department_Ref=0&CourseTeacherRel_Course_Ref=0"));
         });
 
         [Fact]

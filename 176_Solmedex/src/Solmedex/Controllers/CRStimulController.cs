@@ -405,7 +405,7 @@ namespace Solmedex.Controllers
                 CourseTeacherRel_Course_Ref = long.Parse(formValues["CourseTeacherRel_Course_Ref"]);
             }
 
-            DataTable dt = BranchCustomer.SelectAllTeacherReportDT(Branch_ID, 2, CustomerGroup_ID, CustomerBranchRel_Code, Customer_FName, Customer_LName, Customer_MarriageType, Customer_Country_Ref, Customer_Religion_Ref, Customer_Diploma_Ref, Customer_BirthDay, Customer_MarriageDate, Customer_Active, Teacher_HasClass, Course_Department_Ref, CourseTeacherRel_Course_Ref);
+            DataTable dt = BranchCustomer.SelectAllTeacherReportDT(Branch_ID, 2, CustomerGroup_ID, CustomerBranchRel_Code, Customer_FName, Customer_LName, Customer_MarriageType, Customer_Country_Ref, Customer_Religion_Ref, Customer_Diploma_Ref, Customer_BirthDay, Customer_MarriageDate, Customer_Active, Teacher_HasClass, Course_Department_Ref, CourseTeacherRel_Course_Ref, CompanyID);
             report.RegData("SelectAllTeacherReport", dt);
             System.Data.DataTable dt2 = Pub_Company.SelectPub_CompanyDT(CompanyID);
             report.RegData("SelectPub_Company", dt2);

@@ -94,12 +94,12 @@ namespace Solmedex.Controllers
                 if (CPageIndex <= 0)
                     CPageIndex = 1;
                 int CPageCount = 0;
-                teacherList = BranchCustomer.SelectAllTeacherReport(CPageIndex, pageSize, ref CPageCount, Customer_BranchID, (byte)Pub_UserDB.enumUserType.Teacher, GroupID, BranchCode, Customer_FullName, Customer_Father, MarriageType, Customer_Country_RefID, Customer_Religion_RefID, Customer_Diploma_RefID, Customer_BirthDay1, Customer_MarriageDate1, Customer_Active1, BranchCustomer_IsTeacher, Course_Department_RefID, CourseTeacherRel_Course_RefID);
+                teacherList = BranchCustomer.SelectAllTeacherReport(CPageIndex, pageSize, ref CPageCount, Customer_BranchID, (byte)Pub_UserDB.enumUserType.Teacher, GroupID, BranchCode, Customer_FullName, Customer_Father, MarriageType, Customer_Country_RefID, Customer_Religion_RefID, Customer_Diploma_RefID, Customer_BirthDay1, Customer_MarriageDate1, Customer_Active1, BranchCustomer_IsTeacher, Course_Department_RefID, CourseTeacherRel_Course_RefID, CompanyID);
                 int PageCount = GlobalFunctions.GetPageCount(CPageCount, pageSize);
                 if (CPageIndex > PageCount && PageCount > 0)
                 {
                     CPageIndex = PageCount;
-                    teacherList = BranchCustomer.SelectAllTeacherReport(CPageIndex, pageSize, ref CPageCount, Customer_BranchID, (byte)Pub_UserDB.enumUserType.Teacher, GroupID, BranchCode, Customer_FullName, Customer_Father, MarriageType, Customer_Country_RefID, Customer_Religion_RefID, Customer_Diploma_RefID, Customer_BirthDay1, Customer_MarriageDate1, Customer_Active1, BranchCustomer_IsTeacher, Course_Department_RefID, CourseTeacherRel_Course_RefID);
+                    teacherList = BranchCustomer.SelectAllTeacherReport(CPageIndex, pageSize, ref CPageCount, Customer_BranchID, (byte)Pub_UserDB.enumUserType.Teacher, GroupID, BranchCode, Customer_FullName, Customer_Father, MarriageType, Customer_Country_RefID, Customer_Religion_RefID, Customer_Diploma_RefID, Customer_BirthDay1, Customer_MarriageDate1, Customer_Active1, BranchCustomer_IsTeacher, Course_Department_RefID, CourseTeacherRel_Course_RefID, CompanyID);
                 }
                 ViewBag.PageCount = PageCount;
                 ViewBag.PageIndex = CPageIndex;
@@ -202,7 +202,7 @@ namespace Solmedex.Controllers
                 if (CourseTeacherRel_Course_Ref != "0")
                     CourseTeacherRel_Course_RefID = long.Parse(CourseTeacherRel_Course_Ref);
 
-                DataTable dt = BranchCustomer.SelectAllTeacherReportDT(Customer_BranchID, (byte)Pub_UserDB.enumUserType.Teacher, GroupID, BranchCode, Customer_FullName, Customer_Father, MarriageType, Customer_Country_RefID, Customer_Religion_RefID, Customer_Diploma_RefID, Customer_BirthDay1, Customer_MarriageDate1, Customer_Active1, BranchCustomer_IsTeacher, Course_Department_RefID, CourseTeacherRel_Course_RefID);
+                DataTable dt = BranchCustomer.SelectAllTeacherReportDT(Customer_BranchID, (byte)Pub_UserDB.enumUserType.Teacher, GroupID, BranchCode, Customer_FullName, Customer_Father, MarriageType, Customer_Country_RefID, Customer_Religion_RefID, Customer_Diploma_RefID, Customer_BirthDay1, Customer_MarriageDate1, Customer_Active1, BranchCustomer_IsTeacher, Course_Department_RefID, CourseTeacherRel_Course_RefID, CompanyID);
                 dt.TableName = "Teachers";
                 dt.Columns.Add("Birthday", Type.GetType("System.String"));
                 dt.Columns.Add("Sex", Type.GetType("System.String"));
